@@ -1,0 +1,25 @@
+namespace WvWWeapon
+{
+	public class WvWWeaponForceGetOutResponsePacket : ResponsePacket
+	{
+		public WvWWeaponForceGetOutResponsePacket()
+		{
+		}
+
+		public ServerApiResult Result
+		{
+			get
+			{
+				return this.result;
+			}
+		}
+
+		public override bool ReadResponse(BinaryInputStream response)
+		{
+			this.result = (ServerApiResult)response.ReadInt();
+			return true;
+		}
+
+		private ServerApiResult result;
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class GuildMemberAddRequest : RequestPacket
+{
+	private int? guild_no;
+
+	private int charactor_no;
+
+	public PacketType packetType
+	{
+		get
+		{
+			return PacketType.PACKET_TYPE_GUILD_MEMBER_ADD_KBN;
+		}
+	}
+
+	public GuildMemberAddRequest(int? guild_no, int charactor_no)
+	{
+		this.guild_no = guild_no;
+		this.charactor_no = charactor_no;
+	}
+
+	public void WriteRequestBody(BinaryOutputStream request)
+	{
+		request.WriteInt((!guild_no.HasValue) ? 0 : guild_no.Value);
+		request.WriteInt(charactor_no);
+	}
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class PvpReserveRequest : RequestPacket
+{
+	private long room_uid;
+
+	public PacketType packetType
+	{
+		get
+		{
+			return PacketType.PACKET_TYPE_PVP_RESERVE_ROOM;
+		}
+	}
+
+	public PvpReserveRequest(long room_uid)
+	{
+		this.room_uid = room_uid;
+	}
+
+	public void WriteRequestBody(BinaryOutputStream request)
+	{
+		request.WriteLongLong(room_uid);
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class AvatarsElement
+{
+    public int id; // ID
+    public AvatarDisplay avatarDisplay;
+}

@@ -1,0 +1,45 @@
+/// <summary>
+/// リーグエントリー開始通信
+/// FromClient/FromServer[
+/// int:エントリールール
+/// ]:ToServer
+/// FromClient/FromServer[
+/// int:残りスタミナ
+/// int:挑戦回数
+/// int:アイテム使用回数
+/// LeagueStatus.Rank:ランク
+/// int?:順位
+/// LeagueStatus.ChallengeRetire:挑戦停止、再開状態
+/// ステージ開始情報(共通)※resultがbadOpponent時以外
+/// ]:ToClient
+/// </summary>
+public class LeagueEntryRequest : RequestPacket
+{
+	private int entryRule;
+
+	public LeagueEntryRequest(int entryRule)
+	{
+		this.entryRule = entryRule;
+	}
+
+	/// <summary>
+	/// 通信項番を取得する
+	/// </summary>
+	/// <value>通信項番</value>
+	public PacketType packetType
+	{
+		get
+		{
+			return PacketType.PACKET_TYPE_LEAGUE_ENTRY_START;
+		}
+	}
+
+	/// <summary>
+	/// リクエスト内容を書き込む
+	/// </summary>
+	/// <param name="request">バイナリ書き込みストリーム</param>
+	public void WriteRequestBody(BinaryOutputStream request)
+	{
+		request.WriteInt(entryRule);
+	}
+}

@@ -1,0 +1,14 @@
+/// <summary>武器うるとり追加発動 レスポンスパケット</summary> 
+public class WeaponElementAddResponse : ResponsePacket
+{
+    /// <summary>結果</summary> 
+    public ServerApiResult result;
+
+    public override bool ReadResponse(BinaryInputStream response)
+    {
+        //結果の取得 
+        this.result = (ServerApiResult)response.ReadInt();
+
+        return true;
+    }
+}

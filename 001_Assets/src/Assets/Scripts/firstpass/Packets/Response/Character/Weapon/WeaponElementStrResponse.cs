@@ -1,0 +1,14 @@
+/// <summary>武器うるとり強化 レスポンスパケット</summary> 
+public class WeaponElementStrResponse : ResponsePacket
+{
+    /// <summary>結果</summary> 
+    public ServerApiResult result;
+
+    public override bool ReadResponse(BinaryInputStream response)
+    {
+        //結果の取得 
+        this.result = (ServerApiResult)response.ReadInt();
+
+        return true;
+    }
+}

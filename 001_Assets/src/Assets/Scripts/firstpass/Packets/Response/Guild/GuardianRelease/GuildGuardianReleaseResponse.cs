@@ -1,0 +1,14 @@
+/// <summary> ガーディアン解除レスポンスパケット </summary>
+public class GuildGuardianReleaseResponse : ResponsePacket
+{
+    /// <summary> 結果 </summary> 
+    public ServerApiResult result;
+
+    public override bool ReadResponse(BinaryInputStream response)
+    {
+        //結果の取得 
+        this.result = (ServerApiResult)response.ReadInt();
+
+        return true;
+    }
+}

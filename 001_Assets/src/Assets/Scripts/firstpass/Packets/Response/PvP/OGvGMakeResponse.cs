@@ -1,0 +1,11 @@
+/// <summary>OGvGMake レスポンスパケット</summary>
+public class OGvGMakeResponse : ResponsePacket
+{
+    public ServerApiResult result;
+
+    public override bool ReadResponse(BinaryInputStream response)
+    {
+        result = (ServerApiResult)response.ReadInt();
+        return true;
+    }
+}

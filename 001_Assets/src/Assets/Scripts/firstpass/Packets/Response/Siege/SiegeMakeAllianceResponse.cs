@@ -1,0 +1,14 @@
+/// <summary> 攻城戦総連盟登録レスポンスパケット </summary> 
+public class SiegeMakeAllianceResponse : ResponsePacket
+{
+    /// <summary> 結果 </summary> 
+    public ServerApiResult result;
+
+    public override bool ReadResponse(BinaryInputStream response)
+    {
+        //結果の取得 
+        this.result = (ServerApiResult)response.ReadInt();
+
+        return true;
+    }
+}

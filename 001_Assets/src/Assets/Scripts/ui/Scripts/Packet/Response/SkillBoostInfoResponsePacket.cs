@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+
+public class SkillBoostInfoResponsePacket : ResponsePacket
+{
+	public SKILLBOOST_STATE SkillBoostState;
+	public int EnableTime;
+	public int CoolTime;
+	public int RemainingEnableTime;
+	public int RemainingCoolTime;
+	public List<int> SkillNoList;
+	
+	
+	public SkillBoostInfoResponsePacket()
+	{
+		
+	}
+	
+	
+	public override bool ReadResponse(BinaryInputStream response)
+	{
+		SkillBoostState			= (SKILLBOOST_STATE)response.ReadByte();
+		EnableTime				= (int)response.ReadInt();
+		CoolTime				= (int)response.ReadInt();
+		RemainingEnableTime		= (int)response.ReadInt();
+		RemainingCoolTime		= (int)response.ReadInt();
+		
+		SkillNoList = new List<int>();
+		var size = response.ReadShort();
+
+		for ( short index = 0; index < size; ++index )
+        {
+			SkillNoList.Add( (int)response.ReadInt() );
+		}
+		return true;
+	}
+}

@@ -1,0 +1,4 @@
+public class AvabelEditorSpecialSetting {
+	public string forceAccountId;			// nullはそのまま
+	public string forceAccountToken;		// nullはそのまま
+}

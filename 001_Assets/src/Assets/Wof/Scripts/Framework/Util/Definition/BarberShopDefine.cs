@@ -1,0 +1,35 @@
+///////////////////////////////////////////////////////////////////////////////
+// 床山機能で使用する定義CS  //
+///////////////////////////////////////////////////////////////////////////////
+
+
+///////////////////////////////////////////////////////////////////////////////
+// 1髪型のデータ  //
+///////////////////////////////////////////////////////////////////////////////
+public interface IHairSatonTypeElement
+{
+    int ID { get; }
+    int ClearQuest { get; }
+    int ItemNo { get; }
+    int ItemCount { get; }
+    int Price { get; }
+}
+
+public enum NPCConditionType : byte
+{
+    NON = 0,
+    QUEST_ACCEPT,
+    QUEST_PROGRESS_HUNDRED,
+    QUEST_CLEAR,
+    ACHIEVE_ACCEPT
+}
+
+/// <summary>
+/// ショートカット指定情報クラス.
+/// </summary>
+public interface IShortcutElement
+{
+    byte index {get;}
+    byte kind {get;}
+    int id {get;}
+}

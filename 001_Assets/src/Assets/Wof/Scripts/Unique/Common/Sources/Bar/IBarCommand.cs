@@ -1,0 +1,7 @@
+/// <summary>
+/// バーインターフェース生成する
+/// </summary>
+public interface IBarCommand 
+{
+    void Execute(BarBase bar);
+}

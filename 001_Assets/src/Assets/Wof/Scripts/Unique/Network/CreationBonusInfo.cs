@@ -1,0 +1,7 @@
+using System;
+
+public struct CreationBonusInfo
+{
+    public int recipe_no;
+    public TimeSpan rest_time;
+}

@@ -1,0 +1,6 @@
+public struct OGvGGetGuildData
+{
+    public int guild_no;
+    public int score;
+    public int final_score;
+}

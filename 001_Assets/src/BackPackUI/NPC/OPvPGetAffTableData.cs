@@ -1,0 +1,6 @@
+public struct OPvPGetAffTableData
+{
+    public int team_no;
+    public int possTimes;
+    public int final_flg;
+}

@@ -1,0 +1,5 @@
+public struct OfficialPvPAppRecData
+{
+    public string charName;
+    public int rec;
+}

@@ -1,0 +1,5 @@
+public enum ControllerAnalogTriggers
+{
+    LEFTTRIGGER,
+    RIGHTTRIGGER
+}

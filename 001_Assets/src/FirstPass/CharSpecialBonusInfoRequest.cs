@@ -1,0 +1,18 @@
+public class CharSpecialBonusInfoRequest : RequestPacket
+{
+	public CharSpecialBonusInfoRequest()
+	{
+	}
+
+	public PacketType packetType
+	{
+		get
+		{
+			return PacketType.PACKET_TYPE_CHR_SPECIAL_BONUS;
+		}
+	}
+
+	public void WriteRequestBody(BinaryOutputStream request)
+	{
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+///<summary>
+///マイルーム家具作成アイテム引渡しレスポンス
+///</summary>
+public class MyRoomDeliveryItemResponsePacket : ResponsePacket
+{
+	ServerApiResult result;
+
+	public ServerApiResult Result {
+		get {
+			return result;
+		}
+	}
+
+	/// <summary>
+	/// レスポンス読み込み.
+	/// </summary>
+	/// <param name="response">返ってきた情報</param>
+	public override bool ReadResponse( BinaryInputStream response )
+	{
+		result = (ServerApiResult)response.ReadInt();
+		return true;
+	}
+}

@@ -1,0 +1,1 @@
+public delegate void PacketRecieveHandler(PacketType paketType, ResponsePacket packet);

@@ -1,0 +1,4 @@
+namespace Outburst3
+{
+    public delegate bool PacketTrapHandler<T>(T packet) where T : Outburst.ResponsePacket;
+}

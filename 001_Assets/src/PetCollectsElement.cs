@@ -1,0 +1,12 @@
+public class PetCollectsElement
+{
+
+	//=================== フィールド
+
+	public int		pet_no;
+
+	public PetCollectsElement()
+	{
+
+	}
+}

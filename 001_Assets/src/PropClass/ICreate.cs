@@ -1,0 +1,7 @@
+namespace Avabel
+{
+    public interface ICreate
+    {
+        bool Create(byte[] bytes);
+    }
+}

@@ -1,0 +1,4 @@
+public struct OfficialPvpAppData
+{
+    public int char_no;
+}

@@ -1,0 +1,36 @@
+/// <summary>
+/// マイルーム：友人リスト外 レスポンス.
+/// </summary>
+public class MyRoomRemoveFriendsResponsePacket : ResponsePacket
+{
+	private ServerApiResult	result;  //リザルト
+	
+	/// <summary>
+	/// コンストラクタ
+	/// </summary>
+	public MyRoomRemoveFriendsResponsePacket()
+		: base()
+	{
+	}
+
+	///<summary>
+	///リザルト取得
+	/// </summary>
+	public ServerApiResult Result
+	{
+		get{ return result; }
+	}
+	
+	///<summary>
+	///レスポンスパケット読み込み
+	///</summary>
+	///<param name="response">
+	///バイナリレスポンスボディ
+	///</param>
+	public override bool ReadResponse(BinaryInputStream response)
+	{
+		result = (ServerApiResult)response.ReadInt();
+	
+		return true;
+	}
+}

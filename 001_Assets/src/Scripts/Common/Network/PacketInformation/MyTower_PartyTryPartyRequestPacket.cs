@@ -1,0 +1,30 @@
+public class MyTowerPartyTryPartyRequestPacket : RequestPacket
+{
+	//===========================================================
+	/// <summary>
+	/// コンストラクタ;
+	/// </summary>
+	//===========================================================
+	public MyTowerPartyTryPartyRequestPacket()
+	{
+	}
+
+
+	/// <summary>
+	/// パケットタイプ取得
+	/// </summary>
+	public PacketType packetType
+	{
+		get { return PacketType.PACKET_TYPE_MYTOWER_TRYSOLO; }
+	}
+	
+	/// <summary>
+	/// リクエストボディ書き込み
+	/// </summary>
+	/// <param name="request">
+	/// 書き込み先のバイナリ出力<see cref="BinaryOutputStream"/>
+	/// </param>
+	public void WriteRequestBody(BinaryOutputStream request)
+	{
+	}
+}

@@ -1,0 +1,34 @@
+public class MyTowerTrySoloRequestPacket : RequestPacket
+{
+	public int  levelState;
+
+	//===========================================================
+	/// <summary>
+	/// コンストラクタ;
+	/// </summary>
+	//===========================================================
+	public MyTowerTrySoloRequestPacket(int in_levelState)
+	{
+		levelState = in_levelState;
+	}
+
+
+	/// <summary>
+	/// パケットタイプ取得
+	/// </summary>
+	public PacketType packetType
+	{
+		get { return PacketType.PACKET_TYPE_MYTOWER_TRYSOLO; }
+	}
+	
+	/// <summary>
+	/// リクエストボディ書き込み
+	/// </summary>
+	/// <param name="request">
+	/// 書き込み先のバイナリ出力<see cref="BinaryOutputStream"/>
+	/// </param>
+	public void WriteRequestBody(BinaryOutputStream request)
+	{
+		request.WriteInt(levelState);
+	}
+}

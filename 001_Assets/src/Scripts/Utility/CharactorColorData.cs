@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public struct CharactorColorInfo
+{
+    public int id;
+    public string name;
+    public Color color;
+}

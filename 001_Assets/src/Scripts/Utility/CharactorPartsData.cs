@@ -1,0 +1,7 @@
+public struct CharactorPartsInfo
+{
+    public int id;
+    public string name;
+    public int sex;
+    public string resourcePath;
+}

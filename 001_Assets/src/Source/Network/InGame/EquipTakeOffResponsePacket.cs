@@ -1,0 +1,25 @@
+public class EquipTakeOffResponsePacket : ResponsePacket
+{
+	public byte inResult;
+	public long inUniqueNo;
+
+#region- enum -
+	public enum Result : byte
+	{
+		SUCCESS = 0x10,
+		FAILED = 0x00,
+	};
+	#endregion
+	// コンストラクタ
+	public EquipTakeOffResponsePacket() : base()
+	{}
+
+#region- inherited from ResponsePacket -
+	public override bool ReadResponse(BinaryInputStream response)
+	{
+		inResult = response.ReadByte();
+		inUniqueNo = response.ReadLongLong();
+		return true;
+	}
+#endregion
+}

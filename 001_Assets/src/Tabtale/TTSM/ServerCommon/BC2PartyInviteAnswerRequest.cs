@@ -1,0 +1,25 @@
+public class PartyInviteAnswerRequest : RequestPacket
+{
+  private int target_chara_no;
+  private bool yes;
+
+  public PartyInviteAnswerRequest(int target_chara_no, bool yes)
+  {
+    this.target_chara_no = target_chara_no;
+    this.yes = yes;
+  }
+
+  public PacketType packetType
+  {
+    get
+    {
+      return PacketType.PACKET_TYPE_PARTY_INVITE_ANSWER_KBN;
+    }
+  }
+
+  public void WriteRequestBody(BinaryOutputStream request)
+  {
+    request.WriteInt(this.target_chara_no);
+    request.WriteBool(this.yes);
+  }
+}

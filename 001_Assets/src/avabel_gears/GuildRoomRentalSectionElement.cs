@@ -1,0 +1,7 @@
+public class GuildRoomRentalSectionElement {
+	public int id;
+	public int guild_point;
+
+	public GuildRoomRentalSectionElement() {
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;	
+public class RescueableQuestElement
+{
+	public int questId;
+	public RescueableQuestElement()
+	{
+	}
+}

@@ -1,0 +1,5 @@
+public class ShopItemElement
+{
+	public int shopNo;
+	public int shopItemNo;
+}

@@ -1,0 +1,10 @@
+using ExitGames.Client.Photon;
+using serverPacket;
+
+public class AsfGuildBattleNotifyFinishResponsePacket : ResponsePacket
+{
+	public override bool ReadResponse(BinaryInputStream response)
+	{
+		return true;
+	}
+}

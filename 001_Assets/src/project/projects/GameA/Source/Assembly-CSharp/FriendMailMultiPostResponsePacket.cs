@@ -1,0 +1,14 @@
+using ExitGames.Client.Photon;
+using serverPacket;
+using UnityEngine;
+
+public class FriendMailMultiPostResponsePacket : ResponsePacket
+{
+	public ServerApiResult result;
+
+	public override bool ReadResponse(BinaryInputStream response)
+	{
+		result = (ServerApiResult)response.ReadInt();
+		return true;
+	}
+}

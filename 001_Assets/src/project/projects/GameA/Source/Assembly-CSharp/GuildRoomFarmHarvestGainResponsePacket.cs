@@ -1,0 +1,13 @@
+using ExitGames.Client.Photon;
+using serverPacket;
+
+public class GuildRoomFarmHarvestGainResponsePacket : ResponsePacket
+{
+	public ServerApiResult result;
+
+	public override bool ReadResponse(BinaryInputStream response)
+	{
+		result = (ServerApiResult)response.ReadInt();
+		return true;
+	}
+}

@@ -1,0 +1,28 @@
+using System;
+using ExitGames.Client.Photon;
+using serverPacket;
+
+public class NicoTeamGetTeamScoreResponse : ResponsePacket
+{
+	public TimeSpan RestTime;
+
+	public EventPacketDefine.NicoTeamScoreInfo[] InfoS;
+
+	public TimeSpan RestStartTime;
+
+	public override bool ReadResponse(BinaryInputStream response)
+	{
+		RestTime = TimeSpan.FromSeconds(response.ReadInt());
+		InfoS = new EventPacketDefine.NicoTeamScoreInfo[(int)response.ReadShort()];
+		for (int i = 0; i < InfoS.Length; i++)
+		{
+			InfoS[i].TeamType = (GameConstants.TeamType)response.ReadShortAsInt();
+			InfoS[i].Score = response.ReadInt();
+		}
+		if (!response.EndOfStream())
+		{
+			RestStartTime = TimeSpan.FromSeconds(response.ReadInt());
+		}
+		return true;
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace PaidShop
+{
+	public class PaidShopIndexCell : MonoBehaviour
+	{
+
+	    void Start()
+	    {
+	
+	    }
+	
+	    void Update()
+	    {
+	
+	    }
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CrystalCaseCostItemInfoBar : MonoBehaviour
+{
+	public CrystalCaseManager.CostItemInfo CostItemInfo { get; set; }
+}

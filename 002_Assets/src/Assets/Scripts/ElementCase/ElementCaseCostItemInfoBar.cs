@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ElementCaseCostItemInfoBar : MonoBehaviour {
+
+	public ElementCaseManager.CostItemInfo CostItemInfo
+	{
+		get;
+		set;
+	}
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+public class CharacterSelectPlayer : FieldPlayerController
+{
+	protected override void Start()
+	{
+		Init();
+		if ((bool)shadowObj)
+		{
+			shadowObj.transform.localPosition = Vector3.zero;
+		}
+	}
+	private void Update()
+	{
+	}
+	private void FixedUpdate()
+	{
+	}
+	public void ChangeSheatheState()
+	{
+		SheatheWeapon(SheatheEnabled: true);
+		SheatheWeapon(SheatheEnabled: false);
+		isSheathe = true;
+		isSheathMotion = false;
+		AnimPlayWrapper(GetSysMotion(FieldPlayerController.ActionAnimationType.Standby));
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PermmisionButton : MonoBehaviour
+{
+	public bool permmisionFlag = false;
+
+	private void OnClick()
+	{
+		permmisionFlag = !permmisionFlag;
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EquipTypeEnhanceTypeSelectBar : MonoBehaviour
+{
+    public ItemTypeEnhanceElement ItemTypeEnhanceElement { get; set; }
+}

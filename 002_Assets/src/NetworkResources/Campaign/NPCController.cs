@@ -1,0 +1,1726 @@
+using System.Collections;
+using UnityEngine;
+using Photon;
+using System.IO;
+using UGUI;
+using Avabel;
+using MovieSystem;
+
+/// <summary>
+/// Non Player Character
+/// </summary>
+public class NPCController : FieldPlayerController
+{
+	NPCElement npcElement;
+	GameObject effectObj;
+	int talkCount;
+	float talkCountStartTime;
+	bool m_isUpdateTask;
+	private static readonly Vector3 ICON_SCALE = new Vector3(30, 30f, 0f);
+	private readonly Color32 NPC_NAME_COLOR = new Color32(255, 255, 0, 255);
+	/// <summary>
+	/// 会話カウントのリセットが入る時間
+	/// </summary>
+	private readonly float TALK_COUNT_RESET_TIME = 10f;
+	private readonly float UI_LOCAL_POS_Z = 100;		/// <summary> UIの高さ調整 </summary>
+	private bool m_is_enabled_weapon = true;
+
+	class DisplayControl
+    {
+		private bool isClearedHideQuest = true;
+		private bool isClearedShowQuest;
+		private bool isDisplayableLevel;
+		private bool isDisplayableTime;
+
+		private NPCElement npcElement;
+
+		public bool IsDisplayable { get { return IsDisplayableQuest && isDisplayableLevel && isDisplayableTime; } }
+		private bool IsDisplayableQuest { get { return !isClearedHideQuest && isClearedShowQuest; } }
+
+		public DisplayControl(NPCElement ele)
+        {
+			npcElement = ele;
+			isClearedHideQuest = (npcElement.hideCondition != NPCConditionType.NONE);
+			isClearedShowQuest = npcElement.showCondition == NPCConditionType.NONE;
+			isDisplayableLevel = npcElement.hideLevel <= 0 && npcElement.showLevel <= 0;
+			isDisplayableTime = npcElement.dispStartDate.Year <= 1 && npcElement.dispEndDate.Year <= 1;
+		}
+
+		private bool CheckCondition(NPCConditionType condition, int conditionId)
+        {
+			switch(condition)
+            {
+				case NPCConditionType.TAKING_QUEST:
+					return GameSystem.inst.questManager.ContainsAcceptedQuest(conditionId);
+
+				case NPCConditionType.TAKEN_QUEST:
+					return GameSystem.inst.questManager.GetQuestProgress(conditionId) >= 100;
+
+				case NPCConditionType.CLEAR_QUEST:
+					return GameSystem.inst.questManager.ContainsClearedQuest(conditionId);
+
+				case NPCConditionType.CLEAR_ACHIEVEMENT:
+					return GameSystem.inst.questManager.ContainsClearedAchievement(conditionId);
+
+
+			}
+			return false;
+        }
+
+		public void CheckDisp(NPCConditionType checkType)
+        {
+			if(npcElement.hideCondition != NPCConditionType.NONE)
+            {
+				if(npcElement.hideCondition == (checkType == NPCConditionType.NONE ? npcElement.hideCondition : checkType))
+                {
+					isClearedHideQuest = CheckCondition(npcElement.hideCondition, npcElement.hideConditionId);
+                }
+            }
+			if (npcElement.showCondition != NPCConditionType.NONE)
+			{
+				if (npcElement.showCondition == (checkType == NPCConditionType.NONE ? npcElement.showCondition : checkType))
+				{
+					isClearedShowQuest = CheckCondition(npcElement.showCondition, npcElement.showConditionId);
+				}
+			}
+		}
+
+
+
+		public void CheckDispLevel(int level)
+        {
+			isDisplayableLevel = CheckDispLevelInternal(level);
+        }
+
+		private bool CheckDispLevelInternal(int level)
+        {
+			if(npcElement.showLevel > 0 && level < npcElement.showLevel ||
+				npcElement.hideLevel > 0 && level > npcElement.hideLevel)
+            {
+				return false;
+            }
+			return true;
+        }
+
+		public void CheckDispTime(System.DateTime time)
+        {
+			isDisplayableTime = npcElement.CheckDispTime(time);
+        }
+    }
+
+	private DisplayControl npcDisplayCtrl;
+
+	/// <summary>
+	/// NPC 情報
+	/// </summary>
+	public NPCElement NpcElement
+	{
+		get { return npcElement; }
+		set
+		{
+			this.npcElement = value;
+			npcDisplayCtrl = new DisplayControl(value);
+		}
+	}
+
+	public bool IsForceDisp
+	{
+		get { return npcDisplayCtrl.IsDisplayable; }
+	}
+
+	public OverheadPanel.OverheadPanelNPC overheadPanel { get; private set; }
+
+	public void SetEffectObj(GameObject obj)
+	{
+		effectObj = obj;
+	}
+
+	public void SetName(string name)
+	{
+		if (string.IsNullOrEmpty(name) && !overheadPanel)
+		{
+			return;
+		}
+		if(!overheadPanel)
+        {
+			overheadPanel = UIManager.inst.overheadRoot.AddPanelNPC(this);
+        }
+		overheadPanel.npcName = name;
+		overheadPanel.iconName = npcElement.iconName;
+	}
+
+	/// <summary>
+	/// NPCの表示、非表示
+	/// </summary>
+	/// <param name="visible"></param>
+	public void SetVisible(bool visible)
+	{
+		if (IsForceDisp == false)
+		{
+			if (this.isRendering)
+			{
+				this.isRendering = false;
+				CommonUtilBase.RenderChange(this.gameObject, false);
+				CommonUtilBase.ColliderChange(this.gameObject, false);
+
+				if (this.PetCtrl != null) PetCtrl.IsVisible = false;
+			}
+			return;
+		}
+		if (this.isRendering != visible)
+		{
+			this.isRendering = visible;
+
+			if (NpcElement.objType == 2)
+            {
+				CommonUtilBase.RenderChange(this.gameObject, true);
+				CommonUtilBase.ColliderChange(this.gameObject, true);
+			} else
+            {
+				CommonUtilBase.RenderChange(this.gameObject, visible);
+				CommonUtilBase.ColliderChange(this.gameObject, visible);
+                WeaponDispChange(m_is_enabled_weapon && visible);
+            }
+
+            if (this.PetCtrl != null) PetCtrl.IsVisible = visible;
+        }
+	}
+
+    //============================================================
+    //[概　要] NPCの名前だけ表示,非表示
+    //[引　数] isVisible → true : 表示, false : 非表示
+    //============================================================
+    public void SetNameVisible(bool isVisible)
+    {
+    }
+
+    protected override void Start()
+	{
+		base.Start();
+		if (isRendering == false && shadowObj != null)
+		{
+			Renderer renderer = shadowObj.GetComponentInChildren<Renderer>();
+			if (renderer != null) renderer.enabled = false;
+		}
+	}
+
+	/// <summary>
+	/// NPCの初期化
+	/// </summary>
+	/// <param name="npcEle"></param>
+	/// <returns></returns>
+	public void Init(NPCElement npcEle)
+	{
+		this.seatId = SeatNo.NONE;
+		fieldPlayer = FieldPlayer.InitFieldPlayer(gameObject, GameConstants.PlayerType.NPC, GameConstants.TeamType.NONE);
+		fieldPlayer.playerType = GameConstants.PlayerType.NPC;
+		this.NpcElement = npcEle;
+		fieldPlayer.playerName = npcEle.name;
+		gameObject.name = "NPC" + npcEle.name;
+		fieldPlayer.tall = npcEle.tall;
+
+		isObjNPC = npcEle.objType == 2;
+
+		gameObject.transform.position = npcEle.position;
+		gameObject.transform.rotation = Quaternion.Euler(new Vector3(0, npcEle.directionY, 0));
+		talkCount = 0;
+		talkCountStartTime = 0.0f;
+
+		if (npcEle.name != string.Empty)
+		{
+			overheadPanel = UIManager.inst.overheadRoot.AddPanelNPC(this);
+			overheadPanel.npcName = RoutineCampaignUtil.GetCampaignNPCText(npcEle) + npcEle.name;
+			overheadPanel.iconName = npcEle.iconName;
+		}
+
+
+		//NPC常設エフェクトの追加（このインスタンスが存在する間は消えない）
+		AddResidentEffect();
+
+	}
+
+	private void AddResidentEffect()
+	{
+		if (string.IsNullOrEmpty(NpcElement.resident_effect_id))
+		{
+			return;
+		}
+
+		EffectElement element = GlobalResources.instance.effectData.find(NpcElement.resident_effect_id);
+		if (element == null)
+		{
+			return;
+		}
+
+		effectObj = EffectManager.inst.GetEffectObject(EffectManager.GetSystemEffectPath(element));
+		if (effectObj == null)
+		{
+			return;
+		}
+
+		effectObj.transform.parent = transform;
+		effectObj.transform.localPosition = Vector3.zero;
+		effectObj.transform.rotation = Quaternion.identity;
+		CommonUtilBase.SetActiveRecursively(effectObj, true);
+	}
+
+	public void InitCustomNPC()
+	{
+		if (NpcElement.is_custom_npc)
+		{
+			var element = NpcElement.custom_element;
+			charAnim = GetComponentInChildren<Animation>();
+			avatar = gameObject;
+			ava = element.avatar_display;
+			//現在装備武器タイプ取得
+			equip_weapon_category = ItemUtil.GetWeaponCategory(element.right_weapon_item);
+			if (element.left_weapon_item != 0)
+			{
+				left_weapon_type = ItemUtil.GetWeaponCategory(element.left_weapon_item);
+			}
+			//二刀流かどうかチェック
+			dual_weapon_type = ItemUtil.GetDualType(element.right_weapon_item, element.left_weapon_item);
+
+			all_transform = gameObject.GetComponentsInChildren<Transform>();
+			// 武器オブジェクトを検索
+			FindWeaponObject();
+
+			if (element.is_sheathing_right_weapon)
+			{
+				SheatheWeapon(true);
+			}
+			if (element.is_sheathing_left_weapon)
+			{
+				SheatheWeapon(false);
+			}
+			m_is_enabled_weapon = element.right_weapon_item != 0;
+			viewModelTrans = getBone("Hips");
+			if (viewModelTrans != null)
+				SetViewModelRenderer(viewModelTrans.GetComponent<SkinnedMeshRenderer>());
+			WeaponDispChange(m_is_enabled_weapon);
+
+			TakePetNo = element.pet_id;
+			ScaleAdd = element.add_character_scale;
+		}
+	}
+
+	/// <summary>
+	/// 初回ログイン時表示を行ったかどうかをチェックし表示が完了していない場合はメッセージの表示を行います
+	/// メッセージ表示を行った場合 return true
+	/// </summary>
+	/// <returns></returns>
+	public bool CreateFirstLoginMessage()
+	{
+		string key = GameConstants.FIRST_LOGIN_PLEASE_TOUCH + PlayerController.inst.fieldPlayer.playerNo;
+		int count = PlayerPrefs.GetInt(key, 0);
+		if (count == 1)
+		{
+			//初回メッセージ表示
+			StartCoroutine(FirstLoginMessageTask());
+
+            return true;
+		}
+		return false;
+	}
+
+
+	/// <summary>
+	/// NPCを初タッチ時の処理
+	/// </summary>
+	/// <returns></returns>
+	IEnumerator FirstLoginMessageTask()
+	{
+		//NPCタッチ処理
+		yield return ExecNPCTapTask();
+		// チュートリアル実行
+		if(TutorialFlowManager.instance)
+			yield return TutorialFlowManager.instance.CallTask(null, 1);
+	}
+
+	void Update()
+	{
+		if (NpcElement.textType == NpcTextType.COUNT)
+		{// 一定時間以上経過したならカウントリセット
+			if (0 < talkCount && TALK_COUNT_RESET_TIME <= (Time.time - talkCountStartTime))
+			{
+				this.talkCount = 0;
+				this.talkCountStartTime = 0;
+			}
+		}
+	}
+
+	/// <summary>
+	/// 影の頂点座標を子オブジェクトに書き込む処理になっている
+	/// </summary>
+	void LateUpdate()
+	{
+		//	当たり判定のあるオブジェクトのみ、影をつける.
+		if (!isObjNPC)
+		{
+			UpdateShadowPosition(transform.position.y);
+		}
+	}
+
+	public void CheckDisp(NPCConditionType checkType)
+    {
+		npcDisplayCtrl.CheckDisp(checkType);
+	}
+
+	public void CheckDispAtLevelAndTime()
+    {
+		npcDisplayCtrl.CheckDispLevel(PlayerController.inst.playerStatus.level);
+		npcDisplayCtrl.CheckDispTime(SceneManager.serverTimeManager.SeverTime);
+	}
+
+	public bool CheckDispTime()
+	{
+		return NpcElement.CheckDispTime(SceneManager.serverTimeManager.SeverTime);
+	}
+
+	/// <summary>
+	/// NPCをタッチした
+	/// </summary>
+	public void ExecNPCTap()
+	{
+		StartCoroutine(ExecNPCTapTask());
+	}
+
+	IEnumerator ExecNPCTapTask()
+	{
+		NPCType npcType = (NPCType)npcElement.npcType;
+
+		ShortCutManager.m_inst.AllButtonCancel();
+
+		//攻城兵器の管制官
+		if (TowerAttackController.m_inst != null && TowerAttackController.m_inst.IsAttackGuild)
+		{
+			yield break;
+		}
+
+		//商会建物
+		if (npcType == NPCType.GUILD_BUILDING)
+		{
+			yield break;
+		}
+
+		if (IsForceDisp == false)
+		{
+			yield break;
+		}
+
+		if (UIManager.MainUIVisible == false)
+		{
+			yield break;
+		}
+
+		if (m_isUpdateTask == true)
+        {
+			yield break;
+		}
+
+		m_isUpdateTask = true;
+
+		SceneManager.invalidGamePlay = !npcElement.receive_damage;
+		UIManager.MainUIVisible = false;
+		if (effectObj != null) Destroy(effectObj);
+
+		// 会話始動アニメーション
+		if (charAnim != null && npcElement.tap_start_motion_name != string.Empty)
+		{
+			yield return AnimationPlay(npcElement.tap_start_motion_name, false);
+		}
+		yield return ExecNPCFunctionTask(NpcElement, talkCount, this);
+
+		if (npcElement.textType == NpcTextType.COUNT)
+		{
+			this.talkCount++;
+			this.talkCountStartTime = Time.time;
+		}
+
+		// 会話終了アニメーション
+		if (npcElement.event_end_motion_name != string.Empty)
+		{
+			yield return AnimationPlay(npcElement.event_end_motion_name, true);
+		}
+
+
+		m_isUpdateTask = false;
+
+        GameSystem.inst.eventDefinesManager.NpcTapEvent(npcElement.npcNo);
+	}
+
+	/// <summary>
+	/// NPCの機能実行
+	/// </summary>
+	/// <param name="npcElement"></param>
+	/// <returns></returns>
+	public static IEnumerator ExecNPCFunctionTask(NPCElement npcElement, int talkCount, FieldPlayerController fieldPlayerController)
+	{
+		NPCType npcType = (NPCType)npcElement.npcType;
+		string firstMessageText = string.Empty;
+		string key = string.Format("NpcTalkHistory_{0}_{1}", PlayerController.inst.fieldPlayer.playerNo, npcElement.npcNo);
+		bool isFirstTalk = PlayerPrefs.GetInt(key, 0) == 0;
+		if (isFirstTalk == true)
+		{// 初回会話
+			PlayerPrefs.SetInt(key, 1);
+			firstMessageText = GlobalResources.instance.npcTextData.GetFirstText(npcElement.npcNo);
+		}
+		if (string.IsNullOrEmpty(firstMessageText))
+		{
+			if (npcElement.textType == NpcTextType.LEVEL)
+			{
+				firstMessageText = GlobalResources.instance.npcTextData.GetText(npcElement.npcNo, (int)PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount);
+			}
+			else if (npcElement.textType == NpcTextType.RANDOM)
+			{
+				firstMessageText = GlobalResources.instance.npcTextData.GetRandomText(npcElement.npcNo, (int)PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount);
+			}
+			else if (npcElement.textType == NpcTextType.COUNT)
+			{
+				firstMessageText = GlobalResources.instance.npcTextData.GetCountText(npcElement.npcNo, talkCount);
+			}
+		}
+		if (string.IsNullOrEmpty(firstMessageText))
+		{
+			firstMessageText = npcElement.message1;
+		}
+
+
+
+		string npcName = npcElement.name;
+
+		if (npcType == NPCType.NPC_QUEST_INFO)
+		{
+			if (PlayerPrefs.GetInt("QuestNPCFirstTalk") == 0)
+			{
+				firstMessageText = npcElement.message2;
+				PlayerPrefs.SetInt("QuestNPCFirstTalk", 1);
+			}
+		}
+
+		//アカウント紐付けされていない場合はアカウント開始画面へ
+		if (!Avabel.Context.AsbAuthService.isGarnorexAccountLongin && 
+			CommonUtil.isNeedGarnorexAccountNPC(npcElement.npcNo))
+		{
+			npcType = NPCType.NORRONEX_ACCIUNT_START;
+		}
+
+		if (npcType == NPCType.JOB_CHANGE2 ||
+			npcType == NPCType.OFFICIAL_PVP ||
+			npcType == NPCType.OCCUPIED_TOWER_PRODUCTION ||
+			npcType == NPCType.JOB_CHANGE ||
+			npcType == NPCType.TUTORIAL_1_1 ||
+			npcType == NPCType.STREET_TO_HOME ||
+			npcType == NPCType.GUILD_CASE ||
+			npcType == NPCType.THIRD_JOB_CHANGE
+			)
+		{ }
+		else if (firstMessageText != string.Empty)
+		{
+			var msgWin = PagedMessageWindow.Create(null);
+			msgWin.SetMessageInfo(firstMessageText, npcName);
+			yield return new WaitWhile(() => msgWin);
+		}
+
+		if (npcElement.helpNo != 0)
+		{
+			HelpBookManager.m_inst.HelpUpdateMessage((byte)npcElement.helpNo);
+		}
+
+		yield return CommonApi.AchieveNpcTalkEventStart(dst => { }, npcElement.npcNo);
+
+		AppMovieSystem.GetInstance().HandleRequest(Phenomenon.NpcTalk, npcElement.npcNo);
+
+		switch (npcType)
+		{
+			case NPCType.WEAPON_VENDOR: //=-= 武器商
+			case NPCType.ITEM_VENDOR:   //=-= アイテム屋
+			case NPCType.J_CHANGER:
+			{
+				var createShopMenu = Resources.Load("ui/ShopWindow/ShopWindowManager");
+				GameObject obj = (GameObject)Instantiate(createShopMenu);
+				obj.name = createShopMenu.name;
+				ShopWindowManager shopWindowManager = obj.GetComponent<ShopWindowManager>();
+                shopWindowManager.SetShopNo(npcElement.shopNo);
+                shopWindowManager.NpcType = npcType;
+
+				while (obj != null)
+					yield return null;
+
+				SceneManager.questProgressManager.ReservationQuestProgressCheck(0);
+				SceneManager.invalidGamePlay = false;
+				UIManager.MainUIVisible = true;
+			}
+			break;
+
+            //=-= チャレンジダンジョン受付
+            case NPCType.CHALLENGE_DUNGEON:
+                {
+                    bool decrypt = GameConstants.CheckEvolutionDungeonBlockLang(StringTable.languageType);
+                    if (decrypt == true)
+                    {
+                        GameObject resObj = Instantiate(Resources.Load("ui/ChallengeDungeon/ChallengeDungeonMenuManager")) as GameObject;
+                        ChallengeDungeonMenuManager menuWindow = resObj.GetComponent<ChallengeDungeonMenuManager>();
+                        menuWindow.npcElement = npcElement;
+                    }
+                    else
+                    {
+                        GameObject resObj = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/RundomDungeon/DungeonSelectMenu");
+                        DungeonSelectMenu menuWindow = resObj.GetComponent<DungeonSelectMenu>();
+                        menuWindow.npcElement = npcElement;
+                    }
+                }
+                break;
+            //=-= 変幻の儀
+            case NPCType.UPGRADE_UI:
+            {
+                CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/EquipEvolutionMenu/UpgradeUISelectMenu", false);
+            }
+            break;
+
+            //=-= 商会
+            case NPCType.GUILD:
+                {
+                    //商会メニュー作成
+                    GameObject menuObj = GuildManager.m_inst.GuildNpcMenuCreate();
+
+                    while (menuObj)
+                        yield return null;
+
+                    SceneManager.invalidGamePlay = false;
+                    UIManager.MainUIVisible = true;
+                }
+                break;
+
+            //=-= 倉庫
+            case NPCType.WAREHOUSE:
+            {
+                var isFinish = false;
+                var wnd = WarehouseWindowManager.Create();
+                wnd.OnClose += () => isFinish = true;
+                yield return new WaitWhile(() => !isFinish);
+
+                SceneManager.invalidGamePlay = false;
+				if (!NetManager.inst.isAcShopReading)
+				{
+					UIManager.MainUIVisible = true;
+				}
+                SceneManager.questProgressManager.ReservationQuestProgressCheck(0);
+            }
+            break;
+
+            //=-= 保管所
+            case NPCType.GOLD_WAREHOUSE:
+            {
+                var isFinish = false;
+                var wnd = GoldWarehouse.Control.GoldWarehouseTaskSelectController.Create();
+                wnd.OnClose += () => isFinish = true;
+                yield return new WaitWhile(() => !isFinish);
+
+                SceneManager.invalidGamePlay = false;
+                UIManager.MainUIVisible = true;
+            }
+                break;
+
+			//=-= 露天商出店
+			case NPCType.STORE_OPEN:
+			{
+				var resObj = Resources.Load("ui/StreetStall/StreetStallManager");
+				GameObject obj = (GameObject)Instantiate(resObj);
+				while (obj)
+					yield return null;
+			}
+
+			SceneManager.invalidGamePlay = false;
+			UIManager.MainUIVisible = true;
+			break;
+
+			//=-= PvP
+			case NPCType.PVP:
+			case NPCType.EVENT_PVP:
+			{
+				var resObj = Resources.Load("ui/PvRoomCreate/PvRoomWindowManager");
+				GameObject obj = (GameObject)Instantiate(resObj);
+				var window = obj.GetComponent<PvRoomWindowManager>();
+                window.NPCShopNo = npcElement.shopNo;
+				if (npcType == NPCType.EVENT_PVP)
+				{
+					window.IsEventPvP = true; // PvPイベント部屋を立てる時用のフラグ
+				}
+				while (obj)
+					yield return null;
+			}
+
+			SceneManager.invalidGamePlay = false;
+			UIManager.MainUIVisible = true;
+			break;
+
+			//=-= チュートリアル関係
+			case NPCType.TUTORIAL_1_1:
+            {
+				var controller = TutorialManager.inst;
+				if(controller != null)
+                {
+					yield return controller.CreateWindow();
+				}
+				else
+				{
+					Instantiate(Resources.Load("ui/Tutorial/TutorialManager"));
+				}
+
+				SceneManager.invalidGamePlay = false;
+				UIManager.MainUIVisible = true;
+			}
+			break;
+
+			//=-= ジョブ転職
+			case NPCType.JOB_CHANGE:
+				{
+					GameObject resObj = JobWindowManager.Create(npcElement);
+					while (resObj != null)
+						yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					if (!NetManager.inst.isAcShopReading)
+					{
+						UIManager.MainUIVisible = true;
+					}
+					SceneManager.questProgressManager.ReservationAchieveQuestProgressCheck(0f);
+				}
+				break;
+
+			//=-= 掲示板
+			case NPCType.GUILD_BOARD:
+				{
+					GameObject wndObj = GuildManager.m_inst.GuildBoardMenuCreate();
+					while (wndObj)
+						yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			//=-= PvPランキング
+			case NPCType.PVP_RANKING:
+				{
+					bool is_finished = false;
+
+					SceneManager.invalidGamePlay = true;
+					UIManager.MainUIVisible = false;
+
+					var scene = new PvPRanking.UIClient();
+					scene.Start(() => is_finished = true);
+
+					while (!is_finished)
+						yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			//=-= 移動オブジェクト
+			case NPCType.TRANSPORTER:
+				{
+					var Transporter = TransporterNpcMenu.Create(res =>
+					{
+						if (res == false)
+						{
+							SceneManager.invalidGamePlay = false;
+							UIManager.MainUIVisible = true;
+						}
+					},
+						npcElement.fieldNo,
+						npcElement.shopNo);
+
+					while (Transporter)
+						yield return null;
+				}
+				break;
+
+			//=-= 加工商
+			case NPCType.ASSEMBLE:
+				{
+					GameObject menuObj = CreateWindowManager.CreateWindowManagerCreate(npcElement.shopNo, npcElement.eventNo);
+					while (menuObj)
+						yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+			//=-= PvP専用の通路
+			case NPCType.PVP_TRANSPORTER:
+				{
+					GameObject obj = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ui/PvTransfer/PvTransferManager"));
+					while (obj)
+						yield return null;
+				}
+				SceneManager.invalidGamePlay = false;
+				UIManager.MainUIVisible = true;
+				break;
+
+			//超進化素材袋
+			case NPCType.UPGRADE_ITEM_BAG:
+				{
+					GameObject evolutionObj = EvolutionBagWindow.Create(ret => { }).gameObject;
+					while (evolutionObj)
+						yield return null;
+				}
+				SceneManager.invalidGamePlay = false;
+				UIManager.MainUIVisible = true;
+				break;
+
+			//=-= クエスト関連
+			case NPCType.NPC_QUEST_INFO:
+				{
+					GameObject obj = QuestUtil.CreateNPCQuestMenu(npcElement.shopNos);
+					while (obj) yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					if (!NetManager.inst.isAcShopReading)
+					{
+						UIManager.MainUIVisible = true;
+					}
+					break;
+				}
+
+			case NPCType.OFFICIAL_PVP:
+				{
+					// 公式PVP
+					GameObject obj = OfficialPvMenuManager.Create(npcElement.npcNo, npcElement.shopNos).gameObject;
+					while (obj) yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			case NPCType.JOB_CHANGE2:
+				{
+					GameObject resObj = JobWindowManager.Create(npcElement);
+					while (resObj != null)
+						yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					if (!NetManager.inst.isAcShopReading)
+					{
+						UIManager.MainUIVisible = true;
+					}
+					SceneManager.questProgressManager.ReservationAchieveQuestProgressCheck(0f);
+				}
+				break;
+
+			//=-= 守護者占有アイテム（武装商）
+			case NPCType.ARMS_VENDOR:
+				{
+					GameObject obj = OccupiedTowerItemBox.Create(new[] { npcElement.shopNo }).gameObject;
+					while (obj != null)
+					{
+						yield return null;
+					}
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			//=-= 守護者占有アイテム生産（攻城拠点）
+			case NPCType.OCCUPIED_TOWER_PRODUCTION:
+				{
+					GameObject obj = SiegeMenuWindowManager.Create(npcElement.npcNo, SiegeMenuWindow.CreateMode.EntranceRoom).gameObject;
+					while (obj != null)
+					{
+						yield return null;
+					}
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			//旗（チーム登録）
+			case NPCType.SIEGE_TOWER_FLAG:
+				{
+					GameObject obj = SiegeMenuWindowManager.Create(npcElement.npcNo, SiegeMenuWindow.CreateMode.PreparationRoom).gameObject;
+					while (obj != null)
+					{
+						yield return null;
+					}
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			//=-= ギルド攻城戦支柱
+			case NPCType.SIEGE_TOWER_RESURRECT:
+				//防衛ラインのNPC
+				if(TowerAttackController.m_inst != null && TowerAttackController.m_inst.IsAttackGuild == false)
+				{	TowerAttackController.m_inst.ObjReviveStart( fieldPlayerController.siegeObjectID );
+				}else //通常
+				{
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			//=-= 古代遺跡転送
+			case NPCType.REMAINS_TRANSPORTER:
+				{
+					GameObject obj = GuildDedicatedMapMenu.Create(npcElement.shopNo).gameObject;
+					while (obj) yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			//ヘアサロンNPC
+			case NPCType.HAIR_SALON:
+				{
+					var window = HairSalonDialog.Create();
+					while (window) yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+
+			// チャレンジダンジョン報告所
+			case NPCType.CHALLENGE_DUNGEON_REWARD:
+				{
+					if (ChallengeDungeonRewardManager.inst != null)
+					{
+						yield return ChallengeDungeonRewardManager.inst.CreateRewardWindow(fieldPlayerController.GeneralValue);
+					}
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			// キューブダンジョン転送
+			case NPCType.QUEDUN_TRANSIT:
+				{
+					var Transporter = UnityEngine.Object.Instantiate<GameObject>(UnityEngine.Resources.Load("ui/QueDunTransfer/QueDunTransfer") as GameObject);
+					QueDunTransfer queDunTransfer = Transporter.GetComponent<QueDunTransfer>();
+					if (queDunTransfer != null)
+					{
+						queDunTransfer.ShopNo = npcElement.shopNo;
+					}
+					while (Transporter) yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			// バトルステージ
+			case NPCType.TECH_BATTLE:
+				{
+					GameObject battle = TechBattleManager.Create(npcElement).gameObject;
+					while (battle) yield return null;
+
+					if (!NetManager.inst.isAcShopReading)
+					{
+						SceneManager.invalidGamePlay = false;
+						UIManager.MainUIVisible = true;
+					}
+					break;
+				}
+
+			//=-= ペット
+			case NPCType.PET:
+				{
+					
+					var wnd =  PetWindowManager.Create();
+					while (wnd != null ) yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+			//=-=  攻城兵器のNPCとの会話
+			case NPCType.SIEGE_WEAPON:
+				{
+					SceneManager.invalidGamePlay = false;
+
+
+					var window = WvWConsole.MainWindow2.Create (fieldPlayerController.siegeObjectID);
+					while (window != null) 
+						yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+            //=-= WvWのランク関係
+            case NPCType.WVW_RANK:
+                {
+                    SceneManager.invalidGamePlay = true;
+                    UIManager.MainUIVisible = false;
+
+                    bool is_finished = false;
+                    var scene = new WvWRank.UIClient();
+                    scene.Start(() => is_finished = true);
+
+                    while (!is_finished)
+                        yield return null;
+
+                    SceneManager.invalidGamePlay = false;
+                    UIManager.MainUIVisible = true;
+
+                    break;
+                }
+
+            //=-= WvW他PGからサーバー移動と官邸に戻る。
+            case NPCType.STREET_TO_HOME:
+				{
+					if( GameConstants.IsWvWServer( ServerInfo.currentServerInfo.worldNo))
+					{
+						string firstMessageText2 = string.Empty;
+						if (npcElement.textType == NpcTextType.LEVEL)
+						{
+							firstMessageText2 = GlobalResources.instance.npcTextData.GetText(npcElement.npcNo, (int)PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount);
+						}
+						else if (npcElement.textType == NpcTextType.RANDOM)
+						{
+							firstMessageText2 = GlobalResources.instance.npcTextData.GetRandomText(npcElement.npcNo, (int)PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount);
+						}
+						else if (npcElement.textType == NpcTextType.COUNT)
+						{
+							firstMessageText2 = GlobalResources.instance.npcTextData.GetCountText(npcElement.npcNo, talkCount);
+						}
+						if (firstMessageText2 == string.Empty)
+						{
+							firstMessageText2 = npcElement.message1;
+						}
+
+						// メッセージ表示
+						var windowObj = PagedMessageWindow.Create(null);
+
+						windowObj.SetMessageInfo(firstMessageText2, npcName);
+						while (windowObj != null)
+						{
+							yield return null;
+						}
+
+						YesNoExec.Create(
+                            (res) =>
+                            {
+                                if(res)
+                                {
+									NetManager.inst.ChangeWvsWToOriginalServerStart();
+								}
+								else
+                                {
+									SceneManager.invalidGamePlay = false;
+									UIManager.MainUIVisible = true;
+								}
+							},
+								StringTable.GetStringTable( (StringTable.TableData)4185),
+								 StringTable.GetStringTable((StringTable.TableData)4186));
+					}
+					else
+					{
+						//攻城戦サーバー時間を取得して、現時間で検索をかける。
+						WvWTimeTableElement wvwTimeTable = null;
+						var inSession = false;
+						CommonUtilBase.CreateConnectDialog();
+						yield return CommonApi.GetServerTime(t =>
+						{
+							var convertedTime = CommonUtilBase.GetTimeOnLocale(t);
+							wvwTimeTable = GlobalResources.instance.wvwTimeTableData.FindPeriod(convertedTime);
+
+							// 攻城戦期間中なら「攻城参加中のリストを表示」する。
+							inSession = wvwTimeTable != null;
+							if (!inSession)
+							{
+								wvwTimeTable = GlobalResources.instance.wvwTimeTableData.FindPeriodNext(convertedTime);
+							}
+						});
+						CommonUtilBase.DeleteConnectDialog();
+
+						if (inSession || wvwTimeTable != null)
+						{
+							string sessionMessageText = GlobalResources.instance.npcTextData.GetText(npcElement.npcNo, 0);
+
+							if (sessionMessageText.Length > 0)
+							{
+								var sessionMessageWindow = PagedMessageWindow.Create(null);
+								sessionMessageWindow.SetMessageInfo(sessionMessageText, npcName);
+
+								while (sessionMessageWindow != null)
+								{
+									yield return null;
+								}
+							}
+						}
+
+						if (inSession)
+						{
+							WvwSimpleCopyCharacterInfo? copyCharaInfo = null;
+
+							CommonUtilBase.CreateConnectDialog();
+							yield return CommonApi.WorldOverCharacterInfoGetStart(
+																		(res, dst) => copyCharaInfo = dst);
+							CommonUtilBase.DeleteConnectDialog();
+
+							if (!copyCharaInfo.HasValue)
+							{
+								var prepareWnd = WvW.PrepareWindow2.Create();
+
+								while (prepareWnd != null)
+									yield return null;
+							}
+							else
+							{
+								var wndPrepareMenu = WvWPrepareMenuWindow.Create();
+								var isChange = false;
+								wndPrepareMenu.PrepareInfoWindow.SetAction(WvWInformationWindow.UIEventType.ButtonClick, () =>
+								{
+									wndPrepareMenu.isPopupLock = true;
+									isChange = true;
+									wndPrepareMenu.CloseWindow();
+								});
+								yield return new WaitWhile(() => wndPrepareMenu != null);
+
+								if (isChange)
+								{
+									var isYes = false;
+									yield return (CommonApiBase.YesNoDialogTask(obj => isYes = obj,
+										StringTable.GetStringTable((StringTable.TableData)4189), StringTable.GetStringTable((StringTable.TableData)4143),
+										StringTable.GetStringTable((StringTable.TableData)4197),
+										StringTable.GetStringTable((StringTable.TableData)2), true, null));
+
+									if (isYes)
+									{
+										var wnd = WvW.PrepareWindow2.Create(copyCharaInfo);
+
+										while (wnd != null)
+											yield return null;
+									}
+								}
+							}
+						}
+						else
+						{
+							if (wvwTimeTable != null)
+							{
+								var wndPrepareMenu = WvWPrepareMenuWindow.Create();
+								while (wndPrepareMenu != null)
+									yield return null;
+
+							}
+							else
+							{
+								string firstMessageText2 = string.Empty;
+								firstMessageText2 = GlobalResources.instance.npcTextData.GetText(npcElement.npcNo, 1);
+
+								if (firstMessageText2.Length > 0)
+								{
+									var windowObj2 = PagedMessageWindow.Create(null);
+									windowObj2.SetMessageInfo(firstMessageText2, npcName);
+
+									while (windowObj2 != null)
+									{
+										yield return null;
+									}
+								}
+							}
+						}
+
+						SceneManager.invalidGamePlay = false;
+						UIManager.MainUIVisible = true;
+					}
+
+				}
+				break;
+
+            // ギルド攻城戦報酬告知
+            case NPCType.WVW_PRIZE_OPEN:
+				{
+					var result = ServerApiResult.ERROR;
+					UserRaidRewardWindow window = UserRaidRewardWindow.Create(res => result = res, fieldPlayerController.userRaidUID);
+					while (window != null)
+						yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+
+					if (fieldPlayerController.userRaidRewardAutoDelete && result == ServerApiResult.SUCCESS)
+					{
+						SceneManager.npcManager.DestroyNPC(fieldPlayerController);
+					}
+				}
+				break;
+
+			// ユーザーレイド転送
+			case NPCType.USERRAID_TRANSIT:
+				{
+					GameObject obj = UnityEngine.Object.Instantiate<GameObject>(Resources.Load("ui/UserRaid/UserRaidTransfer") as GameObject);
+					while (obj) yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			//=-= キャラクターリセット
+			case NPCType.CHARACTER_RESPAWN:
+				WindowManager.Create((res) =>
+				 {
+					 SceneManager.invalidGamePlay = false;
+					 UIManager.MainUIVisible = true;
+				 }, "ui/CharacterResetWindow/CharacterResetWindow");
+				break;
+
+			case NPCType.GUILD_CASE:
+				{
+					var obj = CaseSelectMenu.CreateNPC(npcElement.npcNo);
+					while (obj)
+						yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			// 商会小会議室
+			case NPCType.GUILD_ROOM_MENU:
+				{
+					var obj = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, GuildRoom.UIClient.kResourcePath);
+				}
+				break;
+
+
+			//=-= コラボムービー再生
+			case NPCType.AERIAL_TEMPLE3_SUMITSU:
+				{
+					ConstElement ele = GlobalResources.instance.constData.Find(GameConstants.COLLABO_MOVIE_ENABLE);
+					if (ele != null)
+					{
+						int collboMoviewNum = int.Parse(ele.value[1]);
+						ConstElement[] constElement = new ConstElement[collboMoviewNum];
+						if (constElement != null)
+						{
+							int count = 1;
+							for (int i = 0; i < collboMoviewNum; i++)
+							{
+								constElement[i] = GlobalResources.instance.constData.Find(GameConstants.COLLABO_MOVIE_NAME + count.ToString());
+								count++;
+							}
+							int moviePlayerNum = 255;
+							for (int iM = 0; iM < collboMoviewNum; iM++)
+							{
+								if (npcElement.shopNo == int.Parse(constElement[iM].value[2]))
+								{
+									moviePlayerNum = iM;
+									break;
+								}
+							}
+
+							if (moviePlayerNum != 255)
+							{
+
+								string url = ServerInfo.currentServerInfo.ResourceServerDataUrl + constElement[moviePlayerNum].value[0];
+								string fileName = UnityEngine.Application.temporaryCachePath + "/" + constElement[moviePlayerNum].value[0];
+								//URLは設定されているか
+								if (int.Parse(ele.value[0]) == 1)
+								{
+									//ファイルが存在するか
+									if (System.IO.File.Exists(fileName))
+									{
+										CommonApi.SetServerSessionTimeOut(int.Parse(constElement[moviePlayerNum].value[1]));
+										yield return Handheld.PlayFullScreenMovie(ServerInfo.currentServerInfo.ResourceServerDataUrl
+											+ constElement[moviePlayerNum].value[0],
+											Color.black, FullScreenMovieControlMode.CancelOnInput);
+										CommonApi.SetServerSessionTimeOut(0);
+									}
+									else
+									{
+										CommonApi.SetServerSessionTimeOut(int.Parse(constElement[moviePlayerNum].value[1]));
+										bool bLoadWait = true;
+										yield return YesNoExec.Create(confirm =>
+										{
+											if (confirm)
+											{
+												fieldPlayerController.StartCoroutine(WWWUtil.LoadWWWInterruption(complete => bLoadWait = complete, url, fileName, true, 0));
+											}
+											else
+											{
+												bLoadWait = false;
+											}
+										},
+											StringTable.GetStringTable((StringTable.TableData)4978),
+											StringTable.GetStringTable((StringTable.TableData)4979));
+
+										while (bLoadWait)
+											yield return null;
+
+										if (System.IO.File.Exists(fileName))
+										{
+											yield return Handheld.PlayFullScreenMovie(ServerInfo.currentServerInfo.ResourceServerDataUrl
+												+ constElement[moviePlayerNum].value[0],
+												Color.black, FullScreenMovieControlMode.CancelOnInput);
+										}
+										//設定値はデフォルトに戻す
+										CommonApi.SetServerSessionTimeOut(0);
+									}
+								}
+								else
+								{
+									//無効時は動画ファイルを削除
+									if (System.IO.File.Exists(fileName))
+									{
+										System.IO.File.Delete(fileName);
+									}
+								}
+							}
+
+						}
+					}
+
+                    
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			//=-= 魔法属座
+			case NPCType.ROOM_FIELD:
+				{
+					var wnd = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/GuildRoomField/UIClient", false);
+					wnd.GetComponent<GuildRoomField.UIClient>();
+					SceneManager.invalidGamePlay = true;
+					UIManager.MainUIVisible = false;
+				}
+				break;
+
+			//=-= 魔法釣属座
+			case NPCType.ROOM_FISHING:
+				{
+					var wnd = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/GuildRoomFishing/UIClient", false);
+					wnd.GetComponent<GuildRoomFishing.UIClient>();
+					SceneManager.invalidGamePlay = true;
+					UIManager.MainUIVisible = false;
+				}
+				break;
+
+			//=-= 魔法採掘属座
+			case NPCType.ROOM_MINING:
+				{
+					var wnd = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/GuildRoomMining/UIClient", false);
+					wnd.GetComponent<GuildRoomMining.UIClient>();
+					SceneManager.invalidGamePlay = true;
+					UIManager.MainUIVisible = false;
+				}
+				break;
+
+			//=-= 魔法伐採属座
+			case NPCType.ROOM_FELLING:
+				{
+					var wnd = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/GuildRoomFelling/UIClient", false);
+					wnd.GetComponent<GuildRoomFelling.UIClient>();
+					SceneManager.invalidGamePlay = true;
+					UIManager.MainUIVisible = false;
+				}
+				break;
+
+			//=-= チュートリアルフィールド マイルームへの扉を開く
+			case NPCType.TUTORIAL_EXIT:
+				{
+					var obj = new GameObject("TutorialExitTransfer");
+					obj.AddComponent<TutorialExitTransfer>();
+					while (obj)
+						yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			//=-= 守護者召還
+			case NPCType.DEFENSE_SUMMON:
+				GuildGuardianWindow.Create((result) =>
+				{
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				});
+
+				SceneManager.invalidGamePlay = true;
+				UIManager.MainUIVisible = false;
+				break;
+
+			case NPCType.COLLABO_GACHA:
+				{
+					var wnd = EventCollaboGachaManager.Create();
+					wnd.ShoptNo = npcElement.shopNo;
+					while (wnd) yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			//=-= マイルーム
+			case NPCType.MY_ROOM:
+				{
+					var is_finished = false;
+
+					SceneManager.invalidGamePlay = true;
+					UIManager.MainUIVisible = false;
+
+					var scene = new MyRoom.UIClient();
+					scene.Start(() => is_finished = true);
+
+					while (!is_finished)
+						yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			case NPCType.EVENT_MY_ROOM_ENTER:
+				{
+					var is_finished = false;
+
+					SceneManager.invalidGamePlay = true;
+					UIManager.MainUIVisible = false;
+
+					var scene = new MyRoomEnter.UIClient();
+					scene.Start(() => is_finished = true);
+
+					while (!is_finished)
+						yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			case NPCType.SERIALCODE_SHOP:
+				{
+					//もしイベントIDが0だった場合は取得しない
+					SelealKeyResponsePacket resPacket = null;
+					if (npcElement.eventNo != 0)
+					{
+                        //通信接続ダイアログ表示
+                        CommonUtilBase.CreateConnectDialog();
+                        yield return NetManager.inst.ExchangePacket<SelealKeyResponsePacket>(dst =>
+						{
+							resPacket = dst;
+                        }, new SerialKeyRequestPacket(npcElement.eventNo));
+                        //通信接続ダイアログ非表示
+                        CommonUtilBase.DeleteConnectDialog();
+
+						if (resPacket.result != ServerApiResult.SUCCESS)
+						{
+							var errorWindow = OkWindowExec.Create(obj => { }, StringTable.SystemUI38, StringTable.SystemUI1);
+							errorWindow.SetButtonLabelText(StringTable.GetStringTable((StringTable.TableData)0));
+							while (errorWindow != null)
+								yield return null;
+
+							SceneManager.invalidGamePlay = false;
+							UIManager.MainUIVisible = true;
+							yield break;
+						}
+                    }
+					//urlからspawn一回
+					string url = GlobalResources.instance.npcUrlData.Find(npcElement.shopNo);
+					if (string.IsNullOrEmpty(url) == false)
+					{
+						if (resPacket != null)
+						{
+							url = url + resPacket.serialKey;
+						}
+						PluginUtil.SpawnBrowser(url, false);
+					}
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			case NPCType.WEB_SHOP:
+				{
+					//ドメイン変わるので先にnullチェック
+					var url = GlobalResources.instance.npcUrlData.Find(npcElement.shopNo);
+                    if (!string.IsNullOrEmpty(url))
+                    {
+						//ショップ表示
+						var window = PaidShop.PaidShopWebViewWindow.LoginWebShop(url, CanvasManager.Layer.TOP);
+						while (window.IsOpenWebView)
+							yield return null;
+					}
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			//=-= 成竜転生(真)
+			case NPCType.REINCARNATION_SECOND:
+				{
+					//成竜転生メニューを開く。
+					GameObject Reincarnation = ReincarnationManager.Create() as GameObject;
+					while (Reincarnation != null)
+						yield return null;
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			//=-= 限定キャンペーン NPC
+			case NPCType.ITEM_EXCHANGE:
+				{
+					bool is_finished = false;
+
+					SceneManager.invalidGamePlay = true;
+					UIManager.MainUIVisible = false;
+
+					var scene = new ItemExchange.UIClient();
+					scene.Start(() => is_finished = true, npcElement.shopNo);
+
+					while (!is_finished)
+						yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+
+			//モデルルーム
+			case NPCType.MODEL_ROOM:
+				{
+					bool is_finished = false;
+
+					SceneManager.invalidGamePlay = true;
+					UIManager.MainUIVisible = false;
+
+					var scene = new ModelRoom.UIClient();
+					scene.Start(() => is_finished = true, NetManager.inst.channelFieldNo);
+
+					while (!is_finished)
+						yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+			//=-= アバター倉庫
+			case NPCType.AVATAR_WAREHOUSE:
+				{
+					yield return AvatarWareHouse.AvatarWarehouseManager.Exec();
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+			//=--= NPC 同盟マスタ儀式
+			case NPCType.LEAGUE_MENU:
+				{
+					// 同盟メニューウィンドウを開く
+					var Transporter = LeagueMenuWindow.Create();
+					while (Transporter != null)
+						yield return null;
+
+					SceneManager.invalidGamePlay = false;
+					UIManager.MainUIVisible = true;
+				}
+				break;
+			//回収ポイント
+			case NPCType.RECYCLE_POINT:
+			{
+				yield return RecyclePoint.RecyclePointExec.Exec();
+
+				SceneManager.invalidGamePlay = false;
+				UIManager.MainUIVisible = true;
+			}
+			break;
+			//兵器の建造
+			case NPCType.WVW_BUILD_WEAPON:
+			{
+				//こちらで処理を終了しておく
+				SceneManager.invalidGamePlay = false;
+				yield return CommonUtilBase.StartCoroutine(WvWBuildWeapon.WvWBuildWeaponExec.BuildExec(fieldPlayerController.siegeObjectID));
+				UIManager.MainUIVisible = true;
+			}
+			break;
+			//兵器への搭乗
+			case NPCType.WVW_INSTALLATION_WEAPON:
+			{
+				//こちらで処理を終了しておく
+				SceneManager.invalidGamePlay = false;
+				yield return CommonUtilBase.StartCoroutine(
+					InstallationWeapon.InstallationWeaponExec.BoardingExec(fieldPlayerController.siegeObjectID));
+			}
+			break;
+			//シリアルコード入力_ギルド版
+			case NPCType.POP_UP_GUILD:
+			{
+				yield return CommonUtil.SerialCodeInputTask();
+
+				SceneManager.invalidGamePlay = false;
+				UIManager.MainUIVisible = true;
+			}
+			break;
+                
+            case NPCType.WVW_RESCUE://兵器からの救助NPC
+            {
+				var rescueObj = RescueBoard.Ctrl.RescueBoardController.Create(() => { });
+
+				yield return new WaitWhile(() => rescueObj);
+
+				SceneManager.invalidGamePlay = false;
+				UIManager.MainUIVisible = true;
+			}
+			break;
+		case NPCType.DEFENSE_RECRUITMENT: //防衛者採用を受け付ける
+		{
+				DefenseAcceptanceMode obj = DefenseAcceptanceMode.Create(npcElement) as DefenseAcceptanceMode;
+				yield return new WaitWhile(() => obj != null );
+
+				SceneManager.invalidGamePlay = false;
+				UIManager.MainUIVisible = true;
+		}
+		break;
+		
+		case NPCType.CAMPAIGN_UNIT_APPLY:	//キャンペーン対象受付
+		{
+				var obj = new GameObject("CampaignApplyControl").AddComponent<CampaignApplyControl>();
+				obj.Init(npcElement);
+				yield return new WaitWhile(() => obj != null);
+
+				SceneManager.invalidGamePlay = false;
+				UIManager.MainUIVisible = true;
+		}
+		break;
+		case NPCType.CAMPAIGN_UNIT_RECEIVE:	//キャンペーン対象受取
+		{
+				var obj = UnitCampaignControl.Create(npcElement);
+				yield return new WaitWhile(() => obj != null );
+
+				SceneManager.invalidGamePlay = false;
+				UIManager.MainUIVisible = true;
+		}
+		break;
+		
+		case NPCType.INSPECTION_RANKING:	//視察結果ランキング
+		{
+				SceneManager.invalidGamePlay = true;
+				UIManager.MainUIVisible = false;
+
+				var obj = InspectionRanking.InspectionRankingWindow.Create();
+				var objWindow = obj.gameObject;
+				while (objWindow) yield return null;
+
+				SceneManager.invalidGamePlay = false;
+				UIManager.MainUIVisible = true;
+		}
+		break;
+
+		case NPCType.THIRD_JOB_CHANGE: // 三次転職
+		{
+				var obj = ThirdJobChangeMenuManager.Create();
+				var objWindow = obj.gameObject;
+				obj.NPCNo = npcElement.npcNo;
+				while (objWindow) yield return null;
+
+				SceneManager.invalidGamePlay = false;
+				UIManager.MainUIVisible = true;
+
+			}
+			break;
+			
+		case NPCType.SYVODEX_NAVI: // マーケットナビ
+		{
+				var obj = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ui/SyvoDex/SyvoDexManager"));
+
+				while (obj)
+					yield return null;
+
+				SceneManager.invalidGamePlay = false;
+
+			}
+			break;
+			
+		case NPCType.NORRONEX_ACCIUNT_START:	//アカウント紐付け
+		{
+				var headerMessage = StringTable.GetStringTable((StringTable.TableData)5);
+				var bodyMesage = StringTable.GetStringTable((StringTable.TableData)8);
+				var okWindow = OkWindowExec.Create(null,headerMessage,bodyMesage);
+				
+				yield return new WaitWhile(() => okWindow);
+
+				SceneManager.invalidGamePlay = false;
+				UIManager.MainUIVisible = true;
+			}
+			break;
+
+            case NPCType.AVATAR_SET_CATALOG:    // アバター変更
+                { 
+                    SceneManager.invalidGamePlay = true;
+                    UIManager.MainUIVisible = false;
+                    var catalog = AvatarSetPreview.AvatarSetPreviewController.Create(null, npcElement.shopNo).gameObject;
+                    while (catalog) yield return null;
+
+                    SceneManager.invalidGamePlay = false;
+                    UIManager.MainUIVisible = true;
+
+                }
+                break;
+            default:
+                SceneManager.invalidGamePlay = false;
+                UIManager.MainUIVisible = true;
+                break;
+		}
+		yield break;
+	}
+
+	IEnumerator AnimationPlay(string mosion_name, bool wait_motion_play)
+	{
+		if (charAnim == null || string.IsNullOrEmpty(mosion_name))
+		{
+			yield break;
+		}
+
+		string clip = string.Empty;
+		float length = 0.0f;
+		WrapMode mode = WrapMode.Default;
+		foreach (AnimationState anim in charAnim)
+		{
+			if (anim.name == mosion_name)
+			{
+				clip = mosion_name;
+				length = anim.length;
+				mode = anim.wrapMode;
+			}
+		}
+		if (clip == string.Empty && !isObjNPC)
+		{
+			AnimationState anim = PlayerController.inst.charAnim[mosion_name];
+			if (anim != null && anim.clip != null)
+			{
+				charAnim.AddClip(anim.clip, mosion_name);
+				clip = anim.clip.name;
+				length = anim.length;
+				mode = anim.wrapMode;
+			}
+		}
+		if (clip == string.Empty || length <= 0)
+			yield break;
+
+		length = Mathf.Min(0.5f, length);
+		charAnim.CrossFade(clip);
+		if (wait_motion_play || mode == WrapMode.Once)
+		{
+			charAnim.CrossFadeQueued(charAnim.clip.name);
+		}
+
+		yield return new WaitForSeconds(length);
+	}
+
+}

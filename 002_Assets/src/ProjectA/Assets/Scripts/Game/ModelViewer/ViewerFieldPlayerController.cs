@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace SceneModelViewer
+{
+	public class ViewerFieldPlayerController : FieldPlayerController {
+	}
+}

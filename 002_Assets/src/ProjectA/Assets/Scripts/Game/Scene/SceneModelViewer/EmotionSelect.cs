@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+namespace SceneModelViewer
+{
+	public class EmotionSelect : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using ProjectA.Serif;
+
+
+namespace SerifTester
+{
+	public class HonorificsTags : SerifTesterBase
+	{
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+using ProjectA.Serif;
+
+
+namespace SerifTester
+{
+	public class SerifDisassembly : SerifTesterBase
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace SerifTester
+{
+	public class SerifGenerator : SerifTesterBase
+	{
+
+	}
+}

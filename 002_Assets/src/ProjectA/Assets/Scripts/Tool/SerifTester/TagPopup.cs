@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+using Object = UnityEngine.Object;
+
+using ProjectA.Serif;
+
+
+
+namespace SerifTester
+{
+	public class TagPopup : SerifTesterBase
+	{
+	}
+}

@@ -1,0 +1,20 @@
+namespace WvWMenu
+{
+    public class InWorldSimpleCommandListAcquisition : SimpleCommandListAcquisition {
+		protected override string GetName() {
+			return StringTable.GetStringTable(StringTable.TableData.WVWMENU_COMMAND_RANGE_WORLD);
+		}
+
+		protected override Common.ChatType GetChatType() {
+			return Common.ChatType.WVWFIXED;
+		}
+
+		protected override string GetWordingsID() {
+			return "WvWFixedChat";
+		}
+
+		protected override string GetDialogMessage() {
+			return StringTable.GetStringTable(StringTable.TableData.WVWMENU_COMMAND_DIALOG_MESSAGE);
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace UGUI
+{
+    public class PartyMenuDrawerControl : DrawerControl
+    {
+        [SerializeField] private Image _buttonImage;
+
+        private Image buttonImage
+        {
+            get { return _buttonImage; }
+        }
+
+        protected override void OnCloseFinish()
+        {
+            base.OnCloseFinish();
+            buttonImage.transform.SetLocalScaleX(1);
+        }
+
+        protected override void OnOpenFinish()
+        {
+            base.OnOpenFinish();
+            buttonImage.transform.SetLocalScaleX(-1);
+        }
+    }
+}
