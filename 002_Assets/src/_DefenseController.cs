@@ -156,7 +156,7 @@ public class DefenseController : DungeonControllerSuperClass
             return;
         }
 
-        startButton = UIUtil.CreateUI("UGUI/DungeonController/GameStartButton", null);
+        startButton = UGUI.UIUtil.CreateUI("UGUI/DungeonController/GameStartButton", null);
         UIManager.inst.mainUI.RegistPvpPanel(startButton);
         startButton.RectTransform().anchoredPosition = new Vector2(countObj.RectTransform().sizeDelta.x, 0);
         startButton.GetComponent<Button>().onClick.AddListener(OnStartButtonClick);

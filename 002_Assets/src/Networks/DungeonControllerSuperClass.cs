@@ -272,7 +272,7 @@ public abstract class DungeonControllerSuperClass : MonoBehaviour
     {
         if (countObj) return;
 
-        countPanel = UIUtil.CreateUI<CountPanel>(CountPanelPath, null);
+        countPanel = UGUI.UIUtil.CreateUI<CountPanel>(CountPanelPath, null);
         UIManager.inst.mainUI.RegistPvpPanel(countPanel.gameObject);
     }
 
@@ -291,7 +291,7 @@ public abstract class DungeonControllerSuperClass : MonoBehaviour
     {
         if (!countObj || count2ndObj) return;
 
-        countPanel2nd = UIUtil.CreateUI<CountPanel>(CountPanel2ndPath, null);
+        countPanel2nd = UGUI.UIUtil.CreateUI<CountPanel>(CountPanel2ndPath, null);
         UIManager.inst.mainUI.RegistPvpPanel(countPanel2nd.gameObject);
     }
     
@@ -309,7 +309,7 @@ public abstract class DungeonControllerSuperClass : MonoBehaviour
     {
         if (!countObj || autoButton) return;
 
-        autoButton = UIUtil.CreateUI("UGUI/DungeonController/AutoGuideButtonInDungeon");
+        autoButton = UGUI.UIUtil.CreateUI("UGUI/DungeonController/AutoGuideButtonInDungeon");
         UIManager.inst.mainUI.RegistPvpPanel(autoButton);
 
         autoButton.RectTransform().anchoredPosition = new Vector2(countObj.RectTransform().sizeDelta.x, 0);
@@ -319,7 +319,7 @@ public abstract class DungeonControllerSuperClass : MonoBehaviour
     {
         if (!countObj || autoButton) return;
 
-        autoButton = UIUtil.CreateUI("UGUI/DungeonController/AutoHuntButton");
+        autoButton = UGUI.UIUtil.CreateUI("UGUI/DungeonController/AutoHuntButton");
         UIManager.inst.mainUI.RegistPvpPanel(autoButton);
 
         autoButton.RectTransform().anchoredPosition = new Vector2(countObj.RectTransform().sizeDelta.x, 0);
@@ -331,7 +331,7 @@ public abstract class DungeonControllerSuperClass : MonoBehaviour
         if (myRoomDetailInfo.playerInfoS[0].character_no !=
             PlayerController.inst.fieldPlayer.playerNo) return;
 
-        startButton = UIUtil.CreateUI("UGUI/DungeonController/GameStartButton");
+        startButton = UGUI.UIUtil.CreateUI("UGUI/DungeonController/GameStartButton");
         UIManager.inst.mainUI.RegistPvpPanel(startButton);
 
         startButton.RectTransform().anchoredPosition = new Vector2(countObj.RectTransform().sizeDelta.x, 0);
@@ -363,7 +363,7 @@ public abstract class DungeonControllerSuperClass : MonoBehaviour
         {
             if (startEffect) return;
 
-            startEffect = UIUtil.CreateUI("UGUI/CountdownEffect/battle_start", CanvasManager.Layer.FormObject);
+            startEffect = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_start", CanvasManager.Layer.FormObject);
 
             Destroy(startEffect, 1f);
         }
@@ -373,7 +373,7 @@ public abstract class DungeonControllerSuperClass : MonoBehaviour
     {
         if (finishEffect) return;
 
-        finishEffect = UIUtil.CreateUI("UGUI/CountdownEffect/battle_finish", CanvasManager.Layer.FormObject);
+        finishEffect = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_finish", CanvasManager.Layer.FormObject);
 
         Destroy(finishEffect, 1f);
     }
@@ -389,7 +389,7 @@ public abstract class DungeonControllerSuperClass : MonoBehaviour
     {
         if (!isMemberDisp || !countObj || memberCountButton) return;
 
-        memberCountButton = UIUtil.CreateUI("UGUI/DungeonController/MemberCount");
+        memberCountButton = UGUI.UIUtil.CreateUI("UGUI/DungeonController/MemberCount");
         memberCountButton.GetComponent<Button>().onClick.AddListener(OnMemberButtonClick);
         memberLabel = memberCountButton.GetComponentInChildren<Text>();
         UIManager.inst.mainUI.RegistPvpPanel(memberCountButton);

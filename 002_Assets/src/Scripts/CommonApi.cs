@@ -9,7 +9,7 @@ using System;
 /// 不具合発生時の挙動を予測可能にする為の関数がここに格納されている。
 /// CommonUtilのコネクションスタイルと、icu-editorのコネクションスタイルの融合をも兼ねている。
 /// </summary>
-public class CommonApi : CommonUtil
+public partial class CommonApi : CommonUtil
 {
     #region サロン
 

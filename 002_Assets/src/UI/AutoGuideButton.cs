@@ -21,7 +21,7 @@ public class AutoGuideButton : MonoBehaviour, IAutoGuideFocusable {
 		guideFocusObject = null;
 		button.onClick.AddListener(OnClick);
 
-		autoButtonLabel.text = UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.TableData.INGAME_MENU_ABORTED));
+		autoButtonLabel.text = UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.TableData.INGAME_MENU_ABORTED));
 
 		var constElement = GlobalResources.instance.constData.Find("InduceToAutoButtonUntilQuestId");
 		induceToAutoUntilQuestId = (constElement != null) ? int.Parse(constElement.value[0]) : 0;

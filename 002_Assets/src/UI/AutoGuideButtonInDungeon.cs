@@ -19,7 +19,7 @@ public class AutoGuideButtonInDungeon : MonoBehaviour, IAutoGuideFocusable {
 		tweenAutoButton.enabled = false;
 		button.onClick.AddListener(OnClick);
 
-		autoButtonLabel.text = UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.TableData.INGAME_MENU_ABORTED));
+		autoButtonLabel.text = UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.TableData.INGAME_MENU_ABORTED));
 	}
 
 	private void OnEnable() {

@@ -17,7 +17,7 @@ public class AutoHuntButton : MonoBehaviour, IAutoGuideFocusable {
 		inst = this;
 		button.onClick.AddListener(OnClick);
 
-		autoButtonLabel.text = UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.TableData.INGAME_MENU_ABORTED_2));
+		autoButtonLabel.text = UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.TableData.INGAME_MENU_ABORTED_2));
 	}
 
 	private void OnEnable() {

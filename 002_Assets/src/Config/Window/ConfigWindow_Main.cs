@@ -36,7 +36,7 @@ namespace Config.Window
 
         public static ConfigWindow_Main Create()
         {
-            return UIUtil.CreatePanelUI<ConfigWindow_Main>("UGUI/Config/ConfigWindow_Main", CanvasManager.Layer.Window);
+            return UGUI.UIUtil.CreatePanelUI<ConfigWindow_Main>("UGUI/Config/ConfigWindow_Main", CanvasManager.Layer.Window);
         }
 
         private void Awake()
@@ -54,7 +54,7 @@ namespace Config.Window
 
         private void Start()
         {
-            StartCoroutine(UIUtil.Display(gameObject, 0.25f));
+            StartCoroutine(UGUI.UIUtil.Display(gameObject, 0.25f));
         }
 
         /// <summary>
@@ -118,9 +118,9 @@ namespace Config.Window
                 animationing = true;
                 if (currentPageIndex >= 0)
                 {
-                    StartCoroutine(UIUtil.Sleep(pages[currentPageIndex].gameObject, 0.25f));
+                    StartCoroutine(UGUI.UIUtil.Sleep(pages[currentPageIndex].gameObject, 0.25f));
                 }
-                StartCoroutine(UIUtil.Wakeup(() => { animationing = false; }, pages[selectIndex].gameObject, 0.25f));
+                StartCoroutine(UGUI.UIUtil.Wakeup(() => { animationing = false; }, pages[selectIndex].gameObject, 0.25f));
             }
 
             for (int i = 0; i < categories.Length; i++)
@@ -134,7 +134,7 @@ namespace Config.Window
 
         public void Close()
         {
-            StartCoroutine(UIUtil.Hide(() => Destroy(gameObject), gameObject, 0.25f));
+            StartCoroutine(UGUI.UIUtil.Hide(() => Destroy(gameObject), gameObject, 0.25f));
         }
 
         public override bool OnBackKey()

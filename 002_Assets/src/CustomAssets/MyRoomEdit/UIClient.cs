@@ -53,7 +53,7 @@ namespace MyRoomEdit
             publish_manager = new PublishManager(instance.edit_manager, instance.move_manager.grid_world);
             go_guild_room_manager = new GoMyRoomManager();
             removal_manager = new RemovalManager(instance.edit_manager, instance.move_manager, instance.warehouse_manager);
-            all_furniture_manager = new AllFurnitureManager(instance.edit_manager, instance.warehouse_manager);
+            all_furniture_manager = new GuildRoomEdit.AllFurnitureManager(instance.edit_manager, instance.warehouse_manager);
             status_manager = new HousingStatusManager();
             m_room_size_id = instance.room_size;
             m_furniture_status_preview_info_factory = new FurnitureStatusPreviewInfoFactory();

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// 通信絡みの共通処理群
 /// </summary>
-public class CommonApi : CommonUtil
+public partial class CommonApi : CommonUtil
 {
     public static Coroutine PvpGetTotalRankingStart(Action<PvpTotalRanking[]> dst, PvpTotalRankingCorse corse, int touNo)
     {

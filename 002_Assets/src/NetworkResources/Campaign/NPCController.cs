@@ -500,7 +500,7 @@ public class NPCController : FieldPlayerController
 
 		//アカウント紐付けされていない場合はアカウント開始画面へ
 		if (!Avabel.Context.AsbAuthService.isGarnorexAccountLongin && 
-			CommonUtil.isNeedGarnorexAccountNPC(npcElement.npcNo))
+			Avabel.CommonUtil.isNeedGarnorexAccountNPC(npcElement.npcNo))
 		{
 			npcType = NPCType.NORRONEX_ACCIUNT_START;
 		}

@@ -70,7 +70,7 @@ namespace GachaDirection
 			set
 			{
 				_prizeElement = value;
-				UIUtil.SetTextWithMultiLineBestFit(itemNameLabel, _prizeElement.product_name);
+				UGUI.UIUtil.SetTextWithMultiLineBestFit(itemNameLabel, _prizeElement.product_name);
 			}
 		}
 		private PaidShop.GachaProductObtain _prizeElement;

@@ -248,17 +248,17 @@ namespace OverheadPanel
 				{
 					case 1:
 					{
-						panel = UIUtil.CreateUI<OverheadPanelFPC>("UGUI/OverheadPanel/OverheadPanelFPC_Large", parent);
+						panel = UGUI.UIUtil.CreateUI<OverheadPanelFPC>("UGUI/OverheadPanel/OverheadPanelFPC_Large", parent);
 						break;
 					}
 					case 2:
 					{
-						panel = UIUtil.CreateUI<OverheadPanelFPC>("UGUI/OverheadPanel/OverheadPanelFPC_Multi", parent);
+						panel = UGUI.UIUtil.CreateUI<OverheadPanelFPC>("UGUI/OverheadPanel/OverheadPanelFPC_Multi", parent);
 						break;
 					}
 					default:
 					{
-						panel = UIUtil.CreateUI<OverheadPanelFPC>("UGUI/OverheadPanel/OverheadPanelFPC", parent);
+						panel = UGUI.UIUtil.CreateUI<OverheadPanelFPC>("UGUI/OverheadPanel/OverheadPanelFPC", parent);
 						break;
 					}
 				}
@@ -266,7 +266,7 @@ namespace OverheadPanel
 			else
 			{
 				//PC処理
-				panel = UIUtil.CreateUI<OverheadPanelFPC>("UGUI/OverheadPanel/OverheadPanelFPC", parent);
+				panel = UGUI.UIUtil.CreateUI<OverheadPanelFPC>("UGUI/OverheadPanel/OverheadPanelFPC", parent);
 			}
 
 			panel.name = controller.name;

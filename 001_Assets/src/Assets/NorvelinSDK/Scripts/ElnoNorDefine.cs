@@ -64,6 +64,8 @@ namespace ElnoNor
 		}
 	}
 
+// Copy of the class in ThirdParty/com/norvelinyx/NorvelinSDK.cs, which is the one built.
+#if ELNONOR_DEFINE_COPIES
 	public class ChangePasswordRequest : SDKRequestPack
 	{
 		public class Data
@@ -93,6 +95,7 @@ namespace ElnoNor
 			
 		}
 	}
+#endif
 
 	public class RegisterRequest : SDKRequestPack
 	{
@@ -138,6 +141,8 @@ namespace ElnoNor
 		}
 	}
 
+// Copy of the class in ThirdParty/com/norvelinyx/NorvelinSDK.cs, which is the one built.
+#if ELNONOR_DEFINE_COPIES
 	public class SignAliOrderResult : SDKResponsePack
 	{
 		public string sign = null;
@@ -183,6 +188,7 @@ namespace ElnoNor
 		{
 		}
 	}
+#endif
 
 	public class VerificationRequest : SDKRequestPack
 	{

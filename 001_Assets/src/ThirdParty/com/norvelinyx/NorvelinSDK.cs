@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using HttpRequest;
+using static HttpRequest;
 using Newtonsoft.Json;
 
 

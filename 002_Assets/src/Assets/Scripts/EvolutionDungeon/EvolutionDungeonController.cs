@@ -204,7 +204,7 @@ public class EvolutionDungeonController : DungeonControllerSuperClass {
     }
 
     //ボタン作成
-    startButton = UIUtil.CreateUI("UGUI/DungeonController/GameStartButton", null);
+    startButton = UGUI.UIUtil.CreateUI("UGUI/DungeonController/GameStartButton", null);
     UIManager.inst.mainUI.RegistPvpPanel(startButton);
     startButton.RectTransform().anchoredPosition = new Vector2(countObj.RectTransform().sizeDelta.x, 0);
 

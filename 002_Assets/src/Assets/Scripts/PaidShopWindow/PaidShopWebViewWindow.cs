@@ -51,11 +51,11 @@ namespace PaidShop
 					_isBackEnabled = value;
 					if(_isBackEnabled)
 					{
-						StartCoroutine(UIUtil.Display(backButton.gameObject, 0.25f));
+						StartCoroutine(UGUI.UIUtil.Display(backButton.gameObject, 0.25f));
 					}
 					else
 					{
-						StartCoroutine(UIUtil.Hide(backButton.gameObject, 0.25f));
+						StartCoroutine(UGUI.UIUtil.Hide(backButton.gameObject, 0.25f));
 					}
 				}
 			}
@@ -71,11 +71,11 @@ namespace PaidShop
 					_isForwardEnabled = value;
 					if(_isForwardEnabled)
 					{
-						StartCoroutine(UIUtil.Display(forwardButton.gameObject, 0.25f));
+						StartCoroutine(UGUI.UIUtil.Display(forwardButton.gameObject, 0.25f));
 					}
 					else
 					{
-						StartCoroutine(UIUtil.Hide(forwardButton.gameObject, 0.25f));
+						StartCoroutine(UGUI.UIUtil.Hide(forwardButton.gameObject, 0.25f));
 					}
 				}
 			}
@@ -91,13 +91,13 @@ namespace PaidShop
 					_isShow = value;
 					if(_isShow)
 					{
-						UIUtil.DisableNGUIInput();
-						StartCoroutine(UIUtil.Display(dispRoot, 0.25f));
+						UGUI.UIUtil.DisableNGUIInput();
+						StartCoroutine(UGUI.UIUtil.Display(dispRoot, 0.25f));
 					}
 					else
 					{
-						UIUtil.EnableNGUIInput();
-						StartCoroutine(UIUtil.Hide(dispRoot, 0.25f));	
+						UGUI.UIUtil.EnableNGUIInput();
+						StartCoroutine(UGUI.UIUtil.Hide(dispRoot, 0.25f));	
 					}
 				}
 			}
@@ -119,7 +119,7 @@ namespace PaidShop
 
 		public static PaidShopWebViewWindow CreateAndOpenWebView(string url, string postParam = null, CanvasManager.Layer layer = CanvasManager.Layer.MODAL)
 		{
-			var window = UIUtil.CreatePanelUI<PaidShopWebViewWindow>("UGUI/PaidShop/PaidShopWebViewWindow", layer);
+			var window = UGUI.UIUtil.CreatePanelUI<PaidShopWebViewWindow>("UGUI/PaidShop/PaidShopWebViewWindow", layer);
 			if (!string.IsNullOrEmpty(postParam)) {
 				window.URL = null;
 				window.OpenWebView();
@@ -149,7 +149,7 @@ namespace PaidShop
 			return CreateAndOpenWebView(url, param, layer);
 		}
 		public static PaidShopWebViewWindow MovieWeb(string url, float z){
-			var window = UIUtil.CreatePanelUI<PaidShopWebViewWindow>("UGUI/PaidShop/PaidShopWebViewWindow", CanvasManager.Layer.MODAL);
+			var window = UGUI.UIUtil.CreatePanelUI<PaidShopWebViewWindow>("UGUI/PaidShop/PaidShopWebViewWindow", CanvasManager.Layer.MODAL);
 			window.URL = null;
 			window.OpenWebView();
 			window.GetWebViewWindow().GetURL(url);
@@ -191,8 +191,8 @@ namespace PaidShop
 			webViewWindow.SetOnLoadedFunc (OnLoaded);
 
 			isShow = true;
-			StartCoroutine(UIUtil.Hide(forwardButton.gameObject, 0f));
-			StartCoroutine(UIUtil.Hide(backButton.gameObject, 0f));
+			StartCoroutine(UGUI.UIUtil.Hide(forwardButton.gameObject, 0f));
+			StartCoroutine(UGUI.UIUtil.Hide(backButton.gameObject, 0f));
 
 			RegistEvent();
 			closeButton.Select();
@@ -200,7 +200,7 @@ namespace PaidShop
 
 		private void OnDestroy()
 		{
-			UIUtil.EnableNGUIInput();
+			UGUI.UIUtil.EnableNGUIInput();
 		}
 
 		/// <summary>
@@ -236,7 +236,7 @@ namespace PaidShop
 	
 			webViewWindow.CloseWebView();
 
-			yield return UIUtil.Hide(dispRoot, 0.25f);
+			yield return UGUI.UIUtil.Hide(dispRoot, 0.25f);
 
 			if (resultAction != null) {
 				resultAction ();

@@ -77,7 +77,7 @@ namespace PaidShop
 
 		public static PaidShopWindow Create()
 		{
-			var window = UIUtil.CreatePanelUI<PaidShopWindow>("UGUI/PaidShop/PaidShop", CanvasManager.Layer.HIDDEN);
+			var window = UGUI.UIUtil.CreatePanelUI<PaidShopWindow>("UGUI/PaidShop/PaidShop", CanvasManager.Layer.HIDDEN);
 			return window;
 		}
 
@@ -95,7 +95,7 @@ namespace PaidShop
 		{
 			var blurView = BlurView.Create(this.transform);
 			blurView.transform.SetSiblingIndex(0);
-			StartCoroutine(UIUtil.Display(gameObject, 0.25f));
+			StartCoroutine(UGUI.UIUtil.Display(gameObject, 0.25f));
 		}
 
 		public override bool OnBackKey()

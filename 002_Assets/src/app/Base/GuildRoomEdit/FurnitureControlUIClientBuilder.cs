@@ -7,7 +7,7 @@ namespace GuildRoomEdit
 	/// </summary>
 	public class FurnitureControlUIClientBuilder : UIClientBuilder
 	{
-		UIClient				m_client;
+		FurnitureControl.UIClient			m_client;
 		GuildRoomEditManager	m_manager;
 		//=========================================================================
 		/// <summary>
@@ -22,7 +22,7 @@ namespace GuildRoomEdit
 
 		public void CreateUIClient()
 		{
-			m_client = UIClient.Create();
+			m_client = FurnitureControl.UIClient.Create();
 		}
 		public void SetSelectFurnitureManager()
 		{
@@ -58,7 +58,7 @@ namespace GuildRoomEdit
 		}
 
 		//========================================================================
-		public UIClient GetUIClient()
+		public FurnitureControl.UIClient GetUIClient()
 		{
 			return m_client;
 		}

@@ -144,7 +144,7 @@ public class NorvelinAccount : UIPanel
 	
 	public static NorvelinAccount Create()
 	{
-		return UIUtil.CreatePanelUI<NorvelinAccount>(UI_PATH, CanvasManager.Layer.SceneUI);
+		return UGUI.UIUtil.CreatePanelUI<NorvelinAccount>(UI_PATH, CanvasManager.Layer.SceneUI);
 	}
 
 	protected void Awake()

@@ -58,7 +58,7 @@ namespace GachaResult
 		public static GachaResultWindow Create(System.Action res)
 		{
 			var canvas = CanvasManager.instance;
-			var obj = UIUtil.CreatePanelUI<GachaResultWindow>(RESOURCES_PATH, CanvasManager.Layer.NORMAL);
+			var obj = UGUI.UIUtil.CreatePanelUI<GachaResultWindow>(RESOURCES_PATH, CanvasManager.Layer.NORMAL);
 			if (obj)
 			{
 				obj.callBack = res;
@@ -115,7 +115,7 @@ namespace GachaResult
 			}
 			yield return null;
 			//表示ボタンの復帰
-			CommonUtilBase.StartCoroutine(UIUtil.Wakeup(gameObject, 0.25f));
+			CommonUtilBase.StartCoroutine(UGUI.UIUtil.Wakeup(gameObject, 0.25f));
 
 			if (isInfoUpdate)
 			{
@@ -146,7 +146,7 @@ namespace GachaResult
 			// 通信中ダイアログがある場合。削除する
 			CommonUtilBase.DeleteConnectDialog();
 			
-			StartCoroutine(UIUtil.Sleep(()=>
+			StartCoroutine(UGUI.UIUtil.Sleep(()=>
 			{
 				isSleep = true;
 			}, gameObject, 0.25f));
@@ -332,7 +332,7 @@ namespace GachaResult
 				}
 			}
 
-			detail.ItemDescPanel.DescText = UIUtil.GetModifiedMessage(descText);
+			detail.ItemDescPanel.DescText = UGUI.UIUtil.GetModifiedMessage(descText);
 		}
 		
 		System.Collections.IEnumerator GetPetAddStatusText(System.Action<string> result, ItemElement itemElement)

@@ -42,7 +42,7 @@ namespace AvatarSetPreview
         public static AvatarSetPreviewWindow Create()
         {
             // 作ると同時にコンテナに登録する
-            return UIUtil.CreatePanelUI<AvatarSetPreviewWindow>(
+            return UGUI.UIUtil.CreatePanelUI<AvatarSetPreviewWindow>(
                 "UGUI/AvatarSetPreview/AvatarSetPreviewWindow", CanvasManager.Layer.Window);
         }
         /// <summary>初期化</summary>

@@ -35,7 +35,7 @@ public class PickupEventListIcon : UiPanelControl
 
 	public static PickupEventListIcon Create()
 	{
-		PickupEventListIcon icon = UIUtil.CreateUI<PickupEventListIcon>("ui/PickupEventListWindow/PickupEventListIcon", null);
+		PickupEventListIcon icon = UGUI.UIUtil.CreateUI<PickupEventListIcon>("ui/PickupEventListWindow/PickupEventListIcon", null);
 
 		// アイコン
 		AtlasResources.inst.SetMainSpriteAtlas(icon.iconSprite, "shop_event");

@@ -218,7 +218,7 @@ namespace GachaDirection
 			CompactDictionary<string, GameObject> resources, PaidShop.AvatarPreviewPack previewPack,
 			PaidShop.GemData gemData, DispData dispData)
 		{
-			var panel = UIUtil.CreatePanelUI<GachaDirectionGrid>(
+			var panel = UGUI.UIUtil.CreatePanelUI<GachaDirectionGrid>(
 					"UGUI/GachaDirection/DirectionGridPanel", CanvasManager.Layer.Last);
 
 			panel.resourceTable = resources;
@@ -257,7 +257,7 @@ namespace GachaDirection
 
 		void Start()
 		{
-			var remainSize = CanvasManager.instance.canvasSize - UIUtil.minCanvasSize;
+			var remainSize = CanvasManager.instance.canvasSize - UGUI.UIUtil.minCanvasSize;
 
 			if (remainSize.y > 0)
 			{

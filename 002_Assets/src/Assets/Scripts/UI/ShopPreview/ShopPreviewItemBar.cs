@@ -57,13 +57,13 @@ namespace ShopPreview
 		{
 			if (isSelect)
 			{
-				this.iconImage.color = UIUtil.DefaultSelectColor;
-				this.itemNameText.color = UIUtil.DefaultSelectColor;
+				this.iconImage.color = UGUI.UIUtil.DefaultSelectColor;
+				this.itemNameText.color = UGUI.UIUtil.DefaultSelectColor;
 			}
 			else
 			{
-				this.iconImage.color = UIUtil.DefaultNonSelectColor;
-				this.itemNameText.color = UIUtil.DefaultNonSelectColor;
+				this.iconImage.color = UGUI.UIUtil.DefaultNonSelectColor;
+				this.itemNameText.color = UGUI.UIUtil.DefaultNonSelectColor;
 			}
 		}
 	}

@@ -67,7 +67,7 @@ namespace ShopPreview
         {
             var canvasManager = CanvasManager.instance;
 
-            var result = UIUtil.CreatePanelUI<ShopPreviewWindow>(WINDOW_PATH, CanvasManager.Layer.Window);
+            var result = UGUI.UIUtil.CreatePanelUI<ShopPreviewWindow>(WINDOW_PATH, CanvasManager.Layer.Window);
             if (result)
             {
                 result.callBack = res;
@@ -522,7 +522,7 @@ namespace ShopPreview
             {
                 this.blur.Capture();
             }
-            yield return CommonUtilBase.StartCoroutine(UIUtil.Wakeup(this.gameObject, 0.25f));
+            yield return CommonUtilBase.StartCoroutine(UGUI.UIUtil.Wakeup(this.gameObject, 0.25f));
         }
 
         public IEnumerator CloseTask()
@@ -535,7 +535,7 @@ namespace ShopPreview
             CommonUtilBase.DeleteConnectDialog();
 
             bool isSleep = false;
-            StartCoroutine(UIUtil.Sleep(() => isSleep = true, this.gameObject, 0.25f));
+            StartCoroutine(UGUI.UIUtil.Sleep(() => isSleep = true, this.gameObject, 0.25f));
             yield return new WaitUntil(() => isSleep);
 
             this.callBack(this.avatarPreviewPack);

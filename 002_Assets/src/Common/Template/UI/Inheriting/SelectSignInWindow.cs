@@ -30,7 +30,7 @@ public class SelectSignInWindow : UGUI.UIPanel
 
 		private static SelectSignInWindow Create()
 		{
-			return UIUtil.CreateUI<SelectSignInWindow>("ui/Inheriting/SelectSignInWindow", CanvasManager.Layer.System);
+			return UGUI.UIUtil.CreateUI<SelectSignInWindow>("ui/Inheriting/SelectSignInWindow", CanvasManager.Layer.System);
 		}
 
 		public static IEnumerator ShowWindow(Action onSelectRegist, Action onSelectCalling)
@@ -69,11 +69,11 @@ public class SelectSignInWindow : UGUI.UIPanel
 
 		protected virtual void Awake()
 		{
-			titleLabel.text = UIUtil.GetModifiedMessage(StringTable.LoginUI5);
-			messageLabel.text = UIUtil.GetModifiedMessage(StringTable.LoginUI6);
-			registButtonLabel.text = UIUtil.GetModifiedMessage(StringTable.LoginUI8);
-			callingButtonLabel.text = UIUtil.GetModifiedMessage(StringTable.LoginUI9);
-			cautionLabel.text = UIUtil.GetModifiedMessage(StringTable.LoginUI10);
+			titleLabel.text = UGUI.UIUtil.GetModifiedMessage(StringTable.LoginUI5);
+			messageLabel.text = UGUI.UIUtil.GetModifiedMessage(StringTable.LoginUI6);
+			registButtonLabel.text = UGUI.UIUtil.GetModifiedMessage(StringTable.LoginUI8);
+			callingButtonLabel.text = UGUI.UIUtil.GetModifiedMessage(StringTable.LoginUI9);
+			cautionLabel.text = UGUI.UIUtil.GetModifiedMessage(StringTable.LoginUI10);
 		}
 
 }

@@ -32,7 +32,7 @@ public class NoticeSaleIcon : UiPanelControl
     /// <returns></returns>
     public static NoticeSaleIcon Create()
     {
-        GameObject go = UIUtil.CreateUI("UGUI/NoticeSale/NoticeSaleIcon");
+        GameObject go = UGUI.UIUtil.CreateUI("UGUI/NoticeSale/NoticeSaleIcon");
         return go.GetComponent<NoticeSaleIcon>();
     }
 

@@ -82,10 +82,10 @@ public class InheritingMainWindow : UIPanel {
     }
 
     protected virtual void Awake () {
-        titleLabel.text = UIUtil.GetModifiedMessage( StringTable.LoginUI1);
-        messageLabel.text = UIUtil.GetModifiedMessage ( StringTable.LoginUI2);
-        cloaseButtonLabel.text = UIUtil.GetModifiedMessage ( StringTable.LoginUI3);
-        inheritButtonLabel.text = UIUtil.GetModifiedMessage ( StringTable.LoginUI4);
+        titleLabel.text = UGUI.UIUtil.GetModifiedMessage( StringTable.LoginUI1);
+        messageLabel.text = UGUI.UIUtil.GetModifiedMessage ( StringTable.LoginUI2);
+        cloaseButtonLabel.text = UGUI.UIUtil.GetModifiedMessage ( StringTable.LoginUI3);
+        inheritButtonLabel.text = UGUI.UIUtil.GetModifiedMessage ( StringTable.LoginUI4);
     }
 
     public override bool OnBackKey()

@@ -76,7 +76,7 @@ public class MailNotifyWindow :
 		{	return null;	}
 
 		MailNotifyWindow	notifyWindow
-						= UIUtil.CreateUI<MailNotifyWindow>(
+						= UGUI.UIUtil.CreateUI<MailNotifyWindow>(
 							"UGUI/MailWindow/MailNotifyWindow",
 							CanvasManager.Layer.Message
 						);

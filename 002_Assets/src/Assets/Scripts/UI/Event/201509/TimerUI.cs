@@ -30,7 +30,7 @@ namespace Event201509
 
 		public static TimerUI Create()
 		{
-			var ret = UIUtil.CreateUI<TimerUI>("UGUI/DungeonController/BattleRoyaleCountPanel", null);
+			var ret = UGUI.UIUtil.CreateUI<TimerUI>("UGUI/DungeonController/BattleRoyaleCountPanel", null);
 			UIManager.inst.mainUI.RegistPvpPanel(ret.gameObject);
 			return ret;
 		}

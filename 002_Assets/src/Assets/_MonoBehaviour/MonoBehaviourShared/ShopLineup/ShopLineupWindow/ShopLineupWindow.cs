@@ -96,7 +96,7 @@ namespace ShopLineup
 
 		public static ShopLineupWindow Create(Action res)
 		{
-			var window = UIUtil.CreatePanelUI<ShopLineupWindow>(WINDOW_PATH, CanvasManager.Layer.UnderRegular);
+			var window = UGUI.UIUtil.CreatePanelUI<ShopLineupWindow>(WINDOW_PATH, CanvasManager.Layer.UnderRegular);
 
 			if (window)
 			{
@@ -351,7 +351,7 @@ namespace ShopLineup
 
 						yield return GetPetAddStatusText(element, res =>
 						{
-							descText = UIUtil.GetModifiedMessage(res);
+							descText = UGUI.UIUtil.GetModifiedMessage(res);
 						});
 					}
 				}
@@ -371,7 +371,7 @@ namespace ShopLineup
 						descText += "<color=#FFFF00>" + StringTable.GetStringTable(StringTable.TableData.ACGOP_SET_305) + "</color>\n\n";
 				}
 
-				detail.ItemDescPanel.DescText = UIUtil.GetModifiedMessage(descText);
+				detail.ItemDescPanel.DescText = UGUI.UIUtil.GetModifiedMessage(descText);
 
 				if (element.isPrev || element.isPet || element.isFurniture || element.isEmotion)
 				{
@@ -569,7 +569,7 @@ namespace ShopLineup
 
 		public IEnumerator OpenTask()
 		{
-			CommonUtilBase.StartCoroutine(UIUtil.Wakeup(gameObject, 0.25f));
+			CommonUtilBase.StartCoroutine(UGUI.UIUtil.Wakeup(gameObject, 0.25f));
 
 			if (isUpdate)
 			{
@@ -603,7 +603,7 @@ namespace ShopLineup
 			}
 
 			bool isSleep = false;
-			StartCoroutine(UIUtil.Sleep(() => isSleep = true, gameObject, 0.25f));
+			StartCoroutine(UGUI.UIUtil.Sleep(() => isSleep = true, gameObject, 0.25f));
 			yield return JointObjActivateTask(false);
 			yield return new WaitUntil(() => isSleep);
 

@@ -91,24 +91,24 @@ namespace ShopLineup {
         public void ChangeColor( bool isSelect ) {
 
             if ( isSelect ) {
-                itemNameText.color = UIUtil.DefaultSelectColor;
-                numberText.color = UIUtil.DefaultSelectColor;
+                itemNameText.color = UGUI.UIUtil.DefaultSelectColor;
+                numberText.color = UGUI.UIUtil.DefaultSelectColor;
             } else {
-                itemNameText.color = UIUtil.DefaultNonSelectColor;
-                numberText.color = UIUtil.DefaultNonSelectColor;
+                itemNameText.color = UGUI.UIUtil.DefaultNonSelectColor;
+                numberText.color = UGUI.UIUtil.DefaultNonSelectColor;
             }
         }
 
         public void SetCloseItem() {
             itemIcon.SetDarkColor();
-            itemNameText.color = UIUtil.DefaultUnavailableColor;
-            numberText.color = UIUtil.DefaultUnavailableColor;
+            itemNameText.color = UGUI.UIUtil.DefaultUnavailableColor;
+            numberText.color = UGUI.UIUtil.DefaultUnavailableColor;
         }
 
         public void ResetSelectColor() {
             itemIcon.SetNormalColor();
-            itemNameText.color = UIUtil.DefaultNonSelectColor;
-            numberText.color = UIUtil.DefaultNonSelectColor;
+            itemNameText.color = UGUI.UIUtil.DefaultNonSelectColor;
+            numberText.color = UGUI.UIUtil.DefaultNonSelectColor;
         }
 
         private void OnTap() {

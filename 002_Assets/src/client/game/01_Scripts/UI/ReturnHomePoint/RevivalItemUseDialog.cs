@@ -42,7 +42,7 @@ public class RevivalItemUseDialog : ReturnHomePointDialog
     /// <returns>生成元</returns>
     public static RevivalItemUseDialog Create(System.Action<NetManager.ReturnType> in_action, InventoryListResponsePacket.Bag[] in_revivalItems, InventoryListResponsePacket.Bag in_defaultSelectBag)
     {
-        var component = UIUtil.CreatePanelUI<RevivalItemUseDialog>("UGUI/ReturnHomePointDialog/RevivalItemUseDialog", CanvasManager.Layer.Dialog);
+        var component = UGUI.UIUtil.CreatePanelUI<RevivalItemUseDialog>("UGUI/ReturnHomePointDialog/RevivalItemUseDialog", CanvasManager.Layer.Dialog);
 
         component.Init(in_action, in_revivalItems, in_defaultSelectBag);
 
@@ -92,10 +92,10 @@ public class RevivalItemUseDialog : ReturnHomePointDialog
             m_IsPvP = true;
         }
 
-        m_ItemBuyButtonLabel.text = UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.REVIVAL_ITEM_USE));
-        m_ReturnButtonLabel.text = UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.RETURN));
-        m_Message1Label.text = UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.RETURN_MESSAGE1));
-        m_Message2Label.text = UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.REVIVAL_ITEM));
+        m_ItemBuyButtonLabel.text = UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.REVIVAL_ITEM_USE));
+        m_ReturnButtonLabel.text = UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.RETURN));
+        m_Message1Label.text = UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.RETURN_MESSAGE1));
+        m_Message2Label.text = UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.REVIVAL_ITEM));
 
         ItemBarUpdate();
 
@@ -138,7 +138,7 @@ public class RevivalItemUseDialog : ReturnHomePointDialog
         {
             m_RemainTime = 0;
         }
-        string text = string.Format(UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.REMAIN_TIME)), "<color=#ff4444>" + m_RemainTime + "</color>");
+        string text = string.Format(UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.REMAIN_TIME)), "<color=#ff4444>" + m_RemainTime + "</color>");
         m_MessageRemainTimeLabel.text = text;
         if (m_AutoReturnStartTime < Time.time)
         {

@@ -43,7 +43,7 @@ namespace PaidShop
 
         public void SetAvailable(bool isAvailable)
         {
-            Color availableColor = (isAvailable ? UIUtil.DefaultAvailableColor : UIUtil.DefaultUnavailableColor);
+            Color availableColor = (isAvailable ? UGUI.UIUtil.DefaultAvailableColor : UGUI.UIUtil.DefaultUnavailableColor);
             gemImage.color = availableColor;
             ticketImage.color = availableColor;
             button.interactable = isAvailable;

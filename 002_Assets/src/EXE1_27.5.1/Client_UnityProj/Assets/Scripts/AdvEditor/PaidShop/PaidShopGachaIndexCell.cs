@@ -23,8 +23,8 @@ namespace PaidShop
         /// </summary>
         public void SetSelect(bool isSelect)
         {
-            titleText.color = (isSelect ? UIUtil.DefaultSelectColor : UIUtil.DefaultNonSelectColor);
-            iconImage.color = (isSelect ? UIUtil.DefaultSelectColor : UIUtil.DefaultNonSelectColor);
+            titleText.color = (isSelect ? UGUI.UIUtil.DefaultSelectColor : UGUI.UIUtil.DefaultNonSelectColor);
+            iconImage.color = (isSelect ? UGUI.UIUtil.DefaultSelectColor : UGUI.UIUtil.DefaultNonSelectColor);
             selectImage.gameObject.SetActive(isSelect);
         }
 

@@ -51,7 +51,7 @@ namespace PaidShop
 		public void SetBadgeEnable(bool isOn)
 		{
 			this.badgeEnable = isOn;
-			UIUtil.FitTextParentRect(titleText, false, true);
+			UGUI.UIUtil.FitTextParentRect(titleText, false, true);
 		}
 
 		/// <summary>
