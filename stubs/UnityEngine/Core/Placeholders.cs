@@ -1,0 +1,91 @@
+// Part of the Unity stand-in (UnityEngine): blank prefabs for missing art; GetComponent<T> on one adds T with its serialized object fields filled by blank children.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Placeholders
+    {
+        const int MaxDepth = 4;
+
+        // a blank prefab: not in a scene (no callbacks until it is instantiated)
+        internal static GameObject CreatePrefab(string name)
+        {
+            GameObject go = new GameObject(name, true, true);
+            go.m_IsPlaceholder = true;
+            return go;
+        }
+
+        // adds a missing component to a placeholder: first its null serialized GameObject/Component fields get
+        // blank children named after the fields (with that component), arrays and lists become empty; then Awake/OnEnable
+        internal static Component AddFilled(GameObject go, Type type)
+        {
+            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface) return null;
+            if (type == typeof(Transform)) return go.m_Transform;
+            if (type == typeof(RectTransform))
+            {
+                Player.MakeRectTransform(go);
+                return go.m_Transform;
+            }
+            List<Component> created = new List<Component>();
+            Component c = Build(go, type, created, 0, new HashSet<Type>());
+            if (go.IsLive)
+                foreach (Component added in created)
+                    if (!added.m_Destroyed && added.m_GameObject.IsLive) Player.ActivateComponent(added);
+            return c;
+        }
+
+        static Component Build(GameObject go, Type type, List<Component> created, int depth, HashSet<Type> path)
+        {
+            foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                RequireComponent r = (RequireComponent)a;
+                foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                {
+                    if (req == null || req == type || req.IsAbstract || req.IsInterface || Has(go, req)) continue;
+                    if (req == typeof(RectTransform)) Player.MakeRectTransform(go);
+                    else if (req != typeof(Transform)) Build(go, req, created, MaxDepth, path);
+                }
+            }
+            Component c = Player.CreateComponent(go, type);
+            created.Add(c);
+            if (depth >= MaxDepth) return c;
+            path.Add(type);
+            foreach (FieldInfo f in SerializedFields.Of(type))
+            {
+                if (!SerializedFields.IsFromGame(f) || f.GetValue(c) != null) continue;
+                Type ft = f.FieldType;
+                if (ft == typeof(GameObject))
+                    f.SetValue(c, Child(go, f.Name));
+                else if (ft == typeof(Transform) || ft == typeof(RectTransform))
+                    f.SetValue(c, Child(go, f.Name).m_Transform);
+                else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
+                    f.SetValue(c, Build(Child(go, f.Name), ft, created, path.Contains(ft) ? MaxDepth : depth + 1, path));
+                else if (ft.IsArray && ft.GetArrayRank() == 1)
+                    f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                    f.SetValue(c, Activator.CreateInstance(ft));
+            }
+            path.Remove(type);
+            return c;
+        }
+
+        static bool Has(GameObject go, Type type)
+        {
+            foreach (Component c in go.m_Components)
+                if (type.IsInstanceOfType(c)) return true;
+            return false;
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = new GameObject(name, true, parent.m_Transform.root.m_GameObject.m_IsAsset);
+            child.m_IsPlaceholder = true;
+            child.m_Scene = parent.EffectiveScene;
+            Player.Reparent(child.m_Transform, parent.m_Transform);
+            return child;
+        }
+    }
+}
