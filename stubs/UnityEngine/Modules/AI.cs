@@ -1,0 +1,53 @@
+// Stand-in for Unity's navigation (UnityEngine.AI): NavMesh, NavMeshHit, NavMeshPath, NavMeshObstacle(+Shape); no navigation mesh is baked here, so no position samples onto one and no path is found.
+namespace UnityEngine.AI
+{
+    public enum NavMeshObstacleShape
+    {
+        Capsule = 0,
+        Box = 1,
+    }
+
+    public struct NavMeshHit
+    {
+        public Vector3 position { get; set; }
+    }
+
+    public class NavMeshPath
+    {
+        internal Vector3[] corners = new Vector3[0];
+
+        public int GetCornersNonAlloc(Vector3[] results)
+        {
+            int n = System.Math.Min(results.Length, corners.Length);
+            System.Array.Copy(corners, results, n);
+            return n;
+        }
+    }
+
+    public static class NavMesh
+    {
+        public const int AllAreas = -1;
+
+        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
+        {
+            hit = new NavMeshHit { position = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity) };
+            return false;
+        }
+
+        public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
+        {
+            path.corners = new Vector3[0];
+            return false;
+        }
+    }
+
+    public class NavMeshObstacle : Behaviour
+    {
+        public NavMeshObstacleShape shape { get; set; } = NavMeshObstacleShape.Box;
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+        public float radius { get; set; } = 0.5f;
+        public bool carving { get; set; }
+        public float carvingMoveThreshold { get; set; } = 0.1f;
+    }
+}
