@@ -1,4 +1,4 @@
-// Stand-in for Unity's navigation (UnityEngine.AI): NavMesh, NavMeshHit, NavMeshPath, NavMeshObstacle(+Shape); no navigation mesh is baked here, so no position samples onto one and no path is found.
+// Stand-in for Unity's navigation (UnityEngine.AI, and NavMeshLink of its AI Navigation package): NavMesh, NavMeshHit, NavMeshPath, NavMeshObstacle(+Shape), NavMeshLink; no navigation mesh is baked here, so no position samples onto one and no path is found.
 namespace UnityEngine.AI
 {
     public enum NavMeshObstacleShape
@@ -49,5 +49,12 @@ namespace UnityEngine.AI
         public float radius { get; set; } = 0.5f;
         public bool carving { get; set; }
         public float carvingMoveThreshold { get; set; } = 0.1f;
+    }
+
+    public class NavMeshLink : Behaviour
+    {
+        public Vector3 startPoint { get; set; } = new Vector3(0f, 0f, -2.5f);
+        public Vector3 endPoint { get; set; } = new Vector3(0f, 0f, 2.5f);
+        public float width { get; set; }
     }
 }

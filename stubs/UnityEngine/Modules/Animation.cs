@@ -31,6 +31,7 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
     }
 
+    [System.Serializable]
     public class AnimationState : TrackedReference
     {
         internal bool enabled;

@@ -69,13 +69,15 @@ namespace UnityEngine
         static bool Down(string name) { Press p; return presses.TryGetValue(name, out p) && p.downFrame + 1 == Time.frameCount; }
         static bool Up(string name) { Press p; return presses.TryGetValue(name, out p) && p.upFrame + 1 == Time.frameCount; }
 
-        // Clears every key, button, axis and touch (for tests).
-        public static void ResetInputAxes()
+        // Player.Reset clears every key, button, axis and touch.
+        internal static void Clear()
         {
             presses.Clear();
             axes.Clear();
             current = new Touch[0];
             mousePosition = Vector3.zero;
+            touchSupported = false;
+            joystickNames = new string[0];
         }
     }
 

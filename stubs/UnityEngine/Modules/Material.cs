@@ -26,7 +26,8 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<int, object> values = new Dictionary<int, object>();
+        // replaced, never changed in place, so a copy made by Instantiate keeps its own values
+        Dictionary<int, object> values = new Dictionary<int, object>();
 
         // A blank material (missing art loaded through Resources).
         Material()
@@ -56,7 +57,7 @@ namespace UnityEngine
         public Texture mainTexture
         {
             get { object v; return values.TryGetValue(Shader.PropertyToID("_MainTex"), out v) ? v as Texture : null; }
-            set { values[Shader.PropertyToID("_MainTex")] = value; }
+            set { Set(Shader.PropertyToID("_MainTex"), value); }
         }
 
         // A property "exists" once a value has been set on it (there is no shader source to read).
@@ -64,7 +65,12 @@ namespace UnityEngine
         public bool HasProperty(string name) { return HasProperty(Shader.PropertyToID(name)); }
 
         public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
-        public void SetColor(int nameID, Color value) { values[nameID] = value; }
+        public void SetColor(int nameID, Color value) { Set(nameID, value); }
+
+        void Set(int nameID, object value)
+        {
+            values = new Dictionary<int, object>(values) { [nameID] = value };
+        }
         public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
         public Color GetColor(int nameID) { object v; return values.TryGetValue(nameID, out v) && v is Color ? (Color)v : default(Color); }
 

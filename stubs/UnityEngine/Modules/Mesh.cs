@@ -11,15 +11,24 @@ namespace UnityEngine
 
         public Vector3[] vertices
         {
-            get { return (Vector3[])verts.Clone(); }
-            set { verts = (Vector3[])(value ?? new Vector3[0]).Clone(); }
+            get { return Copy(verts); }
+            set { verts = Copy(value); }
         }
         public int vertexCount { get { return verts.Length; } }
-        public Vector3[] normals { get; set; } = new Vector3[0];
-        public Vector4[] tangents { get; set; } = new Vector4[0];
-        public Vector2[] uv { get; set; } = new Vector2[0];
-        public Color32[] colors32 { get; set; } = new Color32[0];
-        public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
+        Vector3[] norms = new Vector3[0];
+        Vector4[] tans = new Vector4[0];
+        Vector2[] uvs = new Vector2[0];
+        Color32[] colors = new Color32[0];
+        Matrix4x4[] poses = new Matrix4x4[0];
+
+        // Arrays are handed out and taken in as copies, so a copy of the mesh never shares them.
+        public Vector3[] normals { get { return Copy(norms); } set { norms = Copy(value); } }
+        public Vector4[] tangents { get { return Copy(tans); } set { tans = Copy(value); } }
+        public Vector2[] uv { get { return Copy(uvs); } set { uvs = Copy(value); } }
+        public Color32[] colors32 { get { return Copy(colors); } set { colors = Copy(value); } }
+        public Matrix4x4[] bindposes { get { return Copy(poses); } set { poses = Copy(value); } }
+
+        static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
         public Bounds bounds { get; set; }
 
         public int subMeshCount { get { return subMeshes.Length; } }
@@ -56,7 +65,7 @@ namespace UnityEngine
                 n[t[i + 2]] += f;
             }
             for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            normals = n;
+            norms = n;
         }
 
         // Appends the meshes' data; each instance stays its own sub-mesh unless merged. Matrices are not applied here.
@@ -73,18 +82,18 @@ namespace UnityEngine
                 if (m == null) continue;
                 int offset = v.Count;
                 v.AddRange(m.verts);
-                nrm.AddRange(Fit(m.normals, m.vertexCount));
-                tan.AddRange(Fit(m.tangents, m.vertexCount));
-                tex.AddRange(Fit(m.uv, m.vertexCount));
-                col.AddRange(Fit(m.colors32, m.vertexCount));
+                nrm.AddRange(Fit(m.norms, m.vertexCount));
+                tan.AddRange(Fit(m.tans, m.vertexCount));
+                tex.AddRange(Fit(m.uvs, m.vertexCount));
+                col.AddRange(Fit(m.colors, m.vertexCount));
                 int[] sub = ci.subMeshIndex < m.subMeshes.Length ? m.subMeshes[ci.subMeshIndex] : new int[0];
                 subs.Add(sub.Select(i => i + offset).ToArray());
             }
             verts = v.ToArray();
-            normals = nrm.ToArray();
-            tangents = tan.ToArray();
-            uv = tex.ToArray();
-            colors32 = col.ToArray();
+            norms = nrm.ToArray();
+            tans = tan.ToArray();
+            uvs = tex.ToArray();
+            colors = col.ToArray();
             subMeshes = mergeSubMeshes || subs.Count == 0 ? new[] { subs.SelectMany(s => s).ToArray() } : subs.ToArray();
             RecalculateBounds();
         }
@@ -93,8 +102,8 @@ namespace UnityEngine
         {
             return new Mesh
             {
-                name = name, verts = verts, subMeshes = subMeshes, normals = normals, tangents = tangents,
-                uv = uv, colors32 = colors32, bindposes = bindposes, bounds = bounds,
+                name = name, verts = verts, subMeshes = subMeshes, norms = norms, tans = tans,
+                uvs = uvs, colors = colors, poses = poses, bounds = bounds,
             };
         }
 

@@ -8,6 +8,16 @@ namespace UnityEngine
         public static bool fullScreen { get; set; }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static int sleepTimeout { get; set; } = -2; // the system setting
+
+        // Player.Reset puts the screen back as it starts.
+        internal static void Clear()
+        {
+            width = 1280;
+            height = 720;
+            fullScreen = false;
+            orientation = ScreenOrientation.LandscapeLeft;
+            sleepTimeout = -2;
+        }
     }
 
     public enum ScreenOrientation

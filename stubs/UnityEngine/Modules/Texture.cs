@@ -98,6 +98,7 @@ namespace UnityEngine
         {
             RenderTexture rt = RenderTexture.active;
             if (rt == null) return;
+            pixels = (Color32[])pixels.Clone();
             for (int y = 0; y < (int)source.height; y++)
                 for (int x = 0; x < (int)source.width; x++)
                 {
@@ -152,9 +153,11 @@ namespace UnityEngine
         public static void Blit(Texture source, RenderTexture dest)
         {
             if (source == null || dest == null || source.width == 0 || source.height == 0) return;
+            Color32[] p = new Color32[dest.width * dest.height];
             for (int y = 0; y < dest.height; y++)
                 for (int x = 0; x < dest.width; x++)
-                    dest.pixels[y * dest.width + x] = source.pixels[(y * source.height / dest.height) * source.width + x * source.width / dest.width];
+                    p[y * dest.width + x] = source.pixels[(y * source.height / dest.height) * source.width + x * source.width / dest.width];
+            dest.pixels = p;
         }
 
         // Nothing is drawn here.
