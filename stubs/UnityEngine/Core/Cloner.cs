@@ -26,7 +26,11 @@ namespace UnityEngine
             {
                 Behaviour sb = p.Key as Behaviour;
                 if (sb != null) ((Behaviour)p.Value).m_Enabled = sb.m_Enabled;
+                ISerializationCallbackReceiver r = p.Key as ISerializationCallbackReceiver;
+                if (r != null) r.OnBeforeSerialize();
                 SerializedFields.Copy(p.Key, p.Value, p.Key.GetType(), map, 0);
+                r = p.Value as ISerializationCallbackReceiver;
+                if (r != null) r.OnAfterDeserialize();
             }
             root.name = src.name + "(Clone)";
 

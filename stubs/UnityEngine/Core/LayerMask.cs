@@ -6,8 +6,10 @@ namespace UnityEngine
     [Serializable]
     public struct LayerMask
     {
-        // Unity's built-in layers; a project's own layers are set in its editor settings, which are not part of the source.
-        static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        // Unity's built-in layers; the project's own layers (8..31) are set in its editor settings, which are not part of
+        // the source, so a layer name the code asks for gets the next free user layer the first time it is asked for
+        static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+            "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
 
         int m_Mask;
 
@@ -16,15 +18,17 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
 
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < s_Names.Length ? s_Names[layer] : "";
-        }
-
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;
-            return Array.IndexOf(s_Names, layerName);
+            lock (s_Names)
+            {
+                int i = Array.IndexOf(s_Names, layerName);
+                if (i >= 0) return i;
+                for (i = 8; i < 32; i++)
+                    if (s_Names[i] == "") { s_Names[i] = layerName; return i; }
+                return -1;
+            }
         }
 
         public static int GetMask(params string[] layerNames)

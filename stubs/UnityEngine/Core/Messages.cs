@@ -72,12 +72,13 @@ namespace UnityEngine
             }
         }
 
-        // calls a message with one argument, if the script has it
-        internal static void Call(Behaviour b, string name, object arg)
+        // calls a message with one argument, or without it when the script's method takes none
+        internal static void CallWithOptionalArg(Behaviour b, string name, object arg)
         {
             MethodInfo m = Find(b.GetType(), name, 1);
-            if (m == null) return;
-            try { Invoke(m, b, new[] { arg }); }
+            MethodInfo m0 = m == null ? Find(b.GetType(), name, 0) : null;
+            if (m == null && m0 == null) return;
+            try { if (m != null) Invoke(m, b, new[] { arg }); else Invoke(m0, b, null); }
             catch (Exception e) { Debug.LogException(e, b); }
         }
 

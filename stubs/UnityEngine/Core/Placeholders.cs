@@ -19,7 +19,8 @@ namespace UnityEngine
         }
 
         // adds a missing component to a placeholder: first its null serialized GameObject/Component fields get
-        // blank children named after the fields (with that component), arrays and lists become empty; then Awake/OnEnable
+        // blank children named after the fields (with that component; not again for a type being filled), arrays and lists
+        // become empty; then Awake/OnEnable
         internal static Component AddFilled(GameObject go, Type type)
         {
             if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface) return null;
@@ -55,14 +56,14 @@ namespace UnityEngine
             path.Add(type);
             foreach (FieldInfo f in SerializedFields.Of(type))
             {
-                if (!SerializedFields.IsFromGame(f) || f.GetValue(c) != null) continue;
                 Type ft = f.FieldType;
+                if (!SerializedFields.IsFromGame(f) || path.Contains(ft) || f.GetValue(c) != null) continue;
                 if (ft == typeof(GameObject))
                     f.SetValue(c, Child(go, f.Name));
                 else if (ft == typeof(Transform) || ft == typeof(RectTransform))
                     f.SetValue(c, Child(go, f.Name).m_Transform);
                 else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
-                    f.SetValue(c, Build(Child(go, f.Name), ft, created, path.Contains(ft) ? MaxDepth : depth + 1, path));
+                    f.SetValue(c, Build(Child(go, f.Name), ft, created, depth + 1, path));
                 else if (ft.IsArray && ft.GetArrayRank() == 1)
                     f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))

@@ -147,7 +147,7 @@ namespace UnityEngine
             SceneManager.RaiseSceneLoaded(sc, r.mode);
             if (r.mode == LoadSceneMode.Single)
                 foreach (Behaviour b in s_Behaviours.ToArray())
-                    if (!b.m_Destroyed && b.m_Awoken && b.m_GameObject.IsLive) Messages.Call(b, "OnLevelWasLoaded", scene.buildIndex);
+                    if (!b.m_Destroyed && b.m_Awoken && b.m_GameObject.IsLive) Messages.CallWithOptionalArg(b, "OnLevelWasLoaded", scene.buildIndex);
         }
 
         // destroys the roots of a loaded scene (what is DontDestroyOnLoad lives on)
@@ -173,6 +173,7 @@ namespace UnityEngine
             s_AllScenes[1] = s_LoadedScenes[0];
             s_ActiveScene = 1;
             s_BuildScene = 0;
+            SceneManager.ClearEvents();
         }
     }
 }

@@ -70,6 +70,13 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex)); }
 
+        internal static void ClearEvents()
+        {
+            sceneLoaded = null;
+            sceneUnloaded = null;
+            activeSceneChanged = null;
+        }
+
         internal static void RaiseSceneLoaded(Scene scene, LoadSceneMode mode)
         {
             UnityAction<Scene, LoadSceneMode> h = sceneLoaded;
