@@ -39,6 +39,8 @@ namespace UnityEngine
             set { s_Language = value; }
         }
 
+        internal static void ResetLanguage() { s_Language = null; }
+
         static SystemLanguage LanguageOf(System.Globalization.CultureInfo c)
         {
             switch (c.TwoLetterISOLanguageName)

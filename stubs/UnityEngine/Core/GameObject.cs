@@ -279,9 +279,10 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
+        // messages are not sent to inactive objects
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            if (!Messages.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
+            if (!(activeInHierarchy && Messages.Send(this, methodName, value)) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 

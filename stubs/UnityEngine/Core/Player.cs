@@ -129,6 +129,7 @@ namespace UnityEngine
             s_FixedDeltaTime = -1f;
             FixedStep = 1f / 30f;
             QuitRequested = false;
+            Application.ResetLanguage();
             s_OpenedUrls.Clear();
             Raise(Resetting);
         }

@@ -17,7 +17,7 @@ namespace UnityEngine
 
         public static float fixedDeltaTime
         {
-            get { return Player.s_FixedDeltaTime >= 0f ? Player.s_FixedDeltaTime : Player.FixedStep * Player.s_TimeScale; }
+            get { return Player.s_FixedDeltaTime >= 0f ? Player.s_FixedDeltaTime : Player.FixedStep; }
             set { Player.s_FixedDeltaTime = value; }
         }
 
