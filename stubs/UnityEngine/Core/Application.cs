@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application (UnityEngine): platform, data paths, frame rate, OpenURL/Quit (recorded, not performed), LoadLevel.
+// Stand-in for Unity's Application (UnityEngine): platform, data paths, frame rate, OpenURL/Quit (recorded, not performed), LoadLevelAsync.
 using System;
 using System.IO;
 using UnityEngine.SceneManagement;
@@ -17,13 +17,9 @@ namespace UnityEngine
 
         public static bool isPlaying { get { return true; } }
 
-        public static bool isMobilePlatform { get { return false; } }
-
         public static string unityVersion { get { return "2018.4.36f1"; } }
 
         public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
 
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
 
@@ -87,31 +83,15 @@ namespace UnityEngine
 
         public static string streamingAssetsPath { get { return Folder("StreamingAssets"); } }
 
-        public static string dataPath { get { return Folder("Data"); } }
-
         // ---- recorded, not performed ----
 
         public static void OpenURL(string url) { Player.RecordUrl(url); }
 
         public static void Quit() { Player.QuitRequested = true; }
 
-        public static void Quit(int exitCode) { Player.QuitRequested = true; }
-
         // ---- the old scene calls ----
 
-        public static int loadedLevel { get { return SceneManager.GetActiveScene().buildIndex; } }
-
-        public static string loadedLevelName { get { return SceneManager.GetActiveScene().name; } }
-
-        public static int levelCount { get { return SceneManager.sceneCountInBuildSettings; } }
-
-        public static void LoadLevel(int index) { SceneManager.LoadScene(index, LoadSceneMode.Single); }
-        public static void LoadLevel(string name) { SceneManager.LoadScene(name, LoadSceneMode.Single); }
-        public static void LoadLevelAdditive(int index) { SceneManager.LoadScene(index, LoadSceneMode.Additive); }
-        public static void LoadLevelAdditive(string name) { SceneManager.LoadScene(name, LoadSceneMode.Additive); }
-        public static AsyncOperation LoadLevelAsync(int index) { return SceneManager.LoadSceneAsync(index, LoadSceneMode.Single); }
         public static AsyncOperation LoadLevelAsync(string levelName) { return SceneManager.LoadSceneAsync(levelName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadLevelAdditiveAsync(int index) { return SceneManager.LoadSceneAsync(index, LoadSceneMode.Additive); }
         public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return SceneManager.LoadSceneAsync(levelName, LoadSceneMode.Additive); }
     }
 }

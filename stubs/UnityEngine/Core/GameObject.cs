@@ -46,8 +46,6 @@ namespace UnityEngine
 
         public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
 
-        public bool CompareTag(string tag) { return m_Tag == tag; }
-
         public bool activeSelf { get { return m_ActiveSelf; } }
 
         // active itself and all parents (a prefab asset counts as active when it is marked so)
@@ -79,8 +77,6 @@ namespace UnityEngine
 
         internal int EffectiveScene { get { return m_Transform.root.gameObject.m_Scene; } }
 
-        public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.SceneFromHandle(EffectiveScene); } }
-
         public void SetActive(bool value)
         {
             if (m_ActiveSelf == value || m_Destroyed) return;
@@ -90,9 +86,6 @@ namespace UnityEngine
             if (!was && now) Player.ActivateHierarchy(this);
             else if (was && !now) Player.DeactivateHierarchy(this);
         }
-
-        [Obsolete("gameObject.active is obsolete. Use GameObject.SetActive(), GameObject.activeSelf or GameObject.activeInHierarchy.")]
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
         // ---- components ----
 
@@ -147,12 +140,6 @@ namespace UnityEngine
                 if (t.Name == type || t.FullName == type) return c;
             }
             return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
         }
 
         public T[] GetComponents<T>()
@@ -344,23 +331,6 @@ namespace UnityEngine
                 if (i < 0 && (!rooted || t == null)) return go;
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Player.LiveGameObjects())
-                if (go.m_Tag == tag) return go;
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Player.LiveGameObjects())
-                if (go.m_Tag == tag) list.Add(go);
-            return list.ToArray();
         }
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         internal static float s_UnscaledDeltaTime;
         internal static float s_TimeScale = 1f;
         internal static float s_FixedDeltaTime = -1f;
-        internal static double s_LevelLoadTime;
 
         // 0 outside a frame; 1 scene loads, Start, FixedUpdate; 2 Update, coroutines, LateUpdate; 3 end of frame; 4 destroys
         internal static int s_Phase;
@@ -39,7 +38,7 @@ namespace UnityEngine
         // raised by Reset after the engine state is cleared, so other stand-ins can clear theirs
         public static event Action Resetting;
 
-        // raised for every Debug.LogError / LogException / LogAssertion (the message text)
+        // raised for every Debug.LogError / LogException (the message text)
         public static event Action<string> ErrorLogged;
 
         internal static void RecordUrl(string url) { s_OpenedUrls.Add(url); }
@@ -123,7 +122,7 @@ namespace UnityEngine
             ResetScenes();
             Resources.ResetCache();
             s_Frame = 0;
-            s_Time = s_UnscaledTime = s_Realtime = s_LevelLoadTime = 0;
+            s_Time = s_UnscaledTime = s_Realtime = 0;
             s_DeltaTime = s_UnscaledDeltaTime = 0f;
             s_TimeScale = 1f;
             s_FixedDeltaTime = -1f;

@@ -50,13 +50,6 @@ namespace UnityEngine
             s_SceneTable.Add(new SceneEntry { name = name, buildIndex = s_SceneTable.Count, build = build });
         }
 
-        internal static int SceneCountInTable { get { return s_SceneTable.Count; } }
-
-        internal static string SceneNameAt(int buildIndex)
-        {
-            return buildIndex >= 0 && buildIndex < s_SceneTable.Count ? s_SceneTable[buildIndex].name : null;
-        }
-
         // every scene ever loaded, by handle (an unloaded one still answers its name)
         static readonly Dictionary<int, LoadedScene> s_AllScenes = new Dictionary<int, LoadedScene>
         {
@@ -112,10 +105,7 @@ namespace UnityEngine
         static void LoadNow(LoadRequest r)
         {
             if (r.mode == LoadSceneMode.Single)
-            {
                 foreach (LoadedScene s in s_LoadedScenes.ToArray()) UnloadNow(s);
-                s_LevelLoadTime = s_Time;
-            }
             LoadedScene scene = new LoadedScene { handle = ++s_NextSceneHandle, name = r.entry.name, buildIndex = r.entry.buildIndex, isLoaded = true };
             s_LoadedScenes.Add(scene);
             s_AllScenes[scene.handle] = scene;

@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
-
         public enum Axis { Horizontal = 0, Vertical = 1 }
 
         Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
@@ -105,20 +103,6 @@ namespace UnityEngine
             Vector2 sd = m_SizeDelta;
             sd[i] = size - parentSize * (m_AnchorMax[i] - m_AnchorMin[i]);
             sizeDelta = sd;
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-            bool end = edge == Edge.Top || edge == Edge.Right;
-            float anchor = end ? 1f : 0f;
-            Vector2 v = m_AnchorMin; v[axis] = anchor; m_AnchorMin = v;
-            v = m_AnchorMax; v[axis] = anchor; m_AnchorMax = v;
-            Vector2 sd = m_SizeDelta; sd[axis] = size; m_SizeDelta = sd;
-            Vector2 ap = m_AnchoredPosition;
-            ap[axis] = end ? -inset - size * (1f - m_Pivot[axis]) : inset + size * m_Pivot[axis];
-            m_AnchoredPosition = ap;
-            hasChanged = true;
         }
 
         public void GetLocalCorners(Vector3[] fourCornersArray)

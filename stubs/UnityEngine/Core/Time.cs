@@ -8,12 +8,8 @@ namespace UnityEngine
         public static float unscaledTime { get { return (float)Player.s_UnscaledTime; } }
         public static float unscaledDeltaTime { get { return Player.s_UnscaledDeltaTime; } }
         public static float realtimeSinceStartup { get { return (float)Player.s_Realtime; } }
-        public static float timeSinceLevelLoad { get { return (float)(Player.s_Time - Player.s_LevelLoadTime); } }
-        public static float smoothDeltaTime { get { return Player.s_DeltaTime; } }
         public static float fixedTime { get { return (float)Player.s_Time; } }
-        public static float fixedUnscaledTime { get { return (float)Player.s_UnscaledTime; } }
         public static int frameCount { get { return Player.s_Frame; } }
-        public static int renderedFrameCount { get { return Player.s_Frame; } }
 
         public static float fixedDeltaTime
         {
