@@ -32,6 +32,8 @@ namespace UnityEngine
             set { m_GameObject.tag = value; }
         }
 
+        public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
+
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }

@@ -46,6 +46,8 @@ namespace UnityEngine
 
         public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
 
+        public bool CompareTag(string tag) { return m_Tag == tag; }
+
         public bool activeSelf { get { return m_ActiveSelf; } }
 
         // active itself and all parents (a prefab asset counts as active when it is marked so)
