@@ -40,7 +40,25 @@ namespace UnityEngine
             }
         }
 
+        static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_NoArgs = new Dictionary<Type, Dictionary<string, MethodInfo>>();
+
         internal static MethodInfo Find(Type type, string name, int argCount)
+        {
+            if (argCount == 0)
+            {
+                lock (s_NoArgs)
+                {
+                    Dictionary<string, MethodInfo> byName;
+                    if (!s_NoArgs.TryGetValue(type, out byName)) s_NoArgs[type] = byName = new Dictionary<string, MethodInfo>();
+                    MethodInfo found;
+                    if (!byName.TryGetValue(name, out found)) byName[name] = found = FindIn(type, name, 0);
+                    return found;
+                }
+            }
+            return FindIn(type, name, argCount);
+        }
+
+        static MethodInfo FindIn(Type type, string name, int argCount)
         {
             foreach (MethodInfo m in All(type, name))
                 if (m.GetParameters().Length == argCount) return m;
