@@ -40,7 +40,25 @@ namespace UnityEngine
             }
         }
 
+        static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_NoArgs = new Dictionary<Type, Dictionary<string, MethodInfo>>();
+
         internal static MethodInfo Find(Type type, string name, int argCount)
+        {
+            if (argCount == 0)
+            {
+                lock (s_NoArgs)
+                {
+                    Dictionary<string, MethodInfo> byName;
+                    if (!s_NoArgs.TryGetValue(type, out byName)) s_NoArgs[type] = byName = new Dictionary<string, MethodInfo>();
+                    MethodInfo found;
+                    if (!byName.TryGetValue(name, out found)) byName[name] = found = FindIn(type, name, 0);
+                    return found;
+                }
+            }
+            return FindIn(type, name, argCount);
+        }
+
+        static MethodInfo FindIn(Type type, string name, int argCount)
         {
             foreach (MethodInfo m in All(type, name))
                 if (m.GetParameters().Length == argCount) return m;
@@ -72,12 +90,13 @@ namespace UnityEngine
             }
         }
 
-        // calls a message with one argument, if the script has it
-        internal static void Call(Behaviour b, string name, object arg)
+        // calls a message with one argument, or without it when the script's method takes none
+        internal static void CallWithOptionalArg(Behaviour b, string name, object arg)
         {
             MethodInfo m = Find(b.GetType(), name, 1);
-            if (m == null) return;
-            try { Invoke(m, b, new[] { arg }); }
+            MethodInfo m0 = m == null ? Find(b.GetType(), name, 0) : null;
+            if (m == null && m0 == null) return;
+            try { if (m != null) Invoke(m, b, new[] { arg }); else Invoke(m0, b, null); }
             catch (Exception e) { Debug.LogException(e, b); }
         }
 
