@@ -1,4 +1,4 @@
-// Stand-in for Unity's navigation (UnityEngine.AI, and NavMeshLink of its AI Navigation package): NavMesh, NavMeshHit, NavMeshPath, NavMeshObstacle(+Shape), NavMeshLink; no navigation mesh is baked here, so no position samples onto one and no path is found.
+// Stand-in for Unity's navigation (UnityEngine.AI, and NavMeshLink of its AI Navigation package): NavMesh, NavMeshHit, NavMeshPath, NavMeshObstacle(+Shape), OffMeshLink, NavMeshLink; no navigation mesh is baked here, so no position samples onto one and no path is found.
 namespace UnityEngine.AI
 {
     public enum NavMeshObstacleShape
@@ -56,5 +56,12 @@ namespace UnityEngine.AI
         public Vector3 startPoint { get; set; } = new Vector3(0f, 0f, -2.5f);
         public Vector3 endPoint { get; set; } = new Vector3(0f, 0f, 2.5f);
         public float width { get; set; }
+    }
+
+    public class OffMeshLink : Component
+    {
+        public Transform startTransform { get; set; }
+        public Transform endTransform { get; set; }
+        public bool biDirectional { get; set; } = true;
     }
 }
