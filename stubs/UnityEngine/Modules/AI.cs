@@ -58,7 +58,7 @@ namespace UnityEngine.AI
         public float width { get; set; }
     }
 
-    public class OffMeshLink : Component
+    public class OffMeshLink : Behaviour
     {
         public Transform startTransform { get; set; }
         public Transform endTransform { get; set; }
