@@ -1,0 +1,37 @@
+// Stand-in for a user's click on a UI object (the click helper of the engine stand-in's Player, for the host and tests).
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public static partial class Player
+    {
+        // Clicks an active object: every enabled IPointerClickHandler on it gets OnPointerClick (uGUI Button fires
+        // onClick, Toggle flips isOn), then the object gets the message "OnClick" (NGUI's way). An object that is
+        // null, destroyed or not active in the hierarchy is not clicked (as in Unity, it cannot be hit).
+        public static void Click(GameObject go)
+        {
+            if (go == null || !go.activeInHierarchy) return;
+            var data = new PointerEventData(EventSystem.current);
+            foreach (var c in go.GetComponents<Component>())
+            {
+                var handler = c as IPointerClickHandler;
+                if (handler == null) continue;
+                var behaviour = c as Behaviour;
+                if (behaviour != null && !behaviour.enabled) continue;
+                try { handler.OnPointerClick(data); }
+                catch (System.Exception e) { Debug.LogException(e); }
+            }
+            if (go != null && go.activeInHierarchy)
+                go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+
+        // Finds the active object by path or name (GameObject.Find's rules) and clicks it; false when none is found.
+        public static bool Click(string nameOrPath)
+        {
+            var go = GameObject.Find(nameOrPath);
+            if (go == null) return false;
+            Click(go);
+            return true;
+        }
+    }
+}
