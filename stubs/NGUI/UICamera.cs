@@ -7,12 +7,12 @@ public class UICamera : MonoBehaviour
 	static readonly List<UICamera> mList = new List<UICamera>();
 
 	// The enabled UI cameras, in the order they were enabled.
-	public static List<UICamera> list { get { return mList; } }
+	public static List<UICamera> list { get { mList.RemoveAll(c => c == null); return mList; } }
 	// The camera that sent the event being handled (none outside an event).
 	public static Camera currentCamera = null;
 
 	// The first enabled UI camera.
-	public static UICamera eventHandler { get { return mList.Count > 0 ? mList[0] : null; } }
+	public static UICamera eventHandler { get { return list.Count > 0 ? mList[0] : null; } }
 
 	public static Camera mainCamera
 	{
