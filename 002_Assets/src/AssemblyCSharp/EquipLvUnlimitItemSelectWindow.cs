@@ -1,4 +1,3 @@
-using SimpleJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PhotonEngine;
 
 public class VoiceChatManager : Photon.MonoBehaviour
 {

@@ -7,7 +7,6 @@ using System;
 using System.Linq;
 using System.Diagnostics;
 using System.Net.Sockets;
-using SimpleJSON;
 using UGUI;
 using ICSharpCode.SharpZipLib.Zip;
 using Network;

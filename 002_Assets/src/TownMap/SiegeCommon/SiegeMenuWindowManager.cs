@@ -1,5 +1,4 @@
 using ClientDataType;
-using ExitGames.Client.Photon;
 using SkillBoost;
 using System;
 using System.Collections;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SimpleJSON;
 using Photon;
 
 public class BankDebug : MonoBehaviour

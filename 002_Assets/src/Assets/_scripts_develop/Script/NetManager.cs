@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
 using modules;
-using XftWeapon;
 
 using Mogera;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ExitGames.Client.Photon;
 using GameEvent;
 using UnityEngine;
 using GameEvent;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Utage;
 
 /// <summary>
 /// ロケーションのみの数を決める所

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Utage;
 
 /// <summary>
 /// 預ける（引き出す）アイテムの説明と数を表すウィンドウ

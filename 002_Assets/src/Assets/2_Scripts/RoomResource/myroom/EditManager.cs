@@ -7,7 +7,6 @@ namespace MyRoomEdit
 	using UnityEngine;
 	using System.Collections.Generic;
 	using System.Collections;
-	using ExitGames.Client.Photon;
 	using GuildRoomEdit;
 	/// <summary>
 	/// 編集クラス.

@@ -1,6 +1,4 @@
 using UnityEngine;
-using ExitGames.Client.Photon;
-using PhotonEngine;
 
 /// <summary>
 /// photonViewにPunRPCを登録できないので代理用クラスを作って登録する.

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using ExitGames.Client.Photon;
 using ExitGamesExtension;
 using GrpcCommunication;
 using Network;

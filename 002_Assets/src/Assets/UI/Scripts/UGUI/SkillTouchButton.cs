@@ -1,5 +1,4 @@
 using System;
-using Coffee.UIExtensions;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System;
-using ExitGames.Client.Photon;
 using serverPacket;
 
 public class AsfGuildBattleGetScoreResponsePacket : ResponsePacket

@@ -1,4 +1,3 @@
-using ExitGames.Client.Photon;
 using serverPacket;
 
 public class ExtraLoginBonusResponsePacket : ResponsePacket

@@ -6,7 +6,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using ExitGames.Client.Photon;
 using UGUI;
 using UGUI.Preview;
 
