@@ -99,7 +99,7 @@ public class FurnitureData : ICreate {
 		return result;
 	}
 
-	public bool create (Avabel.InputStream ist)
+	public bool create (InputStream ist)
 	{
 		dispose ();
 

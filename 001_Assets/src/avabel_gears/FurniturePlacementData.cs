@@ -22,7 +22,7 @@ public class FurniturePlacementData : Avabel.ICreate {
 		return result;
 	}
 
-	public bool create (Avabel.InputStream ist)
+	public bool create (InputStream ist)
 	{
 		dispose ();
 

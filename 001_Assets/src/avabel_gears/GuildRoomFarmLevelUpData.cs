@@ -20,7 +20,7 @@ public class GuildRoomFarmLevelUpData : Avabel.ICreate {
 		return result;
 	}
 
-	public bool create (Avabel.InputStream ist)
+	public bool create (InputStream ist)
 	{
 		dispose ();
 

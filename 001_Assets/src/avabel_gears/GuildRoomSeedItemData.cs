@@ -24,7 +24,7 @@ public class GuildRoomSeedItemData : Avabel.ICreate {
 		return result;
 	}
 
-	public bool create (Avabel.InputStream ist)
+	public bool create (InputStream ist)
 	{
 		dispose ();
 

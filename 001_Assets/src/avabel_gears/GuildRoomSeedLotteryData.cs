@@ -23,7 +23,7 @@ public class GuildRoomSeedLotteryData : Avabel.ICreate {
 		return result;
 	}
 
-	public bool create (Avabel.InputStream ist)
+	public bool create (InputStream ist)
 	{
 		dispose ();
 

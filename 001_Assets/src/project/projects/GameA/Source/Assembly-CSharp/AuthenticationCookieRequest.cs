@@ -19,6 +19,6 @@ public class AuthenticationCookieRequest : RequestPacket
 	public void WriteRequestBody(BinaryOutputStream request)
 	{
 		request.WriteInt(stringLength);
-		request.WriteStdString(cookie, nullterm: false);
+		request.WriteStdString(cookie, lengthUseTwoBytes: false);
 	}
 }

@@ -13,6 +13,6 @@ public class FriendListRequestPacket : RequestPacket
 
 	public void WriteRequestBody(BinaryOutputStream request)
 	{
-		request.WriteStdString(outSearchName, nullterm: false);
+		request.WriteStdString(outSearchName, lengthUseTwoBytes: false);
 	}
 }

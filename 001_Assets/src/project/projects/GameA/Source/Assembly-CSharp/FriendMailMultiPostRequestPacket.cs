@@ -24,7 +24,7 @@ public class FriendMailMultiPostRequestPacket : RequestPacket
 		{
 			request.WriteInt(send_to_character[i]);
 		}
-		request.WriteStdString(title, nullterm: false);
+		request.WriteStdString(title, lengthUseTwoBytes: false);
 		request.WriteStdString(message);
 	}
 }

@@ -16,7 +16,7 @@ public class GuildAllMailRequestPacket : RequestPacket
 
 	public void WriteRequestBody(BinaryOutputStream request)
 	{
-		request.WriteStdString(title, nullterm: false);
+		request.WriteStdString(title, lengthUseTwoBytes: false);
 		request.WriteStdString(message);
 	}
 }
