@@ -129,7 +129,7 @@ public class ChallengeDungeonJudgeWindow : UiPanelControl
 				// 見切り
 				if ( m_IsJudgeItemPossession == true )
 				{
-					ServerApiResult result = ServerApiResult.OK;
+					ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
 					// 見切り開始
 					yield return CommonApi.ChallengeItemExpertStart((ServerApiResult arg1) =>
 					{

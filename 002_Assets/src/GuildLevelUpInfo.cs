@@ -75,9 +75,9 @@ public class GuildLevelUpInfoExec : UiPanelControl
                 _infoS = _ret_infoS;
                 if(_infoS.Length == 0)
                 {
-                    _result = ServerApiResult.Fail;
+                    _result = ServerApiResult.GAMEAPIRESULT_FAIL;
                 }
-                m_isLvUp = (_result == ServerApiResult.Success);
+                m_isLvUp = (_result == ServerApiResult.GAMEAPIRESULT_OK);
             }
         );
         m_GuildLvLabel.text = StringTable.GetStringTable(StringTable.TableData.GL_MSG03) + m_guildLv;
@@ -91,7 +91,7 @@ public class GuildLevelUpInfoExec : UiPanelControl
             m_LvUpInfoDetailPanel.ResetPosition();
             Vector3 _pos = m_defaultPos;
             m_lvUpInfoDetailLabel.text = string.Empty;
-            if (_result != ServerApiResult.Fail)
+            if (_result != ServerApiResult.GAMEAPIRESULT_FAIL)
             {
                 m_lvUpInfoDetailLabel.text = CreateLevelUpInfoString(_infoS[0].wordingTitle, _infoS);
 

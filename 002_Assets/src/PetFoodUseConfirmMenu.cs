@@ -195,7 +195,7 @@ public class PetFoodUseConfirmMenu : UiPanelControl
         // コネクトダイアログ削除
         CommonUtilBase.DeleteConnectDialog();
 
-		if (result == ServerApiResult.NoError)
+		if (result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
             PetData beforeData = StatusWindowManager.Inst.TakingPetData.Value;
 			// パラメーターの取得

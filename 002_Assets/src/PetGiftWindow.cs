@@ -218,7 +218,7 @@ public class PetGiftWindow : UiPanelControl
 		yield return CommonApi.PetDrawFromSpecialEventStart(delegate(ServerApiResult res)
 		{
 			CommonUtilBase.DeleteConnectDialog();
-			if (res == ServerApiResult.NoError)
+			if (res == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				OkWindowExec.Create(delegate(bool resOk)
 				{

@@ -8,7 +8,7 @@ public class PvpMakeRoomResponsePacket : ResponsePacket
     public MapApiResult result_as_mapapi;
     public ServerApiResult result {
         get {
-            return ( result_as_mapapi == MapApiResult.PACKET_RES_OK ) ? ServerApiResult.SERVER_API_RESULT_OK : ServerApiResult.SERVER_API_RESULT_INTERNAL_SERVER_ERROR;
+            return ( result_as_mapapi == MapApiResult.PACKET_RES_OK ) ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.SERVER_API_RESULT_INTERNAL_SERVER_ERROR;
         }
     }
 

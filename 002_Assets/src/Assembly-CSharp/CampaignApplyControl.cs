@@ -197,7 +197,7 @@ namespace UI
 			
 			CommonUtilBase.CreateConnectDialog();
 
-			ServerApiResult result = ServerApiResult.FAIL;
+			ServerApiResult result = ServerApiResult.GAMEAPIRESULT_FAIL;
 			yield return CommonApi.CampaignApplySrart(
 				res => result = res.Result,
 				element.id);
@@ -208,7 +208,7 @@ namespace UI
 			string message;
 			switch (result)
 			{
-			case ServerApiResult.SUCCESS:
+			case ServerApiResult.GAMEAPIRESULT_OK:
 				message = string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_1012_DUMMY), element.name);
 				break;
 			case ServerApiResult.INVALID_TIME:

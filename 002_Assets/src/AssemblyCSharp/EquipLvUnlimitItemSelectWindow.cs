@@ -220,7 +220,7 @@ public class EquipLvUnlimitItemSelectWindow : UiPanelControl
 		case ServerApiResult.NOT_SETTING:
 			okw.SetText(StringTable.GetStringTable((StringTable.TableData)1386), StringTable.GetStringTable((StringTable.TableData)325));
 			break;
-		case ServerApiResult.OK:
+		case ServerApiResult.GAMEAPIRESULT_OK:
 			okw.SetText(StringTable.GetStringTable((StringTable.TableData)1386), StringTable.GetStringTable((StringTable.TableData)1389));
 			break;
 		default:
@@ -232,7 +232,7 @@ public class EquipLvUnlimitItemSelectWindow : UiPanelControl
 			yield return null;
 		}
 		UnityEngine.Object.Destroy(okw.gameObject);
-		if (result == ServerApiResult.OK)
+		if (result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			this.m_PreWindow.SetActive(true);
 			this.m_Func.Invoke();

@@ -173,7 +173,7 @@ namespace AvatarWareHouse
                 yield break;
             }
             CommonUtilBase.CreateConnectDialog();
-            ServerApiResult errorCode = (depositBagList.Length > 0) ? ServerApiResult.ERR : ServerApiResult.OK;
+            ServerApiResult errorCode = (depositBagList.Length > 0) ? ServerApiResult.ERR : ServerApiResult.GAMEAPIRESULT_OK;
             InventoryListResponsePacket.Bag[] transfer = null;
             if (depositBagList.Length > 0)
             {
@@ -190,12 +190,12 @@ namespace AvatarWareHouse
                         yield return this.DepositReqest(delegate (ServerApiResult res) {
                             errorCode = res;
                         }, transfer, InventoryType.BAG);
-                        if (errorCode != ServerApiResult.OK)
+                        if (errorCode != ServerApiResult.GAMEAPIRESULT_OK)
                         {
                             break;
                         }
                     }
-                    if (errorCode == ServerApiResult.OK)
+                    if (errorCode == ServerApiResult.GAMEAPIRESULT_OK)
                     {
                         int remainingNum = depositBagList.Length % this.one_transferLimit;
                         InventoryListResponsePacket.Bag[] remainingItem = new InventoryListResponsePacket.Bag[remainingNum];
@@ -212,7 +212,7 @@ namespace AvatarWareHouse
                     }, depositBagList, InventoryType.BAG);
                 }
             }
-            ServerApiResult errorCode2 = (depositWarehouseList.Length > 0) ? ServerApiResult.ERR : ServerApiResult.OK;
+            ServerApiResult errorCode2 = (depositWarehouseList.Length > 0) ? ServerApiResult.ERR : ServerApiResult.GAMEAPIRESULT_OK;
             if (depositWarehouseList.Length > 0)
             {
                 if (depositWarehouseList.Length > this.one_transferLimit)
@@ -228,12 +228,12 @@ namespace AvatarWareHouse
                         yield return this.DepositReqest(delegate (ServerApiResult res) {
                             errorCode2 = res;
                         }, transfer, InventoryType.WAREHOUSE);
-                        if (errorCode2 != ServerApiResult.OK)
+                        if (errorCode2 != ServerApiResult.GAMEAPIRESULT_OK)
                         {
                             break;
                         }
                     }
-                    if (errorCode2 == ServerApiResult.OK)
+                    if (errorCode2 == ServerApiResult.GAMEAPIRESULT_OK)
                     {
                         int num4 = depositWarehouseList.Length % this.one_transferLimit;
                         InventoryListResponsePacket.Bag[] bagArray3 = new InventoryListResponsePacket.Bag[num4];
@@ -254,7 +254,7 @@ namespace AvatarWareHouse
             CommonUtilBase.DeleteConnectDialog();
             string titleText = StringTable.GetStringTable((StringTable.TableData)5434);
             string messageText = string.Empty;
-            if ((errorCode != ServerApiResult.OK) || (errorCode2 != ServerApiResult.OK))
+            if ((errorCode != ServerApiResult.GAMEAPIRESULT_OK) || (errorCode2 != ServerApiResult.GAMEAPIRESULT_OK))
             {
                 titleText = StringTable.GetStringTable((StringTable.TableData)5449);
                 messageText = this.GetDepositErrorText(errorCode, errorCode2);
@@ -331,7 +331,7 @@ namespace AvatarWareHouse
             }, new AvatarGarageTakeOutItemRequestPacket(type, reqList.ToArray()));
             string titleText = StringTable.GetStringTable((StringTable.TableData)5456);
             string messageText = string.Empty;
-            if (result == ServerApiResult.OK)
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 yield return this.UpdateAvatarItemList();
                 CommonUtilBase.DeleteConnectDialog();
@@ -472,7 +472,7 @@ namespace AvatarWareHouse
 
         private string GetDepositErrorText(ServerApiResult bagResult, ServerApiResult warehouseResult)
         {
-            if ((bagResult != ServerApiResult.OK) && (warehouseResult != ServerApiResult.OK))
+            if ((bagResult != ServerApiResult.GAMEAPIRESULT_OK) && (warehouseResult != ServerApiResult.GAMEAPIRESULT_OK))
             {
                 if ((bagResult == ServerApiResult.AVATAR_GARAGE_BAG_CAPACITY_OVER) || (warehouseResult == ServerApiResult.AVATAR_GARAGE_BAG_CAPACITY_OVER))
                 {
@@ -484,7 +484,7 @@ namespace AvatarWareHouse
             {
                 return StringTable.GetStringTable((StringTable.TableData)5452);
             }
-            if (bagResult != ServerApiResult.OK)
+            if (bagResult != ServerApiResult.GAMEAPIRESULT_OK)
             {
                 return StringTable.GetStringTable((StringTable.TableData)5454);
             }
@@ -561,7 +561,7 @@ namespace AvatarWareHouse
             yield return NetManager.inst.ExchangePacket<AvatarGarageMoveFromShopResponsePacket>(obj => {
                 response = obj;
             }, new AvatarGarageMoveFromShopRequestPacket());
-            if (response.Result == ServerApiResult.OK)
+            if (response.Result == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 yield return this.UpdateAvatarItemList();
             }
@@ -570,7 +570,7 @@ namespace AvatarWareHouse
             string titleText = string.Empty;
             switch (response.Result)
             {
-                case ServerApiResult.OK:
+                case ServerApiResult.GAMEAPIRESULT_OK:
                     titleText = StringTable.GetStringTable((StringTable.TableData)5508);
                     break;
 
@@ -584,7 +584,7 @@ namespace AvatarWareHouse
                     text = StringTable.GetStringTable((StringTable.TableData)5465);
                     break;
             }
-            if (response.Result == ServerApiResult.OK)
+            if (response.Result == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 if (response.SuccessCount == 0)
                 {

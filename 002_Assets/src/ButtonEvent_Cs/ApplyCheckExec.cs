@@ -638,7 +638,7 @@ public class ApplyCheckExec : UiPanelControl
                     {
                         switch (res)
                         {
-                            case ServerApiResult.SUCCESS:
+                            case ServerApiResult.GAMEAPIRESULT_OK:
                                 GoText = string.Format(StringTable.GetStringTable(926), info.name);
                                 break;
                             case ServerApiResult.ERROR_GUILD_FULL:
@@ -655,7 +655,7 @@ public class ApplyCheckExec : UiPanelControl
                 //認証を拒絶する
                 yield return CommonApi.RefuseGuildApplicationStart((ServerApiResult res) =>
                 {
-                    GoText = (res == ServerApiResult.SUCCESS) ? StringTable.GetStringTable(928) :  StringTable.GetStringTable(931) ;
+                    GoText = (res == ServerApiResult.GAMEAPIRESULT_OK) ? StringTable.GetStringTable(928) :  StringTable.GetStringTable(931) ;
 
                 }, info.charactor_no);
             }
@@ -664,7 +664,7 @@ public class ApplyCheckExec : UiPanelControl
             //認証を拒絶する
             yield return CommonApi.RefuseGuildApplicationStart((ServerApiResult res) =>
             {
-                GoText = (res == ServerApiResult.SUCCESS)? StringTable.GetStringTable(930) : StringTable.GetStringTable(931);
+                GoText = (res == ServerApiResult.GAMEAPIRESULT_OK)? StringTable.GetStringTable(930) : StringTable.GetStringTable(931);
             }, info.charactor_no);
         }
 
@@ -705,7 +705,7 @@ public class ApplyCheckExec : UiPanelControl
             , (YesNoflag) ? 1 : 0);
 
         //実行OKならMyListから削除
-        if (_result == ServerApiResult.SUCCESS)
+        if (_result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             FriendManager.m_inst.ApplyListRemoveGuildMaster();
             StartCoroutine(InfoUpdate(BarKind.Party));

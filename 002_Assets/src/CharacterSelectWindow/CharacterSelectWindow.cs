@@ -841,7 +841,7 @@ public class CharacterSelectWindow : UiPanelControl
 
 			NetManager.inst.EndAuth();
 
-			if (renameRes == ServerApiResult.SUCCESS)
+			if (renameRes == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				// 画面情報の更新
 				m_ChrResPacket.inCharaInfo[m_NowSelectNo].need_rename = false;

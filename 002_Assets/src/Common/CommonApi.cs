@@ -173,7 +173,7 @@ public partial class CommonApi : CommonUtil
 			yield return MobBookListGet((arg1, arg2) =>
 			{
 				result = arg1;
-				if (result != ServerApiResult.OK)
+				if (result != ServerApiResult.GAMEAPIRESULT_OK)
 				{
 					next = false;
 				}

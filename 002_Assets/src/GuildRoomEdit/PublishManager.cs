@@ -116,7 +116,7 @@ namespace GuildRoomEdit
 				}
 			}
 			ConnectCounter.GetInstance().MinusCount();
-			dst(ServerApiResult.OK);
+			dst(ServerApiResult.GAMEAPIRESULT_OK);
 		}
 
 		private UnityEngine.Coroutine LayoutChangePlacementRoom(long uid, int position1, int position2, int angle, long parent_uid, int attach_point)

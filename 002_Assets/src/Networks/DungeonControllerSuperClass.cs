@@ -571,7 +571,7 @@ public abstract class DungeonControllerSuperClass : MonoBehaviour
                 ress = dst;
             });
         
-            if (ress == ServerApiResult.OK)
+            if (ress == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 CountUIDelete();
                 StartButtonDelete();

@@ -196,7 +196,7 @@ public class QuestFinishMenu : UiPanelControl {
 			_rewardInfo = _obj.rewardInfo;
 		}, _questElement.quest_id, _finishItemUniqueID, m_useOpenItem, campaignId);
 		yield return new WaitForSeconds(0.5f);
-		if (_result == ServerApiResult.SERVER_SUCCESS)
+		if (_result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			List<long> _uniqueList = new List<long>();
 			long[] _rewardID = new long[3]
@@ -228,7 +228,7 @@ public class QuestFinishMenu : UiPanelControl {
 			SceneManager.questProgressManager.SuspendQuest(_questElement.quest_id);
 		}
 		CommonUtilBase.DeleteConnectDialog();
-		if (_result == ServerApiResult.SERVER_SUCCESS)
+		if (_result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			m_backEventSkip = false;
 			m_questInfoLabel.text = _infoText;

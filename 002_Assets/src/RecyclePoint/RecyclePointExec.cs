@@ -133,7 +133,7 @@ namespace RecyclePoint
             RecycleExchageItemForPointResponsePacket packet = null;
             yield return CommonApi.RecyclePointConvertPoint(response => { packet = response; }, convertItemInfoArray);
 
-            if (packet.Result == ServerApiResult.OK)
+            if (packet.Result == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 // 処理成功
                 yield return CommonUtilBase.StartCoroutine(RecyclePointManager.instance.RefreshData());
@@ -408,7 +408,7 @@ namespace RecyclePoint
             yield return CommonApi.RecyclePointTradeItem(res => { response = res; }, ele.productID, (byte)count);
             CommonUtilBase.DeleteConnectDialog();
 
-            if (response.Result != ServerApiResult.OK)
+            if (response.Result != ServerApiResult.GAMEAPIRESULT_OK)
             {
                 yield return CommonUtilBase.StartCoroutine(TradeFailureExec(response.Result, item));
                 yield break;

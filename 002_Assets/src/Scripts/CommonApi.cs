@@ -516,7 +516,7 @@ public partial class CommonApi : CommonUtil
                 if (authRes != null)
                 {
                     //オフライン状態でおk
-                    if (authRes.inResult == ServerApiResult.OK_OFFLINEONLY ||
+                    if (authRes.inResult == ServerApiResult.GAMEAPIRESULT_OK ||
                         (authRes.inResult == ServerApiResult.ERR_LOGOUT_PASSWORD_ONLY && authRes.gmFlag))
                     {
                         yield return socket.exchangePaketStart<T>(

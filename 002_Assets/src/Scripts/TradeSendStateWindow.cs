@@ -243,7 +243,7 @@ public class TradeSendStateWindow : UiPanelControl
 	{
 		yield return CommonApi.TradeDownloaddStart(delegate(ServerApiResult s_res)
 		{
-			if (s_res == ServerApiResult.Success)
+			if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				parent.SetActive(value: false);
 				TradeResultWindow.Create(delegate
@@ -292,7 +292,7 @@ public class TradeSendStateWindow : UiPanelControl
 	{
 		yield return CommonApi.TradeDownloaddStart(delegate(ServerApiResult s_res)
 		{
-			if (s_res == ServerApiResult.Success)
+			if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				parent.SetActive(value: false);
 				TradeResultWindow.Create(delegate

@@ -671,7 +671,7 @@ namespace WvWRank
                     var subTitle = StringTable.GetStringTable(StringTable.TableData.WVW_RANK_UPDATE_FAIED_SUB_TITLE);
 
                     // 成功
-                    if (result == ServerApiResult.SUCCESS)
+                    if (result == ServerApiResult.GAMEAPIRESULT_OK)
                     {
                         title = StringTable.GetStringTable(StringTable.TableData.WVW_RANK_UPDATE_TITLE);
                         var next_rank_tuning = string.Empty;

@@ -489,7 +489,7 @@ public class WvWReturnLobbyWindow : UiPanelControl
                                     res = arg1;
                                 });
 
-                        if (res != ServerApiResult.SUCCESS)
+                        if (res != ServerApiResult.GAMEAPIRESULT_OK)
                         {
                             // 退避に失敗したので
                             yield return CommonApiBase.MessageBoxStart(StringTable.SystemUI1);

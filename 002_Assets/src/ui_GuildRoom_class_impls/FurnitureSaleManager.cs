@@ -26,10 +26,10 @@ public class FurnitureSaleManager : IFurnitureSaleManager {
 
 	public IEnumerator SellTask(Action<ServerApiResult> dst) {
 		ConnectCounter.GetInstance().PlusCount();
-		ServerApiResult sell_result = ServerApiResult.Success;
+		ServerApiResult sell_result = ServerApiResult.GAMEAPIRESULT_OK;
 		foreach (Furniture furniture in m_furnitures) {
 			yield return CommonApi.GuildRoomFirnitureSel((result) => {
-				if (result != ServerApiResult.Success) {
+				if (result != ServerApiResult.GAMEAPIRESULT_OK) {
 					sell_result = result;
 				}
 			}, furniture.uid);

@@ -320,7 +320,7 @@ public class EquipEvolutionConfirmMenu : UiPanelControl
 		CommonUtilBase.StartCoroutine(ShortCutManager.m_inst.ShortcutSkillLearningCheck(inItem, equip));
 		CommonUtilBase.StartCoroutine(SceneManager.questProgressManager.UpdateTargetInfo(equip, inItem));
 		CommonUtilBase.DeleteConnectDialog();
-		if (resPacket.result == ServerApiResult.OK)
+		if (resPacket.result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			if (resPacket.item_no != 0)
 			{

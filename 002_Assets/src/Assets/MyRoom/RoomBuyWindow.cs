@@ -253,7 +253,7 @@ namespace MyRoom
 					"",
 				};
 				switch(result) {
-					case ServerApiResult.API_SUCCESS:
+					case ServerApiResult.GAMEAPIRESULT_OK:
 						msg[0] = string.Format(StringTable.GetStringTable(StringTable.TableData.DATA_FURNITURE_BUY_MESSAGE_NO_MONEY), name);
 						msg[1] = StringTable.GetStringTable(StringTable.TableData.DATA_FURNITURE_BUY_MESSAGE_NO_MONEY_1);
 						break;
@@ -272,7 +272,7 @@ namespace MyRoom
 							return;
 						}
 						enabled = true;
-						if(result == ServerApiResult.API_SUCCESS) {
+						if(result == ServerApiResult.GAMEAPIRESULT_OK) {
 							SetPurchaseRooms(m_room_list_acquisition);
 							SetPossessionMoney(m_possession_money_acquisition);
 						}

@@ -166,7 +166,7 @@ namespace MyRoom
 			m_room_change_manager.ChangeStart((result) => {
 				string body = StringTable.GetStringTable(StringTable.TableData.DATA_ROOM_CHANGE_MESSAGE_4);
 				switch(result) {
-					case ServerApiResult.API_SUCCESS:
+					case ServerApiResult.GAMEAPIRESULT_OK:
 						body = StringTable.GetStringTable(StringTable.TableData.DATA_ROOM_CHANGE_MESSAGE_5);
 						break;
 					default:
@@ -174,7 +174,7 @@ namespace MyRoom
 				}
 				OKWindowWithMultiMessage.Create(
 					() => {
-						if(result == ServerApiResult.API_SUCCESS) {
+						if(result == ServerApiResult.GAMEAPIRESULT_OK) {
 							// 部屋に入る
 							m_room_enter_manager.EnterRoom(
 								(server_api_result) => {

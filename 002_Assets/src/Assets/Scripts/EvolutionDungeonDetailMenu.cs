@@ -232,7 +232,7 @@ public class EvolutionDungeonDetailMenu : UiPanelControl
 			result = arg1;
 		}, m_DungeonInfo.field_no, m_DungeonInfo.person_num, m_DungeonInfo.limit_time,	600, string.Empty, string.Empty, FieldVsRule.EXPLORATION, 1, m_DungeonInfo.dungeon_id,	1, 999);
 		CommonUtilBase.DeleteConnectDialog();
-		if (result == ServerApiResult.Success)
+		if (result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
       var okWindow = CommonApiBase.CreateUi("UI Root (2D)", "ui/PlayerTower/EditTowerMember/OKWindow");
       var okw = okWindow.AddComponent<OKWindow>();

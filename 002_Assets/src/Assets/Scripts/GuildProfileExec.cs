@@ -301,7 +301,7 @@ public class GuildProfileExec : UiPanelControl
                 string.Empty);
             CommonUtilBase.DeleteConnectDialog();
 
-            if (s_result == ServerApiResult.API_SUCCESS)
+            if (s_result == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 OkWindowExec.Create(
                         res =>
@@ -397,7 +397,7 @@ public class GuildProfileExec : UiPanelControl
 
         string title = StringTable.GetStringTable(StringTable.TableData.WORD_EXILE);
         string text;
-        if (s_result == ServerApiResult.API_SUCCESS)
+        if (s_result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             text = String.Format(StringTable.GetStringTable(StringTable.TableData.ERROR_GUILD_EXILE), m_memberInfo.name);
         }
@@ -430,7 +430,7 @@ public class GuildProfileExec : UiPanelControl
 
         string title = string.Empty;
         string msg = string.Empty;
-        if (s_result == ServerApiResult.API_SUCCESS)
+        if (s_result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             title = StringTable.GetStringTable(StringTable.TableData.WORD_GUILD_TRUST);
             msg = String.Format(StringTable.GetStringTable(StringTable.TableData.ERROR_GUILD_TRUST), m_memberInfo.name) +
@@ -472,7 +472,7 @@ public class GuildProfileExec : UiPanelControl
 			m_memberInfo.charactor_no,
 			_enable ? true : scout,
 			_enable ? true : false);
-		if (s_result != ServerApiResult.API_SUCCESS)
+		if (s_result != ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			CommonUtilBase.DeleteConnectDialog();
             string title;
@@ -514,7 +514,7 @@ public class GuildProfileExec : UiPanelControl
 			_enable ? 1 : 0);
 		CommonUtilBase.DeleteConnectDialog();
 
-		if (s_result == ServerApiResult.API_SUCCESS)
+		if (s_result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			result(GuildManager.Result.Close);
 			DestroyImmediate(gameObject);

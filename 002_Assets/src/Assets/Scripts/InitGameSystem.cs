@@ -791,7 +791,7 @@ public class InitGameSystem : MonoBehaviour
             }
         );
 
-        if (result != ServerApiResult.SUCCESS)
+        if (result != ServerApiResult.GAMEAPIRESULT_OK)
         {
             yield return CommonApi.MessageBoxTask(null, string.Empty, StringTable.SystemUI1 + "\n" + StringTable.SystemUI5, null, true, GameSystem.UIRoot.gameObject);
             Application.Quit();

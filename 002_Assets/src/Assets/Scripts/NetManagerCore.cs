@@ -571,7 +571,7 @@ public partial class NetManager : MonoBehaviour
 		
 		//いるなら全部消す
 		for (int i = 0; i < infoS.Count; i++) {
-			ServerApiResult result = ServerApiResult.Success;
+			ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
 			int id = infoS[i].quest_id;
 			yield return CommonApi.QuestStopStart((_res) => {
 				result = (ServerApiResult)_res; //結果値を取得しておく

@@ -127,7 +127,7 @@ public class BaseSaveWindow : UiPanelControl
 				}, fieldNo, 1
 			);
 
-			if (res == ServerApiResult.Success)
+			if (res == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				NetManager.inst.homeFieldNo	= fieldNo;
 				MenuIconExec.DeleteIcon(MenuIconDatas.IconKind.HomeReturn);

@@ -172,7 +172,7 @@ namespace MyRoomEdit
             }
 
             ConnectCounter.GetInstance().MinusCount();
-            dst(ServerApiResult.kOk);
+            dst(ServerApiResult.GAMEAPIRESULT_OK);
         }
 
         UnityEngine.Coroutine LayoutChangePlacementRoom(int item_no, long uid, int position1, int position2, int angle, long parent_uid, int attach_point)

@@ -567,7 +567,7 @@ public class EventCollaboGachaWindow : UiPanelControl
 		yield return CommonApi.GameGachaDoStart(delegate(GameGachaDoResponse res)
 		{
 			CommonUtilBase.DeleteConnectDialog();
-			if (res.result == ServerApiResult.SUCCESS)
+			if (res.result == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				CommonUtilBase.StartCoroutine(m_Manager.CreateResultWindow(res, delegate
 				{

@@ -180,7 +180,7 @@ public class BlackListDetailWindow : UiPanelControl
 			
 			FieldPlayerManager.inst.BlackListRegist(m_Player.playerNo, true);
 			
-			if(result == ServerApiResult.Success)
+			if(result == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				yield return CommonApi.DelFriend(
 					apiResult =>
@@ -188,7 +188,7 @@ public class BlackListDetailWindow : UiPanelControl
 						result	= apiResult;
 					}, m_Player.playerNo
 				);
-				if (result == ServerApiResult.Success)
+				if (result == ServerApiResult.GAMEAPIRESULT_OK)
 				{
 					var applyList = FriendManager.m_inst.GetApplyList(FriendManager.ApplyKind.Friend);
 					var idx = -1;
@@ -208,7 +208,7 @@ public class BlackListDetailWindow : UiPanelControl
 								result	= apiResult;
 							}, m_Player.playerNo, false
 						);
-						if (result == ServerApiResult.Success)
+						if (result == ServerApiResult.GAMEAPIRESULT_OK)
 						{
 							// 削除は成功したら
 							applyList.RemoveAt(idx);
@@ -217,7 +217,7 @@ public class BlackListDetailWindow : UiPanelControl
 				}
 			}
 			
-			if(result == ServerApiResult.Success)
+			if(result == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				bool isExist = false;
 				yield return CommonApi.ListGuildApplicationStart((ary)=>{
@@ -242,7 +242,7 @@ public class BlackListDetailWindow : UiPanelControl
 			
 			CommonUtilBase.DeleteConnectDialog();
 			
-			if (result == ServerApiResult.Success)
+			if (result == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				var	okWindow = CommonApiBase.CreateUi("UI Root (2D)", "ui/PlayerTower/EditTowerMember/OKWindow");
 				var	okw = okWindow.AddComponent<OKWindow>();

@@ -108,7 +108,7 @@ namespace ReincarnationBonusSkillChange
             {
                 OKWindowWithMultiMessage.Create(() =>
                 {
-                    if (result == ServerApiResult.Success) {
+                    if (result == ServerApiResult.GAMEAPIRESULT_OK) {
                         if (m_finished != null) {
                             m_finished();
                         }

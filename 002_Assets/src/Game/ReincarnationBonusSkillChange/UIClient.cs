@@ -35,7 +35,7 @@ namespace ReincarnationBonusSkillChange
             ConnectCounter.GetInstance().PlusCount();
             return CommonApi.ReincarnationBonusSkillChangeCheckStart((obj) => {
                 ConnectCounter.GetInstance().MinusCount();
-                dst(obj.result == ServerApiResult.Success);
+                dst(obj.result == ServerApiResult.GAMEAPIRESULT_OK);
             });
         }
     }

@@ -30,7 +30,7 @@ public class WvWSimpleCopyCharacterInfoControler
 	{
 		yield return CommonApi.WorldOverCharacterInfoGetStart((ServerApiResult res, WvwSimpleCopyCharacterInfo? dst) =>
 		{
-			m_IsResultOK = res == ServerApiResult.Success;
+			m_IsResultOK = res == ServerApiResult.GAMEAPIRESULT_OK;
 			m_CopyCharaInfo = dst;
 		});
 	}

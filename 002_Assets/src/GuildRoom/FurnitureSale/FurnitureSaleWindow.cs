@@ -322,7 +322,7 @@ public class FurnitureSaleWindow : UiPanelControl {
 		m_sale_manager.Sell((result) => {
 			string result_header = StringTable.GetStringTable(StringTable.TableData.GuildFurnitureSaleResultHeader);
 			string result_message = StringTable.GetStringTable(StringTable.TableData.GuildFurnitureSaleResultMessage);
-			if (result != ServerApiResult.Success) {
+			if (result != ServerApiResult.GAMEAPIRESULT_OK) {
 				result_header = StringTable.GetStringTable(StringTable.TableData.GuildFurnitureSaleFailedHeader);
 				result_message = StringTable.GetStringTable(StringTable.TableData.GuildFurnitureSaleFailedMessage);
 			}

@@ -412,7 +412,7 @@ public class ItemDetailWindow : UiPanelControl
 
 	private IEnumerator ItemLockTask()
 	{
-		ServerApiResult result = ServerApiResult.SUCCESS;
+		ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
 		CommonUtil.CreateConnectDialog();
 		yield return CommonApi.ItemLockStart(delegate (ServerApiResult res) {
 			result = res;

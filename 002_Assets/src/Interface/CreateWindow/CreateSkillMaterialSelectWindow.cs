@@ -479,7 +479,7 @@ public class CreateSkillMaterialSelectWindow : UiPanelControl
 		}, isSelectableSuccessAll: false, m_recipe.recipe_no, usedID);
 		switch (_result.result)
 		{
-		case ServerApiResult.SUCCESS:
+		case ServerApiResult.GAMEAPIRESULT_OK:
 		{
 			ItemElement itemElement = GlobalResources.instance.itemData.find(_result.item_no);
 			if (itemElement != null)

@@ -37,7 +37,7 @@ namespace ItemExchange
                     {
                         switch (result)
                         {
-                            case ServerApiResult.Success:
+                            case ServerApiResult.GAMEAPIRESULT_OK:
                                 message = string.Format(StringTable.GetStringTable(StringTable.TableData.ITEM_EXCHANGE_PET_SUCCESS), element.jpName);
                                 break;
                             case ServerApiResult.Full:
@@ -49,7 +49,7 @@ namespace ItemExchange
                     {
                         switch (result)
                         {
-                            case ServerApiResult.Success:
+                            case ServerApiResult.GAMEAPIRESULT_OK:
                                 message = string.Format(StringTable.GetStringTable(StringTable.TableData.ITEM_EXCHANGE_FURNITURE_SUCCESS), element.jpName);
                                 break;
                             case ServerApiResult.Full:
@@ -61,7 +61,7 @@ namespace ItemExchange
                     {
                         switch (result)
                         {
-                            case ServerApiResult.Success:
+                            case ServerApiResult.GAMEAPIRESULT_OK:
                                 message = string.Format(StringTable.GetStringTable(StringTable.TableData.ITEM_EXCRANGE_ITEM_SUCCESS), element.jpName);
                                 break;
                             case ServerApiResult.Full:

@@ -231,7 +231,7 @@ namespace ItemExchange
                 string title_message = StringTable.GetStringTable(StringTable.TableData.ITEM_EXCHANGE_AFTER_SHOW_MESSAGE_UNKNOWN_ERROR);
                 switch (result)
                 {
-                    case ServerApiResult.Success:
+                    case ServerApiResult.GAMEAPIRESULT_OK:
                         title_message = StringTable.GetStringTable(StringTable.TableData.ITEM_EXCHANGE_AFTER_SHOW_MESSAGE_DUPLICATE_ERROR);
                         break;
                 }

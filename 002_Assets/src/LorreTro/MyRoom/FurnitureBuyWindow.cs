@@ -272,7 +272,7 @@ namespace MyRoom
 
 				switch(result)
 				{
-				case ServerApiResult.Success:
+				case ServerApiResult.GAMEAPIRESULT_OK:
 					{
 						message1 = string.Format(StringTable.GetStringTable (StringTable.TableData.Furniture_SelectBuy_BoughtFurnitureList), item_name);
 						message2 = StringTable.GetStringTable (StringTable.TableData.Furniture_SelectBuy_BoughtFurnitureListGo);

@@ -285,7 +285,7 @@ namespace MyRoom
 
 					switch(result)
 					{
-					case ServerApiResult.Success:
+					case ServerApiResult.GAMEAPIRESULT_OK:
 						{
 							message1 = StringTable.GetStringTable( StringTable.TableData.Furniture_SelectMake_FurnitureListMaked);
 							message2 = string.Format( StringTable.GetStringTable( StringTable.TableData.Furniture_SelectMake_GetBox), box_name);
@@ -307,7 +307,7 @@ namespace MyRoom
 						{
 							if (game_object != null){
 								game_object.SetActive(true);
-								if(result == ServerApiResult.Success)
+								if(result == ServerApiResult.GAMEAPIRESULT_OK)
 								{
 									SetWarehouseStack(m_warehouse_stack_acquisition);
 									SetProductionSituation(m_creating_recipe_acquisition);

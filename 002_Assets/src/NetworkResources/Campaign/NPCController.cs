@@ -1151,7 +1151,7 @@ public class NPCController : FieldPlayerController
 					SceneManager.invalidGamePlay = false;
 					UIManager.MainUIVisible = true;
 
-					if (fieldPlayerController.userRaidRewardAutoDelete && result == ServerApiResult.SUCCESS)
+					if (fieldPlayerController.userRaidRewardAutoDelete && result == ServerApiResult.GAMEAPIRESULT_OK)
 					{
 						SceneManager.npcManager.DestroyNPC(fieldPlayerController);
 					}
@@ -1418,7 +1418,7 @@ public class NPCController : FieldPlayerController
                         //通信接続ダイアログ非表示
                         CommonUtilBase.DeleteConnectDialog();
 
-						if (resPacket.result != ServerApiResult.SUCCESS)
+						if (resPacket.result != ServerApiResult.GAMEAPIRESULT_OK)
 						{
 							var errorWindow = OkWindowExec.Create(obj => { }, StringTable.SystemUI38, StringTable.SystemUI1);
 							errorWindow.SetButtonLabelText(StringTable.GetStringTable((StringTable.TableData)0));

@@ -75,7 +75,7 @@ public class QuestGraidLimitMapMatchDialog : OkWindowExec
 	{
 		yield return QuestUtil.MakeInstanceWorldBossMap(delegate(ServerApiResult _res, MapApiResult _result_as_mapapi)
 		{
-			m_success = (_res == ServerApiResult.SERVER_SUCCESS);
+			m_success = (_res == ServerApiResult.GAMEAPIRESULT_OK);
 		}, m_questElement);
 		if (!m_success)
 		{

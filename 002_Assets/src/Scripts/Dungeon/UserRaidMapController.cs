@@ -28,11 +28,11 @@ public class UserRaidMapController : DungeonControllerSuperClass
 
         if (_detailInfo.waitTime_sec > 0)
         {
-            ServerApiResult result = ServerApiResult.FAIL;
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_FAIL;
             yield return CommonApi.PvpForceStart(
                             (dst) => { result = dst; });
 
-            if (result == ServerApiResult.SUCCEED)
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 _controller.state = PvController.PvState.Stundby;
             }

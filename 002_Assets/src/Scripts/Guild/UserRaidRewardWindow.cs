@@ -21,7 +21,7 @@ public class UserRaidRewardWindow : UiPanelControl
     private GameObject m_helpBookButton;
 
     private System.Action<ServerApiResult> m_Result;
-    private ServerApiResult m_comm_result = ServerApiResult.FAIL;
+    private ServerApiResult m_comm_result = ServerApiResult.GAMEAPIRESULT_FAIL;
     private int m_raid_uid;
     private bool m_backEventSkip = false;
     private HelpBookElement m_helpBookElement;
@@ -110,7 +110,7 @@ public class UserRaidRewardWindow : UiPanelControl
 
         CommonUtilBase.CreateConnectDialog();
 
-        m_comm_result = ServerApiResult.FAIL;
+        m_comm_result = ServerApiResult.GAMEAPIRESULT_FAIL;
         UserRaidRewardInfo reward_info = new UserRaidRewardInfo();
 
         yield return CommonApi.UserRaidRewardStart(
@@ -120,7 +120,7 @@ public class UserRaidRewardWindow : UiPanelControl
                     reward_info = arg1.reward_info;
                 },m_raid_uid);
 
-        if(m_comm_result == ServerApiResult.SUCCEED)
+        if(m_comm_result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             List<long> _uniqueList = new List<long>();
             foreach (var item_info in reward_info.item_infoS)
@@ -140,7 +140,7 @@ public class UserRaidRewardWindow : UiPanelControl
 
         CommonUtilBase.DeleteConnectDialog();
 
-        if (m_comm_result == ServerApiResult.SUCCEED)
+        if (m_comm_result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             for( int i=0; i<reward_info.item_infoS.Length; i++ )
             {

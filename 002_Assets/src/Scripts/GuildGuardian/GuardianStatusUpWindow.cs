@@ -238,7 +238,7 @@ public class GuildGuardianRaiseLvUpWindow : UiPanelControl
 			result = res;
 		}, m_UID );
 
-		if( result == ServerApiResult.SUCCEEDED ) {
+		if( result == ServerApiResult.GAMEAPIRESULT_OK ) {
 			yield return CommonApiBase.MessageBoxStart( () =>{ }, StringTable.GetStringTable( StringTable.TableData.GUILD_GUARDIAN_RAISE_LV_UP_CONFIRM_TITLE ) + "(" + m_Level.ToString() + "->" + ( m_Level + 1 ).ToString() + ")", StringTable.GetStringTable( StringTable.TableData.GUILD_GUARDIAN_RAISE_LV_UP_SUCCEEDED_TEXT ), true );
 		} else {
 			yield return CommonApiBase.MessageBoxStart( () =>{ }, StringTable.GetStringTable( StringTable.TableData.GUILD_GUARDIAN_RAISE_LV_UP_CONFIRM_TITLE ), StringTable.SystemUI1, true );
@@ -480,7 +480,7 @@ public class GuildGuardianRaiseStatusUpWindow : StatusUpWindowBase
 				{
 					result = res;
 				}, m_UID, m_HpBar.m_NowValue, m_AtkBar.m_NowValue, m_MatkBar.m_NowValue, m_DefBar.m_NowValue, m_MdefBar.m_NowValue, m_CriBar.m_NowValue );
-			if( result != ServerApiResult.SUCCEEDED ) {
+			if( result != ServerApiResult.GAMEAPIRESULT_OK ) {
 					yield return CommonApiBase.MessageBoxStart( () =>{ }, StringTable.GetStringTable( StringTable.TableData.GUILD_GUARDIAN_RAISE_ST_UP_TITLE ), StringTable.SystemUI1, true );
 					yield break;
 				}
@@ -528,7 +528,7 @@ public class GuildGuardianRaiseStatusUpWindow : StatusUpWindowBase
 			CommonUtilBase.DeleteConnectDialog();
 
 			string msg = StringTable.SystemUI1;
-			if( result == ServerApiResult.SUCCEEDED ) {
+			if( result == ServerApiResult.GAMEAPIRESULT_OK ) {
 				msg = StringTable.GetStringTable( StringTable.TableData.GUILD_GUARDIAN_RAISE_ST_UP_SOUCEEDED_TEXT );
 			}
 			yield return CommonApiBase.MessageBoxStart( () =>{ }, StringTable.GetStringTable( StringTable.TableData.GUILD_GUARDIAN_RAISE_ST_UP_TITLE ), msg, true );

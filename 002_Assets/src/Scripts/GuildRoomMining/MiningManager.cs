@@ -175,7 +175,7 @@ namespace GuildRoomMining {
 					}, true);
 				}
 				// 取得成功
-				if (result == ServerApiResult.OK) {
+				if (result == ServerApiResult.GAMEAPIRESULT_OK) {
 					var harvest_info = new GuildRoomField.HarvestInfo();
 					harvest_info.item_id = item_no;
 					harvest_info.amount = m_harvest_manager.accept_request_amount;
@@ -197,7 +197,7 @@ namespace GuildRoomMining {
 					}, m_harvest_manager.status_manager.facility_id, m_harvest_manager.status_manager.kind,
 					m_harvest_manager.select_frame_manager.situation.id, harvest_index, false, false, amount);
 					// 破棄成功
-					if (result == ServerApiResult.OK) {
+					if (result == ServerApiResult.GAMEAPIRESULT_OK) {
 						var harvest_info = new GuildRoomField.HarvestInfo();
 						harvest_info.item_id = item_no;
 						harvest_info.amount = amount;

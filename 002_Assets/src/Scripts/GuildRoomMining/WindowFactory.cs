@@ -189,7 +189,7 @@ namespace GuildRoomMining {
 					int the_window_type = (int)WindowType.RESOURCE;
 					switch (shorten_result) {
 					// 成功
-					case ServerApiResult.OK:
+					case ServerApiResult.GAMEAPIRESULT_OK:
 						the_window_type = (int)WindowType.RESOURCE;
 						break;
 					// 時間短縮アイテムの足りない

@@ -31,7 +31,7 @@ namespace GuildRoomField
             }, to_garage);
             CommonUtilBase.DeleteConnectDialog();
 
-            if (accept_result == ServerApiResult.Success)
+            if (accept_result == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 window_result.Invoke(GameConstants.WindowResult.OK);
                 Destroy(this.gameObject);

@@ -14,7 +14,7 @@ public class UserRaidTransfer : MonoBehaviour
     {
         CommonUtilBase.CreateConnectDialog();
 
-        ServerApiResult result = ServerApiResult.FAIL;
+        ServerApiResult result = ServerApiResult.GAMEAPIRESULT_FAIL;
         int raid_uid = 0;
 
         yield return CommonApi.UserRaidGetStartUID(
@@ -26,7 +26,7 @@ public class UserRaidTransfer : MonoBehaviour
 
         CommonUtilBase.DeleteConnectDialog();
 
-        if (result != ServerApiResult.SUCCEED)
+        if (result != ServerApiResult.GAMEAPIRESULT_OK)
         {
             /* 該当なしだったら */
             string caption = StringTable.GetStringTable(StringTable.TableData.Raid_UI_002);
@@ -82,7 +82,7 @@ public class UserRaidTransfer : MonoBehaviour
             CommonUtilBase.DeleteConnectDialog();
 
             /* 成功したら同一ロジックを使って突入する */
-            if (result == ServerApiResult.SUCCEED)
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 CommonUtilBase.CreateConnectDialog();
                 long room_uid = 0;

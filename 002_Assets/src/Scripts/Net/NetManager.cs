@@ -383,7 +383,7 @@ public partial class NetManager : MonoBehaviour
             case ServerApiResult.CreateFailedInventoryIsFull:
                 InformTextWindow.ShowText(StringTable.SystemUI13, warning: false);
                 break;
-            case ServerApiResult.Ok:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 {
                     ItemElement element = GlobalResources.instance.itemData.find(item_no);
                     InformTextWindow.ShowGainItemWindow(element, amount);

@@ -21,13 +21,13 @@ namespace ReincarnationBonusSkillChange
 			ConnectCounter.GetInstance().PlusCount();
 			return CommonApi.ReincarnationBonusSkillChangeStart((response) => {
 				ConnectCounter.GetInstance().MinusCount();
-				if (response.result == ServerApiResult.ServerApiOK) {
+				if (response.result == ServerApiResult.GAMEAPIRESULT_OK) {
 					//成功したときはショートカットのスキルを変更しておく
 					ShortCutManager.m_inst.ChangeSkill(m_src_skill_item_id, m_change_bonus_skill_item_id);
 				}
 				string msg = StringTable.GetStringTable(5420); //エラーメッセージ
 				switch (response.result) {
-					case ServerApiResult.ServerApiOK: { //成功
+					case ServerApiResult.GAMEAPIRESULT_OK: { //成功
 						msg = StringTable.GetStringTable(5419);
 						break;
 					}

@@ -166,7 +166,7 @@ public class JobMenuWindow : UiPanelControl
             okw.SetModal();
 
             //正常終了した場合
-            if (ServerApiResult.RESULT_OK == resetResult)
+            if (ServerApiResult.GAMEAPIRESULT_OK == resetResult)
             {
                 //文言設定
                 okw.SetText(jobWindowManager.textDictionary[25], jobWindowManager.textDictionary[26]);
@@ -238,7 +238,7 @@ public class JobMenuWindow : UiPanelControl
             okw.SetModal();
 
             //正常終了した場合
-            if (ServerApiResult.RESULT_OK == resetResult)
+            if (ServerApiResult.GAMEAPIRESULT_OK == resetResult)
             {
                 //登録していたスキル一覧を削除
                 RemoveSkill();

@@ -961,7 +961,7 @@ public class CreateItemDetailWindow : UiPanelControl
         bool isError = false;
         switch( resPacket.result )
         {
-            case ServerApiResult.OK:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 ItemElement ele = GlobalResources.instance.itemData.find( (int)resPacket.item_no );
 
                 List<long> itemNoList = new List<long>();
@@ -1060,7 +1060,7 @@ public class CreateItemDetailWindow : UiPanelControl
             if ( isError ) break;
             switch ( createResponce.result )
             {
-                case ServerApiResult.OK:
+                case ServerApiResult.GAMEAPIRESULT_OK:
                     if ( ele != null )
                     {
                         if ( createResponce.created_in_garage )

@@ -298,7 +298,7 @@ public class SiegeMenuWindowManager : MonoBehaviour
 		string title = string.Empty;
 		string text = string.Empty;
 		// 成功したかによりタイトルとテキストを変える
-		if (result == ServerApiResult.SUCCESS)
+		if (result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			title = StringTable.GetStringTable(StringTable.TableData.STID_SIEGE_MAKE_ALLIANCE_WINDOW_SUCCESS_TITLE);
 			text = StringTable.GetStringTable(StringTable.TableData.STID_SIEGE_MAKE_ALLIANCE_WINDOW_SUCCESS);

@@ -414,7 +414,7 @@ public class JobChangeMode : MonoBehaviour
 				equipStripped = takeOff == 1;
 			}, selectedJobNo);
 
-			if(changeResult == ServerApiResult.OK)
+			if(changeResult == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				// 転職成功
 				jobWindowManager.jobName = selectedJobElement.name;
@@ -499,7 +499,7 @@ public class JobChangeMode : MonoBehaviour
 				isTakeOff = t == 1;
 			}, selectedJobNo);
 
-			if(changeResult == ServerApiResult.OK) {
+			if(changeResult == ServerApiResult.GAMEAPIRESULT_OK) {
 				// 転職成功
 				jobWindowManager.jobName = selectedJobElement.name;
 				yield return CommonUtilBase.StartCoroutine(jobWindowManager.JobChangeSuccessTask(selectedJobNo));
@@ -584,7 +584,7 @@ public class JobChangeMode : MonoBehaviour
 				equipStripped = takeOff == 1;
 			}, this.selectedJobElement.id);
 
-			if(changeResult == ServerApiResult.OK)
+			if(changeResult == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				// 転職成功
 				jobWindowManager.jobName = selectedJobElement.name;

@@ -179,11 +179,11 @@ public class UnitCampaignControl : MonoBehaviour
 		if(this.registAddress != address)
 		{
 			CommonUtilBase.CreateConnectDialog();
-			ServerApiResult result = ServerApiResult.SUCCESS;
+			ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
 			yield return CommonApi.AddressVirtualCurrencyRequest((AddressVirtualCurrencyResponsePacket res)=>{ result = res.Result; }, address);
 			CommonUtilBase.DeleteConnectDialog();
 			
-			if(result != ServerApiResult.SUCCESS)
+			if(result != ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				registWindow.gameObject.SetActive(false);
 				OkWindowExec dialob = OkWindowExec.Create((bool res)=>{}, StringTable.GetStringTable(StringTable.TableData.COMMON_ERROR), StringTable.GetStringTable(StringTable.TableData.UNITCAMPAIGN_REGIST_FAILED));
@@ -337,7 +337,7 @@ public class UnitCampaignControl : MonoBehaviour
 		string message = null;
 		switch(result)
 		{
-			case ServerApiResult.SUCCESS:
+			case ServerApiResult.GAMEAPIRESULT_OK:
 				message = string.Format(StringTable.GetStringTable(StringTable.TableData.UNITCAMPAIGN_APPLY_SUCCESS), data.element.name, inputLotCnt);
 				break;
 			

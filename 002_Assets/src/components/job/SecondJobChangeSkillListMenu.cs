@@ -137,7 +137,7 @@ public class SecondJobChangeSkillListMenu : UiPanelControl {
         }, m_JobInfo.id, redistSkillNo);
         
         CommonUtilBase.DeleteConnectDialog();
-        if (res == ServerApiResult.OK)
+        if (res == ServerApiResult.GAMEAPIRESULT_OK)
         {
             RemoveShortCutPreMasterSkill(redistSkillNo);
 

@@ -70,7 +70,7 @@ public class GuildSkillLevelUp : UiPanelControl
 
 	private IEnumerator LearnTask()
 	{
-		ServerApiResult s_result = ServerApiResult.Success;
+		ServerApiResult s_result = ServerApiResult.GAMEAPIRESULT_OK;
 		CommonUtilBase.CreateConnectDialog();
 		yield return CommonApi.LerningGuildSkillStart( delegate(ServerApiResult res)
 		{

@@ -2778,7 +2778,7 @@ public class PlayerController : FieldPlayerController
             yield return CommonApi.EquipSetEquipStart(dst => equipsetRes = dst, currentEquipSetNo, true);
         }
 
-        if (equipsetRes.result != ServerApiResult.OK)
+        if (equipsetRes.result != ServerApiResult.GAMEAPIRESULT_OK)
         {
             waitAvaterSet = false;
             yield break;
@@ -2853,7 +2853,7 @@ public class PlayerController : FieldPlayerController
             yield return CommonApi.EquipSetEquipStart(dst => equipsetRes = dst, currentEquipSetNo, false, true);
         }
 
-        if (equipsetRes.result != ServerApiResult.OK)
+        if (equipsetRes.result != ServerApiResult.GAMEAPIRESULT_OK)
         {
             waitAvaterSet = false;
             yield break;

@@ -32,7 +32,7 @@ public class CharacterNameChange : MonoBehaviour
 	{
 		switch(result)
 		{
-		case ServerApiResult.OK:
+		case ServerApiResult.GAMEAPIRESULT_OK:
 			break;
 		case ServerApiResult.NAME_CHANGE_NOT_CHANGED_ITEM:
 			yield return ShowOkWindow(title, StringTable.GetStringTable(StringTable.TableData.NAME_CHANGE_NOT_CHANGED_ITEM),StringTable.GetStringTable(StringTable.TableData.NAME_CHANGE_OK_BUTTON));
@@ -68,7 +68,7 @@ public class CharacterNameChange : MonoBehaviour
 			canChangeNameResponse = res;
 		},new CanChangeNameRequest());
 
-		if(canChangeNameResponse.result != ServerApiResult.OK)
+		if(canChangeNameResponse.result != ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			yield return ShowErrorDialog(bagItem.itemElement.jpName,canChangeNameResponse.result,canChangeNameResponse.rest_sec);
 			dest(false,string.Empty);
@@ -138,7 +138,7 @@ public class CharacterNameChange : MonoBehaviour
 				yield return NetManager.inst.ExchangePacket<ChangeNameByItemResponse>((ChangeNameByItemResponse res) => {
 					changeNameResponse = res;
 				},new ChangeNameByItemRequest(bagItem.itemUniqueNo,changeName));
-				if(changeNameResponse.result != ServerApiResult.OK)
+				if(changeNameResponse.result != ServerApiResult.GAMEAPIRESULT_OK)
 				{
 					yield return ShowErrorDialog(bagItem.itemElement.jpName,changeNameResponse.result,changeNameResponse.rest_sec);
 				}

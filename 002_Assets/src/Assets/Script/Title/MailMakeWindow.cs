@@ -655,7 +655,7 @@ public class MailMakeWindow : UiPanelControl
 		);
 
 		//添付アイテムを送信した場合はショートカットを更新する.
-		if (s_res == ServerApiResult.Success)
+		if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			if (uid > 0)
 			{
@@ -670,7 +670,7 @@ public class MailMakeWindow : UiPanelControl
 		CommonUtilBase.DeleteConnectDialog();
 
 		//送信成功.
-		if (s_res == ServerApiResult.Success)
+		if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			//失敗した変性メールから送信したメールの場合はメール一覧から削除する処理を行う.
 			if (m_MailInfo != null

@@ -242,7 +242,7 @@ public class ChallengeDungeonRewardBoxWindow : UiPanelControl
 			}
 
 			// 獲得できた
-			if( s_res == ServerApiResult.OK )
+			if( s_res == ServerApiResult.GAMEAPIRESULT_OK )
 			{
 				accepted_cnt++;
 				success_text += temp_text;

@@ -204,7 +204,7 @@ public class GuildDetailExec : UiPanelControl
             string title = string.Empty;
             string text = string.Empty;
 
-            if (s_result == ServerApiResult.Ok)
+            if (s_result == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 title = StringTable.GetStringTable(StringTable.TableData.GuildDetail_CancelSuccessTitle);
                 text = StringTable.GetStringTable(StringTable.TableData.GuildDetail_CancelSuccessText);
@@ -234,7 +234,7 @@ public class GuildDetailExec : UiPanelControl
         string title = string.Empty;
         string text = string.Empty;
 
-        if (s_result == ServerApiResult.Ok)
+        if (s_result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             title = StringTable.GetStringTable(StringTable.TableData.GuildDetail_ApplySuccessTitle);
             text = StringTable.GetStringTable(StringTable.TableData.GuildDetail_ApplySuccessText) + "\n" + StringTable.GetStringTable(StringTable.TableData.GuildDetail_ApplySuccessNote);

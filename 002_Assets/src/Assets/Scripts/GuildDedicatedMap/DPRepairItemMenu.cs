@@ -327,7 +327,7 @@ public class DPRepairItemMenu : UiPanelControl
 
         // 使用実行
         CommonUtilBase.CreateConnectDialog();
-        ServerApiResult result = ServerApiResult.Success;
+        ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
         yield return CommonApi.HealAdventurePoint(
             (arg1) => { result = arg1; },
             m_ItemNo,

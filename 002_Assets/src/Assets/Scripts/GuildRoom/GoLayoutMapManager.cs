@@ -7,7 +7,7 @@ namespace GuildRoom
 		public void GoLayoutMap(Action<ServerApiResult> dst)
 		{
 			CommonApi.MapChangeInConstElement("LayoutMapNo",0);
-			dst(ServerApiResult.SUCCESS);
+			dst(ServerApiResult.GAMEAPIRESULT_OK);
 		}
 	}
 }

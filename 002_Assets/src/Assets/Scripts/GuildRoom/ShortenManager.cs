@@ -74,7 +74,7 @@ namespace GuildRoom
 		private IEnumerator							ShortenTask(Action<ServerApiResult> dst)
 		{
 			ConnectCounter.GetInstance().PlusCount();
-			ServerApiResult		result			= ServerApiResult.SUCCESS;
+			ServerApiResult		result			= ServerApiResult.GAMEAPIRESULT_OK;
 			int					use_count		= 0;
 			int					item_amount		=  m_amount_bag + m_amount_garage;
 			while(use_count < m_use_amount && use_count < item_amount)
@@ -88,13 +88,13 @@ namespace GuildRoom
 				{
 					result = shorten_result;
 				}, m_select_frame_manager.situation.frame_index, uid );
-				if(result != ServerApiResult.SUCCESS)
+				if(result != ServerApiResult.GAMEAPIRESULT_OK)
 				{
 					break;
 				}
 				++use_count;
 			}
-			if(result == ServerApiResult.SUCCESS && use_count < m_use_amount)
+			if(result == ServerApiResult.GAMEAPIRESULT_OK && use_count < m_use_amount)
 			{
 				MailInfo?	mail_info	= null;
 				yield return CommonApi.MailLoadListStart((MailInfo[] mail_infos) => 
@@ -135,7 +135,7 @@ namespace GuildRoom
 						{
 							result = shorten_result;
 						}, m_select_frame_manager.situation.frame_index, item.itemUniqueNo );
-						if(result != ServerApiResult.SUCCESS)
+						if(result != ServerApiResult.GAMEAPIRESULT_OK)
 						{
 							break;
 						}

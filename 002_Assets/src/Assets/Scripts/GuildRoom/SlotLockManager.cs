@@ -26,7 +26,7 @@ namespace GuildRoom
 			return CommonApi.GuildRoomHouseSlotLock((ServerApiResult result) => 
 			{
 				ConnectCounter.GetInstance().MinusCount();
-				dst(result == ServerApiResult.SUCCESS);
+				dst(result == ServerApiResult.GAMEAPIRESULT_OK);
 			},m_select_frame_manager.situation.frame_index,true);
 		}
 	}

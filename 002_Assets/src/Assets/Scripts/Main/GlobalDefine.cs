@@ -414,7 +414,7 @@ namespace GuildPushNotifications
 			}
 			ConnectCounter.GetInstance().MinusCount();
 
-			dst( ServerApiResult.Success );
+			dst( ServerApiResult.GAMEAPIRESULT_OK );
 		}
 	}
 }

@@ -96,7 +96,7 @@ namespace MyRoom
 			yield return CommonApi.GetMyRoomBaseInfo(
 				(result, info) => 
 				{
-					if(result != ServerApiResult.OK){
+					if(result != ServerApiResult.GAMEAPIRESULT_OK){
 						MyRoomDebug.MyRoomErrorLog("CreateCategoryListAcquisition result: \n{0} {1}", result, result.ToMessage());
 					}
 

@@ -35,7 +35,7 @@ namespace MyRoom
 				(result)=>{
 					ConnectCounter.GetInstance().MinusCount();
 					
-					if(result != ServerApiResult.OK){
+					if(result != ServerApiResult.GAMEAPIRESULT_OK){
 						MyRoomDebug.MyRoomErrorLog("FurnitureCreateManager result: \n{0} {1}", result, result.ToMessage());
 					}
 

@@ -140,7 +140,7 @@ namespace MyRoom
 
 			ConnectCounter.GetInstance().MinusCount();
 
-			if(server_api_result != ServerApiResult.OK)
+			if(server_api_result != ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				string deliverLog = string.Empty;
 				foreach(var item in delivery_items)

@@ -36,7 +36,7 @@ namespace MyRoom
 				=>
 				{
 					ConnectCounter.GetInstance().MinusCount();
-					if(response.Result != ServerApiResult.OK){
+					if(response.Result != ServerApiResult.GAMEAPIRESULT_OK){
 						MyRoomDebug.MyRoomErrorLog("FurnitureBuyManager result: \n{0} {1}", response.Result, response.Result.ToMessage());
 					}
 

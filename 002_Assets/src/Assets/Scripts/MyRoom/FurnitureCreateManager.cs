@@ -58,7 +58,7 @@ namespace MyRoom
 				yield return CommonApi.CreateStartMyRoomRecipe(
 					(result)=>{
 						ConnectCounter.GetInstance().MinusCount();
-						if(result != ServerApiResult.OK){
+						if(result != ServerApiResult.GAMEAPIRESULT_OK){
 							MyRoomDebug.MyRoomErrorLog("FurnitureCreateManager result: \n{0} {1}", result, result.ToMessage());
 						}
 

@@ -48,7 +48,7 @@ namespace MyRoom
 					furniture.uid
 				);
 				
-				if(result != ServerApiResult.OK){
+				if(result != ServerApiResult.GAMEAPIRESULT_OK){
 					break;
 				}
 			}

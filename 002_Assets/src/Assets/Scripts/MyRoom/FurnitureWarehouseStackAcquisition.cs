@@ -57,7 +57,7 @@ namespace MyRoom
 			yield return CommonApi.GetMyRoomLayoutInfos(
 				(result, layout_infos)=>
 				{
-					if(result == ServerApiResult.OK){
+					if(result == ServerApiResult.GAMEAPIRESULT_OK){
 						m_furniture_count += layout_infos.Length;
 					}
 				},

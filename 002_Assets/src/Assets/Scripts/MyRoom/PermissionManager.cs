@@ -50,7 +50,7 @@ namespace MyRoom
 		}
 		public System.Collections.IEnumerator PermissionSettingTask(Action<ServerApiResult> dst)
 		{
-			ServerApiResult									server_api_result		= ServerApiResult.OK;
+			ServerApiResult									server_api_result		= ServerApiResult.GAMEAPIRESULT_OK;
 
 			ConnectCounter.GetInstance().PlusCount();
 
@@ -59,7 +59,7 @@ namespace MyRoom
 					(result)
 					=>
 					{
-						if(result != ServerApiResult.OK){
+						if(result != ServerApiResult.GAMEAPIRESULT_OK){
 							server_api_result = result;
 						}
 					},
@@ -71,7 +71,7 @@ namespace MyRoom
 					(result)
 					=>
 					{
-						if(result != ServerApiResult.OK){
+						if(result != ServerApiResult.GAMEAPIRESULT_OK){
 							server_api_result = result;
 						}
 					},

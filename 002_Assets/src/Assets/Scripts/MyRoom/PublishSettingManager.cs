@@ -80,7 +80,7 @@ namespace MyRoom
 					{
 						ConnectCounter.GetInstance().MinusCount();
 						
-						if(result != ServerApiResult.OK){
+						if(result != ServerApiResult.GAMEAPIRESULT_OK){
 							MyRoomDebug.MyRoomErrorLog("PublishSettingManager result: \n{0} {1}", result, result.ToMessage());
 						}
 
@@ -100,7 +100,7 @@ namespace MyRoom
 					(result)=>
 					{
 						ConnectCounter.GetInstance().MinusCount();
-						if(result != ServerApiResult.OK){
+						if(result != ServerApiResult.GAMEAPIRESULT_OK){
 							MyRoomDebug.MyRoomErrorLog("PublishSettingManager result: \n{0} {1}", result, result.ToMessage());
 						}else{
 							max_person = person;

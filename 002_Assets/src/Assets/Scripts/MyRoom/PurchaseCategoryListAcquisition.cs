@@ -42,7 +42,7 @@ namespace MyRoom
 			yield return CommonApi.GetMyRoomBaseInfo(
 				(result, info) => 
 				{
-					if(result != ServerApiResult.OK){
+					if(result != ServerApiResult.GAMEAPIRESULT_OK){
 						MyRoomDebug.MyRoomErrorLog("PurchaseCategoryListAcquisition result: \n{0} {1}", result, result.ToMessage());
 					}
 

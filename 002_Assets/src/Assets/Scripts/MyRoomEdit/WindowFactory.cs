@@ -53,7 +53,7 @@ namespace MyRoomEdit
 
 								int next_window_type = (int)WindowType.ROOM_IN_PUBLISH_SUCCESS_DIALOG_OK;
 								switch((ServerApiResult)publish_result) {
-									case ServerApiResult.SUCCESS:
+									case ServerApiResult.GAMEAPIRESULT_OK:
 										break;
 									default:
 										next_window_type = (int)WindowType.ROOM_IN_PUBLISH_FAILED_DIALOG_OK;

@@ -177,7 +177,7 @@ namespace MyRoomEnter
 			m_room_enter_manager.character_id = 0;
 			m_room_enter_manager.EnterRoom((ServerApiResult result) =>
 			{
-				if (result == ServerApiResult.SUCCESS) {
+				if (result == ServerApiResult.GAMEAPIRESULT_OK) {
 					if(gameObject) {
 						GameObject.Destroy(gameObject);
 					}

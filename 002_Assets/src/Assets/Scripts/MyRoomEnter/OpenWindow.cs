@@ -235,14 +235,14 @@ namespace MyRoomEnter
 				string title = StringTable.GetStringTable(StringTable.TableData.MYROOM_OPEN_BUY_FAILED_TITLE);
 				string content = StringTable.GetStringTable(StringTable.TableData.MYROOM_OPEN_BUY_FAILED_MESSAGE);
 				
-				if (result == ServerApiResult.SUCCESS) {
+				if (result == ServerApiResult.GAMEAPIRESULT_OK) {
 					title = StringTable.GetStringTable(StringTable.TableData.MYROOM_OPEN_BUY_SUCCESS_TITLE);
 					content = StringTable.GetStringTable(StringTable.TableData.MYROOM_OPEN_BUY_SUCCESS_MESSAGE);
 				}
 							
 				var dialog = OKWindowWithMultiMessage.Create(
 					()=>{
-						if (result == ServerApiResult.SUCCESS) {
+						if (result == ServerApiResult.GAMEAPIRESULT_OK) {
 							if ( m_room_buy_dialog_ok_command != null ) {
 								m_room_buy_dialog_ok_command();
 							}

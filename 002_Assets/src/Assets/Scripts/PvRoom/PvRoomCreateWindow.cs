@@ -679,7 +679,7 @@ public class PvRoomCreateWindow : UiPanelControl
             yield break;
         }
 
-        ServerApiResult result = ServerApiResult.OK;
+        ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
         yield return CommonApi.PvpMakeRoomStart(
             (obj) => { result = obj; },
             settings.mapNo, settings.maxPerson, settings.limitTime, settings.startTime, string.Empty, settings.passWord,

@@ -187,7 +187,7 @@ public class GuildMemberInfoExec : UiPanelControl
 				{
 					s_result = obj;
 				});
-				if (s_result != ServerApiResult.Result_Success)
+				if (s_result != ServerApiResult.GAMEAPIRESULT_OK)
 				{
 					failFlag = true;
 					break;

@@ -1274,7 +1274,7 @@ public sealed class QuestUtil : QuestUtilBase
         CommonUtilBase.DeleteConnectDialog();
         dst.Invoke(_result);
 
-        if ( _result == ServerApiResult.OK )
+        if ( _result == ServerApiResult.GAMEAPIRESULT_OK )
         {
             // パーティーチャットを飛ばす
             CommonApi.ChatSay(ChatType.PARTY, StringTable.GetStringTable(StringTable.TableData.QUSETULIL_MAP_START_COMMENT), 0);
@@ -1377,7 +1377,7 @@ public sealed class QuestUtil : QuestUtilBase
 		dst.Invoke(_result, _result_as_mapapi);
 
 		// 成功時
-		if (_result == ServerApiResult.OK) {
+		if (_result == ServerApiResult.GAMEAPIRESULT_OK) {
 			yield return new WaitForSeconds(1.0f);
 		} else if(_questElement.isGuerrillaRaidLimitQuest && _result_as_mapapi == MapApiResult.COND_CLEAR_TIME){
 			// クリア時間条件で挑めなかった場合は何も表示しない
@@ -1517,13 +1517,13 @@ public sealed class QuestUtil : QuestUtilBase
 		if(_quest != null && _quest.isGuerrillaRaidQuest && !_quest.isGuerrillaRaidLimitQuest) {
 			yield return CommonApi.QuestAcceptStart((int _res)=> {
 				ServerApiResult _server_res = (ServerApiResult)_res;
-				_ret = (_server_res == ServerApiResult.OK || _server_res == ServerApiResult.LIMT_OVER);	// 成功もしくは受注済にしておく
+				_ret = (_server_res == ServerApiResult.GAMEAPIRESULT_OK || _server_res == ServerApiResult.LIMT_OVER);	// 成功もしくは受注済にしておく
 			},quest_id, true);	// 非表示
 
 			if(_ret) {
 				bool _success = false;
 				yield return CommonUtilBase.StartCoroutine(MakeInstanceWorldBossMap((ServerApiResult _res, MapApiResult _result_as_mapapi)=>{
-					_success = (_res == ServerApiResult.OK);
+					_success = (_res == ServerApiResult.GAMEAPIRESULT_OK);
 				}, _quest));
 				if(_success) {
 					_dst.Invoke(_ret);

@@ -228,7 +228,7 @@ public class ThirdJobChangeUnlockMenu : UiPanelControl
 
         CommonApi.DeleteConnectDialog();
 
-        if (res == ServerApiResult.OK)
+        if (res == ServerApiResult.GAMEAPIRESULT_OK)
         {
             yield return UnlockSuccessMessage();
         }
@@ -278,7 +278,7 @@ public class ThirdJobChangeUnlockMenu : UiPanelControl
         OKWindow okw = okWindow.AddComponent<OKWindow>();
         okw.SetButtonText(StringTable.GetStringTable(StringTable.TableData.COMMON_OK));
 
-        if (res == ServerApiResult.OK)
+        if (res == ServerApiResult.GAMEAPIRESULT_OK)
         {
             okw.SetText(StringTable.GetStringTable(StringTable.TableData.JOB_UNLOCK_TITLE), string.Format(StringTable.GetStringTable(StringTable.TableData.JOB_UNLOCK_SUCCESS), m_JobInfo.name));
         }
@@ -298,7 +298,7 @@ public class ThirdJobChangeUnlockMenu : UiPanelControl
 
         CommonApi.CreateConnectDialog();
 
-        if (res == ServerApiResult.OK)
+        if (res == ServerApiResult.GAMEAPIRESULT_OK)
         {
             yield return ThirdJobChangeMenuManager.Inst.StartCoroutine(ThirdJobChangeMenuManager.Inst.GetCharcterStatus());
             yield return ThirdJobChangeMenuManager.Inst.StartCoroutine(ThirdJobChangeMenuManager.Inst.GetJobStrageInfo());

@@ -357,7 +357,7 @@ namespace WvW
 			}
 
 			// エラーチェック用結果保存変数
-			ServerApiResult result = ServerApiResult.OK;
+			ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
 
 			// クリスタル処理
 			yield return CommonApi.WorldOverCharacterCopy2Start (
@@ -366,7 +366,7 @@ namespace WvW
 				});
 
 			// エラーチェック
-			if (result != ServerApiResult.OK) {
+			if (result != ServerApiResult.GAMEAPIRESULT_OK) {
 				// 失敗ダイアログ
 				OkWindowExec err_dialog = OkWindowExec.Create (
 					(ok_result) => {
@@ -385,7 +385,7 @@ namespace WvW
 				},itemInfo,m_crystal_manager.crystal);
 
 			// エラーチェック
-			if (result != ServerApiResult.OK) {
+			if (result != ServerApiResult.GAMEAPIRESULT_OK) {
 				// 失敗ダイアログ
 				OkWindowExec err_dialog = OkWindowExec.Create (
 					(ok_result) => {
@@ -403,11 +403,11 @@ namespace WvW
 				});
 
 
-			if (result == ServerApiResult.OK) {
+			if (result == ServerApiResult.GAMEAPIRESULT_OK) {
 				// キャラクター情報取得
 				yield return CommonApi.WorldOverCharacterInfoGetStart (
 					(s_result, info) => {
-						if (s_result == ServerApiResult.OK && info != null) {
+						if (s_result == ServerApiResult.GAMEAPIRESULT_OK && info != null) {
 							this.ShortCutCopy (info.Value.player_no);
 						}
 					});

@@ -87,7 +87,7 @@ namespace WvW
 			// クリスタルの所持数を変動させる
 			this.m_crystal_manager.FluctuateCrystal (this.m_crystal_count);
 
-			result = ServerApiResult.OK;
+			result = ServerApiResult.GAMEAPIRESULT_OK;
 
 			// 終了後処理実行
 			dst (result);

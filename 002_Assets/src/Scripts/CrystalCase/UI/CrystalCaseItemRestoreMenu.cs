@@ -443,7 +443,7 @@ public class CrystalCaseItemRestoreMenu : UiPanelControl
 		var title = StringTable.GetStringTable(StringTable.TableData.BLACK_SMITH_ITEM_RESET_RESTORE);
 		var msg = StringTable.GetStringTable(StringTable.TableData.CRYSTAL_CASE_RESTORE_COMPLETE);
 
-		if (retResult == ServerApiResult.RESULT_OK)
+		if (retResult == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			UGUI.InformTextWindow.ShowText(msg, true);
 			CommonUtilBase.StartCoroutine(ShortCutManager.m_inst.AllItemShortCutUpdate());

@@ -305,7 +305,7 @@ public class TechBattleRoomDetailMenu : UiPanelControl {
 
 
     private IEnumerator RoomJoin() {
-        ServerApiResult result = ServerApiResult.SUCCESS;
+        ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
         CommonUtilBase.CreateConnectDialog();
         yield return CommonApi.PvpReserveStart(obj => { result = obj; }, m_RoomDetailInfo.room_uid);
         CommonUtilBase.DeleteConnectDialog();
@@ -318,7 +318,7 @@ public class TechBattleRoomDetailMenu : UiPanelControl {
                 BackFunc(GameConstants.WindowResult.OK);
                 Destroy(this.gameObject);
                 yield break;
-            case ServerApiResult.SUCCESS:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 break;
         }
 

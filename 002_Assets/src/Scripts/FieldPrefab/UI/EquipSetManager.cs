@@ -420,7 +420,7 @@ public class EquipSetManager : MonoBehaviour
         EquipSetEquipResponse res = null;
         yield return CommonApi.EquipSetEquipStart( (EquipSetEquipResponse arg)=> res = arg, CurrentEquipSetNo, true, false);
 
-        if (res.result == ServerApiResult.SUCCESS)
+        if (res.result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             // 変更後の設定選択はまだ保存してないので保存
             yield return CommonApi.EquipSetSaveStart(
@@ -471,7 +471,7 @@ public class EquipSetManager : MonoBehaviour
         EquipSetEquipResponse res = null;
         yield return CommonApi.EquipSetEquipStart((EquipSetEquipResponse arg) => res = arg, CurrentAvatarSetNo, false, true);
 
-        if (res.result == ServerApiResult.SUCCESS)
+        if (res.result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             // 変更後の設定選択はまだ保存してないので保存
             yield return CommonApi.EquipSetSaveStart(

@@ -37,7 +37,7 @@ namespace InstallationWeapon
 			} ,
 			                             int.Parse(wvwEle.addAttr[0]) );
 			CommonUtilBase.DeleteConnectDialog();
-			if(result != ServerApiResult.Success)
+			if(result != ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				yield return CommonUtilBase.StartCoroutine(DispBoardingError(result));
 				UIManager.MainUIVisible = true;
@@ -160,7 +160,7 @@ namespace InstallationWeapon
 			WvWWeapon.WvWWeaponGetOutResponsePacket response = null;
 			yield return TransferDeplaning((res) => response = res);
 			CommonUtilBase.DeleteConnectDialog();
-			if(response.Result != ServerApiResult.Success)
+			if(response.Result != ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				//エラーにあたる処理なし
 			}

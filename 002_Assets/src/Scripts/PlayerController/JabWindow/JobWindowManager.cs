@@ -237,7 +237,7 @@ public class JobWindowManager : MonoBehaviour
         });
 
         // 覚醒スキルを習得した場合はダイアログを出す
-        if (response.result == ServerApiResult.SUCCESS)
+        if (response.result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             string learningStr = string.Empty;
             for (int loop = 0; loop < response.learningSkillItemNoS.Length; ++loop)
@@ -371,12 +371,12 @@ public class JobWindowManager : MonoBehaviour
         }
 
         //獲得jobNo
-        ServerApiResult res = ServerApiResult.FAILED;
+        ServerApiResult res = ServerApiResult.GAMEAPIRESULT_FAIL;
         yield return CommonApi.LiberationJobStart((arg1) =>
                                                   {
                                                       res = arg1;
                                                   }, jobNo);
-        if (res == ServerApiResult.SUCCESS)
+        if (res == ServerApiResult.GAMEAPIRESULT_OK)
         {
             OKWindowWithFrame okw = OKWindowWithFrame.Create(false);
             okw.SetModal();
@@ -642,7 +642,7 @@ public class JobWindowManager : MonoBehaviour
                     (dst) => { equipTakeOffResPacket = dst; },
                     new EquipTakeOffRequestPacket(leftItem));
 
-                if (equipTakeOffResPacket.inResult != (int)ServerApiResult.SUCCESS)
+                if (equipTakeOffResPacket.inResult != (int)ServerApiResult.GAMEAPIRESULT_OK)
                 {
                     yield break;
                 }

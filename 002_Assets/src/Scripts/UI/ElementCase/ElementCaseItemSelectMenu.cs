@@ -562,7 +562,7 @@ public class ElementCaseItemSelectMenu : UiPanelControl
         string title = StringTable.GetStringTable(StringTable.TableData.COSTSKILL_DECIDE);
         string msg = StringTable.GetStringTable(StringTable.TableData.GAMEDATA_5517);
 
-        if (result == ServerApiResult.Success)
+        if (result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             UGUI.InformTextWindow.ShowText(msg, true);
             CommonUtilBase.StartCoroutine(ShortCutManager.m_inst.AllItemShortCutUpdate());

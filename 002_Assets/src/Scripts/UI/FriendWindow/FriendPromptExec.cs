@@ -226,7 +226,7 @@ public class FriendPromptExec : UiPanelControl
                     title = StringTable.GetStringTable(StringTable.TableData.F_FRIEND_ERROR_MESSAGE);
                     text = StringTable.GetStringTable(StringTable.TableData.F_FRIEND_NON_ERROR_MESSAGE);
                 }
-                else if (result == ServerApiResult.SERVERAPI_OK)
+                else if (result == ServerApiResult.GAMEAPIRESULT_OK)
                 {
                     if (answer)
                     {
@@ -292,7 +292,7 @@ public class FriendPromptExec : UiPanelControl
                                                                    m_PlayerNo,
                                                                    YesOrNo);
                     
-                    if (result == ServerApiResult.SERVERAPI_OK)
+                    if (result == ServerApiResult.GAMEAPIRESULT_OK)
                     {
                         if (YesOrNo)
                         {

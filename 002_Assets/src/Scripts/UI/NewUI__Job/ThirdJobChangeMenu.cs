@@ -356,7 +356,7 @@ public class ThirdJobChangeMenu : UiPanelControl
 		{
 			UGUI.InformTextWindow.ShowText(StringTable.GetStringTable(StringTable.TableData.STR_JOB_CHANGE_LIMIT_INFORM), false);
 		}
-		if (res == ServerApiResult.OK)
+		if (res == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			okw.SetText(StringTable.GetStringTable(StringTable.TableData.STR_JOB_CHANGE_SUCCESS_TITLE)
 						, String.Format(StringTable.GetStringTable(StringTable.TableData.STR_JOB_CHANGE_SUCCESS), m_NowSelectBar.JobInfo.name));
@@ -371,7 +371,7 @@ public class ThirdJobChangeMenu : UiPanelControl
 		while (okWindow.activeSelf) { yield return null; }
 		UnityEngine.Object.DestroyImmediate(okWindow);
 
-		if (res == ServerApiResult.OK)
+		if (res == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			CommonUtilBase.CreateConnectDialog();
 

@@ -493,7 +493,7 @@ public class TradeReceiveStateWindow : MonoBehaviour
         CommonUtilBase.CreateConnectDialog();
         yield return CommonApi.TradeDownloaddStart((ServerApiResult s_res) =>
         {
-            if (s_res == ServerApiResult.OK)
+            if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 CommonUtilBase.DeleteConnectDialog();
                 parent.SetActive(false);
@@ -564,7 +564,7 @@ public class TradeReceiveStateWindow : MonoBehaviour
         CommonUtilBase.CreateConnectDialog();
         yield return CommonApi.TradeDownloaddStart((ServerApiResult s_res) =>
         {
-            if (s_res == ServerApiResult.OK)
+            if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 CommonUtilBase.DeleteConnectDialog();
                 parent.SetActive(false);

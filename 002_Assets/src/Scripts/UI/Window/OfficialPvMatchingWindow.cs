@@ -319,7 +319,7 @@ public class OfficialPvMatchingWindow : UiPanelControl
 
 					waitRoomUID = RoomInfo.Value.room_uid;
 
-					if (res == ServerApiResult.SUCCESS)
+					if (res == ServerApiResult.GAMEAPIRESULT_OK)
 					{
 						SetStateWindow(MatchingState.Complete);
 					}
@@ -362,7 +362,7 @@ public class OfficialPvMatchingWindow : UiPanelControl
 
 				CommonUtilBase.DeleteConnectDialog();
 
-				if (result == ServerApiResult.SUCCESS)
+				if (result == ServerApiResult.GAMEAPIRESULT_OK)
 				{
 					bool mach = false;
 					yield return MatchingOvservExec((dst, room_uid) =>

@@ -235,7 +235,7 @@ public class WvWPrepareMenuWindow : MonoBehaviour
 			yield break;
 		}
 		CommonUtilBase.CreateConnectDialog();
-		ServerApiResult result = ServerApiResult.SUCCESS;
+		ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
 		int fieldNo = this.m_CopyChara.CopyCharaInfo.Value.field_no;
 		if (fieldNo == 0)
 		{
@@ -245,7 +245,7 @@ public class WvWPrepareMenuWindow : MonoBehaviour
 		{
 			result = res;
 		}, new int?(this.m_CopyChara.CopyCharaInfo.Value.team_no), new int?(fieldNo));
-		if (result == ServerApiResult.SUCCESS)
+		if (result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			CommonUtilBase.DeleteConnectDialog();
 			NetManager.inst.EndAuth();

@@ -448,7 +448,7 @@ public class PetBoxWindow : UiPanelControl
         bool isOk = false;
         yield return CommonApi.PetChangeTakingStart((arg1) =>
         {
-            if (arg1 == ServerApiResult.OK)
+            if (arg1 == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 isOk = true;
             }
@@ -537,7 +537,7 @@ public class PetBoxWindow : UiPanelControl
         string text = string.Empty;
         yield return CommonApi.PetChangeTakingStart((arg1) =>
         {
-            if (arg1 == ServerApiResult.OK)
+            if (arg1 == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 title = StringTable.GetStringTable((StringTable.TableData)4004);
                 text = string.Format(StringTable.GetStringTable((StringTable.TableData)4005), m_SelectPetEle.pet_name);
@@ -626,7 +626,7 @@ public class PetBoxWindow : UiPanelControl
         CommonUtilBase.CreateConnectDialog();
         yield return CommonApi.PetChangeLockStart((arg1) =>
         {
-            if (arg1 == ServerApiResult.OK)
+            if (arg1 == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 text = (lock_state) ? StringTable.GetStringTable((StringTable.TableData)4012) : StringTable.GetStringTable((StringTable.TableData)4014);
             }

@@ -129,7 +129,7 @@ public class TradeReadinessWindow : UiPanelControl
 			}
 			else
 			{
-				if (!to_garage && (s_res == ServerApiResult.NOT_OPERATION || s_res == ServerApiResult.DB_ERROR || s_res == ServerApiResult.SUBMIT_FAILED))
+				if (!to_garage && (s_res == ServerApiResult.NOT_OPERATION || s_res == ServerApiResult.GAMEAPIRESULT_DB_FAIL || s_res == ServerApiResult.SUBMIT_FAILED))
 				{
 					CommonUtilBase.CreateConnectDialog();
 					StartCoroutine(this.InterruptionExec(info, true, StringTable.GetStringTable(StringTable.TableData.STREET_TRADE_TRADING_COMPLETED), item_text));

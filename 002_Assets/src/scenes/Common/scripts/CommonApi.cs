@@ -39,7 +39,7 @@ public partial class CommonApi : CommonUtil
 		{
 			yield return NetManager.inst.ExchangePacket<ComeBackCheckResponsePacket>((res) =>
 			{
-				if (res.result == ServerApiResult.OK) 
+				if (res.result == ServerApiResult.GAMEAPIRESULT_OK) 
                 {
 					comeBackList.Add(res);
 				}

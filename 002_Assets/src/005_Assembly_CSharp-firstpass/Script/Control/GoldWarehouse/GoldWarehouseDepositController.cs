@@ -306,7 +306,7 @@ namespace GoldWarehouse.Control
 				(dst) => resultCode = dst.result, this.inputDepositMoney
 			);
 
-			if (resultCode == ServerApiResult.SUCCESS) {
+			if (resultCode == ServerApiResult.GAMEAPIRESULT_OK) {
 				StartCoroutine(this.CreateSuccesssDialog());
 				yield break;
 			}

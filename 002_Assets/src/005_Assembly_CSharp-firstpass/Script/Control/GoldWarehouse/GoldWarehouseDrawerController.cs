@@ -216,7 +216,7 @@ namespace GoldWarehouse.Control
 				(dst) => resultCode = dst.result, drawertMoney
 			);
 
-			if (resultCode == ServerApiResult.SUCCESS) {
+			if (resultCode == ServerApiResult.GAMEAPIRESULT_OK) {
 				StartCoroutine(this.CreateDialogOnDrawerSuccess());
 				yield break;
 			}

@@ -164,7 +164,7 @@ public class EmotionMenuExec : UiPanelControl
         // エモーションのクエストセリフ表示が発生したか取得する
         yield return CommonApi.QuestClearListStart((arg1) =>
         {
-            if (arg1.result == ServerApiResult.RESULT_OK)
+            if (arg1.result == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 foreach (var info in arg1.infoS)
                 {

@@ -52,19 +52,19 @@ namespace MyRoomEnter
 				// 冒険者で入室
 				character_id = PlayerController.inst.fieldPlayer.playerNo;
 			}
-			ServerApiResult server_api_result = ServerApiResult.NO_ERROR;
+			ServerApiResult server_api_result = ServerApiResult.GAMEAPIRESULT_OK;
 			ConnectCounter.GetInstance().PlusCount();
 			yield return CommonApi.CheckMyRoomEnter((ServerApiResult result) =>
 			{
 				server_api_result = result;
 			}, character_id);
 			ConnectCounter.GetInstance().MinusCount();
-			if (server_api_result == ServerApiResult.NO_ERROR)
+			if (server_api_result == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				yield return MyRoomEdit.MyRoomEditManager.GetInstance().SetRoomInfo(() =>
 				{
 					CommonApi.MapChangeCharactorRoom(character_id);
-					dst( ServerApiResult.NO_ERROR);
+					dst( ServerApiResult.GAMEAPIRESULT_OK);
 				}, character_id, false);
 			}
 			else

@@ -38,7 +38,7 @@ namespace MyRoomEnter
 			return CommonApi.GetMyRoomBaseInfo((ServerApiResult result, MyRoomBaseInfo my_room_base_info) =>
 			{
 				ConnectCounter.GetInstance().MinusCount();
-				m_is_opened = (result == ServerApiResult.NO_ERROR);
+				m_is_opened = (result == ServerApiResult.GAMEAPIRESULT_OK);
 				dst();
 			}, PlayerController.inst.fieldPlayer.playerNo);
 		}

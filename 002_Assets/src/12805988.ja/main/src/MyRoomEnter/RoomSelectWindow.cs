@@ -242,7 +242,7 @@ namespace MyRoomEnter
 			var game_object = gameObject;
 			m_room_enter_manager.EnterRoom((ServerApiResult result) =>
 			{
-				if (result == ServerApiResult.NO_ERROR)
+				if (result == ServerApiResult.GAMEAPIRESULT_OK)
 				{
 					if (game_object)
 					{

@@ -223,7 +223,7 @@ public class MyRoomApiDebug : MonoBehaviour
 
         switch (result)
         {
-            case ServerApiResult.SUCCESS:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 {
                     break;
                 }
@@ -246,7 +246,7 @@ public class MyRoomApiDebug : MonoBehaviour
             {
                 switch (result)
                 {
-                    case ServerApiResult.SUCCESS:
+                    case ServerApiResult.GAMEAPIRESULT_OK:
                         {
                             break;
                         }
@@ -261,7 +261,7 @@ public class MyRoomApiDebug : MonoBehaviour
             {
                 switch (result)
                 {
-                    case ServerApiResult.SUCCESS:
+                    case ServerApiResult.GAMEAPIRESULT_OK:
                         {
                             break;
                         }
@@ -277,7 +277,7 @@ public class MyRoomApiDebug : MonoBehaviour
             {
                 switch (result)
                 {
-                    case ServerApiResult.SUCCESS:
+                    case ServerApiResult.GAMEAPIRESULT_OK:
                         {
                             info = baseInfo;
                             break;
@@ -311,7 +311,7 @@ public class MyRoomApiDebug : MonoBehaviour
             {
                 switch (result)
                 {
-                    case ServerApiResult.SUCCESS:
+                    case ServerApiResult.GAMEAPIRESULT_OK:
                         {
                             break;
                         }
@@ -326,7 +326,7 @@ public class MyRoomApiDebug : MonoBehaviour
             {
                 switch (result)
                 {
-                    case ServerApiResult.SUCCESS:
+                    case ServerApiResult.GAMEAPIRESULT_OK:
                         {
                             StartCoroutine(OpenNextRoom());
                             break;
@@ -355,7 +355,7 @@ public class MyRoomApiDebug : MonoBehaviour
 
         switch (result)
         {
-            case ServerApiResult.SUCCESS:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 {
                     break;
                 }
@@ -397,7 +397,7 @@ public class MyRoomApiDebug : MonoBehaviour
                 result = res;
                 switch (res)
                 {
-                    case ServerApiResult.SUCCESS:
+                    case ServerApiResult.GAMEAPIRESULT_OK:
                         {
                             currentType = baseInfo.MyRoomType;
                             break;
@@ -411,7 +411,7 @@ public class MyRoomApiDebug : MonoBehaviour
             );
         switch (result)
         {
-            case ServerApiResult.SUCCESS:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 {
                     break;
                 }
@@ -447,7 +447,7 @@ public class MyRoomApiDebug : MonoBehaviour
                 {
                     switch (res)
                     {
-                        case ServerApiResult.SUCCESS:
+                        case ServerApiResult.GAMEAPIRESULT_OK:
                             {
                                 break;
                             }
@@ -470,7 +470,7 @@ public class MyRoomApiDebug : MonoBehaviour
             );
         switch (result)
         {
-            case ServerApiResult.SUCCESS:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 {
                     break;
                 }
@@ -484,7 +484,7 @@ public class MyRoomApiDebug : MonoBehaviour
             {
                 switch (res)
                 {
-                    case ServerApiResult.SUCCESS:
+                    case ServerApiResult.GAMEAPIRESULT_OK:
                         {
                             break;
                         }
@@ -499,7 +499,7 @@ public class MyRoomApiDebug : MonoBehaviour
             {
                 switch (result)
                 {
-                    case ServerApiResult.SUCCESS:
+                    case ServerApiResult.GAMEAPIRESULT_OK:
                         {
                             callback(friendInfos);
                             break;
@@ -539,7 +539,7 @@ public class MyRoomApiDebug : MonoBehaviour
             {
                 switch (result)
                 {
-                    case ServerApiResult.SUCCESS:
+                    case ServerApiResult.GAMEAPIRESULT_OK:
                         {
                             dst(infos);
                             break;
@@ -609,7 +609,7 @@ public class MyRoomApiDebug : MonoBehaviour
             {
                 switch(result)
                 {
-                    case ServerApiResult.SUCCESS:
+                    case ServerApiResult.GAMEAPIRESULT_OK:
                         {
                             break;
                         }
@@ -638,7 +638,7 @@ public class MyRoomApiDebug : MonoBehaviour
             {
                 switch (result)
                 {
-                    case ServerApiResult.SUCCESS:
+                    case ServerApiResult.GAMEAPIRESULT_OK:
                         {
                             break;
                         }
@@ -656,7 +656,7 @@ public class MyRoomApiDebug : MonoBehaviour
                 result = res;
                 switch (res)
                 {
-                    case ServerApiResult.SUCCESS:
+                    case ServerApiResult.GAMEAPIRESULT_OK:
                         {
                             layoutInfos = infos;
                             break;
@@ -717,7 +717,7 @@ public class MyRoomApiDebug : MonoBehaviour
                         , changeType, layoutInfos[0]);
                     switch (roRoomResult)
                     {
-                        case ServerApiResult.SUCCESS:
+                        case ServerApiResult.GAMEAPIRESULT_OK:
                             {
                                 break;
                             }
@@ -746,7 +746,7 @@ public class MyRoomApiDebug : MonoBehaviour
                         , changeType, layoutInfo);
                     switch (toGarageResult)
                     {
-                        case ServerApiResult.SUCCESS:
+                        case ServerApiResult.GAMEAPIRESULT_OK:
                             {
                                 break;
                             }
@@ -773,7 +773,7 @@ public class MyRoomApiDebug : MonoBehaviour
                         , changeType, arrangeLayoutInfos[0]);
                     switch (arrangeResult)
                     {
-                        case ServerApiResult.SUCCESS:
+                        case ServerApiResult.GAMEAPIRESULT_OK:
                             {
                                 break;
                             }
@@ -793,7 +793,7 @@ public class MyRoomApiDebug : MonoBehaviour
             {
                 switch (res)
                 {
-                    case ServerApiResult.SUCCESS:
+                    case ServerApiResult.GAMEAPIRESULT_OK:
                         {
                             break;
                         }
@@ -849,7 +849,7 @@ public class MyRoomApiDebug : MonoBehaviour
         {
             switch (resPacket.Result)
             {
-                case ServerApiResult.SUCCESS:
+                case ServerApiResult.GAMEAPIRESULT_OK:
                     {
                         break;
                     }
@@ -882,7 +882,7 @@ public class MyRoomApiDebug : MonoBehaviour
         {
             switch (resPacket.Result)
             {
-                case ServerApiResult.SUCCESS:
+                case ServerApiResult.GAMEAPIRESULT_OK:
                     {
                         break;
                     }

@@ -551,7 +551,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 									}, transElem.trans_field);
 
 									//! 成功したらウィンドウを閉じる
-									if( result == ServerApiResult._OK )
+									if( result == ServerApiResult.GAMEAPIRESULT_OK )
 									{
 										Delete();
 										yield break;
@@ -589,7 +589,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 								res = arg;
 							}, m_SelectSkillBar.Data.object_control_id);
 
-							if(res.result == ServerApiResult._OK)
+							if(res.result == ServerApiResult.GAMEAPIRESULT_OK)
 							{
 								yield return CommonApiBase.MessageBoxStart
 								(
@@ -625,7 +625,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 								response = arg;
 							});
 
-							if(response == ServerApiResult._OK)
+							if(response == ServerApiResult.GAMEAPIRESULT_OK)
 							{
 								Delete();
 								yield break;
@@ -676,7 +676,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 									}, m_SelectSkillBar.Data.object_control_id,  m_CristalCountInput.NowCnt);
 								}
 
-								if(res == ServerApiResult._OK)
+								if(res == ServerApiResult.GAMEAPIRESULT_OK)
 								{
 									yield return CommonApiBase.MessageBoxStart
 									(
@@ -753,7 +753,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 									res = arg;
 								}, m_SelectSkillBar.Data.object_control_id,  m_CristalCountInput.NowCnt);
 
-								if(res == ServerApiResult._OK)
+								if(res == ServerApiResult.GAMEAPIRESULT_OK)
 								{
 									yield return CommonApiBase.MessageBoxStart
 									(
@@ -831,7 +831,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 									res = arg;
 								}, m_SelectSkillBar.Data.object_control_id, m_CristalCountInput.NowCnt);
 
-								if(res == ServerApiResult._OK)
+								if(res == ServerApiResult.GAMEAPIRESULT_OK)
 								{
 									yield return CommonApiBase.MessageBoxStart
 									(
@@ -904,7 +904,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 									}, m_SelectSkillBar.Data.object_control_id,  m_CristalCountInput.NowCnt);
 								}
 
-								if(res == ServerApiResult._OK)
+								if(res == ServerApiResult.GAMEAPIRESULT_OK)
 								{
 									yield return CommonApiBase.MessageBoxStart
 									(
@@ -961,7 +961,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 									m_SelectSkillBar.Data.WvWMoveId
 								);
 
-							if( wvw_move_response.Result == ServerApiResult._OK)
+							if( wvw_move_response.Result == ServerApiResult.GAMEAPIRESULT_OK)
 							{
 								PlayerController.inst.transform.position  = wvw_move_response.Position;
 								PlayerController.inst.transform.eulerAngles  = new Vector3(0f, wvw_move_response.RotY, 0f);

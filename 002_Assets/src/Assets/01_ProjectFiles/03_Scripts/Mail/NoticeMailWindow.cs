@@ -110,7 +110,7 @@ public class NoticeMailWindow : UiPanelControl
 		}, m_MailInfo.group, m_MailInfo.mail_no);
 		CommonUtilBase.DeleteConnectDialog();
 		CommonUtilBase.SetActiveRecursively(base.gameObject, false);
-		if (s_res == ServerApiResult.SUCCEED)
+		if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			OkWindowExec.Create(delegate
 			{

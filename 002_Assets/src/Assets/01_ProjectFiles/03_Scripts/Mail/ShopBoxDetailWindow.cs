@@ -148,13 +148,13 @@ public class ShopBoxDetailWindow : UiPanelControl
 		{
 			s_res = res;
 		}, MailGroup.SHOP, m_ItemInfo.mail_id, m_CountInput.NowCnt);
-		if (s_res == ServerApiResult.SUCCEED && m_ItemInfo.element.itemKind == 1 && m_ItemInfo.element.isShortCut == 1)
+		if (s_res == ServerApiResult.GAMEAPIRESULT_OK && m_ItemInfo.element.itemKind == 1 && m_ItemInfo.element.isShortCut == 1)
 		{
 			yield return ShortCutManager.m_inst.ItemShortCutUpdate(m_ItemInfo.element.itemNo);
 		}
 		CommonUtilBase.DeleteConnectDialog();
 		OkWindowExec okw = null;
-		if (s_res == ServerApiResult.SUCCEED)
+		if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			m_RetryCount = 0;
 			if (!m_ItemInfo.element.isFurniture && !m_ItemInfo.element.isPet && !m_ItemInfo.element.isVoice)
@@ -281,11 +281,11 @@ public class ShopBoxDetailWindow : UiPanelControl
 			{
 				s_res = res;
 			}, MailGroup.SHOP, itemInfo.mail_id, itemCount);
-			if (s_res == ServerApiResult.SUCCEED && itemInfo.element.itemKind == 1 && itemInfo.element.isShortCut == 1)
+			if (s_res == ServerApiResult.GAMEAPIRESULT_OK && itemInfo.element.itemKind == 1 && itemInfo.element.isShortCut == 1)
 			{
 				yield return ShortCutManager.m_inst.ItemShortCutUpdate(itemInfo.element.itemNo);
 			}
-			if (s_res == ServerApiResult.SUCCEED)
+			if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				m_RetryCount = 0;
 				if (!itemInfo.element.isFurniture && !itemInfo.element.isPet && !itemInfo.element.isVoice)

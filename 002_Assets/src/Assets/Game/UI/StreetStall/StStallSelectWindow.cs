@@ -211,7 +211,7 @@ public class StStallSelectWindow : UiPanelControl
 		{ 
 			_result = result;
 		}, in_Item.display_no, false);
-		if (_result == ServerApiResult.SUCCEEDED)
+		if (_result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			//通常受取
 			GameObject itemWindow = CommonApiBase.CreateUi("UI Root (2D)", "ui/StreetStall/StStallReturnItem"); 
@@ -254,7 +254,7 @@ public class StStallSelectWindow : UiPanelControl
 			{ 
 				_result = result_p;
 			}, in_Item.display_no, true);
-			if (_result == ServerApiResult.SUCCEEDED)
+			if (_result == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				name = item.jpName;
 

@@ -804,14 +804,14 @@ public class EquipSetPartsController : MonoBehaviour {
         ServerApiResult result = ServerApiResult.Retry;
         yield return CommonApi.EquipSetSaveStart((dst) => result = dst.result,
             Mane.CurrentEquipAvatarSetInfo().setNo, Mane.CurrentSelectedEquipmentList, Mane.CurrentSelectedAvatarList);
-        if (result == ServerApiResult.SUCCEEDED) {
+        if (result == ServerApiResult.GAMEAPIRESULT_OK) {
             yield return CommonApi.EquipSetEquipStart((dst) => result = dst.result, Mane.CurrentEquipAvatarSetInfo().setNo, true, false);
         }
         yield return Mane.UpdateInfoRequiredEquipAvatarSet();
         yield return Mane.Save();
         CommonUtilBase.DeleteConnectDialog();
         string message = null;
-        if (result == ServerApiResult.SUCCEEDED) {
+        if (result == ServerApiResult.GAMEAPIRESULT_OK) {
             UISoundManager.PlaySound(UISoundManager.SoundType.Equipment);
             message = StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_RECOMMEND_RESULT_OK);
         } else {

@@ -80,7 +80,7 @@ public class SkillBoostWindow : UiPanelControl
                 msg = "「" + m_SelectSkill.japanese_name + " Lv" + m_SelectSkill.skill_level + "」";
             }
 
-            if (res_packet.Result == ServerApiResult.SUCCESS)
+            if (res_packet.Result == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 // クライアント側でブーストをかける
                 if (ClientBoostTask())

@@ -66,7 +66,7 @@ namespace SkillBoost
                 response = res;
             }, (byte)skillBoostTableIdx.Value));
             CommonUtilBase.DeleteConnectDialog();
-            if (response.Result != ServerApiResult.SUCCESS)
+            if (response.Result != ServerApiResult.GAMEAPIRESULT_OK)
             {
                 //エラーダイアログ表示
                 yield return CommonUtilBase.StartCoroutine(UseErrorDialogExec(response.Result));
@@ -153,7 +153,7 @@ namespace SkillBoost
             yield return TransferCancelSkillBoost((res) => { response = res; });
             CommonUtilBase.DeleteConnectDialog();
 
-            if (response.Result != ServerApiResult.SUCCESS)
+            if (response.Result != ServerApiResult.GAMEAPIRESULT_OK)
             {
                 //エラーダイアログ表示
                 yield return CommonUtilBase.StartCoroutine(CancelErrorDialogExec(response.Result));

@@ -278,7 +278,7 @@ public class EQUpgradeCheckWindow : UiPanelControl
 			res = arg1;
 			resultCode = code;
 		}, mane.upgradeTargetItem.itemUniqueNo, matID.ToArray(), matCnt.ToArray());
-		if (res == ServerApiResult.API_SUCCESS)
+		if (res == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			InventoryListResponsePacket.Bag matItem = default(InventoryListResponsePacket.Bag);
 			foreach (InventoryListResponsePacket.Bag it in mane.ItemSelectWindow.MaterialList)

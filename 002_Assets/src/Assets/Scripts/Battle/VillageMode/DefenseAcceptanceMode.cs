@@ -128,7 +128,7 @@ public class DefenseAcceptanceMode : MonoBehaviour
 
         CommonUtilBase.DeleteConnectDialog();
 
-        if(dataInitResult != ServerApiResult.SUCCESS)
+        if(dataInitResult != ServerApiResult.GAMEAPIRESULT_OK)
         {
             OkWindowExec _okw = OkWindowExec.Create(null, StringTable.GetStringTable(StringTable.TableData.OcwndFailedGetDefenseMaster), StringTable.SystemUI1);
             yield return new WaitWhile(() => _okw);
@@ -475,7 +475,7 @@ public class DefenseAcceptanceMode : MonoBehaviour
                             }
                         }));
         }
-        else if (result == ServerApiResult.SUCCESS)
+        else if (result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             CommonApi.PvpEnterMap(room_uid);
         }

@@ -97,7 +97,7 @@ public partial class NetManager : MonoBehaviour
 				// 生成結果
 				// format:creation 結果コード 指定・完成アイテムID 指定した生成物で作れた個数
 				ServerApiResult code = (ServerApiResult)int.Parse( argS[ 0 ] );
-				if( code == ServerApiResult.OK )
+				if( code == ServerApiResult.GAMEAPIRESULT_OK )
 				{
 					ItemElement ele = GlobalResources.instance.itemData.find( int.Parse( argS[ 1 ] ) );
 					CommonApiBase.MessageBoxStart( "生成成功:" + ( ele == null ? "????" : ele.jpName ) + "×" + argS[ 2 ] );
@@ -687,7 +687,7 @@ public partial class NetManager : MonoBehaviour
 					CommonUtilBase.DeleteConnectDialog();
 					switch( code )
 					{
-					case ServerApiResult.OK:
+					case ServerApiResult.GAMEAPIRESULT_OK:
 						UIManager.MainUIVisible = false;
 						OkWindowExec.Create((res) => 
                         {

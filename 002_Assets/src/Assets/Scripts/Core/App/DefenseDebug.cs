@@ -370,7 +370,7 @@ public class DefenseDebug : MonoBehaviour
 
     private IEnumerator Test_DefenseMakeRoomStart(int id)
     {
-        ServerApiResult result = ServerApiResult.FAILED;
+        ServerApiResult result = ServerApiResult.GAMEAPIRESULT_FAIL;
         MapApiResult result_as_mapapi = MapApiResult.NON_SPECIFIED;
 
         var ele = GlobalResources.instance.defenseData.find(id);
@@ -388,7 +388,7 @@ public class DefenseDebug : MonoBehaviour
             ele.id, ele.limit_lv_min, ele.limit_lv_max, ele.limit_reincarnation_min, ele.limit_reincarnation_max);
 
         // 作成に成功したので入室
-        if (result == ServerApiResult.SUCCESS)
+        if (result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             CommonUtilBase.CreateConnectDialog();
 
@@ -447,14 +447,14 @@ public class DefenseDebug : MonoBehaviour
 
                 if (false == isFinished)
                 {
-                    ServerApiResult result = ServerApiResult.FAILED;
+                    ServerApiResult result = ServerApiResult.GAMEAPIRESULT_FAIL;
                     yield return CommonApi.PvpReserveStart((ServerApiResult arg_result) =>
                     {
                         result = arg_result;
                     }, roomUID);
 
                     // 予約に成功
-                    if (result == ServerApiResult.SUCCESS)
+                    if (result == ServerApiResult.GAMEAPIRESULT_OK)
                     {
                         CommonApi.PvpEnterMap(roomUID);
                     }

@@ -475,7 +475,7 @@ public class SlotItemCheckExec : UiPanelControl
 					{
 						s_res = res;
 					}, this.m_itemInfo.m_itemUniqueID, this.m_slotItemInfo.m_itemNo);
-					if (s_res == ServerApiResult.Success)
+					if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 					{
 						title = StringTable.GetStringTable(StringTable.TableData.IDS_KOUBEN0009);
 						message = string.Format(StringTable.GetStringTable(StringTable.TableData.IDS_KOUBEN0012), this.m_itemInfo.m_itemName);
@@ -488,7 +488,7 @@ public class SlotItemCheckExec : UiPanelControl
 				{
 					s_res = res;
 				}, this.m_itemInfo.m_itemUniqueID, 0, this.m_removeItemInfo.m_itemNo, this.m_slotItemInfo.m_itemNo);
-				if (s_res == ServerApiResult.Success)
+				if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 				{
 					title = StringTable.GetStringTable(StringTable.TableData.IDS_KOUBEN0008);
 					message = StringTable.GetStringTable(StringTable.TableData.IDS_KOUBEN0011);
@@ -501,13 +501,13 @@ public class SlotItemCheckExec : UiPanelControl
 			{
 				s_res = res;
 			}, this.m_itemInfo.m_itemUniqueID, this.m_slotItemInfo.m_itemNo, 0, 0);
-			if (s_res == ServerApiResult.Success)
+			if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				title = StringTable.GetStringTable(StringTable.TableData.IDS_KOUBEN0007);
 				message = string.Format(StringTable.GetStringTable(StringTable.TableData.IDS_KOUBEN0010), this.m_itemInfo.m_itemName, this.m_slotItemInfo.m_itemName);
 			}
 		}
-		if (s_res == ServerApiResult.Success)
+		if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			yield return CommonUtilBase.StartCoroutine(ShortCutManager.m_inst.ShortcutSkillLearningCheck(null, null, 0f, false));
 		}

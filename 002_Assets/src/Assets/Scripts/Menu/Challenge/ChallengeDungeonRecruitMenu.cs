@@ -283,7 +283,7 @@ public class ChallengeDungeonRecruitMenu : UiPanelControl
 			CommonUtilBase.DeleteConnectDialog();
 			switch (response.result)
 			{
-			case ServerApiResult.SUCCESS:
+			case ServerApiResult.GAMEAPIRESULT_OK:
 				NetManager.inst.LastEnteredFieldNo = NetManager.inst.channelFieldNo;
 				CommonApi.PvpEnterMap(m_RoomInfo.room_uid);
 				BarDestroy();

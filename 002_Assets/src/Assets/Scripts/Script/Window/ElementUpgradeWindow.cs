@@ -228,7 +228,7 @@ public class ElementUpgradeWindow : UiPanelControl {
 
 		CommonUtilBase.DeleteConnectDialog();
 
-		if (s_res == ServerApiResult.SUCCESS) {
+		if (s_res == ServerApiResult.GAMEAPIRESULT_OK) {
 			OkWindowExec.Create ((bool res) => {
 
 				m_Result( GameConstants.WindowResult.OK );

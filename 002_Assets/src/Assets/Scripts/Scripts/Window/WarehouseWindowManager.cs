@@ -314,7 +314,7 @@ public class WarehouseWindowManager : MonoBehaviour {
             case ServerApiResult.SERVERAPIRESULT_UNIQUE_RESPONSE:
                 okw.SetText(m_TextDict[(int)WarehouseWindowManager.TEXT_KEY.DPCD_TITLE], m_TextDict[(int)WarehouseWindowManager.TEXT_KEY.DRCD_STACKOVER_MSG]);
                 break;
-            case ServerApiResult.SERVERAPIRESULT_SUCCESS:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 okw.SetText(m_TextDict[(int)WarehouseWindowManager.TEXT_KEY.DPCD_TITLE], string.Format(m_TextDict[(int)WarehouseWindowManager.TEXT_KEY.DPCD_SUCCESS_MSG], ele.jpName, itemCount));
                 SceneManager.questProgressManager.SetTargetItemInfo(ele.itemNo, -itemCount);
                 if (!IsOpenDetail) {
@@ -361,7 +361,7 @@ public class WarehouseWindowManager : MonoBehaviour {
             case ServerApiResult.SERVERAPIRESULT_WAREHOUSE_WEIGHT_OVER:
                 okw.SetText(m_TextDict[(int)WarehouseWindowManager.TEXT_KEY.DRCD_TITLE], m_TextDict[(int)WarehouseWindowManager.TEXT_KEY.DRCD_FULL_MSG]);
                 break;
-            case ServerApiResult.SERVERAPIRESULT_SUCCESS:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 string okMessage = string.Format(m_TextDict[(int)WarehouseWindowManager.TEXT_KEY.DRCD_SUCCESS_MSG], ele.jpName, itemCount);
                 SceneManager.questProgressManager.SetTargetItemInfo(ele.itemNo, itemCount);
                 if (!IsOpenDetail) {

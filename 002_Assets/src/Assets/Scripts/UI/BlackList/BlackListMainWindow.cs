@@ -256,7 +256,7 @@ public class BlackListMainWindow : UiPanelControl
 			}, bar.PlayerNo, false);
 			FieldPlayerManager.inst.BlackListRegist(bar.PlayerNo, false);
 			CommonUtilBase.DeleteConnectDialog();
-			if (apiResult == ServerApiResult.SUCCESS)
+			if (apiResult == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				GameObject okWindow = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/PlayerTower/EditTowerMember/OKWindow");
 				OKWindow okw = okWindow.AddComponent<OKWindow>();

@@ -124,13 +124,13 @@ public class BlackListManager : MonoBehaviour
 				result = apiResult;
 			}, charaNo, true);
 			FieldPlayerManager.inst.BlackListRegist(charaNo, true);
-			if (result == ServerApiResult.SUCCESS)
+			if (result == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				yield return CommonApi.DelFriend(delegate(ServerApiResult apiResult)
 				{
 					result = apiResult;
 				}, charaNo);
-				if (result == ServerApiResult.SUCCESS)
+				if (result == ServerApiResult.GAMEAPIRESULT_OK)
 				{
 					List<FriendManager.ApplyInfo> applyList = FriendManager.m_inst.GetApplyList(FriendManager.ApplyKind.Friend);
 					int index = -1;
@@ -148,14 +148,14 @@ public class BlackListManager : MonoBehaviour
 						{
 							result = apiResult;
 						}, charaNo, isAgree: false);
-						if (result == ServerApiResult.SUCCESS)
+						if (result == ServerApiResult.GAMEAPIRESULT_OK)
 						{
 							applyList.RemoveAt(index);
 						}
 					}
 				}
 			}
-			if (result == ServerApiResult.SUCCESS)
+			if (result == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				bool isExist = false;
 				yield return CommonApi.ListGuildApplicationStart(delegate(GuildApplicationListRespons.GuildApplicationInfo[] ary)
@@ -182,7 +182,7 @@ public class BlackListManager : MonoBehaviour
 			GameObject okWindow = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/PlayerTower/EditTowerMember/OKWindow");
 			OKWindow okw = okWindow.AddComponent<OKWindow>();
 			okw.SetModal();
-			if (result == ServerApiResult.SUCCESS)
+			if (result == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				okw.SetText(StringTable.GetStringTable(2506u), string.Format(StringTable.GetStringTable(2507u), Name));
 			}

@@ -1895,7 +1895,7 @@ public class CommonUtil : CommonApiBase
 	public static IEnumerator ItemEquip(Action<EquipPutOnResponsePacket> ret, InventoryListResponsePacket.Bag equip_bag, InventoryListResponsePacket.Bag[] bag_items, EquipPutOnRequestPacket.EquipPoint? point, EquipListResponsePacket EqListPacket)
 	{
 		EquipPutOnResponsePacket equipPutOnResPacket = new EquipPutOnResponsePacket();
-		equipPutOnResPacket.inResult = (int)ServerApiResult.Success;
+		equipPutOnResPacket.inResult = (int)ServerApiResult.GAMEAPIRESULT_OK;
 		if (!point.HasValue)
 		{
 			yield return CommonUtil.GetEquipPoint((equipPoint) => point = equipPoint, equip_bag.itemNo, bag_items);

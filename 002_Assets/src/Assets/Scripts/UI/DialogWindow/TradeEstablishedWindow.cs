@@ -132,7 +132,7 @@ public class TradeEstablishedWindow : UiPanelControl
 
         yield return CommonApi.TradeDownloaddStart((s_res) =>
         {
-            if (s_res == ServerApiResult.SUCCESS)
+            if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 CommonUtilBase.DeleteConnectDialog();
                 partnerContent.gameObject.SetActive(false);
@@ -170,7 +170,7 @@ public class TradeEstablishedWindow : UiPanelControl
                 }, StringTable.GetStringTable(StringTable.TableData.TRADE_WINDOW_COMPLETE_ERROR_TITLE),
                 StringTable.GetStringTable(StringTable.TableData.TRADE_WINDOW_COMPLETE_MESSAGE_GARAGE_FULL));
             }
-            else if(s_res == ServerApiResult.INVALID_PARAMETER)
+            else if(s_res == ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)
             {
                 CommonUtilBase.DeleteConnectDialog();
                 partnerContent.gameObject.SetActive(false);
@@ -207,7 +207,7 @@ public class TradeEstablishedWindow : UiPanelControl
 
         yield return CommonApi.TradeDownloaddStart((s_res) =>
         {
-            if (s_res == ServerApiResult.SUCCESS)
+            if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 CommonUtilBase.DeleteConnectDialog();
                 partnerContent.gameObject.SetActive(false);
@@ -300,10 +300,10 @@ public class TradeEstablishedWindow : UiPanelControl
                 {
                     CommonUtilBase.CreateConnectDialog();
 
-                    ServerApiResult s_res = ServerApiResult.FAILED;
+                    ServerApiResult s_res = ServerApiResult.GAMEAPIRESULT_FAIL;
                     yield return CommonApi.TradeExchangeStart((res) => { s_res = res; }, applyingTradeInfo.display_no, requestTradeInfo.display_no);
 
-                    if (s_res == ServerApiResult.SUCCESS)
+                    if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
                     {
                         yield return TradeMenuWindow.GetApplyingTradeInfo(info => { if (info.HasValue) { applyingTradeInfo = info.Value; } });
 

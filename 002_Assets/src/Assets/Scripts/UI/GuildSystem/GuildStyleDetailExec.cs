@@ -384,7 +384,7 @@ public class GuildStyleDetailExec: UiPanelControl
                     //OKウィンドウ表示
                     string okTitle = string.Empty;
                     string okMsg = string.Empty;
-                    if (api_result == ServerApiResult.OK) {
+                    if (api_result == ServerApiResult.GAMEAPIRESULT_OK) {
                         okTitle = StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL14);
                         okMsg = string.Format(StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL15), m_selectBar.StyleElement.style_name);
                     } else {
@@ -430,7 +430,7 @@ public class GuildStyleDetailExec: UiPanelControl
 
                     string okTitle = string.Empty;
                     string okMsg = string.Empty;
-                    if (api_result == ServerApiResult.OK) {
+                    if (api_result == ServerApiResult.GAMEAPIRESULT_OK) {
                         okTitle = StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL20);
                         okMsg = string.Format(StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL21),m_selectBar.StyleElement.style_name);
                     } else {

@@ -101,7 +101,7 @@ public class GuildBreakupExec : UiPanelControl
 		string title = string.Empty;
 		string text = string.Empty;
 
-		if(s_result == ServerApiResult.Success)
+		if(s_result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			title = StringTable.GetStringTable(800);
 			text = string.Format(StringTable.GetStringTable(806), m_guildInfo.name);

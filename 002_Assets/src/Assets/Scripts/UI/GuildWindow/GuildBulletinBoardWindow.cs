@@ -215,7 +215,7 @@ public class GuildBulletinBoardWindow : UiPanelControl
 
 		CommonUtilBase.DeleteConnectDialog();
 
-		if(result == ServerApiResult.Success)
+		if(result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			yield return GuildManager.CreateOkWindowTask(
 				StringTable.GetStringTable(660), 

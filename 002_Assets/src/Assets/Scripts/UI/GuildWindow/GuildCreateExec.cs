@@ -165,7 +165,7 @@ public class GuildCreateExec : UiPanelControl
 		string text = string.Empty;
 
 		//結成成功
-		if(s_result == ServerApiResult.Success)
+		if(s_result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			title = StringTable.GetStringTable(799);
 			text = string.Format(StringTable.GetStringTable(789), GuildName.text) + "\n" + StringTable.GetStringTable(790);

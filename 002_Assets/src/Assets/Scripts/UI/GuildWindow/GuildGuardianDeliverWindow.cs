@@ -442,7 +442,7 @@ public class GuildGuardianDeliverWindow : UiPanelControl
 
             CommonUtilBase.DeleteConnectDialog();
 
-            if (result == ServerApiResult.NET_SUCCESSED || result == ServerApiResult.GA_GUILD_GUARDIAN_APPEND_LIMIT)
+            if (result == ServerApiResult.GAMEAPIRESULT_OK || result == ServerApiResult.GA_GUILD_GUARDIAN_APPEND_LIMIT)
             {
                 msg = string.Format(StringTable.GetStringTable((StringTable.TableData)4356), m_FacilitiesElem.name);
                 if (m_FacilitiesExpLong + m_FacilitiesAddExp >= m_FacilitiesElem.exp_long)
@@ -508,7 +508,7 @@ public class GuildGuardianDeliverWindow : UiPanelControl
                     result = res;
                 }, deliveBar.ItemNo, deliveBar.ItemAmount, m_GuardianElem.id);
 
-                if (result == ServerApiResult.NET_SUCCESSED || result == ServerApiResult.GA_GUILD_GUARDIAN_APPEND_LIMIT)
+                if (result == ServerApiResult.GAMEAPIRESULT_OK || result == ServerApiResult.GA_GUILD_GUARDIAN_APPEND_LIMIT)
                 {
                     // 一つでも成功すればOK.
                     isSuccess = true;

@@ -359,7 +359,7 @@ public class FriendMailWindow : UiPanelControl
 			{
 				s_res = res;
 			}, m_MailInfo.group, m_MailInfo.mail_no, protect, null);
-			if (s_res == ServerApiResult.Success)
+			if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				title = StringTable.GetStringTable(2591);
 				message = StringTable.GetStringTable(2592);
@@ -376,7 +376,7 @@ public class FriendMailWindow : UiPanelControl
 			{
 				s_res = res;
 			}, m_MailInfo.group, m_MailInfo.mail_no, protect, null);
-			if (s_res == ServerApiResult.Success)
+			if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				title = StringTable.GetStringTable(2584);
 				message = StringTable.GetStringTable(2595);
@@ -446,7 +446,7 @@ public class FriendMailWindow : UiPanelControl
 		}, m_MailInfo.group, m_MailInfo.mail_no);
 		CommonUtilBase.DeleteConnectDialog();
 		CommonUtilBase.SetActiveRecursively(base.gameObject, false);
-		if (s_res == ServerApiResult.Success)
+		if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			OkWindowExec.Create(delegate
 			{

@@ -694,7 +694,7 @@ public class SkillDetailWindow : UiPanelControl
 
 		bool skillUpdateResult = false;
 		CommonUtilBase.CreateConnectDialog();
-		yield return CommonApi.LerningSkillLernStart( ( res ) => { skillUpdateResult = res == ServerApiResult.SUCCESS; }, this.m_SelectSkill.skill_item_no );
+		yield return CommonApi.LerningSkillLernStart( ( res ) => { skillUpdateResult = res == ServerApiResult.GAMEAPIRESULT_OK; }, this.m_SelectSkill.skill_item_no );
 		CommonUtilBase.DeleteConnectDialog();
 		if( ! skillUpdateResult )
 		{

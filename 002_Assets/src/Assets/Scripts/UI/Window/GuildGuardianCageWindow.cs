@@ -441,13 +441,13 @@ public class GuildGuardianCageWindow : UiPanelControl
 		//入力があったとき
 		if( isYes )
 		{
-			ServerApiResult result = ServerApiResult.TimeOut;
+			ServerApiResult result = ServerApiResult.GAMEAPIRESULT_TIMEOUT;
 			yield return CommonApi.GuildGuardianRelease( ( res ) => {result = res;} , m_SelectBar.GuardianData.Value.uid );
 			
 			string resultMsg = string.Empty;
 			switch( result )
 			{
-			case ServerApiResult.OK:
+			case ServerApiResult.GAMEAPIRESULT_OK:
 				resultMsg = string.Format( StringTable.GetStringTable(StringTable.TableData.GuardianMenuDelMsgOk) , m_SelectBar.NameLabel.text );
 				break;
 			default:
@@ -496,13 +496,13 @@ public class GuildGuardianCageWindow : UiPanelControl
 		//入力があったとき
 		if( isYes )
 		{
-			ServerApiResult result = ServerApiResult.TimeOut;
+			ServerApiResult result = ServerApiResult.GAMEAPIRESULT_TIMEOUT;
 			yield return CommonApi.GuildGuardianChange( ( res ) => {result = res;} , m_SelectBar.GuardianData.Value.uid );
 			
 			string resultMsg = string.Empty;
 			switch( result )
 			{
-			case ServerApiResult.OK:
+			case ServerApiResult.GAMEAPIRESULT_OK:
 				resultMsg = string.Format( StringTable.GetStringTable(StringTable.TableData.GuardianMenuSendMsgOk) , m_SelectBar.NameLabel.text );
 				break;
 			default:

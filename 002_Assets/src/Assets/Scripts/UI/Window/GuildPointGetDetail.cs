@@ -224,7 +224,7 @@ public class GuildPointGetDetail : UiPanelControl
         ServerApiResult result = ServerApiResult.NG;
         yield return CommonApi.PaymentGuildStart((in_result) => result = in_result, m_Bag.itemUniqueNo, m_SupplyItemNum, m_PointGetBag.isGarageInventory);
 
-        if (result != ServerApiResult.OK)
+        if (result != ServerApiResult.GAMEAPIRESULT_OK)
         {
             yield return GuildManager.CreateOkWindowTask(StringTable.GetStringTable(StringTable.TableData.GP_CODE_ERROR_TITLE), StringTable.GetStringTable(StringTable.TableData.GP_COM_ERROR));
             m_PointGetBag.gameObject.SetActive(true);

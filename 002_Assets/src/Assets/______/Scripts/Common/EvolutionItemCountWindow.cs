@@ -301,7 +301,7 @@ public class EvolutionItemCountWindow : UiPanelControl
 				StringTable.GetStringTable(StringTable.TableData.STRING_008_2006), 
 				StringTable.GetStringTable(StringTable.TableData.STRING_008_2009)).gameObject;
 			break;
-		case ServerApiResult.NO_ERROR:
+		case ServerApiResult.GAMEAPIRESULT_OK:
 			string textEffect = string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_019_3032), element.jpName, m_NowCount);
 			if(element.isPet == true)
 			{

@@ -231,13 +231,13 @@ public class LeagueMenuWindow : UiPanelControl
 			m_rewardButton.transform.localPosition = new Vector3(-200f, 0f, 0f);
 			m_closeButton.transform.localPosition = new Vector3(200f, 0f, 0f);
 		}
-		ServerApiResult result2 = ServerApiResult.APIRESULT_FAIL;
+		ServerApiResult result2 = ServerApiResult.GAMEAPIRESULT_FAIL;
 		CommonUtilBase.CreateConnectDialog();
 		yield return CommonApi.LeagueDataInitStart(delegate(LeagueDataInitResponse res)
 		{
 			result2 = res.result;
 		});
-		if (result2 != ServerApiResult.APIRESULT_OK)
+		if (result2 != ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			CommonUtilBase.DeleteConnectDialog();
 			m_isBackKey = false;
@@ -461,14 +461,14 @@ public class LeagueMenuWindow : UiPanelControl
 	private IEnumerator EntryStartTask(LeagueUtil.EntryRule entryRule)
 	{
 		m_isBackKey = false;
-		ServerApiResult result = ServerApiResult.APIRESULT_FAIL;
+		ServerApiResult result = ServerApiResult.GAMEAPIRESULT_FAIL;
 		int waitDuration_sec = 0;
 		yield return CommonApi.LeagueEntryStart(delegate(LeagueEntryResponse res)
 		{
 			result = res.result;
 			waitDuration_sec = res.waitDuration_sec;
 		}, (int)entryRule);
-		if (result != ServerApiResult.APIRESULT_OK)
+		if (result != ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			OkWindowExec window = OkWindowExec.Create(delegate
 			{
@@ -495,14 +495,14 @@ public class LeagueMenuWindow : UiPanelControl
 	private IEnumerator GvGEntryReadyStartTask()
 	{
 		m_isBackKey = false;
-		ServerApiResult result = ServerApiResult.APIRESULT_FAIL;
+		ServerApiResult result = ServerApiResult.GAMEAPIRESULT_FAIL;
 		LeagueGvEntryReadyResponse resPacket = new LeagueGvEntryReadyResponse();
 		yield return CommonApi.LeagueGvEntryReadyStart(delegate(LeagueGvEntryReadyResponse res)
 		{
 			result = res.result;
 			resPacket = res;
 		});
-		if (result != ServerApiResult.APIRESULT_OK)
+		if (result != ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			string msg = StringTable.SystemUI1;
 			if (result == ServerApiResult.LEAGUE_RULEERROR)

@@ -191,7 +191,7 @@ public class OccupiedTowerItemBox : UiPanelControl
         }
 
         // API implementation (reward acquisition API)
-        ServerApiResult result = ServerApiResult.SUCCEED;
+        ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
         int[] item_amounts = null;
         yield return CommonApi.FortGainItemStart((ServerApiResult res, MinimumItemInfo[] info) =>
         {
@@ -222,7 +222,7 @@ public class OccupiedTowerItemBox : UiPanelControl
             // bag_over
             m_state = isBag ? ItemGetStatus.BagOver : ItemGetStatus.ItemOver;
         }
-        else if (result == ServerApiResult.SUCCEED)
+        else if (result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             // bag over or item acquisition
             m_state = isBag ? ItemGetStatus.ItemGet : ItemGetStatus.BagOver;

@@ -537,13 +537,13 @@ public class WvWPrepareWindow : UiPanelControl
 					}
 
 					// 【api】他フィールドへのキャラクターコピー（事前情報）
-					ServerApiResult apiResult = ServerApiResult.Success;
+					ServerApiResult apiResult = ServerApiResult.GAMEAPIRESULT_OK;
 					yield return CommonApi.WorldOverCharacterCopy2Start(delegate (ServerApiResult res)
 					{
 						apiResult = res;
 					});
 
-					if(apiResult != ServerApiResult.Success)
+					if(apiResult != ServerApiResult.GAMEAPIRESULT_OK)
 					{
 						/// 失敗したので、OKウィンドウ表示、再ボタンを押してもらう
 						OkWindowExec okWindow = OkWindowExec.Create(delegate (bool res)
@@ -563,7 +563,7 @@ public class WvWPrepareWindow : UiPanelControl
 						apiResult = res;
 					}, itemInfo);
 
-					if (apiResult != ServerApiResult.Success)
+					if (apiResult != ServerApiResult.GAMEAPIRESULT_OK)
 					{
 						/// 失敗したので、OKウィンドウ表示、再ボタンを押してもらう
 						OkWindowExec okWindow = OkWindowExec.Create(delegate (bool res)
@@ -592,12 +592,12 @@ public class WvWPrepareWindow : UiPanelControl
 					}, (int)m_GroupKind, fieldNo);
 
 
-					if(apiResult == ServerApiResult.Success)
+					if(apiResult == ServerApiResult.GAMEAPIRESULT_OK)
 					{
 						// 【api】Wvwキャラクター情報取得
 						yield return CommonApi.WorldOverCharacterInfoGetStart(delegate (ServerApiResult res, WvwSimpleCopyCharacterInfo? info)
 						{
-							if (res == ServerApiResult.Success && info != null)
+							if (res == ServerApiResult.GAMEAPIRESULT_OK && info != null)
 							{
 								ShortCutCopy(info.Value.player_no);
 							}

@@ -26,7 +26,7 @@ namespace MyRoomEdit
 
 			//レイアウト変更を終了.
 			yield return CommonApi.FinishMyRoomLayoutChange((result) => {
-				if(result != ServerApiResult.Success){
+				if(result != ServerApiResult.GAMEAPIRESULT_OK){
 					return;
 				}
 			});

@@ -266,7 +266,7 @@ public class CollectBookMenuManager : MonoBehaviour
 			yield return CommonApi.CollectBookAnalyze((CollectBookAnalyzeResponse.Info arg1) => { info = arg1; }, item.itemUniqueNo);
 			CommonUtilBase.DeleteConnectDialog();
 
-			if (info.api_result == ServerApiResult.OK)
+			if (info.api_result == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				yield return this.AnalysisResult(item, 0, info.analyze_rate);
 
@@ -661,7 +661,7 @@ public class CollectBookMenuManager : MonoBehaviour
 		}
 		
 
-		if (info.api_result == ServerApiResult.OK)
+		if (info.api_result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			yield return this.AnalysisResult(registItem, preAnalysis, afterAnalysis);
 
@@ -817,7 +817,7 @@ public class CollectBookMenuManager : MonoBehaviour
 		}
 
 
-		if (info.api_result == ServerApiResult.OK)
+		if (info.api_result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			yield return this.AnalysisResult(registItem, preAnalysis, afterAnalysis);
 
@@ -933,14 +933,14 @@ public class CollectBookMenuManager : MonoBehaviour
 		{
 			ServerApiResult res = ServerApiResult.ERROR;
 			yield return CommonApi.AchieveGainStart((AchieveGainResponsePacket arg1) => { res = arg1.result; }, ele.achive_no, false);
-			if (res == ServerApiResult.OK)
+			if (res == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				yield return this.BonusDisp(ele, BONUS_GAIN_BAG.BAG);
 				continue;
 			}
 
 			yield return CommonApi.AchieveGainStart((AchieveGainResponsePacket arg1) => { res = arg1.result; }, ele.achive_no, true);
-			if (res == ServerApiResult.OK)
+			if (res == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				yield return this.BonusDisp(ele, BONUS_GAIN_BAG.GARAGE);
 				continue;

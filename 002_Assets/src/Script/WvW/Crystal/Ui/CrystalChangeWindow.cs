@@ -267,7 +267,7 @@ namespace WvW
 				(result) => {
 					string message_1 = StringTable.GetStringTable (StringTable.TableData.WvWCrystalChangeWindowOK_1);
 					string message_2 = StringTable.GetStringTable (StringTable.TableData.WvWCrystalChangeWindowOK_2);
-					if(result == ServerApiResult.OK) {
+					if(result == ServerApiResult.GAMEAPIRESULT_OK) {
 						message_1 = StringTable.GetStringTable (StringTable.TableData.WvWCrystalChangeWindowDialog_1);
 						message_2 = string.Format (StringTable.GetStringTable (StringTable.TableData.WvWCrystalChangeWindowOK_3), this.m_crystal_count_manager.crystal_count);
 					} 

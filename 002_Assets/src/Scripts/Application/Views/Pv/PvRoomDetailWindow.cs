@@ -603,7 +603,7 @@ public class PvRoomDetailWindow : UiPanelControl
 
 
         
-        if (result == ServerApiResult.Success)
+        if (result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             // 参加成功
 
@@ -979,7 +979,7 @@ public class PvRoomDetailWindow : UiPanelControl
 
         if (result == true)
         {
-            ServerApiResult serverResult = ServerApiResult.Success;
+            ServerApiResult serverResult = ServerApiResult.GAMEAPIRESULT_OK;
 
             yield return CommonApi.PvpCancelStart((obj) =>
             {
@@ -987,7 +987,7 @@ public class PvRoomDetailWindow : UiPanelControl
             }, m_RoomID);
 
 
-            if (serverResult == ServerApiResult.Success)
+            if (serverResult == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 // 退出成功
                 GameObject OKWindow = CommonApiBase.CreateUi("UI Root (2D)", "ui/PlayerTower/EditTowerMember/OKWindow");
@@ -1051,14 +1051,14 @@ public class PvRoomDetailWindow : UiPanelControl
 		if (m_WindowMode == Mode.QuickIn)
 		{
 				//観戦時は、ここで一応予約して予約時間があってるかどうかもチェック
-				ServerApiResult result = ServerApiResult.Success;
+				ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
 
 				yield return CommonApi.PvpReserveStart((obj) =>
 				{
 					result = obj;
 				}, m_RoomID);
 
-				if (result == ServerApiResult.Success)
+				if (result == ServerApiResult.GAMEAPIRESULT_OK)
 				{
 					// 参加成功
 

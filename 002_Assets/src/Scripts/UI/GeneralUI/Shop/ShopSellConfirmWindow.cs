@@ -373,7 +373,7 @@ public class ShopSellConfirmWindow : UiPanelControl
                 );
 
             // 失敗したら
-            if (_result != ServerApiResult.Success)
+            if (_result != ServerApiResult.GAMEAPIRESULT_OK)
             {
                 _textMsg = StringTable.GetStringTable(850); // 個数を減らしてみてください
             }
@@ -414,7 +414,7 @@ public class ShopSellConfirmWindow : UiPanelControl
                         );
 
                     // エラー報告
-                    if (_result != ServerApiResult.Success)
+                    if (_result != ServerApiResult.GAMEAPIRESULT_OK)
                     {
                         _textMsg = m_Manager.m_TextDict[32];	// "売却に失敗しました";
                         break;
@@ -439,7 +439,7 @@ public class ShopSellConfirmWindow : UiPanelControl
                     _result = sellResponse.Result;
 
                     // エラー報告
-                    if (_result != ServerApiResult.Success)
+                    if (_result != ServerApiResult.GAMEAPIRESULT_OK)
                     {
                         _textMsg = m_Manager.m_TextDict[32];	// "売却に失敗しました";
                         break;

@@ -105,7 +105,7 @@ public class PetSellConfirmMenu : UiPanelControl {
 
 		var title = StringTable.GetStringTable(StringTable.TableData.PET_SELL_RESULT_TITLE);
 		var msg = StringTable.GetStringTable(StringTable.TableData.PET_SELL_RESULT_MSG);
-		if (result == ServerApiResult.OK) {
+		if (result == ServerApiResult.GAMEAPIRESULT_OK) {
 			msg = StringTable.GetStringTable(StringTable.TableData.PET_SELL_RESULT_MSG);
 		} else if (result == ServerApiResult.CoinErr) {
 			title = StringTable.GetStringTable(StringTable.TableData.PET_SELL_ERROR_TITLE);

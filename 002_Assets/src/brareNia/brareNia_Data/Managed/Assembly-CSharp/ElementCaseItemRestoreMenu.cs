@@ -421,7 +421,7 @@ public class ElementCaseItemRestoreMenu : UiPanelControl
 		m_backEventSkip = true;
 		base.gameObject.SetActive(false);
 		CommonUtilBase.CreateConnectDialog();
-		ServerApiResult result = ServerApiResult.SUCCESS;
+		ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
 		InventoryListResponsePacket.Bag selectBag = m_selectItemInfo.Bag.Value;
 		yield return CommonApi.ElementCaseOutStart(delegate(ServerApiResult arg1)
 		{

@@ -18,7 +18,7 @@ namespace MyRoom
             MyRoomEdit.MyRoomEditManager.GetInstance().SetRoomInfo(() => 
             {
                 CommonApi.MapChangeCharactorEditRoom();
-                dst(ServerApiResult.OK);
+                dst(ServerApiResult.GAMEAPIRESULT_OK);
             }, PlayerController.inst.fieldPlayer.playerNo, true);
         }
 

@@ -95,7 +95,7 @@ public class AvatarRecycleEnterWindow : UiPanelControl
 
         switch (resPacket.result)
         {
-            case ServerApiResult.SUCCESS:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 CreateSuccessWindow successWindow = CreateSuccessWindow.Create(
                     (GameConstants.WindowResult res) =>
                     {

@@ -112,14 +112,14 @@ public class FriendAttachMailWindow : FriendMailWindow
     {
         CommonUtilBase.CreateConnectDialog();
 
-        ServerApiResult s_res = ServerApiResult.FAILURE;
+        ServerApiResult s_res = ServerApiResult.GAMEAPIRESULT_FAIL;
         yield return
             CommonApi.MailGainItemStart(
                 delegate(ServerApiResult res) { s_res = res; },
                 m_MailInfo.group, m_MailInfo.mail_no, to_garage);
 
         // ショートカットの更新
-        if (s_res == ServerApiResult.SUCCESS &&
+        if (s_res == ServerApiResult.GAMEAPIRESULT_OK &&
             m_Element.itemKind == (int) ItemElement.eItemKind.ITEM &&
             m_Element.isShortCut == 1)
         {
@@ -129,7 +129,7 @@ public class FriendAttachMailWindow : FriendMailWindow
         CommonUtilBase.DeleteConnectDialog();
         CommonUtilBase.SetActiveRecursively(gameObject, false);
 
-        if (s_res == ServerApiResult.SUCCESS)
+        if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
         {
             if (!to_garage)
             {

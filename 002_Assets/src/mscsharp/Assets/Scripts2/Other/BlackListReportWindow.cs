@@ -155,7 +155,7 @@ public class BlackListReportWindow : UiPanelControl
 			apiResult = result;
 		}, m_Player.playerNo, m_Input.text, m_SayLabel.text);
 		CommonUtilBase.DeleteConnectDialog();
-		if (apiResult == ServerApiResult.OK)
+		if (apiResult == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			GameObject okWindow = CommonApiBase.CreateUi("UI Root (2D)", "ui/PlayerTower/EditTowerMember/OKWindow");
 			OKWindow okw = okWindow.AddComponent<OKWindow>();

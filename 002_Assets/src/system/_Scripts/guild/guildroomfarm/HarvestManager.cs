@@ -72,7 +72,7 @@ public class HarvestManager : IHarvestManager {
     ConnectCounter.GetInstance().PlusCount();
     return CommonApi.GuildRoomFarmPlantHarvestGain(result => {
       ConnectCounter.GetInstance().MinusCount();
-      if ( result == ServerApiResult.Success ) {
+      if ( result == ServerApiResult.GAMEAPIRESULT_OK ) {
         int index = m_select_frame_manager.situation.harvest_items.FindIndex(item => item.harvest_index == m_accept_request_item.build_lv);
         if ( index >= 0 ) {
           SceneManager.questProgressManager.SetTargetItemInfo(m_select_frame_manager.situation.harvest_items[index].item_id, m_accept_request_amount);
@@ -108,7 +108,7 @@ public class HarvestManager : IHarvestManager {
       m_accept_request_amount = item.amount;
       ServerApiResult accept_result = ServerApiResult.UnkownError;
       yield return Accept(result => accept_result = result, false);
-      if ( accept_result == ServerApiResult.Success ) {
+      if ( accept_result == ServerApiResult.GAMEAPIRESULT_OK ) {
         success_items.Add(m_accept_request_item);
         SceneManager.questProgressManager.SetTargetItemInfo(item.item_id, m_accept_request_amount);
       } else {
@@ -135,7 +135,7 @@ public class HarvestManager : IHarvestManager {
                                                   m_status_manager.facility_id,
                                                   m_status_manager.kind,
                                                   m_select_frame_manager.situation.id);
-    if ( packet.result == ServerApiResult.Success ) {
+    if ( packet.result == ServerApiResult.GAMEAPIRESULT_OK ) {
       m_select_frame_manager.situation.seed_id = packet.info.seed_item_id;
       m_select_frame_manager.situation.harvest_items.Clear();
       m_select_frame_manager.situation.is_determine_item = packet.info.harvest_flg;

@@ -44,13 +44,13 @@ public class PlantManager : IPlantManager {
                                                   m_item_id,
                                                   m_item_uid);
 
-    if ( result == ServerApiResult.Success ) {
+    if ( result == ServerApiResult.GAMEAPIRESULT_OK ) {
       GuildRoomFarmSingleGetResponsePacket packet = null;
       yield return CommonApi.GuildRoomFarmSingleGet(response => { packet = response ; },
                                                     m_status_manager.facility_id,
                                                     m_status_manager.kind,
                                                     m_select_frame_manager.situation.id);
-      if ( packet.result == ServerApiResult.Success ) {
+      if ( packet.result == ServerApiResult.GAMEAPIRESULT_OK ) {
         m_select_frame_manager.situation.seed_id = packet.info.seed_item_id;
         m_select_frame_manager.situation.finish_time = System.DateTime.Now + new TimeSpan(0, 0, packet.info.time_left);
       }

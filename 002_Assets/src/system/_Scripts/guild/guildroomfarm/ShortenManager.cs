@@ -20,7 +20,7 @@ public class ShortenManager : IShortenManager {
   }
   IEnumerator ShortenTask(Action<ServerApiResult> dst) {
     ConnectCounter.GetInstance().PlusCount();
-    ServerApiResult result = ServerApiResult.Success;
+    ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
     int use_count = 0;
     int item_amount = m_select_shortening_item_manager.amount_bag + m_select_shortening_item_manager.amount_garage;
     while ( use_count < m_select_shortening_item_manager.use_amount && use_count < item_amount ) {
@@ -31,13 +31,13 @@ public class ShortenManager : IShortenManager {
                                                    m_status_manager.kind,
                                                    m_select_frame_manager.situation.id,
                                                    uid);
-      if ( result != ServerApiResult.Success ) {
+      if ( result != ServerApiResult.GAMEAPIRESULT_OK ) {
         break;
       }
       use_count++;
     }
 
-    if ( result == ServerApiResult.Success && use_count < m_select_shortening_item_manager.use_amount ) {
+    if ( result == ServerApiResult.GAMEAPIRESULT_OK && use_count < m_select_shortening_item_manager.use_amount ) {
       // 受取箱から取り寄せ
       MailInfo? mail_info = null;
       yield return CommonApi.MailLoadListStart(mail_infos => {
@@ -70,7 +70,7 @@ public class ShortenManager : IShortenManager {
                                                        m_status_manager.kind,
                                                        m_select_frame_manager.situation.id,
                                                        item.itemUniqueNo);
-          if ( result == ServerApiResult.Success ) {
+          if ( result == ServerApiResult.GAMEAPIRESULT_OK ) {
             use_count++;
           } else {
             break; // fall down when roop

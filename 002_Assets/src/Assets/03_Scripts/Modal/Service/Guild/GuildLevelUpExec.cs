@@ -38,7 +38,7 @@ public class GuildLevelUpExec : UiPanelControl
 		ServerApiResult _result = ServerApiResult.NONE;
 		yield return CommonApi.GuildLevelUpStart(arg0 => _result = (ServerApiResult)arg0);
 
-		if (_result == ServerApiResult.OK){
+		if (_result == ServerApiResult.GAMEAPIRESULT_OK){
 			// レベル設定
 			m_GuildLvUpLabel.text = string.Format(StringTable.GetStringTable(StringTable.TableData.GUILD_00971), temp_lv+1);
 			// 解放されるスキル内容　テーブル情報取得
@@ -52,7 +52,7 @@ public class GuildLevelUpExec : UiPanelControl
 		CommonUtil.DeleteConnectDialog();
 		yield return null;
 
-		if (_result == ServerApiResult.OK){
+		if (_result == ServerApiResult.GAMEAPIRESULT_OK){
 			// 表示
 			AllWindowOnOff(true);
 			m_enableSkillInfoPanel.ResetPosition();

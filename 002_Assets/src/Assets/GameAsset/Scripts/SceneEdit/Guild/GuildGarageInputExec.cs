@@ -160,7 +160,7 @@ public class GuildGarageInputExec : MonoBehaviour {
         OkWindowExec okWindow = panel.GetComponent<OkWindowExec>();
 
         switch (retval) {
-            case ServerApiResult.Success:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 GuildGarageManager.m_inst.isGarageTouch = true;
                 okWindow.SetLabel("預け入れ", m_itemInfo.m_itemName + "×" + itemNum + "\nを倉庫に預けました。");
                 if (m_itemInfo.m_itemKind == 1) {
@@ -202,7 +202,7 @@ public class GuildGarageInputExec : MonoBehaviour {
                 yield return GuildManager.CreateOkWindowTask("引き出し", "アイテムバッグの引き出しに失敗しました");
                 break;
 
-            case ServerApiResult.Success:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 GuildGarageManager.m_inst.isGarageTouch = true;
                 yield return GuildManager.CreateOkWindowTask("引き出し", m_itemInfo.m_itemName + "×" + itemNum + "\nを倉庫から引き出しました。");
                 if (m_itemInfo.m_itemKind == 1) {

@@ -153,7 +153,7 @@ public class WarehouseDrawerCountWindow : UiPanelControl
       GameObject okWindow = CommonApiBase.CreateUi("UI Root (2D)", "ui/PlayerTower/EditTowerMember/OKWindow");
       OKWindow okw = okWindow.AddComponent<OKWindow>();
       okw.SetModal();
-      if (res == ServerApiResult.SUCCESS)
+      if (res == ServerApiResult.GAMEAPIRESULT_OK)
       {
         if (this.m_Item.locked)
           okw.SetText(StringTable.GetStringTable(StringTable.TableData.ITEM_LOCK), string.Format(StringTable.GetStringTable(StringTable.TableData.ITEM_UNLOCK_COMPLETE), this.m_DispBar.NameLabel.text));

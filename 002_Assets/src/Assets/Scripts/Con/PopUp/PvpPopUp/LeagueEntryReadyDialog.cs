@@ -223,7 +223,7 @@ public class LeagueEntryReadyDialog : UiPanelControl
 				m_chrInfoS = res.chrInfoS;
 				m_entryStartMinNum = res.entryStartMinNum;
 			});
-		if(comm_result == ServerApiResult.Success) {
+		if(comm_result == ServerApiResult.GAMEAPIRESULT_OK) {
 			// 更新
 			yield return UpdateInfo();
 		} else if(comm_result == ServerApiResult.LeagueLackMember) {
@@ -234,7 +234,7 @@ public class LeagueEntryReadyDialog : UiPanelControl
 					comm_result = res.result;
 					waitDuration_sec = res.waitDuration_sec;
 				});
-			if(comm_result == ServerApiResult.Success) {
+			if(comm_result == ServerApiResult.GAMEAPIRESULT_OK) {
 				// 待機状態へ遷移
 				yield return GvLeagueEntryStart((int)m_entryRule, waitDuration_sec);
 			} else {
@@ -261,7 +261,7 @@ public class LeagueEntryReadyDialog : UiPanelControl
 					comm_result = res.result;
 				});
 
-			if(comm_result == ServerApiResult.Success) {
+			if(comm_result == ServerApiResult.GAMEAPIRESULT_OK) {
 				break;
 			}
 			yield return new WaitForSeconds(1.0f);
@@ -290,7 +290,7 @@ public class LeagueEntryReadyDialog : UiPanelControl
 				resPacket = res;
 			}, (int)entryRule);
 
-		if(comm_result == ServerApiResult.Success) {
+		if(comm_result == ServerApiResult.GAMEAPIRESULT_OK) {
 			if(result != null) {
 				result(true, resPacket, entryRule);
 			}
@@ -337,7 +337,7 @@ public class LeagueEntryReadyDialog : UiPanelControl
 			inst = null;
 			if(result != null) {
 				LeagueEntryResponse resPacket = new LeagueEntryResponse();
-				resPacket.result = ServerApiResult.Success;
+				resPacket.result = ServerApiResult.GAMEAPIRESULT_OK;
 				resPacket.waitDuration_sec = waitDuration_sec;
 				result(true, resPacket, (LeagueUtil.EntryRule)entryRule);
 			}

@@ -235,11 +235,11 @@ namespace MyRoom {
 		//	短縮アイテムの利用
 		IEnumerator useShorteningItem() {
 			CommonUtilBase.CreateConnectDialog();
-			ServerApiResult		res_result = ServerApiResult.Ok;
+			ServerApiResult		res_result = ServerApiResult.GAMEAPIRESULT_OK;
 			yield return TransferShorteningExec( ( result ) => { res_result = result; } );
 			CommonUtilBase.DeleteConnectDialog();
 			//　通信結果確認
-			if( res_result != ServerApiResult.Ok ) {
+			if( res_result != ServerApiResult.GAMEAPIRESULT_OK ) {
 				yield return ErrorDialogDisp( res_result );
 			}
 			dst();
@@ -260,14 +260,14 @@ namespace MyRoom {
 			}
 			//	購入アイテムの取得に成功
 			manager.buyUseShorteningAmount = 0;
-			ServerApiResult		res_result = ServerApiResult.Ok;
+			ServerApiResult		res_result = ServerApiResult.GAMEAPIRESULT_OK;
 			//	短縮アイテムの利用
 			yield return TransferShorteningExec(	// アイテム利用
 				( res ) => { res_result = res; }	//　結果受け取り
 			);
 			CommonUtilBase.DeleteConnectDialog();
 			//　通信結果確認
-			if( res_result != ServerApiResult.Ok ) {
+			if( res_result != ServerApiResult.GAMEAPIRESULT_OK ) {
 				yield return ErrorDialogDisp( res_result );
 			}
 			dst();

@@ -117,7 +117,7 @@ namespace MyRoom {
 				}
 				string title_text = StringTable.GetStringTable((StringTable.TableData.deliver));
 				string message_text = string.Format(StringTable.GetStringTable(StringTable.TableData.candidate_message_deliverFailed), item_name);
-				if(result == ServerApiResult.Ok) {
+				if(result == ServerApiResult.GAMEAPIRESULT_OK) {
 					message_text = string.Format(StringTable.GetStringTable(StringTable.TableData.candidate_message_deliverSucceeded), item_name);
 				}
 				OKWindowWithMultiMessage dialog = OKWindowWithMultiMessage.Create(delegate(){}, title_text, message_text);

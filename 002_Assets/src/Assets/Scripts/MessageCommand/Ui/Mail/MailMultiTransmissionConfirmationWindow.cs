@@ -176,7 +176,7 @@ public class MailMultiTransmissionConfirmationWindow : UiPanelControl {
 						var res_message	= StringTable.GetStringTable(StringTable.TableData.MAIL_FAILED_INFO);
 
 						// 送信成功した場合
-						if(result == ServerApiResult.SAR_SUCCESS)
+						if(result == ServerApiResult.GAMEAPIRESULT_OK)
 						{
 							res_title	= StringTable.GetStringTable(StringTable.TableData.MAIL_SUCCESS_TITLE);
 							res_message	= StringTable.GetStringTable(StringTable.TableData.MAIL_SUCCESS_INFO);

@@ -128,7 +128,7 @@ public class StStallSellCancelWindow : UiPanelControl
 	private IEnumerator ItemReturn(AuctionDisplayInfo in_Item)
 	{
 		StreetStallManager mane = StreetStallManager.inst;
-		ServerApiResult result = ServerApiResult.kFailure;
+		ServerApiResult result = ServerApiResult.GAMEAPIRESULT_FAIL;
 		//AH取り消し（カウントを戻す）
 		CommonUtilBase.CreateConnectDialog();
 		yield return CommonApi.AuctionWithdrawalStart((ServerApiResult arg1, int arg2) =>
@@ -200,7 +200,7 @@ public class StStallSellCancelWindow : UiPanelControl
 	private IEnumerator AlreadySell(AuctionDisplayInfo in_AuctionItem)
 	{
 		StreetStallManager mane = StreetStallManager.inst;
-		ServerApiResult result = ServerApiResult.kFailure;
+		ServerApiResult result = ServerApiResult.GAMEAPIRESULT_FAIL;
 		int price = in_AuctionItem.unitprice;
 		CommonUtilBase.CreateConnectDialog();
 		yield return CommonApi.AuctionWithdrawalStart((ServerApiResult arg1, int arg2) =>
@@ -209,10 +209,10 @@ public class StStallSellCancelWindow : UiPanelControl
 		}, in_AuctionItem.display_no, false);
 		CommonUtilBase.DeleteConnectDialog();
 		//現在データ消してるので失敗したら終了
-		if (result == ServerApiResult.kFailure) {
+		if (result == ServerApiResult.GAMEAPIRESULT_FAIL) {
 			yield break;
 		}
-		result = ServerApiResult.kFailure;
+		result = ServerApiResult.GAMEAPIRESULT_FAIL;
 		//取引したプレイヤー取得
 		int playerNo = 0;
 		CommonUtilBase.CreateConnectDialog();

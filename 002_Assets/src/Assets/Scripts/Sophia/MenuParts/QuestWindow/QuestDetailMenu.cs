@@ -988,7 +988,7 @@ public class QuestDetailMenu : UiPanelControl
         bool success = false;
         yield return QuestUtil.MakeInstanceMap((serverApiResult) =>
         {
-            success = (serverApiResult == ServerApiResult.OK);
+            success = (serverApiResult == ServerApiResult.GAMEAPIRESULT_OK);
         },
         m_questElement);
         if (!success)
@@ -1007,7 +1007,7 @@ public class QuestDetailMenu : UiPanelControl
         bool success = false;
         yield return CommonApi.PvpReserveStart((serverApiResult) =>
         {
-            success = (serverApiResult == ServerApiResult.OK);
+            success = (serverApiResult == ServerApiResult.GAMEAPIRESULT_OK);
         },
         m_roomInfo.Value.room_uid);
 
@@ -1061,7 +1061,7 @@ public class QuestDetailMenu : UiPanelControl
             MapApiResult result = MapApiResult.OK;
             yield return QuestUtil.MakeInstanceWorldBossMap((serverApiResult, mapApiResult) =>
             {
-                success = (serverApiResult == ServerApiResult.OK);
+                success = (serverApiResult == ServerApiResult.GAMEAPIRESULT_OK);
                 result = mapApiResult;
             },
             m_questElement);

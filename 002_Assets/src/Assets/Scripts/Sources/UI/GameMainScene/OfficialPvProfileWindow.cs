@@ -170,7 +170,7 @@ public class OfficialPvProfileWindow : UiPanelControl
         {
             CommonUtilBase.DeleteConnectDialog();
 
-            if (res == ServerApiResult.OK)
+            if (res == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 OkWindowExec.Create((o_res) =>
                 {

@@ -183,7 +183,7 @@ namespace GuildRoomField
 					int nextWinType = WINDOW_SHORTENING_ERROR;
 					switch(shorten_result)
 					{
-					case ServerApiResult.SUCCESS:
+					case ServerApiResult.GAMEAPIRESULT_OK:
 						nextWinType = WINDOW_MAIN;
 						break;
 					case ServerApiResult.ALREADY_ENDED:
@@ -254,7 +254,7 @@ namespace GuildRoomField
 						m_client.plant_manager.Plant((plant_result)=>
 						{
 							int nextWinType = WINDOW_ITEM_SET_ERROR;
-							if(plant_result == ServerApiResult.SUCCESS)
+							if(plant_result == ServerApiResult.GAMEAPIRESULT_OK)
 							{
 								nextWinType = WINDOW_ITEM_SET_SUCCESS;
 							}

@@ -52,7 +52,7 @@ namespace GuildRoomFishing
 			case WINDOW_HARVEST_SELECT_ITEM_WINDOW:
 				// サーバに必要な情報を送信して受け取る
 				m_client.harvest_manager.UpdateAcceptItems( ( result ) => {
-					if(result == ServerApiResult.SUCCESS)
+					if(result == ServerApiResult.GAMEAPIRESULT_OK)
 					{
 						if(base.client.select_frame_manager.situation.harvest_items != null && base.client.select_frame_manager.situation.harvest_items.Count > 0)
 						{

@@ -409,7 +409,7 @@ public class OfficialPvTeamInfoWindow : UiPanelControl
 		yield return CommonApi.OPvPAppResSend((ServerApiResult s_res) =>
 		{
 			CommonUtilBase.DeleteConnectDialog();
-			if (s_res == ServerApiResult.OK)
+			if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				OkWindowExec.Create((bool o_res) =>
 				{
@@ -468,7 +468,7 @@ public class OfficialPvTeamInfoWindow : UiPanelControl
 		yield return CommonApi.OPvPSecession((ServerApiResult res) =>
 		{
 			CommonUtilBase.DeleteConnectDialog();
-			if (res == ServerApiResult.OK)
+			if (res == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				OkWindowExec.Create((bool o_res) =>
 				{
@@ -580,7 +580,7 @@ public class OfficialPvTeamInfoWindow : UiPanelControl
 					case SearchButtonMode.Recruit:
 						yield return CommonApi.OPvPRecruitFlgOnOff((ServerApiResult res) =>
 						{
-							if (res == ServerApiResult.OK)
+							if (res == ServerApiResult.GAMEAPIRESULT_OK)
 							{
 								OkWindowExec.Create((bool o_res) =>
 								{
@@ -599,7 +599,7 @@ public class OfficialPvTeamInfoWindow : UiPanelControl
 					case SearchButtonMode.WantedStop:
 						yield return CommonApi.OPvPRecruitFlgOnOff((ServerApiResult res) =>
 						{
-							if (res == ServerApiResult.OK)
+							if (res == ServerApiResult.GAMEAPIRESULT_OK)
 							{
 								OkWindowExec.Create((bool o_res) =>
 								{

@@ -321,7 +321,7 @@ public class QuestConfirmMenu : UiPanelControl
         yield return QuestUtil.MakeInstanceMap(
             _result =>
             {
-                result = _result == ServerApiResult.VALUE_OK;
+                result = _result == ServerApiResult.GAMEAPIRESULT_OK;
             }, m_questElement);
 
         if (result == false)
@@ -351,7 +351,7 @@ public class QuestConfirmMenu : UiPanelControl
 
         yield return new WaitForSeconds( Time.deltaTime );
         
-        if ( res != ServerApiResult.VALUE_OK )
+        if ( res != ServerApiResult.GAMEAPIRESULT_OK )
         {
             ErrorMessageDisp( res );
             m_suspendRes.Invoke( false );

@@ -70,7 +70,7 @@ public class StampUserData
         StampListResponsePacket response = null;
         yield return NetManager.inst.ExchangePacket<StampListResponsePacket>(p => response = p, new StampListRequestPacket());
 
-        if (response != null && response.result == (ServerApiResult.SUCCESS))
+        if (response != null && response.result == (ServerApiResult.GAMEAPIRESULT_OK))
         {
             GameSystem.inst.stampUserData.AddUnlockId(response.stampNoS);
 

@@ -339,7 +339,7 @@ public class ChallengeDungeonRewardAcceptWindow : UiPanelControl
 			}
 			break;
 
-		case ServerApiResult.OK:
+		case ServerApiResult.GAMEAPIRESULT_OK:
             {
 
                 string text = string.Format(StringTable.GetStringTable( StringTable.TableData.WINDOW_CHALLENGE_REWARD_ADDED_ITEM ), m_Element.jpName, m_NowCount );

@@ -119,7 +119,7 @@ public class ChallengeDungeonRewardOpenWindow : UiPanelControl {
 
 	private IEnumerator RewardOpenTask() {
 		CommonApi.CreateConnectDialog();
-		ServerApiResult result = ServerApiResult.FAILED;
+		ServerApiResult result = ServerApiResult.GAMEAPIRESULT_FAIL;
 
 		// 開封開始
 		yield return CommonApi.ChallengeItemPayStart(
@@ -134,7 +134,7 @@ public class ChallengeDungeonRewardOpenWindow : UiPanelControl {
 		gameObject.SetActive(false);
 
 		// 成功すれば次へ
-		if (result == ServerApiResult.OK) {
+		if (result == ServerApiResult.GAMEAPIRESULT_OK) {
 			
 			// ダイアログ表示
 			var okw = OkWindowExec.Create(

@@ -68,7 +68,7 @@ namespace ChangeGender
 
             CommonApi.DeleteConnectDialog();
 
-            if (resultPacket != null && resultPacket.result == ServerApiResult.OK)
+            if (resultPacket != null && resultPacket.result == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 yield return ChangeSuccess(resultPacket);
             }

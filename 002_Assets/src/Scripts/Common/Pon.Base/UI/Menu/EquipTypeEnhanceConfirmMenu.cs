@@ -164,7 +164,7 @@ public class EquipTypeEnhanceConfirmMenu : UiPanelControl
 		string _title = StringTable.GetStringTable(StringTable.EquipTypeEnhanceUI_9);
 		string _msg = string.Empty;
 
-		if (result == ServerApiResult.OK)
+		if (result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			ItemElement equip_item	= GlobalResources.instance.itemData.find(equipInfo.Bag.Value.itemNo);
 
@@ -204,7 +204,7 @@ public class EquipTypeEnhanceConfirmMenu : UiPanelControl
 		OkWindowExec.Create((bool _ret) =>
 		{
 			m_backEventSkip = false;
-			if (result == ServerApiResult.OK) // リクエスト成功時画面を閉じる
+			if (result == ServerApiResult.GAMEAPIRESULT_OK) // リクエスト成功時画面を閉じる
 			{
 				CommonUtilBase.SetChildActiveRecursively(gameObject, true);
 				gameObject.SetActive(false);

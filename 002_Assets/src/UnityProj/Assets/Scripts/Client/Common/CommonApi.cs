@@ -796,7 +796,7 @@ public partial class CommonApi : CommonUtil
 			//スロット数
 			short targetSlot = (short)(index%slotCount);
 			//サーバー側の返答結果
-			ServerApiResult resAPIResult = ServerApiResult.success;
+			ServerApiResult resAPIResult = ServerApiResult.GAMEAPIRESULT_OK;
 			//種別がなかった場合は削除
 			if (shortcut.value1 == ShortcutKind.kind_none)
 			{
@@ -806,7 +806,7 @@ public partial class CommonApi : CommonUtil
 			{
 				yield return CommonApi.SkillShortcutAdd((SkillShortcutAddResponse res)=> { resAPIResult = res.result; }, saveSetNo, targetPage, targetSlot,(short)shortcut.value1,shortcut.value2);
 			}
-			if (resAPIResult != ServerApiResult.success)
+			if (resAPIResult != ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				result = false;
 			}

@@ -523,7 +523,7 @@ public class SyvoDexRetrieveWindow : UiPanelControl
                 {
                     yield return manager.ItemBulkRetrieveTask(selectList, (serverApiResult, errorTitle, errorMessage) =>
                     {
-                        if (serverApiResult == ServerApiResult.Success)
+                        if (serverApiResult == ServerApiResult.GAMEAPIRESULT_OK)
                         {
                             selectList = manager.GetSyvoDexData();
                             UpdateBar();

@@ -190,7 +190,7 @@ public class ChallengeDungeonJudgeItemBuyEnterWindow : UiPanelControl
 
         gameObject.SetActive(false);
 
-        if (result == ServerApiResult.OK)
+        if (result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             OkWindowExec.Create(
                 res =>

@@ -553,7 +553,7 @@ public class ThirdJobChangeMenuManager : MonoBehaviour
 			});
 
 		//結果が正常(0x10) 異常時はダイアログを作らない
-		if (response.result == ServerApiResult.OK)
+		if (response.result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			string learningStr = string.Empty;
 

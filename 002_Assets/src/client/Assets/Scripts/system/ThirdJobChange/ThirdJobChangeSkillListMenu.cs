@@ -154,7 +154,7 @@ public class ThirdJobChangeSkillListMenu : UiPanelControl
 
 		CommonUtilBase.DeleteConnectDialog();
 
-		if (res == ServerApiResult.OK)
+		if (res == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			this.RemoveShortCutPreMasterSkill(redistSkillNo);
 

@@ -126,7 +126,7 @@ public static class ReviewReminder
             // 特典の取得
             yield return NetManager.inst.ExchangePacket<IosReviewGainResponse>(obj =>
             {
-                if (obj.result == ServerApiResult.RESULT_OK || obj.result == ServerApiResult.ALREADY_GAIN_REVIEW_REWARD)
+                if (obj.result == ServerApiResult.GAMEAPIRESULT_OK || obj.result == ServerApiResult.ALREADY_GAIN_REVIEW_REWARD)
                 {
                     isReceivedReward = true;
                 }
@@ -187,7 +187,7 @@ public static class ReviewReminder
             // 特典の取得
             yield return NetManager.inst.ExchangePacket<GoogleReviewGainResponse>(obj =>
             {
-                if (obj.result == ServerApiResult.RESULT_OK || obj.result == ServerApiResult.ALREADY_GAIN_REVIEW_REWARD)
+                if (obj.result == ServerApiResult.GAMEAPIRESULT_OK || obj.result == ServerApiResult.ALREADY_GAIN_REVIEW_REWARD)
                 {
                     isReceivedReward = true;
                 }

@@ -224,7 +224,7 @@ public class SkillLevelUpWindow : UiPanelControl
             s_result = res;
         }, m_SelectSkill.skill_item_no);
 
-        if (s_result == ServerApiResult.OK)
+        if (s_result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             UISoundManager.PlaySound(UISoundManager.SoundType.SkillLearn);
 

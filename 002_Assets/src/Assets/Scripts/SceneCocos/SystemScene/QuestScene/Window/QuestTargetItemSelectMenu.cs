@@ -422,7 +422,7 @@ public class QuestTargetItemSelectMenu : UiPanelControl
 						}
 					}
 					
-					ServerApiResult _result = ServerApiResult.SUCCESS;
+					ServerApiResult _result = ServerApiResult.GAMEAPIRESULT_OK;
 					
 					//ワールドクエストアイテム提供
 					yield return CommonApi.QuestWorldItemSendStart(
@@ -434,7 +434,7 @@ public class QuestTargetItemSelectMenu : UiPanelControl
 					CommonUtilBase.DeleteConnectDialog();
 				
 					//成功なら
-					if(_result == ServerApiResult.SUCCESS)
+					if(_result == ServerApiResult.GAMEAPIRESULT_OK)
 					{
 						List<long> _uniqueList = new List<long>();
 				

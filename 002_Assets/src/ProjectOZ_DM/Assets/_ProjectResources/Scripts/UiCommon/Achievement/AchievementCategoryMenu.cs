@@ -331,7 +331,7 @@ public class AchievementCategoryMenu : UiPanelControl
 		yield return CommonApi.AchieveGainAllStart((AchieveGainAllResponsePacket resPacket) => {
 
 			CommonUtilBase.DeleteConnectDialog();
-			if (resPacket.result == ServerApiResult.OK)
+			if (resPacket.result == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				string result = string.Empty;
 				foreach (MinimumItemInfo item in resPacket.gain_itemS)

@@ -268,7 +268,7 @@ public class CreateCheckWindow : UiPanelControl
 		yield return CommonApi.CreationStart((res) => resPacket = res, m_recipe.recipe_no, usedID, new int[0]);
 		switch (resPacket.result)
 		{
-			case ServerApiResult.RESULT_SUCCESS:
+			case ServerApiResult.GAMEAPIRESULT_OK:
 				//生成に使った素材の中に、ショートカットに登録していたものがあるかチェック
 				var ele = GlobalResources.instance.itemData.find(resPacket.item_no);
 				List<long> itemNoList = new List<long>();

@@ -546,7 +546,7 @@ public class TowerAttackController : DungeonControllerSuperClass
                 // キャンセルを押したらなし
                 if (res)
                 {
-                    ServerApiResult rebirthResult = ServerApiResult.SUCCESS;
+                    ServerApiResult rebirthResult = ServerApiResult.GAMEAPIRESULT_OK;
 
                     // ガーディアンを復活させる
                     yield return CommonApi.GuildGuardianRebirth

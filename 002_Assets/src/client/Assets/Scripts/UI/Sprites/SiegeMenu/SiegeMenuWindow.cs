@@ -659,7 +659,7 @@ public class SiegeMenuWindow : UiPanelControl
 
         CommonUtilBase.DeleteConnectDialog();
 
-        if (server_result == ServerApiResult.OK)
+        if (server_result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             //情報更新
             m_RecruitFlag = !m_RecruitFlag;
@@ -779,7 +779,7 @@ public class SiegeMenuWindow : UiPanelControl
 
         CommonUtilBase.DeleteConnectDialog();
 
-        if (result == ServerApiResult.OK)
+        if (result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             OkWindowExec.Create(
                 res =>

@@ -131,7 +131,7 @@ public class CreateWepConfirmWindow : UiPanelControl
         if(yes_no_Flag == true)
         {
             // メイン処理開始
-            ServerApiResult result = ServerApiResult.SUCCESS;
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
             CommonUtilBase.CreateConnectDialog();
             yield return CommonApi.ChangeUnevenTypeStart((ServerApiResult arg1) =>
             {

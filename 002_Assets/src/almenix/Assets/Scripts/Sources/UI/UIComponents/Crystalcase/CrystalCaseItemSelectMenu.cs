@@ -574,7 +574,7 @@ public class CrystalCaseItemSelectMenu : UiPanelControl
         string title = StringTable.GetStringTable(4506);
         string msg = StringTable.GetStringTable(4508);
 
-        if (result == ServerApiResult.SERVER_API_RESULT_SUCCEEDED)
+        if (result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             InformTextWindow.ShowText(msg);
             CommonUtilBase.StartCoroutine(ShortCutManager.m_inst.AllItemShortCutUpdate());

@@ -40,7 +40,7 @@ public class QuestAutoAcceptMng : MonoBehaviour {
 		yield return GetInfo();
 
 		// クエストを受注
-		ServerApiResult _result = ServerApiResult.SUCCESS;
+		ServerApiResult _result = ServerApiResult.GAMEAPIRESULT_OK;
 		yield return CommonApi.QuestAcceptStart( (int _res)=>{
 			_result = (ServerApiResult)_res;
 		}, this.m_AcceptQuest.quest_id, true);

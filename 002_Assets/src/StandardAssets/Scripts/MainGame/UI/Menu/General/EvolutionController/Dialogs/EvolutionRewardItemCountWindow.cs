@@ -217,7 +217,7 @@ public class EvolutionRewardItemCountWindow : UiPanelControl
     private IEnumerator MoveToGarage()
     {
         CommonUtilBase.CreateConnectDialog();
-        ServerApiResult result = ServerApiResult.Success;
+        ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
         yield return CommonApi.MoveToGarageStart(res =>
         {
             result = res;
@@ -226,7 +226,7 @@ public class EvolutionRewardItemCountWindow : UiPanelControl
         string m_Context = string.Empty;
         switch (result)
         {
-            case ServerApiResult.OK:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 m_Context = string.Format(StringTable.GetStringTable((StringTable.TableData)1999), element.jpName, m_NowCount);
                 dialog = OkWindowExec.Create(res =>
                 {
@@ -258,7 +258,7 @@ public class EvolutionRewardItemCountWindow : UiPanelControl
     private IEnumerator ItemDrawer()
     {
         CommonUtilBase.CreateConnectDialog();
-        ServerApiResult s_res = ServerApiResult.Success;
+        ServerApiResult s_res = ServerApiResult.GAMEAPIRESULT_OK;
         yield return CommonApi.MoveFromGarageStart(delegate (ServerApiResult obj)
         {
             s_res = obj;
@@ -283,7 +283,7 @@ public class EvolutionRewardItemCountWindow : UiPanelControl
                     Destroy(gameObject);
                 }, StringTable.GetStringTable((StringTable.TableData)2006), StringTable.GetStringTable((StringTable.TableData)2009)).gameObject;
                 break;
-            case ServerApiResult.OK:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 string m_Context = string.Format(StringTable.GetStringTable((StringTable.TableData)3032), element.jpName, m_NowCount);
                 if (element.isPet)
                 {
