@@ -354,7 +354,7 @@ public class CharacterSelectWindow : UiPanelControl
 		// キャラクターアバター情報を受信するコールバック
 		PacketRecieveHandler avatarRecieveHandler = (packetType, packet) =>
 		{
-			if (packetType == PacketType.CHR_AVATAR2)
+			if (packetType == PacketType.PACKET_TYPE_CHRAVATAR2)
 			{
 				chrAvatar2Packets.Add(packet as ChrAvatar2ResponsePacket);
 			}

@@ -33,7 +33,7 @@ public partial class CommonApi : CommonUtil
 		var chrAvatar2Packets = new List<ChrAvatar2ResponsePacket>();
 		PacketRecieveHandler chrAvatar2Handler = (paketType, packet) =>
 		{
-			if (paketType == PacketType.CHR_AVATAR2)
+			if (paketType == PacketType.PACKET_TYPE_CHRAVATAR2)
 			{
 				chrAvatar2Packets.Add(packet as ChrAvatar2ResponsePacket);
 			}

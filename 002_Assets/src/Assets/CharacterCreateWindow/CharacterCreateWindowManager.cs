@@ -73,7 +73,7 @@ public class CharacterCreateWindowManager : MonoBehaviour
     {
         yield return NetManager.inst.FirstLoginLog(LaunchState.TitleDisp);
 
-        Coroutine kpi_co = CommonUtilBase.StartCoroutine(CommonApi.KpiCallTask(KpiEventRequest.KpiType.CREATE_PC_VIEW));
+        Coroutine kpi_co = CommonUtilBase.StartCoroutine(CommonApi.KpiCallTask(KpiEventRequest.KpiType.MakingSetup));
 
         yield return StartCoroutine(LoadBackMap());
 		yield return StartCoroutine(CreateWindow());

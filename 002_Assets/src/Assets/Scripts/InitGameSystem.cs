@@ -382,7 +382,7 @@ public class InitGameSystem : MonoBehaviour
             {
                 isGM = gmFlag;
             },
-            KpiEventRequest.KpiType.GAME_START_TIME,
+            KpiEventRequest.KpiType.GameSetup,
             kpi_game_host
         );
 
@@ -657,7 +657,7 @@ public class InitGameSystem : MonoBehaviour
 
         //==========================================================================
         // KPIサーバに起動成功を通知
-        yield return CommonUtil.StartCoroutine(CommonApi.KpiCallTaskNoAuth(KpiEventRequest.KpiType.STARTED));
+        yield return CommonUtil.StartCoroutine(CommonApi.KpiCallTaskNoAuth(KpiEventRequest.KpiType.TitleSetup));
 
         SubtaskCountUp();
         updateProgress();

@@ -340,7 +340,7 @@ public partial class NetManager : UnityEngine.MonoBehaviour
         List<ChrAvatar2ResponsePacket> chrAvatar2PacketList = new List<ChrAvatar2ResponsePacket>();
         PacketRecieveHandler chrAvatar2Handler = (paketType, packet) =>
         {
-            if (paketType == PacketType.PACKET_TYPE_CHR_AVATAR2)
+            if (paketType == PacketType.PACKET_TYPE_CHRAVATAR2)
             {
                 chrAvatar2PacketList.Add((ChrAvatar2ResponsePacket)packet);
             }
@@ -443,7 +443,7 @@ public partial class NetManager : UnityEngine.MonoBehaviour
         List<ChrAvatar2ResponsePacket> chrAvatar2PacketList = new List<ChrAvatar2ResponsePacket>();
         PacketRecieveHandler chrAvatar2Handler = (paketType, packet) =>
         {
-            if (paketType == PacketType.PACKET_TYPE_CHR_AVATAR2)
+            if (paketType == PacketType.PACKET_TYPE_CHRAVATAR2)
             {
                 chrAvatar2PacketList.Add((ChrAvatar2ResponsePacket) packet);
             }

@@ -24,7 +24,7 @@ public partial class NetManager : MonoBehaviour
         systemPacketMetaDictionary[PacketType.PACKET_TYPE_HITSKILL] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_HITSKILL);
         systemPacketMetaDictionary[PacketType.PACKET_TYPE_MOBINFO] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_MOBINFO);
         systemPacketMetaDictionary[PacketType.PACKET_TYPE_CHRINFO] = new SystemPacketMeta(true, ExcuteSystemPacketEvent_PACKET_TYPE_CHRINFO);
-        systemPacketMetaDictionary[PacketType.PACKET_TYPE_CHRINFO1] = new SystemPacketMeta(true, ExcuteSystemPacketEvent_PACKET_TYPE_CHRINFO);
+        systemPacketMetaDictionary[PacketType.PACKET_TYPE_CHRINFO_LIGHT] = new SystemPacketMeta(true, ExcuteSystemPacketEvent_PACKET_TYPE_CHRINFO);
         systemPacketMetaDictionary[PacketType.PACKET_TYPE_MOVE_POS] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_MOVE_POS);
         systemPacketMetaDictionary[PacketType.PACKET_TYPE_MOVE_DETAIL] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_MOVE_DETAIL);
         systemPacketMetaDictionary[PacketType.PACKET_TYPE_MOVE_POS_SHORT] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_MOVE_POS_SHORT);
@@ -62,7 +62,7 @@ public partial class NetManager : MonoBehaviour
         systemPacketMetaDictionary[PacketType.PACKET_TYPE_FRIEND_ASK_KBN] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_FRIEND_ASK_KBN);
 
         systemPacketMetaDictionary[PacketType.PACKET_TYPE_CREATION_KBN] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_CREATION_KBN);
-        systemPacketMetaDictionary[PacketType.PACKET_TYPE_CREATION_MULTI_KBN] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_CREATION_MULTI_KBN);
+        systemPacketMetaDictionary[PacketType.PACKET_TYPE_CREATION_LIST_KBN] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_CREATION_MULTI_KBN);
 
         systemPacketMetaDictionary[PacketType.PACKET_TYPE_EMOTION_KBN] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_EMOTION_KBN);
 
@@ -88,7 +88,7 @@ public partial class NetManager : MonoBehaviour
         systemPacketMetaDictionary[PacketType.PACKET_TYPE__MOVE_LIGHT_WVW_WEAPON] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE__MOVE_LIGHT_WVW_WEAPON);
         systemPacketMetaDictionary[PacketType.PACKET_TYPE_CASTSPELL_WEAPON_KBN] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_CASTSPELL_WEAPON_KBN);
 
-        systemPacketMetaDictionary[PacketType.PACKET_TYPE_REFILE_FORCED_MOVE_MAP] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_REFILE_FORCED_MOVE_MAP);
+        systemPacketMetaDictionary[PacketType.PACKET_TYPE_REFILE_FORCED_MOVE_MAP_NOTICE] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_REFILE_FORCED_MOVE_MAP);
 
         systemPacketMetaDictionary[PacketType.PACKET_TYPE_INSPECTION_NOTIFY] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_INSPECTION_NOTIFY);
 
@@ -100,9 +100,9 @@ public partial class NetManager : MonoBehaviour
         systemPacketMetaDictionary[PacketType.PACKET_TYPE_BAG_FREE_ICON_NOTIFY] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_BAG_FREE_ICON_NOTIFY);
 
         // #8761
-        systemPacketMetaDictionary[PacketType.PACKET_TYPE_DUNGEON_ENEMY_COUNT_NOTIFY_NORMAL] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_DUNGEON_ENEMY_COUNT_NOTIFY);
-        systemPacketMetaDictionary[PacketType.PACKET_TYPE_DUNGEON_ENEMY_COUNT_NOTIFY_NORMAL_INIT] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_DUNGEON_ENEMY_COUNT_NOTIFY);
-        systemPacketMetaDictionary[PacketType.PACKET_TYPE_DUNGEON_ENEMY_COUNT_NOTIFY_10LCOUNT] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_DUNGEON_ENEMY_COUNT_NOTIFY);
+        systemPacketMetaDictionary[PacketType.PACKET_TYPE_DUNGEON_MOVE_ENEMY_COUNT_NOTIFY] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_DUNGEON_ENEMY_COUNT_NOTIFY);
+        systemPacketMetaDictionary[PacketType.PACKET_TYPE_DUNGEON_START_ENEMY_COUNT_NOTIFY] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_DUNGEON_ENEMY_COUNT_NOTIFY);
+        systemPacketMetaDictionary[PacketType.PACKET_TYPE_DUNGEON_DEFEAT_ENEMY_COUNT_NOTIFY] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_DUNGEON_ENEMY_COUNT_NOTIFY);
 
         // 公会领地战#346958-1 EX拡張
         systemPacketMetaDictionary[PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_NOTIFY_START] = new SystemPacketMeta(false, ExcuteSystemPacketEvent_PACKET_TYPE_ASF_GUILD_BATTLE_NOTIFY_START);

@@ -67,7 +67,7 @@ public class UserRaidTransfer : MonoBehaviour
             /* 新規ルーム作成 */
             CommonUtilBase.CreateConnectDialog();
 
-            MapApiResult result_as_mapapi = MapApiResult.FAIL;
+            MapApiResult result_as_mapapi = MapApiResult.PACKET_RES_NG;
             yield return CommonApi.UserRaidMakeRoomStart(
                 (arg1, res2) =>
                 {

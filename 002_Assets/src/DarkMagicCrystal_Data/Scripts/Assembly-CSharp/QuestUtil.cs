@@ -1248,7 +1248,7 @@ public sealed class QuestUtil : QuestUtilBase
 
         // クエストルーム作成
 		ServerApiResult _result = ServerApiResult.SERVER_ERROR_UNKNOWN;
-		MapApiResult _result_as_mapapi = MapApiResult.ERROR;
+		MapApiResult _result_as_mapapi = MapApiResult.PACKET_RES_NG;
 		yield return CommonApi.SpecialDefeatQuestMakeRoomStart(
             (ServerApiResult arg1, MapApiResult arg2 ) =>
             {
@@ -1352,7 +1352,7 @@ public sealed class QuestUtil : QuestUtilBase
     {
         // クエストルーム作成
 		ServerApiResult _result = ServerApiResult.SERVER_ERROR_UNKNOWN;
-		MapApiResult _result_as_mapapi = MapApiResult.ERROR;
+		MapApiResult _result_as_mapapi = MapApiResult.PACKET_RES_NG;
 		yield return CommonApi.WorldBossQuestMakeRoomStart(
             (ServerApiResult arg1, MapApiResult arg2 ) =>
             {

@@ -233,7 +233,7 @@ public class StStallItemBar : MonoBehaviour
 		NetManager.inst.SendPacket(new ItemInfoRequestPacket(m_Item.itemUniqueNo));
 		PacketRecieveHandler eve = delegate(PacketType paketType, ResponsePacket packet)
 		{
-			if (paketType == PacketType.ItemInfoWeaponResponsePacket && ((ItemInfoWeaponResponsePacket)packet).inUniqueNo == m_Item.itemUniqueNo)
+			if (paketType == PacketType.PACKET_TYPE_ITEMINFO_WEAPON && ((ItemInfoWeaponResponsePacket)packet).inUniqueNo == m_Item.itemUniqueNo)
 			{
 				value = (ItemInfoWeaponResponsePacket)packet;
 			}
@@ -269,7 +269,7 @@ public class StStallItemBar : MonoBehaviour
 		NetManager.inst.SendPacket(new ItemInfoRequestPacket(m_Item.itemUniqueNo));
 		PacketRecieveHandler eve = delegate(PacketType paketType, ResponsePacket packet)
 		{
-			if (paketType == PacketType.ItemInfoClothingResponsePacket && ((ItemInfoClothingResponsePacket)packet).inUniqueNo == m_Item.itemUniqueNo)
+			if (paketType == PacketType.PACKET_TYPE_ITEMINFO_CLOTHING && ((ItemInfoClothingResponsePacket)packet).inUniqueNo == m_Item.itemUniqueNo)
 			{
 				value = (ItemInfoClothingResponsePacket)packet;
 			}

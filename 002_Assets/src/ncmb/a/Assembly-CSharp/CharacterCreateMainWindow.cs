@@ -459,7 +459,7 @@ public class CharacterCreateMainWindow : UiPanelControl
 		bool bAvatarLoad = false;
 		PacketRecieveHandler chrAvatar2Handler = delegate(PacketType paketType, ResponsePacket packet)
 		{
-			if (paketType == PacketType.CHR_AVATAR2)
+			if (paketType == PacketType.PACKET_TYPE_CHRAVATAR2)
 			{
 				ChrAvatar2ResponsePacket chrAvatar2ResponsePacket = (ChrAvatar2ResponsePacket)packet;
 				playerInfo.SetInfo(chrAvatar2ResponsePacket);

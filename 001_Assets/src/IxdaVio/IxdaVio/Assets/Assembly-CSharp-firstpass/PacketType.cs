@@ -1161,4 +1161,6 @@ public enum PacketType
 
     PACKET_TYPE_GET_SERVER_VERSION = 0x01F3,
 
+    PACKET_TYPE_CHRREVIVE_TICK = 0x7F00,
+
 }

@@ -342,7 +342,7 @@ public class DefenseAcceptanceMode : MonoBehaviour
 
     private IEnumerator CreateRoomTask(RoomSetting setting)
     {
-        MapApiResult mapResult = MapApiResult.MAPAPI_ERROR;
+        MapApiResult mapResult = MapApiResult.PACKET_RES_NG;
         long room_uid = 0;
 
         CommonUtilBase.CreateConnectDialog();
@@ -383,7 +383,7 @@ public class DefenseAcceptanceMode : MonoBehaviour
         );
 
         // 現在のリストを取得し直す
-        if (mapResult == MapApiResult.SUCCESS)
+        if (mapResult == MapApiResult.PACKET_RES_OK)
         {
             yield return CommonApi.DefenseListRoomStart((r, rooms) => { room_uid = r; }, 0);
         }
@@ -391,7 +391,7 @@ public class DefenseAcceptanceMode : MonoBehaviour
     END:
         CommonUtilBase.DeleteConnectDialog();
         // 結果処理
-        if (mapResult == MapApiResult.SUCCESS)
+        if (mapResult == MapApiResult.PACKET_RES_OK)
         {
             CommonApi.PvpEnterMap(room_uid);
         }

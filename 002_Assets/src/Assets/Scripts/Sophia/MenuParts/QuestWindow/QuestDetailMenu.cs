@@ -1058,7 +1058,7 @@ public class QuestDetailMenu : UiPanelControl
         if ( m_roomInfo == null )
         {
             bool success = false;
-            MapApiResult result = MapApiResult.OK;
+            MapApiResult result = MapApiResult.PACKET_RES_OK;
             yield return QuestUtil.MakeInstanceWorldBossMap((serverApiResult, mapApiResult) =>
             {
                 success = (serverApiResult == ServerApiResult.GAMEAPIRESULT_OK);

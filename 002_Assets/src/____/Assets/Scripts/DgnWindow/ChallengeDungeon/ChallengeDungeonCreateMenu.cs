@@ -338,7 +338,7 @@ public class ChallengeDungeonCreateMenu : UiPanelControl
 
         CommonUtilBase.CreateConnectDialog();
 
-        MapApiResult resut = MapApiResult.ERROR;
+        MapApiResult resut = MapApiResult.PACKET_RES_NG;
 
         int select_index = m_PopupList.items.FindIndex((item) => item == m_PopupList.selection);
         if (m_ChalleDunElement.isGuildOnly)
@@ -350,7 +350,7 @@ public class ChallengeDungeonCreateMenu : UiPanelControl
         yield return CommonApi.ChallengeMakeRoomStart((arg1) => resut = arg1, m_Amount + 1, m_ChalleDunElement.limit_time, m_StartWaitTime, select_index.ToString(), string.Empty, FieldVsRule.CHALLE_DUNG, 1, m_ChalleDunElement.dungeon_id, m_LimitMinLv, m_LimitMaxLv, campaignId);
         CommonUtilBase.DeleteConnectDialog();
 
-        if (resut == MapApiResult.OK)
+        if (resut == MapApiResult.PACKET_RES_OK)
         {
             CDgnController.m_IsAuthorFirstEnter = true;
 

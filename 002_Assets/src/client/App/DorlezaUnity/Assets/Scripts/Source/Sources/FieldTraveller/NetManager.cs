@@ -308,18 +308,18 @@ public partial class NetManager : MonoBehaviour {
                 yield return CommonApiBase.AlertBoxStart (StringTable.GetStringTable (StringTable.TableData.TokenLimit));
                 yield return ReloginStart ();
                 yield break;
-            } else if (mobfieldin.inResult == MapApiResult.NOT_FOUND_CHANNEL_GROUP || mobfieldin.inResult == MapApiResult.MAP_FULL) {
+            } else if (mobfieldin.inResult == MapApiResult.NOT_FOUND_CHANNEL_GROUP || mobfieldin.inResult == MapApiResult.MOBFIELDIN_FULL) {
                 other_err_count++;
                 if (other_err_count <= 3) {
                     // チャンネル情報が取得できなかったorルーム満員の場合はタイムアウトカウンターを増やさないでリトライ
                     yield return new WaitForSeconds (1);
                     continue;
                 }
-            } else if (mobfieldin.inResult == MapApiResult.CHANNEL_CONNECT) {
+            } else if (mobfieldin.inResult == MapApiResult.PACKET_RES_OK) {
                 channelLoginState = ChannelLoginState.OK;
             }
 
-            if (mobfieldin.inResult != MapApiResult.CHANNEL_CONNECT) {
+            if (mobfieldin.inResult != MapApiResult.PACKET_RES_OK) {
                 switch (mobfieldin.inResult) {
                     case MapApiResult.MAINTENANCE:
 						if(TowerAttackController.CheckSiegeField(mapNo)) {
