@@ -10,7 +10,7 @@ using Newtonsoft.Json;
 
 public partial class NetManager : MonoBehaviour
 {
-	IEnumerator NowFieldAnimationAction(MobfieldInResponse mobfieldin, string levelName, PvpRoomDetailInfo? roomDetailInfo)
+	IEnumerator ChangeField(string levelName, MobfieldInResponse mobfieldin, PvpRoomDetailInfo? roomDetailInfo)
 	{
 		int fieldNo = mobfieldin.inFieldNumber;
 		startMobSeatNo = mobfieldin.startMobSeatNo;
@@ -300,7 +300,7 @@ public partial class NetManager : MonoBehaviour
 	}
 
 	// パケットを送信して応答を待つ（タイムアウト時は指定回数まで再送）
-	IEnumerator SendPacketAndWait<T>(RequestPacket requestPaket, Action<T> dest, float? timeOut, int retryCount) where T : ResponsePacket
+	IEnumerator ExchangePacketInternal<T>(Action<T> dest, RequestPacket requestPaket, float? timeOut = null, int retryCount = 0) where T : ResponsePacket
 	{
 		if (dest == null)
 		{
@@ -315,7 +315,7 @@ public partial class NetManager : MonoBehaviour
 			if (socketWapper == null) yield break;
 
 			float? waitLimitTime = null;
-			PacketRecieveHandler handler = packet =>
+			PacketRecieveHandler handler = (packetType, packet) =>
 			{
 				T recieved = packet as T;
 				if (recieved != null) responsPacket = recieved;
@@ -360,7 +360,7 @@ public partial class NetManager : MonoBehaviour
 
 			float limitTime;
 			bool? isAddWait = null;
-			PacketRecieveHandler handler = packet =>
+			PacketRecieveHandler handler = (packetType, packet) =>
 			{
 				T recieved = packet as T;
 				if (recieved != null) responsPacket = recieved;
@@ -422,7 +422,7 @@ public partial class NetManager : MonoBehaviour
 	}
 
 	// パケットを送信して条件に合う応答を受け取るまで待つ
-	IEnumerator SendPacketAndTrap<T>(RequestPacket requestPaket, Action<T> dest, Predicate<T> match) where T : ResponsePacket
+	IEnumerator ExchangePacketWithTrapInternal<T>(Action<T> dest, RequestPacket requestPaket, Predicate<T> match) where T : ResponsePacket
 	{
 		if (dest == null)
 		{
@@ -436,7 +436,7 @@ public partial class NetManager : MonoBehaviour
 		if (socketWapper == null) yield break;
 
 		bool isTraped = false;
-		PacketRecieveHandler handler = packet =>
+		PacketRecieveHandler handler = (packetType, packet) =>
 		{
 			T recieved = packet as T;
 			if (recieved != null && match(recieved))

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using BattleMode;
 using Communicate;
-using HostAndPort = TcpSocketWrapper.HostAndPort;
 using InstallationWeapon;
 using Photon;
 using PvpRoomInfo = PvpRoomDetailInfo.PvpRoomInfo;

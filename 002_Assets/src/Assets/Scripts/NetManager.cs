@@ -225,7 +225,7 @@ public partial class NetManager : MonoBehaviour
 				return false;
 			}
 
-			if ( reloginState != ReloginState.None ) {
+			if ( reloginState != ReloginState.Observe ) {
 				// 再ログイン試行中である
 				return false;
 			}

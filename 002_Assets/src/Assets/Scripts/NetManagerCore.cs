@@ -57,7 +57,7 @@ public partial class NetManager : MonoBehaviour
 			}
 			
 			//再接続可能チェック
-			else if (reloginState != ReloginState.None) {
+			else if (reloginState != ReloginState.Observe) {
 				//既に再接続済み
 				return false;
 			}
@@ -728,7 +728,7 @@ public partial class NetManager : MonoBehaviour
 		}
 		
 		// レシーバー
-		void recieveCallBack(ResponsePacket response)
+		void recieveCallBack(PacketType packetType, ResponsePacket response)
 		{
 			//258は受信するとこまめなPacketが送信してしまい良くないので一切触らない
 			if (response is ReplyAtFriendRequestResponsePacket) {
@@ -855,7 +855,7 @@ public partial class NetManager : MonoBehaviour
 		}
 
 		// レシーバー
-		void recieveCallBack(ResponsePacket response)
+		void recieveCallBack(PacketType packetType, ResponsePacket response)
 		{
 			//258は受信するとこまめなPacketが送信してしまい良くないので一切触らない
 			if (response is ReplyAtFriendRequestResponsePacket) {
@@ -902,6 +902,29 @@ public partial class NetManager : MonoBehaviour
 		List<ReceivePacketInfo> temp = _responsePacketBufferNext;
 		_responsePacketBufferNext = _responsePacketBufferCurrent;
 		_responsePacketBufferCurrent = temp;
+	}
+
+	/// <summary>
+	/// 待機中に受け取ったパケットを残留ストック（次回処理するバッファ）へ保存
+	/// </summary>
+	private void save_Receive(ResponsePacket response)
+	{
+		if (responsePacketBufferNext.Count >= maxReceivePacketBufferSize) {
+			return;
+		}
+		PacketType type = 0;
+		UnknownResponsePacket unknown = response as UnknownResponsePacket;
+		if (unknown != null) {
+			type = unknown.packetType;
+		} else {
+			foreach (var pair in ResponsePacket.ResponsPacketMap) {
+				if (pair.Value == response.GetType()) {
+					type = pair.Key;
+					break;
+				}
+			}
+		}
+		responsePacketBufferNext.Add(new ReceivePacketInfo(type, response));
 	}
 
 	/// <summary>
