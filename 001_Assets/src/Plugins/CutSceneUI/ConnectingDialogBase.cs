@@ -22,6 +22,18 @@ public abstract class ConnectingDialogBase: MonoBehaviour {
 	}
 
 	/// <summary>
+	/// 接続中ダイアログを表示する（既に表示中ならそれを返す）
+	/// </summary>
+	public static ConnectingDialogBase Create()
+	{
+		if (Inst != null) {
+			return Inst;
+		}
+		GameObject obj = CommonApiBase.CreateUi("ui/ConnectingDialog");
+		return obj.GetComponent<ConnectingDialog>();
+	}
+
+	/// <summary>
 	/// モーダルを設定にする
 	/// </summary>
 	public abstract void SetModal();
