@@ -1,4 +1,4 @@
 namespace Outburst3
 {
-    public delegate bool PacketTrapHandler<T>(T packet) where T : Outburst.ResponsePacket;
+    public delegate bool PacketTrapHandler<T>(T packet) where T : ResponsePacket;
 }

@@ -10,7 +10,6 @@ using System.Net.Sockets;
 using SimpleJSON;
 using UGUI;
 using ICSharpCode.SharpZipLib.Zip;
-using Network;
 using Debug = UnityEngine.Debug;
 using Newtonsoft.Json;
 
