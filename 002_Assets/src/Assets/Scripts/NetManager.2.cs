@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using BattleMode;
 using Communicate;
-using HostAndPort = TcpSocketWrapper.HostAndPort;
 using InstallationWeapon;
 using Photon;
 using PvpRoomInfo = PvpRoomDetailInfo.PvpRoomInfo;
@@ -339,7 +338,7 @@ public partial class NetManager : UnityEngine.MonoBehaviour
         List<ChrAvatar2ResponsePacket> chrAvatar2PacketList = new List<ChrAvatar2ResponsePacket>();
         PacketRecieveHandler chrAvatar2Handler = (paketType, packet) =>
         {
-            if (paketType == PacketType.PACKET_TYPE_CHR_AVATAR2)
+            if (paketType == PacketType.PACKET_TYPE_CHRAVATAR2)
             {
                 chrAvatar2PacketList.Add((ChrAvatar2ResponsePacket)packet);
             }
@@ -442,7 +441,7 @@ public partial class NetManager : UnityEngine.MonoBehaviour
         List<ChrAvatar2ResponsePacket> chrAvatar2PacketList = new List<ChrAvatar2ResponsePacket>();
         PacketRecieveHandler chrAvatar2Handler = (paketType, packet) =>
         {
-            if (paketType == PacketType.PACKET_TYPE_CHR_AVATAR2)
+            if (paketType == PacketType.PACKET_TYPE_CHRAVATAR2)
             {
                 chrAvatar2PacketList.Add((ChrAvatar2ResponsePacket) packet);
             }

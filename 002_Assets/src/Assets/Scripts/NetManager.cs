@@ -9,7 +9,6 @@ using System.Diagnostics;
 using System.Net.Sockets;
 using UGUI;
 using ICSharpCode.SharpZipLib.Zip;
-using Network;
 using Debug = UnityEngine.Debug;
 using Newtonsoft.Json;
 
@@ -224,7 +223,7 @@ public partial class NetManager : MonoBehaviour
 				return false;
 			}
 
-			if ( reloginState != ReloginState.None ) {
+			if ( reloginState != ReloginState.Observe ) {
 				// 再ログイン試行中である
 				return false;
 			}
