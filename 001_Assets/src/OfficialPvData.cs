@@ -76,7 +76,7 @@ public class OfficialPvData : DataDicAbstract<int, OfficialPvElement>
 			element.permitLangCSV = reader.ReadShortString();
 		}
 
-		if (StringTable.languageType != StringTable.LANGUAGE_TYPE.JPN)
+		if (StringTable.languageType != LanguageType.Japanese)
 		{
 			string value;
 			if (StringTable.XlsDataDictionary.TryGetValue("OfficialPv" + element.tournament_no + "_1", out value))

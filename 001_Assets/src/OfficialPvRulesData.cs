@@ -38,7 +38,7 @@ public class OfficialPvRulesData : MasterData<OfficialPvRulesElement>
 			}
 			
 			string value;
-			if (StringTable.languageType != StringTable.LANGUAGE_TYPE.JPN)
+			if (StringTable.languageType != LanguageType.Japanese)
 			{
 				if(StringTable.XlsDataDictionary.TryGetValue("OfficialPvRules" + ele.rule_no + "_1", out value))
 				{

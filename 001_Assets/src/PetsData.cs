@@ -47,7 +47,7 @@ public class PetsData : DataDicAbstract<int, PetsElement>
 		element.icon_path        = reader.ReadShortString();
 		element.evo_cost         = reader.ReadInt();
 		element.preview_setting  = reader.ReadInt();
-		if (StringTable.languageType != StringTable.LANGUAGE_TYPE.JPN)
+		if (StringTable.languageType != LanguageType.Japanese)
 		{
 			string value;
 			if (StringTable.XlsDataDictionary.TryGetValue("Pets" + element.pet_no + "_1", out value))

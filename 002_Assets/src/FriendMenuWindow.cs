@@ -57,13 +57,13 @@ public class FriendMenuExec : UiPanelControl
 		m_BarList = new List<FriendBar>();
 		m_BarPrefab = Resources.Load<GameObject>("ui/FriendWindow/FriendBar");
 
-		m_TitleLabel.text = StringTable.GetStringTable(StringTable.FRIEND_STARTING_LABEL_ID);
-		m_SearchButtonLabel.text = StringTable.GetStringTable(StringTable.FRIEND_STARTING_SEARCH_FRIEND);
-		m_FriendCountLabel.text = StringTable.GetStringTable(StringTable.FRIEND_STARTING_FRIEND_NUM);
-		m_CloseButtonLabel.text = StringTable.GetStringTable(StringTable.GENERAL_UI_STRINGS_BUTTON_CLOSE);
-		m_NotificationsButtonLabel.text = StringTable.GetStringTable(StringTable.PUSH_NOTIFICATIONS);
-		m_CharacterLabel.text = StringTable.GetStringTable(StringTable.GENERAL_UI_STRINGS_CHARACTER);
-		m_LastLoginLabel.text = StringTable.GetStringTable(StringTable.FRIEND_SORT_LOGIN);
+		m_TitleLabel.text = StringTable.GetStringTable(StringTable.TableData.FRIEND_STARTING_LABEL_ID);
+		m_SearchButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.FRIEND_STARTING_SEARCH_FRIEND);
+		m_FriendCountLabel.text = StringTable.GetStringTable(StringTable.TableData.FRIEND_STARTING_FRIEND_NUM);
+		m_CloseButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.GENERAL_UI_STRINGS_BUTTON_CLOSE);
+		m_NotificationsButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.PUSH_NOTIFICATIONS);
+		m_CharacterLabel.text = StringTable.GetStringTable(StringTable.TableData.GENERAL_UI_STRINGS_CHARACTER);
+		m_LastLoginLabel.text = StringTable.GetStringTable(StringTable.TableData.FRIEND_SORT_LOGIN);
 
 		if (!GameSystemBase.IsEnablePushNotifications)
 		{
@@ -148,7 +148,7 @@ public class FriendMenuExec : UiPanelControl
 				{
 					m_SortIndex[i] = i;
 				}
-				m_FriendCountLabel.text = StringTable.GetStringTable( StringTable.FRIEND_STARTING_FRIEND_NUM ) + ":" + m_FriendNum.ToString().PadLeft(3, ' ') + "/" + FriendManager.FRIEND_MEMBER_MAX.ToString();
+				m_FriendCountLabel.text = StringTable.GetStringTable( StringTable.TableData.FRIEND_STARTING_FRIEND_NUM ) + ":" + m_FriendNum.ToString().PadLeft(3, ' ') + "/" + FriendManager.FRIEND_MEMBER_MAX.ToString();
 
 			}, true);
 
@@ -183,12 +183,12 @@ public class FriendMenuExec : UiPanelControl
 	public void CreatePullDownSortBar()
 	{
 		var nameList = new List<string>();
-		nameList.Add( StringTable.GetStringTable( StringTable.FRIEND_SORT_ENTRY ) );
-		nameList.Add( StringTable.GetStringTable( StringTable.FRIEND_SORT_LOGIN ) );
-		nameList.Add( StringTable.GetStringTable( StringTable.FRIEND_SORT_NAME ) );
-		nameList.Add( StringTable.GetStringTable( StringTable.FRIEND_SORT_LV_ASCENDING ) );
-		nameList.Add( StringTable.GetStringTable( StringTable.FRIEND_SORT_LV_DESCENDING ) );
-		nameList.Add( StringTable.GetStringTable( StringTable.FRIEND_SORT_JOB ) );
+		nameList.Add( StringTable.GetStringTable( StringTable.TableData.FRIEND_SORT_ENTRY ) );
+		nameList.Add( StringTable.GetStringTable( StringTable.TableData.FRIEND_SORT_LOGIN ) );
+		nameList.Add( StringTable.GetStringTable( StringTable.TableData.FRIEND_SORT_NAME ) );
+		nameList.Add( StringTable.GetStringTable( StringTable.TableData.FRIEND_SORT_LV_ASCENDING ) );
+		nameList.Add( StringTable.GetStringTable( StringTable.TableData.FRIEND_SORT_LV_DESCENDING ) );
+		nameList.Add( StringTable.GetStringTable( StringTable.TableData.FRIEND_SORT_JOB ) );
 
 		m_SortPullDownButton.Init( nameList, labelName =>
 		{

@@ -31,11 +31,11 @@ public class StStallBuyConfirmWindow : UiPanelControl
 	protected override void Awake()
 	{
 		base.Awake();
-		m_TitleLabel.text = StringTable.GetStringTable(StringTable.TableData.shop,1943);
-		m_MsgLabel.text = StringTable.GetStringTable(StringTable.TableData.shop,1955);
-		m_YesLabel.text = StringTable.GetStringTable(StringTable.TableData.system,12);
-		m_NoLabel.text = StringTable.GetStringTable(StringTable.TableData.system,13);
-    m_TicketAlertLabel.text = StringTable.GetStringTable(StringTable.TableData.shop,1956);
+		m_TitleLabel.text = StringTable.Get(STRING_CATEGORY.shop,1943);
+		m_MsgLabel.text = StringTable.Get(STRING_CATEGORY.shop,1955);
+		m_YesLabel.text = StringTable.Get(STRING_CATEGORY.system,12);
+		m_NoLabel.text = StringTable.Get(STRING_CATEGORY.system,13);
+    m_TicketAlertLabel.text = StringTable.Get(STRING_CATEGORY.shop,1956);
     m_TicketAlertLabel.enabled = false;
     SetFocus();
 	}

@@ -65,7 +65,7 @@ public class HelpBookData : ICreate
 				element.url = dis.readUtf8Len2();
 			}
 			
-			if (StringTable.languageType != StringTable.LanguageType.JP)
+			if (StringTable.languageType != LanguageType.Japanese)
 			{
 				string strValue;
 				if (StringTable.XlsDataDictionary.TryGetValue("HelpBook"+element.helpNo + "_1", out strValue))

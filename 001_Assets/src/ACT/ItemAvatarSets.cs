@@ -21,7 +21,7 @@ public class ItemAvatarSetsData : MasterData<ItemAvatarSetsElement>
 				element.itemNo[j] = dis.readInt();
 			}
 
-			if (StringTable.languageType != StringTable.LanguageType.JP)
+			if (StringTable.languageType != LanguageType.Japanese)
 			{
 				string strValue;
 				if (StringTable.XlsDataDictionary.TryGetValue("ItemAvatarSets" + string.Format("{0:000000000}", element.setId) + "_1", out strValue) || 

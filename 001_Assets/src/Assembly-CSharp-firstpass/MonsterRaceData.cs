@@ -49,7 +49,7 @@ public class MonsterRaceData : Avabel.ICreate
             {
                 monsterRaceElement.display_mobbook = fileDataInputStream.readBool();
             }
-            if (StringTable.LanguageType.JAPANESE != StringTable.languageType)
+            if (LanguageType.Japanese != StringTable.languageType)
             {
                 string value;
                 if (StringTable.XlsDataDictionary.TryGetValue("MonsterRaces" + string.Format("{0:000000}", monsterRaceElement.id) + "_1", out value))

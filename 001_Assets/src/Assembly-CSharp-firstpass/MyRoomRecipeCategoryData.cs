@@ -50,7 +50,7 @@ public class MyRoomRecipeCategoryData : MasterData<MyRoomRecipeCategoryElement>
             }
         }
 
-        if (StringTable.LanguageType.JAPANESE != StringTable.languageType)
+        if (LanguageType.Japanese != StringTable.languageType)
         {
             for (var i = 0; i < element_count; i++)
             {

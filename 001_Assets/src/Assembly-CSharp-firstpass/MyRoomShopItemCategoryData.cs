@@ -39,7 +39,7 @@ public class MyRoomShopItemCategoryData : MasterData<MyRoomShopItemCategoryEleme
             }
         }
 
-        if (StringTable.LanguageType.JAPANESE != StringTable.languageType)
+        if (LanguageType.Japanese != StringTable.languageType)
         {
             for (var i = 0; i < element_count; i++)
             {

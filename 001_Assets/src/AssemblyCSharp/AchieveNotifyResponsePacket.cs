@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 
 /// <summary>
 ///称号クリア通知レスポンスパケット

@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 /// <summary>
 ///称号状態情報レスポンスパケット
 /// </summary>

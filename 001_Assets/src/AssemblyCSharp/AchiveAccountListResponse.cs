@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 
 /// <summary>
 ///アカウント称号一覧レスポンスパケット

@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 
 /// <summary>
 ///ブラックリスト情報レスポンスパケット

@@ -1,6 +1,5 @@
 using ServerDataDefine;
 using ServerLogic;
-using Text = WordData.Text;
 
 /// <summary>
 ///不正通報レスポンスパケット

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ServerDataDefine;
-using Text = WordData.Text;
 using System.Xml.Serialization;
 
 public class CharSpecialBonusInfoResponsePacket : ResponsePacket {

@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 
 /// <summary>
 ///ギルドレベルアップ条件チェックするためにレスポンスパケットを作成する

@@ -1,7 +1,6 @@
 using ServerDataDefine;
 using System;
 using UnityEngine;
-using Text = WordData.Text;
 /// <summary>
 ///ギルドメッセージ情報レスポンスパケット
 /// </summary>

@@ -1,7 +1,6 @@
 using ServerDataDefine;
 using System;
 using UnityEngine;
-using Text = WordData.Text;
 /// <summary>
 ///ギルドスキル一覧レスポンスパケット
 /// </summary>

@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 
 /// <summary>
 /// アイテムロック設定レスポンス

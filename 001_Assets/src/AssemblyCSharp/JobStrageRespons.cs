@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 /// <summary>
 ///ユーザーの獲得済みジョブ一覧のレスポンスパケット
 /// </summary>

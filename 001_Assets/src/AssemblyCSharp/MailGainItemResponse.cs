@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 /// <summary>
 ///メール添付アイテム取得レスポンスパケット
 /// </summary>

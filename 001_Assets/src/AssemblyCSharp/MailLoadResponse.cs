@@ -1,6 +1,5 @@
 using ServerDataDefine;
 using System;
-using Text = WordData.Text;
 
 /// <summary>
 ///メール情報レスポンスパケット

@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 /// <summary>
 ///メール送信レスポンスパケット
 /// </summary>

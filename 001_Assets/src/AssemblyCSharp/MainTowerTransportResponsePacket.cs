@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 
 
 public class MainTowerTransportResponsePacket : ResponsePacket {

@@ -1,6 +1,5 @@
 using ServerDataDefine;
 using UnityEngine;
-using Text = WordData.Text;
 
 public class MapRadarResponsePacket : ResponsePacket {
 

@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 public class MigrationResponse : ResponsePacket {
 
     /// <summary> クエリが成功したかどうか(エラーコード) </summary>

@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 /// <summary>
 /// クエスト別ベストランキング クリア情報リストレスポンスパケット
 /// </summary>

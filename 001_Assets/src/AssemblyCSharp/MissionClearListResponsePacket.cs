@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 
 /// <summary>
 ///クエスト(協力適正)クリア情報レスポンスパケット

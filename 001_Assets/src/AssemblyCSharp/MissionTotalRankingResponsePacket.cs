@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 /// <summary>
 ///クエスト総合ランキングデータレスポンスパケット
 /// </summary>

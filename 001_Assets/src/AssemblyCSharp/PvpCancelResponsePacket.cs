@@ -1,6 +1,5 @@
 using ServerDataDefine;
 using UnityEngine;
-using Text = WordData.Text;
 
 /// <summary>
 /// 対人戦予約キャンセルレスポンスパケット

@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 /// <summary>
 /// 対人戦の結果取得レスポンスパケット
 /// </summary>

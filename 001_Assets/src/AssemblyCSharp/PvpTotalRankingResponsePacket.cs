@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 
 /// <summary>
 ///対人戦総合ポイントランキングデータレスポンスパケット

@@ -1,5 +1,4 @@
 using ServerDataDefine;
-using Text = WordData.Text;
 /// <summary>
 ///ショップ割引購入レスポンスパケット
 /// </summary>

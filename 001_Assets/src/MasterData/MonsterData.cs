@@ -121,7 +121,7 @@ public class MonsterData : DataDicAbstract<int, Monster>
 			element.collision_id				= reader.ReadInt();
 		}
 
-		if (StringTable.languageType != StringTable.LanguageType.JAPANESE) {
+		if (StringTable.languageType != LanguageType.Japanese) {
 			string name;
 			//IDを7桁にした古いフォーマットがいるかもしれないので確認する
 			if (StringTable.XlsDataDictionary.TryGetValue(string.Format("Monsters{0:000000}_1", element.monster_no), out name)) {

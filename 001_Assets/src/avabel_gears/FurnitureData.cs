@@ -146,7 +146,7 @@ public class FurnitureData : ICreate {
 			}
 
 			//多言語対応
-			if (StringTable.languageType != StringTable.LanguageType.kJapanese)
+			if (StringTable.languageType != LanguageType.Japanese)
 			{
 				var cellname = "Furnitures" + string.Format("{0:000000000}",element.id) + "_1";
 				string strname;

@@ -103,7 +103,7 @@ public class GuildRoomSeedItemData : Avabel.ICreate {
 			}
 
 			//多言語対応
-			if (StringTable.languageType != StringTable.LanguageType.kJapanese)
+			if (StringTable.languageType != LanguageType.Japanese)
 			{
 				var cellname = "GuildRoomSeedItemTable" + string.Format("{0:000000000}",element.id) + "_1";
 				string strname;

@@ -149,7 +149,7 @@ public class CharacterSelectWindow : UiPanelControl
 		// ロード中テキスト読み込み
 		m_NowLoadingLabel = transform.Find("NowLoadingLabel").gameObject;
 		var nowLoadingLabelLabel = m_NowLoadingLabel.GetComponent<UILabel>();
-		nowLoadingLabelLabel.text = StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_LOADING);
+		nowLoadingLabelLabel.text = StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_LOADING);
 
 		// 先にキャラ選択バーを生成して重くさせておく
 		// 後でロードする時間を軽減するために
@@ -259,9 +259,9 @@ public class CharacterSelectWindow : UiPanelControl
 		m_TitleButtonLabel.text = m_Mane.m_TextDict[13];// タイトルへ
 		m_DeleteButtonLabel.text = m_Mane.m_TextDict[4];// キャラ削除
 		m_CharaSelTitleLabel.text = m_Mane.m_TextDict[3];// キャラクター選択
-		m_RenameButtonLabel.text = StringTable.GetStringTable(StringTable.STRING_TABLE_C_NAME_DECIDE);
-		m_InputMessageLabel.GetComponent<UILabel>().text = StringTable.GetStringTable(StringTable.STRING_TABLE_C_CREATE_INPUT);
-		m_WvWLoginButtonLabel.text = StringTable.GetStringTable(StringTable.STRING_TABLE_SHARED_BUTTON_INSTANCE_EMPIRE);
+		m_RenameButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_NAME_DECIDE);
+		m_InputMessageLabel.GetComponent<UILabel>().text = StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_CREATE_INPUT);
+		m_WvWLoginButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_SHARED_BUTTON_INSTANCE_EMPIRE);
 	}
 
 	/// <summary>
@@ -460,13 +460,13 @@ public class CharacterSelectWindow : UiPanelControl
 						bar.PlayerNo = m_PlayerInfo[idx].info.PlayerNo;		// プレイヤーNo
 						bar.SetReincarnationNum(m_playerReeincarnationNumArray[idx]);
 						var _playerIdStr = string.Format("{0:#,0}", bar.PlayerNo);
-						bar.InfoInputLabel = string.Format(StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_BAR_P_ID) + "\nLv{1} {2}", _playerIdStr, m_PlayerInfo[idx].info.Lv, jobFullName);
+						bar.InfoInputLabel = string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_BAR_P_ID) + "\nLv{1} {2}", _playerIdStr, m_PlayerInfo[idx].info.Lv, jobFullName);
 
 						bar.BarType = ChrSelectBarType.Character;
 					}
 					else if (idx >= chrListPacket.inChrMax && idx < this.m_ChrFrameMaxCnt)
 					{
-						bar.InfoInputLabel = StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_EXTENSION);
+						bar.InfoInputLabel = StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_EXTENSION);
 
 						// 枠拡張
 						bar.NotPlayerInfo();
@@ -557,7 +557,7 @@ public class CharacterSelectWindow : UiPanelControl
 			m_BanDispObject.SetActive(true);
 
 			var msg = string.Empty;
-			msg += string.Format(StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_BAN_START), NetManager.inst.banStartTime.Year,
+			msg += string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_BAN_START), NetManager.inst.banStartTime.Year,
 				NetManager.inst.banStartTime.Month, NetManager.inst.banStartTime.Day, NetManager.inst.dispBanLv);
 			msg += "\n\n";
 
@@ -565,29 +565,29 @@ public class CharacterSelectWindow : UiPanelControl
 			{
 				// 期間制限
 				var month = NetManager.inst.banLostHour < 0
-					? StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_BAN_INFINITY)
-					: string.Format(StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_BAN_MONTH), NetManager.inst.banLostHour);
-				msg += string.Format(StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_BAN_LIMIT), month);
+					? StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_BAN_INFINITY)
+					: string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_BAN_MONTH), NetManager.inst.banLostHour);
+				msg += string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_BAN_LIMIT), month);
 				msg += "\n";
 			}
 			if (NetManager.inst.banTradeLostHour != 0)
 			{
 				// 商取引制限
 				var month = NetManager.inst.banTradeLostHour < 0
-					? StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_BAN_INFINITY)
-					: string.Format(StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_BAN_MONTH), NetManager.inst.banTradeLostHour);
-				msg += string.Format(StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_BAN_TRADE), month);
+					? StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_BAN_INFINITY)
+					: string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_BAN_MONTH), NetManager.inst.banTradeLostHour);
+				msg += string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_BAN_TRADE), month);
 				msg += "\n";
 			}
 			if (NetManager.inst.isBanAccountMove)
 			{
 				// アカウント移籍制限
-				msg += StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_BAN_CHAR);
+				msg += StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_BAN_CHAR);
 				msg += "\n";
 			}
 			if (NetManager.inst.isInspection)
 			{
-				msg = StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_BAN_ING);
+				msg = StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_BAN_ING);
 				msg += "\n";
 			}
 
@@ -655,8 +655,8 @@ public class CharacterSelectWindow : UiPanelControl
 								ButtonOn();
 							}
 						},
-						StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_LOGIN_TW_CONFIRM_BODY),
-						StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_LOGIN_TW_CONFIRM_HEAD)
+						StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_LOGIN_TW_CONFIRM_BODY),
+						StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_LOGIN_TW_CONFIRM_HEAD)
 					);
 				}
 				break;
@@ -821,10 +821,10 @@ public class CharacterSelectWindow : UiPanelControl
 		var isYes = false;
 		yield return CommonApiBase.YesNoDialogTask(
 			(obj) => isYes = obj,
-			StringTable.GetStringTable(StringTable.STRING_TABLE_C_NAME_M_RENAME),
-			string.Format(StringTable.GetStringTable(StringTable.STRING_TABLE_C_NAME_M_RENAME_BODY), renameInputName),
-			StringTable.GetStringTable(StringTable.STRING_TABLE_SHARED_BUTTON_YES),
-			StringTable.GetStringTable(StringTable.STRING_TABLE_SHARED_BUTTON_NO),
+			StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_NAME_M_RENAME),
+			string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_NAME_M_RENAME_BODY), renameInputName),
+			StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_SHARED_BUTTON_YES),
+			StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_SHARED_BUTTON_NO),
 			true,
 			this.gameObject
 		);
@@ -857,7 +857,7 @@ public class CharacterSelectWindow : UiPanelControl
 						bar.NameLabel = info.CharaName; // 名前
 						bar.PlayerNo = info.PlayerNo; // プレイヤーNo
 						var _playerIdStr = string.Format("{0:#,0}", bar.PlayerNo);
-						bar.InfoInputLabel = string.Format(StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_BAR_P_ID) + "\nLv{1} {2}", _playerIdStr, info.Lv, jobFullName);
+						bar.InfoInputLabel = string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_BAR_P_ID) + "\nLv{1} {2}", _playerIdStr, info.Lv, jobFullName);
 						break;
 					}
 				}
@@ -865,16 +865,16 @@ public class CharacterSelectWindow : UiPanelControl
 			else
 			{
 				// 変更失敗時の結果ダイアログ
-				var diaTitle = StringTable.GetStringTable(StringTable.STRING_TABLE_C_NAME_M_RENAME);
+				var diaTitle = StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_NAME_M_RENAME);
 				var diaMsg = StringTable.ErrorUI2;
 				if (renameRes == ServerApiResult.BAN)
 				{
-					diaTitle = StringTable.GetStringTable(StringTable.STRING_TABLE_C_NY_NAME_BAN);
-					diaMsg = StringTable.GetStringTable(StringTable.STRING_TABLE_C_NY_NAME_BODY);
+					diaTitle = StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_NY_NAME_BAN);
+					diaMsg = StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_NY_NAME_BODY);
 				}
 				else if (renameRes == ServerApiResult.EXPIRATION)
 				{
-					diaMsg = StringTable.GetStringTable(StringTable.STRING_TABLE_C_SYS_FAIED);
+					diaMsg = StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SYS_FAIED);
 				}
 
 				yield return CommonApiBase.MessageBoxTask(null, diaTitle, diaMsg, true);
@@ -1179,12 +1179,12 @@ public class CharacterSelectWindow : UiPanelControl
 			var obj = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/Common/YesNoWindowWithMultiMessage");
 			var yesNoWin = obj.GetComponent<YesNoWindowWithMultiMessage>();
 
-			yesNoWin.SetMessageLabelText(0, string.Format(StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_DELETE_LIMIT), m_deleteLimit, m_deleteLimit - m_chrDeleteCount));
-			yesNoWin.SetMessageLabelText(1, string.Format(StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_DELETE_BODY), m_PlayerInfo[m_NowSelectNo].info.CharaName));
+			yesNoWin.SetMessageLabelText(0, string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_DELETE_LIMIT), m_deleteLimit, m_deleteLimit - m_chrDeleteCount));
+			yesNoWin.SetMessageLabelText(1, string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_DELETE_BODY), m_PlayerInfo[m_NowSelectNo].info.CharaName));
 
-			yesNoWin.title_label_text = StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_DELETE_HEAD);
-			yesNoWin.yes_button_label_text = StringTable.GetStringTable(StringTable.STRING_TABLE_SHARED_BUTTON_YES);
-			yesNoWin.no_button_label_text = StringTable.GetStringTable(StringTable.STRING_TABLE_SHARED_BUTTON_NO);
+			yesNoWin.title_label_text = StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_DELETE_HEAD);
+			yesNoWin.yes_button_label_text = StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_SHARED_BUTTON_YES);
+			yesNoWin.no_button_label_text = StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_SHARED_BUTTON_NO);
 
 			yesNoWin.call_back = (res) =>
 			{
@@ -1197,8 +1197,8 @@ public class CharacterSelectWindow : UiPanelControl
 			{
 				yesNoWin.YesButtonLabel.transform.parent.gameObject.SetActive(false);
 				yesNoWin.NoButtonLabel.transform.parent.SetLocalPosX(0);
-				yesNoWin.SetMessageLabelText(1, StringTable.GetStringTable(StringTable.STRING_TABLE_C_SEL_DELETE_LIMIT_CONFIRMATION));
-				yesNoWin.no_button_label_text = StringTable.GetStringTable(StringTable.STRING_TABLE_SHARED_BUTTON_CLOSE);
+				yesNoWin.SetMessageLabelText(1, StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_C_SEL_DELETE_LIMIT_CONFIRMATION));
+				yesNoWin.no_button_label_text = StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_SHARED_BUTTON_CLOSE);
 			}
 
 			while (obj != null)

@@ -457,7 +457,7 @@ public class GlobalResourceLoader
                     wordingPath = "data/ChineseWordings";
                     break;
                 }
-            case LanguageType.SimplifiedChinese:
+            case LanguageType.Taiwanese:
                 {
                     textPath = "data/TaiwaneseTexts";
                     wordingPath = "data/TaiwaneseWordings";

@@ -43,7 +43,7 @@ namespace WvWMenu {
 			m_force_status_button.label_text = StringTable.GetStringTable(StringTable.TableData.WVWMENU_BUTTON_TEXT_FORCE_STATUS);
 			m_occupation_button.label_text = StringTable.GetStringTable(StringTable.TableData.WVWMENU_BUTTON_TEXT_OCCUPATION);
 			m_simple_command_button.label_text = StringTable.GetStringTable(StringTable.TableData.WVWMENU_BUTTON_TEXT_SIMPLE_COMMAND);
-			m_close_button.label_text = Common.StringTable.GetStringTable(Common.StringTable.TableData.TEXT_COMMON_BUTTON_CAPTION_CLOSE);
+			m_close_button.label_text = StringTable.GetStringTable(StringTable.TableData.TEXT_COMMON_BUTTON_CAPTION_CLOSE);
 
 			foreach (MapIcon map_icon in m_map_icons) {
 				map_icon.gameObject.AddComponent<UiComponentControl>().panelControll = this;

@@ -29,7 +29,7 @@ namespace WvWMenu {
 
 			m_title_label.text = StringTable.GetStringTable(StringTable.TableData.WVWMENU_WINDOW_TITLE);
 			m_log_panel_title_label.text = StringTable.GetStringTable(StringTable.TableData.WVWMENU_RACENT_LOG_LIST_TITLE);
-			m_close_button.label_text = Common.StringTable.GetStringTable(Common.StringTable.TableData.TEXT_COMMON_BUTTON_CAPTION_CLOSE);
+			m_close_button.label_text = StringTable.GetStringTable(StringTable.TableData.TEXT_COMMON_BUTTON_CAPTION_CLOSE);
 		}
 
 		public void SetLogs(RacentLogBar.BarMetaData[] meta_datas) {

@@ -63,7 +63,7 @@ namespace WvWMenu {
 			m_simple_command_button.label_text = StringTable.GetStringTable(StringTable.TableData.WVWMENU_BUTTON_TEXT_SIMPLE_COMMAND);
 			m_range_button.label_text = StringTable.GetStringTable(StringTable.TableData.WVWMENU_COMMAND_RANGE_AREA);
 			m_remark_button.label_text = StringTable.GetStringTable(StringTable.TableData.WVWMENU_BUTTON_TEXT_COMMAND_REMARK);
-			m_close_button.label_text = Common.StringTable.GetStringTable(Common.StringTable.TableData.TEXT_COMMON_BUTTON_CAPTION_CLOSE);
+			m_close_button.label_text = StringTable.GetStringTable(StringTable.TableData.TEXT_COMMON_BUTTON_CAPTION_CLOSE);
 
 			m_remark_button.is_enabled = false;
 		}
@@ -188,7 +188,7 @@ namespace WvWMenu {
 					m_dialog_message,
 				},
 				StringTable.GetStringTable(StringTable.TableData.WVWMENU_BUTTON_TEXT_COMMAND_REMARK),
-				Common.StringTable.GetStringTable(Common.StringTable.TableData.TEXT_COMMON_BUTTON_CAPTION_CANCEL)
+				StringTable.GetStringTable(StringTable.TableData.TEXT_COMMON_BUTTON_CAPTION_CANCEL)
 				);
 
 			gameObject.SetActive(false);

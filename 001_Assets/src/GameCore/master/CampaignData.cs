@@ -22,7 +22,7 @@ public class CampaignData : MasterData<CampaignElement>
 			item.permitLangauges = dis.readUtf8Len1();
 
 			// 言語切替用に書き換え
-			if (StringTable.languageType != StringTable.LanguageType.Japanese)
+			if (StringTable.languageType != LanguageType.Japanese)
 			{
 				string str;
 				string key = "Campaign" + item.id + "_1";

@@ -128,7 +128,7 @@ public class ChallengeDungeonData : MasterData<ChallengeDungeonElement>
 			}
 
 			// 表示用文言をカスタムＸＬＳファイルから読み取る
-			if (StringTable.languageType != StringTable.LanguageType.Japanese)
+			if (StringTable.languageType != LanguageType.Japanese)
 			{
 				string str;
 				string key = "ChallengeDungeon" + item.dungeon_id + "_1";

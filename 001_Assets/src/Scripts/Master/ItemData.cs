@@ -139,7 +139,7 @@ public class ItemData : DataDicAbstract<int, ItemElement>
 						  element.isRune                = reader.ReadBool();
 
 						  string format_text = string.Empty;
-						  if (StringTable.languageType != StringTable.LanguageType.JP)
+						  if (StringTable.languageType != LanguageType.Japanese)
 						  {
 							  if (StringTable.XlsDataDictionary.TryGetValue(string.Format("Items{0:000000000}_1", element.itemNo), out format_text))
 							  {

@@ -20,7 +20,7 @@ public class ItemExchangeCategoryData : MasterData<ItemExchangeCategoryElement>
 			e.shop_no = dis.readInt();
 		}
 
-		if (StringTable.languageType != StringTable.LanguageType.JP)
+		if (StringTable.languageType != LanguageType.Japanese)
 		{
 			for (int i = 0; i < element_count; i++)
 			{

@@ -72,7 +72,7 @@ public class TutorialMovieData : Avabel.ICreate
 			element.ControlMode = dis.readInt();
 			element.PlayStyle = dis.readInt();
 			
-			if(StringTable.languageType != StringTable.Language.Japanese) {
+			if(StringTable.languageType != LanguageType.Japanese) {
 				string name;
 
 				if(StringTable.XlsDataDictionary.TryGetValue("TutorialMovie" + string.Format("{0:000000}", element.Id) + "_1", out name)

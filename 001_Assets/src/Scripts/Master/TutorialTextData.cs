@@ -22,7 +22,7 @@ public class TutorialTextData : Avabel.DataDicAbstract<int, TutorialTextElement>
 		element.text = reader.ReadString();
 
 		// 他言語対応.
-		if(StringTable.languageType != StringTable.Language.Japanese) {
+		if(StringTable.languageType != LanguageType.Japanese) {
 			string data;
 
 			if(StringTable.XlsDataDictionary.TryGetValue("TutorialText" + element.id +  "_1", out data)) {

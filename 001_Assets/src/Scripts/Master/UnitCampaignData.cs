@@ -27,7 +27,7 @@ public class UnitCampaignData : MasterData<UnitCampaignElement>
 				element.period = dis.readUtf8Len2();
 			}
 
-			if (StringTable.languageType != StringTable.Language.Japanese) {
+			if (StringTable.languageType != LanguageType.Japanese) {
 				string data;
 				
 				if (StringTable.XlsDataDictionary.TryGetValue("VirtualCurrencyEvent" + element.id + "_1", out data)) {

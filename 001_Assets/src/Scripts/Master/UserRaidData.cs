@@ -101,7 +101,7 @@ public class UserRaidData : Avabel.DataDicAbstract<int, UserRaidElement>
 		element.use_chr_reward.itemID	= reader.ReadInt ();
 		element.use_chr_reward.num	= reader.ReadInt ();
 
-		if (StringTable.languageType != StringTable.Language.Japanese) {
+		if (StringTable.languageType != LanguageType.Japanese) {
 			string data;
 			
 			if (StringTable.XlsDataDictionary.TryGetValue("UserRaids" + element.raid_id + "_1", out data)) {

@@ -89,7 +89,7 @@ public class WeaponCategoryData : Avabel.ICreate
 			}
 
 
-			if(StringTable.languageType != StringTable.Language.Japanese) {
+			if(StringTable.languageType != LanguageType.Japanese) {
 				string data;
 
 				if(StringTable.XlsDataDictionary.TryGetValue("WeaponCategories" + element.weaponCategoryNo + "_1", out data)) {

@@ -56,7 +56,7 @@ public class WordNGNameData {
 			
 			element.NGName = dis.readUtf8Len1();
 			
-			if(StringTable.languageType != StringTable.Language.Japanese) {
+			if(StringTable.languageType != LanguageType.Japanese) {
 				string data;
 
 				if((StringTable.XlsDataDictionary.TryGetValue("WordNGNames" + string.Format("{0:0000}", (i+1)) + "_1", out data)) 

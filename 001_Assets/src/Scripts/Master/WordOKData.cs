@@ -64,7 +64,7 @@ public class WordOKData : Avabel.ICreate
 			
 			element.OKWord = dis.readUtf8Len1();
 
-			if(StringTable.languageType != StringTable.Language.Japanese) {
+			if(StringTable.languageType != LanguageType.Japanese) {
 				string data;
 
 				if((StringTable.XlsDataDictionary.TryGetValue("WordOKs" + string.Format("{0:0000}", (i + 1)) + "_1", out data))

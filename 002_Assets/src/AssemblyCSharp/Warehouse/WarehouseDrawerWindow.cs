@@ -117,16 +117,16 @@ public class WarehouseDrawerWindow : UiPanelControl
 
 		m_SelectList = new List<InventoryListResponsePacket.Bag> ();
 
-		m_detailCheckLabel.text = StringTable.GetStringTable (StringTable.WAREHOUSE_DRAWER_DETAIL_INFO);
-		m_countCheckLabel.text = StringTable.GetStringTable (StringTable.WAREHOUSE_DRAWER_SELECT_COUNT);
+		m_detailCheckLabel.text = StringTable.GetStringTable (StringTable.TableData.WAREHOUSE_DRAWER_DETAIL_INFO);
+		m_countCheckLabel.text = StringTable.GetStringTable (StringTable.TableData.WAREHOUSE_DRAWER_SELECT_COUNT);
 		
 	}
 
 	private void SetText() {
-		m_TitleLabel.text = StringTable.GetStringTable (StringTable.WAREHOUSE_DRAWER_TITLE);
-		m_CatLabel.text = StringTable.GetStringTable(StringTable.WAREHOUSE_DRAWER_CAT);
-		m_BagFrameLabel.text = StringTable.GetStringTable(StringTable.WAREHOUSE_DRAWER_BAG_FRAME);
-		m_SortLabel.text = StringTable.GetStringTable(StringTable.COMMON_SORT);
+		m_TitleLabel.text = StringTable.GetStringTable (StringTable.TableData.WAREHOUSE_DRAWER_TITLE);
+		m_CatLabel.text = StringTable.GetStringTable(StringTable.TableData.WAREHOUSE_DRAWER_CAT);
+		m_BagFrameLabel.text = StringTable.GetStringTable(StringTable.TableData.WAREHOUSE_DRAWER_BAG_FRAME);
+		m_SortLabel.text = StringTable.GetStringTable(StringTable.TableData.COMMON_SORT);
 	}
 
 	//各入力ところに設定させるマネージャー
@@ -415,11 +415,11 @@ public class WarehouseDrawerWindow : UiPanelControl
 						okw.SetAutoDestroyFlag(true);
 						
 						okw.SetText(
-							StringTable.GetStringTable(StringTable.WAREHOUSE_DRAWER_CONDITION_STACK_MAX_TITLE),
-							StringTable.GetStringTable(StringTable.WAREHOUSE_DRAWER_CONDITION_STACK_MAX_TEXT)
+							StringTable.GetStringTable(StringTable.TableData.WAREHOUSE_DRAWER_CONDITION_STACK_MAX_TITLE),
+							StringTable.GetStringTable(StringTable.TableData.WAREHOUSE_DRAWER_CONDITION_STACK_MAX_TEXT)
 						);
 						
-						okw.SetButtonText(StringTable.GetStringTable(StringTable.COMMON_OK));
+						okw.SetButtonText(StringTable.GetStringTable(StringTable.TableData.COMMON_OK));
 						
 						m_Mane.isClickBarTask = false;
 						yield break;

@@ -32,17 +32,17 @@ namespace Avabel
             var result = 3;
 
             switch (type) {
-                case LanguageType.JAPANESE: result = 1; break;
-                case LanguageType.ENGLISH: result = 2; break;
-                case LanguageType.KOREA : result = 3; break;
-                case LanguageType.CHINESE_TRAD : result = 4; break;
-                case LanguageType.THAI : result = 11; break;
-                case LanguageType.FRENCH : result = 6; break;
-                case LanguageType.GERMAN : result = 7; break;
-                case LanguageType.RUSSIAN : result = 8; break;
-                case LanguageType.PORTUGUESE : result = 9; break;
-                case LanguageType.SPANISH : result = 10; break;
-                case LanguageType.CHINESE_SIMP: result = 5; break;
+                case LanguageType.Japanese: result = 1; break;
+                case LanguageType.English: result = 2; break;
+                case LanguageType.Korean : result = 3; break;
+                case LanguageType.Taiwanese : result = 4; break;
+                case LanguageType.Thai : result = 11; break;
+                case LanguageType.French : result = 6; break;
+                case LanguageType.German : result = 7; break;
+                case LanguageType.Russian : result = 8; break;
+                case LanguageType.Portuguese : result = 9; break;
+                case LanguageType.Spanish : result = 10; break;
+                case LanguageType.Chinese: result = 5; break;
             }
 
             return result;
@@ -55,17 +55,17 @@ namespace Avabel
 
             switch (type)
             {
-                case LanguageType.JAPANESE: result = "jp"; break;
-                case LanguageType.ENGLISH: result = "en"; break;
-                case LanguageType.KOREA: result = "ko"; break;
-                case LanguageType.CHINESE_TRAD: result = "tw"; break;
-                case LanguageType.CHINESE_SIMP: result = "zh-CN"; break;
-                case LanguageType.THAI: result = "th"; break;
-                case LanguageType.FRENCH: result = "fr"; break;
-                case LanguageType.GERMAN: result = "de"; break;
-                case LanguageType.RUSSIAN: result = "ru"; break;
-                case LanguageType.PORTUGUESE: result = "pt"; break;
-                case LanguageType.SPANISH: result = "es"; break;
+                case LanguageType.Japanese: result = "jp"; break;
+                case LanguageType.English: result = "en"; break;
+                case LanguageType.Korean: result = "ko"; break;
+                case LanguageType.Taiwanese: result = "tw"; break;
+                case LanguageType.Chinese: result = "zh-CN"; break;
+                case LanguageType.Thai: result = "th"; break;
+                case LanguageType.French: result = "fr"; break;
+                case LanguageType.German: result = "de"; break;
+                case LanguageType.Russian: result = "ru"; break;
+                case LanguageType.Portuguese: result = "pt"; break;
+                case LanguageType.Spanish: result = "es"; break;
             }
 
             return result;
@@ -77,17 +77,17 @@ namespace Avabel
 
             switch (type)
             {
-                case LanguageType.JAPANESE: result = "JP"; break;
-                case LanguageType.ENGLISH: result = "EN"; break;
-                case LanguageType.KOREA: result = "KO"; break;
-                case LanguageType.CHINESE_TRAD: result = "TW"; break;
-                case LanguageType.CHINESE_SIMP: result = "zh-CN"; break;
-                case LanguageType.THAI: result = "th"; break;
-                case LanguageType.FRENCH: result = "fr"; break;
-                case LanguageType.GERMAN: result = "de"; break;
-                case LanguageType.RUSSIAN: result = "ru"; break;
-                case LanguageType.PORTUGUESE: result = "pt"; break;
-                case LanguageType.SPANISH: result = "es"; break;
+                case LanguageType.Japanese: result = "JP"; break;
+                case LanguageType.English: result = "EN"; break;
+                case LanguageType.Korean: result = "KO"; break;
+                case LanguageType.Taiwanese: result = "TW"; break;
+                case LanguageType.Chinese: result = "zh-CN"; break;
+                case LanguageType.Thai: result = "th"; break;
+                case LanguageType.French: result = "fr"; break;
+                case LanguageType.German: result = "de"; break;
+                case LanguageType.Russian: result = "ru"; break;
+                case LanguageType.Portuguese: result = "pt"; break;
+                case LanguageType.Spanish: result = "es"; break;
             }
 
             return result;

@@ -372,8 +372,8 @@ public partial class NetManager : UnityEngine.MonoBehaviour
         {
             OkWindowExec okWindow = OkWindowExec.Create(
                                         delegate (bool res) { },
-                                        StringTable.GetStringTable(StringTable.GENERAL_ERROR),
-                                        StringTable.GetStringTable(StringTable.CHARA_DATA_PROCESS_ERROR)
+                                        StringTable.GetStringTable(StringTable.TableData.GENERAL_ERROR),
+                                        StringTable.GetStringTable(StringTable.TableData.CHARA_DATA_PROCESS_ERROR)
                                         );
 
             yield return new WaitWhile(() => { return okWindow; });//okwindowが終わるまで待つ。
@@ -475,8 +475,8 @@ public partial class NetManager : UnityEngine.MonoBehaviour
         {
             OkWindowExec okWindow = OkWindowExec.Create(
                                             delegate (bool res) { },
-                                            StringTable.GetStringTable(StringTable.GENERAL_ERROR),
-                                            StringTable.GetStringTable(StringTable.CHARA_DATA_PROCESS_ERROR)
+                                            StringTable.GetStringTable(StringTable.TableData.GENERAL_ERROR),
+                                            StringTable.GetStringTable(StringTable.TableData.CHARA_DATA_PROCESS_ERROR)
                                             );
             yield return new WaitWhile(() => { return okWindow; });//okwindowが終わるまで待つ。
             yield return LogoutStart();

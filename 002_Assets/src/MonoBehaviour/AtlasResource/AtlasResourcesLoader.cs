@@ -185,13 +185,13 @@ public class AtlasResourcesLoader : MonoBehaviour {
 
 	public static string GetAtlasLangFooter(LanguageType langType) {
 		switch (langType) {
-		case LanguageType.JPN:
+		case LanguageType.Japanese:
 			return "JP";
-		case LanguageType.KOR:
+		case LanguageType.Korean:
 			return "KR";
-		case LanguageType.CHT:
+		case LanguageType.Taiwanese:
 			return "TW";
-		case LanguageType.CHS:
+		case LanguageType.Chinese:
 			return "CH";
 		default:
 			return "EN";

@@ -54,6 +54,30 @@ public static partial class StringTable
 		return val;
 	}
 
+	static public string	GetStringTable(int tableData)
+	{
+		return GetStringTable((TableData)tableData);
+	}
+
+	static public string	GetStringTable(ulong tableData)
+	{
+		return GetStringTable((TableData)tableData);
+	}
+
+	// 分類と文言番号で文言を引く
+	static public string	Get(STRING_CATEGORY category, int tableData)
+	{
+		return GetStringTable((TableData)tableData);
+	}
+
+	// 強化済みアイテム名の色
+	public static readonly string WHITE_COLOR = "FFFFFF";
+
+	public static string	GetEnhanceItemColor()
+	{
+		return "00FF00";
+	}
+
 	static public void SetStringTable(TableData tableData, string text)
 	{
 		WordingDataDictionary[tableData] = text;

@@ -18,7 +18,7 @@ public class AvatarSetPreviewCategoryData : MasterData<AvatarSetPreviewCategoryE
 			elm.name = dis.readUtf8Len1();
 			elm.shopNo = dis.readInt();
 
-			if(StringTable.languageType != XlsxToMaster.sLanguageType.Japan) {
+			if(StringTable.languageType != LanguageType.Japanese) {
 				string prefix = "AvatarSetPreviewCategory" + elm.id + "_1";
 				string text = null;
 				if(StringTable.XlsDataDictionary.TryGetValue(prefix, out text)) { elm.name = text; }

@@ -71,7 +71,7 @@ public class EmotionData : ICreate {
 			
 			// StringTable
 			string s;
-			if (StringTable.languageType != SystemLanguage.Japanese) {
+			if (StringTable.languageType != LanguageType.Japanese) {
 				if ((StringTable.XlsDataDictionary.TryGetValue ("Emotion" + item.emotion_no + "_1", out s))) {
 					item.emotion_name = s;
 				}

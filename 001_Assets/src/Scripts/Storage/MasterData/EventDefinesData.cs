@@ -33,7 +33,7 @@ public class EventDefinesData : DataDicAbstract<int, EventDefinesElement>
 			element.skipAchievementId = reader.ReadInt ();
 		}
 
-		if ( StringTable.languageType != SystemLanguage.Japanese ) {
+		if ( StringTable.languageType != LanguageType.Japanese ) {
 			string s = string.Empty;
 			if ( (StringTable.XlsDataDictionary.TryGetValue ( "EventDefines" + element.id + "_1", out s ) ) ) {
 				element.displayMessage = s;

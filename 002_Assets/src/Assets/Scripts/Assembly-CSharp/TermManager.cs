@@ -179,7 +179,7 @@ public class TermManager : MonoBehaviour
 				LanguageType fallback = StringTable.languageType;
 				if (retryCnt > 1)
 				{
-					fallback = ((StringTable.languageType == LanguageType.PORTUGUESE || StringTable.languageType == LanguageType.SPANISH_NA || StringTable.languageType == LanguageType.ENGLISH || StringTable.languageType == LanguageType.BRITISH) ? LanguageType.JAPANESE : LanguageType.ENGLISH);
+					fallback = ((StringTable.languageType == LanguageType.Portuguese || StringTable.languageType == LanguageType.Spanish || StringTable.languageType == LanguageType.English || StringTable.languageType == LanguageType.English) ? LanguageType.Japanese : LanguageType.English);
 				}
 				termURL = GameConstants.GetTermURL(fallback, StringTable.languageType, GameSystemBase.isUnderReview);
 				retryCnt--;

@@ -114,7 +114,7 @@ public class PickupEventListBanner : MonoBehaviour
 
             string result;
 
-            if (StringTable.languageType != LanguageType.JAPANESE)
+            if (StringTable.languageType != LanguageType.Japanese)
             {
                 string strFormat = string.Format("PickupEvent{0}_1", element.eventNo);
 

@@ -19,8 +19,8 @@ public class EastAsianWidth {
 	static EastAsianWidth() {
 		switch ( StringTable.languageType ) {
 		case LanguageType.Japanese:
-		case LanguageType.Chinese_S:
-		case LanguageType.Chinese_T:
+		case LanguageType.Chinese:
+		case LanguageType.Taiwanese:
 		case LanguageType.Korean:
 			isEastAsian = true;
 			break;

@@ -102,7 +102,7 @@ public class PickupEventWindow : UiPanelControl
 		closeButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.Common_OK);
 
         // 言語対応がある項目は書き換える.
-        if (StringTable.languageType != LanguageType.JAPANESE)
+        if (StringTable.languageType != LanguageType.Japanese)
         {
             string tableKey;
             string setText;

@@ -70,7 +70,7 @@ public class SwitchActionData : ICreate
 			element.clear_value = fdis.readInt () ;
 
 			// 言語別
-			if (StringTable.languageType != StringTable.Language.JAPANESE)
+			if (StringTable.languageType != LanguageType.Japanese)
 			{
 				string actionValueText;
 				if (StringTable.XlsDataDictionary.TryGetValue("SwitchActions" + string.Format("{0:000000000}", element.id) + "_1", out actionValueText)

@@ -100,7 +100,7 @@ public class DefenseData : MasterData<DefenseElement>
 				element.supInspection = dis.readInt ();
 				element.limitInspection = dis.readInt ();
 			}
-			if ( StringTable.languageType != StringTable.Language.Japanese )
+			if ( StringTable.languageType != LanguageType.Japanese )
 			{
 				string str;
 				if ( StringTable.XlsDataDictionary.TryGetValue ( "Defense" + element.id + "_1", out str ) )

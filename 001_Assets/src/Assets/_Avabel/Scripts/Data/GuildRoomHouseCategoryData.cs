@@ -69,7 +69,7 @@ public class GuildRoomHouseCategoryData : Avabel.ICreate
             {
                 element.name = dis.readUtf8Len1();
             }
-            if (StringTable.languageType != StringTable.LanguageType.Japanese)
+            if (StringTable.languageType != LanguageType.Japanese)
             {
                 string texData;
                 if (StringTable.XlsDataDictionary.TryGetValue("GuildRoomHouseCategory" + string.Format("{0:000000000}", element.category) + "_1", out texData)

@@ -39,7 +39,7 @@ public class GuildSkillData : Avabel.DataDicAbstract<int, GuildSkillElement>
         element.effect_time = reader.ReadInt();
         element.learn_guild_lv = reader.ReadInt();
 
-        if (StringTable.languageType != StringTable.LanguageType.Japanese)
+        if (StringTable.languageType != LanguageType.Japanese)
         {
             string texData;
             if (StringTable.XlsDataDictionary.TryGetValue("GuildSkills" + element.skill_no + "_1", out texData))

@@ -45,7 +45,7 @@ public class GuildStyleData : MasterData<GuildStyleElement>
                 _element.unlock_info.style_lv = dis.readInt();
             }
 
-            if (StringTable.languageType != StringTable.LanguageType.Japanese)
+            if (StringTable.languageType != LanguageType.Japanese)
             {
                 string texData;
                 if (StringTable.XlsDataDictionary.TryGetValue("GuildStyle" + _element.style_no + "_1", out texData))

@@ -24,7 +24,7 @@ public class DefenseMissionData : MasterData<DefenseMissionElement>
 			
 			// StringTable
 			string s;
-			if (StringTable.languageType != SystemLanguage.Japanese) {
+			if (StringTable.languageType != LanguageType.Japanese) {
 				if ((StringTable.XlsDataDictionary.TryGetValue ("DefenseMission" + data.id + "_1", out s))) {
 					data.name = s;
 				}

@@ -275,16 +275,16 @@ public class CommonUtil : CommonApiBase
 	public static IEnumerator DownloadAvabelSettingXml(Action<bool, string, string> dst, MonoBehaviour parentObj)
 	{
 		string[] dlUrlListKrTw = new string[] {
-			GameConstants.GetAvabelSettingXmlURL(LanguageType.KorTw0),
-			GameConstants.GetAvabelSettingXmlURL(LanguageType.JP),
+			GameConstants.GetAvabelSettingXmlURL(LanguageType.Korean),
+			GameConstants.GetAvabelSettingXmlURL(LanguageType.Japanese),
 		};
 		string[] dlUrlListCn = new string[] {
-			GameConstants.GetAvabelSettingXmlURL(LanguageType.CN),
-			GameConstants.GetAvabelSettingXmlURL(LanguageType.JP),
+			GameConstants.GetAvabelSettingXmlURL(LanguageType.Chinese),
+			GameConstants.GetAvabelSettingXmlURL(LanguageType.Japanese),
 		};
 		string[] dlUrlListEn = new string[] {
-			GameConstants.GetAvabelSettingXmlURL(LanguageType.JP),
-			GameConstants.GetAvabelSettingXmlURL(LanguageType.KorTw0),
+			GameConstants.GetAvabelSettingXmlURL(LanguageType.Japanese),
+			GameConstants.GetAvabelSettingXmlURL(LanguageType.Korean),
 		};
 		string[] dlUrlListDev = new string[] {
 			GameConstants.GetAvabelSettingXmlURLForDevelop()
@@ -294,11 +294,11 @@ public class CommonUtil : CommonApiBase
 		{
 			dlUrlList = dlUrlListDev;
 		}
-		else if (StringTable.languageType == LanguageType.KorTw0 || StringTable.languageType == LanguageType.KO || StringTable.languageType == LanguageType.TW)
+		else if (StringTable.languageType == LanguageType.Korean || StringTable.languageType == LanguageType.Korean || StringTable.languageType == LanguageType.Taiwanese)
 		{
 			dlUrlList = dlUrlListKrTw;
 		}
-		else if (StringTable.languageType == LanguageType.CN)
+		else if (StringTable.languageType == LanguageType.Chinese)
 		{
 			dlUrlList = dlUrlListCn;
 		}

@@ -132,12 +132,12 @@ public class GuildStatusExec : UiPanelControl {
         //ウィンドウ消しておく
         AllWindowOnOff(false);
         //文字設定
-        m_TitleLabel.text = StringTable.GetStringTable(StringTable.GUILD_LABEL1);			//ギルドステータス
-        m_ActiveSkillLabel.text = StringTable.GetStringTable(StringTable.GUILD_LABEL2);		//アクティブ装飾
-        m_CloseBtnLabel.text = StringTable.GetStringTable(StringTable.GUILD_MENU_CLOSE);    //閉じる
-        m_LevelUpBtnLabel.text = StringTable.GetStringTable(StringTable.GUILD_LABEL3);		//レベルアップ
-        m_GuildStyleLabel.text = StringTable.GetStringTable(StringTable.GUILD_LABEL4);      //ギルドの装飾
-        m_GuildStyleListBtnLabel.text = StringTable.GetStringTable(StringTable.GUILD_MENU_CONFIRMATION); //一覧確認
+        m_TitleLabel.text = StringTable.GetStringTable(StringTable.TableData.GUILD_LABEL1);			//ギルドステータス
+        m_ActiveSkillLabel.text = StringTable.GetStringTable(StringTable.TableData.GUILD_LABEL2);		//アクティブ装飾
+        m_CloseBtnLabel.text = StringTable.GetStringTable(StringTable.TableData.GUILD_MENU_CLOSE);    //閉じる
+        m_LevelUpBtnLabel.text = StringTable.GetStringTable(StringTable.TableData.GUILD_LABEL3);		//レベルアップ
+        m_GuildStyleLabel.text = StringTable.GetStringTable(StringTable.TableData.GUILD_LABEL4);      //ギルドの装飾
+        m_GuildStyleListBtnLabel.text = StringTable.GetStringTable(StringTable.TableData.GUILD_MENU_CONFIRMATION); //一覧確認
 
         SetFocus();
     }
@@ -185,7 +185,7 @@ public class GuildStatusExec : UiPanelControl {
         ResetActiveIcon();
 
         //ギルドレベル情報
-        m_GuildLvLabel.text = StringTable.GetStringTable(StringTable.GUILD_LABEL5) + GuildLv;
+        m_GuildLvLabel.text = StringTable.GetStringTable(StringTable.TableData.GUILD_LABEL5) + GuildLv;
 
         if (m_LearnSkill != null) {
             GuildStatusActiveSkillIcon[] icons = new GuildStatusActiveSkillIcon[] { m_ActiveSkillIcon1, m_ActiveSkillIcon2, m_ActiveSkillIcon3 };

@@ -114,12 +114,12 @@ public class GuildStyleDetailExec: UiPanelControl
         AddRedirectComponentToChild(m_UseObjectParent);
         AddRedirectComponentToChild(m_CancelObjectParent);
 
-        m_useTimeTitleLabel.text = StringTable.GetStringTable( StringTable.GUILD_STYLE_LABEL5 );
-        m_useCostTitleLabel.text = StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL6);
-        m_useButtonLabel.text = StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL7);
+        m_useTimeTitleLabel.text = StringTable.GetStringTable( StringTable.TableData.GUILD_STYLE_LABEL5 );
+        m_useCostTitleLabel.text = StringTable.GetStringTable(StringTable.TableData.GUILD_STYLE_LABEL6);
+        m_useButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.GUILD_STYLE_LABEL7);
 
-        m_restTimeTitleLabel.text = StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL5);
-        m_cancelButtonLabel.text = StringTable.GetStringTable(StringTable.GUILD_STYLE_BUTTON2);
+        m_restTimeTitleLabel.text = StringTable.GetStringTable(StringTable.TableData.GUILD_STYLE_LABEL5);
+        m_cancelButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.GUILD_STYLE_BUTTON2);
 
 		// 倍率変更
 		ConstElement gilld_style_const = GlobalResources.instance.constData.Find(GameConstants.GUILD_STYLE_SECOND_CHOICE_RATE);
@@ -152,7 +152,7 @@ public class GuildStyleDetailExec: UiPanelControl
                     }
                 }
 
-				m_useTimeLabel.text = string.Format(StringTable.GetStringTable(StringTable.GUILD_LABEL37), m_day);
+				m_useTimeLabel.text = string.Format(StringTable.GetStringTable(StringTable.TableData.GUILD_LABEL37), m_day);
                 m_useCostLabel.text = m_useCost.ToString();
             }
         }
@@ -163,7 +163,7 @@ public class GuildStyleDetailExec: UiPanelControl
                 if(m_selectBar.StyleEnableInfo != null) {
                     int restDay = m_selectBar.StyleEnableInfo.Value.RestDay;
 
-                    m_restTimeLabel.text = string.Format(StringTable.GetStringTable(StringTable.GUILD_LABEL38), restDay);
+                    m_restTimeLabel.text = string.Format(StringTable.GetStringTable(StringTable.TableData.GUILD_LABEL38), restDay);
 
                     // 残り時間が切れたら残り時間を再表示
                     if(restDay <= 0) {
@@ -225,7 +225,7 @@ public class GuildStyleDetailExec: UiPanelControl
             }
 
             //タイトル
-            m_TitleLabel.text = m_selectBar.StyleElement.style_name + StringTable.GetStringTable(StringTable.GUILD_LABEL39);
+            m_TitleLabel.text = m_selectBar.StyleElement.style_name + StringTable.GetStringTable(StringTable.TableData.GUILD_LABEL39);
         }
         else {
             //使用料申請無し（使用申請オブジェクト表示）
@@ -360,8 +360,8 @@ public class GuildStyleDetailExec: UiPanelControl
                     {
                         yesno = _flag;
                     }
-                   , StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL12)
-                   , string.Format(StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL13), m_selectBar.StyleElement.style_name));
+                   , StringTable.GetStringTable(StringTable.TableData.GUILD_STYLE_LABEL12)
+                   , string.Format(StringTable.GetStringTable(StringTable.TableData.GUILD_STYLE_LABEL13), m_selectBar.StyleElement.style_name));
 
                 if (yesno)
                 {
@@ -385,11 +385,11 @@ public class GuildStyleDetailExec: UiPanelControl
                     string okTitle = string.Empty;
                     string okMsg = string.Empty;
                     if (api_result == ServerApiResult.OK) {
-                        okTitle = StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL14);
-                        okMsg = string.Format(StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL15), m_selectBar.StyleElement.style_name);
+                        okTitle = StringTable.GetStringTable(StringTable.TableData.GUILD_STYLE_LABEL14);
+                        okMsg = string.Format(StringTable.GetStringTable(StringTable.TableData.GUILD_STYLE_LABEL15), m_selectBar.StyleElement.style_name);
                     } else {
-                        okTitle = StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL16);
-                        okMsg = StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL17);
+                        okTitle = StringTable.GetStringTable(StringTable.TableData.GUILD_STYLE_LABEL16);
+                        okMsg = StringTable.GetStringTable(StringTable.TableData.GUILD_STYLE_LABEL17);
                     }
 
                     yield return GuildManager.CreateOkWindowTask(okTitle, okMsg);
@@ -411,8 +411,8 @@ public class GuildStyleDetailExec: UiPanelControl
                     {
                         yesno = _flag;
                     }
-                   , StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL18)
-                   , string.Format(StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL19),m_selectBar.StyleElement.style_name));
+                   , StringTable.GetStringTable(StringTable.TableData.GUILD_STYLE_LABEL18)
+                   , string.Format(StringTable.GetStringTable(StringTable.TableData.GUILD_STYLE_LABEL19),m_selectBar.StyleElement.style_name));
 
                 if (yesno)
                 {
@@ -431,10 +431,10 @@ public class GuildStyleDetailExec: UiPanelControl
                     string okTitle = string.Empty;
                     string okMsg = string.Empty;
                     if (api_result == ServerApiResult.OK) {
-                        okTitle = StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL20);
-                        okMsg = string.Format(StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL21),m_selectBar.StyleElement.style_name);
+                        okTitle = StringTable.GetStringTable(StringTable.TableData.GUILD_STYLE_LABEL20);
+                        okMsg = string.Format(StringTable.GetStringTable(StringTable.TableData.GUILD_STYLE_LABEL21),m_selectBar.StyleElement.style_name);
                     } else {
-                        okTitle = StringTable.GetStringTable(StringTable.GUILD_STYLE_LABEL18);
+                        okTitle = StringTable.GetStringTable(StringTable.TableData.GUILD_STYLE_LABEL18);
                         okMsg = StringTable.SystemUI1;
                     }
 
@@ -517,7 +517,7 @@ public class GuildStyleDetailExec: UiPanelControl
                 m_day = Mathf.Clamp(m_day + 1, m_selectBar.StyleElement.min_day, m_selectBar.StyleElement.max_day);
                 m_useCost = CalcCost(m_day);
 
-                m_useTimeLabel.text = string.Format(StringTable.GetStringTable(StringTable.GUILD_LABEL37), m_day);
+                m_useTimeLabel.text = string.Format(StringTable.GetStringTable(StringTable.TableData.GUILD_LABEL37), m_day);
                 m_useCostLabel.text = m_useCost.ToString();
             }
         }
@@ -533,7 +533,7 @@ public class GuildStyleDetailExec: UiPanelControl
                 m_day = Mathf.Clamp(m_day - 1, m_selectBar.StyleElement.min_day, m_selectBar.StyleElement.max_day);
                 m_useCost = CalcCost(m_day);
 
-                m_useTimeLabel.text = string.Format(StringTable.GetStringTable(StringTable.GUILD_LABEL37), m_day);
+                m_useTimeLabel.text = string.Format(StringTable.GetStringTable(StringTable.TableData.GUILD_LABEL37), m_day);
                 m_useCostLabel.text = m_useCost.ToString();
             }
         }

@@ -152,7 +152,7 @@ public class TechBattleRoomController : DungeonControllerSuperClass
 			if ( roomDetailInfo.waitTime_sec > 0 )
 			{
 				TechBattleRoomController.instance.state = PvController.PvState.Create;
-				TechBattleRoomController.instance.waitMsg = StringTable.GetStringTable(StringTable.TECH_BATTLE_ROOM_WAIT_MESSAGE);
+				TechBattleRoomController.instance.waitMsg = StringTable.GetStringTable(StringTable.TableData.TECH_BATTLE_ROOM_WAIT_MESSAGE);
 			}
 			else
 			{
@@ -285,7 +285,7 @@ public class TechBattleRoomController : DungeonControllerSuperClass
 		UIManager.inst.mainUI.RegistPvpPanel(startButton);
 		startButton.RectTransform().anchoredPosition = new Vector2(countObj.RectTransform().sizeDelta.x, 0f);
 		startButton.GetComponent<Button>().onClick.AddListener(OnStartButtonClick);
-		startButton.GetComponentInChildren<Text>().text = StringTable.GetStringTable(StringTable.DISPFLOW_ID_START_GAME);
+		startButton.GetComponentInChildren<Text>().text = StringTable.GetStringTable(StringTable.TableData.DISPFLOW_ID_START_GAME);
 	}
 
 	// 作成状態
@@ -378,11 +378,11 @@ public class TechBattleRoomController : DungeonControllerSuperClass
 				Count2ndUICreate();
 				if ( isMultiRush )
 				{
-					count2ndLabel.text = string.Format("{0,4}/{1,4}{2}", m_MobMyKillCount, m_MobKillCount, StringTable.GetStringTable(StringTable.TECH_BATTLE_ROOM_BOSS_KILL_TEXT));
+					count2ndLabel.text = string.Format("{0,4}/{1,4}{2}", m_MobMyKillCount, m_MobKillCount, StringTable.GetStringTable(StringTable.TableData.TECH_BATTLE_ROOM_BOSS_KILL_TEXT));
 				}
 				else
 				{
-					count2ndLabel.text = string.Format("{0,4}{1}", m_MobKillCount.ToString(), StringTable.GetStringTable(StringTable.TECH_BATTLE_ROOM_BOSS_KILL_TEXT));
+					count2ndLabel.text = string.Format("{0,4}{1}", m_MobKillCount.ToString(), StringTable.GetStringTable(StringTable.TableData.TECH_BATTLE_ROOM_BOSS_KILL_TEXT));
 				}
 			}
 			else if ( m_TechBattleElement.type == TechBattleType.Actual )
@@ -391,7 +391,7 @@ public class TechBattleRoomController : DungeonControllerSuperClass
 				countLabel.text = TechBattleManager.GetCountTimeText(time);
 
 				Count2ndUICreate();
-				count2ndLabel.text = StringTable.GetStringTable(StringTable.TECH_BATTLE_ROOM_REMAIN_TEXT) + " " + m_MobRemainCount.ToString();
+				count2ndLabel.text = StringTable.GetStringTable(StringTable.TableData.TECH_BATTLE_ROOM_REMAIN_TEXT) + " " + m_MobRemainCount.ToString();
 			}
 			else
 			{
@@ -485,8 +485,8 @@ public class TechBattleRoomController : DungeonControllerSuperClass
 	protected override IEnumerator StartButtonExec(System.Action<bool> _res)
 	{
 		GameObject obj = GuildManager.CreateYesNoWindow((flag) => _res(flag)
-			, StringTable.GetStringTable(StringTable.WINDOW_RAID_WAITING_ROOM_START_TITLE)
-			, StringTable.GetStringTable(StringTable.TECH_BATTLE_ROOM_DUNGEON_START_BODY),
+			, StringTable.GetStringTable(StringTable.TableData.WINDOW_RAID_WAITING_ROOM_START_TITLE)
+			, StringTable.GetStringTable(StringTable.TableData.TECH_BATTLE_ROOM_DUNGEON_START_BODY),
 			GameConstants.UI_ROOT_PATH);
 		while ( obj )
 		{
@@ -504,8 +504,8 @@ public class TechBattleRoomController : DungeonControllerSuperClass
 	protected override IEnumerator ExitButtonExec(System.Action<bool> _res)
 	{
 		GameObject obj = GuildManager.CreateYesNoWindow((flag) => _res(flag)
-			, StringTable.GetStringTable(StringTable.TECH_BATTLE_ROOM_DUNGEON_EXIT_TITLE)
-			, StringTable.GetStringTable(StringTable.TECH_BATTLE_ROOM_DUNGEON_EXIT_BODY),
+			, StringTable.GetStringTable(StringTable.TableData.TECH_BATTLE_ROOM_DUNGEON_EXIT_TITLE)
+			, StringTable.GetStringTable(StringTable.TableData.TECH_BATTLE_ROOM_DUNGEON_EXIT_BODY),
 			GameConstants.UI_ROOT_PATH);
 		while ( obj )
 		{
@@ -552,7 +552,7 @@ public class TechBattleRoomController : DungeonControllerSuperClass
 	// 退室ボタンの生成
 	void CreateExitButton()
 	{
-		UIManager.CreateExitButton(OnExitButtonClick, StringTable.GetStringTable(StringTable.TECH_BATTLE_ROOM_DUNGEON_EXIT_BUTTON));
+		UIManager.CreateExitButton(OnExitButtonClick, StringTable.GetStringTable(StringTable.TableData.TECH_BATTLE_ROOM_DUNGEON_EXIT_BUTTON));
 	}
 
 	float GetPlayCountTime()

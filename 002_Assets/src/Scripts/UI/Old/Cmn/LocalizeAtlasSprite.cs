@@ -29,14 +29,14 @@ namespace UGUI
             SpriteAtlas atlas = null;
             switch (type)
             {
-                case LanguageType.JPN:
+                case LanguageType.Japanese:
                     break;
 
-                case LanguageType.CHT:
+                case LanguageType.Taiwanese:
                     atlas = Resources.Load<SpriteAtlas>("UGUI/SpriteAtlas/L10nAtlasTW");
                     break;
 
-                case LanguageType.CHS:
+                case LanguageType.Chinese:
                     atlas = Resources.Load<SpriteAtlas>("UGUI/SpriteAtlas/L10nAtlasTW");
                     break;
                 // 言語ごとにアトラスを分ける場合はここに追加
@@ -57,7 +57,7 @@ namespace UGUI
         // 有効になった時点でスプライトを設定する
         protected virtual void Awake()
         {
-            if (StringTable.languageType == LanguageType.JPN) { return; }
+            if (StringTable.languageType == LanguageType.Japanese) { return; }
 
             // 1 用意したスプライトとコンポーネントを持っている事
             if (!image || string.IsNullOrEmpty(image.sprite.name) || !l10nAtlas) { return; }

@@ -38,7 +38,7 @@ namespace UGUI
             var target = Array.Find(this.localeSprites, pk => pk.language == StringTable.languageType);
             if (!target.sprite)
             {
-                target = Array.Find(this.localeSprites, pk => pk.language == LanguageType.ENG);
+                target = Array.Find(this.localeSprites, pk => pk.language == LanguageType.English);
             }
 
             if (target.sprite)

@@ -377,38 +377,38 @@ public class UIManager : MonoBehaviour {
 
 		switch (StringTable.languageType)
 		{
-			case LanguageType.JP:
+			case LanguageType.Japanese:
 				renewalButtonAtlasPath = "ui/SpriteAtlas/UIButtonAtlasJP";
 				break;
-			case LanguageType.KR:
+			case LanguageType.Korean:
 				renewalButtonAtlasPath = "ui/SpriteAtlas/UIButtonAtlasKR";
 				break;
-			case LanguageType.ZH_CN:
+			case LanguageType.Chinese:
 				renewalButtonAtlasPath = "ui/SpriteAtlas/UIButtonAtlasCH";
 				break;
 			default:
-			case LanguageType.EN:
+			case LanguageType.English:
 				renewalButtonAtlasPath = "ui/SpriteAtlas/UIButtonAtlasEN";
 				break;
-			case LanguageType.ZH_TW:
+			case LanguageType.Taiwanese:
 				renewalButtonAtlasPath = "ui/SpriteAtlas/UIButtonAtlasTW";
 				break;
-			case LanguageType.TH:
+			case LanguageType.Thai:
 				renewalButtonAtlasPath = "ui/SpriteAtlas/UIButtonAtlasTH";
 				break;
-			case LanguageType.FR:
+			case LanguageType.French:
 				renewalButtonAtlasPath = "ui/SpriteAtlas/UIButtonAtlasFR";
 				break;
-			case LanguageType.DE:
+			case LanguageType.German:
 				renewalButtonAtlasPath = "ui/SpriteAtlas/UIButtonAtlasDE";
 				break;
-			case LanguageType.PT:
+			case LanguageType.Portuguese:
 				renewalButtonAtlasPath = "ui/SpriteAtlas/UIButtonAtlasPT";
 				break;
-			case LanguageType.RU:
+			case LanguageType.Russian:
 				renewalButtonAtlasPath = "ui/SpriteAtlas/UIButtonAtlasRU";
 				break;
-			case LanguageType.ES:
+			case LanguageType.Spanish:
 				renewalButtonAtlasPath = "ui/SpriteAtlas/UIButtonAtlasES";
 				break;
 		}

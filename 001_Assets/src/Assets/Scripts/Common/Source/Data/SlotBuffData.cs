@@ -40,7 +40,7 @@ public class SlotBuffData : DataDicAbstract<int, SlotBuffElement>
 		element.isReflectedCrystalCase = reader.ReadInt() > 0;
 
 		// 言語別
-		if (StringTable.languageType != StringTable.Language.JAPANESE)
+		if (StringTable.languageType != LanguageType.Japanese)
 		{
 			string buffInfoText;
 			if (StringTable.XlsDataDictionary.TryGetValue("SlotBuff" + string.Format("{0:0000000}", element.slot_buff_id) + "_1", out buffInfoText)

@@ -38,7 +38,7 @@ public class StampData : DataDicAbstract<int, StampElement>
 		element.stampName = reader.ReadShortString();
 
 		// 言語別
-		if (StringTable.languageType != StringTable.Language.JAPANESE)
+		if (StringTable.languageType != LanguageType.Japanese)
 		{
 			string stampName = string.Empty;
 			if (StringTable.XlsDataDictionary.TryGetValue(string.Format("Stamp{0}_1", element.id), out stampName))

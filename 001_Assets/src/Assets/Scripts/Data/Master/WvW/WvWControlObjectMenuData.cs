@@ -122,7 +122,7 @@ public class WvWControlObjectMenuData : Avabel.DataListAbstract<int, WvWControlO
         }
 
 
-        if (StringTable.languageType != StringTable.LanguageType.Japanese)
+        if (StringTable.languageType != LanguageType.Japanese)
         {
             string str;
             if (StringTable.XlsDataDictionary.TryGetValue("WvWControlObjectMenu" + element.id + "_1", out str))

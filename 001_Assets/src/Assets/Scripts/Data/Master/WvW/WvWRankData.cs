@@ -42,7 +42,7 @@ public class WvWRankData : Avabel.DataDicAbstract<int, WvWRankElement>
         element.Name = reader.ReadShortString();
         element.RankCondition = reader.ReadInt();
         string str;
-        if (StringTable.languageType != StringTable.LanguageType.Japanese)
+        if (StringTable.languageType != LanguageType.Japanese)
         {
             if (StringTable.XlsDataDictionary.TryGetValue("WvWRank" + element.RankId + "_1", out str))
             {

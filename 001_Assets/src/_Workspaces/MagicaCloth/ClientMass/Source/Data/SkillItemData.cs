@@ -152,7 +152,7 @@ public class SkillItemData : DataDicAbstract<int, SkillItemElement>
 		element.limit_reincarnation_count_min = reader.ReadInt();
 
 		// 言語別
-		if (StringTable.languageType != StringTable.Language.JAPANESE)
+		if (StringTable.languageType != LanguageType.Japanese)
 		{
 			string name = string.Empty;
 			name = string.Format("SkillItems{0:0000000}_1", element.skill_item_no);

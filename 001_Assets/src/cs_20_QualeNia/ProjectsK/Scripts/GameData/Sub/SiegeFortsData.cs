@@ -100,7 +100,7 @@ public class SiegeFortsData : Avabel.ICreate
 			}
 
 			string strRetParam;
-			if(StringTable.languageType != StringTable.LANGUAGE_TYPE.NO_CULTURE && StringTable.XlsDataDictionary.TryGetValue("SiegeForts"+ele.fort_no+"_1", out strRetParam))
+			if(StringTable.languageType != LanguageType.Japanese && StringTable.XlsDataDictionary.TryGetValue("SiegeForts"+ele.fort_no+"_1", out strRetParam))
 			{
 				ele.fort_name = strRetParam;
 			}

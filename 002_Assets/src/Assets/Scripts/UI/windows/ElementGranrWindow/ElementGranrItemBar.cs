@@ -68,7 +68,7 @@ public class ElementGranrItemBar : MonoBehaviour
 
 		if(!item.HasValue)
 		{
-			ItemNameLabel.text = StringTable.GetStringTable(StringTable.NON_ITEM);
+			ItemNameLabel.text = StringTable.GetStringTable(StringTable.TableData.NON_ITEM);
 			ItemEffectLabel.enabled = false;
 			ItemTexture.atlas = AtlasResources.inst.item_atlas1;
 			FrameTexture.atlas = AtlasResources.inst.item_atlas1;

@@ -496,7 +496,7 @@ public class MyPageStatusEffectWindow : UiPanelControl
         var strCourse300 = StringTable.GetStringTable(StringTable.TableData.MYPAGE_BILLING_COURSE_300);
         var strCourse500 = StringTable.GetStringTable(StringTable.TableData.MYPAGE_BILLING_COURSE_500);
         var strCourse700 = StringTable.GetStringTable(StringTable.TableData.MYPAGE_BILLING_COURSE_700);
-        if (Application.platform == RuntimePlatform.Android && StringTable.languageType == LanguageType.JP)
+        if (Application.platform == RuntimePlatform.Android && StringTable.languageType == LanguageType.Japanese)
         {
             if (GameSystem.IsOnesCompanyPlatform || PluginUtil.GetAppliName().Equals(GameConstants.developAppName))
             {

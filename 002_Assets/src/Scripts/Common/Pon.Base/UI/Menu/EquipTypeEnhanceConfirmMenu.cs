@@ -71,19 +71,19 @@ public class EquipTypeEnhanceConfirmMenu : UiPanelControl
         //------------------------------------------------------------------------------------------
 
 
-		m_leftTitleLabel.text		= StringTable.GetStringTable(StringTable.SubmissionUI_5);
-		m_rightTitleLabel.text		= StringTable.GetStringTable(StringTable.EquipTypeEnhanceUI_15);
+		m_leftTitleLabel.text		= StringTable.GetStringTable(StringTable.TableData.SubmissionUI_5);
+		m_rightTitleLabel.text		= StringTable.GetStringTable(StringTable.TableData.EquipTypeEnhanceUI_15);
 
-		m_selectTypeDescLabel.text	= StringTable.GetStringTable(StringTable.EquipTypeEnhanceUI_16);
-		m_selectTypeTitleLabel.text	= StringTable.GetStringTable(StringTable.EquipTypeEnhanceUI_17);
+		m_selectTypeDescLabel.text	= StringTable.GetStringTable(StringTable.TableData.EquipTypeEnhanceUI_16);
+		m_selectTypeTitleLabel.text	= StringTable.GetStringTable(StringTable.TableData.EquipTypeEnhanceUI_17);
 
-		m_costMatetialLabel.text	= StringTable.GetStringTable(StringTable.StatusUI_ConflictItemList);
-		m_costMatetialTitleLabel.text = StringTable.GetStringTable(StringTable.StatusUI_ConflictItem);
+		m_costMatetialLabel.text	= StringTable.GetStringTable(StringTable.TableData.StatusUI_ConflictItemList);
+		m_costMatetialTitleLabel.text = StringTable.GetStringTable(StringTable.TableData.StatusUI_ConflictItem);
 
-		m_costMoneyTitleLabel.text	= StringTable.GetStringTable(StringTable.StatusUI_ConflictPrice);
+		m_costMoneyTitleLabel.text	= StringTable.GetStringTable(StringTable.TableData.StatusUI_ConflictPrice);
 
-		m_okButtonLabel.text		= StringTable.GetStringTable(StringTable.EquipTypeEnhanceUI_18);
-		m_closeButtonLabel.text		= StringTable.GetStringTable(StringTable.StatusUI_Return);
+		m_okButtonLabel.text		= StringTable.GetStringTable(StringTable.TableData.EquipTypeEnhanceUI_18);
+		m_closeButtonLabel.text		= StringTable.GetStringTable(StringTable.TableData.StatusUI_Return);
 
 		m_itemBarBaseObject = ItemBarBase.Create();
 		m_itemBarBaseObject.transform.parent = m_itemBarBaseCreatePoint.transform;
@@ -161,7 +161,7 @@ public class EquipTypeEnhanceConfirmMenu : UiPanelControl
 		
 		CommonUtilBase.DeleteConnectDialog();
 
-		string _title = StringTable.GetStringTable(StringTable.EquipTypeEnhanceUI_9);
+		string _title = StringTable.GetStringTable(StringTable.TableData.EquipTypeEnhanceUI_9);
 		string _msg = string.Empty;
 
 		if (result == ServerApiResult.OK)
@@ -169,7 +169,7 @@ public class EquipTypeEnhanceConfirmMenu : UiPanelControl
 			ItemElement equip_item	= GlobalResources.instance.itemData.find(equipInfo.Bag.Value.itemNo);
 
 
-			_msg = string.Format(StringTable.GetStringTable(StringTable.EquipTypeEnhanceUI_19), equip_item.jpName, m_selectTypeLabel.text);
+			_msg = string.Format(StringTable.GetStringTable(StringTable.TableData.EquipTypeEnhanceUI_19), equip_item.jpName, m_selectTypeLabel.text);
 
 
 			InventoryListResponsePacket.Bag[] bags = null;

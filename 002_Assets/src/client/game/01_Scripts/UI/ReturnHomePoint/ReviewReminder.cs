@@ -103,10 +103,10 @@ public static class ReviewReminder
             yield return CommonUtilBase.StartCoroutine(CommonApiBase.YesNoDialogTask(res =>
             {
                 isShow = res;
-            }, StringTable.GetStringTable(StringTable.REVIEW_TITLE)
-            , StringTable.GetStringTable(StringTable.REVIEW_MESSAGE)
-            , StringTable.GetStringTable(StringTable.REVIEW_YES)
-            , StringTable.GetStringTable(StringTable.REVIEW_NO)));
+            }, StringTable.GetStringTable(StringTable.TableData.REVIEW_TITLE)
+            , StringTable.GetStringTable(StringTable.TableData.REVIEW_MESSAGE)
+            , StringTable.GetStringTable(StringTable.TableData.REVIEW_YES)
+            , StringTable.GetStringTable(StringTable.TableData.REVIEW_NO)));
 
             if (!isShow)
             {
@@ -164,10 +164,10 @@ public static class ReviewReminder
             yield return CommonUtilBase.StartCoroutine(CommonApiBase.YesNoDialogTask(res =>
             {
                 isShow = res;
-            }, StringTable.GetStringTable(StringTable.REVIEW_TITLE)
-            , StringTable.GetStringTable(StringTable.REVIEW_MESSAGE)
-            , StringTable.GetStringTable(StringTable.REVIEW_YES)
-            , StringTable.GetStringTable(StringTable.REVIEW_NO)));
+            }, StringTable.GetStringTable(StringTable.TableData.REVIEW_TITLE)
+            , StringTable.GetStringTable(StringTable.TableData.REVIEW_MESSAGE)
+            , StringTable.GetStringTable(StringTable.TableData.REVIEW_YES)
+            , StringTable.GetStringTable(StringTable.TableData.REVIEW_NO)));
 
             if (!isShow)
             {

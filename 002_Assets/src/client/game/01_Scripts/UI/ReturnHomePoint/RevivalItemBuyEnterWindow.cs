@@ -78,12 +78,12 @@ public class RevivalItemBuyEnterWindow : UiPanelControl
     {
         m_Result = res;
 
-        m_TitleLabel.text = StringTable.GetStringTable(StringTable.SREVIVAL_ITEM_WINDOW_TITLE);
-        m_EnterButtonLabel.text = StringTable.GetStringTable(StringTable.ENTER);
-        m_TextLabel.text = StringTable.GetStringTable(StringTable.REVIVAL_ITEM_BUY_MESSAGE);
+        m_TitleLabel.text = StringTable.GetStringTable(StringTable.TableData.SREVIVAL_ITEM_WINDOW_TITLE);
+        m_EnterButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.ENTER);
+        m_TextLabel.text = StringTable.GetStringTable(StringTable.TableData.REVIVAL_ITEM_BUY_MESSAGE);
 
         m_Element = GlobalResources.instance.itemData.find(product_item_id);
-        m_BuyItemNameLabel.text = m_Element.jpName + " " + string.Format(StringTable.GetStringTable(StringTable.BUY_PURCHASE_REQUEST)
+        m_BuyItemNameLabel.text = m_Element.jpName + " " + string.Format(StringTable.GetStringTable(StringTable.TableData.BUY_PURCHASE_REQUEST)
             , 1);
 
         AtlasResources.inst.SetItemSpriteAtlas(m_BuyItemIconTexture, m_Element.iconPath);
@@ -146,8 +146,8 @@ public class RevivalItemBuyEnterWindow : UiPanelControl
         {
             CommonUtilBase.DeleteConnectDialog();
 
-            var title = StringTable.GetStringTable(StringTable.REVIVAL_ITEM_BUY_NOT_FOUND_TITLE);
-            var message = StringTable.GetStringTable(StringTable.REVIVAL_ITEM_BUY_NOT_FOUND_MESSAGE);
+            var title = StringTable.GetStringTable(StringTable.TableData.REVIVAL_ITEM_BUY_NOT_FOUND_TITLE);
+            var message = StringTable.GetStringTable(StringTable.TableData.REVIVAL_ITEM_BUY_NOT_FOUND_MESSAGE);
             
             OkWindowExec.Create((bool res) =>
             {
@@ -181,8 +181,8 @@ public class RevivalItemBuyEnterWindow : UiPanelControl
         {
             CommonUtilBase.DeleteConnectDialog();
 
-            var title = StringTable.GetStringTable(StringTable.REVIVAL_ITEM_BUY_NOT_FOUND_TITLE);
-            var message = StringTable.GetStringTable(StringTable.REVIVAL_ITEM_BUY_NOT_FOUND_MESSAGE);
+            var title = StringTable.GetStringTable(StringTable.TableData.REVIVAL_ITEM_BUY_NOT_FOUND_TITLE);
+            var message = StringTable.GetStringTable(StringTable.TableData.REVIVAL_ITEM_BUY_NOT_FOUND_MESSAGE);
 
             OkWindowExec.Create((bool res) =>
             {
@@ -215,8 +215,8 @@ public class RevivalItemBuyEnterWindow : UiPanelControl
         }
         else
         {
-            var title = StringTable.GetStringTable(StringTable.REVIVAL_ITEM_BUY_NOT_FOUND_TITLE);
-            var message = StringTable.GetStringTable(StringTable.REVIVAL_ITEM_BUY_NOT_FOUND_MESSAGE);
+            var title = StringTable.GetStringTable(StringTable.TableData.REVIVAL_ITEM_BUY_NOT_FOUND_TITLE);
+            var message = StringTable.GetStringTable(StringTable.TableData.REVIVAL_ITEM_BUY_NOT_FOUND_MESSAGE);
 
             OkWindowExec.Create((bool res) =>
             {

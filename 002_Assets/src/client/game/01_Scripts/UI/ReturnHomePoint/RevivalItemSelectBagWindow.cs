@@ -100,10 +100,10 @@ public class RevivalItemSelectBagWindow : UiPanelControl
 
         selectItem = in_selectItem;
 
-        BagTitleLabel.text = StringTable.GetStringTable(StringTable.REVIVALITEM_WINDOW_TITLE);
-        CloseButtonLabel.text = StringTable.GetStringTable(StringTable.CLOSE);
-        DetailTitleLabel.text = StringTable.GetStringTable(StringTable.DETAIL);
-        EnterButtonLabel.text = StringTable.GetStringTable(StringTable.USE);
+        BagTitleLabel.text = StringTable.GetStringTable(StringTable.TableData.REVIVALITEM_WINDOW_TITLE);
+        CloseButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.CLOSE);
+        DetailTitleLabel.text = StringTable.GetStringTable(StringTable.TableData.DETAIL);
+        EnterButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.USE);
     }
 
     protected override void Awake()

@@ -92,10 +92,10 @@ public class RevivalItemUseDialog : ReturnHomePointDialog
             m_IsPvP = true;
         }
 
-        m_ItemBuyButtonLabel.text = UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.REVIVAL_ITEM_USE));
-        m_ReturnButtonLabel.text = UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.RETURN));
-        m_Message1Label.text = UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.RETURN_MESSAGE1));
-        m_Message2Label.text = UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.REVIVAL_ITEM));
+        m_ItemBuyButtonLabel.text = UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.TableData.REVIVAL_ITEM_USE));
+        m_ReturnButtonLabel.text = UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.TableData.RETURN));
+        m_Message1Label.text = UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.TableData.RETURN_MESSAGE1));
+        m_Message2Label.text = UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.TableData.REVIVAL_ITEM));
 
         ItemBarUpdate();
 
@@ -138,7 +138,7 @@ public class RevivalItemUseDialog : ReturnHomePointDialog
         {
             m_RemainTime = 0;
         }
-        string text = string.Format(UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.REMAIN_TIME)), "<color=#ff4444>" + m_RemainTime + "</color>");
+        string text = string.Format(UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.TableData.REMAIN_TIME)), "<color=#ff4444>" + m_RemainTime + "</color>");
         m_MessageRemainTimeLabel.text = text;
         if (m_AutoReturnStartTime < Time.time)
         {
@@ -190,8 +190,8 @@ public class RevivalItemUseDialog : ReturnHomePointDialog
         }
         else
         {
-            var title = StringTable.GetStringTable(StringTable.REVIVAL_ITEM_BUY_NOT_FOUND_TITLE);
-            var message = StringTable.GetStringTable(StringTable.REVIVAL_ITEM_BUY_NOT_FOUND_MESSAGE);
+            var title = StringTable.GetStringTable(StringTable.TableData.REVIVAL_ITEM_BUY_NOT_FOUND_TITLE);
+            var message = StringTable.GetStringTable(StringTable.TableData.REVIVAL_ITEM_BUY_NOT_FOUND_MESSAGE);
 
             OkWindowExec.Create((bool res) =>
             {
@@ -243,7 +243,7 @@ public class RevivalItemUseDialog : ReturnHomePointDialog
                     SetDialogVisible(true);
                     useState = UseState.Non;
                 }
-            }, StringTable.GetStringTable(StringTable.ITEMBAG_CONFIRM_USE_LOCK_ITEM_TITLE), StringTable.GetStringTable(StringTable.ITEMBAG_CONFIRM_USE_LOCK_ITEM));
+            }, StringTable.GetStringTable(StringTable.TableData.ITEMBAG_CONFIRM_USE_LOCK_ITEM_TITLE), StringTable.GetStringTable(StringTable.TableData.ITEMBAG_CONFIRM_USE_LOCK_ITEM));
         }
         else
         {
@@ -279,7 +279,7 @@ public class RevivalItemUseDialog : ReturnHomePointDialog
                         SetDialogVisible(true);
                         useState = UseState.Non;
                     }
-                }, StringTable.GetStringTable(StringTable.RETURN_CONFIRM_TITLE), StringTable.GetStringTable(m_FieldEle.is_death_Penalty ? StringTable.RETURN_CONFIRM_MESSAGE_DP : StringTable.RETURN_CONFIRM_MESSAGE));
+                }, StringTable.GetStringTable(StringTable.TableData.RETURN_CONFIRM_TITLE), StringTable.GetStringTable(m_FieldEle.is_death_Penalty ? StringTable.TableData.RETURN_CONFIRM_MESSAGE_DP : StringTable.TableData.RETURN_CONFIRM_MESSAGE));
 
                 CommonApiBase.AddDeleteUIObject(yesno.gameObject);
             }

@@ -69,7 +69,7 @@ public class FieldData : DataDicAbstract< int, FieldElement >
 
 		// 日本語以外は上書き
 		string work;
-		if( StringTable.languageType != Language.Japanese && StringTable.XlsDataDictionary.TryGetValue("Fields"+(int)element.field_no+"_1", out work) ) {
+		if( StringTable.languageType != LanguageType.Japanese && StringTable.XlsDataDictionary.TryGetValue("Fields"+(int)element.field_no+"_1", out work) ) {
 			element.field_jname = work;
 		}
 		

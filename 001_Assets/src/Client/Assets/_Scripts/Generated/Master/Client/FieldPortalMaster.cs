@@ -80,7 +80,7 @@ public class FieldPortalData : Avabel.ICreate
 				string dispName;
 				// 日本語以外の場合は言語対応の文章をセットする
 				var currentLang = StringTable.languageType;
-				if( currentLang != Language.Japanese && StringTable.XlsDataDictionary.TryGetValue( "FieldPortals"+element.portal_id+"_1", out dispName ) ) {
+				if( currentLang != LanguageType.Japanese && StringTable.XlsDataDictionary.TryGetValue( "FieldPortals"+element.portal_id+"_1", out dispName ) ) {
 					element.disp_name = dispName;
 				}
 			}

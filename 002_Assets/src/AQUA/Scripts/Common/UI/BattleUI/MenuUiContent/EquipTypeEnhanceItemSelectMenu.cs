@@ -70,9 +70,9 @@ public class EquipTypeEnhanceItemSelectMenu : UiPanelControl
 		//------------------------------------------------------------------------------------------
 		
 
-		m_leftTitleLabel.text = StringTable.GetStringTable(StringTable.EquipTypeEnhanceUI_9);
-		m_rightTitleLabel.text = StringTable.GetStringTable(StringTable.EquipTypeEnhanceUI_10);
-		m_closeButtonLabel.text = StringTable.GetStringTable(StringTable.StatusUI_Close);
+		m_leftTitleLabel.text = StringTable.GetStringTable(StringTable.TableData.EquipTypeEnhanceUI_9);
+		m_rightTitleLabel.text = StringTable.GetStringTable(StringTable.TableData.EquipTypeEnhanceUI_10);
+		m_closeButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.StatusUI_Close);
 
 	}
 
@@ -83,7 +83,7 @@ public class EquipTypeEnhanceItemSelectMenu : UiPanelControl
 	{
 		m_backEventSkip = true;
 
-		m_itemDescPanel.DescText = "\n" + StringTable.GetStringTable(StringTable.EquipTypeEnhanceUI_11) + "\n";
+		m_itemDescPanel.DescText = "\n" + StringTable.GetStringTable(StringTable.TableData.EquipTypeEnhanceUI_11) + "\n";
 		
 		m_ScrollBarPanel.AllBarDestroy();
 		m_BarList.Clear();
@@ -141,7 +141,7 @@ public class EquipTypeEnhanceItemSelectMenu : UiPanelControl
 	{
 		m_ScrollBarPanel.CreateAndSetBar<NameBar>( delegate(NameBar bar, int idx)
 		{
-			bar.NameText = StringTable.GetStringTable(StringTable.EquipTypeEnhanceUI_7);
+			bar.NameText = StringTable.GetStringTable(StringTable.TableData.EquipTypeEnhanceUI_7);
 
 			bar.gameObject.name = "0:" + bar.gameObject.name;
 

@@ -110,18 +110,18 @@ public class ProfileWindow : UiPanelControl
             m_TextDict.Add(i, value);
         }
 
-        m_TextDict[(int)TEXT_KEY.TITLE] = StringTable.GetStringTable(StringTable.PROFILE_TITLE);
-        m_TextDict[(int)TEXT_KEY.NAME] = StringTable.GetStringTable(StringTable.PROFILE_NAME);
-        m_TextDict[(int)TEXT_KEY.GUILD_NAME] = StringTable.GetStringTable(StringTable.PROFILE_GUILD_NAME);
-        m_TextDict[(int)TEXT_KEY.JOB_NAME] = StringTable.GetStringTable(StringTable.PROFILE_JOB_NAME);
-        m_TextDict[(int)TEXT_KEY.NO_GUILD_MSG] = StringTable.GetStringTable(StringTable.PROFILE_NO_GUILD_MSG);
+        m_TextDict[(int)TEXT_KEY.TITLE] = StringTable.GetStringTable(StringTable.TableData.PROFILE_TITLE);
+        m_TextDict[(int)TEXT_KEY.NAME] = StringTable.GetStringTable(StringTable.TableData.PROFILE_NAME);
+        m_TextDict[(int)TEXT_KEY.GUILD_NAME] = StringTable.GetStringTable(StringTable.TableData.PROFILE_GUILD_NAME);
+        m_TextDict[(int)TEXT_KEY.JOB_NAME] = StringTable.GetStringTable(StringTable.TableData.PROFILE_JOB_NAME);
+        m_TextDict[(int)TEXT_KEY.NO_GUILD_MSG] = StringTable.GetStringTable(StringTable.TableData.PROFILE_NO_GUILD_MSG);
 
-        m_TextDict[(int)TEXT_KEY.INSPECTION] = StringTable.GetStringTable(StringTable.PROFILE_INSPECTION);
-        m_TextDict[(int)TEXT_KEY.MONEY] = StringTable.GetStringTable(StringTable.PROFILE_MONEY);
-        m_TextDict[(int)TEXT_KEY.DP] = StringTable.GetStringTable(StringTable.PROFILE_DP);
-        m_TextDict[(int)TEXT_KEY.INTRODUCE] = StringTable.GetStringTable(StringTable.PROFILE_INTRODUCE);
-        m_TextDict[(int)TEXT_KEY.PLAESE_INPUT_MSG] = StringTable.GetStringTable(StringTable.PROFILE_PLAESE_INPUT_MSG);
-        m_TextDict[(int)TEXT_KEY.CLOSE] = StringTable.GetStringTable(StringTable.COMMON_CLOSE_BUTTON);
+        m_TextDict[(int)TEXT_KEY.INSPECTION] = StringTable.GetStringTable(StringTable.TableData.PROFILE_INSPECTION);
+        m_TextDict[(int)TEXT_KEY.MONEY] = StringTable.GetStringTable(StringTable.TableData.PROFILE_MONEY);
+        m_TextDict[(int)TEXT_KEY.DP] = StringTable.GetStringTable(StringTable.TableData.PROFILE_DP);
+        m_TextDict[(int)TEXT_KEY.INTRODUCE] = StringTable.GetStringTable(StringTable.TableData.PROFILE_INTRODUCE);
+        m_TextDict[(int)TEXT_KEY.PLAESE_INPUT_MSG] = StringTable.GetStringTable(StringTable.TableData.PROFILE_PLAESE_INPUT_MSG);
+        m_TextDict[(int)TEXT_KEY.CLOSE] = StringTable.GetStringTable(StringTable.TableData.COMMON_CLOSE_BUTTON);
 
     }
 
@@ -170,12 +170,12 @@ public class ProfileWindow : UiPanelControl
         m_IntroduceNameLabel.text = m_TextDict[(int)TEXT_KEY.INTRODUCE];
         //	入力してください
         m_PleaseTapMsgLabel.text = m_TextDict[(int)TEXT_KEY.PLAESE_INPUT_MSG];
-        m_IDLabels.name.text = StringTable.GetStringTable(StringTable.PROFILE_ID);
-        m_LeagueResultButtonLabel.text = StringTable.GetStringTable(StringTable.PROFILE_BUTTON_LEAGUE_RESULT);
+        m_IDLabels.name.text = StringTable.GetStringTable(StringTable.TableData.PROFILE_ID);
+        m_LeagueResultButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.PROFILE_BUTTON_LEAGUE_RESULT);
         m_InspectionLabels.name.text = m_TextDict[(int)TEXT_KEY.INSPECTION];
         m_MoneyLabels.name.text = m_TextDict[(int)TEXT_KEY.MONEY];
         m_DPLabels.name.text = m_TextDict[(int)TEXT_KEY.DP];
-        m_CreatedDateLabels.name.text = StringTable.GetStringTable(StringTable.PROFILE_CREATED_DATE);
+        m_CreatedDateLabels.name.text = StringTable.GetStringTable(StringTable.TableData.PROFILE_CREATED_DATE);
     }
 
     private IEnumerator Start()
