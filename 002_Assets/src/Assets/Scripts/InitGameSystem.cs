@@ -1586,7 +1586,7 @@ public class InitGameSystem : MonoBehaviour
             using (ZipFile zip = new ZipFile(mStream))
             {
                 yield return GlobalResourceLoader.LoadMultilingualData(
-                    CacheFilePath: null,
+                    datBundle: null,
                     zip: zip,
                     this,
                     delegate (float prog)
@@ -1680,7 +1680,7 @@ public class InitGameSystem : MonoBehaviour
             using (ZipFile zip = new ZipFile(mStream))
             {
                 yield return GlobalResourceLoader.LoadSystemData(
-                        CacheFilePath: null
+                        datBundle: null
                         , zip: zip
                         , delegate (float prog)
                         {
