@@ -227,7 +227,7 @@ public class PetFoodUseConfirmMenu : UiPanelControl
 	/// </summary>
 	private void ClickCancel()
 	{
-		this.CallBack.Invoke(GameConstants.WindowResult.Cancel);
+		this.CallBack.Invoke(GameConstants.WindowResult.CANCEL);
 	}
 
 	/// <summary>

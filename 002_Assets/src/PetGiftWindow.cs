@@ -223,7 +223,7 @@ public class PetGiftWindow : UiPanelControl
 				OkWindowExec.Create(delegate(bool resOk)
 				{
 					// okを押された場合、ウィンドウを閉じる
-					m_Result.Invoke(GameConstants.WindowResult.Cancel);
+					m_Result.Invoke(GameConstants.WindowResult.CANCEL);
 					UnityEngine.Object.Destroy(this.gameObject);
 				}, StringTable.GetStringTable(StringTable.TableData.Pet_Gift_Window_Over_Title), StringTable.GetStringTable(StringTable.TableData.Pet_Gift_Window_Over_Message));
 			}
@@ -232,7 +232,7 @@ public class PetGiftWindow : UiPanelControl
 				OkWindowExec.Create(delegate(bool resOk)
 				{
 					// okを押された場合、ウィンドウを閉じる
-					m_Result.Invoke(GameConstants.WindowResult.Cancel);
+					m_Result.Invoke(GameConstants.WindowResult.CANCEL);
 					UnityEngine.Object.Destroy(this.gameObject);
 				}, StringTable.GetStringTable(StringTable.TableData.Pet_Gift_Window_Over_Title), StringTable.GetStringTable(StringTable.TableData.Pet_Gift_Window_Error_Message));
 			}

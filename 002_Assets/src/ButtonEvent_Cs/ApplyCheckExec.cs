@@ -352,7 +352,7 @@ public class ApplyCheckExec : UiPanelControl
                 FriendPromptExec.Create((GameConstants.WindowResult res) =>
                 {
                     //削除処理
-                    if (res != GameConstants.WindowResult.Cancel)
+                    if (res != GameConstants.WindowResult.CANCEL)
                     {
                         FriendManager.m_inst.GetApplyList((FriendManager.ApplyKind)bar.Kind).Remove(bar._ApplyInfo);
                     }

@@ -1297,7 +1297,7 @@ public class PaidShopManager : MonoBehaviour
 
 		if (resultAction != null)
 		{
-			resultAction(GameConstants.WindowResult.Cancel);
+			resultAction(GameConstants.WindowResult.CANCEL);
 		}
 
         GameSystem.UnloadUnusedAsset();

@@ -669,7 +669,7 @@ public class CreateItemDetailWindow : UiPanelControl
                 CreateMaterialSelectWindow.Create(
                     (GameConstants.WindowResult res) =>
                     {
-                        if ( res == GameConstants.WindowResult.BACK )
+                        if ( res == GameConstants.WindowResult.Back )
                         {
                             gameObject.SetActive( true );
                             selectWindow.gameObject.SetActive( true );
@@ -717,7 +717,7 @@ public class CreateItemDetailWindow : UiPanelControl
                     CreateCheckWindow.Create(
                         ( res ) =>
                         {
-                            if ( res == GameConstants.WindowResult.BACK )
+                            if ( res == GameConstants.WindowResult.Back )
                             {
                                 gameObject.SetActive( true );
                                 selectWindow.gameObject.SetActive( true );

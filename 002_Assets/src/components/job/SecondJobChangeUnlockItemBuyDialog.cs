@@ -38,9 +38,9 @@ public class SecondJobChangeUnlockItemBuyDialog : IndividualWebItemBuyDialog  {
         gameObject.SetActive(false);
         SecondJobChangeUnlockItemBuyEnterWindow.Create(res =>
         {
-            if (res == GameConstants.WindowResult.Yes)
+            if (res == GameConstants.WindowResult.YES)
             {
-                m_Result(GameConstants.WindowResult.Yes);
+                m_Result(GameConstants.WindowResult.YES);
                 Destroy(gameObject);
             }
             else if (res == GameConstants.WindowResult.BuyAfterback)
@@ -50,7 +50,7 @@ public class SecondJobChangeUnlockItemBuyDialog : IndividualWebItemBuyDialog  {
             }
             else
             {
-                m_Result(GameConstants.WindowResult.No);
+                m_Result(GameConstants.WindowResult.NO);
                 Destroy(gameObject);
             }
         }, m_ProductItem.product_id, m_ProductItem.game_id, m_ProductItem);

@@ -118,7 +118,7 @@ public class SecondJobChangeUnlockItemBuyEnterWindow : UiPanelControl
         m_isDestroy = true;
 
 
-        m_Result(GameConstants.WindowResult.Yes);
+        m_Result(GameConstants.WindowResult.YES);
         m_IsItemBuy = false;
         Destroy(gameObject);
         yield break;

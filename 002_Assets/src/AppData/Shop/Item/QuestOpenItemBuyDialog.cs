@@ -34,9 +34,9 @@ public class QuestOpenItemBuyDialog : IndividualWebItemBuyDialog
 				m_Result(GameConstants.WindowResult.DECIDE);
 				Destroy(gameObject);
 			}
-			else if (GameConstants.WindowResult.BACK == res)
+			else if (GameConstants.WindowResult.Back == res)
 			{
-				m_Result(GameConstants.WindowResult.BACK);
+				m_Result(GameConstants.WindowResult.Back);
 				Destroy(gameObject);
 			}
 			else

@@ -816,7 +816,7 @@ public class TechBattleManager : MonoBehaviour {
             // レベルが足りない
             var okw = OkWindowExec.Create(null, StringTable.GetStringTable(3894), StringTable.GetStringTable(3895));
             yield return new WaitWhile(() => okw);
-            res.Invoke(GameConstants.WindowResult.Cancel);
+            res.Invoke(GameConstants.WindowResult.CANCEL);
             yield break;
         }
         if (!isOverLimitInspection)
@@ -827,7 +827,7 @@ public class TechBattleManager : MonoBehaviour {
             StringTable.GetStringTable(2985),
             StringTable.GetStringTable(2984));
             while (okw) yield return null;
-            res.Invoke(GameConstants.WindowResult.Cancel);
+            res.Invoke(GameConstants.WindowResult.CANCEL);
 
             yield break;
         }
@@ -844,7 +844,7 @@ public class TechBattleManager : MonoBehaviour {
 
             if (!confirm)
             {
-                res.Invoke(GameConstants.WindowResult.Cancel);
+                res.Invoke(GameConstants.WindowResult.CANCEL);
                 yield break;
             }
         }
@@ -856,7 +856,7 @@ public class TechBattleManager : MonoBehaviour {
         selectTechInfo, false);
         if (!isPossessionKeyItem)
         {
-            res.Invoke(GameConstants.WindowResult.Cancel);
+            res.Invoke(GameConstants.WindowResult.CANCEL);
             yield break;
         }
 
@@ -875,7 +875,7 @@ public class TechBattleManager : MonoBehaviour {
             CommonUtilBase.DeleteConnectDialog();
             yield return Inst.CreateDPRepairWindow(prevWnd, true, () =>
             {
-                res.Invoke(GameConstants.WindowResult.Cancel);
+                res.Invoke(GameConstants.WindowResult.CANCEL);
             });
 
             yield break;
@@ -892,7 +892,7 @@ public class TechBattleManager : MonoBehaviour {
         {
             // 挑戦済み
             yield return TechBattleManager.Inst.StartCoroutine(GuildManager.CreateOkWindowTask(StringTable.GetStringTable(3894), StringTable.GetStringTable(3897)));
-            res.Invoke(GameConstants.WindowResult.Cancel);
+            res.Invoke(GameConstants.WindowResult.CANCEL);
 
             yield break;
         }

@@ -202,9 +202,9 @@ public class OfficialPvTeamSearchWindow : UiPanelControl
 		this.gameObject.SetActive(false);
 		OfficialPvJoinFormalitiesWindow.Create((res) =>
 		{
-			if (res == GameConstants.WindowResult.Ok)
+			if (res == GameConstants.WindowResult.OK)
 			{
-				result(GameConstants.WindowResult.Ok);
+				result(GameConstants.WindowResult.OK);
 				Destroy(this.gameObject);
 			}
 			else

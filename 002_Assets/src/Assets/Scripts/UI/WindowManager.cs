@@ -71,7 +71,7 @@ public class WindowManager : MonoBehaviour
     /// </summary>
     public void CloseUI()
     {
-        m_result.Invoke(GameConstants.WindowResult.Cancel);
+        m_result.Invoke(GameConstants.WindowResult.CANCEL);
 
         //GameObjectを削除
         Destroy(this.gameObject);

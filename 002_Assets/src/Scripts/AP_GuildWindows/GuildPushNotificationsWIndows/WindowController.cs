@@ -138,7 +138,7 @@ namespace GuildPushNotifications
 			{
 				if(this.m_callback != null)
 				{
-					this.m_callback(GameConstants.WindowResult.CLOSE);
+					this.m_callback(GameConstants.WindowResult.Close);
 				}
 				UnityEngine.Object.Destroy(this.gameObject);
 			}, result);

@@ -291,11 +291,11 @@ public class AchievementResult : UiPanelControl
         this.gameObject.SetActive(false);
         return AchievementCategory.Create((GameConstants.WindowResult res) =>
         {
-            if (res == GameConstants.WindowResult.BACK)
+            if (res == GameConstants.WindowResult.Back)
             {
-                Close(GameConstants.WindowResult.BACK);
+                Close(GameConstants.WindowResult.Back);
             }
-            else if (res == GameConstants.WindowResult.UPDATE)
+            else if (res == GameConstants.WindowResult.Update)
             {
                 this.gameObject.SetActive(true);
                 // カテゴリ内情報の再取得

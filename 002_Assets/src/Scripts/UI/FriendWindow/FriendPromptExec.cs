@@ -141,7 +141,7 @@ public class FriendPromptExec : UiPanelControl
         if (isDel)
         {
             OkWindowExec.Create((bool res) => {
-                m_Result(GameConstants.WindowResult.Yes);
+                m_Result(GameConstants.WindowResult.YES);
                 DestroyImmediate(gameObject);
             }, StringTable.GetStringTable(StringTable.TableData.F_CAHR_NOTEXIST_TITLE), StringTable.GetStringTable(StringTable.TableData.F_CAHR_NOTEXIST_DESCRIPTION));
         }
@@ -191,7 +191,7 @@ public class FriendPromptExec : UiPanelControl
         if (isDel)
         {
             OkWindowExec.Create((bool res) => { 
-                m_Result(GameConstants.WindowResult.Yes);
+                m_Result(GameConstants.WindowResult.YES);
                 DestroyImmediate(gameObject);
             }, StringTable.GetStringTable(StringTable.TableData.F_CAHR_NOTEXIST_TITLE), StringTable.GetStringTable(StringTable.TableData.F_CAHR_NOTEXIST_DESCRIPTION));
         }
@@ -328,13 +328,13 @@ public class FriendPromptExec : UiPanelControl
         {
             OkWindowExec.Create( (res) =>
             {
-                m_Result(GameConstants.WindowResult.Yes);
+                m_Result(GameConstants.WindowResult.YES);
                 Destroy(gameObject);
             }, title, text);
         }
         else
         {
-            m_Result(GameConstants.WindowResult.Yes);
+            m_Result(GameConstants.WindowResult.YES);
             Destroy(gameObject);
         }
     }

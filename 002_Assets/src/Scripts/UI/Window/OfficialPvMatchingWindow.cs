@@ -279,7 +279,7 @@ public class OfficialPvMatchingWindow : UiPanelControl
 					}
 					else
 					{
-						this.result.Invoke(GameConstants.WindowResult.CLOSE);
+						this.result.Invoke(GameConstants.WindowResult.Close);
 						GameObject.Destroy(gameObject);
 					}
 				}, PvInSessionEle, PvInSessionRule, RoomInfo.Value, false);
@@ -503,7 +503,7 @@ public class OfficialPvMatchingWindow : UiPanelControl
 				break;
 
 			case "CancelButton":
-				result.Invoke(GameConstants.WindowResult.CLOSE);
+				result.Invoke(GameConstants.WindowResult.Close);
 				Destroy(gameObject);
 
 				break;
@@ -535,7 +535,7 @@ public class OfficialPvMatchingWindow : UiPanelControl
 		{
 			return;
 		}
-		result.Invoke(GameConstants.WindowResult.CLOSE);
+		result.Invoke(GameConstants.WindowResult.Close);
 		GameObject.Destroy(gameObject);
 	}
 

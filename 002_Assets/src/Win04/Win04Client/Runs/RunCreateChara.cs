@@ -577,7 +577,7 @@ public class CreateMaterialSelectWindow : UiPanelControl
             case ServerApiResult.LackOfGold:
                 CommonUtil.DeleteConnectDialog();
                 yield return GuildManager.CreateOkWindowTask(StringTable.GetStringTable((StringTable.TableData)2302), StringTable.GetStringTable((StringTable.TableData)2319));
-                result(GameConstants.WindowResult.Cancel);
+                result(GameConstants.WindowResult.CANCEL);
                 Destroy(selectBagWindow.gameObject);
                 Destroy(detailWindow.gameObject);
                 Destroy(gameObject);
@@ -648,7 +648,7 @@ public class CreateMaterialSelectWindow : UiPanelControl
                 {
                     CommonUtil.DeleteConnectDialog();
                     yield return GuildManager.CreateOkWindowTask(StringTable.GetStringTable((StringTable.TableData)2302), StringTable.GetStringTable((StringTable.TableData)1176));
-                    result(GameConstants.WindowResult.Cancel);
+                    result(GameConstants.WindowResult.CANCEL);
                     Destroy(selectBagWindow.gameObject);
                     Destroy(detailWindow.gameObject);
                     Destroy(gameObject);
@@ -658,7 +658,7 @@ public class CreateMaterialSelectWindow : UiPanelControl
             case ServerApiResult.AfterError:
                 CommonUtil.DeleteConnectDialog();
                 yield return GuildManager.CreateOkWindowTask(StringTable.GetStringTable((StringTable.TableData)2302), StringTable.GetStringTable((StringTable.TableData)2319));
-                result(GameConstants.WindowResult.Cancel);
+                result(GameConstants.WindowResult.CANCEL);
                 Destroy(selectBagWindow.gameObject);
                 Destroy(detailWindow.gameObject);
                 Destroy(gameObject);
@@ -667,7 +667,7 @@ public class CreateMaterialSelectWindow : UiPanelControl
             default:
                 CommonUtil.DeleteConnectDialog();
                 yield return GuildManager.CreateOkWindowTask(StringTable.GetStringTable((StringTable.TableData)2302), StringTable.GetStringTable((StringTable.TableData)1176));
-                result(GameConstants.WindowResult.Cancel);
+                result(GameConstants.WindowResult.CANCEL);
                 Destroy(selectBagWindow.gameObject);
                 Destroy(detailWindow.gameObject);
                 Destroy(gameObject);

@@ -318,7 +318,7 @@ public class PetFoodChooseMenu : UiPanelControl
 				Destroy(menu.gameObject);
 				callBack.Invoke(GameConstants.WindowResult.OK);
 			}
-			else if (res == GameConstants.WindowResult.BACK)
+			else if (res == GameConstants.WindowResult.Back)
 			{
 				Destroy(menu.gameObject);
 				gameObject.SetActive(true);
@@ -333,7 +333,7 @@ public class PetFoodChooseMenu : UiPanelControl
 
 	private void ClickCancelButton()
 	{
-		callBack.Invoke(GameConstants.WindowResult.BACK);
+		callBack.Invoke(GameConstants.WindowResult.Back);
 	}
 
 	private void ClickBagOrGrageButton()

@@ -749,7 +749,7 @@ public class PetBoxWindow : UiPanelControl
             {
                 m_IsClick = true;
 
-                m_Result(GameConstants.WindowResult.close);
+                m_Result(GameConstants.WindowResult.Close);
                 Destroy(gameObject);
             }
             yield break;
@@ -828,7 +828,7 @@ public class PetBoxWindow : UiPanelControl
                     PetSynthesisMenu menu = null;
                     menu = PetSynthesisMenu.Create((arg1) =>
                     {
-                        if (arg1 == GameConstants.WindowResult.close)
+                        if (arg1 == GameConstants.WindowResult.Close)
                         {
                             Destroy(menu.gameObject);
                             gameObject.SetActive(true);
@@ -892,7 +892,7 @@ public class PetBoxWindow : UiPanelControl
 
                     //売却時は一覧アップデートし、キャンセルなら
                     //前画面に戻ってもらう
-                    if (res == GameConstants.WindowResult.close)
+                    if (res == GameConstants.WindowResult.Close)
                     {
                         gameObject.SetActive(true);
                         m_IsClick = false;
@@ -922,7 +922,7 @@ public class PetBoxWindow : UiPanelControl
             return;
         }
 
-        m_Result(GameConstants.WindowResult.close);
+        m_Result(GameConstants.WindowResult.Close);
         Destroy(gameObject);
     }
 

@@ -1,4 +1,3 @@
-using GameConstants;
 using System;
 using System.Collections;
 using System.Collections.Generic;

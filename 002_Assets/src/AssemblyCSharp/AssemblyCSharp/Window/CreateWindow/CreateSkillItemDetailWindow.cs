@@ -493,14 +493,14 @@ public class CreateSkillItemDetailWindow : UiPanelControl
 		{
 			CreateSkillMaterialSelectWindow.Create(delegate(GameConstants.WindowResult res)
 			{
-				if (res == GameConstants.WindowResult.BACK)
+				if (res == GameConstants.WindowResult.Back)
 				{
 					base.gameObject.SetActive(true);
 					this.selectWindow.gameObject.SetActive(true);
 				}
 				else
 				{
-					this.selectWindow.CloseExec(GameConstants.WindowResult.CLOSE);
+					this.selectWindow.CloseExec(GameConstants.WindowResult.Close);
 				}
 			}, this.m_recipe, this.MaterialItemizes, this.productItemElements, selectFlags);
 		}
@@ -508,14 +508,14 @@ public class CreateSkillItemDetailWindow : UiPanelControl
 		{
 			CreateSkillCheckWindow.Create(delegate(GameConstants.WindowResult res)
 			{
-				if (res == GameConstants.WindowResult.BACK)
+				if (res == GameConstants.WindowResult.Back)
 				{
 					base.gameObject.SetActive(true);
 					this.selectWindow.gameObject.SetActive(true);
 				}
 				else
 				{
-					this.selectWindow.CloseExec(GameConstants.WindowResult.CLOSE);
+					this.selectWindow.CloseExec(GameConstants.WindowResult.Close);
 				}
 			}, this.MaterialItemizes, this.m_recipe, this.productItemElements);
 		}

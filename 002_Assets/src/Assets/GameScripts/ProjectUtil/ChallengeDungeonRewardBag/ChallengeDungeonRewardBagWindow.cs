@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GameConstants;
+using static GameConstants;
 
 public class ChallengeDungeonRewardBagWindow : UiPanelControl
 {

@@ -32,9 +32,9 @@ public class AcShopItemBuyDialog : IndividualWebItemBuyDialog
                 m_Result(GameConstants.WindowResult.OK);
                 Destroy(gameObject);
             }
-            else if (res == GameConstants.WindowResult.EXEC)
+            else if (res == GameConstants.WindowResult.exec)
             {
-                m_Result(GameConstants.WindowResult.EXEC);
+                m_Result(GameConstants.WindowResult.exec);
                 Destroy(gameObject);
             }
             else

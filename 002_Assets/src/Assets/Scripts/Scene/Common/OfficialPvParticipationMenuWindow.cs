@@ -660,7 +660,7 @@ public class OfficialPvParticipationMenuWindow : UiPanelControl
 				break;
 
 			case "CancelButton":
-				this.result(GameConstants.WindowResult.CLOSE);
+				this.result(GameConstants.WindowResult.Close);
 				Destroy(gameObject);
 				break;
 		}
@@ -674,7 +674,7 @@ public class OfficialPvParticipationMenuWindow : UiPanelControl
 		{
 			return;
 		}
-		this.result(GameConstants.WindowResult.CLOSE);
+		this.result(GameConstants.WindowResult.Close);
 		Destroy(gameObject);
 	}
 

@@ -305,7 +305,7 @@ public class SiegeAllianceGuildSearchWindow : UiPanelControl {
 				);
 				yield break;
 			case "BackButton":
-				m_Result(GameConstants.WindowResult.BACK);
+				m_Result(GameConstants.WindowResult.Back);
 				DestroyImmediate(this.gameObject);
 				break;
 			default:
@@ -318,7 +318,7 @@ public class SiegeAllianceGuildSearchWindow : UiPanelControl {
 		if(OverlayUiPanelControl.isExist || searchDialog != null) {
 			return;
 		}
-		m_Result(GameConstants.WindowResult.BACK);
+		m_Result(GameConstants.WindowResult.Back);
 		DestroyImmediate(this.gameObject);
 	}
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameConstants;
+using static GameConstants;
 
 public class ItemDestroyWindow : UiPanelControl {
 	// 所持ﾀｲﾄﾙ

@@ -327,7 +327,7 @@ public class SecondJobChangeUnlockMenu : UiPanelControl
                         break;
 
                     case GameConstants.WindowResult.CANCEL:
-                    case GameConstants.WindowResult.BACK:
+                    case GameConstants.WindowResult.Back:
                         break;
                 }
             }, m_UnlockJobCount);

@@ -67,7 +67,7 @@ public class AcShopItemBuyMenu : MonoBehaviour
                                 },
                                 itemNo));
                         }
-                        else if (res == GameConstants.WindowResult.BACK)
+                        else if (res == GameConstants.WindowResult.Back)
 						{
                             WindowClose(false);
                         }

@@ -122,7 +122,7 @@ public class PetSellConfirmMenu : UiPanelControl {
 
 	private void ClickCancelButton ()
 	{
-		m_CallBack(GameConstants.WindowResult.Cancel);
+		m_CallBack(GameConstants.WindowResult.CANCEL);
 	}
 
 	private void SetFocus ()

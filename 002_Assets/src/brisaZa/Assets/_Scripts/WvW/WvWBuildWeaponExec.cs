@@ -74,7 +74,7 @@ namespace WvWBuildWeapon
 
             yield return CommonUtilBase.StartCoroutine(TransferBuild(selectedElement.id));
 
-            dst(GameConstants.WindowResult.Ok);
+            dst(GameConstants.WindowResult.OK);
 
             UIManager.MainUIVisible = true;
         }

@@ -253,7 +253,7 @@ namespace WvWBuildWeapon
                 (wndResult)=> 
                 {
                     result = wndResult;
-                    if(wndResult == GameConstants.WindowResult.Ok)
+                    if(wndResult == GameConstants.WindowResult.OK)
                     {
                         Destroy(gameObject);
                     }

@@ -504,7 +504,7 @@ public class AvatarRecycleSelectWindow : UiPanelControl
                     }
                     else
                     {
-                        m_Result(GameConstants.WindowResult.OTHER);
+                        m_Result(GameConstants.WindowResult.Other);
 
                         GameObject.Destroy(gameObject);
                     }

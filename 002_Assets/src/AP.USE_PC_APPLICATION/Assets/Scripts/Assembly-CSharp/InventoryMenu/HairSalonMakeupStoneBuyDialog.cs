@@ -57,7 +57,7 @@ public class HairSalonMakeupStoneBuyDialog : IndividualWebItemBuyDialog
 					m_Result.Invoke(GameConstants.WindowResult.DIRECT);
 					Destroy(this.gameObject);
 				} else {
-					m_Result.Invoke(GameConstants.WindowResult.CLOSE);
+					m_Result.Invoke(GameConstants.WindowResult.Close);
 					Destroy(this.gameObject);
 				}
 			}

@@ -365,7 +365,7 @@ public class GuildInfoExec : UiPanelControl
 				controller.callback = result => 
 				{
 					//Windowの状態に応じて返し先を変える。
-					if(result == GameConstants.WindowResult.BACK) {
+					if(result == GameConstants.WindowResult.Back) {
 						gameObject.SetActive(true);
 					}
 					else {

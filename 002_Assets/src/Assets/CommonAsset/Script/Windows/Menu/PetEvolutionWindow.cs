@@ -280,7 +280,7 @@ public class PetEvolutionWindow : UiPanelControl
 				break;
 				
 			case "BackButton":
-				m_Result(GameConstants.WindowResult.CLOSE);
+				m_Result(GameConstants.WindowResult.Close);
 				Destroy(gameObject);
 				break;
 			
@@ -298,7 +298,7 @@ public class PetEvolutionWindow : UiPanelControl
 			return;
 		}
 
-		m_Result(GameConstants.WindowResult.CLOSE);
+		m_Result(GameConstants.WindowResult.Close);
 		Destroy(gameObject);
 	}
 

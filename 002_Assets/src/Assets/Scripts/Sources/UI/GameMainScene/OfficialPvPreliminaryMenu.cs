@@ -254,9 +254,9 @@ public class OfficialPvPreliminaryMenuWindow : UiPanelControl
                 gameObject.SetActive(false);
                 OfficialPvMatchingWindow.Create((res) =>
                 {
-                    if (res == GameConstants.WindowResult.BACK)
+                    if (res == GameConstants.WindowResult.Back)
                     {
-                        if (result != null) { result(GameConstants.WindowResult.BACK); }
+                        if (result != null) { result(GameConstants.WindowResult.Back); }
                         else { OfficialPvMenuManager.Delete(); }
                         Destroy(this.gameObject);
                     }
@@ -272,9 +272,9 @@ public class OfficialPvPreliminaryMenuWindow : UiPanelControl
                 gameObject.SetActive(false);
                 OfficialPvWatchingMenuWindow.Create((res) =>
                 {
-                    if (res == GameConstants.WindowResult.BACK)
+                    if (res == GameConstants.WindowResult.Back)
                     {
-                        if (result != null) { result(GameConstants.WindowResult.BACK); }
+                        if (result != null) { result(GameConstants.WindowResult.Back); }
                         else { OfficialPvMenuManager.Delete(); }
                         Destroy(this.gameObject);
                     }
@@ -301,9 +301,9 @@ public class OfficialPvPreliminaryMenuWindow : UiPanelControl
                 gameObject.SetActive(false);
                 OfficialPvTeamInfoWindow.Create((res) =>
                 {
-                    if (res == GameConstants.WindowResult.BACK)
+                    if (res == GameConstants.WindowResult.Back)
                     {
-                        if (result != null) { result(GameConstants.WindowResult.BACK); }
+                        if (result != null) { result(GameConstants.WindowResult.Back); }
                         else { OfficialPvMenuManager.Delete(); }
                         Destroy(this.gameObject);
                     }
@@ -316,7 +316,7 @@ public class OfficialPvPreliminaryMenuWindow : UiPanelControl
                 break;
 
             case "CloseButton":
-                if (result != null) { result(GameConstants.WindowResult.CLOSE); }
+                if (result != null) { result(GameConstants.WindowResult.Close); }
                 else { OfficialPvMenuManager.Delete(); }
                 Destroy(this.gameObject);
                 break;
@@ -328,7 +328,7 @@ public class OfficialPvPreliminaryMenuWindow : UiPanelControl
     {
         if (OverlayUiPanelControl.isExist) { return; }
 
-        if (result != null) { result(GameConstants.WindowResult.CLOSE); }
+        if (result != null) { result(GameConstants.WindowResult.Close); }
         else { OfficialPvMenuManager.Delete(); }
         Destroy(this.gameObject);
     }

@@ -183,7 +183,7 @@ public class OfficialPvProfileWindow : UiPanelControl
             {
                 OkWindowExec.Create((o_res) =>
                 {
-                    result(GameConstants.WindowResult.CLOSE);
+                    result(GameConstants.WindowResult.Close);
                     Destroy(this.gameObject);
                 }, StringTable.GetStringTable(StringTable.TableData.OFFICIAL_PV_FORCED_LEAVE_TITLE),
                 StringTable.GetStringTable(StringTable.TableData.OFFICIAL_PV_FORCED_LEAVE_FAILED));
@@ -217,7 +217,7 @@ public class OfficialPvProfileWindow : UiPanelControl
                 break;
 
             case "BackButton":
-                result(GameConstants.WindowResult.CLOSE);
+                result(GameConstants.WindowResult.Close);
                 Destroy(gameObject);
                 break;
         }
@@ -229,7 +229,7 @@ public class OfficialPvProfileWindow : UiPanelControl
     {
         if (OverlayUiPanelControl.isExist) { return; }
 
-        result(GameConstants.WindowResult.CLOSE);
+        result(GameConstants.WindowResult.Close);
         Destroy(this.gameObject);
     }
 

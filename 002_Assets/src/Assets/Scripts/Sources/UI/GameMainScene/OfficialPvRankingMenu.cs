@@ -53,7 +53,7 @@ public class OfficialPvRankingMenu : UiPanelControl
                 break;
 
             case "BackButton":
-                result(GameConstants.WindowResult.CLOSE);
+                result(GameConstants.WindowResult.Close);
                 Destroy(gameObject);
                 break;
         }
@@ -63,7 +63,7 @@ public class OfficialPvRankingMenu : UiPanelControl
     {
         if (OverlayUiPanelControl.isExist) { return; }
 
-        result(GameConstants.WindowResult.CLOSE);
+        result(GameConstants.WindowResult.Close);
         Destroy(this.gameObject);
     }
 

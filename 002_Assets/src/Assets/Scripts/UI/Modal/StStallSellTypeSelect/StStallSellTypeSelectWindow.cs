@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using GameConstants;
+using static GameConstants;
 using PaidShop;
 using UnityEngine;
 

@@ -180,7 +180,7 @@ public class ElementGranrDialogWindow : UiPanelControl
 			yield break;
 		case "CancelButton": // キャンセルボタン
 			m_KeyInput = true;
-			m_Result(GameConstants.WindowResult.Cancel); // ウィンドウを閉じる時に渡すリザルト
+			m_Result(GameConstants.WindowResult.CANCEL); // ウィンドウを閉じる時に渡すリザルト
 			Destroy(gameObject); // ウィンドウを閉じる
 			break;
 		}
@@ -195,7 +195,7 @@ public class ElementGranrDialogWindow : UiPanelControl
 		}
 
 		m_KeyInput = true;
-		m_Result(GameConstants.WindowResult.Cancel);
+		m_Result(GameConstants.WindowResult.CANCEL);
 		Destroy(gameObject);
 	}
 

@@ -618,7 +618,7 @@ public class OfficialPvTeamInfoWindow : UiPanelControl
 				yield break;
 
 			case "CloseButton":
-				result(GameConstants.WindowResult.BACK);
+				result(GameConstants.WindowResult.Back);
 				Destroy(gameObject);
 				break;
 		}
@@ -628,7 +628,7 @@ public class OfficialPvTeamInfoWindow : UiPanelControl
 	{
 		if (OverlayUiPanelControl.isExist)
 			return;
-		result(GameConstants.WindowResult.BACK);
+		result(GameConstants.WindowResult.Back);
 		Destroy(gameObject);
 	}
 

@@ -393,7 +393,7 @@ public class ChallengeDungeonRewardAcceptWindow : UiPanelControl
 
 		// 戻る
 		case "CancelButton":
-			m_Result.Invoke(GameConstants.WindowResult.Cancel);
+			m_Result.Invoke(GameConstants.WindowResult.CANCEL);
 			Destroy(this.gameObject);
 			break;
 
@@ -429,7 +429,7 @@ public class ChallengeDungeonRewardAcceptWindow : UiPanelControl
 		if (isExecuting)
 			return;
 
-		m_Result.Invoke(GameConstants.WindowResult.Cancel);
+		m_Result.Invoke(GameConstants.WindowResult.CANCEL);
         Destroy(this.gameObject);
     }
 

@@ -321,7 +321,7 @@ public class SyvoDexRetrieveWindow : UiPanelControl
     {
         CommonUtilBase.DeleteConnectDialog();
         CommonApi.ActionInspectionNotifyStart();
-        result(GameConstants.WindowResult.Cancel);
+        result(GameConstants.WindowResult.CANCEL);
         GameObject.DestroyImmediate(gameObject);
     }
 

@@ -472,7 +472,7 @@ public class ChallengeDungeonCreateMenu : UiPanelControl
                 yield return MakeRoom();
                 break;
             case "BackButton":
-                m_Result(GameConstants.WindowResult.BACK);
+                m_Result(GameConstants.WindowResult.Back);
                 Destroy(gameObject);
                 break;
         }
@@ -518,7 +518,7 @@ public class ChallengeDungeonCreateMenu : UiPanelControl
     {
         if (OverlayUiPanelControl.isExist || !m_isBackKey) { return; }
 
-        m_Result(GameConstants.WindowResult.BACK);
+        m_Result(GameConstants.WindowResult.Back);
         Destroy(gameObject);
     }
 

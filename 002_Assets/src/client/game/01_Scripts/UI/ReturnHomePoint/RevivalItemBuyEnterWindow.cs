@@ -221,7 +221,7 @@ public class RevivalItemBuyEnterWindow : UiPanelControl
             OkWindowExec.Create((bool res) =>
             {
                 m_isDestroy = true;
-                m_Result(GameConstants.WindowResult.Cancel);
+                m_Result(GameConstants.WindowResult.CANCEL);
                 m_IsItemBuy = false;
                 Destroy(this.gameObject);
             }, title, message);

@@ -106,7 +106,7 @@ public class OfficialPvScheduleWindow : UiPanelControl
 		PvInSessionEle = ele;
 		if (PvInSessionEle == null) {
 			// Pvイベントではないモードを見ているときはウィンドウを閉じる
-			result(GameConstants.WindowResult.None);
+			result(GameConstants.WindowResult.NONE);
 			Destroy(gameObject);
 			return;
 		}

@@ -282,7 +282,7 @@ public class SkillLevelUpWindow : UiPanelControl
             CommonUtilBase.DeleteConnectDialog();
             OkWindowExec.Create((forward) =>
             {
-                m_Result(GameConstants.WindowResult.Yes);
+                m_Result(GameConstants.WindowResult.YES);
                 Destroy(this.gameObject);
             },
             StringTable.GetStringTable(StringTable.TableData.SkillLearn),
@@ -302,7 +302,7 @@ public class SkillLevelUpWindow : UiPanelControl
 
     public void Close()
     {
-        m_Result(GameConstants.WindowResult.No);
+        m_Result(GameConstants.WindowResult.NO);
         Destroy(this.gameObject);
     }
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GameConstants;
+using static GameConstants;
 using UnityEngine;
 
 public class CreateSuccessWindow : UiPanelControl

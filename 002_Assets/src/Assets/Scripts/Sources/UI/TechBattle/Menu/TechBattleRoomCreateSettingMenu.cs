@@ -301,7 +301,7 @@ public class TechBattleRoomCreateSettingMenu : UiPanelControl
     private void ClickBackButton()
     {
         ResetClickButtonFnc();
-        this.result(GameConstants.WindowResult.BACK);
+        this.result(GameConstants.WindowResult.Back);
         GameObject.Destroy(this.gameObject);
     }
 
@@ -312,7 +312,7 @@ public class TechBattleRoomCreateSettingMenu : UiPanelControl
         gameObject.SetActive(false);
 
         TechBattleManager.Inst.StartCoroutine(TechBattleManager.CheckCreateRoom((GameConstants.WindowResult res) => {
-            if(res == GameConstants.WindowResult.BACK)
+            if(res == GameConstants.WindowResult.Back)
             {
                 gameObject.SetActive(true);
                 RegistClickButtonFnc();

@@ -76,7 +76,7 @@ public class OfficialPvEndMenuWindow : UiPanelControl
 				OfficialPvRankingWindow.Create(( bool res) => { gameObject.SetActive(true); }, PvInSessionEle, true, false);
 				break;
 			case "CloseButton":	// 閉じる
-				result(GameConstants.WindowResult.CLOSE);
+				result(GameConstants.WindowResult.Close);
 				Destroy(gameObject);
 				break;
 			default:	// ここにくる場合は、命名規則とdurableObjectの構成の不具合を直していない場合である
@@ -88,7 +88,7 @@ public class OfficialPvEndMenuWindow : UiPanelControl
 	public override void OnBackKey()
 	{
 		if (OverlayUiPanelControl.isExist) { return; }
-		result(GameConstants.WindowResult.CLOSE);
+		result(GameConstants.WindowResult.Close);
 		Destroy(gameObject);
 	}
 

@@ -157,7 +157,7 @@ public class OfficialPvFinalSelectionMenuWindow : OfficialPvPreliminaryMenuWindo
 				}, myTeamData, PvInSessionEle);
 				break;
 			case "CloseButton":	// 閉じる
-				result(GameConstants.WindowResult.CLOSE);
+				result(GameConstants.WindowResult.Close);
 				Destroy(gameObject);
 				break;
 			default:	// ここにくる場合は、命名規則とdurableObjectの構成の不具合を直していない場合である

@@ -749,7 +749,7 @@ public class AttachItemSelectBagWindow : UiPanelControl
 		switch (component.name)
 		{
 			case "CloseButton":
-				m_Result(GameConstants.WindowResult.Cancel, null, 0);
+				m_Result(GameConstants.WindowResult.CANCEL, null, 0);
 				DestroyImmediate(m_AttachDetail.gameObject);
 				DestroyImmediate(this.gameObject);
 				break;
@@ -761,7 +761,7 @@ public class AttachItemSelectBagWindow : UiPanelControl
 	/// </summary>
 	public override void OnBackKey()
 	{
-		m_Result(GameConstants.WindowResult.Cancel, null, 0);
+		m_Result(GameConstants.WindowResult.CANCEL, null, 0);
 		DestroyImmediate(m_AttachDetail.gameObject);
 		DestroyImmediate(this.gameObject);
 	}

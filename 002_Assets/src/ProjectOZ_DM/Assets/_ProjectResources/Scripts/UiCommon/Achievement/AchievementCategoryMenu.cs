@@ -238,7 +238,7 @@ public class AchievementCategoryMenu : UiPanelControl
 		this.gameObject.SetActive(false);
 		AchievementResult window = AchievementResult.Create((GameConstants.WindowResult res) =>
 		{
-			if (res == GameConstants.WindowResult.BACK)
+			if (res == GameConstants.WindowResult.Back)
 			{
 				this.Close();
 			}

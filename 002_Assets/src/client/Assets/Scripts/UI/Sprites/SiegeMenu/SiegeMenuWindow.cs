@@ -221,7 +221,7 @@ public class SiegeMenuWindow : UiPanelControl
 
         if ((m_MyAllianceInfo.alli_no <= 0) || (m_MyAllianceInfo.alliance_cnt <= 0))
         {
-            m_Result(GameConstants.WindowResult.Cancel);
+            m_Result(GameConstants.WindowResult.CANCEL);
             Destroy(gameObject);
         }
         else
@@ -469,7 +469,7 @@ public class SiegeMenuWindow : UiPanelControl
             {
                 CommonUtilBase.DeleteConnectDialog();
 
-                m_Result(GameConstants.WindowResult.Cancel);
+                m_Result(GameConstants.WindowResult.CANCEL);
                 Destroy(this.gameObject);
 
                 m_isProcessing = false;
@@ -719,9 +719,9 @@ public class SiegeMenuWindow : UiPanelControl
             //ギルド招き入れ画面
             SiegeAllianceGuildSearchWindow.Create(res =>
             {
-                if (res == GameConstants.WindowResult.Cancel)
+                if (res == GameConstants.WindowResult.CANCEL)
                 {
-                    m_Result(GameConstants.WindowResult.Cancel);
+                    m_Result(GameConstants.WindowResult.CANCEL);
                     Destroy(gameObject);
                     return;
                 }
@@ -740,9 +740,9 @@ public class SiegeMenuWindow : UiPanelControl
             SiegeAllianceGuildInfoWindow.Create(
                 res =>
                 {
-                    if (res == GameConstants.WindowResult.Cancel)
+                    if (res == GameConstants.WindowResult.CANCEL)
                     {
-                        m_Result(GameConstants.WindowResult.Cancel);
+                        m_Result(GameConstants.WindowResult.CANCEL);
                         Destroy(gameObject);
                         return;
                     }
@@ -1165,9 +1165,9 @@ public class SiegeMenuWindow : UiPanelControl
                     SiegeAllianceGuildApplyWindow.Create(
                         res =>
                         {
-                            if (res == GameConstants.WindowResult.Cancel)
+                            if (res == GameConstants.WindowResult.CANCEL)
                             {
-                                m_Result(GameConstants.WindowResult.Cancel);
+                                m_Result(GameConstants.WindowResult.CANCEL);
                                 Destroy(gameObject);
                                 return;
                             }
@@ -1246,7 +1246,7 @@ public class SiegeMenuWindow : UiPanelControl
 
             //閉じる
             case "CloseButton":
-                m_Result(GameConstants.WindowResult.Cancel);
+                m_Result(GameConstants.WindowResult.CANCEL);
                 Destroy(gameObject);
                 yield break;
 
@@ -1275,7 +1275,7 @@ public class SiegeMenuWindow : UiPanelControl
             return;
         }
 
-        m_Result(GameConstants.WindowResult.Cancel);
+        m_Result(GameConstants.WindowResult.CANCEL);
         Destroy(gameObject);
     }
 

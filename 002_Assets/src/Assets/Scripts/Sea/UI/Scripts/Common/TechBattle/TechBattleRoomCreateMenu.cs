@@ -557,7 +557,7 @@ public class TechBattleRoomCreateMenu : UiPanelControl
     /// </summary>
     private void ClickBackButton()
     {
-        BackFunc(GameConstants.WindowResult.Cancel);
+        BackFunc(GameConstants.WindowResult.CANCEL);
         gameObject.SetActive(false);
         Destroy(gameObject);
     }

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using GameConstants;
 using UnityEngine;
 
 public class CreateWepConfirmWindow : UiPanelControl

@@ -1,4 +1,3 @@
-using GameConstants;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

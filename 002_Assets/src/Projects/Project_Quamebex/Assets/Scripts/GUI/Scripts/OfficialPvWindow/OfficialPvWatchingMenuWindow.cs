@@ -486,7 +486,7 @@ public class OfficialPvWatchingMenuWindow : UiPanelControl
 				break;
 			case "CloseButton":
 				//公式PV参照ウィンドウクローズ.
-				this.result( GameConstants.WindowResult.Cancel );
+				this.result( GameConstants.WindowResult.CANCEL );
 				this.resFlag = true;
 				Destroy( this.gameObject );
 				break;
@@ -571,7 +571,7 @@ public class OfficialPvWatchingMenuWindow : UiPanelControl
 		}
 
 		//公式PV参照ウィンドウクローズ.
-		this.result( GameConstants.WindowResult.Cancel );
+		this.result( GameConstants.WindowResult.CANCEL );
 		this.resFlag = true;
 		Destroy( this.gameObject );
 	}
