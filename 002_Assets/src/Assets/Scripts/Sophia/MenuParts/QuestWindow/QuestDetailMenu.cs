@@ -988,7 +988,7 @@ public class QuestDetailMenu : UiPanelControl
         bool success = false;
         yield return QuestUtil.MakeInstanceMap((serverApiResult) =>
         {
-            success = (serverApiResult == ServerApiResult.OK);
+            success = (serverApiResult == ServerApiResult.GAMEAPIRESULT_OK);
         },
         m_questElement);
         if (!success)
@@ -1007,7 +1007,7 @@ public class QuestDetailMenu : UiPanelControl
         bool success = false;
         yield return CommonApi.PvpReserveStart((serverApiResult) =>
         {
-            success = (serverApiResult == ServerApiResult.OK);
+            success = (serverApiResult == ServerApiResult.GAMEAPIRESULT_OK);
         },
         m_roomInfo.Value.room_uid);
 
@@ -1058,10 +1058,10 @@ public class QuestDetailMenu : UiPanelControl
         if ( m_roomInfo == null )
         {
             bool success = false;
-            MapApiResult result = MapApiResult.OK;
+            MapApiResult result = MapApiResult.PACKET_RES_OK;
             yield return QuestUtil.MakeInstanceWorldBossMap((serverApiResult, mapApiResult) =>
             {
-                success = (serverApiResult == ServerApiResult.OK);
+                success = (serverApiResult == ServerApiResult.GAMEAPIRESULT_OK);
                 result = mapApiResult;
             },
             m_questElement);
