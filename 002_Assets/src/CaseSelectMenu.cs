@@ -216,7 +216,7 @@ public class CaseSelectMenu : UiPanelControl
         // ダイアログに使われているObject一覧.
         UIFocusableComponent selecter = UIFocusableComponent.CreateAndSetFocus(
             GetFocusObjList().ToArray(),                    // ダイアログで使用されているObject.
-            UIFocusableComponent.OperationMode.UP_DOWN,
+            UIFocusableComponent.OperationMode.Cursor,
             gameObject
             );
     }

@@ -237,7 +237,7 @@ public class ChallengeDungeonJudgeWindow : UiPanelControl
 	private void SetFocus()
 	{
 		// メッセージウィンドウはコールバックできるだけにする
-		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Contextual, base.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList()

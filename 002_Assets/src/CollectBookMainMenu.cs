@@ -443,7 +443,7 @@ public class CollectBookMainMenu : UiPanelControl
 
     private void SetFocus()
     {
-        this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.HORIZONTAL, base.gameObject);
+        this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
     }
 
     private List<GameObject> GetFocusObjList()

@@ -275,7 +275,7 @@ public class EquipTypeEnhanceTypeSelectMenu : UiPanelControl
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
             GetFocusObjList(),
-            UIFocusableComponent.OperationMode.LOOP_ALL,
+            UIFocusableComponent.OperationMode.Cursor,
             this.gameObject
         );
 

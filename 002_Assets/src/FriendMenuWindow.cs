@@ -429,7 +429,7 @@ public class FriendMenuExec : UiPanelControl
 
     private void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Manual, gameObject );
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Default, gameObject );
         AddFocusEle();
         m_FocusCom.onCancelKeyAction = () =>
         {

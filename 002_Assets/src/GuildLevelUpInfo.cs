@@ -241,6 +241,6 @@ public class GuildLevelUpInfoExec : UiPanelControl
         _objList.Add(m_lvUpButtonObj);
         _objList.Add(m_closeButtonObj);
 
-        UIFocusableComponent.CreateAndSetFocus(_objList.ToArray(), UIFocusableComponent.OperationMode.Panel, this.gameObject);
+        UIFocusableComponent.CreateAndSetFocus(_objList.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 }

@@ -165,7 +165,7 @@ public class ItemMultiUseWindow : UiPanelControl
     private UIFocusableComponent m_FocusCom;
     private void SetFocus()
     {
-        this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Normal, this.gameObject);
+        this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Default, this.gameObject);
     }
 
     private List<GameObject> GetFocusObjList()

@@ -836,7 +836,7 @@ public class PartyInfoWindow : UiPanelControl
 	/// </summary>
 	private void SetFocus()
 	{
-		m_FocusCom	= UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.NoDepth, gameObject );
+		m_FocusCom	= UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject );
 		m_FocusCom.onCancelKeyAction	= () => 
 		{
 			m_FocusCom.SelectObject( m_CloseButtonLabel.transform.parent.gameObject, false );

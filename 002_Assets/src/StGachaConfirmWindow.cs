@@ -126,7 +126,7 @@ public class StStallBuyConfirmWindow : UiPanelControl
 	private void SetFocus()
 	{
 		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-				UIFocusableComponent.OperationMode.Parallel,
+				UIFocusableComponent.OperationMode.Cursor,
 				this.gameObject);
 	}
 

@@ -699,7 +699,7 @@ public class UpgradeFilterSettingWindow : UiPanelControl
 
     private void SetMainFocus()
     {
-        mainFocus = UIFocusableComponent.CreateAndSetFocus(GetMainFocusObjList().ToArray(), UIFocusableComponent.OperationMode.VERTICAL, this.gameObject);
+        mainFocus = UIFocusableComponent.CreateAndSetFocus(GetMainFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         mainFocus.onSubmitKeyAction = (button) =>
         {
             if(button == null)
@@ -739,7 +739,7 @@ public class UpgradeFilterSettingWindow : UiPanelControl
 
     private void SetMainCategoryFocus()
     {
-        mainCategoryFocus = UIFocusableComponent.CreateAndSetFocus(GetMainCategoryFocusObjList().ToArray(), UIFocusableComponent.OperationMode.VERTICAL, this.gameObject);
+        mainCategoryFocus = UIFocusableComponent.CreateAndSetFocus(GetMainCategoryFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         mainCategoryFocus.onSubmitKeyAction = (button) =>
         {
             mainCategoryFocus.enabled = false;
@@ -759,7 +759,7 @@ public class UpgradeFilterSettingWindow : UiPanelControl
 
     private void SetSubCategoryFocus()
     {
-        subCategoryFocus = UIFocusableComponent.CreateAndSetFocus(GetSubCategoryFocusObjList().ToArray(), UIFocusableComponent.OperationMode.VERTICAL, this.gameObject);
+        subCategoryFocus = UIFocusableComponent.CreateAndSetFocus(GetSubCategoryFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         subCategoryFocus.onSubmitKeyAction = (button) =>
         {
             subCategoryFocus.enabled = false;
@@ -778,7 +778,7 @@ public class UpgradeFilterSettingWindow : UiPanelControl
 
     private void SetEquipLevelFocus()
     {
-        equipLevelFocus = UIFocusableComponent.CreateAndSetFocus(GetEquipLevelFocusObjList().ToArray(), UIFocusableComponent.OperationMode.VERTICAL, this.gameObject);
+        equipLevelFocus = UIFocusableComponent.CreateAndSetFocus(GetEquipLevelFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         equipLevelFocus.onSubmitKeyAction = (button) =>
         {
             equipLevelFocus.enabled = false;
@@ -798,7 +798,7 @@ public class UpgradeFilterSettingWindow : UiPanelControl
 
     private void SetItemRankFocus()
     {
-        rankFocus = UIFocusableComponent.CreateAndSetFocus(GetItemRankFocusObjList().ToArray(), UIFocusableComponent.OperationMode.VERTICAL, this.gameObject);
+        rankFocus = UIFocusableComponent.CreateAndSetFocus(GetItemRankFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         rankFocus.onSubmitKeyAction = (button) =>
         {
             rankFocus.enabled = false;

@@ -164,7 +164,7 @@ public class DefenseCreateDetailWindow : UiPanelControl
     {
         UIFocusableComponent.CreateAndSetFocus(
             this.GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.LeftRight,
+            UIFocusableComponent.OperationMode.Cursor,
             this.gameObject);
     }
 

@@ -492,7 +492,7 @@ public class AchievementCategory : UiPanelControl {
 
 	void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus (GetFocusObjList ().ToArray(), UIFocusableComponent.OperationMode.CENTERING, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus (GetFocusObjList ().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		m_FocusCom.disableDefaultLRMove = true;
 		m_FocusCom.SetCancelButtonChange (m_BackButtonLabel.transform.parent.gameObject);
 	}

@@ -215,7 +215,7 @@ namespace UI
 
 		private void SetFocus()
 		{
-			focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.FOCUS_ONLY, gameObject);
+			focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Default, gameObject);
 		}
 
 		private List<GameObject> GetFocusObjList()

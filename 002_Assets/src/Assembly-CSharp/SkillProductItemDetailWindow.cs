@@ -271,7 +271,7 @@ public class SkillProductItemDetailWindow : UiPanelControl {
 	void SetFocus()
 	{
 		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(),
-													UIFocusableComponent.OperationMode.BOTH,this.gameObject);
+													UIFocusableComponent.OperationMode.Cursor,this.gameObject);
 
 		this.m_FocusCom.onCancelKeyAction = () => {        
 			this.m_FocusCom.SelectObject(this.BackButtonLabel.transform.parent.gameObject, false);

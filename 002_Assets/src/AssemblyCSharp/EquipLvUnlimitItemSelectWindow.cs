@@ -51,7 +51,7 @@ public class EquipLvUnlimitItemSelectWindow : UiPanelControl
 		base.Awake();
 		this.SetText();
 		this.m_BarList = new List<ItemBarBase>();
-		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.V_SELECT, base.gameObject);
+		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		this.m_FocusCom.onCancelKeyAction = delegate
 		{
 			this.m_FocusCom.SelectObject(this.m_BackButtonLabel.transform.parent.gameObject, false);

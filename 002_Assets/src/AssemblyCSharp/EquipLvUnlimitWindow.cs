@@ -68,7 +68,7 @@ public class EquipLvUnlimitWindow : UiPanelControl
 		this.m_CancelLabel.text = StringTable.GetStringTable((StringTable.TableData)2);
 		this.m_MsgLabel.text = StringTable.GetStringTable((StringTable.TableData)1388);
 		this.m_isBackKey = true;
-		UIFocusableComponent com = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.V_SELECT, base.gameObject);
+		UIFocusableComponent com = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		com.onCancelKeyAction = delegate
 		{
 			com.SelectObject(this.m_CancelLabel.transform.parent.gameObject, false);

@@ -335,7 +335,7 @@ public class GuildGuardianEmployWindow : UiPanelControl
 
 	void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.VERTICAL, this.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_FocusCom.onCancelKeyAction = () => m_FocusCom.SelectObject(m_CloseButtonLabel.transform.parent.gameObject, false);
 	}
 

@@ -294,7 +294,7 @@ public class GuildGuardianFacilitiesWindow : UiPanelControl
 	private void SetFocus()
 	{
 		if(m_FocusCom == null){
-			m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.VERTICAL, this.gameObject);
+			m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		}else{
 			m_FocusCom.SetParts(GetFocusObjList(), true);
 		}

@@ -238,7 +238,7 @@ public class AvatarWarehouseTopMenu : UiPanelControl
 	/// </summary>
 	private	void SetFocus()
 	{
-		focusComponent	= UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.KEYBORAD, gameObject);
+		focusComponent	= UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	

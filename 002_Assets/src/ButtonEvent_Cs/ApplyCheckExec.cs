@@ -809,7 +809,7 @@ public class ApplyCheckExec : UiPanelControl
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
            GetFocusObjList().ToArray(),
-           UIFocusableComponent.OperationMode.ChangeFocusHandler,
+           UIFocusableComponent.OperationMode.Cursor,
            this.gameObject
         );
         m_FocusCom.onSubmitKeyAction = obj =>
@@ -822,7 +822,7 @@ public class ApplyCheckExec : UiPanelControl
             }
         };
         //プレイヤ選択用フォーカス
-        m_ApplyFocusCom = UIFocusableComponent.CreateAndSetFocus(GetApplyFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ChangeFocusHandler, this.gameObject);
+        m_ApplyFocusCom = UIFocusableComponent.CreateAndSetFocus(GetApplyFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         m_ApplyFocusCom.onCancelKeyAction = () => {
             m_ApplyFocusCom.enabled = false;
         };

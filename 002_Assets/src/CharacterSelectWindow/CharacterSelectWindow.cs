@@ -160,7 +160,7 @@ public class CharacterSelectWindow : UiPanelControl
 		m_isBackKey = true;
 
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.PAD_AND_TOUCH,
+			UIFocusableComponent.OperationMode.Cursor,
 			this.gameObject);
 		m_FocusCom.onSubmitKeyAction = (obj) =>
 		{

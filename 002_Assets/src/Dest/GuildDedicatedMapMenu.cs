@@ -367,7 +367,7 @@ public class GuildDedicatedMapMenu : UiPanelControl
 	/// <summary> フォーカスセット. </summary>
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.SYNC_VERTICAL_SCROLL, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		m_FocusCom.onCancelKeyAction = () =>
 		{
 			m_FocusCom.SelectObject(m_CloseButtonLabel.transform.parent.gameObject, false);

@@ -677,7 +677,7 @@ public class GuildPointGetBag : UiPanelControl {
 	/// </summary>
 	void SetFocus() {
 		m_MainFocus = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray() ,
-															UIFocusableComponent.OperationMode.Nomal ,
+															UIFocusableComponent.OperationMode.Default ,
 															gameObject );
 		m_MainFocus.onSubmitKeyAction = (obj)=>{
 			if (obj != null) {
@@ -697,7 +697,7 @@ public class GuildPointGetBag : UiPanelControl {
 		};
 		
 		m_CatFocus = UIFocusableComponent.CreateAndSetFocus( GetCatFocusObjList().ToArray() ,
-															  UIFocusableComponent.OperationMode.Nomal ,
+															  UIFocusableComponent.OperationMode.Default ,
 															  gameObject );
 		m_CatFocus.onSubmitKeyAction = (obj)=>{
 			UIFocusManager.RemoveFocus( m_CatFocus );

@@ -107,7 +107,7 @@ public class ConfirmationWindow : UiPanelControl {
 			GameObject.Destroy( m_focus.gameObject );
 		}
 
-		m_focus = UIFocusableComponent.CreateAndSetFocus( target_objects, UIFocusableComponent.OperationMode.DIRECTION, gameObject );
+		m_focus = UIFocusableComponent.CreateAndSetFocus( target_objects, UIFocusableComponent.OperationMode.Cursor, gameObject );
 	}
 	#endregion
 }

@@ -166,7 +166,7 @@ public class MainWindow : UiPanelControl {
 			GameObject.Destroy( m_focus.gameObject );
 		}
 
-		m_focus = UIFocusableComponent.CreateAndSetFocus( target_objects.ToArray(), UIFocusableComponent.OperationMode.DIRECTION, gameObject );
+		m_focus = UIFocusableComponent.CreateAndSetFocus( target_objects.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject );
 	}
 	#endregion
 }

@@ -415,7 +415,7 @@ public class MainTowerTransporterLevelWindow : UiPanelControl, IAutoGuideFocusab
 			GameObject.Destroy(m_FocusCom.gameObject);
 		}
 		// オブジェクトリストをここで渡して登録してもらう
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray() , UIFocusableComponent.OperationMode.OnlyOnce , gameObject );
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray() , UIFocusableComponent.OperationMode.Cursor , gameObject );
 		if(selObj) {
 			m_FocusCom.selectedObject = selObj;
 		}

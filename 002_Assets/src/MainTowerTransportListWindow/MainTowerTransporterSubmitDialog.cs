@@ -111,7 +111,7 @@ public class MainTowerTransporterSubmitDialog : UiPanelControl {
 	private void SetFocus()
 	{
 		// オブジェクトリストをここで渡して登録してもらう
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray() , UIFocusableComponent.OperationMode.OnlyOnce , gameObject );
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray() , UIFocusableComponent.OperationMode.Cursor , gameObject );
 	}
 
 	// フォーカスをもつコンポーネントのリストを返す

@@ -546,6 +546,6 @@ public class QuestFinishMenu : UiPanelControl {
 	{
 		List<GameObject> list = new List<GameObject>();
 		list.Add(m_okButtonLabel.transform.parent.gameObject);
-		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.LINER, base.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 }

@@ -264,7 +264,7 @@ public class EquipArousalSelectMenu : UiPanelControl {
     }
 
     private void SetFocus() {
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.SINGLE, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_FocusCom.onCancelKeyAction = delegate {
 			m_FocusCom.SelectObject(m_CloseButtonLabel.transform.parent.gameObject);
 		};

@@ -104,7 +104,7 @@ namespace RecyclePoint
         {
             this.focus = UIFocusableComponent.CreateAndSetFocus(
                     GetFocusObjList().ToArray(), // フォーカスを当てる対象のオブジェクト.
-                    UIFocusableComponent.OperationMode.kListScroll, // キーで制御出来るようにしてあげます.
+                    UIFocusableComponent.OperationMode.Cursor, // キーで制御出来るようにしてあげます.
                     this.gameObject
                     );
         }

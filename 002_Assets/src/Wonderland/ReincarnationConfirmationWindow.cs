@@ -319,7 +319,7 @@ public class ReincarnationConfirmationWindow : UiPanelControl
 		};
 		UIFocusableComponent.CreateAndSetFocus(
 			objs,
-			UIFocusableComponent.OperationMode.SELECT_PUSH,
+			UIFocusableComponent.OperationMode.Cursor,
 			this.gameObject);
 	}
 }

@@ -138,7 +138,7 @@ namespace Reincarnation.UI{
 
 
 		void Start(){
-			focusComponent = UIFocusableComponent.CreateAndSetFocus (focusObjects, UIFocusableComponent.OperationMode.SELECT_PUSH, this.gameObject);
+			focusComponent = UIFocusableComponent.CreateAndSetFocus (focusObjects, UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		}
 
 		/// <summary>

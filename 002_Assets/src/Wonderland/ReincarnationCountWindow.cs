@@ -85,7 +85,7 @@ public class ReincarnationCountWindow : UiPanelControl
 		};
 		UIFocusableComponent.CreateAndSetFocus(
 			objs,
-			UIFocusableComponent.OperationMode.SELECT_PUSH,
+			UIFocusableComponent.OperationMode.Cursor,
 			this.gameObject);
 	}
 }

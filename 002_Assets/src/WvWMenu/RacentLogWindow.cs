@@ -61,7 +61,7 @@ namespace WvWMenu {
 				GameObject.Destroy(m_focus.gameObject);//古いものを削除
 			}
 
-			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.LOOP, this.gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		}
 
 		protected virtual GameObject[] GetFocusObjects()

@@ -110,7 +110,7 @@ namespace WvWMenu {
 				Destroy(m_focus.gameObject);//古いものを削除
 			}
 
-			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.LOOP, gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		}
 
 		protected virtual GameObject[] GetFocusObjects()

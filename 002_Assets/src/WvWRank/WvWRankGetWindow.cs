@@ -537,7 +537,7 @@ namespace WvWRank
                 Destroy(m_focus.gameObject);
             }
             
-            m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.READ_AHEAD, this.gameObject);
+            m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         }
 
         protected virtual GameObject[] GetFocusObjects()

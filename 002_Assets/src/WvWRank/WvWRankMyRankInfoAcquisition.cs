@@ -363,7 +363,7 @@ public class WvWReturnLobbyWindow : UiPanelControl
         var focusList = new List<GameObject>();
         focusList.Add(m_YesButtonLabel.transform.parent.gameObject);
         focusList.Add(m_NoButtonLabel.transform.parent.gameObject);
-        UIFocusableComponent.CreateAndSetFocus(focusList.ToArray(), UIFocusableComponent.OperationMode.READ_AHEAD,
+        UIFocusableComponent.CreateAndSetFocus(focusList.ToArray(), UIFocusableComponent.OperationMode.Cursor,
             gameObject);
 
         m_Col.size = new Vector3(GameSystemBase.UIRootWidth * 2, GameSystemBase.UIRootHeight * 2, 1);

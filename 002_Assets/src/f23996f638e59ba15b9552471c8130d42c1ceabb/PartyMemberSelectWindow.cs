@@ -287,7 +287,7 @@ public class PartyMemberSelectWindow : UiPanelControl
 		selectableList.Add(MyRoomButtonLabel.transform.parent.gameObject);
 		selectableList.Add(CloseButtonLabel.transform.parent.gameObject);
 
-		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(selectableList.ToArray(), UIFocusableComponent.OperationMode.Vertical, this.gameObject);
+		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(selectableList.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		this.m_FocusCom.onCancelKeyAction = () =>
 		{
 			this.m_FocusCom.SelectObject(CloseButtonLabel.transform.parent.gameObject, false);

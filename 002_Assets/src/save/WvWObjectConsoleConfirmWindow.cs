@@ -66,7 +66,7 @@ public class WvWObjectConsoleConfirmWindow : UiPanelControl
 		focusList.Add(m_YesButtonLabel.transform.parent.gameObject);
 		focusList.Add(m_NoButtonLabel.transform.parent.gameObject);
 
-		UIFocusableComponent.CreateAndSetFocus(focusList.ToArray(), UIFocusableComponent.OperationMode.MENU_WITH3D, gameObject);
+		UIFocusableComponent.CreateAndSetFocus(focusList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	protected void SetData(WvWControlObjectMenuElement data, int cost_crystal)

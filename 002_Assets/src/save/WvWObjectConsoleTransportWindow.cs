@@ -158,7 +158,7 @@ public class WvWObjectConsoleTransportWindow : UiPanelControl
 		focusList.Add(m_UseButtonLabel.transform.parent.gameObject);
 		focusList.Add(m_CancelButtonLabel.transform.parent.gameObject);
 
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(focusList.ToArray(), UIFocusableComponent.OperationMode.MENU_WITH3D, this.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(focusList.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 
 	}
 

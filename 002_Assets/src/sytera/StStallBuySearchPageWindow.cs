@@ -1319,7 +1319,7 @@ public class StStallBuySearchPageWindow : UiPanelControl {
 	#region UiFocus
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.UpDown, this.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 	private List<GameObject> GetFocusObjList()
 	{

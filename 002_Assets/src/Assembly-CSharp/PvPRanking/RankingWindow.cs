@@ -268,7 +268,7 @@ namespace PvPRanking
             {
                 UnityEngine.Object.Destroy(this.m_focus.gameObject);
             }
-            this.m_focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjects(), UIFocusableComponent.OperationMode.SQUARE, base.gameObject);
+            this.m_focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
         }
 
         public Coroutine UpdateRankingList()

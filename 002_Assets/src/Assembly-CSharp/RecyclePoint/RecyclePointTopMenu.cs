@@ -257,7 +257,7 @@ namespace RecyclePoint
 
 		private void SetFocus()
 		{
-			focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ALL, gameObject);
+			focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		}
 
 		private List<GameObject> GetFocusObjList()

@@ -138,7 +138,7 @@ public class CharacterCreateWindowManager : MonoBehaviour
         List<GameObject> objList = new List<GameObject>();
         objList.AddRange(m_CCMainCom.GetLeftFocusObjList());
         UIFocusableComponent ufc = UIFocusableComponent.CreateAndSetFocus(objList.ToArray(),
-            UIFocusableComponent.OperationMode.CONTROL, m_CCMainCom.gameObject);
+            UIFocusableComponent.OperationMode.Cursor, m_CCMainCom.gameObject);
         UIFocusManager.RequestFocus(ufc);
     }
 

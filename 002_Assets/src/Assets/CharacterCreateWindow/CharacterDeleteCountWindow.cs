@@ -28,7 +28,7 @@ public class CharacterDeleteCountWindow : UiPanelControl
 
         var uiObjList = new List<GameObject>();
         uiObjList.Add(m_CancelButtonLabel.transform.parent.gameObject); // 停止ボタン
-        UIFocusableComponent.CreateAndSetFocus(uiObjList.ToArray(), UIFocusableComponent.OperationMode.CONTROL, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(uiObjList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
     public override void OnChildClick(GameObject component)

@@ -157,6 +157,6 @@ public class NameInputWindow : UiPanelControl {
         {
             DestroyImmediate(m_focus.gameObject);
         }
-        m_focus = UIFocusableComponent.CreateAndSetFocus(objList, UIFocusableComponent.OperationMode.CONTROL, gameObject);
+        m_focus = UIFocusableComponent.CreateAndSetFocus(objList, UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 }

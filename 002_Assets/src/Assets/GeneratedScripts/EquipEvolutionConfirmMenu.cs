@@ -378,6 +378,6 @@ public class EquipEvolutionConfirmMenu : UiPanelControl
 		List<GameObject> list = new List<GameObject>();
 		list.Add(m_EvolutionButtonLabel.transform.parent.gameObject);
 		list.Add(m_CancelButtonLabel.transform.parent.gameObject);
-		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.CLICK_AND_KEY, base.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 }

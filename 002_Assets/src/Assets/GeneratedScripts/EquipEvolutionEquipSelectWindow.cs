@@ -250,6 +250,6 @@ public class EquipEvolutionEquipSelectWindow : UiPanelControl
 		list.AddRange(m_bar_manager.GetFocusObjects());
 		list.AddRange(m_bar_page_control.GetFocusObjList());
 		list.Add(m_close_button_label.transform.parent.gameObject);
-		m_focus = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.CLICK_AND_KEY, base.gameObject);
+		m_focus = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 }

@@ -75,7 +75,7 @@ public class EquipEvolutionItemDetailWindow : UiPanelControl
 	private void SetFocus()
 	{
 		List<GameObject> focusObjList = GetFocusObjList();
-		focus = UIFocusableComponent.CreateAndSetFocus(focusObjList.ToArray(), UIFocusableComponent.OperationMode.CLICK_AND_KEY, base.gameObject);
+		focus = UIFocusableComponent.CreateAndSetFocus(focusObjList.ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList()

@@ -106,7 +106,7 @@ namespace MyRoom
 			if(m_focus != null) {
 				Destroy(m_focus.gameObject);
 			}
-			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.POINTER, gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		}
 
 		protected virtual GameObject[]

@@ -57,6 +57,6 @@ public class CopperCoinGashaOKWindow : UiPanelControl
 	{
 		List<GameObject> object_array = new List<GameObject>();
 		object_array.Add(m_ok_button_label.transform.parent.gameObject);
-		UIFocusableComponent.CreateAndSetFocus(object_array.ToArray(), UIFocusableComponent.OperationMode.VERTICAL, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(object_array.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 }

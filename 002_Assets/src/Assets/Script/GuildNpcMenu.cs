@@ -233,7 +233,7 @@ public class GuildNpcMenu : UiPanelControl {
 		furiwakeButtonList.Add (m_guildRoomButton);
 		furiwakeButtonList.Add (transform.Find ("CloseButton").gameObject);
 		furiwakeButtonList.Add (m_helpBookButton);
-		UIFocusableComponent.CreateAndSetFocus(furiwakeButtonList.ToArray(), UIFocusableComponent.OperationMode.CROSS, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(furiwakeButtonList.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	private IEnumerator PointGetExec(bool IsNoDetailCheck, bool IsCntCheck, bool IsNoUpgradeItemCheck, bool IsNoRareItemCheck){

@@ -57,6 +57,6 @@ public class AchieveAllGainResultMenu : UiPanelControl {
     }
 
     private void SetFocus() {
-        UIFocusableComponent.CreateAndSetFocus(new GameObject[] { m_OKButtonLabel.transform.parent.gameObject }, UIFocusableComponent.OperationMode.CENTERING, this.gameObject);
+        UIFocusableComponent.CreateAndSetFocus(new GameObject[] { m_OKButtonLabel.transform.parent.gameObject }, UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 }

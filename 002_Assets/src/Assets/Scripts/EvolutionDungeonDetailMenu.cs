@@ -299,7 +299,7 @@ public class EvolutionDungeonDetailMenu : UiPanelControl
 	/// </summary>
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Vertical, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_CancelButtonLabel.transform.parent.gameObject, m_InformCheckBox.gameObject));
 	}
 

@@ -781,6 +781,6 @@ public class GuildProfileExec : UiPanelControl
         titleButtonList.Add(TrustButtonObj);
         titleButtonList.Add(ExileButtonObj);
         titleButtonList.Add(CloseButtonLabel.transform.parent.gameObject);
-        UIFocusableComponent.CreateAndSetFocus(titleButtonList.ToArray(), UIFocusableComponent.OperationMode.UP_DOWN, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(titleButtonList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 }

@@ -625,7 +625,7 @@ public class ShortCutRegistExec : UiPanelControl
 		focusList = GetFocusObjList();
 
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(focusList.ToArray(),
-			UIFocusableComponent.OperationMode.ALL_SIMPLE, this.gameObject);
+			UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_FocusCom.disableDefaultLRMove = true;
 		m_FocusCom.SetCancelButtonChange(CancelButtonLabel.transform.parent.gameObject);
 		m_FocusCom.defaultMoveIgnoreCond = (_selobj) =>

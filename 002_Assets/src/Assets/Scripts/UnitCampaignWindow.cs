@@ -217,7 +217,7 @@ public class UnitCampaignWindow : UiPanelControl
 
     public void SetFocus()
     {
-        focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Normal, gameObject);
+        focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Default, gameObject);
         focusCom.onCancelKeyAction = () =>
         {
             focusCom.SelectObject(closeButton, false);

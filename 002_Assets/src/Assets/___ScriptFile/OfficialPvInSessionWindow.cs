@@ -444,7 +444,7 @@ public class OfficialPvInSessionWindow : UiPanelControl
     void SetFocus()
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
-            GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.HORIZONTAL, gameObject);
+            GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
     /// <summary>

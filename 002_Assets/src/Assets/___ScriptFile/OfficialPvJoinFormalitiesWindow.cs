@@ -411,7 +411,7 @@ public class OfficialPvJoinFormalitiesWindow : UiPanelControl
     void SetFocus()
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
-            GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.HORIZONTAL, gameObject);
+            GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
     /// <summary>

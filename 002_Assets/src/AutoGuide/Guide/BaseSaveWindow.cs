@@ -169,7 +169,7 @@ public class BaseSaveWindow : UiPanelControl
 	/// </summary>
 	private	void SetFocus()
 	{
-		m_FocusCom	= UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.KEYBORAD, gameObject);
+		m_FocusCom	= UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	

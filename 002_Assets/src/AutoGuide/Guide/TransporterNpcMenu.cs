@@ -212,7 +212,7 @@ public class TransporterNpcMenu : UiPanelControl,Avabel.AutoGuide.IAutoGuideFocu
 	/// </summary>
 	private	void SetFocus()
 	{
-		m_FocusCom	= UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.KEYBORAD, gameObject);
+		m_FocusCom	= UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		m_FocusCom.onCancelKeyAction = (() => {
 			m_FocusCom.SelectObject(m_CloseButtonLabel.transform.parent.gameObject, false);
 		});

@@ -88,7 +88,7 @@ public class GoogleAccountSelector : UiPanelControl{
         UIFocusableComponent.CreateAndSetFocus
         (
             objList.ToArray(),
-            UIFocusableComponent.OperationMode.TabKey,
+            UIFocusableComponent.OperationMode.Cursor,
             this.gameObject
         );
     }

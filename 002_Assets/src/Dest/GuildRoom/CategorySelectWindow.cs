@@ -88,7 +88,7 @@ namespace GuildRoom
 				Destroy(m_focus.gameObject);
 			}
 
-			m_focus = UIFocusableComponent.CreateAndSetFocus(obj_list.ToArray(), UIFocusableComponent.OperationMode.SYNC_VERTICAL_SCROLL, this.gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(obj_list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		}
 
 		private void Callback()

@@ -95,7 +95,7 @@ namespace GuildRoom
 				DestroyImmediate(m_focus.gameObject);
 			}
 
-			m_focus = UIFocusableComponent.CreateAndSetFocus(obj_list.ToArray(), UIFocusableComponent.OperationMode.SYNC_VERTICAL_SCROLL, this.gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(obj_list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		}
 
 		public static readonly string kResourcePath = "ui/GuildRoom/CreateCompliteWindow";

@@ -638,7 +638,7 @@ public class EquipArousalMaterialSelectInfo : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.VERTICAL, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_FocusCom.onCancelKeyAction = delegate
 		{
 			m_FocusCom.SelectObject(m_CancelButtonLabel.transform.parent.gameObject);

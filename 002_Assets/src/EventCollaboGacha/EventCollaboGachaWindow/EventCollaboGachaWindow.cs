@@ -684,7 +684,7 @@ public class EventCollaboGachaWindow : UiPanelControl
 		{
 			Object.Destroy(m_Forcus);
 		}
-		m_Forcus = UIFocusableComponent.CreateAndSetFocus(GetForcusObjList().ToArray(), UIFocusableComponent.OperationMode.ForcusRoundRobin, base.gameObject);
+		m_Forcus = UIFocusableComponent.CreateAndSetFocus(GetForcusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_Forcus.SelectObject(m_SelectGachaBar.gameObject, false);
 	}
 

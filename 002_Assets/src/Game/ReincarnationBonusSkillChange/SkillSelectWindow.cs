@@ -100,7 +100,7 @@ namespace ReincarnationBonusSkillChange
             {
                 Destroy(m_focus.gameObject);
             }
-            m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.POINTER, gameObject);
+            m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         }
 
         protected virtual GameObject[] GetFocusObjects()

@@ -287,7 +287,7 @@ public class FurnitureSaleWindow : UiPanelControl {
 	protected void UpdateFocusObject() {
 		GameObject[] focus_objects = GetFocusObjects();
 		if (m_focus == null) {
-			m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects, UIFocusableComponent.OperationMode.HORIZONTAL, gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects, UIFocusableComponent.OperationMode.Cursor, gameObject);
 		} else {
 			m_focus.SetParts(new System.Collections.Generic.List<GameObject>(focus_objects), false);
 		}

@@ -591,7 +591,7 @@ public class CreateSkillMaterialSelectWindow : UiPanelControl
 		List<GameObject> list = new List<GameObject>();
 		list.AddRange(GetFocusObjList());
 		list.AddRange(selectBagWindow.GetFocusObjList());
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.ONLY_DIRECT, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_FocusCom.onCancelKeyAction = delegate
 		{
 			m_FocusCom.SelectObject(NoLabel.transform.parent.gameObject, playSe: false);

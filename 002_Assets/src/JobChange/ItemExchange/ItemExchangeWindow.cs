@@ -106,7 +106,7 @@ namespace ItemExchange
                 Destroy(this.m_focus.gameObject);
             }
 
-            this.m_focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjects(), UIFocusableComponent.OperationMode.UPDOWN, this.gameObject);
+            this.m_focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         }
 
         protected virtual GameObject[] GetFocusObjects()

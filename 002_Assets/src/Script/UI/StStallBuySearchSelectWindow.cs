@@ -205,7 +205,7 @@ public class StStallBuySearchSelectWindow : UiPanelControl
     private void SetFocus()
     {
         UIFocusableComponent.CreateAndSetFocus(GetFoucsObjList().ToArray(),
-                                               UIFocusableComponent.OperationMode.CIRCULATE,
+                                               UIFocusableComponent.OperationMode.Cursor,
                                                gameObject);
     }
 

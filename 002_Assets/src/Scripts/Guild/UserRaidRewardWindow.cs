@@ -410,7 +410,7 @@ public class UserRaidRewardWindow : UiPanelControl
         objList.Add(transform.Find("RewardPanel").gameObject);
         objList.Add(m_okButtonLabel.transform.parent.gameObject);
         
-        UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.Normal, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.Default, gameObject);
     }
 #endregion
 }

@@ -75,7 +75,7 @@ public class GuildGuardianRaiseConfirmWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.RECIPROCATING, gameObject );
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject );
 	}
 	private List< GameObject > GetFocusObjList()
 	{
@@ -186,7 +186,7 @@ public class GuildGuardianRaiseLvUpWindow : UiPanelControl
 		List< GameObject > objList = new List< GameObject >();
 		objList.Add( m_YesButtonLabel.transform.parent.gameObject );
 		objList.Add( m_NoButtonLabel.transform.parent.gameObject );
-		UIFocusableComponent focusCom = UIFocusableComponent.CreateAndSetFocus( objList.ToArray(), UIFocusableComponent.OperationMode.RECIPROCATING, this.gameObject );
+		UIFocusableComponent focusCom = UIFocusableComponent.CreateAndSetFocus( objList.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject );
 
 		yield break;
 	}
@@ -541,7 +541,7 @@ public class GuildGuardianRaiseStatusUpWindow : StatusUpWindowBase
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.RECIPROCATING, gameObject );
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject );
 
 		SetFocusLink();
 
@@ -574,7 +574,7 @@ public class GuildGuardianRaiseStatusUpWindow : StatusUpWindowBase
 		GameObject okBtn = m_OKButtonCol.gameObject;
 		GameObject closeBtn = m_CloseButtonLabel.transform.parent.gameObject;
 
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(  GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.RECIPROCATING, this.gameObject );
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(  GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject );
 		m_FocusCom.disableDefaultMove = true;
 		m_FocusCom.enableDisabledColMove = true;
 		m_FocusCom.SetCancelButtonChange( closeBtn );

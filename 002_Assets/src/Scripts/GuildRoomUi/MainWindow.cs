@@ -150,7 +150,7 @@ namespace GuildRoomField
             list.AddRange(m_empty_window.GetFocusObjects());
             if (m_focus != null) DestroyImmediate(m_focus.gameObject);
 
-            m_focus = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.List, this.gameObject);
+            m_focus = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         }
     }
 }

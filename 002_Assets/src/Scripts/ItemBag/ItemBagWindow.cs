@@ -945,7 +945,7 @@ public class ItemBagWindow : UiPanelControl
 			list.Add( m_CategoryBarArray[i].gameObject );
 		}
 
-		m_PullDownFocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.List, this.gameObject);
+		m_PullDownFocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_CategoryGrid.Reposition();
 	}
 
@@ -968,7 +968,7 @@ public class ItemBagWindow : UiPanelControl
 			list.Add(m_SortBarArray[i].gameObject);
 		}
 
-		m_SortPullDownForcusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.List, this.gameObject);
+		m_SortPullDownForcusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_SortGrid.Reposition();
 	}
 
@@ -1543,7 +1543,7 @@ public class ItemBagWindow : UiPanelControl
 	}
 
 	void SetFocus() {
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.List, this.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_FocusCom.onSubmitKeyAction = (GameObject obj) => {
 			if (null != obj && obj.name == "ItemBar") {
 				m_DetailFocusCom.enabled = true;
@@ -1560,7 +1560,7 @@ public class ItemBagWindow : UiPanelControl
 		};
 		update_button_link();
 
-		m_DetailFocusCom = UIFocusableComponent.CreateAndSetFocus(GetDetailFocusObjList().ToArray(), UIFocusableComponent.OperationMode.List, this.gameObject);
+		m_DetailFocusCom = UIFocusableComponent.CreateAndSetFocus(GetDetailFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_DetailFocusCom.onCancelKeyAction = () => {
 			m_DetailFocusCom.enabled = false;
 		};

@@ -118,7 +118,7 @@ namespace MyRoom {
 				Destroy(this.m_focus.gameObject);
 			}
 
-			this.m_focus = UIFocusableComponent.CreateAndSetFocus (GetFocusObjects(), UIFocusableComponent.OperationMode.horizontal, base.gameObject);
+			this.m_focus = UIFocusableComponent.CreateAndSetFocus (GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		}
 
 		protected virtual GameObject[] GetFocusObjects() {

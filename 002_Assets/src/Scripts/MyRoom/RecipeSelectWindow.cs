@@ -190,7 +190,7 @@ namespace MyRoom {
 				Destroy(this.m_focus.gameObject);
 			}
 
-			this.m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.horizontal, this.gameObject);
+			this.m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		}
 
 		protected virtual GameObject[] GetFocusObjects() {

@@ -495,7 +495,7 @@ public class GvgRanking : UiPanelControl
 	/// </summary>
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.BUTTON, this.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 
 		if (m_enableGvLeagueMode)
 		{
@@ -512,7 +512,7 @@ public class GvgRanking : UiPanelControl
 						{
 							objList.Add(label.gameObject);
 						}
-						UIFocusableComponent focusCom = UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.BUTTON, listComp.mChild);
+						UIFocusableComponent focusCom = UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.Cursor, listComp.mChild);
 						focusCom.onSubmitKeyAction = (obj2) =>
 						{
 							if (obj != null)

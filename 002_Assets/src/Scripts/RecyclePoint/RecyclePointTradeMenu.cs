@@ -748,7 +748,7 @@ namespace RecyclePoint {
 
 		// カーソル移動Init操作.
 		void SetFocus(){
-			this.focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.GRID_CELL, this.gameObject);
+			this.focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		}
 
 		List<GameObject>  GetFocusObjList(){

@@ -324,7 +324,7 @@ public class QuestWorldItemCountMenu : UiPanelControl
         
         UIFocusableComponent _uiFocusComponent = UIFocusableComponent.CreateAndSetFocus( 
                                                                                    focusObjectList.ToArray(),
-                                                                                   UIFocusableComponent.OperationMode.Horizontal,
+                                                                                   UIFocusableComponent.OperationMode.Cursor,
                                                                                    gameObject );
 
         _uiFocusComponent.onSubmitKeyAction = ( GameObject obj ) =>

@@ -94,7 +94,7 @@ public class QuestWorldItemSendFinishMenu : UiPanelControl
         focusObjectList.Add( transform.Find( "OKButton" ).gameObject );
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus( 
                                                            focusObjectList.ToArray(),
-                                                           UIFocusableComponent.OperationMode.Horizontal,
+                                                           UIFocusableComponent.OperationMode.Cursor,
                                                            gameObject );
     }
 }

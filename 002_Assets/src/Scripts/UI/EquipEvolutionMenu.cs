@@ -944,7 +944,7 @@ public class EquipEvolutionMenu : UiPanelControl
     void SetFocus()
     {
         //通常パネルフォーカス設定
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.UP_DOWN, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         //フォーカスの追加設定(武器アイテムの時ののみ、素材群に移動)
         m_FocusCom.onSubmitKeyAction = (GameObject obj) =>
         {
@@ -961,7 +961,7 @@ public class EquipEvolutionMenu : UiPanelControl
         };
 
         //素材群フォーカス設定
-        m_RightFocusCom = UIFocusableComponent.CreateAndSetFocus(GetRightFocusObjList().ToArray(), UIFocusableComponent.OperationMode.UP_DOWN, gameObject);
+        m_RightFocusCom = UIFocusableComponent.CreateAndSetFocus(GetRightFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         m_RightFocusCom.onCancelKeyAction = () => { m_RightFocusCom.enabled = false; };
         m_RightFocusCom.enabled = false;
     }

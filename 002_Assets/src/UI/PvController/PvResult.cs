@@ -185,6 +185,6 @@ public class PvResult : UiPanelControl
         partsList.Add(transform.Find("ExitButton").gameObject);
         partsList.Add(transform.Find("DetailButton").gameObject);
 
-        UIFocusableComponent.CreateAndSetFocus(partsList.ToArray(), UIFocusableComponent.OperationMode.CONTROLLER_STICK, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(partsList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 }

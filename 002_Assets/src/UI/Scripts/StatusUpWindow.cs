@@ -319,7 +319,7 @@ public class StatusUpWindow : StatusUpWindowBase
 
 	private void SetFocus()
 	{
-		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.MOVE_ONLY, base.gameObject);
+		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		this.m_FocusCom.disableDefaultMove = true;
 		this.m_FocusCom.enableDisabledColMove = true;
 		this.m_FocusCom.SetCancelButtonChange(this.m_CancelLabel.transform.parent.gameObject);

@@ -977,19 +977,19 @@ public class StStallCategorySelectWindow : UiPanelControl
 	{
 		m_MainFocus = UIFocusableComponent.CreateAndSetFocus(
 			this.GetMainFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.HORIZON, this.gameObject);
+			UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_MainCatFocus = UIFocusableComponent.CreateAndSetFocus(
 			this.GetMainCatFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.HORIZON, this.gameObject);
+			UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_SubCatFocus = UIFocusableComponent.CreateAndSetFocus(
 			this.GetSubCatFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.HORIZON, this.gameObject);
+			UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_LvCatFocus = UIFocusableComponent.CreateAndSetFocus(
 			this.GetLvCatFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.HORIZON, this.gameObject);
+			UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_ItemRankFocus = UIFocusableComponent.CreateAndSetFocus(
 			this.GetItemRankFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.HORIZON, this.gameObject);
+			UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		//メインフォーカスに登録されたオブジェクトが押された際の関数を登録する
 		m_MainFocus.onSubmitKeyAction =
 			(obj) =>

@@ -686,7 +686,7 @@ public class PvRanking : UiPanelControl
 	{
 		m_MenuFocusCom = UIFocusableComponent.CreateAndSetFocus(
 			GetFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.MASTER,
+			UIFocusableComponent.OperationMode.Cursor,
 			gameObject
 			);
 		m_MenuFocusCom.onSubmitKeyAction = ( GameObject obj ) => {
@@ -708,7 +708,7 @@ public class PvRanking : UiPanelControl
 					//フォーカスを設定
 					UIFocusableComponent listFocusCom = UIFocusableComponent.CreateAndSetFocus(
 						labels.ToArray(),
-						UIFocusableComponent.OperationMode.MASTER,
+						UIFocusableComponent.OperationMode.Cursor,
 						pvList.mChild
 						);
 					

@@ -507,7 +507,7 @@ public class ItemSortFilterWindow : UiPanelControl
 	private void SetFocus()
 	{
 		// 初期選択されるものを指定(リストの先頭はデフォルトでこれ)
-		UIFocusableComponent.OperationMode mode = UIFocusableComponent.OperationMode.ALLWAYS_FIRST_OK;
+		UIFocusableComponent.OperationMode mode = UIFocusableComponent.OperationMode.Cursor;
 
 		// 新規にコンポーネントを作成しこのオブジェクトにアタッチ、そしてオブジェクトリストをセットし、実行モードを指定
 		UIFocusableComponent componentScript = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), mode, gameObject);

@@ -545,7 +545,7 @@ public class StStallSellCheckWindow : UiPanelControl
 	private void SetFocus()
 	{
 		this.m_FocusCom = 
-			UIFocusableComponent.CreateAndSetFocus (GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Both, gameObject);
+			UIFocusableComponent.CreateAndSetFocus (GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	/// <summary>

@@ -48,7 +48,7 @@ public class StStallSellCompleteWindow : UiPanelControl
 		var retList = new List<GameObject> ();
 		retList.Add (m_OKButtonObj);
 
-		UIFocusableComponent.CreateAndSetFocus (retList.ToArray(), UIFocusableComponent.OperationMode.Both, gameObject);
+		UIFocusableComponent.CreateAndSetFocus (retList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	public override void OnChildClick(GameObject component)

@@ -142,7 +142,7 @@ public class UnitCampaignCountWindow : UiPanelControl
 	
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Horizontal, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_FocusCom.onCancelKeyAction = ()=>{m_FocusCom.SelectObject(m_CancelButtonLabel.transform.parent.gameObject, false);};
 	}
 	

@@ -1293,7 +1293,7 @@ public class PvRoomSearchWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.SELECTABLE_IN_DISPLAYED_PARENT, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 
 		m_FocusCom.onSubmitKeyAction = obj =>
 		{
@@ -1309,7 +1309,7 @@ public class PvRoomSearchWindow : UiPanelControl
 					parts.Add(parent.GetChild(i).gameObject);
 				}
 
-				var focusCom = UIFocusableComponent.CreateAndSetFocus(parts.ToArray(), UIFocusableComponent.OperationMode.SELECTABLE_IN_DISPLAYED_PARENT, parent.gameObject);
+				var focusCom = UIFocusableComponent.CreateAndSetFocus(parts.ToArray(), UIFocusableComponent.OperationMode.Cursor, parent.gameObject);
 
 				focusCom.onSubmitKeyAction = obj2 =>
 				{

@@ -342,7 +342,7 @@ public class DefenseCreateWindow : UiPanelControl {
 		if(currentFocusCom) {
 			currentFocusCom.SetParts(GetFocusObjList());
 		}else {
-			currentFocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.CustomListVertical, gameObject);
+			currentFocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 			currentFocusCom.SelectObject(closeButton);
 		}
 	}

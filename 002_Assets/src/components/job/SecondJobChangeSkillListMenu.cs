@@ -337,7 +337,7 @@ public class SecondJobChangeSkillListMenu : UiPanelControl {
 
     private void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocsuObjList().ToArray(), UIFocusableComponent.OperationMode.UpDown, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocsuObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
     private List<GameObject> GetFocsuObjList()

@@ -149,7 +149,7 @@ public class SecondJobChangeUnlockItemBuyEnterWindow : UiPanelControl
     {
         UIFocusableComponent.CreateAndSetFocus(
             new GameObject[] {transform.Find("EnterButton").gameObject }
-            , UIFocusableComponent.OperationMode.UpDown
+            , UIFocusableComponent.OperationMode.Cursor
             , gameObject);
     }
 }

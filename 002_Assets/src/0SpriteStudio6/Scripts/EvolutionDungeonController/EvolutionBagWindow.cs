@@ -688,7 +688,7 @@ public class EvolutionBagWindow : UiPanelControl
         allFocusObjList.AddRange(GetFocusObjList());
         allFocusObjList.AddRange(m_EvolutionReward.GetFocusObjList());
 
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(allFocusObjList.ToArray(), UIFocusableComponent.OperationMode.Vertical, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(allFocusObjList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         m_FocusCom.onSubmitKeyAction = (obj) =>
         {
             if (obj != null && obj.name == "CategoryButton")
@@ -697,7 +697,7 @@ public class EvolutionBagWindow : UiPanelControl
             }
         };
 
-		m_CatFocusCom = UIFocusableComponent.CreateAndSetFocus(GetCatFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Vertical, gameObject);
+		m_CatFocusCom = UIFocusableComponent.CreateAndSetFocus(GetCatFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		m_CatFocusCom.onSubmitKeyAction = (obj) =>
 		{
 			if (obj != null)

@@ -143,7 +143,7 @@ public class GuildSkillLevelUp : UiPanelControl
 
 	private void SetFocus()
 	{
-		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.FocusKeep, base.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList()

@@ -114,7 +114,7 @@ namespace GoldWarehouse
 
             private void Start()
             {
-                focusComponent = UIFocusableComponent.CreateAndSetFocus(this.focusObjects, UIFocusableComponent.OperationMode.TabKey, this.gameObject);
+                focusComponent = UIFocusableComponent.CreateAndSetFocus(this.focusObjects, UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 			}
 
             /// <summary>

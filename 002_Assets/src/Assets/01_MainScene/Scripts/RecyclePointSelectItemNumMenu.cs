@@ -248,7 +248,7 @@ namespace RecyclePoint
         private void SetFocus()
         {
             // 下にあるメニュー、戻るボタンを操作不能にする
-            focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ALL, gameObject);
+            focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         }
 
         private List<GameObject> GetFocusObjList()

@@ -137,7 +137,7 @@ public class NameChangeConfirmWindow : UiPanelControl
 	{
 		var colliders = GetComponentsInChildren<Collider>();
 		var gObj = Array.ConvertAll(colliders,(item) => { return item.gameObject;});
-		var focus = UIFocusableComponent.CreateAndSetFocus(gObj,UIFocusableComponent.OperationMode.CONFIRMATION,gameObject);
+		var focus = UIFocusableComponent.CreateAndSetFocus(gObj,UIFocusableComponent.OperationMode.Cursor,gameObject);
 
 		var cancelButton = transform.Find("CancelButton").gameObject;
 		focus.onCancelKeyAction = () => {focus.SelectObject(cancelButton);};

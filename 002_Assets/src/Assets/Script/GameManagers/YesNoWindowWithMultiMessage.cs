@@ -114,6 +114,6 @@ public class YesNoWindowWithMultiMessage : UiPanelControl {
 		if (m_focus != null) {
 			DestroyImmediate(m_focus.gameObject);
 		}
-		m_focus = UIFocusableComponent.CreateAndSetFocus(array, UIFocusableComponent.OperationMode.HORIZONTAL, this.gameObject);
+		m_focus = UIFocusableComponent.CreateAndSetFocus(array, UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 }

@@ -954,7 +954,7 @@ public class MailMakeWindow : UiPanelControl
 		//コンポーネントの生成とオブジェクトの取得.
 		m_FocusCom = UIFocusableComponent
 						.CreateAndSetFocus(GetFocusObjList().ToArray(),
-										   UIFocusableComponent.OperationMode.VERTICAL, gameObject);
+										   UIFocusableComponent.OperationMode.Cursor, gameObject);
 
 		//メール作成ウインドウ固有のオブジェクト制御.
 		m_FocusCom.onSubmitKeyAction = (GameObject obj) => {

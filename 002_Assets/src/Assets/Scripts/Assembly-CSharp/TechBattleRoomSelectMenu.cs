@@ -391,7 +391,7 @@ public class TechBattleRoomSelectMenu : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.LINK_USE_ITEM_SELECT, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_FocusCom.disableDefaultLRMove = true;
 		m_FocusCom.SetCancelButtonChange(m_CloseLabel.transform.parent.gameObject);
 	}

@@ -479,8 +479,8 @@ namespace AvatarWareHouse
 		void SetFocus()
 		{
 			//　フォーカスの生成
-			focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.List, this.gameObject);
-			maincategoryFocus = UIFocusableComponent.CreateAndSetFocus(GetMainCategoryObjList().ToArray(), UIFocusableComponent.OperationMode.List, this.gameObject);
+			focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
+			maincategoryFocus = UIFocusableComponent.CreateAndSetFocus(GetMainCategoryObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 			maincategoryFocus.enabled = false;
 		}
 

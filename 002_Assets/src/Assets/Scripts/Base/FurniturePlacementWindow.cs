@@ -191,7 +191,7 @@ public class FurniturePlacementWindow : UiPanelControl
 		objects.Add( m_placement_button_label.transform.parent.gameObject );
 
 		if( m_focus != null )	GameObject.Destroy(m_focus.gameObject);
-		m_focus = UIFocusableComponent.CreateAndSetFocus( objects.ToArray() , UIFocusableComponent.OperationMode.ACTIVE , gameObject );
+		m_focus = UIFocusableComponent.CreateAndSetFocus( objects.ToArray() , UIFocusableComponent.OperationMode.Cursor , gameObject );
 	}
 
 	void OnDestroy(){

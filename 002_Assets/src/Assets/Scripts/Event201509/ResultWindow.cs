@@ -138,7 +138,7 @@ namespace Event201509
                 Destroy(m_focus.gameObject);
             }
             
-            m_focus = UIFocusableComponent.CreateAndSetFocus(focusObjects.ToArray(), UIFocusableComponent.OperationMode.KeyAndClick, gameObject);
+            m_focus = UIFocusableComponent.CreateAndSetFocus(focusObjects.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         }
     }
 }

@@ -316,7 +316,7 @@ public class GuildDetailExec : UiPanelControl
         focusObjList.Add(ApplyButtonObj);
         focusObjList.Add(CloseButtonLabel.transform.parent.gameObject);
 
-        UIFocusableComponent.CreateAndSetFocus(focusObjList.ToArray(), UIFocusableComponent.OperationMode.Category, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(focusObjList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
     
 }

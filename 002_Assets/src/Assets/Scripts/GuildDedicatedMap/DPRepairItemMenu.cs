@@ -363,7 +363,7 @@ public class DPRepairItemMenu : UiPanelControl
     private void SetFocus()
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.UpDown, // 操作方法
+            UIFocusableComponent.OperationMode.Cursor, // 操作方法
             this.gameObject                            // Androidバッグボタン時に親の参照
             );
         // キャンセルキー時の処理

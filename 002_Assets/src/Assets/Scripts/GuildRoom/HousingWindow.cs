@@ -121,7 +121,7 @@ namespace GuildRoom
 			{
 				DestroyImmediate(m_focus.gameObject);
 			}
-			m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects, UIFocusableComponent.OperationMode.VERTICAL, gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects, UIFocusableComponent.OperationMode.Cursor, gameObject);
 		}
 		
 		public override void OnChildClick(GameObject component)

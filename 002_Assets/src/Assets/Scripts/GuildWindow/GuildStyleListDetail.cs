@@ -265,7 +265,7 @@ public class GuildStyleListDetail : UiPanelControl {
 	void SetFocus()
 	{
 		// 作成
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(),UIFocusableComponent.OperationMode.FIXED,base.gameObject );
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(),UIFocusableComponent.OperationMode.Cursor,base.gameObject );
 	}
 
 	#region スキル関係

@@ -324,7 +324,7 @@ public class GuildStyleMenuExec : UiPanelControl {
 	/// </summary>
 	void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.FIXED, base.gameObject );
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject );
 
 		// 決定を押したときの動作
 		m_FocusCom.onSubmitKeyAction = (GameObject obj) => {

@@ -256,7 +256,7 @@ public class MessageCheckWindow : UiPanelControl{
         }
         visible.Reverse();
         m_ChatTypeFocusCom = UIFocusableComponent.CreateAndSetFocus(visible.ToArray(),
-                                                                    UIFocusableComponent.OperationMode.Vertical,
+                                                                    UIFocusableComponent.OperationMode.Cursor,
                                                                     this.gameObject);
         m_ChatTypeFocusCom.SelectObject(m_ChatTypeBar[0].gameObject, false);
         m_ChatTypeGrid.Reposition();
@@ -318,7 +318,7 @@ public class MessageCheckWindow : UiPanelControl{
     // Set focus to say bar.
     private void SetFocus() {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(),
-                                                            UIFocusableComponent.OperationMode.Vertical,
+                                                            UIFocusableComponent.OperationMode.Cursor,
                                                             this.gameObject);
         m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_Input.gameObject,
                                                                m_SpeechButton,

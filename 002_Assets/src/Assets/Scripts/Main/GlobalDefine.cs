@@ -332,7 +332,7 @@ namespace GuildPushNotifications
 			if( m_focus != null )
 				GameObject.Destroy( m_focus.gameObject );
 
-			m_focus = UIFocusableComponent.CreateAndSetFocus( targets, UIFocusableComponent.OperationMode.FIXED, this.gameObject );
+			m_focus = UIFocusableComponent.CreateAndSetFocus( targets, UIFocusableComponent.OperationMode.Cursor, this.gameObject );
 		}
 	}
 

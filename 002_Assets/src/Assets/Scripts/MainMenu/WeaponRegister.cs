@@ -253,6 +253,6 @@ public class WeaponRegister : UiPanelControl
 		focusObj.Add(cancelButtonLabel.transform.parent.gameObject);
 
 		UIFocusableComponent.CreateAndSetFocus(focusObj.ToArray(),
-			UIFocusableComponent.OperationMode.ALL_SIMPLE, this.gameObject);
+			UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 }

@@ -100,7 +100,7 @@ namespace ModelRoom
 
 			m_focus = UIFocusableComponent.CreateAndSetFocus(
 				GetFocusObjects(),
-				UIFocusableComponent.OperationMode.CURSORKEY, gameObject
+				UIFocusableComponent.OperationMode.Cursor, gameObject
 				);
 		}
 

@@ -142,7 +142,7 @@ namespace MyRoom
       {
         UnityEngine.Object.Destroy(m_focus.gameObject);
       }
-      m_focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjects(), UIFocusableComponent.OperationMode.TOUCH, this.gameObject);
+      m_focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
 

@@ -109,7 +109,7 @@ namespace MyRoomEnter
 				GameObject.Destroy(m_focus.gameObject);
 			}
 
-			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.CURSOR_KEY, gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		}
 
 		protected virtual GameObject[] GetFocusObjects() {

@@ -194,7 +194,7 @@ namespace MyRoomEnter
 				GameObject.Destroy(m_focus.gameObject);
 			}
 			
-			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.CURSOR_KEY, gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		}
 		
 		protected virtual GameObject[] GetFocusObjects() {

@@ -260,7 +260,7 @@ public class OfficialPvTeamSearchWindow : UiPanelControl
 	// 初期化処理
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.NO_INPUT_SKIP, this.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	// フォーカス再生成

@@ -818,7 +818,7 @@ public class PvRoomCreateWindow : UiPanelControl
     //フォーカスをセットする
     private void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.COMMON, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Default, gameObject);
 
         m_FocusCom.onSubmitKeyAction = (GameObject obj) =>
         {
@@ -845,7 +845,7 @@ public class PvRoomCreateWindow : UiPanelControl
                 }
             }
 
-            var focusCom = UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.COMMON, popUpListItem.gameObject);
+            var focusCom = UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.Default, popUpListItem.gameObject);
             focusCom.onSubmitKeyAction = (GameObject obj2) =>
             {
                 if (obj != null)

@@ -1466,7 +1466,7 @@ public class ShopSellSelectWindow : UiPanelControl {
 	/// </summary>
 	private void SetFocus(){
 		//メインフォーカス
-		m_MainFocusCom = UIFocusableComponent.CreateAndSetFocus( GetMainFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Horizontal, this.gameObject);
+		m_MainFocusCom = UIFocusableComponent.CreateAndSetFocus( GetMainFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		this.sellItemBarList.SetFocusMoveAction(m_MainFocusCom);
 	}
 	private List<GameObject> GetMainFocusObjList(){

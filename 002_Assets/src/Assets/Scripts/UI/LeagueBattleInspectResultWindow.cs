@@ -274,7 +274,7 @@ public class LeagueBattleInspectResultWindow : UiPanelControl
     private void SetFocus()
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.FOR_SCROLLVIEW, base.gameObject);
+            UIFocusableComponent.OperationMode.Cursor, base.gameObject);
     }
     /// <summary>
     /// フォーカスを持つオブジェクトリスト取得

@@ -548,7 +548,7 @@ public class LeagueBattleResultDetail : UiPanelControl
     private void SetFocus()
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.FOR_SCROLLVIEW, base.gameObject);
+            UIFocusableComponent.OperationMode.Cursor, base.gameObject);
     }
     /// <summary>
     /// フォーカスを持つオブジェクトリスト取得

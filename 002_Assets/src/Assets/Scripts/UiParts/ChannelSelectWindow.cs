@@ -312,7 +312,7 @@ public class ChannelSelectWindow : UiPanelControl
     void SetFocus()
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.VerticalList, this.gameObject);
+            UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         m_FocusCom.onSubmitKeyAction = (obj) =>
         {
             //インゲームで現在のチャンネルが選択されていたら、ログインボタンにフォーカスしない

@@ -88,7 +88,7 @@ public class TechBattleRankRewardMenu : UiPanelControl
 
     private void SetFocus()
     {
-      this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.UP_RIGHT, this.gameObject);
+      this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
       this.m_FocusCom.SetCancelButtonChange(((Component) this.labelBackButton.transform.parent).gameObject);
     }
 

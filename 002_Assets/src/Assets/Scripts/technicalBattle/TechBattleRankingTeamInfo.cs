@@ -118,7 +118,7 @@ public class TechBattleRankingTeamInfo : UiPanelControl
 
     private void SetFocus()
     {
-      this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.UP_RIGHT, this.gameObject);
+      this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
       this.m_FocusCom.onCancelKeyAction = (Action) (() =>
       {
         UIFocusManager.RequestFocus(this.m_RankingMenu.m_FocusCom);

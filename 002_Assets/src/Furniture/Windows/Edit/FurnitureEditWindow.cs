@@ -129,7 +129,7 @@ public class FurnitureEditWindow : UiPanelControl {
 			GameObject.Destroy( m_focus.gameObject );
 		}
 
-		m_focus = UIFocusableComponent.CreateAndSetFocus( target_objects, UIFocusableComponent.OperationMode.DIRECTION, gameObject );
+		m_focus = UIFocusableComponent.CreateAndSetFocus( target_objects, UIFocusableComponent.OperationMode.Cursor, gameObject );
 	}
 
 	private void OnDestroy() {

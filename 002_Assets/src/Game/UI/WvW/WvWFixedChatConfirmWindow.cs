@@ -51,7 +51,7 @@ public class WvWFixedChatConfirmWindow : UiPanelControl
 		List<GameObject> list = new List<GameObject>();
 		list.Add(m_YesButtonLabel.transform.parent.gameObject);
 		list.Add(m_NoButtonLabel.transform.parent.gameObject);
-		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.TouchFocus, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	//	削除.

@@ -834,7 +834,7 @@ public class StStallBuyDetailWindow : UiPanelControl
         // フォーカス移動処理
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
             GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.NON_FRAME_OUT,
+            UIFocusableComponent.OperationMode.Cursor,
             gameObject);
 
         m_FocusCom.onCancelKeyAction = ()=>

@@ -240,7 +240,7 @@ public class ThirdJobChangeUnlockMenu : UiPanelControl
 
     private void SetFocus()
     {
-        UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ROUNDABOUTVERTICAL, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
     private List<GameObject> GetFocusObjList()

@@ -353,7 +353,7 @@ public class LoginBonus : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.both_direct, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		m_FocusCom.onCancelKeyAction = () => {
 			m_FocusCom.SelectObject(m_CloseButtonLabel.transform.parent.gameObject, false);
 		};

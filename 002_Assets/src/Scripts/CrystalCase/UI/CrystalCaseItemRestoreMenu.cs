@@ -583,7 +583,7 @@ public class CrystalCaseItemRestoreMenu : UiPanelControl
 		{
 			Destroy(m_focusCom.gameObject);
 		}
-		UIFocusableComponent component = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.SIDE_BY_SIDE, gameObject);
+		UIFocusableComponent component = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		component.onSubmitKeyAction = (obj) =>
 		{
 			if (obj != null && obj.GetComponent<ItemBarBase>() != null)

@@ -843,6 +843,6 @@ public class EquipEvolutionResultFailMenu : UiPanelControl
     {
         List<GameObject> objList = new List<GameObject>();
         objList.Add(m_OKButtonLabel.transform.parent.gameObject);
-        UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.ROW, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 }

@@ -400,7 +400,7 @@ public class TechBattleRoomDetailMenu : UiPanelControl {
     }
 
     private void SetFocus() {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.NORMAL, this.gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Default, this.gameObject);
 
         //操作に関するディフォ任せを不可
         m_FocusCom.disableDefaultMove = true;

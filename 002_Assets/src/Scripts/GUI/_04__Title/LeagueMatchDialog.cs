@@ -317,7 +317,7 @@ public class LeagueMatchDialog : UiPanelControl
 	/// </summary>
 	private void SetFocus()
 	{
-		UIFocusableComponent.CreateAndSetFocus( GetFocusObjList(), UIFocusableComponent.OperationMode.TOUCH, gameObject );
+		UIFocusableComponent.CreateAndSetFocus( GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, gameObject );
 	}
 
 	/// <summary>

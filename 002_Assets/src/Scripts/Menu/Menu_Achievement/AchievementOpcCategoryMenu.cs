@@ -189,7 +189,7 @@ public class AchievementOpcCategoryMenu : UiPanelControl
     private void SetFocus()
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-                                                            UIFocusableComponent.OperationMode.SCROLL,
+                                                            UIFocusableComponent.OperationMode.Cursor,
                                                             this.gameObject);
 
         // Lrのデフォルトの移動を無効化

@@ -163,7 +163,7 @@ public class AchievementOpcResult : UiPanelControl
     private void SetFocus()
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-                                                            UIFocusableComponent.OperationMode.SCROLL,
+                                                            UIFocusableComponent.OperationMode.Cursor,
                                                             this.gameObject);
 
         // Lrのデフォルトの移動を無効化(アイテムLinkElemで定義し直すため)

@@ -392,7 +392,7 @@ public class AchievementResult : UiPanelControl
     private void SetFocus()
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-                                                            UIFocusableComponent.OperationMode.SCROLL,
+                                                            UIFocusableComponent.OperationMode.Cursor,
                                                             this.gameObject);
 
         // Lrのデフォルトの移動を無効化(アイテムLinkElemで定義し直すため)

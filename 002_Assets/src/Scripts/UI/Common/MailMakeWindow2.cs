@@ -446,6 +446,6 @@ public class MailMakeWindow2 : UiPanelControl
             Destroy(m_focus.gameObject);
         }
 
-        m_focus = UIFocusableComponent.CreateAndSetFocus(obj_list.ToArray(), UIFocusableComponent.OperationMode.RowList, gameObject);
+        m_focus = UIFocusableComponent.CreateAndSetFocus(obj_list.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 }

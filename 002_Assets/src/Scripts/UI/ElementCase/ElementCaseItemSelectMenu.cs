@@ -802,7 +802,7 @@ public class ElementCaseItemSelectMenu : UiPanelControl
             Destroy(m_focusCom.gameObject);
         }
 
-        var focusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList(), UIFocusableComponent.OperationMode.CURSOR, this.gameObject);
+        var focusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 
         focusCom.onSubmitKeyAction = (obj) =>
         {

@@ -643,7 +643,7 @@ public class ElementCaseSelectMenu : UiPanelControl {
     }
 
     private void SetFocus() {
-        var focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.ScrolViewList, gameObject);
+        var focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         if (m_focusCom != null) {
             Destroy(m_focusCom.gameObject);
         }

@@ -345,7 +345,7 @@ public class FriendPromptExec : UiPanelControl
         {
             Destroy(m_FocusCom.gameObject);
         }
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.EnabledLeftAndRightKeyOnly, this.gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
     public virtual List<GameObject> GetFocusObjList()

@@ -281,7 +281,7 @@ public class FriendSearchExec : UiPanelControl
 
     private void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.EnabledLeftAndRightKeyOnly, this.gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         this.AddFocusEle();
         m_FocusCom.onCancelKeyAction = () =>
         {

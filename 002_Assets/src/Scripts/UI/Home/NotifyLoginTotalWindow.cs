@@ -207,7 +207,7 @@ public class NotifyLoginTotalWindow : UiPanelControl
 	{
 		//フォーカス送り
 		m_focusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(),
-															 UIFocusableComponent.OperationMode.Erea,
+															 UIFocusableComponent.OperationMode.Cursor,
 															 gameObject);
 
 		m_focusCom.onCancelKeyAction = () =>

@@ -334,7 +334,7 @@ public class ShortCutChangeExec : UiPanelControl
     {
         var focusList = GetFocusObjList().ToArray();
         // フォーカスコンポーネント追加.
-        UIFocusableComponent.CreateAndSetFocus(focusList, UIFocusableComponent.OperationMode.HORIZAONTAL, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(focusList, UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
     /// <summary>

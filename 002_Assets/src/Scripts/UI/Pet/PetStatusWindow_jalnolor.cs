@@ -513,7 +513,7 @@ public class PetStatusWindow : UiPanelControl
 	{
 		if (!dontCreateFocus)
 		{
-			m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Decide, this.gameObject);
+			m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 			// okボタンをデフォルトフォーカスに指定
 			m_FocusCom.selectedObject = ((m_OkButtonLabel.transform as Transform).parent).gameObject;
 		}

@@ -400,7 +400,7 @@ public class PetSynEvoMenuWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Decide, this.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_FocusCom.onCancelKeyAction = () =>
 				{
 					m_FocusCom.SelectObject((m_BackButtonLabel.transform as Transform).parent.gameObject, false);

@@ -239,7 +239,7 @@ public class JobChangeSkillListWindow : UiPanelControl {
 	{
 		focusCom = UIFocusableComponent.CreateAndSetFocus(
 		GetFocsuObjList().ToArray(),
-		UIFocusableComponent.OperationMode.MENU, gameObject );
+		UIFocusableComponent.OperationMode.Cursor, gameObject );
 	}
 
 	List< GameObject > GetFocsuObjList()

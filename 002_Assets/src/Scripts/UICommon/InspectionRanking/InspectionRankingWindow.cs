@@ -111,7 +111,7 @@ namespace InspectionRanking
 		private void SetFocus()
 		{
 			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), 
-												UIFocusableComponent.OperationMode.Row, this.gameObject);
+												UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 			
 			m_focus.onCancelKeyAction = delegate(){
 				m_focus.SelectObject(m_close_button.gameObject, false);

@@ -427,7 +427,7 @@ public class CopperCoinGashaWindow : UiPanelControl
         {
             Destroy(m_focus.gameObject);
         }
-        m_focus = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.VERTICAL_WRAP_AROUND, this.gameObject);
+        m_focus = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         m_focus.onCancelKeyAction = () =>
         {
             m_focus.SelectObject(m_close_button_label.transform.parent.gameObject, false);

@@ -100,7 +100,7 @@ public class CopperCoinGashaYesNoWindow : UiPanelControl
         var list = new List<GameObject>();
         list.Add(m_yes_button_label.transform.parent.gameObject);
         list.Add(m_no_button_label.transform.parent.gameObject);
-        m_focus = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.VERTICAL_WRAP_AROUND, this.gameObject);
+        m_focus = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         m_focus.onCancelKeyAction = () =>
         {
             m_focus.SelectObject(m_no_button_label.transform.parent.gameObject, false);

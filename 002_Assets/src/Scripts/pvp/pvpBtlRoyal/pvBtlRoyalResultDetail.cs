@@ -297,7 +297,7 @@ public class PvBtlRoyalResultDetail : UiPanelControl
 	/// </summary>
 	private void SetFocus()
 	{
-		m_FocusCom	= UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Vertical, gameObject );
+		m_FocusCom	= UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject );
 	}
 	
 	/// <summary>

@@ -480,7 +480,7 @@ namespace AvatarWareHouse
         #region フォーカス関係
         private void SetFocus()
         {
-            focusComponent = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.GENERAL, gameObject);
+            focusComponent = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Default, gameObject);
         }
 
         private List<GameObject> GetFocusObjList()

@@ -750,7 +750,7 @@ public class CreateMaterialSelectWindow : UiPanelControl
         list.AddRange(GetFocusObjList());
         list.AddRange(selectBagWindow.GetFocusObjList());
         list.AddRange(detailWindow.GetFocusObjList());
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.ALWAYS_FIRST_OBJ, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 
         m_FocusCom.onCancelKeyAction = delegate (){
             m_FocusCom.SelectObject(NoLabel.transform.parent.gameObject);

@@ -759,7 +759,7 @@ public class PetFoodChooseMenu : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.TWO_DIMENSION, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		m_FocusCom.onCancelKeyAction = () =>
 		{
 			m_FocusCom.SelectObject(buttonLabelCancel.transform.parent.gameObject, false);

@@ -353,7 +353,7 @@ public class WvWPrepareMenuWindow : MonoBehaviour
 	{
 		if (this.m_FocusCom == null)
 		{
-			this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.m_LeftMenuWindow.GetButtons().ToArray(), UIFocusableComponent.OperationMode.Vertical, base.gameObject);
+			this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.m_LeftMenuWindow.GetButtons().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 			this.m_FocusCom.Add(this.m_InformationWindow.ButtonObject);
 			this.m_FocusCom.Add(this.m_PrepareInfoWindow.ButtonObject);
 			this.m_FocusCom.onCancelKeyAction = delegate()

@@ -153,7 +153,7 @@ namespace GuildRoomEdit
 			}
 
 			// フォーカス管理生成
-			m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects,UIFocusableComponent.OperationMode.StartPosition,this.gameObject );
+			m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects,UIFocusableComponent.OperationMode.Cursor,this.gameObject );
 		}
 	}
 }

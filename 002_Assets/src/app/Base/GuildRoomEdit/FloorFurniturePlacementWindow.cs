@@ -267,7 +267,7 @@ namespace GuildRoomEdit
 			}
 
 			// フォーカス管理生成
-			m_focus = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.StartPosition, this.gameObject );
+			m_focus = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject );
 		}
 
 		/// <summary>

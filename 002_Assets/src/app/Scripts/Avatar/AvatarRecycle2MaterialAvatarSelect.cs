@@ -184,7 +184,7 @@ public class AvatarRecycle2MaterialAvatarSelect : UiPanelControl
             Destroy(m_focus.gameObject);
         }
 
-        m_focus = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.VERTICAL, this.gameObject);
+        m_focus = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
     // 端末のバックキーが押された時に呼ばれるメソッド

@@ -930,7 +930,7 @@ public class PetBoxWindow : UiPanelControl
     // フォーカス設定
     private void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Vertical, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 
         m_FocusCom.onCancelKeyAction = () =>
         {

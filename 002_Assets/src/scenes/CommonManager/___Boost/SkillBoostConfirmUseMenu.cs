@@ -210,7 +210,7 @@ namespace SkillBoost
         private void SetFocus()
         {
             //取得参加菜单列表
-            focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ITEM, gameObject);
+            focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
             //焦点丢失时焦点の再取得
             focusCom.SetCancelButtonChange(cancelButton);
         }

@@ -83,6 +83,6 @@ public class TransportSelectWindow : UiPanelControl
 		objectList.AddRange(this.barPanel.BarList);
 		objectList.Add(this.cancelButtonLabel.transform.parent.gameObject);
 
-		this.focusCom = UIFocusableComponent.Create(objectList, UIFocusableComponent.OperationMode.ITEM, this.gameObject, true, null, false);
+		this.focusCom = UIFocusableComponent.Create(objectList, UIFocusableComponent.OperationMode.Cursor, this.gameObject, true, null, false);
 	}
 }

@@ -126,7 +126,7 @@ namespace GoldWarehouse.UI
 		{
 			focusComponent = UIFocusableComponent.CreateAndSetFocus(
 					focusObjects,
-					UIFocusableComponent.OperationMode.HORIZONTAL,
+					UIFocusableComponent.OperationMode.Cursor,
 					gameObject
 			);
 		}

@@ -428,7 +428,7 @@ public class EmotionMenuExec : UiPanelControl
     {
         List<GameObject> _focusList = this.GetFocusObjList();
 
-        this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(_focusList.ToArray(), UIFocusableComponent.OperationMode.DragScroomByLR, this.gameObject);
+        this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(_focusList.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 
         this.m_FocusCom.disableDefaultLRMove = true;
 

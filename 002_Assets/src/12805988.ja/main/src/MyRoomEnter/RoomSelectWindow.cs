@@ -152,7 +152,7 @@ namespace MyRoomEnter
 			{
 				GameObject.Destroy(m_focus.gameObject);
 			}
-			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.VERTICAL, gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		}
 
 		/// <summary>

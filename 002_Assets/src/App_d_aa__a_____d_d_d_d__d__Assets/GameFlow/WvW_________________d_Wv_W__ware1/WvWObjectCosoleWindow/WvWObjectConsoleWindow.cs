@@ -1337,7 +1337,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 		//! OK
 		_focusObjs.Add(m_OKButtonLabel.transform.parent.gameObject);
 
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( _focusObjs.ToArray(), UIFocusableComponent.OperationMode.BY_ALL, gameObject );
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( _focusObjs.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject );
 	}
 
 	/**

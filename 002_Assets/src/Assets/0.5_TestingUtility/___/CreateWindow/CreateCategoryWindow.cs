@@ -778,7 +778,7 @@ public class CreateCategoryWindow : UiPanelControl
 
     void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ROWONLY, this.gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 
         m_FocusCom.onSubmitKeyAction = (obj) =>
         {

@@ -176,7 +176,7 @@ public class LeagueResultWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList(), UIFocusableComponent.OperationMode.LOOP, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	private GameObject[] GetFocusObjList()

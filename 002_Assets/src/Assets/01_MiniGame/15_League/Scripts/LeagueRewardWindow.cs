@@ -202,7 +202,7 @@ public class LeagueRewardWindow : UiPanelControl
 		{
 			Destroy(m_focusCom.gameObject);
 		}
-		UIFocusableComponent focusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList(), UIFocusableComponent.OperationMode.LOOP, this.gameObject);
+		UIFocusableComponent focusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_focusCom	= focusCom;
 	}
 }

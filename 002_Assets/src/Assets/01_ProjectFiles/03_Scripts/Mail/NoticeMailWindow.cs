@@ -173,7 +173,7 @@ public class NoticeMailWindow : UiPanelControl
 
 	protected void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Vertical, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_FocusCom.onCancelKeyAction = delegate
 		{
 			m_FocusCom.SelectObject(m_CloseButtonLabel.transform.parent.gameObject, false);

@@ -82,7 +82,7 @@ public class WarehouseCountOnlyWindow : UiPanelControl
 		m_cancelButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.WAREHOUSE_CANCEL);
 		m_countLabel.text = StringTable.GetStringTable(StringTable.TableData.ITEM_COUNT);
 
-		m_focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusList().ToArray(), UIFocusableComponent.OperationMode.Lateral, gameObject);
+		m_focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
 	private void SetText()

@@ -90,7 +90,7 @@ public class WarehouseDepositCountWindow : UiPanelControl
 		SetText();
 
 		List<GameObject> focusObjList = GetFocusObjList();
-		UIFocusableComponent focusComponent = UIFocusableComponent.CreateAndSetFocus(focusObjList.ToArray(), UIFocusableComponent.OperationMode.Lateral, gameObject);
+		UIFocusableComponent focusComponent = UIFocusableComponent.CreateAndSetFocus(focusObjList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 
 		/**************************************
 		* フォーカスリンク設定

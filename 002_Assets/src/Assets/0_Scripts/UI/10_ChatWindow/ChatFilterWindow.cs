@@ -122,7 +122,7 @@ public class ChatFilterWindow : UiPanelControl
     void SetFocus()
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
-        GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.WITHOUT_BOX, this.gameObject);
+        GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         SetLinkFocus();
         m_FocusCom.SetCancelButtonChange(m_CloseButtonLabel.transform.parent.gameObject);
     }

@@ -621,7 +621,7 @@ public class IndividualWebItemBuyDialog : UiPanelControl
 	{
 		UIFocusableComponent.CreateAndSetFocus(
 			GetFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.Menu,
+			UIFocusableComponent.OperationMode.Cursor,
 			this.gameObject
 		);
 	}

@@ -170,7 +170,7 @@ public class StStallPassInputWindow : UiPanelControl
 	{
 		//カーソル表示
 		UIFocusableComponent.CreateAndSetFocus (GetFocusObjList ().ToArray (),
-			UIFocusableComponent.OperationMode.VERTICAL,
+			UIFocusableComponent.OperationMode.Cursor,
 			this.gameObject);
 	}
 

@@ -110,7 +110,7 @@ public class StStallReturnItemWindow : UiPanelControl
 		focusObjList.Add (m_OKButtonObj);
 
 		UIFocusableComponent.CreateAndSetFocus (focusObjList.ToArray (),
-			UIFocusableComponent.OperationMode.VERTICAL,
+			UIFocusableComponent.OperationMode.Cursor,
 			this.gameObject);
 	}
 }

@@ -307,7 +307,7 @@ public class StStallSelectWindow : UiPanelControl
 	{
 		//カーソル表示
 		UIFocusableComponent.CreateAndSetFocus (GetFocusObjList ().ToArray (),
-			UIFocusableComponent.OperationMode.VERTICAL,
+			UIFocusableComponent.OperationMode.Cursor,
 			this.gameObject);
 	}
 

@@ -73,7 +73,7 @@ public class GuildGuardianRebirthWindow : UiPanelControl
 		var list = new List<GameObject>();
 		list.Add(m_YesButtonLabel.transform.parent.gameObject);
 		list.Add(m_NoButtonLabel.transform.parent.gameObject);
-		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.VERTICAL, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		yield break;
 	}
 

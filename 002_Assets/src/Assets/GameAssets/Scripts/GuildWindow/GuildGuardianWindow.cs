@@ -397,7 +397,7 @@ public class GuildGuardianWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_Focus = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.VERTICAL, gameObject );
+		m_Focus = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject );
 		m_Focus.onCancelKeyAction = () =>
 		{
 			m_Focus.SelectObject( m_CloseButtonLabel.transform.parent.gameObject, false );

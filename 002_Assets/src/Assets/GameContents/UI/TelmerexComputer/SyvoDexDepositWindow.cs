@@ -547,7 +547,7 @@ public class SyvoDexDepositWindow : UiPanelControl
             m_CategoryBarArray[i].callWhenSelected = EVENT_METHOD_NAME;
             list.Add(m_CategoryBarArray[i].gameObject);
         }
-        m_PullDownFocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.ARROW_KEY, base.gameObject);
+        m_PullDownFocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
         m_CategoryGrid.Reposition();
     }
 
@@ -594,7 +594,7 @@ public class SyvoDexDepositWindow : UiPanelControl
             m_SortBarArray[i].callWhenSelected = SORT_BAR_EVENT_METHOD_NAME;
             list.Add(m_SortBarArray[i].gameObject);
         }
-        m_SortPullDownForcusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.ARROW_KEY, base.gameObject);
+        m_SortPullDownForcusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
         m_SortGrid.Reposition();
     }
 
@@ -729,7 +729,7 @@ public class SyvoDexDepositWindow : UiPanelControl
 
     private void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ARROW_KEY, base.gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
         m_FocusCom.onSubmitKeyAction = delegate(GameObject obj)
         {
             if ((UnityEngine.Object)obj != (UnityEngine.Object)null && obj.name == "ItemBar")
@@ -747,7 +747,7 @@ public class SyvoDexDepositWindow : UiPanelControl
             return bar_list_count_end <= num2;
         };
         update_button_link();
-        m_DetailFocusCom = UIFocusableComponent.CreateAndSetFocus(GetDetailFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ARROW_KEY, base.gameObject);
+        m_DetailFocusCom = UIFocusableComponent.CreateAndSetFocus(GetDetailFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
         m_DetailFocusCom.onCancelKeyAction = delegate
         {
             m_DetailFocusCom.enabled = false;

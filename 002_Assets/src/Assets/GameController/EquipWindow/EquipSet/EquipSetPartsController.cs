@@ -733,7 +733,7 @@ public class EquipSetPartsController : MonoBehaviour {
         foreach (UIFocusableComponent ChildObject in ChildObjects) {
             GameObject.Destroy(ChildObject.gameObject);
         }
-        focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObject().ToArray(), UIFocusableComponent.OperationMode.HALF_AUTO, this.gameObject);
+        focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObject().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         focusCom.SetCancelButtonChange(equipSetWindow.cancelObject);
         focusCom.onCancelKeyAction = () => {
             if (equipChangeWindow.isActiveAndEnabled) {

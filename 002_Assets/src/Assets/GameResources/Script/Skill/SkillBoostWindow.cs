@@ -182,6 +182,6 @@ public class SkillBoostWindow : UiPanelControl
                m_CancelButtonLabel.transform.parent.gameObject,
         };
 
-        UIFocusableComponent.CreateAndSetFocus(focusObjects, UIFocusableComponent.OperationMode.VERTICAL, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(focusObjects, UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 }

@@ -177,7 +177,7 @@ public class SkillBranchWindow : UiPanelControl
     //フォーカスを当てる処理
     void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.VERTICAL, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 
         m_FocusCom.onSubmitKeyAction = (GameObject obj) =>
         {

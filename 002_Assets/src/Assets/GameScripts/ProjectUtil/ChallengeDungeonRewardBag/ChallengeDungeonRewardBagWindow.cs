@@ -628,7 +628,7 @@ public class ChallengeDungeonRewardBagWindow : UiPanelControl
         // フォーカス制御登録.
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
             objList.ToArray(),
-            UIFocusableComponent.OperationMode.REPEAT,
+            UIFocusableComponent.OperationMode.Cursor,
             this.gameObject);
         // カテゴリリスト表示を行う
         m_FocusCom.onSubmitKeyAction = (GameObject obj) =>
@@ -643,7 +643,7 @@ public class ChallengeDungeonRewardBagWindow : UiPanelControl
         // カテゴリのフォーカス制御.
         m_CatFocusCom = UIFocusableComponent.CreateAndSetFocus(
             GetCatFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.REPEAT,
+            UIFocusableComponent.OperationMode.Cursor,
             this.gameObject);
         // 開閉
         m_CatFocusCom.onSubmitKeyAction = (GameObject obj) =>

@@ -110,7 +110,7 @@ namespace GuildRoom
 				GameObject.DestroyImmediate(m_focus.gameObject);
 			}
 			
-			m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects.ToArray(), UIFocusableComponent.OperationMode.UP_DOWN, this.gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		}
 		
 		/// <summary>

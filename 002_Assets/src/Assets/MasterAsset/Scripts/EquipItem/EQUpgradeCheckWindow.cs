@@ -339,6 +339,6 @@ public class EQUpgradeCheckWindow : UiPanelControl
 		list.Add(m_DragPanelObj.gameObject);
 		list.Add(m_OKButtonLabel.transform.parent.gameObject);
 		list.Add(m_CancelButtonLabel.transform.parent.gameObject);
-		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.VERTICAL, base.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 }

@@ -178,7 +178,7 @@ public class PreviewJobChangeWindow : UiPanelControl
 		focusList.AddRange( selectPanel.barGameObjects );
 		focusList.Add( buttonPanel.okayButton );
 
-		var focus = UIFocusableComponent.CreateAndSetFocus( focusList.ToArray(), UIFocusableComponent.OperationMode.MENU, this.gameObject );
+		var focus = UIFocusableComponent.CreateAndSetFocus( focusList.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject );
 	}
 
 	#region public method

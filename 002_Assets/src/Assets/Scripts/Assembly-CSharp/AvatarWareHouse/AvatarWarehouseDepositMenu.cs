@@ -491,7 +491,7 @@ namespace AvatarWareHouse
         {
             focus =
                 UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-                    UIFocusableComponent.OperationMode.UpDownSelect, gameObject);
+                    UIFocusableComponent.OperationMode.Cursor, gameObject);
         }
         private void UpdateFocusObj()
         {

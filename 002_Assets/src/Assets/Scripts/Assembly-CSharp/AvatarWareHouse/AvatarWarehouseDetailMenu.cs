@@ -162,7 +162,7 @@ namespace AvatarWareHouse
         {
             focus =
                 UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-                    UIFocusableComponent.OperationMode.UpDownSelect, gameObject);
+                    UIFocusableComponent.OperationMode.Cursor, gameObject);
         }
         
         private List<GameObject> GetFocusObjList()

@@ -71,7 +71,7 @@ public class VoiceChatWindow : UiPanelControl
         comp.Add(this.m_sendOnOffButtonLabel.transform.parent.gameObject);
         comp.Add(this.m_OkButtonLabel.transform.parent.gameObject);
 
-        UIFocusableComponent.CreateAndSetFocus(comp.ToArray(), UIFocusableComponent.OperationMode.kSelect, this.gameObject);
+        UIFocusableComponent.CreateAndSetFocus(comp.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
     private void SetLabelOnOff(UILabel label, bool isOn)

@@ -376,7 +376,7 @@ public class OfficialPvRankingWindow : UiPanelControl
 	}
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.SERIAL_VERTICAL_NONLOOP, this.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	/// <summary>

@@ -532,7 +532,7 @@ public class SlotItemCheckExec : UiPanelControl
 	}
 	private void SetFocus()
 	{
-		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.DECIDE_CLOSE, base.gameObject);
+		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 
 	public System.Collections.Generic.List<GameObject> GetFocusObjList()

@@ -238,7 +238,7 @@ public class SlotItemSelectExec : UiPanelControl
 
 	private void SetFocus()
 	{
-		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.DECIDE_CLOSE, base.gameObject);
+		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 
 	public List<GameObject> GetFocusObjList()

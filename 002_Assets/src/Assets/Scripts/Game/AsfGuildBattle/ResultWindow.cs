@@ -135,7 +135,7 @@ namespace AsfGuildBattle
 			if (currentFocusCom) {
 				currentFocusCom.SetParts(GetFocusObjList(), false);
 			} else {
-				currentFocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.SCROLL_VIEW, this.gameObject );
+				currentFocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject );
 			}
 		}
 		

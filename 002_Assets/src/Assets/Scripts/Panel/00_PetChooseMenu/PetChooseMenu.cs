@@ -676,7 +676,7 @@ public class PetChooseMenu : UiPanelControl
 	{
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
 			GetFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.FLICK,
+			UIFocusableComponent.OperationMode.Cursor,
 			this.gameObject
 			);
 		m_FocusCom.onCancelKeyAction = () => {

@@ -680,7 +680,7 @@ public class OfficialPvParticipationMenuWindow : UiPanelControl
 
     private void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.MoveInfinite, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
     private void ResetFocud()

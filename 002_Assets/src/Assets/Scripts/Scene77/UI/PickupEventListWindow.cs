@@ -156,7 +156,7 @@ public class PickupEventListWindow : UiPanelControl
 	{
 		List<GameObject> focusObjList = GetFocusObjList();
 
-		focusCom = UIFocusableComponent.CreateAndSetFocus(focusObjList.ToArray(), UIFocusableComponent.OperationMode.HOLD_BUTTON, gameObject);
+		focusCom = UIFocusableComponent.CreateAndSetFocus(focusObjList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		for (int i = 0; i < focusObjList.Count; i++)
 		{
 			GameObject objCurNode = focusObjList[i];

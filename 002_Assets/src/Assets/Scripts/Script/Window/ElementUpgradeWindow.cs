@@ -280,7 +280,7 @@ public class ElementUpgradeWindow : UiPanelControl {
 	private void SetFocus()
 	{
 		m_LeftFocusCom	= UIFocusableComponent.CreateAndSetFocus( GetLeftFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.UNION, gameObject );
+			UIFocusableComponent.OperationMode.Cursor, gameObject );
 		m_LeftFocusCom.onSubmitKeyAction	= ( GameObject obj ) =>
 		{
 			if( obj != null && obj.name == "ElementGranrItemBar" )
@@ -290,7 +290,7 @@ public class ElementUpgradeWindow : UiPanelControl {
 		};
 
 		m_RightFocusCom	= UIFocusableComponent.CreateAndSetFocus( GetRightFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.UNION, gameObject );
+			UIFocusableComponent.OperationMode.Cursor, gameObject );
 		m_RightFocusCom.onCancelKeyAction	= () =>
 		{
 			UIFocusManager.RequestFocus( m_LeftFocusCom );

@@ -514,7 +514,7 @@ public class WarehouseWindowManager : MonoBehaviour {
     }
 
     private void SetFocus() {
-        m_MainFocusCom = UIFocusableComponent.CreateAndSetFocus(GetMainFocusObjList().ToArray(), UIFocusableComponent.OperationMode.SingleLine, m_Deposit.gameObject); // 初期フォーカスは預け入れウィンドウ
+        m_MainFocusCom = UIFocusableComponent.CreateAndSetFocus(GetMainFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, m_Deposit.gameObject); // 初期フォーカスは預け入れウィンドウ
         m_Deposit.AddLinkEle(m_MainFocusCom, m_Drawer);
         m_Drawer.AddLinkEle(m_MainFocusCom, m_Deposit);
     }

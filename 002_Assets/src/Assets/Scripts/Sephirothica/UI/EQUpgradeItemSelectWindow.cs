@@ -1412,7 +1412,7 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 	private void SetFocus()
 	{
 		// コントローラのフォーカス初期化
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.VERTICAL, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		m_BagBarList.SetFocusMoveAction( m_FocusCom );
 		m_MaterialBarList.SetFocusMoveAction( m_FocusCom );
 	}

@@ -209,6 +209,6 @@ public class YesNoExec : OverlayUiPanelControl {
 		l.Add( yesButtonLabel.transform.parent.gameObject );
 		l.Add( noButtonLabel.transform.parent.gameObject );
 
-		UIFocusableComponent.CreateAndSetFocus( l.ToArray(), UIFocusableComponent.OperationMode.HORIZONTAL_CIRCLE, gameObject );
+		UIFocusableComponent.CreateAndSetFocus( l.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject );
 	}
 }

@@ -52,7 +52,7 @@ public class YesNoWindow : UiPanelControl {
 		List<GameObject> lt = new List<GameObject>();
 		lt.Add(gameObject.transform.Find ("YesButton").gameObject);
 		lt.Add (gameObject.transform.Find ("NoButton").gameObject);
-        UIFocusableComponent.CreateAndSetFocus(lt.ToArray(), UIFocusableComponent.OperationMode.HORIZONTAL_CIRCLE, this.gameObject);
+        UIFocusableComponent.CreateAndSetFocus(lt.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
 	// テキストを指定

@@ -68,7 +68,7 @@ public class YesNoWindowWithButton : UiPanelControl
 		list.Add(m_ButtonLabel.transform.parent.gameObject);
 		list.Add(m_YesButtonLabel.transform.parent.gameObject);
 		list.Add(m_NoButtonLabel.transform.parent.gameObject);
-        UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.HORIZONTAL_CIRCLE, this.gameObject);
+        UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
 	public override void OnChildClick(GameObject component)

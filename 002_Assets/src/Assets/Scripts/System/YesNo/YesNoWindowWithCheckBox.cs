@@ -72,7 +72,7 @@ public class YesNoWindowWithCheckBox : UiPanelControl
         l.Add(m_NoButtonLabel.transform.parent.gameObject);
         l.Add(m_CheckBox.gameObject);
 
-        UIFocusableComponent.CreateAndSetFocus(l.ToArray(), UIFocusableComponent.OperationMode.HORIZONTAL_CIRCLE, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(l.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
     public override void OnChildClick(GameObject component)

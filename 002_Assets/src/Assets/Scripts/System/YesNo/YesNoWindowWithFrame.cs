@@ -89,7 +89,7 @@ public class YesNoWindowWithFrame : UiPanelControl
         l.Add(m_YesButtonLabel.transform.parent.gameObject);
         l.Add(m_NoButtonLabel.transform.parent.gameObject);
 
-        UIFocusableComponent.CreateAndSetFocus(l.ToArray(), UIFocusableComponent.OperationMode.HORIZONTAL_CIRCLE, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(l.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
     public override void OnChildClick(GameObject component)

@@ -158,7 +158,7 @@ public class AvatarRecycle2BaseAvatarSelect : UiPanelControl
             Destroy(m_focus.gameObject);
         }
 
-        m_focus = UIFocusableComponent.CreateAndSetFocus(forces.ToArray(), UIFocusableComponent.OperationMode.RADIO_ON_ONLY, gameObject);
+        m_focus = UIFocusableComponent.CreateAndSetFocus(forces.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
     public override void OnBackKey()

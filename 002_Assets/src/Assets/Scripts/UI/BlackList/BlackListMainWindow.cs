@@ -287,7 +287,7 @@ public class BlackListMainWindow : UiPanelControl
 	
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.WRAP_AROUND, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 
 		m_FocusCom.disableDefaultLRMove = true;
 		m_FocusCom.SetCancelButtonChange(m_CloseButtonLabel.transform.parent.gameObject);

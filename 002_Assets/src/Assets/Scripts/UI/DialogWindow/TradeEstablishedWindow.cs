@@ -434,7 +434,7 @@ public class TradeEstablishedWindow : UiPanelControl
     private void SetFocus()
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.DefaultKeyTriggreCallOnClick, this.gameObject);
+            UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
     public List<GameObject> GetFocusObjList()

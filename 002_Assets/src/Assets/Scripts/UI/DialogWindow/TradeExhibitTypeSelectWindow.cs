@@ -96,7 +96,7 @@ public class TradeExhibitTypeSelectWindow : UiPanelControl
     private void SetFocus()
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.DefaultKeyTriggreCallOnClick, this.gameObject);
+            UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
     public List<GameObject> GetFocusObjList()

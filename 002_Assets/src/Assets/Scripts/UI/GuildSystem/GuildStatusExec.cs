@@ -336,6 +336,6 @@ public class GuildStatusExec : UiPanelControl {
         focus_obj_list.Add(m_LevelUpBtnLabel.transform.parent.gameObject);
         focus_obj_list.Add(m_GuildStyleListBtnLabel.transform.parent.gameObject);
         focus_obj_list.Add(m_CloseBtnLabel.transform.parent.gameObject);
-        UIFocusableComponent.CreateAndSetFocus(focus_obj_list.ToArray(), UIFocusableComponent.OperationMode.Tile, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(focus_obj_list.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 }

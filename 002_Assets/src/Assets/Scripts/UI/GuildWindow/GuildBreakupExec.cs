@@ -171,7 +171,7 @@ public class GuildBreakupExec : UiPanelControl
 		    objList.Add(BackButton);
 		    objList.Add(BreakupButton);
 
-		UIFocusableComponent uic = UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.Manually, this.gameObject);
+		UIFocusableComponent uic = UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.Default, this.gameObject);
 		uic.SetParts(objList , true);
 
 	}

@@ -319,7 +319,7 @@ public class GuildBulletinBoardWindow : UiPanelControl
 	{
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
 			GetFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.Manually,
+			UIFocusableComponent.OperationMode.Default,
 			this.gameObject );
 	}
 

@@ -250,7 +250,7 @@ public class GuildCreateExec : UiPanelControl
 	{
 		UIFocusableComponent.CreateAndSetFocus(
 			GetFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.Manually,
+			UIFocusableComponent.OperationMode.Default,
 			this.gameObject );
 	}
 

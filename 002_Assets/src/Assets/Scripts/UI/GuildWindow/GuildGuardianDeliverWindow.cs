@@ -557,7 +557,7 @@ public class GuildGuardianDeliverWindow : UiPanelControl
     // フォーカス.
     void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.SCROLL_H, this.gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         m_FocusCom.onCancelKeyAction = () =>
         {
             // Canceで閉じるボタンへ移動.

@@ -534,7 +534,7 @@ public class FriendMailWindow : UiPanelControl
 
 	protected void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Select, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_FocusCom.onCancelKeyAction = delegate
 		{
 			m_FocusCom.SelectObject(m_CloseButtonLabel.transform.parent.gameObject, false);

@@ -935,7 +935,7 @@ public class SkillDetailWindow : UiPanelControl
 
     private void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ROUND_ROBIN, this.gameObject );
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject );
         m_FocusCom.onCancelKeyAction = () => { if( null != this.m_SkillMenuWindow ) this.m_SkillMenuWindow.ReqFocus(); };
         m_FocusCom.defaultMoveIgnoreCond = ( GameObject _selobj ) => { return ( infwnd_count > 0 && infwnd_count <= focusList.IndexOf( _selobj ) ); };
         // フォーカス位置指定

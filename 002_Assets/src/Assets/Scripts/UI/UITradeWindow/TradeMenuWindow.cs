@@ -411,7 +411,7 @@ public class TradeMenuWindow : UiPanelControl
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
                             GetFocusObjList().ToArray(), 
-                            UIFocusableComponent.OperationMode.MODAL, 
+                            UIFocusableComponent.OperationMode.Cursor, 
                             this.gameObject);
     }
 

@@ -562,7 +562,7 @@ public class GuildGuardianCageWindow : UiPanelControl
 
 		if( m_FocusCom == null )
 		{
-			m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.KEYBOART_CONTROLL, this.gameObject);
+			m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		}
 		else
 		{

@@ -524,7 +524,7 @@ public class GuildPointGetDetail : UiPanelControl
         //フォーカスの設定
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
             GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.VERTICAL,
+            UIFocusableComponent.OperationMode.Cursor,
             gameObject);
 
         //キャンセルボタンでの挙動を設定

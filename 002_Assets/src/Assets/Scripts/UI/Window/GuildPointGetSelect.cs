@@ -122,7 +122,7 @@ public class GuildPointGetSelect : UiPanelControl
         UIFocusableComponent focus_com;
         focus_com = UIFocusableComponent.CreateAndSetFocus(
             GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.VERTICAL,
+            UIFocusableComponent.OperationMode.Cursor,
             gameObject);
 
         focus_com.AddItemLinkElem(new UIFocusableItemLinkElem(

@@ -114,7 +114,7 @@ public class SiegeAllianceGuildSearchDialog : UiPanelControl {
 
 	private void SetFocus() {
 		List<GameObject> list = this.GetFocusObjList();
-		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.LEFT_RIGHT, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList() {

@@ -325,7 +325,7 @@ public class SiegeAllianceGuildSearchWindow : UiPanelControl {
 	private void SetFocus() {
 		List<GameObject> list = this.GetFocusObjList();
 		//左開始
-		m_FocusCom = (UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.LEFT_RIGHT, this.gameObject));
+		m_FocusCom = (UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject));
 		m_FocusCom.onCancelKeyAction = () => {
 			m_FocusCom.SelectObject(m_BackButtonLabel.transform.parent.gameObject, false);
 		};

@@ -284,7 +284,7 @@ public class DefenseTopWindow : UiPanelControl
         // ボタンに使用されているObject一覧.
         UIFocusableComponent selecter = UIFocusableComponent.CreateAndSetFocus(
             GetFocusObjList().ToArray(),                    // ダイアログで使用されているObject.
-            UIFocusableComponent.OperationMode.UP_DOWN,
+            UIFocusableComponent.OperationMode.Cursor,
             gameObject
             );
 

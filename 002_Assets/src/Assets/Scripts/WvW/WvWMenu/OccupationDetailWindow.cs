@@ -123,7 +123,7 @@ namespace WvWMenu
 			}
 
 			// 1.新しいフォーカスを作り直す
-			m_focus = UIFocusableComponent.CreateAndSetFocus( GetFocusObjects(), UIFocusableComponent.OperationMode.ARROW, this.gameObject );
+			m_focus = UIFocusableComponent.CreateAndSetFocus( GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, this.gameObject );
 		}
 
 		protected virtual GameObject[] GetFocusObjects()

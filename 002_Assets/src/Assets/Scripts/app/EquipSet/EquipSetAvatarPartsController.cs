@@ -851,7 +851,7 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
     }
     private void CreateFocus()
     {
-        focusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObject().ToArray(),UIFocusableComponent.OperationMode.DIRECTION_KEY_LOOP, this.gameObject);
+        focusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObject().ToArray(),UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 
         focusCom.SetCancelButtonChange(equipSetWindow.cancelObject);
         focusCom.onCancelKeyAction = () =>

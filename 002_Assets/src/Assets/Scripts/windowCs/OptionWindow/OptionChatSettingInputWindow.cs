@@ -330,7 +330,7 @@ public class OptionChatSettingInputWindow : UiPanelControl
         //バー以外にフォーカスしたいオブジェクトを配列で渡しているが、その前にバーの詰めたGameObject配列を作って、横に連結している。
         focusList = UIFocusableComponent.CreateAndSetFocus(
             GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.Menu,
+            UIFocusableComponent.OperationMode.Cursor,
             this.gameObject
         );
     }

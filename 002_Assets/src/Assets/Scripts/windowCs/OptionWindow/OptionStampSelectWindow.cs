@@ -153,7 +153,7 @@ public class OptionStampSelectWindow : UiPanelControl
 
         optionList.Add(closeButton);
 
-        UIFocusableComponent.CreateAndSetFocus(optionList.ToArray(), UIFocusableComponent.OperationMode.Menu, this.gameObject);
+        UIFocusableComponent.CreateAndSetFocus(optionList.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
     public override void OnBackKey()

@@ -98,6 +98,6 @@ public class NGUIValuableItemConfirmationWindow : UiPanelControl,IValuableItemCo
 		m_ok_button_label.transform.parent.gameObject.AddComponent<UiComponentControl>().panelControll = this;
 		UIFocusableComponent.CreateAndSetFocus(new GameObject[] { m_drag_collision, m_cancel_button_label.transform.parent.gameObject,
 																	m_ok_button_label.transform.parent.gameObject },
-												UIFocusableComponent.OperationMode.kSelect, this.gameObject);
+												UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 }

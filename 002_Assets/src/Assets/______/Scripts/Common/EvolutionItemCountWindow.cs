@@ -569,7 +569,7 @@ public class EvolutionItemCountWindow : UiPanelControl
 	private void SetFocus()
 	{
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), 
-			UIFocusableComponent.OperationMode.UP_DOWN, gameObject);
+			UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	private System.Collections.Generic.List<GameObject> GetFocusObjList()

@@ -343,7 +343,7 @@ namespace GuildRoom
 			m_focus				= UIFocusableComponent.CreateAndSetFocus
 			(
 				FocusComponents:		focus_object.ToArray(),
-				Mode:					UIFocusableComponent.OperationMode.CATEGORY,
+				Mode:					UIFocusableComponent.OperationMode.Cursor,
 				FocusParentObject:		gameObject
 			);
 		}

@@ -599,7 +599,7 @@ public class CrystalCaseSelectMenu : UiPanelControl
 
 	private void SetFocus()
 	{
-		UIFocusableComponent uIFocusableComponent = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.DIAGINALLY, base.gameObject);
+		UIFocusableComponent uIFocusableComponent = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		if (m_focusCom != null)
 		{
 			UnityEngine.Object.Destroy(m_focusCom.gameObject);

@@ -101,6 +101,6 @@ public class BagItemBuySelectWindow : UiPanelControl
 		list.Add(WeightExpandItemButtonLabel.transform.parent.gameObject);
 		list.Add(CloseButtonLabel.transform.parent.gameObject);
 		
-		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Row, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 }

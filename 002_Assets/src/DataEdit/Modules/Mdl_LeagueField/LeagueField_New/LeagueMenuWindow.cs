@@ -727,7 +727,7 @@ public class LeagueMenuWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.AutoFocus, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		GameObject staminaRecoverButton = m_staminaRecoverButton;
 		GameObject rankingButton = m_rankingButton;
 		GameObject rankMatchButton = m_rankMatchButton;

@@ -620,7 +620,7 @@ public class SkillMenuWindow : UiPanelControl
 	{
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
 			GetFocusObjList().ToArray()
-			, UIFocusableComponent.OperationMode.Lr
+			, UIFocusableComponent.OperationMode.Cursor
 			, gameObject
 		);
 		m_FocusCom.onSubmitKeyAction = (obj) => {

@@ -276,7 +276,7 @@ public class ItemDestroyWindow : UiPanelControl {
 	private void SetFocus() {
 		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
 			this.GetFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.DEFAULT,
+			UIFocusableComponent.OperationMode.Default,
 			this.gameObject
 		);
 	}

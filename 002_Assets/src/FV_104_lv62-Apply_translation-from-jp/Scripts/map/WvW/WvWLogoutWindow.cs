@@ -115,7 +115,7 @@ public class WvWLogoutWindow : UiPanelControl
         buttons.Add(m_YesButtonLabel.transform.parent.gameObject);
         buttons.Add(m_NoButtonLabel.transform.parent.gameObject);
         buttons.Add(m_Button01Label.transform.parent.gameObject);
-        UIFocusableComponent.CreateAndSetFocus(buttons.ToArray(), UIFocusableComponent.OperationMode.Horizontal, gameObject); // 初期フォーカス設定
+        UIFocusableComponent.CreateAndSetFocus(buttons.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject); // 初期フォーカス設定
     }
 
     /// <summary>

@@ -332,7 +332,7 @@ public class ItemSelectWindow : UiPanelControl
     void SetFocus()
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.TOUCH, gameObject);
+            UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
     List<GameObject> GetFocusObjList()

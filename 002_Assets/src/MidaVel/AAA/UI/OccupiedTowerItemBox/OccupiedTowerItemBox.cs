@@ -409,6 +409,6 @@ public class OccupiedTowerItemBox : UiPanelControl
     {
         UIFocusableComponent.CreateAndSetFocus(
             new GameObject[] { m_okButtonLabel.transform.parent.gameObject },
-            UIFocusableComponent.OperationMode.H_ONLY, this.gameObject);
+            UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 }

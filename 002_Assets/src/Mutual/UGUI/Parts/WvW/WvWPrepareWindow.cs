@@ -281,7 +281,7 @@ public class WvWPrepareWindow : UiPanelControl
 		List<GameObject> focusObjList = new List<GameObject>();
 		focusObjList.Add(m_OKButtonLabel.transform.parent.gameObject);
 		focusObjList.Add(m_CloseButtonLabel.transform.parent.gameObject);
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(focusObjList.ToArray(), UIFocusableComponent.OperationMode.SIMPLE, this.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(focusObjList.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 
 		// ステートの初期化
 		State = eState.Prepare01;

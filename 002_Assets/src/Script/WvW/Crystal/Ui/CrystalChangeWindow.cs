@@ -306,7 +306,7 @@ namespace WvW
 			List<GameObject> objects_can_focus = this.GetFocusObjList ();
 
 			this.m_focus = UIFocusableComponent.CreateAndSetFocus
-				(objects_can_focus.ToArray(),UIFocusableComponent.OperationMode.VERTICAL,this.gameObject);
+				(objects_can_focus.ToArray(),UIFocusableComponent.OperationMode.Cursor,this.gameObject);
 			this.m_focus.selectedObject = this.m_back_button.gameObject;
 
 			//クリスタル１００

@@ -1448,7 +1448,7 @@ public class PvRoomDetailWindow : UiPanelControl
     void SetFocus()
     {
         //フォーカス設定
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.VERTICAL, base.gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
     }
 
     List<GameObject> GetFocusObjList()

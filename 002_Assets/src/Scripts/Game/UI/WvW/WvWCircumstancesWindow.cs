@@ -312,7 +312,7 @@ public class WvWCircumstancesWindow : MonoBehaviour
 			// フォーカス登録
 			m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
 					(m_LeftMenuWindow.GetButtons().ToArray())
-				, UIFocusableComponent.OperationMode.TouchFocus, this.gameObject);
+				, UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 
 			m_FocusCom.onCancelKeyAction = () =>
 			{

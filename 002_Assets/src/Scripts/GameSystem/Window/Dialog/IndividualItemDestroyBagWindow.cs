@@ -668,7 +668,7 @@ public class IndividualItemDestroyBagWindow : UiPanelControl
     void SetFocus()
     {
         // アイテム一覧フォーカス設定
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.LEFT_RIGHT, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         m_FocusCom.onSubmitKeyAction = (GameObject obj) =>
         {
             if (obj != null && obj.name == "CategoryButton")
@@ -679,7 +679,7 @@ public class IndividualItemDestroyBagWindow : UiPanelControl
         };
 
         // カテゴリ選択一覧フォーカス設定
-        m_CatFocusCom = UIFocusableComponent.CreateAndSetFocus(GetCatFocusObjList().ToArray(), UIFocusableComponent.OperationMode.LEFT_RIGHT, gameObject);
+        m_CatFocusCom = UIFocusableComponent.CreateAndSetFocus(GetCatFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         m_CatFocusCom.onSubmitKeyAction = (GameObject obj) =>
         {
             m_CatFocusCom.enabled = false;

@@ -142,6 +142,6 @@ public class TemporaryItemWindow : UiPanelControl
 		objList.Add(transform.Find("Disp/BarWindow").gameObject);
 		objList.Add(CloseButtonLabel.transform.parent.gameObject);
 
-		UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.RECURSIVELY_DOWN, gameObject);
+		UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 }

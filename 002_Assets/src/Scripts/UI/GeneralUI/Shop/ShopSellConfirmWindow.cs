@@ -615,7 +615,7 @@ public class ShopSellConfirmWindow : UiPanelControl
     private void SetFocus()
     {
         UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.Vertical,
+            UIFocusableComponent.OperationMode.Cursor,
             gameObject);
     }
 

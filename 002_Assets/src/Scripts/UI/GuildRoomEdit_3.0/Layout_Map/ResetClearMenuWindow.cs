@@ -95,7 +95,7 @@ namespace GuildRoomEdit
       if(m_focus != null) {
         Object.DestroyImmediate(m_focus.gameObject);
       }
-      m_focus = UIFocusableComponent.CreateAndSetFocus(objs, UIFocusableComponent.OperationMode.PRIORITY, gameObject);
+      m_focus = UIFocusableComponent.CreateAndSetFocus(objs, UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
   }
 }

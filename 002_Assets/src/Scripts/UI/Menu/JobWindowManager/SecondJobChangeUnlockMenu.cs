@@ -484,7 +484,7 @@ public class SecondJobChangeUnlockMenu : UiPanelControl
 
     private void SetFocus()
     {
-        UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ARROW_HV, this.gameObject);
+        UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
     private List<GameObject> GetFocusObjList()

@@ -300,7 +300,7 @@ public class DefenseRankingDetailWindow : UiPanelControl
 		}
 		else
 		{
-			currentFocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.UI, base.gameObject);
+			currentFocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		}
 	}
 

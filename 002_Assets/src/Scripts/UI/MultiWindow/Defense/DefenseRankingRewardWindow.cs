@@ -92,7 +92,7 @@ public class DefenseRankingRewardWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		UIFocusableComponent uIFocusableComponent = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.UI, base.gameObject);
+		UIFocusableComponent uIFocusableComponent = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		uIFocusableComponent.SetCancelButtonChange(labelBackButton.transform.parent.gameObject);
 	}
 

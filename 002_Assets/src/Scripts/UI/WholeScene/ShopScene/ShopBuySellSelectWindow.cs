@@ -194,7 +194,7 @@ public class ShopBuySellSelectWindow : UiPanelControl {
 	{
 		// ノードリスト作成
 		var node = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(),
-		                                                   UIFocusableComponent.OperationMode.Normal,
+		                                                   UIFocusableComponent.OperationMode.Default,
 		                                                   this.gameObject );
 
 		node.AddItemLinkElem( new UIFocusableItemLinkElem( m_BuyLabel.transform.parent.gameObject, null, null, m_DetCheck.gameObject, null ) );

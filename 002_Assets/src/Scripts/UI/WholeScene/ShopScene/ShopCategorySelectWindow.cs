@@ -144,7 +144,7 @@ public class ShopCategorySelectWindow : UiPanelControl {
 	{
 		// ノードリスト作成
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(),
-		                                                      UIFocusableComponent.OperationMode.Normal,
+		                                                      UIFocusableComponent.OperationMode.Default,
 		                                                      this.gameObject );
 		m_FocusCom.onSubmitKeyAction = (obj) => {
 			if( obj != null )

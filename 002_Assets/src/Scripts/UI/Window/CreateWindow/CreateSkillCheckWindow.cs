@@ -386,7 +386,7 @@ public class CreateSkillCheckWindow : UiPanelControl
 		
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( 
 			focusList.ToArray(),
-			UIFocusableComponent.OperationMode.ARROW_BUTTON_CONTROL,
+			UIFocusableComponent.OperationMode.Cursor,
 			gameObject
 		);
 		

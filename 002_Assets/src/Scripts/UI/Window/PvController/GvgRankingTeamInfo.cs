@@ -376,7 +376,7 @@ public class GvgRankingTeamInfo : UiPanelControl
 	{
 		if (this.m_enableGvLeagueMode && this.m_FocusCom == null)
 		{
-			this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.HORIZONTAL_SELECT, this.gameObject);
+			this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 			this.AddFocusEle();
 		}
 	}

@@ -91,6 +91,6 @@ public class WorldChatNoticeWindow : UiPanelControl
 		
 		focusObjList.Add(ShopButtonLabel.transform.parent.gameObject);
 		focusObjList.Add(CloseButtonLabel.transform.parent.gameObject);
-		UIFocusableComponent.CreateAndSetFocus(focusObjList.ToArray(), UIFocusableComponent.OperationMode.PRIORITY, gameObject);
+		UIFocusableComponent.CreateAndSetFocus(focusObjList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 }

@@ -442,7 +442,7 @@ public class PetManageWindow : UiPanelControl {
 
 	private void SetFocus()
 	{
-		m_FocusCom =  UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Directionality, this.gameObject);
+		m_FocusCom =  UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 
 		m_FocusCom.onCancelKeyAction = () =>
 		{

@@ -240,7 +240,7 @@ public class CreateWepTypeSelectWindow : UiPanelControl {
 
 	private void SetFocus() {
 		// 左側の選択
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.LIST, gameObject );
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject );
 		m_FocusCom.onSubmitKeyAction = delegate( GameObject obj ) {
 			if( obj != null ) {
 				switch( obj.name ) {
@@ -253,7 +253,7 @@ public class CreateWepTypeSelectWindow : UiPanelControl {
 		};
 
 		// 右側の選択
-		m_RightFocusCom = UIFocusableComponent.CreateAndSetFocus( GetRightFocusObjList().ToArray(), UIFocusableComponent.OperationMode.LIST, gameObject );
+		m_RightFocusCom = UIFocusableComponent.CreateAndSetFocus( GetRightFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject );
 		// ×ボタンで左側に戻る
 		m_RightFocusCom.onCancelKeyAction = delegate() {
 			m_RightFocusCom.enabled	= false;

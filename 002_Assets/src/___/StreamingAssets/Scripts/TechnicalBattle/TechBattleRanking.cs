@@ -793,7 +793,7 @@ public class TechBattleRanking : UiPanelControl
 	private void SetFocus()
 	{
 		//フォーカスに関する動作をどこで受け取るか指定して取得
-		m_FocusCom =  UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.SINGLE, this.gameObject);
+		m_FocusCom =  UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		// バーで決定キーが押された時
 		m_FocusCom.onSubmitKeyAction = (obj) =>
 		{

@@ -552,7 +552,7 @@ public class ElementCaseItemRestoreMenu : UiPanelControl
 		{
 			UnityEngine.Object.Destroy(m_focusCom.gameObject);
 		}
-		UIFocusableComponent uIFocusableComponent = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.Vertical, base.gameObject);
+		UIFocusableComponent uIFocusableComponent = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		uIFocusableComponent.onSubmitKeyAction = delegate(UnityEngine.GameObject obj)
 		{
 			if (obj != null && obj.GetComponent<ItemBarBase>() != null)

@@ -475,7 +475,7 @@ namespace WvWBuildWeapon
 
         private void SetFocus()
         {
-            focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Stack, gameObject);
+            focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         }
 
         private List<GameObject> GetFocusObjList()

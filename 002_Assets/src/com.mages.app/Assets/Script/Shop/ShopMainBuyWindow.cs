@@ -290,7 +290,7 @@ public class ShopMainBuyWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.FocusRequest, base.gameObject);
+		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		this.m_FocusCom.onSubmitKeyAction = delegate(GameObject obj)
 		{
 			if (obj != null)

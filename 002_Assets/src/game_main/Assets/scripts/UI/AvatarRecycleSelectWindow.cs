@@ -552,7 +552,7 @@ public class AvatarRecycleSelectWindow : UiPanelControl
 
     void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.BUTTON, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         m_AvatarBarList.SetFocusMoveAction(m_FocusCom);
         m_SelectBarList.SetFocusMoveAction(m_FocusCom);
 

@@ -118,7 +118,7 @@ public class PvRoomPassInputWindow : UiPanelControl
 	void SetFocus()
 	{
 		// ボタンとパスワードフィールドとでフォーカス
-		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.SELF_WITH_CATEGORY_COMPONENT, base.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 
 	/// <summary>

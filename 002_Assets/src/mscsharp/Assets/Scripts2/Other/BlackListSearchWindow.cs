@@ -271,7 +271,7 @@ public class BlackListSearchWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cross, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_FocusCom.disableDefaultLRMove = true;
 		m_FocusCom.SetCancelButtonChange(m_BackButtonLabel.transform.parent.gameObject);
 		m_FocusCom.defaultMoveIgnoreCond = (GameObject _selobj) => list_end <= focusList.IndexOf(_selobj);

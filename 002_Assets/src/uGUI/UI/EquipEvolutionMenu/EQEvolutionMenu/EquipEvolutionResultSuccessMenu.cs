@@ -132,7 +132,7 @@ public class EquipEvolutionResultSuccessMenu : UiPanelControl
 
 		goList.Add(m_OKButtonLabel.transform.parent.gameObject);
 
-		UIFocusableComponent.CreateAndSetFocus(goList.ToArray(), (UIFocusableComponent.OperationMode.FOCUS_ONLY), this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(goList.ToArray(), (UIFocusableComponent.OperationMode.Default), this.gameObject);
 	}
 
 	private string GetAfterItemParam(ItemElement Item,int Level,WeaponTypeElement type)

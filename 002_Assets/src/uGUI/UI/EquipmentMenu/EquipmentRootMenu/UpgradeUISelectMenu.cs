@@ -213,7 +213,7 @@ public class UpgradeUISelectMenu : UiPanelControl
 	/// </summary>
 	private void	SetFocus()
 	{
-		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.FOCUS_ONLY, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Default, this.gameObject);
 	}
 
 	/// <summary>

@@ -211,6 +211,6 @@ public class HairSalonMakeupStoneBuyEnterWindow : UiPanelControl
 	{
 		UIFocusableComponent.CreateAndSetFocus(new GameObject[]{
 			this.transform.Find("EnterButton").gameObject,
-		}, UIFocusableComponent.OperationMode.Both, this.gameObject);
+		}, UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 }

@@ -83,7 +83,7 @@ public class ContinuouslyCreateWindow : OverlayUiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.INPUT_AND_JOYSTICK, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_FocusCom.onCancelKeyAction = delegate
 		{
 			m_FocusCom.SelectObject(m_CancelButtonLabel.transform.parent.gameObject, false);

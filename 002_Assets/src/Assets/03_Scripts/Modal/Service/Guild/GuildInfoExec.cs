@@ -438,7 +438,7 @@ public class GuildInfoExec : UiPanelControl
 	/// </summary>
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.UP_DOWN, this.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	/// <summary>

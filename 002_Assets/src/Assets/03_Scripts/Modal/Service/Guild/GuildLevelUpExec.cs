@@ -151,6 +151,6 @@ public class GuildLevelUpExec : UiPanelControl
 		var list = new List<GameObject>();
 		list.Add(transform.Find("Disp/EnableSkillInfoFrame").gameObject);
 		list.Add(m_OKBtnLabel.transform.parent.gameObject);
-		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.UP_DOWN, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 }

@@ -273,7 +273,7 @@ public class SkillShortcutSaveLoadMenu : UiPanelControl {
 	}
 
 	private void SetFocus() {
-		var focusableComponent = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.VERTICAL, this.gameObject);
+		var focusableComponent = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		focusableComponent.disableDefaultLRMove = true;
 
 		focusableComponent.SetCancelButtonChange(closeButtonLabel.transform.parent.gameObject);

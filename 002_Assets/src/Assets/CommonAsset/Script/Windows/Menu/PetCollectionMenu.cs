@@ -290,7 +290,7 @@ public class PetCollectionMenu : UiPanelControl
 	{
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
 				GetFocusObjList().ToArray(),
-				UIFocusableComponent.OperationMode.VERTICAL,
+				UIFocusableComponent.OperationMode.Cursor,
 				gameObject);
 		m_FocusCom.onCancelKeyAction = () =>
 		{

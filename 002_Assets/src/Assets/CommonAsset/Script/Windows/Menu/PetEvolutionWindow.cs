@@ -306,7 +306,7 @@ public class PetEvolutionWindow : UiPanelControl
 	{
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
 				GetFocusObjList().ToArray(), 
-				UIFocusableComponent.OperationMode.VERTICAL,
+				UIFocusableComponent.OperationMode.Cursor,
 				gameObject);
 		m_FocusCom.onCancelKeyAction = () =>
 		{

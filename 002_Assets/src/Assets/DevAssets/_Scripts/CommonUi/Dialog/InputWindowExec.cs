@@ -90,7 +90,7 @@ public class InputWindowExec : UiPanelControl
 	{
 		focus = UIFocusableComponent.CreateAndSetFocus(
 			GetFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.Menu,
+			UIFocusableComponent.OperationMode.Cursor,
 			this.gameObject
 		);
 		focus.AddItemLinkElem(new UIFocusableItemLinkElem(rightButton, input.gameObject, null, leftButton, leftButton));

@@ -81,7 +81,7 @@ public class WarehouseDrawerCountWindow : UiPanelControl
   private void Start()
   {
     this.SetText();
-    UIFocusableComponent component = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ITEM_LINK_PRIORITY, this.gameObject);
+    UIFocusableComponent component = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     GameObject gameObject1 = this.transform.Find("CancelButton").gameObject;
       component.AddItemLinkElem(new UIFocusableItemLinkElem(this.m_CountInput.DownArrowObj, this.m_ItemDescPanel.ColObj, this.m_LockButtonLabel.transform.parent.gameObject, null, null));
       component.AddItemLinkElem(new UIFocusableItemLinkElem(this.m_CountInput.InputObj, this.m_ItemDescPanel.ColObj, this.m_LockButtonLabel.transform.parent.gameObject, null, null));

@@ -778,7 +778,7 @@ public class CollectBookRegistItemMenu : UiPanelControl
 	// フォーカスの設定
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),UIFocusableComponent.OperationMode.VERTICAL,gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),UIFocusableComponent.OperationMode.Cursor,gameObject);
 	}
 
 	// フォーカス対象物を取得

@@ -223,7 +223,7 @@ public class HelpBookExec : UiPanelControl
 
     void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.CURSOR, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         m_FocusCom.onCancelKeyAction = () => {
             m_FocusCom.SelectObject(this.m_CloseButtonLabel.transform.parent.gameObject, false);
         };

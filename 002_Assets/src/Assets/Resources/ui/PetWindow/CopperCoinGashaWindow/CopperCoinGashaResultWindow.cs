@@ -189,7 +189,7 @@ public class CopperCoinGashaResultWindow : UiPanelControl
 			Destroy(m_focus.gameObject);
 		}
 		
-		m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects.ToArray(), UIFocusableComponent.OperationMode.UPDOWN, gameObject);
+		m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		//キャンセルされたときの動き
 		m_focus.onCancelKeyAction = () =>
 		{

@@ -365,7 +365,7 @@ public class CopperCoinGashaStatusWindow : UiPanelControl
 	public void SetFocus()
 	{
 		//フォーカスオブジェクト作成
-		var focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjects(), UIFocusableComponent.OperationMode.UPDOWN, gameObject);
+		var focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 
 		//デフォルト選択状態を変更
 		focus.SelectObject(close_button, false);

@@ -350,7 +350,7 @@ public class LeagueEntryReadyDialog : UiPanelControl
 	// UI操作のセットアップ		
 	private void SetFocus()
 	{
-		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.None, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.Default, this.gameObject);
 	}
 
 	// UI操作に渡すObjListの取得

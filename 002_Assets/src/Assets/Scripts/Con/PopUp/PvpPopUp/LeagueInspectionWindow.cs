@@ -423,7 +423,7 @@ public class LeagueInspectionWindow : UiPanelControl
 	// UI操作のセットアップ		
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.None, this.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Default, this.gameObject);
 		AddFocusEle();
 	}
 

@@ -70,7 +70,7 @@ namespace MyRoom {
 			if(this.m_focus != null) {
 				GameObject.Destroy(this.m_focus.gameObject);
 			}
-			this.m_focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjects(), UIFocusableComponent.OperationMode.Vertical, base.gameObject);
+			this.m_focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		}
 		
 		protected virtual GameObject[] GetFocusObjects() {

@@ -88,7 +88,7 @@ namespace PvPRanking
 				GameObject.Destroy(m_focus.gameObject);
 			}
 			m_focus = UIFocusableComponent.CreateAndSetFocus(
-				GetFocusObjects(), UIFocusableComponent.OperationMode.Vertical, gameObject);
+				GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		}
 		
 		protected virtual GameObject[] GetFocusObjects()

@@ -249,7 +249,7 @@ public class MailMultiAddressSelectWindow : UiPanelControl {
 		}
 		m_focus = UIFocusableComponent.CreateAndSetFocus(
 			focus_targets.ToArray(),
-			UIFocusableComponent.OperationMode.FOUR_WAY,
+			UIFocusableComponent.OperationMode.Cursor,
 			gameObject
 		);
 	}

@@ -245,7 +245,7 @@ public class MailMultiTransmissionConfirmationWindow : UiPanelControl {
 		}
 		m_focus = UIFocusableComponent.CreateAndSetFocus(
 			focus_list.ToArray(),
-			UIFocusableComponent.OperationMode.FOUR_WAY,
+			UIFocusableComponent.OperationMode.Cursor,
 			gameObject
 		);
 	}

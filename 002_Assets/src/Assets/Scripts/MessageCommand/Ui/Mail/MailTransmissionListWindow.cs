@@ -104,7 +104,7 @@ public class MailTransmissionListWindow : UiPanelControl {
 		}
 		m_focus = UIFocusableComponent.CreateAndSetFocus(
 			focus_list.ToArray(),
-			UIFocusableComponent.OperationMode.FOUR_WAY,
+			UIFocusableComponent.OperationMode.Cursor,
 			gameObject
 		);
 	}

@@ -361,7 +361,7 @@ public class StStallSellCancelWindow : UiPanelControl
 	//フォーカス
 	private void SetFocus()
 	{
-		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.FLICK, gameObject);
+		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList()

@@ -186,7 +186,7 @@ public class EventCollaboGachaResultWindow : UiPanelControl
         if (this.m_focus != null) {
             GameObject.Destroy (m_focus.gameObject);
         }
-        this.m_focus			= UIFocusableComponent.CreateAndSetFocus (focus_list.ToArray(), UIFocusableComponent.OperationMode.UP_DOWN, this.gameObject);
+        this.m_focus			= UIFocusableComponent.CreateAndSetFocus (focus_list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         // キャンセルキーを押された時の動作を設定
         this.m_focus.onCancelKeyAction	= ()=>
         {

@@ -243,7 +243,7 @@ public class StStallSellTypeSelectWindow : UiPanelControl
     private void SetFocus()
     {
         List<GameObject> list = GetFocusObjList();
-        UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.VERTICAL_ALIGNMENT, this.gameObject);
+        UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
     private List<GameObject> GetFocusObjList()

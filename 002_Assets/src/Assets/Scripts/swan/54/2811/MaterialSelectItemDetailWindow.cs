@@ -130,7 +130,7 @@ public class MaterialSelectItemDetailWindow : UiPanelControl
         list.Add(DetailWindow);
         list.Add(SelectLabel.transform.parent.gameObject);
         list.Add(BackLabel.transform.parent.gameObject);
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.CustomTable, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         m_FocusCom.onCancelKeyAction = delegate
         {
             m_FocusCom.SelectObject(BackLabel.transform.parent.gameObject, false);

@@ -637,7 +637,7 @@ public class OfficialPvTeamInfoWindow : UiPanelControl
 	private void SetFocus()
 	{
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus
-		(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.LIST_WRAP, gameObject);
+		(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	private void ResetFocud()

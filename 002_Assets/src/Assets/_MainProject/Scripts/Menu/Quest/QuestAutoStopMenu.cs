@@ -98,6 +98,6 @@ public class QuestAutoStopMenu : UiPanelControl
         List<GameObject> tmpList = new List<GameObject>();
         tmpList.Add( this.transform.Find( "OKButton" ).gameObject );
 
-        UIFocusableComponent.CreateAndSetFocus( tmpList.ToArray(), UIFocusableComponent.OperationMode.EXCLUSIVE, this.gameObject );
+        UIFocusableComponent.CreateAndSetFocus( tmpList.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject );
     }
 }

@@ -310,7 +310,7 @@ public class QuestConfirmMenu : UiPanelControl
         tmpList.Add( this.m_okButtonLabel.transform.parent.gameObject );
         tmpList.Add( this.m_cancelButtonLabel.transform.parent.gameObject );
 
-        UIFocusableComponent.CreateAndSetFocus( tmpList.ToArray(), UIFocusableComponent.OperationMode.EXCLUSIVE, this.gameObject );
+        UIFocusableComponent.CreateAndSetFocus( tmpList.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject );
     }
 
     private IEnumerator MakeEnterInstanceMap()

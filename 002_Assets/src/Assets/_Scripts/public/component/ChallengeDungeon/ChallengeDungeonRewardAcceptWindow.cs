@@ -507,7 +507,7 @@ public class ChallengeDungeonRewardAcceptWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.RESTORE_FOCUS_WITH_INPUT_INTERRUPT, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList()

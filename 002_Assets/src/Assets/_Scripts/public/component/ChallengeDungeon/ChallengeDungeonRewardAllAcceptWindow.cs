@@ -94,7 +94,7 @@ public class ChallengeDungeonRewardAllAcceptWindow : UiPanelControl
     
 	private void SetFocus()
 	{
-		UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.RESTORE_FOCUS_WITH_INPUT_INTERRUPT, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList()

@@ -433,7 +433,7 @@ public class PartyMenuWindow : UiPanelControl
 		// 立ち上がり直後は触り直した後B＞RETURNしてください。
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
 			GetFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.Full,
+			UIFocusableComponent.OperationMode.Cursor,
 			this.gameObject);
 
 		m_FocusCom.onCancelKeyAction = () =>

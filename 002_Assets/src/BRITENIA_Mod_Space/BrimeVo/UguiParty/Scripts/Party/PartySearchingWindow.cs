@@ -186,7 +186,7 @@ public class PartySearchingWindow : UiPanelControl
 		UIFocusableComponent.CreateAndSetFocus(new GameObject[] {
 			m_BreakButtonLabel.transform.parent.gameObject
 		},
-			UIFocusableComponent.OperationMode.Full,
+			UIFocusableComponent.OperationMode.Cursor,
 			this.gameObject);
 	}
 }

@@ -624,7 +624,7 @@ public class ShopBoxWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.CROSS_KEY_ONLY, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_FocusCom.disableDefaultLRMove = true;
 		m_FocusCom.SetCancelButtonChange(m_CloseButtonLabel.transform.parent.gameObject);
 		m_FocusCom.defaultMoveIgnoreCond = delegate (GameObject _selobj) { int lcfidx = focusList.IndexOf(_selobj); return (lcfidx < bar_list_count_start || bar_list_count_end <= lcfidx); };

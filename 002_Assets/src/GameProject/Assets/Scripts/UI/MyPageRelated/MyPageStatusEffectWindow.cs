@@ -865,7 +865,7 @@ public class MyPageStatusEffectWindow : UiPanelControl
     {
         this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
             GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.STICK, this.gameObject );
+            UIFocusableComponent.OperationMode.Cursor, this.gameObject );
 
     }
 

@@ -114,7 +114,7 @@ public class OKWindowWithFrame : UiPanelControl
 		};
 		List<GameObject> list = new List<GameObject>();
 		list.Add(m_OKButtonLabel.transform.parent.gameObject);
-		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Full, base.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 
 	public override void OnChildClick(GameObject component)

@@ -81,7 +81,7 @@ public class OKWindowWithItemBar : UiPanelControl
 		base.Awake();
 		List<GameObject> list = new List<GameObject>();
 		list.Add(m_OKButtonLabel.transform.parent.gameObject);
-		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Full, base.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 
 	public override void OnChildClick(GameObject component)

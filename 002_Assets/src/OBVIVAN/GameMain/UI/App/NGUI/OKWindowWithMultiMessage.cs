@@ -109,6 +109,6 @@ public class OKWindowWithMultiMessage : UiPanelControl
 		{
 			UnityEngine.Object.DestroyImmediate(m_focus.gameObject);
 		}
-		m_focus = UIFocusableComponent.CreateAndSetFocus(fo, UIFocusableComponent.OperationMode.Full, base.gameObject);
+		m_focus = UIFocusableComponent.CreateAndSetFocus(fo, UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 }

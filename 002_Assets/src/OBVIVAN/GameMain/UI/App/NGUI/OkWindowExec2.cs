@@ -28,7 +28,7 @@ public class OkWindowExec2 : UiPanelControl
 		base.Awake();
 		List<GameObject> list = new List<GameObject>();
 		list.Add(base.transform.Find("Button").gameObject);
-		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Full, base.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 
 	public override void OnChildClick(GameObject component)

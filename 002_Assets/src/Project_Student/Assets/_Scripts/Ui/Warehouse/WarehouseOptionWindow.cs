@@ -92,7 +92,7 @@ public class WarehouseOptionWindow : UiPanelControl
 		m_countCheckBox.eventReceiver = this.gameObject;
 		m_countCheckBox.functionName = "ChangeCountCheck";
 
-		m_focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusList().ToArray(), UIFocusableComponent.OperationMode.TAB, gameObject);
+		m_focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	/// <summary>

@@ -213,7 +213,7 @@ public class ChallengeDungeonRewardOpenWindow : UiPanelControl {
 	void SetFocus() {
 		UIFocusableComponent.CreateAndSetFocus(
 			GetFocusObjList().ToArray()
-			, UIFocusableComponent.OperationMode.BOTH_BUTTON_AND_DIRECTION
+			, UIFocusableComponent.OperationMode.Cursor
 			, gameObject
 			);
 	}

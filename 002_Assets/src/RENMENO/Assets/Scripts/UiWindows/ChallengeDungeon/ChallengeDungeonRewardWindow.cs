@@ -297,7 +297,7 @@ public class ChallengeDungeonRewardWindow : UiPanelControl {
 	void SetFocus() {
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
 			GetFocusObjList().ToArray()
-			, UIFocusableComponent.OperationMode.BOTH_BUTTON_AND_DIRECTION
+			, UIFocusableComponent.OperationMode.Cursor
 			, gameObject
 			);
 	}

@@ -213,7 +213,7 @@ public class WvWOccupationWindow : UiPanelControl {
 	{
 		if (m_FocusCom == null)
 		{
-			m_FocusCom = UIFocusableComponent.CreateAndSetFocus(m_MapIconObjects.ToArray(), UIFocusableComponent.OperationMode.DECIDE, this.gameObject);
+			m_FocusCom = UIFocusableComponent.CreateAndSetFocus(m_MapIconObjects.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 			m_FocusCom.Add(m_CloseButtonLabel.transform.parent.gameObject);
 			m_FocusCom.onCancelKeyAction = () => { m_FocusCom.SelectObject(m_CloseButtonLabel.transform.parent.gameObject, false); };
 			

@@ -277,6 +277,6 @@ public class EquipTypeEnhanceConfirmMenu : UiPanelControl
     }
     
     private void SetFocus() {
-        UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.eHORIZONTAL, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 }

@@ -1178,7 +1178,7 @@ public class HairSalonMenu : UiPanelControl
 
     void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.RepeatSupport, this.gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         m_FocusCom.onSubmitKeyAction = (obj) =>
         {
             if(obj != null && obj.name == "SalonCategoryButton")
@@ -1186,7 +1186,7 @@ public class HairSalonMenu : UiPanelControl
                 m_CatFocus.gameObject.SetActive(true);
             }
         };
-        m_CatFocus = UIFocusableComponent.CreateAndSetFocus(GetFocusCatList().ToArray(), UIFocusableComponent.OperationMode.RepeatSupport, this.gameObject);
+        m_CatFocus = UIFocusableComponent.CreateAndSetFocus(GetFocusCatList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         m_CatFocus.onSubmitKeyAction = (obj) =>
         {
             m_CatFocus.gameObject.SetActive(false);

@@ -311,7 +311,7 @@ public class CreateItemSelectWindow : UiPanelControl
 
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
 			focusObjList.ToArray(),
-			UIFocusableComponent.OperationMode.GROUP,
+			UIFocusableComponent.OperationMode.Cursor,
 			this.gameObject);
 
 		m_FocusCom.onCancelKeyAction = () =>

@@ -468,7 +468,7 @@ public class PetSynthesisMenu : UiPanelControl {
 	}
 
 	private void SetFocus () {
-		focusCom = UIFocusableComponent.CreateAndSetFocus (GetFocusObjList ().ToArray (), UIFocusableComponent.OperationMode.MANY_ITEMS_SELECTABLE, gameObject);
+		focusCom = UIFocusableComponent.CreateAndSetFocus (GetFocusObjList ().ToArray (), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		barlistHavingPet.SetFocusMoveAction (focusCom);
 		barlistSelectPet.SetFocusMoveAction (focusCom);
 		focusCom.CheckExInputAction = () => {

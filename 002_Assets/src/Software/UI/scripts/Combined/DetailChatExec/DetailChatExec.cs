@@ -298,7 +298,7 @@ public class DetailChatExec : UiPanelControl
 	// フォーカス設定.
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.HORIZONTAL, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		m_FocusCom.onSubmitKeyAction = obj => {
 			if (obj != null)
 			{
@@ -316,7 +316,7 @@ public class DetailChatExec : UiPanelControl
 		};
 
 		// カテゴリ設定ボタンフォーカス.
-		m_CatFocus = UIFocusableComponent.CreateAndSetFocus(GetCatFocusObjList(), UIFocusableComponent.OperationMode.HORIZONTAL, gameObject);
+		m_CatFocus = UIFocusableComponent.CreateAndSetFocus(GetCatFocusObjList(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 
 		m_CatFocus.onCancelKeyAction = () =>
 		{

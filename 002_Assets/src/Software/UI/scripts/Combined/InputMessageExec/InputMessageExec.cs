@@ -46,6 +46,6 @@ public class InputMessageExec : UiPanelControl
 		focusList.Add(transform.Find("SpeechButton/Label").transform.parent.gameObject);
         focusList.Add(transform.Find("BackButton/Label").transform.parent.gameObject);
 
-        UIFocusableComponent.CreateAndSetFocus(focusList.ToArray(), UIFocusableComponent.OperationMode.HORIZONTAL, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(focusList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 }

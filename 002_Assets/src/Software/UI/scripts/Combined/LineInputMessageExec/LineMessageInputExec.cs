@@ -56,7 +56,7 @@ public class LineInputMessageExec : UiPanelControl
 		focusList.Add(m_DecideButtonLabel.transform.parent.gameObject);
 		focusList.Add(m_ReturnButtonLabel.transform.parent.gameObject);
 
-		UIFocusableComponent.CreateAndSetFocus(focusList.ToArray(), UIFocusableComponent.OperationMode.HORIZONTAL, gameObject);
+		UIFocusableComponent.CreateAndSetFocus(focusList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 
 	}
 }

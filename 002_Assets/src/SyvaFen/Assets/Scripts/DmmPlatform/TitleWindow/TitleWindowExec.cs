@@ -190,7 +190,7 @@ public class TitleWindowExec : UiPanelControl
             objList.Add(i);
         }
 
-        titleMenuListFocusableComponent = UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.CONTINUOUS, this.gameObject);
+        titleMenuListFocusableComponent = UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         titleMenuListFocusableComponent.onCancelKeyAction = () =>
         {
             GameObject tmp = null;
@@ -812,7 +812,7 @@ public class TitleWindowExec : UiPanelControl
     /// </summary>
     void SetFocus()
     {
-        m_MainMenuFocusCom = UIFocusableComponent.CreateAndSetFocus(GetMainFocusObjList().ToArray(), UIFocusableComponent.OperationMode.CONTINUOUS, this.gameObject);
+        m_MainMenuFocusCom = UIFocusableComponent.CreateAndSetFocus(GetMainFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
     List<GameObject> GetMainFocusObjList()

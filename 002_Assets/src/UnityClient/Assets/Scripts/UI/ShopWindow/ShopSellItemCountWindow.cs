@@ -983,7 +983,7 @@ public class ShopSellItemCountWindow : UiPanelControl
         // フォーカス用オブジェクトリスト生成
         var list = GetFocusObjList();
         // WindowControllerで，フォーカスの決定や，自動復帰など行う
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Modal, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
     /// <summary>

@@ -335,7 +335,7 @@ public class SyvoDexRetrieveWindow : UiPanelControl
     {
         this.focusCom = UIFocusableComponent.CreateAndSetFocus(
             this.GetFocusObjList().ToArray(), 
-            UIFocusableComponent.OperationMode.Common, base.gameObject );
+            UIFocusableComponent.OperationMode.Default, base.gameObject );
         this.focusCom.onSubmitKeyAction = (_selobj) =>
         {
             if( null != _selobj && "ItemBar" == _selobj.name)
@@ -358,7 +358,7 @@ public class SyvoDexRetrieveWindow : UiPanelControl
 
         this.detailFocusCom = UIFocusableComponent.CreateAndSetFocus(
             this.GetDetailFocusObjList().ToArray(), 
-            UIFocusableComponent.OperationMode.Common, base.gameObject );
+            UIFocusableComponent.OperationMode.Default, base.gameObject );
         this.detailFocusCom.onCancelKeyAction = () =>
         {
             this.detailFocusCom.enabled = false;

@@ -78,7 +78,7 @@ public class SyvoDexSelectWindow : UiPanelControl
     {
        UIFocusableComponent.CreateAndSetFocus(
             this.GetFocusObjList().ToArray(), 
-            UIFocusableComponent.OperationMode.Common, base.gameObject );
+            UIFocusableComponent.OperationMode.Default, base.gameObject );
     }
 
     List<GameObject> GetFocusObjList()

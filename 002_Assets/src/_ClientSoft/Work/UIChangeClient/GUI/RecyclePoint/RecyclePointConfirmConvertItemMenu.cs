@@ -149,7 +149,7 @@ namespace RecyclePoint
 		/// フォーカス設定
 		/// </summary>
 		private void SetFocus() {
-			focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.AutoReset, gameObject);
+			focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		}
 
 		/// <summary>

@@ -534,7 +534,7 @@ public class ChallengeDungeonCreateMenu : UiPanelControl
     {
         var list = GetFocusListObj();
 
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.LIST, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         m_FocusCom.onSubmitKeyAction = obj =>
         {
             if (obj != null && obj.name == "PopupList")
@@ -546,7 +546,7 @@ public class ChallengeDungeonCreateMenu : UiPanelControl
                 {
                     childList.Add(label.gameObject);
                 }
-                var childFocus = UIFocusableComponent.CreateAndSetFocus(childList.ToArray(), UIFocusableComponent.OperationMode.LIST, popup.mChild);
+                var childFocus = UIFocusableComponent.CreateAndSetFocus(childList.ToArray(), UIFocusableComponent.OperationMode.Cursor, popup.mChild);
                 childFocus.onSubmitKeyAction = (childObj) =>
                 {
                     if (obj != null)

@@ -255,6 +255,6 @@ public class ChallengeDungeonJudgeItemBuyEnterWindow : UiPanelControl
         List<GameObject> list = new List<GameObject>();
         list.Add(m_EnterButtonLabel.transform.parent.gameObject);
 
-        UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.LIST, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 }

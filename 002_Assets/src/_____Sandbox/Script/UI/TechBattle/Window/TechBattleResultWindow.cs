@@ -484,7 +484,7 @@ public class TechBattleResultWindow : UiPanelControl
 	private void SetFocus()
 	{
 		//---
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.INPUT_GRID, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		m_FocusCom.disableDefaultMove = true;
 	}
 	private void UpdateLinks()

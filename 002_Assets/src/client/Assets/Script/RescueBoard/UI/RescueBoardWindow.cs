@@ -133,7 +133,7 @@ namespace RescueBoard.UI {
 
 			if( !focusComponent ) {
 				focusComponent = UIFocusableComponent.Create( partsList,
-					UIFocusableComponent.OperationMode.ONLY_ARROW_BUTTON,
+					UIFocusableComponent.OperationMode.Cursor,
 					gameObject, true );
 			}
 			else {

@@ -157,7 +157,7 @@ public class ReincarnationWindow : UiPanelControl {
 		//	フォーカスコンポーネントを作成
 		UIFocusableComponent.CreateAndSetFocus(
 			focusList.ToArray(),
-			UIFocusableComponent.OperationMode.ONLY_ARROW_BUTTON,
+			UIFocusableComponent.OperationMode.Cursor,
 			gameObject
 			);
 	}

@@ -276,7 +276,7 @@ public class RevivalItemBuyEnterWindow : UiPanelControl
             {
                 transform.Find("EnterButton").gameObject,
             },
-            UIFocusableComponent.OperationMode.HorizontalAndVertical,
+            UIFocusableComponent.OperationMode.Cursor,
             gameObject);
     }
 }

@@ -255,7 +255,7 @@ public class RevivalItemSelectBagWindow : UiPanelControl
     private void SetFocus()
     {
         m_FocusCom =UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.HorizontalAndVertical,
+            UIFocusableComponent.OperationMode.Cursor,
                gameObject);
     }
 

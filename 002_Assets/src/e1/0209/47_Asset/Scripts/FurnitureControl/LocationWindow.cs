@@ -185,7 +185,7 @@ namespace FurnitureControl
                 Destroy(m_focus.gameObject);
             }
 
-            m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects.ToArray(), UIFocusableComponent.OperationMode.MOVE_REPAEAT, gameObject);
+            m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         }
 
         private void OnDestroy()

@@ -164,7 +164,7 @@ public class PartyInviteWindow : UiPanelControl
         List<GameObject> objList = GetFocusObjList();
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
             objList.ToArray(),
-            UIFocusableComponent.OperationMode.SYNCHRONIZATION, gameObject);
+            UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
     List<GameObject> GetFocusObjList()

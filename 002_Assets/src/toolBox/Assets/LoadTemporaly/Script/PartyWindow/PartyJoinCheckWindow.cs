@@ -496,7 +496,7 @@ public class PartyJoinCheckWindow : UiPanelControl
 
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
             GetFocusObjects(),
-            UIFocusableComponent.OperationMode.SYNCHRONIZATION, gameObject);
+            UIFocusableComponent.OperationMode.Cursor, gameObject);
 
         m_FocusCom.onCancelKeyAction = () =>
         {

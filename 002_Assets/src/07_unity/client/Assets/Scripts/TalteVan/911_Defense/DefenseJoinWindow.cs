@@ -325,7 +325,7 @@ public class DefenseJoinWindow : UiPanelControl
 
     private void SetFocus()
     {
-        UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Horizontal, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
     private List<GameObject> GetFocusObjList()

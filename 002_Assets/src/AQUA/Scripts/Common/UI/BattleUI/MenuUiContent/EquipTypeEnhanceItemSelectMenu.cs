@@ -231,7 +231,7 @@ public class EquipTypeEnhanceItemSelectMenu : UiPanelControl
 	
 	private void SetFocus()
 	{
-		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.eHORIZONTAL, gameObject);
+		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		
 	}
 

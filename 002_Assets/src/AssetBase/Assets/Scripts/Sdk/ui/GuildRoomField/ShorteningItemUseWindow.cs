@@ -174,7 +174,7 @@ namespace GuildRoomField
 				Destroy( this.m_focus.gameObject );
 
 			this.m_focus = UIFocusableComponent.CreateAndSetFocus( focus_objects, 
-			                                                      UIFocusableComponent.OperationMode.PANEL,
+			                                                      UIFocusableComponent.OperationMode.Cursor,
 			                                                      this.gameObject );
 		}
 		#endregion

@@ -199,7 +199,7 @@ namespace GuildRoomField
 				Destroy( this.m_focus.gameObject );
 
 			this.m_focus = UIFocusableComponent.CreateAndSetFocus( focus_objects.ToArray(), 
-			                                                      UIFocusableComponent.OperationMode.PANEL,
+			                                                      UIFocusableComponent.OperationMode.Cursor,
 			                                                      this.gameObject );
 		}
 

@@ -165,7 +165,7 @@ namespace GuildRoomField
 				GameObject.DestroyImmediate( this.m_focus.gameObject );
 
 			this.m_focus = UIFocusableComponent.CreateAndSetFocus( focus_objects.ToArray(), 
-			                                                      UIFocusableComponent.OperationMode.PANEL,
+			                                                      UIFocusableComponent.OperationMode.Cursor,
 			                                                      this.gameObject );
 		}
 

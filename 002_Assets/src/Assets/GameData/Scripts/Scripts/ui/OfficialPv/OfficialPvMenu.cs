@@ -341,7 +341,7 @@ public class OfficialPvMenu : UiPanelControl
     /// </summary>
     private void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),UIFocusableComponent.OperationMode.VERTICAL_ONLY, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
     /// <summary>

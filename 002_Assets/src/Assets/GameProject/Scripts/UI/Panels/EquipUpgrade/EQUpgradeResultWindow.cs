@@ -125,7 +125,7 @@ public class EQUpgradeResultWindow : UiPanelControl
 		var list = new List<GameObject>();
 		list.Add(m_OKButtonObj);
 		UIFocusableComponent.CreateAndSetFocus(list.ToArray(),
-			   UIFocusableComponent.OperationMode.CENTER, gameObject);
+			   UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	//------------------------------------------------------------------

@@ -395,7 +395,7 @@ public class OfficialPvScheduleWindow : UiPanelControl
 	private void SetFocus()
 	{
 		List<GameObject> compList = GetFocusObjList();
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(compList.ToArray(), UIFocusableComponent.OperationMode.normal, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(compList.ToArray(), UIFocusableComponent.OperationMode.Default, gameObject);
 	}
 
 	/// <summary>

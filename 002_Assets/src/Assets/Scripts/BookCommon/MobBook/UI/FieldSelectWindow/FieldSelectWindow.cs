@@ -91,7 +91,7 @@ namespace MobBook
             {
                 Destroy( m_focus.gameObject );
             }
-            m_focus = UIFocusableComponent.CreateAndSetFocus( GetFocusObjects(), UIFocusableComponent.OperationMode.NORMAL, this.gameObject );
+            m_focus = UIFocusableComponent.CreateAndSetFocus( GetFocusObjects(), UIFocusableComponent.OperationMode.Default, this.gameObject );
         }
         
         // フォーカスオブジェクト取得

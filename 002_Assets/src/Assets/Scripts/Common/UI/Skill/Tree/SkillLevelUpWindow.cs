@@ -345,7 +345,7 @@ public class SkillLevelUpWindow : UiPanelControl
 
     void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.UpDownKeyScroll, this.gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         m_FocusCom.onCancelKeyAction = () =>
         {
             if (BranchWindow != null)

@@ -259,7 +259,7 @@ public class PetSynthesisConfirmWindow : UiPanelControl
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
             GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.Normal,
+            UIFocusableComponent.OperationMode.Default,
             gameObject);
 
         m_FocusCom.onCancelKeyAction = () => { m_FocusCom.SelectObject(m_CancelButtonLabel.transform.parent.gameObject, false); };

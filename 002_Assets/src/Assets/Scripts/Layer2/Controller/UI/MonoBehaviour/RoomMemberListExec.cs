@@ -300,7 +300,7 @@ public class RoomMemberListExec : UiPanelControl
 
 	private void SetFocus() {
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
-			GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Vertical, gameObject
+			GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject
 		);
 		AddFocusEle();
 		m_FocusCom.onCancelKeyAction = () =>

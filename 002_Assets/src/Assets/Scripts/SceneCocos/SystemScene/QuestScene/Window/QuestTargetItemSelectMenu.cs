@@ -520,7 +520,7 @@ public class QuestTargetItemSelectMenu : UiPanelControl
 	
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),UIFocusableComponent.OperationMode.HORIZONTAL,this.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),UIFocusableComponent.OperationMode.Cursor,this.gameObject);
 	}
 	
 	private List<GameObject> GetFocusObjList()

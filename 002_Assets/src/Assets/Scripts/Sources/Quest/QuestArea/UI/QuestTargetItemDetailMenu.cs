@@ -110,6 +110,6 @@ public class QuestTargetItemDetailMenu : UiPanelControl
 		objList.Add(base.transform.Find("Disp/ItemDetailFrame").gameObject);
 		objList.Add(m_selectLabel.transform.parent.gameObject);
 		objList.Add(m_backLabel.transform.parent.gameObject);
-		UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.FREE, base.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 }

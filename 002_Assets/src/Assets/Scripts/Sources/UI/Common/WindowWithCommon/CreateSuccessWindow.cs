@@ -171,6 +171,6 @@ public class CreateSuccessWindow : UiPanelControl
         List<GameObject> objList = new List<GameObject>();
         objList.Add(OneMoreButtonLabel.transform.parent.gameObject);
         objList.Add(CategoryButtonLabel.transform.parent.gameObject);
-        UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.FOCUS_RING, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 }

@@ -392,7 +392,7 @@ public class TechBattleRoomCreateSettingMenu : UiPanelControl
 
     private void SetForcus()
     {
-        focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.NESW, this.gameObject);
+        focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
     private List<GameObject> GetFocusObjList()

@@ -126,6 +126,6 @@ public class StatusPreviewWindow : UiPanelControl
 		if( m_focus != null )
 			DestroyImmediate( m_focus.gameObject );
 		
-		m_focus = UIFocusableComponent.CreateAndSetFocus( objects.ToArray(), UIFocusableComponent.OperationMode.Cooperate, gameObject );
+		m_focus = UIFocusableComponent.CreateAndSetFocus( objects.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject );
 	}
 }

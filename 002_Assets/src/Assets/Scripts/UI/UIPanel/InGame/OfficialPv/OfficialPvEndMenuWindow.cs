@@ -95,7 +95,7 @@ public class OfficialPvEndMenuWindow : UiPanelControl
 	// フォーカス処理関係
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.BuiltInKeySet, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	public System.Collections.Generic.List<GameObject> GetFocusObjList()

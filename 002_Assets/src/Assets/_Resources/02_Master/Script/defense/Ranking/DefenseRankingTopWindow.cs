@@ -204,7 +204,7 @@ public class DefenseRankingTopWindow : UiPanelControl {
 
 
 	private void SetFocus() {
-		UIFocusableComponent focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ARROW_2D, gameObject);
+		UIFocusableComponent focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		focus.SelectObject(closeButton, selectFirstObject:false);
 	}
 	private List<GameObject> GetFocusObjList() {

@@ -316,7 +316,7 @@ public class DefenseRewardWindow : UiPanelControl {
 	
 	// Pagingのフォーカス更新
 	private void SetFocus() {
-		UIFocusableComponent focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ARROW_2D, gameObject);
+		UIFocusableComponent focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		focus.SelectObject(closeButton, selectFirstObject:false);
 	}
 	

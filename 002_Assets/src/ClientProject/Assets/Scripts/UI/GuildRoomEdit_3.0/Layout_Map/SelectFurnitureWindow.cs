@@ -150,7 +150,7 @@ namespace GuildRoomEdit
       if(m_focus != null) {
         Object.DestroyImmediate(m_focus.gameObject);
       }
-      m_focus = UIFocusableComponent.CreateAndSetFocus(objs.ToArray(), UIFocusableComponent.OperationMode.PRIORITY, gameObject);
+      m_focus = UIFocusableComponent.CreateAndSetFocus(objs.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
   }
 }

@@ -877,7 +877,7 @@ public class AttachItemSelectBagWindow : UiPanelControl
 	private void SetFocus()
 	{
 		//フォーカスオブジェクトの設定
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.SCROLL, this.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 
 		//バックキー時のコールバック設定で、キャンセルボタンにフォーカスを戻すように
 		m_FocusCom.onCancelKeyAction = () =>

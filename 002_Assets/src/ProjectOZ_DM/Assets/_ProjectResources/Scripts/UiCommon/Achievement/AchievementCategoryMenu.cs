@@ -446,7 +446,7 @@ public class AchievementCategoryMenu : UiPanelControl
 	{
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
 			GetFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.MENU_LIKE,
+			UIFocusableComponent.OperationMode.Cursor,
 			gameObject
 		);
 		m_FocusCom.disableDefaultLRMove = true;

@@ -79,7 +79,7 @@ namespace Warehouse.UI
 		private void Start()
 		{
 			// フォーカス使用可能にする
-			this.focusComponent = UIFocusableComponent.CreateAndSetFocus(focusObjects, UIFocusableComponent.OperationMode.TAB, this.gameObject);
+			this.focusComponent = UIFocusableComponent.CreateAndSetFocus(focusObjects, UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		}
 
 		/// <summary>

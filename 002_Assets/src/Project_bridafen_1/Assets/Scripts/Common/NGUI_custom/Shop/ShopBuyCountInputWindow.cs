@@ -773,7 +773,7 @@ public class ShopBuyCountInputWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Target, base.gameObject);
+		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		this.m_FocusCom.onCancelKeyAction = delegate()
 		{
 			this.m_Mane.MainBuyMenu.FocusReq();

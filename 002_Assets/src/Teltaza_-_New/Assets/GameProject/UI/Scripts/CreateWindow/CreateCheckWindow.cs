@@ -421,7 +421,7 @@ public class CreateCheckWindow : UiPanelControl
 		focusObjs.AddRange(GetFocusObjList());
 		focusObjs.AddRange(detailWindow.GetFocusObjList());
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(focusObjs.ToArray(),
-			UIFocusableComponent.OperationMode.Horizontal, gameObject);
+			UIFocusableComponent.OperationMode.Cursor, gameObject);
 
 		m_FocusCom.onCancelKeyAction = () =>
 		{

@@ -148,7 +148,7 @@ public class ProfileWindow : UiPanelControl
             m_helpBookButton.SetActive(false);
         }
 
-        var focusComponent = UIFocusableComponent.CreateAndSetFocus(focusItems.ToArray(), UIFocusableComponent.OperationMode.X_FRAME, gameObject);
+        var focusComponent = UIFocusableComponent.CreateAndSetFocus(focusItems.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         focusComponent.disableDefaultMove = true;
         focusComponent.AddItemLinkElem(new UIFocusableItemLinkElem(m_IntroductionInput.gameObject, null, m_CloseButton, null, null));
         focusComponent.AddItemLinkElem(new UIFocusableItemLinkElem(m_CloseButton, m_IntroductionInput.gameObject, null, null, null));

@@ -517,7 +517,7 @@ public class ItemSelectWithPreviewWindow : UiPanelControl
 	/// </summary>
 	private void SetFocus()
 	{
-		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.DISABLE, this.gameObject);
+		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Default, this.gameObject);
 	}
 
 	/// <summary>

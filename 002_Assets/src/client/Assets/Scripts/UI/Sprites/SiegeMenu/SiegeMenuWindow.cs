@@ -1309,7 +1309,7 @@ public class SiegeMenuWindow : UiPanelControl
 
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
             objList.ToArray(),
-            UIFocusableComponent.OperationMode.Normal,
+            UIFocusableComponent.OperationMode.Default,
             gameObject);
 
         m_FocusCom.onCancelKeyAction = 

@@ -705,7 +705,7 @@ public class WvWPrepareItemSelectWindow : UiPanelControl {
     void SetFocus(){
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
             GetFocusObjList().ToArray(), 
-            UIFocusableComponent.OperationMode.FullScreen_Operation, 
+            UIFocusableComponent.OperationMode.Cursor, 
             this.gameObject);
     }
 

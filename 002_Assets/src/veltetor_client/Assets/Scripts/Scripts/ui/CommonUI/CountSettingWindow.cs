@@ -378,7 +378,7 @@ public class CountSettingWindow : UiPanelControl
 	/// </summary>
 	private void SetFocus()
 	{
-		this.focusCom = UIFocusableComponent.CreateAndSetFocus( this.GetFocusObjList(), UIFocusableComponent.OperationMode.FULL_SEARCH, this.gameObject );
+		this.focusCom = UIFocusableComponent.CreateAndSetFocus( this.GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, this.gameObject );
 	}
 
 	/// <summary>

@@ -505,7 +505,7 @@ public class ElementGranrWindow : UiPanelControl
 	
 	private void SetFocus()
 	{
-		m_LeftFocusCom = UIFocusableComponent.CreateAndSetFocus(GetLeftFocusObjList().ToArray(), UIFocusableComponent.OperationMode.HORIZONTAL_AND_VERTICAL_LIST, gameObject);
+		m_LeftFocusCom = UIFocusableComponent.CreateAndSetFocus(GetLeftFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		m_LeftFocusCom.onSubmitKeyAction = (GameObject obj) =>
 		{
 			if(obj != null && obj.name == "ElementGranrItemBar")
@@ -520,7 +520,7 @@ public class ElementGranrWindow : UiPanelControl
 			}
 		};
 		
-		m_RightFocusCom = UIFocusableComponent.CreateAndSetFocus(GetRightFocusObjList().ToArray(), UIFocusableComponent.OperationMode.HORIZONTAL_AND_VERTICAL_LIST, gameObject);
+		m_RightFocusCom = UIFocusableComponent.CreateAndSetFocus(GetRightFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		m_RightFocusCom.onCancelKeyAction = () => {
 			UIFocusManager.RequestFocus(m_LeftFocusCom);
 			if(m_SelectBar != null)

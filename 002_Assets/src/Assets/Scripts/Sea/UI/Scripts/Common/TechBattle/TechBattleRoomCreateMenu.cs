@@ -617,7 +617,7 @@ public class TechBattleRoomCreateMenu : UiPanelControl
     private void SetFocus()
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.All,
+            UIFocusableComponent.OperationMode.Cursor,
             gameObject);
 
         m_FocusCom.disableDefaultLRMove = true;

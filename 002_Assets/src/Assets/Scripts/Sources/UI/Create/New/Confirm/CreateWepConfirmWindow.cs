@@ -357,7 +357,7 @@ public class CreateWepConfirmWindow : UiPanelControl
     private void SetFocus()
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.FOCUS_RING, gameObject);
+            UIFocusableComponent.OperationMode.Cursor, gameObject);
         m_FocusCom.onCancelKeyAction = () =>
         {
             m_FocusCom.SelectObject(m_CancelLabel.transform.parent.gameObject);

@@ -261,7 +261,7 @@ public class CreateWepSelectWindow : UiPanelControl
     /// </summary>
     private void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.FOCUS_RING, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         m_FocusCom.onSubmitKeyAction = (obj) => {
             if (obj != null)
             {

@@ -247,7 +247,7 @@ public class StStallSellConfirmWindow : UiPanelControl
 
 	void SetFocus()
 	{
-		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.INVISIBLE_FOCUS, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Default, this.gameObject);
 	}
 
 	System.Collections.Generic.List<GameObject> GetFocusObjList()

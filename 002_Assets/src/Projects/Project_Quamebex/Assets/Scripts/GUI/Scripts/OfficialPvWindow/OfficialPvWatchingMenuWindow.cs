@@ -588,7 +588,7 @@ public class OfficialPvWatchingMenuWindow : UiPanelControl
 	/// </summary>
 	void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray() , UIFocusableComponent.OperationMode.NODE , gameObject );
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray() , UIFocusableComponent.OperationMode.Cursor , gameObject );
 	}
 
 	/// <summary>

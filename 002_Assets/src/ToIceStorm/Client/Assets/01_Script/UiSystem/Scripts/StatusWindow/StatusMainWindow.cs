@@ -738,7 +738,7 @@ public class StatusMainWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.OnlyAPIManaged, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Default, base.gameObject);
 		m_FocusCom.disableDefaultMove = true;
 		m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_StatusUpButton, m_CloseButtonLabel.transform.parent.gameObject, m_CloseButtonLabel.transform.parent.gameObject, null, null));
 		m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_CloseButtonLabel.transform.parent.gameObject, m_StatusUpButton, m_StatusUpButton, m_PetButtonLabel.transform.parent.gameObject, m_PetButtonLabel.transform.parent.gameObject));

@@ -800,7 +800,7 @@ public class CrystalCaseItemSelectMenu : UiPanelControl
     /// </summary>
     private void SetFocus()
     {
-        var focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.REPEAT_LEFT_RIGHT, this.gameObject);
+        var focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         focusCom.onSubmitKeyAction = (obj) =>
         {
             if (obj != null && obj.GetComponent<ItemBarBase>() != null)

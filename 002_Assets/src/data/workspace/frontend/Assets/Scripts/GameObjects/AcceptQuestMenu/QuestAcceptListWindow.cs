@@ -436,7 +436,7 @@ public class QuestAcceptListWindow : UiPanelControl {
 	{
 		List<GameObject> objList = GetFocusObjList();
 
-		UIFocusableComponent.OperationMode mode = UIFocusableComponent.OperationMode.SCROLLVIEW_HORIZONTAL;
+		UIFocusableComponent.OperationMode mode = UIFocusableComponent.OperationMode.Cursor;
 
 		m_focusCom = UIFocusableComponent.CreateAndSetFocus(objList.ToArray(),mode, this.gameObject);
 	}

@@ -230,7 +230,7 @@ public class NotifyLoginContinueWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.FOREVER, this.gameObject);
+		m_focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_focusCom.onCancelKeyAction = () => {
 			m_focusCom.SelectObject(m_okButtonLabel.transform.parent.gameObject, false);
 		};

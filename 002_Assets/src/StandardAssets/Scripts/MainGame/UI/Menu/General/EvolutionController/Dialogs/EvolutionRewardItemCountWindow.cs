@@ -557,7 +557,7 @@ public class EvolutionRewardItemCountWindow : UiPanelControl
     /// </summary>
     private void SetFocus()
     {
-        m_FocusCom = (UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.KEY_AND_TOUCH, base.gameObject));
+        m_FocusCom = (UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject));
     }
 
     /// <summary>
