@@ -1343,7 +1343,7 @@ public class CharacterSelectWindow : UiPanelControl
 		if (0 < m_BarList.Count)
 		{
 			var bar0 = m_BarList[0].gameObject;
-			m_FocusCom.UpdateItemLinkElem(bar0, UIFocusableComponent.PadInputDir.DOWN, m_TitleButton);
+			m_FocusCom.UpdateItemLinkElem(bar0, UIFocusableComponent.PadInputDir.Down, m_TitleButton);
 			m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_TitleButton, m_BarList[m_BarList.Count - 1].gameObject, bar0,
 				iwLoginButton.activeSelf ? iwLoginButton : m_LoginButton, m_LoginButton)); // IWログインは状況によってフォーカスが離れる
 			m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_DeleteButton, m_LoginButton, m_LoginButton,
@@ -1372,7 +1372,7 @@ public class CharacterSelectWindow : UiPanelControl
 		if (0 < m_BarList.Count)
 		{
 			var bar0 = m_BarList[0].gameObject;
-			m_FocusCom.UpdateItemLinkElem(bar0, UIFocusableComponent.PadInputDir.DOWN, m_TitleButton);
+			m_FocusCom.UpdateItemLinkElem(bar0, UIFocusableComponent.PadInputDir.Down, m_TitleButton);
 			m_FocusCom.UpdateItemLinkElem(m_TitleButton, m_BarList[m_BarList.Count - 1].gameObject, bar0,
 				m_LoginButton, iwLoginButton.activeSelf ? iwLoginButton : m_LoginButton); // IWログインは状況によってフォーカスが離れる
 			m_FocusCom.UpdateItemLinkElem(m_DeleteButton, m_LoginButton, m_LoginButton,

@@ -820,7 +820,7 @@ public class PlayerController : FieldPlayerController
                         var controller = shortcutButtonS[i];
                         ShortcutKind shortcutKind = controller.kind;
                         bool emention_tap = false;
-                        if (i == 3 && PadInput.GetButton(PadInput.Axes.Down))
+                        if (i == 3 && PadInput.GetButton(PadInput.Axes.Fire4))
                         {
                             if (!isEmotioning && !isSheathMotion && !m_is_taking_screenshot && UGUI.CanvasManager.instance.eventSystem.currentSelectedGameObject == null && !jol)
                             {
@@ -2263,7 +2263,7 @@ public class PlayerController : FieldPlayerController
 
     NPCController GetTalkNPC()
     {
-        if(!UIFocusManager.isFocus && PadInput.GetButtonDown(PadInput.Axes.Down))
+        if(!UIFocusManager.isFocus && PadInput.GetButtonDown(PadInput.Axes.Fire4))
         {
             NPCController nearestNPC = null;
             float distance = 0f;

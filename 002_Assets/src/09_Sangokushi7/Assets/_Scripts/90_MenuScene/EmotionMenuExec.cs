@@ -296,9 +296,9 @@ public class EmotionMenuExec : UiPanelControl
         if ((null != m_FocusCom) && (0 <= current_bar_index) && (null != this.bar_pagectrl_list))
         {
             var _temp_obj = m_BarList[current_bar_index].gameObject;
-            this.m_FocusCom.UpdateItemLinkElem(bar_pagectrl_list[0].gameObject, UIFocusableComponent.PadInputDir.LEFT, _temp_obj);
-            this.m_FocusCom.UpdateItemLinkElem(bar_pagectrl_list[1].gameObject, UIFocusableComponent.PadInputDir.LEFT, _temp_obj);
-            this.m_FocusCom.UpdateItemLinkElem(bar_pagectrl_list[2].gameObject, UIFocusableComponent.PadInputDir.LEFT, _temp_obj);
+            this.m_FocusCom.UpdateItemLinkElem(bar_pagectrl_list[0].gameObject, UIFocusableComponent.PadInputDir.Left, _temp_obj);
+            this.m_FocusCom.UpdateItemLinkElem(bar_pagectrl_list[1].gameObject, UIFocusableComponent.PadInputDir.Left, _temp_obj);
+            this.m_FocusCom.UpdateItemLinkElem(bar_pagectrl_list[2].gameObject, UIFocusableComponent.PadInputDir.Left, _temp_obj);
         }
     }
 

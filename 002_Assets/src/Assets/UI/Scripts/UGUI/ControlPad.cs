@@ -68,22 +68,22 @@ namespace UGUI {
 
         private void Start() {
             touchStick.stickInputEvent += () => {
-                float xPush = PadInput.GetAxis(PadInput.Axes.LEFT_STICK_HORIZONTAL_RAW);
-                float yPush = -PadInput.GetAxis(PadInput.Axes.LEFT_STICK_VERTICAL_RAW);
+                float xPush = PadInput.GetAxis(PadInput.Axes.Horizontal);
+                float yPush = -PadInput.GetAxis(PadInput.Axes.Vertical);
                 Vector2 pos = new Vector2(xPush != 0 ? xPush : Input.GetAxis("Horizontal"),
                                           yPush != 0 ? yPush : Input.GetAxis("Vertical"));
                 return pos;
             };
             touchScreen.stickInputEvent += () => {
-                float xValue = PadInput.GetAxis(PadInput.Axes.RIGHT_STICK_HORIZONTAL_RAW);
-                float yValue = PadInput.GetAxis(PadInput.Axes.RIGHT_STICK_VERTICAL_RAW);
+                float xValue = PadInput.GetAxis(PadInput.Axes.CameraX);
+                float yValue = PadInput.GetAxis(PadInput.Axes.CameraY);
                 Vector2 pos = new Vector2(xValue, yValue);
                 return pos;
             };
             touchScreen.zoomInputEvent += () => {
-                float zoomVal = PadInput.GetButton(PadInput.Axes.CAMERA_ZOOM_OUT) ? 10 * Time.deltaTime : 0;
+                float zoomVal = PadInput.GetButton(PadInput.Axes.ZoomOut) ? 10 * Time.deltaTime : 0;
                 if (zoomVal == 0) {
-                    zoomVal = PadInput.GetButton(PadInput.Axes.CAMERA_ZOOM_IN) ? -10 * Time.deltaTime : 0;
+                    zoomVal = PadInput.GetButton(PadInput.Axes.ZoomIn) ? -10 * Time.deltaTime : 0;
                 }
                 if (zoomVal == 0) {
                     zoomVal = Input.GetAxis("Mouse ScrollWheel") * 5f;
@@ -91,16 +91,16 @@ namespace UGUI {
                 return zoomVal;
             };
             touchScreen.resetInputEvent += () => {
-                return PadInput.GetButtonDown(PadInput.Axes.CAMERA_RESET);
+                return PadInput.GetButtonDown(PadInput.Axes.CameraMoveForward);
             };
 
             PadInput.Axes[] padAssigns = new PadInput.Axes[]{
-                PadInput.Axes.BUTTON_RB ,
-                PadInput.Axes.BUTTON_LB ,
-                PadInput.Axes.BUTTON_B ,
-                PadInput.Axes.BUTTON_Y ,
-                PadInput.Axes.BUTTON_X ,
-                PadInput.Axes.BUTTON_A ,
+                PadInput.Axes.Fire1 ,
+                PadInput.Axes.Fire2 ,
+                PadInput.Axes.Fire3 ,
+                PadInput.Axes.Fire4 ,
+                PadInput.Axes.Jump ,
+                PadInput.Axes.Step ,
             };
             KeyCode[] keyboardAssigns = new KeyCode[] {
                 KeyCode.V,
@@ -128,13 +128,13 @@ namespace UGUI {
             }
             pageChangeButton.ButtonDownEvent += () => {
                 bool result = false;
-                result |= PadInput.GetButtonDown(PadInput.Axes.BUTTON_RS);
+                result |= PadInput.GetButtonDown(PadInput.Axes.ShortCutChange);
                 result |= Input.GetKeyDown(KeyCode.E);
                 return result;
             };
             pageChangeButton.ButtonUpEvent += () => {
                 bool result = false;
-                result |= PadInput.GetButtonUp(PadInput.Axes.BUTTON_RS);
+                result |= PadInput.GetButtonUp(PadInput.Axes.ShortCutChange);
                 result |= Input.GetKeyUp(KeyCode.E);
                 return result;
             };

@@ -511,20 +511,20 @@ public class ConfigSetting : IDisposable
     {
         var axes = new[]
         {
-			PadInput.Axes.RThumb,   
-			PadInput.Axes.SE,   
-			PadInput.Axes.PS,   
-			PadInput.Axes.RrightStick,  
-			PadInput.Axes.X,    
-			PadInput.Axes.Y,    
-			PadInput.Axes.LeftArrow,
-			PadInput.Axes.UpArrow,  
-			PadInput.Axes.RightArrow,   
-			PadInput.Axes.DownArrow,    
-			PadInput.Axes.L3,
-			PadInput.Axes.R3,
-            PadInput.Axes.START,
-            PadInput.Axes.SELECT,
+			PadInput.Axes.Fire1,   
+			PadInput.Axes.Fire4,   
+			PadInput.Axes.Jump,   
+			PadInput.Axes.Step,  
+			PadInput.Axes.Fire3,    
+			PadInput.Axes.Fire2,    
+			PadInput.Axes.CurLeft,
+			PadInput.Axes.CurUp,  
+			PadInput.Axes.CurRight,   
+			PadInput.Axes.CurDown,    
+			PadInput.Axes.ZoomIn,
+			PadInput.Axes.ZoomOut,
+            PadInput.Axes.Menu,
+            PadInput.Axes.ShortCutChange,
         };
 
         var hoge = new List<IConfigElement>(axes.Length + 1);

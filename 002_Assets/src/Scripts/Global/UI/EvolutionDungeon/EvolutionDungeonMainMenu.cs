@@ -484,15 +484,15 @@ public class EvolutionDungeonMainMenu : UiPanelControl
         }
 
         m_FocusCom.enableDisabledColMove = true;
-        if (!m_FocusCom.UpdateItemLinkElem(m_DPRepairButtonLabel.transform.parent.gameObject, UIFocusableComponent.PadInputDir.RIGHT, barTopActiveObj))
+        if (!m_FocusCom.UpdateItemLinkElem(m_DPRepairButtonLabel.transform.parent.gameObject, UIFocusableComponent.PadInputDir.Right, barTopActiveObj))
         {
             m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_DPRepairButtonLabel.transform.parent.gameObject, null, null, barTopActiveObj, null));
         }
-        if (!m_FocusCom.UpdateItemLinkElem(m_RecruitButtonLabel.transform.parent.gameObject, UIFocusableComponent.PadInputDir.RIGHT, barTopActiveObj))
+        if (!m_FocusCom.UpdateItemLinkElem(m_RecruitButtonLabel.transform.parent.gameObject, UIFocusableComponent.PadInputDir.Right, barTopActiveObj))
         {
             m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_RecruitButtonLabel.transform.parent.gameObject, null, null, barTopActiveObj, null));
         }
-        if (!m_FocusCom.UpdateItemLinkElem(m_TryButtonLabel.transform.parent.gameObject, UIFocusableComponent.PadInputDir.RIGHT, barTopActiveObj))
+        if (!m_FocusCom.UpdateItemLinkElem(m_TryButtonLabel.transform.parent.gameObject, UIFocusableComponent.PadInputDir.Right, barTopActiveObj))
         {
             m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_TryButtonLabel.transform.parent.gameObject, null, null, barTopActiveObj, null));
         }
@@ -500,7 +500,7 @@ public class EvolutionDungeonMainMenu : UiPanelControl
         GameObject activeObj = null;
         foreach (var bar in m_BarList)
         {
-            if (!m_FocusCom.UpdateItemLinkElem(bar.gameObject, UIFocusableComponent.PadInputDir.LEFT, m_RecruitButtonLabel.transform.parent.gameObject))
+            if (!m_FocusCom.UpdateItemLinkElem(bar.gameObject, UIFocusableComponent.PadInputDir.Left, m_RecruitButtonLabel.transform.parent.gameObject))
             {
                 m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(bar.gameObject, null, null, null, m_RecruitButtonLabel.transform.parent.gameObject));
             }
@@ -512,15 +512,15 @@ public class EvolutionDungeonMainMenu : UiPanelControl
         }
 
         // ページめくり設定
-        if (!m_FocusCom.UpdateItemLinkElem(m_BarPageCtrl.LeftArrowObject, UIFocusableComponent.PadInputDir.UP, activeObj))
+        if (!m_FocusCom.UpdateItemLinkElem(m_BarPageCtrl.LeftArrowObject, UIFocusableComponent.PadInputDir.Up, activeObj))
         {
             m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_BarPageCtrl.LeftArrowObject, null, null, null, m_CloseButtonLabel.transform.parent.gameObject));
         }
-        if (!m_FocusCom.UpdateItemLinkElem(m_BarPageCtrl.PageInputObject, UIFocusableComponent.PadInputDir.UP, activeObj))
+        if (!m_FocusCom.UpdateItemLinkElem(m_BarPageCtrl.PageInputObject, UIFocusableComponent.PadInputDir.Up, activeObj))
         {
             m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_BarPageCtrl.PageInputObject, activeObj, null, null, null));
         }
-        if (!m_FocusCom.UpdateItemLinkElem(m_BarPageCtrl.RightArrowObject, UIFocusableComponent.PadInputDir.UP, activeObj))
+        if (!m_FocusCom.UpdateItemLinkElem(m_BarPageCtrl.RightArrowObject, UIFocusableComponent.PadInputDir.Up, activeObj))
         {
             m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_BarPageCtrl.RightArrowObject, activeObj, null, null, null));
         }

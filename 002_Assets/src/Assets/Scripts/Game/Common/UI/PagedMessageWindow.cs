@@ -461,7 +461,7 @@ namespace UGUI
 
 		void Update()
 		{
-			if (PadInput.GetButtonDown(PadInput.Axes.Debug3))
+			if (PadInput.GetButtonDown(PadInput.Axes.Submit))
 			{
 				OnBackGroundButton();
 			}
