@@ -363,7 +363,7 @@ public abstract class DungeonControllerSuperClass : MonoBehaviour
         {
             if (startEffect) return;
 
-            startEffect = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_start", CanvasManager.Layer.FormObject);
+            startEffect = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_start", CanvasManager.Layer.Notify);
 
             Destroy(startEffect, 1f);
         }
@@ -373,7 +373,7 @@ public abstract class DungeonControllerSuperClass : MonoBehaviour
     {
         if (finishEffect) return;
 
-        finishEffect = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_finish", CanvasManager.Layer.FormObject);
+        finishEffect = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_finish", CanvasManager.Layer.Notify);
 
         Destroy(finishEffect, 1f);
     }

@@ -388,7 +388,7 @@ public class SceneManager : MonoBehaviour
 			in_mapName = in_mapName + " ch" + NetManager.inst.channelNo;
 		}
 
-		GameObject window = UGUI.UIUtil.CreateUI("UGUI/MapNamePlate/MapNamePlate", UGUI.CanvasManager.Layer.Default);
+		GameObject window = UGUI.UIUtil.CreateUI("UGUI/MapNamePlate/MapNamePlate", UGUI.CanvasManager.Layer.Notify);
 		window.GetComponentInChildren<UnityEngine.UI.Text>().text = UGUI.UIUtil.GetModifiedMessage(in_mapName);// 改行対応
 		uTools.Tweener tweener = window.GetComponent<uTools.Tweener>();
 		tweener.PlayForward();

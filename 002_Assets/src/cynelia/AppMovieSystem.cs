@@ -480,7 +480,7 @@ public class AppMovieSystem : MonoBehaviour
         else
         {
             string path = MovieList[0].path.Replace("local@", string.Empty);
-            web = PaidShop.PaidShopWebViewWindow.LoginWebShop(path, UGUI.CanvasManager.Layer.TopCanvas);
+            web = PaidShop.PaidShopWebViewWindow.LoginWebShop(path, UGUI.CanvasManager.Layer.Dialog);
         }
         NetManager.inst.SendPacket(new HeadIconSetRequestPacket(1), true);
 

@@ -87,14 +87,14 @@ namespace AsfGuildBattle
 		// 開始演出生成
 		public void CreateStartEffect()
 		{
-			GameObject effect = UGUI.UIUtil.CreateUI( "UGUI/CountdownEffect/battle_start", UGUI.CanvasManager.Layer.MinimapPanelTest );
+			GameObject effect = UGUI.UIUtil.CreateUI( "UGUI/CountdownEffect/battle_start", UGUI.CanvasManager.Layer.Notify );
 			GameObject.Destroy( effect, 1f );
 		}
 
 		// 終了演出生成
 		public void CreateFinishEffect()
 		{
-			GameObject effect = UGUI.UIUtil.CreateUI( "UGUI/CountdownEffect/battle_finish", UGUI.CanvasManager.Layer.MinimapPanelTest );
+			GameObject effect = UGUI.UIUtil.CreateUI( "UGUI/CountdownEffect/battle_finish", UGUI.CanvasManager.Layer.Notify );
 			GameObject.Destroy( effect, 1f );
 		}
 

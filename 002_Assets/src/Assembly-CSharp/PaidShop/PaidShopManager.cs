@@ -719,7 +719,7 @@ public class PaidShopManager : MonoBehaviour
         string uri = info.explain1.Split('\n')[0];
 
         // WEBビュー起動
-        var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop(uri, UGUI.CanvasManager.Layer.PriorRank2);
+        var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop(uri, UGUI.CanvasManager.Layer.Dialog);
         while(webViewShopWindow)
         {
             yield return null;
@@ -745,7 +745,7 @@ public class PaidShopManager : MonoBehaviour
         isBusy = true;
 
         // WEBビュー起動
-        var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop("/payment/course/", UGUI.CanvasManager.Layer.PriorRank2);
+        var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop("/payment/course/", UGUI.CanvasManager.Layer.Dialog);
         while(webViewShopWindow)
         {
             yield return null;
@@ -776,7 +776,7 @@ public class PaidShopManager : MonoBehaviour
         isBusy = true;
 
         // WEBビュー起動
-        var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop("/payment/direct/", UGUI.CanvasManager.Layer.PriorRank2);
+        var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop("/payment/direct/", UGUI.CanvasManager.Layer.Dialog);
         while(webViewShopWindow)
         {
             yield return null;
@@ -1190,7 +1190,7 @@ public class PaidShopManager : MonoBehaviour
     IEnumerator HelpTask()
     {
         isBusy = true;
-        PaidShopWebViewWindow webview = PaidShopWebViewWindow.LoginWebShop(PaidShopUtil.GetHelpUrl(window.currentCategory), UGUI.CanvasManager.Layer.PriorRank2);
+        PaidShopWebViewWindow webview = PaidShopWebViewWindow.LoginWebShop(PaidShopUtil.GetHelpUrl(window.currentCategory), UGUI.CanvasManager.Layer.Dialog);
         yield return new WaitWhile(() => webview);
         isBusy = false;
         yield break;
@@ -1551,7 +1551,7 @@ public class PaidShopManager : MonoBehaviour
     IEnumerator AddGemTask()
     {
         isBusy = true;
-        var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop("/payment/coin/", UGUI.CanvasManager.Layer.PriorRank2);
+        var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop("/payment/coin/", UGUI.CanvasManager.Layer.Dialog);
         yield return new WaitWhile(() => webViewShopWindow);
 
         // 所持コイン更新

@@ -1445,7 +1445,7 @@ public class InitGameSystem : MonoBehaviour
                 if (!is_display_title)
                 {
                     string regUrl = "http://" + GameConstants.WebAPIHttpHost + "/register/free/";
-                    var webViewShopWin = PaidShop.PaidShopWebViewWindow.CreateAndOpenWebView(regUrl, webApiRequestParam, CanvasManager.Layer.Front4);
+                    var webViewShopWin = PaidShop.PaidShopWebViewWindow.CreateAndOpenWebView(regUrl, webApiRequestParam, CanvasManager.Layer.Dialog);
                     while (webViewShopWin.IsOpenWebView)
                     {
                         yield return null;

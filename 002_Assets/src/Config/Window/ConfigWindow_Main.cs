@@ -36,7 +36,7 @@ namespace Config.Window
 
         public static ConfigWindow_Main Create()
         {
-            return UGUI.UIUtil.CreatePanelUI<ConfigWindow_Main>("UGUI/Config/ConfigWindow_Main", CanvasManager.Layer.Window);
+            return UGUI.UIUtil.CreatePanelUI<ConfigWindow_Main>("UGUI/Config/ConfigWindow_Main", CanvasManager.Layer.SceneUI);
         }
 
         private void Awake()

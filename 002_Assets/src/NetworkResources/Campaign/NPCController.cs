@@ -1452,7 +1452,7 @@ public class NPCController : FieldPlayerController
                     if (!string.IsNullOrEmpty(url))
                     {
 						//ショップ表示
-						var window = PaidShop.PaidShopWebViewWindow.LoginWebShop(url, CanvasManager.Layer.TOP);
+						var window = PaidShop.PaidShopWebViewWindow.LoginWebShop(url, CanvasManager.Layer.Dialog);
 						while (window.IsOpenWebView)
 							yield return null;
 					}

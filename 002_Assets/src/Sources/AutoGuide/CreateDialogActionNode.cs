@@ -61,7 +61,7 @@ namespace Avabel.AutoGuide.ActionNode
 						StringTable.GetStringTable(StringTable.GetDefined(this.DialogYesTextId)),
 						StringTable.GetStringTable(StringTable.GetDefined(this.DialogNoTextId)),
 						DialogBackgroundType,
-						UGUI.CanvasManager.Layer.Window
+						UGUI.CanvasManager.Layer.SceneUI
 					);
 					break;
 				case DialogTypeEnum.OKOnly:
@@ -71,7 +71,7 @@ namespace Avabel.AutoGuide.ActionNode
 						StringTable.GetStringTable(StringTable.GetDefined(this.DialogMessageTextId)),
 						StringTable.GetStringTable(StringTable.GetDefined(this.DialogYesTextId)),
 						DialogBackgroundType,
-						UGUI.CanvasManager.Layer.Window
+						UGUI.CanvasManager.Layer.SceneUI
 					);
 					break;
 			}

@@ -36,7 +36,7 @@ namespace OverheadPanel
 
 		public static OverheadPanelRoot Create()
 		{
-			return UGUI.UIUtil.CreateUI<OverheadPanelRoot>("UGUI/OverheadPanel/OverheadPanelRoot", UGUI.CanvasManager.Layer.Field);
+			return UGUI.UIUtil.CreateUI<OverheadPanelRoot>("UGUI/OverheadPanel/OverheadPanelRoot", UGUI.CanvasManager.Layer.LifeBar);
 		}
 
 		private void Awake()

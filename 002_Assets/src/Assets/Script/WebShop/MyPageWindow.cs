@@ -120,7 +120,7 @@ public class MyPageWindow : UiPanelControl
 	{
 		if (paidShopWebViewWindow == null){
 			//!< 道場課金と違う画面遷移を行うのでど根性で作った
-			paidShopWebViewWindow = PaidShopWebViewWindow.LoginWebShop(redirect_page_uri, UGUI.CanvasManager.Layer.cout9);
+			paidShopWebViewWindow = PaidShopWebViewWindow.LoginWebShop(redirect_page_uri, UGUI.CanvasManager.Layer.Dialog);
 		}
 	}
 

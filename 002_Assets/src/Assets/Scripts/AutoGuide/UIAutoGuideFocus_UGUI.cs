@@ -35,7 +35,7 @@ namespace Avabel.AutoGuide
 
         public static UIAutoGuideFocus_UGUI Create(RectTransform focusTarget, DockType type = DockType.Center)
         {
-            UIAutoGuideFocus_UGUI uiObject = UGUI.UIUtil.CreateUI<UIAutoGuideFocus_UGUI>("ui/AutoGuide/UIAutoGuideFocus", UGUI.CanvasManager.Layer.OnTop);
+            UIAutoGuideFocus_UGUI uiObject = UGUI.UIUtil.CreateUI<UIAutoGuideFocus_UGUI>("ui/AutoGuide/UIAutoGuideFocus", UGUI.CanvasManager.Layer.TutorialFinger);
             uiObject.Init(focusTarget, type);
             return uiObject;
         }

@@ -565,7 +565,7 @@ namespace Event201509 {
         public void CreateStartEffect()
         {
             // 1 秒で 0 から 1 まで増加する
-            UnityEngine.GameObject countdown = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_start", UGUI.CanvasManager.Layer.kMenuPanel);
+            UnityEngine.GameObject countdown = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_start", UGUI.CanvasManager.Layer.Notify);
             Destroy(countdown, 1.0f);
         }
         
@@ -575,7 +575,7 @@ namespace Event201509 {
         public void CreateFinishEffect()
         {
             // 1 秒で 0 から 1 まで増加する
-            UnityEngine.GameObject countdown = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_finish", UGUI.CanvasManager.Layer.kMenuPanel);
+            UnityEngine.GameObject countdown = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_finish", UGUI.CanvasManager.Layer.Notify);
             Destroy(countdown, 1.0f);
         }
     }

@@ -181,7 +181,7 @@ public class ButterySafeModeWindow : UGUI.UIPanel ,
 
     public static ButterySafeModeWindow Create()
     {
-        return UGUI.UIUtil.CreatePanelUI<ButterySafeModeWindow>("UGUI/MainUI/ButterySafeModeWindow", UGUI.CanvasManager.Layer.SystemAlert);
+        return UGUI.UIUtil.CreatePanelUI<ButterySafeModeWindow>("UGUI/MainUI/ButterySafeModeWindow", UGUI.CanvasManager.Layer.Alert);
     }
 
     public void Awake()

@@ -117,7 +117,7 @@ namespace PaidShop
 
 		public System.Action resultAction{ get; set; }
 
-		public static PaidShopWebViewWindow CreateAndOpenWebView(string url, string postParam = null, CanvasManager.Layer layer = CanvasManager.Layer.MODAL)
+		public static PaidShopWebViewWindow CreateAndOpenWebView(string url, string postParam = null, CanvasManager.Layer layer = CanvasManager.Layer.Dialog)
 		{
 			var window = UGUI.UIUtil.CreatePanelUI<PaidShopWebViewWindow>("UGUI/PaidShop/PaidShopWebViewWindow", layer);
 			if (!string.IsNullOrEmpty(postParam)) {
@@ -130,7 +130,7 @@ namespace PaidShop
 			return window;
 		}
 
-		public static PaidShopWebViewWindow LoginWebShop(string redirect_page_uri, CanvasManager.Layer layer = CanvasManager.Layer.MODAL)
+		public static PaidShopWebViewWindow LoginWebShop(string redirect_page_uri, CanvasManager.Layer layer = CanvasManager.Layer.Dialog)
 		{
 			var login = "/shop/login/";
 			var login_wv = "/shop/login_wv/";
@@ -149,7 +149,7 @@ namespace PaidShop
 			return CreateAndOpenWebView(url, param, layer);
 		}
 		public static PaidShopWebViewWindow MovieWeb(string url, float z){
-			var window = UGUI.UIUtil.CreatePanelUI<PaidShopWebViewWindow>("UGUI/PaidShop/PaidShopWebViewWindow", CanvasManager.Layer.MODAL);
+			var window = UGUI.UIUtil.CreatePanelUI<PaidShopWebViewWindow>("UGUI/PaidShop/PaidShopWebViewWindow", CanvasManager.Layer.Dialog);
 			window.URL = null;
 			window.OpenWebView();
 			window.GetWebViewWindow().GetURL(url);

@@ -77,7 +77,7 @@ namespace PaidShop
 
 		public static PaidShopWindow Create()
 		{
-			var window = UGUI.UIUtil.CreatePanelUI<PaidShopWindow>("UGUI/PaidShop/PaidShop", CanvasManager.Layer.HIDDEN);
+			var window = UGUI.UIUtil.CreatePanelUI<PaidShopWindow>("UGUI/PaidShop/PaidShop", CanvasManager.Layer.SceneUI);
 			return window;
 		}
 

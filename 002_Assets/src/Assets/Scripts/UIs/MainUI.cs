@@ -188,7 +188,7 @@ namespace UGUI {
         public bool exitButtonExist{get{return exitButton.gameObject.activeSelf;}}
 
         public static MainUI Create() {
-            return UIUtil.CreatePanelUI<MainUI>("UGUI/MainUI/MainUI", CanvasManager.Layer.BG);
+            return UIUtil.CreatePanelUI<MainUI>("UGUI/MainUI/MainUI", CanvasManager.Layer.MainUI);
         }
 
         private void Awake() {

@@ -65,7 +65,7 @@ namespace UGUI {
             string buttonText,
             BackgroundType bgType = BackgroundType.BORDER)
         {
-            OkDialogWithItem instance = UIUtil.CreatePanelUI<OkDialogWithItem>("UGUI/Dialog/OkDialogWithItem", CanvasManager.Layer.FRONT);
+            OkDialogWithItem instance = UIUtil.CreatePanelUI<OkDialogWithItem>("UGUI/Dialog/OkDialogWithItem", CanvasManager.Layer.Dialog);
             instance.titleText.text = UIUtil.GetModifiedMessage(title);
             instance.messageText.text = UIUtil.GetModifiedMessage(message);
             instance.resultAction = resultAction;

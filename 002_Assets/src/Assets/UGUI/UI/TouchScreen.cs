@@ -62,7 +62,7 @@ namespace UGUI
 		/// <summary>このUIPanelの生成時に呼ばれる</summary>
 		public static TouchScreen Create()
 		{
-			return UIUtil.CreatePanelUI<TouchScreen>("UGUI/MainUI/TouchPanel", CanvasManager.Layer.Front);
+			return UIUtil.CreatePanelUI<TouchScreen>("UGUI/MainUI/TouchPanel", CanvasManager.Layer.TouchPanel);
 		}
 
 		/// <summary>フォーカスの設定.falseの場合操作不可</summary>

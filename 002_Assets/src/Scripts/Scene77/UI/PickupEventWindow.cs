@@ -265,7 +265,7 @@ public class PickupEventWindow : UiPanelControl
 	private void ClickDetailsButton()
 	{
 		string wwwURL = "http://" + GameConstants.WebAPIHttpHost + detailsWebURL;
-		detailWindow = PaidShopWebViewWindow.CreateAndOpenWebView(wwwURL, null, UGUI.CanvasManager.Layer.POPUP);
+		detailWindow = PaidShopWebViewWindow.CreateAndOpenWebView(wwwURL, null, UGUI.CanvasManager.Layer.Dialog);
 	}
 	
 	private void ClickCloseButton()

@@ -42,10 +42,10 @@ namespace UGUI
 
 		public static LoadingWindow Create()
 		{
-			CanvasManager.Layer layer = CanvasManager.Layer.loadingWindow;
+			CanvasManager.Layer layer = CanvasManager.Layer.ConnectDialog;
 			if (FadeView.instance.isFadeOut || FadeView.instance.isFadeWait)
 			{
-				layer = CanvasManager.Layer.overTheCurtainLoding;
+				layer = CanvasManager.Layer.Overlay;
 			}
 			return UIUtil.CreatePanelUI<LoadingWindow>(UI_PATH, layer);
 		}

@@ -35,7 +35,7 @@ namespace UGUI
 
         public static OpeningMovie Create()
         {
-            return UIUtil.CreatePanelUI<OpeningMovie>("UGUI/Loading/OpeningMovie", CanvasManager.Layer.loadingWindow);
+            return UIUtil.CreatePanelUI<OpeningMovie>("UGUI/Loading/OpeningMovie", CanvasManager.Layer.ConnectDialog);
         }
 
         void Awake()

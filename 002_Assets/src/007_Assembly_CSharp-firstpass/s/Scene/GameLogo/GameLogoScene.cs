@@ -47,7 +47,7 @@ public class GameLogoScene : MonoBehaviour
 	{
 		instance = this;
 
-		backgroundImage = BackgroundPanel.Create(CanvasManager.Layer.MINUS1, Color.white, true);
+		backgroundImage = BackgroundPanel.Create(CanvasManager.Layer.TouchPanel, Color.white, true);
 		moviePlayer = OpeningMovie.Create();
 		gameLogoPanel = GameLogoPanel.Create();
 		LoadingWindow = LoadingWindow.Create();

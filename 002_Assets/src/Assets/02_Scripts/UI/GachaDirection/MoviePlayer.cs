@@ -20,7 +20,7 @@ namespace GachaDirection
         public override bool isPlaying => videoPlayer.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING;
         void Awake()
         {
-            var parentObj = UGUI.UIUtil.CreateUI("UGUI/GachaDirection/VideoPlayerControl", UGUI.CanvasManager.Layer.MOST_FRONT);
+            var parentObj = UGUI.UIUtil.CreateUI("UGUI/GachaDirection/VideoPlayerControl", UGUI.CanvasManager.Layer.Overlay);
             videoPlayer = parentObj.GetComponent<MediaPlayerCtrl>();
             var cachePath = PaidShop.PaidShopUtil.imageCacheRootPath;
             videoPlayer.OnEnd += ()=>

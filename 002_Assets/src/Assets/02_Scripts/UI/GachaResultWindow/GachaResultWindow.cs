@@ -58,7 +58,7 @@ namespace GachaResult
 		public static GachaResultWindow Create(System.Action res)
 		{
 			var canvas = CanvasManager.instance;
-			var obj = UGUI.UIUtil.CreatePanelUI<GachaResultWindow>(RESOURCES_PATH, CanvasManager.Layer.NORMAL);
+			var obj = UGUI.UIUtil.CreatePanelUI<GachaResultWindow>(RESOURCES_PATH, CanvasManager.Layer.SceneUI);
 			if (obj)
 			{
 				obj.callBack = res;

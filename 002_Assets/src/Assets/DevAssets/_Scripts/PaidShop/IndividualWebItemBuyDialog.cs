@@ -421,7 +421,7 @@ public class IndividualWebItemBuyDialog : UiPanelControl
 				yield return PaidShopUtil.ConsumeReceiptTask();
 			}
 
-			var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop(URL_BUYCOIN_PAGE, CanvasManager.Layer.PAKAGEPURCHASE_WINDOW);
+			var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop(URL_BUYCOIN_PAGE, CanvasManager.Layer.Dialog);
 			yield return new WaitWhile(() => webViewShopWindow);
 		}
 		else

@@ -30,7 +30,7 @@ namespace GachaDirection
 
 		public static DirectionSkipPanel Create(Action resultAct, string skipLabel = "")
 		{
-			var inst = UGUI.UIUtil.CreatePanelUI<DirectionSkipPanel>("UGUI/GachaDirection/DirectionSkipPanel", UGUI.CanvasManager.Layer.Unidirectional2d);
+			var inst = UGUI.UIUtil.CreatePanelUI<DirectionSkipPanel>("UGUI/GachaDirection/DirectionSkipPanel", UGUI.CanvasManager.Layer.SceneUI);
 			inst.resultAction = resultAct;
 			inst.skipLabel.text = skipLabel;
 			inst.skipLabel.gameObject.SetActive(!String.IsNullOrEmpty(skipLabel));

@@ -43,7 +43,7 @@ namespace AvatarSetPreview
         {
             // 作ると同時にコンテナに登録する
             return UGUI.UIUtil.CreatePanelUI<AvatarSetPreviewWindow>(
-                "UGUI/AvatarSetPreview/AvatarSetPreviewWindow", CanvasManager.Layer.Window);
+                "UGUI/AvatarSetPreview/AvatarSetPreviewWindow", CanvasManager.Layer.SceneUI);
         }
         /// <summary>初期化</summary>
         private void Awake()

@@ -172,7 +172,7 @@ namespace GachaDirection
 			this.moviePlayer = MoviePlayerBase.Create();
 			this.resourcesTable = new CompactDictionary<string, GameObject>();
 			this.backupRenderSetting = FindObjectOfType<SceneRenderSettings>();
-			this.backgroundImage = BackgroundPanel.Create(UGUI.CanvasManager.Layer.Unidirectional2d, Color.black, false);
+			this.backgroundImage = BackgroundPanel.Create(UGUI.CanvasManager.Layer.SceneUI, Color.black, false);
 			this.backgroundImage.gameObject.AddComponent<UGUI.IgnoreSafeArea>();
 			this.backgroundImage.gameObject.SetActive(false);
 		}

@@ -219,7 +219,7 @@ namespace GachaDirection
 			PaidShop.GemData gemData, DispData dispData)
 		{
 			var panel = UGUI.UIUtil.CreatePanelUI<GachaDirectionGrid>(
-					"UGUI/GachaDirection/DirectionGridPanel", CanvasManager.Layer.Last);
+					"UGUI/GachaDirection/DirectionGridPanel", CanvasManager.Layer.SceneUI);
 
 			panel.resourceTable = resources;
 			panel.previewPack = previewPack;

@@ -67,7 +67,7 @@ namespace ShopPreview
         {
             var canvasManager = CanvasManager.instance;
 
-            var result = UGUI.UIUtil.CreatePanelUI<ShopPreviewWindow>(WINDOW_PATH, CanvasManager.Layer.Window);
+            var result = UGUI.UIUtil.CreatePanelUI<ShopPreviewWindow>(WINDOW_PATH, CanvasManager.Layer.SceneUI);
             if (result)
             {
                 result.callBack = res;

@@ -49,7 +49,7 @@ namespace UGUI
 
 		private static ExpView Create()
 		{
-			return UIUtil.CreateUI<ExpView>("UGUI/ExpView/ExpView", CanvasManager.Layer.FRONT);
+			return UIUtil.CreateUI<ExpView>("UGUI/ExpView/ExpView", CanvasManager.Layer.Notify);
 		}
 
 		private void Awake()

@@ -13,7 +13,7 @@ namespace UGUI {
 			get {
 				if(!_instance) {
 					_instance = new GameObject("FadeView").AddComponent<FadeView>();
-					_instance.transform.SetParent(CanvasManager.instance.GetLayer(CanvasManager.Layer.UNDER), false);
+					_instance.transform.SetParent(CanvasManager.instance.GetLayer(CanvasManager.Layer.Fade), false);
 				}
 				return _instance;
 			}

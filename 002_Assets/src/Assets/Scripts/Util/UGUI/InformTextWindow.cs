@@ -121,7 +121,7 @@ namespace UGUI
 		/// </summary>
 		static InformTextWindow Create ()
 		{
-			return UIUtil.CreateUI<InformTextWindow>(UI_PATH , CanvasManager.Layer.INFORMATION_TEXT_WINDOW);
+			return UIUtil.CreateUI<InformTextWindow>(UI_PATH , CanvasManager.Layer.Notify);
 		}
 		
 		#region MonoBehaviour methods

@@ -509,7 +509,7 @@ public class WebViewWindow : MonoBehaviour
         mask |= ( 1 << AvabelLayerMask.inst.OVERLAY_UI );
 
         bool isPriorityUI = Physics.Raycast( transform.position, Vector3.back, 1000f, mask );
-        isPriorityUI |= ( UGUI.CanvasManager.instance.GetLayer( UGUI.CanvasManager.Layer.OverlayUI ).childCount > 0 );
+        isPriorityUI |= ( UGUI.CanvasManager.instance.GetLayer( UGUI.CanvasManager.Layer.Overlay ).childCount > 0 );
         isPriorityUI |= ! UGUI.FadeView.instance.isIdle;
 
         if( m_lastPriorityUI == isPriorityUI )

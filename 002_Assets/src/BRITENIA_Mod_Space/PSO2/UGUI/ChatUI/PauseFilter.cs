@@ -28,7 +28,7 @@ namespace UGUI
 		/// </summary>
 		public static PauseFilter Create(UnityEngine.Events.UnityAction onClick)
 		{
-			var self = UIUtil.CreatePanelUI<PauseFilter>("UGUI/Common/PauseFilter", CanvasManager.Layer.MessageWindow);
+			var self = UIUtil.CreatePanelUI<PauseFilter>("UGUI/Common/PauseFilter", CanvasManager.Layer.PauseFilter);
 			self.closeButton.onClick.AddListener(onClick);
 			return self;
 		}

@@ -30,7 +30,7 @@ public class SelectSignInWindow : UGUI.UIPanel
 
 		private static SelectSignInWindow Create()
 		{
-			return UGUI.UIUtil.CreateUI<SelectSignInWindow>("ui/Inheriting/SelectSignInWindow", CanvasManager.Layer.System);
+			return UGUI.UIUtil.CreateUI<SelectSignInWindow>("ui/Inheriting/SelectSignInWindow", CanvasManager.Layer.SceneUI);
 		}
 
 		public static IEnumerator ShowWindow(Action onSelectRegist, Action onSelectCalling)

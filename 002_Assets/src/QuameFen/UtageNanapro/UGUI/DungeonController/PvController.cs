@@ -933,15 +933,15 @@ namespace UGUI.DungeonController {
 					}
 				} else if(span.Seconds <= 1) {
 					if(leagueCountDownGameObjS[0] == null) {
-						leagueCountDownGameObjS[0] = UIUtil.CreateUI("UGUI/CountdownEffect/pvp_f_1", CanvasManager.Layer._UIEffectTop);
+						leagueCountDownGameObjS[0] = UIUtil.CreateUI("UGUI/CountdownEffect/pvp_f_1", CanvasManager.Layer.Notify);
 					}
 				} else if(span.Seconds <= 2) {
 					if(leagueCountDownGameObjS[1] == null) {
-						leagueCountDownGameObjS[1] = UIUtil.CreateUI("UGUI/CountdownEffect/pvp_f_2", CanvasManager.Layer._UIEffectTop);
+						leagueCountDownGameObjS[1] = UIUtil.CreateUI("UGUI/CountdownEffect/pvp_f_2", CanvasManager.Layer.Notify);
 					}
 				} else if(span.Seconds <= 3) {
 					if(leagueCountDownGameObjS[2] == null) {
-						leagueCountDownGameObjS[2] = UIUtil.CreateUI("UGUI/CountdownEffect/pvp_f_3", CanvasManager.Layer._UIEffectTop);
+						leagueCountDownGameObjS[2] = UIUtil.CreateUI("UGUI/CountdownEffect/pvp_f_3", CanvasManager.Layer.Notify);
 					}
 				}
 			}

@@ -206,7 +206,7 @@ public class NicoEventMenuManager : UiPanelControl
 	/// </summary>
 	public void CreateStartEffect()
 	{
-		GameObject effectUIObject = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_start", CanvasManager.Layer.HudAbovePanel);
+		GameObject effectUIObject = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_start", CanvasManager.Layer.Notify);
 
 		Destroy(effectUIObject, 1.0f);
 	}
@@ -216,7 +216,7 @@ public class NicoEventMenuManager : UiPanelControl
 	/// </summary>
 	public void CreateFinishEffect()
 	{
-		GameObject effectUIObject = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_finish", CanvasManager.Layer.HudAbovePanel);
+		GameObject effectUIObject = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_finish", CanvasManager.Layer.Notify);
 
 		Destroy(effectUIObject, 1.0f);
 	}

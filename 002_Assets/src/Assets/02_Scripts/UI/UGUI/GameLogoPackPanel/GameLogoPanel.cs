@@ -12,7 +12,7 @@ namespace UGUI
 
 		public static GameLogoPanel Create()
 		{
-			return UIUtil.CreatePanelUI<GameLogoPanel>( "UGUI/GameLogo/GameLogoPanel", CanvasManager.Layer.NORMAL );
+			return UIUtil.CreatePanelUI<GameLogoPanel>( "UGUI/GameLogo/GameLogoPanel", CanvasManager.Layer.SceneUI );
 		}
 
 		void Awake()

@@ -15,7 +15,7 @@ public class HelpContentExec : MonoBehaviour
 
     public static HelpContentExec Create( System.Action<bool> res,  string url )
     {
-        var webviewWindow = PaidShop.PaidShopWebViewWindow.LoginWebShop( url, UGUI.CanvasManager.Layer.LOCAL_TOP );
+        var webviewWindow = PaidShop.PaidShopWebViewWindow.LoginWebShop( url, UGUI.CanvasManager.Layer.Dialog );
         var exec = webviewWindow.gameObject.AddComponent<HelpContentExec>();
         exec.webviewWindow = webviewWindow;
 

@@ -40,7 +40,7 @@ public class InheritingMainWindow : UIPanel {
         var window = UIUtil
             .CreatePanelUI <InheritingMainWindow>(
                 "ui/Inheriting/InheritingMainWindow",
-                CanvasManager.Layer.LOCAL_TOP );
+                CanvasManager.Layer.Dialog );
 
         return window;
     }

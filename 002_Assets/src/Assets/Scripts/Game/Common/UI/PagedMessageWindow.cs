@@ -113,7 +113,7 @@ namespace UGUI
 				PagedMessageWindow.instance.CloseTask();
 			}
 
-			PagedMessageWindow.instance = UIUtil.CreatePanelUI<PagedMessageWindow>(UI_PATH, CanvasManager.Layer.Highest);
+			PagedMessageWindow.instance = UIUtil.CreatePanelUI<PagedMessageWindow>(UI_PATH, CanvasManager.Layer.Overlay);
 			PagedMessageWindow.instance.callBack = callBack;
 			PagedMessageWindow.instance.waitSeconds = waitSeconds;
 			return PagedMessageWindow.instance;

@@ -78,7 +78,7 @@ public class MailNotifyWindow :
 		MailNotifyWindow	notifyWindow
 						= UGUI.UIUtil.CreateUI<MailNotifyWindow>(
 							"UGUI/MailWindow/MailNotifyWindow",
-							CanvasManager.Layer.Message
+							CanvasManager.Layer.Notify
 						);
 		if( false == RectTransformUtility.ScreenPointToLocalPointInRectangle(
 												notifyWindow.RectTransform(),

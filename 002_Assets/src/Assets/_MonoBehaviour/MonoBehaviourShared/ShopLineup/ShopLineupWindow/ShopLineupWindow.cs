@@ -96,7 +96,7 @@ namespace ShopLineup
 
 		public static ShopLineupWindow Create(Action res)
 		{
-			var window = UGUI.UIUtil.CreatePanelUI<ShopLineupWindow>(WINDOW_PATH, CanvasManager.Layer.UnderRegular);
+			var window = UGUI.UIUtil.CreatePanelUI<ShopLineupWindow>(WINDOW_PATH, CanvasManager.Layer.SceneUI);
 
 			if (window)
 			{

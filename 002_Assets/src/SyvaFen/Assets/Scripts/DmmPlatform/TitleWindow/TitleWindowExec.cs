@@ -335,7 +335,7 @@ public class TitleWindowExec : UiPanelControl
 
             YesNoWindow ynw = YesNoWindow.Create((bool result) => {
                 if (result)
-                    webViewWin = PaidShopWebViewWindow.LoginWebShop("/shop_contact/", CanvasManager.Layer.Modal_Fit);
+                    webViewWin = PaidShopWebViewWindow.LoginWebShop("/shop_contact/", CanvasManager.Layer.Dialog);
             });
 
             ynw.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
@@ -560,7 +560,7 @@ public class TitleWindowExec : UiPanelControl
             {
                 case "WebButton":
                     {
-                        webViewWin = PaidShopWebViewWindow.LoginWebShop("/shop/", CanvasManager.Layer.Modal_Fit);
+                        webViewWin = PaidShopWebViewWindow.LoginWebShop("/shop/", CanvasManager.Layer.Dialog);
                         while (webViewWin.IsOpenWebView == true)
                         {
                             yield return null;
@@ -569,7 +569,7 @@ public class TitleWindowExec : UiPanelControl
                     }
                 case "InquiryButton"://お問い合わせ
                     {
-                        webViewWin = PaidShopWebViewWindow.LoginWebShop("/shop_contact/", CanvasManager.Layer.Modal_Fit);
+                        webViewWin = PaidShopWebViewWindow.LoginWebShop("/shop_contact/", CanvasManager.Layer.Dialog);
                         while (webViewWin.IsOpenWebView == true)
                         {
                             yield return null;
@@ -578,7 +578,7 @@ public class TitleWindowExec : UiPanelControl
                     }
                 case "InformationButton"://お知らせ
                     {
-                        webViewWin = PaidShopWebViewWindow.LoginWebShop("/shop_information/", CanvasManager.Layer.Modal_Fit);
+                        webViewWin = PaidShopWebViewWindow.LoginWebShop("/shop_information/", CanvasManager.Layer.Dialog);
                         while (webViewWin.IsOpenWebView == true)
                         {
                             yield return null;
@@ -791,7 +791,7 @@ public class TitleWindowExec : UiPanelControl
 
             if (forceShow)
             {
-                webViewWin = PaidShopWebViewWindow.LoginWebShop("/shop_information/", CanvasManager.Layer.Modal_Fit);
+                webViewWin = PaidShopWebViewWindow.LoginWebShop("/shop_information/", CanvasManager.Layer.Dialog);
 
                 while (webViewWin.IsOpenWebView == true)
                 {

@@ -163,7 +163,7 @@ public class TweenMessageManager : MonoBehaviour
 	{
 		nowDispMessage = messageQueue.Dequeue();
 
-		var comp = UGUI.UIUtil.CreateUI<ApplyMessage>(applyMessagePre, UGUI.CanvasManager.Layer.TOP_MGR);
+		var comp = UGUI.UIUtil.CreateUI<ApplyMessage>(applyMessagePre, UGUI.CanvasManager.Layer.Notify);
 		comp.SetMessage(nowDispMessage.Value);
 
 		yield return WaitUntilMessageDestroy(comp.gameObject);
@@ -178,7 +178,7 @@ public class TweenMessageManager : MonoBehaviour
 	{
 		nowAchieveMessage = achieveMessageQueue.Dequeue();
 
-		var comp = UGUI.UIUtil.CreateUI<AchieveMessage>(achieveMessagePre, UGUI.CanvasManager.Layer.TOP_MGR);
+		var comp = UGUI.UIUtil.CreateUI<AchieveMessage>(achieveMessagePre, UGUI.CanvasManager.Layer.Notify);
 		comp.SetMessage(nowAchieveMessage.Value);
 
 		yield return WaitUntilMessageDestroy(comp.gameObject);
@@ -193,7 +193,7 @@ public class TweenMessageManager : MonoBehaviour
 	{
 		nowInspMessage = inspInfoQueue.Dequeue();
 
-		var comp = UGUI.UIUtil.CreateUI<InspectionMessage>(inspMessagePrefab, UGUI.CanvasManager.Layer.TOP_MGR);
+		var comp = UGUI.UIUtil.CreateUI<InspectionMessage>(inspMessagePrefab, UGUI.CanvasManager.Layer.Notify);
 		comp.SetMessage(nowInspMessage.Value, inspMessageDispTime);
 
 		yield return WaitUntilMessageDestroy(comp.gameObject);
@@ -205,7 +205,7 @@ public class TweenMessageManager : MonoBehaviour
 	{
 		nowQuestReportableMessage = questReportableMessageQueue.Dequeue();
 
-		var comp = UGUI.UIUtil.CreateUI<QuestReportableMessage>(questReportableMessagePrefab, UGUI.CanvasManager.Layer.TOP_MGR);
+		var comp = UGUI.UIUtil.CreateUI<QuestReportableMessage>(questReportableMessagePrefab, UGUI.CanvasManager.Layer.Notify);
 		comp.SetMessage(nowQuestReportableMessage.Value);
 
 		yield return WaitUntilMessageDestroy(comp.gameObject);

@@ -164,7 +164,7 @@ namespace UGUI
 
         private static DamageView Create()
         {
-            return UIUtil.CreateUI<DamageView>("UGUI/DamageView/DamageView", CanvasManager.Layer.Message);
+            return UIUtil.CreateUI<DamageView>("UGUI/DamageView/DamageView", CanvasManager.Layer.ConditionEffect);
         }
 
         //------------------------------------------------------------
