@@ -282,7 +282,7 @@ public class CommonApiBase : CommonUtilBase
 		if (act != null) act2 = (res) => { act(); };
 
 		if (string.IsNullOrEmpty(okLabel)) okLabel = "OK";//空指定の場合はOKで作成する
-		GameObject ret = UGUI.OkDialog.Create(act2, title, message, okLabel, isModal ? UGUI.DialogBase.BackgroundType.DARK_ALPHA : UGUI.DialogBase.BackgroundType.NONE, UGUI.CanvasManager.Layer.Alert).gameObject;
+		GameObject ret = UGUI.OkDialog.Create(act2, title, message, okLabel, isModal ? UGUI.DialogBase.BackgroundType.Tint : UGUI.DialogBase.BackgroundType.None, UGUI.CanvasManager.Layer.Alert).gameObject;
 
 		return ret;
 
@@ -369,7 +369,7 @@ public class CommonApiBase : CommonUtilBase
 			message, 
 			yesLabel, 
 			noLabel, 
-			isModal ? UGUI.DialogBase.BackgroundType.DARK_ALPHA : UGUI.DialogBase.BackgroundType.NONE, 
+			isModal ? UGUI.DialogBase.BackgroundType.Tint : UGUI.DialogBase.BackgroundType.None, 
 			UGUI.CanvasManager.Layer.Alert
 		).gameObject;
 	}

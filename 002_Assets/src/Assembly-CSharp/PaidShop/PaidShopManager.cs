@@ -887,7 +887,7 @@ public class PaidShopManager : MonoBehaviour
             case SpinType.Ticket:
                 if (gemData.ticket < spinData.set.price)
                 {
-                    var dialog = UGUI.OkDialog.Create(null, StringTable.GetStringTable(StringTable.TableData.Gacha_ErrorTitle), StringTable.GetStringTable(StringTable.TableData.Gacha_TicketShortage), UGUI.DialogBase.BackgroundType.WhiteAndBlackout);
+                    var dialog = UGUI.OkDialog.Create(null, StringTable.GetStringTable(StringTable.TableData.Gacha_ErrorTitle), StringTable.GetStringTable(StringTable.TableData.Gacha_TicketShortage), UGUI.DialogBase.BackgroundType.Tint);
                     yield return new WaitWhile(() => dialog);
                     isBusy = false;
                     yield break;
@@ -920,7 +920,7 @@ public class PaidShopManager : MonoBehaviour
                 res => result = res,
                 StringTable.GetStringTable(StringTable.TableData.Gacha_ConfirmTitle),
                 builder.ToString(),
-                UGUI.DialogBase.BackgroundType.WhiteAndBlackout
+                UGUI.DialogBase.BackgroundType.Tint
                 );
             yield return new WaitWhile(() => dialog);
             if (!result)
@@ -1054,7 +1054,7 @@ public class PaidShopManager : MonoBehaviour
 
         if (failReasonText != string.Empty)
         {
-            var dialog = UGUI.OkDialog.Create(null, StringTable.GetStringTable(StringTable.TableData.Gacha_ErrorTitle), failReasonText, UGUI.DialogBase.BackgroundType.WhiteAndBlackout);
+            var dialog = UGUI.OkDialog.Create(null, StringTable.GetStringTable(StringTable.TableData.Gacha_ErrorTitle), failReasonText, UGUI.DialogBase.BackgroundType.Tint);
             yield return new WaitWhile(() => dialog);
         }
         isBusy = false;
@@ -1111,7 +1111,7 @@ public class PaidShopManager : MonoBehaviour
             _result => result = _result,
             StringTable.GetStringTable(StringTable.TableData.Gacha_ConfirmTitle),
             builder.ToString(),
-            UGUI.DialogBase.BackgroundType.WhiteAndBlackout
+            UGUI.DialogBase.BackgroundType.Tint
             );
         yield return new WaitWhile(() => dialog);
         if (!result)
@@ -1132,7 +1132,7 @@ public class PaidShopManager : MonoBehaviour
             case ProductPurchaseInfo.PurchaseResult.PurchaseOk:
                 UISoundManager.PlaySound(UISoundManager.SoundType.Buy);
                 {
-                    var okDialog = UGUI.OkDialogWithItem.Create(null, StringTable.GetStringTable(StringTable.TableData.Item_PurchaseTitle), StringTable.GetStringTable(StringTable.TableData.Item_PurchaseComplete), UGUI.DialogBase.BackgroundType.WhiteAndBlackout);
+                    var okDialog = UGUI.OkDialogWithItem.Create(null, StringTable.GetStringTable(StringTable.TableData.Item_PurchaseTitle), StringTable.GetStringTable(StringTable.TableData.Item_PurchaseComplete), UGUI.DialogBase.BackgroundType.Tint);
                     string spriteName = null;
                     if (ele != null)
                     {
@@ -1163,7 +1163,7 @@ public class PaidShopManager : MonoBehaviour
 
         if (!string.IsNullOrEmpty(text))
         {
-            var okDialog = UGUI.OkDialog.Create(null, StringTable.GetStringTable(StringTable.TableData.Item_PurchaseTitle), text, UGUI.DialogBase.BackgroundType.WhiteAndBlackout);
+            var okDialog = UGUI.OkDialog.Create(null, StringTable.GetStringTable(StringTable.TableData.Item_PurchaseTitle), text, UGUI.DialogBase.BackgroundType.Tint);
             yield return new WaitWhile(() => okDialog);
         }
 
@@ -1207,7 +1207,7 @@ public class PaidShopManager : MonoBehaviour
                 res => result = res,
                 StringTable.GetStringTable(StringTable.TableData.PaidShop_CloseTitle),
                 StringTable.GetStringTable(StringTable.TableData.PaidShop_CloseConfirm),
-                UGUI.DialogBase.BackgroundType.WhiteAndBlackout
+                UGUI.DialogBase.BackgroundType.Tint
                 );
         yield return new WaitWhile(() => dialog);
 
@@ -1247,7 +1247,7 @@ public class PaidShopManager : MonoBehaviour
                 break;
         }
 
-        var dialog = UGUI.OkDialog.Create(null, title, message, UGUI.DialogBase.BackgroundType.WhiteAndBlackout);
+        var dialog = UGUI.OkDialog.Create(null, title, message, UGUI.DialogBase.BackgroundType.Tint);
         yield return new WaitWhile(() => dialog);
         Close();
         yield break;
@@ -1509,7 +1509,7 @@ public class PaidShopManager : MonoBehaviour
                 null,
                 StringTable.GetStringTable(StringTable.TableData.PaidShop_GemShortageTitle),    // ジェム不足
                 string.Format(StringTable.GetStringTable(StringTable.TableData.PaidShop_FreeGemShortage), freeGemAdd),    // 追加でフリージェムが必要です。
-                UGUI.DialogBase.BackgroundType.WhiteAndBlackout
+                UGUI.DialogBase.BackgroundType.Tint
             );
             dialogObj = dialog.gameObject;
         }
@@ -1520,7 +1520,7 @@ public class PaidShopManager : MonoBehaviour
                 res => addGemRes = res,
                 StringTable.GetStringTable(StringTable.TableData.PaidShop_GemShortageTitle),    // ジェム不足
                 string.Format(StringTable.GetStringTable(StringTable.TableData.PaidShop_PaidGemShortage), paidGemAdd), // 追加でプレミアムジェムが必要です。\n購入画面に移行しますか？
-                UGUI.DialogBase.BackgroundType.WhiteAndBlackout
+                UGUI.DialogBase.BackgroundType.Tint
             );
             dialogObj = dialog.gameObject;
         }
@@ -1531,7 +1531,7 @@ public class PaidShopManager : MonoBehaviour
                 res => addGemRes = res,
                 StringTable.GetStringTable(StringTable.TableData.PaidShop_GemShortageTitle),    // ジェム不足
                 string.Format(StringTable.GetStringTable(StringTable.TableData.PaidShop_GemShortage), paidGemAdd), // 追加でジェムが必要です。\n購入画面に移行しますか？
-                UGUI.DialogBase.BackgroundType.WhiteAndBlackout
+                UGUI.DialogBase.BackgroundType.Tint
             );
             dialogObj = dialog.gameObject;
         }

@@ -137,7 +137,7 @@ public static class MenuIconExec
 					menuIconDatas.isShowEmotionShortcutDesc = !menuIconDatas.isShowEmotionShortcutDesc;
 					PlayerPrefs.SetInt("ShowEmotionShortcutDesc", 1);
 					var dialog = UGUI.OkDialog.Create( (res) => {
-					}, StringTable.GetStringTable((StringTable.TableData)206), StringTable.GetStringTable((StringTable.TableData)207), UGUI.DialogBase.BackgroundType.START_UP );
+					}, StringTable.GetStringTable((StringTable.TableData)206), StringTable.GetStringTable((StringTable.TableData)207), UGUI.DialogBase.BackgroundType.BlurButton );
 					executeGameObj = dialog.gameObject;
 				}
 			}

@@ -21,7 +21,7 @@ namespace Avabel.AutoGuide.ActionNode
 		[UnityEngine.SerializeField]
 		public string DialogNoTextId = "YesNoUI2";
 		[UnityEngine.SerializeField]
-		public UGUI.DialogBase.BackgroundType DialogBackgroundType = UGUI.DialogBase.BackgroundType.Standard;
+		public UGUI.DialogBase.BackgroundType DialogBackgroundType = UGUI.DialogBase.BackgroundType.BlurButton;
 
 		[UnityEngine.SerializeField]
 		public IActionNode TrueNode { get; set; }

@@ -37,7 +37,7 @@ public class TermManager : MonoBehaviour
 			ynWnd = YesNoCancelDialog.Create(delegate(YesNoCancelDialog.Result res)
 			{
 				sbState = res;
-			}, LABEL_TITLE, LABEL_WINDOW, LABEL_YES_BUTTON, LABEL_BUTTON, LABEL_NO_BUTTON, YesNoCancelDialog.Result.CANCEL, DialogBase.BackgroundType.Full);
+			}, LABEL_TITLE, LABEL_WINDOW, LABEL_YES_BUTTON, LABEL_BUTTON, LABEL_NO_BUTTON, YesNoCancelDialog.Result.CANCEL, DialogBase.BackgroundType.Tint);
 		}
 
 		public ITermState Update()

@@ -42,7 +42,7 @@ namespace UGUI {
         public static OkDialogWithItem Create(System.Action<bool> resultAction,
             string title,
             string message,
-            BackgroundType bgType = BackgroundType.BORDER)
+            BackgroundType bgType = BackgroundType.BlurButton)
         {
             return Create(
                 resultAction,
@@ -63,7 +63,7 @@ namespace UGUI {
             string title,
             string message,
             string buttonText,
-            BackgroundType bgType = BackgroundType.BORDER)
+            BackgroundType bgType = BackgroundType.BlurButton)
         {
             OkDialogWithItem instance = UIUtil.CreatePanelUI<OkDialogWithItem>("UGUI/Dialog/OkDialogWithItem", CanvasManager.Layer.Dialog);
             instance.titleText.text = UIUtil.GetModifiedMessage(title);

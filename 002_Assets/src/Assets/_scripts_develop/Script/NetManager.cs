@@ -354,7 +354,7 @@ public partial class NetManager : MonoBehaviour {
                     }
 
                     //ポップアップ表示
-                    OkDialog.Create(null, string.Empty, argS[0], UGUI.DialogBase.BackgroundType.WhiteTransparent);
+                    OkDialog.Create(null, string.Empty, argS[0], UGUI.DialogBase.BackgroundType.Invisible);
                 }
                 break;
             

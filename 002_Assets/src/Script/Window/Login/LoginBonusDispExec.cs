@@ -33,7 +33,7 @@ public class LoginBonusDispExec : UnityEngine.MonoBehaviour
 			{
 				for (int i = 0; i < comebacks.Length; i++)
 				{
-					var window = UGUI.OkDialog.Create(null, string.Empty, comebacks[i].message, UGUI.DialogBase.BackgroundType.TOUCH_FADE);
+					var window = UGUI.OkDialog.Create(null, string.Empty, comebacks[i].message, UGUI.DialogBase.BackgroundType.TintButton);
 					while (window)
 					{
 						yield return null;
@@ -43,7 +43,7 @@ public class LoginBonusDispExec : UnityEngine.MonoBehaviour
 		}
 		if (extraLoginResponse != null && extraLoginResponse.result == ServerApiResult.NotZero && !string.IsNullOrEmpty(extraLoginResponse.message))
 		{
-			var window = UGUI.OkDialog.Create(null, string.Empty, extraLoginResponse.message, UGUI.DialogBase.BackgroundType.TOUCH_FADE);
+			var window = UGUI.OkDialog.Create(null, string.Empty, extraLoginResponse.message, UGUI.DialogBase.BackgroundType.TintButton);
 			while (window)
 			{
 				yield return null;

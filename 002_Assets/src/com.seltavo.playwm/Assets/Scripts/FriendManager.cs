@@ -411,11 +411,11 @@ public class FriendManager : MonoBehaviour
 		}
 		else if (in_result == ServerApiResult.FRIEND_ALREADY_RECIEVED)
 		{
-			OkDialog.Create(null, StringTable.GetStringTable(StringTable.TableData.FRIEND_APPLY_BLACK), StringTable.GetStringTable(StringTable.TableData.FRIEND_APPLY_ER), DialogBase.BackgroundType.Black);
+			OkDialog.Create(null, StringTable.GetStringTable(StringTable.TableData.FRIEND_APPLY_BLACK), StringTable.GetStringTable(StringTable.TableData.FRIEND_APPLY_ER), DialogBase.BackgroundType.Tint);
 		}
 		else
 		{
-			OkDialog.Create(null, StringTable.GetStringTable(StringTable.TableData.FRIEND_APPLY_BLACK), string.Format(StringTable.GetStringTable(StringTable.TableData.FRIEND_APPLY_NO), this.prof.character_name), DialogBase.BackgroundType.Black);
+			OkDialog.Create(null, StringTable.GetStringTable(StringTable.TableData.FRIEND_APPLY_BLACK), string.Format(StringTable.GetStringTable(StringTable.TableData.FRIEND_APPLY_NO), this.prof.character_name), DialogBase.BackgroundType.Tint);
 		}
 	}
 

@@ -72,7 +72,7 @@ public class ConfigEditManager : MonoBehaviour
             var dialog = UGUI.YesNoDialog.Create( res => relogin = res,
                                                   StringTable.GetStringTable( StringTable.TableData.CONFIG_LABEL_RELOGIN_QUESTION ),
                                                   StringTable.GetStringTable( StringTable.TableData.CONFIG_LABEL_RELOGIN_QUESTION_DETAIL ),
-                                                  UGUI.DialogBase.BackgroundType.WhiteAndBlackMask );
+                                                  UGUI.DialogBase.BackgroundType.Tint );
 
             // relogin フラグが返ってくるまで待機
             yield return new WaitWhile( () => dialog );
@@ -155,7 +155,7 @@ public class ConfigEditManager : MonoBehaviour
         var dialog = UGUI.YesNoDialog.Create( res => isOk = res,
                                               StringTable.GetStringTable( StringTable.TableData.CONFIG_LABEL_DEFAULT_RESET ),
                                               StringTable.GetStringTable( StringTable.TableData.CONFIG_LABEL_DEFAULT_RESET_DETAIL ),
-                                              UGUI.DialogBase.BackgroundType.WhiteAndBlackMask );
+                                              UGUI.DialogBase.BackgroundType.Tint );
 
         // isOk フラグが返ってくるまで待機
         yield return new WaitWhile( () => dialog );
@@ -178,7 +178,7 @@ public class ConfigEditManager : MonoBehaviour
 
         var dialog = UGUI.YesNoDialog.Create( res => isOk = res,
                                               StringTable.GetStringTable( StringTable.TableData.CONFIG_LABEL_CLEAR_CACHE ),
-                                              UGUI.DialogBase.BackgroundType.WhiteAndBlackMask );
+                                              UGUI.DialogBase.BackgroundType.Tint );
 
         // isOk フラグが返ってくるまで待機
         yield return new WaitWhile( () => dialog );
@@ -201,7 +201,7 @@ public class ConfigEditManager : MonoBehaviour
                                            string.Format( StringTable.GetStringTable( StringTable.TableData.CONFIG_PAD_EDIT_DIALOG_DESCR_EDITAXIS ), PadInput.GetAxisName( editAxis ) ) + "\n" +
                                            StringTable.GetStringTable( StringTable.TableData.CONFIG_PAD_EDIT_DIALOG_DESCR_PUSHBUTTON ) + PadController.inst.ButtonID2SymbolString( PadInput.Axes2ButtonID( editAxis ) ),
                                            StringTable.GetStringTable( StringTable.TableData.CONFIG_PAD_EDIT_DIALOG_TITLE_CANCEL ),
-                                           UGUI.DialogBase.BackgroundType.BlackMaskOnly, UGUI.CanvasManager.Layer.Dialog );
+                                           UGUI.DialogBase.BackgroundType.Tint, UGUI.CanvasManager.Layer.Dialog );
         yield return null;
 
         // コントローラの何かボタンを押して決定してくるかキャンセルボタンを押してスタンバイ終了
@@ -249,7 +249,7 @@ public class ConfigEditManager : MonoBehaviour
         var dialog = UGUI.YesNoDialog.Create( res => isOk = res,
                                               StringTable.GetStringTable( StringTable.TableData.CONFIG_PAD_RESET_DIALOG_TITLE ),
                                               StringTable.GetStringTable( StringTable.TableData.CONFIG_PAD_RESET_DIALOG_DESCR ),
-                                              UGUI.DialogBase.BackgroundType.WhiteAndBlackMask );
+                                              UGUI.DialogBase.BackgroundType.Tint );
 
         // isOk フラグが返ってくるまで待機
         yield return new WaitWhile( () => dialog );

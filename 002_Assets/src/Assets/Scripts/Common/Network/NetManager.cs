@@ -698,7 +698,7 @@ public partial class NetManager : MonoBehaviour
 					case ServerApiResult.GUILD_CAN_NOT_FIND_GUILD_CASTLE:
 					case ServerApiResult.GUILD_IS_ALREADY_SET_SAME_GUILD_CASTLE:
 					case ServerApiResult.GUILD_NOT_BELONGING:
-						UGUI.OkDialog.Create( null, StringTable.GetStringTable( StringTable.TableData.GUILD_ROOM_OPEN_NG_TITLE ), StringTable.GetStringTable( StringTable.TableData.GUILD_ROOM_OPEN_NG_MESSAGE ), UGUI.DialogBase.BackgroundType.MultiColor );
+						UGUI.OkDialog.Create( null, StringTable.GetStringTable( StringTable.TableData.GUILD_ROOM_OPEN_NG_TITLE ), StringTable.GetStringTable( StringTable.TableData.GUILD_ROOM_OPEN_NG_MESSAGE ), UGUI.DialogBase.BackgroundType.Blur );
 						break;
 					default:
 						break;
