@@ -80,7 +80,7 @@ public class CaseSelectMenu : UiPanelControl
 		m_closeButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.COM_TEXT_BACK);
         //ヘルプボタンの表示
 
-        var inviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.ELEMENT_CASE_MENU);
+        var inviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.CaseSelectMenu);
         if ( inviteElement != null){
             var element = inviteElement.Value;
             if (element.isEnable ){

@@ -73,7 +73,7 @@ public class FriendMenuExec : UiPanelControl
 		}
 
 		{
-			var contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.FriendStarting);
+			var contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.FriendMenuExec);
 			if (contentInviteElement.HasValue)
 			{
 				if (contentInviteElement.Value.isEnable)

@@ -364,7 +364,7 @@ public class PartyInfoWindow : UiPanelControl
 	private void SetHelpBookElement()
 	{
 		//ボタン用
-		var buttonElement = GlobalResources.instance.contentInviteData.Find( UiWindowNameEnum.PartyInfoWindow );
+		var buttonElement = GlobalResources.instance.contentInviteData.Find( UiWindowNameEnum.PartyMenuWindow );
 		if ( buttonElement != null && buttonElement.Value.isEnable )
 		{
 			m_helpBookElement = GlobalResources.instance.helpBookData.find( buttonElement.Value.help_book_id );

@@ -162,9 +162,9 @@ public class QuestOrderCategoryMenu : UiPanelControl {
     if (m_helpBookElement != null) {
       return;
     }
-    UiWindowNameEnum window_name = UiWindowNameEnum.QuestOrderMenu;
+    UiWindowNameEnum window_name = UiWindowNameEnum.QuestOrderCategoryMenu_NPC;
     if(m_menuType == MenuType.PC) {
-      window_name = UiWindowNameEnum.QuestOrderMenuPc;
+      window_name = UiWindowNameEnum.QuestOrderCategoryMenu_PC;
     }
 
     ContentInviteElement? content_invite = GlobalResources.instance.contentInviteData.Find(window_name);

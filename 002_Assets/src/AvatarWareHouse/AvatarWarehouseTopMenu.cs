@@ -98,7 +98,7 @@ public class AvatarWarehouseTopMenu : UiPanelControl
 	/// </summary>
 	private	void SetHelpBookElement()
 	{
-		ContentInviteElement? inviteElement	= GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.AvatarWarehouse);
+		ContentInviteElement? inviteElement	= GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.AvatarWarehouseTopMenu);
 		if (inviteElement != null) {
 			if ((bool)inviteElement?.isEnable) {
 				helpBookElement	= GlobalResources.instance.helpBookData.find((int)inviteElement?.help_book_id);

@@ -136,7 +136,7 @@ public class ApplyCheckExec : UiPanelControl
 			ClickBar( bar );
 		};
 
-        ContentInviteElement? data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.FriendApply);
+        ContentInviteElement? data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.ApplyCheckExec);
 
         if (data != null)
         {

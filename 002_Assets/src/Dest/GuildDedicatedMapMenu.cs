@@ -65,7 +65,7 @@ public class GuildDedicatedMapMenu : UiPanelControl
     /** ヘルプ本要素を設定 */
     private void SetHelpBookElement()
     {
-        ContentInviteElement? content = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.GUILD);
+        ContentInviteElement? content = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.GuildDedicatedMapMenu);
         if (content != null)
         {
             if (content.Value.isEnable)

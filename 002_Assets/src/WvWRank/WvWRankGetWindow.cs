@@ -58,7 +58,7 @@ namespace WvWRank
 
         public void SetHelpBookElement()
         {
-            m_window.SetHelpBookElement(UiWindowNameEnum.WVW_RANK);
+            m_window.SetHelpBookElement(UiWindowNameEnum.RankGetWindow);
         }
 
         public RankGetWindow GetWindow()

@@ -500,6 +500,9 @@ public enum UiWindowNameEnum
     InspectionRankingBoard = 169,
     ThirdJobChangeMenu = 170,
     AvatarSetPreview = 177,
+    CollectBookMenuMain = 178,
+    HELPBOOK_DELIVER = 179,
+    HELPBOOK_ALCHEMYSHOP = 180,
 }
 public enum UnevenType
 {

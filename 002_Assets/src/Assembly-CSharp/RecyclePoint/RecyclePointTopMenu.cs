@@ -240,7 +240,7 @@ namespace RecyclePoint
 		/// </summary>
 		void SetHelpBookElement()
 		{
-			var contentInviteData = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.CONVERT_POINT);
+			var contentInviteData = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.RecyclePointTopMenu);
 			if (contentInviteData.HasValue)
 			{
 				if (contentInviteData.Value.isEnable)

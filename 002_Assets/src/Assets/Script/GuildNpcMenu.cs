@@ -46,7 +46,7 @@ public class GuildNpcMenu : UiPanelControl {
 	}
 
 	private void SetHelpBookElement(){
-		var elem = GlobalResources.instance.contentInviteData.Find (UiWindowNameEnum.FRIEND_REQUEST);
+		var elem = GlobalResources.instance.contentInviteData.Find (UiWindowNameEnum.GuildNpcMenu);
 		if(elem != null){
 			if(elem.Value.isEnable){
 				m_helpBookElement = GlobalResources.instance.helpBookData.find (elem.Value.help_book_id);

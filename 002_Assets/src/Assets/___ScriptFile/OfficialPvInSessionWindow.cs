@@ -135,7 +135,7 @@ public class OfficialPvInSessionWindow : UiPanelControl
     void SetHelpBookElement()
     {
         // コンテンツヘルプブック情報からこのウィンドウの情報を検索
-        ContentInviteElement? element = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.OPvP_OfficialPvInSessionWindow);
+        ContentInviteElement? element = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.OfficialPvInSessionWindow);
         if (element != null)
         {
             // ヒルプブックを表示しない場合は処理しない

@@ -105,7 +105,7 @@ public class TransporterNpcMenu : UiPanelControl,Avabel.AutoGuide.IAutoGuideFocu
 	/// </summary>
 	private	void SetHelpBookElement()
 	{
-		ContentInviteElement? inviteElement	= GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.BaseSave);
+		ContentInviteElement? inviteElement	= GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.TransporterNpcMenu);
 		if (inviteElement != null) {
 			if ((bool)inviteElement?.isEnable) {
 				m_helpBookElement	= GlobalResources.instance.helpBookData.find((int)inviteElement?.help_book_id);

@@ -181,7 +181,7 @@ public class DefenseTopControl : MonoBehaviour
 
 	public void SetHelpBookElement()
 	{
-		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.DefenseTop);
+		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.DefenseRoomSelectMenu);
 		if (contentInviteElement.HasValue && contentInviteElement.Value.isEnable)
 		{
 			helpBookElement = GlobalResources.instance.helpBookData.find(contentInviteElement.Value.help_book_id);

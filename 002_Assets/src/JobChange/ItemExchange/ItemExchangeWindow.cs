@@ -79,7 +79,7 @@ namespace ItemExchange
 
         public void SetHelpBookElement()
         {
-            ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.JOBCHANGE_SHOP);
+            ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.ItemExchangeWindow);
             if (contentInviteElement.HasValue)
             {
                 if (contentInviteElement.Value.isEnable)

@@ -70,7 +70,7 @@ public class UserRaidRewardWindow : UiPanelControl
     //================================================================================
     private void SetHelpBookElement()
     {
-        ContentInviteElement? getElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.RECV_RAID_REWARD);
+        ContentInviteElement? getElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.UserRaidRewardWindow);
         if (getElement != null)
         {
             if (getElement.Value.isEnable == true)

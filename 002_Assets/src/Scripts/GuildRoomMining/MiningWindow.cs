@@ -74,9 +74,9 @@ namespace GuildRoomMining {
 		/// <param name="kind">施設のタイプ</param>
 		public void SetHelpBookElement(GuildRoomFarmKind kind)
 		{
-			UiWindowNameEnum window_name = UiWindowNameEnum.WINDOW_NAME_MINING;
+			UiWindowNameEnum window_name = UiWindowNameEnum.MiningWindow_Mine;
 			if (kind == GuildRoomFarmKind.IRONWORKS) {
-				window_name = UiWindowNameEnum.WINDOW_NAME_IRONWORKS;
+				window_name = UiWindowNameEnum.MiningWindow_Tree;
 			}
 			var content_invite = GlobalResources.instance.contentInviteData.Find(window_name);
 			if (content_invite.HasValue) {

@@ -56,7 +56,7 @@ public class UserRaidTransfer : MonoBehaviour
         }, StringTable.GetStringTable(StringTable.TableData.Raid_UI_002),
            StringTable.GetStringTable(StringTable.TableData.Raid_UI_004)
         );
-        ynw.SetHelpBookElement(UiWindowNameEnum.RAID_START);
+        ynw.SetHelpBookElement(UiWindowNameEnum.UserRaidTransfer);
         while (ynw)
         {
             yield return null;

@@ -821,7 +821,7 @@ public class JobChangeMode : MonoBehaviour
 
 	private void SetHelpBookElement()
 	{
-        var id = this.mode == Mode.Second ? UiWindowNameEnum.JobSecondChangeMode : UiWindowNameEnum.JobFirstChangeMode;
+        var id = this.mode == Mode.Second ? UiWindowNameEnum.SecondJobChangeMenu : UiWindowNameEnum.JobChangeWindow;
 
 		var contentData = GlobalResources.instance.contentInviteData.Find(id);
 		if(contentData.HasValue){

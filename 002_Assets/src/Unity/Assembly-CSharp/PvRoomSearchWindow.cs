@@ -313,10 +313,10 @@ public class PvRoomSearchWindow : UiPanelControl
     /// </summary>
     private void SetHelpBookElement()
     {
-        UiWindowNameEnum window_name = UiWindowNameEnum.PvRoomSearch;
+        UiWindowNameEnum window_name = UiWindowNameEnum.PvRoomSearchWindow;
         if (PvRoomWindowManager.inst.IsEventPvP)
         {
-            window_name = UiWindowNameEnum.EventPvRoomSearch;
+            window_name = UiWindowNameEnum.PvRoomSearchWindow_Event;
         }
         var contentInviteData = GlobalResources.instance.contentInviteData.Find(window_name);
         if (contentInviteData.HasValue)

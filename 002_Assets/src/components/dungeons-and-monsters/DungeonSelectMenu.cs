@@ -51,7 +51,7 @@ public class DungeonSelectMenu : UiPanelControl {
     }
 
 	private void SetHelpBookElement() {
-		var item = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.Dungeon);
+		var item = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.DungeonSelectMenu);
 		if (item != null) {
 			if (item.Value.isEnable) {
 				this.m_helpBookElement = GlobalResources.instance.helpBookData.find(item.Value.help_book_id);

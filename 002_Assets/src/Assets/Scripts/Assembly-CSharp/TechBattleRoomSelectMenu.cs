@@ -112,7 +112,7 @@ public class TechBattleRoomSelectMenu : UiPanelControl
 
 	private void SetHelpBookElement()
 	{
-		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.TECHNICALBATTLE_ROOMSELECT_MENU_WINDOW);
+		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.TechBattleRoomSelectMenu);
 		if (contentInviteElement.HasValue && contentInviteElement.Value.isEnable)
 		{
 			m_helpBookElement = GlobalResources.instance.helpBookData.find(contentInviteElement.Value.help_book_id);

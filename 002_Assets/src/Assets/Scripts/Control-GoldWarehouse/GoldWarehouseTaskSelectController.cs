@@ -62,7 +62,7 @@ namespace GoldWarehouse
             private void SetHelpBookElement()
             {
                 ContentInviteElement? elm = GlobalResources.instance.contentInviteData.Find(
-                    UiWindowNameEnum.GOLD_WAREHOUSE);
+                    UiWindowNameEnum.GoldWarehouseTaskSelectController);
 
                 if (elm != null)
                 {

@@ -47,7 +47,7 @@ namespace GuildRoom
 
 		public void SetHelpBookElement()
 		{
-			ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.GuildRoomHousingUI);
+			ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.GuildRoom);
 			if(contentInviteElement != null)
 			{
 				if(contentInviteElement.Value.isEnable == true)

@@ -73,7 +73,7 @@ namespace ModelRoom
 
 		//	ヘルプ設定
 		public void SetHelpBookElement() {
-			var contentInviteData = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.MODEL_ROOM);
+			var contentInviteData = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.BulkPurchaseDialog);
 			if(contentInviteData.HasValue)
 			{
 				if(contentInviteData.Value.isEnable)

@@ -83,7 +83,7 @@ namespace MyRoomEnter
 		/// </summary>
 		public void SetHelpBookElement()
 		{
-			ContentInviteElement? contentElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.DLG_UI_ROOM_MENU);
+			ContentInviteElement? contentElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.MyRoomEnter);
 			if(contentElement != null)
 			{
 				if(contentElement.Value.isEnable)

@@ -201,7 +201,7 @@ public class ChannelSelectWindow : UiPanelControl
         }
 
         //ヘルプコンテンツ
-        var data_key = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.WorldSelectWindow);
+        var data_key = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.ChannelSelectWindow);
 
         if (data_key != null)
         {

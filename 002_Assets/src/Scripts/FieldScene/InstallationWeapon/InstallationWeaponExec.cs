@@ -62,7 +62,7 @@ namespace InstallationWeapon
 		//乗車確認メッセージ。はい：true、いいえ：false
 		static IEnumerator CheckBoading(Action<bool> dst)
 		{
-			const UiWindowNameEnum NAME = UiWindowNameEnum.InstallationWeaponBoarding;
+			const UiWindowNameEnum NAME = UiWindowNameEnum.InstallationWeaponExec;
 			
 			YesNoExec wnd = YesNoExec.Create(((res)=>{dst(res);}),
 			                                  StringTable.GetStringTable(StringTable.TableData.TreasureChest03),

@@ -137,7 +137,7 @@ namespace MyRoom
 
 		private void SetHelpBookElement()
 		{
-			var data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.MyRoomHousingMenu);
+			var data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.MyRoom);
 			if (data != null)
 			{
 				if (data.Value.isEnable)

@@ -112,7 +112,7 @@ public class ThirdJobChangeMenu : UiPanelControl
 
 	private void SetHelpBookElement()
 	{
-		ContentInviteElement? elem = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.THIRD_JOB_CHANGE);
+		ContentInviteElement? elem = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.ThirdJobChangeMenu);
 		if (elem != null)
 		{
 			if (elem.Value.isEnable)

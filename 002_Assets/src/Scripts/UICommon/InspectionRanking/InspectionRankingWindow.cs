@@ -90,7 +90,7 @@ namespace InspectionRanking
 	      	/// <summary> ヘルプ 　</summary>
 		public void SetHelpBookElement()
 		{
-			var contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.InspectionRanking);
+			var contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.InspectionRankingBoard);
 			if( contentInviteElement != null )
 			{
 				if (contentInviteElement.Value.isEnable)

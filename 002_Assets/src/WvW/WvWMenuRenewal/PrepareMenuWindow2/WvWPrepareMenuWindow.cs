@@ -110,7 +110,7 @@ public class WvWPrepareMenuWindow : MonoBehaviour
 
 	private void SetHelpBookElement()
 	{
-		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.WvwPrepareWindow);
+		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.WvWPrepareWindow);
 		if (contentInviteElement != null && contentInviteElement.Value.isEnable)
 		{
 			this.m_helpBookElement = GlobalResources.instance.helpBookData.find(contentInviteElement.Value.help_book_id);

@@ -129,7 +129,7 @@ public class EmotionMenuExec : UiPanelControl
 
         // ヘルプ.
         {
-            var info = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.EmotionMenuWindow);
+            var info = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.EmotionMenuExec);
             if (info.HasValue == true)
             {
                 if (info.Value.isEnable == true)

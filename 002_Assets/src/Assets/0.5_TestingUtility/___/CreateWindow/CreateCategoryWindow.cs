@@ -597,7 +597,7 @@ public class CreateCategoryWindow : UiPanelControl
 
     void SetHelpBookElement()
     {
-        ContentInviteElement? ele = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.CreateWindow);
+        ContentInviteElement? ele = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.CreateCategoryWindow);
 
         if (ele != null)
         {

@@ -45,7 +45,7 @@ public class StStallSelectWindow : UiPanelControl
 
 	private void SetHelpBookElement()
 	{
-		var cie = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.STREET_STALL_MAIN);
+		var cie = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.StStallSelectWindow);
 		if (cie != null && cie.Value.isEnable)
 		{
 			m_helpBookElement = GlobalResources.instance.helpBookData.find(cie.Value.help_book_id);

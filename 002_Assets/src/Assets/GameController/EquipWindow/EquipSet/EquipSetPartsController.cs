@@ -139,7 +139,7 @@ public class EquipSetPartsController : MonoBehaviour {
     }
 
     private void ResistHelpBookInfo() {
-        ContentInviteElement? data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.EquipSetController);
+        ContentInviteElement? data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.EquipMainWindow);
         if (data != null && data.Value.isEnable) {
             helpBookElement = GlobalResources.instance.helpBookData.find(data.Value.help_book_id);
         }

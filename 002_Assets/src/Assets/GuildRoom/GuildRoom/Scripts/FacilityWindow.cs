@@ -51,7 +51,7 @@ namespace GuildRoom
 
 		public void SetHelpBookElement()
 		{
-			var contentInvite = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.GuildRoomMain);
+			var contentInvite = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.GuildRoom);
 			if(contentInvite.HasValue && contentInvite.Value.isEnable)
 			{
 				m_helpBookElement = GlobalResources.instance.helpBookData.find(contentInvite.Value.help_book_id);

@@ -49,7 +49,7 @@ public class ConfigEditManager : MonoBehaviour
         setting.onClickPadEdit.AddListener( OnClickPadEdit );
 
         // 操作説明コンテンツ導線を生成する
-        var contentInvite = GlobalResources.instance.contentInviteData.Find( UiWindowNameEnum.CONFIG );
+        var contentInvite = GlobalResources.instance.contentInviteData.Find( UiWindowNameEnum.OptionSelectWindow );
         if ( contentInvite != null && contentInvite.Value.isEnable )
         {
             helpBookElement = GlobalResources.instance.helpBookData.find( contentInvite.Value.help_book_id );

@@ -171,7 +171,7 @@ public class WarehouseDepositWindow : UiPanelControl
 
 	private void SetHelpBookElement()
 	{
-		var contentInvite = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.Warehouse);
+		var contentInvite = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.WarehouseDepositWindow);
 		if (contentInvite != null)
 		{
 			if (contentInvite.Value.isEnable)

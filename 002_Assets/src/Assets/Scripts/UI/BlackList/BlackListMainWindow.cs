@@ -51,7 +51,7 @@ public class BlackListMainWindow : UiPanelControl
 		m_BarList = new List<BlackListBar>();
 		m_CharaProfile = new CompactDictionary<int, GetCharacterProfileRespons.CharacterProfileInfo>();
 		m_isBackKey = true;
-		ContentInviteElement? element = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.BlackList);
+		ContentInviteElement? element = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.BlackListMainWindow);
 		
 		if (element != null)
 		{

@@ -136,7 +136,7 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
 
     private void ResistHelpBookInfo()
     {
-        ContentInviteElement? element = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.AvatarChange);
+        ContentInviteElement? element = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.AvatarChangeSelectWindow);
 
         if( element.HasValue )
         {

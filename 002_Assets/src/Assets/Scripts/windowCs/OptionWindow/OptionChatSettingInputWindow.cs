@@ -188,7 +188,7 @@ public class OptionChatSettingInputWindow : UiPanelControl
         SetBarData(nowPage);
 
         //--- ヘルプボタンのアクティブ設定 ---
-        var data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.WindowChatFixedStringEdit);
+        var data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.PresetChatEdit);
         if (data != null)
         {
             if (data.Value.isEnable)

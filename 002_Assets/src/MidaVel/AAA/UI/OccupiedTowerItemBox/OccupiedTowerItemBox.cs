@@ -105,7 +105,7 @@ public class OccupiedTowerItemBox : UiPanelControl
     private void SetHelpBookElement()
     {
         // Check control information
-        ContentInviteElement? data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.OccupiedTower);
+        ContentInviteElement? data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.OccupiedTowerItemBox);
         if (data.HasValue)
         {
             // Valid or invalid

@@ -126,7 +126,7 @@ public class ShopBuySellSelectWindow : UiPanelControl {
         switch (m_Manager.NpcType)
         {
             case NPCType.Shop:
-                uiName = UiWindowNameEnum.HELPBOOK_SHOP;
+                uiName = UiWindowNameEnum.ShopBuySellSelectWindow_Shop;
                 break;
 
             case NPCType.Deliverer:

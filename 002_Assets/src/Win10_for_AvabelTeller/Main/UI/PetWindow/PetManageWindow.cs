@@ -426,7 +426,7 @@ public class PetManageWindow : UiPanelControl {
 
 	private void SetHelpBookElement()
 	{
-		if (GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.Pet) is var invite && invite.HasValue)
+		if (GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.PetManageWindow) is var invite && invite.HasValue)
 		{
 			if (invite.Value.isEnable)
 			{

@@ -37,7 +37,7 @@ namespace AvatarSetPreview
             isBusy = true;
 
             // ヘルプが使われているか確認
-            var contentInvite = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.AVATAR_SET_PREVIEW);
+            var contentInvite = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.AvatarSetPreview);
             if(contentInvite != null) {
                 if (contentInvite.Value.isEnable == true) {
                     helpBookElement = GlobalResources.instance.helpBookData.find(contentInvite.Value.help_book_id);

@@ -86,7 +86,7 @@ public class UpgradeUISelectMenu : UiPanelControl
 	/// </summary>
 	private void SetHelpBookElement()
 	{
-		ContentInviteElement? invite = GlobalResources.instance.contentInviteData.Find (UiWindowNameEnum.EquipmentMenu);
+		ContentInviteElement? invite = GlobalResources.instance.contentInviteData.Find (UiWindowNameEnum.UpgradeUISelectMenu);
 		if (invite != null) {
 			if (invite.Value.isEnable) {
 				m_helpBookElement = GlobalResources.instance.helpBookData.find (invite.Value.help_book_id);

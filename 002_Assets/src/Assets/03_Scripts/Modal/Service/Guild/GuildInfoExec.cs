@@ -58,7 +58,7 @@ public class GuildInfoExec : UiPanelControl
 		//文言セット
 		SetTexts();
 
-		var helpBookContentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.GuildInfoUi);
+		var helpBookContentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.GuildInfoExec);
 		if (helpBookContentInviteElement != null) {
 			if (helpBookContentInviteElement.Value.isEnable) {
 				helpBookElement = GlobalResources.instance.helpBookData.find(helpBookContentInviteElement.Value.help_book_id);

@@ -82,7 +82,7 @@ public class HelpBookExec : UiPanelControl
             ClickBar( go );
         };
 
-        ContentInviteElement? contentElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.AbHelpBookMenuCs);
+        ContentInviteElement? contentElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.HelpBookExec);
         if (contentElement.HasValue) {
             if (contentElement.Value.isEnable) {
                 this.helpBookElement = GlobalResources.instance.helpBookData.find(contentElement.Value.help_book_id);

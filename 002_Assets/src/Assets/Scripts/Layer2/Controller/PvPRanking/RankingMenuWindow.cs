@@ -63,7 +63,7 @@ namespace PvPRanking
 
 		public void SetHelpBookElement()
 		{
-			ContentInviteElement? nullable = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.PvPRankingMenu);
+			ContentInviteElement? nullable = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.RankingMenuWindow);
 			
 			if( nullable != null && nullable.Value.isEnable  )
 			{

@@ -48,7 +48,7 @@ namespace GuildRoomField
 					window.SetHarvestManager(m_client.harvest_manager);
 					window.SetPlantManager(m_client.plant_manager);
 					window.SetText(m_client.text_manager);
-					window.SetHelpBookElement(UiWindowNameEnum.GUILD_ROOM_MINING_PLACE);
+					window.SetHelpBookElement(UiWindowNameEnum.GuildRoomField);
 					window.CloseRightWindow();
 					window.title_text = m_client.text_manager.mightiness_info;
 					window.SetFrameSituations(m_client.frame_manager.situations);

@@ -33,7 +33,7 @@ namespace GuildRoomFishing
 					window.SetFrameSelectManager(base.client.select_frame_manager);
 					window.SetPlantManager(base.client.plant_manager);
 					window.SetText (base.client.text_manager);
-					window.SetHelpBookElement(UiWindowNameEnum.GUILD_ROOM_FISHING_PLACE);
+					window.SetHelpBookElement(UiWindowNameEnum.GuildRoomFishing);
 					window.CloseRightWindow();
 					window.title_text = base.client.text_manager.mightiness_info;
 					window.SetFrameSituations(base.client.frame_manager.situations);

@@ -25,7 +25,7 @@ public class PvTransferManager : MonoBehaviour
         }
         ynw.SetButtonText(StringTable.GetStringTable(StringTable.TableData.PVP_TRANSFER_DIALOG_YES), StringTable.GetStringTable(StringTable.TableData.PVP_TRANSFER_DIALOG_NO));
         ynw.SetModal();
-        ynw.SetHelpBookElement(UiWindowNameEnum.PvpTransferUi);
+        ynw.SetHelpBookElement(UiWindowNameEnum.PvTransferManager);
 
         while(YNWindow.activeSelf)
         {

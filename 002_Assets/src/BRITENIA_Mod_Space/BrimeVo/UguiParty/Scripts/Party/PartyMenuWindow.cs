@@ -156,7 +156,7 @@ public class PartyMenuWindow : UiPanelControl
 		
 
 		// コンテンツ招待ヘルプ
-		var data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.PartyInfoWindow);
+		var data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.PartyMenuWindow);
 		if (data != null && data.Value.isEnable) {
 			helpBookElement = GlobalResources.instance.helpBookData.find(data.Value.help_book_id);
 		}

@@ -167,7 +167,7 @@ public class ShopBoxWindow : UiPanelControl
 			m_CatNameDic.Add(ItemKind.SORT_FILTER, StringTable.GetStringTable(4684));
 			m_sortFilterSettings = SortFilterUtil.LoadItemSortFilterSettings(ItemSortFilterUI.ShopBox);
 		}
-		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.MAIL_SHOPBOX);
+		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.ShopBoxWindow);
 		if (contentInviteElement.HasValue && contentInviteElement.Value.isEnable)
 		{
 			helpBookElement = GlobalResources.instance.helpBookData.find(contentInviteElement.Value.help_book_id);

@@ -224,7 +224,7 @@ public class MyPageStatusEffectWindow : UiPanelControl
         m_Tweens = this.gameObject.GetComponents<UITweener>();
         this.SetVisible( true );
 
-        ContentInviteElement? elem = GlobalResources.instance.contentInviteData.Find( UiWindowNameEnum.MypageStatusEffect );
+        ContentInviteElement? elem = GlobalResources.instance.contentInviteData.Find( UiWindowNameEnum.MyPageStatusEffectWindow );
         if(elem.HasValue)
         {
             if(elem.Value.isEnable)

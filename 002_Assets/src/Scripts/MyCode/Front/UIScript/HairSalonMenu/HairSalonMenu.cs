@@ -184,7 +184,7 @@ public class HairSalonMenu : UiPanelControl
     /// </summary>
     void SetHelpBookElement()
     {
-        var ele = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.Hairsalon);
+        var ele = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.HairSalonMenu);
         if (ele != null && ele.Value.isEnable)
         {
             m_helpBookElement = GlobalResources.instance.helpBookData.find(ele.Value.help_book_id);

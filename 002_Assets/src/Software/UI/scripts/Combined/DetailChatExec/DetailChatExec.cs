@@ -43,7 +43,7 @@ public class DetailChatExec : UiPanelControl
 		DispButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.TERMINOLOGY_NORMAL_4);
 		CloseButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.TERMINOLOGY_NORMAL_2);
 
-		var contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.ChatLog);
+		var contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.DetailChatExec);
 		if (contentInviteElement.HasValue)
 		{
 			if (contentInviteElement.Value.isEnable)

@@ -57,7 +57,7 @@ namespace MobBook
             helpBookButtonCommand.action = this.OnClickHelpBook;
 
             var helpBookInviteElement = GlobalResources.instance.contentInviteData.Find(
-                UiWindowNameEnum.MOB_BOOK );
+                UiWindowNameEnum.MobMenuWindow );
             if( helpBookInviteElement != null && helpBookInviteElement.Value.isEnable )
             {
                 helpBookElement = GlobalResources.instance.helpBookData.find(

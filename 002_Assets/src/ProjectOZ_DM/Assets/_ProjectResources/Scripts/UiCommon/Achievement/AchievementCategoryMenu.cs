@@ -76,7 +76,7 @@ public class AchievementCategoryMenu : UiPanelControl
 			ClickBar(bar);
 		};
 
-		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.AchievementCategory) ;
+		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.AchievementCategoryMenu) ;
 		if (contentInviteElement.HasValue)
 		{
 			if (contentInviteElement.Value.isEnable)

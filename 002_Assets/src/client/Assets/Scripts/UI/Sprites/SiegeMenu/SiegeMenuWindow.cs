@@ -128,10 +128,10 @@ public class SiegeMenuWindow : UiPanelControl
     /// </summary>
     void SetHelpBookElement()
     {
-        UiWindowNameEnum contentsID = UiWindowNameEnum.UiSiegeMenuWindow;
+        UiWindowNameEnum contentsID = UiWindowNameEnum.SiegeMenuWindow_EntranceRoom;
         if (m_CreateMode == CreateMode.PreparationRoom)
         {
-            contentsID = UiWindowNameEnum.UiSiegePrepareMenuWindow;
+            contentsID = UiWindowNameEnum.SiegeMenuWindow_PreparationRoom;
         }
 
         var nullable = GlobalResources.instance.contentInviteData.Find(contentsID);

@@ -34,6 +34,6 @@ public class QueDunTransfer : MonoBehaviour{
 			Destroy(this.gameObject);
 		}, StringTable.GetStringTable(StringTable.TableData.ST_QUE_DUN_ENTRANCE_DLG_TITLE),
 		   StringTable.GetStringTable(StringTable.TableData.ST_QUE_DUN_ENTRANCE_DLG_DESC))
-			.SetHelpBookElement(UiWindowNameEnum.AlterationReception);
+			.SetHelpBookElement(UiWindowNameEnum.QueDunTransfer);
 	}
 }

@@ -197,7 +197,7 @@ public class StatusMainWindow : UiPanelControl
 	{
 		base.Awake();
 		base.transform.Find("StatusPoint/StatusUpButton").gameObject.AddComponent<UiComponentControl>().panelControll = this;
-		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.Status);
+		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.StatusMainWindow);
 		if (contentInviteElement.HasValue && contentInviteElement.GetValueOrDefault().isEnable)
 		{
 			helpBookElement = GlobalResources.instance.helpBookData.find(contentInviteElement.GetValueOrDefault().help_book_id);
