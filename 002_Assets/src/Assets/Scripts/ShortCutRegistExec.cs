@@ -472,7 +472,7 @@ public class ShortCutRegistExec : UiPanelControl
 	/// <param name="type">押されたボタン</param>
 	private void ShortcutPressExec(TouchButtonManager.ButtonType type)
 	{
-        if(type == TouchButtonManager.ButtonType.Select) {
+        if(type == TouchButtonManager.ButtonType.ShortCutChange) {
             PageUpdate(ShortCutManager.m_inst.ShortCutIndex);
         }
         else {

@@ -843,7 +843,7 @@ public class PlayerController : FieldPlayerController
                         switch (shortcutKind)
                         {
                             case ShortcutKind.Jump:
-                                if (TouchButtonManager.On(TouchButtonManager.ButtonType.ShortcutBegin + i) && controller.notUseButton == false)
+                                if (TouchButtonManager.On(TouchButtonManager.ButtonType.ShortCut1 + i) && controller.notUseButton == false)
                                 {
                                     jumpButtonPressed = true;
                                     reservedTargetingTouch = true;
@@ -853,7 +853,7 @@ public class PlayerController : FieldPlayerController
                                 //ステップアイコンの反転表示
                                 controller.SetCoolTime(stepCoolStartTime, stepCoolStartTime + stepCoolTime);
 
-                                if (TouchButtonManager.On(TouchButtonManager.ButtonType.ShortcutBegin + i) && controller.notUseButton == false)
+                                if (TouchButtonManager.On(TouchButtonManager.ButtonType.ShortCut1 + i) && controller.notUseButton == false)
                                 {
                                     stepButtonPressed = true;
                                     reservedStep = skillContoroler.isAttacking();
@@ -861,15 +861,15 @@ public class PlayerController : FieldPlayerController
                                 }
                                 break;
                             case ShortcutKind.SkillBoost:
-                                if (skillBoostInfo.state == SKILLBOOST_STATE.NONE && TouchButtonManager.On(TouchButtonManager.ButtonType.ShortcutBegin + i) && controller.notUseButton == false)
+                                if (skillBoostInfo.state == SKILLBOOST_STATE.NONE && TouchButtonManager.On(TouchButtonManager.ButtonType.ShortCut1 + i) && controller.notUseButton == false)
                                 {
                                     UIManager.MainUIVisible = false;
                                     StartCoroutine(SkillBoostExec.UseSkillBoostExec((isok) => { UIManager.MainUIVisible = true; }));
                                 }
                                 break;
                             case ShortcutKind.Attack:
-                                if ((TouchButtonManager.Press(TouchButtonManager.ButtonType.ShortcutBegin + i) && !isJumping)
-                                    || TouchButtonManager.On(TouchButtonManager.ButtonType.ShortcutBegin + i))
+                                if ((TouchButtonManager.Press(TouchButtonManager.ButtonType.ShortCut1 + i) && !isJumping)
+                                    || TouchButtonManager.On(TouchButtonManager.ButtonType.ShortCut1 + i))
                                 {
                                     if (controller.notUseButton == false)
                                     {
@@ -878,14 +878,14 @@ public class PlayerController : FieldPlayerController
                                             touchSkill = defAttackSkill;
                                         }
 
-                                        if(TouchButtonManager.On(TouchButtonManager.ButtonType.ShortcutBegin + i))
+                                        if(TouchButtonManager.On(TouchButtonManager.ButtonType.ShortCut1 + i))
                                         {
                                             reservedTargetingTouch = true;
                                         }
                                     }
                                 }
 
-                                if (TouchButtonManager.Off(TouchButtonManager.ButtonType.ShortcutBegin + i))
+                                if (TouchButtonManager.Off(TouchButtonManager.ButtonType.ShortCut1 + i))
                                 {
                                     reservedContinuous = false;
                                     reservedChain = false;
@@ -894,7 +894,7 @@ public class PlayerController : FieldPlayerController
                             case ShortcutKind.Skill:
                                 if (controller.skillInstance != null)
                                 {
-                                    if (TouchButtonManager.Off(TouchButtonManager.ButtonType.ShortcutBegin + i) && !controller.pressCancel && !controller.IsUnavailable && controller.notUseButton == false)
+                                    if (TouchButtonManager.Off(TouchButtonManager.ButtonType.ShortCut1 + i) && !controller.pressCancel && !controller.IsUnavailable && controller.notUseButton == false)
                                     {
                                         touchSkill = controller.skillInstance;
                                         touchTime = controller.TouchedTime;
@@ -905,7 +905,7 @@ public class PlayerController : FieldPlayerController
                                 }
                                 break;
                             case ShortcutKind.Emotion:
-                                if (TouchButtonManager.Off(TouchButtonManager.ButtonType.ShortcutBegin + i) && !controller.pressCancel)
+                                if (TouchButtonManager.Off(TouchButtonManager.ButtonType.ShortCut1 + i) && !controller.pressCancel)
                                 {
                                     //スクリーンショットの場合だけは普通の挙動
                                     var screenshot_ele = GlobalResources.instance.constData.Find("ScreenshotEmotionNo");
@@ -2579,7 +2579,7 @@ public class PlayerController : FieldPlayerController
                 continue;
             }
 
-            if (TouchButtonManager.Off(TouchButtonManager.ButtonType.ShortcutBegin + i) && shortcutButtonS[i].pressCancel == false && shortcutButtonS[i].IsUnavailable == false && shortcutButtonS[i].notUseButton == false)
+            if (TouchButtonManager.Off(TouchButtonManager.ButtonType.ShortCut1 + i) && shortcutButtonS[i].pressCancel == false && shortcutButtonS[i].IsUnavailable == false && shortcutButtonS[i].notUseButton == false)
             {
                 if(skillInstance.SkillItemNo >= 94 && skillInstance.SkillItemNo <= 96)
                 {//降車スキル

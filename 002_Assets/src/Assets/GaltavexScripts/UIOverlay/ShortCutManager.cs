@@ -77,12 +77,12 @@ public class ShortCutManager : MonoBehaviour
 	public readonly UGUI.SkillTouchButtonController[] shortcutControllers =
 	    new UGUI.SkillTouchButtonController[]
 		{
-        	new UGUI.SkillTouchButtonController((byte)TouchButtonManager.ButtonType.ITEM_1),
-			new UGUI.SkillTouchButtonController((byte)TouchButtonManager.ButtonType.ITEM_2),
-			new UGUI.SkillTouchButtonController((byte)TouchButtonManager.ButtonType.ITEM_3),
-			new UGUI.SkillTouchButtonController((byte)TouchButtonManager.ButtonType.ITEM_4),
-			new UGUI.SkillTouchButtonController((byte)TouchButtonManager.ButtonType.ITEM_5),
-			new UGUI.SkillTouchButtonController((byte)TouchButtonManager.ButtonType.ITEM_6)
+        	new UGUI.SkillTouchButtonController((byte)TouchButtonManager.ButtonType.ShortCut1),
+			new UGUI.SkillTouchButtonController((byte)TouchButtonManager.ButtonType.ShortCut2),
+			new UGUI.SkillTouchButtonController((byte)TouchButtonManager.ButtonType.ShortCut3),
+			new UGUI.SkillTouchButtonController((byte)TouchButtonManager.ButtonType.ShortCut4),
+			new UGUI.SkillTouchButtonController((byte)TouchButtonManager.ButtonType.ShortCut5),
+			new UGUI.SkillTouchButtonController((byte)TouchButtonManager.ButtonType.ShortCut6)
 		};
 	public readonly UGUI.ChangeTouchButtonController changeController =
 	    new UGUI.ChangeTouchButtonController();
