@@ -119,7 +119,7 @@ namespace UGUI {
         }
 
         private void Awake() {
-            SceneManager.sceneUnloaded += OnSceneUnloaded;
+            UnityEngine.SceneManagement.SceneManager.sceneUnloaded += OnSceneUnloaded;
         }
 
         private void LateUpdate() {

@@ -148,13 +148,13 @@ public class GameLogoScene : MonoBehaviour
 		if (!initGameSys.charaCount.HasValue || initGameSys.charaCount.Value > 0 || NetManager.inst.banLv >= 2)
 		{
 			//  タイトル読み込み
-			yield return SceneManager.LoadSceneAsync(SCENE_TITLE);
+			yield return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(SCENE_TITLE);
 		}
 		else
 		{
 			// キャラがいないなら
 			//  キャラクタメイキング読み込み
-			yield return SceneManager.LoadSceneAsync(SCENE_CHARA_MAKING);
+			yield return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(SCENE_CHARA_MAKING);
 		}
 	}
 

@@ -87,6 +87,6 @@ public class SceneStart : MonoBehaviour
 
         // ゲームクライアント起動
         ScreenResolution.ResetScreenSizeLandScape();
-        yield return SceneManager.LoadSceneAsync("SceneGameLogo");
+        yield return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("SceneGameLogo");
     }
 }
