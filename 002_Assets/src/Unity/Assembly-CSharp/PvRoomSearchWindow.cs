@@ -313,10 +313,10 @@ public class PvRoomSearchWindow : UiPanelControl
     /// </summary>
     private void SetHelpBookElement()
     {
-        UiWindowNameEnum window_name = UiWindowNameEnum.PvRoomSearch;
+        UiWindowNameEnum window_name = UiWindowNameEnum.PvRoomSearchWindow;
         if (PvRoomWindowManager.inst.IsEventPvP)
         {
-            window_name = UiWindowNameEnum.EventPvRoomSearch;
+            window_name = UiWindowNameEnum.PvRoomSearchWindow_Event;
         }
         var contentInviteData = GlobalResources.instance.contentInviteData.Find(window_name);
         if (contentInviteData.HasValue)
@@ -1293,7 +1293,7 @@ public class PvRoomSearchWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.SELECTABLE_IN_DISPLAYED_PARENT, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 
 		m_FocusCom.onSubmitKeyAction = obj =>
 		{
@@ -1309,7 +1309,7 @@ public class PvRoomSearchWindow : UiPanelControl
 					parts.Add(parent.GetChild(i).gameObject);
 				}
 
-				var focusCom = UIFocusableComponent.CreateAndSetFocus(parts.ToArray(), UIFocusableComponent.OperationMode.SELECTABLE_IN_DISPLAYED_PARENT, parent.gameObject);
+				var focusCom = UIFocusableComponent.CreateAndSetFocus(parts.ToArray(), UIFocusableComponent.OperationMode.Cursor, parent.gameObject);
 
 				focusCom.onSubmitKeyAction = obj2 =>
 				{

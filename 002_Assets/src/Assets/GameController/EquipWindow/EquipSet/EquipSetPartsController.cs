@@ -139,7 +139,7 @@ public class EquipSetPartsController : MonoBehaviour {
     }
 
     private void ResistHelpBookInfo() {
-        ContentInviteElement? data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.EquipSetController);
+        ContentInviteElement? data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.EquipMainWindow);
         if (data != null && data.Value.isEnable) {
             helpBookElement = GlobalResources.instance.helpBookData.find(data.Value.help_book_id);
         }
@@ -733,7 +733,7 @@ public class EquipSetPartsController : MonoBehaviour {
         foreach (UIFocusableComponent ChildObject in ChildObjects) {
             GameObject.Destroy(ChildObject.gameObject);
         }
-        focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObject().ToArray(), UIFocusableComponent.OperationMode.HALF_AUTO, this.gameObject);
+        focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObject().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         focusCom.SetCancelButtonChange(equipSetWindow.cancelObject);
         focusCom.onCancelKeyAction = () => {
             if (equipChangeWindow.isActiveAndEnabled) {

@@ -224,7 +224,7 @@ public class MyPageStatusEffectWindow : UiPanelControl
         m_Tweens = this.gameObject.GetComponents<UITweener>();
         this.SetVisible( true );
 
-        ContentInviteElement? elem = GlobalResources.instance.contentInviteData.Find( UiWindowNameEnum.MypageStatusEffect );
+        ContentInviteElement? elem = GlobalResources.instance.contentInviteData.Find( UiWindowNameEnum.MyPageStatusEffectWindow );
         if(elem.HasValue)
         {
             if(elem.Value.isEnable)
@@ -865,7 +865,7 @@ public class MyPageStatusEffectWindow : UiPanelControl
     {
         this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
             GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.STICK, this.gameObject );
+            UIFocusableComponent.OperationMode.Cursor, this.gameObject );
 
     }
 
