@@ -259,7 +259,7 @@ namespace Config
 
             switch (fpc.fieldPlayer.playerType)
             {
-                case GameConstants.PlayerType.MyPlayer:
+                case GameConstants.PlayerType.Pc:
                     return quality_MyPlayer;
                 case GameConstants.PlayerType.Npc:
                     return QualityType.High;
@@ -346,7 +346,7 @@ namespace Config
 
             switch (fpc.fieldPlayer.playerType)
             {
-                case GameConstants.PlayerType.MyPlayer:
+                case GameConstants.PlayerType.Pc:
                 case GameConstants.PlayerType.Npc:
                     return QualityType.High;
                 case GameConstants.PlayerType.Dummy:

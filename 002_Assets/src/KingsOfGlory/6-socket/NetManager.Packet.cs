@@ -308,7 +308,7 @@ public partial class NetManager : MonoBehaviour
         {
             fromPlayerNo = hitFrom.fieldPlayer.playerNo;
         }
-        var isFieldPlayer = (fieldPlayer.playerType == GameConstants.PlayerType.MainPlayer);
+        var isFieldPlayer = (fieldPlayer.playerType == GameConstants.PlayerType.Pc);
         hitTo.stHpRate = hitSkillResolve.inHitHpPercent;
         if (isFieldPlayer)
         {
@@ -322,7 +322,7 @@ public partial class NetManager : MonoBehaviour
 
         // テックバトルルームで発生元のないヒットはダメージを表示せず、特殊な倒し方をする
         bool isKillException = false;
-        if (TechBattleRoomController.instance && fieldPlayer.playerType == GameConstants.PlayerType.Monster && hitSkillResolve.res_owner_seat_no == 0)
+        if (TechBattleRoomController.instance && fieldPlayer.playerType == GameConstants.PlayerType.Mob && hitSkillResolve.res_owner_seat_no == 0)
         {
             isDrawDamageView = false;
             isKillException = true;
@@ -627,7 +627,7 @@ public partial class NetManager : MonoBehaviour
         }
 
         // OPCを作成する
-        var opcCtrl = opcManager.AddNewOPC(ref response.inSeatNumber, GameConstants.PlayerType.OtherPlayer, ref pos,
+        var opcCtrl = opcManager.AddNewOPC(ref response.inSeatNumber, GameConstants.PlayerType.Opc, ref pos,
             ref response.inPlayerNo, ref response.inCharaName, response.guild_no.Value, ref response.alli_no);
 
         // OPCの設定

@@ -212,8 +212,8 @@ public class NPCController : FieldPlayerController
 	public void Init(NPCElement npcEle)
 	{
 		this.seatId = SeatNo.NONE;
-		fieldPlayer = FieldPlayer.InitFieldPlayer(gameObject, GameConstants.PlayerType.NPC, GameConstants.TeamType.NONE);
-		fieldPlayer.playerType = GameConstants.PlayerType.NPC;
+		fieldPlayer = FieldPlayer.InitFieldPlayer(gameObject, GameConstants.PlayerType.Npc, GameConstants.TeamType.Empty);
+		fieldPlayer.playerType = GameConstants.PlayerType.Npc;
 		this.NpcElement = npcEle;
 		fieldPlayer.playerName = npcEle.name;
 		gameObject.name = "NPC" + npcEle.name;

@@ -15,7 +15,7 @@ public class AttackCollisionGroupInstance
 	private float multiDmgInterval = 0;
 	private byte byHitStopValue = 0;
 
-	private GameConstants.TeamType owner_teamType = GameConstants.TeamType.None;
+	private GameConstants.TeamType owner_teamType = GameConstants.TeamType.Empty;
 	private SeatNo owner_seatId = SeatNo.None;
 	private FieldPlayer owner_opt = null;
 	private FieldPlayer targetPlayer = null;

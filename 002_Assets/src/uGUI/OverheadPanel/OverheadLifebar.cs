@@ -176,7 +176,7 @@ namespace OverheadPanel
 							{
 								return NameSettingType.SiegeAlly;
 							}
-							else if (this.parentCtrl.fieldPlayer.teamType == GameConstants.TeamType.Null)
+							else if (this.parentCtrl.fieldPlayer.teamType == GameConstants.TeamType.Empty)
 							{
 								return NameSettingType.SiegeFortOwner;
 							}

@@ -1282,11 +1282,11 @@ public class PlayerController : FieldPlayerController
 
                 if ((!isEmotioning) && !isSheathMotion)
                     DoIdling();
-                if (fPlayer.playerType == GameConstants.PlayerType.NPC)
+                if (fPlayer.playerType == GameConstants.PlayerType.Npc)
                 {
                     fPlayer.gameObject.GetComponent<NPCController>().ExecNPCTap();
                 }
-                else if (fPlayer.playerType == GameConstants.PlayerType.OtherPlayer)
+                else if (fPlayer.playerType == GameConstants.PlayerType.Opc)
                 {
                     var npc_ele = SceneManager.fieldPlayerManager.GetEventStaffNPC(fPlayer.playerNo);
                     if (npc_ele != null && npc_ele.CheckDispTime(SceneManager.serverTimeManager.SeverTime) && npc_ele.isPermitLocale)

@@ -44,7 +44,7 @@ public class SkillAvatarPreviewPlayer : AvatarPreviewPlayer
 
 		//各フィールド設定
 		fieldPlayer = gameObject.AddComponent<FieldPlayer>();
-		fieldPlayer.Init( GameConstants.PlayerType.PC, GameConstants.TeamType.LEGACY );
+		fieldPlayer.Init( GameConstants.PlayerType.Pc, GameConstants.TeamType.LEGACY );
 		fieldPlayer.playerNo = 0;
 		fieldPlayer.playerName = PlayerController.inst.fieldPlayer.playerName;
 		fieldPlayer.guildNo = PlayerController.inst.fieldPlayer.guildNo;

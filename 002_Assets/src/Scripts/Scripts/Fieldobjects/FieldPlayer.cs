@@ -200,7 +200,7 @@ public class FieldPlayer : MonoBehaviour
     {
         get
         {
-            return UseMobDeadTransparentEffect && playerType == GameConstants.PlayerType.MONSTER;
+            return UseMobDeadTransparentEffect && playerType == GameConstants.PlayerType.Mob;
         }
     }
 
@@ -231,8 +231,8 @@ public class FieldPlayer : MonoBehaviour
 
     public void Init(PlayerController plCtrl)
     {
-        playerType = GameConstants.PlayerType.PLAYER;
-        teamType = GameConstants.TeamType.PLAYER;
+        playerType = GameConstants.PlayerType.Pc;
+        teamType = GameConstants.TeamType.Pc;
         fldPlCtrl = plCtrl;
     }
 
@@ -258,7 +258,7 @@ public class FieldPlayer : MonoBehaviour
 
         switch (playerType)
         {
-            case GameConstants.PlayerType.MONSTER:
+            case GameConstants.PlayerType.Mob:
                 DamageArea damageArea = fldPlCtrl.GetMonster().damage_area[0];
                 Transform bone = fldPlCtrl.getBone(damageArea.bone_name);
                 Matrix4x4 mat = new Matrix4x4();
@@ -283,10 +283,10 @@ public class FieldPlayer : MonoBehaviour
         {
             return;
         }
-        if (playerType != GameConstants.PlayerType.PLAYER && fldPlCtrl.IsObjNpc == false)
+        if (playerType != GameConstants.PlayerType.Pc && fldPlCtrl.IsObjNpc == false)
         {
             float MIN_DIST = 0.5f;
-            if (playerType == GameConstants.PlayerType.MONSTER && fldPlCtrl.monster.scale == 1)
+            if (playerType == GameConstants.PlayerType.Mob && fldPlCtrl.monster.scale == 1)
             {
                 MIN_DIST = 4.0f;
             }

@@ -67,7 +67,7 @@ public class PvBtlRoyalResultDetail : UiPanelControl
 
 		m_teamNameDic = new CompactDictionary<GameConstants.TeamType, string>()
 		{
-			{ GameConstants.TeamType.NONE , string.Empty },
+			{ GameConstants.TeamType.Empty , string.Empty },
 			{ GameConstants.TeamType.ALL, string.Empty },
 			{ GameConstants.TeamType.RED , string.Empty },
 		};
@@ -275,7 +275,7 @@ public class PvBtlRoyalResultDetail : UiPanelControl
 	{
 		GameConstants.TeamType[] types = new GameConstants.TeamType[]
 		{
-			GameConstants.TeamType.NONE
+			GameConstants.TeamType.Empty
 			, GameConstants.TeamType.ALL
 			, GameConstants.TeamType.RED
 		};

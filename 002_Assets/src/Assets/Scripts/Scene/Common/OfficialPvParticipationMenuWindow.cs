@@ -198,7 +198,7 @@ public class OfficialPvParticipationMenuWindow : UiPanelControl
 
 		PvpRoomPalyerInfo[] myTeamMembers = new PvpRoomPalyerInfo[0];
 		PvpRoomDetailInfo detail = RoomDeatilInfo.Value;
-		GameConstants.TeamType teamType = GameConstants.TeamType.Invalid;
+		GameConstants.TeamType teamType = GameConstants.TeamType.Empty;
 		List<PvpRoomTeamInfo> teamInfo = new List<PvpRoomTeamInfo>(detail.teamInfoS);
 
 		if (PvInSessionEle.tournament_type == OfficialPvElement.TournamentType.PersonalDropIn 
@@ -235,7 +235,7 @@ public class OfficialPvParticipationMenuWindow : UiPanelControl
 
 		if (!isWatching)
 		{
-			teamInfo.RemoveAll(info => info.team_type == GameConstants.TeamType.Invalid || info.team_type == teamType);
+			teamInfo.RemoveAll(info => info.team_type == GameConstants.TeamType.Empty || info.team_type == teamType);
 
 			detail.teamInfoS = teamInfo.ToArray();
 			this.TeamMemberNumLabel.text = this.myTeamMemberNum.ToString()
@@ -252,13 +252,13 @@ public class OfficialPvParticipationMenuWindow : UiPanelControl
             watchingNum = 0;
 			for (int i = 0; i < detail.playerInfoS.Length; i++)
 			{
-				if (detail.playerInfoS[i].team_type == GameConstants.TeamType.Invalid)
+				if (detail.playerInfoS[i].team_type == GameConstants.TeamType.Empty)
 				{
 					watchingNum++;
 				}
 			}
 
-			teamInfo.RemoveAll(info => info.team_type == GameConstants.TeamType.Invalid);
+			teamInfo.RemoveAll(info => info.team_type == GameConstants.TeamType.Empty);
 
 			detail.teamInfoS = teamInfo.ToArray();
 		}
@@ -444,7 +444,7 @@ public class OfficialPvParticipationMenuWindow : UiPanelControl
 			return ret.ToArray();
 		}
 
-		type(GameConstants.TeamType.Invalid);
+		type(GameConstants.TeamType.Empty);
 		return ret.ToArray();
 	}
 
@@ -483,7 +483,7 @@ public class OfficialPvParticipationMenuWindow : UiPanelControl
 			return ret.ToArray();
 		}
 
-		type(GameConstants.TeamType.Invalid);
+		type(GameConstants.TeamType.Empty);
 		return ret.ToArray();
 	}
 
@@ -545,7 +545,7 @@ public class OfficialPvParticipationMenuWindow : UiPanelControl
 
 	private void OpponentBarSelectExec(GameConstants.TeamType team_type)
 	{
-		if (team_type == GameConstants.TeamType.Invalid || !isWatching) return;
+		if (team_type == GameConstants.TeamType.Empty || !isWatching) return;
 
 		foreach(var bar in opponentTeamBarList)
 		{

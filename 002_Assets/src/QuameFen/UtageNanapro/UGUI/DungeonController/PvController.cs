@@ -175,7 +175,7 @@ namespace UGUI.DungeonController {
 			m_inst = this;
 			this.teamRank = new CompactDictionary<GameConstants.TeamType, int>();
 			this.TeamRankList = new List<TeamRank>();
-			if (PlayerController.inst.fieldPlayer.teamType == GameConstants.TeamType.None) {
+			if (PlayerController.inst.fieldPlayer.teamType == GameConstants.TeamType.Empty) {
 				m_IsWatching = true;
 				//観戦に入った時にクイックスロット・拠点爆弾の使用を制限
 				ShortCutManager.m_inst.IsPvpWatching = true;
@@ -543,7 +543,7 @@ namespace UGUI.DungeonController {
 				if(myRoomDetailInfo.roomMode == PvpRoomMode.LEAGUE_PVP) {
 					RankUpdate();
 					this.TeamRankList.Sort((info1, info2) => { return info1.rank - info2.rank; });
-					if (PlayerController.inst.fieldPlayer.teamType != GameConstants.TeamType.None) {
+					if (PlayerController.inst.fieldPlayer.teamType != GameConstants.TeamType.Empty) {
 						obj = LeagueBattleResultDetail.Create(TeamRankList.ToArray(), myRoomDetailInfo).gameObject;
 					} else {
 						obj = LeagueBattleInspectResultWindow.Create(TeamRankList.ToArray(), myRoomDetailInfo).gameObject;
@@ -810,7 +810,7 @@ namespace UGUI.DungeonController {
 
 		private void RoomTeamInfoSetUp(ref PvpRoomDetailInfo roomInfo) {
 			//勝者のチームを取得
-			GameConstants.TeamType wintype = GameConstants.TeamType.None;
+			GameConstants.TeamType wintype = GameConstants.TeamType.Empty;
 			int winindex = roomInfo.winTeamIndex;
 			if (0 <= winindex && winindex < roomInfo.teamInfoS.Length) {
 				wintype = roomInfo.teamInfoS[winindex].team_type;
@@ -818,11 +818,11 @@ namespace UGUI.DungeonController {
 
 			//None(0)チームの情報を削除
 			List<PvpRoomTeamInfo> tinfos = new List<PvpRoomTeamInfo>(roomInfo.teamInfoS);
-			tinfos.RemoveAll(info => (info.team_type == GameConstants.TeamType.None));
+			tinfos.RemoveAll(info => (info.team_type == GameConstants.TeamType.Empty));
 			roomInfo.teamInfoS = tinfos.ToArray();
 
 			//勝者の情報を再設定
-			if(wintype != GameConstants.TeamType.None) {
+			if(wintype != GameConstants.TeamType.Empty) {
 				for (int i = 0; i < roomInfo.teamInfoS.Length; i++) {
 					if (wintype == roomInfo.teamInfoS[i].team_type) {
 						roomInfo.winTeamIndex = i;

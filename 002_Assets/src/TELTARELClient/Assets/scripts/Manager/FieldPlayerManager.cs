@@ -88,7 +88,7 @@ public class FieldPlayerManager : MonoBehaviour
 
 		if( myPlFldPl != null && myPlFldPl.fieldPlayer != null )
 		{
-			if( myPlFldPl.fieldPlayer.SeatId != owner_seatId && myPlFldPl.fieldPlayer.teamType != GameConstants.TeamType.none )
+			if( myPlFldPl.fieldPlayer.SeatId != owner_seatId && myPlFldPl.fieldPlayer.teamType != GameConstants.TeamType.Empty )
 			{
 
 				if( bEnemy && myPlFldPl.fieldPlayer.teamType != owner_team )
@@ -112,7 +112,7 @@ public class FieldPlayerManager : MonoBehaviour
 		{
 			foreach( FieldPlayerController opc in opcManager )
 			{
-				if( opc.fieldPlayer.SeatId == owner_seatId || opc.fieldPlayer.teamType == GameConstants.TeamType.none ) continue;
+				if( opc.fieldPlayer.SeatId == owner_seatId || opc.fieldPlayer.teamType == GameConstants.TeamType.Empty ) continue;
 				
 				if( bEnemy && opc.fieldPlayer.teamType != owner_team ) tgtList.Add( opc );
 				else
@@ -124,7 +124,7 @@ public class FieldPlayerManager : MonoBehaviour
 		{
 			foreach( FieldPlayerController mob in mobManager )
 			{
-				if( mob.fieldPlayer.SeatId == owner_seatId || mob.fieldPlayer.teamType == GameConstants.TeamType.none ) continue;
+				if( mob.fieldPlayer.SeatId == owner_seatId || mob.fieldPlayer.teamType == GameConstants.TeamType.Empty ) continue;
 				
 				if( bEnemy && mob.fieldPlayer.teamType != owner_team ) tgtList.Add( mob );
 				else

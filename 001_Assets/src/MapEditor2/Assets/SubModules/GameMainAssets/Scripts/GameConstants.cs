@@ -1238,6 +1238,20 @@ public class GameConstants
 		Npc = 3,
 		Mob = 4,
 		Ghost = 5,
+		Visitor = 6,
+		FIXED = 7,
+		Dummy = 8,
+		Guest = 9,
+		EVENT = 10,
+		HP = 11,
+		OfflinePlayer = 12,
+		DummyPlayer = 13,
+		MAIN_SCENARIO_BOSS = 14,
+		TP = 15,
+		TOWER = 16,
+		GODHEAL = 17,
+		BattleStandBy = 18,
+		Self = 19,
 	}
 
 	public enum TeamType
@@ -1245,6 +1259,19 @@ public class GameConstants
 		Empty = 0,
 		Mob = 255,
 		Pc = 1,
+		RED = 2,
+		Alpha = 3,
+		ALL = 4,
+		BLUE = 5,
+		UNKNOWN = 6,
+		NEUTRAL = 7,
+		NPC = 8,
+		LEGACY = 9,
+		TEAM_A = 10,
+		TEAM_B = 11,
+		TEAM_C = 12,
+		ATTACK = 13,
+		Spectator = 14,
 	}
 
 	public enum WindowResult

@@ -195,7 +195,7 @@ public class FieldPlayerController : MonoBehaviour
 				isWvWObject = false;
 			}else{
 				isWvWObject =
-				(this.fieldPlayer.teamType != GameConstants.TeamType.NONE
+				(this.fieldPlayer.teamType != GameConstants.TeamType.Empty
 					&& GlobalResources.instance.wvwObjectData.IsWvWMobObject(this.monster.monster_no - (int)this.fieldPlayer.teamType))
 				  || GlobalResources.instance.wvwObjectData.IsWvWMobObject(this.monster.monster_no);
 			}
@@ -2169,7 +2169,7 @@ public class FieldPlayerController : MonoBehaviour
 					var moveAmount = (moveDirection + forceVelocity) * Time.deltaTime;
 					//他のプレイヤー・モブとの当たり判定や押し出し処理
 					bool moveCanceled = false;
-					if (!blowedEnable && isRendering && fieldPlayer.teamType != GameConstants.TeamType.NOTEAM && this.isCalcGround)
+					if (!blowedEnable && isRendering && fieldPlayer.teamType != GameConstants.TeamType.Empty && this.isCalcGround)
 					{
 						moveCanceled = AdjustVelocity(ref moveAmount);
 					}
@@ -3821,7 +3821,7 @@ public class FieldPlayerController : MonoBehaviour
 		}
 
         this.fieldPlayer.playerName = inMonster.monster_jname;
-        this.fieldPlayer.Init(GameConstants.PlayerType.MOB,GameConstants.TeamType.NONE);
+        this.fieldPlayer.Init(GameConstants.PlayerType.Mob,GameConstants.TeamType.Empty);
 
         this.fieldPlayer.tall		= monster.tall;
 
@@ -4007,7 +4007,7 @@ public class FieldPlayerController : MonoBehaviour
 
 		fieldPlayer = gameObject.GetComponent<FieldPlayer>();
 		fieldPlayer.enabled = true;
-		fieldPlayer.Init(plType , GameConstants.TeamType.PLAYER);
+		fieldPlayer.Init(plType , GameConstants.TeamType.Pc);
 		fieldPlayer.playerNo = plNo;
 		fieldPlayer.playerName = plName;
         fieldPlayer.guildNo = guildNo;
@@ -4491,7 +4491,7 @@ public class FieldPlayerController : MonoBehaviour
 		if(tgtObj != null && tgtObj.fieldPlayer != null){
 
 			if(tgtObj.fieldPlayer.SeatId == this.fieldPlayer.SeatId 
-			|| tgtObj.fieldPlayer.teamType == GameConstants.TeamType.NOTEAM
+			|| tgtObj.fieldPlayer.teamType == GameConstants.TeamType.Empty
 			){
 				// 自分
 			}else{
@@ -4519,7 +4519,7 @@ public class FieldPlayerController : MonoBehaviour
 			foreach(FieldPlayerController j in SceneManager.opcManager){
 				if(j.isRendering == false 
 					|| j.fieldPlayer.teamType == this.fieldPlayer.teamType 	// 自分と同じなら
-					|| j.fieldPlayer.teamType == GameConstants.TeamType.NOTEAM  	// チームタイプがNoTEAMなら
+					|| j.fieldPlayer.teamType == GameConstants.TeamType.Empty  	// チームタイプがNoTEAMなら
 					|| j.IsDead									// 死亡中は除外
 				){
 					continue;
@@ -4543,7 +4543,7 @@ public class FieldPlayerController : MonoBehaviour
 				}
 				if(j.isRendering == false 
 						|| j.fieldPlayer.teamType == this.fieldPlayer.teamType 		// 自分と同じなら
-						|| j.fieldPlayer.teamType == GameConstants.TeamType.NOTEAM  	// チームタイプがNoTEAMなら
+						|| j.fieldPlayer.teamType == GameConstants.TeamType.Empty  	// チームタイプがNoTEAMなら
 						|| j.IsDead									// 死亡中は除外
 				){
 					continue;
@@ -5013,7 +5013,7 @@ public class FieldPlayerController : MonoBehaviour
 
 	private IEnumerator HideExec()
 	{
-		if(this.fieldPlayer.playerType == GameConstants.PlayerType.MOB){
+		if(this.fieldPlayer.playerType == GameConstants.PlayerType.Mob){
 			if(SceneManager.mobManager == null || !SceneManager.mobManager.IsMobHideOnOff){
 				yield break;
 			}

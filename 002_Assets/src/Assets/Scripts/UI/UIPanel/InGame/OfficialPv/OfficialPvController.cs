@@ -96,7 +96,7 @@ public class OfficialPvController : DungeonControllerSuperClass
 
         ShortCutManager.m_inst.ShortcutItemUnavailable = true;
 
-        if (PlayerController.inst.fieldPlayer.teamType == GameConstants.TeamType.Non)
+        if (PlayerController.inst.fieldPlayer.teamType == GameConstants.TeamType.Empty)
         {
             m_IsWatching = true;
             ShortCutManager.m_inst.IsPvpWatching = true;
@@ -353,7 +353,7 @@ public class OfficialPvController : DungeonControllerSuperClass
     private void RoomTeamInfoSetUp(ref PvpRoomDetailInfo roomInfo)
     {
         List<PvpRoomTeamInfo> teamInfoList = new List<PvpRoomTeamInfo>(roomInfo.teamInfoS);
-        teamInfoList.RemoveAll((PvpRoomTeamInfo info) => { return info.team_type == GameConstants.TeamType.Non; });
+        teamInfoList.RemoveAll((PvpRoomTeamInfo info) => { return info.team_type == GameConstants.TeamType.Empty; });
         roomInfo.teamInfoS = teamInfoList.ToArray();
     }
 
