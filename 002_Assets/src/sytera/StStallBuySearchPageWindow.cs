@@ -207,13 +207,13 @@ public class StStallBuySearchPageWindow : UiPanelControl {
 		switch(StreetStallManager.inst.m_NowSearchCategory)
 		{
 		case ItemElementBase.NewItemKind.WEAPON:
-			if(StreetStallManager.inst.m_NowSearchSubCategory == ItemElementBase.NewItemSubKind.ALL)
+			if(StreetStallManager.inst.m_NowSearchSubCategory == ItemElementBase.NewItemSubKind.ASTERISK)
 			{
 				return mane.GetText(StreetStallManager.TEXT_KEY.BL_ALL);
 			}
 			return GlobalResources.instance.weaponCategoryData.find((int)StreetStallManager.inst.m_NowSearchSubCategory).weaponCategoryName;
 		case ItemElementBase.NewItemKind.EQUIP:
-			if(StreetStallManager.inst.m_NowSearchSubCategory == ItemElementBase.NewItemSubKind.ALL)
+			if(StreetStallManager.inst.m_NowSearchSubCategory == ItemElementBase.NewItemSubKind.ASTERISK)
 			{
 				return mane.GetText(StreetStallManager.TEXT_KEY.BL_ALL);
 			}
@@ -236,13 +236,13 @@ public class StStallBuySearchPageWindow : UiPanelControl {
 		case ItemElementBase.NewItemKind.CHARGE:
 			return mane.GetText(StreetStallManager.TEXT_KEY.BL_ALL);
 		case ItemElementBase.NewItemKind.WEAPON_UNSEAL:
-			if(StreetStallManager.inst.m_NowSearchSubCategory == ItemElementBase.NewItemSubKind.ALL)
+			if(StreetStallManager.inst.m_NowSearchSubCategory == ItemElementBase.NewItemSubKind.ASTERISK)
 			{
 				return mane.GetText(StreetStallManager.TEXT_KEY.BL_ALL);
 			}
 			return GlobalResources.instance.weaponCategoryData.find((int)StreetStallManager.inst.m_NowSearchSubCategory).weaponCategoryName;
 		case ItemElementBase.NewItemKind.POTENTIAL_UNSEAL:
-			if(StreetStallManager.inst.m_NowSearchSubCategory == ItemElementBase.NewItemSubKind.ALL)
+			if(StreetStallManager.inst.m_NowSearchSubCategory == ItemElementBase.NewItemSubKind.ASTERISK)
 			{
 				return mane.GetText(StreetStallManager.TEXT_KEY.BL_ALL);
 			}
@@ -891,7 +891,7 @@ public class StStallBuySearchPageWindow : UiPanelControl {
 		while(m_isNextPageLoad && !m_GetItemForceOut)
 		{
 			tmpList.Clear();
-			if(StreetStallManager.inst.m_NowSearchSubCategory == ItemElementBase.NewItemSubKind.ALL)
+			if(StreetStallManager.inst.m_NowSearchSubCategory == ItemElementBase.NewItemSubKind.ASTERISK)
 			{
 				yield return CommonApi.AuctionDisplayListByItemCategoryStart(
 					(arg1, arg2) => {

@@ -167,7 +167,7 @@ public class ItemDetailWindow : UiPanelControl
 		ItemDescription.EQItemDesc? eq_desc = null;
 
 		//装備中か
-		if(m_SelectItemCategory == ItemElementBase.NewItemKind.Weapon || m_SelectItemCategory == ItemElementBase.NewItemKind.Armor) {
+		if(m_SelectItemCategory == ItemElementBase.NewItemKind.WEAPON || m_SelectItemCategory == ItemElementBase.NewItemKind.ARMOR) {
 			m_isEquip = m_ItemBagWindow.IsWeaponEquip(m_Bag.itemUniqueNo);
 		} else if(m_SelectItemCategory == ItemElementBase.NewItemKind.Avatar || m_SelectItemCategory == ItemElementBase.NewItemKind.AvatarInvalid) {
 			m_isEquip = m_ItemBagWindow.IsAvatarEquip(m_Bag.itemUniqueNo);
@@ -179,7 +179,7 @@ public class ItemDetailWindow : UiPanelControl
 		InitItemSpecialBuffInfo(m_Bag.itemUniqueNo);
 
 		//武器の場合
-		if(this.m_SelectItemCategory == ItemElementBase.NewItemKind.Weapon)
+		if(this.m_SelectItemCategory == ItemElementBase.NewItemKind.WEAPON)
 		{
 			ItemInfoWeaponResponsePacket unique_info = m_ItemBagWindow.GetWeaponUniqueInfo(m_Bag.itemUniqueNo).wepPacket;
 			ItemInfoWeaponResponsePacket eq_info = null;
@@ -192,7 +192,7 @@ public class ItemDetailWindow : UiPanelControl
 			ItemBagUIManager.SetWeaponDesc(delegate (ItemDescription.EQItemDesc desc) { eq_desc = desc; }, unique_info, this.m_Element, m_Bag.uneven_reduce, eq_item_element, eq_info, in_Bag.arousal_count??0);
 		}
 		//防具かアクセサリの場合
-		else if(this.m_SelectItemCategory == ItemElementBase.NewItemKind.Armor)
+		else if(this.m_SelectItemCategory == ItemElementBase.NewItemKind.ARMOR)
 		{
 			ItemInfoClothingResponsePacket unique_info = m_ItemBagWindow.GetClothUniqueInfo(m_Bag.itemUniqueNo).clothPacket;
 			ItemInfoClothingResponsePacket eq_info = null;
@@ -300,7 +300,7 @@ public class ItemDetailWindow : UiPanelControl
 
 		switch (m_SelectItemCategory)
 		{
-			case ItemElementBase.NewItemKind.Consumable:
+			case ItemElementBase.NewItemKind.USE:
 
 				this.m_UseButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.ST8_Exec_Item_Detail_Label_0);
 
@@ -333,8 +333,8 @@ public class ItemDetailWindow : UiPanelControl
 				}
 				break;
 
-			case ItemElementBase.NewItemKind.Weapon:
-			case ItemElementBase.NewItemKind.Armor:
+			case ItemElementBase.NewItemKind.WEAPON:
+			case ItemElementBase.NewItemKind.ARMOR:
 
 				m_ShortcutButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.ST8_Exec_Item_Detail_Label_3);
 				this.m_ShortcutButtonLabel.color = OFF_BUTTON_COLOR;
@@ -344,7 +344,7 @@ public class ItemDetailWindow : UiPanelControl
 				if (m_isEquip) {
 					this.m_UseButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.ST8_Exec_Item_Detail_Label_2);
 
-					if (m_SelectItemCategory == ItemElementBase.NewItemKind.Weapon || m_Element.itemsubKind == 42) {
+					if (m_SelectItemCategory == ItemElementBase.NewItemKind.WEAPON || m_Element.itemsubKind == 42) {
 						this.m_UseButtonLabel.color = OFF_BUTTON_COLOR;
 						this.m_UseButtonBack.color = OFF_BUTTON_COLOR;
 						this.m_UseButtonObj.GetComponent<Collider>().enabled = false;
@@ -848,7 +848,7 @@ public class ItemDetailWindow : UiPanelControl
 		{
 			case "UseButton":
 
-				if (m_SelectItemCategory == ItemElementBase.NewItemKind.Consumable)
+				if (m_SelectItemCategory == ItemElementBase.NewItemKind.USE)
 				{
 
 					if (!ItemUtil.UseCheckRecoveryItemWithPopUp(m_Element, PlayerController.inst.isHPMax, PlayerController.inst.isSPMax)) {						result(false);
@@ -1203,9 +1203,9 @@ public class ItemDetailWindow : UiPanelControl
 						}
 					}, m_Bag);
 
-					if (m_SelectItemCategory == ItemElementBase.NewItemKind.Weapon) {
+					if (m_SelectItemCategory == ItemElementBase.NewItemKind.WEAPON) {
 						destroyWindow.SetWeaponInfo(m_ItemBagWindow.GetWeaponUniqueInfo(m_Bag.itemUniqueNo));
-					} else if (m_SelectItemCategory == ItemElementBase.NewItemKind.Armor && m_Element.itemsubKind != 42) {
+					} else if (m_SelectItemCategory == ItemElementBase.NewItemKind.ARMOR && m_Element.itemsubKind != 42) {
 						destroyWindow.SetArmorInfo(m_ItemBagWindow.GetClothUniqueInfo(m_Bag.itemUniqueNo));
 					}
 					
@@ -1222,13 +1222,13 @@ public class ItemDetailWindow : UiPanelControl
 				i_info.SetInfo(m_Element);
 
 				string elementIconPath = string.Empty;
-				if(m_SelectItemCategory == ItemElementBase.NewItemKind.Weapon) {
+				if(m_SelectItemCategory == ItemElementBase.NewItemKind.WEAPON) {
 					CommonUtil.WeaponUniqueInfos temp = m_ItemBagWindow.GetWeaponUniqueInfo(m_Bag.itemUniqueNo);
 					i_info.weoinResPacket = temp.wepPacket;
 					i_info.m_elementType = temp.elementType;
 					elementIconPath = temp.ElementIconPath;
 				}
-				else if(m_SelectItemCategory == ItemElementBase.NewItemKind.Armor) {
+				else if(m_SelectItemCategory == ItemElementBase.NewItemKind.ARMOR) {
 					CommonUtil.ClothUniqueInfos temp = m_ItemBagWindow.GetClothUniqueInfo(m_Bag.itemUniqueNo);
 					i_info.clothResPacket = temp.clothPacket;
 					i_info.m_elementType = temp.elementType;

@@ -664,7 +664,7 @@ public class ItemBagWindow : UiPanelControl
 					m_ItemDic[ ItemKind.USE ].Add( bag );
 					break;
 				// 収集品
-				case ItemElementBase.NewItemKind.COLLECT:
+				case ItemElementBase.NewItemKind.COLLECTION:
 					m_ItemDic[ ItemKind.COLLECT ].Add( bag );
 					break;
 
@@ -674,7 +674,7 @@ public class ItemBagWindow : UiPanelControl
 					break;
 
 				// アバター防具
-				case ItemElementBase.NewItemKind.AVATAR_CLOTH:
+				case ItemElementBase.NewItemKind.AVATAR_ARMOR:
 					m_ItemDic[ ItemKind.AVA_CLOTH ].Add( bag );
 					break;
 				default:
@@ -783,7 +783,7 @@ public class ItemBagWindow : UiPanelControl
 				} 
 				// アバター武器 && アバター部位品
 				else if( ( ele.itemKind == ( int )ItemElementBase.NewItemKind.AVATAR_WEAPON ) ||
-				         ( ele.itemKind == ( int )ItemElementBase.NewItemKind.AVATAR_CLOTH ) ){
+				         ( ele.itemKind == ( int )ItemElementBase.NewItemKind.AVATAR_ARMOR ) ){
 					bool isEquip = IsAvatarEquip( m_SelectList[nowSelectNo].itemUniqueNo );
 					m_BarList[i].SetEquipMark( isEquip, "E", (Color)new Color32( 255, 0, 0, 255 ), (Color)new Color32(0,0,0,255));
 				}

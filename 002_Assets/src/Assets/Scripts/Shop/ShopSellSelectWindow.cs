@@ -184,15 +184,15 @@ public class ShopSellSelectWindow : UiPanelControl {
 	/// </summary>
 	protected override void Awake(){
 		base.Awake();
-		m_CategoryConvert.Add( new CategoryConvert( CATEGORY.ALL			, ItemElementBase.NewItemKind.NONE			 ) );
-		m_CategoryConvert.Add( new CategoryConvert( CATEGORY.USE			, ItemElementBase.NewItemKind.CONSUMABLE	 ) );
+		m_CategoryConvert.Add( new CategoryConvert( CATEGORY.ALL			, ItemElementBase.NewItemKind.ASTERISK			 ) );
+		m_CategoryConvert.Add( new CategoryConvert( CATEGORY.USE			, ItemElementBase.NewItemKind.USE	 ) );
 		m_CategoryConvert.Add( new CategoryConvert( CATEGORY.WEAPON			, ItemElementBase.NewItemKind.WEAPON		 ) );
-		m_CategoryConvert.Add( new CategoryConvert( CATEGORY.ARMOR			, ItemElementBase.NewItemKind.CLOTHING		 ) );
-		m_CategoryConvert.Add( new CategoryConvert( CATEGORY.COLLECTION		, ItemElementBase.NewItemKind.OTHER			 ) );
+		m_CategoryConvert.Add( new CategoryConvert( CATEGORY.ARMOR			, ItemElementBase.NewItemKind.ARMOR		 ) );
+		m_CategoryConvert.Add( new CategoryConvert( CATEGORY.COLLECTION		, ItemElementBase.NewItemKind.COLLECTION			 ) );
 		m_CategoryConvert.Add( new CategoryConvert( CATEGORY.AVATAR_WEAPON	, ItemElementBase.NewItemKind.AVATAR_WEAPON	 ) );
 		m_CategoryConvert.Add( new CategoryConvert( CATEGORY.AVATAR_ARMOR	, ItemElementBase.NewItemKind.AVATAR_ARMOR	 ) );
-		m_CategoryConvert.Add( new CategoryConvert( CATEGORY.UNIQUE			, ItemElementBase.NewItemKind.NONE			 ) ); // 専用
-		m_CategoryConvert.Add( new CategoryConvert( CATEGORY.SORT_FILTER	, ItemElementBase.NewItemKind.NONE			 ) ); // ソート・フィルター
+		m_CategoryConvert.Add( new CategoryConvert( CATEGORY.UNIQUE			, ItemElementBase.NewItemKind.ASTERISK			 ) ); // 専用
+		m_CategoryConvert.Add( new CategoryConvert( CATEGORY.SORT_FILTER	, ItemElementBase.NewItemKind.ASTERISK			 ) ); // ソート・フィルター
 
 		m_BarList		= new List<ShopItemBar>();
 		m_SellItemInfoList	= new List<SellItemInfo>();

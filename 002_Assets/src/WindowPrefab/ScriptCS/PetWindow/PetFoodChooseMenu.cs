@@ -102,14 +102,14 @@ public class PetFoodChooseMenu : UiPanelControl
 		buttonLabelBagGarage.transform.parent.gameObject.AddComponent<UiComponentControl>().panelControll = this;
 		buttonLabelEquipInfo.transform.parent.gameObject.AddComponent<UiComponentControl>().panelControll = this;
 
-		m_CatNameDic.Add(ItemElementBase.NewItemKind.NONE, StringTable.GetStringTable(StringTable.TableData.PULLDOWN_CATEGORY_ALL));
+		m_CatNameDic.Add(ItemElementBase.NewItemKind.ASTERISK, StringTable.GetStringTable(StringTable.TableData.PULLDOWN_CATEGORY_ALL));
 		m_CatNameDic.Add(ItemElementBase.NewItemKind.WEAPON, StringTable.GetStringTable(StringTable.TableData.PULLDOWN_CATEGORY_ATK));
 		m_CatNameDic.Add(ItemElementBase.NewItemKind.ARMOR, StringTable.GetStringTable(StringTable.TableData.PULLDOWN_CATEGORY_DEF));
 		m_CatNameDic.Add(ItemElementBase.NewItemKind.VISION, StringTable.GetStringTable(StringTable.TableData.PULLDOWN_CATEGORY_VIS));
 		m_CatNameDic.Add(ItemElementBase.NewItemKind.MASK, StringTable.GetStringTable(StringTable.TableData.PULLDOWN_CATEGORY_CO_FACE));
-		m_CatNameDic.Add(ItemElementBase.NewItemKind.CONSUME, StringTable.GetStringTable(StringTable.TableData.PULLDOWN_CATEGORY_CO_ENABLE));
+		m_CatNameDic.Add(ItemElementBase.NewItemKind.USE, StringTable.GetStringTable(StringTable.TableData.PULLDOWN_CATEGORY_CO_ENABLE));
 		m_CatNameDic.Add(ItemElementBase.NewItemKind.COLOR, StringTable.GetStringTable(StringTable.TableData.PULLDOWN_CATEGORY_CO_COLOR));
-		m_NowDispKind = ItemElementBase.NewItemKind.NONE;
+		m_NowDispKind = ItemElementBase.NewItemKind.ASTERISK;
 	}
 
 	public static PetFoodChooseMenu Create(System.Action<GameConstants.WindowResult> callBack,
@@ -223,7 +223,7 @@ public class PetFoodChooseMenu : UiPanelControl
 		}
 		m_PullDownList.Init(strList, (str) =>
 			{
-				ItemElementBase.NewItemKind kind = ItemElementBase.NewItemKind.NONE;
+				ItemElementBase.NewItemKind kind = ItemElementBase.NewItemKind.ASTERISK;
 				foreach(var it in m_CatNameDic.GetEnumerable())
 				{
 					if(it.Value == str)
@@ -679,7 +679,7 @@ public class PetFoodChooseMenu : UiPanelControl
 		{
 			InventoryListResponsePacket.Bag itemInfo = _itemInfo;
 			ItemElement ele = GlobalResources.instance.itemData.find(itemInfo.itemNo);
-			if(m_NowDispKind == ItemElementBase.NewItemKind.NONE || ele.itemKind == (int)m_NowDispKind)
+			if(m_NowDispKind == ItemElementBase.NewItemKind.ASTERISK || ele.itemKind == (int)m_NowDispKind)
 			{
 				var index = m_SelectItemList.FindIndex(it => it.itemUniqueNo == itemInfo.itemUniqueNo);
 				if(index >= 0)

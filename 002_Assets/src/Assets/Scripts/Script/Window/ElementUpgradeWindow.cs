@@ -142,12 +142,12 @@ public class ElementUpgradeWindow : UiPanelControl {
 				bar.transform.SetLocalPosZ(0.0f);
 				script.SetBag( bag );
 	
-				if( itemEle.itemKind == (int)ItemElementBase.NewItemKind.EquipWep ){
+				if( itemEle.itemKind == (int)ItemElementBase.NewItemKind.WEAPON ){
 					script.IsEquip		= true;
 					script.BuffEffectLayer	= AvabelLayerMask.inst.UI_EFFECT;
 	
 					script.SetWeaponInfo (m_WeaponUniqueInfoList[bag.itemUniqueNo], true);
-				} else if( itemEle.itemKind == (int)ItemElementBase.NewItemKind.EquipArmor ){
+				} else if( itemEle.itemKind == (int)ItemElementBase.NewItemKind.ARMOR ){
 					script.IsEquip		= true;
 					script.BuffEffectLayer	= AvabelLayerMask.inst.UI_EFFECT;
 	

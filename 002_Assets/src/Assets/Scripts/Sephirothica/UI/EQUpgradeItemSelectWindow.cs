@@ -53,15 +53,15 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 
 	// カテゴリプルダウンメニュー表示用テキスト リソース表記順
 	private CategoryConvert[] m_CategoryConvert = new CategoryConvert[] {
-		new CategoryConvert( CATEGORY.ALL, ItemElementBase.NewItemKind.ALL ),
+		new CategoryConvert( CATEGORY.ALL, ItemElementBase.NewItemKind.ASTERISK ),
 		new CategoryConvert( CATEGORY.USE, ItemElementBase.NewItemKind.USE ),
 		new CategoryConvert( CATEGORY.WEAPON, ItemElementBase.NewItemKind.WEAPON ),
 		new CategoryConvert( CATEGORY.ARMOR, ItemElementBase.NewItemKind.ARMOR ),
-		new CategoryConvert( CATEGORY.COLLECT, ItemElementBase.NewItemKind.COLLECT ),
-		new CategoryConvert( CATEGORY.AVA_WEAPON, ItemElementBase.NewItemKind.AVA_WEAPON ),
-		new CategoryConvert( CATEGORY.AVA_ARMOR, ItemElementBase.NewItemKind.AVA_ARMOR ),
-		new CategoryConvert( CATEGORY.UNIQUE, ItemElementBase.NewItemKind.ALL ),
-		new CategoryConvert( CATEGORY.SORT_FILTER, ItemElementBase.NewItemKind.ALL ),		// ソートフィルター設定
+		new CategoryConvert( CATEGORY.COLLECT, ItemElementBase.NewItemKind.COLLECTION ),
+		new CategoryConvert( CATEGORY.AVA_WEAPON, ItemElementBase.NewItemKind.AVATAR_WEAPON ),
+		new CategoryConvert( CATEGORY.AVA_ARMOR, ItemElementBase.NewItemKind.AVATAR_ARMOR ),
+		new CategoryConvert( CATEGORY.UNIQUE, ItemElementBase.NewItemKind.ASTERISK ),
+		new CategoryConvert( CATEGORY.SORT_FILTER, ItemElementBase.NewItemKind.ASTERISK ),		// ソートフィルター設定
 	};
 
 	[SerializeField] UILabel m_EquipInfoButtonLabel;

@@ -2573,7 +2573,7 @@ public class CommonUtil : CommonApiBase
 			ItemElement itemEle = GlobalResources.instance.itemData.find(targetItem.itemNo);
 			if (itemEle.itemKind == (int)mainKind)
 			{
-				if (subKind == ItemElementBase.NewItemSubKind.None || itemEle.itemsubKind == (int)subKind)
+				if (subKind == ItemElementBase.NewItemSubKind.ASTERISK || itemEle.itemsubKind == (int)subKind)
 				{
 					//要素追加
 					result.Add(targetItem);

@@ -312,7 +312,7 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
         {
             ItemElement element = GlobalResources.instance.itemData.find(bag.itemNo);
             if (element == null) continue;
-            if (element.itemKind == (byte)ItemElementBase.NewItemKind.Weapon)
+            if (element.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
             {
 				//装備不可能な武器をはじく
                 if((bag.itemUniqueNo == avatarSetNoInfo[(int)EquipListResponsePacket.AvatarParts.WEAPON]))
@@ -340,7 +340,7 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
                     }
                 }
             }
-            else if( element.itemKind == (byte)ItemElementBase.NewItemKind.Armor )
+            else if( element.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR )
             {
                 switch( (ItemElementBase.NewItemSubKind)element.itemsubKind )
                 {

@@ -271,7 +271,7 @@ public class ShopMainBuyWindow : UiPanelControl
 		this.ItemBarCreate(_shopNo);
 		this.CountLabelOff();
 		string text = this.m_Mane.m_TextDict[1];
-		if (this.m_Mane != null && this.m_Mane.m_NowSelectCategory.subKind != ItemElementBase.NewItemSubKind.None)
+		if (this.m_Mane != null && this.m_Mane.m_NowSelectCategory.subKind != ItemElementBase.NewItemSubKind.ASTERISK)
 		{
 			text = text + "(" + this.m_Mane.m_SelectCategoryName + ")";
 		}

@@ -81,7 +81,7 @@ public class ElementGranrItemBar : MonoBehaviour
 		var itemKind = (ItemElement.NewItemKind)ele.itemKind;
 		AtlasResources.inst.SetItemSpriteAtlas(ItemTexture, ele.iconPath);
 		FrameTexture.atlas = ItemTexture.atlas;
-		if(itemKind == ItemElement.NewItemKind.EQUIP_WEAPON || itemKind == ItemElement.NewItemKind.EQUIP_ARMOR)
+		if(itemKind == ItemElement.NewItemKind.WEAPON || itemKind == ItemElement.NewItemKind.ARMOR)
 		{
 			FrameTexture.spriteName = "waku_blue";
 		}

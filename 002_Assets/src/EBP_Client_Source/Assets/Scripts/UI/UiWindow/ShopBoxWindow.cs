@@ -490,13 +490,13 @@ public class ShopBoxWindow : UiPanelControl
 		case ItemElementBase.NewItemKind.USE:
 			m_ItemDic[ItemKind.USE].Add(info);
 			break;
-		case ItemElementBase.NewItemKind.COLLECT:
+		case ItemElementBase.NewItemKind.COLLECTION:
 			m_ItemDic[ItemKind.COLLECT].Add(info);
 			break;
-		case ItemElementBase.NewItemKind.AVA_WEAPON:
+		case ItemElementBase.NewItemKind.AVATAR_WEAPON:
 			m_ItemDic[ItemKind.AVA_WEAPON].Add(info);
 			break;
-		case ItemElementBase.NewItemKind.AVA_CLOSS:
+		case ItemElementBase.NewItemKind.AVATAR_ARMOR:
 			m_ItemDic[ItemKind.AVA_CLOTH].Add(info);
 			break;
 		}

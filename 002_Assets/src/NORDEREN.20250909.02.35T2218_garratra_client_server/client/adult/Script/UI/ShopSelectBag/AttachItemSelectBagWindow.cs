@@ -520,10 +520,10 @@ public class AttachItemSelectBagWindow : UiPanelControl
 				case ItemElementBase.NewItemKind.COOK:
 					m_ItemDic[ItemKind.COLLECT].Add(bags[i]);
 					break;
-				case ItemElementBase.NewItemKind.AVA_WEAPON:
+				case ItemElementBase.NewItemKind.AVATAR_WEAPON:
 					m_ItemDic[ItemKind.AVA_WEAPON].Add(bags[i]);
 					break;
-				case ItemElementBase.NewItemKind.AVA_CLOTH:
+				case ItemElementBase.NewItemKind.AVATAR_ARMOR:
 					m_ItemDic[ItemKind.AVA_CLOTH].Add(bags[i]);
 					break;
 			}

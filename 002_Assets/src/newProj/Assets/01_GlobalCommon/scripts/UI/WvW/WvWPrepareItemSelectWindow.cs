@@ -376,14 +376,14 @@ public class WvWPrepareItemSelectWindow : UiPanelControl {
                 ItemInfoWeaponResponsePacket disguiseWeaponPacket = null;
                 ItemInfoClothingResponsePacket disgiuseClothPacket = null;
 
-                if (content.itemKind == (int)ItemElement.NewItemKind.ITEM_KIND_WEAPON)
+                if (content.itemKind == (int)ItemElement.NewItemKind.WEAPON)
                 {
 					if (m_WeaponIndividualInfo.TryGetValue(m_PageItemList[pageItemIdx].itemUniqueNo, out disguiseWeaponPacket))
 					{
 						m_BagBarList[pageBarIdx].SetWeaponUniqueInfo(m_PageItemList[pageItemIdx], disguiseWeaponPacket);
 					}
 				}
-                else if (content.itemKind == (int)ItemElement.NewItemKind.ITEM_KIND_WEAR && content.itemsubKind != (int)ItemElement.NEW_ITEMSUB_KIND.ACCESSORY)
+                else if (content.itemKind == (int)ItemElement.NewItemKind.ARMOR && content.itemsubKind != (int)ItemElement.NEW_ITEMSUB_KIND.ACCESSORY)
                 {
 					if (m_ArmorIndividualInfo.TryGetValue(m_PageItemList[pageItemIdx].itemUniqueNo, out disgiuseClothPacket))
 					{
@@ -425,14 +425,14 @@ public class WvWPrepareItemSelectWindow : UiPanelControl {
                 ItemInfoWeaponResponsePacket disguiseWeaponPacket = null;
                 ItemInfoClothingResponsePacket disgiuseClothPacket = null;
 
-                if (content.itemKind == (int)ItemElement.NewItemKind.ITEM_KIND_WEAPON)
+                if (content.itemKind == (int)ItemElement.NewItemKind.WEAPON)
                 {
 					if (m_WeaponIndividualInfo.TryGetValue(m_MaterialPageItemList[carryItemIdx].itemUniqueNo, out disguiseWeaponPacket))
 					{
 						m_MaterialBarList[carryBarIdx].SetWeaponUniqueInfo(m_MaterialPageItemList[carryItemIdx], disguiseWeaponPacket);
 					}
 				}
-				else if (content.itemKind == (int)ItemElement.NewItemKind.ITEM_KIND_WEAR && content.itemsubKind != (int)ItemElement.NEW_ITEMSUB_KIND.ACCESSORY)
+				else if (content.itemKind == (int)ItemElement.NewItemKind.ARMOR && content.itemsubKind != (int)ItemElement.NEW_ITEMSUB_KIND.ACCESSORY)
 				{
 					if (m_ArmorIndividualInfo.TryGetValue(m_MaterialPageItemList[carryItemIdx].itemUniqueNo, out disgiuseClothPacket))
 					{
@@ -595,14 +595,14 @@ public class WvWPrepareItemSelectWindow : UiPanelControl {
     {
         m_CategoryConvert = new CategoryConvert[]
         {
-            new CategoryConvert(CATEGORY.ALL,           ItemElementBase.NewItemKind.None,                          StringTable.GetStringTable(StringTable.TableData.BAG_SORT_DEFAULT)),
-            new CategoryConvert(CATEGORY.WEAPON,        ItemElementBase.NewItemKind.ITEM_KIND_WEAPON,              StringTable.GetStringTable(StringTable.TableData.WEAPON)),
-            new CategoryConvert(CATEGORY.ARMOR,         ItemElementBase.NewItemKind.ITEM_KIND_WEAR,                StringTable.GetStringTable(StringTable.TableData.ARMOR)),
+            new CategoryConvert(CATEGORY.ALL,           ItemElementBase.NewItemKind.ASTERISK,                          StringTable.GetStringTable(StringTable.TableData.BAG_SORT_DEFAULT)),
+            new CategoryConvert(CATEGORY.WEAPON,        ItemElementBase.NewItemKind.WEAPON,              StringTable.GetStringTable(StringTable.TableData.WEAPON)),
+            new CategoryConvert(CATEGORY.ARMOR,         ItemElementBase.NewItemKind.ARMOR,                StringTable.GetStringTable(StringTable.TableData.ARMOR)),
 
-            new CategoryConvert(CATEGORY.AVATAR_WEAPON, ItemElementBase.NewItemKind.ITEM_KIND_DISGUISE_WEAPON, StringTable.GetStringTable(StringTable.TableData.DISGUISE_WEAPON)),
-            new CategoryConvert(CATEGORY.AVATAR_ARMOR,  ItemElementBase.NewItemKind.ITEM_KIND_DISGUISE_WEAR,   StringTable.GetStringTable(StringTable.TableData.DISGUISE_ARMOR)),
+            new CategoryConvert(CATEGORY.AVATAR_WEAPON, ItemElementBase.NewItemKind.AVATAR_WEAPON, StringTable.GetStringTable(StringTable.TableData.DISGUISE_WEAPON)),
+            new CategoryConvert(CATEGORY.AVATAR_ARMOR,  ItemElementBase.NewItemKind.AVATAR_ARMOR,   StringTable.GetStringTable(StringTable.TableData.DISGUISE_ARMOR)),
             
-            new CategoryConvert(CATEGORY.SORT_FILTER,   ItemElementBase.NewItemKind.None,                          StringTable.GetStringTable(StringTable.TableData.SORT_FILTER_NAME)),
+            new CategoryConvert(CATEGORY.SORT_FILTER,   ItemElementBase.NewItemKind.ASTERISK,                          StringTable.GetStringTable(StringTable.TableData.SORT_FILTER_NAME)),
         };
 
         // カテゴリボタン
@@ -766,11 +766,11 @@ public class WvWPrepareItemSelectWindow : UiPanelControl {
         foreach (InventoryListResponsePacket.Bag bag in m_MyItemList)
         {
             ItemElement content = GlobalResources.instance.itemData.find(bag.itemNo);
-            if (content.itemKind == (int)ItemElement.NewItemKind.ITEM_KIND_WEAPON)
+            if (content.itemKind == (int)ItemElement.NewItemKind.WEAPON)
             {
                 m_WeaponIndividualInfo.Add(bag.itemUniqueNo, CommonUtil.GetDisguiseWeaponUniquePacket(bag));
             }
-            else if (content.itemKind == (int)ItemElement.NewItemKind.ITEM_KIND_WEAR)
+            else if (content.itemKind == (int)ItemElement.NewItemKind.ARMOR)
             {
 				m_ArmorIndividualInfo.Add(bag.itemUniqueNo, CommonUtil.GetDisguiseClothUniquePacket(bag));
 			}
@@ -779,11 +779,11 @@ public class WvWPrepareItemSelectWindow : UiPanelControl {
         foreach (InventoryListResponsePacket.Bag bag in m_GarageItemList)
         {
             ItemElement content = GlobalResources.instance.itemData.find(bag.itemNo);
-            if (content.itemKind == (int)ItemElement.NewItemKind.ITEM_KIND_WEAPON)
+            if (content.itemKind == (int)ItemElement.NewItemKind.WEAPON)
             {
                 m_WeaponIndividualInfo.Add(bag.itemUniqueNo, CommonUtil.GetDisguiseWeaponUniquePacket(bag));
             }
-            else if (content.itemKind == (int)ItemElement.NewItemKind.ITEM_KIND_WEAR)
+            else if (content.itemKind == (int)ItemElement.NewItemKind.ARMOR)
             {
 				m_ArmorIndividualInfo.Add(bag.itemUniqueNo, CommonUtil.GetDisguiseClothUniquePacket(bag));
 			}
