@@ -353,7 +353,7 @@ public class SkillControler {
 
 							var ele = usedSkillMotion.spellcasting_motion;
 							if(playerController.isOwnPC) {
-								if(ele.voiceType != null && ele.voiceType != "" && playerController.fixedAvatarType == GameConstants.SpecialAvatarType.None)
+								if(ele.voiceType != null && ele.voiceType != "" && playerController.fixedAvatarType == FieldPlayerController.FixedAvatarType.None)
 									CommonUtilBase.StartCoroutine(PlayMotionVoice(ele));
 								PlayerCamera.inst.SetCameraEffectPlaybackRate(castSpeed);
 							}
@@ -416,7 +416,7 @@ public class SkillControler {
 
 							var ele = usedSkillMotion.invoke_motion;
 							if(playerController.isOwnPC) {
-								if(ele.voiceType != null && ele.voiceType != "" && playerController.fixedAvatarType == GameConstants.SpecialAvatarType.None)
+								if(ele.voiceType != null && ele.voiceType != "" && playerController.fixedAvatarType == FieldPlayerController.FixedAvatarType.None)
 									CommonUtilBase.StartCoroutine(PlayMotionVoice(ele));
 								PlayerCamera.inst.SetCameraEffectPlaybackRate(currentSpeed);
 							}

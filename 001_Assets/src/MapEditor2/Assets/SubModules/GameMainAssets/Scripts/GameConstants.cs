@@ -1274,6 +1274,15 @@ public class GameConstants
 		Spectator = 14,
 	}
 
+	// 百分率の最大値
+	public const int PERCENTAGE_100 = 100;
+
+	// イベントスタッフの種類 (FieldPlayerController.EventstaffType)
+	public static class PlayerEventStaffType
+	{
+		public const int NONE = 0;
+	}
+
 	public enum WindowResult
 	{
 		Close,
