@@ -254,7 +254,7 @@ public class FriendProfileExec : UiPanelControl
 	private bool CheckMyRooomButtonShowMap()
 	{
 		FieldElement fieldElement = GlobalResources.instance.fieldData.find(NetManager.inst.channelFieldNo);
-		if (fieldElement.field_type != FieldType.NORMAL)
+		if (fieldElement.field_type != FieldType.Mob)
 		{
 			return false;
 		}

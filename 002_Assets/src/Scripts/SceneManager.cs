@@ -483,7 +483,7 @@ public class SceneManager : MonoBehaviour
 		}
 
 		if(netManager.channelFieldNo < 30000
-			&& currentField.field_rule == FieldVsRule.NORMAL
+			&& currentField.field_rule == FieldVsRule.PvM
 			&& !TowerAttackController.CheckSiegeField(netManager.channelFieldNo)
 			&& !TowerAttackController.CheckAfterSiegeField(netManager.channelFieldNo)
 			&& !GameConstants.IsWvWServer(ServerInfo.currentServerInfo.worldNo)

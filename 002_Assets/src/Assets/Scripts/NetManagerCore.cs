@@ -399,7 +399,7 @@ public partial class NetManager : MonoBehaviour
 		}
 
 		return fieldElement.field_rule != FieldVsRule.Peace
-			&& fieldElement.field_type != FieldType.TechBattle;
+			&& fieldElement.field_type != FieldType.Technical;
 	}
 
 	/// <summary>

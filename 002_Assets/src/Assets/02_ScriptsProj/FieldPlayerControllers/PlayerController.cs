@@ -1420,7 +1420,7 @@ public class PlayerController : FieldPlayerController
     {
         // 通常フィールド以外は演出をスキップ
         FieldElement fdEle = GlobalResources.instance.fieldData.find(NetManager.inst.channelFieldNo);
-        if (fdEle != null && fdEle.field_type != FieldType.Normal)
+        if (fdEle != null && fdEle.field_type != FieldType.Mob)
         {
             skillContoroler.StopSkill();
         }

@@ -500,7 +500,7 @@ public partial class CommonApi : CommonUtil
     {
         return NetManager.inst.ExchangePacket<PvpMakeRoomResponsePacket>(obj => { dst(obj.result, obj.result_as_mapapi); }
         , new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec
-                                    , comment, password, FieldVsRule.DefenseBattle
+                                    , comment, password, FieldVsRule.Defense
                                     , 0
                                     , PvpRoomMode.DefenseBattle
                                     , mission_no, limit_lv_min, limit_lv_max

@@ -1261,7 +1261,7 @@ public sealed class QuestUtil : QuestUtilBase
             startWaitTime,				// 待ち時間
             NetManager.inst.mainPlayer.playerName,  // 募集者名
             string.Empty,   // 募集コメント
-            FieldVsRule.MONSTER_VS,					// 対戦属性 フィールドモンスター対戦
+            FieldVsRule.PvM,					// 対戦属性 フィールドモンスター対戦
             1,          // 難易度
 			_questElement.quest_id,
 			_questElement.trig_lv > 0 ? _questElement.trig_lv : 1,	//トリガ無しでプレイヤーレベル最小で入室
@@ -1365,7 +1365,7 @@ public sealed class QuestUtil : QuestUtilBase
 			30,					// 待ち時間
             string.Empty,       // 募集者名
             string.Empty,       // 募集コメント
-            FieldVsRule.MONSTER_VS,                 // 対戦属性 フィールドモンスター対戦
+            FieldVsRule.PvM,                 // 対戦属性 フィールドモンスター対戦
             1,                  // 難易度
 			_questElement.quest_id,
 			1,										// 最低入室レベル

@@ -79,7 +79,7 @@ public class PickupEventListExec : MonoBehaviour
 	{
 		FieldElement fieldE = SceneManager.currentField;
 
-		if (fieldE.field_type != FieldType.TOWN || SceneManager.inst.isRoomEdit)
+		if (fieldE.field_type != FieldType.Lobby || SceneManager.inst.isRoomEdit)
 		{
 			return false;
 		}

@@ -96,7 +96,7 @@ namespace UGUI.DungeonController {
 			return -1;
 		}
 		public bool IsTeamLeader(int in_playerNo, GameConstants.TeamType teamType) {
-			if(myRoomDetailInfo.rule != FieldVsRule.BTL_ROYAL) {
+			if(myRoomDetailInfo.rule != FieldVsRule.BattleRoyal) {
 				return false;
 			}
 
@@ -224,7 +224,7 @@ namespace UGUI.DungeonController {
 					case FieldVsRule.GvG1024:
 					case FieldVsRule.GUILD_BTL_ROYAL:
 					case FieldVsRule.FRE_FIGHT:
-					case FieldVsRule.SUB_JUGATION:
+					case FieldVsRule.Subjugation:
 						if (m_IsWatching == false) {
 							RankUpdate();
 							if (FieldVsRuleExtensions.IsBattleRoyale(myRoomDetailInfo.rule)) {
@@ -562,7 +562,7 @@ namespace UGUI.DungeonController {
 					this.TeamRankList.Sort((info1, info2) => { return info1.rank - info2.rank; });
 
 					if (FieldVsRuleExtensions.IsGvG(myRoomDetailInfo.rule)) {
-						if (myRoomDetailInfo.rule == FieldVsRule.SUB_JUGATION) {
+						if (myRoomDetailInfo.rule == FieldVsRule.Subjugation) {
 							obj = GvgResultDetail.CreateRankingGvG(TeamRankList.ToArray()).gameObject;
 						} else {
 							obj = GvgResultDetail.Create(TeamRankList.ToArray()).gameObject;
@@ -735,7 +735,7 @@ namespace UGUI.DungeonController {
 			if (myRoomDetailInfo.roomMode == PvpRoomMode.LEAGUE_PVP &&
 				(myRoomDetailInfo.rule == FieldVsRule.GvG ||
 				myRoomDetailInfo.rule == FieldVsRule.GvG1024 ||
-				myRoomDetailInfo.rule == FieldVsRule.SUB_JUGATION)) {
+				myRoomDetailInfo.rule == FieldVsRule.Subjugation)) {
 
 				//スコアを基に同スコアの順位を算出
 				List<scoreRankInfo> scoreRank = new List<scoreRankInfo>();

@@ -889,7 +889,7 @@ public class PvRoomDetailWindow : UiPanelControl
         switch (m_DetailInfo.rule)
         {
             case FieldVsRule.PvpNoLimit:
-            case FieldVsRule.Pvp:
+            case FieldVsRule.PvP:
                 
 
                 //スコアモード

@@ -65,13 +65,13 @@ public class ReturnHomePointDialog : UGUI.UIPanel
             CreatePvMode();
 
         }
-        else if (m_FieldEle.field_rule == FieldVsRule.Pvp &&
+        else if (m_FieldEle.field_rule == FieldVsRule.PvP &&
                  m_FieldEle.field_type != FieldType.LimitTime)
         {
             // PVPModeでCreate
             CreatePvpMode();
         }
-        else if (m_FieldEle.field_rule != FieldVsRule.Pve)
+        else if (m_FieldEle.field_rule != FieldVsRule.PvM)
         {
             // PvModeでCreate
             CreatePvMode();
@@ -89,8 +89,8 @@ public class ReturnHomePointDialog : UGUI.UIPanel
         if (m_FieldEle.field_type != FieldType.PartyDungeon && m_FieldEle.field_type != FieldType.Raid &&
             m_FieldEle.field_type != FieldType.RaidGuild)
         {
-            if (m_FieldEle.field_rule == FieldVsRule.Pve ||
-                m_FieldEle.field_rule == FieldVsRule.Pvp ||
+            if (m_FieldEle.field_rule == FieldVsRule.PvM ||
+                m_FieldEle.field_rule == FieldVsRule.PvP ||
                 m_FieldEle.field_type == FieldType.Arena)
             {
                 message = UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.TableData.Revivalinfo_InfoText2));
@@ -156,8 +156,8 @@ public class ReturnHomePointDialog : UGUI.UIPanel
         }
         else if (m_FieldEle.field_type != FieldType.PartyDungeon && m_FieldEle.field_type != FieldType.Raid &&
             m_FieldEle.field_type != FieldType.RaidGuild &&
-            (m_FieldEle.field_rule == FieldVsRule.Pve ||
-            m_FieldEle.field_rule == FieldVsRule.Pvp ||
+            (m_FieldEle.field_rule == FieldVsRule.PvM ||
+            m_FieldEle.field_rule == FieldVsRule.PvP ||
             m_FieldEle.field_type == FieldType.Arena))
         {
             var message = string.Format(UGUI.UIUtil.GetModifiedMessage(StringTable.GetStringTable(StringTable.TableData.Revivalinfo_InfoText2)), " <color=#ff4444>" + m_RemainTime + " </color>");
@@ -345,8 +345,8 @@ public class ReturnHomePointDialog : UGUI.UIPanel
             var seconds = GlobalResources.instance.constData.GetIntValueTry(GameConstants.PV_DEATH_WAIT_SECOND);
             return (seconds.HasValue) ? seconds.Value : AUTO_PV_WAIT_TIME;
         }
-        else if (m_FieldEle.field_rule == FieldVsRule.Pve ||
-            (m_FieldEle.field_rule == FieldVsRule.Pvp &&
+        else if (m_FieldEle.field_rule == FieldVsRule.PvM ||
+            (m_FieldEle.field_rule == FieldVsRule.PvP &&
              m_FieldEle.field_type != FieldType.LimitTime))
         {
             if (!DefenseController.instance && !TowerAttackController.m_inst && !TechBattleRoomController.instance)

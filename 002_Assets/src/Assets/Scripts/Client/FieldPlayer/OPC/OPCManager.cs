@@ -465,7 +465,7 @@ public class OPCManager : MonoBehaviour, IEnumerable<FieldPlayerController>
 	{
 		DungeonControllerSuperClass.RoomType dungeonRoomType = GameSystem.inst.dungeonRoomType;
 		FieldElement currentField = SceneManager.currentField;
-		if ((currentField != null && (currentField.field_rule != FieldVsRule.Normal || TowerAttackController.CheckSiegeField(currentField.field_no))) || GameConstants.IsWvWServer(ServerInfo.currentServerInfo.worldNo) || dungeonRoomType == DungeonControllerSuperClass.RoomType.OfficialPv || dungeonRoomType == DungeonControllerSuperClass.RoomType.PvGv || dungeonRoomType == DungeonControllerSuperClass.RoomType.TowerAttack || NicoEventMenuManager.m_instance != null)
+		if ((currentField != null && (currentField.field_rule != FieldVsRule.PvM || TowerAttackController.CheckSiegeField(currentField.field_no))) || GameConstants.IsWvWServer(ServerInfo.currentServerInfo.worldNo) || dungeonRoomType == DungeonControllerSuperClass.RoomType.OfficialPv || dungeonRoomType == DungeonControllerSuperClass.RoomType.PvGv || dungeonRoomType == DungeonControllerSuperClass.RoomType.TowerAttack || NicoEventMenuManager.m_instance != null)
 		{
 			NetManager.inst.opcDispMaxCount = MAX_PVP_PERSON_NUM;
 			m_isPvpField = true;

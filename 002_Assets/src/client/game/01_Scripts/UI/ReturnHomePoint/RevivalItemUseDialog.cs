@@ -87,7 +87,7 @@ public class RevivalItemUseDialog : ReturnHomePointDialog
             m_IsPvP = true;
         }
         else if ((m_FieldEle.field_rule == FieldVsRule.RuleA && m_FieldEle.field_type != FieldType.EventField)
-             || m_FieldEle.field_rule != FieldVsRule.Normal)
+             || m_FieldEle.field_rule != FieldVsRule.PvM)
         {
             m_IsPvP = true;
         }

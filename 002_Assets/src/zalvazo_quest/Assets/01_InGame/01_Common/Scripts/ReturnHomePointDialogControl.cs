@@ -44,11 +44,11 @@ public class ReturnHomePointDialogControl : UiPanelControl
         returnButton.transform.Find("Label").GetComponent<UILabel>().text = StringTable.GetStringTable(StringTable.TableData.ReturnHomePoint_ReturnButton);
 
         fieldEle = GlobalResources.instance.fieldData.find(NetManager.inst.channelFieldNo);
-        if (fieldEle.field_rule == FieldVsRule.PVP && fieldEle.field_type != FieldType.CONVOY)
+        if (fieldEle.field_rule == FieldVsRule.PvP && fieldEle.field_type != FieldType.CONVOY)
         {
             CreatePvpMode();
         }
-        else if (fieldEle.field_rule != FieldVsRule.PVE)
+        else if (fieldEle.field_rule != FieldVsRule.PvM)
         {
             CreatePvMode();
         }
@@ -62,8 +62,8 @@ public class ReturnHomePointDialogControl : UiPanelControl
 
     protected virtual void Start()
     {
-        autoReturnStartTime = (fieldEle.field_rule == FieldVsRule.PVE || 
-           (fieldEle.field_rule == FieldVsRule.PVP && fieldEle.field_type != FieldType.CONVOY))
+        autoReturnStartTime = (fieldEle.field_rule == FieldVsRule.PvM || 
+           (fieldEle.field_rule == FieldVsRule.PvP && fieldEle.field_type != FieldType.CONVOY))
             ? Time.time + autoReturnWaitTime
             : Time.time + autoPvWaitTime;
 
@@ -98,8 +98,8 @@ public class ReturnHomePointDialogControl : UiPanelControl
 
         if (remainTime < 0) remainTime = 0;
 
-        if (fieldEle.field_rule == FieldVsRule.PVE || 
-           (fieldEle.field_rule == FieldVsRule.PVP || fieldEle.field_type == FieldType.ELIMINATION))
+        if (fieldEle.field_rule == FieldVsRule.PvM || 
+           (fieldEle.field_rule == FieldVsRule.PvP || fieldEle.field_type == FieldType.ELIMINATION))
         {
             var msg = string.Format(StringTable.GetStringTable(StringTable.TableData.ReturnHomePoint_RemainTime), " [ff4444]" + remainTime + " [ffffff]");
             msgRemainTimeLabel.text = msg;

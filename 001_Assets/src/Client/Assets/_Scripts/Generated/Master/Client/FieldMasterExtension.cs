@@ -53,7 +53,7 @@ public class FieldElement
 	public string bgm_name;
 	public FieldVsRule field_rule;
 	public Int32 capacity;
-	public Avabel.FieldType field_type;
+	public FieldType field_type;
 	public string hightMap;
 	public string add_attr;
 	public bool is_dual_floor;
@@ -77,7 +77,7 @@ public class FieldElement
 		add_attr = string.Empty;
 	}
 
-	public bool is_random_dungeon { get { return ( field_type == Avabel.FieldType.Random || field_type == Avabel.FieldType.Labyrinth ); } }
+	public bool is_random_dungeon { get { return ( field_type == FieldType.Random || field_type == FieldType.Labyrinth ); } }
 	public bool is_non_rule_map
 	{
 		get

@@ -233,7 +233,7 @@ namespace UGUI
             {
                 if (this.skillItemElement != null &&
                     SceneManager.currentField != null &&
-                    SceneManager.currentField.field_type == FieldType.LOBBY &&
+                    SceneManager.currentField.field_type == FieldType.Lobby &&
                     this.skillItemElement.is_not_exec_lobby)
                 {
                     return true;

@@ -12,7 +12,6 @@ using Avabel.Common.Settings.Events;
 
 using AvatarDisplay = AvatarUtil.AvatarDisplay;
 using ItemType = GameConstants.ItemType;
-using FieldVsRule = FieldElement.FieldVsRule;
 using FieldType = FieldElement.FieldType;
 using Avabel.Cutscene.Sequence;
 using Avabel.Maintenance;
@@ -614,7 +613,7 @@ public partial class NetManager : MonoBehaviour {
                                 UIManager.CreateExitButton();
 							} else {
 								if (UIManager.existExitButton == true) {
-									if (fldEle.field_no < instanceDungeonNo || fldEle.field_rule != FieldElement.FieldVsRule.PVRULE) {
+									if (fldEle.field_no < instanceDungeonNo || fldEle.field_rule != FieldVsRule.PVRULE) {
 										if(is_non_rule_map == false) {
 											bool showExitButton = false;
 											ConstElement layoutMapVal = GlobalResources.instance.constData.Find ("LayoutMapNo");
@@ -670,7 +669,7 @@ public partial class NetManager : MonoBehaviour {
                         }
 
                         // PV予約カウントダウンのチェック & 生成
-                        if (fldEle.field_rule == FieldElement.FieldVsRule.PVRULE) {
+                        if (fldEle.field_rule == FieldVsRule.PVRULE) {
                             CheckPvReserve();
                         } else {
                             if (PvStartTimer.inst != null) {
