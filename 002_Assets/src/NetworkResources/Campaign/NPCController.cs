@@ -489,7 +489,7 @@ public class NPCController : FieldPlayerController
 
 		string npcName = npcElement.name;
 
-		if (npcType == NPCType.NPC_QUEST_INFO)
+		if (npcType == NPCType.Quest)
 		{
 			if (PlayerPrefs.GetInt("QuestNPCFirstTalk") == 0)
 			{
@@ -502,17 +502,17 @@ public class NPCController : FieldPlayerController
 		if (!Avabel.Context.AsbAuthService.isGarnorexAccountLongin && 
 			Avabel.CommonUtil.isNeedGarnorexAccountNPC(npcElement.npcNo))
 		{
-			npcType = NPCType.NORRONEX_ACCIUNT_START;
+			npcType = NPCType.AsbAccountNpc;
 		}
 
-		if (npcType == NPCType.JOB_CHANGE2 ||
-			npcType == NPCType.OFFICIAL_PVP ||
-			npcType == NPCType.OCCUPIED_TOWER_PRODUCTION ||
-			npcType == NPCType.JOB_CHANGE ||
-			npcType == NPCType.TUTORIAL_1_1 ||
-			npcType == NPCType.STREET_TO_HOME ||
-			npcType == NPCType.GUILD_CASE ||
-			npcType == NPCType.THIRD_JOB_CHANGE
+		if (npcType == NPCType.SecondJobChange ||
+			npcType == NPCType.OfficialPv ||
+			npcType == NPCType.SiegeReception ||
+			npcType == NPCType.JobChange ||
+			npcType == NPCType.Tutorial ||
+			npcType == NPCType.WvW ||
+			npcType == NPCType.CrystalCase ||
+			npcType == NPCType.ThirdJobChange
 			)
 		{ }
 		else if (firstMessageText != string.Empty)
@@ -533,9 +533,9 @@ public class NPCController : FieldPlayerController
 
 		switch (npcType)
 		{
-			case NPCType.WEAPON_VENDOR: //=-= 武器商
-			case NPCType.ITEM_VENDOR:   //=-= アイテム屋
-			case NPCType.J_CHANGER:
+			case NPCType.WeaponShop: //=-= 武器商
+			case NPCType.Shop:   //=-= アイテム屋
+			case NPCType.ArmorShop:
 			{
 				var createShopMenu = Resources.Load("ui/ShopWindow/ShopWindowManager");
 				GameObject obj = (GameObject)Instantiate(createShopMenu);
@@ -554,7 +554,7 @@ public class NPCController : FieldPlayerController
 			break;
 
             //=-= チャレンジダンジョン受付
-            case NPCType.CHALLENGE_DUNGEON:
+            case NPCType.Dungeon:
                 {
                     bool decrypt = GameConstants.CheckEvolutionDungeonBlockLang(StringTable.languageType);
                     if (decrypt == true)
@@ -572,14 +572,14 @@ public class NPCController : FieldPlayerController
                 }
                 break;
             //=-= 変幻の儀
-            case NPCType.UPGRADE_UI:
+            case NPCType.Blacksmith:
             {
                 CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/EquipEvolutionMenu/UpgradeUISelectMenu", false);
             }
             break;
 
             //=-= 商会
-            case NPCType.GUILD:
+            case NPCType.Guild:
                 {
                     //商会メニュー作成
                     GameObject menuObj = GuildManager.m_inst.GuildNpcMenuCreate();
@@ -593,7 +593,7 @@ public class NPCController : FieldPlayerController
                 break;
 
             //=-= 倉庫
-            case NPCType.WAREHOUSE:
+            case NPCType.Warehouse:
             {
                 var isFinish = false;
                 var wnd = WarehouseWindowManager.Create();
@@ -610,7 +610,7 @@ public class NPCController : FieldPlayerController
             break;
 
             //=-= 保管所
-            case NPCType.GOLD_WAREHOUSE:
+            case NPCType.GoldWarehouse:
             {
                 var isFinish = false;
                 var wnd = GoldWarehouse.Control.GoldWarehouseTaskSelectController.Create();
@@ -623,7 +623,7 @@ public class NPCController : FieldPlayerController
                 break;
 
 			//=-= 露天商出店
-			case NPCType.STORE_OPEN:
+			case NPCType.StreetStall:
 			{
 				var resObj = Resources.Load("ui/StreetStall/StreetStallManager");
 				GameObject obj = (GameObject)Instantiate(resObj);
@@ -636,14 +636,14 @@ public class NPCController : FieldPlayerController
 			break;
 
 			//=-= PvP
-			case NPCType.PVP:
-			case NPCType.EVENT_PVP:
+			case NPCType.PvP:
+			case NPCType.EventPvP:
 			{
 				var resObj = Resources.Load("ui/PvRoomCreate/PvRoomWindowManager");
 				GameObject obj = (GameObject)Instantiate(resObj);
 				var window = obj.GetComponent<PvRoomWindowManager>();
                 window.NPCShopNo = npcElement.shopNo;
-				if (npcType == NPCType.EVENT_PVP)
+				if (npcType == NPCType.EventPvP)
 				{
 					window.IsEventPvP = true; // PvPイベント部屋を立てる時用のフラグ
 				}
@@ -656,7 +656,7 @@ public class NPCController : FieldPlayerController
 			break;
 
 			//=-= チュートリアル関係
-			case NPCType.TUTORIAL_1_1:
+			case NPCType.Tutorial:
             {
 				var controller = TutorialManager.inst;
 				if(controller != null)
@@ -674,7 +674,7 @@ public class NPCController : FieldPlayerController
 			break;
 
 			//=-= ジョブ転職
-			case NPCType.JOB_CHANGE:
+			case NPCType.JobChange:
 				{
 					GameObject resObj = JobWindowManager.Create(npcElement);
 					while (resObj != null)
@@ -690,7 +690,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= 掲示板
-			case NPCType.GUILD_BOARD:
+			case NPCType.GuildBoard:
 				{
 					GameObject wndObj = GuildManager.m_inst.GuildBoardMenuCreate();
 					while (wndObj)
@@ -702,7 +702,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= PvPランキング
-			case NPCType.PVP_RANKING:
+			case NPCType.RankingBoard:
 				{
 					bool is_finished = false;
 
@@ -721,7 +721,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= 移動オブジェクト
-			case NPCType.TRANSPORTER:
+			case NPCType.Transporter:
 				{
 					var Transporter = TransporterNpcMenu.Create(res =>
 					{
@@ -740,7 +740,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= 加工商
-			case NPCType.ASSEMBLE:
+			case NPCType.Production:
 				{
 					GameObject menuObj = CreateWindowManager.CreateWindowManagerCreate(npcElement.shopNo, npcElement.eventNo);
 					while (menuObj)
@@ -751,7 +751,7 @@ public class NPCController : FieldPlayerController
 				}
 				break;
 			//=-= PvP専用の通路
-			case NPCType.PVP_TRANSPORTER:
+			case NPCType.PvTransporter:
 				{
 					GameObject obj = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ui/PvTransfer/PvTransferManager"));
 					while (obj)
@@ -773,7 +773,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= クエスト関連
-			case NPCType.NPC_QUEST_INFO:
+			case NPCType.Quest:
 				{
 					GameObject obj = QuestUtil.CreateNPCQuestMenu(npcElement.shopNos);
 					while (obj) yield return null;
@@ -786,7 +786,7 @@ public class NPCController : FieldPlayerController
 					break;
 				}
 
-			case NPCType.OFFICIAL_PVP:
+			case NPCType.OfficialPv:
 				{
 					// 公式PVP
 					GameObject obj = OfficialPvMenuManager.Create(npcElement.npcNo, npcElement.shopNos).gameObject;
@@ -797,7 +797,7 @@ public class NPCController : FieldPlayerController
 				}
 				break;
 
-			case NPCType.JOB_CHANGE2:
+			case NPCType.SecondJobChange:
 				{
 					GameObject resObj = JobWindowManager.Create(npcElement);
 					while (resObj != null)
@@ -813,7 +813,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= 守護者占有アイテム（武装商）
-			case NPCType.ARMS_VENDOR:
+			case NPCType.OccupiedTowerItemBox:
 				{
 					GameObject obj = OccupiedTowerItemBox.Create(new[] { npcElement.shopNo }).gameObject;
 					while (obj != null)
@@ -827,7 +827,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= 守護者占有アイテム生産（攻城拠点）
-			case NPCType.OCCUPIED_TOWER_PRODUCTION:
+			case NPCType.SiegeReception:
 				{
 					GameObject obj = SiegeMenuWindowManager.Create(npcElement.npcNo, SiegeMenuWindow.CreateMode.EntranceRoom).gameObject;
 					while (obj != null)
@@ -841,7 +841,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//旗（チーム登録）
-			case NPCType.SIEGE_TOWER_FLAG:
+			case NPCType.SiegePreparation:
 				{
 					GameObject obj = SiegeMenuWindowManager.Create(npcElement.npcNo, SiegeMenuWindow.CreateMode.PreparationRoom).gameObject;
 					while (obj != null)
@@ -855,7 +855,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= ギルド攻城戦支柱
-			case NPCType.SIEGE_TOWER_RESURRECT:
+			case NPCType.ReviveObject:
 				//防衛ラインのNPC
 				if(TowerAttackController.m_inst != null && TowerAttackController.m_inst.IsAttackGuild == false)
 				{	TowerAttackController.m_inst.ObjReviveStart( fieldPlayerController.siegeObjectID );
@@ -867,7 +867,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= 古代遺跡転送
-			case NPCType.REMAINS_TRANSPORTER:
+			case NPCType.GuildDedicatedMap:
 				{
 					GameObject obj = GuildDedicatedMapMenu.Create(npcElement.shopNo).gameObject;
 					while (obj) yield return null;
@@ -878,7 +878,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//ヘアサロンNPC
-			case NPCType.HAIR_SALON:
+			case NPCType.HairSalon:
 				{
 					var window = HairSalonDialog.Create();
 					while (window) yield return null;
@@ -890,7 +890,7 @@ public class NPCController : FieldPlayerController
 
 
 			// チャレンジダンジョン報告所
-			case NPCType.CHALLENGE_DUNGEON_REWARD:
+			case NPCType.ChalleDunRewardbox:
 				{
 					if (ChallengeDungeonRewardManager.inst != null)
 					{
@@ -902,7 +902,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			// キューブダンジョン転送
-			case NPCType.QUEDUN_TRANSIT:
+			case NPCType.QueDunTransporter:
 				{
 					var Transporter = UnityEngine.Object.Instantiate<GameObject>(UnityEngine.Resources.Load("ui/QueDunTransfer/QueDunTransfer") as GameObject);
 					QueDunTransfer queDunTransfer = Transporter.GetComponent<QueDunTransfer>();
@@ -918,7 +918,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			// バトルステージ
-			case NPCType.TECH_BATTLE:
+			case NPCType.TechBattle:
 				{
 					GameObject battle = TechBattleManager.Create(npcElement).gameObject;
 					while (battle) yield return null;
@@ -932,7 +932,7 @@ public class NPCController : FieldPlayerController
 				}
 
 			//=-= ペット
-			case NPCType.PET:
+			case NPCType.PetCustodian:
 				{
 					
 					var wnd =  PetWindowManager.Create();
@@ -943,7 +943,7 @@ public class NPCController : FieldPlayerController
 				}
 				break;
 			//=-=  攻城兵器のNPCとの会話
-			case NPCType.SIEGE_WEAPON:
+			case NPCType.WvWConsoleObject:
 				{
 					SceneManager.invalidGamePlay = false;
 
@@ -958,7 +958,7 @@ public class NPCController : FieldPlayerController
 				break;
 
             //=-= WvWのランク関係
-            case NPCType.WVW_RANK:
+            case NPCType.WvWRankGet:
                 {
                     SceneManager.invalidGamePlay = true;
                     UIManager.MainUIVisible = false;
@@ -977,7 +977,7 @@ public class NPCController : FieldPlayerController
                 }
 
             //=-= WvW他PGからサーバー移動と官邸に戻る。
-            case NPCType.STREET_TO_HOME:
+            case NPCType.WvW:
 				{
 					if( GameConstants.IsWvWServer( ServerInfo.currentServerInfo.worldNo))
 					{
@@ -1141,7 +1141,7 @@ public class NPCController : FieldPlayerController
 				break;
 
             // ギルド攻城戦報酬告知
-            case NPCType.WVW_PRIZE_OPEN:
+            case NPCType.UserRaidRewardbox:
 				{
 					var result = ServerApiResult.ERROR;
 					UserRaidRewardWindow window = UserRaidRewardWindow.Create(res => result = res, fieldPlayerController.userRaidUID);
@@ -1159,7 +1159,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			// ユーザーレイド転送
-			case NPCType.USERRAID_TRANSIT:
+			case NPCType.UserRaidReception:
 				{
 					GameObject obj = UnityEngine.Object.Instantiate<GameObject>(Resources.Load("ui/UserRaid/UserRaidTransfer") as GameObject);
 					while (obj) yield return null;
@@ -1170,7 +1170,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= キャラクターリセット
-			case NPCType.CHARACTER_RESPAWN:
+			case NPCType.Reset:
 				WindowManager.Create((res) =>
 				 {
 					 SceneManager.invalidGamePlay = false;
@@ -1178,7 +1178,7 @@ public class NPCController : FieldPlayerController
 				 }, "ui/CharacterResetWindow/CharacterResetWindow");
 				break;
 
-			case NPCType.GUILD_CASE:
+			case NPCType.CrystalCase:
 				{
 					var obj = CaseSelectMenu.CreateNPC(npcElement.npcNo);
 					while (obj)
@@ -1190,7 +1190,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			// 商会小会議室
-			case NPCType.GUILD_ROOM_MENU:
+			case NPCType.GuildRoom:
 				{
 					var obj = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, GuildRoom.UIClient.kResourcePath);
 				}
@@ -1198,7 +1198,7 @@ public class NPCController : FieldPlayerController
 
 
 			//=-= コラボムービー再生
-			case NPCType.AERIAL_TEMPLE3_SUMITSU:
+			case NPCType.Advertising:
 				{
 					ConstElement ele = GlobalResources.instance.constData.Find(GameConstants.COLLABO_MOVIE_ENABLE);
 					if (ele != null)
@@ -1291,7 +1291,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= 魔法属座
-			case NPCType.ROOM_FIELD:
+			case NPCType.GuildRoomField:
 				{
 					var wnd = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/GuildRoomField/UIClient", false);
 					wnd.GetComponent<GuildRoomField.UIClient>();
@@ -1301,7 +1301,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= 魔法釣属座
-			case NPCType.ROOM_FISHING:
+			case NPCType.GuildRoomFishingSpot:
 				{
 					var wnd = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/GuildRoomFishing/UIClient", false);
 					wnd.GetComponent<GuildRoomFishing.UIClient>();
@@ -1311,7 +1311,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= 魔法採掘属座
-			case NPCType.ROOM_MINING:
+			case NPCType.GuildRoomMine:
 				{
 					var wnd = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/GuildRoomMining/UIClient", false);
 					wnd.GetComponent<GuildRoomMining.UIClient>();
@@ -1321,7 +1321,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= 魔法伐採属座
-			case NPCType.ROOM_FELLING:
+			case NPCType.GuildRoomTree:
 				{
 					var wnd = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/GuildRoomFelling/UIClient", false);
 					wnd.GetComponent<GuildRoomFelling.UIClient>();
@@ -1331,7 +1331,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= チュートリアルフィールド マイルームへの扉を開く
-			case NPCType.TUTORIAL_EXIT:
+			case NPCType.TutorialExit:
 				{
 					var obj = new GameObject("TutorialExitTransfer");
 					obj.AddComponent<TutorialExitTransfer>();
@@ -1344,7 +1344,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= 守護者召還
-			case NPCType.DEFENSE_SUMMON:
+			case NPCType.GuildGuardianManagement:
 				GuildGuardianWindow.Create((result) =>
 				{
 					SceneManager.invalidGamePlay = false;
@@ -1355,7 +1355,7 @@ public class NPCController : FieldPlayerController
 				UIManager.MainUIVisible = false;
 				break;
 
-			case NPCType.COLLABO_GACHA:
+			case NPCType.EventCollaboGacha:
 				{
 					var wnd = EventCollaboGachaManager.Create();
 					wnd.ShoptNo = npcElement.shopNo;
@@ -1367,7 +1367,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= マイルーム
-			case NPCType.MY_ROOM:
+			case NPCType.MyRoom:
 				{
 					var is_finished = false;
 
@@ -1385,7 +1385,7 @@ public class NPCController : FieldPlayerController
 				}
 				break;
 
-			case NPCType.EVENT_MY_ROOM_ENTER:
+			case NPCType.MyRoomEnter:
 				{
 					var is_finished = false;
 
@@ -1445,7 +1445,7 @@ public class NPCController : FieldPlayerController
 				}
 				break;
 
-			case NPCType.WEB_SHOP:
+			case NPCType.WebView:
 				{
 					//ドメイン変わるので先にnullチェック
 					var url = GlobalResources.instance.npcUrlData.Find(npcElement.shopNo);
@@ -1462,7 +1462,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= 成竜転生(真)
-			case NPCType.REINCARNATION_SECOND:
+			case NPCType.Reincarnation:
 				{
 					//成竜転生メニューを開く。
 					GameObject Reincarnation = ReincarnationManager.Create() as GameObject;
@@ -1474,7 +1474,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//=-= 限定キャンペーン NPC
-			case NPCType.ITEM_EXCHANGE:
+			case NPCType.ItemExchange:
 				{
 					bool is_finished = false;
 
@@ -1493,7 +1493,7 @@ public class NPCController : FieldPlayerController
 				break;
 
 			//モデルルーム
-			case NPCType.MODEL_ROOM:
+			case NPCType.ModelRoom:
 				{
 					bool is_finished = false;
 
@@ -1511,7 +1511,7 @@ public class NPCController : FieldPlayerController
 				}
 				break;
 			//=-= アバター倉庫
-			case NPCType.AVATAR_WAREHOUSE:
+			case NPCType.AvatarWarehouse:
 				{
 					yield return AvatarWareHouse.AvatarWarehouseManager.Exec();
 
@@ -1520,7 +1520,7 @@ public class NPCController : FieldPlayerController
 				}
 				break;
 			//=--= NPC 同盟マスタ儀式
-			case NPCType.LEAGUE_MENU:
+			case NPCType.League:
 				{
 					// 同盟メニューウィンドウを開く
 					var Transporter = LeagueMenuWindow.Create();
@@ -1532,7 +1532,7 @@ public class NPCController : FieldPlayerController
 				}
 				break;
 			//回収ポイント
-			case NPCType.RECYCLE_POINT:
+			case NPCType.Recycle:
 			{
 				yield return RecyclePoint.RecyclePointExec.Exec();
 
@@ -1541,7 +1541,7 @@ public class NPCController : FieldPlayerController
 			}
 			break;
 			//兵器の建造
-			case NPCType.WVW_BUILD_WEAPON:
+			case NPCType.WvWBuildWeaponConsole:
 			{
 				//こちらで処理を終了しておく
 				SceneManager.invalidGamePlay = false;
@@ -1550,7 +1550,7 @@ public class NPCController : FieldPlayerController
 			}
 			break;
 			//兵器への搭乗
-			case NPCType.WVW_INSTALLATION_WEAPON:
+			case NPCType.InstallationWeapon:
 			{
 				//こちらで処理を終了しておく
 				SceneManager.invalidGamePlay = false;
@@ -1559,7 +1559,7 @@ public class NPCController : FieldPlayerController
 			}
 			break;
 			//シリアルコード入力_ギルド版
-			case NPCType.POP_UP_GUILD:
+			case NPCType.CodeManager:
 			{
 				yield return CommonUtil.SerialCodeInputTask();
 
@@ -1568,7 +1568,7 @@ public class NPCController : FieldPlayerController
 			}
 			break;
                 
-            case NPCType.WVW_RESCUE://兵器からの救助NPC
+            case NPCType.RescueBoard://兵器からの救助NPC
             {
 				var rescueObj = RescueBoard.Ctrl.RescueBoardController.Create(() => { });
 
@@ -1578,7 +1578,7 @@ public class NPCController : FieldPlayerController
 				UIManager.MainUIVisible = true;
 			}
 			break;
-		case NPCType.DEFENSE_RECRUITMENT: //防衛者採用を受け付ける
+		case NPCType.Defense: //防衛者採用を受け付ける
 		{
 				DefenseAcceptanceMode obj = DefenseAcceptanceMode.Create(npcElement) as DefenseAcceptanceMode;
 				yield return new WaitWhile(() => obj != null );
@@ -1588,7 +1588,7 @@ public class NPCController : FieldPlayerController
 		}
 		break;
 		
-		case NPCType.CAMPAIGN_UNIT_APPLY:	//キャンペーン対象受付
+		case NPCType.Campaign:	//キャンペーン対象受付
 		{
 				var obj = new GameObject("CampaignApplyControl").AddComponent<CampaignApplyControl>();
 				obj.Init(npcElement);
@@ -1598,7 +1598,7 @@ public class NPCController : FieldPlayerController
 				UIManager.MainUIVisible = true;
 		}
 		break;
-		case NPCType.CAMPAIGN_UNIT_RECEIVE:	//キャンペーン対象受取
+		case NPCType.UnitCampaign:	//キャンペーン対象受取
 		{
 				var obj = UnitCampaignControl.Create(npcElement);
 				yield return new WaitWhile(() => obj != null );
@@ -1608,7 +1608,7 @@ public class NPCController : FieldPlayerController
 		}
 		break;
 		
-		case NPCType.INSPECTION_RANKING:	//視察結果ランキング
+		case NPCType.InspectionRankingBoard:	//視察結果ランキング
 		{
 				SceneManager.invalidGamePlay = true;
 				UIManager.MainUIVisible = false;
@@ -1622,7 +1622,7 @@ public class NPCController : FieldPlayerController
 		}
 		break;
 
-		case NPCType.THIRD_JOB_CHANGE: // 三次転職
+		case NPCType.ThirdJobChange: // 三次転職
 		{
 				var obj = ThirdJobChangeMenuManager.Create();
 				var objWindow = obj.gameObject;
@@ -1635,7 +1635,7 @@ public class NPCController : FieldPlayerController
 			}
 			break;
 			
-		case NPCType.SYVODEX_NAVI: // マーケットナビ
+		case NPCType.SyvoDexSend: // マーケットナビ
 		{
 				var obj = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ui/SyvoDex/SyvoDexManager"));
 
@@ -1647,7 +1647,7 @@ public class NPCController : FieldPlayerController
 			}
 			break;
 			
-		case NPCType.NORRONEX_ACCIUNT_START:	//アカウント紐付け
+		case NPCType.AsbAccountNpc:	//アカウント紐付け
 		{
 				var headerMessage = StringTable.GetStringTable((StringTable.TableData)5);
 				var bodyMesage = StringTable.GetStringTable((StringTable.TableData)8);
@@ -1660,7 +1660,7 @@ public class NPCController : FieldPlayerController
 			}
 			break;
 
-            case NPCType.AVATAR_SET_CATALOG:    // アバター変更
+            case NPCType.AvatarSetPreview:    // アバター変更
                 { 
                     SceneManager.invalidGamePlay = true;
                     UIManager.MainUIVisible = false;

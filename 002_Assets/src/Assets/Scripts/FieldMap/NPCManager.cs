@@ -119,7 +119,7 @@ public class NPCManager : MonoBehaviour {
         if (!npc_element.isPermitLocale ) return null;
 
 		// マイルームにモデルを表示するケースでは、他人のマイルームにNPCモデルの表示をしない
-		if (npc_element.npcType == NPCType.PERSONAL_ROOM)
+		if (npc_element.npcType == NPCType.MyRoom)
         {
 			int owner = MyRoomEditManager.GetInstance().owner;
 			if (0 < owner && owner != PlayerController.inst.fieldPlayer.playerNo)

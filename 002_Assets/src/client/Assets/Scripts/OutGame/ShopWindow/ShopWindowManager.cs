@@ -121,9 +121,9 @@ public partial class ShopWindowManager : MonoBehaviour {
 	private List<SellItemInfo>	m_SellItemInfoList = new List<SellItemInfo>();
 	public List<SellItemInfo> SellItemInfoList { get {return m_SellItemInfoList;} }
 
-	public bool IsUseItemShop { get { return m_NpcType == NPCType.NPC_Shop_Use; } }
-	public bool IsWeaponItemShop { get { return m_NpcType == NPCType.NPC_Shop_Weapon; } }
-	public bool IsClothItemShop { get { return m_NpcType == NPCType.NPC_Shop_Clothing; } }
+	public bool IsUseItemShop { get { return m_NpcType == NPCType.Shop; } }
+	public bool IsWeaponItemShop { get { return m_NpcType == NPCType.WeaponShop; } }
+	public bool IsClothItemShop { get { return m_NpcType == NPCType.ArmorShop; } }
 
 	public readonly int SHOP_NO_USE = 1004;		//アイテムNPCの消耗品No
 	public readonly int SHOP_NO_WEAPON = 1001;	//アイテムNPCの武器No

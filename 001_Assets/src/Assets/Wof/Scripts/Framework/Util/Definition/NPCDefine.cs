@@ -91,6 +91,14 @@ public enum NPCType : byte
     SyvoDexSend = 79,
     AvatarSetPreview = 80,
     AsbAccountNpc = 255,
+    Deliverer = 0,
+    AlchemyShop = 60,
+    NPC_GP_Changer = 76,
+    QuestMapExit = 77,
+    GUILD_BUILDING = 78,
+    UPGRADE_ITEM_BAG = 81,
+    SERIALCODE_SHOP = 82,
+    PLAYER_STATION = 83,
 }
 
 /// <summary>

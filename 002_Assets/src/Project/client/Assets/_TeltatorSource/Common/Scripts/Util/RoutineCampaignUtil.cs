@@ -263,7 +263,7 @@ public static class RoutineCampaignUtil
 				}
 				break;
 			}
-			case NPCType.ChallengeDungeon:
+			case NPCType.Dungeon:
 			{
 				ChallengeDungeonElement[] elements = GlobalResources.instance.challeDungeonData.elements;
 				DateTime start_time = new DateTime();
@@ -325,7 +325,7 @@ public static class RoutineCampaignUtil
 				}
 				break;
 			}
-			case NPCType.TechnicalBattle:
+			case NPCType.TechBattle:
 			{
 				List<TechnicalBattleElement> elements = GlobalResources.instance.technicalBattleData.FindAll(SceneManager.serverTimeManager.SeverTime);
 				foreach(var technical in elements)
