@@ -13,6 +13,17 @@ public enum EquipSite
     Jewel,//アクセサリ
     Accessory3,//アクセサリ3
     Accessory4,//アクセサリ4
+    BODY,
+    GLOVE,
+    FOOT,
+    ORNAMENT,
+    cloak,
+    accessory,
+    guard,
+    avatar_head,
+    avatar_accessory,
+    ARMOR,
+    BANGLE,
 }
 
 /// <summary>
@@ -34,4 +45,12 @@ public enum InventoryType
     MYROOM_LAYOUT,  // マイルーム 家具配置パターン  //
     AVATAR_GARAGE, // アバター倉庫  //
 	ELEMENTCASE,         //エレメントケース
+    REWARD_GARAGE,
+    WEAPON,
+    TARGET_EQUIP,
+    Head,
+    MYBAG_SPACE,
+    MATERIAL,
+    TraLog,
+    TYPE_13_EVOLUTION_ITEM,
 };

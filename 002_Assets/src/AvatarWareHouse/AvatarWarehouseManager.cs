@@ -227,7 +227,7 @@ namespace AvatarWareHouse
                         System.Array.Copy(depositWarehouseList, i * this.one_transferLimit, transfer, 0, this.one_transferLimit);
                         yield return this.DepositReqest(delegate (ServerApiResult res) {
                             errorCode2 = res;
-                        }, transfer, InventoryType.WAREHOUSE);
+                        }, transfer, InventoryType.GARAGE);
                         if (errorCode2 != ServerApiResult.GAMEAPIRESULT_OK)
                         {
                             break;
@@ -240,14 +240,14 @@ namespace AvatarWareHouse
                         System.Array.Copy(depositWarehouseList, num3 * this.one_transferLimit, bagArray3, 0, num4);
                         yield return this.DepositReqest(delegate (ServerApiResult res) {
                             errorCode2 = res;
-                        }, bagArray3, InventoryType.WAREHOUSE);
+                        }, bagArray3, InventoryType.GARAGE);
                     }
                 }
                 else
                 {
                     yield return this.DepositReqest(delegate (ServerApiResult res) {
                         errorCode2 = res;
-                    }, depositWarehouseList, InventoryType.WAREHOUSE);
+                    }, depositWarehouseList, InventoryType.GARAGE);
                 }
             }
             yield return this.UpdateAvatarItemList();

@@ -113,14 +113,14 @@ public class GuildPointGetBag : UiPanelControl {
 	/// ボックスのモード確認
 	/// </summary>
 	public bool isBagInventory {
-		get { return (m_InventoryType == InventoryType.Bag); }
+		get { return (m_InventoryType == InventoryType.BAG); }
 	}
 
 	/// <summary>
 	/// ガレージのモード確認
 	/// </summary>
 	public bool isGarageInventory {
-		get { return (m_InventoryType == InventoryType.Garage); }
+		get { return (m_InventoryType == InventoryType.GARAGE); }
 	}
 
 	/// <summary>
@@ -216,7 +216,7 @@ public class GuildPointGetBag : UiPanelControl {
 		m_CategoryTextLabel.text = StringTable.GetStringTable( StringTable.TableData.CategoryLabel );
 		m_BagNameLabel.text = StringTable.GetStringTable( StringTable.TableData.TableIndex1675 );
 		m_BagButtonLabel.text = StringTable.GetStringTable( StringTable.TableData.TableIndex1673 );
-		m_InventoryType = 	InventoryType.Bag;
+		m_InventoryType = 	InventoryType.BAG;
 		
 		SetFocus();
 		UIFocusManager.RequestFocus( m_MainFocus );
@@ -272,7 +272,7 @@ public class GuildPointGetBag : UiPanelControl {
 			,new EquipListRequestPacket()
 		);
 		
-		if (m_InventoryType == InventoryType.Bag) {
+		if (m_InventoryType == InventoryType.BAG) {
 			m_BagButtonLabel.text = StringTable.GetStringTable( StringTable.TableData.TableIndex1673 );
 			yield return CommonApi.GetInventoryItemListStart( (obj) => { m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.All].AddRange(obj.inBag); } );
 		}
@@ -638,7 +638,7 @@ public class GuildPointGetBag : UiPanelControl {
 			CategoryOpen();
 			break;
 		case "BagButton":
-			m_InventoryType = (m_InventoryType == InventoryType.Bag) ? InventoryType.Garage : InventoryType.Bag;
+			m_InventoryType = (m_InventoryType == InventoryType.BAG) ? InventoryType.GARAGE : InventoryType.BAG;
 			m_TweenScale.enabled = false;
 			m_TweenScale.Reset( false );
 			m_FullCollider.enabled = false;

@@ -81,7 +81,7 @@ public class EquipArousalSelectMenu : UiPanelControl {
 	private void CreateBarList() {
 		m_ScrollBarPanel.AllBarDestroy();
 		m_EquipSiteBarTable.Clear();
-		CreateBar(EquipSite.HEAD, StringTable.GetStringTable((StringTable.TableData)1377));
+		CreateBar(EquipSite.Head, StringTable.GetStringTable((StringTable.TableData)1377));
 		CreateBar(EquipSite.BODY, StringTable.GetStringTable((StringTable.TableData)1378));
 		CreateBar(EquipSite.GLOVE, StringTable.GetStringTable((StringTable.TableData)1635));
 		CreateBar(EquipSite.FOOT, StringTable.GetStringTable((StringTable.TableData)1636));

@@ -283,7 +283,7 @@ namespace RecyclePoint
 
             if (uniqueList.Count > 0)
             {
-                yield return CommonUtil.ConvertUniqueIdsToFullItemInfos(uniqueList.ToArray(), InventoryType.WAREHOUSE,
+                yield return CommonUtil.ConvertUniqueIdsToFullItemInfos(uniqueList.ToArray(), InventoryType.GARAGE,
                     result =>
                     {
                         var finder = new ItemFinderDirector();

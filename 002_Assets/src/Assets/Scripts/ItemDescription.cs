@@ -532,7 +532,7 @@ public static class ItemDescription
 		bool equipable = true;
 		string param = string.Empty;
 		int upgradeCnt = 0;
-		ElementType attribute = ElementType.NONE;
+		ElementType attribute = ElementType.Unattributed1;
 		string attName = string.Empty;
 		string attIconName = string.Empty;
 

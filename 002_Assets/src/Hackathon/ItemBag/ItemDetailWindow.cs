@@ -724,7 +724,7 @@ public class ItemDetailWindow : UiPanelControl
 			} else {
 				errorText += "・" + StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_Item_Not_Shield_Secondhand);
 			}
-		} else if (element.itemsubKind == 52 && !m_ItemBagWindow.IsEquipParts(EquipSite.WEAPON)) {
+		} else if (element.itemsubKind == 52 && !m_ItemBagWindow.IsEquipParts(EquipSite.RightHand)) {
 			errorText += "・" + StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_Item_Not_Shield_OH);
 		}
 

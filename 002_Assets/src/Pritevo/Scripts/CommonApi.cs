@@ -263,7 +263,7 @@ public partial class CommonApi : CommonUtil {
 			obj => {
 				dst.Invoke(obj.result);
 			},
-			new GarageMovetoBagRequest(InventoryType.Garage, item_uid, amount, InventoryType.Item)
+			new GarageMovetoBagRequest(InventoryType.GARAGE, item_uid, amount, InventoryType.BAG)
 		);
 	}
 
@@ -272,7 +272,7 @@ public partial class CommonApi : CommonUtil {
 			obj => {
 				dst.Invoke(obj.result);
 			},
-			new GarageMovetoBagRequest(InventoryType.Garage, item_uid, -amount, InventoryType.Item)
+			new GarageMovetoBagRequest(InventoryType.GARAGE, item_uid, -amount, InventoryType.BAG)
 		);
 	}
 
@@ -304,7 +304,7 @@ public partial class CommonApi : CommonUtil {
 				capacity = res.capacity;
 				responsetList.Add(res);
 			},
-			new InventoryListByPageRequest(InventoryType.Item, 0)
+			new InventoryListByPageRequest(InventoryType.BAG, 0)
 		);
 		int getPageIndex = 1;
 		while (getPageIndex < maxPage) {
@@ -313,7 +313,7 @@ public partial class CommonApi : CommonUtil {
 				res => {
 					responsetList.Add(res);
 				},
-				new InventoryListByPageRequest(InventoryType.Item, getPageIndex),
+				new InventoryListByPageRequest(InventoryType.BAG, getPageIndex),
 				res => res.splitIdx == targetIndex
 			);
 			++getPageIndex;
@@ -417,7 +417,7 @@ public partial class CommonApi : CommonUtil {
 				capacity = res.capacity;
 				responsetList.Add(res);
 			},
-			new GarageListByPageRequest(InventoryType.Garage, 0, version)
+			new GarageListByPageRequest(InventoryType.GARAGE, 0, version)
 		);
 		int getPageIndex = 1;
 		while (getPageIndex < maxPage) {
@@ -426,7 +426,7 @@ public partial class CommonApi : CommonUtil {
 				res => {
 					responsetList.Add(res);
 				},
-				new GarageListByPageRequest(InventoryType.Garage, getPageIndex, version),
+				new GarageListByPageRequest(InventoryType.GARAGE, getPageIndex, version),
 				res => res.splitIdx == targetIndex
 			);
 			++getPageIndex;
@@ -452,11 +452,11 @@ public partial class CommonApi : CommonUtil {
 			obj => {
 				dst.Invoke(obj.result);
 			},
-			new GarageMovetoBagRequest(type, item_uid, amount, InventoryType.Item)
+			new GarageMovetoBagRequest(type, item_uid, amount, InventoryType.BAG)
 		);
 	}
 
-	public static Coroutine MoveToGarageStart(Action<ServerApiResult> dst, InventoryType type, long item_uid, int amount, InventoryType to_type = InventoryType.Item) {
+	public static Coroutine MoveToGarageStart(Action<ServerApiResult> dst, InventoryType type, long item_uid, int amount, InventoryType to_type = InventoryType.BAG) {
 		return NetManager.inst.ExchangePacket<GarageMovetoBagRespons>(
 			obj => {
 				dst.Invoke(obj.result);

@@ -257,12 +257,12 @@ public class AttackCollisionGroupInstance
 							bool is_normal_hit = false;
 							switch(ele)
 							{
-							case ElementType.Fire: filename += "FIRE"; break;
-							case ElementType.Water: filename += "WATER"; break;
-							case ElementType.Wind: filename += "WIND"; break;
-							case ElementType.Earth: filename += "EARTH"; break;
-							case ElementType.Holy: filename += "HOLY"; break;
-							case ElementType.Dark: filename += "DARK"; break;
+							case ElementType.Fire1: filename += "FIRE"; break;
+							case ElementType.Water1: filename += "WATER"; break;
+							case ElementType.Wind1: filename += "WIND"; break;
+							case ElementType.Earth1: filename += "EARTH"; break;
+							case ElementType.Light1: filename += "HOLY"; break;
+							case ElementType.Dark1: filename += "DARK"; break;
 							default: is_normal_hit = true; break;
 							}
 

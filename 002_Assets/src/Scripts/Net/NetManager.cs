@@ -286,10 +286,10 @@ public partial class NetManager : MonoBehaviour
         }
         switch (mobdropResponsePacket.gainInventoryType)
         {
-            case InventoryType.Item:
+            case InventoryType.BAG:
                 InformTextWindow.ShowGainItemWindow(el, 1);
                 break;
-            case InventoryType.Material:
+            case InventoryType.MATERIAL:
                 InformTextWindow.ShowGainItemWindow(el, 1, addConvenienceInventory: true);
                 break;
             default:

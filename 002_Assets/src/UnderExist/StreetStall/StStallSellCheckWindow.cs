@@ -232,7 +232,7 @@ public class StStallSellCheckWindow : UiPanelControl
 							{
 								bar.NameLabel.text = arg1.name;
 								bar.CommonParts.SetSlotIcon(arg1);
-								if (arg1.elementType != ElementType.None)
+								if (arg1.elementType != ElementType.Unattributed1)
 								{
 									bar.ElementIcon.enabled = true;
 									bar.ElementIcon.spriteName = arg1.ElementIconPath;
@@ -257,7 +257,7 @@ public class StStallSellCheckWindow : UiPanelControl
 							{
 								bar.NameLabel.text = arg1.name;
 								bar.CommonParts.SetSlotIcon(arg1);
-								if (arg1.elementType != ElementType.None)
+								if (arg1.elementType != ElementType.Unattributed1)
 								{
 									bar.ElementIcon.enabled = true;
 									bar.ElementIcon.spriteName = arg1.ElementIconPath;

@@ -318,10 +318,10 @@ namespace UGUI.Preview
 			{
 				EquipSite eqSite = GetEquipSite(_item_info);
 
-				if(eqSite == EquipSite.ACCE1 ||
-					eqSite == EquipSite.ACCE2 ||
-					eqSite == EquipSite.ACCE3 ||
-					eqSite == EquipSite.ACCE4 )
+				if(eqSite == EquipSite.Accessory1 ||
+					eqSite == EquipSite.Accessory2 ||
+					eqSite == EquipSite.Accessory3 ||
+					eqSite == EquipSite.Accessory4 )
 				{
 					if(_item_info.isArmor)
 					{
@@ -358,10 +358,10 @@ namespace UGUI.Preview
 		{
 			ItemData item_data = GlobalResources.instance.itemData;
 			EquipSite[] handle_sites = new EquipSite[]{
-				EquipSite.ACCE1,
-				EquipSite.ACCE2,
-				EquipSite.ACCE3,
-				EquipSite.ACCE4
+				EquipSite.Accessory1,
+				EquipSite.Accessory2,
+				EquipSite.Accessory3,
+				EquipSite.Accessory4
 			};
 			ItemElement[] item_element = new ItemElement[4];
 
@@ -423,12 +423,12 @@ namespace UGUI.Preview
 			SetupCompositeArmor(_equipItemId, ref avatarDisplay);
 			RemoveCheckCompositeArmor(_equipItemId, ref avatarDisplay);
 
-			if (_eqSite == EquipSite.SHIELD) // 左手を装備するときは右手の両手持ち武器チェックを行う
+			if (_eqSite == EquipSite.LeftHand) // 左手を装備するときは右手の両手持ち武器チェックを行う
 			{
 				ItemElement it = GlobalResources.instance.itemData.find(avatarDisplay.rightWeaponId);
 				if (it != null && ItemData.IsTwoHanded(it))
 				{
-					avatarDisplay.SetEquipItemId(GameConstants.DEFAULT_RIGHT_WEAPON_NO, EquipSite.RIGHT_HAND);
+					avatarDisplay.SetEquipItemId(GameConstants.DEFAULT_RIGHT_WEAPON_NO, EquipSite.RightHand);
 				}
 			}
 
@@ -479,7 +479,7 @@ namespace UGUI.Preview
 
 			if(_equipItemIdRightHand != 0)
 			{
-				avatarDisplay.SetEquipItemId(_equipItemIdRightHand, EquipSite.RIGHT_HAND);
+				avatarDisplay.SetEquipItemId(_equipItemIdRightHand, EquipSite.RightHand);
 			}
 
 			if(_equipItemIdLeftHand != 0)
@@ -488,47 +488,47 @@ namespace UGUI.Preview
 				ItemElement it = GlobalResources.instance.itemData.find(avatarDisplay.rightWeaponId);
 				if (it != null && ItemData.IsTwoHanded(it))
 				{
-					avatarDisplay.SetEquipItemId(GameConstants.DEFAULT_RIGHT_WEAPON_NO, EquipSite.RIGHT_HAND);
+					avatarDisplay.SetEquipItemId(GameConstants.DEFAULT_RIGHT_WEAPON_NO, EquipSite.RightHand);
 				}
 
-				avatarDisplay.SetEquipItemId(_equipItemIdLeftHand, EquipSite.SHIELD);
+				avatarDisplay.SetEquipItemId(_equipItemIdLeftHand, EquipSite.LeftHand);
 			}
 
 			// 頭・上半身・下半身の指定はあるが、複合防具はすべて覚えていないので、頭>上半身の優先度でセットする
 			// また、複合防具を指定しても、args引数が頭・上半身・下半身がNULLでない限り、複合をクリアしない
 			if(_equipItemIdHead != 0)
 			{
-				avatarDisplay.SetEquipItemId(_equipItemIdHead, EquipSite.HEAD);
+				avatarDisplay.SetEquipItemId(_equipItemIdHead, EquipSite.Head);
 			}
 
 			if(_equipItemIdTops != 0)
 			{
-				avatarDisplay.SetEquipItemId(_equipItemIdTops, EquipSite.TOP);
+				avatarDisplay.SetEquipItemId(_equipItemIdTops, EquipSite.Tops);
 			}
 
 			if(_equipItemIdBottoms != 0)
 			{
-				avatarDisplay.SetEquipItemId(_equipItemIdBottoms, EquipSite.BOTTOM);
+				avatarDisplay.SetEquipItemId(_equipItemIdBottoms, EquipSite.Bottoms);
 			}
 
 			if(_equipItemIdAcce1 != 0)
 			{
-				avatarDisplay.SetEquipItemId(_equipItemIdAcce1, EquipSite.ACCE1);
+				avatarDisplay.SetEquipItemId(_equipItemIdAcce1, EquipSite.Accessory1);
 			}
 
 			if(_equipItemIdAcce2 != 0)
 			{
-				avatarDisplay.SetEquipItemId(_equipItemIdAcce2, EquipSite.ACCE2);
+				avatarDisplay.SetEquipItemId(_equipItemIdAcce2, EquipSite.Accessory2);
 			}
 
 			if(_equipItemIdAcce3 != 0)
 			{
-				avatarDisplay.SetEquipItemId(_equipItemIdAcce3, EquipSite.ACCE3);
+				avatarDisplay.SetEquipItemId(_equipItemIdAcce3, EquipSite.Accessory3);
 			}
 
 			if(_equipItemIdAcce4 != 0)
 			{
-				avatarDisplay.SetEquipItemId(_equipItemIdAcce4, EquipSite.ACCE4);
+				avatarDisplay.SetEquipItemId(_equipItemIdAcce4, EquipSite.Accessory4);
 			}
 
 			// 複合防具は上書きも含めて最後に判定する
@@ -591,49 +591,49 @@ namespace UGUI.Preview
 		/// <summary>装備（モデル）の装備場所取得</summary>
 		private EquipSite GetEquipSite(ItemElement _item_info)
 		{
-			EquipSite eqSite = EquipSite.RIGHT_HAND;	// 初期は’右手’
+			EquipSite eqSite = EquipSite.RightHand;	// 初期は’右手’
 
 			if(_item_info.isWeaponCategory)	// 武器カテゴリ
 			{
-				eqSite = EquipSite.RIGHT_HAND;
+				eqSite = EquipSite.RightHand;
 			}
 			else if(_item_info.isArmorCategory)	// 防具カテゴリ
 			{
 				if(_item_info.isHead)
 				{
-					eqSite = EquipSite.HEAD;
+					eqSite = EquipSite.Head;
 				}
 				else if(_item_info.isTop)
 				{
-					eqSite = EquipSite.TOP;
+					eqSite = EquipSite.Tops;
 				}
 				else if(_item_info.isBottom)
 				{
-					eqSite = EquipSite.BOTTOM;
+					eqSite = EquipSite.Bottoms;
 				}
 				else if(_item_info.isAccessory)
 				{
-					eqSite = EquipSite.ACCE1;
+					eqSite = EquipSite.Accessory1;
 				}
 				else if(_item_info.isShield)
 				{
-					eqSite = EquipSite.SHIELD;
+					eqSite = EquipSite.LeftHand;
 				}
 				else if(_item_info.isCompositeHTU)	// 複合：頭+上半身+下半身
 				{
-					eqSite = EquipSite.TOP;
+					eqSite = EquipSite.Tops;
 				}
 				else if(_item_info.isCompositeHT)	// 複合：頭+上半身
 				{
-					eqSite = EquipSite.TOP;
+					eqSite = EquipSite.Tops;
 				}
 				else if(_item_info.isCompositeTU)	// 複合：上半身+下半身
 				{
-					eqSite = EquipSite.TOP;
+					eqSite = EquipSite.Tops;
 				}
 				else if(_item_info.isCompositeALL)	// 複合：全身
 				{
-					eqSite = EquipSite.TOP;
+					eqSite = EquipSite.Tops;
 				}
 			}
 
@@ -679,19 +679,19 @@ namespace UGUI.Preview
 				if (item != null && item.isCompositeArmor) {
 					isComposite = true;
 					if (item.isCompositeHTU) {
-						_disp.SetEquipItemId (0, EquipSite.HEAD);
-						_disp.SetEquipItemId (0, EquipSite.BOTTOM);
+						_disp.SetEquipItemId (0, EquipSite.Head);
+						_disp.SetEquipItemId (0, EquipSite.Bottoms);
 					} else if (item.isCompositeHT) {
-						_disp.SetEquipItemId (0, EquipSite.HEAD);
+						_disp.SetEquipItemId (0, EquipSite.Head);
 					} else if (item.isCompositeTU) {
-						_disp.SetEquipItemId (0, EquipSite.BOTTOM);
+						_disp.SetEquipItemId (0, EquipSite.Bottoms);
 					} else if (item.isCompositeALL) {
-						_disp.SetEquipItemId (0, EquipSite.HEAD);
-						_disp.SetEquipItemId (0, EquipSite.BOTTOM);
-						_disp.SetEquipItemId (0, EquipSite.ACCE1);
-						_disp.SetEquipItemId (0, EquipSite.ACCE2);
-						_disp.SetEquipItemId (0, EquipSite.ACCE3);
-						_disp.SetEquipItemId (0, EquipSite.ACCE4);
+						_disp.SetEquipItemId (0, EquipSite.Head);
+						_disp.SetEquipItemId (0, EquipSite.Bottoms);
+						_disp.SetEquipItemId (0, EquipSite.Accessory1);
+						_disp.SetEquipItemId (0, EquipSite.Accessory2);
+						_disp.SetEquipItemId (0, EquipSite.Accessory3);
+						_disp.SetEquipItemId (0, EquipSite.Accessory4);
 					}
 				}
 			}
@@ -719,17 +719,17 @@ namespace UGUI.Preview
 					ItemElement exchangeItem = itemData.find (_equipItemId);
 					if (currentTops.isCompositeHTU) {
 						if (exchangeItem.isHead || exchangeItem.isTop || exchangeItem.isBottom) {
-							_disp.SetEquipItemId (0, EquipSite.HEAD);	// 頭部を剥ぐ
-							_disp.SetEquipItemId (0, EquipSite.TOP);	// 上半身を剥ぐ
-							_disp.SetEquipItemId (0, EquipSite.BOTTOM);	// 下半身を剥ぐ
+							_disp.SetEquipItemId (0, EquipSite.Head);	// 頭部を剥ぐ
+							_disp.SetEquipItemId (0, EquipSite.Tops);	// 上半身を剥ぐ
+							_disp.SetEquipItemId (0, EquipSite.Bottoms);	// 下半身を剥ぐ
 
 							// 部位別に装備
 							if (exchangeItem.isHead) {
-								_disp.SetEquipItemId (_equipItemId, EquipSite.HEAD);
+								_disp.SetEquipItemId (_equipItemId, EquipSite.Head);
 							} else if (exchangeItem.isTop) {
-								_disp.SetEquipItemId (_equipItemId, EquipSite.TOP);
+								_disp.SetEquipItemId (_equipItemId, EquipSite.Tops);
 							} else if (exchangeItem.isBottom) {
-								_disp.SetEquipItemId (_equipItemId, EquipSite.BOTTOM);
+								_disp.SetEquipItemId (_equipItemId, EquipSite.Bottoms);
 							}
 
 							return;
@@ -737,14 +737,14 @@ namespace UGUI.Preview
 					}
 					if (currentTops.isCompositeHT) {
 						if (exchangeItem.isHead || exchangeItem.isTop) {
-							_disp.SetEquipItemId (0, EquipSite.HEAD);	// 頭部を剥ぐ
-							_disp.SetEquipItemId (0, EquipSite.TOP);	// 上半身を剥ぐ
+							_disp.SetEquipItemId (0, EquipSite.Head);	// 頭部を剥ぐ
+							_disp.SetEquipItemId (0, EquipSite.Tops);	// 上半身を剥ぐ
 
 							// 部位別に装備
 							if (exchangeItem.isHead) {
-								_disp.SetEquipItemId (_equipItemId, EquipSite.HEAD);
+								_disp.SetEquipItemId (_equipItemId, EquipSite.Head);
 							} else if (exchangeItem.isTop) {
-								_disp.SetEquipItemId (_equipItemId, EquipSite.TOP);
+								_disp.SetEquipItemId (_equipItemId, EquipSite.Tops);
 							}
 
 							return;
@@ -752,14 +752,14 @@ namespace UGUI.Preview
 					}
 					if (currentTops.isCompositeTU) {
 						if (exchangeItem.isTop || exchangeItem.isBottom) {
-							_disp.SetEquipItemId (0, EquipSite.TOP);	// 上半身を剥ぐ
-							_disp.SetEquipItemId (0, EquipSite.BOTTOM);	// 下半身を剥ぐ
+							_disp.SetEquipItemId (0, EquipSite.Tops);	// 上半身を剥ぐ
+							_disp.SetEquipItemId (0, EquipSite.Bottoms);	// 下半身を剥ぐ
 
 							// 部位別に装備
 							if (exchangeItem.isTop) {
-								_disp.SetEquipItemId (_equipItemId, EquipSite.TOP);
+								_disp.SetEquipItemId (_equipItemId, EquipSite.Tops);
 							} else if (exchangeItem.isBottom) {
-								_disp.SetEquipItemId (_equipItemId, EquipSite.BOTTOM);
+								_disp.SetEquipItemId (_equipItemId, EquipSite.Bottoms);
 							}
 
 							return;
@@ -767,23 +767,23 @@ namespace UGUI.Preview
 					}
 					if (currentTops.isCompositeALL) {
 						if (exchangeItem.isHead || exchangeItem.isTop || exchangeItem.isBottom || exchangeItem.isAccessory) {
-							_disp.SetEquipItemId (0, EquipSite.HEAD);	// 頭部を剥ぐ
-							_disp.SetEquipItemId (0, EquipSite.TOP);	// 上半身を剥ぐ
-							_disp.SetEquipItemId (0, EquipSite.BOTTOM);	// 下半身を剥ぐ
-							_disp.SetEquipItemId (0, EquipSite.ACCE1);	// アクセサリ1を剥ぐ
-							_disp.SetEquipItemId (0, EquipSite.ACCE2);	// アクセサリ2を剥ぐ
-							_disp.SetEquipItemId (0, EquipSite.ACCE3);	// アクセサリ3を剥ぐ
-							_disp.SetEquipItemId (0, EquipSite.ACCE4);	// アクセサリ4を剥ぐ
+							_disp.SetEquipItemId (0, EquipSite.Head);	// 頭部を剥ぐ
+							_disp.SetEquipItemId (0, EquipSite.Tops);	// 上半身を剥ぐ
+							_disp.SetEquipItemId (0, EquipSite.Bottoms);	// 下半身を剥ぐ
+							_disp.SetEquipItemId (0, EquipSite.Accessory1);	// アクセサリ1を剥ぐ
+							_disp.SetEquipItemId (0, EquipSite.Accessory2);	// アクセサリ2を剥ぐ
+							_disp.SetEquipItemId (0, EquipSite.Accessory3);	// アクセサリ3を剥ぐ
+							_disp.SetEquipItemId (0, EquipSite.Accessory4);	// アクセサリ4を剥ぐ
 
 							// 部位別に装備
 							if (exchangeItem.isHead) {
-								_disp.SetEquipItemId (_equipItemId, EquipSite.HEAD);
+								_disp.SetEquipItemId (_equipItemId, EquipSite.Head);
 							} else if (exchangeItem.isTop) {
-								_disp.SetEquipItemId (_equipItemId, EquipSite.TOP);
+								_disp.SetEquipItemId (_equipItemId, EquipSite.Tops);
 							} else if (exchangeItem.isBottom) {
-								_disp.SetEquipItemId (_equipItemId, EquipSite.BOTTOM);
+								_disp.SetEquipItemId (_equipItemId, EquipSite.Bottoms);
 							} else if (exchangeItem.isAccessory) {
-								_disp.SetEquipItemId (_equipItemId, EquipSite.ACCE1);
+								_disp.SetEquipItemId (_equipItemId, EquipSite.Accessory1);
 							}
 
 							return;

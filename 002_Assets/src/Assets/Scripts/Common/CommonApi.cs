@@ -104,7 +104,7 @@ public partial class CommonApi : CommonUtil
         yield return ListupSubBagStart((in_bags, cap) => 
         {
             subbag = in_bags;
-        }, InventoryType.Subbag);
+        }, InventoryType.SUBBAG);
 
         if (subbag != null && subbag.Length > 0)
         {
@@ -115,7 +115,7 @@ public partial class CommonApi : CommonUtil
                 yield return InventoryItemDump(res =>
                 {
                     result = res;
-                }, subbag[i].itemUniqueNo, subbag[i].itemCount, InventoryType.Subbag);
+                }, subbag[i].itemUniqueNo, subbag[i].itemCount, InventoryType.SUBBAG);
                 switch (result)
                 {
                     case InventoryItemDumpResponsePacket.Result.SUCCESS:         // 成功

@@ -369,7 +369,7 @@ public partial class NetManager : MonoBehaviour {
 	        {
 		        if (TechBattleRoomController.instance != null) {
 			        if (argS.Length == 2) { //Has no noInv
-				        TechBattleRoomController.instance.AddRewardItem(int.Parse(argS[0]), int.Parse(argS[1]), InventoryType.Item);
+				        TechBattleRoomController.instance.AddRewardItem(int.Parse(argS[0]), int.Parse(argS[1]), InventoryType.BAG);
 			        } else {
 				        for (int ix = 0; ix + 2 < argS.Length; ix += 3) {
 					        TechBattleRoomController.instance.AddRewardItem(int.Parse(argS[ix]), int.Parse(argS[ix + 1]), (InventoryType)int.Parse(argS[ix + 2]));

@@ -436,7 +436,7 @@ public class CrystalCaseItemRestoreMenu : UiPanelControl
 
 		var bag = m_selectItemInfo.Bag.Value;
 
-		yield return CommonApi.CrystalCaseRestoreStart((arg1) => { retResult = arg1; }, bag.itemUniqueNo, 1, InventoryType.Bag, 0L);
+		yield return CommonApi.CrystalCaseRestoreStart((arg1) => { retResult = arg1; }, bag.itemUniqueNo, 1, InventoryType.BAG, 0L);
 
 		CommonUtilBase.DeleteConnectDialog();
 

@@ -162,7 +162,7 @@ namespace OverheadPanel
         {
             if (initialized) return false;
             var spriteName = CommonUtil.GetElementIconName((ElementType)playerCtrl.monster.def_element_no);
-            if (spriteName == CommonUtil.GetElementIconName(ElementType.NONE)) return false;
+            if (spriteName == CommonUtil.GetElementIconName(ElementType.Unattributed1)) return false;
             AddIcon(IconPositionType.NameLeft, spriteName, IconType.PROPERTY);
             return true;
         }

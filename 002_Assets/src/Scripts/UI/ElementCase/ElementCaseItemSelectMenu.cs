@@ -556,7 +556,7 @@ public class ElementCaseItemSelectMenu : UiPanelControl
             (arg1) =>
             {
                 result = arg1;
-            }, selectBag.itemUniqueNo, 1, isBag ? InventoryType.BAG : InventoryType.WAREHOUSE);
+            }, selectBag.itemUniqueNo, 1, isBag ? InventoryType.BAG : InventoryType.GARAGE);
         CommonUtilBase.DeleteConnectDialog();
 
         string title = StringTable.GetStringTable(StringTable.TableData.COSTSKILL_DECIDE);

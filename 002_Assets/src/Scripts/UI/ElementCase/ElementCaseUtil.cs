@@ -38,22 +38,22 @@ public sealed class ElementCaseUtil
         var elementTypeString = string.Empty;
         switch ((ElementType)((int)elm % 10))
         {
-            case ElementType.ELEMENT_FIRE:
+            case ElementType.Fire1:
                 elementTypeString = StringTable.GetStringTable((StringTable.TableData)5527);
                 break;
-            case ElementType.ELEMENT_ICE:
+            case ElementType.Water1:
                 elementTypeString = StringTable.GetStringTable((StringTable.TableData)5528);
                 break;
-            case ElementType.ELEMENT_THUNDER:
+            case ElementType.Earth1:
                 elementTypeString = StringTable.GetStringTable((StringTable.TableData)5529);
                 break;
-            case ElementType.ELEMENT_WIND:
+            case ElementType.Wind1:
                 elementTypeString = StringTable.GetStringTable((StringTable.TableData)5530);
                 break;
-            case ElementType.ELEMENT_SHINE:
+            case ElementType.Light1:
                 elementTypeString = StringTable.GetStringTable((StringTable.TableData)5531);
                 break;
-            case ElementType.ELEMENT_DARK:
+            case ElementType.Dark1:
                 elementTypeString = StringTable.GetStringTable((StringTable.TableData)5532);
                 break;
         }

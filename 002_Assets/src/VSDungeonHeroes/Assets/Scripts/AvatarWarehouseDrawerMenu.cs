@@ -447,7 +447,7 @@ namespace AvatarWareHouse
                 }
 
                 isTask = false;
-            }, items, dstListType == AvatarWarehouseManager.AvatarListType.Bag ? InventoryType.Bag : InventoryType.Warehouse));
+            }, items, dstListType == AvatarWarehouseManager.AvatarListType.Bag ? InventoryType.BAG : InventoryType.GARAGE));
         }
 
         public override void OnBackKey()

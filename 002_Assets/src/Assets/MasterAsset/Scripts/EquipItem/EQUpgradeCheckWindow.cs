@@ -235,7 +235,7 @@ public class EQUpgradeCheckWindow : UiPanelControl
 		}
 		FullItemInfo[] items = new FullItemInfo[0];
 		CommonUtilBase.CreateConnectDialog();
-		yield return CommonUtil.ConvertUniqueIdsToFullItemInfos(matID.ToArray(), InventoryType.Item, delegate(FullItemInfo[] result)
+		yield return CommonUtil.ConvertUniqueIdsToFullItemInfos(matID.ToArray(), InventoryType.BAG, delegate(FullItemInfo[] result)
 		{
 			for (int num = result.Length - 1; num >= 0; num--)
 			{

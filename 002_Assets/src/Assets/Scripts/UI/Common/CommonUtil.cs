@@ -1352,7 +1352,7 @@ public class CommonUtil : CommonApiBase
 		ItemElementFixEquipElement equipFixEle = wepEle.GetElementFixEquipElement();
 		if (equipFixEle != null)
 		{
-			if (wep_elemType == ElementType.DEFAULT)
+			if (wep_elemType == ElementType.Unattributed1)
 			{
 				wep_elemType = equipFixEle.GetElementType();
 			}
@@ -1576,7 +1576,7 @@ public class CommonUtil : CommonApiBase
 		ItemElementFixEquipElement equipFixEle = clothEle.GetElementFixEquipElement();
 		if (equipFixEle != null)
 		{
-			if (wep_elemType == ElementType.DEFAULT)
+			if (wep_elemType == ElementType.Unattributed1)
 			{
 				wep_elemType = equipFixEle.GetElementType();
 			}
@@ -1717,7 +1717,7 @@ public class CommonUtil : CommonApiBase
 	{
 		if (itemNo == 0)
 		{
-			return ElementType.DEFAULT;
+			return ElementType.Unattributed1;
 		}
 		ItemElement KiraEle = GlobalResources.instance.itemData.find(itemNo);
 		//BuffExElementsがElementのデータを持ったものが来る
@@ -1734,7 +1734,7 @@ public class CommonUtil : CommonApiBase
 	{
 		if (buffID == 0)
 		{
-			return ElementType.DEFAULT;
+			return ElementType.Unattributed1;
 		}
 		BuffExElementList buffListEle = GlobalResources.instance.buffExData.find(buffID);
 		int elementNo = buffListEle.list[0].effect_value;
@@ -1769,22 +1769,22 @@ public class CommonUtil : CommonApiBase
 		string eleText = string.Empty;
 		switch (GetElementLevel1(eleType))
 		{
-			case ElementType.Element1:
+			case ElementType.Fire1:
 				eleText = "element_1";
 				break;
-			case ElementType.Element2:
+			case ElementType.Water1:
 				eleText = "element_2";
 				break;
-			case ElementType.Element3:
+			case ElementType.Wind1:
 				eleText = "element_3";
 				break;
-			case ElementType.Element4:
+			case ElementType.Earth1:
 				eleText = "element_4";
 				break;
-			case ElementType.Element5:
+			case ElementType.Light1:
 				eleText = "element_5";
 				break;
-			case ElementType.Element6:
+			case ElementType.Dark1:
 				eleText = "element_6";
 				break;
 		}
@@ -1801,17 +1801,17 @@ public class CommonUtil : CommonApiBase
 		int level = GetElementLevel(eleType);
 		switch (GetElementLevel1(eleType))
 		{
-			case ElementType.Element1:
+			case ElementType.Fire1:
 				return endValue ? StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬120) + level : StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬120);
-			case ElementType.Element2:
+			case ElementType.Water1:
 				return endValue ? StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬121) + level : StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬121);
-			case ElementType.Element3:
+			case ElementType.Wind1:
 				return endValue ? StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬122) + level : StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬122);
-			case ElementType.Element4:
+			case ElementType.Earth1:
 				return endValue ? StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬123) + level : StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬123);
-			case ElementType.Element5:
+			case ElementType.Light1:
 				return endValue ? StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬124) + level : StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬124);
-			case ElementType.Element6:
+			case ElementType.Dark1:
 				return endValue ? StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬125) + level : StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬125);
 			default:
 				return endValue ? StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬126) + level : StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬126);
@@ -1828,19 +1828,19 @@ public class CommonUtil : CommonApiBase
 		ItemElementFixEquipElement element = itemInfo.GetElementFixEquipElement();
 		switch (GetElementLevel1(element.GetElementType()))
 		{
-			case ElementType.DEFAULT:
+			case ElementType.Unattributed1:
 				return Color.white;
-			case ElementType.Element1:
+			case ElementType.Fire1:
 				return Color.red;
-			case ElementType.Element2:
+			case ElementType.Water1:
 				return Color.cyan;
-			case ElementType.Element3:
+			case ElementType.Wind1:
 				return Color.green;
-			case ElementType.Element4:
+			case ElementType.Earth1:
 				return new Color(0.94f, 0.55f, 0.39f);
-			case ElementType.Element5:
+			case ElementType.Light1:
 				return new Color(0.9f, 0.9f, 0.8f);
-			case ElementType.Element6:
+			case ElementType.Dark1:
 				return new Color(0.5f, 0.2f, 0.5f);
 			default:
 				return Color.white;

@@ -1109,7 +1109,7 @@ public class CollectBookMenuManager : MonoBehaviour
 		FullItemInfo[] items = { };
 		yield return CommonUtil.ConvertUniqueIdsToFullItemInfos(
 			unique_ids,
-			InventoryType.kBag,
+			InventoryType.BAG,
 			(FullItemInfo[] result) =>
 			{
 				result[0].item_amount = 1;

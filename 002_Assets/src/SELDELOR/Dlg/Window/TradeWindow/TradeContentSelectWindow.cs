@@ -438,7 +438,7 @@ public class TradeContentSelectWindow : UiPanelControl
 
         CommonUtil.CreateConnectDialog();
 
-        yield return CommonUtil.ConvertUniqueIdsToFullItemInfos(item_uids.ToArray(), InventoryType.POSSESSION, (FullItemInfo[] result) =>
+        yield return CommonUtil.ConvertUniqueIdsToFullItemInfos(item_uids.ToArray(), InventoryType.BAG, (FullItemInfo[] result) =>
         {
             for (int index = result.Length - 1; index >= 0; --index)
             {

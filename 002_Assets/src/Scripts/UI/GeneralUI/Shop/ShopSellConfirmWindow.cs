@@ -257,7 +257,7 @@ public class ShopSellConfirmWindow : UiPanelControl
         }
         FullItemInfo[] items = new FullItemInfo[0];
 
-        yield return CommonUtil.ConvertUniqueIdsToFullItemInfos(unique_ids, InventoryType.normal, (FullItemInfo[] result) =>
+        yield return CommonUtil.ConvertUniqueIdsToFullItemInfos(unique_ids, InventoryType.BAG, (FullItemInfo[] result) =>
         {
             for (int i = result.Length - 1; i >= 0; --i)
             {

@@ -15,13 +15,13 @@ namespace MobBook
 		public void Update()
 		{
 			m_elements = new ElementBar.BarMetaData[] {
-				new ElementBar.BarMetaData( ElementType.HONOO ),
-				new ElementBar.BarMetaData( ElementType.MIZU ),
-				new ElementBar.BarMetaData( ElementType.KAZE ),
-				new ElementBar.BarMetaData( ElementType.DOH ),
-				new ElementBar.BarMetaData( ElementType.KOOTI ),
-				new ElementBar.BarMetaData( ElementType.YAMI ),
-				new ElementBar.BarMetaData( ElementType.MU ),
+				new ElementBar.BarMetaData( ElementType.Fire1 ),
+				new ElementBar.BarMetaData( ElementType.Water1 ),
+				new ElementBar.BarMetaData( ElementType.Wind1 ),
+				new ElementBar.BarMetaData( ElementType.Earth1 ),
+				new ElementBar.BarMetaData( ElementType.Light1 ),
+				new ElementBar.BarMetaData( ElementType.Dark1 ),
+				new ElementBar.BarMetaData( ElementType.Unattributed1 ),
 			};
 		}
 	}

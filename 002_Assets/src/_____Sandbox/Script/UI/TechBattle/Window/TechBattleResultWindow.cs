@@ -195,7 +195,7 @@ public class TechBattleResultWindow : UiPanelControl
 						
 						switch (rewardItem.inventory_type)
 						{
-							case InventoryType.ITEM:
+							case InventoryType.BAG:
 								itemList += itemEle.jpName + " x" + rewardItem.cnt + "\n";
 								break;
 							case InventoryType.WEAPON:

@@ -70,4 +70,7 @@ public enum ElementType : byte
     Earth10,
     Light10,
     Dark10,
+    TYPE_ERR = 7,
+    EQUIPITEM = 8,
+    SP = 9,
 }

@@ -96,7 +96,7 @@ public class ItemBagUIManager : MonoBehaviour
 				}
 			}
 		}
-		dst(false, ElementType.NON, 0.0f);
+		dst(false, ElementType.Unattributed1, 0.0f);
 	}
 
 	/// <summary>
@@ -215,17 +215,17 @@ public class ItemBagUIManager : MonoBehaviour
 		EquipSite result;
 		if (in_kind == ItemInfoListResponsePacket.ItemKind.WEAPON ||
 			in_kind == ItemInfoListResponsePacket.ItemKind.AVATAR_WEAPON) {
-			result = EquipSite.r_weapon;
+			result = EquipSite.RightHand;
 			return result;
 		}
 		switch (in_subKind) {
-			case 1: result = EquipSite.head; break;
+			case 1: result = EquipSite.Head; break;
 			case 2: result = EquipSite.cloak; break;
 			case 3: result = EquipSite.accessory; break;
 			case 4: result = EquipSite.guard; break;
 			case 42: result = EquipSite.avatar_head; break;
 			case 52: result = EquipSite.avatar_accessory; break;
-			default: result = EquipSite.r_weapon; break;
+			default: result = EquipSite.RightHand; break;
 		}
 		return result;
 	}
@@ -410,7 +410,7 @@ public class ItemBagUIManager : MonoBehaviour
 		{
 			if ( in_info.m_itemKind == ItemInfoListResponsePacket.ItemKind.WEAPON || in_info.m_itemKind == ItemInfoListResponsePacket.ItemKind.ARMOR)
 			{
-				if( in_info.m_elementType != ElementType.NON && 
+				if( in_info.m_elementType != ElementType.Unattributed1 && 
 					in_info.m_elementType != ElementType.TYPE_ERR &&
 					in_info.m_elementType != ElementType.EQUIPITEM &&
 					in_info.m_elementType != ElementType.SP )

@@ -27,7 +27,7 @@ public class ItemInfo
 	public byte m_itemKind;			//アイテムの分別
 	public int m_released_character_no;  //他者装備したキャラNO
 	public int m_uneven_reduce;	  // ばらつき減少属性
-	public ElementType m_elementType = ElementType.NON;  // 属性
+	public ElementType m_elementType = ElementType.Unattributed1;  // 属性
 	public bool m_isLock = true;    //チェックバッグの有無
 	public ItemInfoWeaponResponsePacket weoinResPacket = null;	// 武器詳細
 	public ItemInfoClothingResponsePacket clothResPacket = null;	// 防具詳細

@@ -568,7 +568,7 @@ public class CrystalCaseItemSelectMenu : UiPanelControl
         InventoryListResponsePacket.Bag selectBag = m_selectItemInfo.Bag.Value;
         yield return CommonApi.CrystalCaseCrystallizeStart((arg1) => {
             result = arg1;
-        }, selectBag.itemUniqueNo, 1, (isBag ) ? InventoryType.CHARACTER_BAG : InventoryType.WAREHOUSE);
+        }, selectBag.itemUniqueNo, 1, (isBag ) ? InventoryType.BAG : InventoryType.GARAGE);
 
         CommonUtilBase.DeleteConnectDialog();
         string title = StringTable.GetStringTable(4506);

@@ -221,7 +221,7 @@ public class EvolutionRewardItemCountWindow : UiPanelControl
         yield return CommonApi.MoveToGarageStart(res =>
         {
             result = res;
-        }, InventoryType.ITEM, m_Bag.itemUniqueNo, m_NowCount, InventoryType.STORAGE);
+        }, InventoryType.BAG, m_Bag.itemUniqueNo, m_NowCount, InventoryType.GARAGE);
         CommonUtilBase.DeleteConnectDialog();
         string m_Context = string.Empty;
         switch (result)
@@ -262,7 +262,7 @@ public class EvolutionRewardItemCountWindow : UiPanelControl
         yield return CommonApi.MoveFromGarageStart(delegate (ServerApiResult obj)
         {
             s_res = obj;
-        }, InventoryType.ITEM, m_Bag.itemUniqueNo, m_NowCount);
+        }, InventoryType.BAG, m_Bag.itemUniqueNo, m_NowCount);
         CommonUtilBase.DeleteConnectDialog();
         element = GlobalResources.instance.itemData.find(m_Bag.itemNo);
         switch (s_res)
