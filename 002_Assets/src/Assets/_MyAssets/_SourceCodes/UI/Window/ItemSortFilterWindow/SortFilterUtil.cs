@@ -258,8 +258,8 @@ public sealed class SortFilterUtil
 				ItemElementFixEquipElement elem1 = obj1.element.GetElementFixEquipElement();
 				ItemElementFixEquipElement elem2 = obj2.element.GetElementFixEquipElement();
 
-				ItemElementFixEquipElement.ElementType type1 = (elem1 != null) ? elem1.GetElementType() : ItemElementFixEquipElement.ElementType.FIRE;
-				ItemElementFixEquipElement.ElementType type2 = (elem2 != null) ? elem2.GetElementType() : ItemElementFixEquipElement.ElementType.FIRE;
+				ElementType type1 = (elem1 != null) ? elem1.GetElementType() : ElementType.Fire1;
+				ElementType type2 = (elem2 != null) ? elem2.GetElementType() : ElementType.Fire1;
 
 				return (int)type1 - (int)type2;
 			});
