@@ -19,6 +19,8 @@ public class MyRoomRecipeCategoryElement
     public enum CATEGORY
     {
         MATERIAL,
-        GOLD
+        GOLD,
+        KAKUNIN_ZAIRYO,
+        NOUHIN,
     }
 }

@@ -90,6 +90,8 @@ public class TechnicalBattleElement
 		CREATOR		= 0x00,
 
 		ALL			= 0x01,
+		Item = 2,
+		None = 3,
 
 	}
 
@@ -108,6 +110,15 @@ public class TechnicalBattleElement
 		Guild		= 0x03,
 
 		ELE_MAX		= 0x04,
+		C1 = 5,
+		C3 = 6,
+		C2 = 7,
+		TC_CHALLENGE = 8,
+		ASIA = 9,
+		ARENA = 10,
+		ARENA_RECON = 11,
+		UNLIMITED = 12,
+		NOVICE = 13,
 
 	}
 
@@ -128,6 +139,25 @@ public class TechnicalBattleElement
 		Quick		= 0x04,
 
 		ELE_MAX		= 0x05,
+		MaxTechScore = 6,
+		MaxTrick = 7,
+		BM = 8,
+		MinTime = 9,
+		MinFloor = 10,
+		TIMEATTACK = 11,
+		SCORE = 12,
+		GB = 13,
+		STANDING_SCREEN = 14,
+		TIME_RACE = 15,
+		RANDARASIA = 16,
+		SSSPLAY_SCORE = 17,
+		Maximum = 18,
+		MaximumGuild = 19,
+		HIGH_SCORE = 20,
+		STARTING_SCREEN = 21,
+		RANKING = 22,
+		RANDARASIA_DOUBLESCORE = 23,
+		RANDA = 24,
 
 	}
 

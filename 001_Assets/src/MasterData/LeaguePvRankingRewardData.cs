@@ -9,6 +9,8 @@ public class LeaguePvRankingRewardElement
 		INVALID		= 0,
 		WEEK		= 1,
 		MONTH		= 2,
+		TOTAL = 3,
+		JOB = 4,
 	};
 
 	public byte						ranking_mode;
@@ -92,6 +94,7 @@ public class LeagueRankingRewardElement
 	{
 		INVALID		= 0,
 		RANK		= 1,
+		PVP = 2,
 	};
 
 	public enum RANKING_MODE : byte

@@ -445,7 +445,7 @@ public partial class CommonApi : CommonUtil
 	public static Coroutine UserRaidListRoomStart(Action<long, PvpRoomInfo[]> dst, int serch_organize_type)
 	{
 		return NetManager.inst.ExchangePacket((PvpListRoomResponsePacket obj) => dst(obj.reserve_map_uid, obj.infoS),
-			new PvpListRequest(false, serch_organize_type, PvpRoomMode.USER_RAID, PvRuleElement.TeamType.ANY, false)
+			new PvpListRequest(false, serch_organize_type, PvpRoomMode.USER_RAID, PvRuleElement.TeamType.SEACH_ALL, false)
 		);
 	}
 	public static Coroutine UserRaidRewardStart(Action<UserRaidRewardResponsePacket> dst, int raid_uid)

@@ -70,7 +70,17 @@ public class GuideLineElement
 
         QUEST_CLEAR = 3,
 
-        ACHIEVE_ACCEPT = 4
+        ACHIEVE_ACCEPT = 4,
+        QUEST_PROGRESS = 5,
+        HavingTheItem = 6,
+        MonsterDefeated = 7,
+        ItemUsed = 8,
+        ACHIEVEMENT_CLEAR = 9,
+        AllCleared = 10,
+        NearestAccept = 11,
+        NoAccepted = 12,
+        NearestNoAccept = 13,
+        FirstOne = 14,
     }
 
     public struct TargetInfo
@@ -112,6 +122,17 @@ public class GuideLineElement
 
         INFORM_AUTO_GUIDE = 12,
 
-        INFORM_TEXT = 13
+        INFORM_TEXT = 13,
+        MENU1 = 14,
+        MENU2 = 15,
+        PORTRAIT = 16,
+        AUTOGUIDE = 17,
+        Quest = 18,
+        Field = 19,
+        MAINMENU = 20,
+        SUBMENU = 21,
+        SHOP_MENU = 22,
+        WINDOW = 23,
+        FIELD_ID = 24,
     }
 }

@@ -45,6 +45,13 @@ public class BuffExElement
 		Skill_AtkSpeedUp = 30,														//通常攻撃の動作速度が速くなるよ編
 		Script = 31,	//特殊効果を長ったらしく書く場合はこっち。
 		BagAdd = 32,
+		SkillAttackSpeedUp = 33,
+		SkillCastingSpeedUp = 34,
+		ACCOUNT_COURCE = 35,
+		DECREASE_SKILL_RECAST_TIME = 36,
+		DissNum = 37,
+		AbsorbHP = 38,
+		AbsorbMP = 39,
 	}
 
 	public string GetStringEffect()

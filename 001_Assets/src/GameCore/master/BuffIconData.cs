@@ -90,6 +90,12 @@ public class BuffIconElement
 		RANGE_RATE = 106,
 		COLLISION_RATE = 107,
 		ALL_STATUS= 108,
+		letter_4_TargetLabel = 0,
+		letter_2_TargetLabel = 35,
+		letter_34_TargetLabel = 36,
+		DROP_RATE_PLUS = 37,
+		EXP_RATE_PLUS = 38,
+		NEW_STATUS_RATE_PLUS = 39,
 	}
 
 	/// <summary>基本のアイコンIDデータ</summary>

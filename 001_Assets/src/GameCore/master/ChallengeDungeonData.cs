@@ -183,6 +183,9 @@ public class ChallengeDungeonElement
 		ADVENT,		// 転生装備ダンジョン
 		FURNITURE,	// 家具ダンジョン(欠片)
 		ALL,		// 全員用
+		Store,
+		RoutineCampaign,
+		Pet,
 	}
 
 	/// <summary>週の列挙型</summary>
@@ -196,6 +199,7 @@ public class ChallengeDungeonElement
 		Thursday = 5,
 		Friday = 6,
 		Saturday = 7,
+		NotUse = 8,
 	}
 
 	/// <summary>誰が消費するか</summary>
@@ -203,6 +207,8 @@ public class ChallengeDungeonElement
 	{
 		CREATOR,    // 作成者
 		ALL,        // ダンジョンに入ったプレイヤー全員
+		ITEM,
+		None,
 	}
 
 	public int dungeon_id;

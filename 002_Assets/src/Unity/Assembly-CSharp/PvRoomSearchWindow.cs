@@ -912,12 +912,12 @@ public class PvRoomSearchWindow : UiPanelControl
 	/// <param name="search_category">The 検索部屋種類</param>
 	private PvRuleElement.TeamType GetSeachTeamType(ROOM_SEARCH_CATEGORY search_category)
 	{
-		PvRuleElement.TeamType select_team = PvRuleElement.TeamType.NIL;
+		PvRuleElement.TeamType select_team = PvRuleElement.TeamType.SEACH_INVALID;
 
 		switch (search_category)
 		{
 			case ROOM_SEARCH_CATEGORY.ALL:
-				select_team = PvRuleElement.TeamType.NIL;
+				select_team = PvRuleElement.TeamType.SEACH_INVALID;
 				break;
 			case ROOM_SEARCH_CATEGORY.FREE:
 				select_team = PvRuleElement.TeamType.FREE;
@@ -929,7 +929,7 @@ public class PvRoomSearchWindow : UiPanelControl
 				select_team = PvRuleElement.TeamType.GUILD;
 				break;
 			case ROOM_SEARCH_CATEGORY.TEAM_DEATH_MATCH:
-				select_team = PvRuleElement.TeamType.NIL;
+				select_team = PvRuleElement.TeamType.SEACH_INVALID;
 				break;
 		}
 

@@ -270,13 +270,13 @@ public class DefenseCreateWindow : UiPanelControl {
 
 	public void SetCategory(DefenseElement.Category cate) {
 		switch(cate) {
-		case DefenseElement.Category.SMALL_DEFENSE:
+		case DefenseElement.Category.SCALE_SMALL:
 			scaleButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.DEFENSE_LIMIT_2);
 			break;
-		case DefenseElement.Category.MIDDLE_DEFENSE:
+		case DefenseElement.Category.SCALE_MIDDLE:
 			scaleButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.DEFENSE_LIMIT_3);
 			break;
-		case DefenseElement.Category.LARGE_DEFENSE:
+		case DefenseElement.Category.SCALE_LARGE:
 			scaleButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.DEFENSE_LIMIT_4);
 			break;
 		default:

@@ -19,5 +19,8 @@ public class EventDefinesElement
 		MAIN_BUTTON = 1,
 		SUB_BUTTON = 2,
 		SHOP_BUTTON = 3,
+		MAIN_MENU_FROM_ID = 4,
+		SHORTCUT = 5,
+		MAIN_MENU_FROM_LIST = 6,
 	}
 }

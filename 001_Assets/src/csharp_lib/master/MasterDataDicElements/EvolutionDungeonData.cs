@@ -172,6 +172,7 @@ public class EvolutionDungeonElement
 	{
 		CREATOR	= 0,  //コアクリエーター
 		ALL		= 1,  //全てのプレイヤー
+		UserChallenge = 2,
 	}
 
 	/// <summary>

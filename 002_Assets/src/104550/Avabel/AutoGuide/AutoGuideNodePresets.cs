@@ -114,7 +114,7 @@ namespace Avabel.AutoGuide
 			{
             case GuideLineElement.TargetType.Quest:
                 return CreateQuestByTargetType(guidelineElement, ref lastNode);
-            case GuideLineElement.TargetType.Npc:
+            case GuideLineElement.TargetType.NPC:
             {
 				NPCElement npcElement = GlobalResources.instance.npcData.find(guidelineElement.targetInfo.id);
 				GlobalParameter.Set(ParameterType.DestinationFieldNo, npcElement.fieldNo);
@@ -123,7 +123,7 @@ namespace Avabel.AutoGuide
 				firstNode = GetPreset(PresetType.MoveAndTapToNPC, ref lastNode);
                 break;
 			}
-            case GuideLineElement.TargetType.Shop:
+            case GuideLineElement.TargetType.NPC_SHOPNO:
             {
                 NPCElement npcElement = GuidelineUtils.GetNearestNPCByShopNo(guidelineElement.targetInfo.id, (NPCType)guidelineElement.targetInfo.npcType, false);
                 if (npcElement != null)
@@ -135,7 +135,7 @@ namespace Avabel.AutoGuide
                 }
                 break;
             }
-            case GuideLineElement.TargetType.Portal:
+            case GuideLineElement.TargetType.PORTAL:
             {
 				FieldPortalElement fieldPortalElement = GlobalResources.instance.fieldPortalData.FindFromPortalId(guidelineElement.targetInfo.id);
                 if (fieldPortalElement != null)
@@ -153,7 +153,7 @@ namespace Avabel.AutoGuide
 				firstNode = GetPreset(PresetType.MoveToField, ref lastNode);
                 break;
 			}
-            case GuideLineElement.TargetType.Position:
+            case GuideLineElement.TargetType.POSITION:
             {
                 // 輝晶 깨진 필드맵 예외 처리
                 int destinationFieldNo = guidelineElement.targetInfo.id;
@@ -208,8 +208,8 @@ namespace Avabel.AutoGuide
                 if (selectedQuestId > 0)
                 {
                     IActionNode moveToNpcFirstNode = null;
-                    if (guidelineElement.targetInfo.type != GuideLineElement.TargetType.Npc &&
-                        guidelineElement.targetInfo.type != GuideLineElement.TargetType.Shop)
+                    if (guidelineElement.targetInfo.type != GuideLineElement.TargetType.NPC &&
+                        guidelineElement.targetInfo.type != GuideLineElement.TargetType.NPC_SHOPNO)
                     {
                         moveToNpcFirstNode = MoveToQuestAcceptNPC(selectedQuestId, guidelineElement.via_transport, ref lastNode);
                     }
@@ -245,8 +245,8 @@ namespace Avabel.AutoGuide
                 if (selectedQuestId > 0)
                 {
                     IActionNode moveToNpcFirstNode = null;
-                    if (guidelineElement.targetInfo.type != GuideLineElement.TargetType.Npc &&
-                        guidelineElement.targetInfo.type != GuideLineElement.TargetType.Shop)
+                    if (guidelineElement.targetInfo.type != GuideLineElement.TargetType.NPC &&
+                        guidelineElement.targetInfo.type != GuideLineElement.TargetType.NPC_SHOPNO)
                     {
                         moveToNpcFirstNode = MoveToQuestAcceptNPC(selectedQuestId, guidelineElement.via_transport, ref lastNode);
                     }
@@ -358,15 +358,15 @@ namespace Avabel.AutoGuide
             case QuestElement.QUEST_KIND.COLLECT_NPC:
                     break;
             
-            case QuestElement.QUEST_KIND.DEFEAT_COLLETE:
+            case QuestElement.QUEST_KIND.DEF_COL:
             case QuestElement.QUEST_KIND.DEFEAT_TALK:
             case QuestElement.QUEST_KIND.COLLETE_TALK:
                     return CreateDefeatAndCollectQuest(questElement, ref lastNode);
 
-            case QuestElement.QUEST_KIND.SPECIAL_DEFEAT:
+            case QuestElement.QUEST_KIND.SPL_DEF:
                     return CreateSpecialDefeatQuest(questElement, ref lastNode);
 
-            case QuestElement.QUEST_KIND.NONE:
+            case QuestElement.QUEST_KIND.INVALID:
                 break;
             }
             return null;

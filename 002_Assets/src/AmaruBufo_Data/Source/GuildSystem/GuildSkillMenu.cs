@@ -296,7 +296,7 @@ public class GuildSkillMenu : UiPanelControl
 		GuildSkillInfo? arg = null;
 		switch ((GuildSkillElement.SkillKind)(short)in_kind)
 		{
-		case GuildSkillElement.SkillKind.Garage:
+		case GuildSkillElement.SkillKind.GARAGE:
 		{
 			byte lv4 = (byte)myGuildInfo.garage_lv;
 			guildSkillElement = GlobalResources.instance.guildSkillData.find((short)in_kind, lv4);
@@ -350,13 +350,13 @@ public class GuildSkillMenu : UiPanelControl
 			guildSkillElement = GlobalResources.instance.guildSkillData.find((short)in_kind, lv8);
 			break;
 		}
-		case GuildSkillElement.SkillKind.Facility:
+		case GuildSkillElement.SkillKind.FACILITY:
 		{
 			byte lv11 = (byte)myGuildInfo.ability_facility_lv;
 			guildSkillElement = GlobalResources.instance.guildSkillData.find((short)in_kind, lv11);
 			break;
 		}
-		case GuildSkillElement.SkillKind.Guardian:
+		case GuildSkillElement.SkillKind.GUARDIAN:
 		{
 			byte lv10 = (byte)myGuildInfo.ability_gardian_lv;
 			guildSkillElement = GlobalResources.instance.guildSkillData.find((short)in_kind, lv10);
@@ -393,7 +393,7 @@ public class GuildSkillMenu : UiPanelControl
 		byte result = 0;
 		switch ((GuildSkillElement.SkillKind)(short)in_kind)
 		{
-		case GuildSkillElement.SkillKind.Garage:
+		case GuildSkillElement.SkillKind.GARAGE:
 			result = (byte)info.garage_lv;
 			break;
 		case GuildSkillElement.SkillKind.AddGuildMember:
@@ -420,10 +420,10 @@ public class GuildSkillMenu : UiPanelControl
 		case GuildSkillElement.SkillKind.MaxSp:
 			result = (byte)info.ability_msp_lv;
 			break;
-		case GuildSkillElement.SkillKind.Facility:
+		case GuildSkillElement.SkillKind.FACILITY:
 			result = (byte)info.ability_facility_lv;
 			break;
-		case GuildSkillElement.SkillKind.Guardian:
+		case GuildSkillElement.SkillKind.GUARDIAN:
 			result = (byte)info.ability_gardian_lv;
 			break;
 		}

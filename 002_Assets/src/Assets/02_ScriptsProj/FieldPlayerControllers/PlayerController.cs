@@ -702,14 +702,14 @@ public class PlayerController : FieldPlayerController
         defAttackSkill = new SkillInstance();
         defAttackSkill.Init(skillItemElement, 0, 0);
 
-        SkillItemElement step_ele = gr.skillItemData.FindByTriggerType(SkillItemElement.SkillTrigger.Step);
+        SkillItemElement step_ele = gr.skillItemData.FindByTriggerType(SkillItemElement.SkillTrigger.STEP);
         if(step_ele != null)
         {
             defStepSkill = new SkillInstance();
             defStepSkill.Init(step_ele, 0, 0);
         }
 
-        SkillItemElement jump_ele = gr.skillItemData.FindByTriggerType(SkillItemElement.SkillTrigger.Jump);
+        SkillItemElement jump_ele = gr.skillItemData.FindByTriggerType(SkillItemElement.SkillTrigger.JUMP);
         if(jump_ele != null)
         {
             defJumpSkill = new SkillInstance();
@@ -929,11 +929,11 @@ public class PlayerController : FieldPlayerController
 
                     if (autoGuideController.IsRunning && touchSkill == null && autoGuideController.SimulateInputSkill != null && !reservedChain)
                     {
-                        if (autoGuideController.SimulateInputSkill.skillitem.trigger == (byte)SkillItemElement.SkillTrigger.Step)
+                        if (autoGuideController.SimulateInputSkill.skillitem.trigger == (byte)SkillItemElement.SkillTrigger.STEP)
                         {
                             stepButtonPressed = true;
                         }
-                        else if (autoGuideController.SimulateInputSkill.skillitem.trigger == (byte)SkillItemElement.SkillTrigger.Jump)
+                        else if (autoGuideController.SimulateInputSkill.skillitem.trigger == (byte)SkillItemElement.SkillTrigger.JUMP)
                         {
                             jumpButtonPressed = true;
                         }

@@ -25,10 +25,10 @@ public class FurniturePlacementBar : HighlightBarBase
 			string message_floor = StringTable.GetStringTable((StringTable.TableData)4813);
 			switch( m_meta_data.category )
 			{
-			case FurnitureData.PlacementCategory.WALL:
+			case FurnitureData.PlacementCategory.kWall:
 				message_wall = StringTable.GetStringTable((StringTable.TableData)4807);
 				break;
-			case FurnitureData.PlacementCategory.CEILING:
+			case FurnitureData.PlacementCategory.kCeiling:
 				message_wall = StringTable.GetStringTable((StringTable.TableData)4809);
 				break;
 			default:

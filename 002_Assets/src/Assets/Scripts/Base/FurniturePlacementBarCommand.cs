@@ -37,10 +37,10 @@ public class FurniturePlacementBarCommand : IBarCommand
 		m_label.text = bar.GetComponent<FurniturePlacementBar>().name_label_text;
 		switch( meta_data.category )
 		{
-		case FurnitureData.PlacementCategory.WALL:
+		case FurnitureData.PlacementCategory.kWall:
 			m_placement_button_command.next_window_type = (int)FurnitureData.UiWindow.WALL_PLACEMENT;
 			break;
-		case FurnitureData.PlacementCategory.CEILING:
+		case FurnitureData.PlacementCategory.kCeiling:
 			m_placement_button_command.next_window_type = (int)FurnitureData.UiWindow.CEILING_PLACEMENT;
 			break;
 		default:

@@ -61,10 +61,10 @@ public class FurniturePlacementWindow : UiPanelControl
 				int next_window_type = (int)FurnitureData.UiWindow.WALL;
 				switch( element.placement_category )
 				{
-					case (byte)FurnitureData.PlacementCategory.WALL:
+					case (byte)FurnitureData.PlacementCategory.kWall:
 						next_window_type = (int)FurnitureData.UiWindow.WALL;
 						break;
-					case (byte)FurnitureData.PlacementCategory.CEILING:
+					case (byte)FurnitureData.PlacementCategory.kCeiling:
 						next_window_type = (int)FurnitureData.UiWindow.CEILING;
 						break;
 				}

@@ -504,7 +504,7 @@ public partial class CommonApi : CommonUtil
                                     , 0
                                     , PvpRoomMode.DefenseBattle
                                     , mission_no, limit_lv_min, limit_lv_max
-                                    , false, PvRuleElement.TeamType.None
+                                    , false, PvRuleElement.TeamType.FREE
                                     , false, limit_rein_min, limit_rein_max
                                     , string.Empty, false, 0));
     }
@@ -514,7 +514,7 @@ public partial class CommonApi : CommonUtil
     {
         return NetManager.inst.ExchangePacket<PvpListRoomResponsePacket>(obj => dst(obj.reserve_map_uid, obj.infoS)
                                                                         , new PvpListRequest(false, serch_organize_type, PvpRoomMode.DefenseBattle
-                                                                        , PvRuleElement.TeamType.All, false));
+                                                                        , PvRuleElement.TeamType.SEACH_ALL, false));
     }
 
     /// <summary>
@@ -699,7 +699,7 @@ public partial class CommonApi : CommonUtil
                                                                                                  , comment, password, FieldVsRule.TotalPointRanking
                                                                                                  , 0
                                                                                                  , PvpRoomMode.TotalPointRanking, mission_no, limit_lv_min, limit_lv_max
-                                                                                                 , false, PvRuleElement.TeamType.None
+                                                                                                 , false, PvRuleElement.TeamType.FREE
                                                                                                  , false, limit_rein_min, limit_rein_max
                                                                                                  , string.Empty, false, 0));
     }
@@ -712,6 +712,6 @@ public partial class CommonApi : CommonUtil
     {
         return NetManager.inst.ExchangePacket<PvpListRoomResponsePacket>( obj => dst(obj.reserve_map_uid, obj.infoS)
                                                                         , new PvpListRequest( false, serch_organize_type, PvpRoomMode.TotalPointRanking
-                                                                        , PvRuleElement.TeamType.All, false) );
+                                                                        , PvRuleElement.TeamType.SEACH_ALL, false) );
     }
 }

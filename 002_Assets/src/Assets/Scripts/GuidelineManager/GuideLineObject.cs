@@ -83,7 +83,7 @@ public class GuideLineObject : MonoBehaviour
 
 		switch (ele.targetInfo.type)
 		{
-			case GuideLineElement.TargetType.NPC_ID:
+			case GuideLineElement.TargetType.NPC:
 			{
 				NPCElement element = GlobalResources.instance.npcData.find(ele.targetInfo.id);
 				if (element != null)
@@ -95,7 +95,7 @@ public class GuideLineObject : MonoBehaviour
 				break;
 			}
 			
-			case GuideLineElement.TargetType.NPC_SHOP_ID:
+			case GuideLineElement.TargetType.NPC_SHOPNO:
 			{
 				NPCElement npcElement = GuidelineUtils.GetNearestNPCByShopNo(ele.targetInfo.id, (NPCType)ele.targetInfo.npcType);
 				
@@ -108,7 +108,7 @@ public class GuideLineObject : MonoBehaviour
 				break;
 			}
 			
-			case GuideLineElement.TargetType.PORTAL_ID:
+			case GuideLineElement.TargetType.PORTAL:
 			{
 				FieldPortalElement element = GlobalResources.instance.fieldPortalData.FindFromPortalId(ele.targetInfo.id);
 				if (element != null)

@@ -69,11 +69,11 @@ public class PvRoomCreateWindow : UiPanelControl
         {
             var manager = PvRoomWindowManager.inst;
             int count = 9999;
-            if (m_selectTeamType == PvRuleElement.TeamType.Party)
+            if (m_selectTeamType == PvRuleElement.TeamType.PARTY)
             {
                 count = manager.PartyMemberCnt;
             }
-            else if (m_selectTeamType == PvRuleElement.TeamType.Guild)
+            else if (m_selectTeamType == PvRuleElement.TeamType.GUILD)
             {
                 count = manager.GuildMemberCnt;
             }
@@ -97,7 +97,7 @@ public class PvRoomCreateWindow : UiPanelControl
 
         m_mapTable = new CompactDictionary<string, int>();
 
-        m_selectTeamType = PvRuleElement.TeamType.Any;
+        m_selectTeamType = PvRuleElement.TeamType.SEACH_ALL;
 
         m_RuleBarPanel.BarClickFunc = (GameObject obj) =>
         {
@@ -172,18 +172,18 @@ public class PvRoomCreateWindow : UiPanelControl
     private void OnSelectionChange_TeamType()
     {
         var manager = PvRoomWindowManager.inst;
-        PvRuleElement.TeamType teamType = PvRuleElement.TeamType.Any;
+        PvRuleElement.TeamType teamType = PvRuleElement.TeamType.SEACH_ALL;
         if (m_TeamTypePopup.selection == manager.m_TextDict[44])
         {
-            teamType = PvRuleElement.TeamType.Any;
+            teamType = PvRuleElement.TeamType.SEACH_ALL;
         }
         else if (m_TeamTypePopup.selection == manager.m_TextDict[45])
         {
-            teamType = PvRuleElement.TeamType.Party;
+            teamType = PvRuleElement.TeamType.PARTY;
         }
         else if (m_TeamTypePopup.selection == manager.m_TextDict[46])
         {
-            teamType = PvRuleElement.TeamType.Guild;
+            teamType = PvRuleElement.TeamType.GUILD;
         }
         if (m_selectTeamType != teamType)
         {
@@ -699,7 +699,7 @@ public class PvRoomCreateWindow : UiPanelControl
                     {
                         waitTime = res.infoS[index].waitTime_sec;
                     }
-                }, 0, PvRuleElement.TeamType.All, settings.countMode);
+                }, 0, PvRuleElement.TeamType.SEACH_ALL, settings.countMode);
             //残り時間表示の生成
             PvRoomWindowManager.inst.TimeManagerCreate(waitTime, room);
 

@@ -482,7 +482,7 @@ public class QuestProgressManager : MonoBehaviour
 		//クエストの種類毎の設定
 		switch( (QuestElement.QUEST_KIND)_qe.quest_kind )
 		{
-			case QuestElement.QUEST_KIND.DEFEAT_AND_COLLECT:	//討伐と収集兼用
+			case QuestElement.QUEST_KIND.DEF_COL:	//討伐と収集兼用
 			case QuestElement.QUEST_KIND.DEFEAT:				//討伐
 			case QuestElement.QUEST_KIND.COLLECT:				//収集
 			{
@@ -759,7 +759,7 @@ public class QuestProgressManager : MonoBehaviour
 
 		switch( (QuestElement.QUEST_KIND)currentQuestProgressInfo.element.quest_kind )
 		{
-			case QuestElement.QUEST_KIND.DEFEAT_AND_COLLECT:	//討伐と収集兼用
+			case QuestElement.QUEST_KIND.DEF_COL:	//討伐と収集兼用
 			case QuestElement.QUEST_KIND.DEFEAT:				//討伐
 			case QuestElement.QUEST_KIND.COLLECT:				//収集
 			{

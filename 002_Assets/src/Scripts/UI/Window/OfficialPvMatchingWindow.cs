@@ -334,7 +334,7 @@ public class OfficialPvMatchingWindow : UiPanelControl
 			{
 				FieldVsRule rule;
 
-				if (PvInSessionEle.tournament_type == OfficialPvElement.TournamentType.GUILD || PvInSessionEle.tournament_type == OfficialPvElement.TournamentType.GUILD_ALL)
+				if (PvInSessionEle.tournament_type == OfficialPvElement.TournamentType.Guild || PvInSessionEle.tournament_type == OfficialPvElement.TournamentType.GUILD_ALL)
 				{
 					rule = pvState == OfficialPvMenuManager.OfficialPvState.Qualifying? FieldVsRule.GUILD_OFFICIALPV_QUALIFYING :
 																						FieldVsRule.GUILD_OFFICIALPV_EVENT;

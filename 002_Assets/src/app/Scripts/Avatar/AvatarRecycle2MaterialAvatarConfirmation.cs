@@ -46,7 +46,7 @@ public class AvatarRecycle2MaterialAvatarConfirmation : UiPanelControl
     {
         // 確認画面情報セット
         m_confirmation_window.SetItems(base_item, material_items);
-        AvatarRecycle2Element element = GlobalResources.instance.avatarRecycle2Data.find(base_item.id, AvatarRecycle2Data.SearchType.ID);
+        AvatarRecycle2Element element = GlobalResources.instance.avatarRecycle2Data.find(base_item.id, AvatarRecycle2Data.SearchType.eID);
         
         // 作成品セット
         m_result_window.SetItem(element.create_item);

@@ -69,7 +69,7 @@ public class AvatarRecycle2MaterialAvatarConfirmationWindow : UiPanelControl
 
     public void SetItems(AvatarRecycle2Manager.MaterialItemInfo base_item, AvatarRecycle2Manager.MaterialItemInfo[] material_items)
     {
-        AvatarRecycle2Element element = GlobalResources.instance.avatarRecycle2Data.find(base_item.id, AvatarRecycle2Data.SearchType.ID);
+        AvatarRecycle2Element element = GlobalResources.instance.avatarRecycle2Data.find(base_item.id, AvatarRecycle2Data.SearchType.eID);
         ItemData item_data = GlobalResources.instance.itemData;
         ItemElement item = item_data.find(element.create_item);
         m_item_name_label.text = item.jpName;

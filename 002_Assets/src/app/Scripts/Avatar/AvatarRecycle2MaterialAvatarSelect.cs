@@ -51,7 +51,7 @@ public class AvatarRecycle2MaterialAvatarSelect : UiPanelControl
 
     public void Init(int id)
     {
-        AvatarRecycle2Element element = GlobalResources.instance.avatarRecycle2Data.find(id, AvatarRecycle2Data.SearchType.ID);
+        AvatarRecycle2Element element = GlobalResources.instance.avatarRecycle2Data.find(id, AvatarRecycle2Data.SearchType.eID);
         Init(element.create_item, element.base_item, element.material_category, element.material_sub_category, (int)element.cost_amount);
     }
 

@@ -231,6 +231,7 @@ public class PvRuleElement
         GUILD = 2,							// ギルド(GUILD)
         SEACH_ALL = 254,					// 検索のみ:クラ対戦以外全て
         SEACH_INVALID = 255,                // 検索のみ:初期値
+        IndividualGuild = 3,
     }
     
     /// <summary>プレイヤーのタイプ</summary>

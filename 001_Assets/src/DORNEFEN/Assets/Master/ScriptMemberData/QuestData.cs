@@ -40,6 +40,9 @@ public class QuestElement
 		GUERRILLA_RAID  = 6,                    // ゲリラ襲撃
 		ACCOUNT         = 7,					// アカウント
 		ACCOUNT_DAILY   = 8,					// アカウントデイリー
+		CHALLENGE_DUNGEON = 9,
+		CHALLENGE = 10,
+		CLEAR_DUNGEON = 11,
 	}
 	public enum QUEST_TYPE : byte
 	{
@@ -70,6 +73,19 @@ public class QuestElement
 		DEF_COL   = 3,							// 討伐&収集系
 		SPL_DEF   = 4,                          // スペシャルモンスター討伐系
 		ACHIEVE   = 5,							// 達成項目を満たす
+		Story = 6,
+		Special = 7,
+		ITEMPROP = 8,
+		COLLECT_NPC = 9,
+		DEFEAT_TALK = 10,
+		COLLETE_TALK = 11,
+		GuidMsg = 12,
+		SUB_QUEST = 13,
+		GUIDE_QUEST = 14,
+		FIRST_JOB_ACCEPT_QUEST = 15,
+		SECOND_JOB_ACCEPT_QUEST = 16,
+		JOB_MASTER_QUEST = 17,
+		TUTORIAL = 18,
 	}
 
 	public enum ShowRewardType : byte

@@ -34,6 +34,7 @@ public class DefenseElement{
 	public enum ConsumeType : byte {
 		CREATOR,
 		ALL,
+		Free,
 	}
 
 	public enum Category : byte {
@@ -42,6 +43,11 @@ public class DefenseElement{
 		SCALE_SMALL,
 		SCALE_MIDDLE,
 		SCALE_LARGE,
+		Default,
+		Very,
+		HellFire,
+		BlackFire,
+		FieryFire,
 	};
 	
 	public DefenseElement(){

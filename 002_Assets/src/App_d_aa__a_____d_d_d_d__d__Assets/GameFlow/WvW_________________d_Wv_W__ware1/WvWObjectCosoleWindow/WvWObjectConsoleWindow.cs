@@ -636,9 +636,9 @@ public class WvWObjectConsoleWindow : UiPanelControl
 							break;
 						}
 
-						case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEFMDEF_LV1:
-						case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEFMDEF_LV2:
-						case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEFMDEF_LV3:
+						case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEF_MDEF_LV1:
+						case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEF_MDEF_LV2:
+						case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEF_MDEF_LV3:
 						{
 							Vector3 oldPos = this.gameObject.transform.localPosition;
 
@@ -1225,7 +1225,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 			}
 
 			//! DEFMDEFv1
-			case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEFMDEF_LV1:
+			case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEF_MDEF_LV1:
 			{
 				int value = m_SelectSkillBar.Data.add_defmdef_need_cost - m_ObjectMenuInfo.info.lv1_add_defmdef_stock;
 
@@ -1245,7 +1245,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 			}
 
 			//! DEFMDEFv2
-			case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEFMDEF_LV2:
+			case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEF_MDEF_LV2:
 			{
 				int value = m_SelectSkillBar.Data.add_defmdef_need_cost - m_ObjectMenuInfo.info.lv2_add_defmdef_stock;
 
@@ -1265,7 +1265,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 			}
 
 			//! DEFMDEFv3
-			case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEFMDEF_LV3:
+			case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEF_MDEF_LV3:
 				int value1 = m_SelectSkillBar.Data.add_defmdef_need_cost - m_ObjectMenuInfo.info.lv3_add_defmdef_stock;
 				if(value1 < 0)
 					value1 = 0;

@@ -50,14 +50,14 @@ namespace MyRoomEdit
 			m_room_size_id = room_size_id;
 
 			//配置できる家具の数.
-			int	ceiling_amount = GlobalResources.instance.myRoomFurniturePlacementData.GetNumberPlaced(m_room_size_id, (byte)FurnitureData.PlacementCategory.Ceiling);
+			int	ceiling_amount = GlobalResources.instance.myRoomFurniturePlacementData.GetNumberPlaced(m_room_size_id, (byte)FurnitureData.PlacementCategory.kCeiling);
 			for (int i = 1; i <= ceiling_amount; i++)
 			{
 				ceilings.Add(i, null);
 			}
 
 			//配置できる家具の数.
-			int	wall_amount = GlobalResources.instance.myRoomFurniturePlacementData.GetNumberPlaced(m_room_size_id, (byte)FurnitureData.PlacementCategory.Wall);
+			int	wall_amount = GlobalResources.instance.myRoomFurniturePlacementData.GetNumberPlaced(m_room_size_id, (byte)FurnitureData.PlacementCategory.kWall);
 			for (int i = 1; i <= wall_amount; i++)
 			{
 				walls.Add(i, null);
@@ -73,7 +73,7 @@ namespace MyRoomEdit
 		public override void PlacementCeilingFurniture(System.Action dst, int placement_no, GuildRoom.Furniture furniture)
 		{
 
-			MyRoomFurniturePlacementElement	placement = GlobalResources.instance.myRoomFurniturePlacementData.Find(m_room_size_id, placement_no, (byte)FurnitureData.PlacementCategory.Ceiling);
+			MyRoomFurniturePlacementElement	placement = GlobalResources.instance.myRoomFurniturePlacementData.Find(m_room_size_id, placement_no, (byte)FurnitureData.PlacementCategory.kCeiling);
 			if (placement == null)
 			{
 				return;
@@ -118,7 +118,7 @@ namespace MyRoomEdit
 		/// </summary>
 		public override void PlacementStartCeilingAndAccessoryFurniture(int placement_no, GuildRoom.Furniture furniture)
 		{
-			MyRoomFurniturePlacementElement	placement = GlobalResources.instance.myRoomFurniturePlacementData.Find(m_room_size_id, placement_no, (byte)FurnitureData.PlacementCategory.Ceiling);
+			MyRoomFurniturePlacementElement	placement = GlobalResources.instance.myRoomFurniturePlacementData.Find(m_room_size_id, placement_no, (byte)FurnitureData.PlacementCategory.kCeiling);
 			if (placement == null)
 			{
 				return;
@@ -168,7 +168,7 @@ namespace MyRoomEdit
 		/// </summary>
 		public override void PlacementWallFurniture(System.Action dst, int placement_no, GuildRoom.Furniture furniture)
 		{
-			MyRoomFurniturePlacementElement	placement = GlobalResources.instance.myRoomFurniturePlacementData.Find(m_room_size_id, placement_no, (byte)FurnitureData.PlacementCategory.Wall);
+			MyRoomFurniturePlacementElement	placement = GlobalResources.instance.myRoomFurniturePlacementData.Find(m_room_size_id, placement_no, (byte)FurnitureData.PlacementCategory.kWall);
 			if (placement == null)
 			{
 				return;
@@ -215,7 +215,7 @@ namespace MyRoomEdit
 		/// </summary>
 		public override void PlacementStartWallAndAccessoryFurniture(int placement_no, GuildRoom.Furniture furniture)
 		{
-			MyRoomFurniturePlacementElement	placement = GlobalResources.instance.myRoomFurniturePlacementData.Find(m_room_size_id, placement_no, (byte)FurnitureData.PlacementCategory.Wall);
+			MyRoomFurniturePlacementElement	placement = GlobalResources.instance.myRoomFurniturePlacementData.Find(m_room_size_id, placement_no, (byte)FurnitureData.PlacementCategory.kWall);
 			if (placement == null)
 			{
 				return;

@@ -868,14 +868,14 @@ public class EquipSetPartsController : MonoBehaviour {
             }
         }
         switch (jobEle.recommmendAttackType) {
-            case FeaturesElement.AttackType.PHYSICAL:
+            case FeaturesElement.AttackType.Physical:
                 weaponList.Sort(PhysicalComparison);
                 headList.Sort(PhysicalComparison);
                 topList.Sort(PhysicalComparison);
                 bottomList.Sort(PhysicalComparison);
                 accList.Sort(PhysicalComparison);
                 break;
-            case FeaturesElement.AttackType.MAGICAL:
+            case FeaturesElement.AttackType.Magical:
                 weaponList.Sort(MagicalComparison);
                 headList.Sort(MagicalComparison);
                 topList.Sort(MagicalComparison);

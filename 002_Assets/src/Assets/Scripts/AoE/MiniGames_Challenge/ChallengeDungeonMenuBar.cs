@@ -161,22 +161,22 @@ public class ChallengeDungeonMenuBar : ScrollBarBase
 
 	public bool SetCategoryTag(ChallengeDungeonElement.Category tag)
 	{
-		m_tagSprite.atlas = (int)tag < (int)ChallengeDungeonElement.Category.Event ? AtlasResources.inst.main_atlas1 : AtlasResources.inst.main_atlas2;
+		m_tagSprite.atlas = (int)tag < (int)ChallengeDungeonElement.Category.EVENT ? AtlasResources.inst.main_atlas1 : AtlasResources.inst.main_atlas2;
 		switch (tag)
 		{
-		case ChallengeDungeonElement.Category.Normal:
+		case ChallengeDungeonElement.Category.NORMAL:
 			m_tagSprite.spriteName = "icontag_normal";
 			break;
-		case ChallengeDungeonElement.Category.Special:
+		case ChallengeDungeonElement.Category.SPECIAL:
 			m_tagSprite.spriteName = "icontag_special";
 			break;
-		case ChallengeDungeonElement.Category.Week:
+		case ChallengeDungeonElement.Category.WEEK:
 			m_tagSprite.spriteName = "icontag_week";
 			break;
-		case ChallengeDungeonElement.Category.Event:
+		case ChallengeDungeonElement.Category.EVENT:
 			m_tagSprite.spriteName = "icontag_event";
 			break;
-		case ChallengeDungeonElement.Category.Advent:
+		case ChallengeDungeonElement.Category.ADVENT:
 			m_tagSprite.spriteName = "icontag_advent";
 			break;
 		case ChallengeDungeonElement.Category.Store:

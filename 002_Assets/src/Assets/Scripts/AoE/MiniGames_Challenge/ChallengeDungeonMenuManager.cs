@@ -483,15 +483,15 @@ public class ChallengeDungeonMenuManager : MonoBehaviour
 	{
 		switch (category)
 		{
-		case ChallengeDungeonElement.Category.Normal:
+		case ChallengeDungeonElement.Category.NORMAL:
 			return StringTable.GetStringTable(StringTable.TableData.CHALLENGE_DUNGEON_CATEGORY_NORMAL);
-		case ChallengeDungeonElement.Category.Special:
+		case ChallengeDungeonElement.Category.SPECIAL:
 			return StringTable.GetStringTable(StringTable.TableData.CHALLENGE_DUNGEON_CATEGORY_SPECIAL);
-		case ChallengeDungeonElement.Category.Week:
+		case ChallengeDungeonElement.Category.WEEK:
 			return StringTable.GetStringTable(StringTable.TableData.CHALLENGE_DUNGEON_CATEGORY_WEEK);
-		case ChallengeDungeonElement.Category.Event:
+		case ChallengeDungeonElement.Category.EVENT:
 			return StringTable.GetStringTable(StringTable.TableData.CHALLENGE_DUNGEON_CATEGORY_EVENT);
-		case ChallengeDungeonElement.Category.Advent:
+		case ChallengeDungeonElement.Category.ADVENT:
 			return StringTable.GetStringTable(StringTable.TableData.CHALLENGE_DUNGEON_CATEGORY_ADVENT);
 		case ChallengeDungeonElement.Category.Store:
 			return StringTable.GetStringTable(StringTable.TableData.CHALLENGE_DUNGEON_CATEGORY_STORE);

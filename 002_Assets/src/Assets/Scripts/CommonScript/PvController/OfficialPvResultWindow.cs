@@ -145,7 +145,7 @@ public class OfficialPvResultWindow : UiPanelControl
 				}
 
 				// 個人戦ならリーダー名、クラン戦ならクラン名を表示
-				if (PvInSessionEle.tournament_type == OfficialPvElement.TournamentType.PVP || PvInSessionEle.tournament_type == OfficialPvElement.TournamentType.TOURNAMENT_2BO) 
+				if (PvInSessionEle.tournament_type == OfficialPvElement.TournamentType.Pvp || PvInSessionEle.tournament_type == OfficialPvElement.TournamentType.TOURNAMENT_2BO) 
 				{
 					yield return CommonApi.GetCharacterProfileStart(prof => {
 						resBar.SetInfo(prof.character_name, teamInfoList[i].score, 105f);

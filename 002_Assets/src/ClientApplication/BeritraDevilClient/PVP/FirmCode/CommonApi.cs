@@ -333,7 +333,7 @@ public partial class CommonApi : CommonUtil {
         return NetManager.inst.ExchangePacket<PvpMakeRoomResponsePacket>(delegate (PvpMakeRoomResponsePacket obj)
         {
             dst(obj.result);
-        }, new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, rule, rule_option, PvpRoomMode.Official, tournament_no, limit_lv_min, limit_lv_max, true, PvRuleElement.TeamType.Invalid, false, 0, -1, string.Empty));
+        }, new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, rule, rule_option, PvpRoomMode.Official, tournament_no, limit_lv_min, limit_lv_max, true, PvRuleElement.TeamType.SEACH_INVALID, false, 0, -1, string.Empty));
     }
 
     public static Coroutine PvpListRoomStart(Action<PvpListRoomResponsePacket> dst, int serch_organize_type, PvRuleElement.TeamType search_teamType, bool is_count_mode) {

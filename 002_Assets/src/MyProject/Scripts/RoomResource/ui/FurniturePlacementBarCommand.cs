@@ -62,11 +62,11 @@ namespace MyRoomEdit
 
 			//ボタン.
 			switch(data.category){
-			case FurnitureData.PlacementCategory.Ceiling:
+			case FurnitureData.PlacementCategory.kCeiling:
 				//天井.
 				m_placement_button_command.next_window_type = (int)GuildRoomEdit.FurniturePlacementControl.WindowType.Placement_Ceiling;
 				break;
-			case FurnitureData.PlacementCategory.Wall:
+			case FurnitureData.PlacementCategory.kWall:
 				//壁.
 				m_placement_button_command.next_window_type = (int)GuildRoomEdit.FurniturePlacementControl.WindowType.Placement_Wall;
 				break;

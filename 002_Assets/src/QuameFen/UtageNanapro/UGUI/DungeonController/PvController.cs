@@ -948,10 +948,10 @@ namespace UGUI.DungeonController {
 		}
 
 		public bool isMonsterAvatarRules {
-			get { return ruleElement != null && (ruleElement.team1playerType == PvRuleElement.PlayerType.FIXED_MONSTER || ruleElement.team2playerType == PvRuleElement.PlayerType.FIXED_MONSTER); }
+			get { return ruleElement != null && (ruleElement.team1playerType == PvRuleElement.PlayerType.Monster || ruleElement.team2playerType == PvRuleElement.PlayerType.Monster); }
 		}
 		public bool isFixedAvatarRules {
-			get { return ruleElement != null && (ruleElement.team1playerType != PvRuleElement.PlayerType.DEFAULT || ruleElement.team2playerType != PvRuleElement.PlayerType.DEFAULT); }
+			get { return ruleElement != null && (ruleElement.team1playerType != PvRuleElement.PlayerType.None || ruleElement.team2playerType != PvRuleElement.PlayerType.None); }
 		}
 		public bool IsUseFixedAvatar(GameConstants.TeamType teamType) {
 			if (ruleElement == null) {
@@ -965,8 +965,8 @@ namespace UGUI.DungeonController {
 
 			int myTeam = GetTeamIndex(teamType);
 			switch (myTeam) {
-				case 0: return ruleElement.team1playerType != PvRuleElement.PlayerType.DEFAULT;
-				case 1: return ruleElement.team2playerType != PvRuleElement.PlayerType.DEFAULT;
+				case 0: return ruleElement.team1playerType != PvRuleElement.PlayerType.None;
+				case 1: return ruleElement.team2playerType != PvRuleElement.PlayerType.None;
 			}
 			return false;
 		}
@@ -987,7 +987,7 @@ namespace UGUI.DungeonController {
 			}
 
 			switch (type) {
-				case PvRuleElement.PlayerType.FIXED_PLAYER: // じゅつしさん固定
+				case PvRuleElement.PlayerType.Avatar: // じゅつしさん固定
 				{
 					AvatarsElement element = GlobalResources.instance.avatarsData.Find(id);
 					if (element == null) {
@@ -1001,7 +1001,7 @@ namespace UGUI.DungeonController {
 				}
 				break;
 
-				case PvRuleElement.PlayerType.FIXED_MONSTER: // モンスター固定
+				case PvRuleElement.PlayerType.Monster: // モンスター固定
 				{
 					Monster element = GlobalResources.instance.monsterData.find(id);
 					if (element == null) {

@@ -688,7 +688,7 @@ public class PvRoomDetailWindow : UiPanelControl
         }
         else if ((m_DetailInfo.TeamType == PvRuleElement.TeamType.IndividualGuild &&
             PlayerController.inst.guildName == string.Empty) ||
-            m_DetailInfo.TeamType == PvRuleElement.TeamType.Party &&
+            m_DetailInfo.TeamType == PvRuleElement.TeamType.PARTY &&
             PartyManager.inst.IsPartyAffiliation() == false)
         {
             // 個人でギルド未所属、パーティ制で未所属はたたけない
@@ -744,7 +744,7 @@ public class PvRoomDetailWindow : UiPanelControl
         string teamName = mane.m_TextDict[44];
         string teamDesc = mane.m_TextDict[70];
 
-        if (m_DetailInfo.TeamType == PvRuleElement.TeamType.Party)
+        if (m_DetailInfo.TeamType == PvRuleElement.TeamType.PARTY)
         {
             teamName = mane.m_TextDict[45];
             teamDesc = mane.m_TextDict[71];
@@ -812,7 +812,7 @@ public class PvRoomDetailWindow : UiPanelControl
 		{
 			//個人戦かどうか
 			bool isSolo = false;
-			if (m_DetailInfo.TeamType == PvRuleElement.TeamType.Individual)
+			if (m_DetailInfo.TeamType == PvRuleElement.TeamType.FREE)
 			{
 				isSolo = true;
 			}

@@ -152,13 +152,13 @@ public class EvolutionDungeonMenuBar : ScrollBarBase
     {
         switch(tag)
         {
-            case EvolutionDungeonElement.Tag.NORMAL:
+            case EvolutionDungeonElement.Tag.Normal:
                 m_tagSprite.spriteName = "icontag_normal";
                 break;
-            case EvolutionDungeonElement.Tag.SPECIAL:
+            case EvolutionDungeonElement.Tag.Special:
                 m_tagSprite.spriteName = "icontag_special";
                 break;
-            case EvolutionDungeonElement.Tag.WEEK:
+            case EvolutionDungeonElement.Tag.Week:
                 m_tagSprite.spriteName = "icontag_week";
                 break;
             default:

@@ -57,7 +57,7 @@ public class TechBattleRanking : UiPanelControl
 		work.m_Result				= result;
 		work.m_RankingMode			= mode;
 
-		if(ele != null && ele.course == (int)TechnicalBattleElement.Course.SINGLE)
+		if(ele != null && ele.course == (int)TechnicalBattleElement.Course.Single)
 		{
 			//ソロの場合、ポジションを変更
 			work.transform.localPosition = new Vector3(0, 0, work.transform.localPosition.z);
@@ -111,7 +111,7 @@ public class TechBattleRanking : UiPanelControl
 		//----------------------------
 		m_ScrollBarPanel.BarClickFunc = (GameObject bar) =>
 		{
-			if(m_Cource != TechnicalBattleElement.Course.GUILD)
+			if(m_Cource != TechnicalBattleElement.Course.Guild)
 			{
 				ClickBar(bar);
 			}
@@ -146,7 +146,7 @@ public class TechBattleRanking : UiPanelControl
 		//タイトルラベル
 		m_TitleLabel.text = TechBattleManager.GetCourseNameText(m_Cource) + " " + TechBattleManager.GetRuleNameText(m_Type) + " " + m_SelectTechnicalEle.name;
 		
-		if(m_Cource == TechnicalBattleElement.Course.SINGLE)
+		if(m_Cource == TechnicalBattleElement.Course.Single)
 		{
 			//ソロの場合、ポジションを変更
 			transform.localPosition = new Vector3(0, 0, transform.localPosition.z);
@@ -178,7 +178,7 @@ public class TechBattleRanking : UiPanelControl
 			}
 			
 		}
-		else if(m_Cource == TechnicalBattleElement.Course.MULTI)
+		else if(m_Cource == TechnicalBattleElement.Course.Multi)
 		{				
 			//マルチランキング情報取得
 			if(m_RankingMode == TechBattleRoomCreateMenu.RankingMode.Now)
@@ -218,7 +218,7 @@ public class TechBattleRanking : UiPanelControl
 				transform.localPosition = new Vector3(0, 0, transform.localPosition.z);
 			}
 		}
-		else if(m_Cource == TechnicalBattleElement.Course.GUILD)
+		else if(m_Cource == TechnicalBattleElement.Course.Guild)
 		{
 			//ギルド通算ランキング情報取得
 			yield return CommonApi.TechnicalBattleGetGuildRankingStart
@@ -315,7 +315,7 @@ public class TechBattleRanking : UiPanelControl
 			int rankNum = dataIndex + 1;
 			
 			TechnicalBattleRankingSingle? ownerInfo	= null;
-			if(m_Cource == TechnicalBattleElement.Course.SINGLE)
+			if(m_Cource == TechnicalBattleElement.Course.Single)
 			{
 				if(m_SingleRankingInfos != null && m_SingleRankingInfos.Length > 0 && dataIndex < m_SingleRankingInfos.Length)
 				{
@@ -326,7 +326,7 @@ public class TechBattleRanking : UiPanelControl
 			
 			//体のマーク入手
 			TechnicalBattleRankingMulti?			memberInfos	= null;
-			if(m_Cource == TechnicalBattleElement.Course.MULTI)
+			if(m_Cource == TechnicalBattleElement.Course.Multi)
 			{
 				if(m_MultiRankingInfos != null && m_MultiRankingInfos.Length > 0 && dataIndex < m_MultiRankingInfos.Length)
 				{
@@ -335,7 +335,7 @@ public class TechBattleRanking : UiPanelControl
 			}
 			
 			TechnicalBattleRankingGuild?			guildInfo	= null;
-			if(m_Cource == TechnicalBattleElement.Course.GUILD)
+			if(m_Cource == TechnicalBattleElement.Course.Guild)
 			{
 				if(m_GuildRankingInfos != null && m_GuildRankingInfos.Length > 0 && dataIndex < m_GuildRankingInfos.Length)
 				{
@@ -425,7 +425,7 @@ public class TechBattleRanking : UiPanelControl
 					//連続タップ防止フラグ
 					if(m_RankTeamInfoMenu.IsInfoReset)
 					{
-						if(m_Cource != TechnicalBattleElement.Course.GUILD)
+						if(m_Cource != TechnicalBattleElement.Course.Guild)
 						{
 							//表示を元に戻す
 							ClickBar(bar.gameObject);
@@ -463,7 +463,7 @@ public class TechBattleRanking : UiPanelControl
 			return;
 		}
 		
-		if(m_Cource == TechnicalBattleElement.Course.SINGLE)
+		if(m_Cource == TechnicalBattleElement.Course.Single)
 		{
 			//自分のキャラの場合は何もしない
 			TechnicalBattleRankingSingle info = m_SingleRankingInfos[view.Index];
@@ -554,7 +554,7 @@ public class TechBattleRanking : UiPanelControl
 	/// <summary>ソート処理</summary>
 	private int RankingSort(TechnicalBattleElement.Course in_course, int myScore)
 	{
-		if(in_course == TechnicalBattleElement.Course.SINGLE)//ソロの場合
+		if(in_course == TechnicalBattleElement.Course.Single)//ソロの場合
 		{
 			if(m_SingleRankingInfos == null || m_SingleRankingInfos.Length <= 0)
 			{
@@ -602,7 +602,7 @@ public class TechBattleRanking : UiPanelControl
 			}
 			);
 		}
-		else if(in_course == TechnicalBattleElement.Course.MULTI)//マルチの場合
+		else if(in_course == TechnicalBattleElement.Course.Multi)//マルチの場合
 		{
 			if(m_MultiRankingInfos == null || m_MultiRankingInfos.Length <= 0)
 			{
@@ -721,7 +721,7 @@ public class TechBattleRanking : UiPanelControl
 			//TOP情報表示
 			if(m_TopRankerBar.Index >= 0)
 			{
-				if(m_Cource != TechnicalBattleElement.Course.GUILD)
+				if(m_Cource != TechnicalBattleElement.Course.Guild)
 				{
 					ClickBar(m_TopRankerBar.gameObject);
 				}
@@ -740,7 +740,7 @@ public class TechBattleRanking : UiPanelControl
 			{
 				gameObject.SetActive(true);
 				//ソロじゃない
-				if(m_RankTeamInfoMenu != null && m_Cource != TechnicalBattleElement.Course.SINGLE)
+				if(m_RankTeamInfoMenu != null && m_Cource != TechnicalBattleElement.Course.Single)
 				{
 					m_RankTeamInfoMenu.gameObject.SetActive(true);
 				}
@@ -749,7 +749,7 @@ public class TechBattleRanking : UiPanelControl
 			,(m_RankingMode == TechBattleRoomCreateMenu.RankingMode.Past)
 			);
 			
-			if(m_RankTeamInfoMenu != null && m_Cource != TechnicalBattleElement.Course.SINGLE)
+			if(m_RankTeamInfoMenu != null && m_Cource != TechnicalBattleElement.Course.Single)
 			{
 				//情報表示
 				m_RankTeamInfoMenu.gameObject.SetActive(false);

@@ -183,7 +183,7 @@ namespace GuildRoomEdit
 					win.SetPlacementInfo (
 						edit_manager.ceiling_pattern,
 						edit_manager.ceiling_furnitures,
-						FurnitureData.PlacementCategory.Ceiling,
+						FurnitureData.PlacementCategory.kCeiling,
 						m_client.select_ceiling_placement);
 				}
 				break;
@@ -197,7 +197,7 @@ namespace GuildRoomEdit
 					win.SetPlacementInfo (
 						edit_manager.wall_pattern,
 						edit_manager.wall_furnitures,
-						FurnitureData.PlacementCategory.Wall,
+						FurnitureData.PlacementCategory.kWall,
 						m_client.select_wall_placement);
 				}
 				break;

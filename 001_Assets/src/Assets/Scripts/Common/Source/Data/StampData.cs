@@ -72,5 +72,6 @@ public class StampElement
 		Default = 1,
 		Quest = 2,
 		Item = 3,
+		ENABLE_UNLOCK = 4,
 	}
 }

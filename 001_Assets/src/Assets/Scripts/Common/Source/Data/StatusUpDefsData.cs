@@ -164,6 +164,8 @@ public class StatusUpDefsElement
 		Hp,
 		Sp,
 		ENUM_COUNT,
+		Max,
+		MAX_FUNC,
 	}
 
 	public static string GetStateName(StatusUpType stateType)

@@ -257,6 +257,18 @@ public class WvWControlObjectMenuElement
         ADD_DEF_MDEF_LV3 = 11,
         MOVE = 12,
         CREATE_WEAPON = 13,
+        CLEANING = 14,
+        PASS_FIELD = 15,
+        WVW_MOVE_MOVE = 16,
+        LIVES_RECOVERY = 17,
+        INCREASE_MAX = 18,
+        PASORD_SMON = 19,
+        DOPING_LV1 = 20,
+        DOPING_LV2 = 21,
+        DOPING_LV3 = 22,
+        APRAIL_DEFENCE_LV1 = 23,
+        APRAIL_DEFENCE_LV2 = 24,
+        APRAIL_DEFENCE_LV3 = 25,
     }
 
     public enum SPECIAL_SUMMON_RULE : int

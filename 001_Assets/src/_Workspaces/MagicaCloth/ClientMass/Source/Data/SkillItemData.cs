@@ -314,6 +314,17 @@ public class SkillItemElement
 		TYPE_MAX,
 
 		INVALID = 255,
+		LEFT_NONE = 12,
+		LEFT_A = 13,
+		LEFT_B = 14,
+		LEFT_C = 15,
+		LEFT_D = 16,
+		LEFT_E = 17,
+		LEFT_F = 18,
+		LEFT_G = 19,
+		LEFT_H = 20,
+		LEFT_I = 21,
+		LEFT_J = 22,
 	}
 
 	public enum Flags : byte
@@ -344,7 +355,23 @@ public class SkillItemElement
 		DAMAGE_DALC_P,
 		CRITICAL_CALC,
 		SCHEDULE_60,
-		SCHEDULE_10
+		SCHEDULE_10,
+		DEFAULT_ATTACK = 13,
+		DEFAULT_2WAY = 14,
+		REFRESH_SKILL = 15,
+		NORMAL = 16,
+		D_NORMAL = 17,
+		SKILLBOOST_TRIGGER = 18,
+		PartsSet = 19,
+		CHARGE = 20,
+		BUFF = 21,
+		TOGGLE = 22,
+		RIDE = 23,
+		CONTINUED = 24,
+		CONTINUED_B = 25,
+		CONTINUED_C = 26,
+		PassiveBuff = 27,
+		Command = 28,
 	}
 
 	public SkillItemElement()

@@ -351,8 +351,8 @@ public class PvRoomWindowManager : MonoBehaviour
         for(int i = 0; i < rule.Count; i++)
         {
             if (IsEventPvP && rule[i].shopNo == 0) { continue; }
-            if (!isChooseableGuild && (rule[i].teamType == PvRuleElement.TeamType.GuildTeam)) _isChooseableGuild = true;
-            else if (!isChooseableParty && (rule[i].teamType == PvRuleElement.TeamType.PartyTeam)) _isChooseableParty = true;
+            if (!isChooseableGuild && (rule[i].teamType == PvRuleElement.TeamType.GUILD)) _isChooseableGuild = true;
+            else if (!isChooseableParty && (rule[i].teamType == PvRuleElement.TeamType.PARTY)) _isChooseableParty = true;
         }
     }
 
@@ -425,7 +425,7 @@ public class PvRoomWindowManager : MonoBehaviour
         yield return CommonApi.PvpListRoomStart(
             res => { uid = res.reserve_map_uid; },
             shopNo: 0,
-            filter_teamType: PvRuleElement.TeamType.Unknown,
+            filter_teamType: PvRuleElement.TeamType.SEACH_INVALID,
             isPartyOrCount: false
             );
         if( uid == 0)
@@ -434,7 +434,7 @@ public class PvRoomWindowManager : MonoBehaviour
             yield return CommonApi.PvpListRoomStart(
                 res => { uid = res.reserve_map_uid; },
                 shopNo: 0,
-                filter_teamType: PvRuleElement.TeamType.Unknown,
+                filter_teamType: PvRuleElement.TeamType.SEACH_INVALID,
                 isPartyOrCount: true
                 );
         }

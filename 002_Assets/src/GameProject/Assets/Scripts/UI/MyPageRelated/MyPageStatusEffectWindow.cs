@@ -439,13 +439,13 @@ public class MyPageStatusEffectWindow : UiPanelControl
 
                 BuffExElement.BuffExEffectType type = (BuffExElement.BuffExEffectType)effectParams[j].effect_type;
                 
-                if( type == BuffExElement.BuffExEffectType.EXP){        //経験値UP
+                if( type == BuffExElement.BuffExEffectType.Exp){        //経験値UP
                     exp += effectParams[j].effect_value;
                 }
-                else if(type == BuffExElement.BuffExEffectType.JOB_EXP){ //職業経験値UP
+                else if(type == BuffExElement.BuffExEffectType.JobExp){ //職業経験値UP
                     jobExp += effectParams[j].effect_value ;
                 }
-                else if(type == BuffExElement.BuffExEffectType.DROP){    //ドロップ率UP
+                else if(type == BuffExElement.BuffExEffectType.Drop){    //ドロップ率UP
                     drop += effectParams[j].effect_value;
                 }
             }

@@ -149,11 +149,11 @@ namespace UGUI
 
             switch (questKind)
             {
-                case QuestElement.QUEST_KIND.MONSTER_ITEM:
-                case QuestElement.QUEST_KIND.MONSTER:
-                case QuestElement.QUEST_KIND.ITEM:
+                case QuestElement.QUEST_KIND.DEF_COL:
+                case QuestElement.QUEST_KIND.DEFEAT:
+                case QuestElement.QUEST_KIND.COLLECT:
                     // 討伐クエスト・両方のクエスト・納品クエスト共通
-                    if (questKind != QuestElement.QUEST_KIND.MONSTER)
+                    if (questKind != QuestElement.QUEST_KIND.DEFEAT)
                     {
                         // 納品クエスト
                         var targetItems = new QuestTargetInfo[] { info.element.targetItem1, info.element.targetItem2, info.element.targetItem3 };
@@ -175,7 +175,7 @@ namespace UGUI
                         }
                     }
 
-                    if (questKind != QuestElement.QUEST_KIND.ITEM)
+                    if (questKind != QuestElement.QUEST_KIND.COLLECT)
                     {
                         // 討伐クエスト
                         var targetMobs = new QuestTargetInfo[] { info.element.targetMob1, info.element.targetMob2, info.element.targetMob3 };
@@ -201,7 +201,7 @@ namespace UGUI
                     // チュートリアルクエスト
                     messageBuilder.Append(StringTable.GetStringTable(StringTable.TableData.questprogresspanel_tutorial));
                     break;
-                case QuestElement.QUEST_KIND.ACHIEVEMENT:
+                case QuestElement.QUEST_KIND.ACHIEVE:
                     // 到達クエスト
                     for (int achieveIndex = 0; achieveIndex < info.achieveClears.Length; achieveIndex++)
                     {

@@ -93,7 +93,7 @@ public class DefenseRankingControl : MonoBehaviour
 
     private void Awake()
     {
-        currentCategory = DefenseElement.Category.SmallScale;
+        currentCategory = DefenseElement.Category.SCALE_SMALL;
         currentWeek = DefenseAcceptanceMode.Week.This;
     }
 
@@ -283,9 +283,9 @@ public class DefenseRankingControl : MonoBehaviour
     private void UpdateCategory(DefenseElement.Category startCategory)
     {
         currentCategory += 1;
-        if (currentCategory > DefenseElement.Category.LargeScale)
+        if (currentCategory > DefenseElement.Category.SCALE_LARGE)
         {
-            currentCategory = DefenseElement.Category.SmallScale;
+            currentCategory = DefenseElement.Category.SCALE_SMALL;
         }
 
         dispElements = DefenseAcceptanceMode.FindDispDefenseData(currentCategory, currentWeek, npcElement);

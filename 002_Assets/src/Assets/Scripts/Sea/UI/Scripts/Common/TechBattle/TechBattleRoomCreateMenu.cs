@@ -76,7 +76,7 @@ public class TechBattleRoomCreateMenu : UiPanelControl
     /// <summary>
     /// 直前のコース
     /// </summary>
-    private TechnicalBattleElement.Course m_BeforeCourse = TechnicalBattleElement.Course.None;
+    private TechnicalBattleElement.Course m_BeforeCourse = TechnicalBattleElement.Course.NONE;
     /// <summary>
     /// 選択されたモード
     /// </summary>
@@ -305,7 +305,7 @@ public class TechBattleRoomCreateMenu : UiPanelControl
                 {
                     //コースを変更
                     m_NowCourse = (TechnicalBattleElement.Course)(byte)(((byte)m_NowCourse + 1) % 4);
-                    if (m_NowCourse == TechnicalBattleElement.Course.None)
+                    if (m_NowCourse == TechnicalBattleElement.Course.NONE)
                     {
                         //コースのショートカットを代入
                         m_NowCourse = TechnicalBattleElement.Course.C1;
@@ -508,7 +508,7 @@ public class TechBattleRoomCreateMenu : UiPanelControl
     {
         m_NowCourse = (TechnicalBattleElement.Course)(byte)(((byte)m_NowCourse + 1) % 4);
 
-        if (m_NowCourse == TechnicalBattleElement.Course.None
+        if (m_NowCourse == TechnicalBattleElement.Course.NONE
             || (m_MenuMode == MenuMode.Create && TechBattleManager.Inst.isGuild == false
             && m_NowCourse == TechnicalBattleElement.Course.C3))
         {
