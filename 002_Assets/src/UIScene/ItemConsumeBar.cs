@@ -190,7 +190,7 @@ public class ItemConsumeBar : BarBase
         if (isGetUniqueInfo && total.isEquipUniqueInfo) {
             if (m_ParamLabel != null) m_ParamLabel.text = CommonUtil.FormatItemParam( total );
 
-            if (total.itemKind == ItemElement.ItemKind.Weapon) {
+            if (total.itemKind == ItemElementBase.NewItemKind.WEAPON) {
                 yield return CommonUtil.GetWeaponUniqueInfo( bag, ( arg1 ) =>
                 {
                     //  名称書き換え
@@ -201,7 +201,7 @@ public class ItemConsumeBar : BarBase
                     CommonParts.SetSlotIcon( arg1 );
                 } );
             }
-            else if (total.itemKind == ItemElement.ItemKind.Cloth) {
+            else if (total.itemKind == ItemElementBase.NewItemKind.ARMOR) {
                 yield return CommonUtil.GetClothUniqueInfo( bag, new System.Action<CommonUtilBase.ClothUniqueInfos>( ( arg1 ) =>
                 {
                     //  名称書き換え

@@ -134,7 +134,7 @@ public class AttachItemBar : MonoBehaviour
 		m_FrameTexture.atlas = m_ItemTexture.atlas;
 		m_ElementIcon.enabled = false;
 
-		if (m_Element.itemKind == (uint)ItemElement.ITEM_KIND.EVOLUTION || m_Element.itemKind == (uint)ItemElement.ITEM_KIND.SOUL_CHIP)
+		if (m_Element.itemKind == (uint)ItemElementBase.NewItemKind.EVOLUTION || m_Element.itemKind == (uint)ItemElementBase.NewItemKind.SOUL_CHIP)
 		{
 			m_FrameTexture.spriteName = "waku_blue";
 		}

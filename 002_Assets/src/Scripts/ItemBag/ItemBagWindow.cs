@@ -777,7 +777,7 @@ public class ItemBagWindow : UiPanelControl
 
 					if(ele.itemKind == (int)ItemElementBase.NewItemKind.WEAPON){
 						m_BarList[i].SetWeaponInfo( m_WeaponUniqueInfoList[m_SelectList[nowSelectNo].itemUniqueNo], true );
-					} else if (ele.itemsubKind != (int)ItemElementBase.KindOfArmorType.Gem) {
+					} else if (ele.itemsubKind != (int)ItemElementBase.NewItemSubKind.Gem) {
 						m_BarList[i].SetArmorInfo( m_ClothUniqueInfoList[m_SelectList[nowSelectNo].itemUniqueNo], true );
 					}
 				} 
@@ -1455,14 +1455,14 @@ public class ItemBagWindow : UiPanelControl
 				returnValue = true;
 			}
 		}
-		else if (itemEle.itemsubKind == (int)ItemElementBase.KindOfArmorType.Head) {
+		else if (itemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.HEAD) {
 			if (slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Common ||
 				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Armor ||
 				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Head) {
 				returnValue = true;
 			}
 		}
-		else if (itemEle.itemsubKind == (int)ItemElementBase.KindOfArmorType.Body) {
+		else if (itemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.TOP_BODY) {
 			if (slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Common ||
 				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Armor ||
 				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_BodyLeg ||
@@ -1470,7 +1470,7 @@ public class ItemBagWindow : UiPanelControl
 				returnValue = true;
 			}
 		}
-		else if (itemEle.itemsubKind == (int)ItemElementBase.KindOfArmorType.Leg) {
+		else if (itemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.UNDER_BODY) {
 			if (slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Common ||
 				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Armor ||
 				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_BodyLeg ||
@@ -1478,7 +1478,7 @@ public class ItemBagWindow : UiPanelControl
 				returnValue = true;
 			}
 		}
-		else if (itemEle.itemsubKind == (int)ItemElementBase.KindOfArmorType.LevelStone) {
+		else if (itemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.LevelStone) {
 			if (slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Common ||
 				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Armor ||
 				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_LvStone) {

@@ -512,7 +512,7 @@ public class EquipEvolutionMenu : UiPanelControl
         ItemElement element = GlobalResources.instance.itemData.find(info.item.itemNo);
 
         // 武器　強化　個別情報
-        if (element.itemKind == (int)ItemElement.ItemKind.WEAPON)
+        if (element.itemKind == (int)ItemElementBase.NewItemKind.WEAPON)
         {
             info.type = m_NowSelectBar.ItemInfo.uneven_reduce;
 
@@ -527,9 +527,9 @@ public class EquipEvolutionMenu : UiPanelControl
             info.attIconName = GetElementSpriteName(element, m_NowSelectBar.WeaponUniqueInfo.element_no);
         }
         // 装備品　強化　個別情報
-        else if (element.itemKind == (int)ItemElement.ItemKind.CLOTHING &&
-            element.itemsubKind != (int)ItemElement.ItemSubKind.SHIELD &&
-            element.itemsubKind != (int)ItemElement.ItemSubKind.SHIELDEVOLUTION)
+        else if (element.itemKind == (int)ItemElementBase.NewItemKind.ARMOR &&
+            element.itemsubKind != (int)ItemElementBase.NewItemSubKind.SHIELD &&
+            element.itemsubKind != (int)ItemElementBase.NewItemSubKind.SHIELDEVOLUTION)
         {
             info.slotCap = m_NowSelectBar.ClothUniqueInfo.slot_cap;
             info.slotCnt = m_NowSelectBar.ClothUniqueInfo.slot_cnt;

@@ -205,7 +205,7 @@ public class EvolutionBagWindow : UiPanelControl
 			ItemElement element = GlobalResources.instance.itemData.find(m_ItemInfoList[0][i].itemNo);
 			weight += element.weight * m_ItemInfoList[0][i].itemCount;
 			//装備中の物は所持品には表示しないようにする
-			if (element.itemKind == (int)ItemElement.ItemKind.WEAPON || element.itemKind == (int)ItemElement.ItemKind.ARMOR)
+			if (element.itemKind == (int)ItemElementBase.NewItemKind.WEAPON || element.itemKind == (int)ItemElementBase.NewItemKind.ARMOR)
 			{
 				if (Array.FindIndex<Int64>(m_EQListPacket.inEquipItemList, (id) => { return m_ItemInfoList[0][i].itemUniqueNo == id; }) >= 0)
 				{
@@ -214,7 +214,7 @@ public class EvolutionBagWindow : UiPanelControl
 					continue;
 				}
 			}
-			else if (element.itemKind == (int)ItemElement.ItemKind.AVATAR1 || element.itemKind == (int)ItemElement.ItemKind.AVATAR2)
+			else if (element.itemKind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON || element.itemKind == (int)ItemElementBase.NewItemKind.AVATAR_ARMOR)
 			{
 				if (Array.FindIndex<Int64>(m_EQListPacket.avatarItemList, (id) => { return m_ItemInfoList[0][i].itemUniqueNo == id; }) >= 0)
 				{
@@ -235,7 +235,7 @@ public class EvolutionBagWindow : UiPanelControl
 			//種別毎に仕分け
 			switch (element.itemKind)
 			{
-				case (int)ItemElement.ItemKind.WEAPON: //武器
+				case (int)ItemElementBase.NewItemKind.WEAPON: //武器
 					m_ItemInfoList[2].Add(m_ItemInfoList[0][i]);
 
                     //エンチャント情報取得
@@ -244,7 +244,7 @@ public class EvolutionBagWindow : UiPanelControl
 						m_WeaponUniqueInfoList.Add(weapon.wepPacket.inUniqueNo, weapon);
 					}, true);
 					break;
-				case (int)ItemElement.ItemKind.ARMOR:  //防具
+				case (int)ItemElementBase.NewItemKind.ARMOR:  //防具
 					m_ItemInfoList[3].Add(m_ItemInfoList[0][i]);
 					CommonUtil.GetClothUniqueInfoNotSever(m_ItemInfoList[0][i], (cloth) =>
 					{
@@ -252,16 +252,16 @@ public class EvolutionBagWindow : UiPanelControl
 					}, true);
 
 					break;
-				case (int)ItemElement.ItemKind.ORDINARY: //道具
+				case (int)ItemElementBase.NewItemKind.USE: //道具
 					m_ItemInfoList[1].Add(m_ItemInfoList[0][i]);
 					break;
-				case (int)ItemElement.ItemKind.MATERIAL: //素材
+				case (int)ItemElementBase.NewItemKind.COLLECTION: //素材
 					m_ItemInfoList[6].Add(m_ItemInfoList[0][i]);
 					break;
-				case (int)ItemElement.ItemKind.AVATAR1: //頭
+				case (int)ItemElementBase.NewItemKind.AVATAR_WEAPON: //頭
 					m_ItemInfoList[4].Add(m_ItemInfoList[0][i]);
 					break;
-				case (int)ItemElement.ItemKind.AVATAR2: //服
+				case (int)ItemElementBase.NewItemKind.AVATAR_ARMOR: //服
 					m_ItemInfoList[5].Add(m_ItemInfoList[0][i]);
 					break;
 
@@ -344,8 +344,8 @@ public class EvolutionBagWindow : UiPanelControl
                 //ショートカットだったらタグをつける
                 switch (element.itemKind)
 				{
-					case (int)ItemElement.ItemKind.WEAPON:
-					case (int)ItemElement.ItemKind.ARMOR:
+					case (int)ItemElementBase.NewItemKind.WEAPON:
+					case (int)ItemElementBase.NewItemKind.ARMOR:
 						// 武器/防具
 						rowBar.SetLabel(element.jpName, string.Empty);
                         bool isEquipmentWA = Array.FindIndex<Int64>(m_EQListPacket.inEquipItemList, (id) => { return items[i].itemUniqueNo == id; }) >= 0 ? true : false;
@@ -356,7 +356,7 @@ public class EvolutionBagWindow : UiPanelControl
                                                 ,Color.red
                                                 ,Color.black);
 
-						if (element.itemKind == (int)ItemElement.ItemKind.WEAPON)
+						if (element.itemKind == (int)ItemElementBase.NewItemKind.WEAPON)
 						{
 							// 武器詳細セット
 							rowBar.SetWeaponInfo(m_WeaponUniqueInfoList[items[i].itemUniqueNo]);
@@ -367,8 +367,8 @@ public class EvolutionBagWindow : UiPanelControl
 							rowBar.SetArmorInfo(m_ClothUniqueInfoList[items[i].itemUniqueNo]);
 						}
 						break;
-					case (int)ItemElement.ItemKind.AVATAR1:
-					case (int)ItemElement.ItemKind.AVATAR2:
+					case (int)ItemElementBase.NewItemKind.AVATAR_WEAPON:
+					case (int)ItemElementBase.NewItemKind.AVATAR_ARMOR:
 						// アバター衣装/アバターヘア
 						rowBar.SetLabel(element.jpName, string.Empty);
                         bool isEquipmentAvatar = Array.FindIndex<Int64>(m_EQListPacket.avatarItemList, (id) => { return items[i].itemUniqueNo == id; }) >= 0 ? true : false;
@@ -379,7 +379,7 @@ public class EvolutionBagWindow : UiPanelControl
                                                 ,Color.red
                                                 ,Color.black);
                         break;
-					case (int)ItemElement.ItemKind.ORDINARY:
+					case (int)ItemElementBase.NewItemKind.USE:
                         
                         // ショートカット対象か
                         if (element.isShortCut > 0)

@@ -373,7 +373,7 @@ namespace RecyclePoint
 
                 switch (itemArray[index].itemElement.itemKind)
                 {
-                    case (int)ItemElement.KIND.WEAPON:
+                    case (int)ItemElementBase.NewItemKind.WEAPON:
                         {
                             destDic[ItemKind.WEAPON].Add(itemArray[index]);
 
@@ -384,7 +384,7 @@ namespace RecyclePoint
                             break;
                         }
 
-                    case (int)ItemElement.KIND.CLOTH:
+                    case (int)ItemElementBase.NewItemKind.ARMOR:
                         {
                             destDic[ItemKind.CLOTH].Add(itemArray[index]);
 
@@ -399,25 +399,25 @@ namespace RecyclePoint
                             break;
                         }
 
-                    case (int)ItemElement.KIND.AVATAR_WEAPON:
+                    case (int)ItemElementBase.NewItemKind.AVATAR_WEAPON:
                         {
                             destDic[ItemKind.AVATAR_WEAPON].Add(itemArray[index]);
                             break;
                         }
 
-                    case (int)ItemElement.KIND.AVATAR_CLOTH:
+                    case (int)ItemElementBase.NewItemKind.AVATAR_ARMOR:
                         {
                             destDic[ItemKind.AVATAR_CLOTH].Add(itemArray[index]);
                             break;
                         }
 
-                    case (int)ItemElement.KIND.ITEM:
+                    case (int)ItemElementBase.NewItemKind.USE:
                         {
                             destDic[ItemKind.USE].Add(itemArray[index]);
                             break;
                         }
 
-                    case (int)ItemElement.KIND.NORMAL:
+                    case (int)ItemElementBase.NewItemKind.USE:
                         {
                             destDic[ItemKind.COLLECT].Add(itemArray[index]);
                             break;

@@ -3,6 +3,14 @@ using UnityEngine;
 
 public class ItemElement : ItemElementBase
 {
+	// 種別 (itemKind)
+	public const byte KIND_TANDD = 35;
+	public const byte KIND_MYSTIC = 36;
+	// 細別 (itemsubKind)
+	public const byte ITEMSUBKIND_CASE = 131;
+	public const byte ITEMSUBKIND_UNIQUEAVATORCOS = 132;
+	public const byte ITEMSUBKIND_UNIQUEACCESSORY = 133;
+
 	public ItemElement()
 	{
 	}

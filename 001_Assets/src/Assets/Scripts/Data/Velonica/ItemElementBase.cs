@@ -115,13 +115,21 @@ public class ItemElementBase
 		EQUIP_ACCESSORY = 17,
 		LAVEL3 = 18,
 		COOK = 19,
-		CLOTH = 20,
 		MAGIC = 21,
 		SKILL = 22,
 		GEAR = 23,
 		VISION = 24,
 		MASK = 25,
 		COLOR = 26,
+		EQUIPMENT = 20,
+		EQUIPMENT_000 = 27,
+		EQUIPMENT_PARTS = 28,
+		EVOLUTION = 29,
+		SOUL_CHIP = 30,
+		SKILLSCROLL = 31,
+		ITEMSCROLL = 32,
+		CHARACTER = 33,
+		ENEMY = 34,
 	};
 
 	public enum NewItemSubKind : byte
@@ -255,6 +263,14 @@ public class ItemElementBase
 		NEW_ITEM_SUB_KIND_STAFF_2 = 120,
 		NEW_ITEM_SUB_KIND_HELMET = 121,
 		NEW_ITEM_SUB_KIND_ARMOR = 122,
+		Gem = 123,
+		LevelStone = 124,
+		SHIELDEVOLUTION = 125,
+		FRAME_SMALL = 126,
+		FRAME_LARGE = 127,
+		IworkEquipment = 128,
+		Cloak = 129,
+		MasterCloak = 130,
 	};
 
 	// 可否

@@ -219,7 +219,7 @@ public class EquipSetPartsController : MonoBehaviour {
             item.itemElement = ele;
 
             // 装備アイテム以外はスルー
-            if (ele.itemKind != (int)ItemElement.ItemKind.EQUIPMENT && ele.itemKind != (int)ItemElement.ItemKind.EQUIPMENT_PARTS) {
+            if (ele.itemKind != (int)ItemElementBase.NewItemKind.EQUIPMENT && ele.itemKind != (int)ItemElementBase.NewItemKind.EQUIPMENT_PARTS) {
                 continue;
             }
 
@@ -275,9 +275,9 @@ public class EquipSetPartsController : MonoBehaviour {
     }
 
     private EquipListResponsePacket.EquipParts GetEquipParts(ItemElement ele) {
-        if (ele.itemKind == (int)ItemElement.ItemKind.EQUIPMENT) {
+        if (ele.itemKind == (int)ItemElementBase.NewItemKind.EQUIPMENT) {
             return EquipListResponsePacket.EquipParts.BASIC_WEAPON;
-        } else if (ele.itemKind == (int)ItemElement.ItemKind.EQUIPMENT_PARTS) {
+        } else if (ele.itemKind == (int)ItemElementBase.NewItemKind.EQUIPMENT_PARTS) {
             switch ((ItemElement.NewItemSubKind)ele.itemsubKind) {
                 case ItemElement.NewItemSubKind.HEAD:
                     return EquipListResponsePacket.EquipParts.HEAD_WEAR;
@@ -391,7 +391,7 @@ public class EquipSetPartsController : MonoBehaviour {
         float remainedSpecialBuffTime = Mane.GetItemSpecialBuffRemainingTime(bag.itemUniqueNo);
         itemBar.SetItem(bag, itemEle, remainedSpecialBuffTime);
 
-        if (itemEle.itemKind == (int)ItemElement.ItemKind.EQUIPMENT) {
+        if (itemEle.itemKind == (int)ItemElementBase.NewItemKind.EQUIPMENT) {
             itemBar.GetWeaponInfo(Mane.WeaponUniqueInfoDic[bag.itemUniqueNo], Mane.BuffInfos);
         } else {
             itemBar.GetArmorInfo(Mane.ClothUniqueInfoDic[bag.itemUniqueNo], Mane.BuffInfos);
@@ -432,7 +432,7 @@ public class EquipSetPartsController : MonoBehaviour {
 
             float remainedSpecialBuffTime = Mane.GetItemSpecialBuffRemainingTime(bag.itemUniqueNo);
             bar.SetItem(bag, itemEle, remainedSpecialBuffTime);
-            if (itemEle.itemKind == (int)ItemElement.ItemKind.EQUIPMENT) {
+            if (itemEle.itemKind == (int)ItemElementBase.NewItemKind.EQUIPMENT) {
                 bar.GetWeaponInfo(Mane.WeaponUniqueInfoDic[bag.itemUniqueNo], Mane.BuffInfos);
             } else {
                 bar.GetArmorInfo(Mane.ClothUniqueInfoDic[bag.itemUniqueNo], Mane.BuffInfos);

@@ -1183,11 +1183,11 @@ public class CommonUtil : CommonApiBase
 	public static string FormatItemParam(ItemElement ele)
 	{
 		string ret = string.Empty;
-		if(ele.itemKind == ItemElement.KIND_WEAPON)
+		if(ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			ret += GetWeaponParamText(null, ele);
 		}
-		else if(ele.itemKind == ItemElement.KIND_CLOTHES)
+		else if(ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			ret += GetClothParamText(null, ele);
 		}
@@ -1204,7 +1204,7 @@ public class CommonUtil : CommonApiBase
 	{
 		string ret = string.Empty;
 
-		if (ele.itemKind == ItemElement.KIND_WEAPON)
+		if (ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			int minP, maxP, minM, maxM;
 
@@ -1222,7 +1222,7 @@ public class CommonUtil : CommonApiBase
 										minM, maxM);
 			}
 		}
-		else if (ele.itemKind == ItemElement.KIND_CLOTHES)
+		else if (ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			int phys, mag;
 
@@ -1945,11 +1945,11 @@ public class CommonUtil : CommonApiBase
 		ItemElement equipEle = GlobalResources.instance.itemData.find(equipItemNo);
 		switch (equipEle.itemKind)
 		{
-			case ItemElement.KIND_WEAPON:
+			case (byte)ItemElementBase.NewItemKind.WEAPON:
 			case ItemElement.KIND_TANDD:
 				point = EquipPutOnRequestPacket.EquipPoint.EQUIP_WEAPON;
 				break;
-			case ItemElement.KIND_CLOTHES:
+			case (byte)ItemElementBase.NewItemKind.ARMOR:
 				if (equipEle.itemsubKind == ItemElement.ITEMSUBKIND_CASE)
 				{//三点装備判定
 					point = EquipPutOnRequestPacket.EquipPoint.EQUIP_CASE;
@@ -2152,7 +2152,7 @@ public class CommonUtil : CommonApiBase
 	{
 		ItemElement itemEle = GlobalResources.instance.itemData.find(item.itemNo);
 		long UniqueNo = item.itemUniqueNo;
-		if (itemEle.itemKind == ItemElement.KIND_WEAPON)
+		if (itemEle.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			//通信処理
 			ItemInfoWeaponResponsePacket weaponRes = null;
@@ -2822,7 +2822,7 @@ public class CommonUtil : CommonApiBase
 		string paramText = string.Empty;
 
 		int phys_min = ele.minATK, phys_max = ele.maxATK, mag_min = ele.minMATK, mag_max = ele.maxMATK;
-		if (ele.itemKind == ItemElement.KIND_WEAPON)
+		if (ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{//武器だけ補正の関係で独自処理
 			phys_min = ele.minATK;
 			phys_max = ele.maxATK;

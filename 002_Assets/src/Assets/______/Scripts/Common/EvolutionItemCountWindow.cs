@@ -207,7 +207,7 @@ public class EvolutionItemCountWindow : UiPanelControl
 			yield return NetManager.inst.ExchangePacket<InventoryDumpResponsePacket>((InventoryDumpResponsePacket obj) => { resPacket = obj; },
 				new InventoryDumpRequestPacket(m_Bag.itemUniqueNo, (short)m_NowCount)
 			);
-			if(element.itemKind == (int)ItemElement.e_ItemKind.ITEM)
+			if(element.itemKind == (int)ItemElementBase.NewItemKind.USE)
 			{
 				yield return ShortCutManager.m_inst.ItemShortCutUpdate(m_Bag.itemNo);
 			}

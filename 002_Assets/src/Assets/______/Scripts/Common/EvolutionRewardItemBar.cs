@@ -73,8 +73,8 @@ public class EvolutionRewardItemBar : MonoBehaviour
 			//各情報の表示
 			AtlasResources.inst.SetItemSpriteAtlas(ItemTexture, element.iconPath);
 			FrameTexture.atlas = ItemTexture.atlas;
-			if(element.itemKind ==  (int)ItemElement.e_ItemKind.CHARACTER ||
-				element.itemKind == (int)ItemElement.e_ItemKind.ENEMY) {
+			if(element.itemKind ==  (int)ItemElementBase.NewItemKind.CHARACTER ||
+				element.itemKind == (int)ItemElementBase.NewItemKind.ENEMY) {
 				FrameTexture.spriteName = "waku_blue";
 			}
 			else {

@@ -117,7 +117,7 @@ public class ShopCategoryBar : MonoBehaviour {
 			categoryName = GlobalResources.instance.weaponCategoryData.find( (int)info.subKind ).weaponCategoryName;
 			m_IconWaku.spriteName = WAKU_WHITE;
 		}
-		else if( info.mainKind == ItemElementBase.NewItemKind.CLOTH )
+		else if( info.mainKind == ItemElementBase.NewItemKind.ARMOR )
 		{
 			// Cloth : [%startEquip%ステータス]込みの防具
 			switch( info.subKind)

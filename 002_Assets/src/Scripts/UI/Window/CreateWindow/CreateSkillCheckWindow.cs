@@ -148,14 +148,14 @@ public class CreateSkillCheckWindow : UiPanelControl
 				(CommonUtil.GetUnlockEquipLvItemCharaName(bag.GetValueOrDefault()) != String.Empty || CommonUtil.GetItemTypeEnhanced(bag.GetValueOrDefault()));
 			bar.SetInfo( this.gameObject, SELECT_METHOD_NAME, ele, index, needCount, haveItemNum, WINDOW_HALF_SIZE, hasUnlock);
 
-			if (ele.itemKind == (int)ItemElement.ItemKind.WEAPON)
+			if (ele.itemKind == (int)ItemElementBase.NewItemKind.WEAPON)
 			{
 				CreateMaterialSelectWindow.WeaponItemInfo info = new CreateMaterialSelectWindow.WeaponItemInfo();
 				info.bag = bag.Value;
 				info.effect = CreateWindowManager.m_inst.GetWeaponUniqueInfo(MaterialItemizeList[index].materialInfos[0].uniqueID);
 				bar.SetWeaponInfo(info, ele, MaterialItemizeList[index].materialInfos.Count);
 			}
-			else if (ele.itemKind == (int)ItemElement.ItemKind.ARMOR)
+			else if (ele.itemKind == (int)ItemElementBase.NewItemKind.ARMOR)
 			{
 				CreateMaterialSelectWindow.ArmorItemInfo info = new CreateMaterialSelectWindow.ArmorItemInfo();
 				info.bag = bag.Value;
@@ -186,8 +186,8 @@ public class CreateSkillCheckWindow : UiPanelControl
 	public void SelectExec(int in_no)
 	{
 		ItemElement ele = MaterialItemizeList[in_no].materialItemElement;
-		if (ele.itemKind == (int)ItemElement.ItemKind.WEAPON || 
-		    ele.itemKind == (int)ItemElement.ItemKind.ARMOR)
+		if (ele.itemKind == (int)ItemElementBase.NewItemKind.WEAPON || 
+		    ele.itemKind == (int)ItemElementBase.NewItemKind.ARMOR)
 		{
 			detailWindow.SetInfo(ele, MaterialItemizeList[in_no].materialInfos[0].uniqueID);
 		}

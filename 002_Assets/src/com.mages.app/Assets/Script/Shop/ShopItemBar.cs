@@ -213,7 +213,7 @@ public class ShopItemBar : MonoBehaviour
 		}
 		switch (itemElement.itemKind)
 		{
-		case ItemElementBase.ItemKind.Equip_Weapon:
+		case ItemElementBase.NewItemKind.WEAPON:
 		{
 			string text = string.Empty;
 			if (this.m_UniqueNo == 0L)
@@ -223,7 +223,7 @@ public class ShopItemBar : MonoBehaviour
 			this.m_EffectLabel.text = text;
 			break;
 		}
-		case ItemElementBase.ItemKind.Equip_Clothing:
+		case ItemElementBase.NewItemKind.ARMOR:
 		{
 			string text2 = string.Empty;
 			if (this.m_UniqueNo == 0L)
@@ -365,7 +365,7 @@ public class ShopItemBar : MonoBehaviour
 	{
 		string text = string.Empty;
 		text += CommonUtil.GetClothParamText(packet, null);
-		if (item_element.itemsubKind != ItemElementBase.ItemsubKind.Clothing_Accessory)
+		if (item_element.itemsubKind != ItemElementBase.NewItemSubKind.ACCESSORY)
 		{
 			this.m_EffectLabel.text = text;
 			if (packet.inUpgradeCount != 0)

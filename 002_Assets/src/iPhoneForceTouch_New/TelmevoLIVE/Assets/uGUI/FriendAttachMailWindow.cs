@@ -63,8 +63,8 @@ public class FriendAttachMailWindow : FriendMailWindow
 
         m_AttachFrameTexture.atlas = m_AttachItemTexture.atlas;
 
-        if (m_Element.itemKind == (int) ItemElement.eItemKind.WEPON ||
-            m_Element.itemKind == (int) ItemElement.eItemKind.ARMOR)
+        if (m_Element.itemKind == (int) ItemElementBase.NewItemKind.WEAPON ||
+            m_Element.itemKind == (int) ItemElementBase.NewItemKind.ARMOR)
         {
             m_AttachFrameTexture.spriteName = "waku_blue";
         }
@@ -120,7 +120,7 @@ public class FriendAttachMailWindow : FriendMailWindow
 
         // ショートカットの更新
         if (s_res == ServerApiResult.GAMEAPIRESULT_OK &&
-            m_Element.itemKind == (int) ItemElement.eItemKind.ITEM &&
+            m_Element.itemKind == (int) ItemElementBase.NewItemKind.USE &&
             m_Element.isShortCut == 1)
         {
             yield return ShortCutManager.m_inst.ItemShortCutUpdate(m_Element.itemNo);

@@ -383,7 +383,7 @@ public class WvWPrepareItemSelectWindow : UiPanelControl {
 						m_BagBarList[pageBarIdx].SetWeaponUniqueInfo(m_PageItemList[pageItemIdx], disguiseWeaponPacket);
 					}
 				}
-                else if (content.itemKind == (int)ItemElement.NewItemKind.ARMOR && content.itemsubKind != (int)ItemElement.NEW_ITEMSUB_KIND.ACCESSORY)
+                else if (content.itemKind == (int)ItemElement.NewItemKind.ARMOR && content.itemsubKind != (int)ItemElementBase.NewItemSubKind.ACCESSORY)
                 {
 					if (m_ArmorIndividualInfo.TryGetValue(m_PageItemList[pageItemIdx].itemUniqueNo, out disgiuseClothPacket))
 					{
@@ -432,7 +432,7 @@ public class WvWPrepareItemSelectWindow : UiPanelControl {
 						m_MaterialBarList[carryBarIdx].SetWeaponUniqueInfo(m_MaterialPageItemList[carryItemIdx], disguiseWeaponPacket);
 					}
 				}
-				else if (content.itemKind == (int)ItemElement.NewItemKind.ARMOR && content.itemsubKind != (int)ItemElement.NEW_ITEMSUB_KIND.ACCESSORY)
+				else if (content.itemKind == (int)ItemElement.NewItemKind.ARMOR && content.itemsubKind != (int)ItemElementBase.NewItemSubKind.ACCESSORY)
 				{
 					if (m_ArmorIndividualInfo.TryGetValue(m_MaterialPageItemList[carryItemIdx].itemUniqueNo, out disgiuseClothPacket))
 					{

@@ -171,7 +171,7 @@ public class ElementGranrWindow : UiPanelControl
 						if (element == null)
 							continue;
 
-						if (element.itemsubKind == (int)ItemElementBase.ItemSubKind.IworkEquipment && !bag[i].locked)
+						if (element.itemsubKind == (int)ItemElementBase.NewItemSubKind.IworkEquipment && !bag[i].locked)
 							lists.Add(bag[i]);
 					}
 
@@ -199,7 +199,7 @@ public class ElementGranrWindow : UiPanelControl
 						{
 							var item = GlobalResources.instance.itemData.find(bag[i].itemNo);
 
-							if (item.itemKind == (int)ItemElementBase.ItemKind.WEAPON)
+							if (item.itemKind == (int)ItemElementBase.NewItemKind.WEAPON)
 							{
 								if (item.IsElementFixEquip())
 									continue;
@@ -209,11 +209,11 @@ public class ElementGranrWindow : UiPanelControl
 								}));
 								lists.Add(bag[i]);
 							}
-							else if (item.itemKind == (int)ItemElementBase.ItemKind.CLOTH)
+							else if (item.itemKind == (int)ItemElementBase.NewItemKind.ARMOR)
 							{
 								if (item.IsElementFixEquip())
 									continue;
-								if (item.itemsubKind != (int)ItemElementBase.ItemSubKind.Cloak && item.itemsubKind != (int)ItemElementBase.ItemSubKind.MasterCloak)
+								if (item.itemsubKind != (int)ItemElementBase.NewItemSubKind.Cloak && item.itemsubKind != (int)ItemElementBase.NewItemSubKind.MasterCloak)
 								{
 									cnt++;
 									StartCoroutine(CommonUtil.GetClothUniqueInfo(bag[i], cloth => {
@@ -251,11 +251,11 @@ public class ElementGranrWindow : UiPanelControl
 					barObj.transform.SetLocalPosZ(0f);
 					bar.SetBag(equipBag);
 					m_ScrollBarPanel.AddBar(barObj);
-					if(item.itemKind == (int)ItemElementBase.ItemKind.WEAPON)
+					if(item.itemKind == (int)ItemElementBase.NewItemKind.WEAPON)
 					{
 						bar.SetWeaponInfo(m_WeaponUniqueInfoList[equipBag.itemUniqueNo]);
 					}
-					else if(item.itemKind == (int)ItemElementBase.ItemKind.CLOTH)
+					else if(item.itemKind == (int)ItemElementBase.NewItemKind.ARMOR)
 					{
 						bar.SetArmorInfo(m_ClothUniqueInfoList[equipBag.itemUniqueNo]);
 					}
@@ -306,10 +306,10 @@ public class ElementGranrWindow : UiPanelControl
 	private void DetailUpdate(Bag item)
 	{
 		var element = GlobalResources.instance.itemData.find(item.itemNo);
-		var itemKind = (ItemElementBase.ItemKind)element.itemKind;
+		var itemKind = (ItemElementBase.NewItemKind)element.itemKind;
 		selectItemIcon.SetItemInfo(element);
 		
-		if(itemKind == ItemElementBase.ItemKind.WEAPON)
+		if(itemKind == ItemElementBase.NewItemKind.WEAPON)
 		{
 			var info = m_WeaponUniqueInfoList[item.itemUniqueNo];
 			m_SelectComponentObj = info as object;
@@ -329,7 +329,7 @@ public class ElementGranrWindow : UiPanelControl
 			}
 			
 		}
-		else if(itemKind == ItemElementBase.ItemKind.CLOTH)
+		else if(itemKind == ItemElementBase.NewItemKind.ARMOR)
 		{
 			var info = m_ClothUniqueInfoList[item.itemUniqueNo];
 			m_SelectComponentObj = info as object;
