@@ -40,8 +40,8 @@ public class NPCController : FieldPlayerController
 		public DisplayControl(NPCElement ele)
         {
 			npcElement = ele;
-			isClearedHideQuest = (npcElement.hideCondition != NPCConditionType.NONE);
-			isClearedShowQuest = npcElement.showCondition == NPCConditionType.NONE;
+			isClearedHideQuest = (npcElement.hideCondition != NPCConditionType.NON);
+			isClearedShowQuest = npcElement.showCondition == NPCConditionType.NON;
 			isDisplayableLevel = npcElement.hideLevel <= 0 && npcElement.showLevel <= 0;
 			isDisplayableTime = npcElement.dispStartDate.Year <= 1 && npcElement.dispEndDate.Year <= 1;
 		}
@@ -50,16 +50,16 @@ public class NPCController : FieldPlayerController
         {
 			switch(condition)
             {
-				case NPCConditionType.TAKING_QUEST:
+				case NPCConditionType.QUEST_ACCEPT:
 					return GameSystem.inst.questManager.ContainsAcceptedQuest(conditionId);
 
-				case NPCConditionType.TAKEN_QUEST:
+				case NPCConditionType.QUEST_PROGRESS_HUNDRED:
 					return GameSystem.inst.questManager.GetQuestProgress(conditionId) >= 100;
 
-				case NPCConditionType.CLEAR_QUEST:
+				case NPCConditionType.QUEST_CLEAR:
 					return GameSystem.inst.questManager.ContainsClearedQuest(conditionId);
 
-				case NPCConditionType.CLEAR_ACHIEVEMENT:
+				case NPCConditionType.ACHIEVE_ACCEPT:
 					return GameSystem.inst.questManager.ContainsClearedAchievement(conditionId);
 
 
@@ -69,16 +69,16 @@ public class NPCController : FieldPlayerController
 
 		public void CheckDisp(NPCConditionType checkType)
         {
-			if(npcElement.hideCondition != NPCConditionType.NONE)
+			if(npcElement.hideCondition != NPCConditionType.NON)
             {
-				if(npcElement.hideCondition == (checkType == NPCConditionType.NONE ? npcElement.hideCondition : checkType))
+				if(npcElement.hideCondition == (checkType == NPCConditionType.NON ? npcElement.hideCondition : checkType))
                 {
 					isClearedHideQuest = CheckCondition(npcElement.hideCondition, npcElement.hideConditionId);
                 }
             }
-			if (npcElement.showCondition != NPCConditionType.NONE)
+			if (npcElement.showCondition != NPCConditionType.NON)
 			{
-				if (npcElement.showCondition == (checkType == NPCConditionType.NONE ? npcElement.showCondition : checkType))
+				if (npcElement.showCondition == (checkType == NPCConditionType.NON ? npcElement.showCondition : checkType))
 				{
 					isClearedShowQuest = CheckCondition(npcElement.showCondition, npcElement.showConditionId);
 				}
@@ -339,7 +339,7 @@ public class NPCController : FieldPlayerController
 
 	void Update()
 	{
-		if (NpcElement.textType == NpcTextType.COUNT)
+		if (NpcElement.textType == NpcTextType.CountUp)
 		{// 一定時間以上経過したならカウントリセット
 			if (0 < talkCount && TALK_COUNT_RESET_TIME <= (Time.time - talkCountStartTime))
 			{
@@ -431,7 +431,7 @@ public class NPCController : FieldPlayerController
 		}
 		yield return ExecNPCFunctionTask(NpcElement, talkCount, this);
 
-		if (npcElement.textType == NpcTextType.COUNT)
+		if (npcElement.textType == NpcTextType.CountUp)
 		{
 			this.talkCount++;
 			this.talkCountStartTime = Time.time;
@@ -471,11 +471,11 @@ public class NPCController : FieldPlayerController
 			{
 				firstMessageText = GlobalResources.instance.npcTextData.GetText(npcElement.npcNo, (int)PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount);
 			}
-			else if (npcElement.textType == NpcTextType.RANDOM)
+			else if (npcElement.textType == NpcTextType.Rundom)
 			{
 				firstMessageText = GlobalResources.instance.npcTextData.GetRandomText(npcElement.npcNo, (int)PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount);
 			}
-			else if (npcElement.textType == NpcTextType.COUNT)
+			else if (npcElement.textType == NpcTextType.CountUp)
 			{
 				firstMessageText = GlobalResources.instance.npcTextData.GetCountText(npcElement.npcNo, talkCount);
 			}
@@ -986,11 +986,11 @@ public class NPCController : FieldPlayerController
 						{
 							firstMessageText2 = GlobalResources.instance.npcTextData.GetText(npcElement.npcNo, (int)PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount);
 						}
-						else if (npcElement.textType == NpcTextType.RANDOM)
+						else if (npcElement.textType == NpcTextType.Rundom)
 						{
 							firstMessageText2 = GlobalResources.instance.npcTextData.GetRandomText(npcElement.npcNo, (int)PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount);
 						}
-						else if (npcElement.textType == NpcTextType.COUNT)
+						else if (npcElement.textType == NpcTextType.CountUp)
 						{
 							firstMessageText2 = GlobalResources.instance.npcTextData.GetCountText(npcElement.npcNo, talkCount);
 						}

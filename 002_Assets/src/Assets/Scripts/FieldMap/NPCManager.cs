@@ -89,11 +89,11 @@ public class NPCManager : MonoBehaviour {
 
     void OnNotifyProgressQuest( int questId, int progress ) {
         if( progress >= 100 )
-            CheckDisp( NPCConditionType.QUEST_PROGRESS );
+            CheckDisp( NPCConditionType.QUEST_PROGRESS_HUNDRED );
     }
 
     void OnNotifyClearAchievementId( int questId ) {
-        CheckDisp( NPCConditionType.QUEST_ACHIEVEMENT_CLEAR );
+        CheckDisp( NPCConditionType.ACHIEVE_ACCEPT );
     }
 
     /// <summary>
@@ -531,7 +531,7 @@ public class NPCManager : MonoBehaviour {
             yield return new WaitUntil(() => GameSystem.inst.questManager.isLoaded);
         }
 
-        npcCtrl.CheckDisp(NPCConditionType.NONE);
+        npcCtrl.CheckDisp(NPCConditionType.NON);
     }
 
     /// <summary>

@@ -110,4 +110,5 @@ public enum NpcTextType
     Rundom = 2,
     CountUp = 3,
     First = 4,
+    LEVEL = 0,
 }
