@@ -9,7 +9,6 @@ using System.Diagnostics;
 using System.Net.Sockets;
 using UGUI;
 using ICSharpCode.SharpZipLib.Zip;
-using Network;
 using Debug = UnityEngine.Debug;
 using Newtonsoft.Json;
 
