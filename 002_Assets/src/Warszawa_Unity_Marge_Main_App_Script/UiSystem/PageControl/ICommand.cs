@@ -1,0 +1,7 @@
+/// <summary>
+/// ボタンなどから実行するコマンド
+/// </summary>
+public interface ICommand
+{
+    void Execute();
+}
