@@ -206,7 +206,7 @@ namespace UGUI {
 
         private void Update() {
             if(active)
-                interactable = !global::OverlayUiPanelControl.isExist || global::FadeView.instance.isFadeWait;
+                interactable = !global::OverlayUiPanelControl.isExist || FadeView.instance.isFadeWait;
         }
 
         /// <summary> 戻るキー処理 </summary>

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Avabel
+{
+	/// <summary>
+	/// ダウンロードのプログレスバーに表示する文言ラベル
+	/// </summary>
+	public class LoadingLabel : MonoBehaviour
+	{
+	}
+}
