@@ -1,12 +1,7 @@
-using GameMessage;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Monster;
-using GameMessage.Private;
-using GameMessage.Private.ChatText;
 using UnityEngine.UI;
-using GameMessage.WebAPI;
 using Avabel;
 using System;
 using System.IO;

@@ -1,0 +1,8 @@
+public interface IAtlasPearArrayBuilder
+{
+	void CreateAtlasPearArray();
+
+	void SetAtlas();
+
+	AtlasPearArray GetAtlasPearArray();
+}
