@@ -119,7 +119,7 @@ public class AttackCollisionInstance
 
 		inst.existEndTime = Mathf.Max(inst.dispEndTime, inst.judgeEndTime);
 
-        global::SceneData.Config.GraphicConfig.QualityType effQualityType = SceneManager.inst.graphicConfig.GetEffectQualityType(owner_opt ? owner_opt.FieldPlayerCtrl : PlayerController.inst);
+        global::Config.GraphicConfig.QualityType effQualityType = SceneManager.inst.graphicConfig.GetEffectQualityType(owner_opt ? owner_opt.FieldPlayerCtrl : PlayerController.inst);
 
 		Vector3 effPos = Vector3.zero;
 		Quaternion effQ = Quaternion.identity;

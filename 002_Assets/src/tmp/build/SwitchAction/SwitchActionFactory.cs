@@ -15,7 +15,7 @@ public class SwitchActionFactory
         SwitchActionElement actionElement = GlobalResources.instance.switchActionData.Find(id);
         if(actionElement == null) return; // アクションが存在しない時は停止
         switch(actionElement.action_type) { // アクション種別で分岐
-            case SwitchActionTable.Action.MESSAGE:{ // メッセージのアクションを追加
+            case (byte)SwitchActionData.ActionType.kMessage:{ // メッセージのアクションを追加
                     int textNo = -1;
                     if(actionElement.clear_condition > 0){ // メッセージを画面に残す場合
                         float life = -1;
@@ -30,7 +30,7 @@ public class SwitchActionFactory
                     dst(action);
                 break;
             }
-            case SwitchActionTable.Action.EFFECT: { // エフェクトのアクションを追加
+            case (byte)SwitchActionData.ActionType.kEffect: { // エフェクトのアクションを追加
                     float life = 10; // 寿命
                     if(actionElement.clear_condition > 0){ // アクションをする場合
                         life = 0; // 自動消滅を止める
@@ -61,7 +61,7 @@ public class SwitchActionFactory
                     },actionElement.action_value, life, 0);
                 break;
             }
-            case SwitchActionTable.Action.NPC:{ // NPCのアクション追加
+            case (byte)SwitchActionData.ActionType.kNPC:{ // NPCのアクション追加
                     NPCElement element = GlobalResources.instance.npcData.find(int.Parse(actionElement.action_value));
                     NPCManager npcManager = SceneManager.inst.gameObject.GetComponent<NPCManager>();
                     npcManager.AddNewNPCStart(delegate (FieldPlayerController result) {
@@ -83,7 +83,7 @@ public class SwitchActionFactory
                     }, element);
                 break;
             }
-            case SwitchActionTable.Action.SE:{ // SEのアクション追加
+            case (byte)SwitchActionData.ActionType.kSE:{ // SEのアクション追加
                     Vector3 position = PlayerController.inst.transform.position;
                     if(actionElement.action_position != null)
                     { // 位置が指定されている時
@@ -106,7 +106,7 @@ public class SwitchActionFactory
                     },actionElement.action_value, position, 0);
                 break;
             }
-            case SwitchActionTable.Action.BGM:{ // BGMのアクション追加
+            case (byte)SwitchActionData.ActionType.kBGM:{ // BGMのアクション追加
                     GameObject gameObj = new GameObject("SwitchActionBGM");
                     if(actionElement.clear_condition == 2){ // 時間を指定する場合
                         // 指定された時間になったら停止するタイマーを作成

@@ -106,7 +106,7 @@ public class SwitchConditionManager
     /// <returns>追加された新規作成されたスイッチ判定リスト</returns>
     public virtual SwitchActionArea AddArea(SwitchActionElement element)
     {
-        if(element.switch_condition != (int)SwitchActionTable.Condition.AREA_ENTER){ // 範囲内に入った時以外は処理をしない
+        if(element.switch_condition != (int)SwitchActionData.SwitchCondition.kArea){ // 範囲内に入った時以外は処理をしない
             return null;
         }
         

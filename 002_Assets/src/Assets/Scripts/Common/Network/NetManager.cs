@@ -427,7 +427,7 @@ public partial class NetManager : MonoBehaviour
 				// ShowWvWObj id (optional)NPC番号
 				int id = int.Parse( argS[ 0 ] );
 				int npcId = argS.Length < 2 ? -1 : int.Parse( argS[ 1 ] );
-				WVWObjectElement wvwObject = GlobalResources.instance.wvwObjectData.FindByID( id );
+				WvWObjectElement wvwObject = GlobalResources.instance.wvwObjectData.FindByID( id );
 				if( wvwObject.fieldNo != NetManager.inst.channelFieldNo || npcId <= 0 || !wvwObject.isNPCObject ){ break; }
 				NPCElement npcEle = GlobalResources.instance.npcData.find( npcId );
 				if( npcEle == null ){ break; }

@@ -313,7 +313,7 @@ public class CreateWepConfirmWindow : UiPanelControl
         CommonUtilBase.WeaponUniqueInfos weaponInfo = new CommonUtilBase.WeaponUniqueInfos();
 
         ItemInfoWeaponResponsePacket bag_item_info = null;
-        if (ele.itemKind == ItemTable.ITEM_KIND_WEAPON)
+        if (ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
         {
             bag_item_info = CreateWindowManager.m_inst.GetWeaponUniqueInfo(item.itemUniqueNo);
             CommonUtil.GetWeaponUniqueInfo(item, bag_item_info, (CommonUtilBase.WeaponUniqueInfos arg1) =>
@@ -333,7 +333,7 @@ public class CreateWepConfirmWindow : UiPanelControl
             CreateMaterialBar cmb = InfoBar.GetComponent<CreateMaterialBar>();
             cmb.SetInfo(gameObject, SELECT_METHOD_NAME, ele, index, CreateWindowManager.m_inst.GetPossessionNum(ele.itemNo), WINDOW_HALF_SIZE, weaponInfo.unlimitLvCharaName != string.Empty, item);
 
-            if (ele.itemKind == ItemTable.ITEM_KIND_WEAPON)
+            if (ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
             {
                 CreateMaterialSelectWindow.WeaponItemInfo weaponItemInfo = new CreateMaterialSelectWindow.WeaponItemInfo();
                 weaponItemInfo.bag = item;

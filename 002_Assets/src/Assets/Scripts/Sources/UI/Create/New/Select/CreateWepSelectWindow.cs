@@ -136,7 +136,7 @@ public class CreateWepSelectWindow : UiPanelControl
         foreach (InventoryListResponsePacket.Bag whItem in whItems)
         {
             ItemElement whItemEle = GlobalResources.instance.itemData.find(whItem.itemNo);
-            if (whItem.locked == false && whItemEle.itemKind == ItemTable.ITEM_KIND_WEAPON)
+            if (whItem.locked == false && whItemEle.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
             {
                 m_weaponList.Add(whItem);
             }
@@ -145,7 +145,7 @@ public class CreateWepSelectWindow : UiPanelControl
         foreach (InventoryListResponsePacket.Bag bgItem in bgItems)
         {
             ItemElement bgItemEle = GlobalResources.instance.itemData.find(bgItem.itemNo);
-            if (bgItem.locked == false && bgItemEle.itemKind == ItemTable.ITEM_KIND_WEAPON)
+            if (bgItem.locked == false && bgItemEle.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
             {
                 m_weaponList.Add(bgItem);
             }
