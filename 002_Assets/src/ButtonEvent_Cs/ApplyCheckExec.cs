@@ -136,7 +136,7 @@ public class ApplyCheckExec : UiPanelControl
 			ClickBar( bar );
 		};
 
-        ContentInviteElement? data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.FriendApply);
+        ContentInviteElement? data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.ApplyCheckExec);
 
         if (data != null)
         {
@@ -352,7 +352,7 @@ public class ApplyCheckExec : UiPanelControl
                 FriendPromptExec.Create((GameConstants.WindowResult res) =>
                 {
                     //削除処理
-                    if (res != GameConstants.WindowResult.Cancel)
+                    if (res != GameConstants.WindowResult.CANCEL)
                     {
                         FriendManager.m_inst.GetApplyList((FriendManager.ApplyKind)bar.Kind).Remove(bar._ApplyInfo);
                     }
@@ -809,7 +809,7 @@ public class ApplyCheckExec : UiPanelControl
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
            GetFocusObjList().ToArray(),
-           UIFocusableComponent.OperationMode.ChangeFocusHandler,
+           UIFocusableComponent.OperationMode.Cursor,
            this.gameObject
         );
         m_FocusCom.onSubmitKeyAction = obj =>
@@ -822,7 +822,7 @@ public class ApplyCheckExec : UiPanelControl
             }
         };
         //プレイヤ選択用フォーカス
-        m_ApplyFocusCom = UIFocusableComponent.CreateAndSetFocus(GetApplyFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ChangeFocusHandler, this.gameObject);
+        m_ApplyFocusCom = UIFocusableComponent.CreateAndSetFocus(GetApplyFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         m_ApplyFocusCom.onCancelKeyAction = () => {
             m_ApplyFocusCom.enabled = false;
         };

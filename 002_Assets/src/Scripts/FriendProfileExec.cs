@@ -254,7 +254,7 @@ public class FriendProfileExec : UiPanelControl
 	private bool CheckMyRooomButtonShowMap()
 	{
 		FieldElement fieldElement = GlobalResources.instance.fieldData.find(NetManager.inst.channelFieldNo);
-		if (fieldElement.field_type != FieldType.NORMAL)
+		if (fieldElement.field_type != FieldType.Mob)
 		{
 			return false;
 		}
@@ -742,7 +742,7 @@ public class FriendProfileExec : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ONE_AXIS_VERTICAL, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_FocusCom.onCancelKeyAction = delegate
 		{
 			m_FocusCom.SelectObject(BackButtonLabel.transform.parent.gameObject, play_se: false);

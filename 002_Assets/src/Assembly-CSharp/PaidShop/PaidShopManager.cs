@@ -719,7 +719,7 @@ public class PaidShopManager : MonoBehaviour
         string uri = info.explain1.Split('\n')[0];
 
         // WEBビュー起動
-        var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop(uri, UGUI.CanvasManager.Layer.PriorRank2);
+        var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop(uri, UGUI.CanvasManager.Layer.Dialog);
         while(webViewShopWindow)
         {
             yield return null;
@@ -745,7 +745,7 @@ public class PaidShopManager : MonoBehaviour
         isBusy = true;
 
         // WEBビュー起動
-        var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop("/payment/course/", UGUI.CanvasManager.Layer.PriorRank2);
+        var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop("/payment/course/", UGUI.CanvasManager.Layer.Dialog);
         while(webViewShopWindow)
         {
             yield return null;
@@ -776,7 +776,7 @@ public class PaidShopManager : MonoBehaviour
         isBusy = true;
 
         // WEBビュー起動
-        var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop("/payment/direct/", UGUI.CanvasManager.Layer.PriorRank2);
+        var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop("/payment/direct/", UGUI.CanvasManager.Layer.Dialog);
         while(webViewShopWindow)
         {
             yield return null;
@@ -887,7 +887,7 @@ public class PaidShopManager : MonoBehaviour
             case SpinType.Ticket:
                 if (gemData.ticket < spinData.set.price)
                 {
-                    var dialog = UGUI.OkDialog.Create(null, StringTable.GetStringTable(StringTable.TableData.Gacha_ErrorTitle), StringTable.GetStringTable(StringTable.TableData.Gacha_TicketShortage), UGUI.DialogBase.BackgroundType.WhiteAndBlackout);
+                    var dialog = UGUI.OkDialog.Create(null, StringTable.GetStringTable(StringTable.TableData.Gacha_ErrorTitle), StringTable.GetStringTable(StringTable.TableData.Gacha_TicketShortage), UGUI.DialogBase.BackgroundType.Tint);
                     yield return new WaitWhile(() => dialog);
                     isBusy = false;
                     yield break;
@@ -920,7 +920,7 @@ public class PaidShopManager : MonoBehaviour
                 res => result = res,
                 StringTable.GetStringTable(StringTable.TableData.Gacha_ConfirmTitle),
                 builder.ToString(),
-                UGUI.DialogBase.BackgroundType.WhiteAndBlackout
+                UGUI.DialogBase.BackgroundType.Tint
                 );
             yield return new WaitWhile(() => dialog);
             if (!result)
@@ -1054,7 +1054,7 @@ public class PaidShopManager : MonoBehaviour
 
         if (failReasonText != string.Empty)
         {
-            var dialog = UGUI.OkDialog.Create(null, StringTable.GetStringTable(StringTable.TableData.Gacha_ErrorTitle), failReasonText, UGUI.DialogBase.BackgroundType.WhiteAndBlackout);
+            var dialog = UGUI.OkDialog.Create(null, StringTable.GetStringTable(StringTable.TableData.Gacha_ErrorTitle), failReasonText, UGUI.DialogBase.BackgroundType.Tint);
             yield return new WaitWhile(() => dialog);
         }
         isBusy = false;
@@ -1111,7 +1111,7 @@ public class PaidShopManager : MonoBehaviour
             _result => result = _result,
             StringTable.GetStringTable(StringTable.TableData.Gacha_ConfirmTitle),
             builder.ToString(),
-            UGUI.DialogBase.BackgroundType.WhiteAndBlackout
+            UGUI.DialogBase.BackgroundType.Tint
             );
         yield return new WaitWhile(() => dialog);
         if (!result)
@@ -1132,7 +1132,7 @@ public class PaidShopManager : MonoBehaviour
             case ProductPurchaseInfo.PurchaseResult.PurchaseOk:
                 UISoundManager.PlaySound(UISoundManager.SoundType.Buy);
                 {
-                    var okDialog = UGUI.OkDialogWithItem.Create(null, StringTable.GetStringTable(StringTable.TableData.Item_PurchaseTitle), StringTable.GetStringTable(StringTable.TableData.Item_PurchaseComplete), UGUI.DialogBase.BackgroundType.WhiteAndBlackout);
+                    var okDialog = UGUI.OkDialogWithItem.Create(null, StringTable.GetStringTable(StringTable.TableData.Item_PurchaseTitle), StringTable.GetStringTable(StringTable.TableData.Item_PurchaseComplete), UGUI.DialogBase.BackgroundType.Tint);
                     string spriteName = null;
                     if (ele != null)
                     {
@@ -1163,7 +1163,7 @@ public class PaidShopManager : MonoBehaviour
 
         if (!string.IsNullOrEmpty(text))
         {
-            var okDialog = UGUI.OkDialog.Create(null, StringTable.GetStringTable(StringTable.TableData.Item_PurchaseTitle), text, UGUI.DialogBase.BackgroundType.WhiteAndBlackout);
+            var okDialog = UGUI.OkDialog.Create(null, StringTable.GetStringTable(StringTable.TableData.Item_PurchaseTitle), text, UGUI.DialogBase.BackgroundType.Tint);
             yield return new WaitWhile(() => okDialog);
         }
 
@@ -1190,7 +1190,7 @@ public class PaidShopManager : MonoBehaviour
     IEnumerator HelpTask()
     {
         isBusy = true;
-        PaidShopWebViewWindow webview = PaidShopWebViewWindow.LoginWebShop(PaidShopUtil.GetHelpUrl(window.currentCategory), UGUI.CanvasManager.Layer.PriorRank2);
+        PaidShopWebViewWindow webview = PaidShopWebViewWindow.LoginWebShop(PaidShopUtil.GetHelpUrl(window.currentCategory), UGUI.CanvasManager.Layer.Dialog);
         yield return new WaitWhile(() => webview);
         isBusy = false;
         yield break;
@@ -1207,7 +1207,7 @@ public class PaidShopManager : MonoBehaviour
                 res => result = res,
                 StringTable.GetStringTable(StringTable.TableData.PaidShop_CloseTitle),
                 StringTable.GetStringTable(StringTable.TableData.PaidShop_CloseConfirm),
-                UGUI.DialogBase.BackgroundType.WhiteAndBlackout
+                UGUI.DialogBase.BackgroundType.Tint
                 );
         yield return new WaitWhile(() => dialog);
 
@@ -1247,7 +1247,7 @@ public class PaidShopManager : MonoBehaviour
                 break;
         }
 
-        var dialog = UGUI.OkDialog.Create(null, title, message, UGUI.DialogBase.BackgroundType.WhiteAndBlackout);
+        var dialog = UGUI.OkDialog.Create(null, title, message, UGUI.DialogBase.BackgroundType.Tint);
         yield return new WaitWhile(() => dialog);
         Close();
         yield break;
@@ -1297,7 +1297,7 @@ public class PaidShopManager : MonoBehaviour
 
 		if (resultAction != null)
 		{
-			resultAction(GameConstants.WindowResult.Cancel);
+			resultAction(GameConstants.WindowResult.CANCEL);
 		}
 
         GameSystem.UnloadUnusedAsset();
@@ -1509,7 +1509,7 @@ public class PaidShopManager : MonoBehaviour
                 null,
                 StringTable.GetStringTable(StringTable.TableData.PaidShop_GemShortageTitle),    // ジェム不足
                 string.Format(StringTable.GetStringTable(StringTable.TableData.PaidShop_FreeGemShortage), freeGemAdd),    // 追加でフリージェムが必要です。
-                UGUI.DialogBase.BackgroundType.WhiteAndBlackout
+                UGUI.DialogBase.BackgroundType.Tint
             );
             dialogObj = dialog.gameObject;
         }
@@ -1520,7 +1520,7 @@ public class PaidShopManager : MonoBehaviour
                 res => addGemRes = res,
                 StringTable.GetStringTable(StringTable.TableData.PaidShop_GemShortageTitle),    // ジェム不足
                 string.Format(StringTable.GetStringTable(StringTable.TableData.PaidShop_PaidGemShortage), paidGemAdd), // 追加でプレミアムジェムが必要です。\n購入画面に移行しますか？
-                UGUI.DialogBase.BackgroundType.WhiteAndBlackout
+                UGUI.DialogBase.BackgroundType.Tint
             );
             dialogObj = dialog.gameObject;
         }
@@ -1531,7 +1531,7 @@ public class PaidShopManager : MonoBehaviour
                 res => addGemRes = res,
                 StringTable.GetStringTable(StringTable.TableData.PaidShop_GemShortageTitle),    // ジェム不足
                 string.Format(StringTable.GetStringTable(StringTable.TableData.PaidShop_GemShortage), paidGemAdd), // 追加でジェムが必要です。\n購入画面に移行しますか？
-                UGUI.DialogBase.BackgroundType.WhiteAndBlackout
+                UGUI.DialogBase.BackgroundType.Tint
             );
             dialogObj = dialog.gameObject;
         }
@@ -1551,7 +1551,7 @@ public class PaidShopManager : MonoBehaviour
     IEnumerator AddGemTask()
     {
         isBusy = true;
-        var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop("/payment/coin/", UGUI.CanvasManager.Layer.PriorRank2);
+        var webViewShopWindow = PaidShopWebViewWindow.LoginWebShop("/payment/coin/", UGUI.CanvasManager.Layer.Dialog);
         yield return new WaitWhile(() => webViewShopWindow);
 
         // 所持コイン更新

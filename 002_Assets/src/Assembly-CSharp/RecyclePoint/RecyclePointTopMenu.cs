@@ -240,7 +240,7 @@ namespace RecyclePoint
 		/// </summary>
 		void SetHelpBookElement()
 		{
-			var contentInviteData = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.CONVERT_POINT);
+			var contentInviteData = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.RecyclePointTopMenu);
 			if (contentInviteData.HasValue)
 			{
 				if (contentInviteData.Value.isEnable)
@@ -257,7 +257,7 @@ namespace RecyclePoint
 
 		private void SetFocus()
 		{
-			focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ALL, gameObject);
+			focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		}
 
 		private List<GameObject> GetFocusObjList()

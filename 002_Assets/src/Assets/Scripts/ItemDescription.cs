@@ -532,7 +532,7 @@ public static class ItemDescription
 		bool equipable = true;
 		string param = string.Empty;
 		int upgradeCnt = 0;
-		ElementType attribute = ElementType.NONE;
+		ElementType attribute = ElementType.Unattributed1;
 		string attName = string.Empty;
 		string attIconName = string.Empty;
 
@@ -836,7 +836,7 @@ public static class ItemDescription
 				}
 
 				string totalele = string.Empty;
-				for(StatusUpDefsElement.StatusUpType iter_type = StatusUpDefsElement.StatusUpType.STR; iter_type < StatusUpDefsElement.StatusUpType.MAX_FUNC; iter_type++)
+				for(StatusUpDefsElement.StatusUpType iter_type = StatusUpDefsElement.StatusUpType.Str; iter_type < StatusUpDefsElement.StatusUpType.MAX_FUNC; iter_type++)
 				{
 					int totalValue = totalStatus.GetStateValue(iter_type);
 					if(totalValue > 0)

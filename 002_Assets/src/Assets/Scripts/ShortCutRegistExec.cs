@@ -472,7 +472,7 @@ public class ShortCutRegistExec : UiPanelControl
 	/// <param name="type">押されたボタン</param>
 	private void ShortcutPressExec(TouchButtonManager.ButtonType type)
 	{
-        if(type == TouchButtonManager.ButtonType.Select) {
+        if(type == TouchButtonManager.ButtonType.ShortCutChange) {
             PageUpdate(ShortCutManager.m_inst.ShortCutIndex);
         }
         else {
@@ -625,7 +625,7 @@ public class ShortCutRegistExec : UiPanelControl
 		focusList = GetFocusObjList();
 
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(focusList.ToArray(),
-			UIFocusableComponent.OperationMode.ALL_SIMPLE, this.gameObject);
+			UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_FocusCom.disableDefaultLRMove = true;
 		m_FocusCom.SetCancelButtonChange(CancelButtonLabel.transform.parent.gameObject);
 		m_FocusCom.defaultMoveIgnoreCond = (_selobj) =>

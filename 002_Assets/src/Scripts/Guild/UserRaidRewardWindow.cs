@@ -70,7 +70,7 @@ public class UserRaidRewardWindow : UiPanelControl
     //================================================================================
     private void SetHelpBookElement()
     {
-        ContentInviteElement? getElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.RECV_RAID_REWARD);
+        ContentInviteElement? getElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.UserRaidRewardWindow);
         if (getElement != null)
         {
             if (getElement.Value.isEnable == true)
@@ -410,7 +410,7 @@ public class UserRaidRewardWindow : UiPanelControl
         objList.Add(transform.Find("RewardPanel").gameObject);
         objList.Add(m_okButtonLabel.transform.parent.gameObject);
         
-        UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.Normal, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(objList.ToArray(), UIFocusableComponent.OperationMode.Default, gameObject);
     }
 #endregion
 }

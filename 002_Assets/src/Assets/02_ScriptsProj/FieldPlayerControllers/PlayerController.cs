@@ -702,14 +702,14 @@ public class PlayerController : FieldPlayerController
         defAttackSkill = new SkillInstance();
         defAttackSkill.Init(skillItemElement, 0, 0);
 
-        SkillItemElement step_ele = gr.skillItemData.FindByTriggerType(SkillItemElement.SkillTrigger.Step);
+        SkillItemElement step_ele = gr.skillItemData.FindByTriggerType(SkillItemElement.SkillTrigger.STEP);
         if(step_ele != null)
         {
             defStepSkill = new SkillInstance();
             defStepSkill.Init(step_ele, 0, 0);
         }
 
-        SkillItemElement jump_ele = gr.skillItemData.FindByTriggerType(SkillItemElement.SkillTrigger.Jump);
+        SkillItemElement jump_ele = gr.skillItemData.FindByTriggerType(SkillItemElement.SkillTrigger.JUMP);
         if(jump_ele != null)
         {
             defJumpSkill = new SkillInstance();
@@ -820,7 +820,7 @@ public class PlayerController : FieldPlayerController
                         var controller = shortcutButtonS[i];
                         ShortcutKind shortcutKind = controller.kind;
                         bool emention_tap = false;
-                        if (i == 3 && PadInput.GetButton(PadInput.Axes.Down))
+                        if (i == 3 && PadInput.GetButton(PadInput.Axes.Fire4))
                         {
                             if (!isEmotioning && !isSheathMotion && !m_is_taking_screenshot && UGUI.CanvasManager.instance.eventSystem.currentSelectedGameObject == null && !jol)
                             {
@@ -843,7 +843,7 @@ public class PlayerController : FieldPlayerController
                         switch (shortcutKind)
                         {
                             case ShortcutKind.Jump:
-                                if (TouchButtonManager.On(TouchButtonManager.ButtonType.ShortcutBegin + i) && controller.notUseButton == false)
+                                if (TouchButtonManager.On(TouchButtonManager.ButtonType.ShortCut1 + i) && controller.notUseButton == false)
                                 {
                                     jumpButtonPressed = true;
                                     reservedTargetingTouch = true;
@@ -853,7 +853,7 @@ public class PlayerController : FieldPlayerController
                                 //ステップアイコンの反転表示
                                 controller.SetCoolTime(stepCoolStartTime, stepCoolStartTime + stepCoolTime);
 
-                                if (TouchButtonManager.On(TouchButtonManager.ButtonType.ShortcutBegin + i) && controller.notUseButton == false)
+                                if (TouchButtonManager.On(TouchButtonManager.ButtonType.ShortCut1 + i) && controller.notUseButton == false)
                                 {
                                     stepButtonPressed = true;
                                     reservedStep = skillContoroler.isAttacking();
@@ -861,15 +861,15 @@ public class PlayerController : FieldPlayerController
                                 }
                                 break;
                             case ShortcutKind.SkillBoost:
-                                if (skillBoostInfo.state == SKILLBOOST_STATE.NONE && TouchButtonManager.On(TouchButtonManager.ButtonType.ShortcutBegin + i) && controller.notUseButton == false)
+                                if (skillBoostInfo.state == SKILLBOOST_STATE.NONE && TouchButtonManager.On(TouchButtonManager.ButtonType.ShortCut1 + i) && controller.notUseButton == false)
                                 {
                                     UIManager.MainUIVisible = false;
                                     StartCoroutine(SkillBoostExec.UseSkillBoostExec((isok) => { UIManager.MainUIVisible = true; }));
                                 }
                                 break;
                             case ShortcutKind.Attack:
-                                if ((TouchButtonManager.Press(TouchButtonManager.ButtonType.ShortcutBegin + i) && !isJumping)
-                                    || TouchButtonManager.On(TouchButtonManager.ButtonType.ShortcutBegin + i))
+                                if ((TouchButtonManager.Press(TouchButtonManager.ButtonType.ShortCut1 + i) && !isJumping)
+                                    || TouchButtonManager.On(TouchButtonManager.ButtonType.ShortCut1 + i))
                                 {
                                     if (controller.notUseButton == false)
                                     {
@@ -878,14 +878,14 @@ public class PlayerController : FieldPlayerController
                                             touchSkill = defAttackSkill;
                                         }
 
-                                        if(TouchButtonManager.On(TouchButtonManager.ButtonType.ShortcutBegin + i))
+                                        if(TouchButtonManager.On(TouchButtonManager.ButtonType.ShortCut1 + i))
                                         {
                                             reservedTargetingTouch = true;
                                         }
                                     }
                                 }
 
-                                if (TouchButtonManager.Off(TouchButtonManager.ButtonType.ShortcutBegin + i))
+                                if (TouchButtonManager.Off(TouchButtonManager.ButtonType.ShortCut1 + i))
                                 {
                                     reservedContinuous = false;
                                     reservedChain = false;
@@ -894,7 +894,7 @@ public class PlayerController : FieldPlayerController
                             case ShortcutKind.Skill:
                                 if (controller.skillInstance != null)
                                 {
-                                    if (TouchButtonManager.Off(TouchButtonManager.ButtonType.ShortcutBegin + i) && !controller.pressCancel && !controller.IsUnavailable && controller.notUseButton == false)
+                                    if (TouchButtonManager.Off(TouchButtonManager.ButtonType.ShortCut1 + i) && !controller.pressCancel && !controller.IsUnavailable && controller.notUseButton == false)
                                     {
                                         touchSkill = controller.skillInstance;
                                         touchTime = controller.TouchedTime;
@@ -905,7 +905,7 @@ public class PlayerController : FieldPlayerController
                                 }
                                 break;
                             case ShortcutKind.Emotion:
-                                if (TouchButtonManager.Off(TouchButtonManager.ButtonType.ShortcutBegin + i) && !controller.pressCancel)
+                                if (TouchButtonManager.Off(TouchButtonManager.ButtonType.ShortCut1 + i) && !controller.pressCancel)
                                 {
                                     //スクリーンショットの場合だけは普通の挙動
                                     var screenshot_ele = GlobalResources.instance.constData.Find("ScreenshotEmotionNo");
@@ -929,11 +929,11 @@ public class PlayerController : FieldPlayerController
 
                     if (autoGuideController.IsRunning && touchSkill == null && autoGuideController.SimulateInputSkill != null && !reservedChain)
                     {
-                        if (autoGuideController.SimulateInputSkill.skillitem.trigger == (byte)SkillItemElement.SkillTrigger.Step)
+                        if (autoGuideController.SimulateInputSkill.skillitem.trigger == (byte)SkillItemElement.SkillTrigger.STEP)
                         {
                             stepButtonPressed = true;
                         }
-                        else if (autoGuideController.SimulateInputSkill.skillitem.trigger == (byte)SkillItemElement.SkillTrigger.Jump)
+                        else if (autoGuideController.SimulateInputSkill.skillitem.trigger == (byte)SkillItemElement.SkillTrigger.JUMP)
                         {
                             jumpButtonPressed = true;
                         }
@@ -1282,11 +1282,11 @@ public class PlayerController : FieldPlayerController
 
                 if ((!isEmotioning) && !isSheathMotion)
                     DoIdling();
-                if (fPlayer.playerType == GameConstants.PlayerType.NPC)
+                if (fPlayer.playerType == GameConstants.PlayerType.Npc)
                 {
                     fPlayer.gameObject.GetComponent<NPCController>().ExecNPCTap();
                 }
-                else if (fPlayer.playerType == GameConstants.PlayerType.OtherPlayer)
+                else if (fPlayer.playerType == GameConstants.PlayerType.Opc)
                 {
                     var npc_ele = SceneManager.fieldPlayerManager.GetEventStaffNPC(fPlayer.playerNo);
                     if (npc_ele != null && npc_ele.CheckDispTime(SceneManager.serverTimeManager.SeverTime) && npc_ele.isPermitLocale)
@@ -1420,7 +1420,7 @@ public class PlayerController : FieldPlayerController
     {
         // 通常フィールド以外は演出をスキップ
         FieldElement fdEle = GlobalResources.instance.fieldData.find(NetManager.inst.channelFieldNo);
-        if (fdEle != null && fdEle.field_type != FieldType.Normal)
+        if (fdEle != null && fdEle.field_type != FieldType.Mob)
         {
             skillContoroler.StopSkill();
         }
@@ -2263,7 +2263,7 @@ public class PlayerController : FieldPlayerController
 
     NPCController GetTalkNPC()
     {
-        if(!UIFocusManager.isFocus && PadInput.GetButtonDown(PadInput.Axes.Down))
+        if(!UIFocusManager.isFocus && PadInput.GetButtonDown(PadInput.Axes.Fire4))
         {
             NPCController nearestNPC = null;
             float distance = 0f;
@@ -2579,7 +2579,7 @@ public class PlayerController : FieldPlayerController
                 continue;
             }
 
-            if (TouchButtonManager.Off(TouchButtonManager.ButtonType.ShortcutBegin + i) && shortcutButtonS[i].pressCancel == false && shortcutButtonS[i].IsUnavailable == false && shortcutButtonS[i].notUseButton == false)
+            if (TouchButtonManager.Off(TouchButtonManager.ButtonType.ShortCut1 + i) && shortcutButtonS[i].pressCancel == false && shortcutButtonS[i].IsUnavailable == false && shortcutButtonS[i].notUseButton == false)
             {
                 if(skillInstance.SkillItemNo >= 94 && skillInstance.SkillItemNo <= 96)
                 {//降車スキル

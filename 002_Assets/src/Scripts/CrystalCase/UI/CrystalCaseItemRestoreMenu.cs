@@ -436,7 +436,7 @@ public class CrystalCaseItemRestoreMenu : UiPanelControl
 
 		var bag = m_selectItemInfo.Bag.Value;
 
-		yield return CommonApi.CrystalCaseRestoreStart((arg1) => { retResult = arg1; }, bag.itemUniqueNo, 1, InventoryType.Bag, 0L);
+		yield return CommonApi.CrystalCaseRestoreStart((arg1) => { retResult = arg1; }, bag.itemUniqueNo, 1, InventoryType.BAG, 0L);
 
 		CommonUtilBase.DeleteConnectDialog();
 
@@ -583,7 +583,7 @@ public class CrystalCaseItemRestoreMenu : UiPanelControl
 		{
 			Destroy(m_focusCom.gameObject);
 		}
-		UIFocusableComponent component = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.SIDE_BY_SIDE, gameObject);
+		UIFocusableComponent component = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		component.onSubmitKeyAction = (obj) =>
 		{
 			if (obj != null && obj.GetComponent<ItemBarBase>() != null)

@@ -556,7 +556,7 @@ public class ElementCaseItemSelectMenu : UiPanelControl
             (arg1) =>
             {
                 result = arg1;
-            }, selectBag.itemUniqueNo, 1, isBag ? InventoryType.BAG : InventoryType.WAREHOUSE);
+            }, selectBag.itemUniqueNo, 1, isBag ? InventoryType.BAG : InventoryType.GARAGE);
         CommonUtilBase.DeleteConnectDialog();
 
         string title = StringTable.GetStringTable(StringTable.TableData.COSTSKILL_DECIDE);
@@ -802,7 +802,7 @@ public class ElementCaseItemSelectMenu : UiPanelControl
             Destroy(m_focusCom.gameObject);
         }
 
-        var focusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList(), UIFocusableComponent.OperationMode.CURSOR, this.gameObject);
+        var focusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 
         focusCom.onSubmitKeyAction = (obj) =>
         {

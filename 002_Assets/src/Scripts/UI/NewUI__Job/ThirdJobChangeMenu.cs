@@ -100,7 +100,7 @@ public class ThirdJobChangeMenu : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.SELF_CONTROL, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList()
@@ -112,7 +112,7 @@ public class ThirdJobChangeMenu : UiPanelControl
 
 	private void SetHelpBookElement()
 	{
-		ContentInviteElement? elem = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.THIRD_JOB_CHANGE);
+		ContentInviteElement? elem = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.ThirdJobChangeMenu);
 		if (elem != null)
 		{
 			if (elem.Value.isEnable)

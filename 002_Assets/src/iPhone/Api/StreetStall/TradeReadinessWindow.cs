@@ -1,4 +1,3 @@
-using GameConstants;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -263,7 +262,7 @@ public class TradeReadinessWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.VERTICAL, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	public List<GameObject> GetFocusObjList()

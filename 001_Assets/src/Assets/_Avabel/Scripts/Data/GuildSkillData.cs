@@ -39,7 +39,7 @@ public class GuildSkillData : Avabel.DataDicAbstract<int, GuildSkillElement>
         element.effect_time = reader.ReadInt();
         element.learn_guild_lv = reader.ReadInt();
 
-        if (StringTable.languageType != StringTable.LanguageType.Japanese)
+        if (StringTable.languageType != LanguageType.Japanese)
         {
             string texData;
             if (StringTable.XlsDataDictionary.TryGetValue("GuildSkills" + element.skill_no + "_1", out texData))
@@ -90,12 +90,22 @@ public class GuildSkillElement
         AC_DROP_UP,         // ドロップ→レア
         FACILITY,           // ギルド研究
         GUARDIAN,           // ギルド守護神
+        AddGuildMember = 0,
+        AttackPower = 20,
+        Defense = 21,
+        Speed = 22,
+        Intelligence = 23,
+        Mental = 24,
+        MaxHp = 25,
+        MaxSp = 26,
     }
 
     public enum SkillType : int
     {
         Active = 1, //アクティブ　バフ
         Passive = 2,    //パッシブ
+        Skill = 0,
+        Ability = 3,
     }
 
     //------------------------------------------------------------

@@ -597,7 +597,7 @@ public class CreateCategoryWindow : UiPanelControl
 
     void SetHelpBookElement()
     {
-        ContentInviteElement? ele = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.CreateWindow);
+        ContentInviteElement? ele = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.CreateCategoryWindow);
 
         if (ele != null)
         {
@@ -778,7 +778,7 @@ public class CreateCategoryWindow : UiPanelControl
 
     void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ROWONLY, this.gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 
         m_FocusCom.onSubmitKeyAction = (obj) =>
         {

@@ -139,7 +139,7 @@ public class EquipSetPartsController : MonoBehaviour {
     }
 
     private void ResistHelpBookInfo() {
-        ContentInviteElement? data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.EquipSetController);
+        ContentInviteElement? data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.EquipMainWindow);
         if (data != null && data.Value.isEnable) {
             helpBookElement = GlobalResources.instance.helpBookData.find(data.Value.help_book_id);
         }
@@ -219,7 +219,7 @@ public class EquipSetPartsController : MonoBehaviour {
             item.itemElement = ele;
 
             // 装備アイテム以外はスルー
-            if (ele.itemKind != (int)ItemElement.ItemKind.EQUIPMENT && ele.itemKind != (int)ItemElement.ItemKind.EQUIPMENT_PARTS) {
+            if (ele.itemKind != (int)ItemElementBase.NewItemKind.EQUIPMENT && ele.itemKind != (int)ItemElementBase.NewItemKind.EQUIPMENT_PARTS) {
                 continue;
             }
 
@@ -275,9 +275,9 @@ public class EquipSetPartsController : MonoBehaviour {
     }
 
     private EquipListResponsePacket.EquipParts GetEquipParts(ItemElement ele) {
-        if (ele.itemKind == (int)ItemElement.ItemKind.EQUIPMENT) {
+        if (ele.itemKind == (int)ItemElementBase.NewItemKind.EQUIPMENT) {
             return EquipListResponsePacket.EquipParts.BASIC_WEAPON;
-        } else if (ele.itemKind == (int)ItemElement.ItemKind.EQUIPMENT_PARTS) {
+        } else if (ele.itemKind == (int)ItemElementBase.NewItemKind.EQUIPMENT_PARTS) {
             switch ((ItemElement.NewItemSubKind)ele.itemsubKind) {
                 case ItemElement.NewItemSubKind.HEAD:
                     return EquipListResponsePacket.EquipParts.HEAD_WEAR;
@@ -391,7 +391,7 @@ public class EquipSetPartsController : MonoBehaviour {
         float remainedSpecialBuffTime = Mane.GetItemSpecialBuffRemainingTime(bag.itemUniqueNo);
         itemBar.SetItem(bag, itemEle, remainedSpecialBuffTime);
 
-        if (itemEle.itemKind == (int)ItemElement.ItemKind.EQUIPMENT) {
+        if (itemEle.itemKind == (int)ItemElementBase.NewItemKind.EQUIPMENT) {
             itemBar.GetWeaponInfo(Mane.WeaponUniqueInfoDic[bag.itemUniqueNo], Mane.BuffInfos);
         } else {
             itemBar.GetArmorInfo(Mane.ClothUniqueInfoDic[bag.itemUniqueNo], Mane.BuffInfos);
@@ -432,7 +432,7 @@ public class EquipSetPartsController : MonoBehaviour {
 
             float remainedSpecialBuffTime = Mane.GetItemSpecialBuffRemainingTime(bag.itemUniqueNo);
             bar.SetItem(bag, itemEle, remainedSpecialBuffTime);
-            if (itemEle.itemKind == (int)ItemElement.ItemKind.EQUIPMENT) {
+            if (itemEle.itemKind == (int)ItemElementBase.NewItemKind.EQUIPMENT) {
                 bar.GetWeaponInfo(Mane.WeaponUniqueInfoDic[bag.itemUniqueNo], Mane.BuffInfos);
             } else {
                 bar.GetArmorInfo(Mane.ClothUniqueInfoDic[bag.itemUniqueNo], Mane.BuffInfos);
@@ -733,7 +733,7 @@ public class EquipSetPartsController : MonoBehaviour {
         foreach (UIFocusableComponent ChildObject in ChildObjects) {
             GameObject.Destroy(ChildObject.gameObject);
         }
-        focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObject().ToArray(), UIFocusableComponent.OperationMode.HALF_AUTO, this.gameObject);
+        focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObject().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         focusCom.SetCancelButtonChange(equipSetWindow.cancelObject);
         focusCom.onCancelKeyAction = () => {
             if (equipChangeWindow.isActiveAndEnabled) {
@@ -868,14 +868,14 @@ public class EquipSetPartsController : MonoBehaviour {
             }
         }
         switch (jobEle.recommmendAttackType) {
-            case FeaturesElement.AttackType.PHYSICAL:
+            case FeaturesElement.AttackType.Physical:
                 weaponList.Sort(PhysicalComparison);
                 headList.Sort(PhysicalComparison);
                 topList.Sort(PhysicalComparison);
                 bottomList.Sort(PhysicalComparison);
                 accList.Sort(PhysicalComparison);
                 break;
-            case FeaturesElement.AttackType.MAGICAL:
+            case FeaturesElement.AttackType.Magical:
                 weaponList.Sort(MagicalComparison);
                 headList.Sort(MagicalComparison);
                 topList.Sort(MagicalComparison);

@@ -51,7 +51,7 @@ namespace GuildRoom
 
 		public void SetHelpBookElement()
 		{
-			var contentInvite = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.GuildRoomMain);
+			var contentInvite = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.GuildRoom);
 			if(contentInvite.HasValue && contentInvite.Value.isEnable)
 			{
 				m_helpBookElement = GlobalResources.instance.helpBookData.find(contentInvite.Value.help_book_id);
@@ -138,7 +138,7 @@ namespace GuildRoom
 				GameObject.DestroyImmediate(m_focus.gameObject);
 			}
 			
-			m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects.ToArray(), UIFocusableComponent.OperationMode.UP_DOWN, this.gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		}
 		
 		/// <summary>

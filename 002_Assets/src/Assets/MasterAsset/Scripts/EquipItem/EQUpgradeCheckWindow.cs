@@ -235,7 +235,7 @@ public class EQUpgradeCheckWindow : UiPanelControl
 		}
 		FullItemInfo[] items = new FullItemInfo[0];
 		CommonUtilBase.CreateConnectDialog();
-		yield return CommonUtil.ConvertUniqueIdsToFullItemInfos(matID.ToArray(), InventoryType.Item, delegate(FullItemInfo[] result)
+		yield return CommonUtil.ConvertUniqueIdsToFullItemInfos(matID.ToArray(), InventoryType.BAG, delegate(FullItemInfo[] result)
 		{
 			for (int num = result.Length - 1; num >= 0; num--)
 			{
@@ -339,6 +339,6 @@ public class EQUpgradeCheckWindow : UiPanelControl
 		list.Add(m_DragPanelObj.gameObject);
 		list.Add(m_OKButtonLabel.transform.parent.gameObject);
 		list.Add(m_CancelButtonLabel.transform.parent.gameObject);
-		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.VERTICAL, base.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 }

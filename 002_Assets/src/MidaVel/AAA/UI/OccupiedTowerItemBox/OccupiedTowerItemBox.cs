@@ -105,7 +105,7 @@ public class OccupiedTowerItemBox : UiPanelControl
     private void SetHelpBookElement()
     {
         // Check control information
-        ContentInviteElement? data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.OccupiedTower);
+        ContentInviteElement? data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.OccupiedTowerItemBox);
         if (data.HasValue)
         {
             // Valid or invalid
@@ -409,6 +409,6 @@ public class OccupiedTowerItemBox : UiPanelControl
     {
         UIFocusableComponent.CreateAndSetFocus(
             new GameObject[] { m_okButtonLabel.transform.parent.gameObject },
-            UIFocusableComponent.OperationMode.H_ONLY, this.gameObject);
+            UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 }

@@ -126,7 +126,7 @@ public class ShopBuySellSelectWindow : UiPanelControl {
         switch (m_Manager.NpcType)
         {
             case NPCType.Shop:
-                uiName = UiWindowNameEnum.HELPBOOK_SHOP;
+                uiName = UiWindowNameEnum.ShopBuySellSelectWindow_Shop;
                 break;
 
             case NPCType.Deliverer:
@@ -194,7 +194,7 @@ public class ShopBuySellSelectWindow : UiPanelControl {
 	{
 		// ノードリスト作成
 		var node = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(),
-		                                                   UIFocusableComponent.OperationMode.Normal,
+		                                                   UIFocusableComponent.OperationMode.Default,
 		                                                   this.gameObject );
 
 		node.AddItemLinkElem( new UIFocusableItemLinkElem( m_BuyLabel.transform.parent.gameObject, null, null, m_DetCheck.gameObject, null ) );

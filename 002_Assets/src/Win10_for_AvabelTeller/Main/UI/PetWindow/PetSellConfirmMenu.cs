@@ -122,12 +122,12 @@ public class PetSellConfirmMenu : UiPanelControl {
 
 	private void ClickCancelButton ()
 	{
-		m_CallBack(GameConstants.WindowResult.Cancel);
+		m_CallBack(GameConstants.WindowResult.CANCEL);
 	}
 
 	private void SetFocus ()
 	{
-		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Directionality, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList()

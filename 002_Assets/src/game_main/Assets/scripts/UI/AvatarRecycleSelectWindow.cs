@@ -504,7 +504,7 @@ public class AvatarRecycleSelectWindow : UiPanelControl
                     }
                     else
                     {
-                        m_Result(GameConstants.WindowResult.OTHER);
+                        m_Result(GameConstants.WindowResult.Other);
 
                         GameObject.Destroy(gameObject);
                     }
@@ -552,7 +552,7 @@ public class AvatarRecycleSelectWindow : UiPanelControl
 
     void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.BUTTON, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         m_AvatarBarList.SetFocusMoveAction(m_FocusCom);
         m_SelectBarList.SetFocusMoveAction(m_FocusCom);
 

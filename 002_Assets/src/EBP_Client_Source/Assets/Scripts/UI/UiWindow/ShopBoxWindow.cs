@@ -167,7 +167,7 @@ public class ShopBoxWindow : UiPanelControl
 			m_CatNameDic.Add(ItemKind.SORT_FILTER, StringTable.GetStringTable(4684));
 			m_sortFilterSettings = SortFilterUtil.LoadItemSortFilterSettings(ItemSortFilterUI.ShopBox);
 		}
-		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.MAIL_SHOPBOX);
+		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.ShopBoxWindow);
 		if (contentInviteElement.HasValue && contentInviteElement.Value.isEnable)
 		{
 			helpBookElement = GlobalResources.instance.helpBookData.find(contentInviteElement.Value.help_book_id);
@@ -490,13 +490,13 @@ public class ShopBoxWindow : UiPanelControl
 		case ItemElementBase.NewItemKind.USE:
 			m_ItemDic[ItemKind.USE].Add(info);
 			break;
-		case ItemElementBase.NewItemKind.COLLECT:
+		case ItemElementBase.NewItemKind.COLLECTION:
 			m_ItemDic[ItemKind.COLLECT].Add(info);
 			break;
-		case ItemElementBase.NewItemKind.AVA_WEAPON:
+		case ItemElementBase.NewItemKind.AVATAR_WEAPON:
 			m_ItemDic[ItemKind.AVA_WEAPON].Add(info);
 			break;
-		case ItemElementBase.NewItemKind.AVA_CLOSS:
+		case ItemElementBase.NewItemKind.AVATAR_ARMOR:
 			m_ItemDic[ItemKind.AVA_CLOTH].Add(info);
 			break;
 		}
@@ -624,7 +624,7 @@ public class ShopBoxWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.CROSS_KEY_ONLY, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_FocusCom.disableDefaultLRMove = true;
 		m_FocusCom.SetCancelButtonChange(m_CloseButtonLabel.transform.parent.gameObject);
 		m_FocusCom.defaultMoveIgnoreCond = delegate (GameObject _selobj) { int lcfidx = focusList.IndexOf(_selobj); return (lcfidx < bar_list_count_start || bar_list_count_end <= lcfidx); };

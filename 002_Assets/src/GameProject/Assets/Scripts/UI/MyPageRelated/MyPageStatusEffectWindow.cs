@@ -224,7 +224,7 @@ public class MyPageStatusEffectWindow : UiPanelControl
         m_Tweens = this.gameObject.GetComponents<UITweener>();
         this.SetVisible( true );
 
-        ContentInviteElement? elem = GlobalResources.instance.contentInviteData.Find( UiWindowNameEnum.MypageStatusEffect );
+        ContentInviteElement? elem = GlobalResources.instance.contentInviteData.Find( UiWindowNameEnum.MyPageStatusEffectWindow );
         if(elem.HasValue)
         {
             if(elem.Value.isEnable)
@@ -439,13 +439,13 @@ public class MyPageStatusEffectWindow : UiPanelControl
 
                 BuffExElement.BuffExEffectType type = (BuffExElement.BuffExEffectType)effectParams[j].effect_type;
                 
-                if( type == BuffExElement.BuffExEffectType.EXP){        //経験値UP
+                if( type == BuffExElement.BuffExEffectType.Exp){        //経験値UP
                     exp += effectParams[j].effect_value;
                 }
-                else if(type == BuffExElement.BuffExEffectType.JOB_EXP){ //職業経験値UP
+                else if(type == BuffExElement.BuffExEffectType.JobExp){ //職業経験値UP
                     jobExp += effectParams[j].effect_value ;
                 }
-                else if(type == BuffExElement.BuffExEffectType.DROP){    //ドロップ率UP
+                else if(type == BuffExElement.BuffExEffectType.Drop){    //ドロップ率UP
                     drop += effectParams[j].effect_value;
                 }
             }
@@ -496,7 +496,7 @@ public class MyPageStatusEffectWindow : UiPanelControl
         var strCourse300 = StringTable.GetStringTable(StringTable.TableData.MYPAGE_BILLING_COURSE_300);
         var strCourse500 = StringTable.GetStringTable(StringTable.TableData.MYPAGE_BILLING_COURSE_500);
         var strCourse700 = StringTable.GetStringTable(StringTable.TableData.MYPAGE_BILLING_COURSE_700);
-        if (Application.platform == RuntimePlatform.Android && StringTable.languageType == LanguageType.JP)
+        if (Application.platform == RuntimePlatform.Android && StringTable.languageType == LanguageType.Japanese)
         {
             if (GameSystem.IsOnesCompanyPlatform || PluginUtil.GetAppliName().Equals(GameConstants.developAppName))
             {
@@ -865,7 +865,7 @@ public class MyPageStatusEffectWindow : UiPanelControl
     {
         this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
             GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.STICK, this.gameObject );
+            UIFocusableComponent.OperationMode.Cursor, this.gameObject );
 
     }
 

@@ -57,7 +57,7 @@ namespace MobBook
             helpBookButtonCommand.action = this.OnClickHelpBook;
 
             var helpBookInviteElement = GlobalResources.instance.contentInviteData.Find(
-                UiWindowNameEnum.MOB_BOOK );
+                UiWindowNameEnum.MobMenuWindow );
             if( helpBookInviteElement != null && helpBookInviteElement.Value.isEnable )
             {
                 helpBookElement = GlobalResources.instance.helpBookData.find(
@@ -135,7 +135,7 @@ namespace MobBook
                 Destroy( m_focus.gameObject );
             }
             
-            m_focus = UIFocusableComponent.CreateAndSetFocus( GetFocusObjects(), UIFocusableComponent.OperationMode.NORMAL, this.gameObject );
+            m_focus = UIFocusableComponent.CreateAndSetFocus( GetFocusObjects(), UIFocusableComponent.OperationMode.Default, this.gameObject );
         }
         
         // フォーカスオブジェクト取得
