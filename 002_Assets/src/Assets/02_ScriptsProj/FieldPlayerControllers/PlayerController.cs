@@ -702,14 +702,14 @@ public class PlayerController : FieldPlayerController
         defAttackSkill = new SkillInstance();
         defAttackSkill.Init(skillItemElement, 0, 0);
 
-        SkillItemElement step_ele = gr.skillItemData.FindByTriggerType(SkillItemElement.SkillTrigger.Step);
+        SkillItemElement step_ele = gr.skillItemData.FindByTriggerType(SkillItemElement.SkillTrigger.STEP);
         if(step_ele != null)
         {
             defStepSkill = new SkillInstance();
             defStepSkill.Init(step_ele, 0, 0);
         }
 
-        SkillItemElement jump_ele = gr.skillItemData.FindByTriggerType(SkillItemElement.SkillTrigger.Jump);
+        SkillItemElement jump_ele = gr.skillItemData.FindByTriggerType(SkillItemElement.SkillTrigger.JUMP);
         if(jump_ele != null)
         {
             defJumpSkill = new SkillInstance();
@@ -929,11 +929,11 @@ public class PlayerController : FieldPlayerController
 
                     if (autoGuideController.IsRunning && touchSkill == null && autoGuideController.SimulateInputSkill != null && !reservedChain)
                     {
-                        if (autoGuideController.SimulateInputSkill.skillitem.trigger == (byte)SkillItemElement.SkillTrigger.Step)
+                        if (autoGuideController.SimulateInputSkill.skillitem.trigger == (byte)SkillItemElement.SkillTrigger.STEP)
                         {
                             stepButtonPressed = true;
                         }
-                        else if (autoGuideController.SimulateInputSkill.skillitem.trigger == (byte)SkillItemElement.SkillTrigger.Jump)
+                        else if (autoGuideController.SimulateInputSkill.skillitem.trigger == (byte)SkillItemElement.SkillTrigger.JUMP)
                         {
                             jumpButtonPressed = true;
                         }
@@ -1282,11 +1282,11 @@ public class PlayerController : FieldPlayerController
 
                 if ((!isEmotioning) && !isSheathMotion)
                     DoIdling();
-                if (fPlayer.playerType == GameConstants.PlayerType.NPC)
+                if (fPlayer.playerType == GameConstants.PlayerType.Npc)
                 {
                     fPlayer.gameObject.GetComponent<NPCController>().ExecNPCTap();
                 }
-                else if (fPlayer.playerType == GameConstants.PlayerType.OtherPlayer)
+                else if (fPlayer.playerType == GameConstants.PlayerType.Opc)
                 {
                     var npc_ele = SceneManager.fieldPlayerManager.GetEventStaffNPC(fPlayer.playerNo);
                     if (npc_ele != null && npc_ele.CheckDispTime(SceneManager.serverTimeManager.SeverTime) && npc_ele.isPermitLocale)
@@ -1420,7 +1420,7 @@ public class PlayerController : FieldPlayerController
     {
         // 通常フィールド以外は演出をスキップ
         FieldElement fdEle = GlobalResources.instance.fieldData.find(NetManager.inst.channelFieldNo);
-        if (fdEle != null && fdEle.field_type != FieldType.Normal)
+        if (fdEle != null && fdEle.field_type != FieldType.Mob)
         {
             skillContoroler.StopSkill();
         }

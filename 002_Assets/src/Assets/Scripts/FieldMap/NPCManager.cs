@@ -89,11 +89,11 @@ public class NPCManager : MonoBehaviour {
 
     void OnNotifyProgressQuest( int questId, int progress ) {
         if( progress >= 100 )
-            CheckDisp( NPCConditionType.QUEST_PROGRESS );
+            CheckDisp( NPCConditionType.QUEST_PROGRESS_HUNDRED );
     }
 
     void OnNotifyClearAchievementId( int questId ) {
-        CheckDisp( NPCConditionType.QUEST_ACHIEVEMENT_CLEAR );
+        CheckDisp( NPCConditionType.ACHIEVE_ACCEPT );
     }
 
     /// <summary>
@@ -119,7 +119,7 @@ public class NPCManager : MonoBehaviour {
         if (!npc_element.isPermitLocale ) return null;
 
 		// マイルームにモデルを表示するケースでは、他人のマイルームにNPCモデルの表示をしない
-		if (npc_element.npcType == NPCType.PERSONAL_ROOM)
+		if (npc_element.npcType == NPCType.MyRoom)
         {
 			int owner = MyRoomEditManager.GetInstance().owner;
 			if (0 < owner && owner != PlayerController.inst.fieldPlayer.playerNo)
@@ -531,7 +531,7 @@ public class NPCManager : MonoBehaviour {
             yield return new WaitUntil(() => GameSystem.inst.questManager.isLoaded);
         }
 
-        npcCtrl.CheckDisp(NPCConditionType.NONE);
+        npcCtrl.CheckDisp(NPCConditionType.NON);
     }
 
     /// <summary>

@@ -279,7 +279,7 @@ public class OfficialPvMatchingWindow : UiPanelControl
 					}
 					else
 					{
-						this.result.Invoke(GameConstants.WindowResult.CLOSE);
+						this.result.Invoke(GameConstants.WindowResult.Close);
 						GameObject.Destroy(gameObject);
 					}
 				}, PvInSessionEle, PvInSessionRule, RoomInfo.Value, false);
@@ -334,7 +334,7 @@ public class OfficialPvMatchingWindow : UiPanelControl
 			{
 				FieldVsRule rule;
 
-				if (PvInSessionEle.tournament_type == OfficialPvElement.TournamentType.GUILD || PvInSessionEle.tournament_type == OfficialPvElement.TournamentType.GUILD_ALL)
+				if (PvInSessionEle.tournament_type == OfficialPvElement.TournamentType.Guild || PvInSessionEle.tournament_type == OfficialPvElement.TournamentType.GUILD_ALL)
 				{
 					rule = pvState == OfficialPvMenuManager.OfficialPvState.Qualifying? FieldVsRule.GUILD_OFFICIALPV_QUALIFYING :
 																						FieldVsRule.GUILD_OFFICIALPV_EVENT;
@@ -503,7 +503,7 @@ public class OfficialPvMatchingWindow : UiPanelControl
 				break;
 
 			case "CancelButton":
-				result.Invoke(GameConstants.WindowResult.CLOSE);
+				result.Invoke(GameConstants.WindowResult.Close);
 				Destroy(gameObject);
 
 				break;
@@ -535,7 +535,7 @@ public class OfficialPvMatchingWindow : UiPanelControl
 		{
 			return;
 		}
-		result.Invoke(GameConstants.WindowResult.CLOSE);
+		result.Invoke(GameConstants.WindowResult.Close);
 		GameObject.Destroy(gameObject);
 	}
 

@@ -520,10 +520,10 @@ public class AttachItemSelectBagWindow : UiPanelControl
 				case ItemElementBase.NewItemKind.COOK:
 					m_ItemDic[ItemKind.COLLECT].Add(bags[i]);
 					break;
-				case ItemElementBase.NewItemKind.AVA_WEAPON:
+				case ItemElementBase.NewItemKind.AVATAR_WEAPON:
 					m_ItemDic[ItemKind.AVA_WEAPON].Add(bags[i]);
 					break;
-				case ItemElementBase.NewItemKind.AVA_CLOTH:
+				case ItemElementBase.NewItemKind.AVATAR_ARMOR:
 					m_ItemDic[ItemKind.AVA_CLOTH].Add(bags[i]);
 					break;
 			}
@@ -749,7 +749,7 @@ public class AttachItemSelectBagWindow : UiPanelControl
 		switch (component.name)
 		{
 			case "CloseButton":
-				m_Result(GameConstants.WindowResult.Cancel, null, 0);
+				m_Result(GameConstants.WindowResult.CANCEL, null, 0);
 				DestroyImmediate(m_AttachDetail.gameObject);
 				DestroyImmediate(this.gameObject);
 				break;
@@ -761,7 +761,7 @@ public class AttachItemSelectBagWindow : UiPanelControl
 	/// </summary>
 	public override void OnBackKey()
 	{
-		m_Result(GameConstants.WindowResult.Cancel, null, 0);
+		m_Result(GameConstants.WindowResult.CANCEL, null, 0);
 		DestroyImmediate(m_AttachDetail.gameObject);
 		DestroyImmediate(this.gameObject);
 	}
