@@ -50,15 +50,10 @@ public static class ScreenResolution {
 	}
 
 	/// <summary>
-	/// 端末の解像度での Safe area
+	/// 端末の解像度での Safe area（PC の画面には切り欠きが無いので画面全体）
 	/// </summary>
 	public static Rect safeArea {
-		get {
-			Rect area = Screen.safeArea;
-			float scaleX = DeviceScreenWidth / (float)Screen.width;
-			float scaleY = DeviceScreenHeight / (float)Screen.height;
-			return new Rect(area.x * scaleX, area.y * scaleY, area.width * scaleX, area.height * scaleY);
-		}
+		get { return new Rect(0f, 0f, DeviceScreenWidth, DeviceScreenHeight); }
 	}
 
 	/// <summary>

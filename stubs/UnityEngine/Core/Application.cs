@@ -21,6 +21,9 @@ namespace UnityEngine
 
         public static string unityVersion { get { return "2018.4.36f1"; } }
 
+        // the player's bundle version (PlayerSettings.bundleVersion); the host may set another
+        public static string version { get; set; } = "1.0.0";
+
         public static int targetFrameRate { get; set; } = -1;
 
         public static bool runInBackground { get; set; }

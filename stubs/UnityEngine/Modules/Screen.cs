@@ -8,6 +8,14 @@ namespace UnityEngine
         public static bool fullScreen { get; set; }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static int sleepTimeout { get; set; } = -2; // the system setting
+
+        // the window takes the asked size at once
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            Screen.fullScreen = fullscreen;
+        }
     }
 
     public enum ScreenOrientation
