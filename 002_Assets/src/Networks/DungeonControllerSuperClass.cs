@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UGUI.DungeonController;
-using Designer;
 using UGUI;
 
 public abstract class DungeonControllerSuperClass : MonoBehaviour

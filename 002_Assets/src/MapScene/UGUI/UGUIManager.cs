@@ -1,5 +1,3 @@
-using AssetBundles;
-using Mset;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using System.IO;
 using UnityEngine.Networking;
 using UnityEngine.EventSystems;
 using UGUI;
-using Quest;
 
 public class UIManager : MonoBehaviour {
 	/***********************************************************

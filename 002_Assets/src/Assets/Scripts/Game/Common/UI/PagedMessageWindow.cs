@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
-using AlvaVik;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;

@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Torrelix.UniText;
 using uTools;
 
 namespace UGUI
