@@ -66,8 +66,8 @@ public class EffectManager : MonoBehaviour
 
     static private string portalDirName = "efc_portal";
     static private string[] portalName = { "pe_portal_entrance", "pe_portal_field" };
-    static private string[] portalResPath = { GameConstants.RESOURCE_PATH_EFFECT + portalDirName + GameConstants.RESOURCE_PATH_SLASH + portalName[(int)PortalLooksType.ENTRANCE],
-                                             GameConstants.RESOURCE_PATH_EFFECT + portalDirName + GameConstants.RESOURCE_PATH_SLASH + portalName[(int)PortalLooksType.FIELD] };
+    static private string[] portalResPath = { GameConstants.RESOURCE_PATH_EFFECT + portalDirName + GameConstants.RESOURCE_PATH_SLASH + portalName[(int)PortalLooksType.Entrance],
+                                             GameConstants.RESOURCE_PATH_EFFECT + portalDirName + GameConstants.RESOURCE_PATH_SLASH + portalName[(int)PortalLooksType.Field] };
 
     static private string chargeName = "efc_charge";
     static private string[] chargeResPath = { GameConstants.RESOURCE_PATH_EFFECT + chargeName + GameConstants.RESOURCE_PATH_SLASH + "pe_charge_lv1",
@@ -965,7 +965,7 @@ public class EffectManager : MonoBehaviour
 
     public static GameObject GetPortalObject(PortalLooksType type)
     {
-        string effectID = (type == PortalLooksType.ENTRANCE) ? m_PortalEntranceID : m_PortalFieldID;
+        string effectID = (type == PortalLooksType.Entrance) ? m_PortalEntranceID : m_PortalFieldID;
         EffectElement effEle = GlobalResources.instance.effectData.find(effectID);
         if (effEle != null)
         {
