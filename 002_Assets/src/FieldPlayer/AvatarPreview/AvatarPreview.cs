@@ -281,11 +281,14 @@ public class AvatarPreview : MonoBehaviour
 	{
 		if( _item_info.isArmorCategory ) {
 			if( _item_info.isHead )			return EquipSite.Head;
+			if( _item_info.isTop )			return EquipSite.Tops;
 			if( _item_info.isBottom )		return EquipSite.Bottoms;
 			if( _item_info.isAccessory )	return EquipSite.Accessory1;
 			if( _item_info.isShield )		return EquipSite.LeftHand;
-			// 上半身・複合防具
-			return EquipSite.Tops;
+			// 複合防具は上半身に着せる
+			if( _item_info.isCompositeHTU || _item_info.isCompositeHT || _item_info.isCompositeTU || _item_info.isCompositeALL ) {
+				return EquipSite.Tops;
+			}
 		}
 		return EquipSite.RightHand;
 	}
