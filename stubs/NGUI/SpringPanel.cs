@@ -24,7 +24,7 @@ public class SpringPanel : IgnoreTimeScale
 		float delta = UpdateRealTimeDelta();
 		Transform t = transform;
 		Vector3 before = t.localPosition;
-		Vector3 after = Vector3.Lerp(before, mTarget, 1f - Mathf.Exp(-mStrength * delta));
+		Vector3 after = Vector3.Lerp(before, mTarget, 1f - (float)System.Math.Exp(-mStrength * delta));
 		if ((after - mTarget).sqrMagnitude < 0.0001f)
 		{
 			after = mTarget;
