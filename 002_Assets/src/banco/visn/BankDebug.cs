@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using Photon;
 
-public class BankDebug : MonoBehaviour
+public class BankDebug : UnityEngine.MonoBehaviour
 {
 	int	state;
 	int	money;

@@ -103,7 +103,7 @@ namespace GachaDirection
 					case State.Opened:
 						itemIcon.gameObject.SetActive(true);
 						itemNameLabel.gameObject.SetActive(true);
-						TweenAlpha.Begin(itemNameLabel.gameObject, 0, 1,
+						uTools.TweenAlpha.Begin(itemNameLabel.gameObject, 0, 1,
 							0.4f,
 							GachaDirection.GetNameDispWait(prizeElement.rare, prizeElement.dispRare));
 						break;

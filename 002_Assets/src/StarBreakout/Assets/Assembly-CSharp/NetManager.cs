@@ -8,7 +8,7 @@ using PlayerLoopEx;
 using StrwConfigUtil;
 using UnityEngine;
 
-public partial class NetManager : MonoBehaviour
+public partial class NetManager : UnityEngine.MonoBehaviour
 {
 	private enum ChannelLoginState
 	{

@@ -16,16 +16,16 @@ namespace UGUI
 		const int IconCreateLimit_OPC = 40;
 
 		[SerializeField]
-		TweenScale _mapScaleTween;
-		TweenScale mapScaleTween { get { return _mapScaleTween; } }
+		uTools.TweenScale _mapScaleTween;
+		uTools.TweenScale mapScaleTween { get { return _mapScaleTween; } }
 
 		[SerializeField]
-		TweenPosition _mapPostionTween;
-		TweenPosition mapPostionTween { get { return _mapPostionTween; } }
+		uTools.TweenPosition _mapPostionTween;
+		uTools.TweenPosition mapPostionTween { get { return _mapPostionTween; } }
 
 		[SerializeField]
-		TweenPosition _mapOffsetTween;
-		TweenPosition mapOffsetTween { get { return _mapOffsetTween; } }
+		uTools.TweenPosition _mapOffsetTween;
+		uTools.TweenPosition mapOffsetTween { get { return _mapOffsetTween; } }
 
 		[SerializeField]
 		Vector2 _normalIconSize = new Vector2(16f, 16f);

@@ -66,8 +66,8 @@ namespace UGUI
         }
 
         [SerializeField]
-        private TweenPosition _tweenPos;
-        private TweenPosition tweenPos
+        private uTools.TweenPosition _tweenPos;
+        private uTools.TweenPosition tweenPos
         {
             get { return _tweenPos; }
         }

@@ -16,7 +16,7 @@ namespace UGUI
         [SerializeField]
         private TweenLayoutElement tweenLayout = default;
         [SerializeField]
-        private TweenPosition tweenPos = default;
+        private uTools.TweenPosition tweenPos = default;
 
         [SerializeField]
         private Page _page = default;
