@@ -1,4 +1,5 @@
 // Stand-in for MiniJSON's Json (MiniJSON): JSON text to and from Dictionary<string, object> / List<object> / values, by Newtonsoft.Json.
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -25,9 +26,35 @@ namespace MiniJSON
 			}
 		}
 
+		// Dictionaries become objects, other collections arrays; strings, bools and numbers stay; anything else is written as its ToString().
 		public static string Serialize(object obj)
 		{
-			return JsonConvert.SerializeObject(obj, Formatting.None);
+			return ToToken(obj).ToString(Formatting.None);
+		}
+
+		private static JToken ToToken(object obj)
+		{
+			if (obj == null)
+				return JValue.CreateNull();
+			if (obj is string || obj is bool || obj is decimal || (obj.GetType().IsPrimitive && !(obj is char)))
+				return new JValue(obj);
+			IDictionary dict = obj as IDictionary;
+			if (dict != null)
+			{
+				JObject o = new JObject();
+				foreach (DictionaryEntry e in dict)
+					o[e.Key.ToString()] = ToToken(e.Value);
+				return o;
+			}
+			IEnumerable list = obj as IEnumerable;
+			if (list != null)
+			{
+				JArray a = new JArray();
+				foreach (object v in list)
+					a.Add(ToToken(v));
+				return a;
+			}
+			return new JValue(obj.ToString());
 		}
 
 		private static object ToObject(JToken token)
