@@ -44,7 +44,7 @@ namespace PvPRanking
 
         public static RankingWindow Create()
         {
-            Transform uIRoot = GameSystemBase.UIRoot;
+            Transform uIRoot = GameSystemBase.UIRoot.transform;
             return CommonApiBase.CreateUi(uIRoot.gameObject, GameConstants.UI_ROOT_PATH, "ui/PvPRanking/RankingWindow", true).GetComponent<RankingWindow>();
         }
 

@@ -18,7 +18,7 @@ namespace PvPRanking
 
         public static TeamMemberWindow Create()
         {
-            Transform uIRoot = GameSystemBase.UIRoot;
+            Transform uIRoot = GameSystemBase.UIRoot.transform;
             return CommonApiBase.CreateUi(uIRoot.gameObject, GameConstants.UI_ROOT_PATH, "ui/PvPRanking/TeamMemberWindow", true).GetComponent<TeamMemberWindow>();
         }
         private void ClickMemberBar(BarBase bar)

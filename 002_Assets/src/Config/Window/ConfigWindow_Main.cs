@@ -5,7 +5,7 @@ using UGUI;
 
 namespace Config.Window
 {
-    public class ConfigWindow_Main : UIPanel
+    public class ConfigWindow_Main : UGUI.UIPanel
     {
         [SerializeField]
         private Text _titleLabel;

@@ -10,7 +10,7 @@ namespace PaidShop
 	/// 詳しくはこちらボタンを押した時や、購入時等ブラウザを開く時に使われているUGUI
 	/// 開く時はCreateAndOpenWebViewようの関数を使う事。
 	/// </summary>
-	public class PaidShopWebViewWindow : UIPanel
+	public class PaidShopWebViewWindow : UGUI.UIPanel
 	{
 		[SerializeField]
 		private WebViewWindow _webViewWindow;

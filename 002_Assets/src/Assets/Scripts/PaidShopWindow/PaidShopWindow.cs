@@ -7,7 +7,7 @@ using UnityEngine.Events;
 
 namespace PaidShop
 {
-	public class PaidShopWindow : UIPanel
+	public class PaidShopWindow : UGUI.UIPanel
 	{
 		#region EventClass
 

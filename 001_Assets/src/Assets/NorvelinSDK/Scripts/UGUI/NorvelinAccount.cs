@@ -8,7 +8,7 @@ using UGUI;
 using Newtonsoft.Json;
 using ElnoNor;
 
-public class NorvelinAccount : UIPanel
+public class NorvelinAccount : UGUI.UIPanel
 {
 	public class Account
 	{

@@ -7,7 +7,7 @@ using UGUI.Preview;
 
 namespace GachaResult
 {
-	public class GachaResultWindow : UIPanel 
+	public class GachaResultWindow : UGUI.UIPanel 
 	{
 		private static readonly string RESOURCES_PATH = "UGUI/GachaResultWindow/GachaResultWindow";
 		

@@ -13,7 +13,7 @@ namespace AvatarSetPreview
     /// <summary>
     /// アバターセットプレビューウィンドウ
     /// </summary>
-    public class AvatarSetPreviewWindow : UIPanel
+    public class AvatarSetPreviewWindow : UGUI.UIPanel
     {
         /// <summary>カテゴリー選択イベント</summary>
         public class CategorySelectEvent : UnityEvent<AvatarSetPreviewCategoryElement> { }

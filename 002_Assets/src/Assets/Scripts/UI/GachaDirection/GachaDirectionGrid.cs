@@ -7,7 +7,7 @@ using static GachaDirection.GachaDirection;
 
 namespace GachaDirection
 {
-	public class GachaDirectionGrid : UIPanel
+	public class GachaDirectionGrid : UGUI.UIPanel
 	{
 		const float SeekEnableRemainTime = 0.15f;
 

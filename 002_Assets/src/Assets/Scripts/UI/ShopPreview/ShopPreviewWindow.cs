@@ -10,7 +10,7 @@ using PaidShop;
 
 namespace ShopPreview
 {
-    public class ShopPreviewWindow : UIPanel
+    public class ShopPreviewWindow : UGUI.UIPanel
     {
         private static readonly string WINDOW_PATH = "UGUI/ShopPreviewWindow/ShopPreviewWindow";
 

@@ -7,7 +7,7 @@ using UnityEngine;
 /// <summary>
 /// 引き継ぎメインウインドウ
 /// </summary>
-public class InheritingMainWindow : UIPanel {
+public class InheritingMainWindow : UGUI.UIPanel {
     /// <summary>
     /// タイトルラベル
     /// </summary>

@@ -14,7 +14,7 @@ namespace ShopLineup
 	/// <summary>
 	/// 商品ラインナップウィンドウ
 	/// </summary>
-	public class ShopLineupWindow : UIPanel
+	public class ShopLineupWindow : UGUI.UIPanel
 	{
 		private static readonly string WINDOW_PATH = "UGUI/ShopLineupWindow/ShopLineupWindow";
 		private static readonly string CONST_EMO_START_TIME = "EmotionStartTime";
