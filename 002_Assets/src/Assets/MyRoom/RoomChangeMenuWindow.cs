@@ -2,9 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using Multiple;
-using MyRoomRoomType;
-using CommonHttp;
 
 namespace MyRoom
 {

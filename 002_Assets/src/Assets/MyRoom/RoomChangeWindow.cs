@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using Multiple;
-using CommonHttp;
 
 namespace MyRoom
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using CommonHttp;
 
 namespace MyRoom {
 	public class

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using ALLEZALibrary2.SDUIO;
 using UGUI;
 using GuildRoom;
 using GuildRoomEdit;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ALLEZALibrary2.SDUSTHttp;
 using GuildRoom;
 using GuildRoomEdit;
 
@@ -46,17 +45,17 @@ namespace MyRoomEdit
                         Furniture furniture = new Furniture() { id = info.ItemNo, uid = info.ItemUniqueId };
                         furnitures.Add(furniture);
 
-                        if (furniture_element.type_category == (int)TypeId.MyroomCeiling)
+                        if (furniture_element.type_category == (int)FurnitureData.TypeCategory.kCeilingPattern)
                         {
                             ceiling_pattern.id = info.ItemNo;
                             ceiling_pattern.uid = info.ItemUniqueId;
                         }
-                        else if (furniture_element.type_category == (int)TypeId.MyroomWall)
+                        else if (furniture_element.type_category == (int)FurnitureData.TypeCategory.kWallPattern)
                         {
                             wall_pattern.id = info.ItemNo;
                             wall_pattern.uid = info.ItemUniqueId;
                         }
-                        else if (furniture_element.type_category == (int)TypeId.MyroomFloor)
+                        else if (furniture_element.type_category == (int)FurnitureData.TypeCategory.kFloorPattern)
                         {
                             floor_pattern.id = info.ItemNo;
                             floor_pattern.uid = info.ItemUniqueId;
@@ -72,7 +71,7 @@ namespace MyRoomEdit
                             };
                             accessorys.Add(accessory);
                         }
-                        else if(furniture_element.placement_category == (int)UGUI.FurniturePlacementCategory.CEILING)
+                        else if(furniture_element.placement_category == (int)FurnitureData.PlacementCategory.kCeiling)
                         {
                             CeilingWallPlaceInfo ceiling =new CeilingWallPlaceInfo()
                             {
@@ -81,7 +80,7 @@ namespace MyRoomEdit
                             };
                             ceilings.Add(ceiling);
                         }
-                        else if(furniture_element.placement_category == (int)UGUI.FurniturePlacementCategory.WALL)
+                        else if(furniture_element.placement_category == (int)FurnitureData.PlacementCategory.kWall)
                         {
                             CeilingWallPlaceInfo wall =new CeilingWallPlaceInfo()
                             {
@@ -90,7 +89,7 @@ namespace MyRoomEdit
                             };
                             walls.Add(wall);
                         }
-                        else if(furniture_element.placement_category == (int)UGUI.FurniturePlacementCategory.FLOOR)
+                        else if(furniture_element.placement_category == (int)FurnitureData.PlacementCategory.kFloor)
                         {
                             FloorPlaceInfo floor = new FloorPlaceInfo()
                             {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ALLEZALibrary2.SDUIO;
-using ALLEZALibrary2.SDUSTHttp;
 using GuildRoom;
 using GuildRoomEdit;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UGUI;
-using FurnitureProviderId = GuildRoom.FurnitureProvider.IdTypes;
-using PlacementCategory = GuildRoom.FurnitureProvider.TypeCategorys;
 
 namespace MyRoomEdit
 { 

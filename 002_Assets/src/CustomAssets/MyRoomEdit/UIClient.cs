@@ -4,8 +4,6 @@ using UGUI;
 using GuildRoom;
 using GuildRoomEdit;
 using MyRoom;
-using FurnitureProviderId = GuildRoom.FurnitureProvider.IdTypes;
-using PlacementCategory = GuildRoom.FurnitureProvider.TypeCategorys;
 
 namespace MyRoomEdit
 {

@@ -1,8 +1,5 @@
 using UnityEngine;
 using System;
-using DataTable;
-using MyRoomModelRoomData;
-using Favorite;
 
 namespace ModelRoom
 {

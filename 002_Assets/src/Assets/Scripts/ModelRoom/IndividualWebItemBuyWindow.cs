@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using DataTable;
 using System.Linq;
-using MyRoomModelRoomData;
 
 namespace ModelRoom
 {

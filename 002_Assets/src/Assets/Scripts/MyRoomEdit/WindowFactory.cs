@@ -1,7 +1,6 @@
 using UnityEngine;
 using GuildRoomEdit;
 using MyRoom;
-using GameCommand;
 
 
 namespace MyRoomEdit

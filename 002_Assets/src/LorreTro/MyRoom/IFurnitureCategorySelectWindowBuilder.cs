@@ -1,0 +1,18 @@
+namespace MyRoom
+{
+	/// <summary>
+	/// カテゴリ選択ウィンドウビルダ
+	/// </summary>
+	public interface IFurnitureCategorySelectWindowBuilder
+	{
+		void CreateWindow();
+
+		void SetFurnitureCategories();
+
+		void SetOKButtonCommand();
+
+		void SetCancelButtonCommand();
+
+		FurnitureCategorySelectWindow GetWindow();
+	}
+}
