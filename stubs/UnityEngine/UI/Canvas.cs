@@ -13,6 +13,8 @@ namespace UnityEngine
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
+        public bool overrideSorting { get; set; }
+        public int sortingOrder { get; set; }
     }
 
     public class CanvasGroup : Behaviour
