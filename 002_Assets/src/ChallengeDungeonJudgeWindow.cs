@@ -129,7 +129,7 @@ public class ChallengeDungeonJudgeWindow : UiPanelControl
 				// 見切り
 				if ( m_IsJudgeItemPossession == true )
 				{
-					ServerApiResult result = ServerApiResult.OK;
+					ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
 					// 見切り開始
 					yield return CommonApi.ChallengeItemExpertStart((ServerApiResult arg1) =>
 					{
@@ -237,7 +237,7 @@ public class ChallengeDungeonJudgeWindow : UiPanelControl
 	private void SetFocus()
 	{
 		// メッセージウィンドウはコールバックできるだけにする
-		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Contextual, base.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList()

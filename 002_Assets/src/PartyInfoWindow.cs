@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Utage;
 
 /// <summary>
 /// パーティ情報ウィンドウ
@@ -364,7 +363,7 @@ public class PartyInfoWindow : UiPanelControl
 	private void SetHelpBookElement()
 	{
 		//ボタン用
-		var buttonElement = GlobalResources.instance.contentInviteData.Find( UiWindowNameEnum.PartyInfoWindow );
+		var buttonElement = GlobalResources.instance.contentInviteData.Find( UiWindowNameEnum.PartyMenuWindow );
 		if ( buttonElement != null && buttonElement.Value.isEnable )
 		{
 			m_helpBookElement = GlobalResources.instance.helpBookData.find( buttonElement.Value.help_book_id );
@@ -836,7 +835,7 @@ public class PartyInfoWindow : UiPanelControl
 	/// </summary>
 	private void SetFocus()
 	{
-		m_FocusCom	= UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.NoDepth, gameObject );
+		m_FocusCom	= UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject );
 		m_FocusCom.onCancelKeyAction	= () => 
 		{
 			m_FocusCom.SelectObject( m_CloseButtonLabel.transform.parent.gameObject, false );

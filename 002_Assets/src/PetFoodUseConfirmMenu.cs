@@ -195,7 +195,7 @@ public class PetFoodUseConfirmMenu : UiPanelControl
         // コネクトダイアログ削除
         CommonUtilBase.DeleteConnectDialog();
 
-		if (result == ServerApiResult.NoError)
+		if (result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
             PetData beforeData = StatusWindowManager.Inst.TakingPetData.Value;
 			// パラメーターの取得
@@ -227,7 +227,7 @@ public class PetFoodUseConfirmMenu : UiPanelControl
 	/// </summary>
 	private void ClickCancel()
 	{
-		this.CallBack.Invoke(GameConstants.WindowResult.Cancel);
+		this.CallBack.Invoke(GameConstants.WindowResult.CANCEL);
 	}
 
 	/// <summary>
@@ -235,7 +235,7 @@ public class PetFoodUseConfirmMenu : UiPanelControl
 	/// </summary>
 	private void SetFocus()
 	{
-		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Vertical, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	/// <summary>

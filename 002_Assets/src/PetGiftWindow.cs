@@ -218,12 +218,12 @@ public class PetGiftWindow : UiPanelControl
 		yield return CommonApi.PetDrawFromSpecialEventStart(delegate(ServerApiResult res)
 		{
 			CommonUtilBase.DeleteConnectDialog();
-			if (res == ServerApiResult.NoError)
+			if (res == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				OkWindowExec.Create(delegate(bool resOk)
 				{
 					// okを押された場合、ウィンドウを閉じる
-					m_Result.Invoke(GameConstants.WindowResult.Cancel);
+					m_Result.Invoke(GameConstants.WindowResult.CANCEL);
 					UnityEngine.Object.Destroy(this.gameObject);
 				}, StringTable.GetStringTable(StringTable.TableData.Pet_Gift_Window_Over_Title), StringTable.GetStringTable(StringTable.TableData.Pet_Gift_Window_Over_Message));
 			}
@@ -232,7 +232,7 @@ public class PetGiftWindow : UiPanelControl
 				OkWindowExec.Create(delegate(bool resOk)
 				{
 					// okを押された場合、ウィンドウを閉じる
-					m_Result.Invoke(GameConstants.WindowResult.Cancel);
+					m_Result.Invoke(GameConstants.WindowResult.CANCEL);
 					UnityEngine.Object.Destroy(this.gameObject);
 				}, StringTable.GetStringTable(StringTable.TableData.Pet_Gift_Window_Over_Title), StringTable.GetStringTable(StringTable.TableData.Pet_Gift_Window_Error_Message));
 			}
@@ -272,7 +272,7 @@ public class PetGiftWindow : UiPanelControl
 	/// </summary>
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Vertical, this.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	/// <summary>

@@ -1,4 +1,3 @@
-using SimpleJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -51,7 +50,7 @@ public class EquipLvUnlimitItemSelectWindow : UiPanelControl
 		base.Awake();
 		this.SetText();
 		this.m_BarList = new List<ItemBarBase>();
-		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.V_SELECT, base.gameObject);
+		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		this.m_FocusCom.onCancelKeyAction = delegate
 		{
 			this.m_FocusCom.SelectObject(this.m_BackButtonLabel.transform.parent.gameObject, false);
@@ -220,7 +219,7 @@ public class EquipLvUnlimitItemSelectWindow : UiPanelControl
 		case ServerApiResult.NOT_SETTING:
 			okw.SetText(StringTable.GetStringTable((StringTable.TableData)1386), StringTable.GetStringTable((StringTable.TableData)325));
 			break;
-		case ServerApiResult.OK:
+		case ServerApiResult.GAMEAPIRESULT_OK:
 			okw.SetText(StringTable.GetStringTable((StringTable.TableData)1386), StringTable.GetStringTable((StringTable.TableData)1389));
 			break;
 		default:
@@ -232,7 +231,7 @@ public class EquipLvUnlimitItemSelectWindow : UiPanelControl
 			yield return null;
 		}
 		UnityEngine.Object.Destroy(okw.gameObject);
-		if (result == ServerApiResult.OK)
+		if (result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			this.m_PreWindow.SetActive(true);
 			this.m_Func.Invoke();

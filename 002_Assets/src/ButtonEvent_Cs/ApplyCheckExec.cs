@@ -136,7 +136,7 @@ public class ApplyCheckExec : UiPanelControl
 			ClickBar( bar );
 		};
 
-        ContentInviteElement? data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.FriendApply);
+        ContentInviteElement? data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.ApplyCheckExec);
 
         if (data != null)
         {
@@ -352,7 +352,7 @@ public class ApplyCheckExec : UiPanelControl
                 FriendPromptExec.Create((GameConstants.WindowResult res) =>
                 {
                     //削除処理
-                    if (res != GameConstants.WindowResult.Cancel)
+                    if (res != GameConstants.WindowResult.CANCEL)
                     {
                         FriendManager.m_inst.GetApplyList((FriendManager.ApplyKind)bar.Kind).Remove(bar._ApplyInfo);
                     }
@@ -638,7 +638,7 @@ public class ApplyCheckExec : UiPanelControl
                     {
                         switch (res)
                         {
-                            case ServerApiResult.SUCCESS:
+                            case ServerApiResult.GAMEAPIRESULT_OK:
                                 GoText = string.Format(StringTable.GetStringTable(926), info.name);
                                 break;
                             case ServerApiResult.ERROR_GUILD_FULL:
@@ -655,7 +655,7 @@ public class ApplyCheckExec : UiPanelControl
                 //認証を拒絶する
                 yield return CommonApi.RefuseGuildApplicationStart((ServerApiResult res) =>
                 {
-                    GoText = (res == ServerApiResult.SUCCESS) ? StringTable.GetStringTable(928) :  StringTable.GetStringTable(931) ;
+                    GoText = (res == ServerApiResult.GAMEAPIRESULT_OK) ? StringTable.GetStringTable(928) :  StringTable.GetStringTable(931) ;
 
                 }, info.charactor_no);
             }
@@ -664,7 +664,7 @@ public class ApplyCheckExec : UiPanelControl
             //認証を拒絶する
             yield return CommonApi.RefuseGuildApplicationStart((ServerApiResult res) =>
             {
-                GoText = (res == ServerApiResult.SUCCESS)? StringTable.GetStringTable(930) : StringTable.GetStringTable(931);
+                GoText = (res == ServerApiResult.GAMEAPIRESULT_OK)? StringTable.GetStringTable(930) : StringTable.GetStringTable(931);
             }, info.charactor_no);
         }
 
@@ -705,7 +705,7 @@ public class ApplyCheckExec : UiPanelControl
             , (YesNoflag) ? 1 : 0);
 
         //実行OKならMyListから削除
-        if (_result == ServerApiResult.SUCCESS)
+        if (_result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             FriendManager.m_inst.ApplyListRemoveGuildMaster();
             StartCoroutine(InfoUpdate(BarKind.Party));
@@ -809,7 +809,7 @@ public class ApplyCheckExec : UiPanelControl
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
            GetFocusObjList().ToArray(),
-           UIFocusableComponent.OperationMode.ChangeFocusHandler,
+           UIFocusableComponent.OperationMode.Cursor,
            this.gameObject
         );
         m_FocusCom.onSubmitKeyAction = obj =>
@@ -822,7 +822,7 @@ public class ApplyCheckExec : UiPanelControl
             }
         };
         //プレイヤ選択用フォーカス
-        m_ApplyFocusCom = UIFocusableComponent.CreateAndSetFocus(GetApplyFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ChangeFocusHandler, this.gameObject);
+        m_ApplyFocusCom = UIFocusableComponent.CreateAndSetFocus(GetApplyFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         m_ApplyFocusCom.onCancelKeyAction = () => {
             m_ApplyFocusCom.enabled = false;
         };

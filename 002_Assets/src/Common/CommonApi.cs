@@ -33,7 +33,7 @@ public partial class CommonApi : CommonUtil
 		var chrAvatar2Packets = new List<ChrAvatar2ResponsePacket>();
 		PacketRecieveHandler chrAvatar2Handler = (paketType, packet) =>
 		{
-			if (paketType == PacketType.CHR_AVATAR2)
+			if (paketType == PacketType.PACKET_TYPE_CHRAVATAR2)
 			{
 				chrAvatar2Packets.Add(packet as ChrAvatar2ResponsePacket);
 			}
@@ -173,7 +173,7 @@ public partial class CommonApi : CommonUtil
 			yield return MobBookListGet((arg1, arg2) =>
 			{
 				result = arg1;
-				if (result != ServerApiResult.OK)
+				if (result != ServerApiResult.GAMEAPIRESULT_OK)
 				{
 					next = false;
 				}
@@ -445,7 +445,7 @@ public partial class CommonApi : CommonUtil
 	public static Coroutine UserRaidListRoomStart(Action<long, PvpRoomInfo[]> dst, int serch_organize_type)
 	{
 		return NetManager.inst.ExchangePacket((PvpListRoomResponsePacket obj) => dst(obj.reserve_map_uid, obj.infoS),
-			new PvpListRequest(false, serch_organize_type, PvpRoomMode.USER_RAID, PvRuleElement.TeamType.ANY, false)
+			new PvpListRequest(false, serch_organize_type, PvpRoomMode.USER_RAID, PvRuleElement.TeamType.SEACH_ALL, false)
 		);
 	}
 	public static Coroutine UserRaidRewardStart(Action<UserRaidRewardResponsePacket> dst, int raid_uid)

@@ -65,7 +65,7 @@ public class GuildDedicatedMapMenu : UiPanelControl
     /** ヘルプ本要素を設定 */
     private void SetHelpBookElement()
     {
-        ContentInviteElement? content = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.GUILD);
+        ContentInviteElement? content = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.GuildDedicatedMapMenu);
         if (content != null)
         {
             if (content.Value.isEnable)
@@ -367,7 +367,7 @@ public class GuildDedicatedMapMenu : UiPanelControl
 	/// <summary> フォーカスセット. </summary>
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.SYNC_VERTICAL_SCROLL, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		m_FocusCom.onCancelKeyAction = () =>
 		{
 			m_FocusCom.SelectObject(m_CloseButtonLabel.transform.parent.gameObject, false);

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UGUI.DungeonController;
-using Designer;
 using UGUI;
 
 public abstract class DungeonControllerSuperClass : MonoBehaviour
@@ -363,7 +362,7 @@ public abstract class DungeonControllerSuperClass : MonoBehaviour
         {
             if (startEffect) return;
 
-            startEffect = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_start", CanvasManager.Layer.FormObject);
+            startEffect = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_start", CanvasManager.Layer.Notify);
 
             Destroy(startEffect, 1f);
         }
@@ -373,7 +372,7 @@ public abstract class DungeonControllerSuperClass : MonoBehaviour
     {
         if (finishEffect) return;
 
-        finishEffect = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_finish", CanvasManager.Layer.FormObject);
+        finishEffect = UGUI.UIUtil.CreateUI("UGUI/CountdownEffect/battle_finish", CanvasManager.Layer.Notify);
 
         Destroy(finishEffect, 1f);
     }
@@ -571,7 +570,7 @@ public abstract class DungeonControllerSuperClass : MonoBehaviour
                 ress = dst;
             });
         
-            if (ress == ServerApiResult.OK)
+            if (ress == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 CountUIDelete();
                 StartButtonDelete();

@@ -58,7 +58,7 @@ namespace WvWRank
 
         public void SetHelpBookElement()
         {
-            m_window.SetHelpBookElement(UiWindowNameEnum.WVW_RANK);
+            m_window.SetHelpBookElement(UiWindowNameEnum.RankGetWindow);
         }
 
         public RankGetWindow GetWindow()
@@ -537,7 +537,7 @@ namespace WvWRank
                 Destroy(m_focus.gameObject);
             }
             
-            m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.READ_AHEAD, this.gameObject);
+            m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         }
 
         protected virtual GameObject[] GetFocusObjects()
@@ -671,7 +671,7 @@ namespace WvWRank
                     var subTitle = StringTable.GetStringTable(StringTable.TableData.WVW_RANK_UPDATE_FAIED_SUB_TITLE);
 
                     // 成功
-                    if (result == ServerApiResult.SUCCESS)
+                    if (result == ServerApiResult.GAMEAPIRESULT_OK)
                     {
                         title = StringTable.GetStringTable(StringTable.TableData.WVW_RANK_UPDATE_TITLE);
                         var next_rank_tuning = string.Empty;

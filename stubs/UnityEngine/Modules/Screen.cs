@@ -18,6 +18,14 @@ namespace UnityEngine
             orientation = ScreenOrientation.LandscapeLeft;
             sleepTimeout = -2;
         }
+
+        // the window takes the asked size at once
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            Screen.fullScreen = fullscreen;
+        }
     }
 
     public enum ScreenOrientation

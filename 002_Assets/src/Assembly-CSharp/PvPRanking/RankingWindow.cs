@@ -44,7 +44,7 @@ namespace PvPRanking
 
         public static RankingWindow Create()
         {
-            Transform uIRoot = GameSystemBase.UIRoot;
+            Transform uIRoot = GameSystemBase.UIRoot.transform;
             return CommonApiBase.CreateUi(uIRoot.gameObject, GameConstants.UI_ROOT_PATH, "ui/PvPRanking/RankingWindow", true).GetComponent<RankingWindow>();
         }
 
@@ -268,7 +268,7 @@ namespace PvPRanking
             {
                 UnityEngine.Object.Destroy(this.m_focus.gameObject);
             }
-            this.m_focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjects(), UIFocusableComponent.OperationMode.SQUARE, base.gameObject);
+            this.m_focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
         }
 
         public Coroutine UpdateRankingList()

@@ -73,7 +73,7 @@ public class CharacterCreateWindowManager : MonoBehaviour
     {
         yield return NetManager.inst.FirstLoginLog(LaunchState.TitleDisp);
 
-        Coroutine kpi_co = CommonUtilBase.StartCoroutine(CommonApi.KpiCallTask(KpiEventRequest.KpiType.CREATE_PC_VIEW));
+        Coroutine kpi_co = CommonUtilBase.StartCoroutine(CommonApi.KpiCallTask(KpiEventRequest.KpiType.MakingSetup));
 
         yield return StartCoroutine(LoadBackMap());
 		yield return StartCoroutine(CreateWindow());
@@ -138,7 +138,7 @@ public class CharacterCreateWindowManager : MonoBehaviour
         List<GameObject> objList = new List<GameObject>();
         objList.AddRange(m_CCMainCom.GetLeftFocusObjList());
         UIFocusableComponent ufc = UIFocusableComponent.CreateAndSetFocus(objList.ToArray(),
-            UIFocusableComponent.OperationMode.CONTROL, m_CCMainCom.gameObject);
+            UIFocusableComponent.OperationMode.Cursor, m_CCMainCom.gameObject);
         UIFocusManager.RequestFocus(ufc);
     }
 

@@ -320,7 +320,7 @@ public class EquipEvolutionConfirmMenu : UiPanelControl
 		CommonUtilBase.StartCoroutine(ShortCutManager.m_inst.ShortcutSkillLearningCheck(inItem, equip));
 		CommonUtilBase.StartCoroutine(SceneManager.questProgressManager.UpdateTargetInfo(equip, inItem));
 		CommonUtilBase.DeleteConnectDialog();
-		if (resPacket.result == ServerApiResult.OK)
+		if (resPacket.result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			if (resPacket.item_no != 0)
 			{
@@ -378,6 +378,6 @@ public class EquipEvolutionConfirmMenu : UiPanelControl
 		List<GameObject> list = new List<GameObject>();
 		list.Add(m_EvolutionButtonLabel.transform.parent.gameObject);
 		list.Add(m_CancelButtonLabel.transform.parent.gameObject);
-		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.CLICK_AND_KEY, base.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 }

@@ -46,7 +46,7 @@ public class GuildNpcMenu : UiPanelControl {
 	}
 
 	private void SetHelpBookElement(){
-		var elem = GlobalResources.instance.contentInviteData.Find (UiWindowNameEnum.FRIEND_REQUEST);
+		var elem = GlobalResources.instance.contentInviteData.Find (UiWindowNameEnum.GuildNpcMenu);
 		if(elem != null){
 			if(elem.Value.isEnable){
 				m_helpBookElement = GlobalResources.instance.helpBookData.find (elem.Value.help_book_id);
@@ -233,7 +233,7 @@ public class GuildNpcMenu : UiPanelControl {
 		furiwakeButtonList.Add (m_guildRoomButton);
 		furiwakeButtonList.Add (transform.Find ("CloseButton").gameObject);
 		furiwakeButtonList.Add (m_helpBookButton);
-		UIFocusableComponent.CreateAndSetFocus(furiwakeButtonList.ToArray(), UIFocusableComponent.OperationMode.CROSS, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(furiwakeButtonList.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	private IEnumerator PointGetExec(bool IsNoDetailCheck, bool IsCntCheck, bool IsNoUpgradeItemCheck, bool IsNoRareItemCheck){

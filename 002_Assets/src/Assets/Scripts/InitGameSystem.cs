@@ -5,7 +5,6 @@ using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
 using ICSharpCode.SharpZipLib.Zip;
-using TalkingData;
 using UGUI;
 using UnityEngine;
 
@@ -382,7 +381,7 @@ public class InitGameSystem : MonoBehaviour
             {
                 isGM = gmFlag;
             },
-            KpiEventRequest.KpiType.GAME_START_TIME,
+            KpiEventRequest.KpiType.GameSetup,
             kpi_game_host
         );
 
@@ -657,7 +656,7 @@ public class InitGameSystem : MonoBehaviour
 
         //==========================================================================
         // KPIサーバに起動成功を通知
-        yield return CommonUtil.StartCoroutine(CommonApi.KpiCallTaskNoAuth(KpiEventRequest.KpiType.STARTED));
+        yield return CommonUtil.StartCoroutine(CommonApi.KpiCallTaskNoAuth(KpiEventRequest.KpiType.TitleSetup));
 
         SubtaskCountUp();
         updateProgress();
@@ -791,7 +790,7 @@ public class InitGameSystem : MonoBehaviour
             }
         );
 
-        if (result != ServerApiResult.SUCCESS)
+        if (result != ServerApiResult.GAMEAPIRESULT_OK)
         {
             yield return CommonApi.MessageBoxTask(null, string.Empty, StringTable.SystemUI1 + "\n" + StringTable.SystemUI5, null, true, GameSystem.UIRoot.gameObject);
             Application.Quit();
@@ -1445,7 +1444,7 @@ public class InitGameSystem : MonoBehaviour
                 if (!is_display_title)
                 {
                     string regUrl = "http://" + GameConstants.WebAPIHttpHost + "/register/free/";
-                    var webViewShopWin = PaidShop.PaidShopWebViewWindow.CreateAndOpenWebView(regUrl, webApiRequestParam, CanvasManager.Layer.Front4);
+                    var webViewShopWin = PaidShop.PaidShopWebViewWindow.CreateAndOpenWebView(regUrl, webApiRequestParam, CanvasManager.Layer.Dialog);
                     while (webViewShopWin.IsOpenWebView)
                     {
                         yield return null;
@@ -1586,7 +1585,7 @@ public class InitGameSystem : MonoBehaviour
             using (ZipFile zip = new ZipFile(mStream))
             {
                 yield return GlobalResourceLoader.LoadMultilingualData(
-                    CacheFilePath: null,
+                    datBundle: null,
                     zip: zip,
                     this,
                     delegate (float prog)
@@ -1680,7 +1679,7 @@ public class InitGameSystem : MonoBehaviour
             using (ZipFile zip = new ZipFile(mStream))
             {
                 yield return GlobalResourceLoader.LoadSystemData(
-                        CacheFilePath: null
+                        datBundle: null
                         , zip: zip
                         , delegate (float prog)
                         {

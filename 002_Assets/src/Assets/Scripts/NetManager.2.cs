@@ -1,11 +1,9 @@
-using ExitGames.Client.Photon;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using BattleMode;
 using Communicate;
-using HostAndPort = TcpSocketWrapper.HostAndPort;
 using InstallationWeapon;
 using Photon;
 using PvpRoomInfo = PvpRoomDetailInfo.PvpRoomInfo;
@@ -340,7 +338,7 @@ public partial class NetManager : UnityEngine.MonoBehaviour
         List<ChrAvatar2ResponsePacket> chrAvatar2PacketList = new List<ChrAvatar2ResponsePacket>();
         PacketRecieveHandler chrAvatar2Handler = (paketType, packet) =>
         {
-            if (paketType == PacketType.PACKET_TYPE_CHR_AVATAR2)
+            if (paketType == PacketType.PACKET_TYPE_CHRAVATAR2)
             {
                 chrAvatar2PacketList.Add((ChrAvatar2ResponsePacket)packet);
             }
@@ -372,8 +370,8 @@ public partial class NetManager : UnityEngine.MonoBehaviour
         {
             OkWindowExec okWindow = OkWindowExec.Create(
                                         delegate (bool res) { },
-                                        StringTable.GetStringTable(StringTable.GENERAL_ERROR),
-                                        StringTable.GetStringTable(StringTable.CHARA_DATA_PROCESS_ERROR)
+                                        StringTable.GetStringTable(StringTable.TableData.GENERAL_ERROR),
+                                        StringTable.GetStringTable(StringTable.TableData.CHARA_DATA_PROCESS_ERROR)
                                         );
 
             yield return new WaitWhile(() => { return okWindow; });//okwindowが終わるまで待つ。
@@ -443,7 +441,7 @@ public partial class NetManager : UnityEngine.MonoBehaviour
         List<ChrAvatar2ResponsePacket> chrAvatar2PacketList = new List<ChrAvatar2ResponsePacket>();
         PacketRecieveHandler chrAvatar2Handler = (paketType, packet) =>
         {
-            if (paketType == PacketType.PACKET_TYPE_CHR_AVATAR2)
+            if (paketType == PacketType.PACKET_TYPE_CHRAVATAR2)
             {
                 chrAvatar2PacketList.Add((ChrAvatar2ResponsePacket) packet);
             }
@@ -475,8 +473,8 @@ public partial class NetManager : UnityEngine.MonoBehaviour
         {
             OkWindowExec okWindow = OkWindowExec.Create(
                                             delegate (bool res) { },
-                                            StringTable.GetStringTable(StringTable.GENERAL_ERROR),
-                                            StringTable.GetStringTable(StringTable.CHARA_DATA_PROCESS_ERROR)
+                                            StringTable.GetStringTable(StringTable.TableData.GENERAL_ERROR),
+                                            StringTable.GetStringTable(StringTable.TableData.CHARA_DATA_PROCESS_ERROR)
                                             );
             yield return new WaitWhile(() => { return okWindow; });//okwindowが終わるまで待つ。
             yield return LogoutStart();

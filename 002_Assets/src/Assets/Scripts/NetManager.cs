@@ -7,10 +7,8 @@ using System;
 using System.Linq;
 using System.Diagnostics;
 using System.Net.Sockets;
-using SimpleJSON;
 using UGUI;
 using ICSharpCode.SharpZipLib.Zip;
-using Network;
 using Debug = UnityEngine.Debug;
 using Newtonsoft.Json;
 
@@ -225,7 +223,7 @@ public partial class NetManager : MonoBehaviour
 				return false;
 			}
 
-			if ( reloginState != ReloginState.None ) {
+			if ( reloginState != ReloginState.Observe ) {
 				// 再ログイン試行中である
 				return false;
 			}

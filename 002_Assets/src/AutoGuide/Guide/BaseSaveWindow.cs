@@ -127,7 +127,7 @@ public class BaseSaveWindow : UiPanelControl
 				}, fieldNo, 1
 			);
 
-			if (res == ServerApiResult.Success)
+			if (res == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				NetManager.inst.homeFieldNo	= fieldNo;
 				MenuIconExec.DeleteIcon(MenuIconDatas.IconKind.HomeReturn);
@@ -169,7 +169,7 @@ public class BaseSaveWindow : UiPanelControl
 	/// </summary>
 	private	void SetFocus()
 	{
-		m_FocusCom	= UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.KEYBORAD, gameObject);
+		m_FocusCom	= UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	

@@ -5,7 +5,7 @@ using UGUI;
 
 namespace Config.Window
 {
-    public class ConfigWindow_Main : UIPanel
+    public class ConfigWindow_Main : UGUI.UIPanel
     {
         [SerializeField]
         private Text _titleLabel;
@@ -36,7 +36,7 @@ namespace Config.Window
 
         public static ConfigWindow_Main Create()
         {
-            return UGUI.UIUtil.CreatePanelUI<ConfigWindow_Main>("UGUI/Config/ConfigWindow_Main", CanvasManager.Layer.Window);
+            return UGUI.UIUtil.CreatePanelUI<ConfigWindow_Main>("UGUI/Config/ConfigWindow_Main", CanvasManager.Layer.SceneUI);
         }
 
         private void Awake()

@@ -567,7 +567,7 @@ public class EventCollaboGachaWindow : UiPanelControl
 		yield return CommonApi.GameGachaDoStart(delegate(GameGachaDoResponse res)
 		{
 			CommonUtilBase.DeleteConnectDialog();
-			if (res.result == ServerApiResult.SUCCESS)
+			if (res.result == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				CommonUtilBase.StartCoroutine(m_Manager.CreateResultWindow(res, delegate
 				{
@@ -684,7 +684,7 @@ public class EventCollaboGachaWindow : UiPanelControl
 		{
 			Object.Destroy(m_Forcus);
 		}
-		m_Forcus = UIFocusableComponent.CreateAndSetFocus(GetForcusObjList().ToArray(), UIFocusableComponent.OperationMode.ForcusRoundRobin, base.gameObject);
+		m_Forcus = UIFocusableComponent.CreateAndSetFocus(GetForcusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_Forcus.SelectObject(m_SelectGachaBar.gameObject, false);
 	}
 

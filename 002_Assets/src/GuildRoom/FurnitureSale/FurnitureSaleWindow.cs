@@ -287,7 +287,7 @@ public class FurnitureSaleWindow : UiPanelControl {
 	protected void UpdateFocusObject() {
 		GameObject[] focus_objects = GetFocusObjects();
 		if (m_focus == null) {
-			m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects, UIFocusableComponent.OperationMode.HORIZONTAL, gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects, UIFocusableComponent.OperationMode.Cursor, gameObject);
 		} else {
 			m_focus.SetParts(new System.Collections.Generic.List<GameObject>(focus_objects), false);
 		}
@@ -322,7 +322,7 @@ public class FurnitureSaleWindow : UiPanelControl {
 		m_sale_manager.Sell((result) => {
 			string result_header = StringTable.GetStringTable(StringTable.TableData.GuildFurnitureSaleResultHeader);
 			string result_message = StringTable.GetStringTable(StringTable.TableData.GuildFurnitureSaleResultMessage);
-			if (result != ServerApiResult.Success) {
+			if (result != ServerApiResult.GAMEAPIRESULT_OK) {
 				result_header = StringTable.GetStringTable(StringTable.TableData.GuildFurnitureSaleFailedHeader);
 				result_message = StringTable.GetStringTable(StringTable.TableData.GuildFurnitureSaleFailedMessage);
 			}

@@ -479,7 +479,7 @@ public class CreateSkillMaterialSelectWindow : UiPanelControl
 		}, isSelectableSuccessAll: false, m_recipe.recipe_no, usedID);
 		switch (_result.result)
 		{
-		case ServerApiResult.SUCCESS:
+		case ServerApiResult.GAMEAPIRESULT_OK:
 		{
 			ItemElement itemElement = GlobalResources.instance.itemData.find(_result.item_no);
 			if (itemElement != null)
@@ -591,7 +591,7 @@ public class CreateSkillMaterialSelectWindow : UiPanelControl
 		List<GameObject> list = new List<GameObject>();
 		list.AddRange(GetFocusObjList());
 		list.AddRange(selectBagWindow.GetFocusObjList());
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.ONLY_DIRECT, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_FocusCom.onCancelKeyAction = delegate
 		{
 			m_FocusCom.SelectObject(NoLabel.transform.parent.gameObject, playSe: false);

@@ -79,7 +79,7 @@ namespace ItemExchange
 
         public void SetHelpBookElement()
         {
-            ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.JOBCHANGE_SHOP);
+            ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.ItemExchangeWindow);
             if (contentInviteElement.HasValue)
             {
                 if (contentInviteElement.Value.isEnable)
@@ -106,7 +106,7 @@ namespace ItemExchange
                 Destroy(this.m_focus.gameObject);
             }
 
-            this.m_focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjects(), UIFocusableComponent.OperationMode.UPDOWN, this.gameObject);
+            this.m_focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         }
 
         protected virtual GameObject[] GetFocusObjects()
@@ -231,7 +231,7 @@ namespace ItemExchange
                 string title_message = StringTable.GetStringTable(StringTable.TableData.ITEM_EXCHANGE_AFTER_SHOW_MESSAGE_UNKNOWN_ERROR);
                 switch (result)
                 {
-                    case ServerApiResult.Success:
+                    case ServerApiResult.GAMEAPIRESULT_OK:
                         title_message = StringTable.GetStringTable(StringTable.TableData.ITEM_EXCHANGE_AFTER_SHOW_MESSAGE_DUPLICATE_ERROR);
                         break;
                 }

@@ -190,7 +190,7 @@ namespace MyRoom
 				GameObject.Destroy(m_focus.gameObject);
 			}
 
-			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.OneDirection, gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		}
 
 		/// <summary>
@@ -272,7 +272,7 @@ namespace MyRoom
 
 				switch(result)
 				{
-				case ServerApiResult.Success:
+				case ServerApiResult.GAMEAPIRESULT_OK:
 					{
 						message1 = string.Format(StringTable.GetStringTable (StringTable.TableData.Furniture_SelectBuy_BoughtFurnitureList), item_name);
 						message2 = StringTable.GetStringTable (StringTable.TableData.Furniture_SelectBuy_BoughtFurnitureListGo);

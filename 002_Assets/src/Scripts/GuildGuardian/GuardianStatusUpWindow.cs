@@ -75,7 +75,7 @@ public class GuildGuardianRaiseConfirmWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.RECIPROCATING, gameObject );
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject );
 	}
 	private List< GameObject > GetFocusObjList()
 	{
@@ -186,7 +186,7 @@ public class GuildGuardianRaiseLvUpWindow : UiPanelControl
 		List< GameObject > objList = new List< GameObject >();
 		objList.Add( m_YesButtonLabel.transform.parent.gameObject );
 		objList.Add( m_NoButtonLabel.transform.parent.gameObject );
-		UIFocusableComponent focusCom = UIFocusableComponent.CreateAndSetFocus( objList.ToArray(), UIFocusableComponent.OperationMode.RECIPROCATING, this.gameObject );
+		UIFocusableComponent focusCom = UIFocusableComponent.CreateAndSetFocus( objList.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject );
 
 		yield break;
 	}
@@ -238,7 +238,7 @@ public class GuildGuardianRaiseLvUpWindow : UiPanelControl
 			result = res;
 		}, m_UID );
 
-		if( result == ServerApiResult.SUCCEEDED ) {
+		if( result == ServerApiResult.GAMEAPIRESULT_OK ) {
 			yield return CommonApiBase.MessageBoxStart( () =>{ }, StringTable.GetStringTable( StringTable.TableData.GUILD_GUARDIAN_RAISE_LV_UP_CONFIRM_TITLE ) + "(" + m_Level.ToString() + "->" + ( m_Level + 1 ).ToString() + ")", StringTable.GetStringTable( StringTable.TableData.GUILD_GUARDIAN_RAISE_LV_UP_SUCCEEDED_TEXT ), true );
 		} else {
 			yield return CommonApiBase.MessageBoxStart( () =>{ }, StringTable.GetStringTable( StringTable.TableData.GUILD_GUARDIAN_RAISE_LV_UP_CONFIRM_TITLE ), StringTable.SystemUI1, true );
@@ -480,7 +480,7 @@ public class GuildGuardianRaiseStatusUpWindow : StatusUpWindowBase
 				{
 					result = res;
 				}, m_UID, m_HpBar.m_NowValue, m_AtkBar.m_NowValue, m_MatkBar.m_NowValue, m_DefBar.m_NowValue, m_MdefBar.m_NowValue, m_CriBar.m_NowValue );
-			if( result != ServerApiResult.SUCCEEDED ) {
+			if( result != ServerApiResult.GAMEAPIRESULT_OK ) {
 					yield return CommonApiBase.MessageBoxStart( () =>{ }, StringTable.GetStringTable( StringTable.TableData.GUILD_GUARDIAN_RAISE_ST_UP_TITLE ), StringTable.SystemUI1, true );
 					yield break;
 				}
@@ -528,7 +528,7 @@ public class GuildGuardianRaiseStatusUpWindow : StatusUpWindowBase
 			CommonUtilBase.DeleteConnectDialog();
 
 			string msg = StringTable.SystemUI1;
-			if( result == ServerApiResult.SUCCEEDED ) {
+			if( result == ServerApiResult.GAMEAPIRESULT_OK ) {
 				msg = StringTable.GetStringTable( StringTable.TableData.GUILD_GUARDIAN_RAISE_ST_UP_SOUCEEDED_TEXT );
 			}
 			yield return CommonApiBase.MessageBoxStart( () =>{ }, StringTable.GetStringTable( StringTable.TableData.GUILD_GUARDIAN_RAISE_ST_UP_TITLE ), msg, true );
@@ -541,7 +541,7 @@ public class GuildGuardianRaiseStatusUpWindow : StatusUpWindowBase
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.RECIPROCATING, gameObject );
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject );
 
 		SetFocusLink();
 
@@ -574,7 +574,7 @@ public class GuildGuardianRaiseStatusUpWindow : StatusUpWindowBase
 		GameObject okBtn = m_OKButtonCol.gameObject;
 		GameObject closeBtn = m_CloseButtonLabel.transform.parent.gameObject;
 
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(  GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.RECIPROCATING, this.gameObject );
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(  GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject );
 		m_FocusCom.disableDefaultMove = true;
 		m_FocusCom.enableDisabledColMove = true;
 		m_FocusCom.SetCancelButtonChange( closeBtn );

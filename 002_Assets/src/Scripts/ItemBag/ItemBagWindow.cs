@@ -664,7 +664,7 @@ public class ItemBagWindow : UiPanelControl
 					m_ItemDic[ ItemKind.USE ].Add( bag );
 					break;
 				// 収集品
-				case ItemElementBase.NewItemKind.COLLECT:
+				case ItemElementBase.NewItemKind.COLLECTION:
 					m_ItemDic[ ItemKind.COLLECT ].Add( bag );
 					break;
 
@@ -674,7 +674,7 @@ public class ItemBagWindow : UiPanelControl
 					break;
 
 				// アバター防具
-				case ItemElementBase.NewItemKind.AVATAR_CLOTH:
+				case ItemElementBase.NewItemKind.AVATAR_ARMOR:
 					m_ItemDic[ ItemKind.AVA_CLOTH ].Add( bag );
 					break;
 				default:
@@ -777,13 +777,13 @@ public class ItemBagWindow : UiPanelControl
 
 					if(ele.itemKind == (int)ItemElementBase.NewItemKind.WEAPON){
 						m_BarList[i].SetWeaponInfo( m_WeaponUniqueInfoList[m_SelectList[nowSelectNo].itemUniqueNo], true );
-					} else if (ele.itemsubKind != (int)ItemElementBase.KindOfArmorType.Gem) {
+					} else if (ele.itemsubKind != (int)ItemElementBase.NewItemSubKind.Gem) {
 						m_BarList[i].SetArmorInfo( m_ClothUniqueInfoList[m_SelectList[nowSelectNo].itemUniqueNo], true );
 					}
 				} 
 				// アバター武器 && アバター部位品
 				else if( ( ele.itemKind == ( int )ItemElementBase.NewItemKind.AVATAR_WEAPON ) ||
-				         ( ele.itemKind == ( int )ItemElementBase.NewItemKind.AVATAR_CLOTH ) ){
+				         ( ele.itemKind == ( int )ItemElementBase.NewItemKind.AVATAR_ARMOR ) ){
 					bool isEquip = IsAvatarEquip( m_SelectList[nowSelectNo].itemUniqueNo );
 					m_BarList[i].SetEquipMark( isEquip, "E", (Color)new Color32( 255, 0, 0, 255 ), (Color)new Color32(0,0,0,255));
 				}
@@ -945,7 +945,7 @@ public class ItemBagWindow : UiPanelControl
 			list.Add( m_CategoryBarArray[i].gameObject );
 		}
 
-		m_PullDownFocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.List, this.gameObject);
+		m_PullDownFocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_CategoryGrid.Reposition();
 	}
 
@@ -968,7 +968,7 @@ public class ItemBagWindow : UiPanelControl
 			list.Add(m_SortBarArray[i].gameObject);
 		}
 
-		m_SortPullDownForcusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.List, this.gameObject);
+		m_SortPullDownForcusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_SortGrid.Reposition();
 	}
 
@@ -1455,14 +1455,14 @@ public class ItemBagWindow : UiPanelControl
 				returnValue = true;
 			}
 		}
-		else if (itemEle.itemsubKind == (int)ItemElementBase.KindOfArmorType.Head) {
+		else if (itemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.HEAD) {
 			if (slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Common ||
 				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Armor ||
 				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Head) {
 				returnValue = true;
 			}
 		}
-		else if (itemEle.itemsubKind == (int)ItemElementBase.KindOfArmorType.Body) {
+		else if (itemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.TOP_BODY) {
 			if (slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Common ||
 				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Armor ||
 				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_BodyLeg ||
@@ -1470,7 +1470,7 @@ public class ItemBagWindow : UiPanelControl
 				returnValue = true;
 			}
 		}
-		else if (itemEle.itemsubKind == (int)ItemElementBase.KindOfArmorType.Leg) {
+		else if (itemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.UNDER_BODY) {
 			if (slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Common ||
 				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Armor ||
 				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_BodyLeg ||
@@ -1478,7 +1478,7 @@ public class ItemBagWindow : UiPanelControl
 				returnValue = true;
 			}
 		}
-		else if (itemEle.itemsubKind == (int)ItemElementBase.KindOfArmorType.LevelStone) {
+		else if (itemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.LevelStone) {
 			if (slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Common ||
 				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Armor ||
 				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_LvStone) {
@@ -1543,7 +1543,7 @@ public class ItemBagWindow : UiPanelControl
 	}
 
 	void SetFocus() {
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.List, this.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_FocusCom.onSubmitKeyAction = (GameObject obj) => {
 			if (null != obj && obj.name == "ItemBar") {
 				m_DetailFocusCom.enabled = true;
@@ -1560,7 +1560,7 @@ public class ItemBagWindow : UiPanelControl
 		};
 		update_button_link();
 
-		m_DetailFocusCom = UIFocusableComponent.CreateAndSetFocus(GetDetailFocusObjList().ToArray(), UIFocusableComponent.OperationMode.List, this.gameObject);
+		m_DetailFocusCom = UIFocusableComponent.CreateAndSetFocus(GetDetailFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_DetailFocusCom.onCancelKeyAction = () => {
 			m_DetailFocusCom.enabled = false;
 		};

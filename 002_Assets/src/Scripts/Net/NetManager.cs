@@ -286,10 +286,10 @@ public partial class NetManager : MonoBehaviour
         }
         switch (mobdropResponsePacket.gainInventoryType)
         {
-            case InventoryType.Item:
+            case InventoryType.BAG:
                 InformTextWindow.ShowGainItemWindow(el, 1);
                 break;
-            case InventoryType.Material:
+            case InventoryType.MATERIAL:
                 InformTextWindow.ShowGainItemWindow(el, 1, addConvenienceInventory: true);
                 break;
             default:
@@ -383,7 +383,7 @@ public partial class NetManager : MonoBehaviour
             case ServerApiResult.CreateFailedInventoryIsFull:
                 InformTextWindow.ShowText(StringTable.SystemUI13, warning: false);
                 break;
-            case ServerApiResult.Ok:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 {
                     ItemElement element = GlobalResources.instance.itemData.find(item_no);
                     InformTextWindow.ShowGainItemWindow(element, amount);

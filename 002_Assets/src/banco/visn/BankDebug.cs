@@ -1,9 +1,8 @@
 using UnityEngine;
 using System.Collections;
-using SimpleJSON;
 using Photon;
 
-public class BankDebug : MonoBehaviour
+public class BankDebug : UnityEngine.MonoBehaviour
 {
 	int	state;
 	int	money;

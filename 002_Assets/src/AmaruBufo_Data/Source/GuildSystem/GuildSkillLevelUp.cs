@@ -70,7 +70,7 @@ public class GuildSkillLevelUp : UiPanelControl
 
 	private IEnumerator LearnTask()
 	{
-		ServerApiResult s_result = ServerApiResult.Success;
+		ServerApiResult s_result = ServerApiResult.GAMEAPIRESULT_OK;
 		CommonUtilBase.CreateConnectDialog();
 		yield return CommonApi.LerningGuildSkillStart( delegate(ServerApiResult res)
 		{
@@ -143,7 +143,7 @@ public class GuildSkillLevelUp : UiPanelControl
 
 	private void SetFocus()
 	{
-		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.FocusKeep, base.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList()

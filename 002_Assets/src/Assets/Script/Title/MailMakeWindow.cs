@@ -655,7 +655,7 @@ public class MailMakeWindow : UiPanelControl
 		);
 
 		//添付アイテムを送信した場合はショートカットを更新する.
-		if (s_res == ServerApiResult.Success)
+		if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			if (uid > 0)
 			{
@@ -670,7 +670,7 @@ public class MailMakeWindow : UiPanelControl
 		CommonUtilBase.DeleteConnectDialog();
 
 		//送信成功.
-		if (s_res == ServerApiResult.Success)
+		if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			//失敗した変性メールから送信したメールの場合はメール一覧から削除する処理を行う.
 			if (m_MailInfo != null
@@ -954,7 +954,7 @@ public class MailMakeWindow : UiPanelControl
 		//コンポーネントの生成とオブジェクトの取得.
 		m_FocusCom = UIFocusableComponent
 						.CreateAndSetFocus(GetFocusObjList().ToArray(),
-										   UIFocusableComponent.OperationMode.VERTICAL, gameObject);
+										   UIFocusableComponent.OperationMode.Cursor, gameObject);
 
 		//メール作成ウインドウ固有のオブジェクト制御.
 		m_FocusCom.onSubmitKeyAction = (GameObject obj) => {

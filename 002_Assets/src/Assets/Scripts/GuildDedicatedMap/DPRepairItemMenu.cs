@@ -327,7 +327,7 @@ public class DPRepairItemMenu : UiPanelControl
 
         // 使用実行
         CommonUtilBase.CreateConnectDialog();
-        ServerApiResult result = ServerApiResult.Success;
+        ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
         yield return CommonApi.HealAdventurePoint(
             (arg1) => { result = arg1; },
             m_ItemNo,
@@ -363,7 +363,7 @@ public class DPRepairItemMenu : UiPanelControl
     private void SetFocus()
     {
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.UpDown, // 操作方法
+            UIFocusableComponent.OperationMode.Cursor, // 操作方法
             this.gameObject                            // Androidバッグボタン時に親の参照
             );
         // キャンセルキー時の処理

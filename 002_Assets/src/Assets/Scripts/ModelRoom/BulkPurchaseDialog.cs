@@ -73,7 +73,7 @@ namespace ModelRoom
 
 		//	ヘルプ設定
 		public void SetHelpBookElement() {
-			var contentInviteData = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.MODEL_ROOM);
+			var contentInviteData = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.BulkPurchaseDialog);
 			if(contentInviteData.HasValue)
 			{
 				if(contentInviteData.Value.isEnable)
@@ -100,7 +100,7 @@ namespace ModelRoom
 
 			m_focus = UIFocusableComponent.CreateAndSetFocus(
 				GetFocusObjects(),
-				UIFocusableComponent.OperationMode.CURSORKEY, gameObject
+				UIFocusableComponent.OperationMode.Cursor, gameObject
 				);
 		}
 

@@ -83,7 +83,7 @@ namespace MyRoomEnter
 		/// </summary>
 		public void SetHelpBookElement()
 		{
-			ContentInviteElement? contentElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.DLG_UI_ROOM_MENU);
+			ContentInviteElement? contentElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.MyRoomEnter);
 			if(contentElement != null)
 			{
 				if(contentElement.Value.isEnable)
@@ -109,7 +109,7 @@ namespace MyRoomEnter
 				GameObject.Destroy(m_focus.gameObject);
 			}
 
-			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.CURSOR_KEY, gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		}
 
 		protected virtual GameObject[] GetFocusObjects() {
@@ -177,7 +177,7 @@ namespace MyRoomEnter
 			m_room_enter_manager.character_id = 0;
 			m_room_enter_manager.EnterRoom((ServerApiResult result) =>
 			{
-				if (result == ServerApiResult.SUCCESS) {
+				if (result == ServerApiResult.GAMEAPIRESULT_OK) {
 					if(gameObject) {
 						GameObject.Destroy(gameObject);
 					}

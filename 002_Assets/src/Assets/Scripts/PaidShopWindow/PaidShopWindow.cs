@@ -7,7 +7,7 @@ using UnityEngine.Events;
 
 namespace PaidShop
 {
-	public class PaidShopWindow : UIPanel
+	public class PaidShopWindow : UGUI.UIPanel
 	{
 		#region EventClass
 
@@ -77,7 +77,7 @@ namespace PaidShop
 
 		public static PaidShopWindow Create()
 		{
-			var window = UGUI.UIUtil.CreatePanelUI<PaidShopWindow>("UGUI/PaidShop/PaidShop", CanvasManager.Layer.HIDDEN);
+			var window = UGUI.UIUtil.CreatePanelUI<PaidShopWindow>("UGUI/PaidShop/PaidShop", CanvasManager.Layer.SceneUI);
 			return window;
 		}
 

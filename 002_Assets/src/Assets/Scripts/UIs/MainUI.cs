@@ -188,7 +188,7 @@ namespace UGUI {
         public bool exitButtonExist{get{return exitButton.gameObject.activeSelf;}}
 
         public static MainUI Create() {
-            return UIUtil.CreatePanelUI<MainUI>("UGUI/MainUI/MainUI", CanvasManager.Layer.BG);
+            return UIUtil.CreatePanelUI<MainUI>("UGUI/MainUI/MainUI", CanvasManager.Layer.MainUI);
         }
 
         private void Awake() {
@@ -206,7 +206,7 @@ namespace UGUI {
 
         private void Update() {
             if(active)
-                interactable = !global::OverlayUiPanelControl.isExist || global::FadeView.instance.isFadeWait;
+                interactable = !global::OverlayUiPanelControl.isExist || FadeView.instance.isFadeWait;
         }
 
         /// <summary> 戻るキー処理 </summary>

@@ -436,14 +436,14 @@ public class CrystalCaseItemRestoreMenu : UiPanelControl
 
 		var bag = m_selectItemInfo.Bag.Value;
 
-		yield return CommonApi.CrystalCaseRestoreStart((arg1) => { retResult = arg1; }, bag.itemUniqueNo, 1, InventoryType.Bag, 0L);
+		yield return CommonApi.CrystalCaseRestoreStart((arg1) => { retResult = arg1; }, bag.itemUniqueNo, 1, InventoryType.BAG, 0L);
 
 		CommonUtilBase.DeleteConnectDialog();
 
 		var title = StringTable.GetStringTable(StringTable.TableData.BLACK_SMITH_ITEM_RESET_RESTORE);
 		var msg = StringTable.GetStringTable(StringTable.TableData.CRYSTAL_CASE_RESTORE_COMPLETE);
 
-		if (retResult == ServerApiResult.RESULT_OK)
+		if (retResult == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			UGUI.InformTextWindow.ShowText(msg, true);
 			CommonUtilBase.StartCoroutine(ShortCutManager.m_inst.AllItemShortCutUpdate());
@@ -583,7 +583,7 @@ public class CrystalCaseItemRestoreMenu : UiPanelControl
 		{
 			Destroy(m_focusCom.gameObject);
 		}
-		UIFocusableComponent component = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.SIDE_BY_SIDE, gameObject);
+		UIFocusableComponent component = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		component.onSubmitKeyAction = (obj) =>
 		{
 			if (obj != null && obj.GetComponent<ItemBarBase>() != null)

@@ -305,7 +305,7 @@ public class TechBattleRoomDetailMenu : UiPanelControl {
 
 
     private IEnumerator RoomJoin() {
-        ServerApiResult result = ServerApiResult.SUCCESS;
+        ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
         CommonUtilBase.CreateConnectDialog();
         yield return CommonApi.PvpReserveStart(obj => { result = obj; }, m_RoomDetailInfo.room_uid);
         CommonUtilBase.DeleteConnectDialog();
@@ -318,7 +318,7 @@ public class TechBattleRoomDetailMenu : UiPanelControl {
                 BackFunc(GameConstants.WindowResult.OK);
                 Destroy(this.gameObject);
                 yield break;
-            case ServerApiResult.SUCCESS:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 break;
         }
 
@@ -400,7 +400,7 @@ public class TechBattleRoomDetailMenu : UiPanelControl {
     }
 
     private void SetFocus() {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.NORMAL, this.gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Default, this.gameObject);
 
         //操作に関するディフォ任せを不可
         m_FocusCom.disableDefaultMove = true;

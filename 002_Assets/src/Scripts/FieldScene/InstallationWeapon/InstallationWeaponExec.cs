@@ -37,7 +37,7 @@ namespace InstallationWeapon
 			} ,
 			                             int.Parse(wvwEle.addAttr[0]) );
 			CommonUtilBase.DeleteConnectDialog();
-			if(result != ServerApiResult.Success)
+			if(result != ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				yield return CommonUtilBase.StartCoroutine(DispBoardingError(result));
 				UIManager.MainUIVisible = true;
@@ -62,7 +62,7 @@ namespace InstallationWeapon
 		//乗車確認メッセージ。はい：true、いいえ：false
 		static IEnumerator CheckBoading(Action<bool> dst)
 		{
-			const UiWindowNameEnum NAME = UiWindowNameEnum.InstallationWeaponBoarding;
+			const UiWindowNameEnum NAME = UiWindowNameEnum.InstallationWeaponExec;
 			
 			YesNoExec wnd = YesNoExec.Create(((res)=>{dst(res);}),
 			                                  StringTable.GetStringTable(StringTable.TableData.TreasureChest03),
@@ -160,7 +160,7 @@ namespace InstallationWeapon
 			WvWWeapon.WvWWeaponGetOutResponsePacket response = null;
 			yield return TransferDeplaning((res) => response = res);
 			CommonUtilBase.DeleteConnectDialog();
-			if(response.Result != ServerApiResult.Success)
+			if(response.Result != ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				//エラーにあたる処理なし
 			}

@@ -141,7 +141,7 @@ public class FriendPromptExec : UiPanelControl
         if (isDel)
         {
             OkWindowExec.Create((bool res) => {
-                m_Result(GameConstants.WindowResult.Yes);
+                m_Result(GameConstants.WindowResult.YES);
                 DestroyImmediate(gameObject);
             }, StringTable.GetStringTable(StringTable.TableData.F_CAHR_NOTEXIST_TITLE), StringTable.GetStringTable(StringTable.TableData.F_CAHR_NOTEXIST_DESCRIPTION));
         }
@@ -191,7 +191,7 @@ public class FriendPromptExec : UiPanelControl
         if (isDel)
         {
             OkWindowExec.Create((bool res) => { 
-                m_Result(GameConstants.WindowResult.Yes);
+                m_Result(GameConstants.WindowResult.YES);
                 DestroyImmediate(gameObject);
             }, StringTable.GetStringTable(StringTable.TableData.F_CAHR_NOTEXIST_TITLE), StringTable.GetStringTable(StringTable.TableData.F_CAHR_NOTEXIST_DESCRIPTION));
         }
@@ -226,7 +226,7 @@ public class FriendPromptExec : UiPanelControl
                     title = StringTable.GetStringTable(StringTable.TableData.F_FRIEND_ERROR_MESSAGE);
                     text = StringTable.GetStringTable(StringTable.TableData.F_FRIEND_NON_ERROR_MESSAGE);
                 }
-                else if (result == ServerApiResult.SERVERAPI_OK)
+                else if (result == ServerApiResult.GAMEAPIRESULT_OK)
                 {
                     if (answer)
                     {
@@ -292,7 +292,7 @@ public class FriendPromptExec : UiPanelControl
                                                                    m_PlayerNo,
                                                                    YesOrNo);
                     
-                    if (result == ServerApiResult.SERVERAPI_OK)
+                    if (result == ServerApiResult.GAMEAPIRESULT_OK)
                     {
                         if (YesOrNo)
                         {
@@ -328,13 +328,13 @@ public class FriendPromptExec : UiPanelControl
         {
             OkWindowExec.Create( (res) =>
             {
-                m_Result(GameConstants.WindowResult.Yes);
+                m_Result(GameConstants.WindowResult.YES);
                 Destroy(gameObject);
             }, title, text);
         }
         else
         {
-            m_Result(GameConstants.WindowResult.Yes);
+            m_Result(GameConstants.WindowResult.YES);
             Destroy(gameObject);
         }
     }
@@ -345,7 +345,7 @@ public class FriendPromptExec : UiPanelControl
         {
             Destroy(m_FocusCom.gameObject);
         }
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.EnabledLeftAndRightKeyOnly, this.gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
     public virtual List<GameObject> GetFocusObjList()

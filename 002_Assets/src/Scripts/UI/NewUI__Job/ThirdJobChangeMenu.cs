@@ -100,7 +100,7 @@ public class ThirdJobChangeMenu : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.SELF_CONTROL, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList()
@@ -112,7 +112,7 @@ public class ThirdJobChangeMenu : UiPanelControl
 
 	private void SetHelpBookElement()
 	{
-		ContentInviteElement? elem = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.THIRD_JOB_CHANGE);
+		ContentInviteElement? elem = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.ThirdJobChangeMenu);
 		if (elem != null)
 		{
 			if (elem.Value.isEnable)
@@ -356,7 +356,7 @@ public class ThirdJobChangeMenu : UiPanelControl
 		{
 			UGUI.InformTextWindow.ShowText(StringTable.GetStringTable(StringTable.TableData.STR_JOB_CHANGE_LIMIT_INFORM), false);
 		}
-		if (res == ServerApiResult.OK)
+		if (res == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			okw.SetText(StringTable.GetStringTable(StringTable.TableData.STR_JOB_CHANGE_SUCCESS_TITLE)
 						, String.Format(StringTable.GetStringTable(StringTable.TableData.STR_JOB_CHANGE_SUCCESS), m_NowSelectBar.JobInfo.name));
@@ -371,7 +371,7 @@ public class ThirdJobChangeMenu : UiPanelControl
 		while (okWindow.activeSelf) { yield return null; }
 		UnityEngine.Object.DestroyImmediate(okWindow);
 
-		if (res == ServerApiResult.OK)
+		if (res == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			CommonUtilBase.CreateConnectDialog();
 

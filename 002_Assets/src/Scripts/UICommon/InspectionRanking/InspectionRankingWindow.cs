@@ -90,7 +90,7 @@ namespace InspectionRanking
 	      	/// <summary> ヘルプ 　</summary>
 		public void SetHelpBookElement()
 		{
-			var contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.InspectionRanking);
+			var contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.InspectionRankingBoard);
 			if( contentInviteElement != null )
 			{
 				if (contentInviteElement.Value.isEnable)
@@ -111,7 +111,7 @@ namespace InspectionRanking
 		private void SetFocus()
 		{
 			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), 
-												UIFocusableComponent.OperationMode.Row, this.gameObject);
+												UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 			
 			m_focus.onCancelKeyAction = delegate(){
 				m_focus.SelectObject(m_close_button.gameObject, false);

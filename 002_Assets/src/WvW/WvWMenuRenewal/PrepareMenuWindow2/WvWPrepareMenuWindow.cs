@@ -110,7 +110,7 @@ public class WvWPrepareMenuWindow : MonoBehaviour
 
 	private void SetHelpBookElement()
 	{
-		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.WvwPrepareWindow);
+		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.WvWPrepareWindow);
 		if (contentInviteElement != null && contentInviteElement.Value.isEnable)
 		{
 			this.m_helpBookElement = GlobalResources.instance.helpBookData.find(contentInviteElement.Value.help_book_id);
@@ -235,7 +235,7 @@ public class WvWPrepareMenuWindow : MonoBehaviour
 			yield break;
 		}
 		CommonUtilBase.CreateConnectDialog();
-		ServerApiResult result = ServerApiResult.SUCCESS;
+		ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
 		int fieldNo = this.m_CopyChara.CopyCharaInfo.Value.field_no;
 		if (fieldNo == 0)
 		{
@@ -245,7 +245,7 @@ public class WvWPrepareMenuWindow : MonoBehaviour
 		{
 			result = res;
 		}, new int?(this.m_CopyChara.CopyCharaInfo.Value.team_no), new int?(fieldNo));
-		if (result == ServerApiResult.SUCCESS)
+		if (result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			CommonUtilBase.DeleteConnectDialog();
 			NetManager.inst.EndAuth();
@@ -353,7 +353,7 @@ public class WvWPrepareMenuWindow : MonoBehaviour
 	{
 		if (this.m_FocusCom == null)
 		{
-			this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.m_LeftMenuWindow.GetButtons().ToArray(), UIFocusableComponent.OperationMode.Vertical, base.gameObject);
+			this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.m_LeftMenuWindow.GetButtons().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 			this.m_FocusCom.Add(this.m_InformationWindow.ButtonObject);
 			this.m_FocusCom.Add(this.m_PrepareInfoWindow.ButtonObject);
 			this.m_FocusCom.onCancelKeyAction = delegate()

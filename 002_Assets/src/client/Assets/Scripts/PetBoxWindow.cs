@@ -448,7 +448,7 @@ public class PetBoxWindow : UiPanelControl
         bool isOk = false;
         yield return CommonApi.PetChangeTakingStart((arg1) =>
         {
-            if (arg1 == ServerApiResult.OK)
+            if (arg1 == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 isOk = true;
             }
@@ -537,7 +537,7 @@ public class PetBoxWindow : UiPanelControl
         string text = string.Empty;
         yield return CommonApi.PetChangeTakingStart((arg1) =>
         {
-            if (arg1 == ServerApiResult.OK)
+            if (arg1 == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 title = StringTable.GetStringTable((StringTable.TableData)4004);
                 text = string.Format(StringTable.GetStringTable((StringTable.TableData)4005), m_SelectPetEle.pet_name);
@@ -626,7 +626,7 @@ public class PetBoxWindow : UiPanelControl
         CommonUtilBase.CreateConnectDialog();
         yield return CommonApi.PetChangeLockStart((arg1) =>
         {
-            if (arg1 == ServerApiResult.OK)
+            if (arg1 == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 text = (lock_state) ? StringTable.GetStringTable((StringTable.TableData)4012) : StringTable.GetStringTable((StringTable.TableData)4014);
             }
@@ -749,7 +749,7 @@ public class PetBoxWindow : UiPanelControl
             {
                 m_IsClick = true;
 
-                m_Result(GameConstants.WindowResult.close);
+                m_Result(GameConstants.WindowResult.Close);
                 Destroy(gameObject);
             }
             yield break;
@@ -828,7 +828,7 @@ public class PetBoxWindow : UiPanelControl
                     PetSynthesisMenu menu = null;
                     menu = PetSynthesisMenu.Create((arg1) =>
                     {
-                        if (arg1 == GameConstants.WindowResult.close)
+                        if (arg1 == GameConstants.WindowResult.Close)
                         {
                             Destroy(menu.gameObject);
                             gameObject.SetActive(true);
@@ -892,7 +892,7 @@ public class PetBoxWindow : UiPanelControl
 
                     //売却時は一覧アップデートし、キャンセルなら
                     //前画面に戻ってもらう
-                    if (res == GameConstants.WindowResult.close)
+                    if (res == GameConstants.WindowResult.Close)
                     {
                         gameObject.SetActive(true);
                         m_IsClick = false;
@@ -922,7 +922,7 @@ public class PetBoxWindow : UiPanelControl
             return;
         }
 
-        m_Result(GameConstants.WindowResult.close);
+        m_Result(GameConstants.WindowResult.Close);
         Destroy(gameObject);
     }
 
@@ -930,7 +930,7 @@ public class PetBoxWindow : UiPanelControl
     // フォーカス設定
     private void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Vertical, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 
         m_FocusCom.onCancelKeyAction = () =>
         {

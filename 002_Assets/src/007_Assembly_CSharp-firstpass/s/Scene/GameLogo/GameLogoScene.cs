@@ -47,7 +47,7 @@ public class GameLogoScene : MonoBehaviour
 	{
 		instance = this;
 
-		backgroundImage = BackgroundPanel.Create(CanvasManager.Layer.MINUS1, Color.white, true);
+		backgroundImage = BackgroundPanel.Create(CanvasManager.Layer.TouchPanel, Color.white, true);
 		moviePlayer = OpeningMovie.Create();
 		gameLogoPanel = GameLogoPanel.Create();
 		LoadingWindow = LoadingWindow.Create();
@@ -148,13 +148,13 @@ public class GameLogoScene : MonoBehaviour
 		if (!initGameSys.charaCount.HasValue || initGameSys.charaCount.Value > 0 || NetManager.inst.banLv >= 2)
 		{
 			//  タイトル読み込み
-			yield return SceneManager.LoadSceneAsync(SCENE_TITLE);
+			yield return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(SCENE_TITLE);
 		}
 		else
 		{
 			// キャラがいないなら
 			//  キャラクタメイキング読み込み
-			yield return SceneManager.LoadSceneAsync(SCENE_CHARA_MAKING);
+			yield return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(SCENE_CHARA_MAKING);
 		}
 	}
 

@@ -152,7 +152,7 @@ namespace MyRoomEnter
 			{
 				GameObject.Destroy(m_focus.gameObject);
 			}
-			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.VERTICAL, gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		}
 
 		/// <summary>
@@ -242,7 +242,7 @@ namespace MyRoomEnter
 			var game_object = gameObject;
 			m_room_enter_manager.EnterRoom((ServerApiResult result) =>
 			{
-				if (result == ServerApiResult.NO_ERROR)
+				if (result == ServerApiResult.GAMEAPIRESULT_OK)
 				{
 					if (game_object)
 					{

@@ -551,7 +551,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 									}, transElem.trans_field);
 
 									//! 成功したらウィンドウを閉じる
-									if( result == ServerApiResult._OK )
+									if( result == ServerApiResult.GAMEAPIRESULT_OK )
 									{
 										Delete();
 										yield break;
@@ -589,7 +589,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 								res = arg;
 							}, m_SelectSkillBar.Data.object_control_id);
 
-							if(res.result == ServerApiResult._OK)
+							if(res.result == ServerApiResult.GAMEAPIRESULT_OK)
 							{
 								yield return CommonApiBase.MessageBoxStart
 								(
@@ -625,7 +625,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 								response = arg;
 							});
 
-							if(response == ServerApiResult._OK)
+							if(response == ServerApiResult.GAMEAPIRESULT_OK)
 							{
 								Delete();
 								yield break;
@@ -636,9 +636,9 @@ public class WvWObjectConsoleWindow : UiPanelControl
 							break;
 						}
 
-						case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEFMDEF_LV1:
-						case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEFMDEF_LV2:
-						case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEFMDEF_LV3:
+						case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEF_MDEF_LV1:
+						case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEF_MDEF_LV2:
+						case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEF_MDEF_LV3:
 						{
 							Vector3 oldPos = this.gameObject.transform.localPosition;
 
@@ -676,7 +676,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 									}, m_SelectSkillBar.Data.object_control_id,  m_CristalCountInput.NowCnt);
 								}
 
-								if(res == ServerApiResult._OK)
+								if(res == ServerApiResult.GAMEAPIRESULT_OK)
 								{
 									yield return CommonApiBase.MessageBoxStart
 									(
@@ -753,7 +753,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 									res = arg;
 								}, m_SelectSkillBar.Data.object_control_id,  m_CristalCountInput.NowCnt);
 
-								if(res == ServerApiResult._OK)
+								if(res == ServerApiResult.GAMEAPIRESULT_OK)
 								{
 									yield return CommonApiBase.MessageBoxStart
 									(
@@ -831,7 +831,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 									res = arg;
 								}, m_SelectSkillBar.Data.object_control_id, m_CristalCountInput.NowCnt);
 
-								if(res == ServerApiResult._OK)
+								if(res == ServerApiResult.GAMEAPIRESULT_OK)
 								{
 									yield return CommonApiBase.MessageBoxStart
 									(
@@ -904,7 +904,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 									}, m_SelectSkillBar.Data.object_control_id,  m_CristalCountInput.NowCnt);
 								}
 
-								if(res == ServerApiResult._OK)
+								if(res == ServerApiResult.GAMEAPIRESULT_OK)
 								{
 									yield return CommonApiBase.MessageBoxStart
 									(
@@ -961,7 +961,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 									m_SelectSkillBar.Data.WvWMoveId
 								);
 
-							if( wvw_move_response.Result == ServerApiResult._OK)
+							if( wvw_move_response.Result == ServerApiResult.GAMEAPIRESULT_OK)
 							{
 								PlayerController.inst.transform.position  = wvw_move_response.Position;
 								PlayerController.inst.transform.eulerAngles  = new Vector3(0f, wvw_move_response.RotY, 0f);
@@ -1225,7 +1225,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 			}
 
 			//! DEFMDEFv1
-			case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEFMDEF_LV1:
+			case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEF_MDEF_LV1:
 			{
 				int value = m_SelectSkillBar.Data.add_defmdef_need_cost - m_ObjectMenuInfo.info.lv1_add_defmdef_stock;
 
@@ -1245,7 +1245,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 			}
 
 			//! DEFMDEFv2
-			case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEFMDEF_LV2:
+			case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEF_MDEF_LV2:
 			{
 				int value = m_SelectSkillBar.Data.add_defmdef_need_cost - m_ObjectMenuInfo.info.lv2_add_defmdef_stock;
 
@@ -1265,7 +1265,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 			}
 
 			//! DEFMDEFv3
-			case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEFMDEF_LV3:
+			case WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEF_MDEF_LV3:
 				int value1 = m_SelectSkillBar.Data.add_defmdef_need_cost - m_ObjectMenuInfo.info.lv3_add_defmdef_stock;
 				if(value1 < 0)
 					value1 = 0;
@@ -1337,7 +1337,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 		//! OK
 		_focusObjs.Add(m_OKButtonLabel.transform.parent.gameObject);
 
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( _focusObjs.ToArray(), UIFocusableComponent.OperationMode.BY_ALL, gameObject );
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus( _focusObjs.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject );
 	}
 
 	/**

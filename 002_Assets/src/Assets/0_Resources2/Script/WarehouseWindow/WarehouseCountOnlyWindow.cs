@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Utage;
 
 /// <summary>
 /// ロケーションのみの数を決める所
@@ -82,7 +81,7 @@ public class WarehouseCountOnlyWindow : UiPanelControl
 		m_cancelButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.WAREHOUSE_CANCEL);
 		m_countLabel.text = StringTable.GetStringTable(StringTable.TableData.ITEM_COUNT);
 
-		m_focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusList().ToArray(), UIFocusableComponent.OperationMode.Lateral, gameObject);
+		m_focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
 	private void SetText()

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Utage;
 
 /// <summary>
 /// 預ける（引き出す）アイテムの説明と数を表すウィンドウ
@@ -90,7 +89,7 @@ public class WarehouseDepositCountWindow : UiPanelControl
 		SetText();
 
 		List<GameObject> focusObjList = GetFocusObjList();
-		UIFocusableComponent focusComponent = UIFocusableComponent.CreateAndSetFocus(focusObjList.ToArray(), UIFocusableComponent.OperationMode.Lateral, gameObject);
+		UIFocusableComponent focusComponent = UIFocusableComponent.CreateAndSetFocus(focusObjList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 
 		/**************************************
 		* フォーカスリンク設定

@@ -45,7 +45,7 @@ public class StStallSelectWindow : UiPanelControl
 
 	private void SetHelpBookElement()
 	{
-		var cie = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.STREET_STALL_MAIN);
+		var cie = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.StStallSelectWindow);
 		if (cie != null && cie.Value.isEnable)
 		{
 			m_helpBookElement = GlobalResources.instance.helpBookData.find(cie.Value.help_book_id);
@@ -211,7 +211,7 @@ public class StStallSelectWindow : UiPanelControl
 		{ 
 			_result = result;
 		}, in_Item.display_no, false);
-		if (_result == ServerApiResult.SUCCEEDED)
+		if (_result == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			//通常受取
 			GameObject itemWindow = CommonApiBase.CreateUi("UI Root (2D)", "ui/StreetStall/StStallReturnItem"); 
@@ -254,7 +254,7 @@ public class StStallSelectWindow : UiPanelControl
 			{ 
 				_result = result_p;
 			}, in_Item.display_no, true);
-			if (_result == ServerApiResult.SUCCEEDED)
+			if (_result == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				name = item.jpName;
 
@@ -307,7 +307,7 @@ public class StStallSelectWindow : UiPanelControl
 	{
 		//カーソル表示
 		UIFocusableComponent.CreateAndSetFocus (GetFocusObjList ().ToArray (),
-			UIFocusableComponent.OperationMode.VERTICAL,
+			UIFocusableComponent.OperationMode.Cursor,
 			this.gameObject);
 	}
 

@@ -80,7 +80,7 @@ public class SkillBoostWindow : UiPanelControl
                 msg = "「" + m_SelectSkill.japanese_name + " Lv" + m_SelectSkill.skill_level + "」";
             }
 
-            if (res_packet.Result == ServerApiResult.SUCCESS)
+            if (res_packet.Result == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 // クライアント側でブーストをかける
                 if (ClientBoostTask())
@@ -182,6 +182,6 @@ public class SkillBoostWindow : UiPanelControl
                m_CancelButtonLabel.transform.parent.gameObject,
         };
 
-        UIFocusableComponent.CreateAndSetFocus(focusObjects, UIFocusableComponent.OperationMode.VERTICAL, gameObject);
+        UIFocusableComponent.CreateAndSetFocus(focusObjects, UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 }

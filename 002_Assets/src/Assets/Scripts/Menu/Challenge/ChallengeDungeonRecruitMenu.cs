@@ -283,7 +283,7 @@ public class ChallengeDungeonRecruitMenu : UiPanelControl
 			CommonUtilBase.DeleteConnectDialog();
 			switch (response.result)
 			{
-			case ServerApiResult.SUCCESS:
+			case ServerApiResult.GAMEAPIRESULT_OK:
 				NetManager.inst.LastEnteredFieldNo = NetManager.inst.channelFieldNo;
 				CommonApi.PvpEnterMap(m_RoomInfo.room_uid);
 				BarDestroy();
@@ -374,7 +374,7 @@ public class ChallengeDungeonRecruitMenu : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.HORIZONTAL, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 
 	private List<UnityEngine.GameObject> GetFocusObjList()

@@ -142,12 +142,12 @@ public class ElementUpgradeWindow : UiPanelControl {
 				bar.transform.SetLocalPosZ(0.0f);
 				script.SetBag( bag );
 	
-				if( itemEle.itemKind == (int)ItemElementBase.NewItemKind.EquipWep ){
+				if( itemEle.itemKind == (int)ItemElementBase.NewItemKind.WEAPON ){
 					script.IsEquip		= true;
 					script.BuffEffectLayer	= AvabelLayerMask.inst.UI_EFFECT;
 	
 					script.SetWeaponInfo (m_WeaponUniqueInfoList[bag.itemUniqueNo], true);
-				} else if( itemEle.itemKind == (int)ItemElementBase.NewItemKind.EquipArmor ){
+				} else if( itemEle.itemKind == (int)ItemElementBase.NewItemKind.ARMOR ){
 					script.IsEquip		= true;
 					script.BuffEffectLayer	= AvabelLayerMask.inst.UI_EFFECT;
 	
@@ -228,7 +228,7 @@ public class ElementUpgradeWindow : UiPanelControl {
 
 		CommonUtilBase.DeleteConnectDialog();
 
-		if (s_res == ServerApiResult.SUCCESS) {
+		if (s_res == ServerApiResult.GAMEAPIRESULT_OK) {
 			OkWindowExec.Create ((bool res) => {
 
 				m_Result( GameConstants.WindowResult.OK );
@@ -280,7 +280,7 @@ public class ElementUpgradeWindow : UiPanelControl {
 	private void SetFocus()
 	{
 		m_LeftFocusCom	= UIFocusableComponent.CreateAndSetFocus( GetLeftFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.UNION, gameObject );
+			UIFocusableComponent.OperationMode.Cursor, gameObject );
 		m_LeftFocusCom.onSubmitKeyAction	= ( GameObject obj ) =>
 		{
 			if( obj != null && obj.name == "ElementGranrItemBar" )
@@ -290,7 +290,7 @@ public class ElementUpgradeWindow : UiPanelControl {
 		};
 
 		m_RightFocusCom	= UIFocusableComponent.CreateAndSetFocus( GetRightFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.UNION, gameObject );
+			UIFocusableComponent.OperationMode.Cursor, gameObject );
 		m_RightFocusCom.onCancelKeyAction	= () =>
 		{
 			UIFocusManager.RequestFocus( m_LeftFocusCom );

@@ -275,16 +275,16 @@ public class CommonUtil : CommonApiBase
 	public static IEnumerator DownloadAvabelSettingXml(Action<bool, string, string> dst, MonoBehaviour parentObj)
 	{
 		string[] dlUrlListKrTw = new string[] {
-			GameConstants.GetAvabelSettingXmlURL(LanguageType.KorTw0),
-			GameConstants.GetAvabelSettingXmlURL(LanguageType.JP),
+			GameConstants.GetAvabelSettingXmlURL(LanguageType.Korean),
+			GameConstants.GetAvabelSettingXmlURL(LanguageType.Japanese),
 		};
 		string[] dlUrlListCn = new string[] {
-			GameConstants.GetAvabelSettingXmlURL(LanguageType.CN),
-			GameConstants.GetAvabelSettingXmlURL(LanguageType.JP),
+			GameConstants.GetAvabelSettingXmlURL(LanguageType.Chinese),
+			GameConstants.GetAvabelSettingXmlURL(LanguageType.Japanese),
 		};
 		string[] dlUrlListEn = new string[] {
-			GameConstants.GetAvabelSettingXmlURL(LanguageType.JP),
-			GameConstants.GetAvabelSettingXmlURL(LanguageType.KorTw0),
+			GameConstants.GetAvabelSettingXmlURL(LanguageType.Japanese),
+			GameConstants.GetAvabelSettingXmlURL(LanguageType.Korean),
 		};
 		string[] dlUrlListDev = new string[] {
 			GameConstants.GetAvabelSettingXmlURLForDevelop()
@@ -294,11 +294,11 @@ public class CommonUtil : CommonApiBase
 		{
 			dlUrlList = dlUrlListDev;
 		}
-		else if (StringTable.languageType == LanguageType.KorTw0 || StringTable.languageType == LanguageType.KO || StringTable.languageType == LanguageType.TW)
+		else if (StringTable.languageType == LanguageType.Korean || StringTable.languageType == LanguageType.Korean || StringTable.languageType == LanguageType.Taiwanese)
 		{
 			dlUrlList = dlUrlListKrTw;
 		}
-		else if (StringTable.languageType == LanguageType.CN)
+		else if (StringTable.languageType == LanguageType.Chinese)
 		{
 			dlUrlList = dlUrlListCn;
 		}
@@ -1183,11 +1183,11 @@ public class CommonUtil : CommonApiBase
 	public static string FormatItemParam(ItemElement ele)
 	{
 		string ret = string.Empty;
-		if(ele.itemKind == ItemElement.KIND_WEAPON)
+		if(ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			ret += GetWeaponParamText(null, ele);
 		}
-		else if(ele.itemKind == ItemElement.KIND_CLOTHES)
+		else if(ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			ret += GetClothParamText(null, ele);
 		}
@@ -1204,7 +1204,7 @@ public class CommonUtil : CommonApiBase
 	{
 		string ret = string.Empty;
 
-		if (ele.itemKind == ItemElement.KIND_WEAPON)
+		if (ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			int minP, maxP, minM, maxM;
 
@@ -1222,7 +1222,7 @@ public class CommonUtil : CommonApiBase
 										minM, maxM);
 			}
 		}
-		else if (ele.itemKind == ItemElement.KIND_CLOTHES)
+		else if (ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			int phys, mag;
 
@@ -1352,7 +1352,7 @@ public class CommonUtil : CommonApiBase
 		ItemElementFixEquipElement equipFixEle = wepEle.GetElementFixEquipElement();
 		if (equipFixEle != null)
 		{
-			if (wep_elemType == ElementType.DEFAULT)
+			if (wep_elemType == ElementType.Unattributed1)
 			{
 				wep_elemType = equipFixEle.GetElementType();
 			}
@@ -1576,7 +1576,7 @@ public class CommonUtil : CommonApiBase
 		ItemElementFixEquipElement equipFixEle = clothEle.GetElementFixEquipElement();
 		if (equipFixEle != null)
 		{
-			if (wep_elemType == ElementType.DEFAULT)
+			if (wep_elemType == ElementType.Unattributed1)
 			{
 				wep_elemType = equipFixEle.GetElementType();
 			}
@@ -1717,7 +1717,7 @@ public class CommonUtil : CommonApiBase
 	{
 		if (itemNo == 0)
 		{
-			return ElementType.DEFAULT;
+			return ElementType.Unattributed1;
 		}
 		ItemElement KiraEle = GlobalResources.instance.itemData.find(itemNo);
 		//BuffExElementsがElementのデータを持ったものが来る
@@ -1734,7 +1734,7 @@ public class CommonUtil : CommonApiBase
 	{
 		if (buffID == 0)
 		{
-			return ElementType.DEFAULT;
+			return ElementType.Unattributed1;
 		}
 		BuffExElementList buffListEle = GlobalResources.instance.buffExData.find(buffID);
 		int elementNo = buffListEle.list[0].effect_value;
@@ -1769,22 +1769,22 @@ public class CommonUtil : CommonApiBase
 		string eleText = string.Empty;
 		switch (GetElementLevel1(eleType))
 		{
-			case ElementType.Element1:
+			case ElementType.Fire1:
 				eleText = "element_1";
 				break;
-			case ElementType.Element2:
+			case ElementType.Water1:
 				eleText = "element_2";
 				break;
-			case ElementType.Element3:
+			case ElementType.Wind1:
 				eleText = "element_3";
 				break;
-			case ElementType.Element4:
+			case ElementType.Earth1:
 				eleText = "element_4";
 				break;
-			case ElementType.Element5:
+			case ElementType.Light1:
 				eleText = "element_5";
 				break;
-			case ElementType.Element6:
+			case ElementType.Dark1:
 				eleText = "element_6";
 				break;
 		}
@@ -1801,17 +1801,17 @@ public class CommonUtil : CommonApiBase
 		int level = GetElementLevel(eleType);
 		switch (GetElementLevel1(eleType))
 		{
-			case ElementType.Element1:
+			case ElementType.Fire1:
 				return endValue ? StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬120) + level : StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬120);
-			case ElementType.Element2:
+			case ElementType.Water1:
 				return endValue ? StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬121) + level : StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬121);
-			case ElementType.Element3:
+			case ElementType.Wind1:
 				return endValue ? StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬122) + level : StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬122);
-			case ElementType.Element4:
+			case ElementType.Earth1:
 				return endValue ? StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬123) + level : StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬123);
-			case ElementType.Element5:
+			case ElementType.Light1:
 				return endValue ? StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬124) + level : StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬124);
-			case ElementType.Element6:
+			case ElementType.Dark1:
 				return endValue ? StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬125) + level : StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬125);
 			default:
 				return endValue ? StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬126) + level : StringTable.GetStringTable(StringTable.TableData.生活クエスト報酬126);
@@ -1828,19 +1828,19 @@ public class CommonUtil : CommonApiBase
 		ItemElementFixEquipElement element = itemInfo.GetElementFixEquipElement();
 		switch (GetElementLevel1(element.GetElementType()))
 		{
-			case ElementType.DEFAULT:
+			case ElementType.Unattributed1:
 				return Color.white;
-			case ElementType.Element1:
+			case ElementType.Fire1:
 				return Color.red;
-			case ElementType.Element2:
+			case ElementType.Water1:
 				return Color.cyan;
-			case ElementType.Element3:
+			case ElementType.Wind1:
 				return Color.green;
-			case ElementType.Element4:
+			case ElementType.Earth1:
 				return new Color(0.94f, 0.55f, 0.39f);
-			case ElementType.Element5:
+			case ElementType.Light1:
 				return new Color(0.9f, 0.9f, 0.8f);
-			case ElementType.Element6:
+			case ElementType.Dark1:
 				return new Color(0.5f, 0.2f, 0.5f);
 			default:
 				return Color.white;
@@ -1895,7 +1895,7 @@ public class CommonUtil : CommonApiBase
 	public static IEnumerator ItemEquip(Action<EquipPutOnResponsePacket> ret, InventoryListResponsePacket.Bag equip_bag, InventoryListResponsePacket.Bag[] bag_items, EquipPutOnRequestPacket.EquipPoint? point, EquipListResponsePacket EqListPacket)
 	{
 		EquipPutOnResponsePacket equipPutOnResPacket = new EquipPutOnResponsePacket();
-		equipPutOnResPacket.inResult = (int)ServerApiResult.Success;
+		equipPutOnResPacket.inResult = (int)ServerApiResult.GAMEAPIRESULT_OK;
 		if (!point.HasValue)
 		{
 			yield return CommonUtil.GetEquipPoint((equipPoint) => point = equipPoint, equip_bag.itemNo, bag_items);
@@ -1945,11 +1945,11 @@ public class CommonUtil : CommonApiBase
 		ItemElement equipEle = GlobalResources.instance.itemData.find(equipItemNo);
 		switch (equipEle.itemKind)
 		{
-			case ItemElement.KIND_WEAPON:
+			case (byte)ItemElementBase.NewItemKind.WEAPON:
 			case ItemElement.KIND_TANDD:
 				point = EquipPutOnRequestPacket.EquipPoint.EQUIP_WEAPON;
 				break;
-			case ItemElement.KIND_CLOTHES:
+			case (byte)ItemElementBase.NewItemKind.ARMOR:
 				if (equipEle.itemsubKind == ItemElement.ITEMSUBKIND_CASE)
 				{//三点装備判定
 					point = EquipPutOnRequestPacket.EquipPoint.EQUIP_CASE;
@@ -2152,7 +2152,7 @@ public class CommonUtil : CommonApiBase
 	{
 		ItemElement itemEle = GlobalResources.instance.itemData.find(item.itemNo);
 		long UniqueNo = item.itemUniqueNo;
-		if (itemEle.itemKind == ItemElement.KIND_WEAPON)
+		if (itemEle.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			//通信処理
 			ItemInfoWeaponResponsePacket weaponRes = null;
@@ -2573,7 +2573,7 @@ public class CommonUtil : CommonApiBase
 			ItemElement itemEle = GlobalResources.instance.itemData.find(targetItem.itemNo);
 			if (itemEle.itemKind == (int)mainKind)
 			{
-				if (subKind == ItemElementBase.NewItemSubKind.None || itemEle.itemsubKind == (int)subKind)
+				if (subKind == ItemElementBase.NewItemSubKind.ASTERISK || itemEle.itemsubKind == (int)subKind)
 				{
 					//要素追加
 					result.Add(targetItem);
@@ -2822,7 +2822,7 @@ public class CommonUtil : CommonApiBase
 		string paramText = string.Empty;
 
 		int phys_min = ele.minATK, phys_max = ele.maxATK, mag_min = ele.minMATK, mag_max = ele.maxMATK;
-		if (ele.itemKind == ItemElement.KIND_WEAPON)
+		if (ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{//武器だけ補正の関係で独自処理
 			phys_min = ele.minATK;
 			phys_max = ele.maxATK;

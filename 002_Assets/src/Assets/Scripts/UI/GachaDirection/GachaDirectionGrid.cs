@@ -7,7 +7,7 @@ using static GachaDirection.GachaDirection;
 
 namespace GachaDirection
 {
-	public class GachaDirectionGrid : UIPanel
+	public class GachaDirectionGrid : UGUI.UIPanel
 	{
 		const float SeekEnableRemainTime = 0.15f;
 
@@ -219,7 +219,7 @@ namespace GachaDirection
 			PaidShop.GemData gemData, DispData dispData)
 		{
 			var panel = UGUI.UIUtil.CreatePanelUI<GachaDirectionGrid>(
-					"UGUI/GachaDirection/DirectionGridPanel", CanvasManager.Layer.Last);
+					"UGUI/GachaDirection/DirectionGridPanel", CanvasManager.Layer.SceneUI);
 
 			panel.resourceTable = resources;
 			panel.previewPack = previewPack;

@@ -10,7 +10,7 @@ using PaidShop;
 
 namespace ShopPreview
 {
-    public class ShopPreviewWindow : UIPanel
+    public class ShopPreviewWindow : UGUI.UIPanel
     {
         private static readonly string WINDOW_PATH = "UGUI/ShopPreviewWindow/ShopPreviewWindow";
 
@@ -67,7 +67,7 @@ namespace ShopPreview
         {
             var canvasManager = CanvasManager.instance;
 
-            var result = UGUI.UIUtil.CreatePanelUI<ShopPreviewWindow>(WINDOW_PATH, CanvasManager.Layer.Window);
+            var result = UGUI.UIUtil.CreatePanelUI<ShopPreviewWindow>(WINDOW_PATH, CanvasManager.Layer.SceneUI);
             if (result)
             {
                 result.callBack = res;

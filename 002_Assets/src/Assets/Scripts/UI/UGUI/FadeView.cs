@@ -13,7 +13,7 @@ namespace UGUI {
 			get {
 				if(!_instance) {
 					_instance = new GameObject("FadeView").AddComponent<FadeView>();
-					_instance.transform.SetParent(CanvasManager.instance.GetLayer(CanvasManager.Layer.UNDER), false);
+					_instance.transform.SetParent(CanvasManager.instance.GetLayer(CanvasManager.Layer.Fade), false);
 				}
 				return _instance;
 			}
@@ -121,7 +121,7 @@ namespace UGUI {
 			state = STATE.IN;
 			fadeImage.enabled = true;
 
-			tween = TweenAlpha.Begin(fadeImage.gameObject, 1f, 0f, time, 0f);
+			tween = uTools.TweenAlpha.Begin(fadeImage.gameObject, 1f, 0f, time, 0f);
 			tween.onFinished.RemoveAllListeners();
 			tween.onFinished.AddListener(OnFadeInFinished);
 		}
@@ -131,7 +131,7 @@ namespace UGUI {
 			state = STATE.OUT;
 			fadeImage.enabled = true;
 
-			tween = TweenAlpha.Begin(fadeImage.gameObject, 0f, 1f, time, 0f);
+			tween = uTools.TweenAlpha.Begin(fadeImage.gameObject, 0f, 1f, time, 0f);
 			tween.onFinished.RemoveAllListeners();
 			tween.onFinished.AddListener(OnFadeOutFinished);
 		}

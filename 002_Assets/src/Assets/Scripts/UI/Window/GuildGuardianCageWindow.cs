@@ -441,13 +441,13 @@ public class GuildGuardianCageWindow : UiPanelControl
 		//入力があったとき
 		if( isYes )
 		{
-			ServerApiResult result = ServerApiResult.TimeOut;
+			ServerApiResult result = ServerApiResult.GAMEAPIRESULT_TIMEOUT;
 			yield return CommonApi.GuildGuardianRelease( ( res ) => {result = res;} , m_SelectBar.GuardianData.Value.uid );
 			
 			string resultMsg = string.Empty;
 			switch( result )
 			{
-			case ServerApiResult.OK:
+			case ServerApiResult.GAMEAPIRESULT_OK:
 				resultMsg = string.Format( StringTable.GetStringTable(StringTable.TableData.GuardianMenuDelMsgOk) , m_SelectBar.NameLabel.text );
 				break;
 			default:
@@ -496,13 +496,13 @@ public class GuildGuardianCageWindow : UiPanelControl
 		//入力があったとき
 		if( isYes )
 		{
-			ServerApiResult result = ServerApiResult.TimeOut;
+			ServerApiResult result = ServerApiResult.GAMEAPIRESULT_TIMEOUT;
 			yield return CommonApi.GuildGuardianChange( ( res ) => {result = res;} , m_SelectBar.GuardianData.Value.uid );
 			
 			string resultMsg = string.Empty;
 			switch( result )
 			{
-			case ServerApiResult.OK:
+			case ServerApiResult.GAMEAPIRESULT_OK:
 				resultMsg = string.Format( StringTable.GetStringTable(StringTable.TableData.GuardianMenuSendMsgOk) , m_SelectBar.NameLabel.text );
 				break;
 			default:
@@ -562,7 +562,7 @@ public class GuildGuardianCageWindow : UiPanelControl
 
 		if( m_FocusCom == null )
 		{
-			m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.KEYBOART_CONTROLL, this.gameObject);
+			m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		}
 		else
 		{

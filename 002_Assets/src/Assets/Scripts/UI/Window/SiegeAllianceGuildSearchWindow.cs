@@ -305,7 +305,7 @@ public class SiegeAllianceGuildSearchWindow : UiPanelControl {
 				);
 				yield break;
 			case "BackButton":
-				m_Result(GameConstants.WindowResult.BACK);
+				m_Result(GameConstants.WindowResult.Back);
 				DestroyImmediate(this.gameObject);
 				break;
 			default:
@@ -318,14 +318,14 @@ public class SiegeAllianceGuildSearchWindow : UiPanelControl {
 		if(OverlayUiPanelControl.isExist || searchDialog != null) {
 			return;
 		}
-		m_Result(GameConstants.WindowResult.BACK);
+		m_Result(GameConstants.WindowResult.Back);
 		DestroyImmediate(this.gameObject);
 	}
 
 	private void SetFocus() {
 		List<GameObject> list = this.GetFocusObjList();
 		//左開始
-		m_FocusCom = (UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.LEFT_RIGHT, this.gameObject));
+		m_FocusCom = (UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject));
 		m_FocusCom.onCancelKeyAction = () => {
 			m_FocusCom.SelectObject(m_BackButtonLabel.transform.parent.gameObject, false);
 		};

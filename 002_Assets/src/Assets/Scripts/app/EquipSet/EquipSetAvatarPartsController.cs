@@ -136,7 +136,7 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
 
     private void ResistHelpBookInfo()
     {
-        ContentInviteElement? element = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.AvatarChange);
+        ContentInviteElement? element = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.AvatarChangeSelectWindow);
 
         if( element.HasValue )
         {
@@ -312,7 +312,7 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
         {
             ItemElement element = GlobalResources.instance.itemData.find(bag.itemNo);
             if (element == null) continue;
-            if (element.itemKind == (byte)ItemElementBase.NewItemKind.Weapon)
+            if (element.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
             {
 				//装備不可能な武器をはじく
                 if((bag.itemUniqueNo == avatarSetNoInfo[(int)EquipListResponsePacket.AvatarParts.WEAPON]))
@@ -340,7 +340,7 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
                     }
                 }
             }
-            else if( element.itemKind == (byte)ItemElementBase.NewItemKind.Armor )
+            else if( element.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR )
             {
                 switch( (ItemElementBase.NewItemSubKind)element.itemsubKind )
                 {
@@ -851,7 +851,7 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
     }
     private void CreateFocus()
     {
-        focusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObject().ToArray(),UIFocusableComponent.OperationMode.DIRECTION_KEY_LOOP, this.gameObject);
+        focusCom = UIFocusableComponent.CreateAndSetFocus( GetFocusObject().ToArray(),UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 
         focusCom.SetCancelButtonChange(equipSetWindow.cancelObject);
         focusCom.onCancelKeyAction = () =>

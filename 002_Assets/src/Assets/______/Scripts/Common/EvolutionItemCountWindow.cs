@@ -207,7 +207,7 @@ public class EvolutionItemCountWindow : UiPanelControl
 			yield return NetManager.inst.ExchangePacket<InventoryDumpResponsePacket>((InventoryDumpResponsePacket obj) => { resPacket = obj; },
 				new InventoryDumpRequestPacket(m_Bag.itemUniqueNo, (short)m_NowCount)
 			);
-			if(element.itemKind == (int)ItemElement.e_ItemKind.ITEM)
+			if(element.itemKind == (int)ItemElementBase.NewItemKind.USE)
 			{
 				yield return ShortCutManager.m_inst.ItemShortCutUpdate(m_Bag.itemNo);
 			}
@@ -301,7 +301,7 @@ public class EvolutionItemCountWindow : UiPanelControl
 				StringTable.GetStringTable(StringTable.TableData.STRING_008_2006), 
 				StringTable.GetStringTable(StringTable.TableData.STRING_008_2009)).gameObject;
 			break;
-		case ServerApiResult.NO_ERROR:
+		case ServerApiResult.GAMEAPIRESULT_OK:
 			string textEffect = string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_019_3032), element.jpName, m_NowCount);
 			if(element.isPet == true)
 			{
@@ -569,7 +569,7 @@ public class EvolutionItemCountWindow : UiPanelControl
 	private void SetFocus()
 	{
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), 
-			UIFocusableComponent.OperationMode.UP_DOWN, gameObject);
+			UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	private System.Collections.Generic.List<GameObject> GetFocusObjList()

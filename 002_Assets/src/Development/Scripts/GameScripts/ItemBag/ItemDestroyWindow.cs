@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameConstants;
+using static GameConstants;
 
 public class ItemDestroyWindow : UiPanelControl {
 	// 所持ﾀｲﾄﾙ
@@ -276,7 +276,7 @@ public class ItemDestroyWindow : UiPanelControl {
 	private void SetFocus() {
 		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
 			this.GetFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.DEFAULT,
+			UIFocusableComponent.OperationMode.Default,
 			this.gameObject
 		);
 	}

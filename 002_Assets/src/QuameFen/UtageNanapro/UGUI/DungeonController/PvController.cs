@@ -96,7 +96,7 @@ namespace UGUI.DungeonController {
 			return -1;
 		}
 		public bool IsTeamLeader(int in_playerNo, GameConstants.TeamType teamType) {
-			if(myRoomDetailInfo.rule != FieldVsRule.BTL_ROYAL) {
+			if(myRoomDetailInfo.rule != FieldVsRule.BattleRoyal) {
 				return false;
 			}
 
@@ -175,7 +175,7 @@ namespace UGUI.DungeonController {
 			m_inst = this;
 			this.teamRank = new CompactDictionary<GameConstants.TeamType, int>();
 			this.TeamRankList = new List<TeamRank>();
-			if (PlayerController.inst.fieldPlayer.teamType == GameConstants.TeamType.None) {
+			if (PlayerController.inst.fieldPlayer.teamType == GameConstants.TeamType.Empty) {
 				m_IsWatching = true;
 				//観戦に入った時にクイックスロット・拠点爆弾の使用を制限
 				ShortCutManager.m_inst.IsPvpWatching = true;
@@ -224,7 +224,7 @@ namespace UGUI.DungeonController {
 					case FieldVsRule.GvG1024:
 					case FieldVsRule.GUILD_BTL_ROYAL:
 					case FieldVsRule.FRE_FIGHT:
-					case FieldVsRule.SUB_JUGATION:
+					case FieldVsRule.Subjugation:
 						if (m_IsWatching == false) {
 							RankUpdate();
 							if (FieldVsRuleExtensions.IsBattleRoyale(myRoomDetailInfo.rule)) {
@@ -543,7 +543,7 @@ namespace UGUI.DungeonController {
 				if(myRoomDetailInfo.roomMode == PvpRoomMode.LEAGUE_PVP) {
 					RankUpdate();
 					this.TeamRankList.Sort((info1, info2) => { return info1.rank - info2.rank; });
-					if (PlayerController.inst.fieldPlayer.teamType != GameConstants.TeamType.None) {
+					if (PlayerController.inst.fieldPlayer.teamType != GameConstants.TeamType.Empty) {
 						obj = LeagueBattleResultDetail.Create(TeamRankList.ToArray(), myRoomDetailInfo).gameObject;
 					} else {
 						obj = LeagueBattleInspectResultWindow.Create(TeamRankList.ToArray(), myRoomDetailInfo).gameObject;
@@ -562,7 +562,7 @@ namespace UGUI.DungeonController {
 					this.TeamRankList.Sort((info1, info2) => { return info1.rank - info2.rank; });
 
 					if (FieldVsRuleExtensions.IsGvG(myRoomDetailInfo.rule)) {
-						if (myRoomDetailInfo.rule == FieldVsRule.SUB_JUGATION) {
+						if (myRoomDetailInfo.rule == FieldVsRule.Subjugation) {
 							obj = GvgResultDetail.CreateRankingGvG(TeamRankList.ToArray()).gameObject;
 						} else {
 							obj = GvgResultDetail.Create(TeamRankList.ToArray()).gameObject;
@@ -735,7 +735,7 @@ namespace UGUI.DungeonController {
 			if (myRoomDetailInfo.roomMode == PvpRoomMode.LEAGUE_PVP &&
 				(myRoomDetailInfo.rule == FieldVsRule.GvG ||
 				myRoomDetailInfo.rule == FieldVsRule.GvG1024 ||
-				myRoomDetailInfo.rule == FieldVsRule.SUB_JUGATION)) {
+				myRoomDetailInfo.rule == FieldVsRule.Subjugation)) {
 
 				//スコアを基に同スコアの順位を算出
 				List<scoreRankInfo> scoreRank = new List<scoreRankInfo>();
@@ -810,7 +810,7 @@ namespace UGUI.DungeonController {
 
 		private void RoomTeamInfoSetUp(ref PvpRoomDetailInfo roomInfo) {
 			//勝者のチームを取得
-			GameConstants.TeamType wintype = GameConstants.TeamType.None;
+			GameConstants.TeamType wintype = GameConstants.TeamType.Empty;
 			int winindex = roomInfo.winTeamIndex;
 			if (0 <= winindex && winindex < roomInfo.teamInfoS.Length) {
 				wintype = roomInfo.teamInfoS[winindex].team_type;
@@ -818,11 +818,11 @@ namespace UGUI.DungeonController {
 
 			//None(0)チームの情報を削除
 			List<PvpRoomTeamInfo> tinfos = new List<PvpRoomTeamInfo>(roomInfo.teamInfoS);
-			tinfos.RemoveAll(info => (info.team_type == GameConstants.TeamType.None));
+			tinfos.RemoveAll(info => (info.team_type == GameConstants.TeamType.Empty));
 			roomInfo.teamInfoS = tinfos.ToArray();
 
 			//勝者の情報を再設定
-			if(wintype != GameConstants.TeamType.None) {
+			if(wintype != GameConstants.TeamType.Empty) {
 				for (int i = 0; i < roomInfo.teamInfoS.Length; i++) {
 					if (wintype == roomInfo.teamInfoS[i].team_type) {
 						roomInfo.winTeamIndex = i;
@@ -933,25 +933,25 @@ namespace UGUI.DungeonController {
 					}
 				} else if(span.Seconds <= 1) {
 					if(leagueCountDownGameObjS[0] == null) {
-						leagueCountDownGameObjS[0] = UIUtil.CreateUI("UGUI/CountdownEffect/pvp_f_1", CanvasManager.Layer._UIEffectTop);
+						leagueCountDownGameObjS[0] = UIUtil.CreateUI("UGUI/CountdownEffect/pvp_f_1", CanvasManager.Layer.Notify);
 					}
 				} else if(span.Seconds <= 2) {
 					if(leagueCountDownGameObjS[1] == null) {
-						leagueCountDownGameObjS[1] = UIUtil.CreateUI("UGUI/CountdownEffect/pvp_f_2", CanvasManager.Layer._UIEffectTop);
+						leagueCountDownGameObjS[1] = UIUtil.CreateUI("UGUI/CountdownEffect/pvp_f_2", CanvasManager.Layer.Notify);
 					}
 				} else if(span.Seconds <= 3) {
 					if(leagueCountDownGameObjS[2] == null) {
-						leagueCountDownGameObjS[2] = UIUtil.CreateUI("UGUI/CountdownEffect/pvp_f_3", CanvasManager.Layer._UIEffectTop);
+						leagueCountDownGameObjS[2] = UIUtil.CreateUI("UGUI/CountdownEffect/pvp_f_3", CanvasManager.Layer.Notify);
 					}
 				}
 			}
 		}
 
 		public bool isMonsterAvatarRules {
-			get { return ruleElement != null && (ruleElement.team1playerType == PvRuleElement.PlayerType.FIXED_MONSTER || ruleElement.team2playerType == PvRuleElement.PlayerType.FIXED_MONSTER); }
+			get { return ruleElement != null && (ruleElement.team1playerType == PvRuleElement.PlayerType.Monster || ruleElement.team2playerType == PvRuleElement.PlayerType.Monster); }
 		}
 		public bool isFixedAvatarRules {
-			get { return ruleElement != null && (ruleElement.team1playerType != PvRuleElement.PlayerType.DEFAULT || ruleElement.team2playerType != PvRuleElement.PlayerType.DEFAULT); }
+			get { return ruleElement != null && (ruleElement.team1playerType != PvRuleElement.PlayerType.None || ruleElement.team2playerType != PvRuleElement.PlayerType.None); }
 		}
 		public bool IsUseFixedAvatar(GameConstants.TeamType teamType) {
 			if (ruleElement == null) {
@@ -965,8 +965,8 @@ namespace UGUI.DungeonController {
 
 			int myTeam = GetTeamIndex(teamType);
 			switch (myTeam) {
-				case 0: return ruleElement.team1playerType != PvRuleElement.PlayerType.DEFAULT;
-				case 1: return ruleElement.team2playerType != PvRuleElement.PlayerType.DEFAULT;
+				case 0: return ruleElement.team1playerType != PvRuleElement.PlayerType.None;
+				case 1: return ruleElement.team2playerType != PvRuleElement.PlayerType.None;
 			}
 			return false;
 		}
@@ -987,7 +987,7 @@ namespace UGUI.DungeonController {
 			}
 
 			switch (type) {
-				case PvRuleElement.PlayerType.FIXED_PLAYER: // じゅつしさん固定
+				case PvRuleElement.PlayerType.Avatar: // じゅつしさん固定
 				{
 					AvatarsElement element = GlobalResources.instance.avatarsData.Find(id);
 					if (element == null) {
@@ -1001,7 +1001,7 @@ namespace UGUI.DungeonController {
 				}
 				break;
 
-				case PvRuleElement.PlayerType.FIXED_MONSTER: // モンスター固定
+				case PvRuleElement.PlayerType.Monster: // モンスター固定
 				{
 					Monster element = GlobalResources.instance.monsterData.find(id);
 					if (element == null) {

@@ -267,7 +267,7 @@ namespace WvW
 				(result) => {
 					string message_1 = StringTable.GetStringTable (StringTable.TableData.WvWCrystalChangeWindowOK_1);
 					string message_2 = StringTable.GetStringTable (StringTable.TableData.WvWCrystalChangeWindowOK_2);
-					if(result == ServerApiResult.OK) {
+					if(result == ServerApiResult.GAMEAPIRESULT_OK) {
 						message_1 = StringTable.GetStringTable (StringTable.TableData.WvWCrystalChangeWindowDialog_1);
 						message_2 = string.Format (StringTable.GetStringTable (StringTable.TableData.WvWCrystalChangeWindowOK_3), this.m_crystal_count_manager.crystal_count);
 					} 
@@ -306,7 +306,7 @@ namespace WvW
 			List<GameObject> objects_can_focus = this.GetFocusObjList ();
 
 			this.m_focus = UIFocusableComponent.CreateAndSetFocus
-				(objects_can_focus.ToArray(),UIFocusableComponent.OperationMode.VERTICAL,this.gameObject);
+				(objects_can_focus.ToArray(),UIFocusableComponent.OperationMode.Cursor,this.gameObject);
 			this.m_focus.selectedObject = this.m_back_button.gameObject;
 
 			//クリスタル１００

@@ -603,7 +603,7 @@ public class PvRoomDetailWindow : UiPanelControl
 
 
         
-        if (result == ServerApiResult.Success)
+        if (result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             // 参加成功
 
@@ -688,7 +688,7 @@ public class PvRoomDetailWindow : UiPanelControl
         }
         else if ((m_DetailInfo.TeamType == PvRuleElement.TeamType.IndividualGuild &&
             PlayerController.inst.guildName == string.Empty) ||
-            m_DetailInfo.TeamType == PvRuleElement.TeamType.Party &&
+            m_DetailInfo.TeamType == PvRuleElement.TeamType.PARTY &&
             PartyManager.inst.IsPartyAffiliation() == false)
         {
             // 個人でギルド未所属、パーティ制で未所属はたたけない
@@ -744,7 +744,7 @@ public class PvRoomDetailWindow : UiPanelControl
         string teamName = mane.m_TextDict[44];
         string teamDesc = mane.m_TextDict[70];
 
-        if (m_DetailInfo.TeamType == PvRuleElement.TeamType.Party)
+        if (m_DetailInfo.TeamType == PvRuleElement.TeamType.PARTY)
         {
             teamName = mane.m_TextDict[45];
             teamDesc = mane.m_TextDict[71];
@@ -812,7 +812,7 @@ public class PvRoomDetailWindow : UiPanelControl
 		{
 			//個人戦かどうか
 			bool isSolo = false;
-			if (m_DetailInfo.TeamType == PvRuleElement.TeamType.Individual)
+			if (m_DetailInfo.TeamType == PvRuleElement.TeamType.FREE)
 			{
 				isSolo = true;
 			}
@@ -889,7 +889,7 @@ public class PvRoomDetailWindow : UiPanelControl
         switch (m_DetailInfo.rule)
         {
             case FieldVsRule.PvpNoLimit:
-            case FieldVsRule.Pvp:
+            case FieldVsRule.PvP:
                 
 
                 //スコアモード
@@ -979,7 +979,7 @@ public class PvRoomDetailWindow : UiPanelControl
 
         if (result == true)
         {
-            ServerApiResult serverResult = ServerApiResult.Success;
+            ServerApiResult serverResult = ServerApiResult.GAMEAPIRESULT_OK;
 
             yield return CommonApi.PvpCancelStart((obj) =>
             {
@@ -987,7 +987,7 @@ public class PvRoomDetailWindow : UiPanelControl
             }, m_RoomID);
 
 
-            if (serverResult == ServerApiResult.Success)
+            if (serverResult == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 // 退出成功
                 GameObject OKWindow = CommonApiBase.CreateUi("UI Root (2D)", "ui/PlayerTower/EditTowerMember/OKWindow");
@@ -1051,14 +1051,14 @@ public class PvRoomDetailWindow : UiPanelControl
 		if (m_WindowMode == Mode.QuickIn)
 		{
 				//観戦時は、ここで一応予約して予約時間があってるかどうかもチェック
-				ServerApiResult result = ServerApiResult.Success;
+				ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
 
 				yield return CommonApi.PvpReserveStart((obj) =>
 				{
 					result = obj;
 				}, m_RoomID);
 
-				if (result == ServerApiResult.Success)
+				if (result == ServerApiResult.GAMEAPIRESULT_OK)
 				{
 					// 参加成功
 
@@ -1448,7 +1448,7 @@ public class PvRoomDetailWindow : UiPanelControl
     void SetFocus()
     {
         //フォーカス設定
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.VERTICAL, base.gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
     }
 
     List<GameObject> GetFocusObjList()

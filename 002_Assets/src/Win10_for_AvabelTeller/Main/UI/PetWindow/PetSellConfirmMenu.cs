@@ -105,7 +105,7 @@ public class PetSellConfirmMenu : UiPanelControl {
 
 		var title = StringTable.GetStringTable(StringTable.TableData.PET_SELL_RESULT_TITLE);
 		var msg = StringTable.GetStringTable(StringTable.TableData.PET_SELL_RESULT_MSG);
-		if (result == ServerApiResult.OK) {
+		if (result == ServerApiResult.GAMEAPIRESULT_OK) {
 			msg = StringTable.GetStringTable(StringTable.TableData.PET_SELL_RESULT_MSG);
 		} else if (result == ServerApiResult.CoinErr) {
 			title = StringTable.GetStringTable(StringTable.TableData.PET_SELL_ERROR_TITLE);
@@ -122,12 +122,12 @@ public class PetSellConfirmMenu : UiPanelControl {
 
 	private void ClickCancelButton ()
 	{
-		m_CallBack(GameConstants.WindowResult.Cancel);
+		m_CallBack(GameConstants.WindowResult.CANCEL);
 	}
 
 	private void SetFocus ()
 	{
-		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Directionality, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList()

@@ -421,7 +421,7 @@ public class ElementCaseItemRestoreMenu : UiPanelControl
 		m_backEventSkip = true;
 		base.gameObject.SetActive(false);
 		CommonUtilBase.CreateConnectDialog();
-		ServerApiResult result = ServerApiResult.SUCCESS;
+		ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
 		InventoryListResponsePacket.Bag selectBag = m_selectItemInfo.Bag.Value;
 		yield return CommonApi.ElementCaseOutStart(delegate(ServerApiResult arg1)
 		{
@@ -552,7 +552,7 @@ public class ElementCaseItemRestoreMenu : UiPanelControl
 		{
 			UnityEngine.Object.Destroy(m_focusCom.gameObject);
 		}
-		UIFocusableComponent uIFocusableComponent = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.Vertical, base.gameObject);
+		UIFocusableComponent uIFocusableComponent = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		uIFocusableComponent.onSubmitKeyAction = delegate(UnityEngine.GameObject obj)
 		{
 			if (obj != null && obj.GetComponent<ItemBarBase>() != null)

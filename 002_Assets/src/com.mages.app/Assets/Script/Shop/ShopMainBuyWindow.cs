@@ -138,7 +138,7 @@ public class ShopMainBuyWindow : UiPanelControl
 			bar.SetItemInfo(itemList[idx], 0);
 			TransformExtend.SetLocalPosZ(bar.transform, -1f);
 			ItemElement itemElement = GlobalResources.instance.itemData.find(itemList[idx]);
-			if (itemElement.itemKind == ItemElementBase.ItemKind.Equip_Weapon)
+			if (itemElement.itemKind == ItemElementBase.NewItemKind.WEAPON)
 			{
 				bar.GetComponent<ShopItemBar>().SetWeakWeapon();
 			}
@@ -271,7 +271,7 @@ public class ShopMainBuyWindow : UiPanelControl
 		this.ItemBarCreate(_shopNo);
 		this.CountLabelOff();
 		string text = this.m_Mane.m_TextDict[1];
-		if (this.m_Mane != null && this.m_Mane.m_NowSelectCategory.subKind != ItemElementBase.NewItemSubKind.None)
+		if (this.m_Mane != null && this.m_Mane.m_NowSelectCategory.subKind != ItemElementBase.NewItemSubKind.ASTERISK)
 		{
 			text = text + "(" + this.m_Mane.m_SelectCategoryName + ")";
 		}
@@ -290,7 +290,7 @@ public class ShopMainBuyWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.FocusRequest, base.gameObject);
+		this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		this.m_FocusCom.onSubmitKeyAction = delegate(GameObject obj)
 		{
 			if (obj != null)

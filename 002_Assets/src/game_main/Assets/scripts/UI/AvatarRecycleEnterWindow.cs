@@ -95,7 +95,7 @@ public class AvatarRecycleEnterWindow : UiPanelControl
 
         switch (resPacket.result)
         {
-            case ServerApiResult.SUCCESS:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 CreateSuccessWindow successWindow = CreateSuccessWindow.Create(
                     (GameConstants.WindowResult res) =>
                     {
@@ -184,7 +184,7 @@ public class AvatarRecycleEnterWindow : UiPanelControl
 
     void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.BUTTON, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
     }
 
     List<GameObject> GetFocusObjList()

@@ -63,8 +63,8 @@ public class FriendAttachMailWindow : FriendMailWindow
 
         m_AttachFrameTexture.atlas = m_AttachItemTexture.atlas;
 
-        if (m_Element.itemKind == (int) ItemElement.eItemKind.WEPON ||
-            m_Element.itemKind == (int) ItemElement.eItemKind.ARMOR)
+        if (m_Element.itemKind == (int) ItemElementBase.NewItemKind.WEAPON ||
+            m_Element.itemKind == (int) ItemElementBase.NewItemKind.ARMOR)
         {
             m_AttachFrameTexture.spriteName = "waku_blue";
         }
@@ -112,15 +112,15 @@ public class FriendAttachMailWindow : FriendMailWindow
     {
         CommonUtilBase.CreateConnectDialog();
 
-        ServerApiResult s_res = ServerApiResult.FAILURE;
+        ServerApiResult s_res = ServerApiResult.GAMEAPIRESULT_FAIL;
         yield return
             CommonApi.MailGainItemStart(
                 delegate(ServerApiResult res) { s_res = res; },
                 m_MailInfo.group, m_MailInfo.mail_no, to_garage);
 
         // ショートカットの更新
-        if (s_res == ServerApiResult.SUCCESS &&
-            m_Element.itemKind == (int) ItemElement.eItemKind.ITEM &&
+        if (s_res == ServerApiResult.GAMEAPIRESULT_OK &&
+            m_Element.itemKind == (int) ItemElementBase.NewItemKind.USE &&
             m_Element.isShortCut == 1)
         {
             yield return ShortCutManager.m_inst.ItemShortCutUpdate(m_Element.itemNo);
@@ -129,7 +129,7 @@ public class FriendAttachMailWindow : FriendMailWindow
         CommonUtilBase.DeleteConnectDialog();
         CommonUtilBase.SetActiveRecursively(gameObject, false);
 
-        if (s_res == ServerApiResult.SUCCESS)
+        if (s_res == ServerApiResult.GAMEAPIRESULT_OK)
         {
             if (!to_garage)
             {

@@ -155,7 +155,7 @@ public class BlackListReportWindow : UiPanelControl
 			apiResult = result;
 		}, m_Player.playerNo, m_Input.text, m_SayLabel.text);
 		CommonUtilBase.DeleteConnectDialog();
-		if (apiResult == ServerApiResult.OK)
+		if (apiResult == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			GameObject okWindow = CommonApiBase.CreateUi("UI Root (2D)", "ui/PlayerTower/EditTowerMember/OKWindow");
 			OKWindow okw = okWindow.AddComponent<OKWindow>();
@@ -226,7 +226,7 @@ public class BlackListReportWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cross, base.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList()

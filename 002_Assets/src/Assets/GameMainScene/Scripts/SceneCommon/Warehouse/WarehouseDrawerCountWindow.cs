@@ -81,7 +81,7 @@ public class WarehouseDrawerCountWindow : UiPanelControl
   private void Start()
   {
     this.SetText();
-    UIFocusableComponent component = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ITEM_LINK_PRIORITY, this.gameObject);
+    UIFocusableComponent component = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     GameObject gameObject1 = this.transform.Find("CancelButton").gameObject;
       component.AddItemLinkElem(new UIFocusableItemLinkElem(this.m_CountInput.DownArrowObj, this.m_ItemDescPanel.ColObj, this.m_LockButtonLabel.transform.parent.gameObject, null, null));
       component.AddItemLinkElem(new UIFocusableItemLinkElem(this.m_CountInput.InputObj, this.m_ItemDescPanel.ColObj, this.m_LockButtonLabel.transform.parent.gameObject, null, null));
@@ -153,7 +153,7 @@ public class WarehouseDrawerCountWindow : UiPanelControl
       GameObject okWindow = CommonApiBase.CreateUi("UI Root (2D)", "ui/PlayerTower/EditTowerMember/OKWindow");
       OKWindow okw = okWindow.AddComponent<OKWindow>();
       okw.SetModal();
-      if (res == ServerApiResult.SUCCESS)
+      if (res == ServerApiResult.GAMEAPIRESULT_OK)
       {
         if (this.m_Item.locked)
           okw.SetText(StringTable.GetStringTable(StringTable.TableData.ITEM_LOCK), string.Format(StringTable.GetStringTable(StringTable.TableData.ITEM_UNLOCK_COMPLETE), this.m_DispBar.NameLabel.text));

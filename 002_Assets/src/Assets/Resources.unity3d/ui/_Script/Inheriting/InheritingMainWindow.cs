@@ -7,7 +7,7 @@ using UnityEngine;
 /// <summary>
 /// 引き継ぎメインウインドウ
 /// </summary>
-public class InheritingMainWindow : UIPanel {
+public class InheritingMainWindow : UGUI.UIPanel {
     /// <summary>
     /// タイトルラベル
     /// </summary>
@@ -40,7 +40,7 @@ public class InheritingMainWindow : UIPanel {
         var window = UIUtil
             .CreatePanelUI <InheritingMainWindow>(
                 "ui/Inheriting/InheritingMainWindow",
-                CanvasManager.Layer.LOCAL_TOP );
+                CanvasManager.Layer.Dialog );
 
         return window;
     }

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
-using AlvaVik;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -113,7 +112,7 @@ namespace UGUI
 				PagedMessageWindow.instance.CloseTask();
 			}
 
-			PagedMessageWindow.instance = UIUtil.CreatePanelUI<PagedMessageWindow>(UI_PATH, CanvasManager.Layer.Highest);
+			PagedMessageWindow.instance = UIUtil.CreatePanelUI<PagedMessageWindow>(UI_PATH, CanvasManager.Layer.Overlay);
 			PagedMessageWindow.instance.callBack = callBack;
 			PagedMessageWindow.instance.waitSeconds = waitSeconds;
 			return PagedMessageWindow.instance;
@@ -461,7 +460,7 @@ namespace UGUI
 
 		void Update()
 		{
-			if (PadInput.GetButtonDown(PadInput.Axes.Debug3))
+			if (PadInput.GetButtonDown(PadInput.Axes.Submit))
 			{
 				OnBackGroundButton();
 			}

@@ -70,7 +70,7 @@ namespace MyRoom {
 			if(this.m_focus != null) {
 				GameObject.Destroy(this.m_focus.gameObject);
 			}
-			this.m_focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjects(), UIFocusableComponent.OperationMode.Vertical, base.gameObject);
+			this.m_focus = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		}
 		
 		protected virtual GameObject[] GetFocusObjects() {
@@ -117,7 +117,7 @@ namespace MyRoom {
 				}
 				string title_text = StringTable.GetStringTable((StringTable.TableData.deliver));
 				string message_text = string.Format(StringTable.GetStringTable(StringTable.TableData.candidate_message_deliverFailed), item_name);
-				if(result == ServerApiResult.Ok) {
+				if(result == ServerApiResult.GAMEAPIRESULT_OK) {
 					message_text = string.Format(StringTable.GetStringTable(StringTable.TableData.candidate_message_deliverSucceeded), item_name);
 				}
 				OKWindowWithMultiMessage dialog = OKWindowWithMultiMessage.Create(delegate(){}, title_text, message_text);

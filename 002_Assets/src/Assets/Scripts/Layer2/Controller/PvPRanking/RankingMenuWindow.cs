@@ -63,7 +63,7 @@ namespace PvPRanking
 
 		public void SetHelpBookElement()
 		{
-			ContentInviteElement? nullable = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.PvPRankingMenu);
+			ContentInviteElement? nullable = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.RankingMenuWindow);
 			
 			if( nullable != null && nullable.Value.isEnable  )
 			{
@@ -88,7 +88,7 @@ namespace PvPRanking
 				GameObject.Destroy(m_focus.gameObject);
 			}
 			m_focus = UIFocusableComponent.CreateAndSetFocus(
-				GetFocusObjects(), UIFocusableComponent.OperationMode.Vertical, gameObject);
+				GetFocusObjects(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		}
 		
 		protected virtual GameObject[] GetFocusObjects()

@@ -53,7 +53,7 @@ public class OfficialPvRankingMenu : UiPanelControl
                 break;
 
             case "BackButton":
-                result(GameConstants.WindowResult.CLOSE);
+                result(GameConstants.WindowResult.Close);
                 Destroy(gameObject);
                 break;
         }
@@ -63,13 +63,13 @@ public class OfficialPvRankingMenu : UiPanelControl
     {
         if (OverlayUiPanelControl.isExist) { return; }
 
-        result(GameConstants.WindowResult.CLOSE);
+        result(GameConstants.WindowResult.Close);
         Destroy(this.gameObject);
     }
 
     private void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.PRIORITY_NORMAL, this.gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
     public List<GameObject> GetFocusObjList()

@@ -48,7 +48,7 @@ namespace GuildRoomField
 					window.SetHarvestManager(m_client.harvest_manager);
 					window.SetPlantManager(m_client.plant_manager);
 					window.SetText(m_client.text_manager);
-					window.SetHelpBookElement(UiWindowNameEnum.GUILD_ROOM_MINING_PLACE);
+					window.SetHelpBookElement(UiWindowNameEnum.GuildRoomField);
 					window.CloseRightWindow();
 					window.title_text = m_client.text_manager.mightiness_info;
 					window.SetFrameSituations(m_client.frame_manager.situations);
@@ -183,7 +183,7 @@ namespace GuildRoomField
 					int nextWinType = WINDOW_SHORTENING_ERROR;
 					switch(shorten_result)
 					{
-					case ServerApiResult.SUCCESS:
+					case ServerApiResult.GAMEAPIRESULT_OK:
 						nextWinType = WINDOW_MAIN;
 						break;
 					case ServerApiResult.ALREADY_ENDED:
@@ -254,7 +254,7 @@ namespace GuildRoomField
 						m_client.plant_manager.Plant((plant_result)=>
 						{
 							int nextWinType = WINDOW_ITEM_SET_ERROR;
-							if(plant_result == ServerApiResult.SUCCESS)
+							if(plant_result == ServerApiResult.GAMEAPIRESULT_OK)
 							{
 								nextWinType = WINDOW_ITEM_SET_SUCCESS;
 							}

@@ -33,7 +33,7 @@ namespace GuildRoomFishing
 					window.SetFrameSelectManager(base.client.select_frame_manager);
 					window.SetPlantManager(base.client.plant_manager);
 					window.SetText (base.client.text_manager);
-					window.SetHelpBookElement(UiWindowNameEnum.GUILD_ROOM_FISHING_PLACE);
+					window.SetHelpBookElement(UiWindowNameEnum.GuildRoomFishing);
 					window.CloseRightWindow();
 					window.title_text = base.client.text_manager.mightiness_info;
 					window.SetFrameSituations(base.client.frame_manager.situations);
@@ -52,7 +52,7 @@ namespace GuildRoomFishing
 			case WINDOW_HARVEST_SELECT_ITEM_WINDOW:
 				// サーバに必要な情報を送信して受け取る
 				m_client.harvest_manager.UpdateAcceptItems( ( result ) => {
-					if(result == ServerApiResult.SUCCESS)
+					if(result == ServerApiResult.GAMEAPIRESULT_OK)
 					{
 						if(base.client.select_frame_manager.situation.harvest_items != null && base.client.select_frame_manager.situation.harvest_items.Count > 0)
 						{

@@ -6,7 +6,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using ExitGames.Client.Photon;
 using UGUI;
 using UGUI.Preview;
 
@@ -15,7 +14,7 @@ namespace ShopLineup
 	/// <summary>
 	/// 商品ラインナップウィンドウ
 	/// </summary>
-	public class ShopLineupWindow : UIPanel
+	public class ShopLineupWindow : UGUI.UIPanel
 	{
 		private static readonly string WINDOW_PATH = "UGUI/ShopLineupWindow/ShopLineupWindow";
 		private static readonly string CONST_EMO_START_TIME = "EmotionStartTime";
@@ -96,7 +95,7 @@ namespace ShopLineup
 
 		public static ShopLineupWindow Create(Action res)
 		{
-			var window = UGUI.UIUtil.CreatePanelUI<ShopLineupWindow>(WINDOW_PATH, CanvasManager.Layer.UnderRegular);
+			var window = UGUI.UIUtil.CreatePanelUI<ShopLineupWindow>(WINDOW_PATH, CanvasManager.Layer.SceneUI);
 
 			if (window)
 			{

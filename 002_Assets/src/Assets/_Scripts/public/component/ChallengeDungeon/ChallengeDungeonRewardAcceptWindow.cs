@@ -339,7 +339,7 @@ public class ChallengeDungeonRewardAcceptWindow : UiPanelControl
 			}
 			break;
 
-		case ServerApiResult.OK:
+		case ServerApiResult.GAMEAPIRESULT_OK:
             {
 
                 string text = string.Format(StringTable.GetStringTable( StringTable.TableData.WINDOW_CHALLENGE_REWARD_ADDED_ITEM ), m_Element.jpName, m_NowCount );
@@ -393,7 +393,7 @@ public class ChallengeDungeonRewardAcceptWindow : UiPanelControl
 
 		// 戻る
 		case "CancelButton":
-			m_Result.Invoke(GameConstants.WindowResult.Cancel);
+			m_Result.Invoke(GameConstants.WindowResult.CANCEL);
 			Destroy(this.gameObject);
 			break;
 
@@ -429,7 +429,7 @@ public class ChallengeDungeonRewardAcceptWindow : UiPanelControl
 		if (isExecuting)
 			return;
 
-		m_Result.Invoke(GameConstants.WindowResult.Cancel);
+		m_Result.Invoke(GameConstants.WindowResult.CANCEL);
         Destroy(this.gameObject);
     }
 
@@ -507,7 +507,7 @@ public class ChallengeDungeonRewardAcceptWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.RESTORE_FOCUS_WITH_INPUT_INTERRUPT, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList()

@@ -338,7 +338,7 @@ public class ChallengeDungeonCreateMenu : UiPanelControl
 
         CommonUtilBase.CreateConnectDialog();
 
-        MapApiResult resut = MapApiResult.ERROR;
+        MapApiResult resut = MapApiResult.PACKET_RES_NG;
 
         int select_index = m_PopupList.items.FindIndex((item) => item == m_PopupList.selection);
         if (m_ChalleDunElement.isGuildOnly)
@@ -350,7 +350,7 @@ public class ChallengeDungeonCreateMenu : UiPanelControl
         yield return CommonApi.ChallengeMakeRoomStart((arg1) => resut = arg1, m_Amount + 1, m_ChalleDunElement.limit_time, m_StartWaitTime, select_index.ToString(), string.Empty, FieldVsRule.CHALLE_DUNG, 1, m_ChalleDunElement.dungeon_id, m_LimitMinLv, m_LimitMaxLv, campaignId);
         CommonUtilBase.DeleteConnectDialog();
 
-        if (resut == MapApiResult.OK)
+        if (resut == MapApiResult.PACKET_RES_OK)
         {
             CDgnController.m_IsAuthorFirstEnter = true;
 
@@ -472,7 +472,7 @@ public class ChallengeDungeonCreateMenu : UiPanelControl
                 yield return MakeRoom();
                 break;
             case "BackButton":
-                m_Result(GameConstants.WindowResult.BACK);
+                m_Result(GameConstants.WindowResult.Back);
                 Destroy(gameObject);
                 break;
         }
@@ -518,7 +518,7 @@ public class ChallengeDungeonCreateMenu : UiPanelControl
     {
         if (OverlayUiPanelControl.isExist || !m_isBackKey) { return; }
 
-        m_Result(GameConstants.WindowResult.BACK);
+        m_Result(GameConstants.WindowResult.Back);
         Destroy(gameObject);
     }
 
@@ -534,7 +534,7 @@ public class ChallengeDungeonCreateMenu : UiPanelControl
     {
         var list = GetFocusListObj();
 
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.LIST, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         m_FocusCom.onSubmitKeyAction = obj =>
         {
             if (obj != null && obj.name == "PopupList")
@@ -546,7 +546,7 @@ public class ChallengeDungeonCreateMenu : UiPanelControl
                 {
                     childList.Add(label.gameObject);
                 }
-                var childFocus = UIFocusableComponent.CreateAndSetFocus(childList.ToArray(), UIFocusableComponent.OperationMode.LIST, popup.mChild);
+                var childFocus = UIFocusableComponent.CreateAndSetFocus(childList.ToArray(), UIFocusableComponent.OperationMode.Cursor, popup.mChild);
                 childFocus.onSubmitKeyAction = (childObj) =>
                 {
                     if (obj != null)

@@ -73,7 +73,7 @@ public class ThirdJobChangeSkillListMenu : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.TOP_UI, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList()
@@ -154,7 +154,7 @@ public class ThirdJobChangeSkillListMenu : UiPanelControl
 
 		CommonUtilBase.DeleteConnectDialog();
 
-		if (res == ServerApiResult.OK)
+		if (res == ServerApiResult.GAMEAPIRESULT_OK)
 		{
 			this.RemoveShortCutPreMasterSkill(redistSkillNo);
 

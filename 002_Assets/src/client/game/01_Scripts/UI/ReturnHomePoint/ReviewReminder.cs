@@ -103,10 +103,10 @@ public static class ReviewReminder
             yield return CommonUtilBase.StartCoroutine(CommonApiBase.YesNoDialogTask(res =>
             {
                 isShow = res;
-            }, StringTable.GetStringTable(StringTable.REVIEW_TITLE)
-            , StringTable.GetStringTable(StringTable.REVIEW_MESSAGE)
-            , StringTable.GetStringTable(StringTable.REVIEW_YES)
-            , StringTable.GetStringTable(StringTable.REVIEW_NO)));
+            }, StringTable.GetStringTable(StringTable.TableData.REVIEW_TITLE)
+            , StringTable.GetStringTable(StringTable.TableData.REVIEW_MESSAGE)
+            , StringTable.GetStringTable(StringTable.TableData.REVIEW_YES)
+            , StringTable.GetStringTable(StringTable.TableData.REVIEW_NO)));
 
             if (!isShow)
             {
@@ -126,7 +126,7 @@ public static class ReviewReminder
             // 特典の取得
             yield return NetManager.inst.ExchangePacket<IosReviewGainResponse>(obj =>
             {
-                if (obj.result == ServerApiResult.RESULT_OK || obj.result == ServerApiResult.ALREADY_GAIN_REVIEW_REWARD)
+                if (obj.result == ServerApiResult.GAMEAPIRESULT_OK || obj.result == ServerApiResult.ALREADY_GAIN_REVIEW_REWARD)
                 {
                     isReceivedReward = true;
                 }
@@ -164,10 +164,10 @@ public static class ReviewReminder
             yield return CommonUtilBase.StartCoroutine(CommonApiBase.YesNoDialogTask(res =>
             {
                 isShow = res;
-            }, StringTable.GetStringTable(StringTable.REVIEW_TITLE)
-            , StringTable.GetStringTable(StringTable.REVIEW_MESSAGE)
-            , StringTable.GetStringTable(StringTable.REVIEW_YES)
-            , StringTable.GetStringTable(StringTable.REVIEW_NO)));
+            }, StringTable.GetStringTable(StringTable.TableData.REVIEW_TITLE)
+            , StringTable.GetStringTable(StringTable.TableData.REVIEW_MESSAGE)
+            , StringTable.GetStringTable(StringTable.TableData.REVIEW_YES)
+            , StringTable.GetStringTable(StringTable.TableData.REVIEW_NO)));
 
             if (!isShow)
             {
@@ -187,7 +187,7 @@ public static class ReviewReminder
             // 特典の取得
             yield return NetManager.inst.ExchangePacket<GoogleReviewGainResponse>(obj =>
             {
-                if (obj.result == ServerApiResult.RESULT_OK || obj.result == ServerApiResult.ALREADY_GAIN_REVIEW_REWARD)
+                if (obj.result == ServerApiResult.GAMEAPIRESULT_OK || obj.result == ServerApiResult.ALREADY_GAIN_REVIEW_REWARD)
                 {
                     isReceivedReward = true;
                 }

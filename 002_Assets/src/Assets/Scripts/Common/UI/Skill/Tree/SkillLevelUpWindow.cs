@@ -224,7 +224,7 @@ public class SkillLevelUpWindow : UiPanelControl
             s_result = res;
         }, m_SelectSkill.skill_item_no);
 
-        if (s_result == ServerApiResult.OK)
+        if (s_result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             UISoundManager.PlaySound(UISoundManager.SoundType.SkillLearn);
 
@@ -282,7 +282,7 @@ public class SkillLevelUpWindow : UiPanelControl
             CommonUtilBase.DeleteConnectDialog();
             OkWindowExec.Create((forward) =>
             {
-                m_Result(GameConstants.WindowResult.Yes);
+                m_Result(GameConstants.WindowResult.YES);
                 Destroy(this.gameObject);
             },
             StringTable.GetStringTable(StringTable.TableData.SkillLearn),
@@ -302,7 +302,7 @@ public class SkillLevelUpWindow : UiPanelControl
 
     public void Close()
     {
-        m_Result(GameConstants.WindowResult.No);
+        m_Result(GameConstants.WindowResult.NO);
         Destroy(this.gameObject);
     }
 
@@ -345,7 +345,7 @@ public class SkillLevelUpWindow : UiPanelControl
 
     void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.UpDownKeyScroll, this.gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         m_FocusCom.onCancelKeyAction = () =>
         {
             if (BranchWindow != null)

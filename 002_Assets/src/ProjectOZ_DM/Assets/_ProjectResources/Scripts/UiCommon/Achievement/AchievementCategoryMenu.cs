@@ -76,7 +76,7 @@ public class AchievementCategoryMenu : UiPanelControl
 			ClickBar(bar);
 		};
 
-		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.AchievementCategory) ;
+		ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.AchievementCategoryMenu) ;
 		if (contentInviteElement.HasValue)
 		{
 			if (contentInviteElement.Value.isEnable)
@@ -238,7 +238,7 @@ public class AchievementCategoryMenu : UiPanelControl
 		this.gameObject.SetActive(false);
 		AchievementResult window = AchievementResult.Create((GameConstants.WindowResult res) =>
 		{
-			if (res == GameConstants.WindowResult.BACK)
+			if (res == GameConstants.WindowResult.Back)
 			{
 				this.Close();
 			}
@@ -331,7 +331,7 @@ public class AchievementCategoryMenu : UiPanelControl
 		yield return CommonApi.AchieveGainAllStart((AchieveGainAllResponsePacket resPacket) => {
 
 			CommonUtilBase.DeleteConnectDialog();
-			if (resPacket.result == ServerApiResult.OK)
+			if (resPacket.result == ServerApiResult.GAMEAPIRESULT_OK)
 			{
 				string result = string.Empty;
 				foreach (MinimumItemInfo item in resPacket.gain_itemS)
@@ -446,7 +446,7 @@ public class AchievementCategoryMenu : UiPanelControl
 	{
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
 			GetFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.MENU_LIKE,
+			UIFocusableComponent.OperationMode.Cursor,
 			gameObject
 		);
 		m_FocusCom.disableDefaultLRMove = true;

@@ -217,16 +217,16 @@ public class EvolutionRewardItemCountWindow : UiPanelControl
     private IEnumerator MoveToGarage()
     {
         CommonUtilBase.CreateConnectDialog();
-        ServerApiResult result = ServerApiResult.Success;
+        ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
         yield return CommonApi.MoveToGarageStart(res =>
         {
             result = res;
-        }, InventoryType.ITEM, m_Bag.itemUniqueNo, m_NowCount, InventoryType.STORAGE);
+        }, InventoryType.BAG, m_Bag.itemUniqueNo, m_NowCount, InventoryType.GARAGE);
         CommonUtilBase.DeleteConnectDialog();
         string m_Context = string.Empty;
         switch (result)
         {
-            case ServerApiResult.OK:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 m_Context = string.Format(StringTable.GetStringTable((StringTable.TableData)1999), element.jpName, m_NowCount);
                 dialog = OkWindowExec.Create(res =>
                 {
@@ -258,11 +258,11 @@ public class EvolutionRewardItemCountWindow : UiPanelControl
     private IEnumerator ItemDrawer()
     {
         CommonUtilBase.CreateConnectDialog();
-        ServerApiResult s_res = ServerApiResult.Success;
+        ServerApiResult s_res = ServerApiResult.GAMEAPIRESULT_OK;
         yield return CommonApi.MoveFromGarageStart(delegate (ServerApiResult obj)
         {
             s_res = obj;
-        }, InventoryType.ITEM, m_Bag.itemUniqueNo, m_NowCount);
+        }, InventoryType.BAG, m_Bag.itemUniqueNo, m_NowCount);
         CommonUtilBase.DeleteConnectDialog();
         element = GlobalResources.instance.itemData.find(m_Bag.itemNo);
         switch (s_res)
@@ -283,7 +283,7 @@ public class EvolutionRewardItemCountWindow : UiPanelControl
                     Destroy(gameObject);
                 }, StringTable.GetStringTable((StringTable.TableData)2006), StringTable.GetStringTable((StringTable.TableData)2009)).gameObject;
                 break;
-            case ServerApiResult.OK:
+            case ServerApiResult.GAMEAPIRESULT_OK:
                 string m_Context = string.Format(StringTable.GetStringTable((StringTable.TableData)3032), element.jpName, m_NowCount);
                 if (element.isPet)
                 {
@@ -557,7 +557,7 @@ public class EvolutionRewardItemCountWindow : UiPanelControl
     /// </summary>
     private void SetFocus()
     {
-        m_FocusCom = (UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.KEY_AND_TOUCH, base.gameObject));
+        m_FocusCom = (UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject));
     }
 
     /// <summary>

@@ -12,7 +12,6 @@ using Avabel.Common.Settings.Events;
 
 using AvatarDisplay = AvatarUtil.AvatarDisplay;
 using ItemType = GameConstants.ItemType;
-using FieldVsRule = FieldElement.FieldVsRule;
 using FieldType = FieldElement.FieldType;
 using Avabel.Cutscene.Sequence;
 using Avabel.Maintenance;
@@ -308,18 +307,18 @@ public partial class NetManager : MonoBehaviour {
                 yield return CommonApiBase.AlertBoxStart (StringTable.GetStringTable (StringTable.TableData.TokenLimit));
                 yield return ReloginStart ();
                 yield break;
-            } else if (mobfieldin.inResult == MapApiResult.NOT_FOUND_CHANNEL_GROUP || mobfieldin.inResult == MapApiResult.MAP_FULL) {
+            } else if (mobfieldin.inResult == MapApiResult.NOT_FOUND_CHANNEL_GROUP || mobfieldin.inResult == MapApiResult.MOBFIELDIN_FULL) {
                 other_err_count++;
                 if (other_err_count <= 3) {
                     // チャンネル情報が取得できなかったorルーム満員の場合はタイムアウトカウンターを増やさないでリトライ
                     yield return new WaitForSeconds (1);
                     continue;
                 }
-            } else if (mobfieldin.inResult == MapApiResult.CHANNEL_CONNECT) {
+            } else if (mobfieldin.inResult == MapApiResult.PACKET_RES_OK) {
                 channelLoginState = ChannelLoginState.OK;
             }
 
-            if (mobfieldin.inResult != MapApiResult.CHANNEL_CONNECT) {
+            if (mobfieldin.inResult != MapApiResult.PACKET_RES_OK) {
                 switch (mobfieldin.inResult) {
                     case MapApiResult.MAINTENANCE:
 						if(TowerAttackController.CheckSiegeField(mapNo)) {
@@ -614,7 +613,7 @@ public partial class NetManager : MonoBehaviour {
                                 UIManager.CreateExitButton();
 							} else {
 								if (UIManager.existExitButton == true) {
-									if (fldEle.field_no < instanceDungeonNo || fldEle.field_rule != FieldElement.FieldVsRule.PVRULE) {
+									if (fldEle.field_no < instanceDungeonNo || fldEle.field_rule != FieldVsRule.PVRULE) {
 										if(is_non_rule_map == false) {
 											bool showExitButton = false;
 											ConstElement layoutMapVal = GlobalResources.instance.constData.Find ("LayoutMapNo");
@@ -670,7 +669,7 @@ public partial class NetManager : MonoBehaviour {
                         }
 
                         // PV予約カウントダウンのチェック & 生成
-                        if (fldEle.field_rule == FieldElement.FieldVsRule.PVRULE) {
+                        if (fldEle.field_rule == FieldVsRule.PVRULE) {
                             CheckPvReserve();
                         } else {
                             if (PvStartTimer.inst != null) {
