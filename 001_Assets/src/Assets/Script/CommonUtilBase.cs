@@ -17,6 +17,40 @@ public class CommonUtilBase : MonoBehaviour
 	/// ファイル名作成用の文字表（5bit → 1文字）
 	protected static readonly char[] alphatable = "abcdefghijklmnopqrstuvwxyz234567".ToCharArray();
 
+	/// <summary>
+	/// 武器ユニーク情報（名前・パラメータ表示用）
+	/// </summary>
+	public struct WeaponUniqueInfos
+	{
+		public string name;
+		public string nameWithType;
+		public string orgName;
+		public string param;
+		public long uid;
+		public ItemInfoWeaponResponsePacket wepPacket;
+		public string unlimitLvCharaName;
+		public ElementType elementType;
+		public string ElementIconPath;
+		public InventoryListResponsePacket.Bag BagItem;
+	}
+
+	/// <summary>
+	/// 防具ユニーク情報（名前・パラメータ表示用）
+	/// </summary>
+	public struct ClothUniqueInfos
+	{
+		public string name;
+		public string nameWithType;
+		public string orgName;
+		public string param;
+		public long uid;
+		public ItemInfoClothingResponsePacket clothPacket;
+		public string unlimitLvCharaName;
+		public ElementType elementType;
+		public string ElementIconPath;
+		public InventoryListResponsePacket.Bag BagItem;
+	}
+
 	private static CommonUtilBase coroutineRunner;
 
 	private static int connectDialogRequestNo;

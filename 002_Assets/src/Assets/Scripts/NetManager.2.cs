@@ -3,11 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using BattleMode;
-using Communicate;
 using InstallationWeapon;
-using Photon;
-using PvpRoomInfo = PvpRoomDetailInfo.PvpRoomInfo;
-using PvpRoomMemberInfo = PvpRoomDetailInfo.PvpRoomMemberInfo;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif

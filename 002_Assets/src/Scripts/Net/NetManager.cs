@@ -1,11 +1,7 @@
-using Net;
 using System;
 using System.Collections.Generic;
 using UGUI;
 using UnityEngine;
-using WW.Character;
-using WW.Eroge.Command;
-using Ext.WaitUntilExtensions;
 public partial class NetManager : MonoBehaviour
 {
     private void ExcuteSystemPacketEvent_PACKET_TYPE_MOVE_LIGHT(PacketType packetType, ResponsePacket packet)
@@ -429,7 +425,7 @@ public partial class NetManager : MonoBehaviour
             CreationListResponsePacket creationListResponsePacket = (CreationListResponsePacket)packet;
             for (int i = 0; i < creationListResponsePacket.list.Length; i++)
             {
-                CreationResult creationResult = creationListResponsePacket.list[i];
+                CreationListResponsePacket.CreationList creationResult = creationListResponsePacket.list[i];
                 RecvCreationMultiPacketNotify(creationResult.result, creationListResponsePacket.item_no, creationResult.amount, creationListResponsePacket.recipe_no, creationResult.created_in_garage);
             }
         }

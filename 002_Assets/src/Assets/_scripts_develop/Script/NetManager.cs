@@ -1,17 +1,12 @@
-using UPFPS;
 using System;
 using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
-using modules;
 
-using Mogera;
 
-using MograraHitDetect;
 using ICSharpCode.SharpZipLib.Zip;
-using modules.evolution;
 using MyRoom;
 using UGUI;
 

@@ -1,11 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using Constants;
 using Photon;
-using PhotonPackets;
-using PlayerLoopEx;
-using StrwConfigUtil;
 using UnityEngine;
 
 public partial class NetManager : MonoBehaviour

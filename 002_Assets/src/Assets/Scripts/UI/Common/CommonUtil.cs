@@ -1,7 +1,4 @@
-using AvabelPackagedResources;
 using ICSharpCode.SharpZipLib.Zip;
-using Satellite.XOM;
-using Satellite.XOM.Custom;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections;
 using System;
 using System.IO;
-using GameMessage;
 using UnityEngine;
 using UnityEngine.Networking;
 

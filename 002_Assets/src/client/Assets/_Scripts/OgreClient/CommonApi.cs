@@ -5,7 +5,6 @@ using System;
 using UnityEngine;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SubProcess;
 
 public partial class CommonApi : CommonUtil
 {

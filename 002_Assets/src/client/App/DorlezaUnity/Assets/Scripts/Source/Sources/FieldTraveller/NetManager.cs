@@ -4,21 +4,14 @@ using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.Networking;
-using Avabel.Context;
-using Avabel.Cutscene;
 using Deleter = UtilFunctions.Deleter;
 using UnityEngine.Rendering.PostProcessing;
-using Avabel.Common.Settings.Events;
 
 using AvatarDisplay = AvatarUtil.AvatarDisplay;
 using ItemType = GameConstants.ItemType;
 using FieldVsRule = FieldElement.FieldVsRule;
 using FieldType = FieldElement.FieldType;
-using Avabel.Cutscene.Sequence;
-using Avabel.Maintenance;
-using Avabel.Common.Android;
 using Avabel.Common.Settings.Dialog;
-using Avabel.Common.Settings.Network;
 using Avabel.AutoGuide;
 
 public partial class NetManager : MonoBehaviour {
