@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.Networking;
-using Deleter = UtilFunctions.Deleter;
-using UnityEngine.Rendering.PostProcessing;
 
 using AvatarDisplay = AvatarUtil.AvatarDisplay;
 using ItemType = GameConstants.ItemType;
