@@ -80,7 +80,7 @@ public class CaseSelectMenu : UiPanelControl
 		m_closeButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.COM_TEXT_BACK);
         //ヘルプボタンの表示
 
-        var inviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.ELEMENT_CASE_MENU);
+        var inviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.CaseSelectMenu);
         if ( inviteElement != null){
             var element = inviteElement.Value;
             if (element.isEnable ){
@@ -216,7 +216,7 @@ public class CaseSelectMenu : UiPanelControl
         // ダイアログに使われているObject一覧.
         UIFocusableComponent selecter = UIFocusableComponent.CreateAndSetFocus(
             GetFocusObjList().ToArray(),                    // ダイアログで使用されているObject.
-            UIFocusableComponent.OperationMode.UP_DOWN,
+            UIFocusableComponent.OperationMode.Cursor,
             gameObject
             );
     }

@@ -227,7 +227,7 @@ public class PetFoodUseConfirmMenu : UiPanelControl
 	/// </summary>
 	private void ClickCancel()
 	{
-		this.CallBack.Invoke(GameConstants.WindowResult.Cancel);
+		this.CallBack.Invoke(GameConstants.WindowResult.CANCEL);
 	}
 
 	/// <summary>
@@ -235,7 +235,7 @@ public class PetFoodUseConfirmMenu : UiPanelControl
 	/// </summary>
 	private void SetFocus()
 	{
-		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Vertical, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	/// <summary>

@@ -1444,7 +1444,7 @@ public class InitGameSystem : MonoBehaviour
                 if (!is_display_title)
                 {
                     string regUrl = "http://" + GameConstants.WebAPIHttpHost + "/register/free/";
-                    var webViewShopWin = PaidShop.PaidShopWebViewWindow.CreateAndOpenWebView(regUrl, webApiRequestParam, CanvasManager.Layer.Front4);
+                    var webViewShopWin = PaidShop.PaidShopWebViewWindow.CreateAndOpenWebView(regUrl, webApiRequestParam, CanvasManager.Layer.Dialog);
                     while (webViewShopWin.IsOpenWebView)
                     {
                         yield return null;
@@ -1585,7 +1585,7 @@ public class InitGameSystem : MonoBehaviour
             using (ZipFile zip = new ZipFile(mStream))
             {
                 yield return GlobalResourceLoader.LoadMultilingualData(
-                    CacheFilePath: null,
+                    datBundle: null,
                     zip: zip,
                     this,
                     delegate (float prog)
@@ -1679,7 +1679,7 @@ public class InitGameSystem : MonoBehaviour
             using (ZipFile zip = new ZipFile(mStream))
             {
                 yield return GlobalResourceLoader.LoadSystemData(
-                        CacheFilePath: null
+                        datBundle: null
                         , zip: zip
                         , delegate (float prog)
                         {

@@ -512,7 +512,7 @@ public class EquipEvolutionMenu : UiPanelControl
         ItemElement element = GlobalResources.instance.itemData.find(info.item.itemNo);
 
         // 武器　強化　個別情報
-        if (element.itemKind == (int)ItemElement.ItemKind.WEAPON)
+        if (element.itemKind == (int)ItemElementBase.NewItemKind.WEAPON)
         {
             info.type = m_NowSelectBar.ItemInfo.uneven_reduce;
 
@@ -527,9 +527,9 @@ public class EquipEvolutionMenu : UiPanelControl
             info.attIconName = GetElementSpriteName(element, m_NowSelectBar.WeaponUniqueInfo.element_no);
         }
         // 装備品　強化　個別情報
-        else if (element.itemKind == (int)ItemElement.ItemKind.CLOTHING &&
-            element.itemsubKind != (int)ItemElement.ItemSubKind.SHIELD &&
-            element.itemsubKind != (int)ItemElement.ItemSubKind.SHIELDEVOLUTION)
+        else if (element.itemKind == (int)ItemElementBase.NewItemKind.ARMOR &&
+            element.itemsubKind != (int)ItemElementBase.NewItemSubKind.SHIELD &&
+            element.itemsubKind != (int)ItemElementBase.NewItemSubKind.SHIELDEVOLUTION)
         {
             info.slotCap = m_NowSelectBar.ClothUniqueInfo.slot_cap;
             info.slotCnt = m_NowSelectBar.ClothUniqueInfo.slot_cnt;
@@ -944,7 +944,7 @@ public class EquipEvolutionMenu : UiPanelControl
     void SetFocus()
     {
         //通常パネルフォーカス設定
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.UP_DOWN, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         //フォーカスの追加設定(武器アイテムの時ののみ、素材群に移動)
         m_FocusCom.onSubmitKeyAction = (GameObject obj) =>
         {
@@ -961,7 +961,7 @@ public class EquipEvolutionMenu : UiPanelControl
         };
 
         //素材群フォーカス設定
-        m_RightFocusCom = UIFocusableComponent.CreateAndSetFocus(GetRightFocusObjList().ToArray(), UIFocusableComponent.OperationMode.UP_DOWN, gameObject);
+        m_RightFocusCom = UIFocusableComponent.CreateAndSetFocus(GetRightFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         m_RightFocusCom.onCancelKeyAction = () => { m_RightFocusCom.enabled = false; };
         m_RightFocusCom.enabled = false;
     }

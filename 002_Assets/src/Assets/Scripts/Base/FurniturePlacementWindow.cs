@@ -61,10 +61,10 @@ public class FurniturePlacementWindow : UiPanelControl
 				int next_window_type = (int)FurnitureData.UiWindow.WALL;
 				switch( element.placement_category )
 				{
-					case (byte)FurnitureData.PlacementCategory.WALL:
+					case (byte)FurnitureData.PlacementCategory.kWall:
 						next_window_type = (int)FurnitureData.UiWindow.WALL;
 						break;
-					case (byte)FurnitureData.PlacementCategory.CEILING:
+					case (byte)FurnitureData.PlacementCategory.kCeiling:
 						next_window_type = (int)FurnitureData.UiWindow.CEILING;
 						break;
 				}
@@ -191,7 +191,7 @@ public class FurniturePlacementWindow : UiPanelControl
 		objects.Add( m_placement_button_label.transform.parent.gameObject );
 
 		if( m_focus != null )	GameObject.Destroy(m_focus.gameObject);
-		m_focus = UIFocusableComponent.CreateAndSetFocus( objects.ToArray() , UIFocusableComponent.OperationMode.ACTIVE , gameObject );
+		m_focus = UIFocusableComponent.CreateAndSetFocus( objects.ToArray() , UIFocusableComponent.OperationMode.Cursor , gameObject );
 	}
 
 	void OnDestroy(){

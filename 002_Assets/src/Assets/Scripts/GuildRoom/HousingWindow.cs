@@ -47,7 +47,7 @@ namespace GuildRoom
 
 		public void SetHelpBookElement()
 		{
-			ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.GuildRoomHousingUI);
+			ContentInviteElement? contentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.GuildRoom);
 			if(contentInviteElement != null)
 			{
 				if(contentInviteElement.Value.isEnable == true)
@@ -121,7 +121,7 @@ namespace GuildRoom
 			{
 				DestroyImmediate(m_focus.gameObject);
 			}
-			m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects, UIFocusableComponent.OperationMode.VERTICAL, gameObject);
+			m_focus = UIFocusableComponent.CreateAndSetFocus(focus_objects, UIFocusableComponent.OperationMode.Cursor, gameObject);
 		}
 		
 		public override void OnChildClick(GameObject component)

@@ -348,7 +348,7 @@ public partial class NetManager : MonoBehaviour {
                     }
 
                     //ポップアップ表示
-                    OkDialog.Create(null, string.Empty, argS[0], UGUI.DialogBase.BackgroundType.WhiteTransparent);
+                    OkDialog.Create(null, string.Empty, argS[0], UGUI.DialogBase.BackgroundType.Invisible);
                 }
                 break;
             
@@ -364,7 +364,7 @@ public partial class NetManager : MonoBehaviour {
 	        {
 		        if (TechBattleRoomController.instance != null) {
 			        if (argS.Length == 2) { //Has no noInv
-				        TechBattleRoomController.instance.AddRewardItem(int.Parse(argS[0]), int.Parse(argS[1]), InventoryType.Item);
+				        TechBattleRoomController.instance.AddRewardItem(int.Parse(argS[0]), int.Parse(argS[1]), InventoryType.BAG);
 			        } else {
 				        for (int ix = 0; ix + 2 < argS.Length; ix += 3) {
 					        TechBattleRoomController.instance.AddRewardItem(int.Parse(argS[ix]), int.Parse(argS[ix + 1]), (InventoryType)int.Parse(argS[ix + 2]));

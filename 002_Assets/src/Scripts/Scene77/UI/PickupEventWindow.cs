@@ -102,7 +102,7 @@ public class PickupEventWindow : UiPanelControl
 		closeButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.Common_OK);
 
         // 言語対応がある項目は書き換える.
-        if (StringTable.languageType != LanguageType.JAPANESE)
+        if (StringTable.languageType != LanguageType.Japanese)
         {
             string tableKey;
             string setText;
@@ -265,7 +265,7 @@ public class PickupEventWindow : UiPanelControl
 	private void ClickDetailsButton()
 	{
 		string wwwURL = "http://" + GameConstants.WebAPIHttpHost + detailsWebURL;
-		detailWindow = PaidShopWebViewWindow.CreateAndOpenWebView(wwwURL, null, UGUI.CanvasManager.Layer.POPUP);
+		detailWindow = PaidShopWebViewWindow.CreateAndOpenWebView(wwwURL, null, UGUI.CanvasManager.Layer.Dialog);
 	}
 	
 	private void ClickCloseButton()
@@ -382,7 +382,7 @@ public class PickupEventWindow : UiPanelControl
 	{
 		List<GameObject> focusObjList = GetFocusObjList();
 		
-		focusCom = UIFocusableComponent.CreateAndSetFocus(focusObjList.ToArray(), UIFocusableComponent.OperationMode.HOLD_BUTTON, gameObject);
+		focusCom = UIFocusableComponent.CreateAndSetFocus(focusObjList.ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		for (int i = 0; i < focusObjList.Count; i++)
 		{
 			GameObject objCurNode = focusObjList[i];

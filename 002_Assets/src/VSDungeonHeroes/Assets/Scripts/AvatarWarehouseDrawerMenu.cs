@@ -447,7 +447,7 @@ namespace AvatarWareHouse
                 }
 
                 isTask = false;
-            }, items, dstListType == AvatarWarehouseManager.AvatarListType.Bag ? InventoryType.Bag : InventoryType.Warehouse));
+            }, items, dstListType == AvatarWarehouseManager.AvatarListType.Bag ? InventoryType.BAG : InventoryType.GARAGE));
         }
 
         public override void OnBackKey()
@@ -480,7 +480,7 @@ namespace AvatarWareHouse
         #region フォーカス関係
         private void SetFocus()
         {
-            focusComponent = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.GENERAL, gameObject);
+            focusComponent = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Default, gameObject);
         }
 
         private List<GameObject> GetFocusObjList()

@@ -51,7 +51,7 @@ public class AvatarRecycle2MaterialAvatarSelect : UiPanelControl
 
     public void Init(int id)
     {
-        AvatarRecycle2Element element = GlobalResources.instance.avatarRecycle2Data.find(id, AvatarRecycle2Data.SearchType.ID);
+        AvatarRecycle2Element element = GlobalResources.instance.avatarRecycle2Data.find(id, AvatarRecycle2Data.SearchType.eID);
         Init(element.create_item, element.base_item, element.material_category, element.material_sub_category, (int)element.cost_amount);
     }
 
@@ -184,7 +184,7 @@ public class AvatarRecycle2MaterialAvatarSelect : UiPanelControl
             Destroy(m_focus.gameObject);
         }
 
-        m_focus = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.VERTICAL, this.gameObject);
+        m_focus = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
     // 端末のバックキーが押された時に呼ばれるメソッド

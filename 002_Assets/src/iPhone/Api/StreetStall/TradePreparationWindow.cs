@@ -1,4 +1,3 @@
-using GameConstants;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -385,7 +384,7 @@ public class TradePreparationWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.VERTICAL, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	public List<GameObject> GetFocusObjList()

@@ -51,7 +51,7 @@ public class BlackListMainWindow : UiPanelControl
 		m_BarList = new List<BlackListBar>();
 		m_CharaProfile = new CompactDictionary<int, GetCharacterProfileRespons.CharacterProfileInfo>();
 		m_isBackKey = true;
-		ContentInviteElement? element = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.BlackList);
+		ContentInviteElement? element = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.BlackListMainWindow);
 		
 		if (element != null)
 		{
@@ -287,7 +287,7 @@ public class BlackListMainWindow : UiPanelControl
 	
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.WRAP_AROUND, base.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 
 		m_FocusCom.disableDefaultLRMove = true;
 		m_FocusCom.SetCancelButtonChange(m_CloseButtonLabel.transform.parent.gameObject);

@@ -327,7 +327,7 @@ public class SecondJobChangeUnlockMenu : UiPanelControl
                         break;
 
                     case GameConstants.WindowResult.CANCEL:
-                    case GameConstants.WindowResult.BACK:
+                    case GameConstants.WindowResult.Back:
                         break;
                 }
             }, m_UnlockJobCount);
@@ -484,7 +484,7 @@ public class SecondJobChangeUnlockMenu : UiPanelControl
 
     private void SetFocus()
     {
-        UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.ARROW_HV, this.gameObject);
+        UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
     }
 
     private List<GameObject> GetFocusObjList()

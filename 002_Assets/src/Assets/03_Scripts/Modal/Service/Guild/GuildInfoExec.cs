@@ -58,7 +58,7 @@ public class GuildInfoExec : UiPanelControl
 		//文言セット
 		SetTexts();
 
-		var helpBookContentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.GuildInfoUi);
+		var helpBookContentInviteElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.GuildInfoExec);
 		if (helpBookContentInviteElement != null) {
 			if (helpBookContentInviteElement.Value.isEnable) {
 				helpBookElement = GlobalResources.instance.helpBookData.find(helpBookContentInviteElement.Value.help_book_id);
@@ -365,7 +365,7 @@ public class GuildInfoExec : UiPanelControl
 				controller.callback = result => 
 				{
 					//Windowの状態に応じて返し先を変える。
-					if(result == GameConstants.WindowResult.BACK) {
+					if(result == GameConstants.WindowResult.Back) {
 						gameObject.SetActive(true);
 					}
 					else {
@@ -438,7 +438,7 @@ public class GuildInfoExec : UiPanelControl
 	/// </summary>
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.UP_DOWN, this.gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	/// <summary>

@@ -280,7 +280,7 @@ public class PetEvolutionWindow : UiPanelControl
 				break;
 				
 			case "BackButton":
-				m_Result(GameConstants.WindowResult.CLOSE);
+				m_Result(GameConstants.WindowResult.Close);
 				Destroy(gameObject);
 				break;
 			
@@ -298,7 +298,7 @@ public class PetEvolutionWindow : UiPanelControl
 			return;
 		}
 
-		m_Result(GameConstants.WindowResult.CLOSE);
+		m_Result(GameConstants.WindowResult.Close);
 		Destroy(gameObject);
 	}
 
@@ -306,7 +306,7 @@ public class PetEvolutionWindow : UiPanelControl
 	{
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
 				GetFocusObjList().ToArray(), 
-				UIFocusableComponent.OperationMode.VERTICAL,
+				UIFocusableComponent.OperationMode.Cursor,
 				gameObject);
 		m_FocusCom.onCancelKeyAction = () =>
 		{

@@ -82,7 +82,7 @@ public class HelpBookExec : UiPanelControl
             ClickBar( go );
         };
 
-        ContentInviteElement? contentElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.AbHelpBookMenuCs);
+        ContentInviteElement? contentElement = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.HelpBookExec);
         if (contentElement.HasValue) {
             if (contentElement.Value.isEnable) {
                 this.helpBookElement = GlobalResources.instance.helpBookData.find(contentElement.Value.help_book_id);
@@ -223,7 +223,7 @@ public class HelpBookExec : UiPanelControl
 
     void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.CURSOR, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         m_FocusCom.onCancelKeyAction = () => {
             m_FocusCom.SelectObject(this.m_CloseButtonLabel.transform.parent.gameObject, false);
         };

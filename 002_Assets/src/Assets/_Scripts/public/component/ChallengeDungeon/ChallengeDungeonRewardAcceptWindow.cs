@@ -393,7 +393,7 @@ public class ChallengeDungeonRewardAcceptWindow : UiPanelControl
 
 		// 戻る
 		case "CancelButton":
-			m_Result.Invoke(GameConstants.WindowResult.Cancel);
+			m_Result.Invoke(GameConstants.WindowResult.CANCEL);
 			Destroy(this.gameObject);
 			break;
 
@@ -429,7 +429,7 @@ public class ChallengeDungeonRewardAcceptWindow : UiPanelControl
 		if (isExecuting)
 			return;
 
-		m_Result.Invoke(GameConstants.WindowResult.Cancel);
+		m_Result.Invoke(GameConstants.WindowResult.CANCEL);
         Destroy(this.gameObject);
     }
 
@@ -507,7 +507,7 @@ public class ChallengeDungeonRewardAcceptWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.RESTORE_FOCUS_WITH_INPUT_INTERRUPT, this.gameObject);
+		UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 	}
 
 	private List<GameObject> GetFocusObjList()

@@ -156,7 +156,7 @@ public class PartyMenuWindow : UiPanelControl
 		
 
 		// コンテンツ招待ヘルプ
-		var data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.PartyInfoWindow);
+		var data = GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.PartyMenuWindow);
 		if (data != null && data.Value.isEnable) {
 			helpBookElement = GlobalResources.instance.helpBookData.find(data.Value.help_book_id);
 		}
@@ -433,7 +433,7 @@ public class PartyMenuWindow : UiPanelControl
 		// 立ち上がり直後は触り直した後B＞RETURNしてください。
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(
 			GetFocusObjList().ToArray(),
-			UIFocusableComponent.OperationMode.Full,
+			UIFocusableComponent.OperationMode.Cursor,
 			this.gameObject);
 
 		m_FocusCom.onCancelKeyAction = () =>

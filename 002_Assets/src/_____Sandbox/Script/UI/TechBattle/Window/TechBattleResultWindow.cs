@@ -195,7 +195,7 @@ public class TechBattleResultWindow : UiPanelControl
 						
 						switch (rewardItem.inventory_type)
 						{
-							case InventoryType.ITEM:
+							case InventoryType.BAG:
 								itemList += itemEle.jpName + " x" + rewardItem.cnt + "\n";
 								break;
 							case InventoryType.WEAPON:
@@ -484,7 +484,7 @@ public class TechBattleResultWindow : UiPanelControl
 	private void SetFocus()
 	{
 		//---
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.INPUT_GRID, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 		m_FocusCom.disableDefaultMove = true;
 	}
 	private void UpdateLinks()

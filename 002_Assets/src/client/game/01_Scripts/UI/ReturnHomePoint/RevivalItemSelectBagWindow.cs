@@ -100,10 +100,10 @@ public class RevivalItemSelectBagWindow : UiPanelControl
 
         selectItem = in_selectItem;
 
-        BagTitleLabel.text = StringTable.GetStringTable(StringTable.REVIVALITEM_WINDOW_TITLE);
-        CloseButtonLabel.text = StringTable.GetStringTable(StringTable.CLOSE);
-        DetailTitleLabel.text = StringTable.GetStringTable(StringTable.DETAIL);
-        EnterButtonLabel.text = StringTable.GetStringTable(StringTable.USE);
+        BagTitleLabel.text = StringTable.GetStringTable(StringTable.TableData.REVIVALITEM_WINDOW_TITLE);
+        CloseButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.CLOSE);
+        DetailTitleLabel.text = StringTable.GetStringTable(StringTable.TableData.DETAIL);
+        EnterButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.USE);
     }
 
     protected override void Awake()
@@ -255,7 +255,7 @@ public class RevivalItemSelectBagWindow : UiPanelControl
     private void SetFocus()
     {
         m_FocusCom =UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(),
-            UIFocusableComponent.OperationMode.HorizontalAndVertical,
+            UIFocusableComponent.OperationMode.Cursor,
                gameObject);
     }
 

@@ -76,7 +76,7 @@ public class OfficialPvEndMenuWindow : UiPanelControl
 				OfficialPvRankingWindow.Create(( bool res) => { gameObject.SetActive(true); }, PvInSessionEle, true, false);
 				break;
 			case "CloseButton":	// 閉じる
-				result(GameConstants.WindowResult.CLOSE);
+				result(GameConstants.WindowResult.Close);
 				Destroy(gameObject);
 				break;
 			default:	// ここにくる場合は、命名規則とdurableObjectの構成の不具合を直していない場合である
@@ -88,14 +88,14 @@ public class OfficialPvEndMenuWindow : UiPanelControl
 	public override void OnBackKey()
 	{
 		if (OverlayUiPanelControl.isExist) { return; }
-		result(GameConstants.WindowResult.CLOSE);
+		result(GameConstants.WindowResult.Close);
 		Destroy(gameObject);
 	}
 
 	// フォーカス処理関係
 	private void SetFocus()
 	{
-		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.BuiltInKeySet, gameObject);
+		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
 	}
 
 	public System.Collections.Generic.List<GameObject> GetFocusObjList()

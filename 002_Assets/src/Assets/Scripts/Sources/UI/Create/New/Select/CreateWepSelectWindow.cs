@@ -1,4 +1,3 @@
-using GameConstants;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -137,7 +136,7 @@ public class CreateWepSelectWindow : UiPanelControl
         foreach (InventoryListResponsePacket.Bag whItem in whItems)
         {
             ItemElement whItemEle = GlobalResources.instance.itemData.find(whItem.itemNo);
-            if (whItem.locked == false && whItemEle.itemKind == ItemTable.ITEM_KIND_WEAPON)
+            if (whItem.locked == false && whItemEle.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
             {
                 m_weaponList.Add(whItem);
             }
@@ -146,7 +145,7 @@ public class CreateWepSelectWindow : UiPanelControl
         foreach (InventoryListResponsePacket.Bag bgItem in bgItems)
         {
             ItemElement bgItemEle = GlobalResources.instance.itemData.find(bgItem.itemNo);
-            if (bgItem.locked == false && bgItemEle.itemKind == ItemTable.ITEM_KIND_WEAPON)
+            if (bgItem.locked == false && bgItemEle.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
             {
                 m_weaponList.Add(bgItem);
             }
@@ -261,7 +260,7 @@ public class CreateWepSelectWindow : UiPanelControl
     /// </summary>
     private void SetFocus()
     {
-        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.FOCUS_RING, gameObject);
+        m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
         m_FocusCom.onSubmitKeyAction = (obj) => {
             if (obj != null)
             {

@@ -568,7 +568,7 @@ public class CrystalCaseItemSelectMenu : UiPanelControl
         InventoryListResponsePacket.Bag selectBag = m_selectItemInfo.Bag.Value;
         yield return CommonApi.CrystalCaseCrystallizeStart((arg1) => {
             result = arg1;
-        }, selectBag.itemUniqueNo, 1, (isBag ) ? InventoryType.CHARACTER_BAG : InventoryType.WAREHOUSE);
+        }, selectBag.itemUniqueNo, 1, (isBag ) ? InventoryType.BAG : InventoryType.GARAGE);
 
         CommonUtilBase.DeleteConnectDialog();
         string title = StringTable.GetStringTable(4506);
@@ -800,7 +800,7 @@ public class CrystalCaseItemSelectMenu : UiPanelControl
     /// </summary>
     private void SetFocus()
     {
-        var focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.REPEAT_LEFT_RIGHT, this.gameObject);
+        var focusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
         focusCom.onSubmitKeyAction = (obj) =>
         {
             if (obj != null && obj.GetComponent<ItemBarBase>() != null)

@@ -7,7 +7,6 @@ using UnityEngine.Networking;
 
 using AvatarDisplay = AvatarUtil.AvatarDisplay;
 using ItemType = GameConstants.ItemType;
-using FieldVsRule = FieldElement.FieldVsRule;
 using FieldType = FieldElement.FieldType;
 using Avabel.Common.Settings.Dialog;
 using Avabel.AutoGuide;
@@ -605,7 +604,7 @@ public partial class NetManager : MonoBehaviour {
                                 UIManager.CreateExitButton();
 							} else {
 								if (UIManager.existExitButton == true) {
-									if (fldEle.field_no < instanceDungeonNo || fldEle.field_rule != FieldElement.FieldVsRule.PVRULE) {
+									if (fldEle.field_no < instanceDungeonNo || fldEle.field_rule != FieldVsRule.PVRULE) {
 										if(is_non_rule_map == false) {
 											bool showExitButton = false;
 											ConstElement layoutMapVal = GlobalResources.instance.constData.Find ("LayoutMapNo");
@@ -661,7 +660,7 @@ public partial class NetManager : MonoBehaviour {
                         }
 
                         // PV予約カウントダウンのチェック & 生成
-                        if (fldEle.field_rule == FieldElement.FieldVsRule.PVRULE) {
+                        if (fldEle.field_rule == FieldVsRule.PVRULE) {
                             CheckPvReserve();
                         } else {
                             if (PvStartTimer.inst != null) {
