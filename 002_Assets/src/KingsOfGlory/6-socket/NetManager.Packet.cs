@@ -1,5 +1,3 @@
-using GameConstants = NekoFramework.GamePlayData.GameConstants;
-using Monster = NekoFramework.GamePlayData.Monster;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

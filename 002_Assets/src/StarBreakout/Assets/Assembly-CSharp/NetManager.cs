@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using Photon;
 using UnityEngine;
 
 public partial class NetManager : MonoBehaviour

@@ -5,9 +5,6 @@ using System.Threading;
 using UnityEngine;
 using UnityEngine.Networking;
 
-using AvatarDisplay = AvatarUtil.AvatarDisplay;
-using ItemType = GameConstants.ItemType;
-using FieldType = FieldElement.FieldType;
 using Avabel.Common.Settings.Dialog;
 using Avabel.AutoGuide;
 
