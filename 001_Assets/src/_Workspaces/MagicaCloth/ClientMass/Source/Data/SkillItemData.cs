@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GenericDictionaryExtention;
+using static GenericDictionaryExtention;
 using Avabel;
 
 public class SkillItemData : DataDicAbstract<int, SkillItemElement>
