@@ -79,8 +79,6 @@ namespace UnityEngine
 
         internal int EffectiveScene { get { return m_Transform.root.gameObject.m_Scene; } }
 
-        public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.SceneFromHandle(EffectiveScene); } }
-
         public void SetActive(bool value)
         {
             if (m_ActiveSelf == value || m_Destroyed) return;
@@ -90,9 +88,6 @@ namespace UnityEngine
             if (!was && now) Player.ActivateHierarchy(this);
             else if (was && !now) Player.DeactivateHierarchy(this);
         }
-
-        [Obsolete("gameObject.active is obsolete. Use GameObject.SetActive(), GameObject.activeSelf or GameObject.activeInHierarchy.")]
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
         // ---- components ----
 
@@ -147,12 +142,6 @@ namespace UnityEngine
                 if (t.Name == type || t.FullName == type) return c;
             }
             return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
         }
 
         public T[] GetComponents<T>()
@@ -279,9 +268,10 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
+        // messages are not sent to inactive objects
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            if (!Messages.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
+            if (!(activeInHierarchy && Messages.Send(this, methodName, value)) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
@@ -343,23 +333,6 @@ namespace UnityEngine
                 if (i < 0 && (!rooted || t == null)) return go;
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Player.LiveGameObjects())
-                if (go.m_Tag == tag) return go;
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Player.LiveGameObjects())
-                if (go.m_Tag == tag) list.Add(go);
-            return list.ToArray();
         }
     }
 }

@@ -8,6 +8,24 @@ namespace UnityEngine
         public static bool fullScreen { get; set; }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static int sleepTimeout { get; set; } = -2; // the system setting
+
+        // Player.Reset puts the screen back as it starts.
+        internal static void Clear()
+        {
+            width = 1280;
+            height = 720;
+            fullScreen = false;
+            orientation = ScreenOrientation.LandscapeLeft;
+            sleepTimeout = -2;
+        }
+
+        // the window takes the asked size at once
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            Screen.fullScreen = fullscreen;
+        }
     }
 
     public enum ScreenOrientation
