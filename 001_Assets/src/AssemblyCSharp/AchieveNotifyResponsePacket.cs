@@ -1,4 +1,3 @@
-using ServerDataDefine;
 
 /// <summary>
 ///称号クリア通知レスポンスパケット

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 /// <summary>
 ///称号状態情報レスポンスパケット
 /// </summary>

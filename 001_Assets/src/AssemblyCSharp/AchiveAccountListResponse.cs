@@ -1,4 +1,3 @@
-using ServerDataDefine;
 
 /// <summary>
 ///アカウント称号一覧レスポンスパケット

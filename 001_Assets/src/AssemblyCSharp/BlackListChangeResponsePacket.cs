@@ -1,4 +1,3 @@
-using ServerDataDefine;
 
 /// <summary>
 ///ブラックリスト更新/削除レスポンスパケット

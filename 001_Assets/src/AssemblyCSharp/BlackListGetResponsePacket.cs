@@ -1,4 +1,3 @@
-using ServerDataDefine;
 
 /// <summary>
 ///ブラックリスト情報レスポンスパケット

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 
 /// <summary>
 ///日々ログインボーナス情報取得レスポンスパケット

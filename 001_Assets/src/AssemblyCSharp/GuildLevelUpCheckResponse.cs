@@ -1,4 +1,3 @@
-using ServerDataDefine;
 
 /// <summary>
 ///ギルドレベルアップ条件チェックするためにレスポンスパケットを作成する

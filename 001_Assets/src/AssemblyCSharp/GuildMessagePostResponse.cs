@@ -1,4 +1,3 @@
-using ServerDataDefine;
 
 /// <summary>
 ///ギルドメッセージ投稿レスポンスパケット

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 /// <summary>
 ///ギルドスキル使用レスポンスパケット
 /// </summary>

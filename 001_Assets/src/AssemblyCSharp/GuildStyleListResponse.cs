@@ -1,4 +1,3 @@
-using ServerDataDefine;
 using System;
 /// <summary>
 ///ギルドスタイル一覧レスポンスパケット

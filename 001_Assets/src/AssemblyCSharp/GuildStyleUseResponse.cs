@@ -1,4 +1,3 @@
-using ServerDataDefine;
 
 /// <summary>
 ///ギルドスタイル使用レスポンスパケット

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 
 /// <summary>
 ///枠削減通知レスポンスパケット

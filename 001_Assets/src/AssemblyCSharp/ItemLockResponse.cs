@@ -1,4 +1,3 @@
-using ServerDataDefine;
 
 /// <summary>
 /// アイテムロック設定レスポンス

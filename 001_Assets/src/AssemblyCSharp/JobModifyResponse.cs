@@ -1,4 +1,3 @@
-using ServerDataDefine;
 
 /// <summary>
 ///ジョブ変更レスポンスパケット

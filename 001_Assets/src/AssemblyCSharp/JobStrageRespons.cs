@@ -1,4 +1,3 @@
-using ServerDataDefine;
 /// <summary>
 ///ユーザーの獲得済みジョブ一覧のレスポンスパケット
 /// </summary>

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 /// <summary>
 ///メール削除レスポンスパケット
 /// </summary>

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 /// <summary>
 ///メール添付アイテム取得レスポンスパケット
 /// </summary>

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 
 /// <summary>
 ///メール内容修正レスポンスパケット

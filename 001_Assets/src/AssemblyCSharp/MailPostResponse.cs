@@ -1,4 +1,3 @@
-using ServerDataDefine;
 /// <summary>
 ///メール送信レスポンスパケット
 /// </summary>

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 public class MigrationResponse : ResponsePacket {
 
     /// <summary> クエリが成功したかどうか(エラーコード) </summary>

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 /// <summary>
 /// クエスト別ベストランキング クリア情報リストレスポンスパケット
 /// </summary>

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 
 /// <summary>
 ///クエスト(協力適正)クリア情報レスポンスパケット

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 /// <summary>
 ///クエスト総合ランキングデータレスポンスパケット
 /// </summary>

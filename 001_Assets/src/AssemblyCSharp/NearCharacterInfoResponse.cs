@@ -1,4 +1,3 @@
-using ServerDataDefine;
 /// <summary>
 ///近くのキャラクター情報レスポンスパケット
 /// </summary>

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 /// <summary>
 /// 対人戦の結果取得レスポンスパケット
 /// </summary>

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 /// <summary>
 /// 対人戦部屋作成レスポンスパケット
 /// </summary>

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 
 /// <summary>
 ///対人戦通知レスポンスパケット

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 
 /// <summary>
 ///対人戦部屋プレイヤー詳細取得レスポンスパケット

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 /// <summary>
 ///ショップ割引購入レスポンスパケット
 /// </summary>

@@ -1,5 +1,4 @@
 using System.Text;
-using serverPacket;
 
 public class AuthenticationCookieRequest : RequestPacket
 {

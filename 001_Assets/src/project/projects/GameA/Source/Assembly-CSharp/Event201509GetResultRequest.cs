@@ -1,4 +1,3 @@
-using serverPacket;
 
 public class Event201509GetResultRequest : RequestPacket
 {

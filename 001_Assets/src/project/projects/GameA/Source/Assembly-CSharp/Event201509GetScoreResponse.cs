@@ -1,5 +1,4 @@
 using System;
-using serverPacket;
 
 public class Event201509GetScoreResponse : ResponsePacket
 {
