@@ -199,7 +199,7 @@ public class TechnicalBattleData : DataDicAbstract<int, TechnicalBattleElement>
 
 
 
-		if(StringTable.languageType != XlsLanguageType.Japanese)
+		if(StringTable.languageType != LanguageType.Japanese)
 
 		{
 

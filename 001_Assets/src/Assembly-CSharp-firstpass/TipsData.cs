@@ -200,7 +200,7 @@ public class TipsData : ICreate
 
 			// ローカル言語版なら変更
 
-			if(StringTable.languageType != XlsLanguageType.Japanese &&
+			if(StringTable.languageType != LanguageType.Japanese &&
 
 			   StringTable.XlsDataDictionary.TryGetValue("Tips" + elem.id + "_" + "1", out str)
 

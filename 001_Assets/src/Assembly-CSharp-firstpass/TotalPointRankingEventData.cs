@@ -196,7 +196,7 @@ public class TotalPointRankingEventData : MasterData<TotalPointRankingEventEleme
 
 			string tmpStr;
 
-			if (StringTable.languageType != XlsLanguageType.Japanese && StringTable.XlsDataDictionary.TryGetValue("TotalPointRankingEvent" + ele.eventID + "_" + "1", out tmpStr))
+			if (StringTable.languageType != LanguageType.Japanese && StringTable.XlsDataDictionary.TryGetValue("TotalPointRankingEvent" + ele.eventID + "_" + "1", out tmpStr))
 
 			{
 

@@ -78,7 +78,7 @@ public class TotalPointRankingEventRoomData : MasterData<TotalPointRankingEventR
 
 			string tmpStr;
 
-			if (StringTable.languageType != XlsLanguageType.Japanese && StringTable.XlsDataDictionary.TryGetValue("TotalPointRankingEventRoom" + ele.eventID + "_" + "1", out tmpStr))
+			if (StringTable.languageType != LanguageType.Japanese && StringTable.XlsDataDictionary.TryGetValue("TotalPointRankingEventRoom" + ele.eventID + "_" + "1", out tmpStr))
 
 			{
 

@@ -27,7 +27,7 @@ public class GuildRoomSeedLotteryData : Avabel.ICreate {
 	{
 		dispose ();
 
-		Avabel.FileDataInputStream fis = new Avabel.FileDataInputStream (ist);
+		FileDataInputStream fis = new FileDataInputStream (ist);
 		short version;
 		fis.readHeader (out version);
 
@@ -68,6 +68,25 @@ public class GuildRoomSeedLotteryData : Avabel.ICreate {
 			}
 		}
 		return true;
+	}
+
+	/// <summary>
+	/// 釣りの待ち時間 (抽選IDのfish_time)
+	/// </summary>
+	public void GetFishTime (int id, out System.TimeSpan freshwaterTime, out System.TimeSpan marineTime)
+	{
+		freshwaterTime = System.TimeSpan.Zero;
+		marineTime = System.TimeSpan.Zero;
+		if (m_elements == null) {
+			return;
+		}
+		for (int i = 0; i < m_elements.Length; i++) {
+			if (m_elements [i] != null && m_elements [i].id == id) {
+				freshwaterTime = m_elements [i].fish_time;
+				marineTime = m_elements [i].fish_time;
+				return;
+			}
+		}
 	}
 
 	public void dispose ()

@@ -40,13 +40,13 @@ public class GuildRoomFacilityElement
     {
         switch (farm_kind)
         {
-            case (int)GuildRoomFarmCropElement.farm_kind.kFarm:
+            case GuildRoomSeedItemElement.kindIdFarm:
                 return farm_table;
-            case (int)GuildRoomFarmCropElement.farm_kind.kFish:
+            case GuildRoomSeedItemElement.kindIdFish:
                 return fish_table;
-            case (int)GuildRoomFarmCropElement.farm_kind.kMine:
+            case GuildRoomSeedItemElement.kindIdMine:
                 return mine_table;
-            case (int)GuildRoomFarmCropElement.farm_kind.kTree:
+            case GuildRoomSeedItemElement.kindIdTree:
                 return tree_table;
             default:
                 break;

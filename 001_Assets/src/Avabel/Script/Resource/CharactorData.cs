@@ -35,7 +35,7 @@ public class CharactorColorData : List<CharactorColorInfo>, ICreate {
 
             // 言語ファイルがあれば差し替える
             string tmp_lang;
-            if ( StringTable.languageType != StringTable.SYSTEM_LANGUAGE.日本語 && StringTable.XlsDataDictionary.TryGetValue( fileName + charColorInfo.id + "_1", out tmp_lang ) == true ) {
+            if ( StringTable.languageType != LanguageType.Japanese && StringTable.XlsDataDictionary.TryGetValue( fileName + charColorInfo.id + "_1", out tmp_lang ) == true ) {
                 charColorInfo.name = tmp_lang;
             }
             Add(charColorInfo);
@@ -79,7 +79,7 @@ public class CharactorPartsData : List<CharactorPartsInfo>, ICreate {
             
             // 言語ファイルがあれば差し替える
             string tmp_lang;
-            if ( StringTable.languageType != StringTable.SYSTEM_LANGUAGE.日本語 && StringTable.XlsDataDictionary.TryGetValue( fileName + charInfo.id + "_1", out tmp_lang ) == true ) {
+            if ( StringTable.languageType != LanguageType.Japanese && StringTable.XlsDataDictionary.TryGetValue( fileName + charInfo.id + "_1", out tmp_lang ) == true ) {
                 charInfo.name = tmp_lang;
             }
             Add(charInfo);

@@ -74,7 +74,7 @@ public class EvolutionDungeonData : Avabel.DataDicAbstract<int,EvolutionDungeonE
 		}
 		
 		//多言語対応
-		if (StringTable.languageType != LanguageSystem.LanguageType.Japanese)
+		if (StringTable.languageType != LanguageType.Japanese)
 		{
 			string str;
 			if (StringTable.XlsDataDictionary.TryGetValue ("EvolutionDungeon" + tmp.dungeon_id + "_1" , out str))

@@ -70,7 +70,7 @@ public class FeaturesData : MasterData<FeaturesElement> {
 			}
 			
 			//多言語対応
-			if (StringTable.languageType != LanguageSystem.LanguageType.Japanese)
+			if (StringTable.languageType != LanguageType.Japanese)
 			{
 				string str;
 				if (StringTable.XlsDataDictionary.TryGetValue ("Features" + row.id + "_1", out str))

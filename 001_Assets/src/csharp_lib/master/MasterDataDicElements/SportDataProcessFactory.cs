@@ -103,7 +103,7 @@ public class SportProcessData
 			}
 
 			//多言語対応
-			if (StringTable.languageType != LanguageSystem.LanguageType.Japanese)
+			if (StringTable.languageType != LanguageType.Japanese)
 			{
 				string str;
 				if (StringTable.XlsDataDictionary.TryGetValue ("SportProcess" + string.Format("{0:000000000}", tmp.tournament_process_no) + "_1", out str) ||

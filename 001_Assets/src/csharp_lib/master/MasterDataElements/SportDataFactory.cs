@@ -78,7 +78,7 @@ public class SportData
 			}
 
 			//多言語対応
-			if (StringTable.languageType != LanguageSystem.LanguageType.Japanese)
+			if (StringTable.languageType != LanguageType.Japanese)
 			{
 				string str;
 				if (StringTable.XlsDataDictionary.TryGetValue ("Sport" + string.Format("{0:000000000}", tmp.tournament_no) + "_1", out str) ||

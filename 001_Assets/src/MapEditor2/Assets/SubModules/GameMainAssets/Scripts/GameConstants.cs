@@ -52,54 +52,54 @@ public class GameConstants
 	/// Avabelの公開サーバー情報（日本）
 	/// </summary>
 	public static ServerInfo publicServerInfoJp = new ServerInfo(
-		isTestAddressAsClubserverAddress:	false,
-		serverNo:							120,
+		isDevelop:	false,
+		serverGroupNo:							120,
 		name:								"***日本（本番）***",
-		clubServerAddress:					"game001.game-portal.example",
-		clubServerPort:						32200,
-		resourceServerUrl:					"https://cdn.game-resources.example/",
-		resourceDirPathForVersion:			"pokebel_game_resources_official/",
-		webAPIHttpHost:						webAPIHttpHostPubJp);
+		host:					"game001.game-portal.example",
+		port:						32200,
+		resSrvUrl:					"https://cdn.game-resources.example/",
+		resDirPath:			"pokebel_game_resources_official/",
+		webHost:						webAPIHttpHostPubJp);
 
 	/// <summary>
 	/// Avabelの公開サーバー情報（輸出用）
 	/// </summary>
 	public static ServerInfo publicServerInfoEn = new ServerInfo(
-		isTestAddressAsClubserverAddress:	false,
-		serverNo:							140,
+		isDevelop:	false,
+		serverGroupNo:							140,
 		name:								"***英語（本番）***",
-		clubServerAddress:					"game016.game-portal.example",
-		clubServerPort:						32400,
-		resourceServerUrl:					"https://cdn.game-resources.example/",
-		resourceDirPathForVersion:			"pokebel_game_resources_official/",
-		webAPIHttpHost:						webAPIHttpHostPubEn);
+		host:					"game016.game-portal.example",
+		port:						32400,
+		resSrvUrl:					"https://cdn.game-resources.example/",
+		resDirPath:			"pokebel_game_resources_official/",
+		webHost:						webAPIHttpHostPubEn);
 
 	/// <summary>
 	/// Avabelの公開サーバー情報（台湾）
 	/// </summary>
 	public static ServerInfo publicServerInfoTw = new ServerInfo(
-		isTestAddressAsClubserverAddress:	false,
-		serverNo:							150,
+		isDevelop:	false,
+		serverGroupNo:							150,
 		name:								"***台湾（本番）***",
-		clubServerAddress:					"game022.game-portal.example",
-		clubServerPort:						32500,
-		resourceServerUrl:					"https://cdn.game-resources.example/",
-		resourceDirPathForVersion:			"pokebel_game_resources_official/",
-		webAPIHttpHost:						webAPIHttpHostPubTw,
+		host:					"game022.game-portal.example",
+		port:						32500,
+		resSrvUrl:					"https://cdn.game-resources.example/",
+		resDirPath:			"pokebel_game_resources_official/",
+		webHost:						webAPIHttpHostPubTw,
 		proxyWebSiteCode:					ProxyWebSiteCode.Tw);
 
 	/// <summary>
 	/// Avabelの公開サーバー情報（中国）
 	/// </summary>
 	public static ServerInfo publicServerInfoCn = new ServerInfo(
-		isTestAddressAsClubserverAddress:	false,
-		serverNo:							220,
+		isDevelop:	false,
+		serverGroupNo:							220,
 		name:								"***中国（本番）***",
-		clubServerAddress:					"192.168.1.187",
-		clubServerPort:						33200,
-		resourceServerUrl:					"https://storage.game-resources.example/resources/",
-		resourceDirPathForVersion:			"pokebel_game_resources_official/",
-		webAPIHttpHost:						webAPIHttpHostLANCn,
+		host:					"192.168.1.187",
+		port:						33200,
+		resSrvUrl:					"https://storage.game-resources.example/resources/",
+		resDirPath:			"pokebel_game_resources_official/",
+		webHost:						webAPIHttpHostLANCn,
 		proxyWebSiteCode:					ProxyWebSiteCode.LANCn);
 
 	public static string GetDevelopServerWebAPIHttpHost(LanguageType langType)
