@@ -450,7 +450,7 @@ public class ServerMappingInfoList : List<ServerMappingInfo>, Avabel.ICreate
 		}
 		if( do_shuffle )
 		{
-			SystemExtension.Array.ArrayExtension.Shuffle<HostAndPort>( out arr, arr );
+			SystemExtension.Array.Extension.Shuffle<HostAndPort>( out arr, arr );
 		}
 		return arr;
 	}
