@@ -92,7 +92,7 @@ namespace MyRoomEdit
                 yield return CommonApi.ChangeMyRoomLayout
                 (
                     ((result) => { }),
-                    (int)MyRoomLayoutChangeType.eGarage,
+                    (int)MyRoomLayoutChangeType.MoveToGarage,
                     layout_info
                 );
             }
@@ -175,11 +175,11 @@ namespace MyRoomEdit
 
         UnityEngine.Coroutine LayoutChangePlacementRoom(int item_no, long uid, int position1, int position2, int angle, long parent_uid, int attach_point)
         {
-            var change_type = MyRoomLayoutChangeType.eNewSetting;
+            var change_type = MyRoomLayoutChangeType.MoveToRoom;
             int index = Array.FindIndex(m_layout_infos, info => info.ItemUniqueId == uid);
             if (index >= 0)
             {
-                change_type = MyRoomLayoutChangeType.eChangePlacement;
+                change_type = MyRoomLayoutChangeType.RoomToRoom;
             }
             MyRoomLayoutInfo layout_info = new MyRoomLayoutInfo(uid, angle, parent_uid, attach_point, item_no, position1, position2);
             

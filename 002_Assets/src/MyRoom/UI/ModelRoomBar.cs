@@ -18,10 +18,10 @@ namespace MyRoom
 			{
 				m_meta_data = (BarMetaData)value;
 
-				FieldElement field = GlobalResources.instance.fieldData.find( m_meta_data.field_no );
-				if ( field != null )
+				FieldElement @field = GlobalResources.instance.fieldData.find( m_meta_data.field_no );
+				if ( @field != null )
 				{
-					m_name_label.text = field.field_jname;
+					m_name_label.text = @field.field_jname;
 				}
 			}
 		}

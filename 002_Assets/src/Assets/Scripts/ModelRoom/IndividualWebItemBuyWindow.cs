@@ -76,7 +76,7 @@ namespace ModelRoom
 															}, this);
 			if(!get_res){ FaildExec(); yield break; }
 
-			if( product_situation == ProductSituationCodeType.none)
+			if( product_situation == ProductSituationCodeType.NOT_SITUATION)
             {
 				//商品取得
 				int pagenum = 0;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using MyRoomEdit;
+using UGUI.Preview;
 
 namespace MyRoom
 {

@@ -1,3 +1,5 @@
+using UGUI.Preview;
+
 namespace MyRoom
 {
 	/// <summary>

@@ -9,4 +9,5 @@ public enum MailGroup
     Shop,           // item shop.
     Guild,          //guild.
     SelfSendGuild,  //SelfSendGuild.
+    FurnitureShortening,    //furniture build shortening item (my room).
 }
