@@ -45,7 +45,7 @@ namespace GuildRoom
 				AtlasResources.inst.SetItemSpriteAtlas(m_icon_sprite, furniture_element.icon_name);
 			}
 
-			GuildRoom.FurnitureStatusPreveiwInfo status_info = new FurnitureStatusPreveiwInfo(id);
+			FurnitureStatusPreveiwInfo status_info = new FurnitureStatusPreveiwInfo(id);
 			m_status_preview.SetInfo(status_info);
 		}
 

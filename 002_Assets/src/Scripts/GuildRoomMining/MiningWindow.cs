@@ -75,7 +75,7 @@ namespace GuildRoomMining {
 		public void SetHelpBookElement(GuildRoomFarmKind kind)
 		{
 			UiWindowNameEnum window_name = UiWindowNameEnum.MiningWindow_Mine;
-			if (kind == GuildRoomFarmKind.IRONWORKS) {
+			if (kind == GuildRoomFarmKind.kTree) {
 				window_name = UiWindowNameEnum.MiningWindow_Tree;
 			}
 			var content_invite = GlobalResources.instance.contentInviteData.Find(window_name);

@@ -114,7 +114,7 @@ namespace GuildRoomMining {
 			m_shorten_manager.select_shortening_item_manager = m_select_shotening_item_manager;
 			m_shorten_manager.status_manager = status_manager;
 			m_my_data_manager = new GuildRoomField.MyDataManager();
-			m_status_manager.kind = (int)GuildRoomFarmKind.MINE;
+			m_status_manager.kind = (int)GuildRoomFarmKind.kMine;
 			var farm = GuildRoomFarmController.instance;
 			if (farm != null) {
 				m_status_manager.facility_id = farm.facility_id;

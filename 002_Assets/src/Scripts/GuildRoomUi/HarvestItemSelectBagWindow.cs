@@ -30,7 +30,7 @@ namespace GuildRoomField
                 m_factory = value; 
                 window_result = delegate(GameConstants.WindowResult result)
                 {
-                    m_factory.CreateWindow(GameConstants.WindowType.GuildRoomMain);
+                    m_factory.CreateWindow(WindowFactory.WINDOW_MAIN);
                 };
             }
         }
@@ -69,7 +69,7 @@ namespace GuildRoomField
 			{
 				OKWindowWithMultiMessage.Create(delegate
 				{
-                    m_factory.CreateWindow(GameConstants.WindowType.GuildRoomMain);
+                    m_factory.CreateWindow(WindowFactory.WINDOW_MAIN);
                     GameObject.Destroy(this.gameObject);
                     GameObject.Destroy(m_harvest_item_select_window.gameObject);
                 }, m_mightiness_name, m_close_message );

@@ -25,7 +25,7 @@ namespace GuildRoomField
         {
             base.Awake();
             
-            m_harvest_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(this.transform.parent.gameObject, GameConstants.WindowType.GuildRoomHarvestItemSelect);
+            m_harvest_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(this.transform.parent.gameObject, WindowFactory.WINDOW_HARVEST_SELECT_ITEM_WINDOW);
         }
 
         public void SetWindowFactory(IWindowFactory factory)

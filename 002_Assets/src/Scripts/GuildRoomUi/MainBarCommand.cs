@@ -28,14 +28,14 @@ namespace GuildRoomField
             bool is_harvest = false, is_detail = false, is_empty =false;
             switch (meta_data.situation.state)
             {
-                case FrameState.Empty:
+                case (int)GuildRoomFarmEffectData.State.kEmpty:
                     is_empty = true;
                     break;
-                case FrameState.Growing:
+                case (int)GuildRoomFarmEffectData.State.kInSeed:
                     is_detail = true;
                     m_detail_window.SetFrameSituation(meta_data.situation);
                     break;
-                case FrameState.HarvestAble:
+                case (int)GuildRoomFarmEffectData.State.kHarvest:
                     is_harvest = true;
                     if (m_harvest_manager != null)
                     {

@@ -17,11 +17,11 @@ namespace GuildRoomField
             m_plant_manager.item_uid = meta_data.seed_info.item_uid;
             if (meta_data.seed_info.amount > 0)
             {
-                m_decision_command.next_window_type = MarketWindow.WindowType.Charge;
+                m_decision_command.next_window_type = WindowFactory.WINDOW_ITEM_CONFIRM;
             }
             else
             {
-                m_decision_command.next_window_type = MarketWindow.WindowType.General;
+                m_decision_command.next_window_type = WindowFactory.WINDOW_ITEM_BUY_WINDOW;
             }
         }
     }

@@ -29,11 +29,11 @@ namespace GuildRoom
 		protected override void Awake()
 		{
 			base.Awake();
-			m_facility_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, (int)UiWindowNameEnum.GuildRoomUI);
-			m_warehouse_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, (int)UiWindowNameEnum.GuildRoomWarehouseMaterialUI);
-			m_create_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, (int)UiWindowNameEnum.GuildRoomMaterialSelectUI);
-			m_sale_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, (int)UiWindowNameEnum.GuildRoomSaleSelectUI);
-			m_change_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, (int)UiWindowNameEnum.GuildRoomTransformSelectUI);
+			m_facility_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, WindowType.FACILITY);
+			m_warehouse_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, WindowType.FURNITURE_LIST_FILTER_SORT);
+			m_create_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, WindowType.FURNITURE);
+			m_sale_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, WindowType.FURNITURE_SALE_LIST_FILTER_SORT);
+			m_change_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, WindowType.YES_NO_LAYOUT_MAP);
 		}
 
 		public void SetWindowFactory(IWindowFactory factory)

@@ -6,8 +6,8 @@ namespace GuildRoomFelling {
 		base.Awake();
 
 		text_manager = new GuildRoomFelling.TextManager( status_manager );
-		status_manager.kind = (int)Farm_Kind.Tree;
-		frame_manager = new GuildRoomField.FrameManager( (int)Farm_Kind.Tree );
+		status_manager.kind = (int)GuildRoomFarmKind.kTree;
+		frame_manager = new GuildRoomField.FrameManager( (int)GuildRoomFarmKind.kTree );
 	}
 }
 }

@@ -16,16 +16,16 @@ namespace GuildRoomField {
         public int bonus_value = 0;
 
 		public bool is_empty {
-			get{ return ( state == (int)Growth_State.Empty ); }
+			get{ return ( state == (int)GuildRoomFarmEffectData.State.kEmpty ); }
 		}
 
 		public int state {
 			get{
-				int state = (int)Growth_State.Empty;
+				int state = (int)GuildRoomFarmEffectData.State.kEmpty;
 				if ( is_determine_item || ( System.DateTime.Now >= finish_time && seed_id > 0 ) ) {
-					state = (int)Growth_State.Completed;
+					state = (int)GuildRoomFarmEffectData.State.kHarvest;
 				} else if ( seed_id > 00 && System.DateTime.Now < finish_time ) {
-					state = (int)Growth_State.Growing;
+					state = (int)GuildRoomFarmEffectData.State.kInSeed;
 				}
 				return state;
 			}
@@ -78,7 +78,7 @@ namespace GuildRoomField {
 
 			m_shortening_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(
 				base.transform.parent.gameObject,
-				(int)GuildRoomFacilityMenu.ShorteningShop );
+				WindowFactory.WINDOW_SHORTENING_ITEM_WINDOW );
 		}
 
 		public virtual void SetWindowFactory( IWindowFactory factory ) {

@@ -31,7 +31,7 @@ namespace GuildRoomField {
 			
 			m_plant_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(
 				base.transform.parent.gameObject,
-				(int)GuildRoomFacilityMenu.OfferShop );
+				WindowFactory.WINDOW_ITEM_BUY_WINDOW );
 		}
 
 		public void SetWindowFactory( IWindowFactory factory ) {

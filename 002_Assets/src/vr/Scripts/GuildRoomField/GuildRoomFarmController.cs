@@ -57,16 +57,16 @@ public class GuildRoomFarmController : MonoBehaviour {
 		System.DateTime now = System.DateTime.Now;
 
 		m_field_infos.Clear();
-		m_field_infos.AddRange( getFrameSituation.GetSituations( facility_infos, m_section_info.section_count_field, m_facility_id, (int)Farm_Kind.Field, now ) );
+		m_field_infos.AddRange( getFrameSituation.GetSituations( facility_infos, m_section_info.section_count_field, m_facility_id, (int)GuildRoomFarmKind.kField, now ) );
 
 		m_fish_infos.Clear();
-		m_fish_infos.AddRange( getFrameSituation.GetSituations( facility_infos, m_section_info.section_count_fish, m_facility_id, (int)Farm_Kind.Fish, now ) );
+		m_fish_infos.AddRange( getFrameSituation.GetSituations( facility_infos, m_section_info.section_count_fish, m_facility_id, (int)GuildRoomFarmKind.kFish, now ) );
 
 		m_mine_infos.Clear();
-		m_mine_infos.AddRange( getFrameSituation.GetSituations( facility_infos, m_section_info.section_count_mine, m_facility_id, (int)Farm_Kind.Mine, now ) );
+		m_mine_infos.AddRange( getFrameSituation.GetSituations( facility_infos, m_section_info.section_count_mine, m_facility_id, (int)GuildRoomFarmKind.kMine, now ) );
 
 		m_tree_infos.Clear();
-		m_tree_infos.AddRange( getFrameSituation.GetSituations( facility_infos, m_section_info.section_count_tree, m_facility_id, (int)Farm_Kind.Tree, now ) );
+		m_tree_infos.AddRange( getFrameSituation.GetSituations( facility_infos, m_section_info.section_count_tree, m_facility_id, (int)GuildRoomFarmKind.kTree, now ) );
 	}
 
 	List<NPCController> m_field_npcs = new List<NPCController>();
@@ -115,58 +115,58 @@ public class GuildRoomFarmController : MonoBehaviour {
 		m_tree_npcs.Clear();
 
 		for( int i = 0; i < section_info.section_count_field; i++ ) {
-			yield return AddFarmNPC( ( npc ) => { }, (int)Farm_Kind.Field, i );
+			yield return AddFarmNPC( ( npc ) => { }, (int)GuildRoomFarmKind.kField, i );
 		}
 		for( int i = 0; i < section_info.section_count_fish; i++ ) {
-			yield return AddFarmNPC( ( npc ) => { }, (int)Farm_Kind.Fish, i );
+			yield return AddFarmNPC( ( npc ) => { }, (int)GuildRoomFarmKind.kFish, i );
 		}
 		for( int i = 0; i < section_info.section_count_mine; i++ ) {
-			yield return AddFarmNPC( ( npc ) => { }, (int)Farm_Kind.Mine, i );
+			yield return AddFarmNPC( ( npc ) => { }, (int)GuildRoomFarmKind.kMine, i );
 		}
 		for( int i = 0; i < section_info.section_count_tree; i++ ) {
-			yield return AddFarmNPC( ( npc ) => { }, (int)Farm_Kind.Tree, i );
+			yield return AddFarmNPC( ( npc ) => { }, (int)GuildRoomFarmKind.kTree, i );
 		}
 
 		for ( int i = m_field_npcs.Count - 1; i >= 0; --i ) {
 			NPCController npc = m_field_npcs[i];
-			GuildRoomField.FrameSituation situation = GetSituation( (int)Farm_Kind.Field, i );
+			GuildRoomField.FrameSituation situation = GetSituation( (int)GuildRoomFarmKind.kField, i );
 			if ( situation == null ) {
 				continue;
 			}
-			UpdateNPC( npc, (int)Farm_Kind.Field, situation.state, situation.bonus_value, (int)situation.rest_time.TotalSeconds );
+			UpdateNPC( npc, (int)GuildRoomFarmKind.kField, situation.state, situation.bonus_value, (int)situation.rest_time.TotalSeconds );
 		}
 		for ( int i = m_fish_npcs.Count - 1; i >= 0; --i ) {
 			NPCController npc = m_fish_npcs[i];
-			GuildRoomField.FrameSituation situation = GetSituation( (int)Farm_Kind.Fish, i );
+			GuildRoomField.FrameSituation situation = GetSituation( (int)GuildRoomFarmKind.kFish, i );
 			if ( situation == null ) {
 				continue;
 			}
-			UpdateNPC( npc, (int)Farm_Kind.Fish, situation.state, situation.bonus_value, (int)situation.rest_time.TotalSeconds );
+			UpdateNPC( npc, (int)GuildRoomFarmKind.kFish, situation.state, situation.bonus_value, (int)situation.rest_time.TotalSeconds );
 		}
 		for ( int i = m_mine_npcs.Count - 1; i >= 0; --i ) {
 			NPCController npc = m_mine_npcs[i];
-			GuildRoomField.FrameSituation situation = GetSituation( (int)Farm_Kind.Mine, i );
+			GuildRoomField.FrameSituation situation = GetSituation( (int)GuildRoomFarmKind.kMine, i );
 			if ( situation == null ) {
 				continue;
 			}
-			UpdateNPC( npc, (int)Farm_Kind.Mine, situation.state, situation.bonus_value, (int)situation.rest_time.TotalSeconds );
+			UpdateNPC( npc, (int)GuildRoomFarmKind.kMine, situation.state, situation.bonus_value, (int)situation.rest_time.TotalSeconds );
 		}
 		for ( int i = m_tree_npcs.Count - 1; i >= 0; --i ) {
 			NPCController npc = m_tree_npcs[i];
-			GuildRoomField.FrameSituation situation = GetSituation( (int)Farm_Kind.Tree, i );
+			GuildRoomField.FrameSituation situation = GetSituation( (int)GuildRoomFarmKind.kTree, i );
 			if ( situation == null ) {
 				continue;
 			}
-			UpdateNPC( npc, (int)Farm_Kind.Tree, situation.state, situation.bonus_value, (int)situation.rest_time.TotalSeconds );
+			UpdateNPC( npc, (int)GuildRoomFarmKind.kTree, situation.state, situation.bonus_value, (int)situation.rest_time.TotalSeconds );
 		}
 	}
 
 	public GuildRoomField.FrameSituation[] GetSituations( int kind ) {
 		switch ( kind ) {
-		case (int)Farm_Kind.Field:	return m_field_infos.ToArray();
-		case (int)Farm_Kind.Fish:	return m_fish_infos.ToArray();
-		case (int)Farm_Kind.Mine:	return m_mine_infos.ToArray();
-		case (int)Farm_Kind.Tree:	return m_tree_infos.ToArray();
+		case (int)GuildRoomFarmKind.kField:	return m_field_infos.ToArray();
+		case (int)GuildRoomFarmKind.kFish:	return m_fish_infos.ToArray();
+		case (int)GuildRoomFarmKind.kMine:	return m_mine_infos.ToArray();
+		case (int)GuildRoomFarmKind.kTree:	return m_tree_infos.ToArray();
 		}
 		return null;
 	}
@@ -195,7 +195,7 @@ public class GuildRoomFarmController : MonoBehaviour {
 	}
 
 	public void SetSectionExpAndLevel( int farm_kind, int exp, int level ) {
-		if( 0 <= farm_kind && farm_kind < (int)Farm_Kind.Error ) {
+		if( 0 <= farm_kind && farm_kind < (int)GuildRoomFarmKind.kTypeCount ) {
 			m_section_info.exp[farm_kind] = exp;
 			m_section_info.level[farm_kind] = level;
 
@@ -230,16 +230,16 @@ public class GuildRoomFarmController : MonoBehaviour {
 					situation = new GuildRoomField.FrameSituation();
 					situation.id = index;
 					switch ( farm_kind ) {
-					case (int)Farm_Kind.Field:
+					case (int)GuildRoomFarmKind.kField:
 						m_field_infos.Add( situation );
 						break;
-					case (int)Farm_Kind.Fish:
+					case (int)GuildRoomFarmKind.kFish:
 						m_fish_infos.Add( situation );
 						break;
-					case (int)Farm_Kind.Mine:
+					case (int)GuildRoomFarmKind.kMine:
 						m_mine_infos.Add( situation );
 						break;
-					case (int)Farm_Kind.Tree:
+					case (int)GuildRoomFarmKind.kTree:
 						m_tree_infos.Add( situation );
 						break;
 					default:
@@ -276,10 +276,10 @@ public class GuildRoomFarmController : MonoBehaviour {
 
 		List<NPCController> npcs = m_field_npcs;
 		switch ( kind ) {
-		case (int)Farm_Kind.Field:		npcs = m_field_npcs; break;
-		case (int)Farm_Kind.Fish: 		npcs = m_fish_npcs;  break;
-		case (int)Farm_Kind.Mine: 		npcs = m_mine_npcs;  break;
-		case (int)Farm_Kind.Tree: 		npcs = m_tree_npcs;  break;
+		case (int)GuildRoomFarmKind.kField:		npcs = m_field_npcs; break;
+		case (int)GuildRoomFarmKind.kFish: 		npcs = m_fish_npcs;  break;
+		case (int)GuildRoomFarmKind.kMine: 		npcs = m_mine_npcs;  break;
+		case (int)GuildRoomFarmKind.kTree: 		npcs = m_tree_npcs;  break;
 		}
 		
 		int npc_index = npcs.FindIndex(
@@ -310,10 +310,10 @@ public class GuildRoomFarmController : MonoBehaviour {
 				NPCController npc = field_player_controller.GetComponent<NPCController>();
 				
 				switch ( kind ) {
-				case (int)Farm_Kind.Field:	m_field_npcs.Add( npc );	break;
-				case (int)Farm_Kind.Fish:	m_fish_npcs.Add( npc );		break;
-				case (int)Farm_Kind.Mine:	m_mine_npcs.Add( npc );		break;
-				case (int)Farm_Kind.Tree:	m_tree_npcs.Add( npc );		break;
+				case (int)GuildRoomFarmKind.kField:	m_field_npcs.Add( npc );	break;
+				case (int)GuildRoomFarmKind.kFish:	m_fish_npcs.Add( npc );		break;
+				case (int)GuildRoomFarmKind.kMine:	m_mine_npcs.Add( npc );		break;
+				case (int)GuildRoomFarmKind.kTree:	m_tree_npcs.Add( npc );		break;
 				}
 				
 				dst( npc );
@@ -371,7 +371,7 @@ public class GuildRoomFarmController : MonoBehaviour {
 		action_timer.interval = rest_time;
 		action_timer.is_once = true;
 		action_timer.action = () => {
-			ChangeNPCEffect( game_object, kind, (int)Growth_State.Completed, 0 );
+			ChangeNPCEffect( game_object, kind, (int)GuildRoomFarmEffectData.State.kHarvest, 0 );
 		};
 	}
 }

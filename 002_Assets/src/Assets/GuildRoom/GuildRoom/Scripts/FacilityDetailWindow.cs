@@ -38,8 +38,8 @@ namespace GuildRoom
 		protected override void Awake()
 		{
 			base.Awake();
-			m_rental_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, UiWindowNameEnum.RentFacility);
-			m_back_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, UiWindowNameEnum.ContinueRentalFacility);
+			m_rental_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, WindowType.YES_NO_RENTAL);
+			m_back_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, WindowType.GO_FACILITY_WINDOW);
 			m_facility_detail.call_back = CounterCallBack;
 		}
 		

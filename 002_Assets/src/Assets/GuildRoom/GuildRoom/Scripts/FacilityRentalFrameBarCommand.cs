@@ -41,26 +41,26 @@ namespace GuildRoom
 			m_rental_manager.id = bar_meta_data.rental_info.facility.id;
 			m_rental_manager.frame_index = bar_meta_data.rental_info.frame_index;
 
-			UiWindowNameEnum next_window_name = 0;
+			int next_window_name = 0;
 
 			if (bar_meta_data.rental_info.is_open)
 			{
 				if (bar_meta_data.rental_info.is_permanent_open || bar_meta_data.rental_info.is_rest_time_more_one_day)
 				{
-					next_window_name = UiWindowNameEnum.ChangeFacility;
+					next_window_name = WindowType.GO_FACILITY;
 				}
 				else if (bar_meta_data.rental_info.is_empty)
 				{
-					next_window_name = UiWindowNameEnum.SearchRentalFacility;
+					next_window_name = WindowType.RENTAL;
 				}
 				else
 				{
-					next_window_name = UiWindowNameEnum.ContinueRentalFacility;
+					next_window_name = WindowType.GO_FACILITY_WINDOW;
 				}
 			}
 			else
 			{
-				next_window_name = UiWindowNameEnum.PurchaseFacility;
+				next_window_name = WindowType.YES_NO_FRAME_EXTENSION;
 			}
 
 			GameObject.DestroyImmediate(m_window_object);

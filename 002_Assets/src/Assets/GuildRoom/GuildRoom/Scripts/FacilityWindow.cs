@@ -37,7 +37,7 @@ namespace GuildRoom
 		protected override void Awake()
 		{
 			base.Awake();
-			m_housing_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, UiWindowNameEnum.HouseRoom);
+			m_housing_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, WindowType.HOUSING);
 		}
 		
 		/// <summary>

@@ -26,25 +26,25 @@ namespace GuildRoom
 			var bar_meta_data = (FurnitureCreateBar.BarMetaData)gameObject.GetComponent<FurnitureCreateBar>().MetaData;
 			m_select_situation_manager.situation = bar_meta_data.situation; 
 
-			UiWindowNameEnum next_window = 0;
+			int next_window = 0;
 			if (bar_meta_data.situation.is_open)
 			{
 				if (bar_meta_data.situation.recipe_id == 0)
 				{
-					next_window = UiWindowNameEnum.FarmSelect;
+					next_window = WindowType.LOCK_START;
 				}
 				else if (bar_meta_data.situation.finish_time > DateTime.Now)
 				{
-					next_window = UiWindowNameEnum.GrowthFarm;
+					next_window = WindowType.SHORTENING;
 				}
 				else if (m_authority)
 				{
-					next_window = UiWindowNameEnum.CompleteFarm;
+					next_window = WindowType.TAKE;
 				}
 			}
 			else if (m_authority)
 			{
-				next_window = UiWindowNameEnum.CreateEntrust;
+				next_window = WindowType.YES_NO_FRAME_EXTENSION_CREATE;
 			}
 
 			if (next_window != 0)

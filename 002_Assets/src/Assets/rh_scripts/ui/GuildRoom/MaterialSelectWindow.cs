@@ -50,8 +50,8 @@ namespace GuildRoom
 			//作成するボタンにコンポーネント追加
 			m_create_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set
 			(
-				TargetPanel: gameObject,
-				NextWindow: 22
+				window_object: gameObject,
+				next_window_type: 22
 			);
 
 			//カテゴリーボタンにコンポーネント追加
@@ -342,9 +342,9 @@ namespace GuildRoom
 			if (m_focus != null) { DestroyImmediate(m_focus.gameObject); }
 			m_focus				= UIFocusableComponent.CreateAndSetFocus
 			(
-				FocusComponents:		focus_object.ToArray(),
-				Mode:					UIFocusableComponent.OperationMode.Cursor,
-				FocusParentObject:		gameObject
+				partsObj:		focus_object.ToArray(),
+				mode:					UIFocusableComponent.OperationMode.Cursor,
+				parentObj:		gameObject
 			);
 		}
 	}

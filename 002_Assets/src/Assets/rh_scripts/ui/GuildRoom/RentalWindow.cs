@@ -25,15 +25,15 @@ namespace GuildRoom
 			//戻るボタンにChangeWindowComponent追加
 			m_close_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set
 			(
-				TargetPanel:			gameObject,
-				NextWindow:				0
+				window_object:			gameObject,
+				next_window_type:				0
 			);
 
 			//レンタルボタンにChangeWindowComponent追加
 			m_rental_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set
 			(
-				TargetPanel:			gameObject,
-				NextWindow:				9
+				window_object:			gameObject,
+				next_window_type:				9
 			);
 
 			//画面表示に必要なrental_managerが更新したらこの画面の
@@ -130,9 +130,9 @@ namespace GuildRoom
 			if (m_focus != null) { DestroyImmediate(m_focus.gameObject); }
 			m_focus				 = UIFocusableComponent.CreateAndSetFocus
 			(
-				FocusComponents:	 focus_object.ToArray(),
-				Mode:				 UIFocusableComponent.OperationMode.Cursor,
-				FocusParentObject:	 gameObject
+				partsObj:	 focus_object.ToArray(),
+				mode:				 UIFocusableComponent.OperationMode.Cursor,
+				parentObj:	 gameObject
 			);
 		}
 

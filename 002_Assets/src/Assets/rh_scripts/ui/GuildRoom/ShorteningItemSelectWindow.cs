@@ -31,8 +31,8 @@ namespace GuildRoom
 
 			//キャンセルボタンを押したら元の画面へ戻る
 			m_cancel_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(
-				TargetPanel: gameObject,
-				NextWindow: 19
+				window_object: gameObject,
+				next_window_type: 19
 			);
 			m_finish_time = DateTime.Now;
 
@@ -121,9 +121,9 @@ namespace GuildRoom
 				DestroyImmediate(m_focus.gameObject);
 			}
 			m_focus = UIFocusableComponent.CreateAndSetFocus(
-				FocusComponents: focus_object.ToArray(),
-				Mode: UIFocusableComponent.OperationMode.Cursor,
-				FocusParentObject: gameObject
+				partsObj: focus_object.ToArray(),
+				mode: UIFocusableComponent.OperationMode.Cursor,
+				parentObj: gameObject
 			);
 		}
 	}

@@ -266,7 +266,7 @@ namespace GuildRoomField
 					// 釣り種
 					if( seed.kind == 2 )
 					{
-						GlobalResources.instance.guildRoomSeedLotteryData.GetFishTime( seed.lottery_id_field_fish, ref min_time, ref max_time );
+						GlobalResources.instance.guildRoomSeedLotteryData.GetFishTime( seed.lottery_id_field_fish, out min_time, out max_time );
 						this.m_time_value_label.text = string.Format( StringTable.GetStringTable( StringTable.TableData.UI_GUILD_FARM_FISH_TIME ), (int)min_time.TotalMinutes, (int)max_time.TotalMinutes );
 					}
 					else

@@ -39,7 +39,7 @@ namespace GuildRoomMining
 			}
 			else
 			{
-				m_time_label.text = CommonApi.GetRestTimeText( span );
+				m_time_label.text = CommonApi.GetRestTimeText( span, false );
 			}
 		}
 	}

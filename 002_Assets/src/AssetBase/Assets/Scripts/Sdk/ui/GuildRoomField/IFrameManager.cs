@@ -1,0 +1,9 @@
+namespace GuildRoomField
+{
+	// フレーム情報管理インターフェース
+	public interface IFrameManager
+	{
+		// フレーム状態
+		FrameSituation[] situations { get; }
+	}
+}
