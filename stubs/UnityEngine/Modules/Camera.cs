@@ -36,6 +36,7 @@ namespace UnityEngine
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public RenderTexture targetTexture { get; set; }
         public bool useOcclusionCulling { get; set; } = true;
+        public bool hdr { get; set; }
 
         // Enabled cameras on active objects, by depth.
         public static Camera[] allCameras

@@ -74,6 +74,8 @@ namespace UnityEngine
         public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
         public Color GetColor(int nameID) { object v; return values.TryGetValue(nameID, out v) && v is Color ? (Color)v : default(Color); }
 
+        public void SetVector(int nameID, Vector4 value) { Set(nameID, value); }
+
         public float GetFloat(string name)
         {
             object v;

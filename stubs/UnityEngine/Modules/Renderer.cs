@@ -8,6 +8,7 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public bool useLightProbes { get; set; } = true;
+        public int sortingOrder { get; set; }
 
         public Material sharedMaterial
         {
