@@ -56,13 +56,13 @@ class MyPageCoinInfo
 		_coinInfo.m_RequestStatusCode = string.Empty;
 		_coinInfo.m_GachaPoint = 0; // 074
 
-		string _webApiReqParam = Network.WWWUtil.GetWebAPIRequestParamBase();
+		string _webApiReqParam = WWWUtil.GetWebAPIRequestParamBase();
 		string _wwwText = null;
 		string _wwwError = null;
 		string _wwwStatus = null;
 
 		//通信
-		yield return _monoBehaviour.StartCoroutine(Network.WWWUtil.WebAPIRequestTask(
+		yield return _monoBehaviour.StartCoroutine(WWWUtil.WebAPIRequestTask(
 			(string text, string error, string status) =>
         {
             _wwwText = text;

@@ -153,13 +153,13 @@ class MyPageCourseInfo
 		_courseInfo.m_IsRequestError = false;
 		_courseInfo.m_RequestStatusCode = string.Empty;
 
-		string _webApiReqParam = Network.WWWUtil.GetWebAPIRequestParamBase();
+		string _webApiReqParam = WWWUtil.GetWebAPIRequestParamBase();
 		string _wwwText = null;
 		string _wwwError = null;
 		string _wwwStatus = null;
 
 		//通信
-		yield return _monoBehaviour.StartCoroutine(Network.WWWUtil.WebAPIRequestTask(
+		yield return _monoBehaviour.StartCoroutine(WWWUtil.WebAPIRequestTask(
 			(string text, string error, string status) =>
 			{
 				_wwwText = text;

@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UGUI;
-using UnityEngine.Playables;
 
 public class GameLogoScene : MonoBehaviour
 {
