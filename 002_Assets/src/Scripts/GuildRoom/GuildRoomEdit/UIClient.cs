@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using SimpleInputNamespace;
-using Chronoir;
 
 namespace GuildRoomEdit {
     public class UIClient : MonoBehaviour {

@@ -32,14 +32,14 @@ namespace FurnitureControl
         {
             base.Awake();
 
-            m_close_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, ChangeWindowComponent.Type.FurnitureEdit_BackWindow);
+            m_close_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, (int)Window.FurnitureEdit_Top);
             m_left_title_label.text = StringTable.GetStringTable(StringTable.TableData.Placement_Title);
             m_rest_amount_label.text = string.Empty;
             m_close_button_label.text = StringTable.GetStringTable(StringTable.TableData.Button_Close);
             m_placement_button_label.text = StringTable.GetStringTable(StringTable.TableData.Placement_Placement);
             m_rotation_button_label.text = StringTable.GetStringTable(StringTable.TableData.Placement_Rotation);
 
-            m_placement_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, ChangeWindowComponent.Type.Placement_FurnitureChoice);
+            m_placement_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, (int)Window.FurnitureEdit_FurnitureChoiceWindow);
             m_rotation_button_label.transform.parent.gameObject.AddComponent<ActionCommandComponent>();
 
             m_bar_command = new LocationBarCommand();

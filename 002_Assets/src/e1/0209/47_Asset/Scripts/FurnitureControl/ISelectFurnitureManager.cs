@@ -1,0 +1,6 @@
+namespace FurnitureControl
+{
+    public interface ISelectFurnitureManager
+    {
+    }
+}

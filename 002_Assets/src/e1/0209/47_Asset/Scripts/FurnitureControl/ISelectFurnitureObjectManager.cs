@@ -1,0 +1,7 @@
+namespace FurnitureControl
+{
+    public interface ISelectFurnitureObjectManager
+    {
+        GuildRoomEdit.FurnitureObject furniture_object { get; set; }
+    }
+}
