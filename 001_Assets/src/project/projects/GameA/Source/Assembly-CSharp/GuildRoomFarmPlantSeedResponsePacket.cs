@@ -1,0 +1,10 @@
+public class GuildRoomFarmPlantSeedResponsePacket : ResponsePacket
+{
+	public ServerApiResult result;
+
+	public override bool ReadResponse(BinaryInputStream response)
+	{
+		result = (ServerApiResult)response.ReadInt();
+		return true;
+	}
+}
