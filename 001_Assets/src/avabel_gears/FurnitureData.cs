@@ -27,6 +27,15 @@ public class FurnitureData : ICreate {
 		kAll = 0xff
 	}
 
+	// ギルドルーム編集のウィンドウ種別（GuildRoomEdit.WindowFactory の番号）
+	public enum UiWindow {
+		MENU = 0,
+		CEILING = 14,
+		WALL = 15,
+		CEILING_PLACEMENT = 17,
+		WALL_PLACEMENT = 18
+	}
+
 	public class PlacementInfo {
 		public PlacementCategory category;
 		public string name;

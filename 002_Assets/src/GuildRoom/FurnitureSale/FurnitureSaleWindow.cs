@@ -171,7 +171,7 @@ public class FurnitureSaleWindow : UiPanelControl {
 
 	protected override void Awake() {
 		base.Awake();
-		m_back_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, GuildResourceCreateWindow.WindowState.MAIN);
+		m_back_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set(gameObject, WindowType.HOUSING);
 		m_sale_button_label.transform.parent.gameObject.AddComponent<ActionCommandComponent>().action = ClickSaleButton;
 		m_furniture_selecter = new ListSelecter<FurnitureBar.BarMetaData>();
 		m_select_command = new FurnitureSalePossessionBarCommandSelect(m_furniture_selecter, m_possession_list, m_sale_list, SelectBarCallBack);

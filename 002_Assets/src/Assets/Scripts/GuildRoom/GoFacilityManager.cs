@@ -20,10 +20,10 @@ namespace GuildRoom
 			}
 			switch(kind)
 			{
-				case (int)GuildRoomFacilityType.gacha:
+				case (int)GuildRoomFacilityData.FacilityType.kGuardianRoom:
 					fasility_manager = new GoGuardianRoomManager(m_select_facility);
 					break;
-				case (int)GuildRoomFacilityType.farm:
+				case (int)GuildRoomFacilityData.FacilityType.kFarm:
 					fasility_manager = new GoFarmManager(m_select_facility);
 					break;
 			}

@@ -35,7 +35,7 @@ namespace GuildRoom
 				m_situations.Clear();
 				foreach(GuildRoomHouseSlotInfo info in infos)
 				{
-					if(!(info.state == GuildRoomHouseSloteState.CREATING || info.state == GuildRoomHouseSloteState.FINISHED))
+					if(!(info.state == GuildRoomHouseSloteState.HOUSNG_SLOT_STATE_USE || info.state == GuildRoomHouseSloteState.HOUSNG_SLOT_STATE_EMPTY))
 					{
 						continue;
 					}
@@ -48,7 +48,7 @@ namespace GuildRoom
 				}
 				foreach(GuildRoomHouseSlotInfo info in infos)
 				{
-					if(info.state != GuildRoomHouseSloteState.RENTAL || !m_authority_manager.authority)
+					if(info.state != GuildRoomHouseSloteState.HOUSNG_SLOT_STATE_LOCK_ENABLE_OPEN || !m_authority_manager.authority)
 					{
 						continue;
 					}

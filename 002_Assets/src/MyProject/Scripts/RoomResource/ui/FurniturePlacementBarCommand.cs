@@ -64,11 +64,11 @@ namespace MyRoomEdit
 			switch(data.category){
 			case FurnitureData.PlacementCategory.kCeiling:
 				//天井.
-				m_placement_button_command.next_window_type = (int)GuildRoomEdit.FurniturePlacementControl.WindowType.Placement_Ceiling;
+				m_placement_button_command.next_window_type = (int)FurnitureData.UiWindow.CEILING_PLACEMENT;
 				break;
 			case FurnitureData.PlacementCategory.kWall:
 				//壁.
-				m_placement_button_command.next_window_type = (int)GuildRoomEdit.FurniturePlacementControl.WindowType.Placement_Wall;
+				m_placement_button_command.next_window_type = (int)FurnitureData.UiWindow.WALL_PLACEMENT;
 				break;
 			};
 		}

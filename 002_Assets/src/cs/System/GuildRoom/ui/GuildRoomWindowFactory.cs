@@ -243,7 +243,7 @@ namespace GuildRoomEdit
 						furniture_warehouse_manager.FindAll (element => {
 							return (element.placement_category &
 								(int)FurnitureData.PlacementCategory.
-								Ceiling) > 0 && element.is_pattern;
+								kCeiling) > 0 && element.is_pattern;
 						});
 					window.SetFurnitures (furnitures);
 					window.call_back = ret => {
@@ -274,7 +274,7 @@ namespace GuildRoomEdit
 						furniture_warehouse_manager.FindAll (element => {
 							return (element.placement_category &
 								(int)FurnitureData.PlacementCategory.
-								Wall) > 0 && element.is_pattern;
+								kWall) > 0 && element.is_pattern;
 						});
 					window.SetFurnitures (furnitures);
 					window.call_back = ret => {
@@ -305,7 +305,7 @@ namespace GuildRoomEdit
 						furniture_warehouse_manager.FindAll (element => {
 							return (element.placement_category &
 								(int)FurnitureData.PlacementCategory.
-								Floor) > 0 && element.is_pattern;
+								kFloor) > 0 && element.is_pattern;
 						});
 					window.SetFurnitures (furnitures);
 					window.call_back = ret => {
@@ -342,7 +342,7 @@ namespace GuildRoomEdit
 						furniture_warehouse_manager.FindAll (element => {
 							return (element.placement_category &
 								(int)FurnitureData.PlacementCategory.
-								Ceiling) > 0 && !element.is_pattern;
+								kCeiling) > 0 && !element.is_pattern;
 						});
 					work_furnitures.AddRange (furnitures);
 
@@ -401,7 +401,7 @@ namespace GuildRoomEdit
 						furniture_warehouse_manager.FindAll (element => {
 							return (element.placement_category &
 								(int)FurnitureData.PlacementCategory.
-								Wall) > 0 && !element.is_pattern;
+								kWall) > 0 && !element.is_pattern;
 						});
 					work_furnitures.AddRange (furnitures);
 
@@ -454,7 +454,7 @@ namespace GuildRoomEdit
 						furniture_warehouse_manager.FindAll (element => {
 							return (element.placement_category &
 								(int)FurnitureData.PlacementCategory.
-								Floor) > 0 && !element.is_pattern;
+								kFloor) > 0 && !element.is_pattern;
 						});
 					window.SetFurnitures (furnitures);
 					window.call_back = ret => {
