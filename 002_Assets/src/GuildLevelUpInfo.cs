@@ -168,7 +168,7 @@ public class GuildLevelUpInfoExec : UiPanelControl
                 int _member_cnt = 0;
                 foreach (GuildLevelUpCheckInfo _info in _infoS)
                 {
-                    if (_info.condType == GuildLevelUpCondType.MEMBER_NUM)
+                    if (_info.condType == GuildLevelUpCondType.MEMBER)
                     {
                         _member_cnt = _info.member_cnt;
                     }
@@ -187,7 +187,7 @@ public class GuildLevelUpInfoExec : UiPanelControl
                 _member_cnt = 0;
                 foreach (GuildLevelUpCheckInfo _info in _infoS)
                 {
-                    if (_info.condType == GuildLevelUpCondType.MEMBER_NUM)
+                    if (_info.condType == GuildLevelUpCondType.MEMBER)
                     {
                         _member_cnt = _info.member_cnt;
                     }

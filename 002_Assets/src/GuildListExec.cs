@@ -404,7 +404,7 @@ public class GuildListExec : UiPanelControl {
 		NetManager.inst.packetRecieveEvent -= handler;
 
 		member = guildResPacket.member_infoS.Length;
-		GuildSkillElement ele = GlobalResources.instance.guildSkillData.find(GuildSkillList.EXTEND_MEMBER, (byte)guildResPacket.info.extend_member_lv);
+		GuildSkillElement ele = GlobalResources.instance.guildSkillData.find((short)GuildSkillElement.SkillKind.CAPACITY_EXPANSION, (byte)guildResPacket.info.extend_member_lv);
 		if (ele != null) 
 		{
 			this.maxMember = GuildManager.DefaultMemberMax + ele.effect_value;

@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using System.Collections.Generic;
 
 public class GuildRoomSeedItemData : Avabel.ICreate {

@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 public class GuildRoomSeedLotteryData : Avabel.ICreate {
 	GuildRoomSeedLotteryElement[] m_elements = new GuildRoomSeedLotteryElement[0];

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using RealBroadcast;
 
 /// <summary>
 /// ギルドポイント贈り品用所持品一覧クラス

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using EVDEVAN_DataTableContainer;
 
 public class GuildNpcMenu : UiPanelControl {
 	[SerializeField] private GameObject CreateButton;
@@ -147,7 +146,7 @@ public class GuildNpcMenu : UiPanelControl {
 		CommonUtilBase.SetActiveRecursively(gameObject, false);
 		if (!m_belongFlag) {
 			GuildCreateExec.Create((res) => {
-				if (res == GuildManager.Result.SUCCEED) {
+				if (res == GuildManager.Result.Close) {
 					UIManager.MainUIVisible = true;
 					DestroyImmediate (this.gameObject);
 				} else {
@@ -156,7 +155,7 @@ public class GuildNpcMenu : UiPanelControl {
 			});
 		} else {
 			GuildBreakupExec.Create((res) => {
-				if (res == GuildManager.Result.SUCCEED) {
+				if (res == GuildManager.Result.Close) {
 					UIManager.MainUIVisible = true;
 					DestroyImmediate (this.gameObject);
 				} else {

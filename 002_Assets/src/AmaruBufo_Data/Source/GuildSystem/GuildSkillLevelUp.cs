@@ -81,7 +81,7 @@ public class GuildSkillLevelUp : UiPanelControl
 		CommonUtilBase.DeleteConnectDialog();
 		string tit = StringTable.GetStringTable(StringTable.TableData.GuildSkillLearn);
 		string text = (s_result != ServerApiResult.PC_Gld) ? StringTable.GetStringTable(StringTable.TableData.GuildSkillErr) : StringTable.GetStringTable(StringTable.TableData.GuildErr1);
-		CommonUtilBase.SetActiveRecursively(base.gameObject, go_val: false);
+		CommonUtilBase.SetActiveRecursively(base.gameObject, active: false);
 		OkWindowExec.Create(delegate
 		{
 			result(GuildManager.Result.Update);
@@ -101,7 +101,7 @@ public class GuildSkillLevelUp : UiPanelControl
 		{
 		case "LearnButton":
 		{
-			CommonUtilBase.SetActiveRecursively(base.gameObject, go_val: false);
+			CommonUtilBase.SetActiveRecursively(base.gameObject, active: false);
 			if (menu.GetGuildPoint() < element.cost_point)
 			{
 				OkWindowExec.Create(delegate
@@ -115,13 +115,13 @@ public class GuildSkillLevelUp : UiPanelControl
 				{
 					if (res)
 					{
-						CommonUtilBase.SetActiveRecursively(base.gameObject, go_val: true);
-						CommonUtilBase.SetChildActiveRecursively(base.gameObject, enabled: false);
+						CommonUtilBase.SetActiveRecursively(base.gameObject, active: true);
+						CommonUtilBase.SetChildActiveRecursively(base.gameObject, active: false);
 						StartCoroutine(LearnTask());
 					}
 					else
 					{
-						CommonUtilBase.SetActiveRecursively(base.gameObject, go_val: true);
+						CommonUtilBase.SetActiveRecursively(base.gameObject, active: true);
 					}
 				}, StringTable.GetStringTable(StringTable.TableData.IDS_M0022_YESNO_TITLE), string.Format(StringTable.GetStringTable(StringTable.TableData.GuildSkillLput), element.skill_name) + "\n" + StringTable.GetStringTable(StringTable.TableData.GuildSkillLputD));
 			}

@@ -51,7 +51,7 @@ public class GuildSkillMenu : UiPanelControl
 
 	private List<GuildSkillInfo> UsingActiveSkills;
 
-	private GuildSkillElement.SkillType skillType = GuildSkillElement.SkillType.Skill;
+	private GuildSkillElement.SkillType skillType = GuildSkillElement.SkillType.Active;
 
 	private GuildSkillDetail DetailWindow;
 
@@ -111,7 +111,7 @@ public class GuildSkillMenu : UiPanelControl
 		CloseButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.GuildSkillClose);
 		SkillKindButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.GuildSkillKind1);
 		DetailWindow = GuildSkillDetail.Create(this);
-		CommonUtilBase.SetActiveRecursively(DetailWindow.gameObject, go_val: false);
+		CommonUtilBase.SetActiveRecursively(DetailWindow.gameObject, active: false);
 		SetFocus();
 	}
 
@@ -120,11 +120,11 @@ public class GuildSkillMenu : UiPanelControl
 		yield return GetGuildInfo();
 		if (LearnSkillInfo.Length <= 0)
 		{
-			skillType = GuildSkillElement.SkillType.Ability;
+			skillType = GuildSkillElement.SkillType.Passive;
 			SkillKindButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.GuildSkillKind2);
 		}
 		InfoUpdate();
-		m_FocusCom.SetParts(GetFocusObjList(), init: true);
+		m_FocusCom.SetParts(GetFocusObjList(), isReset: true);
 	}
 
 	public Coroutine Exec(bool enable)
@@ -203,7 +203,7 @@ public class GuildSkillMenu : UiPanelControl
 			}
 			if (myGuildInfo.lv >= guildSkillElement.learn_guild_lv)
 			{
-				if (skillType == GuildSkillElement.SkillType.Skill)
+				if (skillType == GuildSkillElement.SkillType.Active)
 				{
 					CreateBar(guildSkillElement, skillInfo, learn);
 				}
@@ -218,7 +218,7 @@ public class GuildSkillMenu : UiPanelControl
 			CreateDummyBar();
 		}
 		Grid.Reposition();
-		m_FocusCom.SetParts(GetFocusObjList(), init: false);
+		m_FocusCom.SetParts(GetFocusObjList(), isReset: false);
 	}
 
 	private void CreateBar(GuildSkillElement ele, GuildSkillInfo? skillInfo, bool learn)
@@ -257,7 +257,7 @@ public class GuildSkillMenu : UiPanelControl
 				barList.Add(component);
 				if (DetailWindow.gameObject.activeInHierarchy)
 				{
-					CommonUtilBase.SetActiveRecursively(DetailWindow.gameObject, go_val: false);
+					CommonUtilBase.SetActiveRecursively(DetailWindow.gameObject, active: false);
 				}
 			}
 		}
@@ -280,7 +280,7 @@ public class GuildSkillMenu : UiPanelControl
 	{
 		if (!DetailWindow.gameObject.activeInHierarchy)
 		{
-			CommonUtilBase.SetActiveRecursively(DetailWindow.gameObject, go_val: true);
+			CommonUtilBase.SetActiveRecursively(DetailWindow.gameObject, active: true);
 		}
 		GuildSkillElement element = bar.GetElement();
 		DetailWindow.InfoUpdate(element, bar.GetCoolTime(), bar.GetLearnFlag());
@@ -302,49 +302,49 @@ public class GuildSkillMenu : UiPanelControl
 			guildSkillElement = GlobalResources.instance.guildSkillData.find((short)in_kind, lv4);
 			break;
 		}
-		case GuildSkillElement.SkillKind.AddGuildMember:
+		case GuildSkillElement.SkillKind.CAPACITY_EXPANSION:
 		{
 			byte lv3 = (byte)myGuildInfo.extend_member_lv;
 			guildSkillElement = GlobalResources.instance.guildSkillData.find((short)in_kind, lv3);
 			break;
 		}
-		case GuildSkillElement.SkillKind.AttackPower:
+		case GuildSkillElement.SkillKind.GUILD_POWER:
 		{
 			byte lv = (byte)myGuildInfo.ability_power_lv;
 			guildSkillElement = GlobalResources.instance.guildSkillData.find((short)in_kind, lv);
 			break;
 		}
-		case GuildSkillElement.SkillKind.Defense:
+		case GuildSkillElement.SkillKind.GUILD_GUARD:
 		{
 			byte lv2 = (byte)myGuildInfo.ability_guard_lv;
 			guildSkillElement = GlobalResources.instance.guildSkillData.find((short)in_kind, lv2);
 			break;
 		}
-		case GuildSkillElement.SkillKind.Speed:
+		case GuildSkillElement.SkillKind.DEX_UP:
 		{
 			byte lv5 = (byte)myGuildInfo.ability_dex_lv;
 			guildSkillElement = GlobalResources.instance.guildSkillData.find((short)in_kind, lv5);
 			break;
 		}
-		case GuildSkillElement.SkillKind.Intelligence:
+		case GuildSkillElement.SkillKind.INT_UP:
 		{
 			byte lv7 = (byte)myGuildInfo.ability_int_lv;
 			guildSkillElement = GlobalResources.instance.guildSkillData.find((short)in_kind, lv7);
 			break;
 		}
-		case GuildSkillElement.SkillKind.Mental:
+		case GuildSkillElement.SkillKind.MEN_UP:
 		{
 			byte lv6 = (byte)myGuildInfo.ability_men_lv;
 			guildSkillElement = GlobalResources.instance.guildSkillData.find((short)in_kind, lv6);
 			break;
 		}
-		case GuildSkillElement.SkillKind.MaxHp:
+		case GuildSkillElement.SkillKind.MHP_UP:
 		{
 			byte lv9 = (byte)myGuildInfo.ability_mhp_lv;
 			guildSkillElement = GlobalResources.instance.guildSkillData.find((short)in_kind, lv9);
 			break;
 		}
-		case GuildSkillElement.SkillKind.MaxSp:
+		case GuildSkillElement.SkillKind.MSP_UP:
 		{
 			byte lv8 = (byte)myGuildInfo.ability_msp_lv;
 			guildSkillElement = GlobalResources.instance.guildSkillData.find((short)in_kind, lv8);
@@ -396,28 +396,28 @@ public class GuildSkillMenu : UiPanelControl
 		case GuildSkillElement.SkillKind.GARAGE:
 			result = (byte)info.garage_lv;
 			break;
-		case GuildSkillElement.SkillKind.AddGuildMember:
+		case GuildSkillElement.SkillKind.CAPACITY_EXPANSION:
 			result = (byte)info.extend_member_lv;
 			break;
-		case GuildSkillElement.SkillKind.AttackPower:
+		case GuildSkillElement.SkillKind.GUILD_POWER:
 			result = (byte)info.ability_power_lv;
 			break;
-		case GuildSkillElement.SkillKind.Defense:
+		case GuildSkillElement.SkillKind.GUILD_GUARD:
 			result = (byte)info.ability_guard_lv;
 			break;
-		case GuildSkillElement.SkillKind.Speed:
+		case GuildSkillElement.SkillKind.DEX_UP:
 			result = (byte)info.ability_dex_lv;
 			break;
-		case GuildSkillElement.SkillKind.Intelligence:
+		case GuildSkillElement.SkillKind.INT_UP:
 			result = (byte)info.ability_int_lv;
 			break;
-		case GuildSkillElement.SkillKind.Mental:
+		case GuildSkillElement.SkillKind.MEN_UP:
 			result = (byte)info.ability_men_lv;
 			break;
-		case GuildSkillElement.SkillKind.MaxHp:
+		case GuildSkillElement.SkillKind.MHP_UP:
 			result = (byte)info.ability_mhp_lv;
 			break;
-		case GuildSkillElement.SkillKind.MaxSp:
+		case GuildSkillElement.SkillKind.MSP_UP:
 			result = (byte)info.ability_msp_lv;
 			break;
 		case GuildSkillElement.SkillKind.FACILITY:
@@ -432,14 +432,14 @@ public class GuildSkillMenu : UiPanelControl
 
 	private void SkillKindChange()
 	{
-		if (skillType == GuildSkillElement.SkillType.Skill)
+		if (skillType == GuildSkillElement.SkillType.Active)
 		{
-			skillType = GuildSkillElement.SkillType.Ability;
+			skillType = GuildSkillElement.SkillType.Passive;
 			SkillKindButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.GuildSkillKind2);
 		}
 		else
 		{
-			skillType = GuildSkillElement.SkillType.Skill;
+			skillType = GuildSkillElement.SkillType.Active;
 			SkillKindButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.GuildSkillKind1);
 		}
 	}
@@ -458,13 +458,13 @@ public class GuildSkillMenu : UiPanelControl
 			DetailWindow.element = null;
 			if (DetailWindow.gameObject.activeInHierarchy)
 			{
-				CommonUtilBase.SetActiveRecursively(DetailWindow.gameObject, go_val: false);
+				CommonUtilBase.SetActiveRecursively(DetailWindow.gameObject, active: false);
 			}
 			SkillKindChange();
 			DeleteBar();
 			ParentDraggablePanel.transform.localPosition = DEFAULT_PANEL_POS;
 			ParentDraggablePanel.panel.clipRange = DEFAULT_PANEL_CLIPRANGE;
-			if (skillType == GuildSkillElement.SkillType.Skill)
+			if (skillType == GuildSkillElement.SkillType.Active)
 			{
 				yield return GetGuildInfo();
 			}

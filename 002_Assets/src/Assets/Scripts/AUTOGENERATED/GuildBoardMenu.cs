@@ -1,4 +1,3 @@
-using Network;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -115,7 +115,7 @@ public class GuildDetailExec : UiPanelControl
                 false,
                 true);
 
-        GuildSkillElement ele = GlobalResources.instance.guildSkillData.find((short)GuildSkillManager.GuildSkillTableId.IncreaseGuildMemberMax, (byte)m_guildInfo.extend_member_lv);
+        GuildSkillElement ele = GlobalResources.instance.guildSkillData.find((short)GuildSkillElement.SkillKind.CAPACITY_EXPANSION, (byte)m_guildInfo.extend_member_lv);
         max = (ele != null) ? (GuildManager.DefaultMemberMax + ele.effect_value) : GuildManager.DefaultMemberMax;
 
         if (m_guildInfo.enable)

@@ -82,7 +82,7 @@ public class GuildGarageBar : MonoBehaviour
 
         {
             //装備情報
-            EquipElementData data = GuildGarageManager.m_inst.m_equipElementData;
+            EquipElementData[] data = GuildGarageManager.m_inst.m_equipElementData;
 
             //アイテムの説明文
             string itemExplanation = element.jpDescription;
@@ -96,7 +96,7 @@ public class GuildGarageBar : MonoBehaviour
             }
                 m_itemDetail = m_itemDetail + "\n" +
                     ItemBagUIManager.ItemStatusText(element, m_itemInfo,
-                    GuildGarageManager.m_inst.m_equipStatus, data);
+                    GuildGarageManager.m_inst.m_equipStatus, data, null);
             m_itemInfo.m_itemTexture = element.iconPath;
             m_itemTexture.spriteName = m_itemInfo.m_itemTexture;
             m_itemNameLabel.text = m_itemInfo.m_itemName;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Dolbar3.DungeonStateController;
 
 /// <summary>
 /// ギルド専用マップ確認ダイアログ

@@ -104,7 +104,7 @@ namespace GuildRoom
 					{
 						mail_info = mail_infos[mail_info_index];
 					}
-				}, MailGroup.COMMON);
+				}, MailGroup.Shop);
 				if(mail_info != null)
 				{
 					int amount = m_use_amount - use_count;
@@ -114,7 +114,7 @@ namespace GuildRoom
 					}
 					yield return CommonApi.MailGainItemStart((ServerApiResult res) => 
 					{
-					}, MailGroup.COMMON, mail_info.Value.mail_no, amount );
+					}, MailGroup.Shop, mail_info.Value.mail_no, amount );
 				}
 				bool							in_bag				= false;
 				InventoryListResponsePacket.Bag	item				= new InventoryListResponsePacket.Bag();

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using HandlePacket;
 
 /// <summary>
 /// ギルドスタイル詳細一覧表示制御

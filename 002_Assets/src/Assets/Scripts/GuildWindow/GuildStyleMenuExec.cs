@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using HandlePacket;
 
 /// <summary>
 /// ギルドスタイルメニュー処理
@@ -132,7 +131,7 @@ public class GuildStyleMenuExec : UiPanelControl {
 
 			// 取得したデータの登録
 			m_guildInfo = _info;
-		});
+		}, 0, false);
 
 		//-------------------------------
 		// ギルドスタイル情報の取得

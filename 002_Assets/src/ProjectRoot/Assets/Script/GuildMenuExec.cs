@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using EVDEVAN_DataTableContainer;
 
 public class GuildMenuExec : MonoBehaviour {
 	public GuildInfoExec guildInfo;

@@ -90,22 +90,12 @@ public class GuildSkillElement
         AC_DROP_UP,         // ドロップ→レア
         FACILITY,           // ギルド研究
         GUARDIAN,           // ギルド守護神
-        AddGuildMember = 0,
-        AttackPower = 20,
-        Defense = 21,
-        Speed = 22,
-        Intelligence = 23,
-        Mental = 24,
-        MaxHp = 25,
-        MaxSp = 26,
     }
 
     public enum SkillType : int
     {
         Active = 1, //アクティブ　バフ
         Passive = 2,    //パッシブ
-        Skill = 0,
-        Ability = 3,
     }
 
     //------------------------------------------------------------

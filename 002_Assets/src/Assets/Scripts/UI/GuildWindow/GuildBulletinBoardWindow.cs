@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using GuildData = GuildManager.GuildData;
 
 public class GuildBulletinBoardWindow : UiPanelControl
 {

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using GuildData = GuildManager.GuildData;
-using NeedData = GuildManager.NeedData;
 
 public class GuildCreateExec : UiPanelControl
 {

@@ -122,7 +122,7 @@ public class GuildGuardianCageWindow : UiPanelControl
 						m_MenuUseFlag = true;
 					}
 				}
-			});
+			}, 0, true);
 		CommonUtilBase.DeleteConnectDialog ();
 		
 			//モンスター情報を取得

@@ -60,7 +60,7 @@ public class GuildPointGetDetail : UiPanelControl
     private InventoryListResponsePacket.Bag m_Bag;
     private ItemElement m_Element;
     private GuildPointGetBag m_PointGetBag;
-    protected ItemBarCommonParts CommonParts = null;
+    protected ItemBarCommonParts CommonParts;
     private UIFocusableComponent m_FocusCom;
     public UIFocusableComponent FocusCom { get { return m_FocusCom; } }
     public static GuildPointGetDetail Create(GuildPointGetBag in_point_bag)
@@ -93,7 +93,7 @@ public class GuildPointGetDetail : UiPanelControl
         m_Bag = in_Bag;
         m_Element = GlobalResources.instance.itemData.find(m_Bag.itemNo);
         ItemDescription.EQItemDesc? eq_desc = null;
-        if (m_Element.itemKind == ItemElementBase.NewItemKind.WEAPON)
+        if (m_Element.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
         {
             ItemInfoWeaponResponsePacket cur_pkt = m_PointGetBag.GetWeaponUniqueInfo(m_Bag.itemUniqueNo).wepPacket;
             ItemInfoWeaponResponsePacket in_eq_pkt = null;
@@ -107,7 +107,7 @@ public class GuildPointGetDetail : UiPanelControl
             }
             ItemBagUIManager.SetWeaponDesc((desc) => eq_desc = desc, cur_pkt, m_Element, m_Bag.uneven_reduce, in_eq_elem, in_eq_pkt, (in_Bag.arousal_count != null ? in_Bag.arousal_count.Value : (byte)0));
         }
-        else if (m_Element.itemKind == ItemElementBase.NewItemKind.ARMOR)
+        else if (m_Element.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
         {
             ItemInfoClothingResponsePacket cur_pkt = m_PointGetBag.GetClothUniqueInfo(m_Bag.itemUniqueNo).clothPacket;
             ItemInfoClothingResponsePacket in_eq_pkt = null;

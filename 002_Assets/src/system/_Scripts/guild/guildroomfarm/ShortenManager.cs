@@ -43,13 +43,13 @@ public class ShortenManager : IShortenManager {
       yield return CommonApi.MailLoadListStart(mail_infos => {
         var index = Array.FindIndex(mail_infos, info => info.appended_item_count > 0 && info.appended_item_no == m_select_shortening_item_manager.item_id);
         if ( index >= 0 ) mail_info = mail_infos[index];
-      }, MailGroup.EtcMail);
+      }, MailGroup.Shop);
 
       if ( mail_info != null ) {
         int amount = m_select_shortening_item_manager.use_amount - use_count;
         if ( amount > mail_info.Value.appended_item_count ) amount = mail_info.Value.appended_item_count;
         yield return CommonApi.MailGainItemStart(res => {// ただのガチャとして受取、失敗は無視
-        }, MailGroup.EtcMail, mail_info.Value.mail_no, amount);
+        }, MailGroup.Shop, mail_info.Value.mail_no, amount);
       }
 
       // バッグから取り寄せ

@@ -166,7 +166,7 @@ public class GuildInfoExec : UiPanelControl
 
 		yield return CommonApi.GetGuildInfoStart((GuildInfo in_info, GuildMemberInfo[] in_memberInfo) => {
 			guildMenu.m_guildInfo = in_info;
-		});
+		}, 0, false);
 
 		//ギルド情報取得
 		var info = guildMenu.m_guildInfo;
@@ -320,7 +320,7 @@ public class GuildInfoExec : UiPanelControl
 			{
 				CommonUtil.SetActiveRecursively(gameObject,false);
 				GuildMemberInfoExec.Create(res=>{
-					if(res == GuildManager.Result.OK_LEAVE_GUILD)
+					if(res == GuildManager.Result.Close)
 					{
 						guildMenu.AllDelete();
 					}
