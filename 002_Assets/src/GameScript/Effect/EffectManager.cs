@@ -595,7 +595,7 @@ public class EffectManager : MonoBehaviour
     }
 
     //エフェクトオブジェクトを非同期で生成
-    public static void StartEffect(Action<EffectController> dst, string effect_id,  float stay_time, float start_time)
+    public static void StartEffect(Action<EffectController> dst, string effect_id,  float stay_time = 1.0f, float start_time = 0.0f)
     {
         if (string.IsNullOrEmpty(effect_id))
         {

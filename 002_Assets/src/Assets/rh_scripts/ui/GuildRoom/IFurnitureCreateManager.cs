@@ -3,7 +3,7 @@ using System;
 namespace GuildRoom
 {
 	// 家具の作成
-	public interface IFurnitureCreateManager
+	public interface IFurnitureCreateManager : ISelectCategoryManager
 	{
 		ISelectProductionSituationManager select_frame_manager { set; }
 		int furniture_category { get; set; }

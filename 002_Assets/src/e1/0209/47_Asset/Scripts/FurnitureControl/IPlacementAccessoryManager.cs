@@ -1,6 +1,6 @@
 namespace FurnitureControl
 {
-    public interface IPlacementAccessoryManager
+    public interface IPlacementAccessoryManager : ISelectAccessoryManager
     {
         GuildRoom.Furniture furniture { get; set; }
         GuildRoom.Furniture pedestal { set; }

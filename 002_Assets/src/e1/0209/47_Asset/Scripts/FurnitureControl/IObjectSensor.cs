@@ -1,0 +1,6 @@
+/// <summary>
+/// 周囲のオブジェクトを検出するセンサー
+/// </summary>
+public interface IObjectSensor
+{
+}
