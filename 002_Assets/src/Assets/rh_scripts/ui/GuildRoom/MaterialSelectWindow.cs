@@ -262,7 +262,7 @@ namespace GuildRoom
 			int gp_max	= 0;
 			int gp_min	= 0;
 			//家具レシピデータにある必要GPの最小と最大を取得
-			GlobalResources.instance.guildRoomHouseRecipeData.GetGPRange(m_select_category.category, m_furniture_create.housing_level, ref gp_min, ref gp_max);
+			GlobalResources.instance.guildRoomHouseRecipeData.GetGPRange(m_select_category.category, m_furniture_create.housing_level, out gp_min, out gp_max);
 
 			//家の段階で使用できるGPの上限に収まるようにする
 			if (m_housing_level_up_element != null
