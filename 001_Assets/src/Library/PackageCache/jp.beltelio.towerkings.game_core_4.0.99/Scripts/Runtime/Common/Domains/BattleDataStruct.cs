@@ -188,8 +188,8 @@ public struct GuildRoomFacilityInfo {
         get
         {
             int state = (int)GuildFarmManager.State.Idle;
-            if (this.farm_kind == (int)guild.farm.Kind.Tree
-                || this.farm_kind == (int)guild.farm.Kind.Mine)
+            if (this.farm_kind == (int)GuildRoomFarmKind.kTree
+                || this.farm_kind == (int)GuildRoomFarmKind.kMine)
             {
                 state = (int)GuildFarmManager.State.Empty;
             }
