@@ -178,7 +178,7 @@ public static class MenuIconExec
 			GameSystem.inst.nowWindowManager = QuestUtil.CreatePCQuestMenu();
 			break;
 		case MenuIconDatas.IconKind.MyRoomEdit:
-			CommonApiBase.CreateUi( GameConstants.UI_ROOT_PATH, MyRoomEdit.UIClient.kResourcePath, false );
+			CommonApiBase.CreateUi( GameConstants.UI_ROOT_PATH, MyRoomEdit.UIClient.kResourcePath, false ).GetComponent<MyRoomEdit.UIClient>();
 			PlayerController.inst.DoIdling();
 			UIManager.MainUIVisible = false;
 			SceneManager.invalidGamePlay = true;
