@@ -1,4 +1,3 @@
-using ServerLogic;
 
 /// <summary>
 ///不正通報レスポンスパケット

@@ -126,7 +126,7 @@ public struct UserRaidRewardInfo {
 
     public int reward_rank;
 
-    public userraid.UserRaidItemInfo[] item_infoS;
+    public UserRaidItemInfo[] item_infoS;
 
     public override string ToString() {
         string ret = string.Format(
