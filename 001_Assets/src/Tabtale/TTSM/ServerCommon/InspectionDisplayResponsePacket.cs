@@ -1,0 +1,10 @@
+public class InspectionDisplayResponsePacket : ResponsePacket
+{
+  public ServerApiResult result;
+
+  public override bool ReadResponse(BinaryInputStream response)
+  {
+    this.result = (ServerApiResult) response.ReadInt();
+    return true;
+  }
+}
