@@ -438,14 +438,14 @@ public partial class CommonApi : CommonUtil
 	{
 		var is_random_room = false; 
 		return NetManager.inst.ExchangePacket((PvpMakeRoomResponsePacket obj) => dst(obj.result, obj.result_as_mapapi),
-			new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, rule, rule_option, PvpRoomMode.USER_RAID, mission_no,
+			new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, rule, rule_option, PvpRoomMode.UserRaid, mission_no,
 			limit_lv_min, limit_lv_max, false, PvRuleElement.TeamType.FREE, false, 0, -1, string.Empty, is_random_room, 0)
 		);
 	}
 	public static Coroutine UserRaidListRoomStart(Action<long, PvpRoomInfo[]> dst, int serch_organize_type)
 	{
 		return NetManager.inst.ExchangePacket((PvpListRoomResponsePacket obj) => dst(obj.reserve_map_uid, obj.infoS),
-			new PvpListRequest(false, serch_organize_type, PvpRoomMode.USER_RAID, PvRuleElement.TeamType.SEACH_ALL, false)
+			new PvpListRequest(false, serch_organize_type, PvpRoomMode.UserRaid, PvRuleElement.TeamType.SEACH_ALL, false)
 		);
 	}
 	public static Coroutine UserRaidRewardStart(Action<UserRaidRewardResponsePacket> dst, int raid_uid)

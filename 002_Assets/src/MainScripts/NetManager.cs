@@ -100,7 +100,7 @@ public partial class NetManager : MonoBehaviour
 		if (roomDetailInfo.HasValue)
 		{
 			PvpRoomDetailInfo d = roomDetailInfo.Value;
-			if (d.roomMode == PvpRoomMode.Defence)
+			if (d.roomMode == PvpRoomMode.Defense)
 			{
 				var def = GlobalResources.instance.defenseData.find(d.any_master_id);
 				def.AddUniqueBgmNamesToList(resList, currentField);

@@ -516,8 +516,8 @@ public partial class CommonApi : CommonUtil
                 if (authRes != null)
                 {
                     //オフライン状態でおk
-                    if (authRes.inResult == ServerApiResult.GAMEAPIRESULT_OK ||
-                        (authRes.inResult == ServerApiResult.ERR_LOGOUT_PASSWORD_ONLY && authRes.gmFlag))
+                    if ((ServerApiResult)authRes.inResult == ServerApiResult.GAMEAPIRESULT_OK ||
+                        ((ServerApiResult)authRes.inResult == ServerApiResult.ERR_LOGOUT_PASSWORD_ONLY && authRes.gmFlag))
                     {
                         yield return socket.exchangePaketStart<T>(
                             (obj, obj2) =>
@@ -775,7 +775,7 @@ public partial class CommonApi : CommonUtil
         return NetManager.inst.ExchangePacket<PvpMakeRoomResponsePacket>(obj =>
         {
             dst(obj.result_as_mapapi);
-        }, new PvpMakeRoomRequest(0, PvpRoomMode.PvpRoomMode_Challenge, mission_no));
+        }, new PvpMakeRoomRequest(0, PvpRoomMode.Challenge, mission_no));
     }
     #endregion
 
@@ -800,7 +800,7 @@ public partial class CommonApi : CommonUtil
         return NetManager.inst.ExchangePacket<PvpMakeRoomResponsePacket>(obj =>
             {
                 dst(obj.result_as_mapapi);
-            }, new PvpMakeRoomRequest(0, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, rule, rule_option, PvpRoomMode.PvpRoomMode_Challenge, mission_no, limit_lv_min, limit_lv_max, false, PvRuleElement.TeamType.FREE, false, 0, -1, string.Empty, false, campaignId));
+            }, new PvpMakeRoomRequest(0, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, rule, rule_option, PvpRoomMode.Challenge, mission_no, limit_lv_min, limit_lv_max, false, PvRuleElement.TeamType.FREE, false, 0, -1, string.Empty, false, campaignId));
     }
 
     /// <summary>
@@ -813,7 +813,7 @@ public partial class CommonApi : CommonUtil
         return NetManager.inst.ExchangePacket<PvpListRoomResponsePacket>(obj =>
         {
             dst(obj.reserve_map_uid, obj.infoS);
-        }, new PvpListRequest(false, (int)serch_organize_type, PvpRoomMode.PvpRoomMode_Challenge, PvRuleElement.TeamType.SEACH_ALL, false));
+        }, new PvpListRequest(false, (int)serch_organize_type, PvpRoomMode.Challenge, PvRuleElement.TeamType.SEACH_ALL, false));
     }
 
     /// <summary>

@@ -543,6 +543,22 @@ public class CommonUtilBase : MonoBehaviour
 		return !string.IsNullOrEmpty(wwwError) && wwwError.Contains("404");
 	}
 
+	/// <summary>
+	/// ブラウザでURLを開く
+	/// </summary>
+	public static void SpawnBrowser(string url)
+	{
+		Application.OpenURL(url);
+	}
+
+	/// <summary>
+	/// ブラウザでURLを開く（呼び出し側は常に false: 外部ブラウザ）
+	/// </summary>
+	public static void SpawnBrowser(string url, bool inAppBrowser)
+	{
+		Application.OpenURL(url);
+	}
+
 	///------------------------------------------------------
 	///	端末・言語・時刻
 	///------------------------------------------------------

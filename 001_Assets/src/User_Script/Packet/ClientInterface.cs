@@ -162,6 +162,14 @@ public enum PvpRoomMode
     League = 10,
     Defense = 12,
     TotalPointRanking = 13,
+    GUILD_PVP = 11,
+    SpecialDefeatQuest = 14,
+    Standard = 15,
+    RANKING_PVP = 16,
+    TecDefense = 17,
+    RewardDrill = 18,
+    Drill = 19,
+    CharacterDungeon = 20,
 }
 public struct PvpRoomPalyerInfo
 {

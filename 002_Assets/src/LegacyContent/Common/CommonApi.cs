@@ -231,7 +231,7 @@ public partial class CommonApi : CommonUtil
         {
             dst.Invoke(obj.result, obj.result_as_mapapi); //退場API呼びたいのMapApiResultを引数で返してくる
 
-        }, new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, rule, rule_option, PvpRoomMode.WorldBoss, mission_no, limit_lv_min, limit_lv_max, false, PvRuleElement.TeamType.FREE, false, 0, -1, string.Empty, false, 0));
+        }, new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, rule, rule_option, PvpRoomMode.WorldBossQuest, mission_no, limit_lv_min, limit_lv_max, false, PvRuleElement.TeamType.FREE, false, 0, -1, string.Empty, false, 0));
     }
 
     public static Coroutine WorldBossQuestListRoomStart(Action<long, PvpRoomInfo[]> dst, int serch_organize_type)
@@ -240,7 +240,7 @@ public partial class CommonApi : CommonUtil
         {
             dst.Invoke(obj.reserve_map_uid, obj.infoS);
 
-        }, new PvpListRequest(false, serch_organize_type, PvpRoomMode.WorldBoss, PvRuleElement.TeamType.SEACH_ALL, false));
+        }, new PvpListRequest(false, serch_organize_type, PvpRoomMode.WorldBossQuest, PvRuleElement.TeamType.SEACH_ALL, false));
     }
     #endregion
     //ワールドボス周りここまで
@@ -259,7 +259,7 @@ public partial class CommonApi : CommonUtil
         {
             dst.Invoke(obj.result);
 
-        }, new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, FieldVsRule.TechnicalBattle,0, PvpRoomMode.Technical, mission_no, limit_lv_min, limit_lv_max, false, PvRuleElement.TeamType.FREE, false, partyOnly, isGuildOnly, limit_rein_min, limit_rein_max, campaignId));
+        }, new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, FieldVsRule.TechnicalBattle,0, PvpRoomMode.TechnicalBattle, mission_no, limit_lv_min, limit_lv_max, false, PvRuleElement.TeamType.FREE, false, partyOnly, isGuildOnly, limit_rein_min, limit_rein_max, campaignId));
     }
 
     public static Coroutine TechnicalBattleListRoomStart(Action<long, PvpRoomInfo[]> dst, int serch_organize_type)
@@ -268,7 +268,7 @@ public partial class CommonApi : CommonUtil
         {
             dst.Invoke(obj.reserve_map_uid, obj.infoS);
 
-        }, new PvpListRequest(false, serch_organize_type, PvpRoomMode.Technical, PvRuleElement.TeamType.SEACH_ALL, false));
+        }, new PvpListRequest(false, serch_organize_type, PvpRoomMode.TechnicalBattle, PvRuleElement.TeamType.SEACH_ALL, false));
     }
 
     /// <summary>

@@ -502,7 +502,7 @@ public partial class CommonApi : CommonUtil
         , new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec
                                     , comment, password, FieldVsRule.Defense
                                     , 0
-                                    , PvpRoomMode.DefenseBattle
+                                    , PvpRoomMode.Defense
                                     , mission_no, limit_lv_min, limit_lv_max
                                     , false, PvRuleElement.TeamType.FREE
                                     , false, limit_rein_min, limit_rein_max
@@ -513,7 +513,7 @@ public partial class CommonApi : CommonUtil
     public static Coroutine DefenseListRoomStart(Action<long, PvpRoomInfo[]> dst, int serch_organize_type)
     {
         return NetManager.inst.ExchangePacket<PvpListRoomResponsePacket>(obj => dst(obj.reserve_map_uid, obj.infoS)
-                                                                        , new PvpListRequest(false, serch_organize_type, PvpRoomMode.DefenseBattle
+                                                                        , new PvpListRequest(false, serch_organize_type, PvpRoomMode.Defense
                                                                         , PvRuleElement.TeamType.SEACH_ALL, false));
     }
 

@@ -394,8 +394,8 @@ namespace OverheadPanel
             var roomDetailInfo = SceneManager.roomDetailInfo.Value;
             switch (roomDetailInfo.roomMode)
             {
-                case PvpRoomMode.BATTLE_PVP:
-                case PvpRoomMode.OFFICIAL_PVP:
+                case PvpRoomMode.Pvp:
+                case PvpRoomMode.Officialpvp:
                     break;
                 default:
                     return;

@@ -326,42 +326,42 @@ public partial class CommonApi : CommonUtil {
         return NetManager.inst.ExchangePacket<PvpMakeRoomResponsePacket>(delegate(PvpMakeRoomResponsePacket obj)
         {
             dst(obj.result);
-        }, new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, rule, rule_option, PvpRoomMode.UserRoom, id, limit_lv_min, limit_lv_max, inspection_ok, teamType, countMode, limit_rein_min, limit_rein_max, roomName));
+        }, new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, rule, rule_option, PvpRoomMode.Pvp, id, limit_lv_min, limit_lv_max, inspection_ok, teamType, countMode, limit_rein_min, limit_rein_max, roomName));
     }
 
     public static Coroutine OfficialPvpMakeRoomStart(Action<ServerApiResult> dst, int map_no, int maximum_jon, int timeLimit_sec, int waitTime_sec, string comment, string password, FieldVsRule rule, int rule_option, int tournament_no, int limit_lv_min, int limit_lv_max) {
         return NetManager.inst.ExchangePacket<PvpMakeRoomResponsePacket>(delegate (PvpMakeRoomResponsePacket obj)
         {
             dst(obj.result);
-        }, new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, rule, rule_option, PvpRoomMode.Official, tournament_no, limit_lv_min, limit_lv_max, true, PvRuleElement.TeamType.SEACH_INVALID, false, 0, -1, string.Empty));
+        }, new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, rule, rule_option, PvpRoomMode.Officialpvp, tournament_no, limit_lv_min, limit_lv_max, true, PvRuleElement.TeamType.SEACH_INVALID, false, 0, -1, string.Empty));
     }
 
     public static Coroutine PvpListRoomStart(Action<PvpListRoomResponsePacket> dst, int serch_organize_type, PvRuleElement.TeamType search_teamType, bool is_count_mode) {
         return NetManager.inst.ExchangePacket<PvpListRoomResponsePacket>(delegate(PvpListRoomResponsePacket obj)
         {
             dst(obj);
-        }, new PvpListRequest(false, serch_organize_type, PvpRoomMode.UserRoom, search_teamType, is_count_mode));
+        }, new PvpListRequest(false, serch_organize_type, PvpRoomMode.Pvp, search_teamType, is_count_mode));
     }
 
     public static Coroutine PvpListRoomStart(Action<PvpListRoomResponsePacket> dst) {
         return NetManager.inst.ExchangePacket<PvpListRoomResponsePacket>(delegate(PvpListRoomResponsePacket obj)
         {
             dst(obj);
-        }, new PvpListRequest(false, 0, PvpRoomMode.UserRoom, PvRuleElement.teamTypeNone, false));
+        }, new PvpListRequest(false, 0, PvpRoomMode.Pvp, PvRuleElement.teamTypeNone, false));
     }
 
     public static Coroutine OfficialPvpListRoomStart(Action<PvpListRoomResponsePacket> dst, int serch_organize_type, int touNo) {
         return NetManager.inst.ExchangePacket<PvpListRoomResponsePacket>(delegate (PvpListRoomResponsePacket obj)
         {
             dst(obj);
-        }, new PvpListRequest(false, serch_organize_type,PvpRoomMode.Official, touNo));
+        }, new PvpListRequest(false, serch_organize_type,PvpRoomMode.Officialpvp, touNo));
     }
 
     public static Coroutine OfficialPvpListRoomStart(Action<PvpListRoomResponsePacket> dst, bool is_inspection, int serch_organize_type, int touNo) {
         return NetManager.inst.ExchangePacket<PvpListRoomResponsePacket>(delegate (PvpListRoomResponsePacket obj)
         {
             dst(obj);
-        }, new PvpListRequest(is_inspection, serch_organize_type, PvpRoomMode.Official, touNo));
+        }, new PvpListRequest(is_inspection, serch_organize_type, PvpRoomMode.Officialpvp, touNo));
     }
 
     public static Coroutine PvpGetRoomDetailStart(Action<PvpRoomDetailInfo?> dst, long room_uid) {

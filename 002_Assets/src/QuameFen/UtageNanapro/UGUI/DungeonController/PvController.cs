@@ -50,7 +50,7 @@ namespace UGUI.DungeonController {
 		}
 
 		public bool isLeagueMode {
-			get { return myRoomDetailInfo.roomMode == PvpRoomMode.LEAGUE_PVP; }
+			get { return myRoomDetailInfo.roomMode == PvpRoomMode.League; }
 		}
 
 		public PvState GetPvState() { return this.state; }
@@ -331,7 +331,7 @@ namespace UGUI.DungeonController {
 				//時間表示
 				this.countLabel.text = GetCountTimeMinutesText(timer, false);
 			}
-			if (myRoomDetailInfo.roomMode == PvpRoomMode.LEAGUE_PVP && myRoomDetailInfo.league_change_game && this.leagueChanceGameObj == null) {
+			if (myRoomDetailInfo.roomMode == PvpRoomMode.League && myRoomDetailInfo.league_change_game && this.leagueChanceGameObj == null) {
 				ChanceGameIconCreate();
 			}
 		}
@@ -473,7 +473,7 @@ namespace UGUI.DungeonController {
 			//規定の人数を下回っていなければ脱退の確認をしてプレイループを繰り返す
 			yield return CommonApi.PvpGetRoomDetailStart((info) => {
 				int limit = myRoomDetailInfo.roomMode == PvpRoomMode.GUILD_PVP ? 0 : 2;
-				if (info != null && myRoomDetailInfo.roomMode == PvpRoomMode.LEAGUE_PVP) {
+				if (info != null && myRoomDetailInfo.roomMode == PvpRoomMode.League) {
 					limit = info.Value.league_leaving_game_set ? 0 : limit;
 				}
 				if (FieldVsRuleExtensions.IsGvG(myRoomDetailInfo.rule) == false) {
@@ -540,7 +540,7 @@ namespace UGUI.DungeonController {
 			RoomTeamInfoSetUp(ref myRoomDetailInfo);
 			{ //結果表示
 				GameObject obj;
-				if(myRoomDetailInfo.roomMode == PvpRoomMode.LEAGUE_PVP) {
+				if(myRoomDetailInfo.roomMode == PvpRoomMode.League) {
 					RankUpdate();
 					this.TeamRankList.Sort((info1, info2) => { return info1.rank - info2.rank; });
 					if (PlayerController.inst.fieldPlayer.teamType != GameConstants.TeamType.Empty) {
@@ -619,7 +619,7 @@ namespace UGUI.DungeonController {
 		}
 
 		private void ChanceGameIconCreate() {
-			if(myRoomDetailInfo.roomMode != PvpRoomMode.LEAGUE_PVP) {
+			if(myRoomDetailInfo.roomMode != PvpRoomMode.League) {
 				return;
 			}
 			if(countObj == null) {return;}
@@ -732,7 +732,7 @@ namespace UGUI.DungeonController {
 			teamRank.Clear();
 			TeamRankList.Clear();
 			int winTeam = myRoomDetailInfo.winTeamIndex;
-			if (myRoomDetailInfo.roomMode == PvpRoomMode.LEAGUE_PVP &&
+			if (myRoomDetailInfo.roomMode == PvpRoomMode.League &&
 				(myRoomDetailInfo.rule == FieldVsRule.GvG ||
 				myRoomDetailInfo.rule == FieldVsRule.GvG1024 ||
 				myRoomDetailInfo.rule == FieldVsRule.Subjugation)) {

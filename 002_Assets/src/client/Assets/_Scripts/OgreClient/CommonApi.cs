@@ -929,7 +929,7 @@ public partial class CommonApi : CommonUtil
             {
                 dst( output.reserve_map_uid, output.infoS );
             },
-            new PvpListRequest( true, 0, PvpRoomMode.LEAGUE, PvRuleElement.TeamType.SEACH_ALL, false ) );
+            new PvpListRequest( true, 0, PvpRoomMode.League, PvRuleElement.TeamType.SEACH_ALL, false ) );
     }
     #endregion
 

@@ -540,25 +540,25 @@ public partial class NetManager : MonoBehaviour {
                         // ルームデータの生成
                         if (roomDetailInfo != null) {
 							switch(roomDetailInfo.Value.roomMode) {
-							case PvpRoomMode.Pv: 			
+							case PvpRoomMode.Pvp: 			
 								yield return PvController.CreatePvController (roomDetailInfo.Value);
 								break;
 							case PvpRoomMode.EvolutionDungeon:
 								yield return EvolutionDungeonController.Create (roomDetailInfo.Value);
 								break;
-							case PvpRoomMode.Quest:
+							case PvpRoomMode.MapQuest:
 								yield return QuestMapController.Create (roomDetailInfo.Value);
 								break;
-							case PvpRoomMode.QuestWorldBoss:
+							case PvpRoomMode.WorldBossQuest:
 								yield return QuestWorldBossMapController.Create (roomDetailInfo.Value);
 								break;
-							case PvpRoomMode.OfficialPv:
+							case PvpRoomMode.Officialpvp:
 								yield return OfficialPvController.Create (roomDetailInfo.Value);
 								break;
 							case PvpRoomMode.CharacterDungeon:
 								yield return CDgnController.Create (roomDetailInfo.Value);
 								break;
-							case PvpRoomMode.TechBattle:
+							case PvpRoomMode.TechnicalBattle:
 								yield return TechBattleRoomController.Create (roomDetailInfo.Value);
 								break;
 							case PvpRoomMode.UserRaid:
