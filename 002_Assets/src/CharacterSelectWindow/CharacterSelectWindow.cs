@@ -1266,7 +1266,7 @@ public class CharacterSelectWindow : UiPanelControl
 		CommonUtilBase.CreateConnectDialog();
 		yield return CommonApi.DeletePlayerStart(result =>
 		{
-			if (result == PacketResult.OK)
+			if (result == PacketResult.PACKET_RES_OK)
 			{
 				isSuccess = true;
 			}

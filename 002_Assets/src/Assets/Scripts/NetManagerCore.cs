@@ -524,7 +524,7 @@ public partial class NetManager : MonoBehaviour
 		}
 
 		CloseSocket();
-		yield return StartLogin(null, true, in_ChannelNo);
+		yield return StartLogin(null, true, in_ChannelNo, 0);
 	}
 
 	/// <summary>

@@ -280,7 +280,7 @@ public partial class CommonApi : CommonUtil
 
 		yield return netMane.StartAuth();
 
-		PacketResult res = PacketResult.SUCCESS;
+		PacketResult res = PacketResult.PACKET_RES_OK;
 		yield return netMane.ExchangePacket<CharaDelResponse>((obj) => { res = obj.result; }, new CharaDelRequest(playerNo) , 15f, 3 );
 
 		if (!logined)
