@@ -109,7 +109,7 @@ public partial class NetManager : MonoBehaviour {
                 CreateLoadingWindow (true);
 
                 int startProgress = dlab.CurrentProgressForLogin;
-                float progress = this.displayPriorityOverThreshold - startProgress;         // DL完了しているのに100%表示にならないから合わせる
+                float progress = displayPriorityOverThreshold - startProgress;         // DL完了しているのに100%表示にならないから合わせる
 
                 while (!dlab.IsDoneForLogin) {
                     int dlabProg = dlab.CurrentProgressForLogin;
