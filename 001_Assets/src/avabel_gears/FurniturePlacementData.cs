@@ -26,7 +26,7 @@ public class FurniturePlacementData : Avabel.ICreate {
 	{
 		dispose ();
 
-		Avabel.FileDataInputStream fis = new Avabel.FileDataInputStream (ist);
+		FileDataInputStream fis = new FileDataInputStream (ist);
 		short version;
 		fis.readHeader (out version);
 

@@ -24,7 +24,7 @@ public class GuildRoomFarmLevelUpData : Avabel.ICreate {
 	{
 		dispose ();
 
-		Avabel.FileDataInputStream fis = new Avabel.FileDataInputStream (ist);
+		FileDataInputStream fis = new FileDataInputStream (ist);
 		short version;
 		fis.readHeader (out version);
 

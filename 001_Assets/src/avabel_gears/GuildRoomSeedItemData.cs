@@ -28,7 +28,7 @@ public class GuildRoomSeedItemData : Avabel.ICreate {
 	{
 		dispose ();
 
-		Avabel.FileDataInputStream fis = new Avabel.FileDataInputStream (ist);
+		FileDataInputStream fis = new FileDataInputStream (ist);
 		short version;
 		fis.readHeader (out version);
 

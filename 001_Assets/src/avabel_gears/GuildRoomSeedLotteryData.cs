@@ -27,7 +27,7 @@ public class GuildRoomSeedLotteryData : Avabel.ICreate {
 	{
 		dispose ();
 
-		Avabel.FileDataInputStream fis = new Avabel.FileDataInputStream (ist);
+		FileDataInputStream fis = new FileDataInputStream (ist);
 		short version;
 		fis.readHeader (out version);
 

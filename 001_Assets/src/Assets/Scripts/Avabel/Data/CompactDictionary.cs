@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -19,6 +20,18 @@ public class CompactDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TV
 	public CompactDictionary(int capacity)
 	{
 		dictionary = new Dictionary<TKey, TValue>(capacity);
+	}
+
+	private CompactDictionary(Dictionary<TKey, TValue> dictionary)
+	{
+		this.dictionary = dictionary;
+	}
+
+	/// <summary>
+	/// Dictionary をそのまま CompactDictionary として扱う。</summary>
+	public static implicit operator CompactDictionary<TKey, TValue>(Dictionary<TKey, TValue> dictionary)
+	{
+		return (dictionary == null) ? null : new CompactDictionary<TKey, TValue>(dictionary);
 	}
 
 	public TValue this[TKey key]
@@ -66,6 +79,20 @@ public class CompactDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TV
 	public void Clear()
 	{
 		dictionary.Clear();
+	}
+
+	/// <summary>
+	/// 条件に合う最初の組。無ければ既定値。</summary>
+	public KeyValuePair<TKey, TValue> FirstOrDefault(Func<KeyValuePair<TKey, TValue>, bool> predicate)
+	{
+		foreach (var pair in dictionary)
+		{
+			if (predicate(pair))
+			{
+				return pair;
+			}
+		}
+		return default(KeyValuePair<TKey, TValue>);
 	}
 
 	/// <summary>
