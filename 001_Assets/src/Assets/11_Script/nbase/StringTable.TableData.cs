@@ -1,6 +1,6 @@
 using System;
 
-// 文言ID。文言ファイル(Wordings)のIDには、ここの名前か数値を書く。
+// 文言ID。文言ファイル(Wordings)のIDには、ここの名前（システム文言では先頭に@）か数値を書く。
 
 public static partial class StringTable
 {
@@ -5815,6 +5815,7 @@ public static partial class StringTable
 		{
 			TableData data = (TableData)Enum.Parse(typeof(TableData), name);
 			ConvertTable.Add(name, data);
+			ConvertTable.Add("@" + name, data);
 			max = Math.Max(max, (int)data);
 		}
 		for (int i = 0; i <= max; ++i)
