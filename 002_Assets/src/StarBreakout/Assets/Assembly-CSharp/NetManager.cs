@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using UnityEngine;
 
-public partial class NetManager : MonoBehaviour
+public partial class NetManager : UnityEngine.MonoBehaviour
 {
 	private enum ChannelLoginState
 	{
