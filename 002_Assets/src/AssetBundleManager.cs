@@ -244,6 +244,12 @@ public class AssetBundleManager : MonoBehaviour {
 		LOW,
 		HIGH
 	}
+	public IEnumerator loadResourceTask(Action<string,UnityEngine.Object> dst, string path) {
+		return loadResourceTask(dst, path, UnloadTiming.SceneLoad);
+	}
+	public IEnumerator loadResourceTask(Action<string,UnityEngine.Object> dst, string path, UnloadTiming unloadTiming) {
+		return loadResourceTask(dst, path, unloadTiming, false);
+	}
 	public  IEnumerator loadResourceTask(Action<string,UnityEngine.Object> dst, string path, UnloadTiming unloadTiming, bool do_progress, LOAD_PRIORITY loadPriority = LOAD_PRIORITY.NORMAL ) {
 		if (loadPriority == LOAD_PRIORITY.HIGH) {
 			while (curWWWS.FindIndex ((url) => url == path) >= 0) {
@@ -900,7 +906,7 @@ public class AssetBundleManager : MonoBehaviour {
 public Dictionary<string,Texture> CommonTextureData = new Dictionary<string,Texture>();
 protected void ClearCommonTexture()
 {
-foreach (var item in CommonTextureData.GetEnumerable())
+foreach (var item in CommonTextureData)
 {
 Destroy(item.Value);
 }

@@ -1704,10 +1704,10 @@ public static class ItemDescription
 
 				switch (info.status_type)
 				{
-				case InventoryListResponsePacket.RandomStatusType.ALLSTATUS:
+				case InventoryListResponsePacket.RandomStatusType.STATUS_TYPE_HP:
 					randomColor = StringTable.GetStringTable(StringTable.TableData.ITEM_MAX_HP) + randomColor;
 					break;
-				case InventoryListResponsePacket.RandomStatusType.SPECIALITY:
+				case InventoryListResponsePacket.RandomStatusType.STATUS_TYPE_SP:
 					randomColor = StringTable.GetStringTable(StringTable.TableData.ITEM_MAX_SP) + randomColor;
 					break;
 				case InventoryListResponsePacket.RandomStatusType.HP_POWER:
@@ -1722,25 +1722,25 @@ public static class ItemDescription
 				case InventoryListResponsePacket.RandomStatusType.MOVE_SPEED:
 					randomColor = StringTable.GetStringTable(StringTable.TableData.GU_RANDOM_STATUS_MOVE_SPEED) + randomColor;
 					break;
-				case InventoryListResponsePacket.RandomStatusType.DEF:
+				case InventoryListResponsePacket.RandomStatusType.STATUS_TYPE_DEF:
 					randomColor = StringTable.GetStringTable(StringTable.TableData.DEFENSE) + randomColor;
 					break;
-				case InventoryListResponsePacket.RandomStatusType.MDEF:
+				case InventoryListResponsePacket.RandomStatusType.STATUS_TYPE_MDEF:
 					randomColor = StringTable.GetStringTable(StringTable.TableData.DEFENSE_M) + randomColor;
 					break;
-				case InventoryListResponsePacket.RandomStatusType.STR:
+				case InventoryListResponsePacket.RandomStatusType.STATUS_TYPE_STR:
 					randomColor = StringTable.GetStringTable(StringTable.TableData.STATUS_STR) + randomColor;
 					break;
-				case InventoryListResponsePacket.RandomStatusType.VIT:
+				case InventoryListResponsePacket.RandomStatusType.STATUS_TYPE_VIT:
 					randomColor = StringTable.GetStringTable(StringTable.TableData.STATUS_VIT) + randomColor;
 					break;
-				case InventoryListResponsePacket.RandomStatusType.INT:
+				case InventoryListResponsePacket.RandomStatusType.STATUS_TYPE_INT:
 					randomColor = StringTable.GetStringTable(StringTable.TableData.STATUS_INT) + randomColor;
 					break;
-				case InventoryListResponsePacket.RandomStatusType.MEN:
+				case InventoryListResponsePacket.RandomStatusType.STATUS_TYPE_MEN:
 					randomColor = StringTable.GetStringTable(StringTable.TableData.STATUS_MEN) + randomColor;
 					break;
-				case InventoryListResponsePacket.RandomStatusType.DEX:
+				case InventoryListResponsePacket.RandomStatusType.STATUS_TYPE_DEX:
 					randomColor = StringTable.GetStringTable(StringTable.TableData.STATUS_DEX) + randomColor;
 					break;
 				default:

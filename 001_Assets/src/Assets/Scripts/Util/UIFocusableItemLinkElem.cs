@@ -10,6 +10,11 @@ public class UIFocusableItemLinkElem
 	public GameObject link_right;
 	public GameObject link_left;
 
+	public UIFocusableItemLinkElem( GameObject _owner )
+		: this( _owner, null, null, null, null )
+	{
+	}
+
 	public UIFocusableItemLinkElem( GameObject _owner, GameObject _link_up, GameObject _link_down, GameObject _link_right, GameObject _link_left )
 	{
 		this.owner = _owner;

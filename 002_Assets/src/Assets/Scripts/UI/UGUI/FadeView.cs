@@ -121,7 +121,7 @@ namespace UGUI {
 			state = STATE.IN;
 			fadeImage.enabled = true;
 
-			tween = TweenAlpha.Begin(fadeImage.gameObject, 1f, 0f, time, 0f);
+			tween = uTools.TweenAlpha.Begin(fadeImage.gameObject, 1f, 0f, time, 0f);
 			tween.onFinished.RemoveAllListeners();
 			tween.onFinished.AddListener(OnFadeInFinished);
 		}
@@ -131,7 +131,7 @@ namespace UGUI {
 			state = STATE.OUT;
 			fadeImage.enabled = true;
 
-			tween = TweenAlpha.Begin(fadeImage.gameObject, 0f, 1f, time, 0f);
+			tween = uTools.TweenAlpha.Begin(fadeImage.gameObject, 0f, 1f, time, 0f);
 			tween.onFinished.RemoveAllListeners();
 			tween.onFinished.AddListener(OnFadeOutFinished);
 		}

@@ -16,7 +16,11 @@ public class InventoryListResponsePacket : ResponsePacket
 		STATUS_TYPE_MEN,
 		STATUS_TYPE_DEX,
 		STATUS_TYPE_HP,
-		STATUS_TYPE_SP
+		STATUS_TYPE_SP,
+		HP_POWER,
+		SP_POWER,
+		ACTIVE_RATIO,
+		MOVE_SPEED
 	}
 	
 	public enum TRADE_STATE

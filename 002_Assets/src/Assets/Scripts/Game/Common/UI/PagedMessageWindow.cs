@@ -657,7 +657,7 @@ namespace UGUI
 				}
 
 				audioSource.volume = soundConfig.uiVolume;
-				audioSource.clip = SoundManager.LoadAudioClip(path);
+				audioSource.clip = SoundManager.LoadAudioClip(path, true);
 				audioSource.Play();
 			}
 		}

@@ -235,11 +235,11 @@ namespace UGUI.Preview
 				r = -0.05f;
 			}
 
-			if(PadController.inst.isDown(ControllerAnalogSticks.RIGHT_STICK_RIGHT))
+			if(PadController.inst.isDown(ControllerAnalogSticks.RAS_RIGHT))
 			{
 				r = 0.05f;
 			}
-			else if(PadController.inst.isDown(ControllerAnalogSticks.RIGHT_STICK_LEFT))
+			else if(PadController.inst.isDown(ControllerAnalogSticks.RAS_LEFT))
 			{
 				r = -0.05f;
 			}

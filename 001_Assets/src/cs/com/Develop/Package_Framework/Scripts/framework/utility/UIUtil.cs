@@ -185,16 +185,16 @@ namespace UGUI
 
         public static IEnumerator Fade(bool fadeIn, GameObject obj, float fadeSec)
         {
-            TweenAlpha tween;
+            uTools.TweenAlpha tween;
             if (fadeIn)
             {
                 // フェードイン.
-                tween = TweenAlpha.Begin(obj, 0.0f, 1.0f, fadeSec, 0.0f);
+                tween = uTools.TweenAlpha.Begin(obj, 0.0f, 1.0f, fadeSec, 0.0f);
             }
             else
             {
                 // フェードアウト.
-                tween = TweenAlpha.Begin(obj, 1.0f, 0.0f, fadeSec, 0.0f);
+                tween = uTools.TweenAlpha.Begin(obj, 1.0f, 0.0f, fadeSec, 0.0f);
             }
 
             yield return new WaitWhile(() => tween && tween.enabled);
