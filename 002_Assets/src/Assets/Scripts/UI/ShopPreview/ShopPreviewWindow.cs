@@ -42,7 +42,7 @@ namespace ShopPreview
         private Button charaChangeButton = default;
 
         [SerializeField]
-        private Preview.AvatarViewer preview = default;
+        private UGUI.Preview.AvatarViewer preview = default;
 
         [SerializeField]
         private RawImage previewImage = default;
