@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Torrelix.AutoGuide;
+using Avabel.AutoGuide;
 
 public class MainTowerTransporterLevelWindow : UiPanelControl, IAutoGuideFocusable
 {

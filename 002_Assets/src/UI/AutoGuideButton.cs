@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using UGUI;
-using Torrelix.AutoGuide;
+using Avabel.AutoGuide;
 
 public class AutoGuideButton : MonoBehaviour, IAutoGuideFocusable {
 	public static AutoGuideButton inst { get; private set; }

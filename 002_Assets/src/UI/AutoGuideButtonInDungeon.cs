@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using UGUI;
-using Torrelix.AutoGuide;
+using Avabel.AutoGuide;
 
 public class AutoGuideButtonInDungeon : MonoBehaviour, IAutoGuideFocusable {
 	public static AutoGuideButtonInDungeon inst { get; private set; }

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using UGUI;
-using Torrelix.AutoGuide;
+using Avabel.AutoGuide;
 
 public class AutoHuntButton : MonoBehaviour, IAutoGuideFocusable {
 	public static AutoHuntButton inst { get; private set; }

@@ -22,6 +22,13 @@ public class TouchButtonManager : MonoBehaviour
 		MAX				,
 	}
 
+	public enum AnalogType
+	{
+		CameraAnalog		= (int)StyckTipe.Styck1,
+		CameraAnalogSave	= (int)StyckTipe.Styck2,
+		BoardingSubMove		= (int)StyckTipe.MAX,
+	}
+
 	private static uint[] button_bitmasks = new uint[] {
 		1 << 0, 1 << 1, 1 << 2,
 		1 << 3, 1 << 4, 1 << 5,
@@ -81,6 +88,16 @@ public class TouchButtonManager : MonoBehaviour
 		return v2;
 	}
 
+	public static Vector2 GetAnalogData()
+	{
+		return GetAnalogData((int)StyckTipe.Styck0);
+	}
+
+	public static Vector2 GetAnalogData(AnalogType type)
+	{
+		return GetAnalogData((int)type);
+	}
+
 	public static void Reset()
 	{
 		m_Button.on = 0;
@@ -111,5 +128,10 @@ public class TouchButtonManager : MonoBehaviour
 		{
 			m_analog[index] = new Vector2();
 		}
+	}
+
+	public static void AnalogRefresh(AnalogType type)
+	{
+		AnalogRefresh((int)type);
 	}
 }

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 using Avabel.AutoGuide.ActionNode;
+using Torrelix.AutoGuide.ActionNode;
+using UGUI.DungeonController;
 
 namespace Avabel.AutoGuide
 {
@@ -430,7 +432,7 @@ namespace Avabel.AutoGuide
                 IActionNode nextQuest = new AcceptQuestConditionActionNode()
                 {
                     TargetQuestId = questElement.quest_id,
-                    TrueNode = new ActionNode.StopActionNode()
+                    TrueNode = new StopActionNode()
                     {
                         errorStringIndex = 2
                     }

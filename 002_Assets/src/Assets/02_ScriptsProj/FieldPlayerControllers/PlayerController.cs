@@ -2453,8 +2453,8 @@ public class PlayerController : FieldPlayerController
 
         if (stickVec == Vector2.zero)
         {
-            stickVec = TouchButtonManager.GetAnalogData(Condition.ConditionRestrictType.BoardingSubMove);
-            TouchButtonManager.AnalogRefresh(Condition.ConditionRestrictType.BoardingSubMove);
+            stickVec = TouchButtonManager.GetAnalogData(TouchButtonManager.AnalogType.BoardingSubMove);
+            TouchButtonManager.AnalogRefresh(TouchButtonManager.AnalogType.BoardingSubMove);
         }
 
         return stickVec;

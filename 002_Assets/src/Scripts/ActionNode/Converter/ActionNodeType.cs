@@ -2,6 +2,7 @@ using Avabel.AutoGuide.ActionNode;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Torrelix.AutoGuide.ActionNode;
 
 namespace Avabel.AutoGuide
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
-using Torrelix.AutoGuide.ActionNode;
+using Avabel.AutoGuide.ActionNode;
+using Avabel.AutoGuide;
 
 namespace Torrelix.AutoGuide.ActionNode {
 	/// <summary>

@@ -1,5 +1,7 @@
 using UnityEngine;
-using AutoGuideNodePresets = Torrelix.AutoGuide.AutoGuideNodePresets;
+using AutoGuideNodePresets = Avabel.AutoGuide.AutoGuideNodePresets;
+using Avabel.AutoGuide;
+using Avabel.AutoGuide.ActionNode;
 
 namespace Torrelix.AutoGuide.ActionNode
 {

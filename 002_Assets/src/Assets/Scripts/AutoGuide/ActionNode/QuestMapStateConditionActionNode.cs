@@ -1,4 +1,5 @@
-using static PvController;
+using static UGUI.DungeonController.PvController;
+using Avabel.AutoGuide.ActionNode;
 
 // 名前空間
 namespace Torrelix.AutoGuide.ActionNode {
@@ -39,7 +40,7 @@ namespace Torrelix.AutoGuide.ActionNode {
 		/// <summary>
 		/// クイズのステートの比較項目
 		/// </summary>
-		public global::PvController.PvState comparisonValue;
+		public UGUI.DungeonController.PvController.PvState comparisonValue;
 
 		/// <summary>
 		/// QuestMapStateConditionActionNodeクラスのコンストラクタ

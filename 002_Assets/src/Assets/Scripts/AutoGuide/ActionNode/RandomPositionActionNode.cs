@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.AI;
+using Avabel.AutoGuide.ActionNode;
 
 
 namespace Torrelix.AutoGuide.ActionNode {
@@ -42,7 +43,7 @@ namespace Torrelix.AutoGuide.ActionNode {
 				for (int loopCount = 0; loopCount < 100; loopCount++)
 				{
 					Vector3 randomedOffset = new Vector3(Random.value - 0.5f, 0, Random.value - 0.5f).normalized * (minRange + ((maxRange - minRange) * Random.value));
-					Vector3 targetPosition = AutoGuide.AutoGuideStatus.Current.Owner.transform.position + randomedOffset;
+					Vector3 targetPosition = Avabel.AutoGuide.AutoGuideStatus.Current.Owner.transform.position + randomedOffset;
 					NavMeshHit hit;
 					if (NavMesh.SamplePosition(targetPosition, out hit, 3.0f, -1))
 					{

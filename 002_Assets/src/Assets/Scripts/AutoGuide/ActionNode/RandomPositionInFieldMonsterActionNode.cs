@@ -4,6 +4,7 @@
 /// 				OnStart -> OnUpdate -> OnFinish -> OnFinally の順で呼び出すこと。
 /// </summary>
 using UnityEngine;
+using Avabel.AutoGuide.ActionNode;
 
 namespace Torrelix.AutoGuide.ActionNode
 {

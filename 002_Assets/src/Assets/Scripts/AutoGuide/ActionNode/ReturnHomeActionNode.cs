@@ -1,4 +1,6 @@
 using UnityEngine;
+using Avabel.AutoGuide;
+using Avabel.AutoGuide.ActionNode;
 
 namespace Torrelix.AutoGuide.ActionNode {
 	public class ReturnHomeActionNode : IActionNode {

@@ -1,6 +1,7 @@
 using UnityEngine;
 
-using Torrelix.AutoGuide.ActionNode;
+using Avabel.AutoGuide.ActionNode;
+using Avabel.AutoGuide;
 
 namespace Torrelix.AutoGuide.ActionNode {
 	public class SelfTargetSkillActionNode : IActionNode, ISkillUsableAction {

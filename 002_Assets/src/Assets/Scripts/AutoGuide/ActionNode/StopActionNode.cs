@@ -1,3 +1,5 @@
+using Avabel.AutoGuide;
+using Avabel.AutoGuide.ActionNode;
 namespace Torrelix.AutoGuide.ActionNode
 {
 	public class StopActionNode : IActionNode

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Avabel.AutoGuide.ActionNode;
 
 namespace Torrelix.AutoGuide.ActionNode {
 	public class WaitUntilValidStateActionNode : IActionNode {

@@ -176,7 +176,7 @@ public class SkillShortcutSaveLoadMenu : UiPanelControl {
 
 			var shortcut = shortcuts[i];
 			var shortcutId = shortcut.id;
-			if (shortcut.category == (int)ShortcutKind.SKILL) {
+			if (shortcut.category == (int)ShortcutKind.Skill) {
 				
 				var skillItemEle = GlobalResources.instance.skillItemData.find((int)shortcut.id);
 				

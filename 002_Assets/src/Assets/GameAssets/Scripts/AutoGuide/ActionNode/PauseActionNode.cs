@@ -1,6 +1,7 @@
 namespace Avabel.AutoGuide.ActionNode
 {
     using UnityEngine;
+    using Torrelix.AutoGuide.ActionNode;
 
     public class PauseActionNode : WaitForSecondsActionNode
     {

@@ -44,7 +44,7 @@ public class EmotionShortcut
 			string value = PlayerPrefs.GetString(charaNo + "EmoShortCut" + i);
 
 			switch (kind) {
-				case ShortcutKind.EMOTION:
+				case ShortcutKind.Emotion:
 					if (!int.TryParse(value, out emoNo))
 					{
 						emoNo = 0;

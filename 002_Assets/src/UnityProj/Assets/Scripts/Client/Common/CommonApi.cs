@@ -798,7 +798,7 @@ public partial class CommonApi : CommonUtil
 			//サーバー側の返答結果
 			ServerApiResult resAPIResult = ServerApiResult.GAMEAPIRESULT_OK;
 			//種別がなかった場合は削除
-			if (shortcut.value1 == ShortcutKind.kind_none)
+			if (shortcut.value1 == ShortcutKind.Non)
 			{
 				yield return CommonApi.SkillShortcutRemove((SkillShortcutRemoveResponse res)=> { resAPIResult = res.result; }, saveSetNo, targetPage,targetSlot);
 			}

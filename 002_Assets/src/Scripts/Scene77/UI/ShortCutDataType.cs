@@ -1,0 +1,9 @@
+//ショートカットデータのサブクラスの種類
+public enum ShortCutDataType
+{
+	NONE,
+	ITEM,
+	SKILL,
+	EMOTION,
+	SPECIAL,
+}
