@@ -1,5 +1,4 @@
 using UnityEngine;
-using ServerDataDefine;
 using System.Xml.Serialization;
 
 public class CharSpecialBonusInfoResponsePacket : ResponsePacket {

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 
 
 public class MainTowerTransportResponsePacket : ResponsePacket {

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 using UnityEngine;
 
 public class MapRadarResponsePacket : ResponsePacket {

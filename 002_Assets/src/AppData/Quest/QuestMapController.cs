@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using static UGUI.DungeonController.PvController;
 
 public class QuestMapController : DungeonControllerSuperClass
 {

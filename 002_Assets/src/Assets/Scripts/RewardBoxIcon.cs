@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UGUI.Rewarder;
 
 public class RewardBoxIcon : MonoBehaviour
 {

@@ -1,10 +1,5 @@
-using Cute;
-using GameBase;
 using Newtonsoft.Json;
 using UGUI;
-using UGUI.ActionWindow;
-using UGUI.Dialog;
-using UGUI.DungeonMap;
 using UnityEngine;
 using UnityEngine.AI;
 

@@ -1,4 +1,3 @@
-using UGUI.ActionWindow;
 
 namespace Avabel.AutoGuide.ActionNode
 {

@@ -1,5 +1,3 @@
-using Cute;
-using GameBase;
 using UnityEngine;
 
 namespace Avabel.AutoGuide.ActionNode

@@ -1,9 +1,5 @@
 using System;
-using GameBase;
-using Cute;
 using UnityEngine;
-using UGUI.ActionWindow;
-using UGUI.Mobile;
 using UGUI;
 using Newtonsoft.Json;
 

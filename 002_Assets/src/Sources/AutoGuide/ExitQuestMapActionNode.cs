@@ -1,4 +1,3 @@
-using GameBase;
 using UnityEngine;
 
 namespace Avabel.AutoGuide.ActionNode

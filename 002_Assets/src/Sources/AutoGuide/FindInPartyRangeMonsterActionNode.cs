@@ -1,7 +1,5 @@
 using System.Linq;
 using System;
-using GameBase;
-using Cute;
 using UnityEngine;
 using DeliverType = System.Collections.Generic.HashSet<int>;
 using System.Collections.Generic;

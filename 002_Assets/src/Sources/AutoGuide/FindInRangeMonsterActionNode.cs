@@ -1,6 +1,4 @@
 using System;
-using GameBase;
-using Cute;
 using DeliverType = System.Collections.Generic.HashSet<int>;
 
 namespace Avabel.AutoGuide.ActionNode

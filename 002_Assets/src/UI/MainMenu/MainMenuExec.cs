@@ -3,6 +3,7 @@ using System.Linq;
 using Config;
 using UnityEngine;
 using MobBook;
+using UGUI.DungeonController;
 
 public static class MainMenuExec
 {

@@ -6,17 +6,13 @@ using System.Linq;
 
 using Avabel.AutoGuide;
 using Condition;
-using GameCommand;
-using GameCommandSetting = GameCommand.GameCommandSetting;
 using InstallationWeapon;
 using MiniJSON;
-using ProbabilityRevision;
-using RoommateInMyHouse;
 using SkillBoost;
 using Unit.States;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
-using DebugTrial;
+using UGUI.DungeonController;
 
 public class PlayerController : FieldPlayerController
 {
@@ -39,7 +35,7 @@ public class PlayerController : FieldPlayerController
     private bool walkLastFrame;
     private Vector3 inputDirection;
 
-    private SkillBoostInfo skillBoostInfo;
+    private SkillBoost.SkillBoostInfo skillBoostInfo;
 
     private bool reservedStep;
     private bool reservedContinuous;
@@ -100,7 +96,7 @@ public class PlayerController : FieldPlayerController
     {
         if (skillBoostInfo == null)
         {
-            skillBoostInfo = new SkillBoostInfo();
+            skillBoostInfo = new SkillBoost.SkillBoostInfo();
         }
 
         skillBoostInfo.ResetSkillBoostInfo();
@@ -572,7 +568,7 @@ public class PlayerController : FieldPlayerController
                         }
 
                         //シチュアムービー再生
-                        AppMovieSystem.GetInstance().HandleRequest(AppMovieSystem.Phenomenon.Play_By_LevelUP, playerStatus.level);
+                        AppMovieSystem.GetInstance().HandleRequest(MovieSystem.Phenomenon.Growth, playerStatus.level);
                         break;
                     case EffectType.Achieve:
                         StartAchieveEff();
@@ -745,7 +741,7 @@ public class PlayerController : FieldPlayerController
     {
         if (b_init == false)
         {
-            if(!GameSystemBase.isEnableInit(GameSystemBase.sceneInitState.AvatarPrefabLoad))
+            if(!GameSystemBase.isEnableInit(GameSystemBase.sceneInitState.MyPlayer))
             {
                 return;
             }
@@ -864,7 +860,7 @@ public class PlayerController : FieldPlayerController
                                 if (skillBoostInfo.state == SKILLBOOST_STATE.NONE && TouchButtonManager.On(TouchButtonManager.ButtonType.ShortCut1 + i) && controller.notUseButton == false)
                                 {
                                     UIManager.MainUIVisible = false;
-                                    StartCoroutine(SkillBoostExec.UseSkillBoostExec((isok) => { UIManager.MainUIVisible = true; }));
+                                    StartCoroutine(SkillBoostExec.UseSkillBoostExec((isok) => { UIManager.MainUIVisible = true; }, null, true));
                                 }
                                 break;
                             case ShortcutKind.Attack:
@@ -1876,7 +1872,7 @@ public class PlayerController : FieldPlayerController
                     else if (tmpPortalCtrl.sendPosition != null)
                     {
                         Vector3 sendPosition = (Vector3)tmpPortalCtrl.sendPosition;
-                        GameCommand.GameCommandApi.RequestCommand("mapchange",
+                        GameCommandApi.RequestCommand("mapchange",
                             tmpPortalCtrl.toFieldNo, sendPosition.x, sendPosition.y, sendPosition.z, 0);
                     }
                     else
@@ -1914,12 +1910,12 @@ public class PlayerController : FieldPlayerController
                     //マップ移動時にダンプバックを送信する情報にする場合はtrueにする
                     NetManager.inst.isDumpSubbag = true;
 
-                    GameCommand.GameCommandApi.RequestCommand("mapchange",
+                    GameCommandApi.RequestCommand("mapchange",
                         fieldEntranceData.field_no, fieldEntranceData.position_x, fieldEntranceData.position_y, fieldEntranceData.position_z, fieldEntranceData.angle);
                 }
                 else
                 {
-                    GameCommand.GameCommandApi.RequestCommand("mapchange",
+                    GameCommandApi.RequestCommand("mapchange",
                         tmpPortalCtrl.toFieldNo);
                 }
                 SceneManager.invalidGamePlay = false;
@@ -1936,13 +1932,13 @@ public class PlayerController : FieldPlayerController
                 var fieldEleData = GlobalResources.instance.fieldEntranceData.find(tmpPortalCtrl.toFieldNo, (byte)tmpPortalCtrl.toEntransNo);
                 if (fieldEleData != null)
                 {
-                    GameCommand.GameCommandApi.RequestCommand("mapchange",
+                    GameCommandApi.RequestCommand("mapchange",
                         fieldEleData.field_no, 
                         fieldEleData.position_x, fieldEleData.position_y, fieldEleData.position_z, fieldEleData.angle);
                 }
                 else
                 {
-                    GameCommand.GameCommandApi.RequestCommand("mapchange",
+                    GameCommandApi.RequestCommand("mapchange",
                         tmpPortalCtrl.toFieldNo);
                 }
                 SceneManager.invalidGamePlay = false;
@@ -2000,13 +1996,13 @@ public class PlayerController : FieldPlayerController
                 var fieldEleData = GlobalResources.instance.fieldEntranceData.find(tmpPortalCtrl.toFieldNo, (byte)tmpPortalCtrl.toEntransNo);
                 if (fieldEleData != null)
                 {
-                    GameCommand.GameCommandApi.RequestCommand("mapchange",
+                    GameCommandApi.RequestCommand("mapchange",
                         fieldEleData.field_no,
                         fieldEleData.position_x, fieldEleData.position_y, fieldEleData.position_z, fieldEleData.angle);
                 }
                 else
                 {
-                    GameCommand.GameCommandApi.RequestCommand("mapchange",
+                    GameCommandApi.RequestCommand("mapchange",
                         tmpPortalCtrl.toFieldNo);
                 }
                 SceneManager.invalidGamePlay = false;
@@ -2753,7 +2749,7 @@ public class PlayerController : FieldPlayerController
 
         EquipSetEquipResponse equipsetRes = null;
         waitAvaterSet = true;
-        yield return CommonApi.EquipSetEquipStart(dst => equipsetRes = dst, currentEquipSetNo, true);
+        yield return CommonApi.EquipSetEquipStart(dst => equipsetRes = dst, currentEquipSetNo, true, false);
 
         if (equipsetRes.result == ServerApiResult.OTHER_ERROR)
         {
@@ -2775,7 +2771,7 @@ public class PlayerController : FieldPlayerController
             }
 
             yield return CommonApi.EquipSetSaveStart(dst => { }, currentEquipSetNo, equipList, avatarList);
-            yield return CommonApi.EquipSetEquipStart(dst => equipsetRes = dst, currentEquipSetNo, true);
+            yield return CommonApi.EquipSetEquipStart(dst => equipsetRes = dst, currentEquipSetNo, true, false);
         }
 
         if (equipsetRes.result != ServerApiResult.GAMEAPIRESULT_OK)

@@ -303,7 +303,7 @@ public class ShortCutManager : MonoBehaviour
     {
 		if (!b_init)
 		{
-			if (GameSystemBase.isEnableInit(GameSystemBase.sceneInitState.makeCharActive))
+			if (GameSystemBase.isEnableInit(GameSystemBase.sceneInitState.ShortCut))
 			{
 				SequentialAwake();
 				b_init = true;

@@ -4,7 +4,6 @@ using System.Collections;
 
 using NaviPathHelper = Avabel.AutoGuide.AutoGuideUtils;
 
-using DataTable;
 
 using System.Collections.Generic;
 

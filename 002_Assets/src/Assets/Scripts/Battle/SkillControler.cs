@@ -785,13 +785,13 @@ public class SkillControler {
 
 	public void SetEffectRender(bool flag){
 		if(usedAdjustEffect != null){
-			usedAdjustEffect.gameObject.RenderChange(flag);
+			CommonUtilBase.RenderChange(usedAdjustEffect.gameObject, flag);
 		}
 		if(usedCastEffect != null){
-			usedCastEffect.gameObject.RenderChange(flag);
+			CommonUtilBase.RenderChange(usedCastEffect.gameObject, flag);
 		}
 		if(usedInvokeEffect != null){
-			usedInvokeEffect.gameObject.RenderChange(flag);
+			CommonUtilBase.RenderChange(usedInvokeEffect.gameObject, flag);
 		}
 	}
 

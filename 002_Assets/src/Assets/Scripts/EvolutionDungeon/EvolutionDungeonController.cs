@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UGUI;
+using UGUI.DungeonController;
 
 /// <summary>進化ダンジョンController</summary>
 public class EvolutionDungeonController : DungeonControllerSuperClass {

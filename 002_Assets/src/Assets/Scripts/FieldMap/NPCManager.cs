@@ -2,10 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using GameDatabase.Enum;
 using UnityEngine.Events;
 using MyRoomEdit;
-using GameDatabase;
 
 public class NPCManager : MonoBehaviour {
 	public NPCManager inst;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using pcController;
-using RENNETOR.Xml;
 
 public class PlayerCamera : MonoBehaviour
 {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UGUI;
+using UGUI.DungeonController;
 
 namespace OverheadPanel
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cute;
 
 public class TechBattleRewardBar : MonoBehaviour
 {

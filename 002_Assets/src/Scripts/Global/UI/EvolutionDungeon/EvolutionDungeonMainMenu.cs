@@ -3,10 +3,6 @@ using UnityEngine;
 using SerializeField = UnityEngine.SerializeField;
 using System.Collections.Generic;
 using System;
-using UnitAnimationTables;
-using Server;
-using Protocol;
-using Api;
 
 public class EvolutionDungeonMainMenu : UiPanelControl
 {

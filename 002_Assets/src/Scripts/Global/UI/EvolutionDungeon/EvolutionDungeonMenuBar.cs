@@ -1,12 +1,9 @@
 using System;
 using UnityEngine;
 using SerializeField = UnityEngine.SerializeField;
-using Protocol;
 
 using UnityEngine.UI;
-using UnitUtility;
 
-using Api;
 
 public class EvolutionDungeonMenuBar : ScrollBarBase
 {

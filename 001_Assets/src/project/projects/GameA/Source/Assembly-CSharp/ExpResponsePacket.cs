@@ -1,4 +1,3 @@
-using serverPacket;
 using UnityEngine;
 
 public class ExpResponsePacket : ResponsePacket

@@ -1,4 +1,3 @@
-using serverPacket;
 
 public class ReliefSetingsRequestPacket : RequestPacket
 {

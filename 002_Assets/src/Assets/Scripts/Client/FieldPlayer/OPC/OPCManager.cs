@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Cute;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -401,7 +400,7 @@ public class OPCManager : MonoBehaviour, IEnumerable<FieldPlayerController>
 			{
 				if ((PartyManager.inst != null && PartyManager.inst.IsPartyMemberBySeatId(opcList[i].seatId)) || opcList[i].EventstaffType != 0)
 				{
-					CommonUtilBase.RenderChange(opcList[i].gameObject, isRender: true);
+					CommonUtilBase.RenderChange(opcList[i].gameObject, visible: true);
 					opcList[i].isRendering = true;
 					if (opcList[i].PetCtrl != null)
 					{
@@ -410,7 +409,7 @@ public class OPCManager : MonoBehaviour, IEnumerable<FieldPlayerController>
 				}
 				else if (opcList[i].isRendering || opcList[i].IsModelRender)
 				{
-					CommonUtilBase.RenderChange(opcList[i].gameObject, isRender: false);
+					CommonUtilBase.RenderChange(opcList[i].gameObject, visible: false);
 					opcList[i].isRendering = false;
 					if (opcList[i].PetCtrl != null)
 					{
@@ -430,7 +429,7 @@ public class OPCManager : MonoBehaviour, IEnumerable<FieldPlayerController>
 			{
 				if (!opcList[j].isRendering && !opcList[j].isHiding)
 				{
-					CommonUtilBase.RenderChange(opcList[j].gameObject, isRender: true);
+					CommonUtilBase.RenderChange(opcList[j].gameObject, visible: true);
 					opcList[j].isRendering = true;
 					if (opcList[j].PetCtrl != null)
 					{
@@ -446,7 +445,7 @@ public class OPCManager : MonoBehaviour, IEnumerable<FieldPlayerController>
 			}
 			else if (opcList[j].isRendering || opcList[j].IsModelRender)
 			{
-				CommonUtilBase.RenderChange(opcList[j].gameObject, isRender: false);
+				CommonUtilBase.RenderChange(opcList[j].gameObject, visible: false);
 				opcList[j].isRendering = false;
 				if (opcList[j].PetCtrl != null)
 				{

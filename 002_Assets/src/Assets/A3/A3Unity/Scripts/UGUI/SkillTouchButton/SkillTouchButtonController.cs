@@ -1072,7 +1072,7 @@ namespace UGUI
             {
                 case ShortcutKind.SkillBoost:
                     this.SetSkillBoostEnable(ctrl.isSkillBoost);
-                    if(ctrl.skillBoostState == SKILLBOOST_STATE.SKLL_STATE_CT_WAIT_CACHE)
+                    if(ctrl.skillBoostState == SKILLBOOST_STATE.COOL_TIME)
                     {
                         var currPos = ctrl.GetCacheUpdateTime();
                         SetCoolTime(ctrl.GetCoolStartTime(), ctrl.GetCoolEndTime(), true);

@@ -4,6 +4,7 @@ using System.Collections;
 using UnityEngine;
 using Avabel;
 using Effect;
+using UGUI.DungeonController;
 
 /// <summary>
 /// Collider を付与したCharacter に付けるスクリプト

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using PhotonWrapper;
 
 public class PartyEasyAcceptButton : MonoBehaviour
 {
