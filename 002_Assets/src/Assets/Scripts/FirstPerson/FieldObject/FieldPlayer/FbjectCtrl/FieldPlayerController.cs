@@ -1271,7 +1271,7 @@ public class FieldPlayerController : MonoBehaviour
 	/// ジャンプ状態を取得します。
 	/// </summary>
 	public SkillInstance.ActionState actionState{
-		get{ return this.isJumping ? SkillInstance.ActionState.Jump : SkillInstance.ActionState.Stand; }
+		get{ return this.isJumping ? SkillInstance.ActionState.JUMPING : SkillInstance.ActionState.NORMAL; }
 	}
 
 	/// <summary>
