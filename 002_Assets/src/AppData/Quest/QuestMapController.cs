@@ -386,7 +386,7 @@ public class QuestMapController : DungeonControllerSuperClass
 		switch(_type)
 		{
 		// 戦闘開始
-		case PvpNotifyType.BATTLE_START:
+		case PvpNotifyType.PvpNotifyType_Start:
 			state = PvState.Playing;
 			BattleStartUICreate();
 			CountUICreate();
@@ -406,11 +406,11 @@ public class QuestMapController : DungeonControllerSuperClass
 
 			break;
 		// 戦闘終了
-		case PvpNotifyType.BATTLE_END:
+		case PvpNotifyType.PvpNotifyType_Finish:
 			state = PvState.End;
 			break;
 		// 退室
-		case PvpNotifyType.EXIT:
+		case PvpNotifyType.PvpNotifyType_Stop:
 			ExitStart();
 			break;
 		}

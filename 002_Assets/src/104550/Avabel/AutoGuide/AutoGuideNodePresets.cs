@@ -402,7 +402,7 @@ namespace Avabel.AutoGuide
         {
             if (questElement.special_defeat_field_no != 0 && SceneManager.currentField.field_no == questElement.special_defeat_field_no)
             {
-                if (QuestMapController.instance != null && QuestMapController.instance.GetState() >= PvController.PvState.Ready)
+                if (QuestMapController.instance != null && QuestMapController.instance.GetState() >= PvController.PvState.Stundby)
                 {
                     GlobalParameter.Set(ParameterType.DestinationFieldNo, SceneManager.currentField.field_no);
                     return GetPreset(PresetType.SpecialDefeat, ref lastNode);

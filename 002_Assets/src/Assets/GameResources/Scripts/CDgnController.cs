@@ -373,7 +373,7 @@ public class CDgnController : DungeonControllerSuperClass
 	public override void ResponseNotify(PvpNotifyType in_type)
 	{
 		// スタート通知
-		if(in_type == PvpNotifyType.START)
+		if(in_type == PvpNotifyType.PvpNotifyType_Start)
 		{
 			CountUIDelete();
 
@@ -395,7 +395,7 @@ public class CDgnController : DungeonControllerSuperClass
 			}
 		}
 		// エンド通知
-		else if(in_type == PvpNotifyType.END)
+		else if(in_type == PvpNotifyType.PvpNotifyType_Finish)
 		{
 			state = PvController.PvState.End;
 		}

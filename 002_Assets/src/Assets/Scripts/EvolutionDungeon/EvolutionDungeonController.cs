@@ -347,7 +347,7 @@ public class EvolutionDungeonController : DungeonControllerSuperClass {
 
   public override void ResponseNotify(PvpNotifyType in_type) {
 
-    if(in_type == PvpNotifyType.start) {
+    if(in_type == PvpNotifyType.PvpNotifyType_Start) {
       CountUIDelete();
       BattleStartUICreate();
 
@@ -364,13 +364,13 @@ public class EvolutionDungeonController : DungeonControllerSuperClass {
         op.attackCollisionManager.Dispose();
       }
 
-    } else if (in_type == PvpNotifyType.cut_scene && state == PvController.PvState.Playing) {
+    } else if (in_type == PvpNotifyType.PvpNotifyType_CountDownStart && state == PvController.PvState.Playing) {
       //終了予告演出開始指示
       if(GetCountTime() > 0) {  //制限時間が残っていたら演出開始
         StartCoroutine(EventStart());
       }
 
-    } else if(in_type == PvpNotifyType.end) {
+    } else if(in_type == PvpNotifyType.PvpNotifyType_Finish) {
       //終了演出指示
       if(GetCountTime() > 0) {
         // 残り時間がある場合はEndStateになる
@@ -382,7 +382,7 @@ public class EvolutionDungeonController : DungeonControllerSuperClass {
         ExitExec();
       }
 
-    } else if(in_type == PvpNotifyType.member_disappear) {
+    } else if(in_type == PvpNotifyType.PvpNotifyType_Stop) {
       //ルーム削除指示
       ExitStart();
     }

@@ -436,7 +436,7 @@ public class TechBattleRoomController : DungeonControllerSuperClass
 	// 通知のレスポンス
 	public override void ResponseNotify(PvpNotifyType _type)
 	{
-		if ( _type == PvpNotifyType.BattleStart )
+		if ( _type == PvpNotifyType.PvpNotifyType_Start )
 		{
 			TechnicalBattleElement elem = GlobalResources.instance.technicalBattleData.find(myRoomDetailInfo.any_master_id);
 
@@ -471,11 +471,11 @@ public class TechBattleRoomController : DungeonControllerSuperClass
 				fpc.attackCollisionManager.Dispose();
 			}
 		}
-		else if ( _type == PvpNotifyType.BattleEnd )
+		else if ( _type == PvpNotifyType.PvpNotifyType_Finish )
 		{
 			state = PvController.PvState.End;
 		}
-		else if ( _type == PvpNotifyType.BattleExit )
+		else if ( _type == PvpNotifyType.PvpNotifyType_Stop )
 		{
 			ExitStart();
 		}
