@@ -56,6 +56,7 @@ namespace UnityEngine.AI
         public Vector3 startPoint { get; set; } = new Vector3(0f, 0f, -2.5f);
         public Vector3 endPoint { get; set; } = new Vector3(0f, 0f, 2.5f);
         public float width { get; set; }
+        public bool bidirectional { get; set; } = true;
     }
 
     public class OffMeshLink : Behaviour

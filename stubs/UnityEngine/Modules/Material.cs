@@ -66,6 +66,7 @@ namespace UnityEngine
 
         public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
         public void SetColor(int nameID, Color value) { Set(nameID, value); }
+        public void SetVector(int nameID, Vector4 value) { Set(nameID, value); }
 
         void Set(int nameID, object value)
         {

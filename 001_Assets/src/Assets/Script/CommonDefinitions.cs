@@ -71,6 +71,9 @@ public struct SeatNo
 {
 	private int seatNo;
 
+	// 座席なし
+	public static readonly SeatNo None = new SeatNo(-1);
+
 	private SeatNo(int no)
 	{
 		this.seatNo = no;

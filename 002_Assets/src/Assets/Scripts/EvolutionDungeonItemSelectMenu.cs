@@ -69,7 +69,7 @@ public class EvolutionDungeonItemSelectMenu : UiPanelControl
 		m_isMsg = isMsg;
 		m_NowSelectBar = null;
 		CreateBar();
-		m_FocusCom.SetParts(GetFocusObjList());
+		m_FocusCom.SetParts(GetFocusObjList(), true);
 	}
 
 	/// <summary>

@@ -28,7 +28,8 @@ public class MenuIconDatas
 		PortraitChat,
 		LoginBonus,
 		QuestReport,
-		All
+		All,
+		Return
 	}
 
 	public class IconEvent : UnityEvent<IconKind>{}

@@ -93,7 +93,7 @@ public static class MenuIconExec
 			}
 			GameObject.Instantiate((GameObject)Resources.Load("ui/StatusWindow/StatusWindowManager"));
 
-			HelpBookManager.m_inst.HelpUpdateMessage((int) HelpBookManager.HelpMessageRelation.STATUS_STATUS);
+			HelpBookManager.m_inst.HelpUpdateMessage((byte) HelpBookManager.HelpUIReleaseCategory.Status);
 			break;
 		case MenuIconDatas.IconKind.Quest:
 			FieldElement fitem = GlobalResources.instance.fieldData.find(menuIconDatas.fieldNo);

@@ -108,7 +108,7 @@ public class TransporterNpcMenu : UiPanelControl,Avabel.AutoGuide.IAutoGuideFocu
 		ContentInviteElement? inviteElement	= GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.TransporterNpcMenu);
 		if (inviteElement != null) {
 			if ((bool)inviteElement?.isEnable) {
-				m_helpBookElement	= GlobalResources.instance.helpBookData.find((int)inviteElement?.help_book_id);
+				m_helpBookElement	= GlobalResources.instance.helpBookData.find((byte)inviteElement?.help_book_id);
 			}
 		}
 

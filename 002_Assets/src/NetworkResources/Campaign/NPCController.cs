@@ -211,7 +211,7 @@ public class NPCController : FieldPlayerController
 	/// <returns></returns>
 	public void Init(NPCElement npcEle)
 	{
-		this.seatId = SeatNo.NONE;
+		this.seatId = SeatNo.None;
 		fieldPlayer = FieldPlayer.InitFieldPlayer(gameObject, GameConstants.PlayerType.Npc, GameConstants.TeamType.Empty);
 		fieldPlayer.playerType = GameConstants.PlayerType.Npc;
 		this.NpcElement = npcEle;

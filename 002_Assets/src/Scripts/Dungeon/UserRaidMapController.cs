@@ -211,7 +211,7 @@ public class UserRaidMapController : DungeonControllerSuperClass
 
     public override void ResponseNotify(PvpNotifyType _type)
     {
-        if (_type == PvpNotifyType.PVP_NOTIFY_START)
+        if (_type == PvpNotifyType.PvpNotifyType_Start)
         {
             state = PvController.PvState.Playing;
 
@@ -226,13 +226,13 @@ public class UserRaidMapController : DungeonControllerSuperClass
                 opc.attackCollisionManager.Dispose();
             }
         }
-        else if (_type == PvpNotifyType.PVP_NOTIFY_TIMEUP_OUTSIDE)
+        else if (_type == PvpNotifyType.PvpNotifyType_Finish)
         {
             /* クリア処理 */
             m_clear = true;
             state = PvController.PvState.End;
         }
-        else if (_type == PvpNotifyType.PVP_NOTIFY_TIMEUP_OUTSIDE_FAIL)
+        else if (_type == PvpNotifyType.PvpNotifyType_Stop)
         {
             /* クリア失敗処理 */
             m_clear = false;

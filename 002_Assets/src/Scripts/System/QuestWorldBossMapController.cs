@@ -193,7 +193,7 @@ public class QuestWorldBossMapController : DungeonControllerSuperClass
 
     public override void ResponseNotify( PvpNotifyType _type )
     {
-        if( _type == PvpNotifyType.CRIT_PVP_START )
+        if( _type == PvpNotifyType.PvpNotifyType_Start )
         {
             state = PvController.PvState.Playing;
             SetCountTime( Time.unscaledTime, myRoomDetailInfo.duration_sec );
@@ -207,11 +207,11 @@ public class QuestWorldBossMapController : DungeonControllerSuperClass
                 player.attackCollisionManager.Dispose();
             }
         }
-        else if( _type == PvpNotifyType.CRIT_PVP_END )
+        else if( _type == PvpNotifyType.PvpNotifyType_Finish )
         {
             state = PvController.PvState.End;
         }
-        else if( _type == PvpNotifyType.CRIT_PVP_EXIT )
+        else if( _type == PvpNotifyType.PvpNotifyType_Stop )
         {
             ExitStart();
         }

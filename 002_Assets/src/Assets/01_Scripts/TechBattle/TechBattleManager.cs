@@ -916,7 +916,7 @@ public class TechBattleManager : MonoBehaviour {
         {
             res(result);
         }, selectTechInfo.map_no, participationNum, selectTechInfo.limit_time, startWaitTime
-        , string.Empty, string.Empty, selectTechInfo.id, (ushort)limitLvLow, (ushort)limitLvHigh, type == recruitType.Party, type == recruitType.Guild, passwordRoomAuthenticationKey: 0, targetReincarnationCount: ReincarnationUtilBase.GetReincarnationCountMax(), campaignId: campaignId);
+        , string.Empty, string.Empty, selectTechInfo.id, (ushort)limitLvLow, (ushort)limitLvHigh, type == recruitType.Party, type == recruitType.Guild, limit_rein_min: 0, limit_rein_max: ReincarnationUtilBase.GetReincarnationCountMax(), campaignId: campaignId);
     }
 
     public void EnteringRoom(Action dst)

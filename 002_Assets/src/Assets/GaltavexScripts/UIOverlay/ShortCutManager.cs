@@ -20,7 +20,7 @@ public class ShortCutManager : MonoBehaviour
 			{
 				m_mode = value;
 				ShortCutButtonUpdate();
-				GameSystem.inst.menuIconDatas.onIconImageSwitch.Invoke(MenuIconDatas.IconKind.EmotionShortCutButton,
+				GameSystem.inst.menuIconDatas.onIconImageSwitch.Invoke(MenuIconDatas.IconKind.EmotionShortCutOff,
 					m_mode == ShortcutMode.Normal ? MenuIconDatas.IconKind.EmotionShortCutOff : MenuIconDatas.IconKind.EmotionShortCutOn);
 			}
 		}
@@ -241,11 +241,11 @@ public class ShortCutManager : MonoBehaviour
     {
         get
         {
-            FieldElement field = GlobalResources.instance.fieldData.find(NetManager.inst.channelFieldNo);
-            return field.field_rule == FieldVsRule.VS || field.field_rule == FieldVsRule.DVD_VS ||
-                field.field_rule == FieldVsRule.CAP_VS || field.field_rule == FieldVsRule.FLAG_VS ||
-                field.field_rule == FieldVsRule.CAP_DVD_VS || field.field_rule == FieldVsRule.SLG_VS ||
-                field.field_rule == FieldVsRule.WVW;
+            FieldElement @field = GlobalResources.instance.fieldData.find(NetManager.inst.channelFieldNo);
+            return @field.field_rule == FieldVsRule.VS || @field.field_rule == FieldVsRule.DVD_VS ||
+                @field.field_rule == FieldVsRule.CAP_VS || @field.field_rule == FieldVsRule.FLAG_VS ||
+                @field.field_rule == FieldVsRule.CAP_DVD_VS || @field.field_rule == FieldVsRule.SLG_VS ||
+                @field.field_rule == FieldVsRule.WVW;
         }
     }
 
@@ -526,7 +526,7 @@ public class ShortCutManager : MonoBehaviour
 
         // エモートボタンを表示状態に戻す
         MenuIconExec.AddIcon(MenuIconDatas.IconKind.EmotionShortCutOff);
-        GameSystem.inst.menuIconDatas.onIconImageSwitch.Invoke(MenuIconDatas.IconKind.EmotionShortCutButton, 
+        GameSystem.inst.menuIconDatas.onIconImageSwitch.Invoke(MenuIconDatas.IconKind.EmotionShortCutOff, 
             m_mode == ShortcutMode.Normal ? MenuIconDatas.IconKind.EmotionShortCutOff : MenuIconDatas.IconKind.EmotionShortCutOn);
         if (oldChara != in_charaNo)
         {
@@ -1677,7 +1677,7 @@ public class ShortCutManager : MonoBehaviour
             (obj) => m_inventoryUseResPacket = obj, new InventoryUseRequestPacket(itemInfo.m_itemUniqueID));
         switch (m_inventoryUseResPacket.inResult)
         {
-            case InventoryUseResponsePacket.Result.E_OK:
+            case InventoryUseResponsePacket.Result.OK:
                 Chat.AddSystemMessage(StringTable.GetStringTable((StringTable.TableData)1182));
                 itemInfo.m_itemNum--;
                 var sIndexs = myCharaShortcut.GetItemIndexs(itemInfo.m_itemNo);
@@ -1705,10 +1705,10 @@ public class ShortCutManager : MonoBehaviour
                 SceneManager.questProgressManager.SetTargetItemInfo(itemInfo.m_itemNo, -1);
                 ItemAllSetCoolTime(Time.time, isPvRule, false, null);
                 break;
-            case InventoryUseResponsePacket.Result.E_NG:
+            case InventoryUseResponsePacket.Result.NG:
                 Chat.AddSystemMessage(StringTable.GetStringTable((StringTable.TableData)1183));
                 break;
-            case InventoryUseResponsePacket.Result.E_NO_ITEM:
+            case InventoryUseResponsePacket.Result.NG_NON:
                 Chat.AddSystemMessage(StringTable.GetStringTable((StringTable.TableData)1184));
                 break;
         }
@@ -2057,7 +2057,7 @@ public class ShortCutManager : MonoBehaviour
 				learnSkill = infos;
 				slotSkill = slotInfos;
                 reinBonusSkill = reinBonusInfoS;
-            }, false);
+            }, false, false);
 
 		if (NetManager.inst.isTitleLogin || _jobchange)     // ジョブ習得済みのスキルの確認処理（タイトル以外はジョブチェンジ時のみ）
         {

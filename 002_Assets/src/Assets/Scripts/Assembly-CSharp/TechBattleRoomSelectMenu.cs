@@ -208,7 +208,7 @@ public class TechBattleRoomSelectMenu : UiPanelControl
 		for (int i = 0; i < list.Count; i++)
 		{
 			TechnicalBattleElement technicalBattleElement = GlobalResources.instance.technicalBattleData.find(list[i].mission_no);
-			if (technicalBattleElement != null && technicalBattleElement.course == TechnicalBattleElement.Course.TC_CHALLENGE)
+			if (technicalBattleElement != null && technicalBattleElement.course == (byte)TechnicalBattleElement.Course.TC_CHALLENGE)
 			{
 				list.Remove(list[i]);
 				i--;

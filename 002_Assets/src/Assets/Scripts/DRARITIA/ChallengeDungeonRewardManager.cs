@@ -124,7 +124,7 @@ public class ChallengeDungeonRewardManager : MonoBehaviour
 		Vector3 center_pos = Vector3.zero;
 		FieldSpecialInfo? fs = FieldSpecials.Find(
 			GlobalResources.instance.fieldSpecialInfoList,
-			FieldSpecialInfo.FieldSpecialType.CHALLE_DUN_REWARD_ROOM,
+			FieldSpecialInfo.FieldSpecialType.CHALLE_DUN_REWARD_BOX_CENTER_POS,
 			m_FloorFieldNo );
 
 		// FieldSpecialInfoに住んでいる場合はその座標を指定する
@@ -279,7 +279,7 @@ public class ChallengeDungeonRewardManager : MonoBehaviour
 		Vector3 center_pos = Vector3.zero;
 		FieldSpecialInfo? fs = FieldSpecials.Find(
 			GlobalResources.instance.fieldSpecialInfoList,
-			FieldSpecialInfo.FieldSpecialType.CHALLE_DUN_REWARD_ROOM );
+			FieldSpecialInfo.FieldSpecialType.CHALLE_DUN_REWARD_BOX_CENTER_POS );
 
 		// FieldSpecialInfoに住んでいる場合はその座標を指定する
 		if( fs != null )

@@ -117,7 +117,7 @@ public class NPCManager : MonoBehaviour {
         if (!npc_element.isPermitLocale ) return null;
 
 		// マイルームにモデルを表示するケースでは、他人のマイルームにNPCモデルの表示をしない
-		if (npc_element.npcType == NPCType.MyRoom)
+		if (npc_element.npcType == (byte)NPCType.MyRoom)
         {
 			int owner = MyRoomEditManager.GetInstance().owner;
 			if (0 < owner && owner != PlayerController.inst.fieldPlayer.playerNo)

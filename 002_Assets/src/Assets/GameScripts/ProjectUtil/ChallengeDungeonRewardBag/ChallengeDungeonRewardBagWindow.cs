@@ -244,8 +244,8 @@ public class ChallengeDungeonRewardBagWindow : UiPanelControl
                     continue;
                 }
             }
-            else if (element.itemKind == (int)ItemBagUIManager.ItemCategory.AVATAR_WEAPON ||
-                    element.itemKind == (int)ItemBagUIManager.ItemCategory.AVATAR_BODY)
+            else if (element.itemKind == (int)ItemElement.NewItemKind.AVATAR_WEAPON ||
+                    element.itemKind == (int)ItemElement.NewItemKind.AVATAR_ARMOR)
             {
                 // 装備中か
                 if (Array.FindIndex(m_EQListPacket.avatarItemList, id => m_ItemInfoList[0][i].itemUniqueNo == id) >= 0)
@@ -283,16 +283,16 @@ public class ChallengeDungeonRewardBagWindow : UiPanelControl
                         m_ClothUniqueInfoList.Add(cloth.clothPacket.inUniqueNo, cloth);
                     }, true);
                     break;
-                case (int)ItemBagUIManager.ItemCategory.ITEM:
-                    m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.ITEM].Add(m_ItemInfoList[0][i]);
+                case (int)ItemElement.NewItemKind.USE:
+                    m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.USE].Add(m_ItemInfoList[0][i]);
                     break;
                 case 4:
                     m_ItemInfoList[6].Add(m_ItemInfoList[0][i]);
                     break;
-                case (int)ItemBagUIManager.ItemCategory.AVATAR_WEAPON:
+                case (int)ItemElement.NewItemKind.AVATAR_WEAPON:
                     m_ItemInfoList[4].Add(m_ItemInfoList[0][i]);
                     break;
-                case (int)ItemBagUIManager.ItemCategory.AVATAR_BODY:
+                case (int)ItemElement.NewItemKind.AVATAR_ARMOR:
                     m_ItemInfoList[5].Add(m_ItemInfoList[0][i]);
                     break;
             }
@@ -372,15 +372,15 @@ public class ChallengeDungeonRewardBagWindow : UiPanelControl
                         m_BarList[i].SetArmorInfo(m_ClothUniqueInfoList[item.itemUniqueNo]);
                     }
                 }
-                else if (element.itemKind == (int)ItemBagUIManager.ItemCategory.AVATAR_WEAPON ||
-                        element.itemKind == (int)ItemBagUIManager.ItemCategory.AVATAR_BODY)
+                else if (element.itemKind == (int)ItemElement.NewItemKind.AVATAR_WEAPON ||
+                        element.itemKind == (int)ItemElement.NewItemKind.AVATAR_ARMOR)
                 {
                     m_BarList[i].SetLabel(element.jpName, string.Empty);
                     // 装備中か
                     bool isEquip = Array.FindIndex(m_EQListPacket.avatarItemList, id => item.itemUniqueNo == id) >= 0;
                     m_BarList[i].SetEquipMark(isEquip, "E", new Color32(255, 0, 0, 255), new Color32(0, 0, 0, 255));
                 }
-                else if (element.itemKind == (int)ItemBagUIManager.ItemCategory.ITEM && element.isShortCut > 0)
+                else if (element.itemKind == (int)ItemElement.NewItemKind.USE && element.isShortCut > 0)
                 {
                     // ショートカットか
                     bool isShortCut = ShortCutManager.m_inst.myCharaShortcut.IsShortCut(item.itemUniqueNo);

@@ -437,7 +437,7 @@ public class OPCManager : MonoBehaviour, IEnumerable<FieldPlayerController>
 					}
 					if (!opcList[j].IsSheathe() && opcList[j].getIsEmotioning())
 					{
-						opcList[j].WeaponDispChange(dispWeapon: false);
+						opcList[j].WeaponDispChange(enable: false);
 					}
 				}
 

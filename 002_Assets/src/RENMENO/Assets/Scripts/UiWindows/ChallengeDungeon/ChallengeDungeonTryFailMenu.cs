@@ -10,7 +10,7 @@ public class ChallengeDungeonTryFailMenu : FailInDungeonPointWindow {
 		string timeString = "";
 
 		if(ChallengeDungeonMenuManager.inst != null){
-			ChallengeDungeonMenuManager.inst.TimeUpdate(out numString, out timeString);
+			ChallengeDungeonMenuManager.inst.TimeUpdate(ref numString, ref timeString);
 		}
 
 		m_TryNumLabel.text = numString;

@@ -2811,7 +2811,7 @@ public class FieldPlayerController : MonoBehaviour
 							SkillElement element = gr.skillData.find(reserve.Value.skillID);
 							if (element != null)
 							{
-								skillContoroler.StartSkillState(element, SkillState.AutoApproach, reserve.Value.target, null, reserve.Value.tgtPosSelected);
+								skillContoroler.StartSkillState(element, SkillState.AutoApproach, reserve.Value.target, null, reserve.Value.tgtPosSelected, reserve.Value.CameraDirection);
 							}
 						}
 					}
@@ -2836,7 +2836,7 @@ public class FieldPlayerController : MonoBehaviour
 							SkillElement element = gr.skillData.find(reserve.Value.skillID);
 							if (element != null)
 							{
-								skillContoroler.StartSkillState(element, SkillState.Casting, reserve.Value.target, default(SkillAdjustStatus?), reserve.Value.tgtPosSelected);
+								skillContoroler.StartSkillState(element, SkillState.Casting, reserve.Value.target, default(SkillAdjustStatus?), reserve.Value.tgtPosSelected, reserve.Value.CameraDirection);
 							}
 						}
 					}
@@ -3936,7 +3936,7 @@ public class FieldPlayerController : MonoBehaviour
 	/// </summary>
 	public void InitPC()
 	{
-		seatId = SeatNo.SEAT_NONE;
+		seatId = SeatNo.None;
 		isOPC = false;
 		isMob = false;
 		this.m_condition_manager.StartNormal(this.overheadPanel);
@@ -4754,7 +4754,7 @@ public class FieldPlayerController : MonoBehaviour
 			if( obj != null ){
 				var type = ObjectManager.GetObjType(this.emotionEle.action_tag_name);
 				switch(type){
-					case ObjectManager.ObjType.CHAIR:
+					case ObjectManager.ObjType.Chair:
 						this.SetMoveImmediate(
 							ObjectManager.GetSitInChairPos( obj.transform ),
 							obj.transform.rotation.eulerAngles );
@@ -4777,7 +4777,7 @@ public class FieldPlayerController : MonoBehaviour
 					this.m_emotion_effect = result;
 				},
 				effect_data.effect_id,
-				effect_data.play_time);
+				effect_data.play_time, 0.0f);
 		}
 
 		isEmotioning = true;

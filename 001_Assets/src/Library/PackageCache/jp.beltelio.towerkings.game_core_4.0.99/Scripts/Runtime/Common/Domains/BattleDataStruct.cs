@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
-using Define = define.Define;
 
 public struct TechnicalBattleResult {
     public struct CampaignReward {
@@ -126,7 +124,7 @@ public struct UserRaidRewardInfo {
 
     public int reward_rank;
 
-    public userraid.UserRaidItemInfo[] item_infoS;
+    public UserRaidItemInfo[] item_infoS;
 
     public override string ToString() {
         string ret = string.Format(
@@ -188,8 +186,8 @@ public struct GuildRoomFacilityInfo {
         get
         {
             int state = (int)GuildFarmManager.State.Idle;
-            if (this.farm_kind == (int)guild.farm.Kind.Tree
-                || this.farm_kind == (int)guild.farm.Kind.Mine)
+            if (this.farm_kind == (int)GuildRoomFarmKind.kTree
+                || this.farm_kind == (int)GuildRoomFarmKind.kMine)
             {
                 state = (int)GuildFarmManager.State.Empty;
             }
@@ -292,13 +290,13 @@ public struct GuildRoomSectionInfo {
     {
         switch (farm_kind)
         {
-            case (int)Define.FarmKind.FIELD: // Field
+            case (int)GuildRoomFarmKind.kField: // Field
                 return this.section_count_field;
-            case (int)Define.FarmKind.FISH: // Fish
+            case (int)GuildRoomFarmKind.kFish: // Fish
                 return this.section_count_fish;
-            case (int)Define.FarmKind.TREE: // Tree
+            case (int)GuildRoomFarmKind.kTree: // Tree
                 return this.section_count_tree;
-            case (int)Define.FarmKind.MINE: // Mine
+            case (int)GuildRoomFarmKind.kMine: // Mine
                 return this.section_count_mine;
         }
         return 0;
@@ -307,16 +305,16 @@ public struct GuildRoomSectionInfo {
     {
         switch (farm_kind)
         {
-            case (int)Define.FarmKind.FIELD:// Field
+            case (int)GuildRoomFarmKind.kField:// Field
                 this.section_count_field = section_count;
                 break;
-            case (int)Define.FarmKind.FISH:// Fish
+            case (int)GuildRoomFarmKind.kFish:// Fish
                 this.section_count_fish = section_count;
                 break;
-            case (int)Define.FarmKind.TREE:// Tree
+            case (int)GuildRoomFarmKind.kTree:// Tree
                 this.section_count_tree = section_count;
                 break;
-            case (int)Define.FarmKind.MINE: // Mine
+            case (int)GuildRoomFarmKind.kMine: // Mine
                 this.section_count_mine = section_count;
                 break;
         }

@@ -629,7 +629,7 @@ public class TechBattleRoomCreateMenu : UiPanelControl
     /// </summary>
     private void UpdateLinks()
     {
-        m_FocusCom.SetParts(GetFocusObjList());
+        m_FocusCom.SetParts(GetFocusObjList(), false);
         m_FocusCom.ResetItemLinkElem();
 
         var descButton = m_RankResetDescButton;

@@ -1,0 +1,43 @@
+//------------------------------------------------------------------------------
+/*!	\class ControllerPacket
+	\brief パッド1台分の入力状態
+*/
+//------------------------------------------------------------------------------
+public class ControllerPacket
+{
+	// ボタン
+	public bool butX;
+	public bool butY;
+	public bool butA;
+	public bool butB;
+	public bool leftTop;
+	public bool rightTop;
+	public bool leftTop2;
+	public bool rightTop2;
+	public bool leftAsDown;
+	public bool rightAsDown;
+	public bool pause;
+
+	// 十字キー
+	public bool up;
+	public bool down;
+	public bool left;
+	public bool right;
+
+	// アナログ
+	public float leftStickX;
+	public float leftStickY;
+	public float rightStickX;
+	public float rightStickY;
+	public float leftTrigger;
+	public float rightTrigger;
+
+	//--------------------------------------------------------------------------
+	/*! \brief 入力状態の複製を返します。
+	*/
+	//--------------------------------------------------------------------------
+	public ControllerPacket Copy()
+	{
+		return (ControllerPacket)MemberwiseClone();
+	}
+}
