@@ -12,6 +12,7 @@ public class AttackCollisionGroupElement
     public const byte BASE_POSITION_FIELD = 5;      // 基準位置指定：フィールド
     public const byte POSITION_TYPE_COORDINATES = 1;    // 出現位置タイプ指定：座標指定
     public const byte POSITION_TYPE_VECTOR_LENGTH = 2;  // 出現位置タイプ指定：ベクトル・距離指定
+    public const byte DIRECTION_TYPE_NONE = 0;        // 発射方向タイプ指定：指定なし
     public const byte DIRECTION_TYPE_SPECIFIED = 1;   // 発射方向タイプ指定：方向指定
     public const byte DIRECTION_TYPE_TARGET = 2;      // 発射方向タイプ指定：基準位置へ
     public const byte DIRECTION_TYPE_CAMERA = 3;      // 発射方向タイプ指定：カメラの向き

@@ -135,7 +135,7 @@ public class AttackCollisionInstance
 
 		if (owner_opt && owner_opt.FieldPlayerCtrl == PlayerController.inst) {
 			if (inst.dispEff != null && PlayerController.inst) {
-				if (inst.dispEff.camera_look_type != EffectElement.CameraLookType.NONE) {
+				if (inst.dispEff.camera_look_type != EffectElement.POSITION_TYPE_NONE) {
 					CameraEffectAttach attach = inst.effObj.gameObject.AddComponent<CameraEffectAttach>();
 					float zoomMin = GlobalResources.instance.constData.GetValue<float>("EffectCameraAttach_ZoomMin");
 					float zoomMax = GlobalResources.instance.constData.GetValue<float>("EffectCameraAttach_ZoomMax");
@@ -166,7 +166,7 @@ public class AttackCollisionInstance
 	{
 		Vector3 basePos;
         
-		if (atkColGroup.base_position == AttackCollisionGroupElement.BasePosition.LAND_POSITION)
+		if (atkColGroup.base_position == AttackCollisionGroupElement.BASE_POSITION_TARGET)
 		{
 			if (isPosTarget) {	// in:CmdSkillExecuteでランダム決定された場, rand_target_position取得
 				basePos = tgtLandPos;
@@ -174,7 +174,7 @@ public class AttackCollisionInstance
 				basePos = startTgtPos;
 			}
 		}
-		else if (atkColGroup.base_position == AttackCollisionGroupElement.BasePosition.TARGET_POSITION)
+		else if (atkColGroup.base_position == AttackCollisionGroupElement.BASE_POSITION_TARGET_CREATEPOS)
 		{
 			basePos = startTgtPos;
 		}
@@ -184,11 +184,11 @@ public class AttackCollisionInstance
 		}
 		
         Vector3 angle = atkColGroup.IsSpecifiedDirectionByUser ? startDirection : startOwnAngles;
-        if (atkColGroup.direction_type != AttackCollisionGroupElement.DirectionType.NONE
+        if (atkColGroup.direction_type != AttackCollisionGroupElement.DIRECTION_TYPE_NONE
             && (
-                (atkColGroup.direction_type == AttackCollisionGroupElement.DirectionType.PLAYER_TO_TARGET && isPosTarget)
+                (atkColGroup.direction_type == AttackCollisionGroupElement.DIRECTION_TYPE_TARGET && isPosTarget)
                 ||
-                (atkCol.occur_type == AttackCollisionElement.OccurType.AREA && isPosTarget)
+                (atkCol.occur_type == AttackCollisionElement.OCCUR_TYPE_LAND && isPosTarget)
                 )
             )
         {
@@ -198,8 +198,8 @@ public class AttackCollisionInstance
         if (!atkColGroup.IsSpecifiedDirectionByUser)
         {
             if (
-                (atkColGroup.position_type == AttackCollisionGroupElement.PositionType.TARGET_TO_PLAYER && atkColGroup.position_z >= 0)
-                || (atkColGroup.position_type == AttackCollisionGroupElement.PositionType.BONE && (Mathf.Abs(atkColGroup.position_x) <= 90.0f || Mathf.Abs(atkColGroup.position_y) <= 90.0f))
+                (atkColGroup.position_type == AttackCollisionGroupElement.POSITION_TYPE_COORDINATES && atkColGroup.position_z >= 0)
+                || (atkColGroup.position_type == AttackCollisionGroupElement.POSITION_TYPE_VECTOR_LENGTH && (Mathf.Abs(atkColGroup.position_x) <= 90.0f || Mathf.Abs(atkColGroup.position_y) <= 90.0f))
                 )
             {
 
@@ -221,7 +221,7 @@ public class AttackCollisionInstance
 		
 		position = basePos + pos;
 
-		if (atkColGroup.base_position == AttackCollisionGroupElement.BasePosition.WORLD)
+		if (atkColGroup.base_position == AttackCollisionGroupElement.BASE_POSITION_FIELD)
 		{
 			position.Set (atkColGroup.position_x, atkColGroup.position_y, atkColGroup.position_z);
 			angles = atkColGroup.getAngle ();
@@ -253,7 +253,7 @@ public class AttackCollisionInstance
     public void Update()
     {
         bool skillComplete = false;
-        if(atkCol.occur_type == AttackCollisionElement.OccurType.DIRECT)
+        if(atkCol.occur_type == AttackCollisionElement.OCCUR_TYPE_NORMAL)
         {
             if(owner_opt != null)
             {
@@ -276,12 +276,12 @@ public class AttackCollisionInstance
 
         switch (atkColGroup.move_type)
         {
-            case AttackCollisionGroupElement.MoveType.NONE:
+            case AttackCollisionGroupElement.MOVEMENT_TYPE_STOP:
                 break;
-            case AttackCollisionGroupElement.MoveType.STRAIGHT_CONSTANT:
+            case AttackCollisionGroupElement.MOVEMENT_TYPE_STRAIGHT:
                 this.position += this.moveDirection * Time.deltaTime * this.currentSpeed;
                 break;
-            case AttackCollisionGroupElement.MoveType.STRAIGHT_CONSTANT_ADD_SEEK:
+            case AttackCollisionGroupElement.MOVEMENT_TYPE_TARGET_HOMING:
                 if (this.targetPlayer != null)
                 {
                     this.moveDirection = this.targetPlayer.GetCenter() - this.position;
@@ -294,7 +294,7 @@ public class AttackCollisionInstance
                 }
                 this.position += this.moveDirection * Time.deltaTime * this.currentSpeed;
                 break;
-            case AttackCollisionGroupElement.MoveType.PLAYER_SPIN:
+            case AttackCollisionGroupElement.MOVEMENT_TYPE_OWN_HOMING:
                 if (this.owner_opt != null)
                 {
                     this.angles = owner_opt.transform.rotation.eulerAngles + atkColGroup.getAngle();
@@ -306,7 +306,7 @@ public class AttackCollisionInstance
                     this.position = owner_opt.transform.position + m.MultiplyVector(pos);
                 }
                 break;
-            case AttackCollisionGroupElement.MoveType.BONE_POSITION_ROTATION:
+            case AttackCollisionGroupElement.MOVEMENT_TYPE_BONE_HOMING:
                 if (this.owner_opt != null)
                 {
                     var boneTrans = owner_opt.FieldPlayerCtrl.getBone(atkColGroup.move_type_opt);
@@ -426,7 +426,7 @@ public class AttackCollisionInstance
         float dist = 0.0f;
 		switch (atkCol.shape_type) {
         //球による判定
-		case AttackCollisionElement.ShapeType.SPHERE:
+		case AttackCollisionElement.SHAPE_TYPE_SPHERE:
 			float radiusSp = atkCol.shape_radius * adjustColShape;
 			for(int i=0; i<player.damage_areaS.Length; i++) {
 				if (CommonUtilBase.HitTestSphereSphere(ref position, ref radiusSp, ref player.damage_areaS[i].Center, ref player.damage_areaS[i].Radius, ref dist)) {
@@ -444,7 +444,7 @@ public class AttackCollisionInstance
             }
 			break;
         //カプセルによる判定
-		case AttackCollisionElement.ShapeType.CAPSULE:
+		case AttackCollisionElement.SHAPE_TYPE_CYLINDER:
 			Vector3 startPos, endPos;
 			float radiusCap;
 			Vector3 dirVectorCap = new Vector3(0, 0, 1);
@@ -471,7 +471,7 @@ public class AttackCollisionInstance
                 return true;
             }
 			break;
-		case AttackCollisionElement.ShapeType.CONE:
+		case AttackCollisionElement.SHAPE_TYPE_CONE:
 			Vector3 dirVectorCn = new Vector3(0, 0, 1);
 			Vector3 posCn;
 			Vector3 dirCn;

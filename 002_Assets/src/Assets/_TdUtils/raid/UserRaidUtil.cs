@@ -168,7 +168,7 @@ public sealed class UserRaidUtil
 
 	static public bool isUserRaidMap(PvpRoomDetailInfo? roomDetailInfo)
 	{
-		return roomDetailInfo != null ? roomDetailInfo.Value.roomMode == PvpRoomMode.USER_RAID : false;
+		return roomDetailInfo != null ? roomDetailInfo.Value.roomMode == PvpRoomMode.UserRaid : false;
 	}
 
 	static public void SaveUserRaidTotalNum(int _num)

@@ -395,8 +395,8 @@ namespace OverheadPanel
             var roomDetailInfo = SceneManager.roomDetailInfo.Value;
             switch (roomDetailInfo.roomMode)
             {
-                case PvpRoomMode.BATTLE_PVP:
-                case PvpRoomMode.OFFICIAL_PVP:
+                case PvpRoomMode.Pvp:
+                case PvpRoomMode.Officialpvp:
                     break;
                 default:
                     return;
@@ -434,7 +434,7 @@ namespace OverheadPanel
         private bool AddTeamDeathMatchIcon(FieldPlayerController playerCtrl)
         {
             if (GameSystem.inst.dungeonController == null) return false;
-            if (playerCtrl.fieldPlayer.teamType == TeamType.None) return false;
+            if (playerCtrl.fieldPlayer.teamType == GameConstants.TeamType.Empty) return false;
             switch (GameSystem.inst.dungeonController.GetTeamIndex(playerCtrl.fieldPlayer.teamType))
             {
                 case 0:
@@ -618,11 +618,11 @@ namespace OverheadPanel
                 {
                     case OfficialPvElement.TournamentType.INDIVIDUAL_LARGE:
                     case OfficialPvElement.TournamentType.INDIVIDUAL_SMALL:
-                        corse = PvpTotalRankingCorse.OFFICIAL_PVP_TOURNAMENT_INDIVIDUAL;
+                        corse = PvpTotalRankingCorse.OPvPFinal;
                         break;
                     case OfficialPvElement.TournamentType.LARGE:
                     case OfficialPvElement.TournamentType.SMALL:
-                        corse = PvpTotalRankingCorse.OFFICIAL_GVG_TOURNAMENT;
+                        corse = PvpTotalRankingCorse.OGvGFinal;
                         break;
                     default:
                         continue;
@@ -635,7 +635,7 @@ namespace OverheadPanel
                     corse,
                     pvpData.tournament_no);
 
-                if (corse == PvpTotalRankingCorse.OFFICIAL_PVP_TOURNAMENT_INDIVIDUAL)
+                if (corse == PvpTotalRankingCorse.OPvPFinal)
                 {
                     var mem = new List<OfficialPvPteamMemberData[]>();
                     //個人戦はパーティー情報が必要なので、キャラが何位かを調べた後パーティー情報を引く

@@ -456,7 +456,7 @@ public class ChallengeDungeonMainMenuWindow : UiPanelControl
 		//　フレンド部屋を発見
 		yield return CommonApi.ChallengeListRoomStart((arg1, arg2) => {
 			roomInfos = arg2;},
-			PvpRoomSerchOrganizeType.ViewFriendRoom);
+			PvpRoomSerchOrganizeType.Party);
 
 		foreach(PvpRoomInfo room in roomInfos)
 		{
@@ -480,7 +480,7 @@ public class ChallengeDungeonMainMenuWindow : UiPanelControl
 
 		//　募集中の部屋を取得
 		yield return CommonApi.ChallengeListRoomStart((arg1, arg2) => { roomInfos = arg2;}
-			,PvpRoomSerchOrganizeType.OpenRoomBlock);
+			,PvpRoomSerchOrganizeType.None);
 
 		foreach(PvpRoomInfo room in roomInfos)
 		{

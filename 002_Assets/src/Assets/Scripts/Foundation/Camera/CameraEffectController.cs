@@ -147,7 +147,7 @@ public class CameraEffectController : MonoBehaviour
 	public void CallShake(float startTime, float existTime, float vamp, float vinterval, float hamp, float hinterval, int linkedCameraShakeID,
 	              bool allowOverwrite, bool usePlaybackRate)
 	{
-		if(ShakeScaleType == ControlConfig.CameraShakeType.NONE
+		if(ShakeScaleType == ControlConfig.CameraShakeType.None
 		   || isBoarding 
 		   || (!shakeParam.allowOverwrite) 
 		   || (allowOverwrite && IsPlayingSkillEffect))

@@ -776,11 +776,11 @@ namespace UGUI
 			{
 				if (roomType == DungeonControllerSuperClass.RoomType.PvGv)
 				{
-					return fpc.monster.scale == (int)Monster.IconType.Boss ? IconKind.MOB_BOSS_SECOND : IconKind.MOB_SECOND;
+					return fpc.monster.scale == (int)Monster.IconType.BOSS ? IconKind.MOB_BOSS_SECOND : IconKind.MOB_SECOND;
 				}
 				else
 				{
-					return fpc.monster.scale == (int)Monster.IconType.Boss ? IconKind.MOB_BOSS : IconKind.MOB;
+					return fpc.monster.scale == (int)Monster.IconType.BOSS ? IconKind.MOB_BOSS : IconKind.MOB;
 				}
 			}
 
@@ -801,7 +801,7 @@ namespace UGUI
 				{
 					if (team != PlayerController.inst.fieldPlayer.teamType)
 					{
-						if (fpc.fieldPlayer.playerType == GameConstants.PlayerType.MAIN_SCENARIO_BOSS && fpc.monster.scale == (int)Monster.IconType.Boss)
+						if (fpc.fieldPlayer.playerType == GameConstants.PlayerType.MAIN_SCENARIO_BOSS && fpc.monster.scale == (int)Monster.IconType.BOSS)
 						{
 							return IconKind.MOB_BOSS;
 						}
@@ -834,10 +834,10 @@ namespace UGUI
 			{
 				switch ((Monster.IconType)fpc.monster.scale)
 				{
-					case Monster.IconType.Normal: return IconKind.MOB;
-					case Monster.IconType.Boss: return IconKind.MOB_BOSS;
-					case Monster.IconType.R_Type: return IconKind.MOB_R;
-					case Monster.IconType.Core: return IconKind.CORE;
+					case Monster.IconType.MOB: return IconKind.MOB;
+					case Monster.IconType.BOSS: return IconKind.MOB_BOSS;
+					case Monster.IconType.MOB_R: return IconKind.MOB_R;
+					case Monster.IconType.CORE: return IconKind.CORE;
 					default: return IconKind.MOB;
 				}
 			}

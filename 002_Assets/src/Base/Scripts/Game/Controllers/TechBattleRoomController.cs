@@ -4,6 +4,7 @@ using UnityEngine;
 using UGUI.DungeonController;
 using UnityEngine.UI;
 using UnityEngine.Events;
+using UGUI;
 
 public class TechBattleRoomController : DungeonControllerSuperClass
 {
@@ -69,7 +70,7 @@ public class TechBattleRoomController : DungeonControllerSuperClass
 	{
 		get
 		{
-			return (byte)MapManager.EntranceNo.TechBattle;
+			return GameConstants.GetDungeonEntranceNo();
 		}
 	}
 	
@@ -146,7 +147,7 @@ public class TechBattleRoomController : DungeonControllerSuperClass
 
 		TechnicalBattleElement elem = GlobalResources.instance.technicalBattleData.find(roomDetailInfo.any_master_id);
 
-		bool isElementThirdTutorial = elem.type == TechBattleType.TrainingThird && roomDetailInfo.floor_id > 1;
+		bool isElementThirdTutorial = elem.type == (byte)TechnicalBattleElement.Type.FreeWay && roomDetailInfo.floor_id > 1;
 		if ( isElementThirdTutorial == false )
 		{
 			if ( roomDetailInfo.waitTime_sec > 0 )
@@ -159,7 +160,7 @@ public class TechBattleRoomController : DungeonControllerSuperClass
 				TechBattleRoomController.instance.state = PvController.PvState.Playing;
 			}
 
-			if ( elem.type == TechBattleType.TrainingThird )
+			if ( elem.type == (byte)TechnicalBattleElement.Type.FreeWay )
 			{
 				freeWayStartTime = UnityEngine.Time.unscaledTime;
 			}
@@ -368,7 +369,7 @@ public class TechBattleRoomController : DungeonControllerSuperClass
 
 		if ( m_TechBattleElement != null )
 		{
-			if ( m_TechBattleElement.type == TechBattleType.TechnicalOne || m_TechBattleElement.type == TechBattleType.TechnicalMulti )
+			if ( m_TechBattleElement.type == (byte)TechnicalBattleElement.Type.Rush || m_TechBattleElement.type == (byte)TechnicalBattleElement.Type.BossRush )
 			{
 				bool isMultiRush = m_TechBattleElement.isMultiRush;
 
@@ -385,7 +386,7 @@ public class TechBattleRoomController : DungeonControllerSuperClass
 					count2ndLabel.text = string.Format("{0,4}{1}", m_MobKillCount.ToString(), StringTable.GetStringTable(StringTable.TableData.TECH_BATTLE_ROOM_BOSS_KILL_TEXT));
 				}
 			}
-			else if ( m_TechBattleElement.type == TechBattleType.Actual )
+			else if ( m_TechBattleElement.type == (byte)TechnicalBattleElement.Type.Quick )
 			{
 				float time = GetPlayCountTime();
 				countLabel.text = TechBattleManager.GetCountTimeText(time);
@@ -440,7 +441,7 @@ public class TechBattleRoomController : DungeonControllerSuperClass
 		{
 			TechnicalBattleElement elem = GlobalResources.instance.technicalBattleData.find(myRoomDetailInfo.any_master_id);
 
-			bool isElementThirdTutorial = elem.type == TechBattleType.TrainingThird && myRoomDetailInfo.floor_id > 1;
+			bool isElementThirdTutorial = elem.type == (byte)TechnicalBattleElement.Type.FreeWay && myRoomDetailInfo.floor_id > 1;
 
 			state = PvController.PvState.Playing;
 			if ( isElementThirdTutorial == false )
@@ -451,7 +452,7 @@ public class TechBattleRoomController : DungeonControllerSuperClass
 			CountUICreate();
 			SetCountTime(UnityEngine.Time.unscaledTime, myRoomDetailInfo.duration_sec);
 
-			if ( elem.type == TechBattleType.TrainingThird )
+			if ( elem.type == (byte)TechnicalBattleElement.Type.FreeWay )
 			{
 				if ( isElementThirdTutorial == false )
 				{

@@ -111,7 +111,7 @@ public class ChallengeDungeonRewardAcceptWindow : UiPanelControl
 		m_ItemDetailLabel.text = m_Element.jpDescription + '\n';
 		if (!m_Element.isPet) 
 		{
-			m_ItemDetailLabel.text += "\n" + ItemBagUIManager.ItemStatusText(m_Element, item);
+			m_ItemDetailLabel.text += "\n" + ItemBagUIManager.ItemStatusText(m_Element, item, null, null, null);
 		}
 
 		CommonParts.SetInfoEx(in_item.ToFullItem());
