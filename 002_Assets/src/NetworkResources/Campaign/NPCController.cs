@@ -1590,7 +1590,7 @@ public class NPCController : FieldPlayerController
 		
 		case NPCType.Campaign:	//キャンペーン対象受付
 		{
-				var obj = new GameObject("CampaignApplyControl").AddComponent<CampaignApplyControl>();
+				var obj = new GameObject("CampaignApplyControl").AddComponent<UI.CampaignApplyControl>();
 				obj.Init(npcElement);
 				yield return new WaitWhile(() => obj != null);
 

@@ -241,7 +241,7 @@ public static class MainMenuExec
 				break;
 
 			case UIManagerKind.COLLECT_BOOK:
-				GameSystem.inst.nowWindowManager = CollectBookMenuManager.Create(PlayerController.inst.playerStatus.charaNo).gameObject;
+				GameSystem.inst.nowWindowManager = CollectBookMenuManager.Create(PlayerController.inst.playerStatus.charaNo, null).gameObject;
 				break;
 
 			case UIManagerKind.PET_COLLECTS:

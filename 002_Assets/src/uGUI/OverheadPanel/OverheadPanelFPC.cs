@@ -84,7 +84,7 @@ namespace OverheadPanel
 				//PvP（指定ルール）
 				if (SceneManager.roomDetailInfo.HasValue)
 				{
-					if (SceneManager.roomDetailInfo.Value.roomMode == PvpRoomMode.Standard
+					if (SceneManager.roomDetailInfo.Value.roomMode == PvpRoomMode.Pvp
 						|| SceneManager.roomDetailInfo.Value.rule == FieldVsRule.Ranking_All_MVP
 						|| SceneManager.roomDetailInfo.Value.rule.IsRankingRule())
 					{

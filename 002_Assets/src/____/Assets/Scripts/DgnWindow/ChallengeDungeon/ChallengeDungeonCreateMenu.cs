@@ -447,7 +447,7 @@ public class ChallengeDungeonCreateMenu : UiPanelControl
         CommonUtilBase.CreateConnectDialog();
         m_isBackKey = false;
 
-        yield return CommonApi.ChallengeListRoomStart((arg1, arg2) => room = arg1, PvpRoomSerchOrganizeType.QUICK_SERCH);
+        yield return CommonApi.ChallengeListRoomStart((arg1, arg2) => room = arg1, PvpRoomSerchOrganizeType.None);
 
         m_isBackKey = true;
         CommonUtilBase.DeleteConnectDialog();

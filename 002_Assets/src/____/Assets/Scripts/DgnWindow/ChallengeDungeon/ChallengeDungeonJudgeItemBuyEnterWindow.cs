@@ -114,7 +114,7 @@ public class ChallengeDungeonJudgeItemBuyEnterWindow : UiPanelControl
                     }
                 }
             },
-            MailGroup.CHALLE_DUN);
+            MailGroup.Shop);
 
         if (!mailInfo.HasValue)
         {
@@ -141,7 +141,7 @@ public class ChallengeDungeonJudgeItemBuyEnterWindow : UiPanelControl
             {
                 // 成功にかかわらず進む
             },
-            MailGroup.CHALLE_DUN,
+            MailGroup.Shop,
             mailInfo.Value.mail_no,
             1);
 

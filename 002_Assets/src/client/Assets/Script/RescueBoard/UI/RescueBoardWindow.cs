@@ -137,7 +137,7 @@ namespace RescueBoard.UI {
 					gameObject, true );
 			}
 			else {
-				focusComponent.SetParts( partsList );
+				focusComponent.SetParts( partsList, false );
 			}
 		}
 	}

@@ -139,7 +139,7 @@ public class RevivalItemBuyEnterWindow : UiPanelControl
                     break;
                 }
             }
-        }, MailGroup.PURCHASE);
+        }, MailGroup.Shop);
 
         bool mailExists = mailInfo.HasValue;
         if (!mailExists)
@@ -162,7 +162,7 @@ public class RevivalItemBuyEnterWindow : UiPanelControl
         // プレゼントBOXから取得
         yield return CommonApi.MailGainItemStart((ServerApiResult res) =>
         {
-        }, MailGroup.PURCHASE, mailInfo.Value.mail_no, 1);
+        }, MailGroup.Shop, mailInfo.Value.mail_no, 1);
 
         // 所持しアイテム一覧から取得
         InventoryListResponsePacket.Bag? item = null;
@@ -195,14 +195,14 @@ public class RevivalItemBuyEnterWindow : UiPanelControl
         }
 
         // アイテムを使用して蘇生
-        InventoryUseResponsePacket.Result Result = InventoryUseResponsePacket.Result.SUCCESS_INVENTORY_USE;
+        InventoryUseResponsePacket.Result Result = InventoryUseResponsePacket.Result.OK;
         yield return NetManager.inst.ExchangePacket<InventoryUseResponsePacket>((InventoryUseResponsePacket obj) =>
         {
             Result = obj.inResult;
         }, new InventoryUseRequestPacket(item.Value.itemUniqueNo, true));
         CommonUtilBase.DeleteConnectDialog();
 
-        if (Result == InventoryUseResponsePacket.Result.SUCCESS_INVENTORY_USE)
+        if (Result == InventoryUseResponsePacket.Result.OK)
         {
             // 成功
             m_isDestroy = true;

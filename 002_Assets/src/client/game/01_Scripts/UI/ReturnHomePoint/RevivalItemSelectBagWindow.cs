@@ -204,7 +204,7 @@ public class RevivalItemSelectBagWindow : UiPanelControl
 
         descString = descString + "\n" +
             ItemBagUIManager.ItemStatusText(itemEle,
-                                             null);
+                                             null, null, null, null);
 
         ItemDetailLabel.text = descString;
 

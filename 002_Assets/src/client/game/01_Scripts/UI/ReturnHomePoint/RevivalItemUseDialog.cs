@@ -169,7 +169,7 @@ public class RevivalItemUseDialog : ReturnHomePointDialog
         CommonUtilBase.CreateConnectDialog();
 
         // アイテムを使用して蘇生
-        InventoryUseResponsePacket.Result Result = InventoryUseResponsePacket.Result.SUCCESS_INVENTORY_USE;
+        InventoryUseResponsePacket.Result Result = InventoryUseResponsePacket.Result.OK;
         yield return NetManager.inst.ExchangePacket<InventoryUseResponsePacket>((InventoryUseResponsePacket obj) =>
         {
             Result = obj.inResult;
@@ -177,7 +177,7 @@ public class RevivalItemUseDialog : ReturnHomePointDialog
 
         CommonUtilBase.DeleteConnectDialog();
 
-        if (Result == InventoryUseResponsePacket.Result.SUCCESS_INVENTORY_USE)
+        if (Result == InventoryUseResponsePacket.Result.OK)
         {
             if (action != null)
             {

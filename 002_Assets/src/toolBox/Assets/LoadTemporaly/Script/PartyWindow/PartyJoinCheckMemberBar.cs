@@ -66,7 +66,7 @@ public class PartyJoinCheckMemberBar : BarBase
 				{
 					panel.gameObject.SetActive(true);
 				}
-				else if (result == FriendManager.Result.OK)
+				else if (result == FriendManager.Result.Close)
 				{
 					m_panel.OnBackKey();
 				}

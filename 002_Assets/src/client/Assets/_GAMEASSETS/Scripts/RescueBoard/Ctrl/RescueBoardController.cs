@@ -241,7 +241,7 @@ namespace RescueBoard.Ctrl {
 				case 2:
 					FriendProfileExec.Create(
 						( FriendManager.Result result ) => {
-							if( result == FriendManager.Result.Back || result == FriendManager.Result.Success ) {
+							if( result == FriendManager.Result.Back || result == FriendManager.Result.Close ) {
 								StartCoroutine( CheckDoRescue( rescueinfo ) );
 							}
 						},

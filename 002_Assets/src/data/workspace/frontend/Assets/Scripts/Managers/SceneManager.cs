@@ -12,7 +12,7 @@ public class QueDunTransfer : MonoBehaviour{
 	void Start () {
 		YesNoExec.Create((res)=>{
 			if(res){
-				var element = GlobalResources.instance.fieldEntranceData.find(FieldSpecialInfo.SystemFieldQueDunReception.fieldId);
+				var element = GlobalResources.instance.fieldEntranceData.find(FieldSpecialInfo.SystemFieldQueDunReception.fieldId, 0);
 				if(element != null){
 					GameCommandApi.RequestCommand("mapchange",
 					                              element.field_no,
