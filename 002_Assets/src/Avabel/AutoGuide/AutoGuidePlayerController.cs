@@ -221,8 +221,33 @@ namespace Avabel.AutoGuide
 
 		protected void Update()
 		{
+			if (velocityStopTime > 0)
+			{
+				velocityStopTime = Mathf.Max(0, velocityStopTime - Time.deltaTime);
+			}
 			base.Update();
 		}
         #endregion
+
+		#region Velocity Stop
+		float velocityStopTime = 0;
+
+		// 자동진행으로 이동 중인지
+		public bool IsMoving
+		{
+			get { return IsRunning && SimulateInputDirection != Vector3.zero; }
+		}
+
+		// 지정 시간 동안 자동진행 이동을 멈춤
+		public void AddVelocityStopTime(float time)
+		{
+			velocityStopTime += time;
+		}
+
+		public new Vector3 SimulateInputDirection
+		{
+			get { return velocityStopTime > 0 ? Vector3.zero : base.SimulateInputDirection; }
+		}
+		#endregion
     }
 }

@@ -97,13 +97,13 @@ namespace Avabel.AutoGuide.ActionNode
 
 						if ((questKind == QuestElement.QUEST_KIND.Story && !GlobalResources.instance.guideLineData.ContainsTargetQuest(currentQuestId))
 						 || questType == QuestElement.QUEST_CATEGORY_TYPE.CHALLENGE_DUNGEON
-						 || (GlobalResources.instance.npcData.find(questElement.accept_npc) ?? GlobalResources.instance.npcData.find(questElement.complete_npc)) == null
+						 || (GlobalResources.instance.npcData.find(questElement.accept_npc) ?? GlobalResources.instance.npcData.find(questElement.accept_npc)) == null
 						 )
 						{
 							// 進めないクエストの場合
 							this.isSwitchQuest = true;
 							InformTextWindow.ShowText(StringTable.GetStringTable(StringTable.GetDefined("OperationUI13")), false);
-							SceneManager.questProgressManager.SetQuestData(null);
+							SceneManager.questProgressManager.SetQuestData(null, null);
 							GameSystem.inst.guideLineManager.Visible = true;
 						}
 						else
