@@ -592,8 +592,9 @@ public partial class NetManager : MonoBehaviour
 
 	/// <summary>
 	/// パケット送信。パケットまたはソケットが無い場合は送信せずfalseを返す
+	/// （通信中表示は出さないので suppressIndicator は常に満たされる）
 	/// </summary>
-	public bool SendPacket(RequestPacket requestPaket, bool flush = true)
+	public bool SendPacket(RequestPacket requestPaket, bool flush = true, bool suppressIndicator = false)
 	{
 		if (requestPaket == null) {
 			return false;
