@@ -66,7 +66,6 @@ namespace UnityEngine
 
         public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
         public void SetColor(int nameID, Color value) { Set(nameID, value); }
-        public void SetVector(int nameID, Vector4 value) { Set(nameID, value); }
 
         void Set(int nameID, object value)
         {
