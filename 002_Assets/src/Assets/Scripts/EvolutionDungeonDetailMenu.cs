@@ -300,7 +300,7 @@ public class EvolutionDungeonDetailMenu : UiPanelControl
 	private void SetFocus()
 	{
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
-		m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_CancelButtonLabel.transform.parent.gameObject, m_InformCheckBox.gameObject));
+		m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_CancelButtonLabel.transform.parent.gameObject, m_InformCheckBox.gameObject, null, null, null));
 	}
 
 	/// <summary>

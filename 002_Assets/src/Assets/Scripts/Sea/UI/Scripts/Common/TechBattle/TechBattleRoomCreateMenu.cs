@@ -647,64 +647,64 @@ public class TechBattleRoomCreateMenu : UiPanelControl
         linkElemList = new List<UIFocusableItemLinkElem>
         {
             new UIFocusableItemLinkElem(
-                p_target: courseButton,
-                p_r: roomButton, 
-                p_l: backButotton,
-                p_d: bar0, 
-                p_u: null),
+                _owner: courseButton,
+                _link_right: roomButton, 
+                _link_left: backButotton,
+                _link_down: bar0, 
+                _link_up: null),
 
             new UIFocusableItemLinkElem(
-                p_target: roomButton,
-                p_r: null,
-                p_l: courseButton,
-                p_d: bar0, 
-                p_u: null),
+                _owner: roomButton,
+                _link_right: null,
+                _link_left: courseButton,
+                _link_down: bar0, 
+                _link_up: null),
 
             new UIFocusableItemLinkElem(
-                p_target: descButton, 
-                p_r: backButotton,
-                p_l: roomButton,
-                p_d: bar0,
-                p_u: null),
+                _owner: descButton, 
+                _link_right: backButotton,
+                _link_left: roomButton,
+                _link_down: bar0,
+                _link_up: null),
 
             new UIFocusableItemLinkElem(
-                p_target: backButotton,
-                p_r: courseButton,
-                p_l: null,
-                p_d: left,
-                p_u: null),
+                _owner: backButotton,
+                _link_right: courseButton,
+                _link_left: null,
+                _link_down: left,
+                _link_up: null),
 
             new UIFocusableItemLinkElem(
-		p_target: left,
-                p_l: barE,
-                p_r: bar0,
-                p_d: input,
-                p_u: backButotton),
+		_owner: left,
+                _link_left: barE,
+                _link_right: bar0,
+                _link_down: input,
+                _link_up: backButotton),
 
             new UIFocusableItemLinkElem(
-                p_target: input,
-                p_l: barE,
-                p_r: bar0,
-                p_d: right,
-                p_u: left),
+                _owner: input,
+                _link_left: barE,
+                _link_right: bar0,
+                _link_down: right,
+                _link_up: left),
 
             new UIFocusableItemLinkElem(
-                p_target: right,
-                p_l: barE,
-                p_r: bar0,
-                p_d: null,
-                p_u: input),
+                _owner: right,
+                _link_left: barE,
+                _link_right: bar0,
+                _link_down: null,
+                _link_up: input),
         };
 
         //バー
         for (int i = 0; i < m_BarList.Count; i++)
         {
             linkElemList.Add(new UIFocusableItemLinkElem(
-                p_target: m_BarList[i].gameObject,
-                p_r: null,
-                p_d: null,
-                p_l: i == 0 ? left : null,
-                p_u: courseButton));
+                _owner: m_BarList[i].gameObject,
+                _link_right: null,
+                _link_down: null,
+                _link_left: i == 0 ? left : null,
+                _link_up: courseButton));
         }
 
         for (int i = 0; i < linkElemList.Count; i++)
