@@ -142,7 +142,7 @@ public class GuildPointGetBag : UiPanelControl {
 	/// 装備武器情報の取得
 	/// </summary>
 	public InventoryListResponsePacket.Bag? GetEquipWeaponInfo() {
-		foreach (InventoryListResponsePacket.Bag bag in m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.Weapon]) {
+		foreach (InventoryListResponsePacket.Bag bag in m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.WEAPON]) {
 			if (IsWeaponEquip( bag.itemUniqueNo )) {
 				return bag;
 			}
@@ -155,7 +155,7 @@ public class GuildPointGetBag : UiPanelControl {
 	/// </summary>
 	public InventoryListResponsePacket.Bag? GetEquipArmorInfo(EquipSite site)
 	{
-		foreach (InventoryListResponsePacket.Bag bag in m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.Armor])
+		foreach (InventoryListResponsePacket.Bag bag in m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.ARMOR])
 		{
 			if (m_EQListPacket.inEquipItemList[(int)site] == bag.itemUniqueNo)
 			{
@@ -311,29 +311,29 @@ public class GuildPointGetBag : UiPanelControl {
 			switch (item.itemKind) {
 			//武器
 			case ITEM_KIND_WEAPON:
-				m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.Weapon].Add( m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.All][n] );
+				m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.WEAPON].Add( m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.All][n] );
 				StartCoroutine( CommonUtil.GetWeaponUniqueInfo( m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.All][n], (weapon) => {m_WeaponUniqueInfoList.Add(weapon.wepPacket.inUniqueNo, weapon);}) );
 				break;
 			//防具
 			case ITEM_KIND_ARMOR:
-				m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.Armor].Add( m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.All][n] );
+				m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.ARMOR].Add( m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.All][n] );
 				StartCoroutine( CommonUtil.GetClothUniqueInfo( m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.All][n], (cloth) => {m_ClothUniqueInfoList.Add(cloth.clothPacket.inUniqueNo, cloth);})  );
 				break;
 			//アイテム
 			case ITEM_KIND_ITEM:
-				m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.Item].Add( m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.All][n] );
+				m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.USE].Add( m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.All][n] );
 				break;
 			//バイタル
 			case ITEM_KIND_VITAL:
-				m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.Vital].Add( m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.All][n] );
+				m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.Collect].Add( m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.All][n] );
 				break;
 			//着せ替え頭
 			case ITEM_KIND_AVATAR_HEAD:
-				m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.AvatarHeadGear].Add( m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.All][n] );
+				m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.AVATAR_WEAPON].Add( m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.All][n] );
 				break;
 			//着せ替え胴
 			case ITEM_KIND_AVATAR_WEAR:
-				m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.AvatarWear].Add( m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.All][n] );
+				m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.AVATAR_ARMOR].Add( m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.All][n] );
 				break;
 
 			default:
@@ -344,8 +344,8 @@ public class GuildPointGetBag : UiPanelControl {
 		//重量更新
 		m_WeightLabel.GetComponent<UILabel>().text = weight.ToString() + "/" + PlayerController.inst.playerStatus.maxWeight;
 		
-		int waitAllNum = m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.Weapon].Count
-			           + m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.Armor].Count;
+		int waitAllNum = m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.WEAPON].Count
+			           + m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.ARMOR].Count;
 		while ( waitAllNum != m_WeaponUniqueInfoList.Count + m_ClothUniqueInfoList.Count ) {
 			yield return null;
 		}
