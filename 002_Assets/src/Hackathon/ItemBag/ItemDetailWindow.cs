@@ -512,19 +512,19 @@ public class ItemDetailWindow : UiPanelControl
 				case InventoryUseResponsePacket.Result.OK:
 				message = string.Format(StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_UseItem_OK_Message), item_element.jpName);
 				break;
-				case InventoryUseResponsePacket.Result.NOT_EXSISTS:
+				case InventoryUseResponsePacket.Result.NG_NON:
 				message = StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_UseItem_NG_Message_0);
 				break;
 				case InventoryUseResponsePacket.Result.KIND:
 				message = StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_UseItem_NG_Message_1);
 				break;
-				case InventoryUseResponsePacket.Result.MAX:
+				case InventoryUseResponsePacket.Result.NG_BUFFEX_LIMIT_SAME_COUNT:
 				message = StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_UseItem_NG_Message_3);
 				break;
-				case InventoryUseResponsePacket.Result.LIMIT:
+				case InventoryUseResponsePacket.Result.NG_BUFFEX_LIMIT_VALUE:
 				message = StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_UseItem_NG_Message_4);
 				break;
-				case InventoryUseResponsePacket.Result.LIMIT_OVER:
+				case InventoryUseResponsePacket.Result.NG_BUFFEX_SLOT_NOFREE:
 				int? limit_val = GlobalResources.instance.constData.GetIntValueTry(GameConstants.BUFFEX_ITEM_USE_LIMIT);
 				if (limit_val == null) limit_val = 10;
 				message = string.Format(StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_UseItem_NG_Message_5) ,limit_val);
@@ -561,7 +561,7 @@ public class ItemDetailWindow : UiPanelControl
 				case InventoryUseResponsePacket.Result.CHANGE_GENDER_LIMIT:
 				message = StringTable.GetStringTable(StringTable.TableData.ST3_UseItem_NG_Message_3);
 				break;
-				case InventoryUseResponsePacket.Result.MAX_DEKAJIN:
+				case InventoryUseResponsePacket.Result.NG_RANDOMBOX_MYBE_CANNOT_STACK:
 				message = string.Format(StringTable.GetStringTable(StringTable.TableData.ST999_ItemBag_UseItem_OK_Message), DataUtil.ItemElementToNameString(inventoryUseResPacket.itemNoS));
 				break;
 				case InventoryUseResponsePacket.Result.NPC_YARI:
@@ -611,7 +611,7 @@ public class ItemDetailWindow : UiPanelControl
 			ChangeWindowMode (m_WindowMode);
 			StartCoroutine (m_ItemBagWindow.Init ());
 			
-		} else if(inventoryUseResPacket.inResult == InventoryUseResponsePacket.Result.MAX_DEKAJIN){
+		} else if(inventoryUseResPacket.inResult == InventoryUseResponsePacket.Result.NG_RANDOMBOX_MYBE_CANNOT_STACK){
 			OkWindowExec.CreateLabelScrollMenu(delegate (bool res)
 			{
 				CommonApi.SetActiveRecursively(this.gameObject, true);
@@ -635,7 +635,7 @@ public class ItemDetailWindow : UiPanelControl
 	//装備処理
 	private IEnumerator ItemEquipTask()
 	{
-		EquipPutOnResponsePacket.Result result = EquipPutOnResponsePacket.Result.OK;
+		EquipPutOnResponsePacket.Result result = EquipPutOnResponsePacket.Result.SUCCESS;
 		EquipPutOnResponsePacket equipPutOnResPacket = new EquipPutOnResponsePacket();
 		equipPutOnResPacket.inResult = 0;
 		
@@ -657,7 +657,7 @@ public class ItemDetailWindow : UiPanelControl
 				CommonUtil.DeleteConnectDialog();
 				break;
 			}
-			case EquipPutOnResponsePacket.Result.OK:
+			case EquipPutOnResponsePacket.Result.SUCCESS:
 				//通常装備
 				CommonUtil.DeleteConnectDialog();
 				yield return EquipCheck(m_Element);
@@ -763,7 +763,7 @@ public class ItemDetailWindow : UiPanelControl
 					CommonUtil.DeleteConnectDialog();
 				}
 				break;
-			case EquipTakeOffResponsePacket.Result.OK:
+			case EquipTakeOffResponsePacket.Result.SUCCESS:
 				CommonUtil.DeleteConnectDialog();
 				yield return GuildManager.CreateOkWindowTask(StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_UseOff_Item_Title) ,StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_Item_Detach_OK));
 				break;

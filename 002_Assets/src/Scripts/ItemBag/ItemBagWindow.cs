@@ -331,7 +331,7 @@ public class ItemBagWindow : UiPanelControl
 				continue;
 			}
 
-			if (i == (int)EquipListResponsePacket.EquipParts.WEAPON1 || (i == (int)EquipListResponsePacket.EquipParts.WEAPON2 && m_WeaponUniqueInfoList.ContainsKey(m_EQListPacket.inEquipItemList[i]))) {
+			if (i == (int)EquipListResponsePacket.EquipParts.RIGHT || (i == (int)EquipListResponsePacket.EquipParts.LEFT && m_WeaponUniqueInfoList.ContainsKey(m_EQListPacket.inEquipItemList[i]))) {
 
 				CommonUtilBase.WeaponUniqueInfos weapon;
 				var have = m_WeaponUniqueInfoList.TryGetValue(m_EQListPacket.inEquipItemList[i], out weapon);
@@ -1450,38 +1450,38 @@ public class ItemBagWindow : UiPanelControl
 	private bool CheckSlotItemAttachType(ItemElement slotAttachItemEle, ItemElement itemEle) {
 		bool returnValue = false;
 		if (itemEle.itemKind == (int)ItemElementBase.NewItemKind.WEAPON) {
-			if (slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Common ||
-				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Weapon) {
+			if (slotAttachItemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.SLOT_ATTACH_ALL ||
+				slotAttachItemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.SLOT_ATTACH_WEAPON) {
 				returnValue = true;
 			}
 		}
 		else if (itemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.HEAD) {
-			if (slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Common ||
-				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Armor ||
-				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Head) {
+			if (slotAttachItemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.SLOT_ATTACH_ALL ||
+				slotAttachItemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.SLOT_ATTACH_ARMOR ||
+				slotAttachItemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.SLOT_ATTACH_HEAD) {
 				returnValue = true;
 			}
 		}
 		else if (itemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.TOP_BODY) {
-			if (slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Common ||
-				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Armor ||
-				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_BodyLeg ||
-				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Body) {
+			if (slotAttachItemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.SLOT_ATTACH_ALL ||
+				slotAttachItemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.SLOT_ATTACH_ARMOR ||
+				slotAttachItemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.SLOT_ATTACH_BODY ||
+				slotAttachItemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.SLOT_ATTACH_TOP_BODY) {
 				returnValue = true;
 			}
 		}
 		else if (itemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.UNDER_BODY) {
-			if (slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Common ||
-				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Armor ||
-				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_BodyLeg ||
-				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Leg) {
+			if (slotAttachItemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.SLOT_ATTACH_ALL ||
+				slotAttachItemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.SLOT_ATTACH_ARMOR ||
+				slotAttachItemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.SLOT_ATTACH_BODY ||
+				slotAttachItemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.SLOT_ATTACH_UNDER_BODY) {
 				returnValue = true;
 			}
 		}
 		else if (itemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.LevelStone) {
-			if (slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Common ||
-				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_Armor ||
-				slotAttachItemEle.itemsubKind == (int)ItemSubKindType.Gem_LvStone) {
+			if (slotAttachItemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.SLOT_ATTACH_ALL ||
+				slotAttachItemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.SLOT_ATTACH_ARMOR ||
+				slotAttachItemEle.itemsubKind == (int)ItemElementBase.NewItemSubKind.Gem_LvStone) {
 				returnValue = true;
 			}
 		}

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class AvatarUtilBase {
+public class AvatarUtilBase : MonoBehaviour {
 
 	public static int FACE_MAIL_ID_DEF;
 	public static int HAIR_MAIL_ID_DEF;

@@ -9,6 +9,7 @@ public class EquipPutOnResponsePacket : ResponsePacket
 	{
 		SUCCESS = 0x10,
 		FAILED = 0x00,
+		KIND_CHANGE_OK = 0x11,
 	};
 	#endregion
 	

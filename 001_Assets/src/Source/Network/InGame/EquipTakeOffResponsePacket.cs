@@ -8,6 +8,7 @@ public class EquipTakeOffResponsePacket : ResponsePacket
 	{
 		SUCCESS = 0x10,
 		FAILED = 0x00,
+		KIND_CHANGE_OK = 0x11,
 	};
 	#endregion
 	// コンストラクタ

@@ -271,6 +271,7 @@ public class ItemElementBase
 		IworkEquipment = 128,
 		Cloak = 129,
 		MasterCloak = 130,
+		Gem_LvStone = 134,				// スロットレベルストーン
 	};
 
 	// 可否

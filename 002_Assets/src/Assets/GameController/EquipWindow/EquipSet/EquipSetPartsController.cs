@@ -8,30 +8,30 @@ public class EquipSetPartsController : MonoBehaviour {
     private const string ACCESSORY_ICON_NAME = "acce";
     private CompactDictionary<EquipListResponsePacket.EquipParts, string> defaultIconNameTable
         = new CompactDictionary<EquipListResponsePacket.EquipParts, string>() {
-            { EquipListResponsePacket.EquipParts.BASIC_WEAPON, WEAPON_ICON_NAME},
-            { EquipListResponsePacket.EquipParts.SUB_WEAPON, WEAPON_ICON_NAME},
-            { EquipListResponsePacket.EquipParts.HEAD_WEAR, "head" },
-            { EquipListResponsePacket.EquipParts.UPPER_BODY_WEAR, "top"},
-            { EquipListResponsePacket.EquipParts.LOWER_BODY_WEAR, "bottom"},
-            { EquipListResponsePacket.EquipParts.ACCESSORY_1, ACCESSORY_ICON_NAME},
-            { EquipListResponsePacket.EquipParts.ACCESSORY_2, ACCESSORY_ICON_NAME},
-            { EquipListResponsePacket.EquipParts.ACCESSORY_3, ACCESSORY_ICON_NAME},
-            { EquipListResponsePacket.EquipParts.ACCESSORY_4, ACCESSORY_ICON_NAME},
-            { EquipListResponsePacket.EquipParts.GEM, "orb" }
+            { EquipListResponsePacket.EquipParts.RIGHT, WEAPON_ICON_NAME},
+            { EquipListResponsePacket.EquipParts.LEFT, WEAPON_ICON_NAME},
+            { EquipListResponsePacket.EquipParts.HEAD, "head" },
+            { EquipListResponsePacket.EquipParts.TOP, "top"},
+            { EquipListResponsePacket.EquipParts.UNDER, "bottom"},
+            { EquipListResponsePacket.EquipParts.ACCESSARY1, ACCESSORY_ICON_NAME},
+            { EquipListResponsePacket.EquipParts.ACCESSARY2, ACCESSORY_ICON_NAME},
+            { EquipListResponsePacket.EquipParts.ACCESSARY3, ACCESSORY_ICON_NAME},
+            { EquipListResponsePacket.EquipParts.ACCESSARY4, ACCESSORY_ICON_NAME},
+            { EquipListResponsePacket.EquipParts.JUEL, "orb" }
         };
     private const int DEFAULT_EXTEND_NUM = 2;
     // 装備種の表示順
     readonly EquipListResponsePacket.EquipParts[] EquipPartsSort = {
-        EquipListResponsePacket.EquipParts.BASIC_WEAPON,
-        EquipListResponsePacket.EquipParts.SUB_WEAPON,
-        EquipListResponsePacket.EquipParts.HEAD_WEAR,
-        EquipListResponsePacket.EquipParts.UPPER_BODY_WEAR,
-        EquipListResponsePacket.EquipParts.LOWER_BODY_WEAR,
-        EquipListResponsePacket.EquipParts.ACCESSORY_1,
-        EquipListResponsePacket.EquipParts.ACCESSORY_2,
-        EquipListResponsePacket.EquipParts.ACCESSORY_3,
-        EquipListResponsePacket.EquipParts.ACCESSORY_4,
-        EquipListResponsePacket.EquipParts.GEM
+        EquipListResponsePacket.EquipParts.RIGHT,
+        EquipListResponsePacket.EquipParts.LEFT,
+        EquipListResponsePacket.EquipParts.HEAD,
+        EquipListResponsePacket.EquipParts.TOP,
+        EquipListResponsePacket.EquipParts.UNDER,
+        EquipListResponsePacket.EquipParts.ACCESSARY1,
+        EquipListResponsePacket.EquipParts.ACCESSARY2,
+        EquipListResponsePacket.EquipParts.ACCESSARY3,
+        EquipListResponsePacket.EquipParts.ACCESSARY4,
+        EquipListResponsePacket.EquipParts.JUEL
     };
     /// <summary>
     /// ドメインマネージャー
@@ -126,16 +126,16 @@ public class EquipSetPartsController : MonoBehaviour {
     /// 部位名をリストに登録
     /// </summary>
     private void ResistIconName() {
-        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.BASIC_WEAPON, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_WEAPON));
-        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.SUB_WEAPON, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_SUB_WEAPON));
-        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.HEAD_WEAR, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_HEAD));
-        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.UPPER_BODY_WEAR, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_UPPER));
-        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.LOWER_BODY_WEAR, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_LOWER));
-        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.ACCESSORY_1, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_ACCESSORY) + "1");
-        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.ACCESSORY_2, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_ACCESSORY) + "2");
-        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.ACCESSORY_3, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_ACCESSORY) + "3");
-        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.ACCESSORY_4, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_ACCESSORY) + "4");
-        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.GEM, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_GEM));
+        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.RIGHT, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_WEAPON));
+        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.LEFT, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_SUB_WEAPON));
+        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.HEAD, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_HEAD));
+        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.TOP, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_UPPER));
+        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.UNDER, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_LOWER));
+        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.ACCESSARY1, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_ACCESSORY) + "1");
+        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.ACCESSARY2, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_ACCESSORY) + "2");
+        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.ACCESSARY3, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_ACCESSORY) + "3");
+        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.ACCESSARY4, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_ACCESSORY) + "4");
+        m_PartsNameDic.Add(EquipListResponsePacket.EquipParts.JUEL, StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_GEM));
     }
 
     private void ResistHelpBookInfo() {
@@ -210,7 +210,7 @@ public class EquipSetPartsController : MonoBehaviour {
 
         long[] equipUIDAry = Mane.CurrentSelectedEquipmentList;
         ItemElement firstWeaponEle = null;
-        InventoryListResponsePacket.Bag currentFirstWeapon = SearchBagItem(equipUIDAry[(int)EquipListResponsePacket.EquipParts.BASIC_WEAPON]);
+        InventoryListResponsePacket.Bag currentFirstWeapon = SearchBagItem(equipUIDAry[(int)EquipListResponsePacket.EquipParts.RIGHT]);
         firstWeaponEle = GlobalResources.instance.itemData.find(currentFirstWeapon.itemNo);
 
         for (int i = 0; i < Mane.BagItemList.Count; i++) {
@@ -224,39 +224,39 @@ public class EquipSetPartsController : MonoBehaviour {
             }
 
             EquipListResponsePacket.EquipParts site = GetEquipParts(ele);
-            if (site == EquipListResponsePacket.EquipParts.BASIC_WEAPON) {
-                if (equipUIDAry[(int)EquipListResponsePacket.EquipParts.BASIC_WEAPON] == item.itemUniqueNo) {
-                    m_EquipItemDic[EquipListResponsePacket.EquipParts.BASIC_WEAPON].Insert(0, item);
-                } else if (equipUIDAry[(int)EquipListResponsePacket.EquipParts.SUB_WEAPON] == item.itemUniqueNo) {
-                    m_EquipItemDic[EquipListResponsePacket.EquipParts.SUB_WEAPON].Insert(0, item);
+            if (site == EquipListResponsePacket.EquipParts.RIGHT) {
+                if (equipUIDAry[(int)EquipListResponsePacket.EquipParts.RIGHT] == item.itemUniqueNo) {
+                    m_EquipItemDic[EquipListResponsePacket.EquipParts.RIGHT].Insert(0, item);
+                } else if (equipUIDAry[(int)EquipListResponsePacket.EquipParts.LEFT] == item.itemUniqueNo) {
+                    m_EquipItemDic[EquipListResponsePacket.EquipParts.LEFT].Insert(0, item);
                 } else {
                     // 空かじゃなければ、メインウェポンに登録
-                    m_EquipItemDic[EquipListResponsePacket.EquipParts.BASIC_WEAPON].Add(item);
+                    m_EquipItemDic[EquipListResponsePacket.EquipParts.RIGHT].Add(item);
 
                     // サブウェポンにどんなウェポンもはめられるか、メインウェポンと同武器種のときははめられる
                     if (firstWeaponEle != null) {
                         if ((!ItemData.IsTwoHanded(firstWeaponEle) && !ItemData.IsTwoHanded(ele))
                             || (ItemData.IsTwoHanded(firstWeaponEle) && ele.ItemSubKindId == firstWeaponEle.ItemSubKindId)) {
-                            m_EquipItemDic[EquipListResponsePacket.EquipParts.SUB_WEAPON].Add(item);
+                            m_EquipItemDic[EquipListResponsePacket.EquipParts.LEFT].Add(item);
                         }
                     }
                 }
-            } else if (site == EquipListResponsePacket.EquipParts.ACCESSORY_1) {
-                if (equipUIDAry[(int)EquipListResponsePacket.EquipParts.ACCESSORY_1] == item.itemUniqueNo) {
-                    m_EquipItemDic[EquipListResponsePacket.EquipParts.ACCESSORY_1].Insert(0, item);
-                } else if (equipUIDAry[(int)EquipListResponsePacket.EquipParts.ACCESSORY_2] == item.itemUniqueNo) {
-                    m_EquipItemDic[EquipListResponsePacket.EquipParts.ACCESSORY_2].Insert(0, item);
-                } else if (equipUIDAry[(int)EquipListResponsePacket.EquipParts.ACCESSORY_3] == item.itemUniqueNo) {
-                    m_EquipItemDic[EquipListResponsePacket.EquipParts.ACCESSORY_3].Insert(0, item);
-                } else if (equipUIDAry[(int)EquipListResponsePacket.EquipParts.ACCESSORY_4] == item.itemUniqueNo) {
-                    m_EquipItemDic[EquipListResponsePacket.EquipParts.ACCESSORY_4].Insert(0, item);
+            } else if (site == EquipListResponsePacket.EquipParts.ACCESSARY1) {
+                if (equipUIDAry[(int)EquipListResponsePacket.EquipParts.ACCESSARY1] == item.itemUniqueNo) {
+                    m_EquipItemDic[EquipListResponsePacket.EquipParts.ACCESSARY1].Insert(0, item);
+                } else if (equipUIDAry[(int)EquipListResponsePacket.EquipParts.ACCESSARY2] == item.itemUniqueNo) {
+                    m_EquipItemDic[EquipListResponsePacket.EquipParts.ACCESSARY2].Insert(0, item);
+                } else if (equipUIDAry[(int)EquipListResponsePacket.EquipParts.ACCESSARY3] == item.itemUniqueNo) {
+                    m_EquipItemDic[EquipListResponsePacket.EquipParts.ACCESSARY3].Insert(0, item);
+                } else if (equipUIDAry[(int)EquipListResponsePacket.EquipParts.ACCESSARY4] == item.itemUniqueNo) {
+                    m_EquipItemDic[EquipListResponsePacket.EquipParts.ACCESSARY4].Insert(0, item);
                 } else {
-                    m_EquipItemDic[EquipListResponsePacket.EquipParts.ACCESSORY_1].Add(item);
-                    m_EquipItemDic[EquipListResponsePacket.EquipParts.ACCESSORY_2].Add(item);
-                    m_EquipItemDic[EquipListResponsePacket.EquipParts.ACCESSORY_3].Add(item);
-                    m_EquipItemDic[EquipListResponsePacket.EquipParts.ACCESSORY_4].Add(item);
+                    m_EquipItemDic[EquipListResponsePacket.EquipParts.ACCESSARY1].Add(item);
+                    m_EquipItemDic[EquipListResponsePacket.EquipParts.ACCESSARY2].Add(item);
+                    m_EquipItemDic[EquipListResponsePacket.EquipParts.ACCESSARY3].Add(item);
+                    m_EquipItemDic[EquipListResponsePacket.EquipParts.ACCESSARY4].Add(item);
                 }
-            } else if (site == EquipListResponsePacket.EquipParts.SUB_WEAPON) {
+            } else if (site == EquipListResponsePacket.EquipParts.LEFT) {
                 if (equipUIDAry[(int)site] == item.itemUniqueNo) {
                     // 装備中
                     m_EquipItemDic[site].Insert(0, item);
@@ -276,26 +276,26 @@ public class EquipSetPartsController : MonoBehaviour {
 
     private EquipListResponsePacket.EquipParts GetEquipParts(ItemElement ele) {
         if (ele.itemKind == (int)ItemElementBase.NewItemKind.EQUIPMENT) {
-            return EquipListResponsePacket.EquipParts.BASIC_WEAPON;
+            return EquipListResponsePacket.EquipParts.RIGHT;
         } else if (ele.itemKind == (int)ItemElementBase.NewItemKind.EQUIPMENT_PARTS) {
             switch ((ItemElement.NewItemSubKind)ele.itemsubKind) {
                 case ItemElement.NewItemSubKind.HEAD:
-                    return EquipListResponsePacket.EquipParts.HEAD_WEAR;
+                    return EquipListResponsePacket.EquipParts.HEAD;
                 case ItemElement.NewItemSubKind.FUKUPPER:
-                    return EquipListResponsePacket.EquipParts.UPPER_BODY_WEAR;
+                    return EquipListResponsePacket.EquipParts.TOP;
                 case ItemElement.NewItemSubKind.FUKUUNDER:
-                    return EquipListResponsePacket.EquipParts.LOWER_BODY_WEAR;
+                    return EquipListResponsePacket.EquipParts.UNDER;
                 case ItemElement.NewItemSubKind.ACCESSORY:
-                    return EquipListResponsePacket.EquipParts.ACCESSORY_1;
+                    return EquipListResponsePacket.EquipParts.ACCESSARY1;
                 case ItemElement.NewItemSubKind.MAGIC_STONE:
-                    return EquipListResponsePacket.EquipParts.GEM;
+                    return EquipListResponsePacket.EquipParts.JUEL;
                 case ItemElement.NewItemSubKind.SUB:
-                    return EquipListResponsePacket.EquipParts.SUB_WEAPON;
+                    return EquipListResponsePacket.EquipParts.LEFT;
                 default:
                     break;
             }
         }
-        return EquipListResponsePacket.EquipParts.BASIC_WEAPON;
+        return EquipListResponsePacket.EquipParts.RIGHT;
     }
 
     private InventoryListResponsePacket.Bag SearchBagItem(long uid) {
@@ -316,10 +316,10 @@ public class EquipSetPartsController : MonoBehaviour {
             bool isExtend = true;
             EquipListResponsePacket.EquipParts site = EquipPartsSort[i];
             switch (site) {
-                case EquipListResponsePacket.EquipParts.ACCESSORY_1:
-                case EquipListResponsePacket.EquipParts.ACCESSORY_2:
-                case EquipListResponsePacket.EquipParts.ACCESSORY_3:
-                case EquipListResponsePacket.EquipParts.ACCESSORY_4:
+                case EquipListResponsePacket.EquipParts.ACCESSARY1:
+                case EquipListResponsePacket.EquipParts.ACCESSARY2:
+                case EquipListResponsePacket.EquipParts.ACCESSARY3:
+                case EquipListResponsePacket.EquipParts.ACCESSARY4:
                     accessoryNum++;
                     if (accessoryNum > accessoryExtensionCount) {
                         continue;
@@ -328,7 +328,7 @@ public class EquipSetPartsController : MonoBehaviour {
                     }
                     break;
 
-                case EquipListResponsePacket.EquipParts.GEM:
+                case EquipListResponsePacket.EquipParts.JUEL:
                     if (!isReleaseJewel) {
                         continue;
                     }
@@ -344,7 +344,7 @@ public class EquipSetPartsController : MonoBehaviour {
         EquipPartsBar second = null;
         for (int i = 0; i < m_PartsBarList.Count; i++) {
             m_PartsBarList[i].gameObject.SetActive(true);
-            if (m_PartsBarList[i].m_PartsName == EquipListResponsePacket.EquipParts.SUB_WEAPON) {
+            if (m_PartsBarList[i].m_PartsName == EquipListResponsePacket.EquipParts.LEFT) {
                 second = m_PartsBarList[i];
             }
         }
@@ -415,7 +415,7 @@ public class EquipSetPartsController : MonoBehaviour {
             long[] uidAry = Mane.CurrentSelectedEquipmentList;
             long uid = uidAry[(int)bar.m_PartsName];
             if (uid == 0) {
-                if (uidAry[0] == 0 && bar.m_PartsName == EquipListResponsePacket.EquipParts.SUB_WEAPON) {
+                if (uidAry[0] == 0 && bar.m_PartsName == EquipListResponsePacket.EquipParts.LEFT) {
                     bar.ChangeDark();
                 } else {
                     bar.DefaultBar(defaultIconNameTable[bar.m_PartsName]);
@@ -702,7 +702,7 @@ public class EquipSetPartsController : MonoBehaviour {
         UpdateFocus();
 
         // 装備解除時は、解除ボタンを初期選択対象に
-        if (equipKind == EquipChangeConformWindow.ChangeKind.Remove && selectParts == EquipListResponsePacket.EquipParts.BASIC_WEAPON) {
+        if (equipKind == EquipChangeConformWindow.ChangeKind.Remove && selectParts == EquipListResponsePacket.EquipParts.RIGHT) {
             focusCom.selectedObject = equipChangeWindow.CancelButton;
         } else {
             focusCom.selectedObject = equipChangeWindow.DecideButton;
@@ -885,15 +885,15 @@ public class EquipSetPartsController : MonoBehaviour {
         }
         yield return null;
         int acceCapacity = Mane.EquipListRes.equipAccessoryCapacity > 0 ? Mane.EquipListRes.equipAccessoryCapacity : DEFAULT_EXTEND_NUM;
-        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.BASIC_WEAPON] = weaponList.Count > 0 ? weaponList[0].itemUniqueNo : 0;
-        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.SUB_WEAPON] = 0;
-        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.HEAD_WEAR] = headList.Count > 0 ? headList[0].itemUniqueNo : 0;
-        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.UPPER_BODY_WEAR] = topList.Count > 0 ? topList[0].itemUniqueNo : 0;
-        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.LOWER_BODY_WEAR] = bottomList.Count > 0 ? bottomList[0].itemUniqueNo : 0;
-        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.ACCESSORY_1] = acceCapacity > 0 && accList.Count > 0 ? accList[0].itemUniqueNo : 0;
-        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.ACCESSORY_2] = acceCapacity > 1 && accList.Count > 1 ? accList[1].itemUniqueNo : 0;
-        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.ACCESSORY_3] = acceCapacity > 2 && accList.Count > 2 ? accList[2].itemUniqueNo : 0;
-        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.ACCESSORY_4] = acceCapacity > 3 && accList.Count > 3 ? accList[3].itemUniqueNo : 0;
+        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.RIGHT] = weaponList.Count > 0 ? weaponList[0].itemUniqueNo : 0;
+        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.LEFT] = 0;
+        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.HEAD] = headList.Count > 0 ? headList[0].itemUniqueNo : 0;
+        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.TOP] = topList.Count > 0 ? topList[0].itemUniqueNo : 0;
+        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.UNDER] = bottomList.Count > 0 ? bottomList[0].itemUniqueNo : 0;
+        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.ACCESSARY1] = acceCapacity > 0 && accList.Count > 0 ? accList[0].itemUniqueNo : 0;
+        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.ACCESSARY2] = acceCapacity > 1 && accList.Count > 1 ? accList[1].itemUniqueNo : 0;
+        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.ACCESSARY3] = acceCapacity > 2 && accList.Count > 2 ? accList[2].itemUniqueNo : 0;
+        targetSet.equipItemList[(int)EquipListResponsePacket.EquipParts.ACCESSARY4] = acceCapacity > 3 && accList.Count > 3 ? accList[3].itemUniqueNo : 0;
     }
 
     int PhysicalComparison(InventoryListResponsePacket.Bag itemA, InventoryListResponsePacket.Bag itemB) {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using UINamespace;
 
 public class WarehouseDepositWindow : UiPanelControl
 {
@@ -533,22 +532,22 @@ public class WarehouseDepositWindow : UiPanelControl
 				m_ItemDic[WarehouseWindowManager.ItemKind.ALL].Add(obj.inBag[i]);
 				switch (obj.inBag[i].itemElement.itemKind)
 				{
-					case (int)ItemKindEnum.ITEM://アイテム
+					case (int)ItemElementBase.NewItemKind.USE://アイテム
 						m_ItemDic[WarehouseWindowManager.ItemKind.USE].Add(obj.inBag[i]);
 						break;
-					case (int)ItemKindEnum.WEAPON://武器
+					case (int)ItemElementBase.NewItemKind.WEAPON://武器
 						m_ItemDic[WarehouseWindowManager.ItemKind.WEAPON].Add(obj.inBag[i]);
 						break;
-					case (int)ItemKindEnum.CLOTH://防具
+					case (int)ItemElementBase.NewItemKind.ARMOR://防具
 						m_ItemDic[WarehouseWindowManager.ItemKind.CLOTH].Add(obj.inBag[i]);
 						break;
-					case (int)ItemKindEnum.MATERIAL://素材
+					case (int)ItemElementBase.NewItemKind.COLLECTION://素材
 						m_ItemDic[WarehouseWindowManager.ItemKind.COLLECT].Add(obj.inBag[i]);
 						break;
-					case (int)ItemKindEnum.AVATAR_WEAPON://アバター武器
+					case (int)ItemElementBase.NewItemKind.AVATAR_WEAPON://アバター武器
 						m_ItemDic[WarehouseWindowManager.ItemKind.AVA_WEAPON].Add(obj.inBag[i]);
 						break;
-					case (int)ItemKindEnum.AVATAR_CLOTH://アバター防具
+					case (int)ItemElementBase.NewItemKind.AVATAR_ARMOR://アバター防具
 						m_ItemDic[WarehouseWindowManager.ItemKind.AVA_CLOTH].Add(obj.inBag[i]);
 						break;
 				}
@@ -667,13 +666,13 @@ public class WarehouseDepositWindow : UiPanelControl
 
 				var equipItem = list[cnt].itemElement;
 				bar.Rmark.enabled = false;
-				if (equipItem.itemKind == (int)ItemKindEnum.WEAPON)
+				if (equipItem.itemKind == (int)ItemElementBase.NewItemKind.WEAPON)
 				{
 					bar.SetWeaponUniqueInfo(list[cnt]);
 				}
-				else if ((equipItem.itemKind == (int)ItemKindEnum.CLOTH) &&
-					(equipItem.itemsubKind != (int)ItemSubKindEnum.SHIELD) &&
-					(equipItem.itemsubKind != (int)ItemSubKindEnum.PARASHIELD)
+				else if ((equipItem.itemKind == (int)ItemElementBase.NewItemKind.ARMOR) &&
+					(equipItem.itemsubKind != (int)ItemElementBase.NewItemSubKind.SHIELD) &&
+					(equipItem.itemsubKind != (int)ItemElementBase.NewItemSubKind.NEW_ITEM_SUB_KIND_SHIELD)
 					)
 				{
 					bar.SetClothUniqueInfo(list[cnt]);

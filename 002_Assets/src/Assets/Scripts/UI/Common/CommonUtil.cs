@@ -1889,7 +1889,7 @@ public class CommonUtil : CommonApiBase
 	/// <param name="point">装備アイテムの装備先情報</param>
 	/// <param name="EqListPacket">装備アイテムリスト情報(null入れると内部で獲得してくる)</param>
 	/// <returns></returns>
-	public static IEnumerator ItemEquip(Action<EquipPutOnResponsePacket> ret, InventoryListResponsePacket.Bag equip_bag, InventoryListResponsePacket.Bag[] bag_items, EquipPutOnRequestPacket.EquipPoint? point, EquipListResponsePacket EqListPacket)
+	public static IEnumerator ItemEquip(Action<EquipPutOnResponsePacket> ret, InventoryListResponsePacket.Bag equip_bag, InventoryListResponsePacket.Bag[] bag_items, EquipPutOnRequestPacket.EquipPoint? point = null, EquipListResponsePacket EqListPacket = null)
 	{
 		EquipPutOnResponsePacket equipPutOnResPacket = new EquipPutOnResponsePacket();
 		equipPutOnResPacket.inResult = (int)ServerApiResult.GAMEAPIRESULT_OK;

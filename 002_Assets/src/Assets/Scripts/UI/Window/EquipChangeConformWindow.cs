@@ -175,7 +175,7 @@ public class EquipChangeConformWindow : UiPanelControl
             }
         }
 
-        if (currentSelectParts == EquipListResponsePacket.EquipParts.WeaponSlot)
+        if (currentSelectParts == EquipListResponsePacket.EquipParts.JUEL)
         {
             StartCoroutine(CheckFirstJem());
         }
@@ -426,8 +426,8 @@ public class EquipChangeConformWindow : UiPanelControl
         bool isResult = false;
         string title = StringTable.GetStringTable( (StringTable.TableData)315);
         string text=string.Empty;
-        if (currentSelectParts == EquipListResponsePacket.EquipParts.WeaponSlot 
-            &&  ctrl.Mane.EquipListRes.inEquipItemList[(int)EquipListResponsePacket.EquipParts.WeaponSlot] != 0)
+        if (currentSelectParts == EquipListResponsePacket.EquipParts.JUEL 
+            &&  ctrl.Mane.EquipListRes.inEquipItemList[(int)EquipListResponsePacket.EquipParts.JUEL] != 0)
         {
             text = StringTable.GetStringTable( (StringTable.TableData)1394);
         }
@@ -487,31 +487,31 @@ public class EquipChangeConformWindow : UiPanelControl
         switch(parts)
         {
             // 右手
-            case EquipListResponsePacket.EquipParts.RightHand:
+            case EquipListResponsePacket.EquipParts.RIGHT:
                 position = 3;
                 break;
             // 左手
-            case EquipListResponsePacket.EquipParts.LeftHand:
+            case EquipListResponsePacket.EquipParts.LEFT:
                 position = 4;
                 break;
-            case EquipListResponsePacket.EquipParts.Waist:
-            case EquipListResponsePacket.EquipParts.Breast:
-            case EquipListResponsePacket.EquipParts.Foot:
-            case EquipListResponsePacket.EquipParts.WeaponSlot:
+            case EquipListResponsePacket.EquipParts.HEAD:
+            case EquipListResponsePacket.EquipParts.TOP:
+            case EquipListResponsePacket.EquipParts.UNDER:
+            case EquipListResponsePacket.EquipParts.JUEL:
                 position = 0;
                 break;
             // アクセサリ１
-            case EquipListResponsePacket.EquipParts.Charm:
+            case EquipListResponsePacket.EquipParts.ACCESSARY1:
                 position = 1;
                 break;
             // アクセサリ２
-            case EquipListResponsePacket.EquipParts.Bracelet:
+            case EquipListResponsePacket.EquipParts.ACCESSARY2:
                 position = 2;
                 break;
-            case EquipListResponsePacket.EquipParts.PatternMob0:
+            case EquipListResponsePacket.EquipParts.ACCESSARY3:
                 position = 5;
                 break;
-            case EquipListResponsePacket.EquipParts.PatternMob1:
+            case EquipListResponsePacket.EquipParts.ACCESSARY4:
                 position = 6;
                 break;
         }
@@ -580,7 +580,7 @@ public class EquipChangeConformWindow : UiPanelControl
     /// </summary>
     private IEnumerator RemoveEquipment(System.Action<bool> result)
     {
-        if (currentSelectParts == EquipListResponsePacket.EquipParts.RightHand)
+        if (currentSelectParts == EquipListResponsePacket.EquipParts.RIGHT)
         {
             // 右手装備品は解除をできない
 
@@ -727,7 +727,7 @@ public class EquipChangeConformWindow : UiPanelControl
             CommonUtilBase.SetActiveRecursively(m_OKButton, true);
             m_OKButton.transform.Find("Label").GetComponent<UILabel>().text = wordingsDic[(int)TEXT_KEY.REMOVE];
             m_CancelButton.transform.localPosition = new Vector3(m_CancelButtonPosX, m_CancelButton.transform.localPosition.y, m_CancelButton.transform.localPosition.z);
-			if((item.itemKind == 2 && currentSelectParts==EquipListResponsePacket.EquipParts.RightHand)
+			if((item.itemKind == 2 && currentSelectParts==EquipListResponsePacket.EquipParts.RIGHT)
                 || (item.itemKind == 3 && item.itemsubKind == 42))
 			{
                 CommonUtilBase.SetActiveRecursively(m_OKButton, false);
@@ -778,7 +778,7 @@ public class EquipChangeConformWindow : UiPanelControl
     public void SetPartsName(EquipListResponsePacket.EquipParts in_PartsName)
 	{
 		currentSelectParts = in_PartsName;
-		if(in_PartsName == EquipListResponsePacket.EquipParts.WeaponSlot)
+		if(in_PartsName == EquipListResponsePacket.EquipParts.JUEL)
 		{
 			m_LvUnLimitLabel.transform.parent.gameObject.SetActive(false);
 		}

@@ -16,48 +16,48 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
 
     private readonly CompactDictionary<EquipListResponsePacket.AvatarParts,string> defaultIconNameTable
         = new CompactDictionary<EquipListResponsePacket.AvatarParts,string>() {
-            {EquipListResponsePacket.AvatarParts.WEAPON,WEAPON_ICON_NAME},
-            {EquipListResponsePacket.AvatarParts.LWEAPON,LWEAPON_ICON_NAME},
+            {EquipListResponsePacket.AvatarParts.RIGHT,WEAPON_ICON_NAME},
+            {EquipListResponsePacket.AvatarParts.LEFT,LWEAPON_ICON_NAME},
             {EquipListResponsePacket.AvatarParts.HEAD,HEAD_ICON_NAME},
             {EquipListResponsePacket.AvatarParts.TOP,TOP_ICON_NAME},
-            {EquipListResponsePacket.AvatarParts.BOTTOM,BOTTOM_ICON_NAME},
-            {EquipListResponsePacket.AvatarParts.ACCE1,ACCE_ICON_NAME},
-            {EquipListResponsePacket.AvatarParts.ACCE2,ACCE_ICON_NAME},
-            {EquipListResponsePacket.AvatarParts.ACCE3,ACCE_ICON_NAME},
-            {EquipListResponsePacket.AvatarParts.ACCE4,ACCE_ICON_NAME}
+            {EquipListResponsePacket.AvatarParts.UNDER,BOTTOM_ICON_NAME},
+            {EquipListResponsePacket.AvatarParts.ACCESSARY1,ACCE_ICON_NAME},
+            {EquipListResponsePacket.AvatarParts.ACCESSARY2,ACCE_ICON_NAME},
+            {EquipListResponsePacket.AvatarParts.ACCESSARY3,ACCE_ICON_NAME},
+            {EquipListResponsePacket.AvatarParts.ACCESSARY4,ACCE_ICON_NAME}
         };
 
     private readonly EquipListResponsePacket.AvatarParts[] AvatarPartsSort = new EquipListResponsePacket.AvatarParts[]{
-        EquipListResponsePacket.AvatarParts.WEAPON,
-        EquipListResponsePacket.AvatarParts.LWEAPON,
+        EquipListResponsePacket.AvatarParts.RIGHT,
+        EquipListResponsePacket.AvatarParts.LEFT,
         EquipListResponsePacket.AvatarParts.HEAD,
         EquipListResponsePacket.AvatarParts.TOP,
-        EquipListResponsePacket.AvatarParts.BOTTOM,
-        EquipListResponsePacket.AvatarParts.ACCE1,
-        EquipListResponsePacket.AvatarParts.ACCE2,
-        EquipListResponsePacket.AvatarParts.ACCE3,
-        EquipListResponsePacket.AvatarParts.ACCE4
+        EquipListResponsePacket.AvatarParts.UNDER,
+        EquipListResponsePacket.AvatarParts.ACCESSARY1,
+        EquipListResponsePacket.AvatarParts.ACCESSARY2,
+        EquipListResponsePacket.AvatarParts.ACCESSARY3,
+        EquipListResponsePacket.AvatarParts.ACCESSARY4
     };
 
     private readonly EquipListResponsePacket.AvatarParts[] ACCESSORY_KINDS = new EquipListResponsePacket.AvatarParts[]{
-        EquipListResponsePacket.AvatarParts.ACCE1,
-        EquipListResponsePacket.AvatarParts.ACCE2,
-        EquipListResponsePacket.AvatarParts.ACCE3,
-        EquipListResponsePacket.AvatarParts.ACCE4
+        EquipListResponsePacket.AvatarParts.ACCESSARY1,
+        EquipListResponsePacket.AvatarParts.ACCESSARY2,
+        EquipListResponsePacket.AvatarParts.ACCESSARY3,
+        EquipListResponsePacket.AvatarParts.ACCESSARY4
     };
 
     public readonly CompactDictionary<ItemElementBase.NewItemSubKind, EquipListResponsePacket.AvatarParts[]> compositeAvatarArrayTable
         = new CompactDictionary<ItemElementBase.NewItemSubKind, EquipListResponsePacket.AvatarParts[]>() {
             {ItemElementBase.NewItemSubKind.Avatar_Dress, new EquipListResponsePacket.AvatarParts[]{EquipListResponsePacket.AvatarParts.HEAD, EquipListResponsePacket.AvatarParts.TOP}},
-            {ItemElementBase.NewItemSubKind.Avatar_DressUnder, new EquipListResponsePacket.AvatarParts[]{EquipListResponsePacket.AvatarParts.TOP, EquipListResponsePacket.AvatarParts.BOTTOM}},
-            {ItemElementBase.NewItemSubKind.Avatar_Composite, new EquipListResponsePacket.AvatarParts[]{EquipListResponsePacket.AvatarParts.HEAD, EquipListResponsePacket.AvatarParts.TOP, EquipListResponsePacket.AvatarParts.BOTTOM}},
+            {ItemElementBase.NewItemSubKind.Avatar_DressUnder, new EquipListResponsePacket.AvatarParts[]{EquipListResponsePacket.AvatarParts.TOP, EquipListResponsePacket.AvatarParts.UNDER}},
+            {ItemElementBase.NewItemSubKind.Avatar_Composite, new EquipListResponsePacket.AvatarParts[]{EquipListResponsePacket.AvatarParts.HEAD, EquipListResponsePacket.AvatarParts.TOP, EquipListResponsePacket.AvatarParts.UNDER}},
             {ItemElementBase.NewItemSubKind.Avatar_AllInOne, new EquipListResponsePacket.AvatarParts[]{EquipListResponsePacket.AvatarParts.HEAD,
                 EquipListResponsePacket.AvatarParts.TOP,
-                EquipListResponsePacket.AvatarParts.BOTTOM,
-                EquipListResponsePacket.AvatarParts.ACCE1,
-                EquipListResponsePacket.AvatarParts.ACCE2,
-                EquipListResponsePacket.AvatarParts.ACCE3,
-                EquipListResponsePacket.AvatarParts.ACCE4
+                EquipListResponsePacket.AvatarParts.UNDER,
+                EquipListResponsePacket.AvatarParts.ACCESSARY1,
+                EquipListResponsePacket.AvatarParts.ACCESSARY2,
+                EquipListResponsePacket.AvatarParts.ACCESSARY3,
+                EquipListResponsePacket.AvatarParts.ACCESSARY4
             }}
         };
 
@@ -76,7 +76,7 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
     private CompactDictionary<EquipListResponsePacket.AvatarParts, AvatarChangePartsBar> m_PartsBarDict;
     private CompactDictionary<EquipListResponsePacket.AvatarParts, List<InventoryListResponsePacket.Bag>> m_AvatarItemList;
 
-    private EquipListResponsePacket.AvatarParts currentSelectParts = EquipListResponsePacket.AvatarParts.WEAPON;
+    private EquipListResponsePacket.AvatarParts currentSelectParts = EquipListResponsePacket.AvatarParts.RIGHT;
 
     private const int DEFAULT_EXTEND_NUM = 2;
 
@@ -116,7 +116,7 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
         equipAvatarCacheArray = new ItemElement[9];
 
 
-        currentSelectParts = EquipListResponsePacket.AvatarParts.WEAPON;
+        currentSelectParts = EquipListResponsePacket.AvatarParts.RIGHT;
         for (int i = 0; i < AvatarPartsSort.Length; i++)
         {
             m_AvatarItemList.Add(AvatarPartsSort[i],new List<InventoryListResponsePacket.Bag>());
@@ -232,23 +232,23 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
     {
         switch (barKind)
         {
-            case EquipListResponsePacket.AvatarParts.WEAPON:
+            case EquipListResponsePacket.AvatarParts.RIGHT:
                 return StringTable.GetStringTable( StringTable.TableData.Weapon );
-            case EquipListResponsePacket.AvatarParts.LWEAPON:
+            case EquipListResponsePacket.AvatarParts.LEFT:
                 return StringTable.GetStringTable( StringTable.TableData.Shield );
             case EquipListResponsePacket.AvatarParts.HEAD:
                 return StringTable.GetStringTable( StringTable.TableData.AvatarHead );
             case EquipListResponsePacket.AvatarParts.TOP:
                 return StringTable.GetStringTable( StringTable.TableData.AvatarTops );
-            case EquipListResponsePacket.AvatarParts.BOTTOM:
+            case EquipListResponsePacket.AvatarParts.UNDER:
                 return StringTable.GetStringTable( StringTable.TableData.AvatarBot );
-            case EquipListResponsePacket.AvatarParts.ACCE1:
+            case EquipListResponsePacket.AvatarParts.ACCESSARY1:
                 return StringTable.GetStringTable( StringTable.TableData.EquipmentName ) + "1";
-            case EquipListResponsePacket.AvatarParts.ACCE2:
+            case EquipListResponsePacket.AvatarParts.ACCESSARY2:
                 return StringTable.GetStringTable( StringTable.TableData.EquipmentName ) + "2";
-            case EquipListResponsePacket.AvatarParts.ACCE3:
+            case EquipListResponsePacket.AvatarParts.ACCESSARY3:
                 return StringTable.GetStringTable( StringTable.TableData.EquipmentName ) + "3";
-            case EquipListResponsePacket.AvatarParts.ACCE4:
+            case EquipListResponsePacket.AvatarParts.ACCESSARY4:
                 return StringTable.GetStringTable( StringTable.TableData.EquipmentName ) + "4";
             default:
                 return string.Empty;
@@ -297,11 +297,11 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
             isTwoHand = ItemData.IsTwoHanded(equipCacheArray[0]);
         }
 
-        bool isAvatarTwoHand = (equipAvatarCacheArray[(int)EquipListResponsePacket.AvatarParts.WEAPON] != null);
+        bool isAvatarTwoHand = (equipAvatarCacheArray[(int)EquipListResponsePacket.AvatarParts.RIGHT] != null);
         bool avatarEleIsTwoHand = false;
         if (isAvatarTwoHand)
         {
-            avatarEleIsTwoHand = ItemData.IsTwoHanded(equipAvatarCacheArray[(int)EquipListResponsePacket.AvatarParts.WEAPON]);
+            avatarEleIsTwoHand = ItemData.IsTwoHanded(equipAvatarCacheArray[(int)EquipListResponsePacket.AvatarParts.RIGHT]);
         }
 
         foreach ( List<InventoryListResponsePacket.Bag> list in m_AvatarItemList.Values )
@@ -315,27 +315,27 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
             if (element.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
             {
 				//装備不可能な武器をはじく
-                if((bag.itemUniqueNo == avatarSetNoInfo[(int)EquipListResponsePacket.AvatarParts.WEAPON]))
+                if((bag.itemUniqueNo == avatarSetNoInfo[(int)EquipListResponsePacket.AvatarParts.RIGHT]))
                 {
-                    m_AvatarItemList[EquipListResponsePacket.AvatarParts.WEAPON].Insert(0, bag);
+                    m_AvatarItemList[EquipListResponsePacket.AvatarParts.RIGHT].Insert(0, bag);
                 }
                 else if( element.CheckEquipJobAllTree((int)PlayerController.inst.playerStatus.featureNo) )
                 {
-                    m_AvatarItemList[EquipListResponsePacket.AvatarParts.WEAPON].Add(bag);
+                    m_AvatarItemList[EquipListResponsePacket.AvatarParts.RIGHT].Add(bag);
                 }
 
                 if (!ItemData.IsTwoHanded(element))
                 {
                     if ((isAvatarTwoHand && !avatarEleIsTwoHand) || (!isAvatarTwoHand) && !isTwoHand)
                     {
-                        if (bag.itemUniqueNo == avatarSetNoInfo[(int)EquipListResponsePacket.AvatarParts.LWEAPON])
+                        if (bag.itemUniqueNo == avatarSetNoInfo[(int)EquipListResponsePacket.AvatarParts.LEFT])
                         {
-                            m_AvatarItemList[EquipListResponsePacket.AvatarParts.LWEAPON].Insert(0, bag);
-                            m_AvatarItemList[EquipListResponsePacket.AvatarParts.WEAPON].Remove(bag);
+                            m_AvatarItemList[EquipListResponsePacket.AvatarParts.LEFT].Insert(0, bag);
+                            m_AvatarItemList[EquipListResponsePacket.AvatarParts.RIGHT].Remove(bag);
                         }
                         else if (element.CheckEquipJobAllTree((int)PlayerController.inst.playerStatus.featureNo))
                         {
-                            m_AvatarItemList[EquipListResponsePacket.AvatarParts.LWEAPON].Add(bag);
+                            m_AvatarItemList[EquipListResponsePacket.AvatarParts.LEFT].Add(bag);
                         }
                     }
                 }
@@ -347,13 +347,13 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
                     case ItemElementBase.NewItemSubKind.Avatar_Shield:
                         if ((isAvatarTwoHand && !avatarEleIsTwoHand) || (!isAvatarTwoHand) && !isTwoHand)
                         {
-                            if (bag.itemUniqueNo == avatarSetNoInfo[(int)EquipListResponsePacket.AvatarParts.LWEAPON])
+                            if (bag.itemUniqueNo == avatarSetNoInfo[(int)EquipListResponsePacket.AvatarParts.LEFT])
                             {
-                                m_AvatarItemList[EquipListResponsePacket.AvatarParts.LWEAPON].Insert(0, bag);
+                                m_AvatarItemList[EquipListResponsePacket.AvatarParts.LEFT].Insert(0, bag);
                             }
                             else
                             {
-                                m_AvatarItemList[EquipListResponsePacket.AvatarParts.LWEAPON].Add(bag);
+                                m_AvatarItemList[EquipListResponsePacket.AvatarParts.LEFT].Add(bag);
                             }
                         }
                         break;
@@ -385,13 +385,13 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
                         break;
 
                     case ItemElementBase.NewItemSubKind.Avatar_Under:
-                        if (bag.itemUniqueNo == avatarSetNoInfo[(int)EquipListResponsePacket.AvatarParts.BOTTOM])
+                        if (bag.itemUniqueNo == avatarSetNoInfo[(int)EquipListResponsePacket.AvatarParts.UNDER])
                         {
-                            m_AvatarItemList[EquipListResponsePacket.AvatarParts.BOTTOM].Insert(0, bag);
+                            m_AvatarItemList[EquipListResponsePacket.AvatarParts.UNDER].Insert(0, bag);
                         }
                         else
                         {
-                            m_AvatarItemList[EquipListResponsePacket.AvatarParts.BOTTOM].Add(bag);
+                            m_AvatarItemList[EquipListResponsePacket.AvatarParts.UNDER].Add(bag);
                         }
                         break;
 
@@ -451,7 +451,7 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
             bar.SetIcon(ele.iconPath);
             return;
         }
-        if (ele != null && partsKind == EquipListResponsePacket.AvatarParts.BOTTOM && IsCompositeEquipIncludingUnderEquip(ele.itemsubKind))
+        if (ele != null && partsKind == EquipListResponsePacket.AvatarParts.UNDER && IsCompositeEquipIncludingUnderEquip(ele.itemsubKind))
         {
             bar.SetIcon(ele.iconPath);
             return;
@@ -466,23 +466,23 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
 
         switch (partsKind)
         {
-            case EquipListResponsePacket.AvatarParts.WEAPON:
-                string weaponIconName = GetWeaponIconName(EquipListResponsePacket.EquipParts.WEAPON, defaultIconNameTable[partsKind]);
+            case EquipListResponsePacket.AvatarParts.RIGHT:
+                string weaponIconName = GetWeaponIconName(EquipListResponsePacket.EquipParts.RIGHT, defaultIconNameTable[partsKind]);
                 bar.SetIcon(weaponIconName);
                 break;
 
-            case EquipListResponsePacket.AvatarParts.LWEAPON:
-                string lWeaponIconName = GetWeaponIconName(EquipListResponsePacket.EquipParts.LWEAPON, defaultIconNameTable[partsKind]);
+            case EquipListResponsePacket.AvatarParts.LEFT:
+                string lWeaponIconName = GetWeaponIconName(EquipListResponsePacket.EquipParts.LEFT, defaultIconNameTable[partsKind]);
                 bar.SetIcon(lWeaponIconName);
                 break;
 
             case EquipListResponsePacket.AvatarParts.HEAD:
             case EquipListResponsePacket.AvatarParts.TOP:
-            case EquipListResponsePacket.AvatarParts.BOTTOM:
-            case EquipListResponsePacket.AvatarParts.ACCE1:
-            case EquipListResponsePacket.AvatarParts.ACCE2:
-            case EquipListResponsePacket.AvatarParts.ACCE3:
-            case EquipListResponsePacket.AvatarParts.ACCE4:
+            case EquipListResponsePacket.AvatarParts.UNDER:
+            case EquipListResponsePacket.AvatarParts.ACCESSARY1:
+            case EquipListResponsePacket.AvatarParts.ACCESSARY2:
+            case EquipListResponsePacket.AvatarParts.ACCESSARY3:
+            case EquipListResponsePacket.AvatarParts.ACCESSARY4:
                 bar.SetIcon(defaultIconNameTable[partsKind]);
                 break;
         }
@@ -593,11 +593,11 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
             return 0;
         };
 
-        avatar.rightWeaponId = charaIDCreate(equipAvatarCacheArray[(int)EquipListResponsePacket.AvatarParts.WEAPON],equipCacheArray[(int)EquipListResponsePacket.EquipParts.WEAPON]);
-        avatar.leftWeaponId = charaIDCreate(equipAvatarCacheArray[(int)EquipListResponsePacket.AvatarParts.LWEAPON],equipCacheArray[(int)EquipListResponsePacket.EquipParts.LWEAPON]);
+        avatar.rightWeaponId = charaIDCreate(equipAvatarCacheArray[(int)EquipListResponsePacket.AvatarParts.RIGHT],equipCacheArray[(int)EquipListResponsePacket.EquipParts.RIGHT]);
+        avatar.leftWeaponId = charaIDCreate(equipAvatarCacheArray[(int)EquipListResponsePacket.AvatarParts.LEFT],equipCacheArray[(int)EquipListResponsePacket.EquipParts.LEFT]);
         avatar.headId = charaIDCreate(equipAvatarCacheArray[2],equipCacheArray[2]);
         avatar.topsId = charaIDCreate(equipAvatarCacheArray[(int)EquipListResponsePacket.AvatarParts.TOP],equipCacheArray[3]);
-        avatar.bottomsId = charaIDCreate(equipAvatarCacheArray[(int)EquipListResponsePacket.AvatarParts.BOTTOM],equipCacheArray[4]);
+        avatar.bottomsId = charaIDCreate(equipAvatarCacheArray[(int)EquipListResponsePacket.AvatarParts.UNDER],equipCacheArray[4]);
         avatar.acce1Id = charaIDCreate(equipAvatarCacheArray[5],null);
         avatar.acce2Id = charaIDCreate(equipAvatarCacheArray[6],null);
         avatar.acce3Id = charaIDCreate(equipAvatarCacheArray[7],null);

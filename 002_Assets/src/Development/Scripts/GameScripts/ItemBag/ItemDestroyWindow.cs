@@ -108,7 +108,7 @@ public class ItemDestroyWindow : UiPanelControl {
         CommonUtil.DeleteConnectDialog();
 
 		switch( inventoryDumpResPacket.inResult ) {
-		case InventoryDumpResponsePacket.Result.RESULT_OK: {
+		case InventoryDumpResponsePacket.Result.SUCCESS: {
 			// ★ｼｮｰﾄｶｯﾄの情報を書き換え
 			// ｼｮｰﾄｶｯﾄ内に現在対象のｱｲﾃﾑIDが存在するか
 			var shortcut_list = ShortCutManager.m_inst.myCharaShortcut.shortcutData;
@@ -150,7 +150,7 @@ public class ItemDestroyWindow : UiPanelControl {
 				StringTable.GetStringTable( StringTable.TableData.ID_ITEM_BAG_SUCCESS ),
 				string.Format( StringTable.GetStringTable( StringTable.TableData.ID_ITEM_DESTROY_TEXT ), "「" + m_Element.jpName + " × " + m_CountInput.NowCnt + "」\n" ));
 			} break;
-		case InventoryDumpResponsePacket.Result.RESULT_NO_BAG:
+		case InventoryDumpResponsePacket.Result.NO_EXIST:
 			// 破棄失敗
 			OkWindowExec.Create(
 				( bool res ) => {
@@ -161,7 +161,7 @@ public class ItemDestroyWindow : UiPanelControl {
 				StringTable.GetStringTable( StringTable.TableData.ID_ITEM_BAG_FAILED ),
 				StringTable.GetStringTable( StringTable.TableData.ID_ITEM_BAG_NG01 ));
 			break;
-		case InventoryDumpResponsePacket.Result.RESULT_LESS_COUNT:
+		case InventoryDumpResponsePacket.Result.DONT_ENOUGH_ITEM:
 			// 破棄失敗
 			OkWindowExec.Create(
 				( bool res ) => {

@@ -292,7 +292,7 @@ public class AvatarChangeEquipWindow : UiPanelControl
     private IEnumerator UpdateEquipAvatar()
     {
         byte inResult = 0;
-        EquipPutOnRequestPacket.EquipPoint point = EquipPutOnRequestPacket.EquipPoint.WEAPON;
+        EquipPutOnRequestPacket.EquipPoint point = EquipPutOnRequestPacket.EquipPoint.AUTO;
         bool isFailed = false;
         var eqList = ctrl.Mane.EquipListRes;
         
@@ -326,13 +326,13 @@ public class AvatarChangeEquipWindow : UiPanelControl
 
             switch ((EquipListResponsePacket.AvatarParts)i)
             {
-                case EquipListResponsePacket.AvatarParts.Shield: point = EquipPutOnRequestPacket.EquipPoint.Shield; break;
-                case EquipListResponsePacket.AvatarParts.Epidermis: point = EquipPutOnRequestPacket.EquipPoint.Epidermis; break;
-                case EquipListResponsePacket.AvatarParts.LeftFinger: point = EquipPutOnRequestPacket.EquipPoint.LeftFinger; break;
-                case EquipListResponsePacket.AvatarParts.RightFinger: point = EquipPutOnRequestPacket.EquipPoint.RightFinger; break;
-                case EquipListResponsePacket.AvatarParts.Earring: point = EquipPutOnRequestPacket.EquipPoint.Earring; break;
-                case EquipListResponsePacket.AvatarParts.Necklace: point = EquipPutOnRequestPacket.EquipPoint.Necklace; break;
-                default: point = EquipPutOnRequestPacket.EquipPoint.WEAPON; break;
+                case EquipListResponsePacket.AvatarParts.LEFT: point = EquipPutOnRequestPacket.EquipPoint.WEAPON_SUB; break;
+                case EquipListResponsePacket.AvatarParts.RIGHT: point = EquipPutOnRequestPacket.EquipPoint.WEAPON_MAIN; break;
+                case EquipListResponsePacket.AvatarParts.ACCESSARY1: point = EquipPutOnRequestPacket.EquipPoint.ACCESSARY_ONE; break;
+                case EquipListResponsePacket.AvatarParts.ACCESSARY2: point = EquipPutOnRequestPacket.EquipPoint.ACCESSARY_TWO; break;
+                case EquipListResponsePacket.AvatarParts.ACCESSARY3: point = EquipPutOnRequestPacket.EquipPoint.ACCESSARY_THREE; break;
+                case EquipListResponsePacket.AvatarParts.ACCESSARY4: point = EquipPutOnRequestPacket.EquipPoint.ACCESSARY_FOUR; break;
+                default: point = EquipPutOnRequestPacket.EquipPoint.AUTO; break;
             }
 
             yield return NetManager.inst.ExchangePacket<EquipPutOnResponsePacket>((obj) =>
@@ -372,7 +372,7 @@ public class AvatarChangeEquipWindow : UiPanelControl
 
         if (item.isTwoHandWeapon)
         {
-            avatarItemList[(int)EquipListResponsePacket.AvatarParts.Shield] = 0;
+            avatarItemList[(int)EquipListResponsePacket.AvatarParts.LEFT] = 0;
         }
 
         avatarItemList[(int)currentSelectParts] = UniqueId;
@@ -395,7 +395,7 @@ public class AvatarChangeEquipWindow : UiPanelControl
         }
         else
         {
-            var topUID = avatarItemList[(int)EquipListResponsePacket.AvatarParts.Top]; 
+            var topUID = avatarItemList[(int)EquipListResponsePacket.AvatarParts.TOP]; 
             //トップスが選択されてなかったら関係ないけぇね
 
             if (topUID == 0) return;
@@ -420,7 +420,7 @@ public class AvatarChangeEquipWindow : UiPanelControl
                 var idx = Array.FindIndex(arr, (parts) => parts == currentSelectParts);
                 if (idx > 0)
                 {
-                    avatarItemList[(int)EquipListResponsePacket.AvatarParts.Top] = 0;
+                    avatarItemList[(int)EquipListResponsePacket.AvatarParts.TOP] = 0;
                 }
             }
         }

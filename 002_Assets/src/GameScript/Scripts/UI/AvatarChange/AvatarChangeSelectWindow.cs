@@ -42,7 +42,7 @@ public class AvatarChangeSelectWindow : UiPanelControl
         // 静的メッセージ
         m_TitleLabel.text = StringTable.GetStringTable((StringTable.TableData)2263);
 
-        currentSelectParts = EquipListResponsePacket.AvatarParts.Epidermis;
+        currentSelectParts = EquipListResponsePacket.AvatarParts.RIGHT;
     }
 
     void UpdateAvatarBar(int startIndex)
@@ -96,20 +96,20 @@ public class AvatarChangeSelectWindow : UiPanelControl
 
         switch (kind)
         {
-            case EquipListResponsePacket.AvatarParts.Earthen:
-            case EquipListResponsePacket.AvatarParts.Under:
-            case EquipListResponsePacket.AvatarParts.LeftFinger:
-            case EquipListResponsePacket.AvatarParts.RightFinger:
-            case EquipListResponsePacket.AvatarParts.Earring:
-            case EquipListResponsePacket.AvatarParts.Necklace:
-                var topUID = avatarItemList[(int)EquipListResponsePacket.AvatarParts.Top];
+            case EquipListResponsePacket.AvatarParts.HEAD:
+            case EquipListResponsePacket.AvatarParts.UNDER:
+            case EquipListResponsePacket.AvatarParts.ACCESSARY1:
+            case EquipListResponsePacket.AvatarParts.ACCESSARY2:
+            case EquipListResponsePacket.AvatarParts.ACCESSARY3:
+            case EquipListResponsePacket.AvatarParts.ACCESSARY4:
+                var topUID = avatarItemList[(int)EquipListResponsePacket.AvatarParts.TOP];
 
                 //トップスが選ばれていなかったら、ベースの装備(弓、武器、盾など)を返す
                 if (topUID == 0)
                     return not_compositeUID;
 
                 //先にBagItemList入っているアイテムから鎖帷子トップを検索
-                foreach (var bag in ctrl.AvatarItemDic[EquipListResponsePacket.AvatarParts.Top])
+                foreach (var bag in ctrl.AvatarItemDic[EquipListResponsePacket.AvatarParts.TOP])
                 {
                     if (bag.itemUniqueNo != topUID)
                         continue;
@@ -118,22 +118,22 @@ public class AvatarChangeSelectWindow : UiPanelControl
                     if (item == null) 
                         continue;
 
-                    if ((kind == EquipListResponsePacket.AvatarParts.Earthen) && ctrl.IsCompositeEquipIncludingHeadEquip(item.itemsubKind))
+                    if ((kind == EquipListResponsePacket.AvatarParts.HEAD) && ctrl.IsCompositeEquipIncludingHeadEquip(item.itemsubKind))
                     {
-                        not_compositeUID = avatarItemList[(int)EquipListResponsePacket.AvatarParts.Top];
+                        not_compositeUID = avatarItemList[(int)EquipListResponsePacket.AvatarParts.TOP];
                     }
-                    else if ((kind == EquipListResponsePacket.AvatarParts.Under) && ctrl.IsCompositeEquipIncludingUnderEquip(item.itemsubKind))
+                    else if ((kind == EquipListResponsePacket.AvatarParts.UNDER) && ctrl.IsCompositeEquipIncludingUnderEquip(item.itemsubKind))
                     {
-                        not_compositeUID = avatarItemList[(int)EquipListResponsePacket.AvatarParts.Top];
+                        not_compositeUID = avatarItemList[(int)EquipListResponsePacket.AvatarParts.TOP];
                     }
-                    else if (kind == EquipListResponsePacket.AvatarParts.Earring ||
-                        kind == EquipListResponsePacket.AvatarParts.Necklace ||
-                        kind == EquipListResponsePacket.AvatarParts.LeftFinger ||
-                        kind == EquipListResponsePacket.AvatarParts.RightFinger)
+                    else if (kind == EquipListResponsePacket.AvatarParts.ACCESSARY3 ||
+                        kind == EquipListResponsePacket.AvatarParts.ACCESSARY4 ||
+                        kind == EquipListResponsePacket.AvatarParts.ACCESSARY1 ||
+                        kind == EquipListResponsePacket.AvatarParts.ACCESSARY2)
                     {
                         //保留装備時の見栄え害すためここでは取得しない.
                         if (item.isCompositeALL)
-                            not_compositeUID = avatarItemList[(int)EquipListResponsePacket.AvatarParts.Top];
+                            not_compositeUID = avatarItemList[(int)EquipListResponsePacket.AvatarParts.TOP];
                     }
                     break;
                 }
@@ -184,26 +184,26 @@ public class AvatarChangeSelectWindow : UiPanelControl
         switch (currentSelectParts)
         {
             //頭、鎖帷子などをクリック時
-            case EquipListResponsePacket.AvatarParts.Earthen:
-            case EquipListResponsePacket.AvatarParts.Under:
-            case EquipListResponsePacket.AvatarParts.LeftFinger:
-            case EquipListResponsePacket.AvatarParts.RightFinger:
-            case EquipListResponsePacket.AvatarParts.Earring:
-            case EquipListResponsePacket.AvatarParts.Necklace:
+            case EquipListResponsePacket.AvatarParts.HEAD:
+            case EquipListResponsePacket.AvatarParts.UNDER:
+            case EquipListResponsePacket.AvatarParts.ACCESSARY1:
+            case EquipListResponsePacket.AvatarParts.ACCESSARY2:
+            case EquipListResponsePacket.AvatarParts.ACCESSARY3:
+            case EquipListResponsePacket.AvatarParts.ACCESSARY4:
                 if (bar.Item.isCompositeArmor)
                 {
-                    var topUID = avatarItemList[(int)EquipListResponsePacket.AvatarParts.Top];
+                    var topUID = avatarItemList[(int)EquipListResponsePacket.AvatarParts.TOP];
                     //トップスが未選択の状態なら鎖帷子の保留処理中
                     if (topUID == 0 || topUID != bar.UID)
                     {
                         ctrl.SwitchAvatarPreview(AvatarChangeEquipWindow.WindowMode.Equip,
                                                     bar.Item,
                                                     bar.UID,
-                                                    EquipListResponsePacket.AvatarParts.Top);
+                                                    EquipListResponsePacket.AvatarParts.TOP);
                         return;
                     }
 
-                    foreach (var i in ctrl.AvatarItemDic[EquipListResponsePacket.AvatarParts.Top])
+                    foreach (var i in ctrl.AvatarItemDic[EquipListResponsePacket.AvatarParts.TOP])
                     {
                         //トップス装備IDを取得(装備外しで必要)
                         if (i.itemUniqueNo != topUID) 
@@ -216,7 +216,7 @@ public class AvatarChangeSelectWindow : UiPanelControl
                         ctrl.SwitchAvatarPreview( AvatarChangeEquipWindow.WindowMode.Remove,
                                                     topItem,
                                                     topUID,
-                                                    EquipListResponsePacket.AvatarParts.Top );
+                                                    EquipListResponsePacket.AvatarParts.TOP );
                         return;
                     }
                     break;

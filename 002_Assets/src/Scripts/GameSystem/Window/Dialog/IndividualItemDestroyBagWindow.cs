@@ -192,14 +192,14 @@ public class IndividualItemDestroyBagWindow : UiPanelControl
             if (itemE == null) continue;
 
             m_Wight += itemE.weight * item.itemCount;
-            if (itemE.itemKind == ItemKind.ITEMKIND_WEAPON || itemE.itemKind == ItemKind.ITEMKIND_ARMAR)
+            if (itemE.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || itemE.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
             {
                 if (System.Array.FindIndex(m_EQListPacket.inEquipItemList, (long id) => { return item.itemUniqueNo == id; }) >= 0)
                 {
                     continue;
                 }
             }
-            else if ((itemE.itemKind == ItemKind.ITEMKIND_COSTUME_HEAD || itemE.itemKind == ItemKind.ITEMKIND_COSTUME_BODY))
+            else if ((itemE.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON || itemE.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR))
             {
                 if (System.Array.FindIndex(m_EQListPacket.avatarItemList, (long id) => { return item.itemUniqueNo == id; }) >= 0)
                 {
@@ -216,30 +216,30 @@ public class IndividualItemDestroyBagWindow : UiPanelControl
             m_ItemInfoList[0].Add(item);
             switch (itemE.itemKind)
             {
-                case ItemKind.ITEMKIND_WEAPON:
+                case (byte)ItemElementBase.NewItemKind.WEAPON:
                     m_ItemInfoList[2].Add(item);
                     StartCoroutine(CommonUtil.GetWeaponUniqueInfo(item, (weapon) =>
                     {
                         m_WeaponUniqueInfoList.Add((long)weapon.wepPacket.inUniqueNo, weapon);
                     }));
                     break;
-                case ItemKind.ITEMKIND_ARMAR:
+                case (byte)ItemElementBase.NewItemKind.ARMOR:
                     m_ItemInfoList[3].Add(item);
                     StartCoroutine(CommonUtil.GetClothUniqueInfo(item, (cloth) =>
                     {
                         m_ClothUniqueInfoList.Add((long)cloth.clothPacket.inUniqueNo, cloth);
                     }));
                     break;
-                case ItemKind.ITEMKIND_COMPOUND:
+                case (byte)ItemElementBase.NewItemKind.USE:
                     m_ItemInfoList[1].Add(item);
                     break;
-                case ItemKind.ITEMKIND_STONE:
+                case (byte)ItemElementBase.NewItemKind.COLLECTION:
                     m_ItemInfoList[6].Add(item);
                     break;
-                case ItemKind.ITEMKIND_COSTUME_HEAD:
+                case (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON:
                     m_ItemInfoList[4].Add(item);
                     break;
-                case ItemKind.ITEMKIND_COSTUME_BODY:
+                case (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR:
                     m_ItemInfoList[5].Add(item);
                     break;
             }
@@ -317,7 +317,7 @@ public class IndividualItemDestroyBagWindow : UiPanelControl
                 infoBar.SetBag(items[i]);
                 infoBar.SetEventReceiver(gameObject, SELECT_METHOD_NAME);
                 
-                if (itemE.itemKind == ItemKind.ITEMKIND_WEAPON || itemE.itemKind == ItemKind.ITEMKIND_ARMAR)
+                if (itemE.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || itemE.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
                 {
                     // EQUIP
                     var _EQ = System.Array.FindIndex(m_EQListPacket.inEquipItemList, (long id) => { return items[i].itemUniqueNo == id; }) >= 0;
@@ -325,7 +325,7 @@ public class IndividualItemDestroyBagWindow : UiPanelControl
                     // set Mark
                     infoBar.SetEquipMark(_EQ, "E", new Color32(255, 0, 0, 255), new Color32(0, 0, 0, 255));
                     // set weapon Compound Info
-                    if (itemE.itemKind == ItemKind.ITEMKIND_WEAPON)
+                    if (itemE.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
                     {
                         infoBar.SetWeaponInfo(m_WeaponUniqueInfoList[items[i].itemUniqueNo], true);
                     }
@@ -334,13 +334,13 @@ public class IndividualItemDestroyBagWindow : UiPanelControl
                         infoBar.SetArmorInfo(m_ClothUniqueInfoList[items[i].itemUniqueNo], true);
                     }
                 }
-                else if (itemE.itemKind == ItemKind.ITEMKIND_COSTUME_HEAD || itemE.itemKind == ItemKind.ITEMKIND_COSTUME_BODY)
+                else if (itemE.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON || itemE.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR)
                 {
                     infoBar.SetLabel(itemE.jpName, "");
                     var _EQ = System.Array.FindIndex(m_EQListPacket.avatarItemList, (long id) => { return items[i].itemUniqueNo == id; }) >= 0;
                     infoBar.SetEquipMark(_EQ, "E", new Color32(255, 0, 0, 255), new Color32(0, 0, 0, 255));
                 }
-                else if (itemE.itemKind == ItemKind.ITEMKIND_COMPOUND && itemE.isShortCut > 0)
+                else if (itemE.itemKind == (byte)ItemElementBase.NewItemKind.USE && itemE.isShortCut > 0)
                 {
                     var _SC = ShortCutManager.m_inst.myCharaShortcut.IsShortCut(items[i].itemUniqueNo);
                     infoBar.SetLabel(itemE.jpName, "");
@@ -611,7 +611,7 @@ public class IndividualItemDestroyBagWindow : UiPanelControl
 
         switch (inventoryDumpResPacket.inResult)
         {
-            case InventoryDumpResponsePacket.Result.ENDITEM:
+            case InventoryDumpResponsePacket.Result.SUCCESS:
 
                 // 一定以上アイテムが破棄された場合はホーム画面に戻るように
                 bool returnHome = false;

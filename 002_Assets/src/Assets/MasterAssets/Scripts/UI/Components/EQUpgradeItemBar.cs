@@ -233,12 +233,12 @@ public class EQUpgradeItemBar : MonoBehaviour {
         CommonParts.SetInfoEx(m_Item);
 
         //アイテムの画像と名前の表示
-			if (Gdata.itemKind == ItemKind.WEAPON)
+			if (Gdata.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 			{
 				var weaponInfo = msgManager.m_WeaponUniqueDict[m_Item.itemUniqueNo];
 				SetWeaponUniqueInfo(ref m_Item, weaponInfo, false);
 			}
-			else if (Gdata.itemKind == ItemKind.CLOTH && Gdata.itemsubKind != ItemSubKind.RING)
+			else if (Gdata.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && Gdata.itemsubKind != (byte)ItemElementBase.NewItemSubKind.ACCESSORY)
             {
                 var clothInfo = msgManager.m_ClothUniqueDict[m_Item.itemUniqueNo];
                 SetClothUniqueInfo(ref m_Item, clothInfo, false);
@@ -250,7 +250,7 @@ public class EQUpgradeItemBar : MonoBehaviour {
             }
 
         //所持数を表示する種類のアイテムの場合
-        if (Gdata.itemKind == ItemKind.ITEM || Gdata.itemKind == ItemKind.RESEARCHITEM || Gdata.itemKind == ItemKind.VIRUS)
+        if (Gdata.itemKind == (byte)ItemElementBase.NewItemKind.USE || Gdata.itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION || Gdata.itemKind == (byte)ItemElementBase.NewItemKind.QUEST)
         {
             m_CountLabel.text = m_Count.ToString();
         }

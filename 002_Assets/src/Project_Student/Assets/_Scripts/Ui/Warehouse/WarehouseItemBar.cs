@@ -110,10 +110,10 @@ public class WarehouseItemBar : MonoBehaviour
 
 		switch (item_info.itemKind)
 		{
-			case ItemKind.Chip:
+			case (byte)ItemElementBase.NewItemKind.WEAPON:
 				SetWeaponInfo();
 				break;
-			case ItemKind.Windbreaker:
+			case (byte)ItemElementBase.NewItemKind.ARMOR:
 				SetClothingInfo();
 				break;
 		}
@@ -121,7 +121,7 @@ public class WarehouseItemBar : MonoBehaviour
 		// アイテムアイコンの設定
 		AtlasResources.inst.SetItemSpriteAtlas(m_IconSprite, item_info.iconPath);
 		m_IconWaku.atlas = m_IconSprite.atlas;
-		if (item_info.itemKind == ItemKind.PARTNER || item_info.itemKind == ItemKind.MAP)
+		if (item_info.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON || item_info.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR)
 			m_IconWaku.spriteName = WAKU_BLUE;
 		else
 			m_IconWaku.spriteName = WAKU_WHITE;

@@ -123,10 +123,10 @@ public class CreateCheckWindow : UiPanelControl
 
 	private string GetItemRankText(ItemElement material)
 	{
-		if ((ItemKind)material.itemKind == ItemKind.WEAPON_KIND ||
-			((ItemKind)material.itemKind == ItemKind.ARMOR_KIND &&
-			(ItemSubKind)material.itemsubKind != ItemSubKind.ARMOR_SHILED &&
-			(ItemSubKind)material.itemsubKind != ItemSubKind.ARMOR_MANTORU))
+		if ((ItemElementBase.NewItemKind)material.itemKind == ItemElementBase.NewItemKind.WEAPON ||
+			((ItemElementBase.NewItemKind)material.itemKind == ItemElementBase.NewItemKind.ARMOR &&
+			(ItemElementBase.NewItemSubKind)material.itemsubKind != ItemElementBase.NewItemSubKind.SHIELD &&
+			(ItemElementBase.NewItemSubKind)material.itemsubKind != ItemElementBase.NewItemSubKind.Cloak))
 		{
 			return StringTable.GetStringTable(StringTable.TableData.CreateItemGenerationRank) + material.itemLv;
 		}
@@ -182,14 +182,14 @@ public class CreateCheckWindow : UiPanelControl
 			var isUnLockItem = nextID != null && (CommonUtil.GetUnlockEquipLvItemCharaName(nextID.Value) != string.Empty || CommonUtil.GetItemTypeEnhanced(nextID.Value));
 			mActionBar.SetInfo(this.gameObject, this.SELECT_METHOD_NAME, ele, index, neededNum, havItemNum, WINDOW_HALF_SIZE, isUnLockItem);
 
-			if ((ItemKind)ele.itemKind == ItemKind.WEAPON_KIND)
+			if ((ItemElementBase.NewItemKind)ele.itemKind == ItemElementBase.NewItemKind.WEAPON)
 			{
 				var weaponCrip = new CreateMaterialSelectWindow.WeaponItemInfo();
 				weaponCrip.bag = nextID.Value;
 				weaponCrip.effect = CreateWindowManager.m_inst.GetWeaponUniqueInfo(MaterialItemizeList[index].materialInfos[0].uniqueID);
 				mActionBar.SetWeaponInfo(weaponCrip, ele, MaterialItemizeList[index].materialInfos.Count);
 			}
-			else if ((ItemKind)ele.itemKind == ItemKind.ARMOR_KIND) 
+			else if ((ItemElementBase.NewItemKind)ele.itemKind == ItemElementBase.NewItemKind.ARMOR) 
 			{
 				var armorCrip = new CreateMaterialSelectWindow.ArmorItemInfo();
 				armorCrip.bag = nextID.Value;
@@ -222,7 +222,7 @@ public class CreateCheckWindow : UiPanelControl
 	{
 		ItemElement no = MaterialItemizeList[in_no].materialItemElement;
 
-		if (no.itemKind == (uint)ItemKind.WEAPON_KIND || no.itemKind == (uint)ItemKind.ARMOR_KIND)
+		if (no.itemKind == (uint)ItemElementBase.NewItemKind.WEAPON || no.itemKind == (uint)ItemElementBase.NewItemKind.ARMOR)
 		{
 			detailWindow.SetInfo(no, MaterialItemizeList[in_no].materialInfos[0].uniqueID);
 		}

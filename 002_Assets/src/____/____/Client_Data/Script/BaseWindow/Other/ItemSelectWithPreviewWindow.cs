@@ -215,14 +215,14 @@ public class ItemSelectWithPreviewWindow : UiPanelControl
 		foreach (var dispInfo in this.m_DispItemList)
 		{
 			ItemElement ele = GlobalResources.instance.itemData.find(dispInfo.itemNo);
-			if (ele.itemKind == (int)ItemLargeKind.Weapon)
+			if (ele.itemKind == (int)ItemElementBase.NewItemKind.WEAPON)
 			{
 				// すでに情報を取得している場合次へ
 				if (this.m_WepUniDict.ContainsKey(dispInfo.itemUniqueNo)) continue;
 
 				this.m_WepUniDict.Add(dispInfo.itemUniqueNo, CommonUtil.GetDisguiseWeaponUniquePacket(dispInfo));
 			}
-			else if (ele.itemKind == (int)ItemLargeKind.Clothing && ele.itemsubKind != (int)ItemSubKind.Head && ele.itemsubKind != (int)ItemSubKind.Hair)
+			else if (ele.itemKind == (int)ItemElementBase.NewItemKind.ARMOR && ele.itemsubKind != (int)ItemElementBase.NewItemSubKind.HEAD && ele.itemsubKind != (int)ItemElementBase.NewItemSubKind.ACCESSORY)
 			{
 				if (this.m_ClothUniDict.ContainsKey(dispInfo.itemUniqueNo)) continue;
 
@@ -261,11 +261,11 @@ public class ItemSelectWithPreviewWindow : UiPanelControl
 				bar.NormalMode();
 				bar.SetItem(this.m_DispItemList[itemCnt]);
 
-				if (element.itemKind == (int)ItemLargeKind.Weapon)
+				if (element.itemKind == (int)ItemElementBase.NewItemKind.WEAPON)
 				{
 					bar.SetWeaponUniqueInfo(this.m_DispItemList[itemCnt], this.m_WepUniDict[this.m_DispItemList[itemCnt].itemUniqueNo]);
 				}
-				else if (element.itemKind == (int)ItemLargeKind.Clothing && element.itemsubKind != (int)ItemSubKind.Head && element.itemsubKind != (int)ItemSubKind.Hair)
+				else if (element.itemKind == (int)ItemElementBase.NewItemKind.ARMOR && element.itemsubKind != (int)ItemElementBase.NewItemSubKind.HEAD && element.itemsubKind != (int)ItemElementBase.NewItemSubKind.ACCESSORY)
 				{
 					bar.SetClothUniqueInfo(this.m_DispItemList[itemCnt], this.m_ClothUniDict[this.m_DispItemList[itemCnt].itemUniqueNo]);
 				}
@@ -400,14 +400,14 @@ public class ItemSelectWithPreviewWindow : UiPanelControl
 
 		switch (element.itemKind)
 		{
-			case (int)ItemLargeKind.Weapon:
-			case (int)ItemLargeKind.Skirt:
-			case (int)ItemLargeKind.Disguise:
+			case (int)ItemElementBase.NewItemKind.WEAPON:
+			case (int)ItemElementBase.NewItemKind.AVATAR_WEAPON:
+			case (int)ItemElementBase.NewItemKind.AVATAR_ARMOR:
 				this.PrevButtonOnOff(true);
 				break;
 
-			case (int)ItemLargeKind.Clothing:
-				if (element.itemsubKind != (int)ItemSubKind.Head && element.itemsubKind != (int)ItemSubKind.Hair)
+			case (int)ItemElementBase.NewItemKind.ARMOR:
+				if (element.itemsubKind != (int)ItemElementBase.NewItemSubKind.HEAD && element.itemsubKind != (int)ItemElementBase.NewItemSubKind.ACCESSORY)
 				{
 					this.PrevButtonOnOff(true);
 				}
