@@ -19,7 +19,7 @@ public static class TransformExtend
 		transform.localPosition = localPosition;
 	}
 
-	public static void SetLocalPosZ(this Transform transform, float z)
+	public static void SetLocalPosZ(this Transform transform, float z = 0f)
 	{
 		Vector3 localPosition = transform.localPosition;
 		localPosition.z = z;

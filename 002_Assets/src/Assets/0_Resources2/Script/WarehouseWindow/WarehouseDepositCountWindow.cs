@@ -73,10 +73,10 @@ public class WarehouseDepositCountWindow : UiPanelControl
 	//!< テキスト設定
 	private void SetText()
 	{
-		transform.Find("TitleLabel").GetComponent<UILabel>().text = m_Mane.m_TextDict[TEXTS.KEEPING];
-		transform.Find("OKButton/Label").GetComponent<UILabel>().text = m_Mane.m_TextDict[TEXTS.DETERMINATION];
-		transform.Find("CancelButton/Label").GetComponent<UILabel>().text = m_Mane.m_TextDict[TEXTS.RETURN];
-		transform.Find("CountLabel").GetComponent<UILabel>().text = m_Mane.m_TextDict[TEXTS.NUMBER];
+		transform.Find("TitleLabel").GetComponent<UILabel>().text = m_Mane.m_TextDict[(int)WarehouseWindowManager.TEXT_KEY.DPC_TITLE];
+		transform.Find("OKButton/Label").GetComponent<UILabel>().text = m_Mane.m_TextDict[(int)WarehouseWindowManager.TEXT_KEY.DPC_OK];
+		transform.Find("CancelButton/Label").GetComponent<UILabel>().text = m_Mane.m_TextDict[(int)WarehouseWindowManager.TEXT_KEY.CANCEL];
+		transform.Find("CountLabel").GetComponent<UILabel>().text = m_Mane.m_TextDict[(int)WarehouseWindowManager.TEXT_KEY.DPC_COUNT];
 	}
 
 	#region function Start

@@ -250,7 +250,7 @@ public class EQUpgradeCheckWindow : UiPanelControl
 		{
 			CommonUtil.CreateValuableItemConfirmationWindow(delegate(ValuableItemConfirmationResult result)
 			{
-				if (result == ValuableItemConfirmationResult.OK)
+				if (result == ValuableItemConfirmationResult.kConfirmationOK)
 				{
 					StartCoroutine(BuildupItem2Start(matID, matCnt));
 				}

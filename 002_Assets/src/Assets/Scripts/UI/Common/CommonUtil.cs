@@ -2228,7 +2228,7 @@ public class CommonUtil : CommonApiBase
 	/// </summary>
 	/// <param name="money">所持通貨</param>
 	/// <returns></returns>
-	public static string GetTextOfMoneyAmount(long money, bool color_on)
+	public static string GetTextOfMoneyAmount(long money, bool color_on = false)
 	{
 		string ret = string.Empty;
 		string color = string.Empty;

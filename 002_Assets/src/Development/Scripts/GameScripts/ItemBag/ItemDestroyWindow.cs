@@ -236,7 +236,7 @@ public class ItemDestroyWindow : UiPanelControl {
 
 		if (items.Length > 0) {
 			CommonUtil.CreateValuableItemConfirmationWindow((ValuableItemConfirmationResult confirmation_result) => {
-				if (confirmation_result == ValuableItemConfirmationResult.OK) {
+				if (confirmation_result == ValuableItemConfirmationResult.kConfirmationOK) {
 					StartCoroutine(DestroyTask());
 				}else {
 					ClickBackButton();

@@ -1,0 +1,7 @@
+/**
+ * 貴重アイテム確認ウィンドウの結果.
+ */
+public enum ValuableItemConfirmationResult {
+	kConfirmationOK,
+	kConfirmationCancel,
+}

@@ -1,0 +1,11 @@
+namespace ItemExchange
+{
+    public interface IOperationFactory
+    {
+        ICategoryListAcquisition CreateCategoryListAcquisition();
+
+        IItemListAcquisition CreateItemListAcquisition();
+
+        IItemExchangeManager CreateItemExchangeManager();
+    }
+}
