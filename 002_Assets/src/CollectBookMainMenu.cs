@@ -150,13 +150,13 @@ public class CollectBookMainMenu : UiPanelControl
             {
                 switch (arg2)
                 {
-                case CollectBookPermissionGetResponse.AccessPermission.OPEN:
+                case CollectBookPermissionGetResponse.AccessPermission.ACCESS_PUBLIC:
                     this.m_OpenSetting = CollectBookMainMenu.CollectOpenSetting.OPEN;
                     break;
-                case CollectBookPermissionGetResponse.AccessPermission.FOLLOW:
+                case CollectBookPermissionGetResponse.AccessPermission.ACCESS_FRIENDONLY:
                     this.m_OpenSetting = CollectBookMainMenu.CollectOpenSetting.FRIEND;
                     break;
-                case CollectBookPermissionGetResponse.AccessPermission.CLOSE:
+                case CollectBookPermissionGetResponse.AccessPermission.ACCESS_PRIVATE:
                     this.m_OpenSetting = CollectBookMainMenu.CollectOpenSetting.HIDE;
                     break;
                 }
@@ -414,17 +414,17 @@ public class CollectBookMainMenu : UiPanelControl
     {
         CommonUtilBase.CreateConnectDialog();
         this.m_IsBackKey = false;
-        CollectBookPermissionGetResponse.AccessPermission perm = CollectBookPermissionGetResponse.AccessPermission.OPEN;
+        CollectBookPermissionGetResponse.AccessPermission perm = CollectBookPermissionGetResponse.AccessPermission.ACCESS_PUBLIC;
         switch (this.m_OpenSetting)
         {
         case CollectBookMainMenu.CollectOpenSetting.OPEN:
-            perm = CollectBookPermissionGetResponse.AccessPermission.OPEN;
+            perm = CollectBookPermissionGetResponse.AccessPermission.ACCESS_PUBLIC;
             break;
         case CollectBookMainMenu.CollectOpenSetting.FRIEND:
-            perm = CollectBookPermissionGetResponse.AccessPermission.FOLLOW;
+            perm = CollectBookPermissionGetResponse.AccessPermission.ACCESS_FRIENDONLY;
             break;
         case CollectBookMainMenu.CollectOpenSetting.HIDE:
-            perm = CollectBookPermissionGetResponse.AccessPermission.CLOSE;
+            perm = CollectBookPermissionGetResponse.AccessPermission.ACCESS_PRIVATE;
             break;
         }
         if (this.m_Mane.IsOwn)

@@ -53,7 +53,7 @@ public class ItemMultiUseWindow : UiPanelControl
 	private CountInput		m_CountInput = null;
 
 		// 持ち物情報
-	private InventoryListResponsePacket.Bag	m_Bag = null;
+	private InventoryListResponsePacket.Bag	m_Bag;
 
 		// 持っている「モノ」の情報
 	private ItemElement			m_Element = null;

@@ -262,10 +262,10 @@ public class UpgradeFilterSettingWindow : UiPanelControl
         
         //clothは普通のALL以外ステラ表を見るのが安定
         subCategoryTextDic[(UpgradeFilteringSetting.MAIN_CATEGORY.CLOTH)].Add((int)UpgradeFilteringSetting.SUB_CLOTH_CATEGORY.ALL, StringTable.GetStringTable(1826));
-        subCategoryTextDic[(UpgradeFilteringSetting.MAIN_CATEGORY.CLOTH)].Add((int)UpgradeFilteringSetting.SUB_CLOTH_CATEGORY.HEADGEAR, StringTable.GetStringTable(1913));
-        subCategoryTextDic[(UpgradeFilteringSetting.MAIN_CATEGORY.CLOTH)].Add((int)UpgradeFilteringSetting.SUB_CLOTH_CATEGORY.CLOTH, StringTable.GetStringTable(1914));
-        subCategoryTextDic[(UpgradeFilteringSetting.MAIN_CATEGORY.CLOTH)].Add((int)UpgradeFilteringSetting.SUB_CLOTH_CATEGORY.ARM, StringTable.GetStringTable(1915));
-        subCategoryTextDic[(UpgradeFilteringSetting.MAIN_CATEGORY.CLOTH)].Add((int)UpgradeFilteringSetting.SUB_CLOTH_CATEGORY.AROUNDER, StringTable.GetStringTable(5483));
+        subCategoryTextDic[(UpgradeFilteringSetting.MAIN_CATEGORY.CLOTH)].Add((int)UpgradeFilteringSetting.SUB_CLOTH_CATEGORY.HEAD, StringTable.GetStringTable(1913));
+        subCategoryTextDic[(UpgradeFilteringSetting.MAIN_CATEGORY.CLOTH)].Add((int)UpgradeFilteringSetting.SUB_CLOTH_CATEGORY.TOP, StringTable.GetStringTable(1914));
+        subCategoryTextDic[(UpgradeFilteringSetting.MAIN_CATEGORY.CLOTH)].Add((int)UpgradeFilteringSetting.SUB_CLOTH_CATEGORY.BOTTOM, StringTable.GetStringTable(1915));
+        subCategoryTextDic[(UpgradeFilteringSetting.MAIN_CATEGORY.CLOTH)].Add((int)UpgradeFilteringSetting.SUB_CLOTH_CATEGORY.SHIELD, StringTable.GetStringTable(5483));
     }
 
     private void CreateBar()

@@ -1,8 +1,6 @@
 namespace AvatarWareHouse
 {
     using AvatarGarage;
-    using Dialog;
-    using Shop;
     using System;
     using System.Collections;
     using System.Collections.Generic;

@@ -101,7 +101,7 @@ public class AvatarWarehouseTopMenu : UiPanelControl
 		ContentInviteElement? inviteElement	= GlobalResources.instance.contentInviteData.Find(UiWindowNameEnum.AvatarWarehouseTopMenu);
 		if (inviteElement != null) {
 			if ((bool)inviteElement?.isEnable) {
-				helpBookElement	= GlobalResources.instance.helpBookData.find((int)inviteElement?.help_book_id);
+				helpBookElement	= GlobalResources.instance.helpBookData.find((byte)inviteElement?.help_book_id);
 			}
 		}
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CharacterOrder;
 
 public class PetFoodBar : MonoBehaviour
 {

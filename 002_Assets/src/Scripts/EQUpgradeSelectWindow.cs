@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Cross;
 
 /// <summary>
 /// 装備アップグレード選択ウィンドウのクラス

@@ -8,7 +8,6 @@ using System;
 
 using System.Linq;
 
-using Quest;
 
 public struct ItemConsumeInfo
     {
@@ -49,6 +48,7 @@ public class ItemChoosePanel : MonoBehaviour
         One = 1,
         All = 2,
         UserInput = 3,
+        UserInputAndDetail = 4,
     }
 
     public MoveModes ParamMoveMode = MoveModes.One;
@@ -195,7 +195,7 @@ public class ItemChoosePanel : MonoBehaviour
         if (next_bar == null && next_listbox == m_RightScrollPanel) {
             ItemConsumeInfo add_item = sel_item;
             add_item.work_amount = 0;
-            next_bar = next_listbox.AddDefBar( Param: add_item );
+            next_bar = next_listbox.AddDefBar( null, add_item );
             is_event_call = true;
         }
 
@@ -245,7 +245,7 @@ public class ItemChoosePanel : MonoBehaviour
 
             if (fi.condition == null || fi.condition( show )) {
                 if (page_begin_index <= list_add_cnt && list_add_cnt <= page_end_index) {
-                    m_LeftScrollPanel.AddDefBar( Param: show );
+                    m_LeftScrollPanel.AddDefBar( null, show );
                 }
                 ++list_add_cnt;
             }

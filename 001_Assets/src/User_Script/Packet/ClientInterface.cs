@@ -83,6 +83,12 @@ public struct PetData
     public int taking_character_no;
     public int st_lv;
     public int st_exp;
+
+    // taking_mode の値
+    public static class TakingMode
+    {
+        public const int None = 0;
+    }
 }
 internal enum PitmBuyResult
 {

@@ -297,14 +297,14 @@ public class EquipEvolutionConfirmMenu : UiPanelControl
 			yield return CommonApi.CreationStart(delegate(CreationResponsePacket arg1)
 			{
 				resPacket = arg1;
-			}, CreatinRequest.CreationMode.EVOLUTION, m_ExecRecipie.recipe_no, matList.ToArray(), rewriteItems.ToArray());
+			}, CreatinRequest.CreationMode.Evolution, m_ExecRecipie.recipe_no, matList.ToArray(), rewriteItems.ToArray());
 		}
 		else
 		{
 			yield return CommonApi.CreationStart(delegate(CreationResponsePacket arg1)
 			{
 				resPacket = arg1;
-			}, CreatinRequest.CreationMode.EVOLUTION, m_ExecRecipie.recipe_no, matList.ToArray(), m_UseBonusItemList.ToArray(), rewriteItems.ToArray());
+			}, CreatinRequest.CreationMode.Evolution, m_ExecRecipie.recipe_no, matList.ToArray(), m_UseBonusItemList.ToArray(), rewriteItems.ToArray());
 		}
 		InventoryListResponsePacket.Bag[] inItem = null;
 		yield return CommonApi.GetInventoryItemListStart(delegate(InventoryListResponsePacket obj)

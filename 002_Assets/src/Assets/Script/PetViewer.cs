@@ -416,11 +416,11 @@ public class PetViewer : UiPanelControl
 			addrot = -1;
 		}
 
-		if( PadController.inst.isDown(ControllerAnalogSticks.RIGHT_X_AXIS_POINT) )
+		if( PadController.inst.isDown(ControllerAnalogSticks.RAS_RIGHT) )
 		{
 			addrot = 1;
 		}
-		else if( PadController.inst.isDown(ControllerAnalogSticks.RIGHT_X_AXIS_MINUS) )
+		else if( PadController.inst.isDown(ControllerAnalogSticks.RAS_LEFT) )
 		{
 			addrot = -1;
 		}

@@ -1039,7 +1039,7 @@ public class CreateItemDetailWindow : UiPanelControl
 
         CommonUtil.CreateConnectDialog();
         // 生成処理
-        CreatinListRequest repuest = new CreatinListRequest( CreatinListRequest.CreationMode.MULTIPLE, m_recipe.recipe_no );
+        CreatinListRequest repuest = new CreatinListRequest( CreatinListRequest.CreationMode.Npc, m_recipe.recipe_no );
         for ( int i = 0; i < createCnt; ++i )
         {
             repuest.Add( usedID[i].ToArray(), new MinimumItemInfo[0], false, new int[0] );

@@ -45,7 +45,7 @@ public class EvolutionBagWindow : UiPanelControl
     TweenScale m_TweenScale = null;
     [SerializeField]
     BoxCollider m_FullCollider = null;
-    ItemBagUIManager.ItemCategory m_CategoryIndex = ItemBagUIManager.ItemCategory.ALL;
+    ItemBagUIManager.ItemCategory m_CategoryIndex = ItemBagUIManager.ItemCategory.All;
     CategoryBar[] m_CategoryBarArray = null;
 
     readonly string SELECT_METHOD_NAME = "SelectExec";

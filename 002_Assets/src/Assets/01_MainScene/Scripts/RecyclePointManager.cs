@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GameAppAdapter;
 
 namespace RecyclePoint
 {
@@ -417,7 +416,7 @@ namespace RecyclePoint
                             break;
                         }
 
-                    case (int)ItemElementBase.NewItemKind.USE:
+                    case (int)ItemElementBase.NewItemKind.COLLECTION:
                         {
                             destDic[ItemKind.COLLECT].Add(itemArray[index]);
                             break;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using Dolbar3.DungeonStateController;
 
 public class DPRepairItemMenu : UiPanelControl
 {

@@ -1,4 +1,3 @@
-using GameMessageUtility;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,9 +3,6 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SortFilterUtil;
-using Protocol_CharacterEquip;
-using Protocol_SmithyShop;
 
 namespace RecyclePoint
 {

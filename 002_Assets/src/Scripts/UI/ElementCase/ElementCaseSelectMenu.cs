@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ItemData;
 
 public class ElementCaseSelectMenu : UiPanelControl {
     public enum MenuMode {
@@ -435,7 +434,7 @@ public class ElementCaseSelectMenu : UiPanelControl {
     private IEnumerator ItemUseTask(InventoryListResponsePacket.Bag bag) {
         CommonUtilBase.CreateConnectDialog();
 
-        var result = InventoryUseResponsePacket.Result.Success;
+        var result = InventoryUseResponsePacket.Result.OK;
         yield return NetManager.inst.ExchangePacket<InventoryUseResponsePacket>((obj) => {
             result = obj.inResult;
         }, new InventoryUseRequestPacket(bag.itemUniqueNo, true));
@@ -444,9 +443,9 @@ public class ElementCaseSelectMenu : UiPanelControl {
         yield return new WaitForSeconds(0.5f);
         CommonUtilBase.DeleteConnectDialog();
 
-        if (result != InventoryUseResponsePacket.Result.Success) {
+        if (result != InventoryUseResponsePacket.Result.OK) {
             var err_msg = StringTable.GetStringTable((StringTable.TableData)324);
-            if (result == InventoryUseResponsePacket.Result.ErrorLevercap) {
+            if (result == InventoryUseResponsePacket.Result.NG_MAX_EXPAND) {
                 err_msg = StringTable.GetStringTable((StringTable.TableData)340);
             }
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GameEvent;
 using UnityEngine;
-using GameEvent;
 
 public class PetStatusWindow : UiPanelControl
 {
@@ -48,7 +46,7 @@ public class PetStatusWindow : UiPanelControl
 	private readonly string SELECT_SPRITE = "windowFrameWhite";
 	private readonly Color32 BUTTONSELECT_COLOR = new Color32(0x54, 0xff, 0x00, 80);
 	
-	private PetData m_SelectPetData = null;
+	private PetData m_SelectPetData;
 	private PetsElement m_SelectPetEle = null;
 	private PetManageWindow.WindowMode m_SelectMode;
 	private PetManageWindow.WindowMode m_DefaultMode = PetManageWindow.WindowMode.Preview;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GameEvent;
 using UnityEngine;
-using GameEvent;
 
 public class PetSynEvoMenuWindow : UiPanelControl
 {

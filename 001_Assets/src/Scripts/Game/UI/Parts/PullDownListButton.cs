@@ -146,7 +146,7 @@ public class PullDownListButton : UiPanelControl
 	/// 設定
 	/// </summary>
 	/// <param name="changeCallBack">変更コールバック</param>
-	public void Init( UiListlItemParam[] infoList, System.Action<string> changeCallBack )
+	public void Init( UiListlItemParam[] infoList, System.Action<string> changeCallBack = null )
 	{
 		// 保存しておく
 		m_CallBack = changeCallBack;

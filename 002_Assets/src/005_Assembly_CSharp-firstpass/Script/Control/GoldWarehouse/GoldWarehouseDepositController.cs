@@ -1,4 +1,3 @@
-using Gacha;
 using System;
 using System.Collections;
 using System.Text;

@@ -333,7 +333,7 @@ public class CreateCategoryWindow : UiPanelControl
         }
 
         // アバター再生成用のﾊﾞﾚﾙを出現させる
-        if (CreateWindowManager.m_inst.createType == CreateWindowManager.CreateType.ARMOR && CreateWindowManager.EventNo == ADD_WEAPON_CUSTOM_EVENT_NO)
+        if (CreateWindowManager.m_inst.createType == CreateWindowManager.CreateType.NPC && CreateWindowManager.EventNo == ADD_WEAPON_CUSTOM_EVENT_NO)
         {
             GameObject ava_recycle = CommonApiBase.CreatePreUI(this.barPrefab, this.Grid.transform);
 
@@ -506,10 +506,10 @@ public class CreateCategoryWindow : UiPanelControl
                 continue;
             }
 
-            if (CreateWindowManager.m_inst.createType == CreateWindowManager.CreateType.ARMOR)
+            if (CreateWindowManager.m_inst.createType == CreateWindowManager.CreateType.NPC)
             {
                 // クリエイト(武)の場合条件に当てはまらないレシピは無視する
-                if (ele.recipeType != ClientRecipesElement.RecipeType.WEAPONTYPE || ele.usable_skill > 0)
+                if (ele.recipeType != ClientRecipesElement.RecipeType.Npc || ele.usable_skill > 0)
                     continue;
             }
             else if (CreateWindowManager.m_inst.createType == CreateWindowManager.CreateType.SKILL)

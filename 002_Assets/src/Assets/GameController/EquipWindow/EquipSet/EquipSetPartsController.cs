@@ -581,7 +581,7 @@ public class EquipSetPartsController : MonoBehaviour {
         if (parts != currentSelectParts) {
             return;
         }
-        SwitchEquipChange(parts, bar.Emark.enabled ? EquipChangeConformWindow.ChangeKind.Remove : EquipChangeConformWindow.ChangeKind.Add, bar.ItemInfo);
+        SwitchEquipChange(parts, bar.Emark.enabled ? EquipChangeConformWindow.ChangeKind.Remove : EquipChangeConformWindow.ChangeKind.Equip, bar.ItemInfo);
     }
 
     IEnumerator CheckReleaseJewel() {
@@ -666,7 +666,7 @@ public class EquipSetPartsController : MonoBehaviour {
         CommonUtilBase.DeleteConnectDialog();
 
         string message = null;
-        if (resultPacket.inResult == InventoryUseResponsePacket.Result.RES_RESULT_USE_PARTS_EXTENSION) {
+        if (resultPacket.inResult == InventoryUseResponsePacket.Result.OK) {
             message = string.Format(StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_INVENTORY_ITEM_USE), extendItemEle.jpName);
         } else {
             message = string.Format(StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_INVENTORY_USE_FAILED), new object[0]);
@@ -677,7 +677,7 @@ public class EquipSetPartsController : MonoBehaviour {
         while (okw != null) {
             yield return null;
         }
-        if (resultPacket.inResult == InventoryUseResponsePacket.Result.RES_RESULT_USE_PARTS_EXTENSION) {
+        if (resultPacket.inResult == InventoryUseResponsePacket.Result.OK) {
             yield return Init();
         }
     }

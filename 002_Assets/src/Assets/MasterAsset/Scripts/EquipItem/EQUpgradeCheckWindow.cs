@@ -272,7 +272,7 @@ public class EQUpgradeCheckWindow : UiPanelControl
 		ServerApiResult res = ServerApiResult.API_ERROR;
 		CommonUtilBase.CreateConnectDialog();
 		m_isBackKey = false;
-		ItemBuildup2Respons.SUCCESS_CODE resultCode = ItemBuildup2Respons.SUCCESS_CODE.BIG;
+		ItemBuildup2Respons.SUCCESS_CODE resultCode = ItemBuildup2Respons.SUCCESS_CODE.SUCCESS_CODE_TOTAL_FAILUR;
 		yield return CommonApi.BuildupItem2Start(delegate(ServerApiResult arg1, int arg2, ItemBuildup2Respons.SUCCESS_CODE code)
 		{
 			res = arg1;
@@ -294,12 +294,12 @@ public class EQUpgradeCheckWindow : UiPanelControl
 			CommonUtilBase.DeleteConnectDialog();
 			switch (resultCode)
 			{
-			case ItemBuildup2Respons.SUCCESS_CODE.EXCELLENT:
+			case ItemBuildup2Respons.SUCCESS_CODE.SUCCESS_CODE_GREAT:
 				mane.ChangeUpgradeSuccessWindow(true);
 				EffectManager.inst.StartExcellentSuccessEffect();
 				UISoundManager.PlaySound(UISoundManager.SoundType.BuildUp);
 				break;
-			case ItemBuildup2Respons.SUCCESS_CODE.GOOD:
+			case ItemBuildup2Respons.SUCCESS_CODE.SUCCESS_CODE_NOMAL:
 				mane.ChangeUpgradeSuccessWindow(false);
 				EffectManager.inst.StartSuccessEffect();
 				UISoundManager.PlaySound(UISoundManager.SoundType.BuildUp);

@@ -321,7 +321,7 @@ public class CreateWindowManager : MonoBehaviour
 	{
 		if (_isCreateItem)
 		{
-			SceneManager.questProgressManager.ReservationQuestProgressCheck();
+			SceneManager.questProgressManager.ReservationQuestProgressCheck(0f);
 		}
 		UIManager.MainUIVisible = true;
 

@@ -350,7 +350,7 @@ public class SlotItemCheckExec : UiPanelControl
 		{
 			UISprite uisprite2 = this.m_slotIconList[j];
 			ItemInfo.SlotStateType slotStateType = ItemInfo.GetSlotStateType(j, slotCapacityNum, slotUnLockNum, this.m_slotAttachCount);
-			if (slotStateType != ItemInfo.SlotStateType.None)
+			if (slotStateType != ItemInfo.SlotStateType.NoneSlot)
 			{
 				uisprite2.gameObject.SetActive(true);
 				uisprite2.enabled = true;

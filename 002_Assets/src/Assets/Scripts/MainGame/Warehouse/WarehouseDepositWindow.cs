@@ -671,8 +671,8 @@ public class WarehouseDepositWindow : UiPanelControl
 					bar.SetWeaponUniqueInfo(list[cnt]);
 				}
 				else if ((equipItem.itemKind == (int)ItemElementBase.NewItemKind.ARMOR) &&
-					(equipItem.itemsubKind != (int)ItemElementBase.NewItemSubKind.SHIELD) &&
-					(equipItem.itemsubKind != (int)ItemElementBase.NewItemSubKind.NEW_ITEM_SUB_KIND_SHIELD)
+					(equipItem.itemsubKind != (int)ItemElementBase.NewItemSubKind.ACCESSORY) &&
+					(equipItem.itemsubKind != (int)ItemElementBase.NewItemSubKind.JEWEL)
 					)
 				{
 					bar.SetClothUniqueInfo(list[cnt]);

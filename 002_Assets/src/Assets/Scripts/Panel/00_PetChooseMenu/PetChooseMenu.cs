@@ -89,7 +89,7 @@ public class PetChooseMenu : UiPanelControl
 	private List<PetBar>		m_RightBarList	= null;		// 右リストのバー
 	private System.Action<GameConstants.WindowResult, List<PetData>>	m_CallBack		= null;		// 戻り値コールバック
 	private MenuMode			m_MenuMode		= MenuMode.SELL_SELECT;						// モード判定
-	private PetData				m_BasePetData	= null;		// ベースデータ
+	private PetData				m_BasePetData;			// ベースデータ
 	private UIFocusableComponent		m_FocusCom		= null;		// フォーカスコンポーネント
 	private bool				m_isAlreadyClick= false;	// 連打防止用
 

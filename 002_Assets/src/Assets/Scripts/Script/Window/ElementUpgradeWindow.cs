@@ -29,12 +29,12 @@ public class ElementUpgradeWindow : UiPanelControl {
 	[SerializeField]
 	private UIViewport	m_UIEffectCamera		= null;
 
-	private InventoryListResponsePacket.Bag m_UsedItem = null;
+	private InventoryListResponsePacket.Bag m_UsedItem;
 	private InventoryListResponsePacket.Bag[] m_TargetItems = null;
 	private InventoryListResponsePacket.Bag? m_SelectItem = null;
 	private CompactDictionary<long, CommonUtilBase.WeaponUniqueInfos> m_WeaponUniqueInfoList		= null;
 	private CompactDictionary<long, CommonUtilBase.ClothUniqueInfos> m_ClothUniqueInfoList		= null;
-	private ItemDescription.ItemDescInfo m_ItemDescInfo = null;
+	private ItemDescription.ItemDescInfo m_ItemDescInfo;
 	private float m_AttDeltaTime = 0f;
 	private EquipListResponsePacket m_eqListPacket = null;
 

@@ -293,7 +293,7 @@ namespace UGUI
 			ShowText(str , false);
 		}
 		
-		public static void ShowText(string message , bool isDuplicationCheck)
+		public static void ShowText(string message , bool isDuplicationCheck = false)
 		{
 			ShowText(message , isDuplicationCheck , Color.white);
 		}

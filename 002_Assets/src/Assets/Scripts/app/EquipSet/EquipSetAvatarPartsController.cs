@@ -798,7 +798,7 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
         InventoryUseResponsePacket resultPacket = null;
         yield return equipExtedCol.UsePartsExtensionItem((res) => { resultPacket = res; }, extendBag.Value.itemUniqueNo);
         string message = null;
-        if (resultPacket.inResult == InventoryUseResponsePacket.Result.ItemUseAvatarAccessoryIncrease)
+        if (resultPacket.inResult == InventoryUseResponsePacket.Result.OK)
         {
             message = string.Format(StringTable.GetStringTable( StringTable.TableData.DialogItemUsed ), extendItemEle.jpName);
             yield return ChangeAvatarAfter(currentSelectParts);
@@ -816,7 +816,7 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
             yield return null;
         }
 
-        if (resultPacket.inResult == InventoryUseResponsePacket.Result.ItemUseAvatarAccessoryIncrease)
+        if (resultPacket.inResult == InventoryUseResponsePacket.Result.OK)
         {
             yield return ChangeAvatarAfter(currentSelectParts);
         }

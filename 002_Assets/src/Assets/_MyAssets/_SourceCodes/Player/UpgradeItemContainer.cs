@@ -1,6 +1,6 @@
 public class UpgradeItemContainer
 {
-	public InventoryListResponsePacket.Bag itemInfo = null;
+	public InventoryListResponsePacket.Bag itemInfo;
 	private ItemInfoWeaponResponsePacket _weaponUniqueInfo = null;
 	private ItemInfoClothingResponsePacket _clothUniqueInfo = null;
 

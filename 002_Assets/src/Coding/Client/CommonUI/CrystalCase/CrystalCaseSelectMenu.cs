@@ -111,7 +111,7 @@ public class CrystalCaseSelectMenu : UiPanelControl
 		m_descMessageButton2.gameObject.AddComponent<UiComponentControl>().panelControll = this;
 		m_leftTitleLabel.text = StringTable.GetStringTable(4498u);
 		m_rightTitleLabel.text = StringTable.GetStringTable(4499u);
-		m_closeButtonLabel.text = StringTable.GetStringTable(0u);
+		m_closeButtonLabel.text = StringTable.GetStringTable(StringTable.TableData._0_close);
 		m_amountLabel.text = string.Empty;
 		m_descMessageButtonLabel.text = StringTable.GetStringTable(4529u);
 		m_detailButton.label_text = StringTable.GetStringTable(4531u);
@@ -319,7 +319,7 @@ public class CrystalCaseSelectMenu : UiPanelControl
 		m_ScrollBarPanel.CreateAndSetBar(delegate(ItemBarBase bar, int idx)
 		{
 			bar.SetItem(crystalItemInfo.Bag.Value);
-			bar.SetItemIconEnable(inEnable: true);
+			bar.SetItemIconEnable(isEnable: true);
 			if (crystalItemInfo.WeaponInfo != null)
 			{
 				bar.SetWeaponUniqueInfo(crystalItemInfo.Bag.Value, crystalItemInfo.WeaponInfo);
@@ -349,7 +349,7 @@ public class CrystalCaseSelectMenu : UiPanelControl
 			bar.NameLabel.transform.localPosition = new Vector3(-138f, 12f, -1f);
 			bar.gameObject.name = "0:" + bar_index + ":" + bar.gameObject.name;
 			bar.gameObject.AddComponent<CrystalItemInfoBar>().CrystalItemInfo = crystalItemInfo;
-			bar.SetItemIconEnable(inEnable: false);
+			bar.SetItemIconEnable(isEnable: false);
 		}, delegate(List<ItemBarBase> list)
 		{
 			m_BarList.AddRange(list.ToArray());
@@ -365,7 +365,7 @@ public class CrystalCaseSelectMenu : UiPanelControl
 			bar.KeySprite.transform.localPosition = new Vector3(-127f, 0f, -1f);
 			bar.KeySprite.enabled = true;
 			bar.gameObject.name = "2:" + bar_index + ":" + bar.gameObject.name;
-			bar.SetItemIconEnable(inEnable: false);
+			bar.SetItemIconEnable(isEnable: false);
 			CrystalItemInfoBar crystalItemInfoBar = bar.gameObject.AddComponent<CrystalItemInfoBar>();
 			crystalItemInfoBar.CrystalItemInfo = null;
 			crystalItemInfoBar.Type = CrystalItemInfoBar.BarType.Expand;
@@ -407,13 +407,13 @@ public class CrystalCaseSelectMenu : UiPanelControl
 	private IEnumerator ItemUseTask(InventoryListResponsePacket.Bag bag)
 	{
 		CommonUtilBase.CreateConnectDialog();
-		InventoryUseResponsePacket.Result res = InventoryUseResponsePacket.Result.SUCCESS;
+		InventoryUseResponsePacket.Result res = InventoryUseResponsePacket.Result.OK;
 		yield return NetManager.inst.ExchangePacket<InventoryUseResponsePacket>(delegate(InventoryUseResponsePacket obj)
 		{
 			res = obj.inResult;
 		}, new InventoryUseRequestPacket(bag.itemUniqueNo, true));
 		CommonUtilBase.DeleteConnectDialog();
-		if (res == InventoryUseResponsePacket.Result.SUCCESS)
+		if (res == InventoryUseResponsePacket.Result.OK)
 		{
 			m_backEventSkip = false;
 			base.gameObject.SetActive(value: true);
@@ -421,7 +421,7 @@ public class CrystalCaseSelectMenu : UiPanelControl
 			yield break;
 		}
 		string inText = StringTable.GetStringTable(324u);
-		if (res == InventoryUseResponsePacket.Result.ERR_DONT_USE_CHEST)
+		if (res == InventoryUseResponsePacket.Result.NG_MAX_EXPAND)
 		{
 			inText = StringTable.GetStringTable(340u);
 		}
@@ -429,7 +429,7 @@ public class CrystalCaseSelectMenu : UiPanelControl
 		{
 			m_backEventSkip = false;
 			base.gameObject.SetActive(value: true);
-		}, StringTable.GetStringTable(313u), inText, enableCancel: true, disableSound: false);
+		}, StringTable.GetStringTable(313u), inText, opacity: true, multiOk: false);
 	}
 
 	public override void OnChildClick(GameObject component)
@@ -487,7 +487,7 @@ public class CrystalCaseSelectMenu : UiPanelControl
 					CrystalCaseManager.CrystalItemInfo crystalItemInfo = crystalBar.CrystalItemInfo;
 					if (crystalItemInfo != null)
 					{
-						ItemDescription.ItemDescInfo itemDescInfo = ItemDescription.CreateDescription(crystalItemInfo.ToFullItem(), CrystalCaseManager.inst.ChrStatPacket, CrystalCaseManager.inst.ItemStatusListPacket, installedDesc: true);
+						ItemDescription.ItemDescInfo itemDescInfo = ItemDescription.CreateDescription(crystalItemInfo.ToFullItem(), CrystalCaseManager.inst.ChrStatPacket, CrystalCaseManager.inst.ItemStatusListPacket, isFrontRandomValue: true);
 						m_detailDescPanel.DescText = itemDescInfo.desc + "\n";
 						m_itemBar.NormalMode();
 						m_itemBar.SetItem(crystalItemInfo.Bag.Value);

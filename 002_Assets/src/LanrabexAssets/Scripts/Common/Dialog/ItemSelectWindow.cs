@@ -186,13 +186,13 @@ public class ItemSelectWindow : UiPanelControl
         {
             //ユニークアイテム取得開始
             ItemElement itemEle = GlobalResources.instance.itemData.find(itemBag.itemNo);
-            if (itemEle.itemKind == (int)ITEM_KIND.IK_WEAPON)
+            if (itemEle.itemKind == (int)ItemElementBase.NewItemKind.WEAPON)
             {
                 m_WepUniDict.Add(itemBag.itemUniqueNo, CommonUtil.GetDisguiseWeaponUniquePacket(itemBag));
                 continue;
             }
 
-            if (itemEle.itemKind == (int)ITEM_KIND.IK_CLOTHING && itemEle.itemsubKind != (int)ITEM_SUB_KIND.ISK_WING && itemEle.itemsubKind != (int)ITEM_SUB_KIND.ISK_DEVIL_WING)
+            if (itemEle.itemKind == (int)ItemElementBase.NewItemKind.ARMOR && itemEle.itemsubKind != (int)ItemElementBase.NewItemSubKind.ACCESSORY && itemEle.itemsubKind != (int)ItemElementBase.NewItemSubKind.JEWEL)
             {
                 m_ClothUniDict.Add(itemBag.itemUniqueNo, CommonUtil.GetDisguiseClothUniquePacket(itemBag));
                 continue;
@@ -240,14 +240,14 @@ public class ItemSelectWindow : UiPanelControl
                     bar.Emark.enabled = findIdx>= 0;
                 }
 
-                if (ele.itemKind == (int)ITEM_KIND.IK_WEAPON)
+                if (ele.itemKind == (int)ItemElementBase.NewItemKind.WEAPON)
                 {
                     bar.SetWeaponUniqueInfo(m_DispItemList[dispListidx], m_WepUniDict[m_DispItemList[dispListidx].itemUniqueNo]);
                     dispListidx++;
                     continue;
                 }
 
-                if (ele.itemKind == (int)ITEM_KIND.IK_CLOTHING && ele.itemsubKind != (int)ITEM_SUB_KIND.ISK_WING && ele.itemsubKind != (int)ITEM_SUB_KIND.ISK_DEVIL_WING)
+                if (ele.itemKind == (int)ItemElementBase.NewItemKind.ARMOR && ele.itemsubKind != (int)ItemElementBase.NewItemSubKind.ACCESSORY && ele.itemsubKind != (int)ItemElementBase.NewItemSubKind.JEWEL)
                 {
                     bar.SetClothUniqueInfo(m_DispItemList[dispListidx], m_ClothUniDict[m_DispItemList[dispListidx].itemUniqueNo]);
                     dispListidx++;

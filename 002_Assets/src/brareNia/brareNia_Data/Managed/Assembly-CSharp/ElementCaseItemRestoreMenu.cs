@@ -388,7 +388,7 @@ public class ElementCaseItemRestoreMenu : UiPanelControl
 			m_itemBarBaseObject.SetClothUniqueInfo(elementCaseItemInfo.Bag.Value, elementCaseItemInfo.ClothInfo);
 		}
 		ElementCaseUtil.ChangeElementBar(m_itemBarBaseObject, elementCaseItemInfo);
-		ItemDescription.ItemDescInfo itemDescInfo = ItemDescription.CreateDescription(elementCaseItemInfo.ToFullItem(), ElementCaseManager.inst.ChrStatPacket, ElementCaseManager.inst.ItemStatusListPacket);
+		ItemDescription.ItemDescInfo itemDescInfo = ItemDescription.CreateDescription(elementCaseItemInfo.ToFullItem(), ElementCaseManager.inst.ChrStatPacket, ElementCaseManager.inst.ItemStatusListPacket, true);
 		m_itemDescPanel.DescText = itemDescInfo.desc + "\n";
 		m_selectItemInfo = elementCaseItemInfo;
 		m_okButtonLabel.transform.parent.gameObject.SetActive(true);
@@ -426,14 +426,14 @@ public class ElementCaseItemRestoreMenu : UiPanelControl
 		yield return CommonApi.ElementCaseOutStart(delegate(ServerApiResult arg1)
 		{
 			result = arg1;
-		}, selectBag.itemUniqueNo, 1);
+		}, selectBag.itemUniqueNo, 1, InventoryType.BAG);
 		CommonUtilBase.DeleteConnectDialog();
 		string title = StringTable.GetStringTable(StringTable.TableData.STR_TABLE_SELECTED_RESTORE_ITEM);
 		string msg = StringTable.GetStringTable(StringTable.TableData.STR_TABLE_SELECTED_RESTORE_ITEM_MSG);
 		switch (result)
 		{
 		case ServerApiResult.ERR_CRYSTAL_LOCK:
-			UGUI.InformTextWindow.ShowText(msg, enableOk: true);
+			UGUI.InformTextWindow.ShowText(msg, isDuplicationCheck: true);
 			CommonUtilBase.StartCoroutine(ShortCutManager.m_inst.AllItemShortCutUpdate());
 			base.gameObject.SetActive(value: false);
 			SceneManager.questProgressManager.SetTargetItemInfo(m_selectItemInfo.Bag.Value.itemNo, m_selectItemInfo.Bag.Value.itemCount);
@@ -557,7 +557,7 @@ public class ElementCaseItemRestoreMenu : UiPanelControl
 		{
 			if (obj != null && obj.GetComponent<ItemBarBase>() != null)
 			{
-				uIFocusableComponent.SelectObject(m_okButtonLabel.transform.parent.gameObject, isKeyScroll: false);
+				uIFocusableComponent.SelectObject(m_okButtonLabel.transform.parent.gameObject, isScroll: false);
 			}
 		};
 		m_focusCom = uIFocusableComponent;

@@ -95,7 +95,7 @@ public class ElementGranrItemSelectWindow : UiPanelControl
 
 		var granrList = GlobalResources.instance.itemData.FindAll(item =>
 			{
-				return item.itemsubKind == (int)ItemData.EQUIP_TYPE.ELEMENT_RESETTING;
+				return item.itemsubKind == (int)ItemElementBase.NewItemSubKind.ELEMENT_GRANR;
 			}
 		);
 

@@ -6,7 +6,6 @@ using System.Collections;
 
 using System.Collections.Generic;
 
-using Network;
 
 public class ElementCaseManager : MonoBehaviour {
 

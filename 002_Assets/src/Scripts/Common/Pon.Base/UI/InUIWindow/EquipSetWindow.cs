@@ -5,7 +5,6 @@
 //
 
 using UnityEngine;
-using PokemonLib;
 using System;
 using System.Collections.Generic;
 

@@ -217,7 +217,7 @@ public class CreateMaterialBar : MonoBehaviour
 		bagItem = item;
 	}
 
-	public void SetWeaponInfo(CreateMaterialSelectWindow.WeaponItemInfo info, ItemElement ele, int? possessionNum)
+	public void SetWeaponInfo(CreateMaterialSelectWindow.WeaponItemInfo info, ItemElement ele, int? possessionNum = null)
 	{
 		CommonUtil.GetWeaponUniqueInfo(info.bag, info.effect, (CommonUtilBase.WeaponUniqueInfos obj) => {
 			this.NameLabel.text = obj.name;
@@ -245,7 +245,7 @@ public class CreateMaterialBar : MonoBehaviour
 	/// <param name="ele"></param>
 	/// <param name="item"></param>
 	/// <param name="isFake"></param>
-	public void SetWeaponInfo(CreateMaterialSelectWindow.WeaponItemInfo info, ItemElement ele, InventoryListResponsePacket.Bag item, bool isFake)
+	public void SetWeaponInfo(CreateMaterialSelectWindow.WeaponItemInfo info, ItemElement ele, InventoryListResponsePacket.Bag item, bool isFake = false)
 	{
 		CommonUtil.GetWeaponUniqueInfo(item, info.effect, (CommonUtilBase.WeaponUniqueInfos obj) => {
 			this.NameLabel.text = obj.name;
@@ -272,7 +272,7 @@ public class CreateMaterialBar : MonoBehaviour
 		}, true);
 	}
 
-	public void SetArmorInfo(CreateMaterialSelectWindow.ArmorItemInfo info, ItemElement ele, int? possessionNum)
+	public void SetArmorInfo(CreateMaterialSelectWindow.ArmorItemInfo info, ItemElement ele, int? possessionNum = null)
 	{
 		CommonUtil.GetClothUniqueInfo(info.bag, info.effect, (CommonUtilBase.ClothUniqueInfos obj) => {
 			this.NameLabel.text = obj.name;

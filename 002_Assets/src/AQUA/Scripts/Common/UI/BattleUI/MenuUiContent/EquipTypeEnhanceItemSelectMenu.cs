@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using PokemonLib;
 
 public class EquipTypeEnhanceItemSelectBar : MonoBehaviour
 {

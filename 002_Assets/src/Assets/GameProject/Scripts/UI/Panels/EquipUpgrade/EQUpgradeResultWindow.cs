@@ -189,7 +189,7 @@ public class EQUpgradeResultWindow : UiPanelControl
 		{
 			// OKボタンが押されたら強化選択画面に戻る
 			case "OKButton":
-				EQUpgradeWindowManager.inst.ChangeUpgradeSelectWindow();
+				EQUpgradeWindowManager.inst.ChangeUpgradeSelectWindow(true, true);
 				break;
 		}
 	}
@@ -198,7 +198,7 @@ public class EQUpgradeResultWindow : UiPanelControl
 	// 機　能：Backキー押下
 	public override void OnBackKey()
 	{
-		EQUpgradeWindowManager.inst.ChangeUpgradeSelectWindow();
+		EQUpgradeWindowManager.inst.ChangeUpgradeSelectWindow(true, true);
 	}
 
 	public EQUpgradeCheckWindow.EQItemInfo GetBeforeUpgItemInfo()

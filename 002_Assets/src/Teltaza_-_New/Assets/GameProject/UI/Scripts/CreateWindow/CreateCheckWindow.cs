@@ -125,8 +125,8 @@ public class CreateCheckWindow : UiPanelControl
 	{
 		if ((ItemElementBase.NewItemKind)material.itemKind == ItemElementBase.NewItemKind.WEAPON ||
 			((ItemElementBase.NewItemKind)material.itemKind == ItemElementBase.NewItemKind.ARMOR &&
-			(ItemElementBase.NewItemSubKind)material.itemsubKind != ItemElementBase.NewItemSubKind.SHIELD &&
-			(ItemElementBase.NewItemSubKind)material.itemsubKind != ItemElementBase.NewItemSubKind.Cloak))
+			(ItemElementBase.NewItemSubKind)material.itemsubKind != ItemElementBase.NewItemSubKind.ACCESSORY &&
+			(ItemElementBase.NewItemSubKind)material.itemsubKind != ItemElementBase.NewItemSubKind.JEWEL))
 		{
 			return StringTable.GetStringTable(StringTable.TableData.CreateItemGenerationRank) + material.itemLv;
 		}

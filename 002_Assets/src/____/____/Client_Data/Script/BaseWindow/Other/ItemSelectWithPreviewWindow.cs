@@ -222,7 +222,7 @@ public class ItemSelectWithPreviewWindow : UiPanelControl
 
 				this.m_WepUniDict.Add(dispInfo.itemUniqueNo, CommonUtil.GetDisguiseWeaponUniquePacket(dispInfo));
 			}
-			else if (ele.itemKind == (int)ItemElementBase.NewItemKind.ARMOR && ele.itemsubKind != (int)ItemElementBase.NewItemSubKind.HEAD && ele.itemsubKind != (int)ItemElementBase.NewItemSubKind.ACCESSORY)
+			else if (ele.itemKind == (int)ItemElementBase.NewItemKind.ARMOR && ele.itemsubKind != (int)ItemElementBase.NewItemSubKind.ACCESSORY && ele.itemsubKind != (int)ItemElementBase.NewItemSubKind.JEWEL)
 			{
 				if (this.m_ClothUniDict.ContainsKey(dispInfo.itemUniqueNo)) continue;
 
@@ -265,7 +265,7 @@ public class ItemSelectWithPreviewWindow : UiPanelControl
 				{
 					bar.SetWeaponUniqueInfo(this.m_DispItemList[itemCnt], this.m_WepUniDict[this.m_DispItemList[itemCnt].itemUniqueNo]);
 				}
-				else if (element.itemKind == (int)ItemElementBase.NewItemKind.ARMOR && element.itemsubKind != (int)ItemElementBase.NewItemSubKind.HEAD && element.itemsubKind != (int)ItemElementBase.NewItemSubKind.ACCESSORY)
+				else if (element.itemKind == (int)ItemElementBase.NewItemKind.ARMOR && element.itemsubKind != (int)ItemElementBase.NewItemSubKind.ACCESSORY && element.itemsubKind != (int)ItemElementBase.NewItemSubKind.JEWEL)
 				{
 					bar.SetClothUniqueInfo(this.m_DispItemList[itemCnt], this.m_ClothUniDict[this.m_DispItemList[itemCnt].itemUniqueNo]);
 				}
@@ -407,7 +407,7 @@ public class ItemSelectWithPreviewWindow : UiPanelControl
 				break;
 
 			case (int)ItemElementBase.NewItemKind.ARMOR:
-				if (element.itemsubKind != (int)ItemElementBase.NewItemSubKind.HEAD && element.itemsubKind != (int)ItemElementBase.NewItemSubKind.ACCESSORY)
+				if (element.itemsubKind != (int)ItemElementBase.NewItemSubKind.ACCESSORY && element.itemsubKind != (int)ItemElementBase.NewItemSubKind.JEWEL)
 				{
 					this.PrevButtonOnOff(true);
 				}

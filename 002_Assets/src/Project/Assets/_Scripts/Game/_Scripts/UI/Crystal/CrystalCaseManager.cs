@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using PersonalShop;
-using CommonItemDetail;
 
 public class CrystalCaseManager : MonoBehaviour
 {

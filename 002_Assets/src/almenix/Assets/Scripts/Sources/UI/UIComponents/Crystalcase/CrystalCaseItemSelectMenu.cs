@@ -568,7 +568,7 @@ public class CrystalCaseItemSelectMenu : UiPanelControl
         InventoryListResponsePacket.Bag selectBag = m_selectItemInfo.Bag.Value;
         yield return CommonApi.CrystalCaseCrystallizeStart((arg1) => {
             result = arg1;
-        }, selectBag.itemUniqueNo, 1, (isBag ) ? InventoryType.BAG : InventoryType.GARAGE);
+        }, selectBag.itemUniqueNo, 1, (isBag ) ? InventoryType.BAG : InventoryType.GARAGE, 0L);
 
         CommonUtilBase.DeleteConnectDialog();
         string title = StringTable.GetStringTable(4506);
