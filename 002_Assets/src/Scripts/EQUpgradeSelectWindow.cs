@@ -517,7 +517,7 @@ public class EQUpgradeSelectWindow : UiPanelControl
 		_manager.isTargetInCase = 
 			selectListType == EQUpgradeWindowManager.ITEMLIST_TYPE.CRYSTALCASE || 
 			selectListType == EQUpgradeWindowManager.ITEMLIST_TYPE.ELEMENTCASE;
-		_manager.SetUpgradeItemInfoDispBar(m_DispBar);
+		_manager.SetUpgradeItemInfoDispBar(m_DispBar, 0, null);
 		ChangeDispDetail(isDespDetail);
 		CommonUtilBase.StartCoroutine(ItemDescription.SetDescription(selectBar.Item, 0, (arg1) => 
 			                                              {

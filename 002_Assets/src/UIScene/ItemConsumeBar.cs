@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
-using Quest;
 using System.Collections;
 
 public class ItemConsumeBar : BarBase
@@ -190,7 +189,7 @@ public class ItemConsumeBar : BarBase
         if (isGetUniqueInfo && total.isEquipUniqueInfo) {
             if (m_ParamLabel != null) m_ParamLabel.text = CommonUtil.FormatItemParam( total );
 
-            if (total.itemKind == ItemElementBase.NewItemKind.WEAPON) {
+            if (total.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON) {
                 yield return CommonUtil.GetWeaponUniqueInfo( bag, ( arg1 ) =>
                 {
                     //  名称書き換え
@@ -201,7 +200,7 @@ public class ItemConsumeBar : BarBase
                     CommonParts.SetSlotIcon( arg1 );
                 } );
             }
-            else if (total.itemKind == ItemElementBase.NewItemKind.ARMOR) {
+            else if (total.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR) {
                 yield return CommonUtil.GetClothUniqueInfo( bag, new System.Action<CommonUtilBase.ClothUniqueInfos>( ( arg1 ) =>
                 {
                     //  名称書き換え

@@ -477,7 +477,7 @@ public class CreateSkillMaterialSelectWindow : UiPanelControl
 		yield return CommonApi.CreationStart(delegate(CreationResponsePacket res)
 		{
 			_result = res;
-		}, isSelectableSuccessAll: false, m_recipe.recipe_no, usedID);
+		}, npc_mode: false, m_recipe.recipe_no, usedID);
 		switch (_result.result)
 		{
 		case ServerApiResult.GAMEAPIRESULT_OK:
@@ -595,7 +595,7 @@ public class CreateSkillMaterialSelectWindow : UiPanelControl
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(list.ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_FocusCom.onCancelKeyAction = delegate
 		{
-			m_FocusCom.SelectObject(NoLabel.transform.parent.gameObject, playSe: false);
+			m_FocusCom.SelectObject(NoLabel.transform.parent.gameObject, isScroll: false);
 		};
 	}
 

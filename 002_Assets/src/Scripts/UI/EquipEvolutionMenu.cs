@@ -709,7 +709,7 @@ public class EquipEvolutionMenu : UiPanelControl
         //重複部分素材の判定
         int materialNo = 0;
         int materialNumber = 0;
-        isWeaponMaterialDeplicate = recipe_element.isMaterialDuplicate(ref materialNo, ref materialNumber);
+        isWeaponMaterialDeplicate = recipe_element.isMaterialDuplicate(out materialNo, out materialNumber);
 
 
         for (int i = 1; i < recipe_element.createMaterialInfos.Length; i++)

@@ -869,7 +869,7 @@ public class EQUpgradeWindowManager : MonoBehaviour
 		}
 		int expRatio = EQUpgradeWindowManager.GetExpRatio(num2, num, itemElement, (int)arousal_count);
 		bar.SetExp(num2, expRatio);
-		int num3 = bar.SetUpgradeExp(num2, num, upGradeExp, itemElement.itemNo, (int)arousal_count);
+		int num3 = bar.SetUpgradeExp(num2, num, upGradeExp, itemElement.itemNo, arousal_count);
 		if (dst != null)
 		{
 			dst(num3, num);

@@ -206,7 +206,7 @@ public class ItemSortFilterWindow : UiPanelControl
 	private SortFilterSettings m_initSettings = null;
 	private UIFocusableComponent m_focusCom = null;
 	private CompactDictionary<SortFilterSettings.SortKind, string> m_sortKindDic = null;
-	private SortFilterUtil.ItemSortFilterUI m_save_ui = SortFilterUtil.ItemSortFilterUI.All;
+	private SortFilterUtil.ItemSortFilterUI m_save_ui = SortFilterUtil.ItemSortFilterUI.None;
 	private SortFilterSettings.SortKind m_selectSortKind = SortFilterSettings.SortKind.None;
 	private Action<SortFilterSettings> m_Result = null;
 	private SortFilterSettings.SearchType m_searchType = SortFilterSettings.SearchType.KeyWord;

@@ -29,7 +29,7 @@ public class AvatarRecycle2Data : MasterData<AvatarRecycle2Element>
 		}
 		return;
 	}
-	public AvatarRecycle2Element find( int value, SearchType search_type )
+	public AvatarRecycle2Element find( int value, SearchType search_type = SearchType.eID )
 	{
 		AvatarRecycle2Element[] elm = elements;
 		if( elm == null ) return null;

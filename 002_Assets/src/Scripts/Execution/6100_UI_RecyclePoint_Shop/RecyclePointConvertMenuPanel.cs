@@ -165,7 +165,7 @@ namespace RecyclePoint
 			CreateLeftBar();
 
 			// 右側はBarで選択なし表示を一枚デフォルトで用意する
-			nonSelectBar = CommonApiBase.CreateUi(rightScrollBarPanel.BarRoot.gameObject, null, BAR_PREFAB_PATH).GetComponent<RecyclePointBar>();
+			nonSelectBar = CommonApiBase.CreateUi(rightScrollBarPanel.BarRoot.gameObject, null, BAR_PREFAB_PATH, true).GetComponent<RecyclePointBar>();
 			nonSelectBar.NoItemMode();
 			rightScrollBarPanel.AddBar(nonSelectBar.gameObject);
 		}
@@ -214,7 +214,7 @@ namespace RecyclePoint
 		{   
 			// 右側に選択済みのBarを追加する
 			var barObj = rightScrollBarPanel.BarRoot;
-			var barCom = CommonApiBase.CreateUi(barObj.gameObject, null, BAR_PREFAB_PATH).GetComponent<RecyclePointBar>();
+			var barCom = CommonApiBase.CreateUi(barObj.gameObject, null, BAR_PREFAB_PATH, true).GetComponent<RecyclePointBar>();
 			var newpos = barCom.transform.localPosition;
 			// Z軸がずれてしまうので修正(こうしないと選択Barだけ色が変になってしまう)
 			newpos.z = 0;
@@ -362,7 +362,7 @@ namespace RecyclePoint
 
 				leftScrollBarPanel.ScrollReset();
 				isClickTask = false;
-			}, filterSetting);
+			}, filterSetting, SortFilterUtil.ItemSortFilterUI.None);
 		}
 
 		private void SetChangeListState(RecyclePointManager.BagKind type)

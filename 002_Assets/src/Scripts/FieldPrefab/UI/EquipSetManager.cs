@@ -575,7 +575,7 @@ public class EquipSetManager : MonoBehaviour
         if (TutorialFlowManager.instance && equipCtrl && equipCtrl.tutorialState == EquipSetPartsController.TUTORIAL_STATE.CLOSE)
         {
             TutorialFlowManager.instance.Call(
-                tipId: 8
+                null, 8
                 );
         }
 

@@ -570,7 +570,7 @@ public class CreateMaterialSelectWindow : UiPanelControl
         yield return CommonApi.CreationStart((res) =>
         {
             resPacket = res;
-        },m_recipe.recipe_no, usedID);
+        },m_recipe.recipe_no, usedID, new int[0]);
 
         switch (resPacket.result)
         {

@@ -720,7 +720,7 @@ public class PetFoodChooseMenu : UiPanelControl
 	private void CalcExp()
 	{
 		addExp = 0;
-		foreach (var it in m_SelectItemList.GetEnumerable())
+		foreach (var it in m_SelectItemList)
 		{
 			PetFoodItemElement foodEle = GlobalResources.instance.petFoodItemData.Find(it.itemNo, petId);
 			if (foodEle != null)

@@ -170,7 +170,7 @@ public class ScrollBarPanel : MonoBehaviour
 	/// スクロールバー追加
 	/// </summary>
 	/// <param name="bar">追加するBar</param>
-	public void AddBar( GameObject bar, UiPanelControl ctrlPanel )
+	public void AddBar( GameObject bar, UiPanelControl ctrlPanel = null )
 	{
 		AddBar( bar, null, ctrlPanel );
 	}

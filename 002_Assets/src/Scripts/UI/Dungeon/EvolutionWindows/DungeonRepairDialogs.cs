@@ -167,14 +167,14 @@ public class DungeonRepairMenu : MonoBehaviour
 					}
 				}
 			},
-			MailGroup.ITEM
+			MailGroup.Shop
 		);
 
 		if (mailInfo != null)
 		{
 			yield return CommonApi.MailGainItemStart(
 				(ServerApiResult res) => { },
-				MailGroup.ITEM, mailInfo.Value.mail_no, 1
+				MailGroup.Shop, mailInfo.Value.mail_no, 1
 			);
 		}
 

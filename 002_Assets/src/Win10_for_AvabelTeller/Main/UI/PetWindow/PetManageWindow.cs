@@ -82,7 +82,7 @@ public class PetManageWindow : UiPanelControl {
 	{
 		base.Awake();
 
-		statusWindowManager = StatusWindowManager.Create(isConnectDispEnable : true);
+		statusWindowManager = StatusWindowManager.Create(noWindowMode : true);
 
 		m_LeftTitleLabel.text	= StringTable.GetStringTable(StringTable.TableData.PET_MANAGE_TITLE);
 		m_BoxButtonLabel.text	= string.Empty;

@@ -31,6 +31,12 @@ public class InventoryListResponsePacket : ResponsePacket
 		FORBIT
 	}
 	
+	// monster_type の値(モンスター渡しでない)
+	public enum MonsterFlag
+	{
+		NO = 0
+	}
+	
 	public struct AdditionalStatus_New
 	{
 		public RandomStatusType status_type;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using PokemonLib;
 
 public class EquipTypeEnhanceConfirmMenu : UiPanelControl
 {

@@ -209,7 +209,7 @@ public class CreateMaterialBar : MonoBehaviour
 		
 		CommonParts.SetInfoEx(item);
 		// 素材は必要数を表示
-        if (ele.itemKind != (uint)GameConstants.ItemKind.OVERNIGHT && ele.itemKind != (uint)GameConstants.ItemKind.ONETIME)
+        if (ele.itemKind != (uint)ItemElementBase.NewItemKind.WEAPON && ele.itemKind != (uint)ItemElementBase.NewItemKind.ARMOR)
         {
 	        m_haveItemCoutLabel.text = item_num.ToString() + "/" + item.itemCount.ToString();
         }

@@ -503,7 +503,7 @@ public class PetSynthesisMenu : UiPanelControl {
 	private void UpdateFocusLink () {
 		focusCom.ResetItemLinkElem();
 		GameObject barTopObj = barlistHavingPet.listCount > 0 ? barlistHavingPet.list[0].gameObject : null;
-        UIFocusableItemLinkElem link = new UIFocusableItemLinkElem(pullDownButton.ButtonObj, null, barTopObj, checkboxOpenDetail.gameObject);
+        UIFocusableItemLinkElem link = new UIFocusableItemLinkElem(pullDownButton.ButtonObj, null, barTopObj, checkboxOpenDetail.gameObject, null);
 		focusCom.AddItemLinkElem (link);
 
 		barlistHavingPet.SetFocusLink(focusCom, pullDownButton.ButtonObj, buttonLabelDecide.transform.parent.gameObject);

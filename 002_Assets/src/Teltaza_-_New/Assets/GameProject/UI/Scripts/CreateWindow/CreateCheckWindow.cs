@@ -425,7 +425,7 @@ public class CreateCheckWindow : UiPanelControl
 
 		m_FocusCom.onCancelKeyAction = () =>
 		{
-			m_FocusCom.SelectObject(NoLabel.transform.parent.gameObject, isUseEvent: false);
+			m_FocusCom.SelectObject(NoLabel.transform.parent.gameObject, isScroll: false);
 		};
 	}
 

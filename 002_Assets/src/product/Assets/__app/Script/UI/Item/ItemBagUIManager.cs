@@ -212,8 +212,8 @@ public class ItemBagUIManager : MonoBehaviour
 	public static EquipSite EquipPartsCheck(byte in_kind, byte in_subKind)
 	{
 		EquipSite result;
-		if (in_kind == ItemInfoListResponsePacket.ItemKind.WEAPON ||
-			in_kind == ItemInfoListResponsePacket.ItemKind.AVATAR_WEAPON) {
+		if (in_kind == (byte)ItemElementBase.NewItemKind.WEAPON ||
+			in_kind == (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON) {
 			result = EquipSite.RightHand;
 			return result;
 		}
@@ -235,15 +235,15 @@ public class ItemBagUIManager : MonoBehaviour
 	public static string ItemEffectGet(ItemInfo in_info)
 	{
 		string result = string.Empty;
-		if (in_info.m_itemKind == ItemInfoListResponsePacket.ItemKind.WEAPON)
+		if (in_info.m_itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			if (in_info.weoinResPacket != null)
-				result += CommonUtil.GetWeaponParamText(in_info.weoinResPacket);
+				result += CommonUtil.GetWeaponParamText(in_info.weoinResPacket, null);
 		}
-		else if (in_info.m_itemKind == ItemInfoListResponsePacket.ItemKind.ARMOR)
+		else if (in_info.m_itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			if (in_info.clothResPacket != null)
-				result += CommonUtil.GetClothParamText(in_info.clothResPacket);
+				result += CommonUtil.GetClothParamText(in_info.clothResPacket, null);
 		}
 		return result;
 	}
@@ -256,9 +256,9 @@ public class ItemBagUIManager : MonoBehaviour
 	public static string ItemEffectGet(ItemElement ele)
 	{
 		var result = string.Empty;
-		if( ele.itemKind == ItemInfoListResponsePacket.ItemKind.WEAPON) {
+		if( ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON) {
 			result += CommonUtil.GetWeaponParamText((ItemInfoWeaponResponsePacket)null, ele);
-		} else if ( ele.itemKind == ItemInfoListResponsePacket.ItemKind.ARMOR ) {
+		} else if ( ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR ) {
 			result += CommonUtil.GetClothParamText((ItemInfoClothingResponsePacket)null, ele);
 		}
 
@@ -274,14 +274,14 @@ public class ItemBagUIManager : MonoBehaviour
 	public static string ItemEffectGet<T>(ItemElement ele, T detail)
 	{
 		var result = string.Empty;
-		if(ele.itemKind == ItemInfoListResponsePacket.ItemKind.WEAPON) {
+		if(ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON) {
 			var wepPacket = detail as ItemInfoWeaponResponsePacket;
 			if( wepPacket == null) {
 				result += GetWeaponEffectString(ele.minATK, ele.maxATK, ele.minMATK, ele.maxMATK);
 			} else {
 				result += GetWeaponEffectString(wepPacket.inMinATK, wepPacket.inMaxATK, wepPacket.inMinMATK, wepPacket.inMaxMATK);
 			}
-		} else if(ele.itemKind == ItemInfoListResponsePacket.ItemKind.ARMOR) {
+		} else if(ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR) {
 			var clothPacket = detail as ItemInfoClothingResponsePacket;
 			if( clothPacket == null) {
 				result += GetArmorEffectString(ele.DEF, ele.MDEF);
@@ -357,7 +357,7 @@ public class ItemBagUIManager : MonoBehaviour
 		int uneven_reduce = 1;
 		switch (in_Element.itemKind)
 		{
-			case ItemInfoListResponsePacket.ItemKind.WEAPON:
+			case (byte)ItemElementBase.NewItemKind.WEAPON:
 				uneven_reduce = in_info != null && in_info.weoinResPacket != null ? in_info.m_uneven_reduce : 1;
 				var weaponResponse = in_info != null ? in_info.weoinResPacket : null;
 				var equipWeaponElement = equipElementDataIndex >= 0 ? in_equipElementData[equipElementDataIndex].equipElement : null;
@@ -372,7 +372,7 @@ public class ItemBagUIManager : MonoBehaviour
 					arousalCount
 				);
 				break;
-			case ItemInfoListResponsePacket.ItemKind.ARMOR:
+			case (byte)ItemElementBase.NewItemKind.ARMOR:
 				uneven_reduce = in_info != null && in_info.clothResPacket != null ? in_info.m_uneven_reduce : 1;
 				var clothingResponse = in_info != null ? in_info.clothResPacket : null;
 				var equipClothElement = equipElementDataIndex >= 0 ? in_equipElementData[equipElementDataIndex].equipElement : null;
@@ -407,7 +407,7 @@ public class ItemBagUIManager : MonoBehaviour
 
 		if (in_info != null )
 		{
-			if ( in_info.m_itemKind == ItemInfoListResponsePacket.ItemKind.WEAPON || in_info.m_itemKind == ItemInfoListResponsePacket.ItemKind.ARMOR)
+			if ( in_info.m_itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || in_info.m_itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 			{
 				if( in_info.m_elementType != ElementType.Unattributed1 && 
 					in_info.m_elementType != ElementType.TYPE_ERR &&

@@ -243,7 +243,7 @@ public class ElementGranrWindow : UiPanelControl
 			foreach(var equipBag in m_EquipItems)
 			{
 
-				var barObj = CommonApiBase.CreateUi(m_ScrollBarPanel.BarRoot.gameObject, m_BarPrefab);
+				var barObj = CommonApiBase.CreateUi(m_ScrollBarPanel.BarRoot.gameObject, m_BarPrefab, true);
 				if(barObj!=null)
 				{
 					var bar = barObj.GetComponent<ItemInfoBar>();

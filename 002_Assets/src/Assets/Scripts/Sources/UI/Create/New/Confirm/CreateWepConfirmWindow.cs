@@ -241,7 +241,7 @@ public class CreateWepConfirmWindow : UiPanelControl
         tempBag.itemCount = GlobalResources.instance.wepTypeData.changecost;
         CreateMaterialBar(element_2, 2, tempBag);
 
-        m_ScrollBarPanel.ScrollReset(isForceUpdate: false);
+        m_ScrollBarPanel.ScrollReset(repositionOnly: false);
 
         foreach (var bar in m_MatBarList)
         {
@@ -323,7 +323,7 @@ public class CreateWepConfirmWindow : UiPanelControl
         }
 
         //バーを生成して選択時のコールバック登録
-        GameObject InfoBar = CommonApiBase.CreateUi(UI_ROOT_PATH, "ui/CreateWindow/CreateMaterialBar", true);
+        GameObject InfoBar = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/CreateWindow/CreateMaterialBar", true);
         if (InfoBar != null)
         {
             //ドラッグ移動用コンポーネント付加

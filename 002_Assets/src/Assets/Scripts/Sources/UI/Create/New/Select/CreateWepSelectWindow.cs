@@ -39,7 +39,7 @@ public class CreateWepSelectWindow : UiPanelControl
     protected override void Awake()
     {
         base.Awake();
-        m_TypeSel = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/CreateWindow/CreateWepTypeSelectWindow", isParentChange: true).GetComponent<CreateWepTypeSelectWindow>();
+        m_TypeSel = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/CreateWindow/CreateWepTypeSelectWindow", multipleOk: true).GetComponent<CreateWepTypeSelectWindow>();
 
         m_MatBarList = new List<CreateMaterialBar>();
 
@@ -215,7 +215,7 @@ public class CreateWepSelectWindow : UiPanelControl
         }
 
         m_NowBar = 0; // 現在選択中のバー初期化
-        m_ScrollBarPanel.ScrollReset(isForceUpdate: false);
+        m_ScrollBarPanel.ScrollReset(repositionOnly: false);
 
         m_FocusCom.SetParts(GetFocusObjList());
     }
@@ -231,7 +231,7 @@ public class CreateWepSelectWindow : UiPanelControl
         }, true);
 
         //バーを生成して選択時のコールバック登録
-        GameObject InfoBar = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/CreateWindow/CreateMaterialBar", isParentChange: true);
+        GameObject InfoBar = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/CreateWindow/CreateMaterialBar", multipleOk: true);
         if (InfoBar != null)
         {
             //ドラッグ移動用コンポーネント付加
