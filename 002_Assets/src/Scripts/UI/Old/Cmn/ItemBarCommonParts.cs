@@ -202,7 +202,7 @@ namespace UGUI
             this.InternalSetSlotIcon(slotCap, cloth.clothPacket.slot_cnt, cloth.clothPacket.slot_item_no, cloth.BagItem.monster_type);
         }
 
-        public void SetSlotIcon(int slotCap, int slotCnt = 0)
+        public void SetSlotIcon(int slotCap, int slotCnt)
         {
             this.InternalSetSlotIcon(slotCap, slotCnt, new int[slotCnt]);
         }

@@ -160,7 +160,7 @@ public struct ItemBarCommonParts
         int slotCap = (ele != null && ele.slot_cap == 0) ? ele.slot_cap : cloth.clothPacket.slot_cap;
         InternalSetSlotIcon(slotCap, cloth.clothPacket.slot_cnt, cloth.clothPacket.slot_item_no, cloth.BagItem.monster_type);
     }
-    public void SetSlotIcon(int slotCap, int slotCnt)
+    public void SetSlotIcon(int slotCap, int slotCnt = 0)
     {
         InternalSetSlotIcon(slotCap, slotCnt, new int[slotCnt], 0);
     }
