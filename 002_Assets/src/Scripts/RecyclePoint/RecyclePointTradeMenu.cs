@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
+using UGUI.Preview;
 
 namespace RecyclePoint {
 

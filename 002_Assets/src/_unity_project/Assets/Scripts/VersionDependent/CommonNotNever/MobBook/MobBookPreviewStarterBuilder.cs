@@ -1,3 +1,5 @@
+using UGUI.Preview;
+
 public class MobBookPreviewStarterBuilder : 
     IPreviewStarterAssetBundleBuilder
 {
