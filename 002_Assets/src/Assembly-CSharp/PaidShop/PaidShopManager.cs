@@ -229,7 +229,7 @@ public class PaidShopManager : MonoBehaviour
         RegistEvent();
 
         // パラメータに従ったカテゴリページを開く
-        window.SwitchPage(defaultCategory, instant: true);
+        window.SwitchPage(defaultCategory, immediate: true);
         if (defaultProductId.HasValue)
         {
             window.SelectProduct(defaultProductId.Value);
@@ -703,7 +703,7 @@ public class PaidShopManager : MonoBehaviour
         window.interactable = false;
         window.frameArea.SetTitle(StringTable.GetStringTable(StringTable.TableData.PaidShop_DetailTitle));
         window.frameArea.SetBackButton(PaidShopFrameArea.ButtonType.Back);
-        window.frameArea.SetGemEnable(true, isExistTicketBtn: false);
+        window.frameArea.SetGemEnable(true, ticketEnable: false);
 
         // 詳細ガチャ情報ウィンドウ表示
         StartCoroutine(detailWindow.OpenTask());
@@ -841,7 +841,7 @@ public class PaidShopManager : MonoBehaviour
         {
             yield return CloseDetailTask();
         }
-        icon.onClick(icon);
+        icon.onClick.Invoke(icon);
         yield break;
     }
 

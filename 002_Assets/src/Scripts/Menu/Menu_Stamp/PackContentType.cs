@@ -21,15 +21,15 @@ public class PackContentType
         if (dictionary != null)
         {
             if (dictionary.ContainsKey("product_id")) int.TryParse(dictionary["product_id"], out this.product_id);
-            if (dictionary.ContainsKey("product_name")) this.name = dictionary["product_name"].GetWebAPIResponseText();
-            if (dictionary.ContainsKey("game_id")) this.game_id = dictionary["game_id"].GetWebAPIResponseText();
+            if (dictionary.ContainsKey("product_name")) this.name = CommonApiBase.GetWebAPIResponseText(dictionary["product_name"]);
+            if (dictionary.ContainsKey("game_id")) this.game_id = CommonApiBase.GetWebAPIResponseText(dictionary["game_id"]);
             if (dictionary.ContainsKey("icon_id")) int.TryParse(dictionary["icon_id"], out this.icon_id);
-            if (dictionary.ContainsKey("refine")) this.refine = dictionary["refine"].GetWebAPIResponseText();
-            if (dictionary.ContainsKey("grade")) this.grade = dictionary["grade"].GetWebAPIResponseText();
-            if (dictionary.ContainsKey("slot")) this.slot = dictionary["slot"].GetWebAPIResponseText();
-            if (dictionary.ContainsKey("explain1")) this.explain1 = dictionary["explain1"].GetWebAPIResponseText();
-            if (dictionary.ContainsKey("explain2")) this.explain2 = dictionary["explain2"].GetWebAPIResponseText();
-            if (dictionary.ContainsKey("explain3")) this.explain3 = dictionary["explain3"].GetWebAPIResponseText();
+            if (dictionary.ContainsKey("refine")) this.refine = CommonApiBase.GetWebAPIResponseText(dictionary["refine"]);
+            if (dictionary.ContainsKey("grade")) this.grade = CommonApiBase.GetWebAPIResponseText(dictionary["grade"]);
+            if (dictionary.ContainsKey("slot")) this.slot = CommonApiBase.GetWebAPIResponseText(dictionary["slot"]);
+            if (dictionary.ContainsKey("explain1")) this.explain1 = CommonApiBase.GetWebAPIResponseText(dictionary["explain1"]);
+            if (dictionary.ContainsKey("explain2")) this.explain2 = CommonApiBase.GetWebAPIResponseText(dictionary["explain2"]);
+            if (dictionary.ContainsKey("explain3")) this.explain3 = CommonApiBase.GetWebAPIResponseText(dictionary["explain3"]);
             if (dictionary.ContainsKey("stack")) int.TryParse(dictionary["stack"], out this.stack);
         }
     }

@@ -107,7 +107,7 @@ namespace GachaDirection
 				if (_flashEffect)
 				{
 					_flashEffect.transform.SetParent(effectRoot.transform, false);
-					_flashEffect.SetSortingOrder(OrderLayer.FlashEffect);
+					SetSortingOrder(_flashEffect, OrderLayer.FlashEffect);
 				}
 			}
 		}
@@ -150,7 +150,7 @@ namespace GachaDirection
 				if (_cloudEffect)
 				{
 					_cloudEffect.transform.SetParent(effectRoot.transform, false);
-					_cloudEffect.SetSortingOrder(OrderLayer.CloudEffect);
+					SetSortingOrder(_cloudEffect, OrderLayer.CloudEffect);
 				}
 			}
 			get { return _cloudEffect; }
@@ -232,8 +232,8 @@ namespace GachaDirection
 
 		void Awake()
 		{
-			backgroundRawImage.gameObject.SetCanvasSortingOrder(OrderLayer.BackgroundMap);
-			fadePanel.SetCanvasSortingOrder(OrderLayer.Canvas);
+			SetCanvasSortingOrder(backgroundRawImage.gameObject, OrderLayer.BackgroundMap);
+			SetCanvasSortingOrder(fadePanel, OrderLayer.Canvas);
 
 			var canvasGroup = fadePanel.CanvasGroup();
 			canvasGroup.alpha = 0.0f;
@@ -360,27 +360,27 @@ namespace GachaDirection
 
 			if (pageNum > 1)
 			{
-				StartCoroutine(nextButton.gameObject.Wakeup(0.25f));
-				StartCoroutine(prevButton.gameObject.Sleep(0.0f));
+				StartCoroutine(UGUI.UIUtil.Wakeup(nextButton.gameObject, 0.25f));
+				StartCoroutine(UGUI.UIUtil.Sleep(prevButton.gameObject, 0.0f));
 			}
 			else
 			{
-				StartCoroutine(nextButton.gameObject.Sleep(0.0f));
-				StartCoroutine(prevButton.gameObject.Sleep(0.0f));
+				StartCoroutine(UGUI.UIUtil.Sleep(nextButton.gameObject, 0.0f));
+				StartCoroutine(UGUI.UIUtil.Sleep(prevButton.gameObject, 0.0f));
 			}
 
-			StartCoroutine(fadePanel.Wakeup(0.25f));
+			StartCoroutine(UGUI.UIUtil.Wakeup(fadePanel, 0.25f));
 			scrollView.CanvasGroup().blocksRaycasts = true;
 			
 			if (skipOpen)
 			{
-				StartCoroutine(skipRoot.Sleep(0.0f));
-				StartCoroutine(closeRoot.Wakeup(0.25f));
+				StartCoroutine(UGUI.UIUtil.Sleep(skipRoot, 0.0f));
+				StartCoroutine(UGUI.UIUtil.Wakeup(closeRoot, 0.25f));
 				closeButton.Select();
 			}
 			else
 			{
-				StartCoroutine(closeRoot.Sleep(0.0f));
+				StartCoroutine(UGUI.UIUtil.Sleep(closeRoot, 0.0f));
 				allOpenButton.Select();
 			}
 		}
@@ -471,16 +471,16 @@ namespace GachaDirection
 		private void OnPageChanged(int prevIndex, int currentIndex)
 		{
 			if (prevIndex+1 >= scrollView.hPageNum && currentIndex < scrollView.hPageNum)
-				StartCoroutine(nextButton.gameObject.Wakeup(0.25f));
+				StartCoroutine(UGUI.UIUtil.Wakeup(nextButton.gameObject, 0.25f));
 
 			if (prevIndex < scrollView.hPageNum && currentIndex+1 >= scrollView.hPageNum)
-				StartCoroutine(nextButton.gameObject.Sleep(0.25f));
+				StartCoroutine(UGUI.UIUtil.Sleep(nextButton.gameObject, 0.25f));
 
 			if (prevIndex == 0 && currentIndex > 0)
-				StartCoroutine(prevButton.gameObject.Wakeup(0.25f));
+				StartCoroutine(UGUI.UIUtil.Wakeup(prevButton.gameObject, 0.25f));
 
 			if (prevIndex > 0 && currentIndex < 1)
-				StartCoroutine(prevButton.gameObject.Sleep(0.25f));
+				StartCoroutine(UGUI.UIUtil.Sleep(prevButton.gameObject, 0.25f));
 		}
 
 		private IEnumerator NextPageTask()
@@ -511,10 +511,10 @@ namespace GachaDirection
 			yield return CardsOpenTask(cards);
 			if (isAllOpened)
             {
-				StartCoroutine(skipRoot.Sleep(0.0f));
+				StartCoroutine(UGUI.UIUtil.Sleep(skipRoot, 0.0f));
 				yield return new WaitForSeconds(0.1f);
-				StartCoroutine(closeRoot.Wakeup(0.25f));
-				StartCoroutine(frameArea.gameObject.Wakeup(0.25f));
+				StartCoroutine(UGUI.UIUtil.Wakeup(closeRoot, 0.25f));
+				StartCoroutine(UGUI.UIUtil.Wakeup(frameArea.gameObject, 0.25f));
 			}
 
 			scrollView.CanvasGroup().blocksRaycasts = true;
@@ -551,10 +551,10 @@ namespace GachaDirection
 					yield return NextPageTask();
 				}
 			}
-			StartCoroutine(skipRoot.Sleep(0.0f));
+			StartCoroutine(UGUI.UIUtil.Sleep(skipRoot, 0.0f));
 			yield return new WaitForSeconds(0.1f);
-			StartCoroutine(closeRoot.Wakeup(0.25f));
-			StartCoroutine(frameArea.gameObject.Wakeup(0.25f));
+			StartCoroutine(UGUI.UIUtil.Wakeup(closeRoot, 0.25f));
+			StartCoroutine(UGUI.UIUtil.Wakeup(frameArea.gameObject, 0.25f));
 
 			scrollView.CanvasGroup().blocksRaycasts = true;
 
@@ -596,9 +596,9 @@ namespace GachaDirection
 				var remainTime = Mathf.Max(waitTime - SeekEnableRemainTime, 0);
 
 				if (flashEffect)
-					flashEffect.GetComponentsInChildren<Animation>(true).SeekToAnimations(remainTime);
+					CommonUtil.SeekToAnimations(flashEffect.GetComponentsInChildren<Animation>(true), remainTime);
 				if (openSE)
-					openSE.GetComponent<AudioSource>().SeekToAudioSource(remainTime);
+					CommonUtil.SeekToAudioSource(openSE.GetComponent<AudioSource>(), remainTime);
 			}
 
 			openList.ForEach(card =>

@@ -1,5 +1,4 @@
 using PaidShop;
-using PaidShopWebAPI.Response;
 
 namespace PaidShop
 {
