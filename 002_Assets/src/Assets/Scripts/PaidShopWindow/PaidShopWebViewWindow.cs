@@ -224,7 +224,7 @@ namespace PaidShop
 		public void OpenWebView()
 		{
 			webViewWindow.OpenWebView();
-			webViewWindow.SetTransitionStateSetFunc(SetBackButtonState);
+			webViewWindow.SetTransitionStateSetFunc(SetBackButtonState, SetForwardButtonState);
 		}
 		public void CloseWebView()
 		{

@@ -3,11 +3,11 @@ using UGUI;
 
 public class GachaDetailMode : MonoBehaviour {
 	[SerializeField]
-	DispItemBarBase dispItemBarBase;
+	UGUI.DispItemBarBase dispItemBarBase;
 
 	[SerializeField]
-	ItemDescPanel itemDescPanel;
+	UGUI.ItemDescPanel itemDescPanel;
 	
-	public DispItemBarBase DispItemBarBase { get { return dispItemBarBase; } set { dispItemBarBase = value; } }
-	public ItemDescPanel ItemDescPanel { get { return itemDescPanel; } set { itemDescPanel = value; } }
+	public UGUI.DispItemBarBase DispItemBarBase { get { return dispItemBarBase; } set { dispItemBarBase = value; } }
+	public UGUI.ItemDescPanel ItemDescPanel { get { return itemDescPanel; } set { itemDescPanel = value; } }
 }

@@ -414,7 +414,7 @@ namespace GachaResult
 				if (no != 0)
 				{
 					preview.avatarViewer.PreviewStart();
-					preview.avatarViewer.StartEmotion(no);
+					preview.avatarViewer.StartEmotion(no, 0f);
 				}
 			}
 			else

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using ExitGamesExtension;
-using GrpcCommunication;
 using Network;
 using Network.Wolfram;
 using PaidShop;

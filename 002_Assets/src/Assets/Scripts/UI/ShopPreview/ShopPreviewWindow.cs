@@ -42,7 +42,7 @@ namespace ShopPreview
         private Button charaChangeButton = default;
 
         [SerializeField]
-        private Preview.AvatarViewer preview = default;
+        private UGUI.Preview.AvatarViewer preview = default;
 
         [SerializeField]
         private RawImage previewImage = default;
@@ -278,7 +278,7 @@ namespace ShopPreview
                     continue;
                 }
 
-                if ((item.itemKind == (int)ItemKind.handL) || (item.itemKind == (int)ItemKind.handR))
+                if ((item.itemKind == (int)ItemElementBase.NewItemKind.WEAPON) || (item.itemKind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON))
                 {
                     if (handR == 0)
                     {
@@ -289,19 +289,19 @@ namespace ShopPreview
                         handL = itemNo;
                     }
                 }
-                else if (item.itemsubKind == (int)ItemsubKind.head)
+                else if (item.itemsubKind == (int)ItemElementBase.NewItemSubKind.HEAD)
                 {
                     head = itemNo;
                 }
-                else if (item.itemsubKind == (int)ItemsubKind.tops)
+                else if (item.itemsubKind == (int)ItemElementBase.NewItemSubKind.TOP_BODY)
                 {
                     tops = itemNo;
                 }
-                else if (item.itemsubKind == (int)ItemsubKind.bottoms)
+                else if (item.itemsubKind == (int)ItemElementBase.NewItemSubKind.UNDER_BODY)
                 {
                     bottoms = itemNo;
                 }
-                else if ((item.itemKind == (int)ItemKind.accessory) && (item.itemsubKind == (int)ItemsubKind.acce))
+                else if ((item.itemKind == (int)ItemElementBase.NewItemKind.AVATAR_ARMOR) && (item.itemsubKind == (int)ItemElementBase.NewItemSubKind.ACCESSORY))
                 {
                     if (acce1 == 0)
                     {
@@ -320,7 +320,7 @@ namespace ShopPreview
                         acce4 = itemNo;
                     }
                 }
-                else if (item.itemsubKind == (int)ItemsubKind.shield)
+                else if (item.itemsubKind == (int)ItemElementBase.NewItemSubKind.SHIELD)
                 {
                     handL = itemNo;
                 }

@@ -206,7 +206,7 @@ public class NoticeSaleExec : MonoBehaviour
         PaidShopManager.Create((GameConstants.WindowResult res) =>
         {
 
-        }, category: PaidShop.PaidShopCategory.Beginner);
+        }, defaultCategory: PaidShop.PaidShopCategory.Beginner);
     }
 
     /// <summary>
