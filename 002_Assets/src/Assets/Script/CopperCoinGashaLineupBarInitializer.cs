@@ -1,3 +1,8 @@
+public interface CopperCoinGashaLineupBarInitializer
+{
+	void InitializeBar(CopperCoinGashaLineupBar bar, ItemElement ele);
+}
+
 public class CopperCoinGashaUseItemBarInitializer : CopperCoinGashaLineupBarInitializer
 {
 	public void InitializeBar(CopperCoinGashaLineupBar bar, ItemElement ele)
