@@ -137,7 +137,7 @@ public class TradeItemDetailWindow : UiPanelControl
         selectElement = GlobalResources.instance.itemData.find(m_Bag.itemNo);
 
         CommonUtilBase.CreateConnectDialog();
-        if(selectElement.itemKind == ItemElementBase.NewItemKind.WEAPON){
+        if(selectElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON){
             bool isFinish = false;
             NetManager.inst.SendPacket(new AuctionItemDetailRequest(m_Bag.itemUniqueNo), true);
             PacketRecieveHandler recvHandler = delegate(PacketType packetType, ResponsePacket packet) {
@@ -172,13 +172,13 @@ public class TradeItemDetailWindow : UiPanelControl
 
             CommonUtilBase.DeleteConnectDialog();
         }, true);
-        if(this.selectElement.itemKind == ItemElementBase.NewItemKind.USE ||         // アイテム
-           this.selectElement.itemKind == ItemElementBase.NewItemKind.SKILLSCROLL ||  //スキルの書
-           this.selectElement.itemKind == ItemElementBase.NewItemKind.ITEMSCROLL ||   // スクロール
-           this.selectElement.itemKind == ItemElementBase.NewItemKind.ACCESSORY ||    //アクセサリ
-           (this.selectElement.itemKind == ItemElementBase.NewItemKind.EQUIPMENT_000 &&        //箱枠・影
-             (this.selectElement.itemsubKind == ItemElementBase.NewItemSubKind.FRAME_SMALL ||
-              this.selectElement.itemsubKind == ItemElementBase.NewItemSubKind.FRAME_LARGE))){
+        if(this.selectElement.itemKind == (byte)ItemElementBase.NewItemKind.USE ||         // アイテム
+           this.selectElement.itemKind == (byte)ItemElementBase.NewItemKind.SKILLSCROLL ||  //スキルの書
+           this.selectElement.itemKind == (byte)ItemElementBase.NewItemKind.ITEMSCROLL ||   // スクロール
+           this.selectElement.itemKind == (byte)ItemElementBase.NewItemKind.ACCESSORY ||    //アクセサリ
+           (this.selectElement.itemKind == (byte)ItemElementBase.NewItemKind.EQUIPMENT_000 &&        //箱枠・影
+             (this.selectElement.itemsubKind == (byte)ItemElementBase.NewItemSubKind.FRAME_SMALL ||
+              this.selectElement.itemsubKind == (byte)ItemElementBase.NewItemSubKind.FRAME_LARGE))){
             
             //モードを詳細のみに固定する
             dispMode = Mode.Detail;

@@ -373,9 +373,9 @@ public class TradeMenuWindow : UiPanelControl
                         m_equipElementData[i].itemInfo = new ItemInfo(bag.itemUniqueNo, bag.itemNo, bag.itemCount);
                         m_equipElementData[i].equipElement = GlobalResources.instance.itemData.find(bag.itemNo);
                         m_equipElementData[i].uniqueID = bag.itemUniqueNo;
-                        if(m_equipElementData[i].equipElement.itemKind == ItemElementBase.NewItemKind.WEAPON) {
+                        if(m_equipElementData[i].equipElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON) {
                             this.SetWeaponUniqueInfo(bag.itemUniqueNo, i);
-                        }else if(m_equipElementData[i].equipElement.itemKind == ItemElementBase.NewItemKind.EQUIPMENT_000){
+                        }else if(m_equipElementData[i].equipElement.itemKind == (byte)ItemElementBase.NewItemKind.EQUIPMENT_000){
                             this.SetClothUniqueInfo(bag.itemUniqueNo, i);
                         }
                     }

@@ -211,7 +211,7 @@ public class ShopItemBar : MonoBehaviour
 				this.CommonParts.SetInfo(itemElement, (int)itemElement.slot_cap, 0);
 			}
 		}
-		switch (itemElement.itemKind)
+		switch ((ItemElementBase.NewItemKind)itemElement.itemKind)
 		{
 		case ItemElementBase.NewItemKind.WEAPON:
 		{
@@ -365,7 +365,7 @@ public class ShopItemBar : MonoBehaviour
 	{
 		string text = string.Empty;
 		text += CommonUtil.GetClothParamText(packet, null);
-		if (item_element.itemsubKind != ItemElementBase.NewItemSubKind.ACCESSORY)
+		if (item_element.itemsubKind != (byte)ItemElementBase.NewItemSubKind.ACCESSORY)
 		{
 			this.m_EffectLabel.text = text;
 			if (packet.inUpgradeCount != 0)

@@ -138,7 +138,7 @@ public class ShopMainBuyWindow : UiPanelControl
 			bar.SetItemInfo(itemList[idx], 0);
 			TransformExtend.SetLocalPosZ(bar.transform, -1f);
 			ItemElement itemElement = GlobalResources.instance.itemData.find(itemList[idx]);
-			if (itemElement.itemKind == ItemElementBase.NewItemKind.WEAPON)
+			if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 			{
 				bar.GetComponent<ShopItemBar>().SetWeakWeapon();
 			}
