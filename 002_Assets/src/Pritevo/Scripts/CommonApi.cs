@@ -30,6 +30,10 @@ public partial class CommonApi : CommonUtil {
 		);
 	}
 
+	public static Coroutine GetGuildInfoStart(Action<GuildInfo, GuildMemberInfo[]> dst) {
+		return GetGuildInfoStart(dst, 0, true);
+	}
+
 	public static Coroutine GetGuildInfoStart(Action<GuildInfo, GuildMemberInfo[]> dst, int guild_no, bool include_member) {
 		return GetGuildInfoStart(dst, guild_no, include_member, false, false);
 	}

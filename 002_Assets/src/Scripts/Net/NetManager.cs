@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UGUI;
 using UnityEngine;
+using UGUI.DungeonController;
 public partial class NetManager : MonoBehaviour
 {
     private void ExcuteSystemPacketEvent_PACKET_TYPE_MOVE_LIGHT(PacketType packetType, ResponsePacket packet)

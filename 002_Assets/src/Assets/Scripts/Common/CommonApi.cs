@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityStandardAssets.ImageEffects;
+using UGUI.DungeonController;
 
 public partial class CommonApi : CommonUtil
 {

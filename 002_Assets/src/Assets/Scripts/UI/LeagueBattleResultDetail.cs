@@ -1,5 +1,5 @@
 using UnityEngine;
-using PvController;
+using static UGUI.DungeonController.PvController;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;

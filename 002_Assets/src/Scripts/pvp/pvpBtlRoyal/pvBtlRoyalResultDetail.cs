@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using TimeSpan = System.TimeSpan;
+using UGUI.DungeonController;
 
 public class PvBtlRoyalResultDetail : UiPanelControl
 {

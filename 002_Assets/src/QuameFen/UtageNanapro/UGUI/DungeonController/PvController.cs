@@ -407,7 +407,7 @@ namespace UGUI.DungeonController {
 
 
 		public override void ResponseNotify(PvpNotifyType in_type) {
-			if (in_type == PvpNotifyType.FREE_OUT) {
+			if (in_type == PvpNotifyType.PvpNotifyType_Stop) {
 				// ルーム抜け
 				PlayerController.inst.attackCollisionManager.Dispose();
 				GameSystem.inst.attackCollisionManager.Dispose();
@@ -424,11 +424,11 @@ namespace UGUI.DungeonController {
 					}
 				}
 				enableCountDownEffect = false;
-			} else if (in_type == PvpNotifyType.END) {
+			} else if (in_type == PvpNotifyType.PvpNotifyType_Finish) {
 				// 時間切れ
 				state = PvState.End;
 				StartCoroutine(ResultDisp());
-			} else if (in_type == PvpNotifyType.FIRST_LEAVE) {
+			} else if (in_type == PvpNotifyType.PvpNotifyType_StateChange) {
 				// キャンセル（プレイヤーがいないため）
 				InformTextWindow.ShowText(StringTable.GetStringTable(StringTable.TableData.PVP_TEXT_9), false);
 				CommonApi.PvpGetRoomDetailStart((dst) => {
@@ -436,7 +436,7 @@ namespace UGUI.DungeonController {
 						RoomInfoUpdate((PvpRoomDetailInfo)dst);
 					}
 				});
-			} else if (in_type == PvpNotifyType.FORCE_START) {
+			} else if (in_type == PvpNotifyType.PvpNotifyType_CountDownStart) {
 				enableCountDownEffect = true;
 				if (startButton != null) {
 					GameObject.Destroy(startButton);

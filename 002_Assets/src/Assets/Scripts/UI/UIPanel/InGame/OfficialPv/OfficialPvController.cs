@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using Quaternion = UnityEngine.Quaternion;
+using UGUI.DungeonController;
 
 public class OfficialPvController : DungeonControllerSuperClass
 {

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
+using UGUI.DungeonController;
 
 //----------------------------------------------
 /// <summary>

@@ -7,6 +7,7 @@ using UnityEngine.Networking;
 
 using Avabel.Common.Settings.Dialog;
 using Avabel.AutoGuide;
+using UGUI.DungeonController;
 
 public partial class NetManager : MonoBehaviour {
 
