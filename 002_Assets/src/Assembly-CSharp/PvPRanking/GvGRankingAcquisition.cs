@@ -31,11 +31,11 @@ namespace PvPRanking
             PvPTotalRankingContext context = new PvPTotalRankingContext(guild_no, 1);
             if (this.m_period_type == PeriodType.ThisWeek)
             {
-                yield return CommonApi.PvpGetTotalRankingStart(new Action<PvpTotalRanking[]>(context.GetRankingDatas), PvpTotalRankingCorse.GUILD_SCORE);
+                yield return CommonApi.PvpGetTotalRankingStart(new Action<PvpTotalRanking[]>(context.GetRankingDatas), PvpTotalRankingCorse.Guild);
             }
             else if (this.m_period_type == PeriodType.LastWeek)
             {
-                yield return CommonApi.PvpGetLastWeekTotalRankingStart(new Action<PvpTotalRanking[]>(context.GetRankingDatas), PvpTotalRankingCorse.GUILD_SCORE, 0, 1);
+                yield return CommonApi.PvpGetLastWeekTotalRankingStart(new Action<PvpTotalRanking[]>(context.GetRankingDatas), PvpTotalRankingCorse.Guild, 0, 1);
             }
             this.m_ranking_list = context.ranking_list;
             this.m_my_ranking = context.my_ranking;

@@ -42,10 +42,10 @@ namespace PvPRanking
             string my_name = PlayerController.inst.fieldPlayer.playerName;
             int my_level = PlayerController.inst.playerStatus.level;
             PvPTotalRankingContext context = new PvPTotalRankingContext(my_player_no, 0);
-            PvpTotalRankingCorse corse = PvpTotalRankingCorse.LEVEL_RANK;
+            PvpTotalRankingCorse corse = PvpTotalRankingCorse.Person;
             if (this.m_search_type == SearchType.Feature)
             {
-                corse = PvpTotalRankingCorse.FEATURE_LEVEL_RANK;
+                corse = PvpTotalRankingCorse.Feature;
             }
             if (this.m_period_type == PeriodType.ThisWeek)
             {

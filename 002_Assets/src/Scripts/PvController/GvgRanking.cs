@@ -174,7 +174,7 @@ public class GvgRanking : UiPanelControl
 					});
 					m_Ranking = rankingList.ToArray();
 				},
-				PvpTotalRankingCorse.WEEK);
+				PvpTotalRankingCorse.Guild);
 		}
 		else
 		{

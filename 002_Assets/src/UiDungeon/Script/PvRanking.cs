@@ -262,11 +262,11 @@ public class PvRanking : UiPanelControl
 			// リーグランキング以外の処理
 			myLeagueRankSprite.enabled = false;
 			//必要情報を設定
-			PvpTotalRankingCorse	course		= PvpTotalRankingCorse.PVP;
+			PvpTotalRankingCorse	course		= PvpTotalRankingCorse.Person;
 			int						featureNo	= GameConstants.FEATURE_ID_NOVICE;
 			if( m_NowCategory != SEARCH_CATEGORY.ALL )
 			{
-				course		= PvpTotalRankingCorse.PT;
+				course		= PvpTotalRankingCorse.Feature;
 				featureNo	= m_NowFeature;
 			}
 			//ランキング取得

@@ -163,7 +163,7 @@ public class OfficialPvRankingWindow : UiPanelControl
 		CommonUtil.CreateConnectDialog();
 		
 		// ルームの進捗情報取得
-		PvpTotalRankingCorse corse = (m_IsFinal) ? PvpTotalRankingCorse.PVP_TOURNAMENT_TOTALSCORE_RANKING_FINAL : PvpTotalRankingCorse.PVP_TOURNAMENT_TOTALSCORE_RANKING_PRELIMS;
+		PvpTotalRankingCorse corse = (m_IsFinal) ? PvpTotalRankingCorse.OPvPFinal : PvpTotalRankingCorse.OPvP;
 		yield return CommonApi.PvpGetTotalRankingStart(dst => { m_Ranking = new PvpTotalRanking[dst.Length]; dst.CopyTo(m_Ranking, 0); }, corse,m_PvInSessionEle.tournament_no);
 
 		// 最大ページ数設定

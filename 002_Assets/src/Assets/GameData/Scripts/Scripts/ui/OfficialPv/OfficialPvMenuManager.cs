@@ -276,11 +276,11 @@ public class OfficialPvMenuManager : MonoBehaviour {
         if (ele.tournament_type == OfficialPvElement.TournamentType.Oss
             || ele.tournament_type == OfficialPvElement.TournamentType.OssSpecial)
         {
-            corse = isFinal ? PvpTotalRankingCorse.OFFICIAL_PV_FINAL : PvpTotalRankingCorse.OFFICIAL_PV;
+            corse = isFinal ? PvpTotalRankingCorse.OPvPFinal : PvpTotalRankingCorse.OPvP;
         }
         else
         {
-            corse = isFinal ? PvpTotalRankingCorse.OFFICIAL_GVG_FINAL : PvpTotalRankingCorse.OFFICIAL_GVG;
+            corse = isFinal ? PvpTotalRankingCorse.OGvGFinal : PvpTotalRankingCorse.OGvG;
         }
 
         CommonUtilBase.CreateConnectDialog();

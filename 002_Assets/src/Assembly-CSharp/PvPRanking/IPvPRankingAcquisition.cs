@@ -1,0 +1,11 @@
+namespace PvPRanking
+{
+    public interface IPvPRankingAcquisition : IRankingListAcquisition
+    {
+        SearchType search_type { get; set; }
+
+        int job_id { get; set; }
+
+        PeriodType period_type { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace PvPRanking
+{
+    public enum PeriodType
+    {
+        ThisWeek = 0,
+        LastWeek = 1
+    }
+}

@@ -1,0 +1,8 @@
+namespace PvPRanking
+{
+    public enum SearchType
+    {
+        All = 0,
+        Feature = 1
+    }
+}

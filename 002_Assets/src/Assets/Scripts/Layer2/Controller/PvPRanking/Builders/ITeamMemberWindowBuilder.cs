@@ -1,0 +1,13 @@
+namespace PvPRanking
+{
+	public interface ITeamMemberWindowBuilder
+	{
+		void CreateWindow();
+
+		void SetTeamInfo();
+
+		void SetBackButtonCommand();
+
+		TeamMemberWindow GetWindow();
+	}
+}

@@ -1,0 +1,11 @@
+namespace PvPRanking
+{
+	public interface IOperationFactory
+	{
+		IPvPRankingAcquisition CreatePvPRankingAcquisition();
+
+		IGvGRankingAcquisition CreateGvGRankingAcquisition();
+
+		ILeagueRankingAcquisition CreateLeagueRankingAcquisition();
+	}
+}
