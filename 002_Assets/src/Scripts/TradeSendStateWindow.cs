@@ -450,7 +450,7 @@ public class TradeSendStateWindow : UiPanelControl
 					{
 						requestTradeInfo = infos[0];
 					}
-				}, TradeListRequest.ListType.Exchange, ids);
+				}, TradeListRequest.ListType.ID, ids);
 			}
 			string itemText = string.Empty;
 			if (requestTradeInfo.HasValue)

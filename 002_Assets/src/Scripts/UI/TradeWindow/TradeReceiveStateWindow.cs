@@ -63,7 +63,7 @@ public class TradeReceiveStateWindow : MonoBehaviour
         {
             receiveTradeInfos.AddRange(infos);
         },
-        TradeListRequest.ListType.RECEIVE);
+        TradeListRequest.ListType.FOR_ME);
 
         List<long> ids = new List<long>();
         for (int i = 0; i < receiveTradeInfos.Count; i++)
@@ -92,7 +92,7 @@ public class TradeReceiveStateWindow : MonoBehaviour
                     }
                 }
             },
-            TradeListRequest.ListType.WITH_REQ,
+            TradeListRequest.ListType.RESPONS_OF,
             ids.ToArray());
         }
 
@@ -137,7 +137,7 @@ public class TradeReceiveStateWindow : MonoBehaviour
                     }
                 }
             },
-            TradeListRequest.ListType.WITH_REQ_REQ,
+            TradeListRequest.ListType.ID,
             ids.ToArray());
         }
 
@@ -213,7 +213,7 @@ public class TradeReceiveStateWindow : MonoBehaviour
         {
             trades = t;
         },
-        TradeListRequest.ListType.ALL);
+        TradeListRequest.ListType.OWN);
 
         foreach (var info in trades)
         {

@@ -328,7 +328,7 @@ public class TradePreparationWindow : UiPanelControl
 		{
 			CommonUtil.CreateValuableItemConfirmationWindow(delegate (ValuableItemConfirmationResult result)
 				{
-					if(result == ValuableItemConfirmationResult.REQUEST_SELECTED)
+					if(result == ValuableItemConfirmationResult.kConfirmationOK)
 					{
 						StartCoroutine(TradeApplyExec());
 					}

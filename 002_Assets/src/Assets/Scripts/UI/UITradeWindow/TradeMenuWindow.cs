@@ -111,7 +111,7 @@ public class TradeMenuWindow : UiPanelControl
 
         yield return CommonApi.TradeListStart(delegate(TradeListResponse.TradeDisplayInfo[] infos, bool in_exist) {
             Infos = infos;
-        }, TradeListRequest.ListType.SELF, null);
+        }, TradeListRequest.ListType.OWN, null);
 
         if(Infos == null || Infos.Length <= 0){
             info(null);
@@ -141,7 +141,7 @@ public class TradeMenuWindow : UiPanelControl
                     break;
                 }
             }
-        }, TradeListRequest.ListType.TARGET, ids);
+        }, TradeListRequest.ListType.RESPONS_OF, ids);
 
         request(req);
     }

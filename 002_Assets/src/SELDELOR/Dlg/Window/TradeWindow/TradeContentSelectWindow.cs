@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ItemEffectUtil;
 using UnityEngine;
 
 //====================================================================================
@@ -457,7 +456,7 @@ public class TradeContentSelectWindow : UiPanelControl
         {
             CommonUtil.CreateValuableItemConfirmationWindow((result) =>
             {
-                if (result == ValuableItemConfirmationResult.Ok)
+                if (result == ValuableItemConfirmationResult.kConfirmationOK)
                 {
                     StartCoroutine(TradeApplyExec());
                 }

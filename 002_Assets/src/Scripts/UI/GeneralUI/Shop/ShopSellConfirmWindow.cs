@@ -298,7 +298,7 @@ public class ShopSellConfirmWindow : UiPanelControl
         {
             CommonUtil.CreateValuableItemConfirmationWindow((ValuableItemConfirmationResult confirmation_result) =>
             {
-                if (confirmation_result == ValuableItemConfirmationResult.OK)
+                if (confirmation_result == ValuableItemConfirmationResult.kConfirmationOK)
                 {
                     OKButtonState();
                 }

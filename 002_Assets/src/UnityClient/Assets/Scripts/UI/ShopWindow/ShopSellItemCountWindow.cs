@@ -778,7 +778,7 @@ public class ShopSellItemCountWindow : UiPanelControl
                 m_DispItemBar.NameLabel.text = "[00FF00]" + m_DispItemBar.NameLabel.text + "[FFFFFF]";
             }
 
-            m_DispItemBar.ParamLabel.text += CommonUtil.GetWeaponParamText(info);
+            m_DispItemBar.ParamLabel.text += CommonUtil.GetWeaponParamText(info, null);
         }
         //防具情報
         else if (itemElem.itemKind == 3 && itemElem.itemsubKind != 4)
@@ -800,7 +800,7 @@ public class ShopSellItemCountWindow : UiPanelControl
                 m_DispItemBar.NameLabel.text = "[00FF00]" + m_DispItemBar.NameLabel.text + "[FFFFFF]";
             }
 
-            m_DispItemBar.ParamLabel.text += CommonUtil.GetClothParamText(info);
+            m_DispItemBar.ParamLabel.text += CommonUtil.GetClothParamText(info, null);
         }
 
         // アイテムアイコン設定

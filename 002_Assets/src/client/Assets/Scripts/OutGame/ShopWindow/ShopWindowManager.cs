@@ -155,6 +155,7 @@ public partial class ShopWindowManager : MonoBehaviour {
 	public float UseGuildStyleEffect1 { get { return m_effect_value1; } }
 	public float UseGuildStyleEffect2 { get { return m_effect_value2; } }
 	public bool IsGuildPointGet { get { return m_GuildPointGet; } }
+	public bool IsLoadComplete { get { return m_IsEndLoadPacket; } }
 	public long MyGP { get { return m_MyGP; } }
 
 	public bool IsUseNewFilterSort { get { return m_useNewFilterSort; } }
@@ -252,6 +253,9 @@ public partial class ShopWindowManager : MonoBehaviour {
 		GP_SELECT_TRADE_TITLE,
 		GP_SELECT_TRADE,
 		GP_SELECT_DETAIL_TITLE,
+		CNT_TITLE,
+		CNT_COUNT,
+		CNT_TITLE2,
 	};
 
 	/// <summary>
@@ -371,6 +375,9 @@ public partial class ShopWindowManager : MonoBehaviour {
 		m_TextDict[(int)(TEXT_KEY.GP_SELECT_TRADE_TITLE)] = StringTable.GetStringTable(StringTable.TableData.STRING_834);
 		m_TextDict[(int)(TEXT_KEY.GP_SELECT_TRADE)] = StringTable.GetStringTable(StringTable.TableData.STRING_841);
 		m_TextDict[(int)(TEXT_KEY.GP_SELECT_DETAIL_TITLE)] = StringTable.GetStringTable(StringTable.TableData.STRING_848);
+		m_TextDict[(int)TEXT_KEY.CNT_TITLE] = StringTable.GetStringTable(StringTable.TableData.SELECT_CNT_TITLE);
+		m_TextDict[(int)TEXT_KEY.CNT_COUNT] = StringTable.GetStringTable(StringTable.TableData.SELECT_CNT_COUNT);
+		m_TextDict[(int)TEXT_KEY.CNT_TITLE2] = StringTable.GetStringTable(StringTable.TableData.STRING_834);
 	}
 	void Awake(){
 		LoadText();
