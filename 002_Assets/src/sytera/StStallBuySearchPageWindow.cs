@@ -622,18 +622,18 @@ public class StStallBuySearchPageWindow : UiPanelControl {
 			yield break;
 		}
 
-		AuctionOrder order = AuctionOrder.OrderByDisplayNoASC;
+		AuctionOrder order = AuctionOrder.DisplayNoAsc;
 		if(this.m_NowSortKind == SortKind.New)
 		{
-			order = AuctionOrder.OrderByDisplayNoDESC;
+			order = AuctionOrder.DisplayNoDesc;
 		}
 		else if(this.m_NowSortKind == SortKind.PriceUp)
 		{
-			order = AuctionOrder.OrderByPriceASC;
+			order = AuctionOrder.PriceAsc;
 		}
 		else if(this.m_NowSortKind == SortKind.PriceDown)
 		{
-			order = AuctionOrder.OrderByPriceDESC;
+			order = AuctionOrder.PriceDesc;
 		}
 
 		int divItemNoPackCnt = (mItemNoS.Length / ITEM_NAME_MAX_SEARCH_NUM) + 1;
@@ -733,17 +733,17 @@ public class StStallBuySearchPageWindow : UiPanelControl {
 	{
 		var mane = StreetStallManager.inst;
 		var tmpList = new List<AuctionDisplayInfo>();
-		AuctionOrder order = AuctionOrder.OrderByDisplayNoASC;
+		AuctionOrder order = AuctionOrder.DisplayNoAsc;
 		switch(this.m_NowSortKind)
 		{
 		case SortKind.New:
-			order = AuctionOrder.OrderByDisplayNoDESC;
+			order = AuctionOrder.DisplayNoDesc;
 			break;
 		case SortKind.PriceUp:
-			order = AuctionOrder.OrderByPriceASC;
+			order = AuctionOrder.PriceAsc;
 			break;
 		case SortKind.PriceDown:
-			order = AuctionOrder.OrderByPriceDESC;
+			order = AuctionOrder.PriceDesc;
 			break;
 		}
 
@@ -974,18 +974,18 @@ public class StStallBuySearchPageWindow : UiPanelControl {
 		var mane = StreetStallManager.inst;
 		if(mane.m_CheckMarketItemNo != 0)
 		{
-			AuctionOrder order = AuctionOrder.OrderByDisplayNoASC;
+			AuctionOrder order = AuctionOrder.DisplayNoAsc;
 			if(this.m_NowSortKind == SortKind.New)
 			{
-				order = AuctionOrder.OrderByDisplayNoDESC;
+				order = AuctionOrder.DisplayNoDesc;
 			}
 			else if(this.m_NowSortKind == SortKind.PriceUp)
 			{
-				order = AuctionOrder.OrderByPriceASC;
+				order = AuctionOrder.PriceAsc;
 			}
 			else if(this.m_NowSortKind == SortKind.PriceDown)
 			{
-				order = AuctionOrder.OrderByPriceDESC;
+				order = AuctionOrder.PriceDesc;
 			}
 			var tmpList_ = new List<AuctionDisplayInfo>();
 			int[] itemNOs = new int[]{mane.m_CheckMarketItemNo};

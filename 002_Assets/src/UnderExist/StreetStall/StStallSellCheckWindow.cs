@@ -228,7 +228,7 @@ public class StStallSellCheckWindow : UiPanelControl
 							bag.itemNo = info.item_no;
 							bag.itemUniqueNo = info.item_uid;
 							bag.uneven_reduce = info.uneven_type;
-							yield return CommonUtil.GetWeaponUniqueInfoInAuction(bag, info.display_no, (arg1) =>
+							yield return CommonUtil.GetWeaponUniqueInfoInAuction(bag, (long)info.display_no, (arg1) =>
 							{
 								bar.NameLabel.text = arg1.name;
 								bar.CommonParts.SetSlotIcon(arg1);
@@ -253,7 +253,7 @@ public class StStallSellCheckWindow : UiPanelControl
 							bag = default(InventoryListResponsePacket.Bag);
 							bag.itemNo = info.item_no;
 							bag.itemUniqueNo = info.item_uid;
-							yield return CommonUtil.GetClothUniqueInfoInAuction(bag, info.display_no, (arg1) =>
+							yield return CommonUtil.GetClothUniqueInfoInAuction(bag, (long)info.display_no, (arg1) =>
 							{
 								bar.NameLabel.text = arg1.name;
 								bar.CommonParts.SetSlotIcon(arg1);

@@ -63,7 +63,7 @@ public class TradeReceiveStateWindow : MonoBehaviour
         {
             receiveTradeInfos.AddRange(infos);
         },
-        TradeListRequest.ListType.FOR_ME);
+        TradeListRequest.ListType.FOR_ME, null);
 
         List<long> ids = new List<long>();
         for (int i = 0; i < receiveTradeInfos.Count; i++)
@@ -213,7 +213,7 @@ public class TradeReceiveStateWindow : MonoBehaviour
         {
             trades = t;
         },
-        TradeListRequest.ListType.OWN);
+        TradeListRequest.ListType.OWN, null);
 
         foreach (var info in trades)
         {

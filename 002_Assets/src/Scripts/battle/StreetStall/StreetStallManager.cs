@@ -548,7 +548,7 @@ public class StreetStallManager : MonoBehaviour
         var iter = BlackListManager.BlackList.GetEnumerator();
         while (iter.MoveNext())
         {
-            m_BlackList.Add(iter.Current.charactor_no);
+            m_BlackList.Add(((BlackListElement)iter.Current).charactor_no);
         }
 
         m_PremiumTicketItemNo = null;

@@ -109,7 +109,7 @@ public class StStallNameInputWindow : UiPanelControl
 		case "SearchButton":
 			StreetStallManager.inst.m_NowBuySearch = StreetStallManager.SerachSelect.ITEM_NAME;
 			StreetStallManager.inst.m_SearchItemName = m_NameInputCom.label.text;
-			StreetStallManager.inst.ChangeBuySearch();
+			StreetStallManager.inst.ChangeBuySearch(true);
 			break;
 		case "BackButton":
 			StreetStallManager.inst.ChangeBuySearchSelect();

@@ -288,7 +288,7 @@ public class StStallSellSelectWindow : UiPanelControl
 	{
 		InventoryListResponsePacket.Bag[] itemBag = null;
 		InventoryListResponsePacket.Bag[] garItem = null;
-		yield return StartCoroutine(CommonApi.GetInventoryItemListStart(delegate(InventoryListResponsePacket obj)
+		yield return (CommonApi.GetInventoryItemListStart(delegate(InventoryListResponsePacket obj)
 		{
 			itemBag = obj.inBag;
 		}));
@@ -296,7 +296,7 @@ public class StStallSellSelectWindow : UiPanelControl
 		{
 			yield break;
 		}
-		yield return StartCoroutine(CommonApi.ListupGarageStart(delegate(InventoryListResponsePacket.Bag[] bags, int count)
+		yield return (CommonApi.ListupGarageStart(delegate(InventoryListResponsePacket.Bag[] bags, int count)
 		{
 			garItem = bags;
 		}));
@@ -346,7 +346,7 @@ public class StStallSellSelectWindow : UiPanelControl
 			CreateList(itemBag, m_BagItemPageList);
 			CreateList(garItem, m_WareItemPageList);
 		}
-		yield return StartCoroutine(NetManager.inst.ExchangePacket(delegate(EquipListResponsePacket obj)
+		yield return (NetManager.inst.ExchangePacket(delegate(EquipListResponsePacket obj)
 		{
 			m_EQListPacket = obj;
 		}, new EquipListRequestPacket()));

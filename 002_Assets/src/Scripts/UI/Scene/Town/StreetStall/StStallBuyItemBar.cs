@@ -86,14 +86,14 @@ public class StStallBuyItemBar : ItemBarBase
 		CommonParts.Reset();
 		m_NameInput.text = itemElement.jpName;
 
-		switch((ITEM_KIND)itemElement.itemKind)
+		switch((ItemElementBase.NewItemKind)itemElement.itemKind)
 		{
-			case ITEM_KIND.KIND_WEAPON:
+			case ItemElementBase.NewItemKind.WEAPON:
 			SetWeaponInfo();
 			break;
 			
-			case ITEM_KIND.KIND_APPAREL:
-			if(itemElement.itemsubKind != (int)ITEM_SUB_KIND.KIND_EMPTY_SUB)
+			case ItemElementBase.NewItemKind.ARMOR:
+			if(itemElement.itemsubKind != (int)ItemElementBase.NewItemSubKind.ACCESSORY)
 			{
 				SetClothingInfo();
 			}
@@ -193,7 +193,7 @@ public class StStallBuyItemBar : ItemBarBase
 		CommonUtil.GetClothUniqueInfo(bag,packet,(CommonUtilBase.ClothUniqueInfos arg1)=>{
 			m_NameInput.text = arg1.name;
 			
-			if(ele.itemsubKind == (int)ITEM_SUB_KIND.KIND_INNERWARE)
+			if(ele.itemsubKind == (int)ItemElementBase.NewItemSubKind.JEWEL)
 			{
 				m_EffectInputLabel.text = string.Empty;
 			}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using PacketParameter;
 
 public class StStallSellConfirmWindow : UiPanelControl
 {
@@ -112,7 +111,7 @@ public class StStallSellConfirmWindow : UiPanelControl
 		else
 		{
 			yield return CommonApi.AuctionUploadStart((r) => { result = r; }, StreetStallManager.inst.m_isSelectGarage,
-				 Item.itemUniqueNo, this.Item.itemCount, Price , null, null, pass);
+				 Item.itemUniqueNo, this.Item.itemCount, Price , null, null, pass, null);
 		}
 
 
