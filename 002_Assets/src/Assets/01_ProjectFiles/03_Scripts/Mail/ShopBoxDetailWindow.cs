@@ -98,7 +98,7 @@ public class ShopBoxDetailWindow : UiPanelControl
 		m_CountInput.MinCnt = 1;
 		m_CountInput.MaxCnt = Mathf.Max(1, maxCnt);
 		m_CountInput.NowCnt = m_ItemInfo.item_count;
-		m_ItemDescPanel.DescText = element.jpDescription + "\n" + ItemBagUIManager.ItemStatusText(element);
+		m_ItemDescPanel.DescText = element.jpDescription + "\n" + ItemBagUIManager.ItemStatusText(element, null, null, null, null, 0);
 		m_DispItemBar.NameLabel.text = element.jpName;
 		m_DispItemBar.ParamLabel.text = ItemBagUIManager.ItemEffectGet(element);
 		m_DispItemBar.SetItemIcon(element);
@@ -147,7 +147,7 @@ public class ShopBoxDetailWindow : UiPanelControl
 		yield return CommonApi.MailGainItemStart(delegate(ServerApiResult res)
 		{
 			s_res = res;
-		}, MailGroup.SHOP, m_ItemInfo.mail_id, m_CountInput.NowCnt);
+		}, MailGroup.Shop, m_ItemInfo.mail_id, m_CountInput.NowCnt);
 		if (s_res == ServerApiResult.GAMEAPIRESULT_OK && m_ItemInfo.element.itemKind == 1 && m_ItemInfo.element.isShortCut == 1)
 		{
 			yield return ShortCutManager.m_inst.ItemShortCutUpdate(m_ItemInfo.element.itemNo);
@@ -280,7 +280,7 @@ public class ShopBoxDetailWindow : UiPanelControl
 			yield return CommonApi.MailGainItemStart(delegate(ServerApiResult res)
 			{
 				s_res = res;
-			}, MailGroup.SHOP, itemInfo.mail_id, itemCount);
+			}, MailGroup.Shop, itemInfo.mail_id, itemCount);
 			if (s_res == ServerApiResult.GAMEAPIRESULT_OK && itemInfo.element.itemKind == 1 && itemInfo.element.isShortCut == 1)
 			{
 				yield return ShortCutManager.m_inst.ItemShortCutUpdate(itemInfo.element.itemNo);

@@ -126,7 +126,7 @@ public class AcShopItemBuyMenu : MonoBehaviour
                     }
                 }
             },
-            MailGroup.system);
+            MailGroup.Shop);
 
 		if (check_mail != null)
 		{
@@ -134,7 +134,7 @@ public class AcShopItemBuyMenu : MonoBehaviour
                 (ServerApiResult res) =>
                 {
                 },
-                MailGroup.system, check_mail.Value.mail_no, 1);
+                MailGroup.Shop, check_mail.Value.mail_no, 1);
         }
 
         bool inBag = false;

@@ -150,7 +150,7 @@ public class ShopBoxWindow : UiPanelControl
 		{
 			if (m_SelectBar != null)
 			{
-				m_SelectBar.ChangeColor(bFocus: false);
+				m_SelectBar.ChangeColor(isSelect: false);
 			}
 			m_SelectBar = null;
 			m_SelectItemInfo = null;
@@ -244,7 +244,7 @@ public class ShopBoxWindow : UiPanelControl
 		{
 			mailInfos = dst;
 			m_isRestExist = isRestExist;
-		}, MailGroup.SHOPBOX);
+		}, MailGroup.Shop);
 		List<ShopBoxItemInfo> list = new List<ShopBoxItemInfo>();
 		MailInfo[] array = mailInfos;
 		foreach (MailInfo mailInfo in array)
@@ -412,7 +412,7 @@ public class ShopBoxWindow : UiPanelControl
 				}
 				else
 				{
-					m_BarList[i].ChangeColor(bFocus: false);
+					m_BarList[i].ChangeColor(isSelect: false);
 				}
 			}
 			else if (num2 == 0)
@@ -466,9 +466,9 @@ public class ShopBoxWindow : UiPanelControl
 				ShopBoxItemInfo shopItemInfo = component.ShopItemInfo;
 				if (m_SelectBar != null)
 				{
-					m_SelectBar.ChangeColor(bFocus: false);
+					m_SelectBar.ChangeColor(isSelect: false);
 				}
-				component.ChangeColor(bFocus: true);
+				component.ChangeColor(isSelect: true);
 				m_SelectItemInfo = shopItemInfo;
 				m_SelectBar = component;
 				m_Detail.SetInfo(shopItemInfo);
