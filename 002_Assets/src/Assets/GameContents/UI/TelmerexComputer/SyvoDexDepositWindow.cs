@@ -239,7 +239,7 @@ public class SyvoDexDepositWindow : UiPanelControl
         {
             if ((UnityEngine.Object)m_SelectBar != (UnityEngine.Object)null)
             {
-                m_SelectBar.ChangeColor();
+                m_SelectBar.ChangeColor(false);
                 m_SelectBar = null;
             }
             m_SelectBag = null;
@@ -349,7 +349,7 @@ public class SyvoDexDepositWindow : UiPanelControl
         }
         if ((UnityEngine.Object)m_SelectBar != (UnityEngine.Object)null)
         {
-            m_SelectBar.ChangeColor();
+            m_SelectBar.ChangeColor(false);
         }
         m_SelectBar = null;
         m_SelectBag = null;
@@ -390,7 +390,7 @@ public class SyvoDexDepositWindow : UiPanelControl
                 if (itemElement != null)
                 {
                     m_BarList[i].SetBag(m_SelectList[num2]);
-                    m_BarList[i].SetLabel(itemElement.JpNameWithColor);
+                    m_BarList[i].SetLabel(itemElement.JpNameWithColor, string.Empty);
                     if (itemElement.itemKind == 2 || itemElement.itemKind == 3)
                     {
                         bool equipMark = (itemElement.isShortCut > 0) ? ShortCutManager.m_inst.myCharaShortcut.IsShortCut(m_SelectList[num2].itemUniqueNo) : false;
@@ -405,7 +405,7 @@ public class SyvoDexDepositWindow : UiPanelControl
                     }
                     else
                     {
-                        m_BarList[i].SetEquipMark(false);
+                        m_BarList[i].SetEquipMark(false, string.Empty, Color.white, Color.white);
                     }
                 }
             }
@@ -454,7 +454,7 @@ public class SyvoDexDepositWindow : UiPanelControl
         SortFilterUtil.ExecSortItem(ref m_SelectList, m_NowSortKind);
         if ((UnityEngine.Object)m_SelectBar != (UnityEngine.Object)null)
         {
-            m_SelectBar.ChangeColor();
+            m_SelectBar.ChangeColor(false);
         }
         m_SelectBar = null;
         m_SelectBag = null;
@@ -471,7 +471,7 @@ public class SyvoDexDepositWindow : UiPanelControl
             SortFilterUtil.ExecSortItem(ref m_SelectList, m_NowSortKind);
             if ((UnityEngine.Object)m_SelectBar != (UnityEngine.Object)null)
             {
-                m_SelectBar.ChangeColor();
+                m_SelectBar.ChangeColor(false);
             }
             m_SelectBar = null;
             m_SelectBag = null;
@@ -492,7 +492,7 @@ public class SyvoDexDepositWindow : UiPanelControl
                     manager.IsWait = true;
                     if ((UnityEngine.Object)m_SelectBar != (UnityEngine.Object)null)
                     {
-                        m_SelectBar.ChangeColor();
+                        m_SelectBar.ChangeColor(false);
                     }
                     component.ChangeColor(true);
                     m_SelectBag = component.Bag;
@@ -624,7 +624,7 @@ public class SyvoDexDepositWindow : UiPanelControl
         m_BarPageCtrl.NowPage = 1;
         if ((UnityEngine.Object)m_SelectBar != (UnityEngine.Object)null)
         {
-            m_SelectBar.ChangeColor();
+            m_SelectBar.ChangeColor(false);
         }
         m_SelectBar = null;
         m_SelectBag = null;
@@ -780,7 +780,7 @@ public class SyvoDexDepositWindow : UiPanelControl
                 }
             }
             UIFocusableItemLinkUtility.FormatPageCtrl(m_FocusCom, left, m_CategoryButtonObj, a_page_ctrl);
-            m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_CategoryButtonObj, a_page_ctrl[1], m_BarList[0].gameObject, m_SortButtonObj));
+            m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_CategoryButtonObj, a_page_ctrl[1], m_BarList[0].gameObject, m_SortButtonObj, null));
             m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_SortButtonObj, a_page_ctrl[1], m_BarList[0].gameObject, null, m_CategoryButtonObj));
             m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_CloseButtonObj, a_page_ctrl[1], m_CategoryButtonObj, null, a_page_ctrl[1]));
             m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(a_page_ctrl[1], m_SortButtonObj, m_SortButtonObj, m_SendButtonObj, a_page_ctrl[0]));

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ItemBagConstants;
 
 /// <summary>
 /// アソビマーケット用選択ウィンドウ
