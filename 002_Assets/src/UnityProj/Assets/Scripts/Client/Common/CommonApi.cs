@@ -821,7 +821,7 @@ public partial class CommonApi : CommonUtil
 
 	public static Coroutine TradeFirstUploadStart(System.Action<ServerApiResult> dst, int limit_player_no, bool from_garage, int pay_money, MinimumItemInfo[] pay_itemS)
 	{
-		return TradeFirstUploadStart(dst, limit_player_no, from_garage, pay_money, (MinimumItemInfo[])null);
+		return TradeFirstUploadStart(dst, limit_player_no, from_garage, pay_money, pay_itemS, null);
 	}
 
 
