@@ -124,7 +124,7 @@ public class GameLogoScene : MonoBehaviour
 
 
 
-		var skipPanel = Gacha.GachaDirection.DirectionSkipPanel.Create(
+		var skipPanel = GachaDirection.DirectionSkipPanel.Create(
 			() =>
 			{
 				doSkip = true;
