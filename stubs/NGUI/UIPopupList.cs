@@ -5,6 +5,10 @@ using UnityEngine;
 public class UIPopupList : MonoBehaviour
 {
 	public List<string> items = new List<string>();
+	// Label that shows the chosen item.
+	public UILabel textLabel;
+	// Space around the items of the opened list.
+	public Vector2 padding = new Vector2(4f, 4f);
 
 	[SerializeField] string mSelectedItem;
 

@@ -504,7 +504,7 @@ public class PvRanking : UiPanelControl
 		FriendProfileExec.Create(
 		( FriendManager.Result res ) => {
 			//フレンド申請に成功していたら終了させる
-			if( res == FriendManager.Result.SUCCESS )
+			if( res == FriendManager.Result.Close )
 			{
 				m_Result( true );
 				//生成したプロフィールパネル以外削除

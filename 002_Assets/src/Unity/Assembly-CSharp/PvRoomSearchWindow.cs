@@ -755,7 +755,7 @@ public class PvRoomSearchWindow : UiPanelControl
 		}
 		else
 		{
-			yield return CommonApi.PvpListRoomStart(response: delegate (PvpListRoomResponsePacket res)
+			yield return CommonApi.PvpListRoomStart(dst: delegate (PvpListRoomResponsePacket res)
 			{
 				foreach (PvpRoomInfo info in res.infoS)
 				{
@@ -768,7 +768,7 @@ public class PvRoomSearchWindow : UiPanelControl
 
 					roomInfo.Add(info);
 				}
-			}, category: 0, mode: GetSeachTeamType(m_NowCategory), count_mode: m_roomMode == COUNT_MODE.ON);
+			}, serch_organize_type: 0, search_teamType: GetSeachTeamType(m_NowCategory), is_count_mode: m_roomMode == COUNT_MODE.ON);
 
 			// レベル無制限ではない場合
 			// レベル帯の真偽を見る

@@ -493,7 +493,7 @@ public class UIFocusableComponent : MonoBehaviour
 		}
 	}
 	
-	public void SetParts(List<GameObject> list, bool isReset)
+	public void SetParts(List<GameObject> list, bool isReset = true)
 	{
 		parts = list;
 		

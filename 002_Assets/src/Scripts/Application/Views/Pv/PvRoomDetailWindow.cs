@@ -866,7 +866,7 @@ public class PvRoomDetailWindow : UiPanelControl
 
 		for(int i = 0; i < m_DetailInfo.playerInfoS.Length; i ++ )
 		{
-			if (m_DetailInfo.playerInfoS[i].team_type == _team_idx)
+			if ((int)m_DetailInfo.playerInfoS[i].team_type == _team_idx)
 			{
 				memberCount_team++;
 			}

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine.Haguruma.Input;
-using UnityEngine.Haguruma.UI;
 using UnityEngine;
 
 public class PvRoomPassInputWindow : UiPanelControl

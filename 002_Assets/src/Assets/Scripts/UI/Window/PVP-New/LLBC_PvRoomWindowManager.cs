@@ -351,8 +351,8 @@ public class PvRoomWindowManager : MonoBehaviour
         for(int i = 0; i < rule.Count; i++)
         {
             if (IsEventPvP && rule[i].shopNo == 0) { continue; }
-            if (!isChooseableGuild && (rule[i].teamType == PvRuleElement.TeamType.GUILD)) _isChooseableGuild = true;
-            else if (!isChooseableParty && (rule[i].teamType == PvRuleElement.TeamType.PARTY)) _isChooseableParty = true;
+            if (!isChooseableGuild && (rule[i].teamType == (byte)PvRuleElement.TeamType.GUILD)) _isChooseableGuild = true;
+            else if (!isChooseableParty && (rule[i].teamType == (byte)PvRuleElement.TeamType.PARTY)) _isChooseableParty = true;
         }
     }
 
@@ -424,18 +424,18 @@ public class PvRoomWindowManager : MonoBehaviour
         //通常戦のみでチェック
         yield return CommonApi.PvpListRoomStart(
             res => { uid = res.reserve_map_uid; },
-            shopNo: 0,
-            filter_teamType: PvRuleElement.TeamType.SEACH_INVALID,
-            isPartyOrCount: false
+            serch_organize_type: 0,
+            search_teamType: PvRuleElement.TeamType.SEACH_INVALID,
+            is_count_mode: false
             );
         if( uid == 0)
         {
             //他もチェック
             yield return CommonApi.PvpListRoomStart(
                 res => { uid = res.reserve_map_uid; },
-                shopNo: 0,
-                filter_teamType: PvRuleElement.TeamType.SEACH_INVALID,
-                isPartyOrCount: true
+                serch_organize_type: 0,
+                search_teamType: PvRuleElement.TeamType.SEACH_INVALID,
+                is_count_mode: true
                 );
         }
 
@@ -575,9 +575,9 @@ public class PvRoomWindowManager : MonoBehaviour
             m_guildInfo = in_info;
         },
         0,
-        isSelfGuildIfNotJoinThenFalse : true,
-        errorCheck : true,
-        isAlertShowIfDifferentServer : false
+        true,
+        true,
+        false
         );
     }
 }
