@@ -3,7 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Cute;
+using static UGUI.DungeonController.PvController;
 using UGUI;
 using UnityEngine;
 using UnityEngine.Events;
@@ -311,7 +311,7 @@ public class DefenseController : DungeonControllerSuperClass
 
     public override void ResponseNotify(PvpNotifyType _type)
     {
-        if (_type == PvpNotifyType.Start)
+        if (_type == PvpNotifyType.PvpNotifyType_Start)
         {
             state = PvState.Playing;
             BattleStartUICreate();
@@ -327,12 +327,12 @@ public class DefenseController : DungeonControllerSuperClass
             }
             ChangeBgm(roomElement.fightBgmName);
         }
-        else if (_type == PvpNotifyType.End)
+        else if (_type == PvpNotifyType.PvpNotifyType_Finish)
         {
             state = PvState.End;
             SetCountTime(Time.unscaledTime, 0);
         }
-        else if (_type == PvpNotifyType.Exit)
+        else if (_type == PvpNotifyType.PvpNotifyType_Stop)
         {
             ExitStart();
         }

@@ -171,6 +171,11 @@ public class SoundManager : MonoBehaviour
 		m_BgmState = BgmState.FadeIn;
 	}
 
+	public void BgmFadeOut()
+	{
+		BgmFadeOut( 1f );
+	}
+
 	public void BgmFadeOut( float in_fadeTime )
 	{
 		m_BgmFadeTime = in_fadeTime;

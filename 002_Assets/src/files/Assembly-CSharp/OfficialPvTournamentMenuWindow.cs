@@ -171,7 +171,7 @@ public class OfficialPvTournamentMenuWindow : UiPanelControl
 		m_RuleButtonLabel.text = StringTable.GetStringTable(3317u);
 		m_RankingButtonLabel.text = StringTable.GetStringTable(3416u);
 		m_RankingButton02Label.text = StringTable.GetStringTable(3459u);
-		m_CloseButtonLabel.text = StringTable.GetStringTable(0u);
+		m_CloseButtonLabel.text = StringTable.GetStringTable(0);
 		m_LeaderTextLabel.text = StringTable.GetStringTable(3361u);
 		m_RankTextLabel.text = StringTable.GetStringTable(3363u);
 		m_MemberTextLabel.text = StringTable.GetStringTable(3357u);

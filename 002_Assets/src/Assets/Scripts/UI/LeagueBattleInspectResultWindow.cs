@@ -25,7 +25,7 @@ public class LeagueBattleInspectResultWindow : UiPanelControl
     private List<GameObject> m_blueTeamBarList;
     private GameObject m_teamBarPrefab;
     private TeamRank[] m_teamRanks = null;
-    private PvpRoomDetailInfo m_myRoomDetailInfo = null;
+    private PvpRoomDetailInfo m_myRoomDetailInfo = default(PvpRoomDetailInfo);
     private PvpRoomPalyerInfo[] m_playerList = null;
     private CompactDictionary<int, int> m_rankPointList;
     private UIFocusableComponent m_FocusCom;

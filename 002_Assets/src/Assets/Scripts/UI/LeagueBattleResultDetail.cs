@@ -35,7 +35,7 @@ public class LeagueBattleResultDetail : UiPanelControl
     private GameObject freeBarPrefab;
     private GameObject teamBarPrefab;
     private TeamRank[] teamRanks = null;
-    private PvpRoomDetailInfo myRoomDetailInfo = null;
+    private PvpRoomDetailInfo myRoomDetailInfo = default(PvpRoomDetailInfo);
     private PvpRoomPalyerInfo? myInfo = null;
     private PvpRoomPalyerInfo[] playerList = null;
     private int m_rank_point = 0;   // ランクポイント

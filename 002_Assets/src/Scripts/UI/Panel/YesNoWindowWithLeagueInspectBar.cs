@@ -1,5 +1,5 @@
 using System;
-using LeagueUtil;
+using static LeagueUtil;
 using UnityEngine;
 
 public class YesNoWindowWithLeagueInspectBar : YesNoExec

@@ -302,7 +302,7 @@ public sealed class LeagueUtil
 	/// </summary>
 	public class LeagueInspectionInfo
 	{
-		public PvpRoomInfo				roomInfo			= null;		// ルーム情報
+		public PvpRoomInfo				roomInfo			= default(PvpRoomInfo);		// ルーム情報
 		public PvpRoomDetailInfo?		roomDetailInfo		= null;		// ルーム詳細情報
 		public LeagueStatusGetResponse[]	leagueStatusS		= null;		// リーグ状態S
 		public LeagueResultGetResponse[]	leagueResultS		= null;		// リーグ結果S

@@ -95,11 +95,11 @@ public class OfficialPvRankingWindow : UiPanelControl
 		// タイトル
 		if (m_IsFinal)
 		{
-			TitleLabel.text = StringTable.GetStringTable(3460, this);
+			TitleLabel.text = StringTable.GetStringTable(3460);
 		}
 		else
 		{
-			TitleLabel.text = StringTable.GetStringTable(3459, this);
+			TitleLabel.text = StringTable.GetStringTable(3459);
 		}
 
         // 自分がランクインしているか否かに合わせて非表示・表示にする
@@ -125,7 +125,7 @@ public class OfficialPvRankingWindow : UiPanelControl
 
 		// 閉じるボタン
         // 閉じるボタンに表示するラベル
-        CloseLabel.text = StringTable.GetStringTable(0, this);//戻る
+        CloseLabel.text = StringTable.GetStringTable(0);//戻る
 
         this.CreateBar();
 

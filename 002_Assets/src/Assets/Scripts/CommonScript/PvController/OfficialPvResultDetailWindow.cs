@@ -38,7 +38,7 @@ public class OfficialPvResultDetailWindow : UiPanelControl
 		barList = new List<GameObject>();
 		barPrefab = Resources.Load("ui/OfficialPvWindow/OfficialPvResultBar") as GameObject;
 
-		TitleLabel.text = StringTable.GetStringTable(1127, this);    //チーム結果
+		TitleLabel.text = StringTable.GetStringTable(1127);    //チーム結果
 	}
 
 	/// <summary>

@@ -58,8 +58,8 @@ public class OfficialPvResultWindow : UiPanelControl
 		barList = new List<GameObject>();
 		barPrefab = Resources.Load("ui/OfficialPvWindow/OfficialPvResultBar") as GameObject;
 
-		TitleLabel.text = StringTable.GetStringTable(1118, this);    //大会結果
-		ExitButtonLabel.text = StringTable.GetStringTable(1125, this);    //大会に戻る
+		TitleLabel.text = StringTable.GetStringTable(1118);    //大会結果
+		ExitButtonLabel.text = StringTable.GetStringTable(1125);    //大会に戻る
 		ResultSprite.enabled = false;
 
 	}
@@ -86,7 +86,7 @@ public class OfficialPvResultWindow : UiPanelControl
 		yield return CommonApi.PvpGetRoomDetailStart(info => { myRoomDetailInfo = info.Value; });
 
 		// 対戦PvPの場合
-		if (PlayerController.inst.fieldPlayer.teamType == OfficialPvpTeamdata.TEAM_TYPE.NONE)
+		if (PlayerController.inst.fieldPlayer.teamType == GameConstants.TeamType.Empty)
 		{
 			ResultSprite.spriteName = "titlelogo";
 		}
@@ -100,7 +100,7 @@ public class OfficialPvResultWindow : UiPanelControl
 		}
 		else if (myRoomDetailInfo.winTeamIndex > 0 &&
 			myRoomDetailInfo.winTeamIndex < myRoomDetailInfo.teamInfoS.Length &&
-			myRoomDetailInfo.teamInfoS[myRoomDetailInfo.winTeamIndex].team_type != OfficialPvpTeamdata.TEAM_TYPE.NONE)
+			myRoomDetailInfo.teamInfoS[myRoomDetailInfo.winTeamIndex].team_type != GameConstants.TeamType.Empty)
 		{
 			ResultSprite.spriteName = "pvp_f_lose";
 		}
@@ -117,7 +117,7 @@ public class OfficialPvResultWindow : UiPanelControl
 		var teamInfoList = new List<PvpRoomTeamInfo>(myRoomDetailInfo.teamInfoS);
 		for (int i = 0; i < teamInfoList.Count; i++)
 		{
-			if (teamInfoList[i].team_type == OfficialPvpTeamdata.TEAM_TYPE.NONE)
+			if (teamInfoList[i].team_type == GameConstants.TeamType.Empty)
 			{
 				teamInfoList.Remove(teamInfoList[i]);
 				break;
@@ -163,7 +163,7 @@ public class OfficialPvResultWindow : UiPanelControl
 		// コネクトダイアログ削除
 		CommonUtil.DeleteConnectDialog();
 
-		if (PlayerController.inst.fieldPlayer.teamType != OfficialPvpTeamdata.TEAM_TYPE.NONE)
+		if (PlayerController.inst.fieldPlayer.teamType != GameConstants.TeamType.Empty)
 		{
 			// 詳細ウィンドウ表示
 			ResultDetailWindow = OfficialPvResultDetailWindow.Create();
@@ -236,7 +236,7 @@ public class OfficialPvResultWindow : UiPanelControl
 		//決定ボタン
 		objList.Add(ExitButtonLabel.transform.parent.gameObject);
 
-		if (PlayerController.inst.fieldPlayer.teamType != OfficialPvpTeamdata.TEAM_TYPE.NONE)
+		if (PlayerController.inst.fieldPlayer.teamType != GameConstants.TeamType.Empty)
 		{
 			objList.AddRange(ResultDetailWindow.GetFocusObjList());
 		}

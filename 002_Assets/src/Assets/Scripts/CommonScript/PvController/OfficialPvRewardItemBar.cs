@@ -16,11 +16,11 @@ public class OfficialPvRewardItemBar : MonoBehaviour
 		// 上限と下限が同じなら上限だけ
 		if(rank_reward.lank_upper_limit == rank_reward.lank_lower_limit)
 		{
-			TargetRankLabel.text = string.Format(StringTable.GetStringTable(3349, this), rank_reward.lank_upper_limit);
+			TargetRankLabel.text = string.Format(StringTable.GetStringTable(3349), rank_reward.lank_upper_limit);
 		}
 		else
 		{
-			TargetRankLabel.text = string.Format(StringTable.GetStringTable(3350, this), rank_reward.lank_upper_limit ,rank_reward.lank_lower_limit);
+			TargetRankLabel.text = string.Format(StringTable.GetStringTable(3350), rank_reward.lank_upper_limit ,rank_reward.lank_lower_limit);
 		}
 		var dst = GlobalResources.instance.itemData.find(rank_reward.reward_item_no);
 		ItemNameLabel.text = dst.jpName + "x" + rank_reward.reward_item_num;

@@ -112,7 +112,7 @@ public class OfficialPvPreliminaryMenuWindow : UiPanelControl
         CommonUtilBase.CreateConnectDialog();
 
         var nowTime = DateTime.Now;
-        yield return OfficialPvMenuManager.GetNowTime(t => { nowTime = (DateTime)t; }, isUIControl: true);
+        yield return OfficialPvMenuManager.GetNowTime(t => { nowTime = (DateTime)t; });
         var gameStartTime = TimeSpan.Parse(PvInSessionRule.game_start_time);
         var gameEndTime = TimeSpan.Parse(PvInSessionRule.game_end_time);
 

@@ -108,7 +108,7 @@ public class OfficialPvTeamInfoWindow : UiPanelControl
 		result = res;
 		myTeamData = teamData;
 		PvInSessionEle = ele;
-		PvState = OfficialPvMenuManager.GetOfficialPvState(PvInSessionEle);
+		PvState = OfficialPvMenuManager.GetOfficialPvState(PvInSessionEle, true);
 
 		int useRuleNo = (PvState == OfficialPvMenuManager.OfficialPvState.FinalSelection) ? PvInSessionEle.finalselection_rule_no : PvInSessionEle.qualifying_rule_no;
 		PvInSessionRuleEle = GlobalResources.instance.officialPvRuleData.find(useRuleNo);

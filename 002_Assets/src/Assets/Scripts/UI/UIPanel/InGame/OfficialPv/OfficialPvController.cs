@@ -246,7 +246,7 @@ public class OfficialPvController : DungeonControllerSuperClass
 
     public override void ResponseNotify(PvpNotifyType in_type)
     {
-        if (in_type == PvpNotifyType.MatchingGame)
+        if (in_type == PvpNotifyType.PvpNotifyType_Start)
         {
             PlayerController.inst.attackCollisionManager.Dispose();
             GameSystem.inst.attackCollisionManager.Dispose();
@@ -258,11 +258,11 @@ public class OfficialPvController : DungeonControllerSuperClass
             }
             StartCoroutine(RoomRemove());
         }
-        else if (in_type == PvpNotifyType.FinishGame)
+        else if (in_type == PvpNotifyType.PvpNotifyType_Finish)
         {
             state = PvController.PvState.End;
         }
-        else if (in_type == PvpNotifyType.FailedMatching)
+        else if (in_type == PvpNotifyType.PvpNotifyType_Stop)
         {
             StartCoroutine(PvCancel());
         }
@@ -320,7 +320,7 @@ public class OfficialPvController : DungeonControllerSuperClass
         {
             return;
         }
-        countPanel = UGUI.UIUtil.CreateUI<UGUI.DungeonController.PvpCountPanel>(CountPrefabPath);
+        countPanel = UGUI.UIUtil.CreateUI<UGUI.DungeonController.PvpCountPanel>(CountPrefabPath, null);
 
         UIManager.inst.mainUI.RegistPvpPanel(countPanel.gameObject);
     }

@@ -69,11 +69,11 @@ public class OfficialPvEndMenuWindow : UiPanelControl
 		{
 			case "PreliminaryRankButton":	// 予選ランキング
 				gameObject.SetActive(false);
-				OfficialPvRankingWindow.Create(( bool res) => { gameObject.SetActive(true); }, PvInSessionEle, false, false);
+				OfficialPvRankingWindow.Create(( bool res) => { gameObject.SetActive(true); }, PvInSessionEle, false, false, 0);
 				break;
 			case "FinalRankButton":	// 決勝ランキング
 				gameObject.SetActive(false);
-				OfficialPvRankingWindow.Create(( bool res) => { gameObject.SetActive(true); }, PvInSessionEle, true, false);
+				OfficialPvRankingWindow.Create(( bool res) => { gameObject.SetActive(true); }, PvInSessionEle, true, false, 0);
 				break;
 			case "CloseButton":	// 閉じる
 				result(GameConstants.WindowResult.Close);

@@ -302,7 +302,7 @@ public class TowerAttackController : DungeonControllerSuperClass
         if (countPanel)
             return;
 
-        countPanel = UGUI.UIUtil.CreateUI<UGUI.DungeonController.PvpCountPanel>(CountPrefabPath);
+        countPanel = UGUI.UIUtil.CreateUI<UGUI.DungeonController.PvpCountPanel>(CountPrefabPath, null);
         UIManager.inst.mainUI.RegistPvpPanel(countPanel.gameObject);
 
         redResultCountLabel.text = m_NowFortInfo.owner_guild_name;

@@ -22,7 +22,7 @@ public class OfficialPvWatchingBar : MonoBehaviour
 	private GameObject eventReceiver = null;
 	private string callWhenSelected = string.Empty;
 
-	private PvpRoomInfo roomInfo = null;
+	private PvpRoomInfo roomInfo = default(PvpRoomInfo);
 	public PvpRoomInfo RoomInfo { get { return this.roomInfo; } }
 	
 	// ルーム番号.

@@ -312,7 +312,7 @@ public class OfficialPvWatchingMenuWindow : UiPanelControl
 			}
 
 			//バープレハブ生成.
-			GameObject bar = barPrefab.CreatePreUI( Grid.transform );
+			GameObject bar = CommonApiBase.CreatePreUI( barPrefab, Grid.transform );
 			//nullエラーを回避するためnullチェック.
 			if( bar != null ) {
 				//背景設置など諸々のUIコンポーネント追加.
@@ -330,7 +330,7 @@ public class OfficialPvWatchingMenuWindow : UiPanelControl
 		// ルーム情報が存在しない場合.
 		if( isNotExsitFlag == true ) {
 			//バープレハブ生成.
-			GameObject bar = barPrefab.CreatePreUI( Grid.transform );
+			GameObject bar = CommonApiBase.CreatePreUI( barPrefab, Grid.transform );
 			//背景設置など諸々のUIコンポーネント追加.
 			UIDragPanelContents dragPanelContents = bar.AddComponent<UIDragPanelContents>();
 			dragPanelContents.draggablePanel = this.ParentDraggablePanel;
@@ -516,7 +516,7 @@ public class OfficialPvWatchingMenuWindow : UiPanelControl
 			{
 				this.gameObject.SetActive( true );
 				StartCoroutine( InfoUpdate() );
-			}, PvInSessionEle, isTournament: false, fromWatching: true, team_no: TeamNo );
+			}, PvInSessionEle, _isFinal: false, _isMyRankVisible: true, in_myTeamNo: TeamNo );
 		}
 		else if( this.isTournament == false ) {
 			OfficialPvRankingMenu.Create( ( GameConstants.WindowResult res ) =>
@@ -530,7 +530,7 @@ public class OfficialPvWatchingMenuWindow : UiPanelControl
 			{
 				this.gameObject.SetActive( true );
 				StartCoroutine( InfoUpdate() );
-			}, PvInSessionEle, isTournament: true, fromWatching: true, team_no: TeamNo );
+			}, PvInSessionEle, _isFinal: true, _isMyRankVisible: true, in_myTeamNo: TeamNo );
 		}
 	}
 
@@ -544,7 +544,7 @@ public class OfficialPvWatchingMenuWindow : UiPanelControl
 		{
 			this.gameObject.SetActive( true );
 			StartCoroutine( InfoUpdate() );
-		}, PvInSessionEle, isTournament: false, fromWatching: true, team_no: TeamNo );
+		}, PvInSessionEle, _isFinal: false, _isMyRankVisible: true, in_myTeamNo: TeamNo );
 	}
 
 	/// <summary>
