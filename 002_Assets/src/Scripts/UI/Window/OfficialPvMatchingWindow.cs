@@ -430,7 +430,7 @@ public class OfficialPvMatchingWindow : UiPanelControl
 				if (team_no != foundRoomDetail.Value.teamInfoS[i].guild_no)
 				{
 					// 関係のない状態が入ってくれば成功
-					if (foundRoomDetail.Value.teamInfoS[i].team_type != PvpRoomDetailInfo.TeamState.None)
+					if (foundRoomDetail.Value.teamInfoS[i].team_type != GameConstants.TeamType.Empty)
 					{
 						dst.Invoke(true, room_uid);
 						yield break;
@@ -457,7 +457,7 @@ public class OfficialPvMatchingWindow : UiPanelControl
 					if (team_no != detail.Value.teamInfoS[i].guild_no)
 					{
 						// 関係のない状態が入ってくれば成功
-						if (detail.Value.teamInfoS[i].team_type != PvpRoomDetailInfo.TeamState.None)
+						if (detail.Value.teamInfoS[i].team_type != GameConstants.TeamType.Empty)
 						{
 							dst.Invoke(true, room_uid);
 							yield break;

@@ -126,7 +126,7 @@ public class LeagueRewardWindow : UiPanelControl
 			// 今週のPvP職業別ランキング報酬を表示
 			case RewardCategory.PvP_Job:
 			{
-				LeagueRankingRewardElement[] eleArr	= GlobalResources.instance.leagueRankingRewardData.findArray(LeagueRankingRewardElement.LEAGUE_MODE.PVP, LeagueRankingRewardElement.RANKING_MODE.JOB);
+				LeagueRankingRewardElement[] eleArr	= GlobalResources.instance.leagueRankingRewardData.findArray(LeagueRankingRewardElement.LEAGUE_MODE.PVP, LeagueRankingRewardElement.RANKING_MODE.FEATURE);
 				for (int i = 0; i < eleArr.Length; i++)
 				{
 					this.CreateRankingRewardBar(eleArr[i], i);

@@ -607,13 +607,13 @@ public class LeagueMenuWindow : UiPanelControl
 	private IEnumerator ItemUseTask(InventoryListResponsePacket.Bag bag)
 	{
 		CommonUtilBase.CreateConnectDialog();
-		InventoryUseResponsePacket.Result result = InventoryUseResponsePacket.Result.APIRESULT_OK;
+		InventoryUseResponsePacket.Result result = InventoryUseResponsePacket.Result.OK;
 		yield return NetManager.inst.ExchangePacket(delegate(InventoryUseResponsePacket obj)
 		{
 			result = obj.inResult;
 		}, new InventoryUseRequestPacket(bag.itemUniqueNo, true));
 		CommonUtilBase.DeleteConnectDialog();
-		if (result == InventoryUseResponsePacket.Result.APIRESULT_OK)
+		if (result == InventoryUseResponsePacket.Result.OK)
 		{
 			m_isBackKey = true;
 			base.gameObject.SetActive(true);
@@ -623,11 +623,11 @@ public class LeagueMenuWindow : UiPanelControl
 			yield break;
 		}
 		string message = StringTable.GetStringTable(324);
-		if (result == InventoryUseResponsePacket.Result.APIRESULT_ALREADY_FULL)
+		if (result == InventoryUseResponsePacket.Result.NG_MAX_LEAGUE_STAMINA)
 		{
 			message = StringTable.GetStringTable(341);
 		}
-		else if (result == InventoryUseResponsePacket.Result.APIRESULT_LIMITMAX)
+		else if (result == InventoryUseResponsePacket.Result.NG_MAX_LEAGUE_ITEM_USE)
 		{
 			message = StringTable.GetStringTable(5043);
 		}

@@ -241,7 +241,7 @@ public class OfficialPvMenuManager : MonoBehaviour {
                 {
                     myTeam(null);
                 }
-            }, ele.tournament_no);
+            }, ele.tournament_no, 0);
         }
         else
         {
