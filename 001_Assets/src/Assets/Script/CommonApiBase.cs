@@ -32,6 +32,11 @@ public class CommonApiBase : CommonUtilBase
 		return CreateUi(null, uiRootName, resoucePath, multipleOk);
 	}
 
+	public static GameObject CreateUi(GameObject parentObj, string uiRootName, string resoucePath)
+	{
+		return CreateUi(parentObj, uiRootName, resoucePath, false);
+	}
+
 	public static GameObject CreateUi(GameObject parentObj, string uiRootName, string resoucePath, bool multipleOk)
 	{
 		GameObject uiRoot = parentObj;

@@ -1,4 +1,3 @@
-using ClientDataType;
 using SkillBoost;
 using System;
 using System.Collections;

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using GameDataElements;
-using GameDataStores;
 using UnityEngine;
 
 public class SiegeMenuWindow : UiPanelControl
@@ -13,6 +11,7 @@ public class SiegeMenuWindow : UiPanelControl
         PreparationRoom,    //攻城戦準備ルーム
         FortsOwner,         //城を攻める
         FortsNotOwner,      //攻城戦ルームを作成する
+        NoFort,             //砦なし
     }
 
     /// <summary>
@@ -75,7 +74,7 @@ public class SiegeMenuWindow : UiPanelControl
 
     #endregion
 
-    private AllianceData m_MyAllianceInfo = null;
+    private AllianceData m_MyAllianceInfo = default(AllianceData);
 
     private bool m_isParentGuildMaster;
     private bool m_isParentGuildSubMaster;
@@ -558,9 +557,9 @@ public class SiegeMenuWindow : UiPanelControl
 
         for (int i = 0; i < m_AllianceDatas.Length; ++i)
         {
-            GameObject barObject = CommonApiBase.CreateUi(
-                m_AllianceGuildScrollBarPanel.BarRoot.gameObject,
-                m_AllianceBarPrefab);
+            GameObject barObject = CommonApiBase.CreatePreUI(
+                m_AllianceBarPrefab,
+                m_AllianceGuildScrollBarPanel.BarRoot.transform);
 
             if (barObject != null)
             {
@@ -591,9 +590,9 @@ public class SiegeMenuWindow : UiPanelControl
             //同盟募集ガイドバー
             if (m_isParentGuildMaster || m_isParentGuildSubMaster)
             {
-                GameObject barObject = CommonApiBase.CreateUi(
-                    m_AllianceGuildScrollBarPanel.BarRoot.gameObject,
-                    m_AllianceBarPrefab);
+                GameObject barObject = CommonApiBase.CreatePreUI(
+                    m_AllianceBarPrefab,
+                    m_AllianceGuildScrollBarPanel.BarRoot.transform);
 
                 if (barObject != null)
                 {
@@ -849,9 +848,9 @@ public class SiegeMenuWindow : UiPanelControl
             }
 
 
-            GameObject barObject = CommonApiBase.CreateUi(
-                m_FortScrollBarPanel.BarRoot.gameObject,
-                m_FortBarPrefab);
+            GameObject barObject = CommonApiBase.CreatePreUI(
+                m_FortBarPrefab,
+                m_FortScrollBarPanel.BarRoot.transform);
 
             if (barObject != null)
             {
