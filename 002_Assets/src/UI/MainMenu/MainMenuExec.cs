@@ -3,6 +3,7 @@ using System.Linq;
 using Config;
 using UnityEngine;
 using MobBook;
+using UGUI.DungeonController;
 
 public static class MainMenuExec
 {
@@ -240,7 +241,7 @@ public static class MainMenuExec
 				break;
 
 			case UIManagerKind.COLLECT_BOOK:
-				GameSystem.inst.nowWindowManager = CollectBookMenuManager.Create(PlayerController.inst.playerStatus.charaNo).gameObject;
+				GameSystem.inst.nowWindowManager = CollectBookMenuManager.Create(PlayerController.inst.playerStatus.charaNo, null).gameObject;
 				break;
 
 			case UIManagerKind.PET_COLLECTS:

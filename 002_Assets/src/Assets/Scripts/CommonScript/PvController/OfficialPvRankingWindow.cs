@@ -95,11 +95,11 @@ public class OfficialPvRankingWindow : UiPanelControl
 		// タイトル
 		if (m_IsFinal)
 		{
-			TitleLabel.text = StringTable.GetStringTable(3460, this);
+			TitleLabel.text = StringTable.GetStringTable(3460);
 		}
 		else
 		{
-			TitleLabel.text = StringTable.GetStringTable(3459, this);
+			TitleLabel.text = StringTable.GetStringTable(3459);
 		}
 
         // 自分がランクインしているか否かに合わせて非表示・表示にする
@@ -125,7 +125,7 @@ public class OfficialPvRankingWindow : UiPanelControl
 
 		// 閉じるボタン
         // 閉じるボタンに表示するラベル
-        CloseLabel.text = StringTable.GetStringTable(0, this);//戻る
+        CloseLabel.text = StringTable.GetStringTable(0);//戻る
 
         this.CreateBar();
 
@@ -163,7 +163,7 @@ public class OfficialPvRankingWindow : UiPanelControl
 		CommonUtil.CreateConnectDialog();
 		
 		// ルームの進捗情報取得
-		PvpTotalRankingCorse corse = (m_IsFinal) ? PvpTotalRankingCorse.PVP_TOURNAMENT_TOTALSCORE_RANKING_FINAL : PvpTotalRankingCorse.PVP_TOURNAMENT_TOTALSCORE_RANKING_PRELIMS;
+		PvpTotalRankingCorse corse = (m_IsFinal) ? PvpTotalRankingCorse.OPvPFinal : PvpTotalRankingCorse.OPvP;
 		yield return CommonApi.PvpGetTotalRankingStart(dst => { m_Ranking = new PvpTotalRanking[dst.Length]; dst.CopyTo(m_Ranking, 0); }, corse,m_PvInSessionEle.tournament_no);
 
 		// 最大ページ数設定

@@ -798,7 +798,7 @@ public partial class CommonApi : CommonUtil
 			//サーバー側の返答結果
 			ServerApiResult resAPIResult = ServerApiResult.GAMEAPIRESULT_OK;
 			//種別がなかった場合は削除
-			if (shortcut.value1 == ShortcutKind.kind_none)
+			if (shortcut.value1 == ShortcutKind.Non)
 			{
 				yield return CommonApi.SkillShortcutRemove((SkillShortcutRemoveResponse res)=> { resAPIResult = res.result; }, saveSetNo, targetPage,targetSlot);
 			}
@@ -821,7 +821,7 @@ public partial class CommonApi : CommonUtil
 
 	public static Coroutine TradeFirstUploadStart(System.Action<ServerApiResult> dst, int limit_player_no, bool from_garage, int pay_money, MinimumItemInfo[] pay_itemS)
 	{
-		return TradeFirstUploadStart(dst, limit_player_no, from_garage, pay_money, (MinimumItemInfo[])null);
+		return TradeFirstUploadStart(dst, limit_player_no, from_garage, pay_money, pay_itemS, null);
 	}
 
 
