@@ -211,7 +211,7 @@ public class NPCController : FieldPlayerController
 	/// <returns></returns>
 	public void Init(NPCElement npcEle)
 	{
-		this.seatId = SeatNo.NONE;
+		this.seatId = SeatNo.None;
 		fieldPlayer = FieldPlayer.InitFieldPlayer(gameObject, GameConstants.PlayerType.Npc, GameConstants.TeamType.Empty);
 		fieldPlayer.playerType = GameConstants.PlayerType.Npc;
 		this.NpcElement = npcEle;
@@ -1590,7 +1590,7 @@ public class NPCController : FieldPlayerController
 		
 		case NPCType.Campaign:	//キャンペーン対象受付
 		{
-				var obj = new GameObject("CampaignApplyControl").AddComponent<CampaignApplyControl>();
+				var obj = new GameObject("CampaignApplyControl").AddComponent<UI.CampaignApplyControl>();
 				obj.Init(npcElement);
 				yield return new WaitWhile(() => obj != null);
 

@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using DataTable;
 using System.Linq;
-using MyRoomModelRoomData;
 
 namespace ModelRoom
 {
@@ -78,7 +76,7 @@ namespace ModelRoom
 															}, this);
 			if(!get_res){ FaildExec(); yield break; }
 
-			if( product_situation == ProductSituationCodeType.none)
+			if( product_situation == ProductSituationCodeType.NOT_SITUATION)
             {
 				//商品取得
 				int pagenum = 0;
