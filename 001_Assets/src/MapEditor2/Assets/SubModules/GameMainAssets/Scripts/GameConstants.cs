@@ -1254,13 +1254,6 @@ public class GameConstants
 		Self = 19,
 	}
 
-	// アイテム種別（ItemElement.itemKind）：経験値ブースター
-	public static class ItemKind
-	{
-		public const byte BoosterEXP = 35;
-		public const byte BoosterSEXP = 36;
-	}
-
 	public enum TeamType
 	{
 		Empty = 0,
