@@ -242,7 +242,7 @@ public class JobWindowManager : MonoBehaviour
             string learningStr = string.Empty;
             for (int loop = 0; loop < response.learningSkillItemNoS.Length; ++loop)
             {
-                SkillItemMaster.SkillItemElement element = GlobalResources.instance.skillItemData.find(response.learningSkillItemNoS[loop]);
+                SkillItemElement element = GlobalResources.instance.skillItemData.find(response.learningSkillItemNoS[loop]);
                 if (null != element)
                 {
                     learningStr += string.Format("{0}\n", element.japanese_name);
@@ -664,7 +664,7 @@ public class JobWindowManager : MonoBehaviour
         yield return CommonUtil.ItemEquip((ret) => { }, equipItem.Value, inventoryListResPacket.inBag, EquipPutOnRequestPacket.EquipPoint.PARTS_RIGHT, eqResPacket);
     }
 
-    InventoryListResponsePacket.Bag? GetUseableWeaponFromBag(InventoryListResponsePacket.Bag[] bags, SkillItemMaster.SkillItemElement[] targetSkills, byte leftType, byte dualType)
+    InventoryListResponsePacket.Bag? GetUseableWeaponFromBag(InventoryListResponsePacket.Bag[] bags, SkillItemElement[] targetSkills, byte leftType, byte dualType)
     {
         for (int i = 0; i < bags.Length; i++)
         {
@@ -690,9 +690,9 @@ public class JobWindowManager : MonoBehaviour
         return null;
     }
 
-    SkillItemMaster.SkillItemElement[] GetShortcutSkills(IShortcutElement[] elements)
+    SkillItemElement[] GetShortcutSkills(IShortcutElement[] elements)
     {
-        List<SkillItemMaster.SkillItemElement> skills = new List<SkillItemMaster.SkillItemElement>();
+        List<SkillItemElement> skills = new List<SkillItemElement>();
         for (int i = 0; i < elements.Length; i++)
         {
             var element = elements[i];
@@ -712,7 +712,7 @@ public class JobWindowManager : MonoBehaviour
         return skills.ToArray();
     }
 
-    bool CheckSkillCanUse(SkillItemMaster.SkillItemElement[] targetSkills, byte rightType, byte leftType, byte dualType)
+    bool CheckSkillCanUse(SkillItemElement[] targetSkills, byte rightType, byte leftType, byte dualType)
     {
         for (int i = 0; i < targetSkills.Length; i++)
         {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Assertions;
-using Define = define.Define;
 
 public struct TechnicalBattleResult {
     public struct CampaignReward {
@@ -292,13 +291,13 @@ public struct GuildRoomSectionInfo {
     {
         switch (farm_kind)
         {
-            case (int)Define.FarmKind.FIELD: // Field
+            case GuildRoomSeedItemElement.kindIdFarm: // Field
                 return this.section_count_field;
-            case (int)Define.FarmKind.FISH: // Fish
+            case GuildRoomSeedItemElement.kindIdFish: // Fish
                 return this.section_count_fish;
-            case (int)Define.FarmKind.TREE: // Tree
+            case GuildRoomSeedItemElement.kindIdTree: // Tree
                 return this.section_count_tree;
-            case (int)Define.FarmKind.MINE: // Mine
+            case GuildRoomSeedItemElement.kindIdMine: // Mine
                 return this.section_count_mine;
         }
         return 0;
@@ -307,16 +306,16 @@ public struct GuildRoomSectionInfo {
     {
         switch (farm_kind)
         {
-            case (int)Define.FarmKind.FIELD:// Field
+            case GuildRoomSeedItemElement.kindIdFarm:// Field
                 this.section_count_field = section_count;
                 break;
-            case (int)Define.FarmKind.FISH:// Fish
+            case GuildRoomSeedItemElement.kindIdFish:// Fish
                 this.section_count_fish = section_count;
                 break;
-            case (int)Define.FarmKind.TREE:// Tree
+            case GuildRoomSeedItemElement.kindIdTree:// Tree
                 this.section_count_tree = section_count;
                 break;
-            case (int)Define.FarmKind.MINE: // Mine
+            case GuildRoomSeedItemElement.kindIdMine: // Mine
                 this.section_count_mine = section_count;
                 break;
         }
