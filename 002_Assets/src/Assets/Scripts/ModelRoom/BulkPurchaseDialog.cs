@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using DataTable;
-using MyRoomModelRoomData;
 using Favorite;
 
 namespace ModelRoom

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using DataTable;
 using System.Linq;
-using MyRoomModelRoomData;
 
 namespace ModelRoom
 {

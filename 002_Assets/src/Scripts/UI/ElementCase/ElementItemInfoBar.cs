@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ItemData;
 
 public class ElementItemInfoBar : MonoBehaviour {
     public enum BarType {
