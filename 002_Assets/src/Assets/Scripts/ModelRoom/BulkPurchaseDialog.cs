@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using DataTable;
-using Favorite;
 
 namespace ModelRoom
 {

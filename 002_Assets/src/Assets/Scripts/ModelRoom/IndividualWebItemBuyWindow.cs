@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using DataTable;
 using System.Linq;
 
 namespace ModelRoom
@@ -77,7 +76,7 @@ namespace ModelRoom
 															}, this);
 			if(!get_res){ FaildExec(); yield break; }
 
-			if( product_situation == ProductSituationCodeType.none)
+			if( product_situation == ProductSituationCodeType.NOT_SITUATION)
             {
 				//商品取得
 				int pagenum = 0;

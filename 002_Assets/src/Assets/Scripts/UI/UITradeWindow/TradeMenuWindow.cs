@@ -111,7 +111,7 @@ public class TradeMenuWindow : UiPanelControl
 
         yield return CommonApi.TradeListStart(delegate(TradeListResponse.TradeDisplayInfo[] infos, bool in_exist) {
             Infos = infos;
-        }, TradeListRequest.ListType.SELF, null);
+        }, TradeListRequest.ListType.OWN, null);
 
         if(Infos == null || Infos.Length <= 0){
             info(null);
@@ -141,7 +141,7 @@ public class TradeMenuWindow : UiPanelControl
                     break;
                 }
             }
-        }, TradeListRequest.ListType.TARGET, ids);
+        }, TradeListRequest.ListType.RESPONS_OF, ids);
 
         request(req);
     }
@@ -373,9 +373,9 @@ public class TradeMenuWindow : UiPanelControl
                         m_equipElementData[i].itemInfo = new ItemInfo(bag.itemUniqueNo, bag.itemNo, bag.itemCount);
                         m_equipElementData[i].equipElement = GlobalResources.instance.itemData.find(bag.itemNo);
                         m_equipElementData[i].uniqueID = bag.itemUniqueNo;
-                        if(m_equipElementData[i].equipElement.itemKind == ItemElementBase.NewItemKind.WEAPON) {
+                        if(m_equipElementData[i].equipElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON) {
                             this.SetWeaponUniqueInfo(bag.itemUniqueNo, i);
-                        }else if(m_equipElementData[i].equipElement.itemKind == ItemElementBase.NewItemKind.EQUIPMENT_000){
+                        }else if(m_equipElementData[i].equipElement.itemKind == (byte)ItemElementBase.NewItemKind.EQUIPMENT_000){
                             this.SetClothUniqueInfo(bag.itemUniqueNo, i);
                         }
                     }

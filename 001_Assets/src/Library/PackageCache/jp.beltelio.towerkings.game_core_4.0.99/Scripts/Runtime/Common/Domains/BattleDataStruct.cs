@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 
 public struct TechnicalBattleResult {
     public struct CampaignReward {
@@ -187,8 +186,8 @@ public struct GuildRoomFacilityInfo {
         get
         {
             int state = (int)GuildFarmManager.State.Idle;
-            if (this.farm_kind == (int)guild.farm.Kind.Tree
-                || this.farm_kind == (int)guild.farm.Kind.Mine)
+            if (this.farm_kind == (int)GuildRoomFarmKind.kTree
+                || this.farm_kind == (int)GuildRoomFarmKind.kMine)
             {
                 state = (int)GuildFarmManager.State.Empty;
             }
@@ -291,13 +290,13 @@ public struct GuildRoomSectionInfo {
     {
         switch (farm_kind)
         {
-            case GuildRoomSeedItemElement.kindIdFarm: // Field
+            case (int)GuildRoomFarmKind.kField: // Field
                 return this.section_count_field;
-            case GuildRoomSeedItemElement.kindIdFish: // Fish
+            case (int)GuildRoomFarmKind.kFish: // Fish
                 return this.section_count_fish;
-            case GuildRoomSeedItemElement.kindIdTree: // Tree
+            case (int)GuildRoomFarmKind.kTree: // Tree
                 return this.section_count_tree;
-            case GuildRoomSeedItemElement.kindIdMine: // Mine
+            case (int)GuildRoomFarmKind.kMine: // Mine
                 return this.section_count_mine;
         }
         return 0;
@@ -306,16 +305,16 @@ public struct GuildRoomSectionInfo {
     {
         switch (farm_kind)
         {
-            case GuildRoomSeedItemElement.kindIdFarm:// Field
+            case (int)GuildRoomFarmKind.kField:// Field
                 this.section_count_field = section_count;
                 break;
-            case GuildRoomSeedItemElement.kindIdFish:// Fish
+            case (int)GuildRoomFarmKind.kFish:// Fish
                 this.section_count_fish = section_count;
                 break;
-            case GuildRoomSeedItemElement.kindIdTree:// Tree
+            case (int)GuildRoomFarmKind.kTree:// Tree
                 this.section_count_tree = section_count;
                 break;
-            case GuildRoomSeedItemElement.kindIdMine: // Mine
+            case (int)GuildRoomFarmKind.kMine: // Mine
                 this.section_count_mine = section_count;
                 break;
         }
