@@ -4,8 +4,8 @@ using UnityEngine;
 public class ItemElement : ItemElementBase
 {
 	// 種別 (itemKind)
-	public const byte KIND_TANDD = 35;
-	public const byte KIND_MYSTIC = 36;
+	public const byte KIND_TANDD = 39;
+	public const byte KIND_MYSTIC = 40;
 	// 細別 (itemsubKind)
 	public const byte ITEMSUBKIND_CASE = 131;
 	public const byte ITEMSUBKIND_UNIQUEAVATORCOS = 132;

@@ -1259,6 +1259,8 @@ public class GameConstants
 	{
 		public const byte BoosterEXP = 35;
 		public const byte BoosterSEXP = 36;
+		public const byte OVERNIGHT = 37;
+		public const byte ONETIME = 38;
 	}
 
 	public enum TeamType
@@ -1283,15 +1285,6 @@ public class GameConstants
 
 	// 百分率の最大値
 	public const int PERCENTAGE_100 = 100;
-
-	// アイテム種別 (ItemElementBase.itemKind)。NewItemKind に無い種別
-	public static class ItemKind
-	{
-		public const byte OVERNIGHT = 37;
-		public const byte ONETIME = 38;
-		public const byte BoosterEXP = 39;
-		public const byte BoosterSEXP = 40;
-	}
 
 	// イベントスタッフの種類 (FieldPlayerController.EventstaffType)
 	public static class PlayerEventStaffType
