@@ -111,20 +111,4 @@ public class CompactDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TV
 	{
 		return GetEnumerator();
 	}
-
-	/// <summary>
-	/// Dictionary の写し（JSONObject.ToDictionary の結果をそのまま受け取れるように）。null は null のまま。</summary>
-	public static implicit operator CompactDictionary<TKey, TValue>(Dictionary<TKey, TValue> source)
-	{
-		if (source == null)
-		{
-			return null;
-		}
-		CompactDictionary<TKey, TValue> result = new CompactDictionary<TKey, TValue>(source.Count);
-		foreach (KeyValuePair<TKey, TValue> pair in source)
-		{
-			result.Add(pair.Key, pair.Value);
-		}
-		return result;
-	}
 }
