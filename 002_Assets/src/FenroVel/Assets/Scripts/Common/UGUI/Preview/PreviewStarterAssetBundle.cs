@@ -13,6 +13,23 @@ namespace UGUI.Preview
 		public string resource_path{ set { m_resource_path = value; } }
 		public bool change_preview_shader { set { m_change_preview_shader = value; } }
 
+		// モデルの初期の向き（Y 軸の角度）
+		public float start_angle { get; set; }
+
+		// 表示設定を 1 項目ずつ指定する（previewSettingElement に入る）
+		public bool is_orthographic { set { setting.is_orthographic = value; } }
+		public float field_of_view { set { setting.view_size = value; } }
+		public float full_size { set { setting.view_size = value; } }
+		public Vector3 camera_position { set { setting.camera_position = value; } }
+		public Vector3 camera_rotation { set { setting.camera_rotation = value; } }
+		public float DollyInLimit { set { setting.DollyInLimit = value; } }
+		public float DollyOutLimit { set { setting.DollyOutLimit = value; } }
+
+		private PreviewSettingElement setting
+		{
+			get { return previewSettingElement ?? (previewSettingElement = new PreviewSettingElement()); }
+		}
+
 		public IEnumerator PreviewStartTask(System.Action<GameObject> dst, ModelViewer viewer, Camera camera)
 		{
 			UnityEngine.Object prefab = null;
@@ -28,6 +45,7 @@ namespace UGUI.Preview
 			if (prefab && viewer && (viewer.currentPreviewStarter == this))
 			{
 				GameObject preview_object = GameObject.Instantiate(prefab) as GameObject;
+				preview_object.transform.localEulerAngles = new Vector3(0f, start_angle, 0f);
 				BillBoardObject[] board_objs = preview_object.GetComponentsInChildren<BillBoardObject>(true);
 				if (board_objs != null)
 				{
