@@ -43,6 +43,34 @@ public class UIFont : MonoBehaviour
 		return new Vector2(widest, lines.Count);
 	}
 
+	// The text as printed: a line break where a line wraps at maxWidth (0: no wrapping), text after maxLines (0: no limit) dropped.
+	internal static string Wrap(string text, bool encoding, float maxWidth, int maxLines)
+	{
+		if (string.IsNullOrEmpty(text)) return "";
+		System.Text.StringBuilder printed = new System.Text.StringBuilder();
+		int lines = 1;
+		float width = 0f;
+		for (int i = 0; i < text.Length; )
+		{
+			int len = encoding ? NGUITools.SymbolLength(text, i) : 0;
+			if (len > 0) { printed.Append(text, i, len); i += len; continue; }
+			char c = text[i++];
+			if (c == '\r') { printed.Append(c); continue; }
+			bool wrap = maxWidth > 0f && width > 0f && width + GlyphWidth(c) > maxWidth;
+			if (c == '\n' || wrap)
+			{
+				if (maxLines > 0 && lines >= maxLines) break;
+				printed.Append('\n');
+				lines++;
+				width = 0f;
+				if (c == '\n') continue;
+			}
+			width += GlyphWidth(c);
+			printed.Append(c);
+		}
+		return printed.ToString();
+	}
+
 	static float GlyphWidth(char c)
 	{
 		bool half = c < 0x1100 || (c >= 0xFF61 && c <= 0xFFDC) || (c >= 0xFFE8 && c <= 0xFFEE);

@@ -26,6 +26,17 @@ public class UILabel : UIWidget
 	public Effect effectStyle { get { return mEffectStyle; } set { mEffectStyle = value; } }
 	public Color effectColor { get { return mEffectColor; } set { mEffectColor = value; } }
 
+	// The text as printed, with the line breaks the wrapping inserts (NGUI's processedText).
+	public string processedText
+	{
+		get
+		{
+			float scaleX = transform.localScale.x;
+			float maxWidth = (mMaxLineWidth > 0 && scaleX > 0f) ? mMaxLineWidth / scaleX : 0f;
+			return UIFont.Wrap(mText, mEncoding, maxWidth, mMaxLineCount);
+		}
+	}
+
 	// Size of the printed text in units of the font size (the transform's scale); an empty label is one unit.
 	public override Vector2 relativeSize
 	{

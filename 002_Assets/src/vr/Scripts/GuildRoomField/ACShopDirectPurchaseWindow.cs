@@ -86,7 +86,7 @@ namespace GuildRoomField
 			JSONObject json = null;
 			
 			// SHOP表示の場合は一括で来るので
-			if ( product_situation == ProductSituationCodeType.SHOW_SHOP ) {
+			if ( product_situation == ProductSituationCodeType.NOT_SITUATION ) {
 				int pagenum = 0;
 				
 				yield return GetProductNum( ( arg1, arg2 ) => {
