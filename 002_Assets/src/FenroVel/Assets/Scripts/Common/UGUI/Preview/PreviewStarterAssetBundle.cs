@@ -13,6 +13,25 @@ namespace UGUI.Preview
 		public string resource_path{ set { m_resource_path = value; } }
 		public bool change_preview_shader { set { m_change_preview_shader = value; } }
 
+		// 項目ごとのプレビュー設定（previewSettingElement に入れて ModelViewer に渡す）
+		private float? m_start_angle = null;
+		private PreviewSettingElement setting
+		{
+			get
+			{
+				if (previewSettingElement == null) { previewSettingElement = new PreviewSettingElement(); }
+				return previewSettingElement;
+			}
+		}
+		public float start_angle { set { m_start_angle = value; } }
+		public bool is_orthographic { set { setting.is_orthographic = value; } }
+		public float field_of_view { set { setting.view_size = value; } }
+		public float full_size { set { setting.view_size = value; } }
+		public Vector3 camera_position { set { setting.camera_position = value; } }
+		public Vector3 camera_rotation { set { setting.camera_rotation = value; } }
+		public float DollyInLimit { set { setting.DollyInLimit = value; } }
+		public float DollyOutLimit { set { setting.DollyOutLimit = value; } }
+
 		public IEnumerator PreviewStartTask(System.Action<GameObject> dst, ModelViewer viewer, Camera camera)
 		{
 			UnityEngine.Object prefab = null;
@@ -39,6 +58,7 @@ namespace UGUI.Preview
 
 				CommonApiBase.SetLayer(preview_object.transform, AvabelLayerMask.inst.PREVIEW);
 				if(m_change_preview_shader) CommonApi.ChangePreviewShader(preview_object);
+				if (m_start_angle.HasValue) { preview_object.transform.localEulerAngles = new Vector3(0.0f, m_start_angle.Value, 0.0f); }
 				dst(preview_object);
 			}
 			yield break;
