@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
+using UGUI.DungeonController;
 
 public class ApplyMessage : TweenMessageBase
 {
@@ -132,7 +133,7 @@ public class ApplyMessage : TweenMessageBase
 			|| UGUI.PagedMessageWindow.IsCreated()
 			|| !SceneManager.inst.NotifyEnable
 			|| PlayerController.inst && PlayerController.inst.isDead
-			|| PvController.m_inst && PvController.m_inst.GetPvState() == PvController.PV_STATE.PV_WAIT)
+			|| PvController.m_inst && PvController.m_inst.GetPvState() == PvController.PvState.Waiting)
 			return false;
 
 		//何かに乗っていたら押せない
