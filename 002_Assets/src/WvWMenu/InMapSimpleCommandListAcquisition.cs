@@ -5,8 +5,8 @@ namespace WvWMenu
 			return StringTable.GetStringTable(StringTable.TableData.WVWMENU_COMMAND_RANGE_AREA);
 		}
 
-		protected override Common.ChatType GetChatType() {
-			return Common.ChatType.WVWFIXED_AREA;
+		protected override ChatType GetChatType() {
+			return ChatType.WVWFIXED_AREA;
 		}
 
 		protected override string GetWordingsID() {

@@ -5,8 +5,8 @@ namespace WvWMenu
 			return StringTable.GetStringTable(StringTable.TableData.WVWMENU_COMMAND_RANGE_WORLD);
 		}
 
-		protected override Common.ChatType GetChatType() {
-			return Common.ChatType.WVWFIXED;
+		protected override ChatType GetChatType() {
+			return ChatType.WVWFIXED;
 		}
 
 		protected override string GetWordingsID() {

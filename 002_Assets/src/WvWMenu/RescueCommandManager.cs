@@ -1,4 +1,3 @@
-using Common;
 
 namespace WvWMenu {
 	public class RescueCommandManager : IRescueCommandManager {
@@ -15,7 +14,7 @@ namespace WvWMenu {
 				remark_command = const_element.value[0];
 			}
 
-			CommonApi.ChatSay(Common.ChatType.WVWFIXED, string.Format("{0} {1}", remark_command, m_field_no));
+			CommonApi.ChatSay(ChatType.WVWFIXED, string.Format("{0} {1}", remark_command, m_field_no));
 		}
 	}
 }

@@ -78,13 +78,13 @@ public class WvWWeaponElement
     {
         switch (team)
         {
-            case (int)SetupSkill.TeamType.TEAM_RED:
+            case (int)WvWForceType.RED:
                 return wvwRedMobNo;
 
-            case (int)SetupSkill.TeamType.TEAM_BLUE:
+            case (int)WvWForceType.BLUE:
                 return wvwBlueMobNo;
 
-            case (int)SetupSkill.TeamType.TEAM_GREEN:
+            case (int)WvWForceType.GREEN:
                 return wvwGreenMobNo;
         }
 

@@ -201,9 +201,9 @@ public class WvWCircumstancesWindow : MonoBehaviour
 		if (windowButtonClickField.FieldInfo != null)
 		{
 			var fieldInfo = windowButtonClickField.FieldInfo.Value;
-			var redIndex = Array.FindIndex(fieldInfo.force_no, forceNo => forceNo == (int)WvWForceType.Red);
-			var blueIndex = Array.FindIndex(fieldInfo.force_no, forceNo => forceNo == (int)WvWForceType.Blue);
-			var greenIndex = Array.FindIndex(fieldInfo.force_no, forceNo => forceNo == (int)WvWForceType.Green);
+			var redIndex = Array.FindIndex(fieldInfo.force_no, forceNo => forceNo == (int)WvWForceType.RED);
+			var blueIndex = Array.FindIndex(fieldInfo.force_no, forceNo => forceNo == (int)WvWForceType.BLUE);
+			var greenIndex = Array.FindIndex(fieldInfo.force_no, forceNo => forceNo == (int)WvWForceType.GREEN);
 			var fieldInfoCount = fieldInfo.force_pc_num.Length;
 			var redExist = redIndex >= 0 && redIndex < fieldInfoCount;
 			var blueExist = blueIndex >= 0 && blueIndex < fieldInfoCount;
