@@ -50,8 +50,8 @@ namespace GuildRoom
 			//作成するボタンにコンポーネント追加
 			m_create_button_label.transform.parent.gameObject.AddComponent<ChangeWindowComponent>().Set
 			(
-				TargetPanel: gameObject,
-				NextWindow: 22
+				window_object: gameObject,
+				next_window_type: 22
 			);
 
 			//カテゴリーボタンにコンポーネント追加
@@ -262,7 +262,7 @@ namespace GuildRoom
 			int gp_max	= 0;
 			int gp_min	= 0;
 			//家具レシピデータにある必要GPの最小と最大を取得
-			GlobalResources.instance.guildRoomHouseRecipeData.GetGPRange(m_select_category.category, m_furniture_create.housing_level, ref gp_min, ref gp_max);
+			GlobalResources.instance.guildRoomHouseRecipeData.GetGPRange(m_select_category.category, m_furniture_create.housing_level, out gp_min, out gp_max);
 
 			//家の段階で使用できるGPの上限に収まるようにする
 			if (m_housing_level_up_element != null
@@ -342,9 +342,9 @@ namespace GuildRoom
 			if (m_focus != null) { DestroyImmediate(m_focus.gameObject); }
 			m_focus				= UIFocusableComponent.CreateAndSetFocus
 			(
-				FocusComponents:		focus_object.ToArray(),
-				Mode:					UIFocusableComponent.OperationMode.Cursor,
-				FocusParentObject:		gameObject
+				partsObj:		focus_object.ToArray(),
+				mode:					UIFocusableComponent.OperationMode.Cursor,
+				parentObj:		gameObject
 			);
 		}
 	}

@@ -16,7 +16,11 @@ public class InventoryListResponsePacket : ResponsePacket
 		STATUS_TYPE_MEN,
 		STATUS_TYPE_DEX,
 		STATUS_TYPE_HP,
-		STATUS_TYPE_SP
+		STATUS_TYPE_SP,
+		HP_POWER,
+		SP_POWER,
+		ACTIVE_RATIO,
+		MOVE_SPEED
 	}
 	
 	public enum TRADE_STATE
@@ -25,6 +29,12 @@ public class InventoryListResponsePacket : ResponsePacket
 		NOMAL,
 		LIMIT,
 		FORBIT
+	}
+	
+	// monster_type の値(モンスター渡しでない)
+	public enum MonsterFlag
+	{
+		NO = 0
 	}
 	
 	public struct AdditionalStatus_New
