@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections.Generic;
-using GetParam = DefenseAcceptanceMode.GetParam;
 using Week = DefenseAcceptanceMode.Week;
 using UnityEngine.UI;
 

@@ -688,7 +688,7 @@ namespace WvWRank
                         m_ui_effect.AddEffect(effect =>
                         {
                             effect.autoDestroy = false;
-                        }, "SUCCESS");
+                        }, "SUCCESS", 0f, 0f);
                     }
 
                     OKWindowWithMultiMessage.Create(() =>

@@ -176,7 +176,7 @@ public class DefenseStaminaControl : MonoBehaviour
 	private IEnumerator ItemUseTask(InventoryListResponsePacket.Bag item)
 	{
 		CommonUtilBase.CreateConnectDialog();
-		InventoryUseResponsePacket.Result result = InventoryUseResponsePacket.Result.ER_NONE;
+		InventoryUseResponsePacket.Result result = InventoryUseResponsePacket.Result.NG;
 		yield return CommonApi.DefenseStaminaRecoverItemUseStart(delegate(DefenseStaminaRecoverItemUseResponse res)
 		{
 			result = res.result;
@@ -184,7 +184,7 @@ public class DefenseStaminaControl : MonoBehaviour
 		CommonUtilBase.DeleteConnectDialog();
 		OkWindowExec okDialog = CreateDialogFromResult(result);
 		yield return new WaitWhile(() => (bool)okDialog);
-		if (result == InventoryUseResponsePacket.Result.ER_SUCCESS)
+		if (result == InventoryUseResponsePacket.Result.OK)
 		{
 			this.resultAction(ResultType.Charged);
 		}
@@ -200,15 +200,15 @@ public class DefenseStaminaControl : MonoBehaviour
 		string message;
 		switch (itemUseResult)
 		{
-		case InventoryUseResponsePacket.Result.ER_SUCCESS:
+		case InventoryUseResponsePacket.Result.OK:
 			title = StringTable.GetStringTable(5764u);
 			message = StringTable.GetStringTable(5766u);
 			break;
-		case InventoryUseResponsePacket.Result.ER_ITEM_STACK_EMPTY:
+		case InventoryUseResponsePacket.Result.NG_NON:
 			title = StringTable.GetStringTable(5765u);
 			message = StringTable.GetStringTable(5711u);
 			break;
-		case InventoryUseResponsePacket.Result.ER_ENERGY_FULL:
+		case InventoryUseResponsePacket.Result.NG_MAX_DEFENSE_STAMINA:
 			title = StringTable.GetStringTable(5765u);
 			message = StringTable.GetStringTable(5772u);
 			break;

@@ -160,7 +160,7 @@ public class DefenseTopControl : MonoBehaviour
 		yield return CommonApi.DefenseListRoomStart(delegate(long reserveRoomNo, PvpRoomInfo[] roomList)
 		{
 			allRoomList = FilterRoomInfos(roomList);
-		});
+		}, 0);
 		window.SetRoomInfos(allRoomList);
 		CommonUtilBase.DeleteConnectDialog();
 		isExecuting = false;

@@ -147,7 +147,7 @@ public class DefenseJoinControl : MonoBehaviour {
 		window.gameObject.SetActive(false);
 
 		string errorStr = null;
-		if(!DefenseAcceptanceMode.CheckRoomJoinable(str => errorStr = str, roomSetting, itemList, charaStatusPacket, check_NotRemove: true)) {
+		if(!DefenseAcceptanceMode.CheckRoomJoinable(str => errorStr = str, roomSetting, itemList, charaStatusPacket, isJoin: true)) {
 			//　参加不可能ならエラー表示して終わる
 			OkWindowExec okw = OkWindowExec.Create(null, StringTable.GetStringTable(StringTable.TableData.DEFENSE_LIMIT_25), errorStr + StringTable.GetStringTable(StringTable.TableData.DEFENSE_LIMIT_26));
 			yield return new WaitWhile(() => { return okw; });
@@ -204,15 +204,15 @@ public class DefenseJoinControl : MonoBehaviour {
 		bool isOkay = false;
 		string inputPass = string.Empty;
 		yield return CommonApiBase.InputDialogStart(
-			dialogResult: (result, text) => {
+			act: (result, text) => {
 				isOkay = result;
 				inputPass = text;
 			},
 			title: StringTable.GetStringTable(StringTable.TableData.DEFENSE_LIMIT_17),
 			message: StringTable.GetStringTable(StringTable.TableData.DEFENSE_LIMIT_19),
-			okText: StringTable.GetStringTable(StringTable.TableData.COMMON_11),
-			cancelText: StringTable.GetStringTable(StringTable.TableData.COMMON_2),
-			maxChara: 10
+			okLabel: StringTable.GetStringTable(StringTable.TableData.COMMON_11),
+			cancelLabel: StringTable.GetStringTable(StringTable.TableData.COMMON_2),
+			inputMaxChars: 10, initSelVal: string.Empty, keyboardType: UIInput.KeyboardType.Default, msgBgHeight: null
 			);
 		if(!isOkay) {
 			isOkDest(false);

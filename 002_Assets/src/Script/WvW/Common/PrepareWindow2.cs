@@ -338,7 +338,7 @@ namespace WvW
 					StringTable.GetStringTable (StringTable.TableData.WvWPrepareConfirmMessage1),
 					StringTable.GetStringTable (StringTable.TableData.WvWPrepareConfirmMessage2),
 					StringTable.GetStringTable(StringTable.TableData.WvWPrepareConfirmYES),
-					StringTable.GetStringTable(StringTable.TableData.CANCEL)
+					StringTable.GetStringTable(StringTable.TableData.CANCEL), false, null
 				);
 			}
 			if(isYes == false)
@@ -400,7 +400,7 @@ namespace WvW
 			CommonApi.WorldOverCharacterInfoSetStart (
 				(s_result) => {
 					result = s_result;
-				});
+				}, null, null);
 
 
 			if (result == ServerApiResult.GAMEAPIRESULT_OK) {

@@ -29,7 +29,7 @@ namespace InstallationWeapon
 			
 			CommonUtilBase.CreateConnectDialog();
 			ServerApiResult result = ServerApiResult.Max;
-			SeatNo seatNo = SeatNo.Invalidity;
+			SeatNo seatNo = SeatNo.None;
 			int uniqueID = 0;
 			int lifeTime = 0;
 			yield return TransferBoading((response)=>{

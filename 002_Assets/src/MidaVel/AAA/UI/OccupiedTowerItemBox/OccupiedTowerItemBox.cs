@@ -209,7 +209,7 @@ public class OccupiedTowerItemBox : UiPanelControl
             // result
             result = res;
 
-        }, is_get_item: !isBag);
+        }, to_garage: !isBag);
 
         // Processing after receiving API
         if (result == ServerApiResult.INVENTORY_CLOSED)
@@ -369,7 +369,7 @@ public class OccupiedTowerItemBox : UiPanelControl
             // Show own window again
             gameObject.SetActive(true);
 
-        }, helpBookElement: m_helpBookElement);
+        }, ele: m_helpBookElement);
     }
 
     /// <summary>

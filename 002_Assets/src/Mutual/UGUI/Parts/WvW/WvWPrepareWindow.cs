@@ -519,7 +519,7 @@ public class WvWPrepareWindow : UiPanelControl
 					yield return CommonApiBase.YesNoDialogTask(delegate (bool obj)
 					{
 						isYes = obj;
-					}, StringTable.GetStringTable(StringTable.TableData.M4WvWPrestartTitle), StringTable.GetStringTable(StringTable.TableData.M4WvWPrestartMsg), StringTable.GetStringTable(StringTable.TableData.M4WvWPrestartYes), StringTable.GetStringTable(StringTable.TableData.No), true);
+					}, StringTable.GetStringTable(StringTable.TableData.M4WvWPrestartTitle), StringTable.GetStringTable(StringTable.TableData.M4WvWPrestartMsg), StringTable.GetStringTable(StringTable.TableData.M4WvWPrestartYes), StringTable.GetStringTable(StringTable.TableData.No), true, null);
 				}
 
 				if(isYes)

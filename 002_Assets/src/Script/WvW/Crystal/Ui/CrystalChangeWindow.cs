@@ -341,7 +341,7 @@ namespace WvW
 		private List<GameObject> GetFocusObjList(){
 			List<GameObject> objects_can_focus = new List<GameObject> ();
 
-			foreach(Bar bar in this.m_bar_list.bar_list){
+			foreach(BarBase bar in this.m_bar_list.bar_list){
 				CrystalChangeBar crystal_bar = (CrystalChangeBar)bar;
 
 				objects_can_focus.AddRange (crystal_bar.GetFocusObjects ());

@@ -133,7 +133,7 @@ public class DefenseRankingDetailWindow : UiPanelControl
 		base.Awake();
 		this.rightTitleLabel.text = StringTable.GetStringTable(5774u);
 		this.rewardButtonLabel.text = StringTable.GetStringTable(5761u);
-		this.closeButtonLabel.text = StringTable.GetStringTable(0u);
+		this.closeButtonLabel.text = StringTable.GetStringTable(0);
 		this.memberBarList = new List<DefenseRankingMemberBar>();
 		this.CreateTeamBar();
 		this.topTeamBar.onClick.AddListener(this.onClickTeamBar.Invoke);
@@ -296,7 +296,7 @@ public class DefenseRankingDetailWindow : UiPanelControl
 	{
 		if ((bool)currentFocusCom)
 		{
-			currentFocusCom.SetParts(GetFocusObjList(), isFocus: false);
+			currentFocusCom.SetParts(GetFocusObjList(), isReset: false);
 		}
 		else
 		{

@@ -205,7 +205,7 @@ public class DefenseRankingTopWindow : UiPanelControl {
 
 	private void SetFocus() {
 		UIFocusableComponent focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
-		focus.SelectObject(closeButton, selectFirstObject:false);
+		focus.SelectObject(closeButton);
 	}
 	private List<GameObject> GetFocusObjList() {
 		var result = new List<GameObject>();

@@ -317,7 +317,7 @@ public class DefenseRewardWindow : UiPanelControl {
 	// Pagingのフォーカス更新
 	private void SetFocus() {
 		UIFocusableComponent focus = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, gameObject);
-		focus.SelectObject(closeButton, selectFirstObject:false);
+		focus.SelectObject(closeButton);
 	}
 	
 	// フォーカス一覧の取得

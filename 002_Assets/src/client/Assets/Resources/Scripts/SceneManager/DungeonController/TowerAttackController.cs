@@ -181,7 +181,7 @@ public class TowerAttackController : DungeonControllerSuperClass
 
         CommonApi.SetObjRecieveRadius(OPCManager.inst.MAX_PVP_DRAW_DISTANCE);
 
-        if (controller.state == PvController.PvState.None)
+        if (controller.state == PvController.PvState.Non)
         {
             controller.state = PvController.PvState.Create;
         }
@@ -209,7 +209,7 @@ public class TowerAttackController : DungeonControllerSuperClass
     /// </summary>
     private void TimeUpdate()
     {
-        if (state == PvController.PvState.End || state == PvController.PvState.None)
+        if (state == PvController.PvState.End || state == PvController.PvState.Non)
         {
             return;
         }
