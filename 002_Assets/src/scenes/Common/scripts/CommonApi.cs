@@ -486,6 +486,26 @@ public partial class CommonApi : CommonUtil
 	}
 
 	/// <summary>
+	/// ギルドバトル（ASF）スコア・順位取得処理
+	/// </summary>
+	public static Coroutine AsfGuildBattleGetScoreStart(Action<AsfGuildBattleGetScoreResponsePacket> dst)
+	{
+		return NetManager.inst.ExchangePacket<AsfGuildBattleGetScoreResponsePacket>((obj) => {
+			dst(obj);
+		}, new AsfGuildBattleGetScoreRequest());
+	}
+
+	/// <summary>
+	/// ギルドバトル（ASF）結果取得処理
+	/// </summary>
+	public static Coroutine AsfGuildBattleGetResultStart(Action<AsfGuildBattleGetResultResponsePacket> dst)
+	{
+		return NetManager.inst.ExchangePacket<AsfGuildBattleGetResultResponsePacket>((obj) => {
+			dst(obj);
+		}, new AsfGuildBattleGetResultRequest());
+	}
+
+	/// <summary>
 	/// 夏イベント取得処理 Icon情報
 	/// </summary>
 	public static Coroutine Event201509GetRewardIconStart(Action<Event201509GetRewardIconResponse> dst, int character_no)
