@@ -326,14 +326,14 @@ public partial class CommonApi : CommonUtil {
         return NetManager.inst.ExchangePacket<PvpMakeRoomResponsePacket>(delegate(PvpMakeRoomResponsePacket obj)
         {
             dst(obj.result);
-        }, new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, rule, rule_option, PvpRoomMode.Pvp, id, limit_lv_min, limit_lv_max, inspection_ok, teamType, countMode, limit_rein_min, limit_rein_max, roomName));
+        }, new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, rule, rule_option, PvpRoomMode.Pvp, id, limit_lv_min, limit_lv_max, inspection_ok, teamType, countMode, limit_rein_min, limit_rein_max, roomName, false, 0));
     }
 
     public static Coroutine OfficialPvpMakeRoomStart(Action<ServerApiResult> dst, int map_no, int maximum_jon, int timeLimit_sec, int waitTime_sec, string comment, string password, FieldVsRule rule, int rule_option, int tournament_no, int limit_lv_min, int limit_lv_max) {
         return NetManager.inst.ExchangePacket<PvpMakeRoomResponsePacket>(delegate (PvpMakeRoomResponsePacket obj)
         {
             dst(obj.result);
-        }, new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, rule, rule_option, PvpRoomMode.Officialpvp, tournament_no, limit_lv_min, limit_lv_max, true, PvRuleElement.TeamType.SEACH_INVALID, false, 0, -1, string.Empty));
+        }, new PvpMakeRoomRequest(map_no, maximum_jon, timeLimit_sec, waitTime_sec, comment, password, rule, rule_option, PvpRoomMode.Officialpvp, tournament_no, limit_lv_min, limit_lv_max, true, PvRuleElement.TeamType.SEACH_INVALID, false, 0, -1, string.Empty, false, 0));
     }
 
     public static Coroutine PvpListRoomStart(Action<PvpListRoomResponsePacket> dst, int serch_organize_type, PvRuleElement.TeamType search_teamType, bool is_count_mode) {
@@ -347,7 +347,7 @@ public partial class CommonApi : CommonUtil {
         return NetManager.inst.ExchangePacket<PvpListRoomResponsePacket>(delegate(PvpListRoomResponsePacket obj)
         {
             dst(obj);
-        }, new PvpListRequest(false, 0, PvpRoomMode.Pvp, PvRuleElement.teamTypeNone, false));
+        }, new PvpListRequest(false, 0, PvpRoomMode.Pvp, PvRuleElement.TeamType.SEACH_INVALID, false));
     }
 
     public static Coroutine OfficialPvpListRoomStart(Action<PvpListRoomResponsePacket> dst, int serch_organize_type, int touNo) {
@@ -376,7 +376,7 @@ public partial class CommonApi : CommonUtil {
         return NetManager.inst.ExchangePacket<PvpRoomDetailResponsePacket>(delegate(PvpRoomDetailResponsePacket obj)
         {
             dst(obj.info);
-        }, new PvpRoomDetailRequest());
+        }, new PvpRoomDetailRequest(0));
     }
 
     public static Coroutine PvpReserveStart(Action<ServerApiResult> dst, long room_uid) {
@@ -397,7 +397,7 @@ public partial class CommonApi : CommonUtil {
         return NetManager.inst.ExchangePacket<PvpRoomPlayerDetailResponsePacket>(delegate(PvpRoomPlayerDetailResponsePacket obj)
         {
             dst(obj.infoS);
-        }, new PvpRoomPlayerDetailRequest());
+        }, new PvpRoomPlayerDetailRequest(0));
     }
 
     public static Coroutine PvpCancelStart(Action<ServerApiResult> dst, long room_uid) {
@@ -415,7 +415,7 @@ public partial class CommonApi : CommonUtil {
         return NetManager.inst.ExchangePacket<PvpForceStartResponsePacket>(delegate(PvpForceStartResponsePacket obj)
         {
             dst(obj.result);
-        }, new PvpForceStartRequest());
+        }, new PvpForceStartRequest(0));
     }
 
     public static Coroutine PvpGetTotalRankingStart(Action<PvpTotalRanking[]> dst, PvpTotalRankingCorse corse) 
