@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 using Avabel.AutoGuide.ActionNode;
+using Torrelix.AutoGuide.ActionNode;
+using UGUI.DungeonController;
 
 namespace Avabel.AutoGuide
 {
@@ -400,7 +402,7 @@ namespace Avabel.AutoGuide
         {
             if (questElement.special_defeat_field_no != 0 && SceneManager.currentField.field_no == questElement.special_defeat_field_no)
             {
-                if (QuestMapController.instance != null && QuestMapController.instance.GetState() >= PvController.PvState.Ready)
+                if (QuestMapController.instance != null && QuestMapController.instance.GetState() >= PvController.PvState.Stundby)
                 {
                     GlobalParameter.Set(ParameterType.DestinationFieldNo, SceneManager.currentField.field_no);
                     return GetPreset(PresetType.SpecialDefeat, ref lastNode);
@@ -430,7 +432,7 @@ namespace Avabel.AutoGuide
                 IActionNode nextQuest = new AcceptQuestConditionActionNode()
                 {
                     TargetQuestId = questElement.quest_id,
-                    TrueNode = new ActionNode.StopActionNode()
+                    TrueNode = new StopActionNode()
                     {
                         errorStringIndex = 2
                     }
