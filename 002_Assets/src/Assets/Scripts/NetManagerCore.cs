@@ -732,7 +732,7 @@ public partial class NetManager : MonoBehaviour
 		void recieveCallBack(PacketType packetType, ResponsePacket response)
 		{
 			//258は受信するとこまめなPacketが送信してしまい良くないので一切触らない
-			if (response is ReplyAtFriendRequestResponsePacket) {
+			if (response is FriendAskRespons) {
 				return;
 			}
 
@@ -859,7 +859,7 @@ public partial class NetManager : MonoBehaviour
 		void recieveCallBack(PacketType packetType, ResponsePacket response)
 		{
 			//258は受信するとこまめなPacketが送信してしまい良くないので一切触らない
-			if (response is ReplyAtFriendRequestResponsePacket) {
+			if (response is FriendAskRespons) {
 				return;
 			}
 
