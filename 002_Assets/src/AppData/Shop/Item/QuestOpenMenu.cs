@@ -138,13 +138,13 @@ public class QuestOpenMenu : MonoBehaviour
 					break;
 				}
 			}
-		}, MailGroup.MAIL_GIFT);
+		}, MailGroup.Shop);
 
 		if (mailInfo != null)
 		{
 			yield return CommonApi.MailGainItemStart((ServerApiResult res) =>
 			{
-			}, MailGroup.MAIL_GIFT, mailInfo.Value.mail_no, 1);
+			}, MailGroup.Shop, mailInfo.Value.mail_no, 1);
 		}
 
 		// 持ってたら終了

@@ -646,7 +646,7 @@ public class MailMakeWindow : UiPanelControl
 			{
 				s_res = dst;
 			},
-			MailGroup.CHARA_TRADE,
+			MailGroup.Friend,
 			m_SendPlayerNo,
 			subject,
 			m_MessageInput.text,

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Quest;
-using Quest.Battle;
 public class EquipSelectListWindow : UiPanelControl
 {
 	private EquipSetPartsController ctrl;

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Network.Avabel.ResPacket;
 
-using GameTable;
 
 public class MessageCheckWindow : UiPanelControl{
     enum chatType{

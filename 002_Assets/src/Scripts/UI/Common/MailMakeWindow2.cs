@@ -150,7 +150,7 @@ public class MailMakeWindow2 : UiPanelControl
         m_conserve_button_label.text = StringTable.GetStringTable((StringTable.TableData)2541);
         m_close_button_label.text = StringTable.GetStringTable((StringTable.TableData)0);
 
-        m_selectGroup = MailGroup.DraftBox;
+        m_selectGroup = MailGroup.SelfSend;
     }
 
     //初期化
@@ -384,7 +384,7 @@ public class MailMakeWindow2 : UiPanelControl
         {
             MailMultiAddressSelectWindow.CreateInFriends(result =>
             {
-                m_selectGroup = MailGroup.DraftBox;
+                m_selectGroup = MailGroup.SelfSend;
                 SelectFriendsCallBack(result, m_pull_down.ButtonLabel);
             });
             gameObject.SetActive(false);
@@ -393,7 +393,7 @@ public class MailMakeWindow2 : UiPanelControl
                  selected_item == StringTable.GetStringTable((StringTable.TableData)2573))
         {
             m_select_friends = new MailMultiAddressSelectBar.BarMetaData[0];
-            m_selectGroup = MailGroup.GuildBox;
+            m_selectGroup = MailGroup.SelfSendGuild;
         }
     }
 

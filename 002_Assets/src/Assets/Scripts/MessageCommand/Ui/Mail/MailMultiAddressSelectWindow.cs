@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using billing_enum;
 
 /// <summary>
 /// メール複数アドレス選択画面

@@ -1,5 +1,4 @@
 using UnityEngine;
-using billing_enum;
 using System.Collections.Generic;
 using System.Linq;
 using System;
@@ -57,7 +56,7 @@ public class MailMultiTransmissionConfirmationWindow : UiPanelControl {
 			}, player_infos);
 			component.gameObject.SetActive(false);
 		};
-		component.GroupInfo = MailGroup.MULTI_FRIEND;
+		component.GroupInfo = MailGroup.SelfSend;
 
 		return component;
 	}
@@ -76,7 +75,7 @@ public class MailMultiTransmissionConfirmationWindow : UiPanelControl {
 		component.subject_input_label_text = subject;
 		component.message_input_label_text = message;
 		component.call_back = dst;
-		component.GroupInfo = MailGroup.MULTI_GUILD;
+		component.GroupInfo = MailGroup.SelfSendGuild;
 		return component;
 	}
 

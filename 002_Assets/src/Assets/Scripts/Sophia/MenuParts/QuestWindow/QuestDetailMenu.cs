@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Quest;
 using UnityEngine;
 
 public class QuestDetailMenu : UiPanelControl

@@ -237,16 +237,16 @@ public partial class CommonApi : CommonUtil
     {
         switch (group)
         {
-            case MailGroup.FRIEND_MAIL:
+            case MailGroup.Friend:
                 return NetManager.inst.ExchangePacket<FriendMailResponsePacket>((FriendMailResponsePacket obj) => { dst(obj.MailInfos); },
                     new FriendMailRequestPacket(startIndex, count));
-            case MailGroup.GUILD_MAIL:
+            case MailGroup.Guild:
                 return NetManager.inst.ExchangePacket<GuildMailResponsePacket>((GuildMailResponsePacket obj) => { dst(obj.MailInfos); },
                     new GuildMailRequestPacket(startIndex, count));
-            case MailGroup.FRIEND_SEND_MAIL:
+            case MailGroup.SelfSend:
                 return NetManager.inst.ExchangePacket<FriendSendMailResponsePacket>((FriendSendMailResponsePacket obj) => { dst(obj.MailInfos); },
                     new FriendSendMailRequestPacket(startIndex, count));
-            case MailGroup.GUILD_SEND_MAIL:
+            case MailGroup.SelfSendGuild:
                 return NetManager.inst.ExchangePacket<GuildSendMailResponsePacket>((GuildSendMailResponsePacket obj) => { dst(obj.MailInfos); },
                     new GuildSendMailRequestPacket(startIndex, count));
             default:
@@ -271,12 +271,12 @@ public partial class CommonApi : CommonUtil
     {
         switch (group)
         {
-            case MailGroup.FRIEND_SEND_MAIL:
+            case MailGroup.SelfSend:
                 return NetManager.inst.ExchangePacket<DeleteSendFriendMailResponsePacket>((DeleteSendFriendMailResponsePacket obj) =>
                 {
                     dst(obj.Result);
                 }, new DeleteSendFriendMailRequestPacket(new int[] { (int)id }));
-            case MailGroup.GUILD_SEND_MAIL:
+            case MailGroup.SelfSendGuild:
                 return NetManager.inst.ExchangePacket<DeleteSendGuildMailResponsePacket>((DeleteSendGuildMailResponsePacket obj) =>
                 {
                     dst(obj.Result);

@@ -10,4 +10,6 @@ public enum MailGroup
     Guild,          //guild.
     SelfSendGuild,  //SelfSendGuild.
     FurnitureShortening,    //furniture build shortening item (my room).
+    PROPERTY_MODIFICATION,  //mail saved on the device from the mail make window (with attached item).
+    CoordinationMail,       //coordination mail (attached item shown in the text).
 }

@@ -26,7 +26,7 @@ public class MailListBar : MonoBehaviour
             m_SubjectLabel.text = StringTable.GetStringTable(StringTable.TableData.Title) + m_MailInfo.title;
 
             //送信者
-            if (m_MailInfo.group != MailGroup.SystemFromServer && m_MailInfo.group != MailGroup.GuildAll)
+            if (m_MailInfo.group != MailGroup.SelfSend && m_MailInfo.group != MailGroup.SelfSendGuild)
             {
                 m_NameLabel.text = StringTable.GetStringTable(StringTable.TableData.Sender) + m_MailInfo.player_name;
 
@@ -60,11 +60,11 @@ public class MailListBar : MonoBehaviour
             else
             {
                 //送信者
-                if (m_MailInfo.group == MailGroup.SystemFromServer)
+                if (m_MailInfo.group == MailGroup.SelfSend)
                 {
                     m_NameLabel.text = StringTable.GetStringTable(StringTable.TableData.FromSender) + m_MailInfo.player_name;
                 }
-                else if (m_MailInfo.group == MailGroup.GuildAll)
+                else if (m_MailInfo.group == MailGroup.SelfSendGuild)
                 {
                     m_NameLabel.text = StringTable.GetStringTable(StringTable.TableData.FromSender) + StringTable.GetStringTable(StringTable.TableData.GuildAll);
                 }

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using ApiResponse;
 
 public class LoginBonusTotalChip : MonoBehaviour
 {
