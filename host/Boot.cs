@@ -1,0 +1,35 @@
+using System;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// What the player does before the first scene: the local servers, the language, the scene table, then SceneStart.
+	/// </summary>
+	public static class Boot
+	{
+		public static void Start(HostSettings settings)
+		{
+			// the code's fixed hosts (settings XML, sign-in) reach the local HTTP server as a proxy; nothing goes further
+			string proxy = "http://127.0.0.1:" + settings.httpPort + "/";
+			Environment.SetEnvironmentVariable("HTTP_PROXY", proxy);
+			Environment.SetEnvironmentVariable("HTTPS_PROXY", proxy);
+			Environment.SetEnvironmentVariable("NO_PROXY", "127.0.0.1,localhost");
+
+			Application.systemLanguage = settings.language;
+
+			// SceneStart keeps a server that is already set: the public one of the language, on 127.0.0.1
+			StringTable.SetLanguageType(CommonUtilBase.GetTerminalLocale());
+			ServerInfo info = GameConstants.PublicServerInfo;
+			info.name = "127.0.0.1";
+			info.host = "127.0.0.1";
+			info.port = settings.gamePort;
+			info.resourceServerUrl = "http://127.0.0.1:" + settings.httpPort + "/";
+			info.webAPIHttpHost = "127.0.0.1:" + settings.httpPort;
+			ServerInfo.currentServerInfo = info;
+
+			SceneTable.Register();
+			UnityEngine.SceneManagement.SceneManager.LoadScene("SceneStart");
+		}
+	}
+}

@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+
+namespace Host
+{
+	/// <summary>
+	/// The start: reads the settings, points the game at the local servers, loads SceneStart and runs the frame loop.
+	///   dotnet run --project host -- [--settings FILE] [--seconds N] [--click NAME]... [--name NAME]
+	/// --seconds: stop after N seconds (game time; frames keep to the clock). --click: click the object of that name or
+	/// path once it can be hit (several run in order). --name: the name to type when the game asks for a character's name.
+	/// </summary>
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			string settingsPath = Path.Combine(AppContext.BaseDirectory, "settings.json");
+			float seconds = 0f;
+			Runner runner = new Runner();
+			for (int i = 0; i < args.Length; i++)
+			{
+				string value = i + 1 < args.Length ? args[i + 1] : null;
+				switch (args[i])
+				{
+				case "--settings": settingsPath = value; i++; break;
+				case "--seconds": seconds = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture); i++; break;
+				case "--click": runner.clicks.Enqueue(value); i++; break;
+				case "--name": runner.characterName = value; i++; break;
+				default:
+					Console.Error.WriteLine("unknown option " + args[i]);
+					return 2;
+				}
+			}
+
+			HostSettings settings = HostSettings.Load(settingsPath);
+			Runner.Log("game server 127.0.0.1:" + settings.gamePort + ", HTTP server 127.0.0.1:" + settings.httpPort + ", language " + settings.language);
+			Boot.Start(settings);
+			runner.Run(null, seconds);
+			Runner.Log("stopped at " + UnityEngine.Time.realtimeSinceStartup.ToString("0.0") + " s");
+			return 0;
+		}
+	}
+}

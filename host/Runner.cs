@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+	/// <summary>
+	/// The frame loop of the player, with the user's part of a scripted run: the clicks to make, in order, each on a named
+	/// object once it can be hit, and the name to type when the game asks for a character's name.
+	/// </summary>
+	public class Runner
+	{
+		public readonly Queue<string> clicks = new Queue<string>();
+		public string characterName;
+
+		// frames keep to the clock, as on a device, so that the game's timeouts and the servers' answers meet as they would
+		public bool paced = true;
+
+		bool nameTyped;
+
+		public Runner()
+		{
+			SceneManager.sceneLoaded += (scene, mode) => Log("scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
+		}
+
+		public static void Log(string text)
+		{
+			Console.WriteLine("[host] " + text);
+		}
+
+		// runs frames until cond() holds or maxSeconds of game time passed (0: no limit), or the game quit; false when cond() never held
+		public bool Run(Func<bool> cond, float maxSeconds)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			double start = Time.realtimeSinceStartup;
+			while (true)
+			{
+				if (cond != null && cond()) return true;
+				if (Player.QuitRequested)
+				{
+					Log("the game asked to quit");
+					return false;
+				}
+				double elapsed = Time.realtimeSinceStartup - start;
+				if (maxSeconds > 0f && elapsed >= maxSeconds - 1E-6) return false;
+				Player.Step();
+				Script();
+				if (paced)
+				{
+					int ahead = (int)((elapsed + Player.FixedStep) * 1000.0 - clock.Elapsed.TotalMilliseconds);
+					if (ahead > 0) Thread.Sleep(ahead);
+				}
+			}
+		}
+
+		void Script()
+		{
+			if (clicks.Count > 0)
+			{
+				GameObject go = GameObject.Find(clicks.Peek());
+				if (CanBeHit(go))
+				{
+					Log("click " + clicks.Dequeue());
+					Player.Click(go);
+				}
+			}
+			if (characterName != null && !nameTyped)
+			{
+				NameInputWindow window = UnityEngine.Object.FindObjectOfType<NameInputWindow>();
+				UIInput input = window != null ? window.GetComponentInChildren<UIInput>() : null;
+				if (input != null)
+				{
+					Log("type the character name " + characterName);
+					input.text = characterName;
+					nameTyped = true;
+				}
+			}
+		}
+
+		// an object is hit when it is active and none of its colliders is off
+		static bool CanBeHit(GameObject go)
+		{
+			if (go == null || !go.activeInHierarchy) return false;
+			foreach (Collider c in go.GetComponents<Collider>())
+				if (!c.enabled) return false;
+			return true;
+		}
+	}
+}
