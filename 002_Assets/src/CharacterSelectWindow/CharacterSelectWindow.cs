@@ -303,11 +303,11 @@ public class CharacterSelectWindow : UiPanelControl
 				rotate = -1;
 			}
 
-			if (PadController.inst.isDown(ControllerAnalogSticks.RIGHT_2_X_PLUS))
+			if (PadController.inst.isDown(ControllerAnalogSticks.RAS_RIGHT))
 			{
 				rotate = 1;
 			}
-			else if (PadController.inst.isDown(ControllerAnalogSticks.RIGHT_2_X_MINUS))
+			else if (PadController.inst.isDown(ControllerAnalogSticks.RAS_LEFT))
 			{
 				rotate = -1;
 			}

@@ -307,11 +307,11 @@ public partial class CommonApi : CommonUtil
 					else if (authResult != null && authResult.inResult == 5
 						&& token_retry_count < 5)
 					{
-						yield return Avabel.Context.AlvotoAuthService.RefreshToken(res =>
+						yield return Avabel.Context.AsbAuthService.RefreshToken(res =>
 						{
 							if (res)
 							{
-								AccountInfo.default_garnorex_token = Avabel.Context.AlvotoAuthService.garnorexToken;
+								AccountInfo.default_garnorex_token = Avabel.Context.AsbAuthService.garnorexToken;
 							}
 						});
 						accinfo.token = AccountInfo.default_garnorex_token;

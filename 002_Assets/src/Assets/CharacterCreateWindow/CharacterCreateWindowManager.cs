@@ -318,11 +318,11 @@ public class CharacterCreateWindowManager : MonoBehaviour
             {
                 key = -1;
             }
-            if (PadController.inst.isDown(ControllerAnalogSticks.L_Right))
+            if (PadController.inst.isDown(ControllerAnalogSticks.LAS_RIGHT))
             {
                 key = 1;
             }
-            else if (PadController.inst.isDown(ControllerAnalogSticks.L_Left))
+            else if (PadController.inst.isDown(ControllerAnalogSticks.LAS_LEFT))
             {
                 key = -1;
             }

@@ -76,7 +76,7 @@ public class InitGameSystem : MonoBehaviour
     // Use this for initialization
     IEnumerator Start()
     {
-        Screen.sleepTimeout = CommonApi.LoadSleepStop() ? SleepTimeout.NeverSleep : SleepTimeout.SystemSetting;
+        Screen.sleepTimeout = CommonApi.LoadSleepStop(Config.EtcConfig.defaultEnableSleepStop) ? SleepTimeout.NeverSleep : SleepTimeout.SystemSetting;
 
         UGUI.CanvasManager.instance.UpdateCanvasSize();
         UnityEngine.Object.DontDestroyOnLoad(gameObject);

@@ -94,7 +94,7 @@ public class SecondJobChangeUnlockItemBuyEnterWindow : UiPanelControl
                     }
                 }
             }
-        }, MailGroup.MEGAPHONE);
+        }, MailGroup.Shop);
 
         if (selectedMail == null)
         {
@@ -112,7 +112,7 @@ public class SecondJobChangeUnlockItemBuyEnterWindow : UiPanelControl
 
         yield return CommonApi.MailGainItemStart((res) =>
         {
-        }, MailGroup.MEGAPHONE, selectedMail.Value.mail_no, 1);
+        }, MailGroup.Shop, selectedMail.Value.mail_no, 1);
 
         CommonUtilBase.DeleteConnectDialog();
         m_isDestroy = true;

@@ -360,11 +360,11 @@ public class SecondJobChangeUnlockMenu : UiPanelControl
                     break;
                 }
             }
-        }, MailGroup.System);
+        }, MailGroup.GmPerson);
 
         if (mailInfo != null)
         {
-            yield return CommonApi.MailGainItemStart((res) => { }, MailGroup.System, mailInfo.Value.mail_no, 1);
+            yield return CommonApi.MailGainItemStart((res) => { }, MailGroup.GmPerson, mailInfo.Value.mail_no, 1);
             CommonUtilBase.DeleteConnectDialog();
             result(true);
             yield break;

@@ -178,11 +178,11 @@ public class HairSalonManager : MonoBehaviour
 			{
 				num = -1;
 			}
-			if (PadController.inst.isDown(ControllerAnalogSticks.LEFT_OUTER))
+			if (PadController.inst.isDown(ControllerAnalogSticks.LAS_LEFT))
 			{
 				num = 1;
 			}
-			else if (PadController.inst.isDown(ControllerAnalogSticks.RIGHT_OUTER))
+			else if (PadController.inst.isDown(ControllerAnalogSticks.RAS_RIGHT))
 			{
 				num = -1;
 			}

@@ -139,7 +139,7 @@ public class HairSalonMakeupStoneBuyEnterWindow : UiPanelControl
 					}
 				}
 			},
-			MailGroup.WEBSTORE
+			MailGroup.Shop
 		);
 
 		// データがなければ終了.
@@ -165,7 +165,7 @@ public class HairSalonMakeupStoneBuyEnterWindow : UiPanelControl
 			(ServerApiResult res) => {
 				// 成功しても失敗しても何もしない.
 			},
-			MailGroup.WEBSTORE,
+			MailGroup.Shop,
 			mailInfo.Value.mail_no,
 			1
 		);

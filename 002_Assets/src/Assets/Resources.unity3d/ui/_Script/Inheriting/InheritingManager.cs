@@ -58,14 +58,14 @@ public class InheritingManager : MonoBehaviour {
             
             switch ( actionType .Value) {
             case auth .AuthManager .AuthMethodType .Register:
-                yield return Avabel .Context .AlvotoAuthService .RegisterAccount (
+                yield return Avabel .Context .AsbAuthService .RegisterAccount (
                     (res)=> {
                         isInherit = res == auth .AuthManager .AuthResultCode .ClosedByWeb;
                     });
                 break;
                 
             case auth .AuthManager .AuthMethodType .Calling:
-                yield return Avabel .Context .AlvotoAuthService .CallingAccount (
+                yield return Avabel .Context .AsbAuthService .CallingAccount (
                     (res)=> {
                         isInherit = res == auth .AuthManager .AuthResultCode .CallingSuccess;
                     });
@@ -119,14 +119,14 @@ public class InheritingManager : MonoBehaviour {
 
         switch ( actionType .Value) {
         case auth .AuthManager .AuthMethodType .Register:
-            yield return Avabel .Context .AlvotoAuthService .RegisterAccount (
+            yield return Avabel .Context .AsbAuthService .RegisterAccount (
                 (res)=> {
                     isInherit = res == auth .AuthManager .AuthResultCode .ClosedByWeb;
                 });
             break;
 
         case auth .AuthManager .AuthMethodType .Calling:
-            yield return Avabel .Context .AlvotoAuthService .CallingAccount (
+            yield return Avabel .Context .AsbAuthService .CallingAccount (
                 (res)=> {
                     isInherit = res == auth .AuthManager .AuthResultCode .CallingSuccess;
                 });

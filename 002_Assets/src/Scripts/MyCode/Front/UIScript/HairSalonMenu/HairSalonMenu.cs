@@ -805,7 +805,7 @@ public class HairSalonMenu : UiPanelControl
                     }
                 }
             },
-            MailGroup.CATEGORY_SYSTEM
+            MailGroup.GmPerson
         );
 
         if (mailInfo != null)
@@ -814,7 +814,7 @@ public class HairSalonMenu : UiPanelControl
                 (res) =>
                 {
                 },
-                MailGroup.CATEGORY_SYSTEM, mailInfo.Value.mail_no, 1
+                MailGroup.GmPerson, mailInfo.Value.mail_no, 1
             );
             CommonUtil.DeleteConnectDialog();
             result(true);

@@ -600,7 +600,7 @@ public class TitleWindowExec : UiPanelControl
                 case "OptionButton":// ゲーム基本設定
                     {
                         OpenClose(false);
-                        var go = Config.ConfigEditManager.Create(() => OpenClose(true)).gameObject;
+                        var go = Config.ConfigEditManager.Create(() => OpenClose(true), true).gameObject;
                         while (go)
                             yield return null;
                         break;
