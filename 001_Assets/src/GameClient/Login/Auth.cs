@@ -93,7 +93,7 @@ public class AuthRequest : RequestPacket
         // プロクシWebサーバコード
         request.WriteByte(proxyWebSiteCode != null ? (byte)proxyWebSiteCode : (byte)0);
 
-        if (_auth_pratform_type != AuthPlatformType.AUTH_PFTYPE_NONE)
+        if (_auth_pratform_type != AuthPlatformType.None)
         {
             request.WriteShort((short)_auth_pratform_type);
         }

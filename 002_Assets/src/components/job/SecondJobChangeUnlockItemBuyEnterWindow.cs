@@ -63,7 +63,7 @@ public class SecondJobChangeUnlockItemBuyEnterWindow : UiPanelControl
         m_BuyItemNameLabel.text = m_Element.jpName + " " + string.Format(StringTable.GetStringTable(StringTable.TableData.ITEM_MAIL_COUNT), productData.stack);
         AtlasResources.inst.SetItemSpriteAtlas(m_BuyItemIconTexture, m_Element.iconPath);
         m_BuyItemFrameTexture.atlas = m_BuyItemIconTexture.atlas;
-        if (m_Element.itemKind == (int)ItemKind.AFFINITY ||  m_Element.itemKind == (int)ItemKind.PARK_CASINO_RELATION)
+        if (m_Element.itemKind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON ||  m_Element.itemKind == (int)ItemElementBase.NewItemKind.AVATAR_ARMOR)
         {
             m_BuyItemFrameTexture.spriteName = "waku_blue";
         }

@@ -37,19 +37,19 @@ public class TermManager : MonoBehaviour
 			ynWnd = YesNoCancelDialog.Create(delegate(YesNoCancelDialog.Result res)
 			{
 				sbState = res;
-			}, LABEL_TITLE, LABEL_WINDOW, LABEL_YES_BUTTON, LABEL_BUTTON, LABEL_NO_BUTTON, YesNoCancelDialog.Result.CANCEL, DialogBase.BackgroundType.Tint);
+			}, LABEL_TITLE, LABEL_WINDOW, LABEL_YES_BUTTON, LABEL_BUTTON, LABEL_NO_BUTTON, YesNoCancelDialog.Result.Cancel, DialogBase.BackgroundType.Tint);
 		}
 
 		public ITermState Update()
 		{
 			switch (sbState)
 			{
-			case YesNoCancelDialog.Result.YES:
+			case YesNoCancelDialog.Result.Yes:
 				bAgree = true;
 				break;
-			case YesNoCancelDialog.Result.NO:
+			case YesNoCancelDialog.Result.No:
 				return new ViewTermState();
-			case YesNoCancelDialog.Result.CANCEL:
+			case YesNoCancelDialog.Result.Cancel:
 				return new DisAgreeState();
 			}
 			return this;

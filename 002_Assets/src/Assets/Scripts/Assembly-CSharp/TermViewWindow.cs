@@ -34,7 +34,7 @@ public class TermViewWindow : UGUI.UIPanel
 
 	public static TermViewWindow Create(Action<bool> buttonAction)
 	{
-		TermViewWindow obj = UGUI.UIUtil.CreatePanelUI<TermViewWindow>("UGUI/TermWindow/TermWindow");
+		TermViewWindow obj = UGUI.UIUtil.CreatePanelUI<TermViewWindow>("UGUI/TermWindow/TermWindow", UGUI.CanvasManager.Layer.Dialog);
 		obj.action = buttonAction;
 		return obj;
 	}

@@ -37,7 +37,7 @@ public class InheritingMainWindow : UGUI.UIPanel {
     /// </summary>
     /// <returns>引き継ぎウインドウパネル</returns>
     static InheritingMainWindow Create () {
-        var window = UIUtil
+        var window = UGUI.UIUtil
             .CreatePanelUI <InheritingMainWindow>(
                 "ui/Inheriting/InheritingMainWindow",
                 CanvasManager.Layer.Dialog );

@@ -1,0 +1,7 @@
+/// <summary>
+/// Webviewで読み込むURLとコールバック登録URLの比較方式
+/// </summary>
+public enum WebViewUrlCompareType
+{
+	StartsWith,
+}
