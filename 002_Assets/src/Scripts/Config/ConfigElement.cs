@@ -101,7 +101,7 @@ public class ConfigElement_RadioBox : IConfigElement
 
     ConfigElement_RadioBox() { }
     public ConfigElement_RadioBox( UnityAction<int> clickAction, System.Func<int> loadValue,
-                                   System.Func<ConfigEditableType> loadEditable, string titleLabel, string[] buttonLabels )
+                                   System.Func<ConfigEditableType> loadEditable, string titleLabel, params string[] buttonLabels )
     {
         this.clickAction = clickAction;
         this.loadValue = loadValue;
@@ -211,7 +211,7 @@ public class ConfigElement_StepSlider : IConfigElement
 
     ConfigElement_StepSlider() { }
     public ConfigElement_StepSlider( UnityAction<int> clickAction, System.Func<int> loadValue,
-                                     System.Func<ConfigEditableType> loadEditable, string titleLabel, string[] stepLabels )
+                                     System.Func<ConfigEditableType> loadEditable, string titleLabel, params string[] stepLabels )
     {
         this.clickAction = clickAction;
         this.loadValue = loadValue;

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UGUI;
 using UnityEngine.UI;
 
 namespace Config.Window

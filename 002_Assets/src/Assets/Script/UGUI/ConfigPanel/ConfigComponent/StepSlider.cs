@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using UGUI;
 using UnityEngine.UI;
 
 namespace Config.Window
