@@ -8,7 +8,7 @@ namespace SkillBoost
     {
         public SkillBoostInfo()
         {
-            state = SKILLBOOST_STATE.NORMAL;
+            state = SKILLBOOST_STATE.NONE;
             if(changeBoostStateAction == null)
             {
                 changeBoostStateAction = () => { };
@@ -28,9 +28,9 @@ namespace SkillBoost
         private float boostTime;
         private float coolTime;
 
-        public bool isSkillBoost { get { return state == SKILLBOOST_STATE.BOOST; } }
-        public bool isCoolTime { get { return state == SKILLBOOST_STATE.COOL; } }
-        public bool isNone { get { return state == SKILLBOOST_STATE.NORMAL; } }
+        public bool isSkillBoost { get { return state == SKILLBOOST_STATE.VALID; } }
+        public bool isCoolTime { get { return state == SKILLBOOST_STATE.COOL_TIME; } }
+        public bool isNone { get { return state == SKILLBOOST_STATE.NONE; } }
 
         public event Action changeBoostStateAction;
         public event Action changeCoolTimeStateAction;
@@ -164,7 +164,7 @@ namespace SkillBoost
         //スキルブーストの情報を消し去る
         public void ResetSkillBoostInfo()
         {
-            state = SKILLBOOST_STATE.NORMAL;
+            state = SKILLBOOST_STATE.NONE;
             startTime = 0.0f;
             boostLimitTime = 0.0f;
             coolLimitTime = 0.0f;
@@ -225,19 +225,19 @@ namespace SkillBoost
         {
             switch (state)
             {
-                case SKILLBOOST_STATE.NORMAL:
+                case SKILLBOOST_STATE.NONE:
                     {
                         update = () => { };
                         changeNoneStateAction();
                         break;
                     }
-                case SKILLBOOST_STATE.BOOST:
+                case SKILLBOOST_STATE.VALID:
                     {
                         update = BoostUpdate;
                         changeBoostStateAction();
                         break;
                     }
-                case SKILLBOOST_STATE.COOL:
+                case SKILLBOOST_STATE.COOL_TIME:
                     {
                         update = CoolUpdate;
                         changeCoolTimeStateAction();
@@ -251,7 +251,7 @@ namespace SkillBoost
             float time = GetBoostLimitTime();
             if (time <= 0)
             {
-                state = SKILLBOOST_STATE.COOL;
+                state = SKILLBOOST_STATE.COOL_TIME;
                 //押し出してしまった分を引く
                 coolLimitTime += time;
                 //クールタイム生まれた→現時点が開始時間になる
@@ -265,7 +265,7 @@ namespace SkillBoost
             float time = GetCoolLimitTime();
             if (time <= 0)
             {
-                state = SKILLBOOST_STATE.NORMAL;
+                state = SKILLBOOST_STATE.NONE;
                 SetUpdate(state);
             }
         }

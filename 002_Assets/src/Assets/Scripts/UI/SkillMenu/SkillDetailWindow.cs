@@ -542,7 +542,7 @@ public class SkillDetailWindow : UiPanelControl
 
     private void SetSkillBoostButtonEnable( SKILLBOOST_STATE state )
     {
-        bool isDisable = ( state == SKILLBOOST_STATE.COOL );
+        bool isDisable = ( state == SKILLBOOST_STATE.COOL_TIME );
 
         m_SkillBoostButtonCollider.enabled = !isDisable;
 
@@ -550,7 +550,7 @@ public class SkillDetailWindow : UiPanelControl
         m_SkillBoostButtonSprite.color = btnColor;
         m_SkillBoostButtonLabel.color = btnColor;
 
-        m_SkillBoostButtonLabel.text = ( state == SKILLBOOST_STATE.BOOST ) ? StringTable.GetStringTable( StringTable.TableData.STR_TABLE_SKILLBOOST_0041 ) :
+        m_SkillBoostButtonLabel.text = ( state == SKILLBOOST_STATE.VALID ) ? StringTable.GetStringTable( StringTable.TableData.STR_TABLE_SKILLBOOST_0041 ) :
 													    	 StringTable.GetStringTable( StringTable.TableData.STR_TABLE_SKILLBOOST_0032 );
     }
 
@@ -567,13 +567,13 @@ public class SkillDetailWindow : UiPanelControl
     private void ChangeSkillBoostState()
     {
         ChangeSkillBoostDispState( true );
-        SetSkillBoostButtonEnable( SKILLBOOST_STATE.BOOST );
+        SetSkillBoostButtonEnable( SKILLBOOST_STATE.VALID );
     }
 
     private void ChangeSkillBoostCoolState()
     {
         ChangeSkillBoostDispState( true );
-        SetSkillBoostButtonEnable( SKILLBOOST_STATE.COOL );
+        SetSkillBoostButtonEnable( SKILLBOOST_STATE.COOL_TIME );
     }
 
     private void ChangeSkillBoostNoneState()
@@ -834,7 +834,7 @@ public class SkillDetailWindow : UiPanelControl
 
     private IEnumerator ClickBoostButton()
     {
-        if ( PlayerController.inst.skillBoostState == SKILLBOOST_STATE.COOL )
+        if ( PlayerController.inst.skillBoostState == SKILLBOOST_STATE.COOL_TIME )
         {
             yield break;
         }

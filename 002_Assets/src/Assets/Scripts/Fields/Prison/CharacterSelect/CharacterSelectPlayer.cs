@@ -17,8 +17,8 @@ public class CharacterSelectPlayer : FieldPlayerController
 	}
 	public void ChangeSheatheState()
 	{
-		SheatheWeapon(SheatheEnabled: true);
-		SheatheWeapon(SheatheEnabled: false);
+		SheatheWeapon(isRight: true);
+		SheatheWeapon(isRight: false);
 		isSheathe = true;
 		isSheathMotion = false;
 		AnimPlayWrapper(GetSysMotion(FieldPlayerController.ActionAnimationType.Standby));
