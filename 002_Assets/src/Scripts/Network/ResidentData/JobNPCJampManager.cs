@@ -32,7 +32,7 @@ public class JobNPCJampManager
 		NPCController[] npcCtrls = (NPCController[])GameObject.FindObjectsOfType(typeof(NPCController));
 		foreach(NPCController npc in npcCtrls)
 		{
-			if(npc.NpcElement.npcType == NPCType.JobChange)
+			if(npc.NpcElement.npcType == (byte)NPCType.JobChange)
 			{
 				EffectElement ele = GlobalResources.instance.effectData.find(EFFECT_ID);
 				if(ele != null)

@@ -19,6 +19,8 @@ public class HairSalonMenu : UiPanelControl
         /// <summary>肌色</summary>
         SkinColor,
         ENUM_COUNT,
+        /// <summary>未設定</summary>
+        NONE = -1,
     }
 
     int haveMoney = 0;

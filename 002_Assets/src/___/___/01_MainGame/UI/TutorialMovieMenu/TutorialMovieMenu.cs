@@ -49,7 +49,7 @@ public class TutorialMovieMenu : UiPanelControl {
 	/// <summary>メニュー生成</summary>
 	public static TutorialMovieMenu Create()
 	{
-		UiPanelControl obj = CommonApiBase.CreateUi("UI Root (2D)", "ui/TutorialMovie/TutorialMovieMenu");
+		GameObject obj = CommonApiBase.CreateUi("UI Root (2D)", "ui/TutorialMovie/TutorialMovieMenu");
 		TutorialMovieMenu menu = obj.GetComponent<TutorialMovieMenu>();
 		return menu;
 	}
@@ -265,7 +265,7 @@ public class TutorialMovieMenu : UiPanelControl {
 		CommonApi.SetServerSessionTimeOut( data.PlayTime );
 		
 		// WEBビュー作成
-		PaidShop.PaidShopWebViewWindow web = PaidShop.PaidShopWebViewWindow.MovieWeb( data.Path );
+		PaidShop.PaidShopWebViewWindow.MovieWeb( data.Path );
 		
 		// サーバータイムアウト設定を戻す
 		CommonApi.SetServerSessionTimeOut( 0 );

@@ -1,4 +1,3 @@
-using Message;
 using UnityEngine;
 
 public class ThirdJobChangeSkillBar : ScrollBarBase
