@@ -24,7 +24,7 @@ public partial class NetManager : MonoBehaviour
 
 		yield return DiscardSpecialDefeat(fieldNo);
 
-		AppMovieSystem.GetInstance().HandleRequest(MovieSystem.Phenomenon.APUP_RECORD, fieldNo);
+		AppMovieSystem.GetInstance().HandleRequest(MovieSystem.Phenomenon.QuestStart, fieldNo);
 		duringFieldChange = true;
 
 		SoundManager.inst.BgmAudioSource.clip = null;

@@ -409,7 +409,7 @@ public class SceneManager : MonoBehaviour
 			finishingInventoryNotifyFull = true;
 			GameSystem.inst.isBagFull = true;
 
-			AppMovieSystem.GetInstance().HandleRequest(MovieSystem.Phenomenon.BAG_FULL);
+			AppMovieSystem.GetInstance().HandleRequest(MovieSystem.Phenomenon.BagFull);
 		}
 
 		int guideDays = AvabelSetting.Instance.GetDataOnPlatform().ACShopGuideDaysInventory;

@@ -173,7 +173,7 @@ public class AppMovieSystem : MonoBehaviour
     /// <summary>
     /// 現象要求
     /// </summary>
-    public void HandleRequest(MovieSystem.Phenomenon phenomenon, int number)
+    public void HandleRequest(MovieSystem.Phenomenon phenomenon, int number = 0)
     {
         if (!isAppSystemEnable)
             return;

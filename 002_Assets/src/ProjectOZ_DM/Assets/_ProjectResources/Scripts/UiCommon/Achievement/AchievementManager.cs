@@ -385,7 +385,7 @@ public class AchievementManager : MonoBehaviour
 		}
 
 		GameSystem.inst.questManager.OnClearAchievement(response.achive_no);
-		AppMovieSystem.GetInstance().HandleRequest(MovieSystem.Phenomenon.Achieve, ele.achive_no);
+		AppMovieSystem.GetInstance().HandleRequest(MovieSystem.Phenomenon.Achievement, ele.achive_no);
 
 		SceneManager.questProgressManager.ReservationAchieveQuestProgressCheck(0f);
 
