@@ -633,7 +633,7 @@ public class JobWindowManager : MonoBehaviour
         }
 
         // 装備解除
-        long leftItem = eqResPacket.inEquipItemList[(int)EquipListResponsePacket.EQUIP_PAERTS.PARTS_SHIELD - 1];
+        long leftItem = eqResPacket.inEquipItemList[(int)EquipListResponsePacket.EquipParts.LEFT];
         {
             if (leftItem != 0L)
             {
@@ -661,7 +661,7 @@ public class JobWindowManager : MonoBehaviour
             yield break;
         }
 
-        yield return CommonUtil.ItemEquip((ret) => { }, equipItem.Value, inventoryListResPacket.inBag, EquipPutOnRequestPacket.EquipPoint.PARTS_RIGHT, eqResPacket);
+        yield return CommonUtil.ItemEquip((ret) => { }, equipItem.Value, inventoryListResPacket.inBag, EquipPutOnRequestPacket.EquipPoint.WEAPON_MAIN, eqResPacket);
     }
 
     InventoryListResponsePacket.Bag? GetUseableWeaponFromBag(InventoryListResponsePacket.Bag[] bags, SkillItemElement[] targetSkills, byte leftType, byte dualType)
@@ -696,7 +696,7 @@ public class JobWindowManager : MonoBehaviour
         for (int i = 0; i < elements.Length; i++)
         {
             var element = elements[i];
-            if (element.kind != IShortcutElement.KIND.SKILL_ITEM)
+            if (element.kind != (byte)ShortcutKind.Skill)
             {
                 continue;
             }

@@ -308,7 +308,7 @@ public class StatusMainWindow : UiPanelControl
 				{
 					m_Mane.m_StatusPacket = arg2;
 					res(arg2);
-				}, 0, 0, 0, 0, 0, is_wvw: true);
+				}, 0, 0, 0, 0, 0, wvw_mode: true);
 			}
 			else
 			{
@@ -324,11 +324,11 @@ public class StatusMainWindow : UiPanelControl
 			yield return CommonApi.CalcChangeStatusStart(delegate(StatusApplyResponsepPacket.Result arg1, ChrStatResponsePacket arg2)
 			{
 				m_Mane.m_StatusPacket = arg2;
-			}, 0, 0, 0, 0, 0, is_wvw: false);
+			}, 0, 0, 0, 0, 0, wvw_mode: false);
 			yield return CommonApi.CalcChangeStatusStart(delegate(StatusApplyResponsepPacket.Result arg1, ChrStatResponsePacket arg2)
 			{
 				res(arg2);
-			}, m_diffStatus.DEX, m_diffStatus.STR, m_diffStatus.INT, m_diffStatus.MEN, m_diffStatus.VIT, is_wvw: false);
+			}, m_diffStatus.DEX, m_diffStatus.STR, m_diffStatus.INT, m_diffStatus.MEN, m_diffStatus.VIT, wvw_mode: false);
 		}
 	}
 
@@ -411,7 +411,7 @@ public class StatusMainWindow : UiPanelControl
 		ChrStatResponsePacket statusPacket = m_Mane.m_StatusPacket;
 		if (!m_isSimulate)
 		{
-			m_InspectionInputLabel.text = $"{CommonUtil.GetTextOfMoneyAmount(_resPacket.Inspection, is_display_sync: false)}{GetInspDispText(_resPacket.InspectionDisplay)}";
+			m_InspectionInputLabel.text = $"{CommonUtil.GetTextOfMoneyAmount(_resPacket.Inspection, color_on: false)}{GetInspDispText(_resPacket.InspectionDisplay)}";
 			if (_resPacket.InspectionRank >= 1 && _resPacket.InspectionRank <= 100)
 			{
 				m_InspectionRankLabel.text = string.Format(m_Mane.m_TextDict[17], _resPacket.InspectionRank);
@@ -546,7 +546,7 @@ public class StatusMainWindow : UiPanelControl
 		}
 		else
 		{
-			m_Mane.ChangeStatusUp(is_simu: true);
+			m_Mane.ChangeStatusUp(isBack: true);
 		}
 	}
 
@@ -556,7 +556,7 @@ public class StatusMainWindow : UiPanelControl
 		{
 			m_Mane.tutorialState = StatusWindowManager.TUTORIAL_STATE.CONFIRMATION;
 		}
-		m_Mane.ChangeStatusUp(is_simu: false);
+		m_Mane.ChangeStatusUp(isBack: false);
 	}
 
 	private void StatusUpButtonOff()
@@ -708,7 +708,7 @@ public class StatusMainWindow : UiPanelControl
 		{
 			max_lv = petsElement.max_lv;
 		}
-		short st_lv = StatusWindowManager.Inst.TakingPetData.Value.st_lv;
+		short st_lv = (short)StatusWindowManager.Inst.TakingPetData.Value.st_lv;
 		if (max_lv <= st_lv)
 		{
 			return PetFeedState.MaxLv;
@@ -792,7 +792,7 @@ public class StatusMainWindow : UiPanelControl
 			}
 			else
 			{
-				guideFingerObj = TutorialGuideCreate.CreateTapGuide(new Vector3(120f, -48f, -100f), basePanel: null, tap_animation_scale: 1f, force_y: 0.8f, force_x: 0f, parent: parent);
+				guideFingerObj = TutorialGuideCreate.CreateTapGuide(new Vector3(120f, -48f, -100f), 1f, 0.8f, 0f, null, parent);
 				guideFingerObj.transform.SetParent(base.transform, worldPositionStays: true);
 			}
 		}
