@@ -1,0 +1,11 @@
+namespace ReincarnationBonusSkillChange
+{
+    public interface IOperationFactory
+    {
+        ILeaningSkillListAcquisition CreateLeaningBonusSkillListAcquisition();
+
+        ISkillTypeListAcquisition CreateSkillTypeListAcquisition();
+
+        ISkillTypeChangeManager CreateSkillTypeChangeManager();
+    }
+}
