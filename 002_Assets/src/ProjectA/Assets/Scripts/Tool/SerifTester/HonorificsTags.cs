@@ -1,4 +1,3 @@
-using ProjectA.Serif;
 
 
 namespace SerifTester

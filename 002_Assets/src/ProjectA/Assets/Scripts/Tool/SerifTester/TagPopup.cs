@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 using Object = UnityEngine.Object;
 
-using ProjectA.Serif;
 
 
 
