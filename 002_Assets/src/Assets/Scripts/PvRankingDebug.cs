@@ -98,10 +98,10 @@ public class PvRankingDebug : MonoBehaviour
 
             GUILayout.BeginHorizontal();
             if (GUILayout.Button($"今週PvP総合\nランキング\n取得", new[] { GUILayout.Width(bw), GUILayout.Height(bh) })) {
-                CommonUtilBase.StartCoroutine(Test_PvpGetTotalRankingStart(PvpTotalRankingCorse.TRC_ALL, false, 1));
+                CommonUtilBase.StartCoroutine(Test_PvpGetTotalRankingStart(PvpTotalRankingCorse.Person, false, 1));
             }
             if (GUILayout.Button($"先週PvP総合\nランキング\n取得", new[] { GUILayout.Width(bw), GUILayout.Height(bh) })) {
-                CommonUtilBase.StartCoroutine(Test_PvpGetTotalRankingStart(PvpTotalRankingCorse.TRC_ALL, true, 1));
+                CommonUtilBase.StartCoroutine(Test_PvpGetTotalRankingStart(PvpTotalRankingCorse.Person, true, 1));
             }
             GUILayout.EndHorizontal();
             var featureInfos = new List<FeaturesElement>(GlobalResources.instance.featuresData.elements);
@@ -111,10 +111,10 @@ public class PvRankingDebug : MonoBehaviour
                 var job = jobList[this.rankingJobIndex];
                 GUILayout.BeginHorizontal();
                 if (GUILayout.Button($"今週PvP職業\nランキング({job.shortname})\n取得通信", new[] { GUILayout.Width(bw), GUILayout.Height(bh) })) {
-                    CommonUtilBase.StartCoroutine(Test_PvpGetTotalRankingStart(PvpTotalRankingCorse.TRC_JOB, false, job.id));
+                    CommonUtilBase.StartCoroutine(Test_PvpGetTotalRankingStart(PvpTotalRankingCorse.Feature, false, job.id));
                 }
                 if (GUILayout.Button($"先週PvP職業\nランキング({job.shortname})\n取得通信", new[] { GUILayout.Width(bw), GUILayout.Height(bh) })) {
-                    CommonUtilBase.StartCoroutine(Test_PvpGetTotalRankingStart(PvpTotalRankingCorse.TRC_JOB, true, job.id));
+                    CommonUtilBase.StartCoroutine(Test_PvpGetTotalRankingStart(PvpTotalRankingCorse.Feature, true, job.id));
                 }
                 if (GUILayout.Button($"職業 <", new[] { GUILayout.Width(bw), GUILayout.Height(bh) })) {
                     this.rankingJobIndex = Mathf.Clamp(this.rankingJobIndex - 1, 0, jobList.Count - 1);
@@ -126,10 +126,10 @@ public class PvRankingDebug : MonoBehaviour
             }
             GUILayout.BeginHorizontal();
             if (GUILayout.Button($"今週GvG総合\nランキング\n取得通信", new[] { GUILayout.Width(bw), GUILayout.Height(bh) })) {
-                CommonUtilBase.StartCoroutine(Test_PvpGetTotalRankingStart(PvpTotalRankingCorse.TRC_GVG, false, 1));
+                CommonUtilBase.StartCoroutine(Test_PvpGetTotalRankingStart(PvpTotalRankingCorse.Guild, false, 1));
             }
             if (GUILayout.Button($"先週GvG総合\nランキング\n取得通信", new[] { GUILayout.Width(bw), GUILayout.Height(bh) })) {
-                CommonUtilBase.StartCoroutine(Test_PvpGetTotalRankingStart(PvpTotalRankingCorse.TRC_GVG, true, 1));
+                CommonUtilBase.StartCoroutine(Test_PvpGetTotalRankingStart(PvpTotalRankingCorse.Guild, true, 1));
             }
             GUILayout.EndHorizontal();
 

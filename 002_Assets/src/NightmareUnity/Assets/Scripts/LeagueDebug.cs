@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using MasterData;
 using UnityEngine;
 
 public class LeagueDebug : MonoBehaviour

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Linq;
-using Node;
 using UnityEngine;
 
 
