@@ -184,7 +184,7 @@ public class AchievementCategory : UiPanelControl {
 				break;
 
 			//最大レベルが[value_a]に
-			case AchieveType.MAX_LV:
+			case AchieveType.LevelArrival:
 				tex_value += "Lv:"+ (isClear ? in_ele.value[0] + "/" + in_ele.value[0] : PlayerController.inst.playerStatus.level + "/" + in_ele.value[0]);
 				break;
 
@@ -194,7 +194,7 @@ public class AchievementCategory : UiPanelControl {
 				break;
 
 			//Gの獲得累計が[value_a]に
-			case AchieveType.TOTAL_MONEY:
+			case AchieveType.Money:
 				tex_value += StringTable.GetStringTable(StringTable.TableData.ST_1075);
 				int amount = -1;
 
@@ -211,7 +211,7 @@ public class AchievementCategory : UiPanelControl {
 				break;
 
 			//敵を[value_b]倒したに
-			case AchieveType.TOTAL_OF_DEFEATED_ENEMIES:
+			case AchieveType.OverallSubjugate:
 				tex_value += StringTable.GetStringTable(StringTable.TableData.ST_1076) + (isClear ? in_ele.value[1] + "/" + in_ele.value[1] : value + "/" + in_ele.value[1]);
 				break;
 
@@ -236,7 +236,7 @@ public class AchievementCategory : UiPanelControl {
 				break;
 
 			//友達に[value_a]人いるしに
-			case AchieveType.FRIENDS_MEET:
+			case AchieveType.FriendCount:
 				tex_value += StringTable.GetStringTable(StringTable.TableData.ST_1079);
                 if (!isClear)
                 {
@@ -274,7 +274,7 @@ public class AchievementCategory : UiPanelControl {
 				break;
 
 			//ギルドメンバーが[value_a]人になったに
-			case AchieveType.NUMBER_OF_GUILD:
+			case AchieveType.GuildMemberCount:
                 if (!isClear)
                 {
                     if (AchievementManager.m_inst.GetGuildMemberCount() == null)
@@ -296,7 +296,7 @@ public class AchievementCategory : UiPanelControl {
 				break;
 
 			//パーティを[value_a]人組んだに
-			case AchieveType.NUMBER_OF_PARTY:
+			case AchieveType.PartyMemberCount:
 				tex_value += StringTable.GetStringTable(StringTable.TableData.ST_1081) + (isClear ? in_ele.value[0] + "/" + in_ele.value[0] : (PartyManager.inst.memberInfoS.Length + "/" + in_ele.value[0]));
 				break;
 
@@ -311,7 +311,7 @@ public class AchievementCategory : UiPanelControl {
 				break;
 
 			//死んじゃった
-			case AchieveType.DEAD_TIMES:
+			case AchieveType.OverallDead:
 			//初獲得アイテムが[value_a]から[value_b]に
 			case AchieveType.FIRST_GET_ITEM:
 				tex_value += StringTable.GetStringTable(StringTable.TableData.ST_1090) + (isClear ? in_ele.value[1] + "/" + in_ele.value[1] : value + "/" + in_ele.value[1]);

@@ -24,6 +24,24 @@ public enum AchieveType : short
     SubjugatePoint = 48,				//领域讨伐：引数1=调律点, 引数2=阵营
     SubjugateJoin = 61,					//领域讨伐参加：引数1=调律点, 引数2=阵营
     GmKill = 62,						//Gm杀怪：引数1=对象
+    MAX_CHARA_LV = 63,					//最大キャラクターレベル：引数1=レベル
+    MAX_JOB_LV = 64,					//最大ジョブレベル：引数2=レベル
+    FIND_CORREC_JOB = 65,				//転職コレクションの発見
+    FIND_CORREC_SKILL = 66,				//スキルコレクションの発見
+    TOTAL_DAMAGE = 67,					//与ダメージの累計：引数1=ダメージ
+    TOTAL_DEFFENCE = 68,				//被ダメージの累計：引数2=ダメージ
+    TOTAL_RECOVERY = 69,				//回復量の累計：引数2=回復量
+    NAP_TIMES = 70,						//寝た回数：引数1=回数
+    TOTAL_LOGIN_DAYS = 71,				//ログイン累計日数：引数1=日数
+    TOTAL_OF_DEFEATED_ENEMIES_MULTI = 72,	//複数の敵の討伐数：引数2=討伐数
+    COMBO_COUNT_LIMIT = 73,				//コンボ数：引数2=コンボ数
+    VISIT_AREXIRU = 74,					//アレクシール街へ到達
+    CANGA_CHALLENGE = 75,				//キャンガルーへの挑戦
+    VISIT_GATHERING = 76,				//ギャザリングアイランドへ到達
+    VISIT_MIDLERAS = 77,				//ミドラーシュレイクスへ到達
+    HERO_BEAT = 78,						//撃破数：引数1=撃破数
+    FIRST_GET_ITEM = 79,				//初獲得アイテム：引数2=個数
+    LATEST_MAP = 80,					//引き継ぎIDでの発見
 }
 
 public struct AchieveStatus

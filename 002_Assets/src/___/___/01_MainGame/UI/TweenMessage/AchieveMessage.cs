@@ -96,7 +96,7 @@ public class AchieveMessage : TweenMessageBase
 			|| UGUI.PagedMessageWindow.IsCreated()
 			|| !SceneManager.inst.NotifyEnable
 			|| PlayerController.inst && PlayerController.inst.isDead
-			|| PvController.m_inst && PvController.m_inst.GetPvState() == PvController.PV_STATE.PV_WAIT)
+			|| UGUI.DungeonController.PvController.m_inst && UGUI.DungeonController.PvController.m_inst.GetPvState() == UGUI.DungeonController.PvController.PvState.Waiting)
 			return false;
 
 		//何かに乗っていたら押せない

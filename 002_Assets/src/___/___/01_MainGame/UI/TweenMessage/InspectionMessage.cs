@@ -73,7 +73,7 @@ public class InspectionMessage : TweenMessageBase
 			|| UGUI.PagedMessageWindow.IsCreated()
 			|| !SceneManager.inst.NotifyEnable
 			|| PlayerController.inst && PlayerController.inst.isDead
-			|| PvController.m_inst && PvController.m_inst.GetPvState() == PvController.PV_STATE.PV_WAIT)
+			|| UGUI.DungeonController.PvController.m_inst && UGUI.DungeonController.PvController.m_inst.GetPvState() == UGUI.DungeonController.PvController.PvState.Waiting)
 			return false;
 
 		//何かに乗っていたら押せない

@@ -17,6 +17,13 @@ public class AchievementManager : MonoBehaviour
 		Back
 	}
 
+	// 実績の非表示設定(AchievementElement.hide)
+	public static class HideType
+	{
+		public const byte AFTER_OPEN = 1;		// 達成まで非表示
+		public const byte COMPLETE_HIDE = 2;	// 非表示
+	}
+
 	public class AchievementInfo
 	{
 		public AchieveStatus? status;
@@ -162,7 +169,7 @@ public class AchievementManager : MonoBehaviour
 		// PvPサーバでは「実績」メニュー使用不可
 		// GvGサーバでは「実績」メニュー使用不可
 		// 「アリーナサーバ」でも「実績」メニュー使用不可
-		if ( PvController.m_inst != null || CDgnController.m_inst != null
+		if ( UGUI.DungeonController.PvController.m_inst != null || CDgnController.m_inst != null
 			|| ( ServerInfo.currentServerInfo != null && GameConstants.IsWvWServer(ServerInfo.currentServerInfo.worldNo))
 			|| ( ServerInfo.currentServerInfo != null && GameConstants.IsSportServer(ServerInfo.currentServerInfo.worldNo)))
 		{
@@ -385,7 +392,7 @@ public class AchievementManager : MonoBehaviour
 		}
 
 		GameSystem.inst.questManager.OnClearAchievement(response.achive_no);
-		AppMovieSystem.GetInstance().HandleRequest(MovieSystem.Phenomenon.Achieve, ele.achive_no);
+		AppMovieSystem.GetInstance().HandleRequest(MovieSystem.Phenomenon.Achievement, ele.achive_no);
 
 		SceneManager.questProgressManager.ReservationAchieveQuestProgressCheck(0f);
 
