@@ -1411,7 +1411,7 @@ public class QuestOrderCategoryMenu : UiPanelControl {
           RoutineCampaignUtil.FindActiveCampaign(questElement),
           QuestUtilInfo.OrderCategory.NO_ORDER,
           QuestUtil.GetAcceptQuestInfo(m_questAcceptInfo, questElement.quest_id),
-          Bag, EqInfo, Achieve, m_questClearInfo, isSimple: true);
+          Bag, EqInfo, Achieve, m_questClearInfo, _closeAllWhenFinished: true);
 
         // 特殊戦闘と商売品クエストは内部で画面遷移するので、ここで処理を中断する
         if (questElement.isSpecialDefeatKind || questElement.isItemUseQuest)

@@ -64,7 +64,7 @@ public class QuestFinishMenu : UiPanelControl {
 
 	private IEnumerator InitInfo(QuestElement _questElement, RoutineCampaignElement _campaignElement, QuestUtilInfo.OrderCategory _orderCategory, InventoryListResponsePacket.Bag[] _bag, EquipListResponsePacket _eqinfo, string _infoText, bool isReconfirmation, bool _closeAllWhenFinished = false)
 	{
-		CommonUtilBase.SetChildActiveRecursively(base.gameObject, isActive: false);
+		CommonUtilBase.SetChildActiveRecursively(base.gameObject, active: false);
 		m_Quest = _questElement;
 		campaignElement = _campaignElement;
 		m_OrderCategory = _orderCategory;
@@ -233,12 +233,12 @@ public class QuestFinishMenu : UiPanelControl {
 			m_backEventSkip = false;
 			m_questInfoLabel.text = _infoText;
 			m_rewardLabel.text = QuestUtil.ConvertQuestRewardString(_questElement, _rewardInfo);
-			CommonUtilBase.SetChildActiveRecursively(base.gameObject, isActive: true);
+			CommonUtilBase.SetChildActiveRecursively(base.gameObject, active: true);
 			m_questRewardPanel.ResetPosition();
 			EffectManager.inst.StartCompleteEffect();
 			UISoundManager.PlaySound(UISoundManager.SoundType.QuestResult);
 			QuestUtil.DeleteNewAcceptQuest(m_Quest.quest_id);
-			SceneManager.fieldObjectManager.SetQuestState(m_Quest.quest_id, isActive: true);
+			SceneManager.fieldObjectManager.SetQuestState(m_Quest.quest_id, is_cleard: true);
 			QuestOrderCategoryMenu.OnQuestFinish(_questElement);
 			if ((bool)PlayerController.inst)
 			{
@@ -348,7 +348,7 @@ public class QuestFinishMenu : UiPanelControl {
 
 	public void WindowOFF()
 	{
-		CommonUtilBase.SetChildActiveRecursively(base.gameObject, isActive: false);
+		CommonUtilBase.SetChildActiveRecursively(base.gameObject, active: false);
 	}
 
 	private void WindowCancelClose()

@@ -316,7 +316,7 @@ public class FriendProfileExec : UiPanelControl
 		MessageLabel.text = CommonUtilBase.ReplaceInvalidChars(GlobalResources.instance.wordNGChatData.changeString(profile.message));
 		if (profile.release_enabled)
 		{
-			InspectionLabel.text = CommonUtil.GetTextOfMoneyAmount(profile.inspection_index, is_append_symbol: false);
+			InspectionLabel.text = CommonUtil.GetTextOfMoneyAmount(profile.inspection_index);
 		}
 		else
 		{
@@ -745,7 +745,7 @@ public class FriendProfileExec : UiPanelControl
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		m_FocusCom.onCancelKeyAction = delegate
 		{
-			m_FocusCom.SelectObject(BackButtonLabel.transform.parent.gameObject, play_se: false);
+			m_FocusCom.SelectObject(BackButtonLabel.transform.parent.gameObject);
 		};
 	}
 

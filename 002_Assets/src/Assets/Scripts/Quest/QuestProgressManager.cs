@@ -231,7 +231,7 @@ public class QuestProgressManager : MonoBehaviour
 		if( currentQuestAcceptList.Count <= 0 )
 		{
 			SceneManager.questProgressManager.SetQuestData( null, null );
-			GameSystem.inst.menuIconDatas.onIconImageSwitch( MenuIconDatas.IconKind.Quest, MenuIconDatas.IconKind.Quest );
+			GameSystem.inst.menuIconDatas.onIconImageSwitch.Invoke( MenuIconDatas.IconKind.Quest, MenuIconDatas.IconKind.Quest );
 			CheckTask = null;
 			isCheckNow = false;
 			yield break;
@@ -344,7 +344,7 @@ public class QuestProgressManager : MonoBehaviour
 		}
 
 		//メニューに通知
-		GameSystem.inst.menuIconDatas.onIconImageSwitch( MenuIconDatas.IconKind.Quest, result ? MenuIconDatas.IconKind.QuestReport : MenuIconDatas.IconKind.QuestAccept );
+		GameSystem.inst.menuIconDatas.onIconImageSwitch.Invoke( MenuIconDatas.IconKind.Quest, result ? MenuIconDatas.IconKind.QuestReport : MenuIconDatas.IconKind.QuestAccept );
 	}
 	/// <summary>
 	/// 受注クエストの達成状況をチェック
@@ -410,7 +410,7 @@ public class QuestProgressManager : MonoBehaviour
 		//メニューに通知
 		if( result )
 		{
-			GameSystem.inst.menuIconDatas.onIconImageSwitch( MenuIconDatas.IconKind.Quest, MenuIconDatas.IconKind.QuestAchieve );
+			GameSystem.inst.menuIconDatas.onIconImageSwitch.Invoke( MenuIconDatas.IconKind.Quest, MenuIconDatas.IconKind.QuestReport );
 		}
 	}
 

@@ -40,5 +40,6 @@ namespace UGUI {
         void SetSubMenuVisible(int pageIndex, int mask);
         void SetShopMenuVisible(int mask);
         GameObject GetFirstFocusObject();
+        UnityEngine.Vector2? GetMenuIconScreenPosition(global::MenuIconDatas.IconKind type);
     }
 }

@@ -43,7 +43,7 @@ public class LoginBonusTotalBigChip : LoginBonusTotalChip
 			int shopCoin = bonus.gain_shop_coin;
 			int gachaTicket = bonus.gain_gacha_ticket;
 			//繰り返しの場合は報酬に増加値を加える
-			bonus.GetBonusDetailInfo(is2ndCycle, ref itemNo, ref itemNum, ref shopCoin, ref gachaTicket);
+			bonus.GetBonusDetailInfo(is2ndCycle, out itemNo, out itemNum, out shopCoin, out gachaTicket);
 
 			if (itemNo > 0)
 			{

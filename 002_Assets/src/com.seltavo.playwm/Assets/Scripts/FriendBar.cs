@@ -26,7 +26,7 @@ public class FriendBar : MonoBehaviour
 	[SerializeField]
 	private UISprite m_LoginDateFrame = null;
 
-	private FriendInfo m_FriendInfo = null;
+	private FriendInfo m_FriendInfo = default(FriendInfo);
 
 	public FriendInfo _FriendInfo
 	{

@@ -147,7 +147,7 @@ public class BlackListManager : MonoBehaviour
 						yield return CommonApi.AnswerApplicationFriend(delegate(ServerApiResult apiResult)
 						{
 							result = apiResult;
-						}, charaNo, isAgree: false);
+						}, charaNo, answer: false);
 						if (result == ServerApiResult.GAMEAPIRESULT_OK)
 						{
 							applyList.RemoveAt(index);

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using UGUI;
 using System;
-using UGUI.Sample;
 using UnityEngine.UI;
 
 
@@ -122,7 +121,7 @@ public class NicoEventMenuManager : UiPanelControl
 
     public void CountUICreate()
     {
-        this.countPanel = UGUI.UIUtil.CreateUI<NicoEventCountPanel>( "UGUI/DungeonController/CountObject_Event20150327PvP" );
+        this.countPanel = UGUI.UIUtil.CreateUI<NicoEventCountPanel>( "UGUI/DungeonController/CountObject_Event20150327PvP", null );
         UIManager.inst.mainUI.RegistPvpPanel( this.countPanel.gameObject );
 
         if ( this.m_info != null )

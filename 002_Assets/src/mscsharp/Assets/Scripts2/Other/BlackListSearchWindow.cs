@@ -286,7 +286,7 @@ public class BlackListSearchWindow : UiPanelControl
 		m_FocusCom.ResetItemLinkElem();
 		GameObject goTop = null;
 		GameObject goEnd = null;
-		UIFocusableItemLinkUtility.FindBarListTopEndObject(m_BarList, ref goTop, ref goEnd);
+		UIFocusableItemLinkUtility.FindBarListTopEndObject(m_BarList, out goTop, out goEnd);
 		GameObject cancelButton = m_BackButtonLabel.transform.parent.gameObject;
 		UIFocusableItemLinkUtility.FormatPageCtrl(m_FocusCom, goEnd, cancelButton, a_page_ctrl);
 		m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(cancelButton, a_page_ctrl[1], m_SortButtonLabel.transform.parent.gameObject, null, null));

@@ -1067,7 +1067,7 @@ public class QuestDetailMenu : UiPanelControl
 
             if (success)
             {
-                yield return QuestUtil.EnterInstanceWorldBossMap();
+                yield return QuestUtil.EnterInstanceWorldBossMap(0);
                 // 戻ると募集エリア付近から再表示
                 // 募集から選択したIndexと募集状況一覧からのIndexの位置ズレ修正＋強制表示をするため一度全クエスト画面を閉じる
                 QuestUtil.ForceAllDeleteQuestMenu();
@@ -1112,7 +1112,7 @@ public class QuestDetailMenu : UiPanelControl
 
         if (success)
         {
-            yield return QuestUtil.EnterInstanceWorldBossMap();
+            yield return QuestUtil.EnterInstanceWorldBossMap(0);
             // 戻ると募集エリア付近から再表示
             // 募集から選択したIndexと募集状況一覧からのIndexの位置ズレ修正＋強制表示をするため一度全クエスト画面を閉じる
             QuestUtil.ForceAllDeleteQuestMenu();
@@ -1529,7 +1529,7 @@ public class QuestDetailMenu : UiPanelControl
 
     private IEnumerator OnClickViewProgress()
     {
-        if(PlayerController.inst.autoGuideController.IsRunning && PlayerController.inst.autoGuideController.CurrentAutoType == AutoGuideExec.ExecType.APOINT)
+        if(PlayerController.inst.autoGuideController.IsRunning && PlayerController.inst.autoGuideController.CurrentAutoType == Avabel.AutoGuide.AutoGuidePlayerController.AutoType.GuideAndQuest)
         {
             PlayerController.inst.autoGuideController.StopNode();
         }

@@ -292,7 +292,7 @@ public class QuestAutoAcceptMng : MonoBehaviour {
 			
 			YesNoExec dialog = YesNoExec.Create((bool res)=>{
 				if( res ){
-					var element = GlobalResources.instance.fieldEntranceData.find(m_AcceptQuest.transferMap);
+					var element = GlobalResources.instance.fieldEntranceData.find(m_AcceptQuest.transferMap, 0);
 					if(element != null){
 						GameCommandApi.RequestCommand("mapchange",
 						                              element.field_no,

@@ -112,7 +112,7 @@ public class LoginBonusTotalChip : MonoBehaviour
 
 		if (bonus != null)
 		{
-			bonus.GetBonusDetailInfo(is2ndCycle, ref itemNo, ref itemNum, ref goldNum, ref gemNum );
+			bonus.GetBonusDetailInfo(is2ndCycle, out itemNo, out itemNum, out goldNum, out gemNum );
 
 			if( itemNo > 0)
 			{
@@ -227,7 +227,7 @@ public class LoginBonusTotalChip : MonoBehaviour
 
 		if (m_TotalBonusInfo != null)
 		{
-			m_TotalBonusInfo.GetBonusDetailInfo(m_is2ndCycle, ref itemNo, ref itemNum, ref goldNum, ref gemNum);
+			m_TotalBonusInfo.GetBonusDetailInfo(m_is2ndCycle, out itemNo, out itemNum, out goldNum, out gemNum);
 		}
 
 		if ((m_TotalBonusInfo != null) &&
