@@ -60,7 +60,7 @@ public class ItemInfoBar : MonoBehaviour
 	private readonly Color32		SELECT_COLOR		= new Color32 (84, 255, 0, 80);
 
 		// BAGフィールドから取得した情報
-	private InventoryListResponsePacket.Bag	m_Bag = null;
+	private InventoryListResponsePacket.Bag	m_Bag = new InventoryListResponsePacket.Bag();
 
 		// 親のパネル情報
 	private UIPanel	m_ParentPanel = null;

@@ -1,8 +1,15 @@
 public class MissionBestRankingListRequest : RequestPacket
 {
-	public MissionBestRankingListRequest(int cource)
+	public enum Mode
 	{
-		this.cource = cource;
+		single = 1,	// 個人
+		party = 2,	// パーティ
+		guild = 3,	// ギルド
+	}
+
+	public MissionBestRankingListRequest(Mode cource)
+	{
+		this.cource = (int)cource;
 	}
 
 	public PacketType packetType

@@ -739,7 +739,7 @@ public partial class CommonApi : CommonUtil
         return NetManager.inst.ExchangePacket<CreationResponsePacket>(obj =>
         {
             dst(obj);
-        }, new CreatinRequest(CreatinRequest.CreationMode.RECYCLE, gain_item_no, cost_item_uidS, new MinimumItemInfo[0], false, new int[0]));
+        }, new CreatinRequest(CreatinRequest.CreationMode.Recycle, gain_item_no, cost_item_uidS, new MinimumItemInfo[0], false, new int[0]));
     }
 
     public static Coroutine RecycleStartByCoin(Action<CreationResponsePacket> dst, int gain_item_no, MinimumItemInfo[] costItems)
@@ -748,7 +748,7 @@ public partial class CommonApi : CommonUtil
         return NetManager.inst.ExchangePacket<CreationResponsePacket>(obj =>
         {
             dst(obj);
-        }, new CreatinRequest(CreatinRequest.CreationMode.RECYCLE, gain_item_no, cost_item_uidS, costItems, false, new int[0]));
+        }, new CreatinRequest(CreatinRequest.CreationMode.Recycle, gain_item_no, cost_item_uidS, costItems, false, new int[0]));
     }
 
     public static Coroutine RecycleSecondStart(Action<CreationResponsePacket> dst, int recipe_no, long base_item_uid, long[] plus_item_uidS)
@@ -760,7 +760,7 @@ public partial class CommonApi : CommonUtil
         return NetManager.inst.ExchangePacket<CreationResponsePacket>(obj =>
         {
             dst(obj);
-        }, new CreatinRequest(CreatinRequest.CreationMode.MAGI_WEAPON_RECYCLE, recipe_no, items.ToArray(), new MinimumItemInfo[0], false, new int[0]));
+        }, new CreatinRequest(CreatinRequest.CreationMode.RecycleSecond, recipe_no, items.ToArray(), new MinimumItemInfo[0], false, new int[0]));
     }
     #endregion
 

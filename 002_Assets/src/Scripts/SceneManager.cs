@@ -282,7 +282,7 @@ public class SceneManager : MonoBehaviour
 			StringTable.GetStringTable (StringTable.TableData.SYS_WARNING),
 			StringTable.GetStringTable(StringTable.TableData.ACSHOP_BAG_FULL) + "\n" + string.Format(message, itemElem.jpName),
 			"[FFFF00]" + StringTable.GetStringTable (StringTable.TableData.SHOP_BUY_HERE),
-			StringTable.GetStringTable (StringTable.TableData.ADV_CANCEL)));
+			StringTable.GetStringTable (StringTable.TableData.ADV_CANCEL), true, null));
 		
 		if (!isYes)
 		{
@@ -331,19 +331,19 @@ public class SceneManager : MonoBehaviour
 
 		switch (inventoryUseResPacket.inResult)
 		{
-			case InventoryUseResponsePacket.Result.Success:
+			case InventoryUseResponsePacket.Result.OK:
 				message = string.Format(StringTable.GetStringTable(StringTable.TableData.EFFECT_EXPIRE_END), item_element.jpName);
 				break;
 
-			case InventoryUseResponsePacket.Result.Failure:				// 失敗
+			case InventoryUseResponsePacket.Result.NG:				// 失敗
 				message = StringTable.GetStringTable(StringTable.TableData.FAILURE);
 				break;
 
-			case InventoryUseResponsePacket.Result.CountZero:				// 個数0
+			case InventoryUseResponsePacket.Result.NG_NON:				// 個数0
 				message = StringTable.GetStringTable(StringTable.TableData.FAILURE_COUNT_ZERO);
 				break;
 
-			case InventoryUseResponsePacket.Result.WeakEffect:				// 元に持っている効果よりも弱い場合
+			case InventoryUseResponsePacket.Result.NG_BUFFEX_LIMIT_VALUE:				// 元に持っている効果よりも弱い場合
 				message = StringTable.GetStringTable(StringTable.TableData.EFFECT_WEEK);
 				break;
 

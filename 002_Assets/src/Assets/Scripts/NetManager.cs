@@ -597,7 +597,7 @@ public partial class NetManager : MonoBehaviour
 
 	int cameraCullingMask;
 
-	private void MoveCharacter( SeatNo inSeatNumber, Vector3? pos, Vector3? rot, bool force_prefer = false, bool ignore_range = false )
+	private void MoveCharacter( SeatNo inSeatNumber, Vector3? pos, Vector3? rot = null, bool force_prefer = false, bool ignore_range = false )
 	{
 		// ログインしていないのにMOVEを送られるのはおかしい
 		if (!isLogined)

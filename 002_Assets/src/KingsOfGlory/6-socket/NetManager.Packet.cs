@@ -536,7 +536,7 @@ public partial class NetManager : MonoBehaviour
         monsterCtrl.overheadPanel = UIManager.inst.overheadRoot.AddPanelOPC(monsterCtrl);
         monsterCtrl.overheadPanel.InitAll();
         SceneManager.mobManager.CheckCreateSeatIDMob(monsterCtrl);
-        SceneManager.mobManager.onAdd(monsterCtrl);
+        SceneManager.mobManager.onAdd.Invoke(monsterCtrl);
     }
 
     /// <summary>
@@ -646,7 +646,7 @@ public partial class NetManager : MonoBehaviour
 
         opcCtrl.ShowAutoIcon(response.autorun_status != 0);
 
-        SceneManager.opcManager.onAdd(opcCtrl);
+        SceneManager.opcManager.onAdd.Invoke(opcCtrl);
     }
 
     /// <summary>

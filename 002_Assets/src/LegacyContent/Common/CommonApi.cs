@@ -334,7 +334,7 @@ public partial class CommonApi : CommonUtil
         return NetManager.inst.ExchangePacket<TechnicalBattleBestRankingListResponsePacket>((TechnicalBattleBestRankingListResponsePacket obj) =>
         {
             dst.Invoke(obj.infoS);
-        }, new TechnicalBattleBestRankingListRequest(TechnicalBattleBestRankingListRequest.Mode.single, false));
+        }, new TechnicalBattleBestRankingListRequest((int)TechnicalBattleElement.Course.Single, false));
     }
 
     /// <summary>
@@ -345,7 +345,7 @@ public partial class CommonApi : CommonUtil
         return NetManager.inst.ExchangePacket<TechnicalBattleBestRankingListResponsePacket>((TechnicalBattleBestRankingListResponsePacket obj) =>
         {
             dst.Invoke(obj.infoS);
-        }, new TechnicalBattleBestRankingListRequest(TechnicalBattleBestRankingListRequest.Mode.multi, false));
+        }, new TechnicalBattleBestRankingListRequest((int)TechnicalBattleElement.Course.Multi, false));
     }
 
     /// <summary>
@@ -356,7 +356,7 @@ public partial class CommonApi : CommonUtil
         return NetManager.inst.ExchangePacket<TechnicalBattleBestRankingListResponsePacket>((TechnicalBattleBestRankingListResponsePacket obj) =>
         {
             dst.Invoke(obj.infoS);
-        }, new TechnicalBattleBestRankingListRequest(TechnicalBattleBestRankingListRequest.Mode.guild, isLastWeek));
+        }, new TechnicalBattleBestRankingListRequest((int)TechnicalBattleElement.Course.Guild, isLastWeek));
     }
 
     /// <summary>
@@ -389,7 +389,7 @@ public partial class CommonApi : CommonUtil
         return NetManager.inst.ExchangePacket<TechnicalBattleBestRankingListResponsePacket>((TechnicalBattleBestRankingListResponsePacket obj) =>
         {
             dst.Invoke(obj.infoS);
-        }, new TechnicalBattleBestRankingListRequest(TechnicalBattleBestRankingListRequest.Mode.single, true));
+        }, new TechnicalBattleBestRankingListRequest((int)TechnicalBattleElement.Course.Single, true));
     }
 
     /// <summary>
@@ -400,7 +400,7 @@ public partial class CommonApi : CommonUtil
         return NetManager.inst.ExchangePacket<TechnicalBattleBestRankingListResponsePacket>((TechnicalBattleBestRankingListResponsePacket obj) =>
         {
             dst.Invoke(obj.infoS);
-        }, new TechnicalBattleBestRankingListRequest(TechnicalBattleBestRankingListRequest.Mode.multi, true));
+        }, new TechnicalBattleBestRankingListRequest((int)TechnicalBattleElement.Course.Multi, true));
     }
     /// <summary>
     /// 技巧者のギルドに所属するメンバーリストの取得
@@ -544,7 +544,7 @@ public partial class CommonApi : CommonUtil
         return NetManager.inst.ExchangePacket<AchieveEventResponsePacket>((AchieveEventResponsePacket obj) =>
         {
             dst(obj.result);
-        }, new AchieveEventRequest(AchieveEvent.NpcTalk,npc_id));
+        }, new AchieveEventRequest(AchieveEvent.NPC_TALK,npc_id));
 
     }
 

@@ -96,7 +96,7 @@ public partial class NetManager : MonoBehaviour
                 }
                 else if (fieldPlayerCtrlWithRequest.fieldPlayer.playerType != GameConstants.PlayerType.Visitor || fieldPlayerCtrlWithRequest.isRendering)
                 {
-                    fieldPlayerCtrlWithRequest.SetInvokeSkill(inPos, new Vector3(invokeSkillResponsePacket.inTarget.x, invokeSkillResponsePacket.inTarget.y, invokeSkillResponsePacket.inTarget.z), invokeSkillResponsePacket.inSkillID, invokeSkillResponsePacket.adjust);
+                    fieldPlayerCtrlWithRequest.SetInvokeSkill(inPos, new Vector3(invokeSkillResponsePacket.inTarget.x, invokeSkillResponsePacket.inTarget.y, invokeSkillResponsePacket.inTarget.z), invokeSkillResponsePacket.inSkillID, invokeSkillResponsePacket.adjust, invokeSkillResponsePacket.targetPostSelected, Vector3.zero);
                     fieldPlayerCtrlWithRequest.ResetAliveTime();
                 }
             }
@@ -287,7 +287,7 @@ public partial class NetManager : MonoBehaviour
                 InformTextWindow.ShowGainItemWindow(el, 1);
                 break;
             case InventoryType.MATERIAL:
-                InformTextWindow.ShowGainItemWindow(el, 1, addConvenienceInventory: true);
+                InformTextWindow.ShowGainItemWindow(el, 1, isGarage: true);
                 break;
             default:
                 if ((bool)EvolutionDungeonController.m_inst && EvolutionDungeonController.m_inst.GetState() == PvController.PvState.Playing)
@@ -378,7 +378,7 @@ public partial class NetManager : MonoBehaviour
                 InformTextWindow.ShowText(StringTable.SystemUI13);
                 break;
             case ServerApiResult.CreateFailedInventoryIsFull:
-                InformTextWindow.ShowText(StringTable.SystemUI13, warning: false);
+                InformTextWindow.ShowText(StringTable.SystemUI13);
                 break;
             case ServerApiResult.GAMEAPIRESULT_OK:
                 {
@@ -406,7 +406,7 @@ public partial class NetManager : MonoBehaviour
                 }
             default:
                 {
-                    InformTextWindow.ShowText(StringTable.GetStringTable(StringTable.TableData.SAINO_GOUSEI_LOSE_LOG), warning: false);
+                    InformTextWindow.ShowText(StringTable.GetStringTable(StringTable.TableData.SAINO_GOUSEI_LOSE_LOG));
                     ClientRecipesElement clientRecipesElement2 = GlobalResources.instance.clientRecipesData.find(recipe_no);
                     if (clientRecipesElement2 == null)
                     {

@@ -43,6 +43,8 @@ public class GameSystem : GameSystemBase
 
 	public QuestManager questManager { get; private set; }
 
+	public DirectPreferManager DirectPreferManager { get; private set; } = new DirectPreferManager();
+
 	public GameObject nowWindowManager { get; set; }
 
 	public StatusEffectData statusEffectData { get; private set; }

@@ -767,7 +767,7 @@ public sealed class QuestUtil : QuestUtilBase
     /// <param name="_acceptQuestInfo">受注済みクエスト情報</param>
     /// <param name="_bag">バッグアイテム情報（受注済みのみ）</param>
     /// <param name="_eqinfo">装備情報（受注済みのみ）</param>
-    public static int GetQuestProgress(QuestElement _questElement, QuestAcceptInfo? _acceptQuestInfo, InventoryListResponsePacket.Bag[] _bag, EquipListResponsePacket _eqinfo, int[] achieveList)
+    public static int GetQuestProgress(QuestElement _questElement, QuestAcceptInfo? _acceptQuestInfo, InventoryListResponsePacket.Bag[] _bag = null, EquipListResponsePacket _eqinfo = null, int[] achieveList = null)
     {
         int result = 0;
         if (_questElement != null)

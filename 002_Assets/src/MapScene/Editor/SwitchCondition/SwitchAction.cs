@@ -14,6 +14,13 @@ public abstract class ISwitchAction : MonoBehaviour
 	{
 	}
 
+	// アクションの実行開始（消去対象のアクションを消して、管理に登録する）
+	public virtual void Do()
+	{
+		SceneManager.switchConditionManager.ClearActionInActionStart(m_id);
+		SceneManager.switchConditionManager.AddAction(m_id, this);
+	}
+
 	protected virtual void OnDestroy(){
 		SceneManager.switchConditionManager.ActionFinishCallback(m_id);
 	}

@@ -708,8 +708,7 @@ public class CommonUtil : CommonApiBase
 			yield return WWWUtil.WebAPIRequestTask(
 				(text, error, status) => { wwwText = text; wwwError = error; },
 				GameConstants.WebAPIHttpHost, "/ignition/gamemaintenance/", webApiRequestParam, parent,
-				3, timeoutTime, ignoreErrorResponse: true,
-				showConnectDialog: false);
+				3, timeoutTime);
 			// タイムアウトであれば継続して進める
 			if (wwwError != null && AvabelSetting.Instance.GetDataOnPlatform().IgnoreWebApiOnTimeout && CommonUtilBase.HasTimeoutError(wwwError))
 			{
@@ -1158,7 +1157,7 @@ public class CommonUtil : CommonApiBase
 		if (ele.isWeapon)
 		{
 			string subName = string.Empty;
-			if (stack.uneven_reduce != ItemDescription.WEP_TYPE_NORMAL)
+			if (stack.uneven_reduce != ItemDescription.WEP_TYPE_WEAK)
 			{
 				WeaponTypeElement typeEle = GlobalResources.instance.wepTypeData.find(stack.uneven_reduce);
 				subName = typeEle.name;
@@ -1917,12 +1916,12 @@ public class CommonUtil : CommonApiBase
 			right_equip_ele = GlobalResources.instance.itemData.find(right_equip_item.Value.itemNo);
 		}
 
-		if (point != EquipPutOnRequestPacket.EquipPoint.EQUIP_CASE ||
+		if (point != EquipPutOnRequestPacket.EquipPoint.WEAPON_SUB ||
 			!point.HasValue ||
 			right_equip_ele != null && right_equip_ele.dualEquip)
 		{
 			yield return
-				NetManager.inst.ExchangePacket(
+				NetManager.inst.ExchangePacket<EquipPutOnResponsePacket>(
 					dst => equipPutOnResPacket = dst,
 					new EquipPutOnRequestPacket(equip_bag.itemUniqueNo, (int)point.Value));
 		}
@@ -1938,32 +1937,32 @@ public class CommonUtil : CommonApiBase
 	/// <returns></returns>
 	public static IEnumerator GetEquipPoint(Action<EquipPutOnRequestPacket.EquipPoint> ret, int equipItemNo, InventoryListResponsePacket.Bag[] bag_items)
 	{
-		EquipPutOnRequestPacket.EquipPoint point = EquipPutOnRequestPacket.EquipPoint.EQUIP_WEAPON;
+		EquipPutOnRequestPacket.EquipPoint point = EquipPutOnRequestPacket.EquipPoint.WEAPON_MAIN;
 		ItemElement equipEle = GlobalResources.instance.itemData.find(equipItemNo);
 		switch (equipEle.itemKind)
 		{
 			case (byte)ItemElementBase.NewItemKind.WEAPON:
 			case ItemElement.KIND_TANDD:
-				point = EquipPutOnRequestPacket.EquipPoint.EQUIP_WEAPON;
+				point = EquipPutOnRequestPacket.EquipPoint.WEAPON_MAIN;
 				break;
 			case (byte)ItemElementBase.NewItemKind.ARMOR:
 				if (equipEle.itemsubKind == ItemElement.ITEMSUBKIND_CASE)
 				{//三点装備判定
-					point = EquipPutOnRequestPacket.EquipPoint.EQUIP_CASE;
+					point = EquipPutOnRequestPacket.EquipPoint.WEAPON_SUB;
 				}
 				else if (equipEle.itemsubKind == ItemElement.ITEMSUBKIND_UNIQUEAVATORCOS)
 				{
-					point = EquipPutOnRequestPacket.EquipPoint.EQUIP_AVATAR_HEAD;
+					point = EquipPutOnRequestPacket.EquipPoint.ACCESSARY_ONE;
 				}
 				else
 				{
-					point = EquipPutOnRequestPacket.EquipPoint.EQUIP_ARMOR;
+					point = EquipPutOnRequestPacket.EquipPoint.AUTO;
 				}
 				break;
 			case ItemElement.KIND_MYSTIC:
 				if (equipEle.itemsubKind == ItemElement.ITEMSUBKIND_CASE)
 				{//三点装備判定
-					point = EquipPutOnRequestPacket.EquipPoint.EQUIP_CASE;
+					point = EquipPutOnRequestPacket.EquipPoint.WEAPON_SUB;
 				}
 				else if(equipEle.itemsubKind == ItemElement.ITEMSUBKIND_UNIQUEAVATORCOS)
 				{
@@ -1976,10 +1975,10 @@ public class CommonUtil : CommonApiBase
 											 , EqListPacket.avatarItemList[8]
 										  };
 						EquipPutOnRequestPacket.EquipPoint[] avatarPoints = {
-																				EquipPutOnRequestPacket.EquipPoint.EQUIP_AVATAR_HEAD
-																			  , EquipPutOnRequestPacket.EquipPoint.EQUIP_AVATAR_BODY
-																			  , EquipPutOnRequestPacket.EquipPoint.EQUIP_AVATAR_CLOAK
-																			  , EquipPutOnRequestPacket.EquipPoint.EQUIP_AVATAR_PET
+																				EquipPutOnRequestPacket.EquipPoint.ACCESSARY_ONE
+																			  , EquipPutOnRequestPacket.EquipPoint.ACCESSARY_TWO
+																			  , EquipPutOnRequestPacket.EquipPoint.ACCESSARY_THREE
+																			  , EquipPutOnRequestPacket.EquipPoint.ACCESSARY_FOUR
 																		   };
 						for (int i = 0; i < avatarUIDs.Length && i < avatarPoints.Length; i++)
 						{
@@ -2002,16 +2001,16 @@ public class CommonUtil : CommonApiBase
 								}
 							}
 						}
-						point = EquipPutOnRequestPacket.EquipPoint.EQUIP_AVATAR_HEAD;
+						point = EquipPutOnRequestPacket.EquipPoint.ACCESSARY_ONE;
 					});
 				}
 				else  // 今のところ衣装とアクセサリー位しかミスティックはない装備しない想定武器は入らない継続して持っているので
 				{
-					point = EquipPutOnRequestPacket.EquipPoint.EQUIP_ARMOR;
+					point = EquipPutOnRequestPacket.EquipPoint.AUTO;
 				}
 				break;
 			default:
-				point = EquipPutOnRequestPacket.EquipPoint.EQUIP_ARMOR;
+				point = EquipPutOnRequestPacket.EquipPoint.AUTO;
 				break;
 		}
 		ret(point);
@@ -2128,7 +2127,7 @@ public class CommonUtil : CommonApiBase
 	public static Coroutine GetEquipList(Action<EquipListResponsePacket> ret)
 	{
 		return
-		NetManager.inst.ExchangePacket(
+		NetManager.inst.ExchangePacket<EquipListResponsePacket>(
 			(obj) =>
 			{
 				ret(obj);
@@ -2825,7 +2824,7 @@ public class CommonUtil : CommonApiBase
 			phys_max = ele.maxATK;
 			mag_min = ele.minMATK;
 			mag_max = ele.maxMATK;
-			WeaponTypeElement type = GlobalResources.instance.wepTypeData.find(ItemDescription.WEP_TYPE_NORMAL);
+			WeaponTypeElement type = GlobalResources.instance.wepTypeData.find(ItemDescription.WEP_TYPE_WEAK);
 			int delta = phys_max - phys_min;
 			phys_min += (int)(delta * (type.minATKAdj / 100.0));
 			phys_max += (int)(delta * (type.maxATKAdj / 100.0));
@@ -3028,6 +3027,33 @@ public class CommonUtil : CommonApiBase
 		}
 
 		component.time = time.HasValue ? (float)time : component.clip.length;
+	}
+
+	/// <summary>
+	/// ローディング表示を出してシーンを読み込む
+	/// </summary>
+	/// <param name="sceneName">読み込むシーン名</param>
+	/// <param name="loadingName">ローディング表示の名前</param>
+	/// <param name="waitTime">読み込み開始までの待ち時間（秒）</param>
+	public static Coroutine LoadSceneWithInformTask(string sceneName, string loadingName, float waitTime)
+	{
+		return CommonUtilBase.StartCoroutine(LoadSceneWithInformTaskInternal(sceneName, loadingName, waitTime));
+	}
+
+	private static IEnumerator LoadSceneWithInformTaskInternal(string sceneName, string loadingName, float waitTime)
+	{
+		LoadingWindow loading = LoadingWindow.Create();
+		loading.name = loadingName;
+		if (waitTime > 0f)
+		{
+			yield return new WaitForSeconds(waitTime);
+		}
+		yield return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(sceneName);
+		if (loading != null)
+		{
+			loading.SetMainProgress(1.0f);
+			Destroy(loading.gameObject);
+		}
 	}
 
 	private static int[] rate_min_delta100S = new int[] { 0, -10, -10, 10 };

@@ -271,7 +271,7 @@ namespace UGUI
 			global::Chat.AddSystemMessage(str);
 		}
 
-		public static void ShowGainItemWindow (global::ItemElement element, int itemCnt)
+		public static void ShowGainItemWindow (global::ItemElement element, int itemCnt = 1)
 		{
 			string itemName = string.Empty;
 			if(element != null)

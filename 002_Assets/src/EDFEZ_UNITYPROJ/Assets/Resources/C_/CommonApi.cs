@@ -322,13 +322,13 @@ public partial class CommonApi : CommonUtil
     }
 
 	//----------------------------------------------------------------
-	public static void GenerateSkillAttackCollisions(AttackCollisionManager mane, int trap_id, GameConstants.TeamType owner_teamType, SeatNo owner_seatId, FieldPlayer owner_opt, SkillElement skill, float invokeStartTime, FieldPlayer targetPlayer, bool tgtPosSelected, Vector3 selectedPosition, float speed)
+	public static void GenerateSkillAttackCollisions(AttackCollisionManager mane, int trap_id, GameConstants.TeamType owner_teamType, SeatNo owner_seatId, FieldPlayer owner_opt, SkillElement skill, float invokeStartTime, FieldPlayer targetPlayer, bool tgtPosSelected, Vector3 selectedPosition, float speed = 1.0f)
 	{
 		GenerateSkillAttackCollisions(mane, trap_id, owner_teamType, owner_seatId, owner_opt, skill, invokeStartTime, targetPlayer, tgtPosSelected, selectedPosition, speed, null, null , null , null);
 	}
 	public static void GenerateSkillAttackCollisions(AttackCollisionManager mane, int trap_id, GameConstants.TeamType owner_teamType, SeatNo owner_seatId, FieldPlayer owner_opt ,
 													SkillElement skill, float invokeStartTime, FieldPlayer targetPlayer, bool tgtPosSelected, Vector3 selectedPosition , float speed,
-													Vector3? startOwnerPos , Vector3? startOwnerAngles , SkillAdjustStatus? skill_adjust , Vector3? Direction)
+													Vector3? startOwnerPos , Vector3? startOwnerAngles , SkillAdjustStatus? skill_adjust = null , Vector3? Direction = null)
     {
         GlobalResources res = GlobalResources.instance;
 
@@ -780,7 +780,7 @@ public partial class CommonApi : CommonUtil
 			{
 				dst(obj);
 			},
-			new CreatinRequest(CreatinRequest.CreationMode.NPC, recipe_no, cost_item_uidS, new MinimumItemInfo[0], false, rewrite_items)
+			new CreatinRequest(CreatinRequest.CreationMode.Npc, recipe_no, cost_item_uidS, new MinimumItemInfo[0], false, rewrite_items)
 		);
 	}
 
@@ -808,7 +808,7 @@ public partial class CommonApi : CommonUtil
 			{
 				dst(obj);
 			},
-			new CreatinRequest(npc_mode ? CreatinRequest.CreationMode.NPC : CreatinRequest.CreationMode.CLIENT, recipe_no, cost_item_uidS, new MinimumItemInfo[0], false, new int[0])
+			new CreatinRequest(npc_mode ? CreatinRequest.CreationMode.Npc : CreatinRequest.CreationMode.Player, recipe_no, cost_item_uidS, new MinimumItemInfo[0], false, new int[0])
 		);
 	}
 

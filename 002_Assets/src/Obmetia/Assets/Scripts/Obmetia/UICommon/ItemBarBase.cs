@@ -283,14 +283,14 @@ public class ItemBarBase : ScrollBarBase
 
 	public void ChangeSelectColor()
 	{
-		this.m_BackSprite.spriteName = ItemBarBase.SELECT_SPRITE;
-		this.m_BackSprite.color = ItemBarBase.SELECT_COLOR;
+		this.m_BackSprite.spriteName = this.SELECT_SPRITE;
+		this.m_BackSprite.color = this.SELECT_COLOR;
 	}
 
 	public void ChangeNormalColor()
 	{
-		this.m_BackSprite.spriteName = ItemBarBase.NON_SELECT_SPRITE;
-		this.m_BackSprite.color = ItemBarBase.NON_SELECT_COLOR;
+		this.m_BackSprite.spriteName = this.NON_SELECT_SPRITE;
+		this.m_BackSprite.color = this.NON_SELECT_COLOR;
 	}
 
 	public IEnumerator SetItemInfoByItemNo(InventoryListResponsePacket.Bag item, bool isGetUniqueInfo)

@@ -437,7 +437,7 @@ public partial class CommonApi : CommonUtil
 	}
 
 	// クエストを中止する
-	public static Coroutine QuestStopStart(System.Action<int> _dst, int _quest_id, bool _cache_upate)
+	public static Coroutine QuestStopStart(System.Action<int> _dst, int _quest_id, bool _cache_upate = true)
 	{
 		return GameCommandApi.CallCommand(
 			(string[] _result) => {

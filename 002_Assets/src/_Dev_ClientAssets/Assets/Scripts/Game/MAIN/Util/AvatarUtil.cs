@@ -318,7 +318,7 @@ public class AvatarUtil : AvatarUtilBase {
 	}
 	#endregion
 
-	public static IEnumerator SetVariousTask(FieldPlayerController targetPlayer, int jobNo, int sexNo)
+	public static IEnumerator SetVariousTask(FieldPlayerController targetPlayer, int jobNo, int sexNo = 0)
 	{
 		int faceId = AvatarUtil.GetDefaultFaceId(sexNo);
 		int hairId = AvatarUtil.GetDefaultHairId(sexNo);
