@@ -282,7 +282,7 @@ public class SceneManager : MonoBehaviour
 			StringTable.GetStringTable (StringTable.TableData.SYS_WARNING),
 			StringTable.GetStringTable(StringTable.TableData.ACSHOP_BAG_FULL) + "\n" + string.Format(message, itemElem.jpName),
 			"[FFFF00]" + StringTable.GetStringTable (StringTable.TableData.SHOP_BUY_HERE),
-			StringTable.GetStringTable (StringTable.TableData.ADV_CANCEL), true, null));
+			StringTable.GetStringTable (StringTable.TableData.ADV_CANCEL)));
 		
 		if (!isYes)
 		{

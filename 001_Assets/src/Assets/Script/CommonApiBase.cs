@@ -272,7 +272,7 @@ public class CommonApiBase : CommonUtilBase
 		return MessageBoxTask(act, title, message, StringTable.GetStringTable(StringTable.TableData.OkUI1), isModal, parentObj, null, true);
 	}
 
-	public static IEnumerator MessageBoxTask(System.Action act, string title, string message, string okLabel, bool isModal, GameObject parentObj, float? msgBgHeight, bool backKeyEnable = true)
+	public static IEnumerator MessageBoxTask(System.Action act, string title, string message, string okLabel, bool isModal, GameObject parentObj, float? msgBgHeight = null, bool backKeyEnable = true)
 	{
 		GameObject obj = MessageBox_UGUI(act, title, message, okLabel, isModal, parentObj, msgBgHeight, backKeyEnable);
 		while (obj)
@@ -336,7 +336,7 @@ public class CommonApiBase : CommonUtilBase
 		return YesNoDialogTask(act, title, message, "Yes", "No", isModal, null);
 	}
 
-	public static IEnumerator YesNoDialogTask(System.Action<bool> act, string title, string message, string yesLabel, string noLabel, bool isModal, GameObject parentObj)
+	public static IEnumerator YesNoDialogTask(System.Action<bool> act, string title, string message, string yesLabel, string noLabel, bool isModal = false, GameObject parentObj = null)
 	{
 		return YesNoDialogTask(act, title, message, yesLabel, noLabel, isModal, parentObj, null);
 	}

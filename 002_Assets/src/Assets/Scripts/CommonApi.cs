@@ -434,7 +434,7 @@ public partial class CommonApi : CommonUtil
         System.Action<SiegeGetCallForJobListFromNameResponse> dst_1 = (obj => { dst(obj.infoS); });
         return NetManager.inst.ExchangePacket(dst_1, new SiegeGetCallForJobListFromNameRequest(guild_name));
     }
-    public static Coroutine SiegeGetAllianceInfo(System.Action<AllianceData> dst,int alli_no)
+    public static Coroutine SiegeGetAllianceInfo(System.Action<AllianceData> dst,int alli_no = 0)
     {
         System.Action<SiegeGetAllianceInfoResponse> dst_1 = (obj => { dst(obj.info); });
         return NetManager.inst.ExchangePacket(dst_1, new SiegeGetAllianceInfoRequest(alli_no));

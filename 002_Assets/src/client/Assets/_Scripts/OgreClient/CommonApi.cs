@@ -147,7 +147,7 @@ public partial class CommonApi : CommonUtil
 
     //スリープ状態のときに操作が入力されたらアプリ終了
     //セーブロード
-    public static bool LoadSleepStop(bool defaultValue)
+    public static bool LoadSleepStop(bool defaultValue = true)
     {
         var value = PlayerPrefs.GetInt("OptionControlSleepStop", defaultValue ? 1 : 0) == 1;
         return value;

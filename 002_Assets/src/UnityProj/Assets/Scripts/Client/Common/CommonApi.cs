@@ -415,7 +415,7 @@ public partial class CommonApi : CommonUtil
             new ShopCourseAffectRequest());
     }
 	// クエストを受注する
-	public static Coroutine QuestAcceptStart(System.Action<int> _dst, int _quest_id, bool _cache_upate)
+	public static Coroutine QuestAcceptStart(System.Action<int> _dst, int _quest_id, bool _cache_upate = true)
 	{
 		return GameCommandApi.CallCommand(
 			(string[] _result) => {
