@@ -347,7 +347,7 @@ public partial class CommonApi : CommonUtil {
         return NetManager.inst.ExchangePacket<PvpListRoomResponsePacket>(delegate(PvpListRoomResponsePacket obj)
         {
             dst(obj);
-        }, new PvpListRequest(false, 0, PvpRoomMode.Pvp, PvRuleElement.teamTypeNone, false));
+        }, new PvpListRequest(false, 0, PvpRoomMode.Pvp, PvRuleElement.TeamType.SEACH_ALL, false));
     }
 
     public static Coroutine OfficialPvpListRoomStart(Action<PvpListRoomResponsePacket> dst, int serch_organize_type, int touNo) {

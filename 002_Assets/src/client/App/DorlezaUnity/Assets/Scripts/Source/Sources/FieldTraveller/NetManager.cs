@@ -801,7 +801,7 @@ public partial class NetManager : MonoBehaviour {
 
         Application.backgroundLoadingPriority = UnityEngine.ThreadPriority.Low;
         if (HelpBookManager.m_inst != null && channelFieldNo != tutorialMapNo) {
-            HelpBookManager.m_inst.HelpUpdateMessage(HelpBookData.HelpBookPage.MessageMain);
+            HelpBookManager.m_inst.HelpUpdateMessage((byte)HelpBookManager.HelpUIReleaseCategory.Control);
         }
 
         GuildManager.m_inst.GuildApplyCheck ();
