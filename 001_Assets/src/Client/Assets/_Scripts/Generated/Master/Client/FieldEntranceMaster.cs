@@ -73,10 +73,4 @@ public class FieldEntranceElement
 	public float position_z;
 	// 向き
 	public float angle;
-
-	// 移動の種類（入り口ID）
-	public enum Change_Type : byte
-	{
-		WARP = 0,	// ワープ（既定の入り口）
-	}
 }
