@@ -19,6 +19,8 @@ public class HairSalonMenu : UiPanelControl
         /// <summary>肌色</summary>
         SkinColor,
         ENUM_COUNT,
+        /// <summary>未設定</summary>
+        NONE = -1,
     }
 
     int haveMoney = 0;
@@ -805,7 +807,7 @@ public class HairSalonMenu : UiPanelControl
                     }
                 }
             },
-            MailGroup.CATEGORY_SYSTEM
+            MailGroup.GmPerson
         );
 
         if (mailInfo != null)
@@ -814,7 +816,7 @@ public class HairSalonMenu : UiPanelControl
                 (res) =>
                 {
                 },
-                MailGroup.CATEGORY_SYSTEM, mailInfo.Value.mail_no, 1
+                MailGroup.GmPerson, mailInfo.Value.mail_no, 1
             );
             CommonUtil.DeleteConnectDialog();
             result(true);
