@@ -25,6 +25,7 @@ namespace Host
 				case "--seconds": seconds = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture); i++; break;
 				case "--click": runner.clicks.Enqueue(value); i++; break;
 				case "--name": runner.characterName = value; i++; break;
+				case "--sign-in-random": runner.signInRandom = true; break;
 				default:
 					Console.Error.WriteLine("unknown option " + args[i]);
 					return 2;

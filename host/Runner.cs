@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -16,14 +18,19 @@ namespace Host
 		public readonly Queue<string> clicks = new Queue<string>();
 		public string characterName;
 
+		// sign in through the platform SDK's "random" entry (a new account); the code shows that entry only in the Windows
+		// editor, so the host presses it when the entry panel shows
+		public bool signInRandom;
+
 		// frames keep to the clock, as on a device, so that the game's timeouts and the servers' answers meet as they would
 		public bool paced = true;
 
 		bool nameTyped;
+		bool signedIn;
 
 		public Runner()
 		{
-			SceneManager.sceneLoaded += (scene, mode) => Log("scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => Log("scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
 		}
 
 		public static void Log(string text)
@@ -65,6 +72,17 @@ namespace Host
 				{
 					Log("click " + clicks.Dequeue());
 					Player.Click(go);
+				}
+			}
+			if (signInRandom && !signedIn)
+			{
+				Norvelin_Entry entry = UnityEngine.Object.FindObjectOfType<Norvelin_Entry>();
+				if (entry != null)
+				{
+					Log("sign in: the platform SDK's \"random\" entry (shown in the Windows editor only)");
+					Button random = (Button)typeof(Norvelin_Entry).GetField("randomEntry", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(entry);
+					random.onClick.Invoke();
+					signedIn = true;
 				}
 			}
 			if (characterName != null && !nameTyped)
