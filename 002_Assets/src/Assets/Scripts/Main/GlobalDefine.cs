@@ -86,7 +86,7 @@ namespace GuildPushNotifications
 			// 同盟番号の更新
 			yield return CommonApi.SiegeGetAllianceInfo( (arg1) => {
 				m_alliance_no = arg1.alli_no;
-			}, 0 );
+			} );
 
 			if( m_alliance_no > 0 )
 			{

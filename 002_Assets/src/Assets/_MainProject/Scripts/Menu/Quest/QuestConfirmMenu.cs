@@ -429,11 +429,11 @@ public class QuestConfirmMenu : UiPanelControl
 
         if ( m_confirmType == ConfirmType.ACCEPT )
         {
-            yield return CommonApi.QuestAcceptStart( _res => { result = (ServerApiResult)_res; }, m_questElement.quest_id, true );
+            yield return CommonApi.QuestAcceptStart( _res => { result = (ServerApiResult)_res; }, m_questElement.quest_id );
         }
         else if ( m_confirmType == ConfirmType.STOP )
         {
-            yield return CommonApi.QuestStopStart( _res => { result = (ServerApiResult)_res; }, m_questElement.quest_id, true );
+            yield return CommonApi.QuestStopStart( _res => { result = (ServerApiResult)_res; }, m_questElement.quest_id );
             SceneManager.questProgressManager.SuspendQuest( m_questElement.quest_id );
         }
 
