@@ -15,7 +15,7 @@ public class PlannerSetting
 	}
 
 	[XmlElement("WvWASFMode")]
-	public bool isWvWASFMode { get; private set; }
+	public bool isWvWASFMode { get; set; }
 
 	public InGameWebStream inGameWebStream
 	{
@@ -34,10 +34,10 @@ public class PlannerSetting
 		}
 
 		[XmlElement("URL")]
-		public string url { get; private set; }
+		public string url { get; set; }
 
 		[XmlElement("StartDate")]
-		public string _startDate { get; private set; }
+		public string _startDate { get; set; }
 
 		public DateTime startDate
 		{
@@ -48,7 +48,7 @@ public class PlannerSetting
 		}
 
 		[XmlElement("EndDate")]
-		public string _endDate { get; private set; }
+		public string _endDate { get; set; }
 
 		public DateTime endDate
 		{

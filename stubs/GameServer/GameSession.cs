@@ -1,0 +1,576 @@
+// Stand-in for the game's servers: one client connection of the TCP game server (framing, then one answer per request).
+using System;
+using System.IO;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Threading;
+
+namespace GameServer
+{
+    // Frames both ways as GameConnection.MakeFullPacket writes them: u8 sequence, u16 (BE) size of what follows,
+    // the packet type (u8 when <= 0xFF, else 0x01 then u16 BE), the body. Request bodies are read in the order the
+    // game's request classes write them; answers are written in the order the game's response classes read them.
+    public class GameSession
+    {
+        readonly Server m_Server;
+        readonly GameListener m_Listener;
+        readonly TcpClient m_Client;
+        readonly Stream m_Stream;
+        readonly object m_SendLock = new object();
+        readonly string m_Name;
+        Thread m_Thread;
+        volatile bool m_Closed;
+        byte m_Sequence;
+
+        Account m_Account;
+
+        // the character that CHRCHANGE / MOBFIELDIN chose, and its seat once it is in a field (0 = none)
+        public Character Character { get; private set; }
+        public int Seat { get; private set; }
+        int m_Channel;
+
+        internal GameSession(Server server, GameListener listener, TcpClient client)
+        {
+            m_Server = server;
+            m_Listener = listener;
+            m_Client = client;
+            m_Client.NoDelay = true;
+            m_Stream = client.GetStream();
+            m_Name = client.Client.RemoteEndPoint.ToString();
+        }
+
+        internal void Start()
+        {
+            m_Thread = new Thread(ReceiveLoop);
+            m_Thread.IsBackground = true;
+            m_Thread.Name = "GameServer " + m_Name;
+            m_Thread.Start();
+        }
+
+        internal void Close()
+        {
+            m_Closed = true;
+            m_Client.Close();
+        }
+
+        void ReceiveLoop()
+        {
+            m_Server.Log("[game] " + m_Name + " connected");
+            byte[] header = new byte[3];
+            try
+            {
+                while (!m_Closed)
+                {
+                    if (!ReadFully(header, 3))
+                    {
+                        break;
+                    }
+                    int size = (header[1] << 8) | header[2];
+                    byte[] payload = new byte[size];
+                    if (!ReadFully(payload, size))
+                    {
+                        break;
+                    }
+                    int type = payload[0];
+                    int offset = 1;
+                    if (type == (int)PacketType.PACKET_TYPE_2BYTE)
+                    {
+                        type = (payload[1] << 8) | payload[2];
+                        offset = 3;
+                    }
+                    byte[] body = new byte[size - offset];
+                    Buffer.BlockCopy(payload, offset, body, 0, body.Length);
+                    m_Sequence = header[0];
+                    Handle((PacketType)type, body);
+                }
+            }
+            catch (Exception e)
+            {
+                if (!m_Closed)
+                {
+                    m_Server.Log("[game] " + m_Name + " " + e.GetType().Name + ": " + e.Message);
+                }
+            }
+            m_Closed = true;
+            m_Client.Close();
+            m_Listener.Remove(this);
+            Seat = 0;
+            m_Server.Log("[game] " + m_Name + " closed");
+        }
+
+        bool ReadFully(byte[] buffer, int size)
+        {
+            int total = 0;
+            while (total < size)
+            {
+                int n = m_Stream.Read(buffer, total, size - total);
+                if (n <= 0)
+                {
+                    return false;
+                }
+                total += n;
+            }
+            return true;
+        }
+
+        // ---- dispatch ----
+
+        void Handle(PacketType type, byte[] body)
+        {
+            m_Server.Log("[game] " + m_Name + " <- " + type + " (" + body.Length + " bytes)");
+            var request = new BinaryInputStream(new DataInputStream(new ByteArrayInputStream(body, body.Length)));
+
+            if (type == PacketType.PACKET_TYPE_AUTH)
+            {
+                Auth(request);
+                return;
+            }
+            if (type == PacketType.PACKET_TYPE_PING)
+            {
+                // keep-alive: answered with a ping of its own
+                Send(PacketType.PACKET_TYPE_PING, so => { });
+                return;
+            }
+            if (m_Account == null)
+            {
+                SendError(type, ServerApiResult.GAMEAPIRESULT_INVAILD_STATE);
+                return;
+            }
+            switch (type)
+            {
+                case PacketType.PACKET_TYPE_KPIEVENT: KpiEvent(request); break;
+                case PacketType.PACKET_TYPE_CHRLIST: ChrList(); break;
+                case PacketType.PACKET_TYPE_GET_SERVER_VERSION: ServerVersion(); break;
+                case PacketType.PACKET_TYPE_COMMAND: Command(request); break;
+                case PacketType.PACKET_TYPE_FACEBOOK_GAIN_CHECK: FacebookGainCheck(); break;
+                case PacketType.PACKET_TYPE_WVW_GET_SERVER_INFO: WvWGetServerInfo(); break;
+                case PacketType.PACKET_TYPE_CHRADD: ChrAdd(request); break;
+                case PacketType.PACKET_TYPE_CHRCHANGE: ChrChange(request); break;
+                case PacketType.PACKET_TYPE_MOBFIELDIN_V2: MobfieldIn(request); break;
+                case PacketType.PACKET_TYPE_CHRSTAT: ChrStat(); break;
+                case PacketType.PACKET_TYPE_CHRINFO: ChrInfo(request); break;
+                case PacketType.PACKET_TYPE_SHOP_COURSE_AFFECT: ShopCourseAffect(); break;
+                default: SendError(type, ServerApiResult.GAMEAPIRESULT_FAIL); break;
+            }
+        }
+
+        // ---- requests ----
+
+        // AuthRequest: 16 when the token is the one the sign-in service issued to this garnorex id, else 5 (bad token)
+        void Auth(BinaryInputStream request)
+        {
+            request.ReadByte();                        // carrier
+            request.ReadStdString(false);              // device name
+            request.ReadStdString(false);              // os version
+            string appVersion = request.ReadStdString(false);
+            request.ReadStdString(true);               // device uid
+            string uniqueId = request.ReadStdString(false);
+            string token = request.ReadStdString(true);
+            request.ReadStdString(false);              // app name
+            request.ReadInt();                         // sim carrier
+            request.ReadByte();                        // proxy web site code
+            if (!request.EndOfStream())
+            {
+                request.ReadShort();                   // auth platform
+            }
+
+            Account account = m_Server.Accounts.FindSignedIn(uniqueId, token);
+            if (account == null)
+            {
+                m_Server.Log("[game] " + m_Name + " AUTH refused: " + uniqueId + " has no such token");
+                Send(PacketType.PACKET_TYPE_AUTH, so =>
+                {
+                    so.WriteByte(AuthResponse.RESULT_INVTOKEN);
+                    so.WriteByte(0);                   // ban level
+                });
+                return;
+            }
+            m_Account = account;
+            m_Server.Log("[game] " + m_Name + " AUTH " + uniqueId + " (app " + appVersion + ")");
+            Send(PacketType.PACKET_TYPE_AUTH, so =>
+            {
+                so.WriteByte((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteByte(0);                       // ban level no
+                so.WriteBool(false);                   // gm
+                so.WriteBool(false);                   // account move banned
+                so.WriteInt(0);                        // ban: playable hours lost
+                so.WriteInt(0);                        // ban: trade hours lost
+                so.WriteLongLong(0);                   // ban start (ms)
+                so.WriteInt(0);                        // ban level
+                so.WriteStdString(account.Created.ToString("yyyy-MM-dd HH:mm:ss"), false);
+                so.WriteStdString(string.Empty, false); // terms of service: not agreed yet
+                so.WriteBool(false);                   // inspection device
+            });
+        }
+
+        // KpiEventRequest: the event is logged; answered with the result
+        void KpiEvent(BinaryInputStream request)
+        {
+            int kind = request.ReadByte();
+            m_Server.Log("[game] " + m_Name + " KPI event " + kind + " of " + m_Account.GarnorexId);
+            Send(PacketType.PACKET_TYPE_KPIEVENT, so => so.WriteByte((int)ServerApiResult.GAMEAPIRESULT_OK));
+        }
+
+        // ChrListResponsePacket, then one ChrAvatar2ResponsePacket per character
+        void ChrList()
+        {
+            Character[] list = m_Server.Accounts.CharactersOf(m_Account);
+            Send(PacketType.PACKET_TYPE_CHRLIST, so =>
+            {
+                so.WriteByte(m_Server.Settings.MaxCharacters);
+                so.WriteByte(list.Length);
+                foreach (var c in list)
+                {
+                    so.WriteInt(c.No);
+                    so.WriteStdString(c.Name, false);
+                    so.WriteByte(c.Gender);
+                    so.WriteByte(c.HairStyle);
+                    so.WriteByte(c.HairColor);
+                    so.WriteByte(c.SkinColor);
+                    so.WriteByte(c.Job);
+                    so.WriteByte(0);                   // country
+                    so.WriteShort(c.Level);
+                }
+                so.WriteInt(m_Account.LastLoginCharacterNo);
+                foreach (var c in list)
+                {
+                    so.WriteInt(c.FieldNo);            // last field (0: never entered one)
+                }
+                foreach (var c in list)
+                {
+                    so.WriteBool(false);               // needs a new name
+                }
+                so.WriteBool(false);                   // no WvW clones
+                foreach (var c in list)
+                {
+                    so.WriteShort(c.HairStyle);
+                }
+                foreach (var c in list)
+                {
+                    so.WriteInt(0);                    // reincarnations
+                }
+            });
+            foreach (var c in list)
+            {
+                Send(PacketType.PACKET_TYPE_CHRAVATAR2, so =>
+                {
+                    so.WriteInt(c.No);
+                    so.WriteStdString(c.Name, false);
+                    so.WriteInt(c.Gender);
+                    so.WriteInt(c.Face);
+                    so.WriteInt(c.HairStyle);
+                    so.WriteInt(0);                    // tops (nothing equipped)
+                    so.WriteInt(0);                    // bottoms
+                    so.WriteInt(c.SkinColor);
+                    so.WriteInt(c.HairColor);
+                    so.WriteInt(0);                    // right weapon
+                    so.WriteInt(0);                    // left weapon
+                    so.WriteInt(0);                    // head
+                });
+            }
+        }
+
+        // ServerDebug.ServerDebugResponsePacket: the version in Resources "data/ServerSetting"
+        void ServerVersion()
+        {
+            string version = m_Server.ServerVersion();
+            Send(PacketType.PACKET_TYPE_GET_SERVER_VERSION, so => so.WriteStdString(version, false));
+        }
+
+        // CommandRequestPacket (command, arguments); answers are CommandPackets named like the command
+        void Command(BinaryInputStream request)
+        {
+            string command = request.ReadStdString(false);
+            string args = request.ReadStdString(true);
+            switch (command)
+            {
+                case "GetSrvTime":
+                    SendCommand(command, DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString());
+                    break;
+                case "clientlog":
+                case "clientlog2":
+                    m_Server.Log("[game] " + m_Name + " client log: " + args);
+                    break;
+                case "EnSmartCh":
+                    // the client leaves the channel choice to the server: MOBFIELDIN picks one
+                    m_Channel = 0;
+                    break;
+                case "GuildRoomOpenCheck":
+                    // 0: no guild room opened (this server keeps no guilds)
+                    SendCommand(command, "0");
+                    break;
+                default:
+                    SendError(PacketType.PACKET_TYPE_COMMAND, ServerApiResult.GAMEAPIRESULT_FAIL);
+                    break;
+            }
+        }
+
+        // FacebookGainCheckResponse: which rewards the account already received
+        void FacebookGainCheck()
+        {
+            Send(PacketType.PACKET_TYPE_FACEBOOK_GAIN_CHECK, so =>
+            {
+                so.WriteBool(m_Account.FacebookRewardGained);
+                so.WriteBool(m_Account.GoogleReviewRewardGained);
+                so.WriteBool(m_Account.IosReviewRewardGained);
+            });
+        }
+
+        // WvWGetServerInfoResponsePacket: this server's group and address
+        void WvWGetServerInfo()
+        {
+            Send(PacketType.PACKET_TYPE_WVW_GET_SERVER_INFO, so =>
+            {
+                so.WriteInt(m_Server.Settings.ServerGroupNo);
+                so.WriteStdString("127.0.0.1", true);
+                so.WriteInt(m_Listener.Port);
+            });
+        }
+
+        // ChrAddRequestPacket: the character is stored; ChrAddResponsePacket (result, its number on success)
+        void ChrAdd(BinaryInputStream request)
+        {
+            var status = m_Server.Settings.NewCharacter;
+            var c = new Character();
+            c.Name = request.ReadStdString(false);
+            c.Gender = request.ReadByte();
+            c.HairStyle = request.ReadByte();
+            c.HairColor = request.ReadByte();
+            c.SkinColor = request.ReadByte();
+            c.Job = request.ReadByte();
+            c.Face = request.ReadByte();
+            c.SetNo = request.ReadInt();
+            c.Level = status.Level;
+            c.Hp = c.MaxHp = status.MaxHp;
+            c.Sp = c.MaxSp = status.MaxSp;
+            c.Str = status.Str;
+            c.Dex = status.Dex;
+            c.Int = status.Int;
+            c.Vit = status.Vit;
+            c.Men = status.Men;
+            c.MaxWeight = status.MaxWeight;
+            c.ChargeSpeed = status.ChargeSpeed;
+            c.MoveSpeedRate = status.MoveSpeedRate;
+
+            int no;
+            var result = m_Server.Accounts.AddCharacter(m_Account, c, m_Server.Settings.MaxCharacters, out no);
+            m_Server.Log("[game] " + m_Name + " CHRADD \"" + c.Name + "\": " + result + (no != 0 ? " no " + no : string.Empty));
+            Send(PacketType.PACKET_TYPE_CHRADD, so =>
+            {
+                so.WriteByte((int)result);
+                if (result == ChrAddResponsePacket.ChrAddResult.SUCCESS)
+                {
+                    so.WriteInt(no);
+                }
+            });
+        }
+
+        // CharaChangeRequest: chooses the character that plays on this connection (no answer)
+        void ChrChange(BinaryInputStream request)
+        {
+            int playerNo = request.ReadInt();
+            Character c = m_Server.Accounts.FindCharacter(m_Account, playerNo);
+            if (c == null)
+            {
+                SendError(PacketType.PACKET_TYPE_CHRCHANGE, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
+                return;
+            }
+            Character = c;
+        }
+
+        // MobfieldInRequest: the character enters its field (a new one the start field) on a free seat;
+        // answered as MobfieldInResponse (type 0x83)
+        void MobfieldIn(BinaryInputStream request)
+        {
+            request.ReadBool();                        // join the party
+            bool isLogin = request.ReadBool();
+            int channel = request.ReadByte();
+            int characterNo = request.ReadInt();
+            request.ReadInt();                         // room
+
+            Character c = m_Server.Accounts.FindCharacter(m_Account, characterNo);
+            int seat = c != null ? (Seat != 0 ? Seat : m_Listener.AllocateSeat(this)) : 0;
+            if (c == null || seat == 0)
+            {
+                m_Server.Log("[game] " + m_Name + " MOBFIELDIN refused: character " + characterNo + (c == null ? " is not this account's" : ": no free seat"));
+                Send(PacketType.PACKET_TYPE_MOBFIELDIN, so => so.WriteByte((int)(c == null ? MapApiResult.PACKET_RES_NG : MapApiResult.MOBFIELDIN_FULL)));
+                return;
+            }
+            if (c.FieldNo == 0)
+            {
+                var start = m_Server.Settings.Start;
+                c.FieldNo = start.FieldNo;
+                Array.Copy(start.Position, c.Position, 3);
+                Array.Copy(start.Rotation, c.Rotation, 3);
+            }
+            Character = c;
+            Seat = seat;
+            m_Channel = channel > 0 ? channel : 1;
+            m_Account.LastLoginCharacterNo = c.No;
+            m_Server.Log("[game] " + m_Name + " MOBFIELDIN " + c.Name + " field " + c.FieldNo + " seat " + seat + " channel " + m_Channel + (isLogin ? " (login)" : string.Empty));
+            Send(PacketType.PACKET_TYPE_MOBFIELDIN, so =>
+            {
+                so.WriteByte((int)MapApiResult.PACKET_RES_OK);
+                so.WriteInt(c.No);
+                so.WriteByte(seat & 0xFF);             // seat (low byte)
+                so.WriteInt(c.FieldNo);
+                so.WriteJavaFloat(c.Position[0]);
+                so.WriteJavaFloat(c.Position[1]);
+                so.WriteJavaFloat(c.Position[2]);
+                so.WriteJavaFloat(c.Rotation[0]);
+                so.WriteJavaFloat(c.Rotation[1]);
+                so.WriteJavaFloat(c.Rotation[2]);
+                so.WriteByte(0);                       // portals
+                so.WriteByte(0);                       // monsters
+                so.WriteInt(0);                        // random floors
+                so.WriteInt(0);                        // random floors 2
+                so.WriteByte(m_Channel);               // world channel
+                so.WriteInt(c.FieldNo);                // field geometry: the field's own
+                so.WriteShort(GameListener.FirstMobSeat);
+                so.WriteByte(seat >> 8);               // seat (high byte)
+            });
+        }
+
+        // ChrStatResponsePacket: the status of the character in the field
+        void ChrStat()
+        {
+            Character c = Character;
+            if (c == null || Seat == 0)
+            {
+                SendError(PacketType.PACKET_TYPE_CHRSTAT, ServerApiResult.GAMEAPIRESULT_INVAILD_STATE);
+                return;
+            }
+            Send(PacketType.PACKET_TYPE_CHRSTAT, so =>
+            {
+                so.WriteInt(c.Hp);
+                so.WriteInt(c.MaxHp);
+                so.WriteInt(c.Sp);
+                so.WriteInt(c.MaxSp);
+                so.WriteByte(0);                       // ban level
+                so.WriteByte(c.Job);
+                so.WriteInt(c.Money);
+                so.WriteShort(0);                      // status points left
+                so.WriteShort(c.Dex);
+                so.WriteShort(c.Str);
+                so.WriteShort(c.Int);
+                so.WriteShort(c.Vit);
+                so.WriteShort(c.Men);
+                for (int i = 0; i < 5; i++)
+                {
+                    so.WriteShort(0);                  // DEX/STR/INT/VIT/MEN from equipment (none)
+                }
+                for (int i = 0; i < 9; i++)
+                {
+                    so.WriteShort(0);                  // ATK, MATK, DEF, MDEF, HIT from equipment (none)
+                }
+                so.WriteByte(0);                       // attack element
+                so.WriteByte(0);                       // defence element
+                so.WriteByte(0);                       // PK count
+                so.WriteStdString(string.Empty, false); // guild name (no guild)
+                so.WriteShort(c.Level);
+                so.WriteShort(1);                      // job level
+                so.WriteInt(0);                        // exp to the next level
+                so.WriteInt(0);                        // exp
+                so.WriteInt(0);                        // job exp to the next level
+                so.WriteInt(0);                        // job exp
+                so.WriteInt(c.MaxWeight);
+                so.WriteInt(0);                        // weight carried (nothing)
+                so.WriteByte(0);                       // adventure points
+                so.WriteInt(0);                        // adventure point heal time (s)
+            });
+        }
+
+        // ChrInfoRequestPacket (seat): ChrInfoResponsePacket of whoever sits there, sent as type 0x20
+        void ChrInfo(BinaryInputStream request)
+        {
+            int seat = request.ReadByteAsInt();
+            seat |= request.ReadByteAsInt() << 8;
+            GameSession owner = m_Listener.FindBySeat(seat);
+            if (owner == null)
+            {
+                SendError(PacketType.PACKET_TYPE_CHRINFO, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
+                return;
+            }
+            Character c = owner.Character;
+            Send(PacketType.PACKET_TYPE_CHRINFO_LIGHT, so =>
+            {
+                so.WriteByte(seat & 0xFF);
+                so.WriteStdString(c.Name, false);
+                so.WriteByte(c.Gender);
+                so.WriteByte(c.HairStyle);
+                so.WriteByte(c.HairColor);
+                so.WriteByte(c.SkinColor);
+                so.WriteByte(c.Job);
+                so.WriteInt(c.No);
+                so.WriteShort(c.Level);
+                so.WriteInt(0);                        // guild no (none)
+                so.WriteStdString(string.Empty, false); // guild name
+                so.WriteByte((int)GameConstants.TeamType.Pc);
+                so.WriteJavaFloat(c.ChargeSpeed);
+                so.WriteByte(c.MaxHp > 0 ? c.Hp * 100 / c.MaxHp : 0);
+                so.WriteByte(0);                       // event staff role (none)
+                so.WriteInt(0);                        // alliance no (none)
+                so.WriteByte(seat >> 8);
+                so.WriteInt(0);                        // reincarnations
+                so.WriteJavaFloat(c.MoveSpeedRate);
+                so.WriteInt((int)GameConstants.TeamType.Pc);
+                so.WriteShort(c.HairStyle);
+            });
+        }
+
+        // ShopCourseAffectResponse: the account has no paid course, so there is nothing to apply
+        void ShopCourseAffect()
+        {
+            Send(PacketType.PACKET_TYPE_SHOP_COURSE_AFFECT, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE));
+        }
+
+        // ---- answers ----
+
+        void SendCommand(string command, string args)
+        {
+            Send(PacketType.PACKET_TYPE_COMMAND, so =>
+            {
+                so.WriteStdString(command, false);
+                so.WriteStdString(args, true);
+            });
+        }
+
+        // ErrorResponsePacket: the request type, the reason, this seat, and where in this server it was refused
+        void SendError(PacketType requestType, ServerApiResult code, [CallerFilePath] string file = "", [CallerLineNumber] int line = 0)
+        {
+            Send(PacketType.PACKET_TYPE_ERROR, so =>
+            {
+                so.WriteByte((int)requestType & 0xFF);
+                so.WriteInt((int)code);
+                so.WriteInt(Seat);
+                so.WriteStdString(Path.GetFileName(file), true);
+                so.WriteInt(line);
+                so.WriteShort((int)requestType);
+            });
+        }
+
+        // frames one packet as GameConnection.MakeFullPacket does (with the sequence of the request it answers)
+        void Send(PacketType type, Action<BinaryOutputStream> writeBody)
+        {
+            var bytes = new ByteArrayOutputStream();
+            var so = new BinaryOutputStream(new DataOutputStream(bytes));
+            so.WriteByte(m_Sequence);
+            so.WriteShort(0);
+            so.WritePacketType(type);
+            writeBody(so);
+            byte[] buf = bytes.toByteArray();
+            BinUtil.SetShortBe(buf, 1, buf.Length - 3);
+
+            m_Server.CheckAnswer(type, buf);
+            lock (m_SendLock)
+            {
+                if (m_Closed)
+                {
+                    return;
+                }
+                m_Stream.Write(buf, 0, buf.Length);
+                m_Stream.Flush();
+            }
+        }
+    }
+}

@@ -1,0 +1,129 @@
+// Stand-in for the game's servers: starts and stops the game server (TCP) and the HTTP server, both on 127.0.0.1.
+using System;
+using System.IO;
+using System.Xml;
+
+namespace GameServer
+{
+    // var server = GameServer.Server.Start(settings); ... server.Stop();
+    // The HTTP server answers, in this order: the sign-in services, the web API, the resource files, else 404.
+    // Requests for any host are answered here (a client with HTTP_PROXY=http://127.0.0.1:<HttpPort> sends the
+    // fixed *.example hosts' requests here); nothing is ever forwarded.
+    public sealed class Server : IDisposable
+    {
+        public ServerSettings Settings { get; private set; }
+        public AccountStore Accounts { get; private set; }
+
+        public int GamePort { get { return m_Game.Port; } }
+        public int HttpPort { get { return m_Http.Port; } }
+
+        // the folder the resource files come from
+        public string ResourceDir { get; private set; }
+
+        GameListener m_Game;
+        HttpServer m_Http;
+        ResourceFiles m_Files;
+        WebApi m_WebApi;
+        SignInService m_SignIn;
+        string m_ProjectDir;
+
+        Server()
+        {
+        }
+
+        public static Server Start(ServerSettings settings)
+        {
+            var server = new Server();
+            server.Settings = settings ?? new ServerSettings();
+            server.Accounts = new AccountStore();
+            server.m_ProjectDir = server.Settings.ResolveProjectDir();
+            server.ResourceDir = server.Settings.ResolveResourceDir();
+            server.m_Files = new ResourceFiles(server.ResourceDir);
+            server.m_WebApi = new WebApi(server);
+            server.m_SignIn = new SignInService(server);
+            server.m_Game = new GameListener(server, server.Settings.GamePort);
+            server.m_Http = new HttpServer(server.Settings.HttpPort, server.HandleHttp, server.Log);
+            server.m_Game.Start();
+            try
+            {
+                server.m_Http.Start();
+            }
+            catch (Exception)
+            {
+                server.m_Game.Stop();
+                throw;
+            }
+            server.Log("[server] game server on 127.0.0.1:" + server.GamePort + ", HTTP on 127.0.0.1:" + server.HttpPort
+                + ", resources from " + (server.ResourceDir ?? "(none)"));
+            return server;
+        }
+
+        public void Stop()
+        {
+            m_Http.Stop();
+            m_Game.Stop();
+            Log("[server] stopped");
+        }
+
+        public void Dispose()
+        {
+            Stop();
+        }
+
+        internal void Log(string text)
+        {
+            (Settings.Log ?? Console.WriteLine)(text);
+        }
+
+        HttpResponseData HandleHttp(HttpRequestData request)
+        {
+            return m_SignIn.Handle(request)
+                ?? m_WebApi.Handle(request)
+                ?? m_Files.Get(request.Path)
+                ?? HttpResponseData.Text(404, "Not found: " + request.Path + "\n");
+        }
+
+        // the version in Resources "data/ServerSetting" (XML ServerSetting/Version), the one the client compares with
+        internal string ServerVersion()
+        {
+            string dir = m_ProjectDir != null ? Path.Combine(m_ProjectDir, "Resources", "data") : null;
+            if (dir != null && Directory.Exists(dir))
+            {
+                foreach (string file in Directory.GetFiles(dir))
+                {
+                    if (string.Equals(Path.GetFileNameWithoutExtension(file), "ServerSetting", StringComparison.OrdinalIgnoreCase)
+                        && !file.EndsWith(".meta", StringComparison.OrdinalIgnoreCase))
+                    {
+                        var document = new XmlDocument();
+                        document.Load(file);
+                        XmlNode version = document.SelectSingleNode("ServerSetting/Version");
+                        if (version != null)
+                        {
+                            return version.InnerText.Trim();
+                        }
+                    }
+                }
+            }
+            Log("[server] no Resources/data/ServerSetting with a Version: answering 0.0.0.0");
+            return "0.0.0.0";
+        }
+
+        // logs an answer as the client will see it: read back with the game's ResponsePacket.CreatePacket
+        internal void CheckAnswer(PacketType type, byte[] frame)
+        {
+            int offset = frame[3] == (int)PacketType.PACKET_TYPE_2BYTE ? 6 : 4;
+            int size = frame.Length - offset;
+            byte[] body = new byte[size];
+            Buffer.BlockCopy(frame, offset, body, 0, size);
+            try
+            {
+                ResponsePacket packet = ResponsePacket.CreatePacket(type, new DataInputStream(new ByteArrayInputStream(body, size)), size);
+                Log("[game] -> " + type + " " + packet.GetType().Name + " (" + size + " bytes)");
+            }
+            catch (Exception e)
+            {
+                Log("[game] -> " + type + " does not read back (" + e.GetType().Name + ": " + e.Message + ")");
+            }
+        }
+    }
+}

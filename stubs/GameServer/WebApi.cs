@@ -1,0 +1,48 @@
+// Stand-in for the game's servers: the web API the client posts to (WWWUtil.WebAPIRequestTask), answering "not paid".
+using System;
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    // Form posts with garnorex_id, garnorex_token, platform_code, distribution_code. An id and token the sign-in
+    // service did not issue together -> 401 (the client then refreshes its token). Answers, as the client parses them:
+    //   /ignition/gamemaintenance/          {"is_game_maintenance":false}   this server is not in maintenance
+    //   /ignition/openbrowser/              {"is_open_browser":false,...}   no web registration step to open
+    //   /ignition/displaytitle/             {"is_display_title":true}       the account may go on to the title
+    //   /utility/shop_information_update/   {}                              no shop information published
+    //   /utility/usercourse_integration/    []                              no paid course on the account
+    public class WebApi
+    {
+        readonly Server m_Server;
+
+        public WebApi(Server server)
+        {
+            m_Server = server;
+        }
+
+        // the answer, or null when the path is not part of the web API
+        public HttpResponseData Handle(HttpRequestData request)
+        {
+            string answer;
+            switch (request.Path.TrimEnd('/'))
+            {
+                case "/ignition/gamemaintenance": answer = "{\"is_game_maintenance\":false}"; break;
+                case "/ignition/openbrowser": answer = "{\"is_open_browser\":false,\"open_browser_parameter\":\"\"}"; break;
+                case "/ignition/displaytitle": answer = "{\"is_display_title\":true}"; break;
+                case "/utility/shop_information_update": answer = "{}"; break;
+                case "/utility/usercourse_integration": answer = "[]"; break;
+                default: return null;
+            }
+            Dictionary<string, string> fields = request.Fields();
+            string id, token;
+            fields.TryGetValue("garnorex_id", out id);
+            fields.TryGetValue("garnorex_token", out token);
+            if (m_Server.Accounts.FindSignedIn(id, token) == null)
+            {
+                m_Server.Log("[webapi] " + request.Path + ": " + id + " is not signed in with that token");
+                return HttpResponseData.Text(401, "{\"error\":\"invalid garnorex id or token\"}", "application/json; charset=utf-8");
+            }
+            return HttpResponseData.Json(answer);
+        }
+    }
+}
