@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 
 namespace Host
@@ -30,6 +31,15 @@ namespace Host
 
 			SceneTable.Register();
 			UnityEngine.SceneManagement.SceneManager.LoadScene("SceneStart");
+		}
+
+		// the server stand-in in this process, with its own settings file, on the ports of the host's settings
+		public static GameServer.Server StartServer(HostSettings settings)
+		{
+			GameServer.ServerSettings serverSettings = GameServer.ServerSettings.Load(Path.Combine(AppContext.BaseDirectory, "server.json"));
+			serverSettings.GamePort = settings.gamePort;
+			serverSettings.HttpPort = settings.httpPort;
+			return GameServer.Server.Start(serverSettings);
 		}
 	}
 }

@@ -5,9 +5,11 @@ namespace Host
 {
 	/// <summary>
 	/// The start: reads the settings, points the game at the local servers, loads SceneStart and runs the frame loop.
-	///   dotnet run --project host -- [--settings FILE] [--seconds N] [--click NAME]... [--name NAME]
-	/// --seconds: stop after N seconds (game time; frames keep to the clock). --click: click the object of that name or
-	/// path once it can be hit (several run in order). --name: the name to type when the game asks for a character's name.
+	///   dotnet run --project host -- [--settings FILE] [--server] [--seconds N] [--sign-in-random] [--click NAME]... [--name NAME]
+	/// --server: run the server stand-in (stubs/GameServer) in this process, on the settings' ports. --seconds: stop after
+	/// N seconds (game time; frames keep to the clock). --sign-in-random: sign in through the platform SDK's "random" entry.
+	/// --click: click the object of that name or path once it can be hit (several run in order). --name: the name to type
+	/// when the game asks for a character's name.
 	/// </summary>
 	public static class Program
 	{
@@ -15,6 +17,7 @@ namespace Host
 		{
 			string settingsPath = Path.Combine(AppContext.BaseDirectory, "settings.json");
 			float seconds = 0f;
+			bool startServer = false;
 			Runner runner = new Runner();
 			for (int i = 0; i < args.Length; i++)
 			{
@@ -26,6 +29,7 @@ namespace Host
 				case "--click": runner.clicks.Enqueue(value); i++; break;
 				case "--name": runner.characterName = value; i++; break;
 				case "--sign-in-random": runner.signInRandom = true; break;
+				case "--server": startServer = true; break;
 				default:
 					Console.Error.WriteLine("unknown option " + args[i]);
 					return 2;
@@ -34,9 +38,11 @@ namespace Host
 
 			HostSettings settings = HostSettings.Load(settingsPath);
 			Runner.Log("game server 127.0.0.1:" + settings.gamePort + ", HTTP server 127.0.0.1:" + settings.httpPort + ", language " + settings.language);
+			GameServer.Server server = startServer ? Boot.StartServer(settings) : null;
 			Boot.Start(settings);
 			runner.Run(null, seconds);
 			Runner.Log("stopped at " + UnityEngine.Time.realtimeSinceStartup.ToString("0.0") + " s");
+			if (server != null) server.Stop();
 			return 0;
 		}
 	}

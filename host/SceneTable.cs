@@ -38,8 +38,10 @@ namespace Host
 
 		static void SceneInitGameSystem()
 		{
-			// SoundManager wakes before GameSystem, which parents it under its SceneManager
+			// SoundManager and UIFocusManager (with its PadController) wake before GameSystem, whose SceneManager and
+			// UIManager use them
 			Root("SoundManager", typeof(AudioSource), typeof(SoundManager));
+			Root("UIFocusManager", typeof(UIFocusManager));
 			GameObject system = Root("GameSystem", typeof(GameSystem), typeof(TargetCameraWork));
 			UIRootWithCamera(system.transform);
 			GameObject myPlayer = Child(system.transform, "MyPlayer", typeof(CharacterController), typeof(PlayerController), typeof(PlayerCamera));
