@@ -30,6 +30,7 @@ namespace Host
 			ServerInfo.currentServerInfo = info;
 
 			SceneTable.Register();
+			PrefabTable.Register();
 			UnityEngine.SceneManagement.SceneManager.LoadScene("SceneStart");
 		}
 
