@@ -66,9 +66,11 @@ namespace UnityEngine
                 }
                 catch (Exception e)
                 {
+                    // as in Unity, a nested routine that throws ends there and the routine that waits on it goes on
                     Debug.LogException(e, co.m_Owner);
-                    Finish(co);
-                    return;
+                    co.m_Stack.Pop();
+                    if (co.m_Stack.Count == 0) { Finish(co); return; }
+                    continue;
                 }
                 if (co.m_Done) return;
                 if (!moved)
