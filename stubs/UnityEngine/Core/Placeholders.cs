@@ -20,7 +20,7 @@ namespace UnityEngine
 
         // adds a missing component to a placeholder: first its null serialized GameObject/Component fields get
         // blank children named after the fields (with that component; not again for a type being filled), arrays and lists
-        // become empty; then Awake/OnEnable
+        // become empty, [Serializable] classes and structs of the game get the same inside; then Awake/OnEnable
         internal static Component AddFilled(GameObject go, Type type)
         {
             if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface) return null;
@@ -54,23 +54,50 @@ namespace UnityEngine
             created.Add(c);
             if (depth >= MaxDepth) return c;
             path.Add(type);
+            Fill(go, c, type, created, depth, path, 0);
+            path.Remove(type);
+            return c;
+        }
+
+        // the serialized fields of a component, or of a [Serializable] class or struct of the game inside it (Unity
+        // never leaves those null: their own fields are filled the same way)
+        static void Fill(GameObject go, object target, Type type, List<Component> created, int depth, HashSet<Type> path, int nest)
+        {
             foreach (FieldInfo f in SerializedFields.Of(type))
             {
                 Type ft = f.FieldType;
-                if (!SerializedFields.IsFromGame(f) || path.Contains(ft) || f.GetValue(c) != null) continue;
+                if (!SerializedFields.IsFromGame(f) || path.Contains(ft)) continue;
+                object v = f.GetValue(target);
+                if (nest < 3 && IsSerializableData(ft))
+                {
+                    if (v == null)
+                    {
+                        try { v = Activator.CreateInstance(ft, true); }
+                        catch (MissingMethodException) { continue; }
+                    }
+                    Fill(go, v, ft, created, depth, path, nest + 1);
+                    f.SetValue(target, v);
+                    continue;
+                }
+                if (v != null) continue;
                 if (ft == typeof(GameObject))
-                    f.SetValue(c, Child(go, f.Name));
+                    f.SetValue(target, Child(go, f.Name));
                 else if (ft == typeof(Transform) || ft == typeof(RectTransform))
-                    f.SetValue(c, Child(go, f.Name).m_Transform);
+                    f.SetValue(target, Child(go, f.Name).m_Transform);
                 else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
-                    f.SetValue(c, Build(Child(go, f.Name), ft, created, depth + 1, path));
+                    f.SetValue(target, Build(Child(go, f.Name), ft, created, depth + 1, path));
                 else if (ft.IsArray && ft.GetArrayRank() == 1)
-                    f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
-                    f.SetValue(c, Activator.CreateInstance(ft));
+                    f.SetValue(target, Activator.CreateInstance(ft));
             }
-            path.Remove(type);
-            return c;
+        }
+
+        static bool IsSerializableData(Type t)
+        {
+            return !t.IsPrimitive && !t.IsEnum && !t.IsArray && t != typeof(string) && !typeof(Object).IsAssignableFrom(t)
+                && t.Assembly != SerializedFields.StubAssembly && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false)
+                && !t.Assembly.GetName().Name.StartsWith("System") && t.Assembly.GetName().Name != "mscorlib";
         }
 
         static bool Has(GameObject go, Type type)
