@@ -14,7 +14,8 @@ public class UIAtlas : MonoBehaviour
 
 	public enum Coordinates { Pixels, TexCoords }
 
-	[SerializeField] Material material;
+	// a blank atlas (missing art) still has its material, as every atlas of NGUI has
+	[SerializeField] Material material = new Material(Shader.Find("Unlit/Transparent Colored"));
 	[SerializeField] List<Sprite> sprites = new List<Sprite>();
 	[SerializeField] Coordinates mCoordinates = Coordinates.Pixels;
 	[SerializeField] UIAtlas mReplacement;
