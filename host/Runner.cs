@@ -27,6 +27,7 @@ namespace Host
 
 		bool nameTyped;
 		bool signedIn;
+		int hittableFrames;
 
 		public Runner()
 		{
@@ -65,15 +66,6 @@ namespace Host
 
 		void Script()
 		{
-			if (clicks.Count > 0)
-			{
-				GameObject go = GameObject.Find(clicks.Peek());
-				if (CanBeHit(go))
-				{
-					Log("click " + clicks.Dequeue());
-					Player.Click(go);
-				}
-			}
 			if (signInRandom && !signedIn)
 			{
 				Norvelin_Entry entry = UnityEngine.Object.FindObjectOfType<Norvelin_Entry>();
@@ -96,15 +88,28 @@ namespace Host
 					nameTyped = true;
 				}
 			}
+			if (clicks.Count > 0)
+			{
+				// as a user would, click once the object has been there to hit for a moment
+				GameObject go = GameObject.Find(clicks.Peek());
+				hittableFrames = CanBeHit(go) ? hittableFrames + 1 : 0;
+				if (hittableFrames >= 15)
+				{
+					Log("click " + clicks.Dequeue());
+					hittableFrames = 0;
+					Player.Click(go);
+				}
+			}
 		}
 
-		// an object is hit when it is active and none of its colliders is off
+		// an object can be hit when it is active, none of its colliders is off, and the game takes input (no connecting
+		// dialog, NGUI input not blocked)
 		static bool CanBeHit(GameObject go)
 		{
 			if (go == null || !go.activeInHierarchy) return false;
 			foreach (Collider c in go.GetComponents<Collider>())
 				if (!c.enabled) return false;
-			return true;
+			return ConnectingDialogBase.Inst == null && (UICamera.eventHandler == null || UGUI.UIUtil.enableNGUIInput);
 		}
 	}
 }
