@@ -1,6 +1,7 @@
-// Stand-in for the game's servers: the command that runs them until Ctrl+C.
+// Stand-in for the game's servers: the command that runs them until Ctrl+C (or SIGTERM).
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace GameServer
@@ -46,6 +47,11 @@ namespace GameServer
                 e.Cancel = true;
                 stop.Set();
             };
+            using PosixSignalRegistration term = PosixSignalRegistration.Create(PosixSignal.SIGTERM, context =>
+            {
+                context.Cancel = true;
+                stop.Set();
+            });
             using (Server server = Server.Start(settings))
             {
                 Console.WriteLine("[server] Ctrl+C stops it");
