@@ -150,6 +150,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_CHRSTAT: ChrStat(); break;
                 case PacketType.PACKET_TYPE_CHRINFO: ChrInfo(request); break;
                 case PacketType.PACKET_TYPE_SHOP_COURSE_AFFECT: ShopCourseAffect(); break;
+                case PacketType.PACKET_TYPE_PVP_GET_ROOM_DETAIL: PvpRoomDetail(request); break;
                 default: SendError(type, ServerApiResult.GAMEAPIRESULT_FAIL); break;
             }
         }
@@ -480,13 +481,13 @@ namespace GameServer
             });
         }
 
-        // ChrInfoRequestPacket (seat): ChrInfoResponsePacket of whoever sits there, sent as type 0x20
+        // ChrInfoRequestPacket (seat): ChrInfoResponsePacket of whoever sits there in this field, sent as type 0x20
         void ChrInfo(BinaryInputStream request)
         {
             int seat = request.ReadByteAsInt();
             seat |= request.ReadByteAsInt() << 8;
             GameSession owner = m_Listener.FindBySeat(seat);
-            if (owner == null)
+            if (owner == null || Character == null || owner.Character.FieldNo != Character.FieldNo)
             {
                 SendError(PacketType.PACKET_TYPE_CHRINFO, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
                 return;
@@ -522,6 +523,14 @@ namespace GameServer
         void ShopCourseAffect()
         {
             Send(PacketType.PACKET_TYPE_SHOP_COURSE_AFFECT, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE));
+        }
+
+        // PvpRoomDetailRequest (room uid, 0 = the room the character is in): PvpRoomDetailResponsePacket; this server
+        // holds no PvP rooms, so the answer is always "no room"
+        void PvpRoomDetail(BinaryInputStream request)
+        {
+            request.ReadLongLong();                    // room uid
+            Send(PacketType.PACKET_TYPE_PVP_GET_ROOM_DETAIL, so => so.WriteBool(false));
         }
 
         // ---- answers ----
