@@ -6,12 +6,6 @@ public class HelpBookData : ICreate
 	public int element_count;
 	public HelpBookElement[] elements;
 
-	// ヘルプのページ番号
-	public static class HelpBookPage
-	{
-		public const byte MessageMain = 1;	// メイン
-	}
-
 	public HelpBookData()
 	{
 		element_count = 0;
