@@ -336,12 +336,7 @@ public class CommonApiBase : CommonUtilBase
 		return YesNoDialogTask(act, title, message, "Yes", "No", isModal, null);
 	}
 
-	public static IEnumerator YesNoDialogTask(System.Action<bool> act, string title, string message, string yesLabel, string noLabel)
-	{
-		return YesNoDialogTask(act, title, message, yesLabel, noLabel, false, null);
-	}
-
-	public static IEnumerator YesNoDialogTask(System.Action<bool> act, string title, string message, string yesLabel, string noLabel, bool isModal, GameObject parentObj)
+	public static IEnumerator YesNoDialogTask(System.Action<bool> act, string title, string message, string yesLabel, string noLabel, bool isModal = false, GameObject parentObj = null)
 	{
 		return YesNoDialogTask(act, title, message, yesLabel, noLabel, isModal, parentObj, null);
 	}
