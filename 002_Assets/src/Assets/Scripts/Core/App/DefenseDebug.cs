@@ -351,7 +351,7 @@ public class DefenseDebug : MonoBehaviour
         {
             string debugLog = string.Empty;
             debugLog += string.Format("CommonApi.DefenseDataInitStart={0}\n", response.result);
-            Chat.AddMessage("<SYSTEM>", debugLog, ChatType.ANNOUNCE, 0);
+            Chat.AddMessage("<SYSTEM>", debugLog, ChatType.ANNOUNCE, 0, false, 0);
         });
     }
     
@@ -363,7 +363,7 @@ public class DefenseDebug : MonoBehaviour
             debugLog += string.Format("CommonApi.DefenseStatusGetStart stamina={0}/{1} item_use_count={2}/{3}\n",
                 response.stamina, response.stamina_max,
                 response.item_use_count, response.item_use_count_max);
-            Chat.AddMessage("<SYSTEM>", debugLog, ChatType.ANNOUNCE, 0);
+            Chat.AddMessage("<SYSTEM>", debugLog, ChatType.ANNOUNCE, 0, false, 0);
         });
     }
 
@@ -409,7 +409,7 @@ public class DefenseDebug : MonoBehaviour
         {
             string debugLog = string.Empty;
             debugLog += string.Format("CommonApi.DefenseResultGetStart={0} {1}\n", response.result, response.info);
-            Chat.AddMessage("<SYSTEM>", debugLog, ChatType.ANNOUNCE, 0);
+            Chat.AddMessage("<SYSTEM>", debugLog, ChatType.ANNOUNCE, 0, false, 0);
         });
     }
 
@@ -478,7 +478,7 @@ public class DefenseDebug : MonoBehaviour
                     if (10 >= i)
                     {
                         once = true;
-                        Chat.AddMessage("<SYSTEM>", debugLog + " ...", ChatType.ANNOUNCE, 0);
+                        Chat.AddMessage("<SYSTEM>", debugLog + " ...", ChatType.ANNOUNCE, 0, false, 0);
                     }
 
                     debugLog = string.Empty;
@@ -487,7 +487,7 @@ public class DefenseDebug : MonoBehaviour
 
             if (debugLog != string.Empty && false == once)
             {
-                Chat.AddMessage("<SYSTEM>", debugLog + " ...", ChatType.ANNOUNCE, 0);
+                Chat.AddMessage("<SYSTEM>", debugLog + " ...", ChatType.ANNOUNCE, 0, false, 0);
             }
         },
         0);
@@ -536,13 +536,13 @@ public class DefenseDebug : MonoBehaviour
             if (1 > i)
             {
                 once = true;
-                Chat.AddMessage("<SYSTEM>", debugLog + " ...", ChatType.ANNOUNCE, 0);
+                Chat.AddMessage("<SYSTEM>", debugLog + " ...", ChatType.ANNOUNCE, 0, false, 0);
             }
         }
 
         if (debugLog != string.Empty && false == once)
         {
-            Chat.AddMessage("<SYSTEM>", debugLog + " ...", ChatType.ANNOUNCE, 0);
+            Chat.AddMessage("<SYSTEM>", debugLog + " ...", ChatType.ANNOUNCE, 0, false, 0);
         }
     }
 
@@ -590,13 +590,13 @@ public class DefenseDebug : MonoBehaviour
             if (1 > i)
             {
                 once = true;
-                Chat.AddMessage("<SYSTEM>", debugLog + " ...", ChatType.ANNOUNCE, 0);
+                Chat.AddMessage("<SYSTEM>", debugLog + " ...", ChatType.ANNOUNCE, 0, false, 0);
             }
         }
 
         if (debugLog != string.Empty && false == once)
         {
-            Chat.AddMessage("<SYSTEM>", debugLog + " ...", ChatType.ANNOUNCE, 0);
+            Chat.AddMessage("<SYSTEM>", debugLog + " ...", ChatType.ANNOUNCE, 0, false, 0);
         }
     }
 
@@ -606,7 +606,7 @@ public class DefenseDebug : MonoBehaviour
         {
             string debugLog = string.Empty;
             debugLog += string.Format("CommonApi.DefenseStaminaRecoverItemUseStart={0}\n", response.result);
-            Chat.AddMessage("<SYSTEM>", debugLog, ChatType.ANNOUNCE, 0);
+            Chat.AddMessage("<SYSTEM>", debugLog, ChatType.ANNOUNCE, 0, false, 0);
         }, item_no);
     }
 }
