@@ -1,18 +1,15 @@
-namespace Avabel
+/// <summary>
+/// スキル管理データ
+/// </summary>
+public static class SkillManageData
 {
     /// <summary>
-    /// スキル管理の定義
+    /// 習得操作なしで追加されるスキルの発動条件 (SkillItemElement.trigger)。SkillTrigger の未使用の番号
     /// </summary>
-    public static class SkillManageData
+    public enum ADD_DATA_TRIGGER : byte
     {
-        /// <summary>
-        /// 習得なしで追加されるスキルの種類 (SkillItemElement.trigger の値)
-        /// </summary>
-        public enum ADD_DATA_TRIGGER : byte
-        {
-            SKILL_CHARM = 29,       // チャームで付くスキル
-            JOB_CHANGE = 30,        // 転職で付くスキル
-            REINCARNATION = 31,     // 輪廻で付くスキル
-        }
+        SKILL_CHARM = 29,       // スキルチャーム
+        JOB_CHANGE = 30,        // 転職
+        REINCARNATION = 31,     // 転生
     }
 }
