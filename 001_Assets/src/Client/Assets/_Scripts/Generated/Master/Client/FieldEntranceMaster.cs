@@ -54,6 +54,12 @@ public class FieldEntranceData : DataListAbstract< int, FieldEntranceElement >
 // Helperエレメントクラスを作成
 public class FieldEntranceElement
 {
+	// 移動の種類 (入り口IDで指定)
+	public enum Change_Type : byte
+	{
+		WARP = 0,	// ワープ: 既定の入り口
+	}
+
 	// フィールドID
 	public int field_no;
 	// 入り口ID
