@@ -53,6 +53,20 @@ namespace UnityEngine
             Component c = Player.CreateComponent(go, type);
             created.Add(c);
             if (depth >= MaxDepth) return c;
+            Fill(c, created, depth, path);
+            return c;
+        }
+
+        // a component of a prefab view (PrefabViews): its null serialized object fields get blank children as above
+        internal static void FillMissing(Component c)
+        {
+            Fill(c, new List<Component>(), 0, new HashSet<Type>());
+        }
+
+        static void Fill(Component c, List<Component> created, int depth, HashSet<Type> path)
+        {
+            Type type = c.GetType();
+            GameObject go = c.m_GameObject;
             path.Add(type);
             foreach (FieldInfo f in SerializedFields.Of(type))
             {
@@ -70,7 +84,6 @@ namespace UnityEngine
                     f.SetValue(c, Activator.CreateInstance(ft));
             }
             path.Remove(type);
-            return c;
         }
 
         static bool Has(GameObject go, Type type)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Resources (UnityEngine): loads files under <project root>/Resources as TextAssets; a path without a file gives a blank placeholder prefab.
+// Stand-in for Unity's Resources (UnityEngine): loads files under <project root>/Resources as TextAssets, <path>.prefab.json as a prefab (PrefabViews); a path without a file gives a blank placeholder prefab.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,12 +8,14 @@ namespace UnityEngine
     public sealed class Resources
     {
         static Dictionary<string, string> s_Index;   // "folder/name" (lower case, no extension) -> file
+        static Dictionary<string, string> s_Views;   // "folder/name" (lower case) -> its file "folder/name.prefab.json"
         static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
 
         internal static void ResetCache()
         {
             s_Cache.Clear();
             s_Index = null;
+            s_Views = null;
         }
 
         // env GAME_PROJECT_DIR, else the nearest folder upward (from the program, then the current directory) that holds Game.csproj
@@ -34,11 +36,16 @@ namespace UnityEngine
             return null;
         }
 
-        static string FindFile(string path)
+        static string FindFile(string path) { return Find(path, false); }
+
+        static string FindView(string path) { return Find(path, true); }
+
+        static string Find(string path, bool view)
         {
             if (s_Index == null)
             {
                 Dictionary<string, string> index = new Dictionary<string, string>();
+                Dictionary<string, string> views = new Dictionary<string, string>();
                 string root = ProjectRoot;
                 string dir = root != null ? Path.Combine(root, "Resources") : null;
                 if (dir != null && Directory.Exists(dir))
@@ -49,6 +56,12 @@ namespace UnityEngine
                     {
                         if (f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase)) continue;
                         string rel = Path.GetRelativePath(dir, f).Replace('\\', '/');
+                        if (rel.EndsWith(PrefabViews.Extension, StringComparison.OrdinalIgnoreCase))
+                        {
+                            string name = rel.Substring(0, rel.Length - PrefabViews.Extension.Length).ToLowerInvariant();
+                            if (!views.ContainsKey(name)) views[name] = f;
+                            continue;
+                        }
                         int dot = rel.LastIndexOf('.');
                         if (dot > rel.LastIndexOf('/') + 1) rel = rel.Substring(0, dot);
                         string key = rel.ToLowerInvariant();
@@ -56,9 +69,10 @@ namespace UnityEngine
                     }
                 }
                 s_Index = index;
+                s_Views = views;
             }
             string file;
-            return s_Index.TryGetValue(path.Trim('/').ToLowerInvariant(), out file) ? file : null;
+            return (view ? s_Views : s_Index).TryGetValue(path.Trim('/').ToLowerInvariant(), out file) ? file : null;
         }
 
         static string LastSegment(string path)
@@ -79,6 +93,20 @@ namespace UnityEngine
             string key = path.Trim('/').ToLowerInvariant();
             string file = FindFile(path);
             Object cached;
+
+            // a prefab view: the prefab it describes (and, for a component type, that component of its root)
+            string view = (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type)) ? FindView(path) : null;
+            if (view != null)
+            {
+                GameObject go;
+                if (s_Cache.TryGetValue(key + "|prefab", out cached)) go = (GameObject)cached;
+                else
+                {
+                    go = PrefabViews.Load(view);
+                    s_Cache[key + "|prefab"] = go;
+                }
+                return type.IsAssignableFrom(typeof(GameObject)) ? go : go.GetComponent(type);
+            }
 
             if (file != null && type.IsAssignableFrom(typeof(TextAsset)))
             {
