@@ -65,12 +65,21 @@ namespace GameServer
                 {
                     break;
                 }
-                var session = new GameSession(m_Server, this, client);
-                lock (m_Sessions)
+                try
                 {
-                    m_Sessions.Add(session);
+                    var session = new GameSession(m_Server, this, client);
+                    lock (m_Sessions)
+                    {
+                        m_Sessions.Add(session);
+                    }
+                    session.Start();
                 }
-                session.Start();
+                catch (Exception e)
+                {
+                    // the client went away before its session started
+                    m_Server.Log("[game] " + e.GetType().Name + ": " + e.Message);
+                    client.Close();
+                }
             }
         }
 

@@ -193,6 +193,11 @@ namespace GameServer
             catch (SocketException)
             {
             }
+            catch (Exception e)
+            {
+                // a request this server cannot read: the connection is dropped
+                m_Log("[http] " + e.GetType().Name + ": " + e.Message);
+            }
             lock (m_Clients)
             {
                 m_Clients.Remove(client);
