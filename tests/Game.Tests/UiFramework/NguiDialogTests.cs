@@ -77,5 +77,30 @@ namespace Game.Tests.UiFramework
             Player.Step();
             Assert.True(obj == null);
         }
+    
+
+        [Fact]
+        public void InputDialogHandsBackTheTypedTextOnEnterAndNothingOnCancel()
+        {
+            ResetEngine();
+            var answers = new System.Collections.Generic.List<string>();
+            CommonApiBase.InputDialogStart((ok, text) => answers.Add(ok + ":" + text), "Guild", "Name the guild", "Decide", "Back", 8, "Knights", UIInput.KeyboardType.Default, null);
+            Player.Step();
+            Transform dialog = GameObject.Find("UI Root (2D)/InputDialog").transform;
+            Assert.Equal("Name the guild", dialog.Find("Message").GetComponent<UILabel>().text);
+            Assert.Equal("Decide", dialog.Find("Enter/Label").GetComponent<UILabel>().text);
+            Assert.Equal("Knights", dialog.Find("Input").GetComponent<UIInput>().text);
+            dialog.Find("Input").GetComponent<UIInput>().text = "Dragons";
+            Assert.True(Player.Click("UI Root (2D)/InputDialog/Enter"));
+            Player.Step();
+
+            CommonApiBase.InputDialogStart((ok, text) => answers.Add(ok + ":" + text), "Guild", "Name the guild", "Decide", "Back", 8, "", UIInput.KeyboardType.Default, null);
+            Player.Step();
+            Assert.True(Player.Click("UI Root (2D)/InputDialog/Cancel"));
+            Player.Step();
+
+            Assert.Equal(new[] { "True:Dragons", "False:" }, answers.ToArray());
+            Assert.Null(GameObject.Find("UI Root (2D)/InputDialog"));
+        }
     }
 }
