@@ -51,5 +51,27 @@ namespace Game.Tests.UiFramework
             Assert.True(manager.bar_list[2].IsSelected);
             Assert.Equal(1, manager.selected_count);
         }
+    
+
+        [Fact]
+        public void MultiTypeListRunsTheCommandOfTheClickedBarsOwnInfo()
+        {
+            Player.Reset();
+            var prefab = Resources.Load<StandardBar>("ui/Common/StandardBar").gameObject;
+            var manager = new GameObject("MultiList").AddComponent<MultiTypeBarListManager>();
+            var log = new System.Collections.Generic.List<string>();
+            manager.bar_infos = new[] {
+                new MultiTypeBarListManager.BarInfo { bar_prefab = prefab, meta_data = "Table", command = new ActionBarCommand { action = b => log.Add("place:" + b.MetaData) } },
+                new MultiTypeBarListManager.BarInfo { bar_prefab = prefab, meta_data = "Chair", command = new ActionBarCommand { action = b => log.Add("pattern:" + b.MetaData) } },
+            };
+
+            Player.Click(manager.bar_list[1].gameObject);
+            Player.RunFrames(1);
+            manager.FirstBarClick();
+
+            Assert.Equal(new[] { "pattern:Chair", "place:Table" }, log.ToArray());
+            Assert.True(manager.bar_list[0].IsSelected);
+            Assert.False(manager.bar_list[1].IsSelected);
+        }
     }
 }
