@@ -7,12 +7,51 @@ using System.Collections.Generic;
 public static class GenericDictionaryExtention
 {
 	/// <summary>
-	/// キー/値の一覧。</summary>
-	public class MyCollection<T> : List<T>
+	/// キー/値の一覧。値型なので、未設定(default)のままでも空の一覧として使える。</summary>
+	public struct MyCollection<T> : IEnumerable<T>
 	{
-		public MyCollection() { }
+		private List<T> list;
 
-		public MyCollection(IEnumerable<T> collection) : base(collection) { }
+		public MyCollection(IEnumerable<T> collection)
+		{
+			list = new List<T>(collection);
+		}
+
+		public int Count
+		{
+			get { return (list == null) ? 0 : list.Count; }
+		}
+
+		public T this[int index]
+		{
+			get { return list[index]; }
+		}
+
+		public void Clear()
+		{
+			if (list != null)
+			{
+				list.Clear();
+			}
+		}
+
+		public void Sort(System.Comparison<T> comparison)
+		{
+			if (list != null)
+			{
+				list.Sort(comparison);
+			}
+		}
+
+		public IEnumerator<T> GetEnumerator()
+		{
+			return ((list == null) ? new List<T>() : list).GetEnumerator();
+		}
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return GetEnumerator();
+		}
 	}
 
 	/// <summary>
