@@ -7,51 +7,26 @@ using System.Collections.Generic;
 public static class GenericDictionaryExtention
 {
 	/// <summary>
-	/// キー/値の一覧。値型なので、未設定(default)のままでも空の一覧として使える。</summary>
+	/// キー/値の一覧。</summary>
 	public struct MyCollection<T> : IEnumerable<T>
 	{
 		private List<T> list;
 
-		public MyCollection(IEnumerable<T> collection)
-		{
-			list = new List<T>(collection);
-		}
+		public MyCollection(IEnumerable<T> collection) { list = new List<T>(collection); }
 
-		public int Count
-		{
-			get { return (list == null) ? 0 : list.Count; }
-		}
+		public int Count { get { return list == null ? 0 : list.Count; } }
 
-		public T this[int index]
-		{
-			get { return list[index]; }
-		}
+		public T this[int index] { get { return list[index]; } }
 
-		public void Clear()
-		{
-			if (list != null)
-			{
-				list.Clear();
-			}
-		}
+		public void Clear() { if (list != null) list.Clear(); }
 
-		public void Sort(System.Comparison<T> comparison)
-		{
-			if (list != null)
-			{
-				list.Sort(comparison);
-			}
-		}
+		public void Sort(System.Comparison<T> comparison) { if (list != null) list.Sort(comparison); }
 
-		public IEnumerator<T> GetEnumerator()
-		{
-			return ((list == null) ? new List<T>() : list).GetEnumerator();
-		}
+		public List<T>.Enumerator GetEnumerator() { return (list ?? new List<T>()).GetEnumerator(); }
 
-		IEnumerator IEnumerable.GetEnumerator()
-		{
-			return GetEnumerator();
-		}
+		IEnumerator<T> IEnumerable<T>.GetEnumerator() { return GetEnumerator(); }
+
+		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
 
 	/// <summary>
