@@ -53,10 +53,22 @@ namespace UnityEngine
             Component c = Player.CreateComponent(go, type);
             created.Add(c);
             if (depth >= MaxDepth) return c;
-            path.Add(type);
-            Fill(go, c, type, created, depth, path, 0);
-            path.Remove(type);
+            Fill(c, created, depth, path);
             return c;
+        }
+
+        // a component of a prefab view (PrefabViews): its null serialized object fields get blank children as above
+        internal static void FillMissing(Component c)
+        {
+            Fill(c, new List<Component>(), 0, new HashSet<Type>());
+        }
+
+        static void Fill(Component c, List<Component> created, int depth, HashSet<Type> path)
+        {
+            Type type = c.GetType();
+            path.Add(type);
+            Fill(c.m_GameObject, c, type, created, depth, path, 0);
+            path.Remove(type);
         }
 
         // the serialized fields of a component, or of a [Serializable] class or struct of the game inside it (Unity
