@@ -30,7 +30,6 @@ namespace Host
 			ServerInfo.currentServerInfo = info;
 
 			SceneTable.Register();
-			PrefabTable.Register();
 			UnityEngine.SceneManagement.SceneManager.LoadScene("SceneStart");
 		}
 

@@ -23,12 +23,6 @@ namespace Host
 			return go;
 		}
 
-		// moves a part under a new child of that name (with a collider, so that a click reaches it)
-		public static void Under(GameObject parent, string part, string name)
-		{
-			parent.transform.Find(part).SetParent(Part(parent, name, typeof(BoxCollider)).transform, false);
-		}
-
 		public static void Set(object target, string field, object value)
 		{
 			for (Type t = target.GetType(); t != null; t = t.BaseType)
@@ -41,19 +35,6 @@ namespace Host
 				}
 			}
 			throw new MissingFieldException(target.GetType().Name, field);
-		}
-
-		// a serialized array of components: that many parts named after the field and their number, each linked as Linked does
-		public static T[] Array<T>(Component owner, string field, int count) where T : Component
-		{
-			T[] items = new T[count];
-			for (int i = 0; i < count; i++)
-			{
-				items[i] = Part(owner.gameObject, field + i, typeof(T)).GetComponent<T>();
-				Linked(items[i]);
-			}
-			Set(owner, field, items);
-			return items;
 		}
 
 		// the links of the file: each serialized object field still empty gets a child named after the field holding that
