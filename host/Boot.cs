@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Http;
 using UnityEngine;
 
 namespace Host
@@ -16,6 +18,7 @@ namespace Host
 			Environment.SetEnvironmentVariable("HTTP_PROXY", proxy);
 			Environment.SetEnvironmentVariable("HTTPS_PROXY", proxy);
 			Environment.SetEnvironmentVariable("NO_PROXY", "127.0.0.1,localhost");
+			HttpClient.DefaultProxy = WebRequest.DefaultWebProxy = new WebProxy(proxy, true);
 
 			Application.systemLanguage = settings.language;
 
@@ -33,13 +36,17 @@ namespace Host
 			UnityEngine.SceneManagement.SceneManager.LoadScene("SceneStart");
 		}
 
-		// the server stand-in in this process, with its own settings file, on the ports of the host's settings
+		// the server stand-in in this process, with its own settings file, on the ports of the host's settings (a port of 0:
+		// a free one, written back to the settings)
 		public static GameServer.Server StartServer(HostSettings settings)
 		{
 			GameServer.ServerSettings serverSettings = GameServer.ServerSettings.Load(Path.Combine(AppContext.BaseDirectory, "server.json"));
 			serverSettings.GamePort = settings.gamePort;
 			serverSettings.HttpPort = settings.httpPort;
-			return GameServer.Server.Start(serverSettings);
+			GameServer.Server server = GameServer.Server.Start(serverSettings);
+			settings.gamePort = server.GamePort;
+			settings.httpPort = server.HttpPort;
+			return server;
 		}
 	}
 }

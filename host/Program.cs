@@ -37,8 +37,8 @@ namespace Host
 			}
 
 			HostSettings settings = HostSettings.Load(settingsPath);
-			Runner.Log("game server 127.0.0.1:" + settings.gamePort + ", HTTP server 127.0.0.1:" + settings.httpPort + ", language " + settings.language);
 			GameServer.Server server = startServer ? Boot.StartServer(settings) : null;
+			Runner.Log("game server 127.0.0.1:" + settings.gamePort + ", HTTP server 127.0.0.1:" + settings.httpPort + ", language " + settings.language);
 			Boot.Start(settings);
 			runner.Run(null, seconds);
 			Runner.Log("stopped at " + UnityEngine.Time.realtimeSinceStartup.ToString("0.0") + " s");

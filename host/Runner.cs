@@ -25,6 +25,7 @@ namespace Host
 		// frames keep to the clock, as on a device, so that the game's timeouts and the servers' answers meet as they would
 		public bool paced = true;
 
+		readonly BootLog bootLog = new BootLog();
 		bool nameTyped;
 		bool signedIn;
 		int hittableFrames;
@@ -36,11 +37,24 @@ namespace Host
 
 		public static void Log(string text)
 		{
-			Console.WriteLine("[host] " + text);
+			Console.WriteLine("[host " + Time.realtimeSinceStartup.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + "] " + text);
 		}
 
 		// runs frames until cond() holds or maxSeconds of game time passed (0: no limit), or the game quit; false when cond() never held
 		public bool Run(Func<bool> cond, float maxSeconds)
+		{
+			bootLog.Start();
+			try
+			{
+				return Frames(cond, maxSeconds);
+			}
+			finally
+			{
+				bootLog.Stop();
+			}
+		}
+
+		bool Frames(Func<bool> cond, float maxSeconds)
 		{
 			Stopwatch clock = Stopwatch.StartNew();
 			double start = Time.realtimeSinceStartup;
@@ -55,6 +69,7 @@ namespace Host
 				double elapsed = Time.realtimeSinceStartup - start;
 				if (maxSeconds > 0f && elapsed >= maxSeconds - 1E-6) return false;
 				Player.Step();
+				bootLog.Check();
 				Script();
 				if (paced)
 				{

@@ -50,19 +50,23 @@ namespace Host
 
 		static void SceneTitle()
 		{
-			GameObject title = Root("SceneTitle", typeof(SceneTitle));
-			GameObject window = Root("TitleWindow");
-			// the buttons the title looks up by name; the start button is the one a click starts the game with
+			Root("SceneTitle", typeof(SceneTitle));
+			// the title window, an NGUI panel under the scene's UI root; the buttons it looks up by name (the start button
+			// is the one a click starts the game with; the menu button holds the menu label)
+			GameObject window = Child(UIRootWithCamera(null).transform, "TitleWindow");
+			GameObject menuButton = Child(window.transform, "MenuButton", typeof(BoxCollider));
 			GameObject[] buttons = new GameObject[]
 			{
 				Child(window.transform, "GameStartButton", typeof(BoxCollider)),
+				menuButton,
 				Child(window.transform, "MenuListL", typeof(TitleMenuListExec)),
 				Child(window.transform, "MenuListR", typeof(TitleMenuListExec)),
 			};
 			TitleWindowExec exec = window.AddComponent<TitleWindowExec>();
 			Parts.Set(exec, "m_Buttons", buttons);
-			Parts.Set(exec, "MenuListL", buttons[1].GetComponent<TitleMenuListExec>());
-			Parts.Set(exec, "MenuListR", buttons[2].GetComponent<TitleMenuListExec>());
+			Parts.Set(exec, "MenuLabel", Child(menuButton.transform, "Label", typeof(UILabel)).GetComponent<UILabel>());
+			Parts.Set(exec, "MenuListL", Parts.Linked(buttons[2].GetComponent<TitleMenuListExec>()));
+			Parts.Set(exec, "MenuListR", Parts.Linked(buttons[3].GetComponent<TitleMenuListExec>()));
 			Parts.Linked(exec);
 		}
 
