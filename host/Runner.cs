@@ -117,14 +117,14 @@ namespace Host
 			}
 		}
 
-		// an object can be hit when it is active, none of its colliders is off, and the game takes input (no connecting
-		// dialog, NGUI input not blocked)
+		// an object can be hit when it is active, none of its colliders is off, and the game takes input (no fade over the
+		// screen, no connecting dialog, NGUI input not blocked)
 		static bool CanBeHit(GameObject go)
 		{
 			if (go == null || !go.activeInHierarchy) return false;
 			foreach (Collider c in go.GetComponents<Collider>())
 				if (!c.enabled) return false;
-			return ConnectingDialogBase.Inst == null && (UICamera.eventHandler == null || UGUI.UIUtil.enableNGUIInput);
+			return UGUI.FadeView.instance.isIdle && ConnectingDialogBase.Inst == null && (UICamera.eventHandler == null || UGUI.UIUtil.enableNGUIInput);
 		}
 	}
 }
