@@ -151,6 +151,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_CHRINFO: ChrInfo(request); break;
                 case PacketType.PACKET_TYPE_SHOP_COURSE_AFFECT: ShopCourseAffect(); break;
                 case PacketType.PACKET_TYPE_PVP_GET_ROOM_DETAIL: PvpRoomDetail(request); break;
+                case PacketType.PACKET_TYPE_QUEST_ACCEPT_LIST: QuestAcceptList(); break;
                 default: SendError(type, ServerApiResult.GAMEAPIRESULT_FAIL); break;
             }
         }
@@ -531,6 +532,16 @@ namespace GameServer
         {
             request.ReadLongLong();                    // room uid
             Send(PacketType.PACKET_TYPE_PVP_GET_ROOM_DETAIL, so => so.WriteBool(false));
+        }
+
+        // QuestAcceptListResponse: this server hands out no quests, so none is accepted (the field change asks first)
+        void QuestAcceptList()
+        {
+            Send(PacketType.PACKET_TYPE_QUEST_ACCEPT_LIST, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteShort(0);
+            });
         }
 
         // ---- answers ----
