@@ -152,7 +152,17 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_SHOP_COURSE_AFFECT: ShopCourseAffect(); break;
                 case PacketType.PACKET_TYPE_PVP_GET_ROOM_DETAIL: PvpRoomDetail(request); break;
                 case PacketType.PACKET_TYPE_QUEST_ACCEPT_LIST: QuestAcceptList(); break;
-                default: SendError(type, ServerApiResult.GAMEAPIRESULT_FAIL); break;
+                default:
+                    (PacketType, Action<BinaryInputStream, BinaryOutputStream>) answer;
+                    if (m_Server.TryAnswer(type, out answer))
+                    {
+                        Send(answer.Item1, so => answer.Item2(request, so));
+                    }
+                    else
+                    {
+                        SendError(type, ServerApiResult.GAMEAPIRESULT_FAIL);
+                    }
+                    break;
             }
         }
 

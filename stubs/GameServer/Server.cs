@@ -27,6 +27,11 @@ namespace GameServer
         SignInService m_SignIn;
         string m_ProjectDir;
 
+        // answers given from outside (a test playing the server's part of a job) for requests this server does not handle:
+        // request type -> the answer's type and what writes its body from the request
+        readonly System.Collections.Concurrent.ConcurrentDictionary<PacketType, (PacketType, Action<BinaryInputStream, BinaryOutputStream>)> m_Answers
+            = new System.Collections.Concurrent.ConcurrentDictionary<PacketType, (PacketType, Action<BinaryInputStream, BinaryOutputStream>)>();
+
         Server()
         {
         }
@@ -68,6 +73,17 @@ namespace GameServer
         public void Dispose()
         {
             Stop();
+        }
+
+        // from now on a request of this type is answered with a packet of the answer type, its body written by writeBody
+        public void Answer(PacketType request, PacketType answer, Action<BinaryInputStream, BinaryOutputStream> writeBody)
+        {
+            m_Answers[request] = (answer, writeBody);
+        }
+
+        internal bool TryAnswer(PacketType request, out (PacketType, Action<BinaryInputStream, BinaryOutputStream>) answer)
+        {
+            return m_Answers.TryGetValue(request, out answer);
         }
 
         internal void Log(string text)
