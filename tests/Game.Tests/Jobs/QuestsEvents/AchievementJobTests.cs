@@ -1,0 +1,39 @@
+using System.Linq;
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.QuestsEvents
+{
+    [Collection("Field")]
+    public class AchievementJobTests
+    {
+        [Fact]
+        public void AchievementsOpenFromTheMenuWithTheCategoryHoldingAnUngainedRewardFirst()
+        {
+            FieldWorld.Enter();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_STATUS_LIST, PacketType.PACKET_TYPE_ACHIEVE_STATUS_LIST, (rq, so) =>
+            {
+                so.WriteShort(1);
+                so.WriteInt(1); so.WriteLongLong(0L); so.WriteLongLong(1L);
+            });
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_CLEAR_LIST, PacketType.PACKET_TYPE_ACHIEVE_CLEAR_LIST, (rq, so) =>
+            {
+                so.WriteByte(0);
+                so.WriteByte(0);
+                so.WriteShort(1);
+                so.WriteInt(2); so.WriteBool(false);   // "First steps" cleared, its reward not gained yet
+                so.WriteBool(false);
+            });
+            try
+            {
+                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.ACHIEVE);
+                Assert.NotNull(window);
+                AchievementCategoryBar[] bars = null;
+                Assert.True(FieldWorld.Run(() => (bars = window.GetComponentsInChildren<AchievementCategoryBar>(true)).Length == 2, 10f));
+                Assert.Equal(new[] { "Travel", "Battle" }, bars.Select(b => b.CategoryName).ToArray());
+            }
+            finally { FieldWorld.Leave(); }
+        }
+    }
+}
