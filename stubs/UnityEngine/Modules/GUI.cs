@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI (UnityEngine): GUI, GUILayout, GUILayoutOption, GUISkin, GUIStyle, Event, EventType and Gizmos; nothing is drawn and no GUI event ever clicks a button.
+// Stand-in for Unity's immediate-mode GUI (UnityEngine): GUI, GUILayout, GUILayoutOption, GUISkin, GUIStyle, Event, EventType and Gizmos; nothing is drawn; a button answers true only when Player.ClickGUI pressed it.
 namespace UnityEngine
 {
     public enum EventType
@@ -46,7 +46,7 @@ namespace UnityEngine
     {
         public static GUISkin skin { get; set; } = new GUISkin();
 
-        public static bool Button(Rect position, string text) { return false; }
+        public static bool Button(Rect position, string text) { return Player.TakeGUIClick(text); }
     }
 
     public static class GUILayout
@@ -61,8 +61,8 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
         public static void EndScrollView() { }
 
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-        public static bool RepeatButton(string text, params GUILayoutOption[] options) { return false; }
+        public static bool Button(string text, params GUILayoutOption[] options) { return Player.TakeGUIClick(text); }
+        public static bool RepeatButton(string text, params GUILayoutOption[] options) { return Player.TakeGUIClick(text); }
         public static string TextField(string text, params GUILayoutOption[] options) { return text; }
     }
 
