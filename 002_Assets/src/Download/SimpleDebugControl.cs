@@ -11,7 +11,7 @@ public class SimpleDebugControl : UiPanelControl {
 		string[] IGNORE_METHOD = new string[] { "Start", "Update", "Awake", "Finalize", "obj_address", "MemberwiseClone" };
 
 		int c = 0;
-		MethodInfo[] a = GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+		MethodInfo[] a = GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
 		foreach (MethodInfo m in a)
 		{
 			if (Array.IndexOf(IGNORE_METHOD, m.Name) >= 0)
@@ -45,7 +45,7 @@ public class SimpleDebugControl : UiPanelControl {
 			doClose = true;
 			break;
 		default:
-			MethodInfo m = GetType().GetMethod(component.name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+			MethodInfo m = GetType().GetMethod(component.name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
 			if (m.ReturnType == typeof(IEnumerator)) {
 				IEnumerator en = (IEnumerator)m.Invoke(this, new object[] { });
 				CommonUtilBase.StartCoroutine(en);

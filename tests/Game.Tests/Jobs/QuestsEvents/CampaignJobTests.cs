@@ -1,0 +1,44 @@
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.QuestsEvents
+{
+    [Collection("Field")]
+    public class CampaignJobTests
+    {
+        [Fact]
+        public void CampaignNpcListsTheServersCampaignsKnownToTheMasterDataWithTheFirstInDetail()
+        {
+            FieldWorld.Enter();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt(0));
+            int askedShop = -1;
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST, PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST, (rq, so) =>
+            {
+                askedShop = rq.ReadInt();
+                so.WriteShort(2);
+                so.WriteInt(99); so.WriteBool(false);   // not in the master data: left out
+                so.WriteInt(7); so.WriteBool(false);    // "Spring campaign", not applied yet
+            });
+            var npc = new NPCElement { npcNo = 901, npcType = (byte)NPCType.Campaign, name = "Campaign desk", shopNos = new[] { 30 },
+                message1 = "", message2 = "", message3 = "" };
+            try
+            {
+                PlayerController.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(npc, 0, null));
+                global::UI.CampaignApplyWindow window = null;
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<global::UI.CampaignApplyWindow>()) != null, 10f));
+                Player.RunFrames(2);
+                Assert.Equal(30, askedShop);
+                Assert.Equal("Spring campaign", window.transform.Find("_rightTitleLabel").GetComponent<UILabel>().text);
+                Assert.Contains("A gift for every adventurer.", window.transform.Find("_detailLabel").GetComponent<UILabel>().text);
+                Assert.True(window.transform.Find("_applyButtonCollider").GetComponent<BoxCollider>().enabled);
+            }
+            finally
+            {
+                var control = Object.FindObjectOfType<global::UI.CampaignApplyControl>();
+                if (control != null) Object.Destroy(control.gameObject);
+                FieldWorld.Leave();
+            }
+        }
+    }
+}

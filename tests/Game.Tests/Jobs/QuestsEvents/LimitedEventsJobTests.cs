@@ -1,0 +1,42 @@
+using Game.Tests.Support;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.Jobs.QuestsEvents
+{
+    [Collection("Field")]
+    public class LimitedEventsJobTests
+    {
+        [Fact]
+        public void GuildBattleEventShowsTheKillsAndRankTheServerScored()
+        {
+            FieldWorld.Enter();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_SCORE, PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_SCORE, (rq, so) =>
+            {
+                so.WriteInt(600);   // rest time (s)
+                so.WriteInt(0);     // not waiting for the start
+                so.WriteInt(3);     // rank
+                so.WriteInt(12);    // core kills
+            });
+            // what the field change does when MOBFIELDIN says an ASF guild battle is on
+            AsfGuildBattle.EventController controller = AsfGuildBattle.EventController.Create();
+            try
+            {
+                AsfGuildBattle.TimerUI timer = null;
+                Assert.True(FieldWorld.Run(() => (timer = Object.FindObjectOfType<AsfGuildBattle.TimerUI>()) != null
+                    && timer.transform.Find("m_ranking_label").GetComponent<Text>().text != "", 10f));
+                Assert.Equal("12 kills, rank 3", timer.transform.Find("m_ranking_label").GetComponent<Text>().text);
+                Assert.Same(controller, GameSystem.inst.asfGuildBattleEventController);
+            }
+            finally
+            {
+                var timer = Object.FindObjectOfType<AsfGuildBattle.TimerUI>();
+                if (timer != null) Object.Destroy(timer.gameObject);
+                Object.Destroy(controller.gameObject);
+                UIManager.pvpPanelActive = false;
+                FieldWorld.Leave();
+            }
+        }
+    }
+}
