@@ -35,5 +35,33 @@ namespace Game.Tests.Jobs.QuestsEvents
             }
             finally { FieldWorld.Leave(); }
         }
+
+        // hidden achievements show once cleared (never for staff-only ones), ended ones only while a reward waits,
+        // and a category left with nothing to show is not listed
+        [Fact]
+        public void HiddenAndEndedAchievementsAreLeftOutUnlessClearedWithARewardWaiting()
+        {
+            FieldWorld.Enter();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_STATUS_LIST, PacketType.PACKET_TYPE_ACHIEVE_STATUS_LIST, (rq, so) => so.WriteShort(0));
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_CLEAR_LIST, PacketType.PACKET_TYPE_ACHIEVE_CLEAR_LIST, (rq, so) =>
+            {
+                so.WriteByte(0);
+                so.WriteByte(0);
+                so.WriteShort(3);
+                so.WriteInt(2); so.WriteBool(false);
+                so.WriteInt(4); so.WriteBool(false);   // ended, cleared, reward waiting: shown
+                so.WriteInt(6); so.WriteBool(true);    // staff only: never shown
+                so.WriteBool(false);
+            });
+            try
+            {
+                FieldWorld.Open(MainMenuExec.UIManagerKind.ACHIEVE);
+                Assert.True(FieldWorld.Run(() => AchievementManager.m_inst.GetAchievementInfoList("Travel") != null, 10f));
+                Assert.Equal(new[] { 2, 4 }, AchievementManager.m_inst.GetAchievementInfoList("Travel").Select(a => a.element.achive_no).ToArray());
+                Assert.Equal(new[] { 1 }, AchievementManager.m_inst.GetAchievementInfoList("Battle").Select(a => a.element.achive_no).ToArray());
+                Assert.Null(AchievementManager.m_inst.GetAchievementInfoList("Secret"));
+            }
+            finally { FieldWorld.Leave(); }
+        }
     }
 }

@@ -31,7 +31,51 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.Equal(30, askedShop);
                 Assert.Equal("Spring campaign", window.transform.Find("_rightTitleLabel").GetComponent<UILabel>().text);
                 Assert.Contains("A gift for every adventurer.", window.transform.Find("_detailLabel").GetComponent<UILabel>().text);
-                Assert.True(window.transform.Find("_applyButtonCollider").GetComponent<BoxCollider>().enabled);
+                Assert.True(window.transform.Find("ApplyButton").GetComponent<BoxCollider>().enabled);
+            }
+            finally
+            {
+                var control = Object.FindObjectOfType<global::UI.CampaignApplyControl>();
+                if (control != null) Object.Destroy(control.gameObject);
+                FieldWorld.Leave();
+            }
+        }
+
+        [Fact]
+        public void ApplyingACampaignSendsItsNumberAfterTheYesAndTheRefreshedListShowsItApplied()
+        {
+            FieldWorld.Enter();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt(0));
+            int applied = 0;
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST, PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST, (rq, so) =>
+            {
+                so.WriteShort(1);
+                so.WriteInt(7); so.WriteBool(applied == 7);
+            });
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_APPLY_CAMPAIGN, PacketType.PACKET_TYPE_APPLY_CAMPAIGN, (rq, so) =>
+            {
+                applied = rq.ReadInt();
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+            });
+            var npc = new NPCElement { npcNo = 901, npcType = (byte)NPCType.Campaign, name = "Campaign desk", shopNos = new[] { 30 },
+                message1 = "", message2 = "", message3 = "" };
+            try
+            {
+                PlayerController.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(npc, 0, null));
+                global::UI.CampaignApplyWindow window = null;
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<global::UI.CampaignApplyWindow>()) != null, 10f));
+                Player.RunFrames(2);
+                Player.Click(window.transform.Find("ApplyButton").gameObject);
+                YesNoExec yesNo = null;
+                Assert.True(FieldWorld.Run(() => (yesNo = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Assert.Equal(0, applied);       // nothing is sent before the yes
+                Player.Click(yesNo.transform.Find("Yes").gameObject);
+                OkWindowExec ok = null;
+                Assert.True(FieldWorld.Run(() => (ok = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
+                Assert.Equal(7, applied);
+                Player.Click(ok.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => window.gameObject.activeSelf, 5f));
+                Assert.False(window.transform.Find("ApplyButton").GetComponent<BoxCollider>().enabled);
             }
             finally
             {
