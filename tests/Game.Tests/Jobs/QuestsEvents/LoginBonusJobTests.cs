@@ -34,5 +34,27 @@ namespace Game.Tests.Jobs.QuestsEvents
             }
             finally { FieldWorld.Leave(); }
         }
+
+        // LoginBonuss: day 40 is the final day; day 3 gives 500 coins, 800 from the second cycle on
+        [Fact]
+        public void AfterTheFinalDayTheTotalLoginListStartsOverWithTheSecondCycleRewards()
+        {
+            FieldWorld.Enter();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO, PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO, (rq, so) =>
+            {
+                so.WriteInt(3); so.WriteInt(3);
+                so.WriteInt(45);    // 45 bonuses gained: the 5th day of the second cycle
+                so.WriteInt(50);
+            });
+            try
+            {
+                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.BORNUS);
+                LoginBonusTotalChip[] chips = null;
+                Assert.True(FieldWorld.Run(() => (chips = window.GetComponentsInChildren<LoginBonusTotalChip>(true)).Length == 30 && chips[0].Day != 0, 10f));
+                Assert.Equal(41, chips[0].Day);
+                Assert.Equal("800", chips[2].transform.Find("m_CountLabel").GetComponent<UILabel>().text);
+            }
+            finally { FieldWorld.Leave(); }
+        }
     }
 }
