@@ -63,5 +63,50 @@ namespace Game.Tests.Jobs.QuestsEvents
             }
             finally { FieldWorld.Leave(); }
         }
+
+        [Fact]
+        public void GainingAllRewardsLeavesNoCategoryWithARewardWaiting()
+        {
+            FieldWorld.Enter();
+            bool gained = false, toGarage = true;
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_STATUS_LIST, PacketType.PACKET_TYPE_ACHIEVE_STATUS_LIST, (rq, so) => so.WriteShort(0));
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_CLEAR_LIST, PacketType.PACKET_TYPE_ACHIEVE_CLEAR_LIST, (rq, so) =>
+            {
+                so.WriteByte(0);
+                so.WriteByte(0);
+                so.WriteShort(1);
+                so.WriteInt(2); so.WriteBool(gained);
+                so.WriteBool(false);
+            });
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_GAIN_ALL, PacketType.PACKET_TYPE_ACHIEVE_GAIN_ALL, (rq, so) =>
+            {
+                toGarage = rq.ReadBool();
+                gained = true;
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteByte(0);                                    // no items
+                so.WriteInt(100); so.WriteInt(10); so.WriteInt(0);  // money, exp, job exp
+                so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);     // shop coin, gacha coin, kp
+                so.WriteByte(0); so.WriteInt(0);                    // into the bag, nothing failed
+                so.WriteByte(0);                                    // no stamps
+            });
+            try
+            {
+                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.ACHIEVE);
+                AchievementCategoryBar[] bars = null;
+                Assert.True(FieldWorld.Run(() => (bars = window.GetComponentsInChildren<AchievementCategoryBar>(true)).Length == 2, 10f));
+                Assert.True(window.transform.Find("GetButton").GetComponent<BoxCollider>().enabled);
+                Player.Click(window.transform.Find("GetButton").gameObject);
+                AchieveAllGainResultMenu result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<AchieveAllGainResultMenu>()) != null, 10f));
+                Assert.True(gained);
+                Assert.False(toGarage);
+                Player.Click(result.transform.Find("OKButton").gameObject);
+                // the list is read again: nothing waits, so the categories stand in master-data order and the button is off
+                Assert.True(FieldWorld.Run(() => window.activeSelf && !window.transform.Find("GetButton").GetComponent<BoxCollider>().enabled, 10f));
+                bars = window.GetComponentsInChildren<AchievementCategoryBar>(true);
+                Assert.Equal(new[] { "Battle", "Travel" }, bars.Select(b => b.CategoryName).ToArray());
+            }
+            finally { FieldWorld.Leave(); }
+        }
     }
 }
