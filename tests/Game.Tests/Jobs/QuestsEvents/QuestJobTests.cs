@@ -7,9 +7,9 @@ namespace Game.Tests.Jobs.QuestsEvents
     [Collection("Field")]
     public class QuestJobTests
     {
-        static string Label(GameObject window, string field)
+        static string Label(GameObject window, string button)
         {
-            return window.transform.Find(field).GetComponent<UILabel>().text;
+            return window.transform.Find("Buttons/" + button + "/Label").GetComponent<UILabel>().text;
         }
 
         [Fact]
@@ -28,9 +28,32 @@ namespace Game.Tests.Jobs.QuestsEvents
             {
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.QUEST);
                 Assert.NotNull(window);
-                Assert.True(FieldWorld.Run(() => Label(window, "m_pcClearOrderLabel").EndsWith(")"), 15f));
-                Assert.EndsWith("(1)", Label(window, "m_pcClearOrderLabel"));
-                Assert.EndsWith("(0)", Label(window, "m_pcInOrderLabel"));
+                Assert.True(FieldWorld.Run(() => Label(window, "ClearOrderButton").EndsWith(")"), 15f));
+                Assert.EndsWith("(1)", Label(window, "ClearOrderButton"));
+                Assert.EndsWith("(0)", Label(window, "PCInOrderButton"));
+            }
+            finally { FieldWorld.Leave(); }
+        }
+
+        [Fact]
+        public void ChoosingTheClearedCategoryListsTheGenresOfTheClearedQuests()
+        {
+            FieldWorld.Enter();
+            QuestAnswers.Basics();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, (rq, so) =>
+            {
+                so.WriteInt(16); so.WriteShort(1); so.WriteInt(1001);   // "Slimes in the meadow", genre "Meadow"
+            });
+            try
+            {
+                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.QUEST);
+                GameObject clearButton = window.transform.Find("Buttons/ClearOrderButton").gameObject;
+                Assert.True(FieldWorld.Run(() => Label(window, "ClearOrderButton").EndsWith(")") && clearButton.activeInHierarchy, 15f));
+                Player.Click(clearButton);
+                QuestBar[] bars = null;
+                Assert.True(FieldWorld.Run(() => (bars = QuestListMenu.instance.GetComponentsInChildren<QuestBar>(true)).Length == 1
+                    && bars[0].ListMenuItem.OrderCategory == QuestUtilInfo.OrderCategory.CLEAR_ORDER, 5f));
+                Assert.Equal("Meadow", bars[0].ListMenuItem.Title);
             }
             finally { FieldWorld.Leave(); }
         }
