@@ -38,5 +38,48 @@ namespace Game.Tests.Jobs.QuestsEvents
                 FieldWorld.Leave();
             }
         }
+
+        [Fact]
+        public void GuildBattleTimersButtonShowsTheResultWithOwnTeamsRank()
+        {
+            FieldWorld.Enter();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_SCORE, PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_SCORE, (rq, so) =>
+            {
+                so.WriteInt(0); so.WriteInt(0); so.WriteInt(2); so.WriteInt(7);
+            });
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_RESULT, PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_RESULT, (rq, so) =>
+            {
+                so.WriteInt(2);
+                so.WriteInt(1); so.WriteInt(11); so.WriteStdString("Red Wolves"); so.WriteInt(20);
+                so.WriteInt(1); so.WriteInt(11); so.WriteStdString("Red Wolves"); so.WriteInt(20);
+                so.WriteInt(2); so.WriteInt(12); so.WriteStdString("Blue Lions"); so.WriteInt(7);
+                so.WriteInt(1); so.WriteInt(12); so.WriteStdString("Blue Lions"); so.WriteInt(7);
+                so.WriteInt(12); so.WriteInt(2); so.WriteInt(7); so.WriteStdString("Blue Lions");   // our team
+            });
+            AsfGuildBattle.EventController controller = AsfGuildBattle.EventController.Create();
+            try
+            {
+                AsfGuildBattle.TimerUI timer = null;
+                Assert.True(FieldWorld.Run(() => (timer = Object.FindObjectOfType<AsfGuildBattle.TimerUI>()) != null, 5f));
+                Player.RunFrames(2);
+                Player.Click(timer.transform.Find("_button").gameObject);
+                AsfGuildBattle.ResultWindow result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<AsfGuildBattle.ResultWindow>()) != null, 10f));
+                Player.RunFrames(2);
+                Transform myTeam = result.transform.Find("_myTeamBar");
+                Assert.Equal("2", myTeam.Find("_rankLabel").GetComponent<UILabel>().text);
+                Assert.Equal("Blue Lions", myTeam.Find("_nameLabel").GetComponent<UILabel>().text);
+                Assert.False(UIManager.MainUIVisible);
+            }
+            finally
+            {
+                var timer = Object.FindObjectOfType<AsfGuildBattle.TimerUI>();
+                if (timer != null) Object.Destroy(timer.gameObject);
+                Object.Destroy(controller.gameObject);
+                UIManager.pvpPanelActive = false;
+                UIManager.MainUIVisible = true;
+                FieldWorld.Leave();
+            }
+        }
     }
 }
