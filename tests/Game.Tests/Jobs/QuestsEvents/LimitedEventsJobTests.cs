@@ -1,3 +1,4 @@
+using System.Linq;
 using Game.Tests.Support;
 using UnityEngine;
 using UnityEngine.UI;
@@ -69,6 +70,11 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Transform myTeam = result.transform.Find("_myTeamBar");
                 Assert.Equal("2", myTeam.Find("_rankLabel").GetComponent<UILabel>().text);
                 Assert.Equal("Blue Lions", myTeam.Find("_nameLabel").GetComponent<UILabel>().text);
+                Assert.Equal(new[] { "Red Wolves", "Blue Lions" }, result.transform.Find("RankingList").GetComponentsInChildren<AsfGuildBattle.ResultBar>()
+                    .Select(b => ((AsfGuildBattle.ResultBar.BarMetaData)b.MetaData).name).ToArray());
+                // the first team is chosen: its guilds are listed
+                Assert.Equal(new[] { "Red Wolves" }, result.transform.Find("GuildList").GetComponentsInChildren<AsfGuildBattle.ResultBar>()
+                    .Select(b => ((AsfGuildBattle.ResultBar.BarMetaData)b.MetaData).name).ToArray());
                 Assert.False(UIManager.MainUIVisible);
             }
             finally
