@@ -20,7 +20,8 @@ namespace UnityEngine
 
         // adds a missing component to a placeholder: first its null serialized GameObject/Component fields get
         // blank children named after the fields (with that component; not again for a type being filled), arrays and lists
-        // become empty, [Serializable] classes and structs of the game get the same inside; then Awake/OnEnable
+        // become empty, an AnimationCurve an empty curve (as Unity deserializes one), [Serializable] classes and structs
+        // of the game get the same inside; then Awake/OnEnable
         internal static Component AddFilled(GameObject go, Type type)
         {
             if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface) return null;
@@ -102,6 +103,8 @@ namespace UnityEngine
                     f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                     f.SetValue(target, Activator.CreateInstance(ft));
+                else if (ft == typeof(AnimationCurve))
+                    f.SetValue(target, new AnimationCurve());
             }
         }
 

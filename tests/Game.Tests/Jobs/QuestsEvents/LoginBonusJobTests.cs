@@ -31,6 +31,9 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.Equal(2, asked);
                 Assert.Equal(31, chips[0].Day);
                 Assert.Equal(60, chips.Last().Day);
+                // it opens on the continued-login page
+                Assert.True(FieldWorld.Run(() => window.transform.Find("m_LoginContinueRootObj").gameObject.activeSelf, 2f));
+                Assert.False(window.transform.Find("m_LoginTotalRootObj").gameObject.activeSelf);
             }
             finally { FieldWorld.Leave(); }
         }
@@ -55,6 +58,40 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.Equal("800", chips[2].transform.Find("m_CountLabel").GetComponent<UILabel>().text);
             }
             finally { FieldWorld.Leave(); }
+        }
+
+        // what the login does once in the field (NetManager): a daily bonus to receive puts the login bonus icon on the
+        // menu and tells of the new delivery
+        [Fact]
+        public void DailyBonusAtLoginPutsTheBonusIconOnTheMenuAndTellsOfTheDelivery()
+        {
+            FieldWorld.Enter();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_COMEBACK_CHECK, PacketType.PACKET_TYPE_COMEBACK_CHECK, (rq, so) =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_FAIL);    // no come-back bonus
+                so.WriteStdString("", true);
+            });
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_LOGIN_BONUS_GET, PacketType.PACKET_TYPE_LOGIN_BONUS_GET, (rq, so) =>
+            {
+                so.WriteBool(true); so.WriteBool(false); so.WriteInt(4); so.WriteInt(4);   // daily: the 4th day's bonus
+                so.WriteBool(false); so.WriteBool(false); so.WriteInt(0); so.WriteInt(0);  // total: nothing today
+            });
+            MenuIconExec.DeleteIcon(MenuIconDatas.IconKind.LoginBonus);
+            try
+            {
+                GameSystem.inst.loginBonusReceive.ClearLoginBonusInfo();
+                GameSystem.inst.loginBonusReceive.StartLoginBonusRequest(false);
+                Assert.True(FieldWorld.Run(() => MenuIconExec.IsExistsIcon(MenuIconDatas.IconKind.LoginBonus), 10f));
+                Assert.Equal(4, GameSystem.inst.loginBonusReceive.loginBonusResponse.dailyLoginBonusInfo.chainGainCount);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<UnityEngine.UI.Text>()
+                    .Any(t => t.text == "New deliveries have arrived." && t.GetComponentInParent<UGUI.InformTextWindow>() != null), 5f));
+            }
+            finally
+            {
+                MenuIconExec.DeleteIcon(MenuIconDatas.IconKind.LoginBonus);
+                GameSystem.inst.loginBonusReceive.ClearLoginBonusInfo();
+                FieldWorld.Leave();
+            }
         }
     }
 }
