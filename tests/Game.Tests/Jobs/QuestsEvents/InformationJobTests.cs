@@ -26,6 +26,10 @@ namespace Game.Tests.Jobs.QuestsEvents
                 string data = (string)typeof(WebViewObject).GetField("lastPostData", flags).GetValue(web);
                 Assert.EndsWith(GameConstants.WebAPIHttpHost + "/shop/login/", url);
                 Assert.EndsWith("&redirect_page=/shop_information/", data);
+                // its close button closes it and gives the main UI back
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null, 5f));
+                Assert.True(UIManager.MainUIVisible);
             }
             finally { FieldWorld.Leave(); UIManager.MainUIVisible = true; }
         }
