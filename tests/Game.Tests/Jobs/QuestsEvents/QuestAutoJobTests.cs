@@ -27,14 +27,14 @@ namespace Game.Tests.Jobs.QuestsEvents
             var npc = new NPCElement { npcNo = 900, npcType = (byte)NPCType.Quest, name = "Quest board", shopNos = new[] { 0 },
                 message1 = "", message2 = "", message3 = "" };
             PlayerPrefs.SetInt("QuestNPCFirstTalk", 1);
+            foreach (OkWindowExec w in Object.FindObjectsOfType<OkWindowExec>()) Object.Destroy(w.gameObject);
             try
             {
                 PlayerController.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(npc, 0, null));
-                // the menu tells of the auto-accepted quest in an OK window
-                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<OkWindowExec>() != null, 15f));
+                // "Slimes again" is accepted and marked new in the quest list; an OK window tells of it
+                Assert.True(FieldWorld.Run(() => QuestUtil.ContainsNewAcceptQuest(1002), 15f));
                 Assert.Equal(1001, trigger);
-                // "Slimes again" is now accepted and marked new in the quest list
-                Assert.True(QuestUtil.ContainsNewAcceptQuest(1002));
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<OkWindowExec>() != null, 5f));
             }
             finally
             {
