@@ -71,8 +71,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.Equal(0, applied);       // nothing is sent before the yes
                 Player.Click(yesNo.transform.Find("Yes").gameObject);
                 OkWindowExec ok = null;
-                Assert.True(FieldWorld.Run(() => (ok = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
-                Assert.Equal(7, applied);
+                Assert.True(FieldWorld.Run(() => applied == 7 && (ok = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
                 Player.Click(ok.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => window.gameObject.activeSelf, 5f));
                 Assert.False(window.transform.Find("ApplyButton").GetComponent<BoxCollider>().enabled);
