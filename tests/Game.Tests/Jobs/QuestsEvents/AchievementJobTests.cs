@@ -108,5 +108,35 @@ namespace Game.Tests.Jobs.QuestsEvents
             }
             finally { FieldWorld.Leave(); }
         }
+
+        // another player's achievements (the friend profile's button): a hidden one shows only if we cleared it too,
+        // staff-only and ended ones never
+        [Fact]
+        public void AnotherPlayersAchievementsListOnlyWhatWeMaySee()
+        {
+            FieldWorld.Enter();
+            var asked = new System.Collections.Generic.List<int>();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_CLEAR_LIST, PacketType.PACKET_TYPE_ACHIEVE_CLEAR_LIST, (rq, so) =>
+            {
+                rq.ReadBool();
+                int target = rq.ReadInt();
+                lock (asked) asked.Add(target);
+                int[] cleared = target == 2002 ? new[] { 1, 3, 4, 6 } : new[] { 3 };
+                so.WriteByte(0);
+                so.WriteByte(0);
+                so.WriteShort(cleared.Length);
+                foreach (int no in cleared) { so.WriteInt(no); so.WriteBool(true); }
+                so.WriteBool(false);
+            });
+            AchievementOpcCategoryMenu menu = AchievementOpcCategoryMenu.Create(res => { }, 2002);
+            try
+            {
+                AchievementCategoryBar[] bars = null;
+                Assert.True(FieldWorld.Run(() => (bars = menu.GetComponentsInChildren<AchievementCategoryBar>(true)).Length > 0, 10f));
+                Assert.Contains(2002, asked);
+                Assert.Equal(new[] { "Battle", "Secret" }, bars.Select(b => b.CategoryName).OrderBy(n => n).ToArray());
+            }
+            finally { Object.Destroy(menu.gameObject); UIManager.MainUIVisible = true; FieldWorld.Leave(); }
+        }
     }
 }
