@@ -83,5 +83,44 @@ namespace Game.Tests.Jobs.QuestsEvents
                 FieldWorld.Leave();
             }
         }
+
+        // the unit (virtual currency) campaign desk lists the server's campaigns known to VirtualCurrencyEvent
+        [Fact]
+        public void UnitCampaignNpcListsTheVirtualCurrencyCampaignsOpenToApply()
+        {
+            FieldWorld.Enter();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt(0));
+            int askedShop = -1;
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_LIST, PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_LIST, (rq, so) =>
+            {
+                askedShop = rq.ReadInt();
+                so.WriteInt(1);
+                so.WriteInt(12); so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);   // "Coin drive", nobody applied yet
+                so.WriteStdString("2026/03/01", true); so.WriteStdString("2026/04/30", true);
+            });
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_REGISTERED_ADDRESS, PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_REGISTERED_ADDRESS, (rq, so) =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteStdString("", true);
+            });
+            var npc = new NPCElement { npcNo = 902, npcType = (byte)NPCType.UnitCampaign, name = "Coin desk", shopNos = new[] { 31 },
+                message1 = "", message2 = "", message3 = "" };
+            try
+            {
+                PlayerController.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(npc, 0, null));
+                UnitCampaignWindow window = null;
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<UnitCampaignWindow>()) != null
+                    && window.transform.Find("_rightTitleLabel").GetComponent<UILabel>().text != "", 10f));
+                Assert.Equal(31, askedShop);
+                Assert.Equal("Coin drive", window.transform.Find("_rightTitleLabel").GetComponent<UILabel>().text);
+                Assert.Contains("Hand in coins for a prize.", window.transform.Find("_detailLabel").GetComponent<UILabel>().text);
+                Assert.True(window.transform.Find("_applyButtonCollider").GetComponent<BoxCollider>().enabled);
+            }
+            finally
+            {
+                var control = Object.FindObjectOfType<UnitCampaignControl>();
+                if (control != null) Object.Destroy(control.gameObject);
+                FieldWorld.Leave();
+            }
+        }
     }
 }
