@@ -27,7 +27,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.EndsWith(GameConstants.WebAPIHttpHost + "/shop/login/", url);
                 Assert.EndsWith("&redirect_page=/shop_information/", data);
                 // its close button closes it and gives the main UI back
-                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Player.Click(window.transform.Find("DispRoot/CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null, 5f));
                 Assert.True(UIManager.MainUIVisible);
             }
