@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using Game.Tests.Support;
+
+namespace Game.Tests.Jobs.Items
+{
+    // The answers of the item jobs' common requests (bag, equipment, buffs), written in the order the game's response
+    // classes read them. The bag holds the items of ServerResources/dat/Items.json the test puts in it.
+    public static class ItemServer
+    {
+        public struct Item
+        {
+            public long uid;
+            public int no;
+            public int count;
+            public bool locked;
+            public Item(long uid, int no, int count, bool locked = false)
+            {
+                this.uid = uid; this.no = no; this.count = count; this.locked = locked;
+            }
+        }
+
+        public static List<Item> Bag = new List<Item>();
+        public static int Capacity = 100;
+        // equipped unique numbers in EquipListResponsePacket order: right, left, head, top, under, accessory 1, accessory 2
+        public static long[] Equipped = new long[7];
+
+        // answers the bag (by page and whole), the equipment and the buff lists; the bag's content is Bag
+        public static void AnswerBag(params Item[] items)
+        {
+            Bag = new List<Item>(items);
+            Equipped = new long[7];
+            GameServer.Server server = FieldWorld.Server;
+            server.Answer(PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, (rq, so) => {
+                so.WriteShort(4);                  // version
+                so.WriteInt(Capacity);
+                so.WriteInt(Bag.Count);
+                so.WriteInt(0);                    // page
+                so.WriteInt(1);                    // pages
+                so.WriteInt(Bag.Count);
+                foreach (Item item in Bag)
+                {
+                    so.WriteLongLong(item.uid);
+                    so.WriteInt(item.no);
+                    so.WriteInt(item.count);
+                    so.WriteShort(item.locked ? 1 : 0);
+                    so.WriteInt(0);                // released character
+                    so.WriteByte(0);               // uneven reduce
+                    so.WriteByte(0);               // arousal count
+                    so.WriteInt(0);                // monster type
+                    so.WriteInt(0);                // type release character
+                    so.WriteShort(0);              // additional status
+                    so.WriteInt(0);                // trade state
+                    for (int i = 0; i < 9; i++) so.WriteInt(0);    // upgrade count, attack/defence values, adjusted exp, element
+                    so.WriteByte(0);               // weapon type
+                    for (int i = 0; i < 3; i++) so.WriteInt(0);    // exp, slot capacity (no slots), slot count
+                    so.WriteBool(true);            // mail attach
+                    so.WriteBool(true);            // trade
+                }
+            });
+            server.Answer(PacketType.PACKET_TYPE_INVENTRYLIST, PacketType.PACKET_TYPE_INVENTRYLIST, (rq, so) => {
+                so.WriteInt(Capacity);
+                so.WriteInt(Bag.Count);
+                foreach (Item item in Bag)
+                {
+                    so.WriteLongLong(item.uid);
+                    so.WriteInt(item.no);
+                    so.WriteInt(item.count);
+                }
+            });
+            server.Answer(PacketType.PACKET_TYPE_EQUIPLIST, PacketType.PACKET_TYPE_EQUIPLIST, (rq, so) => {
+                foreach (long uid in Equipped) so.WriteLongLong(uid);
+            });
+            server.Answer(PacketType.PACKET_TYPE_EQUIP_BUFF_LIST, PacketType.PACKET_TYPE_EQUIP_BUFF_LIST, (rq, so) => so.WriteByte(0));
+            server.Answer(PacketType.PACKET_TYPE_GET_ENABLE_ITEM_SPECIAL_BUFF_INFO, PacketType.PACKET_TYPE_GET_ENABLE_ITEM_SPECIAL_BUFF_INFO, (rq, so) => {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteInt(0);
+            });
+            server.Answer(PacketType.PACKET_TYPE_ITEM_STATUSUP_INFO_LIST, PacketType.PACKET_TYPE_ITEM_STATUSUP_INFO_LIST, (rq, so) => so.WriteShort(0));
+        }
+    }
+}
