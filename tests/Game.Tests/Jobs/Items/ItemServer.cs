@@ -75,6 +75,27 @@ namespace Game.Tests.Jobs.Items
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
                 so.WriteInt(0);
             });
+            server.Answer(PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, (rq, so) => {
+                so.WriteShort(4);                  // version: an empty garage
+                so.WriteInt(Capacity);
+                so.WriteInt(0);
+                so.WriteInt(0);
+                so.WriteInt(1);
+                so.WriteInt(0);
+            });
+            // every unique item is a weapon here: its upgrade count, attack values, element, no slots
+            server.Answer(PacketType.PACKET_TYPE_ITEMINFO, PacketType.PACKET_TYPE_ITEMINFO_WEAPON, (rq, so) => {
+                so.WriteLongLong(rq.ReadLongLong());
+                for (int i = 0; i < 6; i++) so.WriteInt(0);    // upgrade count, min/max atk, min/max matk, adjusted exp
+                so.WriteInt(0);                    // element
+                so.WriteByte(0);                   // slot items
+                so.WriteInt(0);                    // slot capacity
+                so.WriteInt(0);                    // slot count
+                so.WriteByte(0);                   // weapon type
+            });
+            server.Answer(PacketType.PACKET_TYPE_EQUIP_SET_LOAD, PacketType.PACKET_TYPE_EQUIP_SET_LOAD, (rq, so) => {
+                for (int i = 0; i < 18; i++) so.WriteLongLong(0);
+            });
             server.Answer(PacketType.PACKET_TYPE_ITEM_STATUSUP_INFO_LIST, PacketType.PACKET_TYPE_ITEM_STATUSUP_INFO_LIST, (rq, so) => so.WriteShort(0));
         }
     }

@@ -219,7 +219,7 @@ public class EquipSetPartsController : MonoBehaviour {
             item.itemElement = ele;
 
             // 装備アイテム以外はスルー
-            if (ele.itemKind != (int)ItemElementBase.NewItemKind.EQUIPMENT && ele.itemKind != (int)ItemElementBase.NewItemKind.EQUIPMENT_PARTS) {
+            if (!ele.isWeapon && !ele.isArmor) {
                 continue;
             }
 
@@ -275,9 +275,9 @@ public class EquipSetPartsController : MonoBehaviour {
     }
 
     private EquipListResponsePacket.EquipParts GetEquipParts(ItemElement ele) {
-        if (ele.itemKind == (int)ItemElementBase.NewItemKind.EQUIPMENT) {
+        if (ele.isWeapon) {
             return EquipListResponsePacket.EquipParts.RIGHT;
-        } else if (ele.itemKind == (int)ItemElementBase.NewItemKind.EQUIPMENT_PARTS) {
+        } else if (ele.isArmor) {
             switch ((ItemElement.NewItemSubKind)ele.itemsubKind) {
                 case ItemElement.NewItemSubKind.HEAD:
                     return EquipListResponsePacket.EquipParts.HEAD;
@@ -391,7 +391,7 @@ public class EquipSetPartsController : MonoBehaviour {
         float remainedSpecialBuffTime = Mane.GetItemSpecialBuffRemainingTime(bag.itemUniqueNo);
         itemBar.SetItem(bag, itemEle, remainedSpecialBuffTime);
 
-        if (itemEle.itemKind == (int)ItemElementBase.NewItemKind.EQUIPMENT) {
+        if (itemEle.isWeapon) {
             itemBar.GetWeaponInfo(Mane.WeaponUniqueInfoDic[bag.itemUniqueNo], Mane.BuffInfos);
         } else {
             itemBar.GetArmorInfo(Mane.ClothUniqueInfoDic[bag.itemUniqueNo], Mane.BuffInfos);
@@ -432,7 +432,7 @@ public class EquipSetPartsController : MonoBehaviour {
 
             float remainedSpecialBuffTime = Mane.GetItemSpecialBuffRemainingTime(bag.itemUniqueNo);
             bar.SetItem(bag, itemEle, remainedSpecialBuffTime);
-            if (itemEle.itemKind == (int)ItemElementBase.NewItemKind.EQUIPMENT) {
+            if (itemEle.isWeapon) {
                 bar.GetWeaponInfo(Mane.WeaponUniqueInfoDic[bag.itemUniqueNo], Mane.BuffInfos);
             } else {
                 bar.GetArmorInfo(Mane.ClothUniqueInfoDic[bag.itemUniqueNo], Mane.BuffInfos);
