@@ -27,7 +27,7 @@ namespace Game.Tests.Jobs.Items
                 EquipPartsBar weaponBar = Object.FindObjectsOfType<EquipPartsBar>().First(b => b.m_PartsName == EquipListResponsePacket.EquipParts.RIGHT);
                 Assert.Contains("ブロンズソード", weaponBar.transform.Find("NameLabel").GetComponent<UILabel>().text);
             }
-            finally { FieldWorld.Leave(); }
+            finally { ItemServer.Leave(); }
         }
     }
 }

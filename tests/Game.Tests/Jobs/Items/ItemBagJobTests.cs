@@ -25,7 +25,7 @@ namespace Game.Tests.Jobs.Items
                 Assert.Contains(names, n => n.Contains("スライムゼリー"));
                 Assert.Equal("2/100", bag.transform.Find("m_FrameLabel").GetComponent<UILabel>().text);
             }
-            finally { FieldWorld.Leave(); }
+            finally { ItemServer.Leave(); }
         }
     }
 }

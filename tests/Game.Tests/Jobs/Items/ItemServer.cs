@@ -24,6 +24,13 @@ namespace Game.Tests.Jobs.Items
         // equipped unique numbers in EquipListResponsePacket order: right, left, head, top, under, accessory 1, accessory 2
         public static long[] Equipped = new long[7];
 
+        // closes what a test left open: the windows the game registered for deletion, then the job's manager
+        public static void Leave()
+        {
+            CommonApiBase.AllDeleteUIObject();
+            FieldWorld.Leave();
+        }
+
         // answers the bag (by page and whole), the equipment and the buff lists; the bag's content is Bag
         public static void AnswerBag(params Item[] items)
         {
@@ -66,6 +73,22 @@ namespace Game.Tests.Jobs.Items
                     so.WriteInt(item.no);
                     so.WriteInt(item.count);
                 }
+            });
+            server.Answer(PacketType.PACKET_TYPE_INVENTORYLIST_FULL, PacketType.PACKET_TYPE_INVENTORYLIST_FULL, (rq, so) => {
+                so.WriteShort(Capacity);
+                so.WriteShort(Bag.Count);
+                foreach (Item item in Bag)
+                {
+                    so.WriteLongLong(item.uid);
+                    so.WriteInt(item.no);
+                    so.WriteShort(item.count);
+                    so.WriteByte(0);               // build level
+                    so.WriteBool(item.locked);
+                    so.WriteByte(0);               // uneven reduce
+                }
+                so.WriteByte(rq.ReadByte());       // inventory type
+                so.WriteInt(0);                    // owner
+                so.WriteInt(1000);                 // weight limit
             });
             server.Answer(PacketType.PACKET_TYPE_EQUIPLIST, PacketType.PACKET_TYPE_EQUIPLIST, (rq, so) => {
                 foreach (long uid in Equipped) so.WriteLongLong(uid);

@@ -143,7 +143,7 @@ public class ItemDestroyWindow : UiPanelControl {
 			// 成功
 			OkWindowExec.Create(
 				( bool res ) => {
-					m_Result( WindowResult.UI_NEXT );
+					m_Result( WindowResult.OK );
 
 					GameObject.DestroyImmediate( this.gameObject );
 				},
