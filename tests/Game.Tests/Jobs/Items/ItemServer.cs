@@ -21,6 +21,8 @@ namespace Game.Tests.Jobs.Items
 
         public static List<Item> Bag = new List<Item>();
         public static int Capacity = 100;
+        public static List<Item> Garage = new List<Item>();
+        public static int GarageCapacity = 50;
         // equipped unique numbers in EquipListResponsePacket order: right, left, head, top, under, accessory 1, accessory 2
         public static long[] Equipped = new long[7];
 
@@ -31,39 +33,22 @@ namespace Game.Tests.Jobs.Items
             FieldWorld.Leave();
         }
 
+        // talks to an NPC of ServerResources/dat/NPCs.json: its service, as the NPC dispatch runs it when the player taps him
+        // (the talk achievement the dispatch reports first is answered OK)
+        public static void TalkTo(int npcNo)
+        {
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+            GameSystem.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(GlobalResources.instance.npcData.find(npcNo), 0, null));
+        }
+
         // answers the bag (by page and whole), the equipment and the buff lists; the bag's content is Bag
         public static void AnswerBag(params Item[] items)
         {
             Bag = new List<Item>(items);
+            Garage = new List<Item>();
             Equipped = new long[7];
             GameServer.Server server = FieldWorld.Server;
-            server.Answer(PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, (rq, so) => {
-                so.WriteShort(4);                  // version
-                so.WriteInt(Capacity);
-                so.WriteInt(Bag.Count);
-                so.WriteInt(0);                    // page
-                so.WriteInt(1);                    // pages
-                so.WriteInt(Bag.Count);
-                foreach (Item item in Bag)
-                {
-                    so.WriteLongLong(item.uid);
-                    so.WriteInt(item.no);
-                    so.WriteInt(item.count);
-                    so.WriteShort(item.locked ? 1 : 0);
-                    so.WriteInt(0);                // released character
-                    so.WriteByte(0);               // uneven reduce
-                    so.WriteByte(0);               // arousal count
-                    so.WriteInt(0);                // monster type
-                    so.WriteInt(0);                // type release character
-                    so.WriteShort(0);              // additional status
-                    so.WriteInt(0);                // trade state
-                    for (int i = 0; i < 9; i++) so.WriteInt(0);    // upgrade count, attack/defence values, adjusted exp, element
-                    so.WriteByte(0);               // weapon type
-                    for (int i = 0; i < 3; i++) so.WriteInt(0);    // exp, slot capacity (no slots), slot count
-                    so.WriteBool(true);            // mail attach
-                    so.WriteBool(true);            // trade
-                }
-            });
+            server.Answer(PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, (rq, so) => WritePage(so, Bag, Capacity));
             server.Answer(PacketType.PACKET_TYPE_INVENTRYLIST, PacketType.PACKET_TYPE_INVENTRYLIST, (rq, so) => {
                 so.WriteInt(Capacity);
                 so.WriteInt(Bag.Count);
@@ -98,14 +83,7 @@ namespace Game.Tests.Jobs.Items
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
                 so.WriteInt(0);
             });
-            server.Answer(PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, (rq, so) => {
-                so.WriteShort(4);                  // version: an empty garage
-                so.WriteInt(Capacity);
-                so.WriteInt(0);
-                so.WriteInt(0);
-                so.WriteInt(1);
-                so.WriteInt(0);
-            });
+            server.Answer(PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, (rq, so) => WritePage(so, Garage, GarageCapacity));
             // every unique item is a weapon here: its upgrade count, attack values, element, no slots
             server.Answer(PacketType.PACKET_TYPE_ITEMINFO, PacketType.PACKET_TYPE_ITEMINFO_WEAPON, (rq, so) => {
                 so.WriteLongLong(rq.ReadLongLong());
@@ -120,6 +98,36 @@ namespace Game.Tests.Jobs.Items
                 for (int i = 0; i < 18; i++) so.WriteLongLong(0);
             });
             server.Answer(PacketType.PACKET_TYPE_ITEM_STATUSUP_INFO_LIST, PacketType.PACKET_TYPE_ITEM_STATUSUP_INFO_LIST, (rq, so) => so.WriteShort(0));
+        }
+
+        // one page (the only one) of a bag or garage list as InventoryListResponsePacket.ReadV2 reads it, version 4
+        static void WritePage(BinaryOutputStream so, List<Item> items, int capacity)
+        {
+            so.WriteShort(4);
+            so.WriteInt(capacity);
+            so.WriteInt(items.Count);
+            so.WriteInt(0);                        // page
+            so.WriteInt(1);                        // pages
+            so.WriteInt(items.Count);
+            foreach (Item item in items)
+            {
+                so.WriteLongLong(item.uid);
+                so.WriteInt(item.no);
+                so.WriteInt(item.count);
+                so.WriteShort(item.locked ? 1 : 0);
+                so.WriteInt(0);                    // released character
+                so.WriteByte(0);                   // uneven reduce
+                so.WriteByte(0);                   // arousal count
+                so.WriteInt(0);                    // monster type
+                so.WriteInt(0);                    // type release character
+                so.WriteShort(0);                  // additional status
+                so.WriteInt(0);                    // trade state
+                for (int i = 0; i < 9; i++) so.WriteInt(0);    // upgrade count, attack/defence values, adjusted exp, element
+                so.WriteByte(0);                   // weapon type
+                for (int i = 0; i < 3; i++) so.WriteInt(0);    // exp, slot capacity (no slots), slot count
+                so.WriteBool(true);                // mail attach
+                so.WriteBool(true);                // trade
+            }
         }
     }
 }
