@@ -75,6 +75,9 @@ namespace Game.Tests.Jobs.Items
                 so.WriteInt(0);                    // owner
                 so.WriteInt(1000);                 // weight limit
             });
+            // the crystal and element cases hold nothing
+            server.Answer(PacketType.PACKET_TYPE_CRYSTALCASE_LIST, PacketType.PACKET_TYPE_CRYSTALCASE_LIST, (rq, so) => { so.WriteInt(10); so.WriteInt(0); });
+            server.Answer(PacketType.PACKET_TYPE_ELEMENTCASE_LIST, PacketType.PACKET_TYPE_ELEMENTCASE_LIST, (rq, so) => { so.WriteInt(10); so.WriteInt(0); });
             server.Answer(PacketType.PACKET_TYPE_EQUIPLIST, PacketType.PACKET_TYPE_EQUIPLIST, (rq, so) => {
                 foreach (long uid in Equipped) so.WriteLongLong(uid);
             });
