@@ -835,7 +835,7 @@ public static class ItemDescription
 				}
 
 				string totalele = string.Empty;
-				for(StatusUpDefsElement.StatusUpType iter_type = StatusUpDefsElement.StatusUpType.Str; iter_type < StatusUpDefsElement.StatusUpType.MAX_FUNC; iter_type++)
+				for(StatusUpDefsElement.StatusUpType iter_type = StatusUpDefsElement.StatusUpType.Str; iter_type < StatusUpDefsElement.StatusUpType.ENUM_COUNT; iter_type++)
 				{
 					int totalValue = totalStatus.GetStateValue(iter_type);
 					if(totalValue > 0)

@@ -146,11 +146,11 @@ public class EquipArousalMaterialSelectInfo : UiPanelControl
 		m_StatusUpTypeDic.Add(StatusUpDefsElement.StatusUpType.Dex, StatusUpDefsElement.GetStateName(StatusUpDefsElement.StatusUpType.Dex));
 		m_StatusUpTypeDic.Add(StatusUpDefsElement.StatusUpType.Hp, StatusUpDefsElement.GetStateName(StatusUpDefsElement.StatusUpType.Hp));
 		m_StatusUpTypeDic.Add(StatusUpDefsElement.StatusUpType.Sp, StatusUpDefsElement.GetStateName(StatusUpDefsElement.StatusUpType.Sp));
-		for (StatusUpDefsElement.StatusUpType statusUpType = StatusUpDefsElement.StatusUpType.Str; statusUpType < StatusUpDefsElement.StatusUpType.Max; statusUpType++)
+		for (StatusUpDefsElement.StatusUpType statusUpType = StatusUpDefsElement.StatusUpType.Str; statusUpType < StatusUpDefsElement.StatusUpType.ENUM_COUNT; statusUpType++)
 		{
 			m_DispStateItems[(int)statusUpType] = new List<InventoryListResponsePacket.Bag>();
 		}
-		for (StatusUpDefsElement.StatusUpType statusUpType = StatusUpDefsElement.StatusUpType.Str; statusUpType < StatusUpDefsElement.StatusUpType.Max; statusUpType++)
+		for (StatusUpDefsElement.StatusUpType statusUpType = StatusUpDefsElement.StatusUpType.Str; statusUpType < StatusUpDefsElement.StatusUpType.ENUM_COUNT; statusUpType++)
 		{
 			m_StateItemList[(int)statusUpType] = new CompactDictionary<GameObject, InventoryListResponsePacket.Bag?>();
 		}
@@ -225,7 +225,7 @@ public class EquipArousalMaterialSelectInfo : UiPanelControl
 			for (int j = 0; j < GetUseOrbCount(item); j++)
 			{
 				GameObject gameObject2 = CreateBar(StringTable.GetStringTable(4426u));
-				for (StatusUpDefsElement.StatusUpType statusUpType = StatusUpDefsElement.StatusUpType.Str; statusUpType < StatusUpDefsElement.StatusUpType.Max; statusUpType++)
+				for (StatusUpDefsElement.StatusUpType statusUpType = StatusUpDefsElement.StatusUpType.Str; statusUpType < StatusUpDefsElement.StatusUpType.ENUM_COUNT; statusUpType++)
 				{
 					m_StateItemList[(int)statusUpType].Add(gameObject2.gameObject, null);
 				}

@@ -164,8 +164,6 @@ public class StatusUpDefsElement
 		Hp,
 		Sp,
 		ENUM_COUNT,
-		Max,
-		MAX_FUNC,
 	}
 
 	public static string GetStateName(StatusUpType stateType)
