@@ -58,9 +58,10 @@ namespace UnityEngine
         }
 
         // a component of a prefab view (PrefabViews): its null serialized object fields get blank children as above
-        internal static void FillMissing(Component c)
+        internal static void FillMissing(Component c, ICollection<string> keepNull)
         {
-            Fill(c, new List<Component>(), 0, new HashSet<Type>());
+            Type type = c.GetType();
+            Fill(c.m_GameObject, c, type, new List<Component>(), 0, new HashSet<Type> { type }, 0, keepNull);
         }
 
         static void Fill(Component c, List<Component> created, int depth, HashSet<Type> path)
@@ -73,12 +74,12 @@ namespace UnityEngine
 
         // the serialized fields of a component, or of a [Serializable] class or struct of the game inside it (Unity
         // never leaves those null: their own fields are filled the same way)
-        static void Fill(GameObject go, object target, Type type, List<Component> created, int depth, HashSet<Type> path, int nest)
+        static void Fill(GameObject go, object target, Type type, List<Component> created, int depth, HashSet<Type> path, int nest, ICollection<string> keepNull = null)
         {
             foreach (FieldInfo f in SerializedFields.Of(type))
             {
                 Type ft = f.FieldType;
-                if (!SerializedFields.IsFromGame(f) || path.Contains(ft)) continue;
+                if (!SerializedFields.IsFromGame(f) || path.Contains(ft) || (keepNull != null && keepNull.Contains(f.Name))) continue;
                 object v = f.GetValue(target);
                 if (nest < 3 && IsSerializableData(ft))
                 {

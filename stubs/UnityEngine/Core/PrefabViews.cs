@@ -4,7 +4,7 @@
 // for the transform): {serialized field or settable property: value}}, "children" [objects]. Values: numbers, strings,
 // bools, enums by name, structs as number arrays (Vector3 [x,y,z], Color [r,g,b(,a)]) or objects, arrays/lists as arrays;
 // an engine object is "#" (the root), "#child/path" (from the root; a component field takes that object's component) or
-// "res:<path>" (Resources.Load). The rest follows the placeholder rule. Not live: Instantiate wakes the copy. Example:
+// "res:<path>" (Resources.Load); null keeps a field null. The rest follows the placeholder rule. Not live: Instantiate wakes the copy. Example:
 //   { "components": { "HelloWindow": { "m_Title": "#Title", "m_Speed": 2.5, "m_Mode": "Fast", "m_Icon": "res:ui/Icon" } },
 //     "children": [
 //       { "name": "Title", "components": { "UILabel": { "text": "Hello" } } },
@@ -46,7 +46,7 @@ namespace UnityEngine
             foreach (GameObject go in objects) go.m_IsPlaceholder = true;
             foreach (GameObject go in objects)
                 foreach (Component c in go.m_Components.ToArray())
-                    if (!(c is Transform)) Placeholders.FillMissing(c);
+                    if (!(c is Transform)) Placeholders.FillMissing(c, NullMembers(members, c));
             return root;
         }
 
@@ -129,6 +129,17 @@ namespace UnityEngine
         }
 
         // a serialized field (as Unity would write it), else a settable property
+        // the members a view sets to null: they stay null (a field the code assigns itself, e.g. to a window it creates)
+        static List<string> NullMembers(List<KeyValuePair<Component, JObject>> members, Component c)
+        {
+            List<string> names = new List<string>();
+            foreach (KeyValuePair<Component, JObject> m in members)
+                if (m.Key == c)
+                    foreach (JProperty p in m.Value.Properties())
+                        if (p.Value.Type == JTokenType.Null) names.Add(p.Name);
+            return names;
+        }
+
         static void SetMember(object target, string name, JToken value, GameObject root, string where)
         {
             Type type = target.GetType();

@@ -1,0 +1,74 @@
+using GameServer;
+using UnityEngine;
+
+namespace Game.Tests.Jobs.GuildRoom
+{
+    // the server's answers about guilds (the server stand-in knows of none)
+    static class GuildAnswers
+    {
+        public const int GuildNo = 7;
+        public const long Created = 1434369600; // 2015-06-15 12:00 UTC
+
+        // GUILD_INFO_GET: the character belongs to the guild "name" (no. GuildNo, level 3), led by leaderNo, its only member
+        public static void AnswerGuild(Server server, string name, int leaderNo)
+        {
+            server.Answer(PacketType.PACKET_TYPE_GUILD_INFO_GET_KBN, PacketType.PACKET_TYPE_GUILD_INFO_GET_KBN, (rq, so) => WriteGuild(so, name, leaderNo, "Alice"));
+            server.Answer(PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST, PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST, (rq, so) =>
+            {
+                so.WriteShort(0);
+            });
+        }
+
+        // a GuildInfoGetRespons body: the guild with its leader as only member
+        public static void WriteGuild(BinaryOutputStream so, string name, int leaderNo, string leaderName)
+        {
+            so.WriteBool(true);
+            so.WriteInt(GuildNo);
+            so.WriteStdString(name);
+            so.WriteShort(3);
+            so.WriteInt(0);
+            so.WriteInt(leaderNo);
+            so.WriteStdString("welcome", true);
+            so.WriteByte(1);
+            so.WriteInt(leaderNo);
+            so.WriteStdString(leaderName);
+            so.WriteShort(1);
+            so.WriteByte(0);
+            so.WriteShort(1);
+            so.WriteBool(true);
+            so.WriteByte(1);
+            so.WriteBool(false);            // no login states
+            so.WriteBool(false);            // no abilities
+            so.WriteByte(0);                // not a sub-leader
+            so.WriteLongLong(0);            // last login
+            so.WriteInt(0);                 // payment
+            so.WriteLongLong(0);            // delivery point
+            so.WriteLongLong(0);            // payment (new)
+            so.WriteLongLong(12345);        // inspection index
+            so.WriteLongLong(Created);      // established
+        }
+
+        // a GuildInfoGetRespons body for a character in no guild
+        public static void WriteNoGuild(BinaryOutputStream so)
+        {
+            so.WriteBool(false);
+            so.WriteInt(0);
+            so.WriteStdString("");
+            so.WriteShort(0);
+            so.WriteInt(0);
+            so.WriteInt(0);
+            so.WriteStdString("", true);
+            so.WriteByte(0);
+        }
+
+        // destroys the windows a test opened outside the main menu
+        public static void Close(params string[] names)
+        {
+            foreach (string name in names)
+            {
+                GameObject go;
+                while ((go = GameObject.Find(name)) != null) Object.DestroyImmediate(go);
+            }
+        }
+    }
+}
