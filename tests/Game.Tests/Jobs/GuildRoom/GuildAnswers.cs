@@ -8,6 +8,7 @@ namespace Game.Tests.Jobs.GuildRoom
     {
         public const int GuildNo = 7;
         public const long Created = 1434369600; // 2015-06-15 12:00 UTC
+        public const long Points = 4321;
 
         // GUILD_INFO_GET: the character belongs to the guild "name" (no. GuildNo, level 3), led by leaderNo, its only member
         public static void AnswerGuild(Server server, string name, int leaderNo)
@@ -42,7 +43,7 @@ namespace Game.Tests.Jobs.GuildRoom
             so.WriteByte(0);                // not a sub-leader
             so.WriteLongLong(0);            // last login
             so.WriteInt(0);                 // payment
-            so.WriteLongLong(0);            // delivery point
+            so.WriteLongLong(Points);       // delivery point
             so.WriteLongLong(0);            // payment (new)
             so.WriteLongLong(12345);        // inspection index
             so.WriteLongLong(Created);      // established
