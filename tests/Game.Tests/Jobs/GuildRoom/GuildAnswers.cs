@@ -62,6 +62,23 @@ namespace Game.Tests.Jobs.GuildRoom
             so.WriteByte(0);
         }
 
+        // INVENTRYLIST_BY_PAGE, GARAGE_LIST_BY_PAGE: the bag and the storage are empty (one page)
+        public static void AnswerEmptyBags(Server server)
+        {
+            foreach (PacketType type in new[] { PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE })
+            {
+                server.Answer(type, type, (rq, so) =>
+                {
+                    so.WriteShort(3);       // version
+                    so.WriteInt(100);       // capacity
+                    so.WriteInt(0);         // items in all
+                    so.WriteInt(0);         // page
+                    so.WriteInt(1);         // pages
+                    so.WriteInt(0);         // items on this page
+                });
+            }
+        }
+
         // destroys the windows a test opened outside the main menu
         public static void Close(params string[] names)
         {
