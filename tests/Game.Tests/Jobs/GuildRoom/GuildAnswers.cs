@@ -79,6 +79,9 @@ namespace Game.Tests.Jobs.GuildRoom
             }
         }
 
+        // the windows the guild menu opens beside itself (the next menu would find them again)
+        public static readonly string[] GuildMenuWindows = { "GuildInfoWindow", "GuildStatusWindow", "GuildLevelUpInfoWindow", "GuildLevelUpWindow", "GuildStyleListDetailWindow" };
+
         // destroys the windows a test opened outside the main menu
         public static void Close(params string[] names)
         {

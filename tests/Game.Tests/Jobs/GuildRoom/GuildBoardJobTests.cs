@@ -39,6 +39,7 @@ namespace Game.Tests.Jobs.GuildRoom
             finally
             {
                 GuildAnswers.Close("GuildBulletinBoardWindow");
+                GuildAnswers.Close(GuildAnswers.GuildMenuWindows);
                 FieldWorld.Leave();
             }
         }

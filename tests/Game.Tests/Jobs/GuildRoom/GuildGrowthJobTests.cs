@@ -33,6 +33,7 @@ namespace Game.Tests.Jobs.GuildRoom
             finally
             {
                 GuildAnswers.Close("GuildSkillMenuWindow", "GuildSkillDetailWindow");
+                GuildAnswers.Close(GuildAnswers.GuildMenuWindows);
                 FieldWorld.Leave();
             }
         }

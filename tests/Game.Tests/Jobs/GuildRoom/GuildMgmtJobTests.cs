@@ -24,7 +24,11 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.Equal("2015.06.15", established.text);
                 Assert.Equal("Lions", menu.m_guildInfo.name);
             }
-            finally { FieldWorld.Leave(); }
+            finally
+            {
+                GuildAnswers.Close(GuildAnswers.GuildMenuWindows);
+                FieldWorld.Leave();
+            }
         }
     }
 }
