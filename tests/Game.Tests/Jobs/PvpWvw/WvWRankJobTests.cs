@@ -1,0 +1,51 @@
+using System.Linq;
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.PvpWvw
+{
+    [Collection("Field")]
+    public class WvWRankJobTests
+    {
+        // the WvW rank NPC lists the ranks, lets the next one be chosen and shows the player's progress towards it
+        [Fact]
+        public void RankNpcShowsTheNextRankWithTheCountsTheServerSent()
+        {
+            FieldWorld.Enter();
+            int cores = 4;
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_WVW_GET_RANK_INFO, PacketType.PACKET_TYPE_WVW_GET_RANK_INFO, (rq, so) =>
+            {
+                // result, rank (1: none yet), defeated players, obelisks, cores, seconds played
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteInt(1); so.WriteInt(3); so.WriteInt(0); so.WriteInt(cores); so.WriteInt(600);
+            });
+            WvWRank.RankGetWindow window = null;
+            try
+            {
+                NpcTalk.Start(NPCType.WvWRankGet);
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<WvWRank.RankGetWindow>()) != null
+                    && window.GetComponentsInChildren<WvWRank.RankBar>().Length == 2, 10f));
+                WvWRank.RankBar[] bars = window.GetComponentsInChildren<WvWRank.RankBar>();
+                Assert.Equal(new[] { "冒険者", "研究者" }, bars.Select(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text).ToArray());
+                // only the rank that follows the player's own can be chosen
+                Assert.Equal(new[] { true, false }, bars.Select(b => b.GetComponent<Collider>().enabled).ToArray());
+
+                Player.Click(bars[0].gameObject);
+                Transform getWindow = window.transform.Find("GetWindow");
+                Assert.True(FieldWorld.Run(() => getWindow.gameObject.activeSelf && getWindow.Find("TitleLabel").GetComponent<UILabel>().text == "冒険者", 5f));
+                // 4 of the 5 cores the rank asks for: it cannot be taken yet; with the fifth it can
+                UITextButton getButton = window.transform.Find("GetButton").GetComponent<UITextButton>();
+                Assert.False(getButton.is_enabled);
+                cores = 5;
+                Player.Click(bars[0].gameObject);
+                Assert.True(FieldWorld.Run(() => getButton.is_enabled, 5f));
+            }
+            finally
+            {
+                if (window != null) window.OnBackKey();
+                FieldWorld.Leave();
+            }
+        }
+    }
+}
