@@ -11,8 +11,16 @@ namespace GameServer
     //   /ignition/displaytitle/             {"is_display_title":true}       the account may go on to the title
     //   /utility/shop_information_update/   {}                              no shop information published
     //   /utility/usercourse_integration/    []                              no paid course on the account
+    //   /ignition/shopmaintenance/          {"is_shop_maintenance":false}   the web shop is open
+    //   /utility/getcoin/                   {"coin":0,...}                  nothing paid: no coins, no gacha points
+    //   /gacha/detail/                      [{daily free gacha}]            only the daily free gacha, today's spin used
+    //   /product/number/                    {"page_number":0}               no product on sale
     public class WebApi
     {
+        // the gacha every account is offered: one free spin a day (category 2), none left today
+        const string FreeGacha = "[{\"gacha_id\":1,\"name\":\"Daily free gacha\",\"category_id\":2,\"free_remaining\":0,"
+            + "\"gacha_set\":[{\"set_id\":1,\"price\":0,\"stack\":1,\"is_purchase_available\":false,\"coin_expense_type_id\":0}]}]";
+
         readonly Server m_Server;
 
         public WebApi(Server server)
@@ -31,6 +39,10 @@ namespace GameServer
                 case "/ignition/displaytitle": answer = "{\"is_display_title\":true}"; break;
                 case "/utility/shop_information_update": answer = "{}"; break;
                 case "/utility/usercourse_integration": answer = "[]"; break;
+                case "/ignition/shopmaintenance": answer = "{\"is_shop_maintenance\":false}"; break;
+                case "/utility/getcoin": answer = "{\"coin\":0,\"paid_coin\":0,\"free_coin\":0,\"gacha_point\":0}"; break;
+                case "/gacha/detail": answer = FreeGacha; break;
+                case "/product/number": answer = "{\"page_number\":0}"; break;
                 default: return null;
             }
             Dictionary<string, string> fields = request.Fields();

@@ -44,9 +44,9 @@ namespace UGUI
         }
 
         /// <summary>
-        /// 今の横のページ
+        /// 今の横のページ（-1: まだどのページも見せていない。最初の ScrollTo がそのページを通知する）
         /// </summary>
-        public int hIndex { get; private set; }
+        public int hIndex { get; private set; } = -1;
 
         /// <summary>
         /// 右（次）のページへ寄せない

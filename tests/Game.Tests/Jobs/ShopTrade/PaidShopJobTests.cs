@@ -1,0 +1,32 @@
+using System.Linq;
+using Game.Tests.Support;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.Jobs.ShopTrade
+{
+    [Collection("Field")]
+    public class PaidShopJobTests
+    {
+        // the web shop (main menu) reads the shop state, the account's gems and the gacha list from the web API and opens
+        // on the pickup page; the account has paid nothing, so it holds no gems
+        [Fact]
+        public void WebShopOpensFromTheMenuOnThePickupPageWithTheGachaTheWebApiLists()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                GameObject manager = FieldWorld.Open(MainMenuExec.UIManagerKind.WEB_SHOP);
+                Assert.NotNull(manager.GetComponent<PaidShop.PaidShopManager>());
+                PaidShop.PaidShopWindow window = null;
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<PaidShop.PaidShopWindow>()) != null && window.currentPage != null, 15f));
+                Assert.Equal(PaidShop.PaidShopCategory.Pickup, window.currentCategory);
+                PaidShop.PaidShopIconBase icon = Assert.Single(window.currentPage.iconCells);
+                Assert.Equal("Daily free gacha", icon.GetComponentsInChildren<Text>(true).Single(t => t.name == "_titleText").text);
+                Assert.Equal("0", window.transform.Find("Frame/Gem/Value").GetComponent<Text>().text);
+            }
+            finally { FieldWorld.Leave(); }
+        }
+    }
+}
