@@ -1,0 +1,66 @@
+using System.Linq;
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.ShopTrade
+{
+    [Collection("Field")]
+    public class GachaInGameJobTests
+    {
+        // a bag row as the paged inventory list (version 6) carries it
+        static void WriteBagItem(BinaryOutputStream so, long uid, int itemNo, int count)
+        {
+            so.WriteLongLong(uid); so.WriteInt(itemNo); so.WriteInt(count);
+            so.WriteShort(0); so.WriteInt(0); so.WriteByte(0); so.WriteByte(0); so.WriteInt(0); so.WriteInt(0);
+            so.WriteShort(0); so.WriteInt(0);
+            // upgrade, attack/magic min-max, defences, exp adjust, element; weapon type; exp, slot capacity (none), slots used
+            for (int i = 0; i < 9; i++) so.WriteInt(0);
+            so.WriteByte(0); so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);
+            so.WriteBool(true); so.WriteBool(true); so.WriteBool(false); so.WriteByte(0);
+        }
+
+        // the copper coin gacha (pet menu) shows the gacha's lineup from the server and the coins the player holds
+        [Fact]
+        public void CopperCoinGachaShowsTheLineupAndTheCoinsHeld()
+        {
+            FieldWorld.Enter();
+            int askedGacha = -1;
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GACHA_LIST_LINEUP, PacketType.PACKET_TYPE_GACHA_LIST_LINEUP, (rq, so) =>
+            {
+                askedGacha = rq.ReadInt();
+                so.WriteInt(askedGacha); so.WriteShort(1); so.WriteInt(1001); so.WriteBool(true);
+            });
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, (rq, so) =>
+            {
+                // version, bag frames, items, page, pages, items on this page: 7 coins (the gacha's cost item)
+                so.WriteShort(6); so.WriteInt(100); so.WriteInt(1); so.WriteInt(0); so.WriteInt(1); so.WriteInt(1);
+                WriteBagItem(so, 9001L, 4001, 7);
+            });
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, (rq, so) =>
+            {
+                so.WriteShort(6); so.WriteInt(100); so.WriteInt(0); so.WriteInt(0); so.WriteInt(1); so.WriteInt(0);
+            });
+            CopperCoinGashaManager manager = null;
+            try
+            {
+                manager = CopperCoinGashaManager.Create(result => { });
+                // the first opening explains the gacha in a message first
+                CopperCoinGashaOKWindow message = null;
+                Assert.True(FieldWorld.Run(() => (message = Object.FindObjectOfType<CopperCoinGashaOKWindow>()) != null, 5f));
+                Player.Click(message.gameObject);
+                Assert.True(FieldWorld.Run(() => manager.GetComponentsInChildren<CopperCoinGashaLineupBar>().Any(b => b.element != null), 10f));
+                Assert.Equal(1, askedGacha);
+                CopperCoinGashaLineupBar bar = manager.GetComponentsInChildren<CopperCoinGashaLineupBar>().Single(b => b.element != null);
+                Assert.Equal("ポーション", bar.name_label.text);
+                UILabel coins = manager.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_copper_coin_num_label");
+                Assert.True(FieldWorld.Run(() => coins.text == "7", 5f));
+            }
+            finally
+            {
+                if (manager != null) Object.Destroy(manager.gameObject);
+                FieldWorld.Leave();
+            }
+        }
+    }
+}
