@@ -42,7 +42,7 @@ namespace Game.Tests.Jobs.PvpWvw
                 NpcTalk.Start(NPCType.Defense, 1);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<DefenseTopWindow>()) != null
                     && window.GetComponentsInChildren<DefenseRoomBar>().Any(b => b.element != null), 10f));
-                DefenseRoomBar bar = Assert.Single(window.GetComponentsInChildren<DefenseRoomBar>().Where(b => b.element != null));
+                DefenseRoomBar bar = Assert.Single(window.GetComponentsInChildren<DefenseRoomBar>(), b => b.element != null);
                 Assert.Equal(501L, bar.element.Value.room_uid);
                 Assert.Equal("砦の防衛", bar.transform.Find("_roomNameLabel").GetComponent<UILabel>().text);
                 Assert.Equal("2/4", bar.transform.Find("_memberLabel").GetComponent<UILabel>().text);

@@ -1,0 +1,41 @@
+using Game.Tests.Support;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.Jobs.ShopTrade
+{
+    [Collection("Field")]
+    public class BillingJobTests
+    {
+        // buying gems: the web shop's add-gem button opens the gem page; its store purchase reaches the store billing, which
+        // this platform does not have: nothing is bought, and the gems read again after the page closes are still none
+        [Fact]
+        public void GemPurchaseFromTheWebShopIsRefusedAndGrantsNoGems()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                FieldWorld.Open(MainMenuExec.UIManagerKind.WEB_SHOP);
+                PaidShop.PaidShopWindow shop = null;
+                Assert.True(FieldWorld.Run(() => (shop = Object.FindObjectOfType<PaidShop.PaidShopWindow>()) != null && shop.currentPage != null, 15f));
+                Text gems = shop.transform.Find("Frame/Gem/Value").GetComponent<Text>();
+                gems.text = string.Empty;
+
+                Player.Click(shop.transform.Find("Frame/_addGemButton").gameObject);
+                PaidShop.PaidShopWebViewWindow page = null;
+                GameObject webView = null;
+                Assert.True(FieldWorld.Run(() => (page = Object.FindObjectOfType<PaidShop.PaidShopWebViewWindow>()) != null
+                    && (webView = GameObject.Find("WebViewObject")) != null, 5f));
+                // the gem page asks for a store purchase, as the web view reports a payment link
+                webView.SendMessage("UrlLoading_GooglePayment", "googlepayment://avabel.gem.500:order");
+                FieldWorld.Run(() => false, 1f);
+
+                Player.Click(page.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => page == null && gems.text != string.Empty, 10f));
+                Assert.Equal("0", gems.text);
+            }
+            finally { FieldWorld.Leave(); }
+        }
+    }
+}
