@@ -1,0 +1,40 @@
+using System.Linq;
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.Social
+{
+    [Collection("Field")]
+    public class FriendJobTests
+    {
+        [Fact]
+        public void FriendListOpensFromTheMenuListingTheFriendsTheServerSent()
+        {
+            FieldWorld.Enter();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_FRIENDINFO, PacketType.PACKET_TYPE_FRIENDINFO, (rq, so) =>
+            {
+                so.WriteByte(2);
+                so.WriteInt(701); so.WriteStdString("Bob"); so.WriteShort(20); so.WriteByte(1); so.WriteByte(0);
+                so.WriteInt(702); so.WriteStdString("Carol"); so.WriteShort(25); so.WriteByte(1); so.WriteByte(0);
+                so.WriteBool(true);
+                so.WriteBool(true); so.WriteBool(false);
+                so.WriteByte(3); so.WriteByte(0);
+            });
+            try
+            {
+                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.FRIEND);
+                UILabel count = window.transform.Find("FriendCountLabel").GetComponent<UILabel>();
+                Assert.True(FieldWorld.Run(() => count.text.EndsWith("  2/" + FriendManager.FRIEND_MEMBER_MAX), 10f));
+                Assert.True(FieldWorld.Run(() => window.GetComponentsInChildren<FriendBar>().Any(b => b.gameObject.activeInHierarchy), 5f));
+                FriendBar bob = window.GetComponentsInChildren<FriendBar>().First(b => b.gameObject.activeInHierarchy && b.transform.Find("m_NameLabel").GetComponent<UILabel>().text == "Bob");
+                Assert.Equal("ch3", bob.transform.Find("m_OnlineLabel").GetComponent<UILabel>().text);
+            }
+            finally
+            {
+                FriendManager.m_inst.AllDelete();
+                FieldWorld.Leave();
+            }
+        }
+    }
+}
