@@ -1,0 +1,51 @@
+using System.Linq;
+using System.Reflection;
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.Social
+{
+    [Collection("Field")]
+    public class ChatJobTests
+    {
+        [Fact]
+        public void WhatThePlayerSaysOnTheHudComesBackIntoTheChatLog()
+        {
+            FieldWorld.Enter();
+            string said = null;
+            int saidType = -1;
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CHAT, PacketType.PACKET_TYPE_CHAT, (rq, so) =>
+            {
+                rq.ReadStdString(false);
+                said = rq.ReadStdString(true);
+                saidType = rq.ReadByte();
+                so.WriteByte(0);
+                so.WriteByte(0);
+                so.WriteSeatNoLo(new SeatNo());
+                so.WriteStdString("Alice", false);
+                so.WriteStdString(said, true);
+                so.WriteByte(saidType);
+                so.WriteInt(1);
+            });
+            try
+            {
+                // the say button of the HUD's chat menu opens the keyboard; the player types and confirms
+                var panel = Object.FindObjectOfType<UGUI.ChatMenuPanel>();
+                Player.Click(panel.transform.Find("_sayButton").GetComponent<UGUI.MainMenuButton>().button.gameObject);
+                var keyboard = (TouchScreenKeyboard)typeof(RemarkWindow).GetField("keyboard", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameSystem.inst.remark_window);
+                keyboard.text = "hello field";
+                keyboard.done = true;
+                Assert.True(FieldWorld.Run(() => GameSystem.inst.chatDatas.allLogDatas.Any(l => l.message == "hello field"), 10f));
+                Assert.Equal((int)GameSystem.inst.chatDatas.remarkType, saidType);
+
+                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.CHAT_LOG);
+                Assert.True(FieldWorld.Run(() => window.GetComponentsInChildren<ChatLogBar>().Length > 0, 5f));
+                ChatLogBar bar = window.GetComponentsInChildren<ChatLogBar>().Last();
+                Assert.Equal("hello field", bar.Msg);
+                Assert.Equal("Alice", bar.CharName);
+            }
+            finally { FieldWorld.Leave(); }
+        }
+    }
+}
