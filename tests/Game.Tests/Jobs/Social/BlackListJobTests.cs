@@ -28,6 +28,8 @@ namespace Game.Tests.Jobs.Social
                 Assert.Equal(new[] { "Mallory", "Trudy" }, shown.Select(b => b.PlayerName));
                 Assert.Equal(34, shown[1].Level);
                 Assert.True(BlackListManager.Contains(501));
+                UILabel count = Object.FindObjectOfType<BlackListMainWindow>().transform.Find("BarNumLabel").GetComponent<UILabel>();
+                Assert.Equal("2/" + BlackListManager.inst.BlackListMax, count.text);
             }
             finally
             {
