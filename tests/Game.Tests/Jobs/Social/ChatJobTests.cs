@@ -47,5 +47,39 @@ namespace Game.Tests.Jobs.Social
             }
             finally { FieldWorld.Leave(); }
         }
+
+        [Fact]
+        public void ChatFromABlackListedPlayerStaysOutOfTheLog()
+        {
+            FieldWorld.Enter();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_BLACKLIST_LOAD, PacketType.PACKET_TYPE_BLACKLIST_LOAD, (rq, so) =>
+            {
+                so.WriteShort(1);
+                so.WriteInt(501); so.WriteStdString("Mallory", false);
+            });
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CHAT, PacketType.PACKET_TYPE_CHAT, (rq, so) =>
+            {
+                rq.ReadStdString(false);
+                string text = rq.ReadStdString(true);
+                // the server passes on what the nearby players say: here Mallory, who is on the player's black list
+                so.WriteByte(0);
+                so.WriteByte(0);
+                so.WriteSeatNoLo(new SeatNo());
+                so.WriteStdString(text == "ping" ? "Mallory" : "Bob", false);
+                so.WriteStdString(text == "ping" ? "spam from mallory" : "hi from bob", true);
+                so.WriteByte((int)ChatType.SAY);
+                so.WriteInt(text == "ping" ? 501 : 701);
+            });
+            try
+            {
+                CommonUtilBase.StartCoroutine(BlackListManager.GetBlackListInfo());
+                Assert.True(FieldWorld.Run(() => BlackListManager.Contains(501), 10f));
+                CommonApi.ChatSay(ChatType.SAY, "ping");
+                CommonApi.ChatSay(ChatType.SAY, "pong");
+                Assert.True(FieldWorld.Run(() => GameSystem.inst.chatDatas.allLogDatas.Any(l => l.message == "hi from bob"), 10f));
+                Assert.DoesNotContain(GameSystem.inst.chatDatas.allLogDatas, l => l.message == "spam from mallory");
+            }
+            finally { FieldWorld.Leave(); }
+        }
     }
 }
