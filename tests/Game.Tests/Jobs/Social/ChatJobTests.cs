@@ -81,5 +81,42 @@ namespace Game.Tests.Jobs.Social
             }
             finally { FieldWorld.Leave(); }
         }
+
+        [Fact]
+        public void PresetChatEditedInItsWindowIsSaidFromTheHudsFixedChat()
+        {
+            FieldWorld.Enter();
+            string said = null;
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CHAT, PacketType.PACKET_TYPE_CHAT, (rq, so) =>
+            {
+                rq.ReadStdString(false);
+                said = rq.ReadStdString(true);
+                so.WriteByte(0);
+                so.WriteByte(0);
+                so.WriteSeatNoLo(new SeatNo());
+                so.WriteStdString("Alice", false);
+                so.WriteStdString(said, true);
+                so.WriteByte((int)ChatType.SAY);
+                so.WriteInt(1);
+            });
+            try
+            {
+                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.PRESET_CHAT_EDIT);
+                Assert.True(FieldWorld.Run(() => window.GetComponentsInChildren<OptionChatSettingInputBar>().Length > 1, 5f));
+                // the first preset is typed in and submitted, then the window closes and saves
+                OptionChatSettingInputBar first = window.GetComponentsInChildren<OptionChatSettingInputBar>().First(b => b.CountLabel == "1");
+                first.GetComponent<UIInput>().text = "need a healer";
+                first.gameObject.SendMessage("OnSubmit");
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.Equal("need a healer", GameSystem.inst.fixedChatMessageList.datas[0].message);
+
+                var cell = Object.FindObjectOfType<UGUI.ChatMenuPanel>().transform.Find("FixedChatCell0").GetComponent<UGUI.FixedChatCell>();
+                Assert.Equal("need a healer", cell.message);
+                Player.Click(cell.button.gameObject);
+                Assert.True(FieldWorld.Run(() => said != null, 5f));
+                Assert.Equal("need a healer", said);
+            }
+            finally { FieldWorld.Leave(); }
+        }
     }
 }
