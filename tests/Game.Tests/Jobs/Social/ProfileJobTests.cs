@@ -8,7 +8,7 @@ namespace Game.Tests.Jobs.Social
     public class ProfileJobTests
     {
         [Fact]
-        public void ProfileOpensFromTheMenuShowingTheIntroductionTheServerKeeps()
+        public void ProfileShowsTheIntroductionTheServerKeepsAndClosingSavesTheEditedOne()
         {
             FieldWorld.Enter();
             int asked = -1;
@@ -31,12 +31,25 @@ namespace Game.Tests.Jobs.Social
                 so.WriteInt(0);
                 so.WriteLongLong(1700000000L);
             });
+            string saved = null;
+            FieldWorld.Server.Answer(PacketType.PARTY_CHARACTER_PROFILE_SET, PacketType.PARTY_CHARACTER_PROFILE_SET, (rq, so) =>
+            {
+                rq.ReadInt();
+                saved = rq.ReadStdString(true);
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+            });
             try
             {
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.PROFILE);
                 UIInput introduction = window.transform.Find("IntroductionInput").GetComponent<UIInput>();
                 Assert.True(FieldWorld.Run(() => introduction.text == "I like fishing", 10f));
                 Assert.Equal(PlayerController.inst.fieldPlayer.playerNo, asked);
+
+                introduction.text = "Looking for a guild";
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null, 10f));
+                Assert.Equal("Looking for a guild", saved);
+                Assert.True(UIManager.MainUIVisible);
             }
             finally { FieldWorld.Leave(); }
         }
