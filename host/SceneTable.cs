@@ -42,7 +42,7 @@ namespace Host
 			GameObject system = Root("GameSystem", typeof(GameSystem), typeof(TargetCameraWork));
 			UIRootWithCamera(system.transform);
 			GameObject myPlayer = Child(system.transform, "MyPlayer", typeof(CharacterController), typeof(PlayerController), typeof(PlayerCamera));
-			Parts.Linked(Root("ShortCutManager").AddComponent<ShortCutManager>());
+			Parts.Linked(Child(system.transform, "ShortCutManager").AddComponent<ShortCutManager>());
 			Root("VoiceSoundManager");
 			GameObject mainCamera = Root("Main Camera", typeof(Camera), typeof(AudioListener));
 			mainCamera.tag = "MainCamera";

@@ -1,6 +1,6 @@
 // Part of the Unity stand-in (UnityEngine): prefab views, the plain stand-in for prefabs that Resources.Load reads.
 // Resources/<path>.prefab.json lists only what the code needs of a prefab. An object: "name" (the root's defaults to the
-// file's), "active" (default true), "layer", "tag", "components" {type (full or simple class name; "Transform"/"RectTransform"
+// file's), "active" (default true), "layer" (number or name), "tag", "components" {type (full or simple class name; "Transform"/"RectTransform"
 // for the transform): {serialized field or settable property: value}}, "children" [objects]. Values: numbers, strings,
 // bools, enums by name, structs as number arrays (Vector3 [x,y,z], Color [r,g,b(,a)]) or objects, arrays/lists as arrays;
 // an engine object is "#" (the root), "#child/path" (from the root; a component field takes that object's component) or
@@ -58,7 +58,7 @@ namespace UnityEngine
             string where = file + ": " + PathOf(go);
             JToken v;
             if ((v = json["active"]) != null) go.m_ActiveSelf = (bool)v;
-            if ((v = json["layer"]) != null) go.layer = (int)v;
+            if ((v = json["layer"]) != null) go.layer = v.Type == JTokenType.String ? LayerMask.NameToLayer((string)v) : (int)v;
             if ((v = json["tag"]) != null) go.tag = (string)v;
             JObject components = json["components"] as JObject;
             if (components != null)
