@@ -461,11 +461,11 @@ public class ShortCutManager : MonoBehaviour
                 ShortcutSave(new EmotionShortcutData((int)id), kind, index, id.ToString());
                 break;
             case ShortcutKind.Attack:
-                SpecialShortcutData attackData = new SpecialShortcutData(SkillItemElement.SkillTrigger.DEFAULT_ATTACK);
+                SpecialShortcutData attackData = new SpecialShortcutData(SkillItemElement.SkillTrigger.ATTACK);
                 ShortcutSave(attackData, kind, index, attackData.ele.skill_item_no.ToString());
                 break;
             case ShortcutKind.Jump:
-                SpecialShortcutData jumpData = new SpecialShortcutData(SkillItemElement.SkillTrigger.DEFAULT_2WAY);
+                SpecialShortcutData jumpData = new SpecialShortcutData(SkillItemElement.SkillTrigger.JUMP);
                 ShortcutSave(jumpData, kind, index, jumpData.ele.skill_item_no.ToString());
                 break;
             case ShortcutKind.Step:
@@ -807,11 +807,11 @@ public class ShortCutManager : MonoBehaviour
                     }
                     break;
                 case ShortcutKind.Attack:      // 通常攻撃
-                    SpecialShortcutData attackData = SetDefaultAttackShortcutData(SkillItemElement.SkillTrigger.DEFAULT_ATTACK, ref WeaponAttack_ele);
+                    SpecialShortcutData attackData = SetDefaultAttackShortcutData(SkillItemElement.SkillTrigger.ATTACK, ref WeaponAttack_ele);
                     myCharaShortcut.ShortcutSet(elements[index].index, attackData);
                     break;
                 case ShortcutKind.Jump:        // 空中攻撃
-                    SpecialShortcutData jumpData = SetDefaultAttackShortcutData(SkillItemElement.SkillTrigger.DEFAULT_2WAY, ref Jump_ele);
+                    SpecialShortcutData jumpData = SetDefaultAttackShortcutData(SkillItemElement.SkillTrigger.JUMP, ref Jump_ele);
                     myCharaShortcut.ShortcutSet(elements[index].index, jumpData);
                     break;
                 case ShortcutKind.Step:       // ステップ攻撃
@@ -878,11 +878,11 @@ public class ShortCutManager : MonoBehaviour
                         }
                         break;
                     case ShortcutKind.Attack:      // 通常攻撃
-                        SpecialShortcutData attackData = SetDefaultAttackShortcutData(SkillItemElement.SkillTrigger.DEFAULT_ATTACK, ref WeaponAttack_ele);
+                        SpecialShortcutData attackData = SetDefaultAttackShortcutData(SkillItemElement.SkillTrigger.ATTACK, ref WeaponAttack_ele);
                         ShortcutSave(attackData, attackData.kind, (int)elements[index].index, attackData.ele.skill_item_no.ToString());
                         break;
                     case ShortcutKind.Jump:        // 空中攻撃
-                        SpecialShortcutData jumpData = SetDefaultAttackShortcutData(SkillItemElement.SkillTrigger.DEFAULT_2WAY, ref Jump_ele);
+                        SpecialShortcutData jumpData = SetDefaultAttackShortcutData(SkillItemElement.SkillTrigger.JUMP, ref Jump_ele);
                         ShortcutSave(jumpData, jumpData.kind, (int)elements[index].index, jumpData.ele.skill_item_no.ToString());
                         break;
                     case ShortcutKind.Step:       // ステップ攻撃
@@ -931,7 +931,7 @@ public class ShortCutManager : MonoBehaviour
         EmotionShortcutData emoData = new EmotionShortcutData(emoEle);
         ShortcutSave(emoData, ShortcutKind.Emotion, 0, emoEle.emotion_no.ToString());
 
-        SkillItemElement attackEle = GlobalResources.instance.skillItemData.FindSkill(SkillItemElement.SkillTrigger.DEFAULT_ATTACK);
+        SkillItemElement attackEle = GlobalResources.instance.skillItemData.FindSkill(SkillItemElement.SkillTrigger.ATTACK);
         SpecialShortcutData attackData = new SpecialShortcutData(attackEle);
         ShortcutSave(attackData, ShortcutKind.Attack, 3, attackEle.skill_item_no.ToString());
         ShortcutSave(attackData, ShortcutKind.Attack, 9, attackEle.skill_item_no.ToString());
@@ -939,7 +939,7 @@ public class ShortCutManager : MonoBehaviour
         ShortcutSave(attackData, ShortcutKind.Attack, 21, attackEle.skill_item_no.ToString());
         ShortcutSave(attackData, ShortcutKind.Attack, 27, attackEle.skill_item_no.ToString());
 
-        SkillItemElement jumpEle = GlobalResources.instance.skillItemData.FindSkill(SkillItemElement.SkillTrigger.DEFAULT_2WAY);
+        SkillItemElement jumpEle = GlobalResources.instance.skillItemData.FindSkill(SkillItemElement.SkillTrigger.JUMP);
         SpecialShortcutData jumpData = new SpecialShortcutData(jumpEle);
         ShortcutSave(jumpData, ShortcutKind.Jump, 4, jumpEle.skill_item_no.ToString());
         ShortcutSave(jumpData, ShortcutKind.Jump, 10, jumpEle.skill_item_no.ToString());
