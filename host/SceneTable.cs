@@ -80,9 +80,10 @@ namespace Host
 			Parts.Linked(Root("CharacterCreateWindowManager").AddComponent<CharacterCreateWindowManager>());
 		}
 
-		// the field's map comes from an asset bundle after the scene is loaded
+		// the field's map comes from an asset bundle after the scene is loaded; the scene holds the camera that views it
 		static void SceneField()
 		{
+			Root("Main Camera", typeof(Camera), typeof(AudioListener)).tag = "MainCamera";
 		}
 
 		// ---- building ----

@@ -41,6 +41,8 @@ namespace GameServer
         public int FieldNo;                // 0 until the character first entered a field
         public float[] Position = new float[3];
         public float[] Rotation = new float[3];
+        public int HomeFieldNo;            // 0 until a home is saved (ChangeHome)
+        public int HomeEntrance;
     }
 
     // A Norvelin platform account (phone number and password), made by /game/register.

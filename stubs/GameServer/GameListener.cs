@@ -115,5 +115,14 @@ namespace GameServer
                 return m_Sessions.Find(s => s.Seat == seat && s.Character != null);
             }
         }
+
+        // the sessions whose characters sit in this field, but the one asking
+        internal GameSession[] InField(int fieldNo, GameSession except)
+        {
+            lock (m_Sessions)
+            {
+                return m_Sessions.FindAll(s => s != except && s.Seat != 0 && s.Character != null && s.Character.FieldNo == fieldNo).ToArray();
+            }
+        }
     }
 }

@@ -152,6 +152,23 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_SHOP_COURSE_AFFECT: ShopCourseAffect(); break;
                 case PacketType.PACKET_TYPE_PVP_GET_ROOM_DETAIL: PvpRoomDetail(request); break;
                 case PacketType.PACKET_TYPE_QUEST_ACCEPT_LIST: QuestAcceptList(); break;
+                case PacketType.PACKET_SKILL_STATUS_INFO: SkillStatusInfo(); break;
+                case PacketType.PACKET_TYPE_ACHIEVE_CLEAR_LIST: AchieveClearList(request); break;
+                case PacketType.PACKET_TYPE_SIEGE_INFO_LIST: SiegeInfoList(); break;
+                case PacketType.PACKET_TYPE_FRIENDINFO: FriendInfo(request); break;
+                case PacketType.PACKET_TYPE_BLACKLIST_LOAD: BlackListLoad(); break;
+                case PacketType.PACKET_TYPE_SKILLBOOST_INFO: SkillBoostInfo(); break;
+                case PacketType.PACKET_TYPE_INVENTRYLIST: InventoryList(); break;
+                case PacketType.PACKET_TYPE_STAMP_LIST: StampList(); break;
+                case PacketType.PACKET_TYPE_CHR_SPECIAL_BONUS: CharSpecialBonus(); break;
+                case PacketType.PACKET_TYPE_QUEST_CLEAR_LIST: QuestClearList(); break;
+                case PacketType.PACKET_TYPE_EQUIPLIST: EquipList(); break;
+                case PacketType.PACKET_TYPE_GET_FRIEND_MAIL: FriendMail(request); break;
+                case PacketType.PACKET_TYPE_EV201509_GET_REWARD_ICON: Event201509RewardIcon(request); break;
+                case PacketType.PARTY_INFO: PartyInfo(); break;
+                case PacketType.PACKET_TYPE_COMEBACK_CHECK: ComeBackCheck(); break;
+                case PacketType.PACKET_TYPE_RADAR_SHORT: MapRadar(request); break;
+                case PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN: LerningSkillLoad(request); break;
                 default:
                     (PacketType, Action<BinaryInputStream, BinaryOutputStream>) answer;
                     if (m_Server.TryAnswer(type, out answer))
@@ -307,11 +324,30 @@ namespace GameServer
                     // the client leaves the channel choice to the server: MOBFIELDIN picks one
                     m_Channel = 0;
                     break;
+                case "SetObjRecieveRadius":
+                    // the distance within which the client wants others' moves: sent without an answer
+                    break;
+                case "GetHomeInfo":
+                    // the home field and entrance (0: none saved yet; the client then saves the lobby)
+                    SendCommand(command, Character == null ? "0 0" : Character.HomeFieldNo + " " + Character.HomeEntrance);
+                    break;
+                case "ChangeHome":
+                    if (Character == null)
+                    {
+                        SendCommand(command, ((int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE).ToString());
+                        break;
+                    }
+                    string[] home = args.Split(' ');
+                    Character.HomeFieldNo = int.Parse(home[0]);
+                    Character.HomeEntrance = int.Parse(home[1]);
+                    SendCommand(command, ((int)ServerApiResult.GAMEAPIRESULT_OK).ToString());
+                    break;
                 case "GuildRoomOpenCheck":
                     // 0: no guild room opened (this server keeps no guilds)
                     SendCommand(command, "0");
                     break;
                 default:
+                    m_Server.Log("[game] " + m_Name + " command " + command + " not handled");
                     SendError(PacketType.PACKET_TYPE_COMMAND, ServerApiResult.GAMEAPIRESULT_FAIL);
                     break;
             }
@@ -551,6 +587,234 @@ namespace GameServer
             {
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
                 so.WriteShort(0);
+            });
+        }
+
+        // SkillAdjustStatusResponse: no skill of this character has its status adjusted
+        void SkillStatusInfo()
+        {
+            Send(PacketType.PACKET_SKILL_STATUS_INFO, so => so.WriteShort(0));
+        }
+
+        // AchieveClearListRequest (own list?, character): AchieveClearListResponsePacket; no title cleared, none in progress
+        void AchieveClearList(BinaryInputStream request)
+        {
+            request.ReadBool();
+            request.ReadInt();                         // target character
+            Send(PacketType.PACKET_TYPE_ACHIEVE_CLEAR_LIST, so =>
+            {
+                so.WriteByte(0);                       // flags (none)
+                so.WriteByte(0);                       // flags (none)
+                so.WriteShort(0);                      // titles cleared
+                so.WriteBool(false);                   // no titles in progress
+            });
+        }
+
+        // FortInfoListResponse: this server holds no siege forts
+        void SiegeInfoList()
+        {
+            Send(PacketType.PACKET_TYPE_SIEGE_INFO_LIST, so => so.WriteShort(0));
+        }
+
+        // FriendInfoRequestPacket (with logins?): FriendInfoResponsePacket; this server keeps no friends
+        void FriendInfo(BinaryInputStream request)
+        {
+            bool withLogins = request.ReadBool();
+            Send(PacketType.PACKET_TYPE_FRIENDINFO, so =>
+            {
+                so.WriteByte(0);                       // friends
+                so.WriteBool(withLogins);
+            });
+        }
+
+        // BlackListGetResponsePacket: the blacklist is empty
+        void BlackListLoad()
+        {
+            Send(PacketType.PACKET_TYPE_BLACKLIST_LOAD, so => so.WriteShort(0));
+        }
+
+        // SkillBoostInfoResponsePacket: no skill boost running or cooling down
+        void SkillBoostInfo()
+        {
+            Send(PacketType.PACKET_TYPE_SKILLBOOST_INFO, so =>
+            {
+                so.WriteByte((int)SKILLBOOST_STATE.NONE);
+                so.WriteInt(0);                        // enable time
+                so.WriteInt(0);                        // cool time
+                so.WriteInt(0);                        // enable time left
+                so.WriteInt(0);                        // cool time left
+                so.WriteShort(0);                      // boosted skills
+            });
+        }
+
+        // InventoryListResponsePacket: the bag's frames and its items (a character gets none at creation)
+        void InventoryList()
+        {
+            Send(PacketType.PACKET_TYPE_INVENTRYLIST, so =>
+            {
+                so.WriteInt(m_Server.Settings.NewCharacter.BagFrames);
+                so.WriteInt(0);                        // items
+            });
+        }
+
+        // StampListResponsePacket: no stamps owned
+        void StampList()
+        {
+            Send(PacketType.PACKET_TYPE_STAMP_LIST, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteInt(0);
+            });
+        }
+
+        // CharSpecialBonusInfoResponsePacket: this seat's paid bonuses; nothing bought, so all are 0
+        void CharSpecialBonus()
+        {
+            Send(PacketType.PACKET_TYPE_CHR_SPECIAL_BONUS, so =>
+            {
+                so.WriteByte(Seat & 0xFF);
+                for (int i = 0; i < 6; i++)
+                {
+                    so.WriteJavaFloat(0f);             // drop/exp/status up: rate, seconds left
+                }
+                so.WriteByte(Seat >> 8);
+            });
+        }
+
+        // QuestClearListResponse: no quest cleared yet
+        void QuestClearList()
+        {
+            Send(PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteShort(0);
+            });
+        }
+
+        // LerningSkillLoadRequest (all, gauges): LerningSkillLoadResponsePacket; a new character has learnt no skill
+        void LerningSkillLoad(BinaryInputStream request)
+        {
+            request.ReadBool();                        // all
+            bool gauges = request.ReadBool();
+            int playerNo = Character != null ? Character.No : 0;
+            Send(PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN, so =>
+            {
+                so.WriteShort(0);                      // skills learnt
+                so.WriteBool(gauges);
+                if (gauges)
+                {
+                    so.WriteShort(0);                  // charge gauges
+                }
+                so.WriteInt(playerNo);
+                so.WriteInt(0);                        // skills set in slots
+                so.WriteInt(0);                        // reincarnation bonus skills
+            });
+        }
+
+        // EquipListResponsePacket: the items worn in each part (0: none; a new character wears nothing)
+        void EquipList()
+        {
+            Send(PacketType.PACKET_TYPE_EQUIPLIST, so =>
+            {
+                for (int i = 0; i < 7; i++)
+                {
+                    so.WriteLongLong(0);               // right, left, head, top, under, accessory 1, 2
+                }
+                for (int i = 0; i < 4; i++)
+                {
+                    so.WriteLongLong(0);               // avatar top, under, head, right
+                }
+                so.WriteLongLong(0);                   // jewel
+                for (int i = 0; i < 3; i++)
+                {
+                    so.WriteLongLong(0);               // avatar left, accessory 1, 2
+                }
+                so.WriteInt(2);                        // accessory slots open (the two every character has)
+                so.WriteInt(2);                        // avatar accessory slots open
+                for (int i = 0; i < 4; i++)
+                {
+                    so.WriteLongLong(0);               // accessory 3, 4, avatar accessory 3, 4
+                }
+            });
+        }
+
+        // FriendMailResponsePacket: this server keeps no mail, so the mailbox is empty
+        void FriendMail(BinaryInputStream request)
+        {
+            Send(PacketType.PACKET_TYPE_GET_FRIEND_MAIL, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteShort(0);
+            });
+        }
+
+        // Event201509GetRewardIconResponse: the 2015-09 event's reward icon over a character (0: none; the event is not held)
+        void Event201509RewardIcon(BinaryInputStream request)
+        {
+            request.ReadInt();                         // character
+            Send(PacketType.PACKET_TYPE_EV201509_GET_REWARD_ICON, so => so.WriteInt(0));
+        }
+
+        // PartyInfoResponse: this server forms no parties, so the character is in none (no leader, no members)
+        void PartyInfo()
+        {
+            Send(PacketType.PARTY_INFO, so =>
+            {
+                so.WriteInt(0);                        // leader
+                so.WriteInt(0);
+                so.WriteByte(0);                       // members
+            });
+        }
+
+        // ComeBackCheckResponsePacket: one returning-player bonus per answer until a non-OK result; a new character has none
+        void ComeBackCheck()
+        {
+            Send(PacketType.PACKET_TYPE_COMEBACK_CHECK, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE);
+                so.WriteStdString(string.Empty, true);
+            });
+        }
+
+        // MapRadarRequest (max, min radius): MapRadarResponsePacket, the other characters in this field within the ring
+        void MapRadar(BinaryInputStream request)
+        {
+            float max = request.ReadJavaFloat();
+            float min = request.ReadJavaFloat();
+            var found = new System.Collections.Generic.List<GameSession>();
+            if (Character != null && Seat != 0)
+            {
+                foreach (GameSession other in m_Listener.InField(Character.FieldNo, this))
+                {
+                    float dx = other.Character.Position[0] - Character.Position[0];
+                    float dz = other.Character.Position[2] - Character.Position[2];
+                    float d = (float)Math.Sqrt(dx * dx + dz * dz);
+                    if (d <= max && d >= min)
+                    {
+                        found.Add(other);
+                    }
+                }
+            }
+            Send(PacketType.PACKET_TYPE_RADAR_SHORT, so =>
+            {
+                so.WriteByte(found.Count);
+                foreach (GameSession o in found)
+                {
+                    so.WriteByte((int)GameConstants.TeamType.Pc);
+                    so.WriteByte(o.Seat & 0xFF);
+                    for (int i = 0; i < 3; i++)
+                    {
+                        so.WriteShort((int)(o.Character.Position[i] * 10f));
+                    }
+                }
+                foreach (GameSession o in found)
+                {
+                    so.WriteByte(o.Seat >> 8);
+                }
+                foreach (GameSession o in found)
+                {
+                    so.WriteInt((int)GameConstants.TeamType.Pc);
+                }
             });
         }
 

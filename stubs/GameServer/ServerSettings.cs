@@ -62,6 +62,7 @@ namespace GameServer
             public int MaxWeight = 1000;
             public float ChargeSpeed = 1f;
             public float MoveSpeedRate = 1f;
+            public int BagFrames = 100;
         }
 
         // reads a settings file (JSON with the fields above; missing fields keep their defaults)

@@ -1,11 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
+using Xunit.Abstractions;
 
-// the tests share the engine's frame loop and the game's statics: one test at a time
+// the tests share the engine's frame loop and the game's statics: one test at a time, the field world's last
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("Game.Tests.Support.FieldLastOrderer", "Game.Tests")]
 
 namespace Game.Tests.Support
 {
@@ -24,6 +29,7 @@ namespace Game.Tests.Support
         {
             if (InField()) return;
             Player.Reset();
+            ForgetDestroyed();
             GlobalResources.instance.serverMappingInfoList.Clear();
             if (Server == null)
             {
@@ -72,10 +78,51 @@ namespace Game.Tests.Support
             }
             Player.RunFrames(2);
         }
+
+        // A boot runs once a process on a device, so the game keeps what it made in statics (singletons, `x ?? (x = Create())`).
+        // After Player.Reset those hold destroyed objects, which a second boot would take for live: as in a new process,
+        // every static field of the game and the host that holds a destroyed object is emptied, the sign-in SDK's account
+        // cache (kept in memory when the new data folder has none) starts blank and the boot's init steps start at Begin
+        // (the shaders, loaded by a static constructor once a process, stay loaded).
+        public static void ForgetDestroyed()
+        {
+            var types = new HashSet<Type>();
+            foreach (Assembly assembly in new[] { typeof(NetManager).Assembly, typeof(Boot).Assembly })
+            {
+                foreach (Type type in assembly.GetTypes())
+                {
+                    for (Type t = type; t != null && !t.ContainsGenericParameters; t = t.BaseType)
+                    {
+                        types.Add(t);
+                    }
+                }
+            }
+            foreach (Type type in types)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (field.IsLiteral || field.IsInitOnly || !typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType)) continue;
+                    UnityEngine.Object value = (UnityEngine.Object)field.GetValue(null);
+                    if (!ReferenceEquals(value, null) && value == null) field.SetValue(null, null);
+                }
+            }
+            NorvelinAccount.data = new NorvelinAccount.Account();
+            typeof(GameSystemBase).GetField("init_state", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, GameSystemBase.sceneInitState.Begin);
+        }
     }
 
     [CollectionDefinition("Field")]
     public class FieldCollection
     {
+    }
+
+    // The boot runs once a process in the game, and what it leaves in the game's statics makes a later boot of the title
+    // tests stall: the tests of the field world (one shared boot) run after all others.
+    public sealed class FieldLastOrderer : ITestCollectionOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
+        {
+            return testCollections.OrderBy(c => c.DisplayName == "Field" ? 1 : 0);
+        }
     }
 }

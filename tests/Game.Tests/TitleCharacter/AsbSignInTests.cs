@@ -18,6 +18,7 @@ namespace Game.Tests.TitleCharacter
     {
         readonly HttpListener listener = new HttpListener();
         readonly string domain;
+        readonly string oldDomain = Avabel.Context.AsbAuthService.AuthDomain;
         readonly List<string> asked = new List<string>();
         string uuidAnswer = "A123456789";
         const string NewToken = "0123456789abcdef0123456789abcdef";
@@ -39,6 +40,7 @@ namespace Game.Tests.TitleCharacter
         public void Dispose()
         {
             listener.Close();
+            Avabel.Context.AsbAuthService.AuthDomain = oldDomain;
             Player.Reset();
             PlayerPrefs.DeleteAll();
         }

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     internal sealed class HttpTransfer
     {
-        static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
+        static readonly HttpClient client = new HttpClient(new HttpClientHandler { Proxy = new CurrentProxy() }) { Timeout = Timeout.InfiniteTimeSpan };
         static readonly AutoResetEvent finished = new AutoResetEvent(false);
         static int running;
 
@@ -140,6 +140,23 @@ namespace UnityEngine
             bytes = File.ReadAllBytes(path);
             Interlocked.Exchange(ref received, bytes.Length);
             responseCode = 0;
+        }
+    }
+
+    // the proxy the process sets now (HttpClient.DefaultProxy), asked on every request, as a player reads its proxy
+    // settings afresh
+    internal sealed class CurrentProxy : System.Net.IWebProxy
+    {
+        public System.Net.ICredentials Credentials { get; set; }
+
+        public Uri GetProxy(Uri destination)
+        {
+            return HttpClient.DefaultProxy.GetProxy(destination);
+        }
+
+        public bool IsBypassed(Uri host)
+        {
+            return HttpClient.DefaultProxy.IsBypassed(host);
         }
     }
 }
