@@ -136,6 +136,13 @@ namespace GameServer
                 SendError(type, ServerApiResult.GAMEAPIRESULT_INVAILD_STATE);
                 return;
             }
+            (PacketType, Action<BinaryInputStream, BinaryOutputStream>) answer;
+            if (type != PacketType.PACKET_TYPE_COMMAND && m_Server.TryAnswer(type, out answer))
+            {
+                // a test plays the server's part of this request
+                Send(answer.Item1, so => answer.Item2(request, so));
+                return;
+            }
             switch (type)
             {
                 case PacketType.PACKET_TYPE_KPIEVENT: KpiEvent(request); break;
@@ -169,17 +176,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_COMEBACK_CHECK: ComeBackCheck(); break;
                 case PacketType.PACKET_TYPE_RADAR_SHORT: MapRadar(request); break;
                 case PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN: LerningSkillLoad(request); break;
-                default:
-                    (PacketType, Action<BinaryInputStream, BinaryOutputStream>) answer;
-                    if (m_Server.TryAnswer(type, out answer))
-                    {
-                        Send(answer.Item1, so => answer.Item2(request, so));
-                    }
-                    else
-                    {
-                        SendError(type, ServerApiResult.GAMEAPIRESULT_FAIL);
-                    }
-                    break;
+                default: SendError(type, ServerApiResult.GAMEAPIRESULT_FAIL); break;
             }
         }
 
@@ -311,6 +308,14 @@ namespace GameServer
         {
             string command = request.ReadStdString(false);
             string args = request.ReadStdString(true);
+            Func<string, string> reply;
+            if (m_Server.TryAnswerCommand(command, out reply))
+            {
+                // a test plays the server's part of this command (null: no answer)
+                string replyArgs = reply(args);
+                if (replyArgs != null) SendCommand(command, replyArgs);
+                return;
+            }
             switch (command)
             {
                 case "GetSrvTime":

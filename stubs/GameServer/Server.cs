@@ -32,6 +32,9 @@ namespace GameServer
         readonly System.Collections.Concurrent.ConcurrentDictionary<PacketType, (PacketType, Action<BinaryInputStream, BinaryOutputStream>)> m_Answers
             = new System.Collections.Concurrent.ConcurrentDictionary<PacketType, (PacketType, Action<BinaryInputStream, BinaryOutputStream>)>();
 
+        readonly System.Collections.Concurrent.ConcurrentDictionary<string, Func<string, string>> m_CommandAnswers
+            = new System.Collections.Concurrent.ConcurrentDictionary<string, Func<string, string>>();
+
         Server()
         {
         }
@@ -79,6 +82,18 @@ namespace GameServer
         public void Answer(PacketType request, PacketType answer, Action<BinaryInputStream, BinaryOutputStream> writeBody)
         {
             m_Answers[request] = (answer, writeBody);
+        }
+
+        // from now on a command (COMMAND packet) of this name is answered with the CommandPacket of the same name whose
+        // arguments reply gives from the request's arguments (null: no answer)
+        public void AnswerCommand(string command, Func<string, string> reply)
+        {
+            m_CommandAnswers[command] = reply;
+        }
+
+        internal bool TryAnswerCommand(string command, out Func<string, string> reply)
+        {
+            return m_CommandAnswers.TryGetValue(command, out reply);
         }
 
         internal bool TryAnswer(PacketType request, out (PacketType, Action<BinaryInputStream, BinaryOutputStream>) answer)
