@@ -168,6 +168,10 @@ namespace GameServer
                 case PacketType.PARTY_INFO: PartyInfo(); break;
                 case PacketType.PACKET_TYPE_COMEBACK_CHECK: ComeBackCheck(); break;
                 case PacketType.PACKET_TYPE_RADAR_SHORT: MapRadar(request); break;
+                case PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE: InventoryListByPage(request); break;
+                case PacketType.PACKET_TYPE_LOGIN_BONUS_GET: LoginBonusGet(); break;
+                case PacketType.PACKET_TYPE_GUILD_INFO_GET_KBN: GuildInfoGet(); break;
+                case PacketType.PACKET_TYPE_PET_LISTING: PetListing(); break;
                 case PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN: LerningSkillLoad(request); break;
                 default:
                     (PacketType, Action<BinaryInputStream, BinaryOutputStream>) answer;
@@ -816,6 +820,61 @@ namespace GameServer
                     so.WriteInt((int)GameConstants.TeamType.Pc);
                 }
             });
+        }
+
+        // GarageListByPageRequest (inventory, page, version): InventoryListByPageResponsePacket in the asked version; the
+        // bag of a new character is empty, so there is one page without items
+        void InventoryListByPage(BinaryInputStream request)
+        {
+            request.ReadByte();                        // inventory type
+            int page = request.ReadInt();
+            int version = request.ReadShort();
+            Send(PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, so =>
+            {
+                so.WriteShort(version);
+                so.WriteInt(m_Server.Settings.NewCharacter.BagFrames);
+                so.WriteInt(0);                        // items in the bag
+                so.WriteInt(page);
+                so.WriteInt(1);                        // pages
+                so.WriteInt(0);                        // items on this page
+            });
+        }
+
+        // LoginBonusGetResponsePacket: this server holds no login bonus, so neither the daily nor the total one is given
+        void LoginBonusGet()
+        {
+            Send(PacketType.PACKET_TYPE_LOGIN_BONUS_GET, so =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    so.WriteBool(false);               // bonus given
+                    so.WriteBool(false);               // bonus sent by mail
+                    so.WriteInt(0);                    // gains in a row
+                    so.WriteInt(0);                    // logins in a row
+                }
+            });
+        }
+
+        // GuildInfoGetRespons: this server keeps no guilds, so the character is in none
+        void GuildInfoGet()
+        {
+            Send(PacketType.PACKET_TYPE_GUILD_INFO_GET_KBN, so =>
+            {
+                so.WriteBool(false);                   // in a guild
+                so.WriteInt(0);                        // guild no
+                so.WriteStdString(string.Empty, false);
+                so.WriteShort(0);                      // level
+                so.WriteInt(0);                        // exp
+                so.WriteInt(0);                        // leader
+                so.WriteStdString(string.Empty, true); // message
+                so.WriteByte(0);                       // members
+            });
+        }
+
+        // PetListingResponse: a new character owns no pets
+        void PetListing()
+        {
+            Send(PacketType.PACKET_TYPE_PET_LISTING, so => so.WriteShort(0));
         }
 
         // ---- answers ----

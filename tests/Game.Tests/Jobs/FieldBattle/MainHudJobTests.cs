@@ -4,13 +4,29 @@ using Xunit;
 
 namespace Game.Tests.Jobs.FieldBattle
 {
+    // The main menu launches the jobs of the field (MainMenuExec.CreateUIManager, as the HUD's menu does): its status
+    // choice opens the status window over the character the server put in field 1.
     [Collection("Field")]
     public class MainHudJobTests
     {
         [Fact]
-        public void StatusOpensFromTheMainMenuShowingTheCharacter()
+        public void StatusOpensFromTheMainMenuShowingTheCharacterTheServerSent()
         {
             FieldWorld.Enter();
+            try
+            {
+                GameObject manager = FieldWorld.Open(MainMenuExec.UIManagerKind.STATUS);
+                Assert.NotNull(manager.GetComponent<StatusWindowManager>());
+                StatusMainWindow window = null;
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<StatusMainWindow>()) != null
+                    && window.transform.Find("m_HPLabel").GetComponent<UILabel>().text != string.Empty, 10f));
+                Assert.Equal("Alice", window.transform.Find("m_TitleLabel").GetComponent<UILabel>().text);
+                Assert.StartsWith("100/", window.transform.Find("m_HPLabel").GetComponent<UILabel>().text);
+            }
+            finally
+            {
+                FieldWorld.Leave();
+            }
         }
     }
 }
