@@ -172,6 +172,9 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_LOGIN_BONUS_GET: LoginBonusGet(); break;
                 case PacketType.PACKET_TYPE_GUILD_INFO_GET_KBN: GuildInfoGet(); break;
                 case PacketType.PACKET_TYPE_PET_LISTING: PetListing(); break;
+                case PacketType.PACKET_TYPE_GET_GUILD_MAIL: GuildMail(request); break;
+                case PacketType.PACKET_TYPE_GUILD_PERMISSION_GET_KBN: GuildPermissionGet(request); break;
+                case PacketType.PACKET_TYPE_MOVE_DETAIL: MoveDetail(request); break;
                 case PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN: LerningSkillLoad(request); break;
                 default:
                     (PacketType, Action<BinaryInputStream, BinaryOutputStream>) answer;
@@ -875,6 +878,45 @@ namespace GameServer
         void PetListing()
         {
             Send(PacketType.PACKET_TYPE_PET_LISTING, so => so.WriteShort(0));
+        }
+
+        // GuildMailResponsePacket: the character is in no guild, so there is no guild mail
+        void GuildMail(BinaryInputStream request)
+        {
+            Send(PacketType.PACKET_TYPE_GET_GUILD_MAIL, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteShort(0);
+            });
+        }
+
+        // GuildPermissionGetRequest (character): GuildPermissionGetRespons; no guild (0), so no permissions
+        void GuildPermissionGet(BinaryInputStream request)
+        {
+            request.ReadInt();                         // character
+            Send(PacketType.PACKET_TYPE_GUILD_PERMISSION_GET_KBN, so =>
+            {
+                so.WriteInt(0);
+                so.WriteBool(false);                   // may scout
+                so.WriteBool(false);                   // may use the garage
+            });
+        }
+
+        // MoveDetailRequest (position, rotation): the character's place in its field (not answered to the mover)
+        void MoveDetail(BinaryInputStream request)
+        {
+            Character c = Character;
+            float[] place = new float[6];
+            for (int i = 0; i < 6; i++)
+            {
+                place[i] = request.ReadJavaFloat();
+            }
+            if (c == null || Seat == 0)
+            {
+                return;
+            }
+            Array.Copy(place, 0, c.Position, 0, 3);
+            Array.Copy(place, 3, c.Rotation, 0, 3);
         }
 
         // ---- answers ----
