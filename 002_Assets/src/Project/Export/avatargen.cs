@@ -150,7 +150,7 @@ public class avatargen
 		{
 			long topsId = (ava.topsId > 0) ? ava.topsId : AvatarUtilBase.GetDefaultTopsId(ava.sex_no);
 			ItemElement item = GlobalResources.instance.itemData.find((int)topsId);
-			string path = item.GetModelPath(ava.sex_no);
+			string path = (item != null) ? item.GetModelPath(ava.sex_no) : string.Empty;
 			UnityEngine.Object prefab = null;
 			if (!string.IsNullOrEmpty(path))
 			{
