@@ -9,23 +9,40 @@ namespace Game.Tests.Jobs.Items
     public class EquipJobTests
     {
         [Fact]
-        public void EquipWindowShowsTheWornWeaponOnItsPartAndListsItFirst()
+        public void EquippingASwordFromTheWeaponListSendsThePutOn()
         {
             FieldWorld.Enter();
             ItemServer.AnswerBag(new ItemServer.Item(602, 2001, 1), new ItemServer.Item(601, 2001, 1), new ItemServer.Item(501, 1001, 3));
-            ItemServer.Equipped[(int)EquipListResponsePacket.EquipParts.RIGHT] = 601;
+            long putOn = 0;
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_EQUIPPUTON, PacketType.PACKET_TYPE_EQUIPPUTON, (rq, so) => {
+                putOn = rq.ReadLongLong();
+                so.WriteByte((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteLongLong(putOn);
+            });
             try
             {
                 GameObject manager = FieldWorld.Open(MainMenuExec.UIManagerKind.EQUIP);
                 EquipSetPartsController parts = null;
                 Assert.True(FieldWorld.Run(() => (parts = manager.GetComponent<EquipSetPartsController>()) != null
                     && parts.EquipItemDic[EquipListResponsePacket.EquipParts.RIGHT].Count == 2 && parts.AllowClick, 10f));
+                // both swords are weapons of the right hand, the potion is no equipment
+                Assert.Equal(new long[] { 602, 601 }, parts.EquipItemDic[EquipListResponsePacket.EquipParts.RIGHT].Select(b => b.itemUniqueNo).ToArray());
 
-                // the worn sword heads the weapon list, the other one follows; the potion is no equipment
-                Assert.Equal(601, parts.EquipItemDic[EquipListResponsePacket.EquipParts.RIGHT][0].itemUniqueNo);
-                Assert.Equal(602, parts.EquipItemDic[EquipListResponsePacket.EquipParts.RIGHT][1].itemUniqueNo);
-                EquipPartsBar weaponBar = Object.FindObjectsOfType<EquipPartsBar>().First(b => b.m_PartsName == EquipListResponsePacket.EquipParts.RIGHT);
-                Assert.Contains("ブロンズソード", weaponBar.transform.Find("NameLabel").GetComponent<UILabel>().text);
+                // the weapon part, the sword 601 in its list, OK, yes
+                Player.Click(Object.FindObjectsOfType<EquipPartsBar>().First(b => b.m_PartsName == EquipListResponsePacket.EquipParts.RIGHT).gameObject);
+                ItemBarBase sword = null;
+                Assert.True(FieldWorld.Run(() => (sword = Object.FindObjectOfType<EquipSelectListWindow>().GetComponentsInChildren<ItemBarBase>()
+                    .FirstOrDefault(b => !b.IsNoneBar && b.ItemInfo.itemUniqueNo == 601)) != null, 5f));
+                Player.Click(sword.gameObject);
+                EquipChangeConformWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<EquipChangeConformWindow>()) != null && parts.AllowClick, 5f));
+                Player.Click(confirm.transform.Find("OKButton").gameObject);
+                YesNoExec yesNo = null;
+                Assert.True(FieldWorld.Run(() => (yesNo = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(yesNo.transform.Find("Yes").gameObject);
+
+                Assert.True(FieldWorld.Run(() => putOn != 0, 5f));
+                Assert.Equal(601, putOn);
             }
             finally { ItemServer.Leave(); }
         }

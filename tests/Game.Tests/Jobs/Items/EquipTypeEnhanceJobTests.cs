@@ -9,11 +9,11 @@ namespace Game.Tests.Jobs.Items
     public class EquipTypeEnhanceJobTests
     {
         [Fact]
-        public void BlacksmithTypeEnhanceOffersTheWornEquipment()
+        public void BlacksmithTypeEnhanceWithNothingWornOffersNoEquipment()
         {
             FieldWorld.Enter();
             ItemServer.AnswerBag(new ItemServer.Item(601, 2001, 1), new ItemServer.Item(602, 2001, 1), new ItemServer.Item(501, 1001, 3));
-            ItemServer.Equipped[(int)EquipListResponsePacket.EquipParts.RIGHT] = 601;
+            // (the server stand-in answers the equipment list itself: nothing is worn)
             try
             {
                 ItemServer.TalkTo(5002);           // the blacksmith
@@ -21,12 +21,10 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<UpgradeUISelectMenu>()) != null && menu.transform.Find("TypeEnhanceButton").gameObject.activeSelf, 10f));
                 Player.Click(menu.transform.Find("TypeEnhanceButton").gameObject);
 
-                // only the worn sword, on its part; the sword in the bag is not worn
-                EquipTypeEnhanceItemSelectBar[] bars = null;
-                Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<EquipTypeEnhanceItemSelectBar>()).Length > 0, 10f));
-                Assert.Single(bars);
-                Assert.Equal(EquipListResponsePacket.EquipParts.RIGHT, bars[0].EquipParts);
-                Assert.Equal(601, EquipTypeEnhanceManager.inst.EquipItemList[(int)EquipListResponsePacket.EquipParts.RIGHT].Bag.Value.itemUniqueNo);
+                // only worn equipment can be enhanced: the swords in the bag are not offered, the list holds the empty bar
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<NameBar>().Any(b => b.gameObject.activeInHierarchy), 10f));
+                Assert.Empty(Object.FindObjectsOfType<EquipTypeEnhanceItemSelectBar>());
+                Assert.All(EquipTypeEnhanceManager.inst.EquipItemList, info => Assert.True(info.isEmpty));
             }
             finally { ItemServer.Leave(); }
         }

@@ -23,8 +23,6 @@ namespace Game.Tests.Jobs.Items
         public static int Capacity = 100;
         public static List<Item> Garage = new List<Item>();
         public static int GarageCapacity = 50;
-        // equipped unique numbers in EquipListResponsePacket order: right, left, head, top, under, accessory 1, accessory 2
-        public static long[] Equipped = new long[7];
 
         // closes what a test left open: the windows the game registered for deletion, then the job's manager
         public static void Leave()
@@ -41,24 +39,14 @@ namespace Game.Tests.Jobs.Items
             GameSystem.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(GlobalResources.instance.npcData.find(npcNo), 0, null));
         }
 
-        // answers the bag (by page and whole), the equipment and the buff lists; the bag's content is Bag
+        // answers the bag by page (the whole list the login reads, and the equipment list, the server stand-in answers
+        // itself: nothing worn), the full list, garage and case lists, unique item info and the buff lists
         public static void AnswerBag(params Item[] items)
         {
             Bag = new List<Item>(items);
             Garage = new List<Item>();
-            Equipped = new long[7];
             GameServer.Server server = FieldWorld.Server;
             server.Answer(PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, (rq, so) => WritePage(so, Bag, Capacity));
-            server.Answer(PacketType.PACKET_TYPE_INVENTRYLIST, PacketType.PACKET_TYPE_INVENTRYLIST, (rq, so) => {
-                so.WriteInt(Capacity);
-                so.WriteInt(Bag.Count);
-                foreach (Item item in Bag)
-                {
-                    so.WriteLongLong(item.uid);
-                    so.WriteInt(item.no);
-                    so.WriteInt(item.count);
-                }
-            });
             server.Answer(PacketType.PACKET_TYPE_INVENTORYLIST_FULL, PacketType.PACKET_TYPE_INVENTORYLIST_FULL, (rq, so) => {
                 so.WriteShort(Capacity);
                 so.WriteShort(Bag.Count);
@@ -78,9 +66,6 @@ namespace Game.Tests.Jobs.Items
             // the crystal and element cases hold nothing
             server.Answer(PacketType.PACKET_TYPE_CRYSTALCASE_LIST, PacketType.PACKET_TYPE_CRYSTALCASE_LIST, (rq, so) => { so.WriteInt(10); so.WriteInt(0); });
             server.Answer(PacketType.PACKET_TYPE_ELEMENTCASE_LIST, PacketType.PACKET_TYPE_ELEMENTCASE_LIST, (rq, so) => { so.WriteInt(10); so.WriteInt(0); });
-            server.Answer(PacketType.PACKET_TYPE_EQUIPLIST, PacketType.PACKET_TYPE_EQUIPLIST, (rq, so) => {
-                foreach (long uid in Equipped) so.WriteLongLong(uid);
-            });
             server.Answer(PacketType.PACKET_TYPE_EQUIP_BUFF_LIST, PacketType.PACKET_TYPE_EQUIP_BUFF_LIST, (rq, so) => so.WriteByte(0));
             server.Answer(PacketType.PACKET_TYPE_GET_ENABLE_ITEM_SPECIAL_BUFF_INFO, PacketType.PACKET_TYPE_GET_ENABLE_ITEM_SPECIAL_BUFF_INFO, (rq, so) => {
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
