@@ -1,3 +1,4 @@
+using System;
 using GameServer;
 using UnityEngine;
 
@@ -62,6 +63,59 @@ namespace Game.Tests.Jobs.GuildRoom
             so.WriteByte(0);
         }
 
+        // a character in no guild looks at the guild board: the guild "Lions" (master Bob, no. 900) recruits levels minLv..maxLv;
+        // asked: the board asked for the character's application; applied: the guild no. an application was sent for
+        public static void AnswerRecruiting(Server server, int minLv, int maxLv, Action asked, Action<int> applied)
+        {
+            server.Answer(PacketType.PACKET_TYPE_GUILD_LIST_RECRUITMENT_RECOMMENDED, PacketType.PACKET_TYPE_GUILD_LIST_RECRUITMENT_RECOMMENDED, (rq, so) =>
+            {
+                so.WriteByte(1);
+                so.WriteInt(GuildNo);
+                so.WriteStdString("Lions");
+                so.WriteShort(3);
+                so.WriteByte(10);
+                so.WriteShort(minLv);
+                so.WriteShort(maxLv);
+                so.WriteStdString("join us", true);
+                so.WriteInt(900);
+                so.WriteInt(1);
+            });
+            server.Answer(PacketType.PACKET_TYPE_GUILD_INFO_GET_KBN, PacketType.PACKET_TYPE_GUILD_INFO_GET_KBN, (rq, so) =>
+            {
+                if (rq.ReadInt() == GuildNo) WriteGuild(so, "Lions", 900, "Bob");
+                else WriteNoGuild(so);
+            });
+            server.Answer(PacketType.PACKET_TYPE_GUILD_APPLICATION_GET_KBN, PacketType.PACKET_TYPE_GUILD_APPLICATION_GET_KBN, (rq, so) =>
+            {
+                asked();
+                so.WriteBool(false);
+                so.WriteInt(0);
+                so.WriteByte(-1);
+            });
+            server.Answer(PacketType.PARTY_CHARACTER_PROFILE_GET, PacketType.PARTY_CHARACTER_PROFILE_GET, (rq, so) =>
+            {
+                so.WriteInt(rq.ReadInt());
+                so.WriteStdString("Bob");
+                so.WriteByte(0);
+                so.WriteShort(30);
+                so.WriteShort(1);
+                so.WriteInt(GuildNo);
+                so.WriteStdString("Lions");
+                so.WriteShort(3);
+                so.WriteInt(900);
+                so.WriteStdString("", true);
+                so.WriteInt(0);
+            });
+            server.Answer(PacketType.PACKET_TYPE_GUILD_APPLICATION_SET_KBN, PacketType.PACKET_TYPE_GUILD_APPLICATION_SET_KBN, (rq, so) =>
+            {
+                rq.ReadInt();
+                bool apply = rq.ReadBool();
+                int guild = rq.ReadInt();
+                if (apply) applied(guild);
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+            });
+        }
+
         // INVENTRYLIST_BY_PAGE, GARAGE_LIST_BY_PAGE: the bag and the storage are empty (one page)
         public static void AnswerEmptyBags(Server server)
         {
@@ -88,7 +142,7 @@ namespace Game.Tests.Jobs.GuildRoom
             foreach (string name in names)
             {
                 GameObject go;
-                while ((go = GameObject.Find(name)) != null) Object.DestroyImmediate(go);
+                while ((go = GameObject.Find(name)) != null) UnityEngine.Object.DestroyImmediate(go);
             }
         }
     }
