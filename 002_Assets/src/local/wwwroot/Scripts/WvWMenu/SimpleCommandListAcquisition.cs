@@ -33,7 +33,7 @@ namespace WvWMenu
             {
                 StringTable.TableData tableData_num = StringTable.GetDefined(GetWordingsID() + (num + 1));
 
-                if (tableData_num == StringTable.TableData.NONE)
+                if (tableData_num == StringTable.TableData.NONE_DATA)
                 {
                     break;
                 } 

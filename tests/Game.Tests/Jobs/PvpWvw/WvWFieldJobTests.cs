@@ -1,0 +1,42 @@
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.PvpWvw
+{
+    [Collection("Field")]
+    public class WvWFieldJobTests
+    {
+        // the WvW circumstances (HUD icon on the WvW field) show the forces' total points as bars against the leader
+        [Fact]
+        public void WvWCircumstancesShowTheForcesPointsTheServerSent()
+        {
+            FieldWorld.Enter();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_WVW_GET_FORCE_INFO, PacketType.PACKET_TYPE_WVW_GET_FORCE_INFO, (rq, so) =>
+            {
+                // force (1 red, 2 blue, 3 green), total, today
+                so.WriteShort(3);
+                so.WriteInt(1); so.WriteInt(400); so.WriteInt(10);
+                so.WriteInt(2); so.WriteInt(200); so.WriteInt(20);
+                so.WriteInt(3); so.WriteInt(100); so.WriteInt(30);
+            });
+            bool closed = false;
+            WvWMenu.ForceStatusWindow window = null;
+            try
+            {
+                new WvWMenu.UIClient().Start(() => closed = true);
+                Transform panel = null;
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<WvWMenu.ForceStatusWindow>()) != null
+                    && (panel = window.transform.Find("TotalStatusPanel")).Find("Red/Bar").localScale.x == 200f, 10f));
+                Assert.Equal(100f, panel.Find("Blue/Bar").localScale.x);
+                Assert.Equal(50f, panel.Find("Green/Bar").localScale.x);
+                Assert.False(closed);
+            }
+            finally
+            {
+                if (window != null) Object.Destroy(window.gameObject);
+                FieldWorld.Leave();
+            }
+        }
+    }
+}
