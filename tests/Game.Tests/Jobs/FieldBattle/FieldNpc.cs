@@ -1,0 +1,45 @@
+using Game.Tests.Support;
+using UnityEngine;
+
+namespace Game.Tests.Jobs.FieldBattle
+{
+    // talking to an NPC of field 1 (ServerResources/dat/NPCs.json) as the player does: standing before it, pressing
+    // the talk button (Z, the pad's Fire4), then reading the NPC's words to their end
+    static class FieldNpc
+    {
+        // the server's part: every talk is reported to it (AchieveEventRequest NPC_TALK) and answered OK
+        public static void Talk(int npcNo)
+        {
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) =>
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+            NPCController npc = null;
+            FieldWorld.Run(() => (npc = Find(npcNo)) != null && npc.IsForceDisp, 10f);
+            Transform player = PlayerController.inst.transform;
+            player.position = npc.transform.position + new Vector3(0f, 1f, -3f);
+            player.rotation = Quaternion.identity;
+            FieldWorld.Run(() => false, 0.2f);
+            Input.SetKey(KeyCode.Z, true);
+            FieldWorld.Run(() => false, 0.1f);
+            Input.SetKey(KeyCode.Z, false);
+        }
+
+        static NPCController Find(int npcNo)
+        {
+            foreach (NPCController npc in Object.FindObjectsOfType<NPCController>())
+                if (npc.NpcElement != null && npc.NpcElement.npcNo == npcNo) return npc;
+            return null;
+        }
+
+        // clicks through the NPC's paged message until it closes
+        public static void ReadToTheEnd()
+        {
+            for (int i = 0; i < 10 && UGUI.PagedMessageWindow.IsCreated(); i++)
+            {
+                FieldWorld.Run(() => false, 0.5f);
+                GameObject back = GameObject.Find("backGroundButton");
+                if (back != null) Player.Click(back);
+            }
+            FieldWorld.Run(() => !UGUI.PagedMessageWindow.IsCreated(), 3f);
+        }
+    }
+}
