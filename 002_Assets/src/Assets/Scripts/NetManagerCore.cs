@@ -313,6 +313,9 @@ public partial class NetManager : MonoBehaviour
 		}
 
 
+		//UI削除
+		UIManager.inst.AllUIDelete();
+
 		ReturnType? type = null;
 		switch( revivalItems.Length <= 0 || !defaultSelectBag.HasValue ) {
 		case true:
@@ -322,9 +325,6 @@ public partial class NetManager : MonoBehaviour
 			returnHomeDialog = RevivalItemUseDialog.Create((res) => { type = res; }, revivalItems, defaultSelectBag.Value);
 			break;
 		}
-
-		//UI削除
-		UIManager.inst.AllUIDelete();
 
 		yield return new WaitUntil(() => type != null  || !returnHomeDialog);
 		
