@@ -182,6 +182,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GET_GUILD_MAIL: GuildMail(request); break;
                 case PacketType.PACKET_TYPE_GUILD_PERMISSION_GET_KBN: GuildPermissionGet(request); break;
                 case PacketType.PACKET_TYPE_MOVE_DETAIL: MoveDetail(request); break;
+                case PacketType.PACKET_TYPE_MAIL_LOAD: MailLoad(request); break;
                 case PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN: LerningSkillLoad(request); break;
                 default: SendError(type, ServerApiResult.GAMEAPIRESULT_FAIL); break;
             }
@@ -922,6 +923,17 @@ namespace GameServer
             }
             Array.Copy(place, 0, c.Position, 0, 3);
             Array.Copy(place, 3, c.Rotation, 0, 3);
+        }
+
+        // MailLoadRequest (mail group): MailLoadResponse; this server keeps no mail, so the group is empty
+        void MailLoad(BinaryInputStream request)
+        {
+            int group = request.ReadByte();
+            Send(PacketType.PACKET_TYPE_MAIL_LOAD, so =>
+            {
+                so.WriteByte(group);
+                so.WriteShort(0);
+            });
         }
 
         // ---- answers ----
