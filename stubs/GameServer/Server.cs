@@ -91,6 +91,13 @@ namespace GameServer
             m_CommandAnswers[command] = reply;
         }
 
+        // forgets the answers and command answers given from outside
+        public void ClearAnswers()
+        {
+            m_Answers.Clear();
+            m_CommandAnswers.Clear();
+        }
+
         internal bool TryAnswerCommand(string command, out Func<string, string> reply)
         {
             return m_CommandAnswers.TryGetValue(command, out reply);
