@@ -34,5 +34,38 @@ namespace Game.Tests.Jobs.FieldBattle
             Assert.InRange(stop.x - start.x, 3f, 5f);
             Assert.Equal(start.z, stop.z, 2);
         }
+
+        // the jump key (Space, the palette's jump button) lifts the player off the ground and tells the server where
+        // the jump starts
+        [Fact]
+        public void JumpKeyLiftsThePlayerAndTellsTheServer()
+        {
+            FieldWorld.Enter();
+            Assert.True(FieldPalette.Fill(), "the palette was not filled");
+            var jumps = new ConcurrentQueue<Vector3>();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_JUMP, PacketType.PACKET_TYPE_PING, (rq, so) =>
+            {
+                rq.ReadJavaFloat();
+                rq.ReadJavaFloat();                    // stick
+                jumps.Enqueue(new Vector3(rq.ReadJavaFloat(), rq.ReadJavaFloat(), rq.ReadJavaFloat()));
+            });
+            Transform player = PlayerController.inst.transform;
+            Vector3 start = player.position;
+            float top = start.y;
+            try
+            {
+                Input.SetKey(KeyCode.Space, true);
+                FieldWorld.Run(() => false, 0.1f);
+                Input.SetKey(KeyCode.Space, false);
+                Assert.True(FieldWorld.Run(() => (top = Mathf.Max(top, player.position.y)) > start.y + 0.5f, 2f), "the player did not leave the ground");
+                Assert.True(FieldWorld.Run(() => jumps.Count > 0, 2f), "the server was not told of the jump");
+                Assert.Equal(start, jumps.ToArray()[0]);
+                Assert.True(FieldWorld.Run(() => !PlayerController.inst.isJumping, 5f), "the player did not land");
+            }
+            finally
+            {
+                Input.SetKey(KeyCode.Space, false);
+            }
+        }
     }
 }
