@@ -44,5 +44,29 @@ namespace Game.Tests.Jobs.FieldBattle
             Assert.Equal(new[] { (PacketType.PACKET_TYPE_CASTSPELL, 101, at), (PacketType.PACKET_TYPE_INVOKESKILL, 101, at) },
                 sent.ToArray()[0..2]);
         }
+
+        // the same key before an NPC talks to it and does not attack
+        [Fact]
+        public void AttackKeyBeforeAnNpcTalksInsteadOfAttacking()
+        {
+            FieldWorld.Enter();
+            Assert.True(FieldPalette.Fill(), "the palette was not filled");
+            int casts = 0;
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CASTSPELL, PacketType.PACKET_TYPE_PING, (rq, so) => casts++);
+            try
+            {
+                FieldNpc.Talk(2);
+                Assert.True(FieldWorld.Run(() => UGUI.PagedMessageWindow.IsCreated(), 3f), "the NPC was not talked to");
+                Assert.False(PlayerController.inst.IsAttacking());
+                FieldNpc.ReadToTheEnd();
+                Assert.True(FieldWorld.Run(() => UIManager.MainUIVisible && !SceneManager.invalidGamePlay, 5f), "the talk did not end");
+                Assert.Equal(0, casts);
+            }
+            finally
+            {
+                UGUI.PagedMessageWindow.DestroyWindow();
+                FieldWorld.Leave();
+            }
+        }
     }
 }
