@@ -624,7 +624,7 @@ public class CrystalCaseManager : MonoBehaviour
 	public IEnumerator ReleaseCheck(Action<bool> dst)
 	{
 		bool ret = true;
-		string npcName = GlobalResources.instance.npcData.find(m_npcNo).name;
+		string npcName = GlobalResources.instance.npcData.find(m_npcNo)?.name;
 
 		if(false == CrystalCaseUtil.CrystalCaseEnableCheck())
 		{
