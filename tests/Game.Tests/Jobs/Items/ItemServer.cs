@@ -40,9 +40,11 @@ namespace Game.Tests.Jobs.Items
         }
 
         // answers the bag by page (the whole list the login reads, and the equipment list, the server stand-in answers
-        // itself: nothing worn), the full list, garage and case lists, unique item info and the buff lists
+        // itself: nothing worn), the full list, garage and case lists, unique item info and the buff lists; first it
+        // forgets the answers earlier tests left in the shared world (e.g. an equipment list wearing other items)
         public static void AnswerBag(params Item[] items)
         {
+            FieldWorld.Server.ClearAnswers();
             Bag = new List<Item>(items);
             Garage = new List<Item>();
             GameServer.Server server = FieldWorld.Server;
