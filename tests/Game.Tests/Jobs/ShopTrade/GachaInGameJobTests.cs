@@ -48,7 +48,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 // the first opening explains the gacha in a message first
                 CopperCoinGashaOKWindow message = null;
                 Assert.True(FieldWorld.Run(() => (message = Object.FindObjectOfType<CopperCoinGashaOKWindow>()) != null, 5f));
-                Player.Click(message.gameObject);
+                Player.Click(message.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => manager.GetComponentsInChildren<CopperCoinGashaLineupBar>().Any(b => b.element != null), 10f));
                 Assert.Equal(1, askedGacha);
                 CopperCoinGashaLineupBar bar = manager.GetComponentsInChildren<CopperCoinGashaLineupBar>().Single(b => b.element != null);
@@ -59,6 +59,8 @@ namespace Game.Tests.Jobs.ShopTrade
             finally
             {
                 if (manager != null) Object.Destroy(manager.gameObject);
+                foreach (CopperCoinGashaOKWindow w in Object.FindObjectsOfType<CopperCoinGashaOKWindow>()) Object.Destroy(w.gameObject);   // a message left open (its closer died with the manager)
+                FieldWorld.Server.ClearAnswers();   // the bag of coins and the lineup were this test's
                 FieldWorld.Leave();
             }
         }
