@@ -25,6 +25,7 @@ namespace Game.Tests.Jobs.FieldBattle
             }
             finally
             {
+                if (StatusWindowManager.Inst != null) StatusWindowManager.Inst.CloseAll();
                 FieldWorld.Leave();
             }
         }
