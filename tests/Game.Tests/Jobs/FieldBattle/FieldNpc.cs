@@ -14,6 +14,11 @@ namespace Game.Tests.Jobs.FieldBattle
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             NPCController npc = null;
             FieldWorld.Run(() => (npc = Find(npcNo)) != null && npc.IsForceDisp, 10f);
+            // a step first, as the player walks up to it: it ends the weapon's sheathing that an idle spell starts (which takes the
+            // talk button while it plays; without its motion in this world it plays on until the next action)
+            Input.SetAxis("Vertical", 1f);
+            FieldWorld.Run(() => false, 0.1f);
+            Input.SetAxis("Vertical", 0f);
             Transform player = PlayerController.inst.transform;
             player.position = npc.transform.position + new Vector3(0f, 1f, -3f);
             player.rotation = Quaternion.identity;
