@@ -1,0 +1,41 @@
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.FieldBattle
+{
+    [Collection("Field")]
+    public class ChalDungeonJobTests
+    {
+        // the dungeon reception (NPC 30 of field 99, type Dungeon) opens the dungeon choice (evolution / challenge) where
+        // this language may use both, names the challenge dungeon from the string table, and its close gives the field back
+        [Fact]
+        public void DungeonReceptionOffersTheChallengeDungeonAndClosesBackToTheField()
+        {
+            FieldWorld.Enter();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) =>
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+            try
+            {
+                GameSystem.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(GlobalResources.instance.npcData.find(30), 0, null));
+                DungeonSelectMenu menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<DungeonSelectMenu>()) != null, 5f), "the dungeon choice did not open");
+                Assert.False(UIManager.MainUIVisible);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.NPC_DUNGEONCHA_SELECTMENU),
+                    menu.transform.Find("ChallengeDungeonButton/Label").GetComponent<UILabel>().text);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.NPC_EVO_DUNGEON_SELECTMENU),
+                    menu.transform.Find("EvoDungeonButton/Label").GetComponent<UILabel>().text);
+
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<DungeonSelectMenu>() == null && UIManager.MainUIVisible && !SceneManager.invalidGamePlay, 5f),
+                    "the field was not given back");
+            }
+            finally
+            {
+                FieldWorld.Server.ClearAnswers();
+                UIManager.MainUIVisible = true;
+                FieldWorld.Leave();
+            }
+        }
+    }
+}
