@@ -8,7 +8,8 @@ namespace Game.Tests.Jobs.FieldBattle
     public class ChalDungeonJobTests
     {
         // the dungeon reception (NPC 30 of field 99, type Dungeon) opens the dungeon choice (evolution / challenge) where
-        // this language may use both, names the challenge dungeon from the string table, and its close gives the field back
+        // this language may use both, is handed the NPC (its campaign mark read from the challenge dungeon table), names the
+        // challenge dungeon from the string table, and its close gives the field back
         [Fact]
         public void DungeonReceptionOffersTheChallengeDungeonAndClosesBackToTheField()
         {
@@ -21,6 +22,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 DungeonSelectMenu menu = null;
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<DungeonSelectMenu>()) != null, 5f), "the dungeon choice did not open");
                 Assert.False(UIManager.MainUIVisible);
+                Assert.Equal(30, menu.npcElement.npcNo);
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.NPC_DUNGEONCHA_SELECTMENU),
                     menu.transform.Find("ChallengeDungeonButton/Label").GetComponent<UILabel>().text);
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.NPC_EVO_DUNGEON_SELECTMENU),
