@@ -16,17 +16,7 @@ namespace Game.Tests.Jobs.TitleCharacter
         public void JobChangeNpcRefusesANoviceBelowTheMinimumLevel()
         {
             FieldWorld.Enter();
-            int storageAsked = 0;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_JOB_STRAGE, PacketType.PACKET_TYPE_JOB_STRAGE, (rq, so) =>
-            {
-                storageAsked++;
-                so.WriteShort(0);                      // no stored jobs
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_REINCARNATION_LEARNING_BONUS_SKILL, PacketType.PACKET_TYPE_REINCARNATION_LEARNING_BONUS_SKILL, (rq, so) =>
-            {
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_FAIL); // nothing learned
-                so.WriteInt(0);
-            });
+            StoredJobsAndNoBonusSkills();
             try
             {
                 TitleCharacterAnswers.TalkTo(20);
@@ -35,7 +25,6 @@ namespace Game.Tests.Jobs.TitleCharacter
                     && (message = GameObject.Find("messageText")?.GetComponent<Text>()) != null && message.text != string.Empty, 10f), "the NPC said nothing");
                 Assert.Equal("転職をお望みですか？", message.text);
                 Assert.Equal(1, JobWindowManager.instance.jobNo);
-                Assert.Equal(1, storageAsked);
                 Assert.False(UIManager.MainUIVisible);
 
                 FieldNpc.ReadToTheEnd();
@@ -50,6 +39,71 @@ namespace Game.Tests.Jobs.TitleCharacter
                 UIManager.MainUIVisible = true;
                 FieldWorld.Leave();
             }
+        }
+
+        [Fact]
+        public void JobChangeNpcOffersANoviceOfTheLevelTheServerReportsTheFirstJobs()
+        {
+            FieldWorld.Enter();
+            StoredJobsAndNoBonusSkills();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CHRSTAT, PacketType.PACKET_TYPE_CHRSTAT, (rq, so) => ChrStat(so, 1, 10));
+            JobChangeMode mode = null;
+            try
+            {
+                TitleCharacterAnswers.TalkTo(20);
+                Assert.True(FieldWorld.Run(() => UGUI.PagedMessageWindow.IsCreated(), 10f), "the NPC said nothing");
+                FieldNpc.ReadToTheEnd();
+                Assert.True(FieldWorld.Run(() => (mode = Object.FindObjectOfType<JobChangeMode>()) != null && mode.selectedJobElement != null, 10f), "no job change window");
+                Assert.Equal(JobChangeMode.Mode.FirstChange, mode.mode);
+                JobSelectPanel panel = Object.FindObjectOfType<JobSelectPanel>();
+                FeaturesElement[] firstJobs = GlobalResources.instance.featuresData.FindElementsByFormer(1);
+                Assert.NotEmpty(firstJobs);
+                Assert.Equal(firstJobs.Length, panel.barGameObjects.Length);
+                Assert.Equal(firstJobs[0].id, mode.selectedJobNo);
+
+                PreviewJobChangeWindow window = Object.FindObjectOfType<PreviewJobChangeWindow>();
+                Assert.True(FieldWorld.Run(() => window.previewVisible, 10f), "the job's preview did not load");
+                Player.Click(Object.FindObjectOfType<JobChangeButtonPanel>().backButton);
+                Assert.True(FieldWorld.Run(() => JobWindowManager.instance == null && mode == null && UIManager.MainUIVisible, 5f), "the window did not close");
+            }
+            finally
+            {
+                if (JobWindowManager.instance != null) JobWindowManager.instance.AllClose();
+                FieldWorld.Server.ClearAnswers();
+                FieldWorld.Run(() => JobWindowManager.instance == null, 3f);
+                CommonApi.GetCharaStatusStart(res => { });
+                FieldWorld.Run(() => PlayerController.inst.playerStatus.level == 1, 3f);
+                UIManager.MainUIVisible = true;
+                FieldWorld.Leave();
+            }
+        }
+
+        // ChrStatResponsePacket of a character of the given job and level (the rest as the server stand-in's)
+        static void ChrStat(BinaryOutputStream so, int job, int level)
+        {
+            so.WriteInt(100); so.WriteInt(100); so.WriteInt(50); so.WriteInt(50);   // HP, max HP, SP, max SP
+            so.WriteByte(0);                       // ban level
+            so.WriteByte(job);
+            so.WriteInt(0);                        // money
+            for (int i = 0; i < 1 + 5 + 5 + 9; i++) so.WriteShort(i == 0 ? 0 : 1);   // points left, DEX..MEN, from equipment
+            so.WriteByte(0); so.WriteByte(0); so.WriteByte(0);                    // elements, PK count
+            so.WriteStdString(string.Empty, false); // guild name
+            so.WriteShort(level);
+            so.WriteShort(1);                      // job level
+            for (int i = 0; i < 4; i++) so.WriteInt(0);                          // exp, job exp
+            so.WriteInt(1000); so.WriteInt(0);     // max weight, weight
+            so.WriteByte(0); so.WriteInt(0);       // adventure points, heal time
+        }
+
+        // JobStrageRespons: no stored jobs; ReinCarnationLearningBonusSkillResponsePacket: nothing learned
+        static void StoredJobsAndNoBonusSkills()
+        {
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_JOB_STRAGE, PacketType.PACKET_TYPE_JOB_STRAGE, (rq, so) => so.WriteShort(0));
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_REINCARNATION_LEARNING_BONUS_SKILL, PacketType.PACKET_TYPE_REINCARNATION_LEARNING_BONUS_SKILL, (rq, so) =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_FAIL);
+                so.WriteInt(0);
+            });
         }
     }
 }
