@@ -8,7 +8,8 @@ namespace Game.Tests.Jobs.TitleCharacter
 {
     // The job change NPC: the window asks the server for the character's status and stored jobs; a novice hears the
     // NPC's words, and below the first job change's minimum level (5 without a const row) the window closes without
-    // offering the change.
+    // offering the change; at the level the server reports above it, the first job change window offers the jobs after
+    // the novice and sends the change of the selected one.
     [Collection("Field")]
     public class JobChangeJobTests
     {
@@ -63,7 +64,27 @@ namespace Game.Tests.Jobs.TitleCharacter
 
                 PreviewJobChangeWindow window = Object.FindObjectOfType<PreviewJobChangeWindow>();
                 Assert.True(FieldWorld.Run(() => window.previewVisible, 10f), "the job's preview did not load");
-                Player.Click(Object.FindObjectOfType<JobChangeButtonPanel>().backButton);
+                // OK asks first; yes sends the change of the selected job; the server's refusal is told and the window comes back
+                var asked = new System.Collections.Generic.List<int>();
+                FieldWorld.Server.Answer(PacketType.PACKET_TYPE_JOB_CHANGE_KBN, PacketType.PACKET_TYPE_JOB_CHANGE_KBN, (rq, so) =>
+                {
+                    asked.Add(rq.ReadInt());
+                    so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_FAIL);
+                });
+                OKWindow[] before = Object.FindObjectsOfType<OKWindow>();
+                JobChangeButtonPanel buttons = Object.FindObjectOfType<JobChangeButtonPanel>();
+                Player.Click(buttons.okayButton);
+                YesNoWindow question = null;
+                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoWindow>()) != null && !window.visible, 5f), "no confirmation");
+                Player.Click(question.transform.Find("YesButton").gameObject);
+                OKWindow refusal = null;
+                Assert.True(FieldWorld.Run(() => (refusal = NewOkWindow(before)) != null, 5f), "the refusal was not told");
+                Assert.Equal(new[] { firstJobs[0].id }, asked.ToArray());
+                Player.Click(refusal.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window.visible && NewOkWindow(before) == null, 5f), "the window did not come back");
+
+                Player.RunFrames(1);
+                Player.Click(buttons.backButton);
                 Assert.True(FieldWorld.Run(() => JobWindowManager.instance == null && mode == null && UIManager.MainUIVisible, 5f), "the window did not close");
             }
             finally
@@ -104,6 +125,14 @@ namespace Game.Tests.Jobs.TitleCharacter
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_FAIL);
                 so.WriteInt(0);
             });
+        }
+
+        // an OK window opened since
+        static OKWindow NewOkWindow(OKWindow[] before)
+        {
+            foreach (OKWindow w in Object.FindObjectsOfType<OKWindow>())
+                if (System.Array.IndexOf(before, w) < 0 && w.gameObject.activeInHierarchy) return w;
+            return null;
         }
     }
 }
