@@ -99,6 +99,41 @@ namespace Game.Tests.Jobs.TitleCharacter
             }
         }
 
+        // job2: a first job at the second job change's level (50 without a const row) that is not unlocked is told so,
+        // and with too little job exp (100000 without a const row) the NPC closes without offering the release
+        [Fact]
+        public void SecondJobChangeNpcRefusesTheReleaseWithTooLittleJobExp()
+        {
+            FieldWorld.Enter();
+            StoredJobsAndNoBonusSkills();
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CHRSTAT, PacketType.PACKET_TYPE_CHRSTAT, (rq, so) => ChrStat(so, 2, 50));
+            try
+            {
+                TitleCharacterAnswers.TalkTo(21);
+                bool opened = false, offered = false;
+                Assert.True(FieldWorld.Run(() =>
+                {
+                    opened |= JobWindowManager.instance != null;
+                    offered |= Object.FindObjectOfType<YesNoWindowWithFrame>() != null || Object.FindObjectOfType<JobChangeMode>() != null;
+                    if (UGUI.PagedMessageWindow.IsCreated()) FieldNpc.ReadToTheEnd();
+                    return opened && JobWindowManager.instance == null && UIManager.MainUIVisible;
+                }, 15f), "the window did not close");
+                Assert.False(offered);
+                Assert.Null(Object.FindObjectOfType<JobChangeMode>());
+            }
+            finally
+            {
+                UGUI.PagedMessageWindow.DestroyWindow();
+                if (JobWindowManager.instance != null) JobWindowManager.instance.AllClose();
+                FieldWorld.Server.ClearAnswers();
+                FieldWorld.Run(() => JobWindowManager.instance == null, 3f);
+                CommonApi.GetCharaStatusStart(res => { });
+                FieldWorld.Run(() => PlayerController.inst.playerStatus.level == 1, 3f);
+                UIManager.MainUIVisible = true;
+                FieldWorld.Leave();
+            }
+        }
+
         // ChrStatResponsePacket of a character of the given job and level (the rest as the server stand-in's)
         static void ChrStat(BinaryOutputStream so, int job, int level)
         {
