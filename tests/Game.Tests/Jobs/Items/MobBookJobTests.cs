@@ -8,7 +8,7 @@ namespace Game.Tests.Jobs.Items
     public class MobBookJobTests
     {
         [Fact]
-        public void MobBookFromTheMenuShowsItsMenuOnceTheClearedQuestsAreReadAndItsCloseButtonGivesTheMainUIBack()
+        public void MobBookFromTheMenuListsTheMobBookRacesAndItsCloseButtonGivesTheMainUIBack()
         {
             FieldWorld.Enter();
             int questListAsked = 0;
@@ -26,6 +26,17 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<MobBook.MenuWindow>()) != null, 10f));
                 Assert.Equal(1, questListAsked);
                 Assert.False(UIManager.MainUIVisible);
+
+                // the race menu lists the races of ServerResources/dat/MonsterRaces.json shown in the mob book
+                menu.OnChildClick(menu.transform.Find("m_race_button").gameObject);
+                MobBook.RaceSelectWindow races = null;
+                Assert.True(FieldWorld.Run(() => (races = Object.FindObjectOfType<MobBook.RaceSelectWindow>()) != null && menu == null, 5f));
+                MobBook.RaceBar[] bars = null;
+                Assert.True(FieldWorld.Run(() => (bars = races.GetComponentsInChildren<MobBook.RaceBar>()).Length > 0, 5f));
+                Assert.Equal(new byte[] { 1 }, System.Array.ConvertAll(bars, b => ((MobBook.RaceBar.BarMetaData)b.MetaData).id));
+                Assert.Equal("Beasts", bars[0].transform.Find("m_name_label").GetComponent<UILabel>().text);
+                races.OnBackKey();
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<MobBook.MenuWindow>()) != null, 5f));
 
                 menu.OnBackKey();
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<MobBook.MenuWindow>() == null, 5f));
