@@ -68,6 +68,14 @@ namespace Game.Tests.Support
             return GameSystem.inst.nowWindowManager;
         }
 
+        // talks to an NPC of ServerResources/dat/NPCs.json as a tap on it does (NPCController's dispatch by the NPC's type,
+        // with no field object of its own); the talk event the dispatch reports first is answered OK
+        public static void TalkTo(int npcNo)
+        {
+            Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+            GameSystem.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(GlobalResources.instance.npcData.find(npcNo), 0, null));
+        }
+
         // closes what a test left open, so that the next test finds the main menu free
         public static void Leave()
         {

@@ -16,7 +16,7 @@ namespace Game.Tests.Jobs.Items
             try
             {
                 // the craftsman of shop 1: recipe 1 (category 薬) is his; the evolution recipe belongs to no NPC shop
-                ItemServer.TalkTo(5003);
+                FieldWorld.TalkTo(5003);
                 CreateItemBar[] bars = null;
                 Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<CreateItemBar>().Where(b => b.gameObject.activeInHierarchy).ToArray()).Length > 0, 10f));
                 Assert.Equal(new[] { "薬" }, bars.Select(b => b.transform.Find("Label").GetComponent<UILabel>().text).ToArray());

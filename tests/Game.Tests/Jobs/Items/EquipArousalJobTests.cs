@@ -14,7 +14,7 @@ namespace Game.Tests.Jobs.Items
             ItemServer.AnswerBag(new ItemServer.Item(601, 2001, 1));
             try
             {
-                ItemServer.TalkTo(5002);           // the blacksmith
+                FieldWorld.TalkTo(5002);           // the blacksmith
                 UpgradeUISelectMenu menu = null;
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<UpgradeUISelectMenu>()) != null && menu.transform.Find("ArousalButton").gameObject.activeSelf, 10f));
                 Player.Click(menu.transform.Find("ArousalButton").gameObject);

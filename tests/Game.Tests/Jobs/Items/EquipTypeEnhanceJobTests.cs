@@ -16,7 +16,7 @@ namespace Game.Tests.Jobs.Items
             // (the server stand-in answers the equipment list itself: nothing is worn)
             try
             {
-                ItemServer.TalkTo(5002);           // the blacksmith
+                FieldWorld.TalkTo(5002);           // the blacksmith
                 UpgradeUISelectMenu menu = null;
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<UpgradeUISelectMenu>()) != null && menu.transform.Find("TypeEnhanceButton").gameObject.activeSelf, 10f));
                 Player.Click(menu.transform.Find("TypeEnhanceButton").gameObject);

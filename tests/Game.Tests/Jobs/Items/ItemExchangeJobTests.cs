@@ -16,7 +16,7 @@ namespace Game.Tests.Jobs.Items
             try
             {
                 // the exchanger of shop 1: category 1 trades a potion for 3 slime jellies; the bag holds 7 of them
-                ItemServer.TalkTo(5004);
+                FieldWorld.TalkTo(5004);
                 ItemExchange.LineupBar.BarMetaData[] lineup = null;
                 Assert.True(FieldWorld.Run(() => (lineup = Object.FindObjectsOfType<ItemExchange.LineupBar>().Where(b => b.gameObject.activeInHierarchy && b.MetaData != null)
                     .Select(b => (ItemExchange.LineupBar.BarMetaData)b.MetaData).ToArray()).Length > 0, 10f));

@@ -31,14 +31,6 @@ namespace Game.Tests.Jobs.Items
             FieldWorld.Leave();
         }
 
-        // talks to an NPC of ServerResources/dat/NPCs.json: its service, as the NPC dispatch runs it when the player taps him
-        // (the talk achievement the dispatch reports first is answered OK)
-        public static void TalkTo(int npcNo)
-        {
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
-            GameSystem.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(GlobalResources.instance.npcData.find(npcNo), 0, null));
-        }
-
         // answers the bag by page (the whole list the login reads, and the equipment list, the server stand-in answers
         // itself: nothing worn), the full list, garage and case lists, unique item info and the buff lists; first it
         // forgets the answers earlier tests left in the shared world (e.g. an equipment list wearing other items)

@@ -22,7 +22,7 @@ namespace Game.Tests.Jobs.Items
             });
             try
             {
-                ItemServer.TalkTo(5005);           // the recycler
+                FieldWorld.TalkTo(5005);           // the recycler
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<RecyclePoint.RecyclePointTopMenu>() != null, 10f));
                 Assert.Equal(1234, RecyclePoint.RecyclePointManager.instance.PossessionRecyclePoint);
             }

@@ -15,7 +15,7 @@ namespace Game.Tests.Jobs.Items
             ItemServer.Garage.Add(new ItemServer.Item(701, 2001, 1));
             try
             {
-                ItemServer.TalkTo(5001);           // the warehouse keeper
+                FieldWorld.TalkTo(5001);           // the warehouse keeper
                 WarehouseDepositWindow deposit = null;
                 WarehouseDrawerWindow drawer = null;
                 Assert.True(FieldWorld.Run(() => (deposit = Object.FindObjectOfType<WarehouseDepositWindow>()) != null && deposit.IsInit

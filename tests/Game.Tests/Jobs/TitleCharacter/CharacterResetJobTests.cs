@@ -26,7 +26,7 @@ namespace Game.Tests.Jobs.TitleCharacter
             TitleCharacterAnswers.EmptyBag();
             try
             {
-                TitleCharacterAnswers.TalkTo(8);
+                FieldWorld.TalkTo(8);
                 CopperCoinGashaYesNoWindow question = null;
                 Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<CopperCoinGashaYesNoWindow>()) != null, 5f));
                 Assert.Equal(0, resets);
@@ -54,7 +54,7 @@ namespace Game.Tests.Jobs.TitleCharacter
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_EVENT_CHARACTER_RESET, PacketType.PACKET_TYPE_EVENT_CHARACTER_RESET, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_FAIL));
             try
             {
-                TitleCharacterAnswers.TalkTo(8);
+                FieldWorld.TalkTo(8);
                 CopperCoinGashaYesNoWindow question = null;
                 Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<CopperCoinGashaYesNoWindow>()) != null, 5f));
                 Player.Click(question.transform.Find("YesButton").gameObject);

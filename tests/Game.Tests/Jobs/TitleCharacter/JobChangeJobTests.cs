@@ -20,7 +20,7 @@ namespace Game.Tests.Jobs.TitleCharacter
             StoredJobsAndNoBonusSkills();
             try
             {
-                TitleCharacterAnswers.TalkTo(20);
+                FieldWorld.TalkTo(20);
                 Text message = null;
                 Assert.True(FieldWorld.Run(() => JobWindowManager.instance != null && UGUI.PagedMessageWindow.IsCreated()
                     && (message = GameObject.Find("messageText")?.GetComponent<Text>()) != null && message.text != string.Empty, 10f), "the NPC said nothing");
@@ -51,7 +51,7 @@ namespace Game.Tests.Jobs.TitleCharacter
             JobChangeMode mode = null;
             try
             {
-                TitleCharacterAnswers.TalkTo(20);
+                FieldWorld.TalkTo(20);
                 Assert.True(FieldWorld.Run(() => UGUI.PagedMessageWindow.IsCreated(), 10f), "the NPC said nothing");
                 FieldNpc.ReadToTheEnd();
                 Assert.True(FieldWorld.Run(() => (mode = Object.FindObjectOfType<JobChangeMode>()) != null && mode.selectedJobElement != null, 10f), "no job change window");
@@ -109,7 +109,7 @@ namespace Game.Tests.Jobs.TitleCharacter
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CHRSTAT, PacketType.PACKET_TYPE_CHRSTAT, (rq, so) => ChrStat(so, 2, 50));
             try
             {
-                TitleCharacterAnswers.TalkTo(21);
+                FieldWorld.TalkTo(21);
                 bool opened = false, offered = false;
                 Assert.True(FieldWorld.Run(() =>
                 {

@@ -19,7 +19,7 @@ namespace Game.Tests.Jobs.TitleCharacter
             OKWindow[] before = Object.FindObjectsOfType<OKWindow>();
             try
             {
-                TitleCharacterAnswers.TalkTo(7);
+                FieldWorld.TalkTo(7);
                 OKWindow guide = null;
                 Assert.True(FieldWorld.Run(() => (guide = NewOkWindow(before)) != null, 5f));
                 Assert.Null(Object.FindObjectOfType<ReincarnationWindow>());

@@ -46,15 +46,5 @@ namespace Game.Tests.Jobs.TitleCharacter
                 so.WriteShort(0);
             });
         }
-    
-
-        // talks to an NPC of the master data as a tap on it does (NPCController's dispatch by the NPC's type); the talk
-        // event is reported to the server first (AchieveEventResponsePacket: OK)
-        public static void TalkTo(int npcNo)
-        {
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
-            NPCElement npc = GlobalResources.instance.npcData.find(npcNo);
-            GameSystem.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(npc, 0, (FieldPlayerController)PlayerController.inst));
-        }
     }
 }
