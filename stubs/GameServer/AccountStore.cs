@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 namespace GameServer
 {
     // A game account: made by the sign-in service the first time a platform id (gid) signs in.
-    public class Account
+    public partial class Account
     {
         public string Gid;                 // "<platform>_<user id>" the sign-in hash was made over
         public string GarnorexId;          // 10 characters: the id the web API and AUTH carry
@@ -20,7 +20,7 @@ namespace GameServer
     }
 
     // A character of an account, as CHRADD made it.
-    public class Character
+    public partial class Character
     {
         public int No;
         public string Name;

@@ -10,7 +10,7 @@ namespace GameServer
     // Frames both ways as GameConnection.MakeFullPacket writes them: u8 sequence, u16 (BE) size of what follows,
     // the packet type (u8 when <= 0xFF, else 0x01 then u16 BE), the body. Request bodies are read in the order the
     // game's request classes write them; answers are written in the order the game's response classes read them.
-    public class GameSession
+    public partial class GameSession
     {
         readonly Server m_Server;
         readonly GameListener m_Listener;
@@ -184,9 +184,37 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_MOVE_DETAIL: MoveDetail(request); break;
                 case PacketType.PACKET_TYPE_MAIL_LOAD: MailLoad(request); break;
                 case PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN: LerningSkillLoad(request); break;
-                default: SendError(type, ServerApiResult.GAMEAPIRESULT_FAIL); break;
+                default:
+                    bool handled = false;
+                    HandleTitle(type, request, ref handled);
+                    HandleGrowth(type, request, ref handled);
+                    HandleField(type, request, ref handled);
+                    HandleItems(type, request, ref handled);
+                    HandleGuild(type, request, ref handled);
+                    HandleShopSocial(type, request, ref handled);
+                    HandlePvpQuests(type, request, ref handled);
+                    if (!handled) SendError(type, ServerApiResult.GAMEAPIRESULT_FAIL);
+                    break;
             }
         }
+
+        // the requests of one area's jobs, answered in GameSession.<area>.cs; each sets handled when it answered the request
+        partial void HandleTitle(PacketType type, BinaryInputStream request, ref bool handled);
+        partial void HandleGrowth(PacketType type, BinaryInputStream request, ref bool handled);
+        partial void HandleField(PacketType type, BinaryInputStream request, ref bool handled);
+        partial void HandleItems(PacketType type, BinaryInputStream request, ref bool handled);
+        partial void HandleGuild(PacketType type, BinaryInputStream request, ref bool handled);
+        partial void HandleShopSocial(PacketType type, BinaryInputStream request, ref bool handled);
+        partial void HandlePvpQuests(PacketType type, BinaryInputStream request, ref bool handled);
+
+        // the commands of one area's jobs, answered in GameSession.<area>.cs in the same way
+        partial void CommandTitle(string command, string args, ref bool handled);
+        partial void CommandGrowth(string command, string args, ref bool handled);
+        partial void CommandField(string command, string args, ref bool handled);
+        partial void CommandItems(string command, string args, ref bool handled);
+        partial void CommandGuild(string command, string args, ref bool handled);
+        partial void CommandShopSocial(string command, string args, ref bool handled);
+        partial void CommandPvpQuests(string command, string args, ref bool handled);
 
         // ---- requests ----
 
@@ -360,6 +388,15 @@ namespace GameServer
                     SendCommand(command, "0");
                     break;
                 default:
+                    bool handled = false;
+                    CommandTitle(command, args, ref handled);
+                    CommandGrowth(command, args, ref handled);
+                    CommandField(command, args, ref handled);
+                    CommandItems(command, args, ref handled);
+                    CommandGuild(command, args, ref handled);
+                    CommandShopSocial(command, args, ref handled);
+                    CommandPvpQuests(command, args, ref handled);
+                    if (handled) break;
                     m_Server.Log("[game] " + m_Name + " command " + command + " not handled");
                     SendError(PacketType.PACKET_TYPE_COMMAND, ServerApiResult.GAMEAPIRESULT_FAIL);
                     break;
