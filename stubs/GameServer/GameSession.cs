@@ -184,6 +184,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_MOVE_DETAIL: MoveDetail(request); break;
                 case PacketType.PACKET_TYPE_MAIL_LOAD: MailLoad(request); break;
                 case PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN: LerningSkillLoad(request); break;
+                case PacketType.PACKET_TYPE_ACHIEVE_EVENT: AchieveEventTaken(request); break;
                 default:
                     bool handled = false;
                     HandleTitle(type, request, ref handled);
@@ -658,6 +659,16 @@ namespace GameServer
                 so.WriteShort(0);                      // titles cleared
                 so.WriteBool(false);                   // no titles in progress
             });
+        }
+
+        // AchieveEventRequest (event, parameter: the NPC talked to, ...): AchieveEventResponsePacket; the event is taken (no title
+        // counts events here)
+        void AchieveEventTaken(BinaryInputStream request)
+        {
+            int ev = request.ReadShort();
+            long param = request.ReadLongLong();
+            m_Server.Log("[game] " + m_Name + " achieve event " + ev + " " + param);
+            Send(PacketType.PACKET_TYPE_ACHIEVE_EVENT, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
         }
 
         // FortInfoListResponse: this server holds no siege forts

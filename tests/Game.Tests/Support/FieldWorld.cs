@@ -69,10 +69,9 @@ namespace Game.Tests.Support
         }
 
         // talks to an NPC of ServerResources/dat/NPCs.json as a tap on it does (NPCController's dispatch by the NPC's type,
-        // with no field object of its own); the talk event the dispatch reports first is answered OK
+        // with no field object of its own)
         public static void TalkTo(int npcNo)
         {
-            Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             GameSystem.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(GlobalResources.instance.npcData.find(npcNo), 0, null));
         }
 

@@ -7,11 +7,9 @@ namespace Game.Tests.Jobs.FieldBattle
     // the talk button (Z, the pad's Fire4), then reading the NPC's words to their end
     static class FieldNpc
     {
-        // the server's part: every talk is reported to it (AchieveEventRequest NPC_TALK) and answered OK
+        // every talk is reported to the server (AchieveEventRequest NPC_TALK), which answers it OK
         public static void Talk(int npcNo)
         {
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) =>
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             NPCController npc = null;
             FieldWorld.Run(() => (npc = Find(npcNo)) != null && npc.IsForceDisp, 10f);
             // a step first, as the player walks up to it: it ends the weapon's sheathing that an idle spell starts (which takes the
