@@ -43,6 +43,7 @@ namespace GameServer
         public float[] Rotation = new float[3];
         public int HomeFieldNo;            // 0 until a home is saved (ChangeHome)
         public int HomeEntrance;
+        public byte AutoHuntStatus;        // 0 stopped, 1 hunting, 2 paused (AUTO_HUNT_CHANGE_STATUS)
     }
 
     // A Norvelin platform account (phone number and password), made by /game/register.

@@ -46,6 +46,28 @@ namespace GameServer
             }
         }
 
+        // the rows of a table, each as column name -> value (the game server reads the master data it acts on this way)
+        public static List<Dictionary<string, JToken>> Rows(string json)
+        {
+            JObject spec = JObject.Parse(json);
+            var names = new List<string>();
+            foreach (var column in (JArray)spec["columns"] ?? new JArray())
+            {
+                names.Add(((string)column).Split(' ')[1]);
+            }
+            var rows = new List<Dictionary<string, JToken>>();
+            foreach (JArray row in (JArray)spec["rows"] ?? new JArray())
+            {
+                var values = new Dictionary<string, JToken>();
+                for (int i = 0; i < names.Count && i < row.Count; i++)
+                {
+                    values[names[i]] = row[i];
+                }
+                rows.Add(values);
+            }
+            return rows;
+        }
+
         static byte[] WriteTable(int version, List<byte[]> elements)
         {
             var bytes = new ByteArrayOutputStream();

@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: one client connection of the TCP game server (framing, then one answer per request).
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -185,6 +186,10 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_MAIL_LOAD: MailLoad(request); break;
                 case PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN: LerningSkillLoad(request); break;
                 case PacketType.PACKET_TYPE_ACHIEVE_EVENT: AchieveEventTaken(request); break;
+                case PacketType.PACKET_TYPE_EMOTION_LIST: EmotionList(); break;
+                case PacketType.PACKET_TYPE_MOBFIELDOUT: MobfieldOut(); break;
+                case PacketType.PACKET_TYPE_AUTO_HUNT_CHANGE_STATUS: AutoHuntChangeStatus(request); break;
+                case PacketType.PACKET_TYPE_MOBFIELD_INFO: MobfieldInfo(request); break;
                 default:
                     bool handled = false;
                     HandleTitle(type, request, ref handled);
@@ -487,7 +492,9 @@ namespace GameServer
             int characterNo = request.ReadInt();
             request.ReadInt();                         // room
 
-            Character c = m_Server.Accounts.FindCharacter(m_Account, characterNo);
+            // character 0: the account's own character, the one this connection chose or the last one in a field (a field or
+            // channel change logs in again on a new connection without CHRCHANGE)
+            Character c = m_Server.Accounts.FindCharacter(m_Account, characterNo != 0 ? characterNo : Character != null ? Character.No : m_Account.LastLoginCharacterNo);
             int seat = c != null ? (Seat != 0 ? Seat : m_Listener.AllocateSeat(this)) : 0;
             if (c == null || seat == 0)
             {
@@ -669,6 +676,68 @@ namespace GameServer
             long param = request.ReadLongLong();
             m_Server.Log("[game] " + m_Name + " achieve event " + ev + " " + param);
             Send(PacketType.PACKET_TYPE_ACHIEVE_EVENT, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+        }
+
+        // MobfieldInfoRequest (field, 0 = the character's): MobfieldInfoRespons, each channel of the field with its traffic
+        // (the characters in it against the field's capacity in Fields.json)
+        void MobfieldInfo(BinaryInputStream request)
+        {
+            int fieldNo = request.ReadInt();
+            if (fieldNo == 0 && Character != null)
+            {
+                fieldNo = Character.FieldNo;
+            }
+            int capacity = 0;
+            foreach (var row in m_Server.Table("Fields"))
+            {
+                if ((int)row["field_no"] == fieldNo) capacity = (int)row["capacity"];
+            }
+            int channels = m_Server.Settings.Channels;
+            Send(PacketType.PACKET_TYPE_MOBFIELD_INFO, so =>
+            {
+                so.WriteShort(channels);
+                for (int ch = 1; ch <= channels; ch++)
+                {
+                    int players = m_Listener.InField(fieldNo, null).Count(s => s.m_Channel == ch);
+                    so.WriteByte(0);
+                    so.WriteByte(ch);
+                    so.WriteInt(fieldNo);
+                    so.WriteShort(capacity > 0 ? Math.Min(100, players * 100 / capacity) : 100);
+                }
+            });
+        }
+
+        // AccountEmotionListResponsePacket: the face emotions the account may use; nothing on this server unlocks one
+        void EmotionList()
+        {
+            Send(PacketType.PACKET_TYPE_EMOTION_LIST, so => so.WriteInt(0));
+        }
+
+        // MobfieldOutRequest: the character leaves its field (logout, or before a world change); MobfieldOutResponse with
+        // the seat it left
+        void MobfieldOut()
+        {
+            int seat = Seat;
+            Seat = 0;
+            m_Server.Log("[game] " + m_Name + " MOBFIELDOUT seat " + seat);
+            Send(PacketType.PACKET_TYPE_MOBFIELDOUT, so =>
+            {
+                so.WriteByte(seat & 0xFF);
+                so.WriteByte(seat >> 8);
+            });
+        }
+
+        // AutoHuntChangeStatusRequest (0 stopped, 1 hunting, 2 paused): the character's auto-hunt status; AutoHuntChageStatusResponse
+        void AutoHuntChangeStatus(BinaryInputStream request)
+        {
+            byte status = request.ReadByte();
+            if (Character == null)
+            {
+                Send(PacketType.PACKET_TYPE_AUTO_HUNT_CHANGE_STATUS, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE));
+                return;
+            }
+            Character.AutoHuntStatus = status;
+            Send(PacketType.PACKET_TYPE_AUTO_HUNT_CHANGE_STATUS, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
         }
 
         // FortInfoListResponse: this server holds no siege forts

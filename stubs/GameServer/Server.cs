@@ -1,7 +1,9 @@
 // Stand-in for the game's servers: starts and stops the game server (TCP) and the HTTP server, both on 127.0.0.1.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Xml;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -144,6 +146,13 @@ namespace GameServer
             }
             Log("[server] no Resources/data/ServerSetting with a Version: answering 0.0.0.0");
             return "0.0.0.0";
+        }
+
+        // the rows of the master-data table ServerResources/dat/<name>.json (none when there is no such file), read when asked
+        internal List<Dictionary<string, JToken>> Table(string name)
+        {
+            string file = ResourceDir != null ? Path.Combine(ResourceDir, "dat", name + ".json") : null;
+            return file != null && File.Exists(file) ? DatTable.Rows(File.ReadAllText(file)) : new List<Dictionary<string, JToken>>();
         }
 
         // logs an answer as the client will see it: read back with the game's ResponsePacket.CreatePacket

@@ -23,6 +23,9 @@ namespace GameServer
         // the server group this server belongs to (told to the client by WVW_GET_SERVER_INFO)
         public int ServerGroupNo = 120;
 
+        // the channels of every field (1..Channels; MOBFIELD_INFO lists them)
+        public int Channels = 3;
+
         // how many characters one account may make (CHRLIST max, CHRADD refuses past it)
         public int MaxCharacters = 4;
 
