@@ -43,6 +43,7 @@ namespace GameServer
         public float[] Rotation = new float[3];
         public int HomeFieldNo;            // 0 until a home is saved (ChangeHome)
         public int HomeEntrance;
+        public long RoomUid;               // the room last entered (0: none)
         public byte AutoHuntStatus;        // 0 stopped, 1 hunting, 2 paused (AUTO_HUNT_CHANGE_STATUS)
     }
 

@@ -107,6 +107,20 @@ namespace GameServer
             return 0;
         }
 
+        // a packet to every session whose character sits in a field
+        internal void Push(PacketType type, Action<BinaryOutputStream> writeBody)
+        {
+            GameSession[] sessions;
+            lock (m_Sessions)
+            {
+                sessions = m_Sessions.FindAll(s => s.Seat != 0 && s.Character != null).ToArray();
+            }
+            foreach (var session in sessions)
+            {
+                session.Push(type, writeBody);
+            }
+        }
+
         // the session whose character sits on this seat, or null
         internal GameSession FindBySeat(int seat)
         {

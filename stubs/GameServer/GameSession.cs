@@ -190,6 +190,11 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_MOBFIELDOUT: MobfieldOut(); break;
                 case PacketType.PACKET_TYPE_AUTO_HUNT_CHANGE_STATUS: AutoHuntChangeStatus(request); break;
                 case PacketType.PACKET_TYPE_MOBFIELD_INFO: MobfieldInfo(request); break;
+                case PacketType.PACKET_TYPE_PORTALTOUCH: PortalTouch(request); break;
+                case PacketType.PACKET_TYPE_MAINTOWER_TRANSPORT: MainTowerTransport(request); break;
+                case PacketType.PACKET_TYPE_MOBFIELD_DEADRETURN: MobfieldDeadReturn(request); break;
+                case PacketType.PACKET_TYPE_PVP_MAKE_ROOM: PvpMakeRoom(request); break;
+                case PacketType.PACKET_TYPE_PVP_LIST_ROOM: PvpListRoom(request); break;
                 default:
                     bool handled = false;
                     HandleTitle(type, request, ref handled);
@@ -388,6 +393,10 @@ namespace GameServer
                     Character.HomeFieldNo = int.Parse(home[0]);
                     Character.HomeEntrance = int.Parse(home[1]);
                     SendCommand(command, ((int)ServerApiResult.GAMEAPIRESULT_OK).ToString());
+                    break;
+                case "mapchange":
+                case "mapchange_rpos":
+                    MapChangeCommand(command, args);
                     break;
                 case "GuildRoomOpenCheck":
                     // 0: no guild room opened (this server keeps no guilds)
@@ -628,14 +637,6 @@ namespace GameServer
         void ShopCourseAffect()
         {
             Send(PacketType.PACKET_TYPE_SHOP_COURSE_AFFECT, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE));
-        }
-
-        // PvpRoomDetailRequest (room uid, 0 = the room the character is in): PvpRoomDetailResponsePacket; this server
-        // holds no PvP rooms, so the answer is always "no room"
-        void PvpRoomDetail(BinaryInputStream request)
-        {
-            request.ReadLongLong();                    // room uid
-            Send(PacketType.PACKET_TYPE_PVP_GET_ROOM_DETAIL, so => so.WriteBool(false));
         }
 
         // QuestAcceptListResponse: this server hands out no quests, so none is accepted (the field change asks first)
@@ -1076,6 +1077,12 @@ namespace GameServer
                 so.WriteInt(line);
                 so.WriteShort((int)requestType);
             });
+        }
+
+        // a packet this connection did not ask for (Server.Push)
+        internal void Push(PacketType type, Action<BinaryOutputStream> writeBody)
+        {
+            Send(type, writeBody);
         }
 
         // frames one packet as GameConnection.MakeFullPacket does (with the sequence of the request it answers)

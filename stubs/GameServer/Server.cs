@@ -37,6 +37,10 @@ namespace GameServer
         readonly System.Collections.Concurrent.ConcurrentDictionary<string, Func<string, string>> m_CommandAnswers
             = new System.Collections.Concurrent.ConcurrentDictionary<string, Func<string, string>>();
 
+        // the rooms made (PVP_MAKE_ROOM), by uid
+        readonly Dictionary<long, Room> m_Rooms = new Dictionary<long, Room>();
+        long m_NextRoomUid = 1;
+
         Server()
         {
         }
@@ -93,6 +97,13 @@ namespace GameServer
             m_CommandAnswers[command] = reply;
         }
 
+        // sends a packet unasked to every client whose character is in a field, as the server does for what others do
+        // there (another player's blow, a revive)
+        public void Push(PacketType type, Action<BinaryOutputStream> writeBody)
+        {
+            m_Game.Push(type, writeBody);
+        }
+
         // forgets the answers and command answers given from outside
         public void ClearAnswers()
         {
@@ -108,6 +119,32 @@ namespace GameServer
         internal bool TryAnswer(PacketType request, out (PacketType, Action<BinaryInputStream, BinaryOutputStream>) answer)
         {
             return m_Answers.TryGetValue(request, out answer);
+        }
+
+        internal void AddRoom(Room room)
+        {
+            lock (m_Rooms)
+            {
+                room.Uid = m_NextRoomUid++;
+                m_Rooms[room.Uid] = room;
+            }
+        }
+
+        internal Room FindRoom(long uid)
+        {
+            lock (m_Rooms)
+            {
+                Room room;
+                return m_Rooms.TryGetValue(uid, out room) ? room : null;
+            }
+        }
+
+        internal Room[] Rooms(Predicate<Room> match)
+        {
+            lock (m_Rooms)
+            {
+                return new List<Room>(m_Rooms.Values).FindAll(match).ToArray();
+            }
         }
 
         internal void Log(string text)

@@ -7,21 +7,20 @@ namespace Game.Tests.Jobs.FieldBattle
     [Collection("Field")]
     public class MyTowerJobTests
     {
-        // the client's part of the tower challenge: the exit portal the server spawns (PORTAL_SPAWN, here its answer to
-        // the player's step) stands in the field where the server put it
+        // the client's part of the tower challenge: the exit portal the server spawns (PORTAL_SPAWN, sent unasked) stands in
+        // the field where the server put it
         [Fact]
         public void TowerExitPortalTheServerSpawnsStandsWhereItSaid()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MOVE_DETAIL, PacketType.PACKET_TYPE_PORTAL_SPAWN, (rq, so) =>
-            {
-                so.WriteJavaFloat(-30f);
-                so.WriteJavaFloat(0f);
-                so.WriteJavaFloat(12f);
-            });
             try
             {
-                Input.SetAxis("Vertical", -1f);
+                FieldWorld.Server.Push(PacketType.PACKET_TYPE_PORTAL_SPAWN, so =>
+                {
+                    so.WriteJavaFloat(-30f);
+                    so.WriteJavaFloat(0f);
+                    so.WriteJavaFloat(12f);
+                });
                 GameObject portal = null;
                 Assert.True(FieldWorld.Run(() => (portal = GameObject.Find("portal(MyTowerExit)")) != null, 5f), "no exit portal");
                 Assert.Equal(new Vector3(-30f, 0f, 12f), portal.transform.position);
@@ -29,8 +28,6 @@ namespace Game.Tests.Jobs.FieldBattle
             }
             finally
             {
-                Input.SetAxis("Vertical", 0f);
-                FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MOVE_DETAIL, PacketType.PACKET_TYPE_PING, (rq, so) => { });
                 FieldWorld.Leave();
             }
         }

@@ -1,4 +1,3 @@
-using System.Collections.Concurrent;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -9,61 +8,51 @@ namespace Game.Tests.Jobs.FieldBattle
     public class ReviveJobTests
     {
         // a blow the server reports (HITSKILL on the player's seat, HP down to 0) kills the player: the game offers the
-        // return to the home point, and choosing it (and confirming) asks the server for the dead return to the entrance
+        // return to the home point, and choosing it (and confirming) asks the server for the dead return, which revives the
+        // player at the home point (the lobby, 10001, which the game saves as home at the first login)
         [Fact]
-        public void KilledPlayerIsOfferedTheReturnHomeAndTheServerIsAskedForIt()
+        public void KilledPlayerReturnsToTheHomePointRevived()
         {
             FieldWorld.Enter();
-            PlayerController player = PlayerController.inst;
-            int seat = player.fieldPlayer.SeatId;
-            int blows = 0;
-            var returns = new ConcurrentQueue<bool>();
-            // the player steps into a monster's blow: the server's answer to its move is the hit that kills it
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MOVE_DETAIL, PacketType.PACKET_TYPE_HITSKILL, (rq, so) =>
-            {
-                blows++;
-                so.WriteShort(0);                      // from: no seat (a monster not in view)
-                so.WriteShort(seat);                   // to: the player
-                so.WriteInt(99999);                    // damage
-                so.WriteByte(0);                       // HP left: 0%
-                so.WriteBool(false);
-                so.WriteBool(true);
-                so.WriteByte(0);
-                so.WriteByte(0);
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MOBFIELD_DEADRETURN, PacketType.PACKET_TYPE_MOBFIELD_DEADRETURN, (rq, so) =>
-            {
-                returns.Enqueue(rq.ReadBool());
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_FAIL);
-            });
+            int seat = PlayerController.inst.fieldPlayer.SeatId;
             ReturnHomePointDialog dialog = null;
             try
             {
-                Input.SetAxis("Vertical", -1f);
-                Assert.True(FieldWorld.Run(() => player.IsDead, 5f), "the blow did not kill the player");
-                Input.SetAxis("Vertical", 0f);
+                // a monster's blow, which the server sends unasked
+                FieldWorld.Server.Push(PacketType.PACKET_TYPE_HITSKILL, so =>
+                {
+                    so.WriteShort(0);                      // from: no seat (a monster not in view)
+                    so.WriteShort(seat);                   // to: the player
+                    so.WriteInt(99999);                    // damage
+                    so.WriteByte(0);                       // HP left: 0%
+                    so.WriteBool(false);
+                    so.WriteBool(true);
+                    so.WriteByte(0);
+                    so.WriteByte(0);
+                });
+                Assert.True(FieldWorld.Run(() => PlayerController.inst.IsDead, 5f), "the blow did not kill the player");
                 Assert.True(FieldWorld.Run(() => (dialog = Object.FindObjectOfType<ReturnHomePointDialog>()) != null, 5f), "no return dialog");
-                Assert.Equal(0, player.playerStatus.hp);
+                Assert.Equal(0, PlayerController.inst.playerStatus.hp);
 
                 Player.Click(dialog.transform.Find("m_ReturnButton").gameObject);
                 YesNoExec confirm = null;
                 Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "the return was not confirmed");
                 Player.Click(confirm.transform.Find("Yes").gameObject);
-                Assert.True(FieldWorld.Run(() => returns.Count > 0, 5f), "the return was not asked for");
-                Assert.Equal(new[] { true }, returns.ToArray());
+
+                Assert.True(FieldWorld.Run(() => NetManager.inst.isLoginWorking, 10f), "the player was not taken home");
+                Assert.True(FieldWorld.Run(() => !NetManager.inst.isLoginWorking && NetManager.inst.isLogin && UIManager.MainUIVisible, 30f), "the home point was not entered");
+                Assert.False(PlayerController.inst.IsDead);
+                Assert.Equal(PlayerController.inst.playerStatus.maxHp, PlayerController.inst.playerStatus.hp);
+                Assert.Equal(10001, NetManager.inst.channelFieldNo);
             }
             finally
             {
-                // the server's revive at the entrance, which this server cannot push: as its "revive" command and the
-                // field's reload after it do
-                if (player.IsDead)
+                // back to field 1 for the next tests, by the game's own map change
+                if (NetManager.inst.channelFieldNo != 1)
                 {
-                    player.playerStatus.hp = player.playerStatus.maxHp;
-                    player.Revival(false);
+                    CommonApi.MapChange(1);
+                    FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f);
                 }
-                UIManager.MainUIVisible = true;
-                Input.SetAxis("Vertical", 0f);
-                FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MOVE_DETAIL, PacketType.PACKET_TYPE_PING, (rq, so) => { });
                 FieldWorld.Leave();
             }
         }

@@ -1,4 +1,3 @@
-using System.Collections.Concurrent;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -9,17 +8,12 @@ namespace Game.Tests.Jobs.FieldBattle
     public class TransportJobTests
     {
         // the transporter of field 1 (NPC 3) offers the one destination of its table open to the player (transport 11 to
-        // field 2, 500G; transport 12 waits for quest 900, which the player has not cleared); the player agrees, the game asks the server for that transport, and the server's "not enough money" is shown
+        // field 2, 500G; transport 12 waits for quest 900, which the player has not cleared); the player agrees, the game asks the
+        // server for that transport, and the server's "not enough money" (a new character has 0G) is shown
         [Fact]
         public void TransporterSendsTheChosenDestinationAndShowsTheServersRefusal()
         {
             FieldWorld.Enter();
-            var asked = new ConcurrentQueue<int>();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MAINTOWER_TRANSPORT, PacketType.PACKET_TYPE_MAINTOWER_TRANSPORT, (rq, so) =>
-            {
-                asked.Enqueue(rq.ReadInt());
-                so.WriteInt((int)ServerApiResult.TransportOSaifuOverErr);
-            });
             try
             {
                 FieldNpc.Talk(3);
@@ -35,7 +29,6 @@ namespace Game.Tests.Jobs.FieldBattle
 
                 OkWindowExec refusal = null;
                 Assert.True(FieldWorld.Run(() => (refusal = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the refusal was not shown");
-                Assert.Equal(new[] { 11 }, asked.ToArray());
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.TOWN_TRANSPORTER_MONEY_SHORT),
                     refusal.transform.Find("MessageLabel").GetComponent<UILabel>().text);
 

@@ -1,4 +1,3 @@
-using System.Collections.Concurrent;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -9,26 +8,16 @@ namespace Game.Tests.Jobs.FieldBattle
     public class UserRaidJobTests
     {
         // the raid reception of field 1 (NPC 4) asks the server which raid is open (7), offers the challenge, and on
-        // "yes" asks for a world-boss raid room of that raid; the server's refusal is shown and the field given back
+        // "yes" asks for a world-boss raid room of that raid; the server's refusal (no UserRaids row gives raid 7 a map) is
+        // shown and the field given back
         [Fact]
         public void RaidReceptionAsksForARoomOfTheOpenRaid()
         {
             FieldWorld.Enter();
-            var rooms = new ConcurrentQueue<(int rule, int mode, int mission)>();
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_USER_RAID_START_UID, PacketType.PACKET_TYPE_USER_RAID_START_UID, (rq, so) =>
             {
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
                 so.WriteInt(7);
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_PVP_MAKE_ROOM, PacketType.PACKET_TYPE_PVP_MAKE_ROOM, (rq, so) =>
-            {
-                rq.ReadInt(); rq.ReadInt(); rq.ReadInt(); rq.ReadInt();     // map, members, time limit, wait
-                rq.ReadStdString(true); rq.ReadStdString(false);           // comment, password
-                int rule = rq.ReadInt();
-                rq.ReadInt();                                              // rule option
-                int mode = rq.ReadByte();
-                rooms.Enqueue((rule, mode, rq.ReadInt()));
-                so.WriteInt((int)MapApiResult.PACKET_RES_NG);
             });
             try
             {
@@ -40,7 +29,6 @@ namespace Game.Tests.Jobs.FieldBattle
 
                 OkWindowExec refusal = null;
                 Assert.True(FieldWorld.Run(() => (refusal = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the refusal was not shown");
-                Assert.Equal(new[] { ((int)FieldVsRule.WORLD_BOSS, (int)PvpRoomMode.UserRaid, 7) }, rooms.ToArray());
                 Assert.Equal(StringTable.SystemUI1, refusal.transform.Find("MessageLabel").GetComponent<UILabel>().text);
 
                 Player.Click(refusal.transform.Find("Button").gameObject);

@@ -1,0 +1,199 @@
+// Stand-in for the game's servers: the rooms of dungeons, raids and PvP (made, listed, detailed, entered by a field change).
+using System;
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    // A room as PVP_MAKE_ROOM made it: a map of its own that its members enter with "mapchange <RoomMapBase + uid>".
+    public class Room
+    {
+        public long Uid;
+        public int MapNo;
+        public int MaxJoin, DurationSec, WaitSec;
+        public string Comment, Password, Name;
+        public int Rule, RuleOption;
+        public int Mode;                   // PvpRoomMode
+        public int MissionNo;              // the mode's own number: mission, raid, dungeon
+        public int LvMin, LvMax;
+        public bool InspectionOk;
+        public int TeamType;
+        public int CampaignId;
+        public int OwnerNo;                // the character that made it
+        public readonly List<Character> Members = new List<Character>();
+    }
+
+    public partial class GameSession
+    {
+        // "mapchange <RoomMapBase + room uid>" enters that room's map
+        const long RoomMapBase = 2100000000L;
+
+        // PvpMakeRoomRequest: a room of the asked mode on the asked map (0: the map of the mode's own table, UserRaids for a
+        // raid); PvpMakeRoomResponsePacket PACKET_RES_OK, or PACKET_RES_NG when the map is no field of Fields.json
+        void PvpMakeRoom(BinaryInputStream request)
+        {
+            var room = new Room();
+            room.MapNo = request.ReadInt();
+            room.MaxJoin = request.ReadInt();
+            room.DurationSec = request.ReadInt();
+            room.WaitSec = request.ReadInt();
+            room.Comment = request.ReadStdString(true);
+            room.Password = request.ReadStdString(false);
+            room.Rule = request.ReadInt();
+            room.RuleOption = request.ReadInt();
+            room.Mode = request.ReadByte();
+            room.MissionNo = request.ReadInt();
+            room.LvMin = request.ReadShort();
+            room.LvMax = request.ReadShort();
+            room.InspectionOk = request.ReadBool();
+            room.TeamType = request.ReadByte();
+            request.ReadBool();                        // count mode
+            request.ReadBool();                        // party only
+            request.ReadShort();                       // reincarnations min
+            request.ReadShort();                       // reincarnations max
+            room.Name = request.ReadStdString(true);
+            request.ReadBool();                        // guild only
+            room.CampaignId = request.ReadInt();
+            if (room.MapNo == 0 && room.Mode == (int)PvpRoomMode.UserRaid)
+            {
+                var raid = m_Server.Table("UserRaids").Find(r => (int)r["raid_id"] == room.MissionNo);
+                room.MapNo = raid != null ? (int)raid["field_no"] : 0;
+            }
+            if (Character == null || FieldRow(room.MapNo) == null)
+            {
+                m_Server.Log("[game] " + m_Name + " room of mode " + room.Mode + " refused: no field " + room.MapNo + " in Fields.json");
+                Send(PacketType.PACKET_TYPE_PVP_MAKE_ROOM, so => so.WriteInt((int)MapApiResult.PACKET_RES_NG));
+                return;
+            }
+            room.OwnerNo = Character.No;
+            m_Server.AddRoom(room);
+            m_Server.Log("[game] " + m_Name + " room " + room.Uid + " (mode " + room.Mode + ", " + room.MissionNo + ") on field " + room.MapNo);
+            Send(PacketType.PACKET_TYPE_PVP_MAKE_ROOM, so => so.WriteInt((int)MapApiResult.PACKET_RES_OK));
+        }
+
+        // PvpListRequest (organize, mode, ...): PvpListRoomResponsePacket, the rooms of that mode and the one this character made
+        void PvpListRoom(BinaryInputStream request)
+        {
+            request.ReadByte();                        // organize type
+            int mode = request.ReadByte();
+            Room[] rooms = m_Server.Rooms(r => r.Mode == mode);
+            Room mine = Character != null ? Array.Find(rooms, r => r.OwnerNo == Character.No) : null;
+            Send(PacketType.PACKET_TYPE_PVP_LIST_ROOM, so =>
+            {
+                so.WriteLongLong(mine != null ? mine.Uid : 0);
+                so.WriteShort(rooms.Length);
+                foreach (Room r in rooms)
+                {
+                    so.WriteLongLong(r.Uid);
+                    so.WriteInt((int)r.Uid);           // display no
+                    so.WriteInt(r.MapNo);
+                    so.WriteInt(r.MaxJoin);
+                    so.WriteInt(r.DurationSec);
+                    so.WriteInt(r.WaitSec);
+                    so.WriteStdString(r.Comment, true);
+                    so.WriteInt(r.Members.Count);
+                    so.WriteBool(r.Password.Length > 0);
+                    so.WriteInt(r.Rule);
+                    so.WriteInt(r.RuleOption);
+                }
+                so.WriteBool(true);                    // mission numbers follow
+                foreach (Room r in rooms)
+                {
+                    so.WriteInt(r.MissionNo);
+                }
+            });
+        }
+
+        // the room enters: the character joins the room and goes to its map (the room's uid as the field change's room)
+        void RoomEntry(long uid)
+        {
+            Room room = m_Server.FindRoom(uid);
+            if (room == null)
+            {
+                m_Server.Log("[game] " + m_Name + " mapchange refused: no room " + uid);
+                SendError(PacketType.PACKET_TYPE_COMMAND, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
+                return;
+            }
+            lock (room.Members)
+            {
+                if (!room.Members.Contains(Character)) room.Members.Add(Character);
+            }
+            Character.RoomUid = uid;
+            float angle;
+            float[] position = Entrance(room.MapNo, 0, out angle);
+            ChangeField(room.MapNo, position, angle, (int)uid);
+        }
+
+        // PvpRoomDetailRequest (room uid, 0 = the room the character is in): PvpRoomDetailResponsePacket, "no room" (false)
+        // unless the room is there (in its map for 0)
+        void PvpRoomDetail(BinaryInputStream request)
+        {
+            long uid = request.ReadLongLong();
+            Room room = null;
+            if (uid != 0)
+            {
+                room = m_Server.FindRoom(uid);
+            }
+            else if (Character != null && Character.RoomUid != 0)
+            {
+                room = m_Server.FindRoom(Character.RoomUid);
+                if (room != null && room.MapNo != Character.FieldNo) room = null;
+            }
+            if (room == null)
+            {
+                Send(PacketType.PACKET_TYPE_PVP_GET_ROOM_DETAIL, so => so.WriteBool(false));
+                return;
+            }
+            Character[] members;
+            lock (room.Members)
+            {
+                members = room.Members.ToArray();
+            }
+            Send(PacketType.PACKET_TYPE_PVP_GET_ROOM_DETAIL, so =>
+            {
+                so.WriteBool(true);
+                so.WriteLongLong(room.Uid);
+                so.WriteInt((int)room.Uid);            // display no
+                so.WriteInt(room.MapNo);
+                so.WriteInt(room.MaxJoin);
+                so.WriteInt(room.DurationSec);
+                so.WriteInt(room.WaitSec);
+                so.WriteStdString(room.Comment, false);
+                so.WriteStdString(room.Password, false);
+                so.WriteInt(room.Rule);
+                so.WriteInt(room.RuleOption);
+                so.WriteBool(false);                   // finished
+                so.WriteInt(-1);                       // winning team (none yet)
+                so.WriteByte(0);                       // teams
+                so.WriteByte(members.Length);
+                foreach (Character m in members)
+                {
+                    so.WriteInt(m.No);
+                    so.WriteShort((int)GameConstants.TeamType.Pc);
+                    so.WriteInt(m.Level);
+                    so.WriteInt(m.Job);
+                    so.WriteStdString(m.Name, false);
+                }
+                so.WriteBool(true);                    // a mission's room
+                so.WriteInt(room.MissionNo);
+                so.WriteShort(room.LvMin);
+                so.WriteShort(room.LvMax);
+                so.WriteInt(room.MissionNo);           // the mode's master row (defense, ...)
+                so.WriteBool(room.InspectionOk);
+                so.WriteByte(room.Mode);
+                so.WriteByte(room.TeamType);
+                so.WriteLongLong(0);                   // team 1, team 2 and room search numbers
+                so.WriteLongLong(0);
+                so.WriteLongLong(0);
+                so.WriteInt(0);                        // floor
+                so.WriteInt(room.Mode == (int)PvpRoomMode.UserRaid ? room.MissionNo : 0);
+                so.WriteInt(0);                        // field it was provided from
+                so.WriteInt(-1);                       // finished at (not finished)
+                so.WriteBool(false);                   // league: next game
+                so.WriteBool(false);                   // league: leaving
+                so.WriteInt(0);                        // reincarnations min
+                so.WriteInt(8);                        // reincarnations max
+                so.WriteStdString(room.Name, false);
+            });
+        }
+    }
+}
