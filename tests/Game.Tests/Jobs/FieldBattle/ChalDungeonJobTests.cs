@@ -14,8 +14,6 @@ namespace Game.Tests.Jobs.FieldBattle
         public void DungeonReceptionOffersTheChallengeDungeonAndClosesBackToTheField()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) =>
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             try
             {
                 GameSystem.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(GlobalResources.instance.npcData.find(30), 0, null));

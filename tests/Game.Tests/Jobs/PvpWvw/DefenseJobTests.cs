@@ -13,7 +13,6 @@ namespace Game.Tests.Jobs.PvpWvw
         public void DefenseNpcListsTheRoomsOfItsMissions()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_DEFENSE_INIT, PacketType.PACKET_TYPE_DEFENSE_INIT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_DEFENSE_GET_STATUS, PacketType.PACKET_TYPE_DEFENSE_GET_STATUS, (rq, so) =>
             {

@@ -14,7 +14,6 @@ namespace Game.Tests.Jobs.PvpWvw
         {
             FieldWorld.Enter();
             long askedDetail = 0;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             // no party: leader, party, seats
             FieldWorld.Server.Answer(PacketType.PARTY_INFO, PacketType.PARTY_INFO, (rq, so) => { so.WriteInt(0); so.WriteInt(0); so.WriteByte(0); });
             // no guild: enabled, number, name, level, exp, leader, message, members

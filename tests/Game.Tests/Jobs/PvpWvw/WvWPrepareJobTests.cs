@@ -14,7 +14,6 @@ namespace Game.Tests.Jobs.PvpWvw
         {
             FieldWorld.Enter();
             bool asked = false;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_WORLDOVER_INFO_GET, PacketType.PACKET_TYPE_WORLDOVER_INFO_GET, (rq, so) =>
             {
                 asked = true;

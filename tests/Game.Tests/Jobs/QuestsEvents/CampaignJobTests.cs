@@ -11,7 +11,6 @@ namespace Game.Tests.Jobs.QuestsEvents
         public void CampaignNpcListsTheServersCampaignsKnownToTheMasterDataWithTheFirstInDetail()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt(0));
             int askedShop = -1;
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST, PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST, (rq, so) =>
             {
@@ -45,7 +44,6 @@ namespace Game.Tests.Jobs.QuestsEvents
         public void ApplyingACampaignSendsItsNumberAfterTheYesAndTheRefreshedListShowsItApplied()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt(0));
             int applied = 0;
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST, PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST, (rq, so) =>
             {
@@ -89,7 +87,6 @@ namespace Game.Tests.Jobs.QuestsEvents
         public void UnitCampaignNpcListsTheVirtualCurrencyCampaignsOpenToApply()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt(0));
             int askedShop = -1;
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_LIST, PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_LIST, (rq, so) =>
             {

@@ -16,7 +16,6 @@ namespace Game.Tests.Jobs.QuestsEvents
             {
                 so.WriteInt(16); so.WriteShort(1); so.WriteInt(1001);
             });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt(0));
             int trigger = 0;
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_QUEST_RANDOM_AUTO_ACCEPT, PacketType.PACKET_TYPE_QUEST_RANDOM_AUTO_ACCEPT, (rq, so) =>
             {

@@ -19,7 +19,6 @@ namespace Game.Tests.Jobs.ShopTrade
         public void StreetStallNpcShowsTheGoodsOnTheOwnStall()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_AUCTION_DISPLAY_LIST_KBN, PacketType.PACKET_TYPE_AUCTION_DISPLAY_LIST_KBN, (rq, so) =>
             {
                 // no more pages; one display: number, owner, item, uid, first and current count, unit price, builds, hours left, limits

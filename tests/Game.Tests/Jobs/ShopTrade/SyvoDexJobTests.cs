@@ -15,7 +15,6 @@ namespace Game.Tests.Jobs.ShopTrade
         {
             FieldWorld.Enter();
             bool opened = false;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_SYVODEX_UI_OPEN, PacketType.PACKET_TYPE_SYVODEX_UI_OPEN, (rq, so) =>
             {
                 opened = true;
