@@ -5,11 +5,13 @@ namespace Host
 {
 	/// <summary>
 	/// The start: reads the settings, points the game at the local servers, loads SceneStart and runs the frame loop.
-	///   dotnet run --project host -- [--settings FILE] [--server] [--seconds N] [--sign-in-random] [--click NAME]... [--name NAME]
+	///   dotnet run --project host -- [--settings FILE] [--server] [--seconds N] [--sign-in-random] [--click NAME]... [--talk N]... [--type NAME=TEXT]... [--name NAME]
 	/// --server: run the server stand-in (stubs/GameServer) in this process, on the settings' ports. --seconds: stop after
 	/// N seconds (game time; frames keep to the clock). --sign-in-random: sign in through the platform SDK's "random" entry.
-	/// --click: click the object of that name or path once it can be hit (several run in order). --name: the name to type
-	/// when the game asks for a character's name.
+	/// --click: click the object of that name or path once it can be hit. --talk: in the field, walk up to NPC N of
+	/// ServerResources/dat/NPCs.json and press the talk key. --type: type TEXT into the input (uGUI InputField or NGUI
+	/// UIInput) of that name or path once it can be hit. Clicks, talks and typings run in the order given. --name: the name
+	/// to type when the game asks for a character's name.
 	/// </summary>
 	public static class Program
 	{
@@ -27,6 +29,8 @@ namespace Host
 				case "--settings": settingsPath = value; i++; break;
 				case "--seconds": seconds = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture); i++; break;
 				case "--click": runner.clicks.Enqueue(value); i++; break;
+				case "--talk": runner.clicks.Enqueue(new Runner.Talk { npcNo = int.Parse(value) }); i++; break;
+				case "--type": runner.clicks.Enqueue(new Runner.Typing { name = value.Substring(0, value.IndexOf('=')), text = value.Substring(value.IndexOf('=') + 1) }); i++; break;
 				case "--name": runner.characterName = value; i++; break;
 				case "--sign-in-random": runner.signInRandom = true; break;
 				case "--server": startServer = true; break;

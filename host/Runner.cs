@@ -10,13 +10,21 @@ using UnityEngine.UI;
 namespace Host
 {
 	/// <summary>
-	/// The frame loop of the player, with the user's part of a scripted run: the clicks to make, in order, each on a named
-	/// object once it can be hit, and the name to type when the game asks for a character's name.
+	/// The frame loop of the player, with the user's part of a scripted run: the steps to make, in order (a click on a named
+	/// object once it can be hit, a Talk to an NPC, a Typing into a named input), and the name to type when the game asks
+	/// for a character's name.
 	/// </summary>
 	public class Runner
 	{
-		public readonly Queue<string> clicks = new Queue<string>();
+		// the name or path of an object to click, a Talk or a Typing
+		public readonly Queue<object> clicks = new Queue<object>();
 		public string characterName;
+
+		// walk up to NPC npcNo of the field (ServerResources/dat/NPCs.json) and press the talk key
+		public class Talk { public int npcNo; }
+
+		// type text into the input (uGUI InputField or NGUI UIInput) of that name or path
+		public class Typing { public string name; public string text; }
 
 		// sign in through the platform SDK's "random" entry (a new account); the code shows that entry only in the Windows
 		// editor, so the host presses it when the entry panel shows
@@ -29,6 +37,9 @@ namespace Host
 		bool nameTyped;
 		bool signedIn;
 		int hittableFrames;
+		int talkPhase;
+		float talkTime;
+		NPCController talkNpc;
 
 		public Runner()
 		{
@@ -103,18 +114,61 @@ namespace Host
 					nameTyped = true;
 				}
 			}
-			if (clicks.Count > 0)
+			if (clicks.Count > 0 && (clicks.Peek() is Talk ? Talking(((Talk)clicks.Peek()).npcNo) : Hit(clicks.Peek()))) clicks.Dequeue();
+		}
+
+		// as a user would, click (or type into) the object once it has been there to hit for a moment
+		bool Hit(object step)
+		{
+			Typing typing = step as Typing;
+			GameObject go = GameObject.Find(typing != null ? typing.name : (string)step);
+			hittableFrames = CanBeHit(go) ? hittableFrames + 1 : 0;
+			if (hittableFrames < 15) return false;
+			hittableFrames = 0;
+			if (typing == null)
 			{
-				// as a user would, click once the object has been there to hit for a moment
-				GameObject go = GameObject.Find(clicks.Peek());
-				hittableFrames = CanBeHit(go) ? hittableFrames + 1 : 0;
-				if (hittableFrames >= 15)
-				{
-					Log("click " + clicks.Dequeue());
-					hittableFrames = 0;
-					Player.Click(go);
-				}
+				Log("click " + step);
+				Player.Click(go);
+				return true;
 			}
+			Log("type " + typing.text + " into " + typing.name);
+			InputField field = go.GetComponent<InputField>();
+			if (field != null) field.text = typing.text;
+			else go.GetComponent<UIInput>().text = typing.text;
+			return true;
+		}
+
+		// as the player does: a step first (it ends the weapon's sheathing that an idle spell starts, which takes the talk key
+		// while it plays), then standing before the NPC, then the talk key (Z) held for a moment
+		bool Talking(int npcNo)
+		{
+			if (Time.time - talkTime < (talkPhase == 2 ? 0.2f : 0.1f)) return false;
+			switch (talkPhase)
+			{
+			case 0:
+				talkNpc = null;
+				foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>())
+					if (npc.NpcElement != null && npc.NpcElement.npcNo == npcNo && npc.IsForceDisp) talkNpc = npc;
+				if (talkNpc == null || PlayerController.inst == null || !TakesInput()) return false;
+				Log("talk to NPC " + npcNo);
+				Input.SetAxis("Vertical", 1f);
+				break;
+			case 1:
+				Input.SetAxis("Vertical", 0f);
+				PlayerController.inst.transform.position = talkNpc.transform.position + new Vector3(0f, 1f, -3f);
+				PlayerController.inst.transform.rotation = Quaternion.identity;
+				break;
+			case 2:
+				Input.SetKey(KeyCode.Z, true);
+				break;
+			default:
+				Input.SetKey(KeyCode.Z, false);
+				talkPhase = 0;
+				return true;
+			}
+			talkPhase++;
+			talkTime = Time.time;
+			return false;
 		}
 
 		// an object can be hit when it is active, none of its colliders is off, and the game takes input (no fade over the
@@ -124,6 +178,11 @@ namespace Host
 			if (go == null || !go.activeInHierarchy) return false;
 			foreach (Collider c in go.GetComponents<Collider>())
 				if (!c.enabled) return false;
+			return TakesInput();
+		}
+
+		static bool TakesInput()
+		{
 			return UGUI.FadeView.instance.isIdle && ConnectingDialogBase.Inst == null && (UICamera.eventHandler == null || UGUI.UIUtil.enableNGUIInput);
 		}
 	}
