@@ -33,7 +33,7 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => (bar = System.Array.Find(Object.FindObjectsOfType<NameBar>(), b => b.NameText.EndsWith(")"))) != null, 10f));
                 Assert.Equal(PlayerController.inst.playerStatus.charaNo, askedFor);
                 Assert.False(UIManager.MainUIVisible);
-                Assert.Equal("Weapons (1)", bar.NameText);
+                Assert.Equal("武器 (1)", bar.NameText);
                 manager.Close();
                 Assert.True(UIManager.MainUIVisible);
             }

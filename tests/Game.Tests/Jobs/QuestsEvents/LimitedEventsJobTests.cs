@@ -27,7 +27,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 AsfGuildBattle.TimerUI timer = null;
                 Assert.True(FieldWorld.Run(() => (timer = Object.FindObjectOfType<AsfGuildBattle.TimerUI>()) != null
                     && timer.transform.Find("m_ranking_label").GetComponent<Text>().text != "", 10f));
-                Assert.Equal("12 kills, rank 3", timer.transform.Find("m_ranking_label").GetComponent<Text>().text);
+                Assert.Equal("12体撃破 3位", timer.transform.Find("m_ranking_label").GetComponent<Text>().text);
                 Assert.Same(controller, GameSystem.inst.asfGuildBattleEventController);
             }
             finally

@@ -84,7 +84,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.True(FieldWorld.Run(() => MenuIconExec.IsExistsIcon(MenuIconDatas.IconKind.LoginBonus), 10f));
                 Assert.Equal(4, GameSystem.inst.loginBonusReceive.loginBonusResponse.dailyLoginBonusInfo.chainGainCount);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<UnityEngine.UI.Text>()
-                    .Any(t => t.text == "New deliveries have arrived." && t.GetComponentInParent<UGUI.InformTextWindow>() != null), 5f));
+                    .Any(t => t.text == "新しい配達物が届きました。" && t.GetComponentInParent<UGUI.InformTextWindow>() != null), 5f));
             }
             finally
             {
