@@ -66,8 +66,10 @@ namespace UnityEngine
                 }
                 catch (Exception e)
                 {
-                    // as in Unity, a nested routine that throws ends there and the routine that waits on it goes on
+                    // as in Unity, a nested routine that throws ends there and the routine that waits on it goes on; a
+                    // coroutine the routine stopped before it threw (its object switched off) stays ended
                     Debug.LogException(e, co.m_Owner);
+                    if (co.m_Done) return;
                     co.m_Stack.Pop();
                     if (co.m_Stack.Count == 0) { Finish(co); return; }
                     continue;
