@@ -7,10 +7,13 @@ namespace UnityEngine
     {
         // Clicks an active object: every enabled IPointerClickHandler on it gets OnPointerClick (uGUI Button fires
         // onClick, Toggle flips isOn), then the object gets the message "OnClick" (NGUI's way). An object that is
-        // null, destroyed or not active in the hierarchy is not clicked (as in Unity, it cannot be hit).
+        // null, destroyed, not active in the hierarchy or has a collider switched off is not clicked (as in Unity, it
+        // cannot be hit).
         public static void Click(GameObject go)
         {
             if (go == null || !go.activeInHierarchy) return;
+            foreach (Collider c in go.GetComponents<Collider>())
+                if (!c.enabled) return;
             var data = new PointerEventData(EventSystem.current);
             foreach (var c in go.GetComponents<Component>())
             {

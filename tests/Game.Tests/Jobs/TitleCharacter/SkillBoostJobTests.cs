@@ -60,7 +60,8 @@ namespace Game.Tests.Jobs.TitleCharacter
             }
         }
 
-        // a setting whose boost costs more JEXP than the character holds leaves the use button off; cancel asks nothing
+        // a setting whose boost costs more JEXP than the character holds leaves the use button off (a tap on it does
+        // nothing); cancel asks nothing
         [Fact]
         public void SkillBoostCostingMoreJexpThanHeldCannotBeUsed()
         {
@@ -95,6 +96,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 SkillBoost.SkillBoostConfirmUseMenu confirm = null;
                 Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<SkillBoost.SkillBoostConfirmUseMenu>()) != null, 5f));
                 Assert.False(confirm.transform.Find("UseButton").GetComponent<BoxCollider>().enabled);
+                Player.Click(confirm.transform.Find("UseButton").gameObject);    // the switched-off button cannot be hit
                 Player.Click(confirm.transform.Find("CancelButton").gameObject);
                 Assert.True(FieldWorld.Run(() => confirm == null && detail.gameObject.activeSelf, 5f));
                 Assert.False(asked);
