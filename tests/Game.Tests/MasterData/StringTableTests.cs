@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 
 namespace Game.Tests.MasterData
@@ -59,6 +62,22 @@ namespace Game.Tests.MasterData
             {
                 StringTable.languageType = LanguageType.Japanese;
             }
+        }
+
+        // The boot reads both: the system wordings of Resources/data (StringTable's own fields, before any download)
+        // and the language zip the resource server makes of ServerResources/JapaneseLanguage (every id by name or number).
+        [Fact]
+        public void SystemWordingsAndTheServedLanguageZipAreBothRead()
+        {
+            StringTable.SystemWordingDataLoad();
+            string root = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "Game.csproj"))) root = Path.GetDirectoryName(root);
+            byte[] zip = GameServer.ResourceFiles.Zip(Path.Combine(root, "ServerResources", "JapaneseLanguage"));
+            MasterDataWriter.Run(GlobalResourceLoader.LoadMultilingualData(null, new ZipFile(new MemoryStream(zip)), null, p => { }));
+
+            Assert.Equal("通信エラーが発生しました。通信環境の良い場所で再度お試しください。", StringTable.SystemUI1);
+            Assert.Equal("キャラクターをリセットしました。", StringTable.GetStringTable(StringTable.TableData.CHR_CRE_RESET_RESULT_SUCCESS));
+            Assert.Equal("{0} さんが入りました。", StringTable.GetStringTable(1110));
         }
     }
 }

@@ -23,9 +23,9 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<DungeonSelectMenu>()) != null, 5f), "the dungeon choice did not open");
                 Assert.False(UIManager.MainUIVisible);
                 Assert.Equal(30, menu.npcElement.npcNo);
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.NPC_DUNGEONCHA_SELECTMENU),
+                Assert.Equal("チャレンジダンジョン",
                     menu.transform.Find("ChallengeDungeonButton/Label").GetComponent<UILabel>().text);
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.NPC_EVO_DUNGEON_SELECTMENU),
+                Assert.Equal("進化ダンジョン",
                     menu.transform.Find("EvoDungeonButton/Label").GetComponent<UILabel>().text);
 
                 Player.Click(menu.transform.Find("CloseButton").gameObject);

@@ -21,7 +21,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 FieldNpc.ReadToTheEnd();
                 YesNoExec ask = null;
                 Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "the entry was not offered");
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.ST_QUE_DUN_ENTRANCE_DLG_DESC),
+                Assert.Equal("クエストダンジョンに入りますか？",
                     ask.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.Click(ask.transform.Find("Yes").gameObject);
 

@@ -36,7 +36,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 OkWindowExec refusal = null;
                 Assert.True(FieldWorld.Run(() => (refusal = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the refusal was not shown");
                 Assert.Equal(new[] { 11 }, asked.ToArray());
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.TOWN_TRANSPORTER_MONEY_SHORT),
+                Assert.Equal("所持金が足りません。",
                     refusal.transform.Find("MessageLabel").GetComponent<UILabel>().text);
 
                 // back at the transporter's menu, closing it gives the player the field again

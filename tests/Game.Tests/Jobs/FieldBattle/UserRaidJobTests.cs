@@ -41,7 +41,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 OkWindowExec refusal = null;
                 Assert.True(FieldWorld.Run(() => (refusal = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the refusal was not shown");
                 Assert.Equal(new[] { ((int)FieldVsRule.WORLD_BOSS, (int)PvpRoomMode.UserRaid, 7) }, rooms.ToArray());
-                Assert.Equal(StringTable.SystemUI1, refusal.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal("通信エラーが発生しました。通信環境の良い場所で再度お試しください。", refusal.transform.Find("MessageLabel").GetComponent<UILabel>().text);
 
                 Player.Click(refusal.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<UserRaidTransfer>() == null && UIManager.MainUIVisible && !SceneManager.invalidGamePlay, 5f),

@@ -31,7 +31,7 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => (missing = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
                 Assert.Null(Object.FindObjectOfType<ElementUpgradeWindow>());
                 Assert.False(bag.gameObject.activeSelf);
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.ST3503_ElementStrengthening_NotHasMaterialMessage), missing.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal("属性を強化できる装備がありません。", missing.transform.Find("MessageLabel").GetComponent<UILabel>().text);
 
                 Player.Click(missing.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => missing == null && bag.gameObject.activeSelf && detail.gameObject.activeSelf, 5f));

@@ -36,7 +36,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<CopperCoinGashaOKWindow>()) != null, 10f));
                 Assert.Equal(1, resets);
                 // the success text (a failure shows the server's result code instead)
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.CHR_CRE_RESET_RESULT_SUCCESS), result.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal("キャラクターをリセットしました。", result.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.Click(result.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<CharacterResetWindow>() == null && UIManager.MainUIVisible, 5f));
             }

@@ -34,7 +34,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Player.Click(detail.transform.Find("UseButton").gameObject);
 
                 // the refusal's message in an OK window, the bag hidden behind it
-                string used = StringTable.GetStringTable(StringTable.TableData.NAME_CHANGE_USED);
+                string used = "このキャラクターはすでに名前を変更しています。";
                 OKWindow refusal = null;
                 Assert.True(FieldWorld.Run(() => (refusal = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => w.gameObject.activeSelf && w.transform.Find("Message").GetComponent<UILabel>().text == used)) != null, 10f));
                 Assert.Equal(1, asked);
