@@ -34,7 +34,7 @@ namespace Game.Tests.Jobs.GuildRoom
             {
                 GuildGuardianWindow window = GuildGuardianWindow.Create(result => { });
                 Assert.True(FieldWorld.Run(() => facilities && ConnectingDialogBase.Inst == null, 10f), "the guardian window did not load");
-                Assert.Equal("(2)", window.transform.Find("m_CageButtonLabel").GetComponent<UILabel>().text);
+                Assert.Equal("守護者一覧(2)", window.transform.Find("m_CageButtonLabel").GetComponent<UILabel>().text);
             }
             finally
             {
