@@ -43,6 +43,14 @@ namespace GameServer
         public float[] Rotation = new float[3];
         public int HomeFieldNo;            // 0 until a home is saved (ChangeHome)
         public int HomeEntrance;
+        public int StatusPoints;           // status points not yet placed (STATUSAPPLY places them)
+        public readonly List<int> LearntSkills = new List<int>();   // skill items learnt (LERNING_SKILL_LERN_KBN)
+        public int GuildNo;                // the guild the character belongs to (0: none)
+        public int MyRoomType = 1;         // the room of MyRoomType.json the character lives in (every character has the first)
+        public int HousingLevel = 1;
+        public int HousingExp;
+        public int MyRoomMaxObjects = 20;  // the furniture the room holds
+        public bool MyRoomFriendsMayEnter; // others may enter the room
         public long RoomUid;               // the room last entered (0: none)
         public byte AutoHuntStatus;        // 0 stopped, 1 hunting, 2 paused (AUTO_HUNT_CHANGE_STATUS)
     }
@@ -147,6 +155,36 @@ namespace GameServer
             lock (m_Lock)
             {
                 return account.Characters.Find(c => c.No == characterNo);
+            }
+        }
+
+        // a character of any account, or null
+        public Character FindCharacter(int characterNo)
+        {
+            lock (m_Lock)
+            {
+                foreach (Character c in m_ByName.Values)
+                {
+                    if (c.No == characterNo) return c;
+                }
+                return null;
+            }
+        }
+
+        // the character takes a new name; false when another character has it
+        public bool Rename(Character character, string name)
+        {
+            lock (m_Lock)
+            {
+                Character holder;
+                if (m_ByName.TryGetValue(name, out holder))
+                {
+                    return holder == character;
+                }
+                m_ByName.Remove(character.Name);
+                character.Name = name;
+                m_ByName[name] = character;
+                return true;
             }
         }
 

@@ -196,6 +196,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_PVP_MAKE_ROOM: PvpMakeRoom(request); break;
                 case PacketType.PACKET_TYPE_PVP_LIST_ROOM: PvpListRoom(request); break;
                 default:
+                    if (HandleState(type, request)) break;
                     bool handled = false;
                     HandleTitle(type, request, ref handled);
                     HandleGrowth(type, request, ref handled);
@@ -398,9 +399,14 @@ namespace GameServer
                 case "mapchange_rpos":
                     MapChangeCommand(command, args);
                     break;
+                case "GuildRoomOpen":
+                    GuildRoomOpen(command);
+                    break;
                 case "GuildRoomOpenCheck":
-                    // 0: no guild room opened (this server keeps no guilds)
-                    SendCommand(command, "0");
+                    GuildRoomOpenCheck(command);
+                    break;
+                case "GetPetAmount":
+                    GetPetAmount(command);
                     break;
                 default:
                     bool handled = false;
@@ -464,6 +470,7 @@ namespace GameServer
             c.MaxWeight = status.MaxWeight;
             c.ChargeSpeed = status.ChargeSpeed;
             c.MoveSpeedRate = status.MoveSpeedRate;
+            c.StatusPoints = status.StatusPoints;
 
             int no;
             var result = m_Server.Accounts.AddCharacter(m_Account, c, m_Server.Settings.MaxCharacters, out no);
@@ -555,44 +562,48 @@ namespace GameServer
                 SendError(PacketType.PACKET_TYPE_CHRSTAT, ServerApiResult.GAMEAPIRESULT_INVAILD_STATE);
                 return;
             }
-            Send(PacketType.PACKET_TYPE_CHRSTAT, so =>
+            Send(PacketType.PACKET_TYPE_CHRSTAT, so => WriteChrStat(so, c, new short[5]));
+        }
+
+        // a ChrStatResponsePacket body: the character's status with points added to DEX, STR, INT, MEN, VIT (taken from its
+        // status points)
+        void WriteChrStat(BinaryOutputStream so, Character c, short[] add)
+        {
+            so.WriteInt(c.Hp);
+            so.WriteInt(c.MaxHp);
+            so.WriteInt(c.Sp);
+            so.WriteInt(c.MaxSp);
+            so.WriteByte(0);                           // ban level
+            so.WriteByte(c.Job);
+            so.WriteInt(c.Money);
+            so.WriteShort(c.StatusPoints - add[0] - add[1] - add[2] - add[3] - add[4]);
+            so.WriteShort(c.Dex + add[0]);
+            so.WriteShort(c.Str + add[1]);
+            so.WriteShort(c.Int + add[2]);
+            so.WriteShort(c.Vit + add[4]);
+            so.WriteShort(c.Men + add[3]);
+            for (int i = 0; i < 5; i++)
             {
-                so.WriteInt(c.Hp);
-                so.WriteInt(c.MaxHp);
-                so.WriteInt(c.Sp);
-                so.WriteInt(c.MaxSp);
-                so.WriteByte(0);                       // ban level
-                so.WriteByte(c.Job);
-                so.WriteInt(c.Money);
-                so.WriteShort(0);                      // status points left
-                so.WriteShort(c.Dex);
-                so.WriteShort(c.Str);
-                so.WriteShort(c.Int);
-                so.WriteShort(c.Vit);
-                so.WriteShort(c.Men);
-                for (int i = 0; i < 5; i++)
-                {
-                    so.WriteShort(0);                  // DEX/STR/INT/VIT/MEN from equipment (none)
-                }
-                for (int i = 0; i < 9; i++)
-                {
-                    so.WriteShort(0);                  // ATK, MATK, DEF, MDEF, HIT from equipment (none)
-                }
-                so.WriteByte(0);                       // attack element
-                so.WriteByte(0);                       // defence element
-                so.WriteByte(0);                       // PK count
-                so.WriteStdString(string.Empty, false); // guild name (no guild)
-                so.WriteShort(c.Level);
-                so.WriteShort(1);                      // job level
-                so.WriteInt(0);                        // exp to the next level
-                so.WriteInt(0);                        // exp
-                so.WriteInt(0);                        // job exp to the next level
-                so.WriteInt(0);                        // job exp
-                so.WriteInt(c.MaxWeight);
-                so.WriteInt(0);                        // weight carried (nothing)
-                so.WriteByte(0);                       // adventure points
-                so.WriteInt(0);                        // adventure point heal time (s)
-            });
+                so.WriteShort(0);                      // DEX/STR/INT/VIT/MEN from equipment (none)
+            }
+            for (int i = 0; i < 9; i++)
+            {
+                so.WriteShort(0);                      // ATK, MATK, DEF, MDEF, HIT from equipment (none)
+            }
+            so.WriteByte(0);                           // attack element
+            so.WriteByte(0);                           // defence element
+            so.WriteByte(0);                           // PK count
+            so.WriteStdString(string.Empty, false);    // guild name (no guild)
+            so.WriteShort(c.Level);
+            so.WriteShort(1);                          // job level
+            so.WriteInt(0);                            // exp to the next level
+            so.WriteInt(0);                            // exp
+            so.WriteInt(0);                            // job exp to the next level
+            so.WriteInt(0);                            // job exp
+            so.WriteInt(c.MaxWeight);
+            so.WriteInt(0);                            // weight carried (nothing)
+            so.WriteByte(0);                           // adventure points
+            so.WriteInt(0);                            // adventure point heal time (s)
         }
 
         // ChrInfoRequestPacket (seat): ChrInfoResponsePacket of whoever sits there in this field, sent as type 0x20

@@ -147,6 +147,43 @@ namespace GameServer
             }
         }
 
+        // the guilds whose guild room is open (GuildRoomOpen), and those that made a siege alliance (SIEGE_MAKE_ALLIANCE)
+        readonly HashSet<int> m_OpenGuildRooms = new HashSet<int>();
+        readonly HashSet<int> m_Alliances = new HashSet<int>();
+
+        // false when it was open already
+        internal bool OpenGuildRoom(int guildNo)
+        {
+            lock (m_OpenGuildRooms)
+            {
+                return m_OpenGuildRooms.Add(guildNo);
+            }
+        }
+
+        internal bool IsGuildRoomOpen(int guildNo)
+        {
+            lock (m_OpenGuildRooms)
+            {
+                return m_OpenGuildRooms.Contains(guildNo);
+            }
+        }
+
+        internal void AddAlliance(int guildNo)
+        {
+            lock (m_Alliances)
+            {
+                m_Alliances.Add(guildNo);
+            }
+        }
+
+        internal bool HasAlliance(int guildNo)
+        {
+            lock (m_Alliances)
+            {
+                return m_Alliances.Contains(guildNo);
+            }
+        }
+
         internal void Log(string text)
         {
             (Settings.Log ?? Console.WriteLine)(text);

@@ -66,6 +66,9 @@ namespace GameServer
             public float ChargeSpeed = 1f;
             public float MoveSpeedRate = 1f;
             public int BagFrames = 100;
+            public int StatusPoints = 5;       // status points to place
+            public int GarageFrames = 50;      // frames of each garage (warehouse, furniture garage ...)
+            public int PetBoxFrames = 20;      // places in the pet box
         }
 
         // reads a settings file (JSON with the fields above; missing fields keep their defaults)

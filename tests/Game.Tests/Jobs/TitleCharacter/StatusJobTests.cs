@@ -26,7 +26,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.Equal(status.MaxSp + "/" + status.MaxSp, Label(window, "m_SPLabel"));
                 Assert.Equal(status.Level.ToString(), Label(window, "m_BaseLvLabel"));
                 Assert.Equal(status.Str.ToString(), Label(window, "m_STRLabel"));
-                Assert.Equal("0", Label(window, "m_StatUpLabel"));
+                Assert.Equal(status.StatusPoints.ToString(), Label(window, "m_StatUpLabel"));
             }
             finally
             {

@@ -1,0 +1,378 @@
+// Stand-in for the game's servers: requests on the jobs' paths answered from the account's and character's state.
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public partial class GameSession
+    {
+        // the requests of this file; true when the request was one of them
+        bool HandleState(PacketType type, BinaryInputStream request)
+        {
+            switch (type)
+            {
+                case PacketType.PACKET_TYPE_MYROOM_BASE_INFO: MyRoomBaseInfo(request); return true;
+                case PacketType.PACKET_TYPE_MYROOM_CHECK_ENTER: MyRoomCheckEnter(request); return true;
+                case PacketType.PACKET_TYPE_MYROOM_HOUSE_GARAGE_GET: MyRoomHouseGarage(); return true;
+                case PacketType.PACKET_TYPE_GUILD_RECRUITMENT_LIST_ORDER: GuildRecruitList(request); return true;
+                case PacketType.PACKET_TYPE_SIEGE_GET_ALLIANCE_INFO: SiegeAllianceInfo(request); return true;
+                case PacketType.PACKET_TYPE_SIEGE_MAKE_ALLIANCE: SiegeMakeAlliance(); return true;
+                case PacketType.PACKET_TYPE_GARAGE_LIST_KBN: GarageList(request); return true;
+                case PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE: GarageListByPage(request); return true;
+                case PacketType.PACKET_TYPE_GARAGE_MOVE_TOBAG_KBN: GarageMove(request); return true;
+                case PacketType.PACKET_TYPE_INSPECTION_NOTIFY: InspectionNotify(); return true;
+                case PacketType.PACKET_TYPE_STATUS_CALC_KBN: StatusCalc(request); return true;
+                case PacketType.PACKET_TYPE_STATUSAPPLY: StatusApply(request); return true;
+                case PacketType.PACKET_TYPE_LERNING_SKILL_LERN_KBN: LerningSkillLern(request); return true;
+                case PacketType.PACKET_TYPE_JOB_CHANGE_KBN: JobChange(request); return true;
+                case PacketType.PACKET_TYPE_CAN_CHANGE_NAME: CanChangeName(); return true;
+                case PacketType.PACKET_TYPE_CHANGE_NAME_BY_ITEM: ChangeNameByItem(request); return true;
+            }
+            return false;
+        }
+
+        // ---- my room ----
+
+        // MyRoomGetBaseInfoRequestPacket (character): MyRoomGetBaseInfoResponsePacket, that character's room
+        void MyRoomBaseInfo(BinaryInputStream request)
+        {
+            Character c = m_Server.Accounts.FindCharacter(request.ReadInt());
+            if (c == null)
+            {
+                Send(PacketType.PACKET_TYPE_MYROOM_BASE_INFO, so => so.WriteInt((int)ServerApiResult.NotExistCharacter));
+                return;
+            }
+            Send(PacketType.PACKET_TYPE_MYROOM_BASE_INFO, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteInt(c.MyRoomType);
+                so.WriteInt(c.HousingLevel);
+                so.WriteInt(c.HousingExp);
+                so.WriteInt(c.MyRoomMaxObjects);
+                so.WriteBool(c.MyRoomFriendsMayEnter);
+                so.WriteInt(m_Server.Settings.NewCharacter.GarageFrames);
+            });
+        }
+
+        // MyRoomCheckEnterRequestPacket (the room's character): MyRoomCheckEnterResponsePacket, OK for the character's own room
+        // and a room its owner opened to others; the entry itself is the map change that follows
+        void MyRoomCheckEnter(BinaryInputStream request)
+        {
+            Character owner = m_Server.Accounts.FindCharacter(request.ReadInt());
+            ServerApiResult result = owner == null ? ServerApiResult.NotExistCharacter
+                : owner == Character || owner.MyRoomFriendsMayEnter ? ServerApiResult.GAMEAPIRESULT_OK
+                : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            Send(PacketType.PACKET_TYPE_MYROOM_CHECK_ENTER, so => so.WriteInt((int)result));
+        }
+
+        // MyRoomGetHouseGarageRequestPacket: MyRoomGetHouseGarageResponsePacket, the furniture garage (this server keeps no
+        // items, so it is empty)
+        void MyRoomHouseGarage()
+        {
+            Send(PacketType.PACKET_TYPE_MYROOM_HOUSE_GARAGE_GET, so =>
+            {
+                so.WriteInt(m_Server.Settings.NewCharacter.GarageFrames);
+                so.WriteInt(0);
+            });
+        }
+
+        // ---- guild ----
+
+        // GuildRecruitListRequestOrder (from, level check): GuildRecruitListRespons; this server keeps no guilds, so none recruits
+        void GuildRecruitList(BinaryInputStream request)
+        {
+            request.ReadInt();                         // from
+            request.ReadBool();                        // level check
+            Send(PacketType.PACKET_TYPE_GUILD_RECRUITMENT_LIST_ORDER, so =>
+            {
+                so.WriteByte(0);
+                so.WriteBool(false);                   // more to come
+            });
+        }
+
+        // command "GuildRoomOpen": the character's guild opens its guild room (GUILD_NOT_BELONGING without a guild,
+        // GUILD_IS_ALREADY_SET_SAME_GUILD_CASTLE when it is open already)
+        void GuildRoomOpen(string command)
+        {
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (Character == null || Character.GuildNo == 0)
+            {
+                result = ServerApiResult.GUILD_NOT_BELONGING;
+            }
+            else if (!m_Server.OpenGuildRoom(Character.GuildNo))
+            {
+                result = ServerApiResult.GUILD_IS_ALREADY_SET_SAME_GUILD_CASTLE;
+            }
+            SendCommand(command, ((int)result).ToString());
+        }
+
+        // command "GuildRoomOpenCheck": 1 when the character's guild has opened its guild room, else 0
+        void GuildRoomOpenCheck(string command)
+        {
+            bool open = Character != null && Character.GuildNo != 0 && m_Server.IsGuildRoomOpen(Character.GuildNo);
+            SendCommand(command, open ? "1" : "0");
+        }
+
+        // SiegeGetAllianceInfoRequest (alliance, 0 = the character's): SiegeGetAllianceInfoResponse; an alliance is its making
+        // guild's number here; none: all 0
+        void SiegeAllianceInfo(BinaryInputStream request)
+        {
+            int alliance = request.ReadInt();
+            if (alliance == 0 && Character != null)
+            {
+                alliance = Character.GuildNo;
+            }
+            bool exists = alliance != 0 && m_Server.HasAlliance(alliance);
+            Send(PacketType.PACKET_TYPE_SIEGE_GET_ALLIANCE_INFO, so =>
+            {
+                so.WriteInt(exists ? alliance : 0);
+                so.WriteInt(exists ? alliance : 0);    // the guild that made it
+                so.WriteStdString(string.Empty, false); // its name (this server keeps no guild names)
+                so.WriteInt(0);                        // recruiting
+                so.WriteInt(exists ? 1 : 0);           // guilds in it
+                so.WriteInt(0);                        // deleted
+            });
+        }
+
+        // SiegeMakeAllianceRequest: the character's guild makes an alliance (SiegeMakeAllianceResponse OK; GUILD_NOT_BELONGING
+        // without a guild)
+        void SiegeMakeAlliance()
+        {
+            ServerApiResult result = ServerApiResult.GUILD_NOT_BELONGING;
+            if (Character != null && Character.GuildNo != 0)
+            {
+                m_Server.AddAlliance(Character.GuildNo);
+                result = ServerApiResult.GAMEAPIRESULT_OK;
+            }
+            Send(PacketType.PACKET_TYPE_SIEGE_MAKE_ALLIANCE, so => so.WriteInt((int)result));
+        }
+
+        // ---- garages ----
+
+        // GarageListRequest (garage): GarageListResponsePacket; this server keeps no items, so every garage is empty
+        void GarageList(BinaryInputStream request)
+        {
+            request.ReadByte();                        // garage
+            Send(PacketType.PACKET_TYPE_GARAGE_LIST_KBN, so =>
+            {
+                so.WriteInt(m_Server.Settings.NewCharacter.GarageFrames);
+                so.WriteInt(0);
+            });
+        }
+
+        // GarageListByPageRequest (garage, page, version): GarageListByPageResponsePacket, one page without items
+        void GarageListByPage(BinaryInputStream request)
+        {
+            request.ReadByte();                        // garage
+            int page = request.ReadInt();
+            int version = request.ReadShort();
+            Send(PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, so =>
+            {
+                so.WriteShort(version);
+                so.WriteInt(m_Server.Settings.NewCharacter.GarageFrames);
+                so.WriteInt(0);                        // items in the garage
+                so.WriteInt(page);
+                so.WriteInt(1);                        // pages
+                so.WriteInt(0);                        // items on this page
+            });
+        }
+
+        // GarageMovetoBagRequest (item, amount: taken out if above 0, put in if below, garage, bag): GarageMovetoBagRespons;
+        // this server keeps no items, so the item to move is in neither place: SERVERAPIRESULT_WAREHOUSE_EXCHANGE_FAIL
+        void GarageMove(BinaryInputStream request)
+        {
+            long item = request.ReadLongLong();
+            int amount = request.ReadInt();
+            m_Server.Log("[game] " + m_Name + " warehouse move of item " + item + " x" + amount + " refused: no such item here");
+            Send(PacketType.PACKET_TYPE_GARAGE_MOVE_TOBAG_KBN, so => so.WriteInt((int)ServerApiResult.SERVERAPIRESULT_WAREHOUSE_EXCHANGE_FAIL));
+        }
+
+        // InspectionNotifyRequestPacket: InspectionNotifyResponsePacket, the character's inspection before and now (its
+        // equipment's; a character of this server wears nothing, so 0)
+        void InspectionNotify()
+        {
+            Send(PacketType.PACKET_TYPE_INSPECTION_NOTIFY, so =>
+            {
+                so.WriteInt(0);
+                so.WriteInt(0);
+            });
+        }
+
+        // ---- status ----
+
+        // ChrStatCalcRequestPacket (points added to DEX, STR, INT, MEN, VIT; WvW): ChrStatCalcResponsePacket, OK and the status
+        // with them (FAILED and the status as it is when the character has not the points)
+        void StatusCalc(BinaryInputStream request)
+        {
+            short[] add = ReadStatusPoints(request);
+            request.ReadBool();                        // WvW
+            Character c = Character;
+            if (c == null || Seat == 0)
+            {
+                SendError(PacketType.PACKET_TYPE_STATUS_CALC_KBN, ServerApiResult.GAMEAPIRESULT_INVAILD_STATE);
+                return;
+            }
+            bool ok = CanAddStatus(c, add);
+            if (!ok) add = new short[5];
+            Send(PacketType.PACKET_TYPE_STATUS_CALC_KBN, so =>
+            {
+                so.WriteByte((int)(ok ? StatusApplyResponsepPacket.Result.OK : StatusApplyResponsepPacket.Result.FAILED));
+                WriteChrStat(so, c, add);
+            });
+        }
+
+        // StatusApplyRequestPacket (points added to DEX, STR, INT, MEN, VIT): the character's status takes them;
+        // StatusApplyResponsepPacket OK, or FAILED when it has not the points
+        void StatusApply(BinaryInputStream request)
+        {
+            short[] add = ReadStatusPoints(request);
+            Character c = Character;
+            bool ok = c != null && CanAddStatus(c, add);
+            if (ok)
+            {
+                c.Dex += add[0];
+                c.Str += add[1];
+                c.Int += add[2];
+                c.Men += add[3];
+                c.Vit += add[4];
+                c.StatusPoints -= add[0] + add[1] + add[2] + add[3] + add[4];
+            }
+            Send(PacketType.PACKET_TYPE_STATUSAPPLY, so => so.WriteByte((int)(ok ? StatusApplyResponsepPacket.Result.OK : StatusApplyResponsepPacket.Result.FAILED)));
+        }
+
+        // DEX, STR, INT, MEN, VIT as the status requests write them
+        static short[] ReadStatusPoints(BinaryInputStream request)
+        {
+            var add = new short[5];
+            for (int i = 0; i < 5; i++)
+            {
+                add[i] = request.ReadShort();
+            }
+            return add;
+        }
+
+        static bool CanAddStatus(Character c, short[] add)
+        {
+            int sum = 0;
+            foreach (short a in add)
+            {
+                if (a < 0) return false;
+                sum += a;
+            }
+            return sum <= c.StatusPoints;
+        }
+
+        // ---- skills, job, name ----
+
+        // LerningSkillLernRequest (skill item): the character learns it (LerningSkillLernResponsePacket OK) when SkillItems.json
+        // has it, the character's level reaches its limitLv and its preconditions are learnt; else INVAILD_PARAMETER (no such
+        // skill, or learnt already) or INVAILD_STATE
+        void LerningSkillLern(BinaryInputStream request)
+        {
+            int skill = request.ReadInt();
+            Character c = Character;
+            var row = m_Server.Table("SkillItems").Find(r => (int)r["skill_item_no"] == skill);
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (c == null || row == null || c.LearntSkills.Contains(skill))
+            {
+                result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            }
+            else if (c.Level < (int)row["limitLv"] || !Learnt(c, row, "precondition1") || !Learnt(c, row, "precondition2") || !Learnt(c, row, "precondition3"))
+            {
+                result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            }
+            else
+            {
+                c.LearntSkills.Add(skill);
+            }
+            m_Server.Log("[game] " + m_Name + " learning skill " + skill + ": " + result);
+            Send(PacketType.PACKET_TYPE_LERNING_SKILL_LERN_KBN, so => so.WriteInt((int)result));
+        }
+
+        static bool Learnt(Character c, Dictionary<string, JToken> row, string precondition)
+        {
+            int needed = (int)row[precondition];
+            return needed == 0 || c.LearntSkills.Contains(needed);
+        }
+
+        // JobChangeRequest (job): the character takes the job of Features.json that follows its own (formerJobId or
+        // formerJobId2) at the level the job's rank needs (consts FirstJobChangeLevel, SecondJobChangeLevel,
+        // ThirdJobChangeLevel; without a row 5 and 50, as the job window); JobChangeRespons OK with nothing taken off
+        // (INVAILD_PARAMETER: no such job after the own one; INVAILD_STATE: the level is too low)
+        void JobChange(BinaryInputStream request)
+        {
+            int job = request.ReadInt();
+            Character c = Character;
+            var row = m_Server.Table("Features").Find(r => (int)r["id"] == job);
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (c == null || row == null || ((int)row["formerJobId"] != c.Job && (int)row["formerJobId2"] != c.Job))
+            {
+                result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            }
+            else
+            {
+                int rank = (int)row["jobRank"];
+                string levelConst = rank <= 1 ? "FirstJobChangeLevel" : rank == 2 ? "SecondJobChangeLevel" : "ThirdJobChangeLevel";
+                if (c.Level < ConstNumber(levelConst, rank <= 1 ? 5 : 50))
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+                }
+                else
+                {
+                    c.Job = (byte)job;
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " job change to " + job + ": " + result);
+            Send(PacketType.PACKET_TYPE_JOB_CHANGE_KBN, so =>
+            {
+                so.WriteInt((int)result);
+                so.WriteInt(0);                        // equipment taken off
+            });
+        }
+
+        // the first value of a row of Consts.json as a number (fallback without the row)
+        int ConstNumber(string name, int fallback)
+        {
+            var row = m_Server.Table("Consts").Find(r => (string)r["const_name"] == name);
+            int value;
+            return row != null && int.TryParse((string)row["value0"], out value) ? value : fallback;
+        }
+
+        // CanChangeNameRequest: CanChangeNameResponse OK (no waiting time on this server)
+        void CanChangeName()
+        {
+            Send(PacketType.PACKET_TYPE_CAN_CHANGE_NAME, so =>
+            {
+                so.WriteInt(Character != null ? (int)ServerApiResult.GAMEAPIRESULT_OK : (int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE);
+                so.WriteInt(0);                        // seconds to wait
+            });
+        }
+
+        // ChangeNameByItemRequest (name-change item, name): the character takes the name unless another character has it
+        // (NAME_CHANGE_NAME_USED) or it is empty (NAME_CHANGE_NOT_CHANGED_ITEM); the item is the client's bag's (this server
+        // keeps no bag); ChangeNameByItemResponse
+        void ChangeNameByItem(BinaryInputStream request)
+        {
+            request.ReadLongLong();                    // item
+            string name = request.ReadStdString(true);
+            ServerApiResult result = Character == null || string.IsNullOrWhiteSpace(name) ? ServerApiResult.NAME_CHANGE_NOT_CHANGED_ITEM
+                : m_Server.Accounts.Rename(Character, name) ? ServerApiResult.GAMEAPIRESULT_OK
+                : ServerApiResult.NAME_CHANGE_NAME_USED;
+            m_Server.Log("[game] " + m_Name + " name change to \"" + name + "\": " + result);
+            Send(PacketType.PACKET_TYPE_CHANGE_NAME_BY_ITEM, so =>
+            {
+                so.WriteInt((int)result);
+                so.WriteInt(0);                        // seconds to wait before the next change
+            });
+        }
+
+        // ---- pets ----
+
+        // command "GetPetAmount": "<pets in the pet box> <its size>" (a character of this server owns no pets)
+        void GetPetAmount(string command)
+        {
+            SendCommand(command, "0 " + m_Server.Settings.NewCharacter.PetBoxFrames);
+        }
+    }
+}
