@@ -27,7 +27,7 @@ namespace Game.Tests.Jobs.Items
             }
             finally
             {
-                if (CreateWindowManager.m_inst != null) Object.Destroy(CreateWindowManager.m_inst.gameObject);
+                if (CreateWindowManager.m_inst != null) CreateWindowManager.m_inst.Delete();
                 ItemServer.Leave();
             }
         }

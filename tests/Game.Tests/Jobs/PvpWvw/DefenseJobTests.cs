@@ -13,7 +13,6 @@ namespace Game.Tests.Jobs.PvpWvw
         public void DefenseNpcListsTheRoomsOfItsMissions()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_DEFENSE_INIT, PacketType.PACKET_TYPE_DEFENSE_INIT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_DEFENSE_GET_STATUS, PacketType.PACKET_TYPE_DEFENSE_GET_STATUS, (rq, so) =>
             {
@@ -39,7 +38,7 @@ namespace Game.Tests.Jobs.PvpWvw
             DefenseTopWindow window = null;
             try
             {
-                NpcTalk.Start(NPCType.Defense, 1);
+                NpcTalk.To(171);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<DefenseTopWindow>()) != null
                     && window.GetComponentsInChildren<DefenseRoomBar>().Any(b => b.element != null), 10f));
                 DefenseRoomBar bar = Assert.Single(window.GetComponentsInChildren<DefenseRoomBar>(), b => b.element != null);

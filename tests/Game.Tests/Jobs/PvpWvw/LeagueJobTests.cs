@@ -13,7 +13,6 @@ namespace Game.Tests.Jobs.PvpWvw
         {
             FieldWorld.Enter();
             bool initAsked = false;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_LEAGUE_INIT, PacketType.PACKET_TYPE_LEAGUE_INIT, (rq, so) =>
             {
                 initAsked = true;
@@ -35,7 +34,7 @@ namespace Game.Tests.Jobs.PvpWvw
             LeagueMenuWindow window = null;
             try
             {
-                NpcTalk.Start(NPCType.League);
+                NpcTalk.To(163);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<LeagueMenuWindow>()) != null
                     && window.transform.Find("TotalRankingRankLabel").GetComponent<UILabel>().text == "12", 10f));
                 Assert.True(initAsked);

@@ -15,7 +15,6 @@ namespace Game.Tests.Jobs.PvpWvw
             FieldWorld.Enter();
             int me = PlayerController.inst.fieldPlayer.playerNo;
             int askedCourse = -1;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_PVP_TOTAL_RANKING, PacketType.PACKET_TYPE_PVP_TOTAL_RANKING, (rq, so) =>
             {
                 askedCourse = rq.ReadByteAsInt();
@@ -28,7 +27,7 @@ namespace Game.Tests.Jobs.PvpWvw
             PvPRanking.RankingWindow window = null;
             try
             {
-                NpcTalk.Start(NPCType.RankingBoard);
+                NpcTalk.To(111);
                 PvPRanking.RankingMenuWindow menu = null;
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<PvPRanking.RankingMenuWindow>()) != null, 5f));
                 Player.Click(menu.transform.Find("PvPRankingButton").gameObject);

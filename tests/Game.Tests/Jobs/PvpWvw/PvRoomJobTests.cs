@@ -14,7 +14,6 @@ namespace Game.Tests.Jobs.PvpWvw
         {
             FieldWorld.Enter();
             long askedDetail = 0;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             // no party: leader, party, seats
             FieldWorld.Server.Answer(PacketType.PARTY_INFO, PacketType.PARTY_INFO, (rq, so) => { so.WriteInt(0); so.WriteInt(0); so.WriteByte(0); });
             // no guild: enabled, number, name, level, exp, leader, message, members
@@ -43,7 +42,7 @@ namespace Game.Tests.Jobs.PvpWvw
             PvRoomWindowManager manager = null;
             try
             {
-                NpcTalk.Start(NPCType.PvP, 1);
+                NpcTalk.To(107);
                 Assert.True(FieldWorld.Run(() => (manager = PvRoomWindowManager.inst) != null
                     && Object.FindObjectsOfType<PvRoomBar>().Any(b => b.RoomID != 0), 10f));
                 Assert.Equal(601L, askedDetail);
@@ -53,7 +52,7 @@ namespace Game.Tests.Jobs.PvpWvw
             }
             finally
             {
-                if (manager != null) Object.Destroy(manager.gameObject);
+                if (manager != null) manager.Close();
                 FieldWorld.Leave();
             }
         }

@@ -14,7 +14,6 @@ namespace Game.Tests.Jobs.PvpWvw
         {
             FieldWorld.Enter();
             bool asked = false;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_WORLDOVER_INFO_GET, PacketType.PACKET_TYPE_WORLDOVER_INFO_GET, (rq, so) =>
             {
                 asked = true;
@@ -31,7 +30,7 @@ namespace Game.Tests.Jobs.PvpWvw
             WvW.PrepareWindow2 window = null;
             try
             {
-                NpcTalk.Start(NPCType.WvW);
+                NpcTalk.To(133);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<WvW.PrepareWindow2>()) != null
                     && window.transform.Find("Prepare01Label").GetComponent<UILabel>().color == Color.green, 10f));
                 Assert.True(asked);

@@ -14,7 +14,6 @@ namespace Game.Tests.Jobs.PvpWvw
         {
             FieldWorld.Enter();
             int cores = 4;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_WVW_GET_RANK_INFO, PacketType.PACKET_TYPE_WVW_GET_RANK_INFO, (rq, so) =>
             {
                 // result, rank (1: none yet), defeated players, obelisks, cores, seconds played
@@ -23,7 +22,7 @@ namespace Game.Tests.Jobs.PvpWvw
             WvWRank.RankGetWindow window = null;
             try
             {
-                NpcTalk.Start(NPCType.WvWRankGet);
+                NpcTalk.To(158);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<WvWRank.RankGetWindow>()) != null
                     && window.GetComponentsInChildren<WvWRank.RankBar>().Length == 2, 10f));
                 WvWRank.RankBar[] bars = window.GetComponentsInChildren<WvWRank.RankBar>();

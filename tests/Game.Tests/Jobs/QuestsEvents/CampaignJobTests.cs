@@ -1,3 +1,4 @@
+using Game.Tests.Jobs.PvpWvw;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -11,7 +12,6 @@ namespace Game.Tests.Jobs.QuestsEvents
         public void CampaignNpcListsTheServersCampaignsKnownToTheMasterDataWithTheFirstInDetail()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt(0));
             int askedShop = -1;
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST, PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST, (rq, so) =>
             {
@@ -20,11 +20,9 @@ namespace Game.Tests.Jobs.QuestsEvents
                 so.WriteInt(99); so.WriteBool(false);   // not in the master data: left out
                 so.WriteInt(7); so.WriteBool(false);    // "Spring campaign", not applied yet
             });
-            var npc = new NPCElement { npcNo = 901, npcType = (byte)NPCType.Campaign, name = "Campaign desk", shopNos = new[] { 30 },
-                message1 = "", message2 = "", message3 = "" };
             try
             {
-                PlayerController.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(npc, 0, null));
+                NpcTalk.To(172);
                 global::UI.CampaignApplyWindow window = null;
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<global::UI.CampaignApplyWindow>()) != null, 10f));
                 Player.RunFrames(2);
@@ -45,7 +43,6 @@ namespace Game.Tests.Jobs.QuestsEvents
         public void ApplyingACampaignSendsItsNumberAfterTheYesAndTheRefreshedListShowsItApplied()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt(0));
             int applied = 0;
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST, PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST, (rq, so) =>
             {
@@ -57,11 +54,9 @@ namespace Game.Tests.Jobs.QuestsEvents
                 applied = rq.ReadInt();
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
             });
-            var npc = new NPCElement { npcNo = 901, npcType = (byte)NPCType.Campaign, name = "Campaign desk", shopNos = new[] { 30 },
-                message1 = "", message2 = "", message3 = "" };
             try
             {
-                PlayerController.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(npc, 0, null));
+                NpcTalk.To(172);
                 global::UI.CampaignApplyWindow window = null;
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<global::UI.CampaignApplyWindow>()) != null, 10f));
                 Player.RunFrames(2);
@@ -89,7 +84,6 @@ namespace Game.Tests.Jobs.QuestsEvents
         public void UnitCampaignNpcListsTheVirtualCurrencyCampaignsOpenToApply()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt(0));
             int askedShop = -1;
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_LIST, PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_LIST, (rq, so) =>
             {
@@ -102,11 +96,9 @@ namespace Game.Tests.Jobs.QuestsEvents
             {
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteStdString("", true);
             });
-            var npc = new NPCElement { npcNo = 902, npcType = (byte)NPCType.UnitCampaign, name = "Coin desk", shopNos = new[] { 31 },
-                message1 = "", message2 = "", message3 = "" };
             try
             {
-                PlayerController.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(npc, 0, null));
+                NpcTalk.To(173);
                 UnitCampaignWindow window = null;
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<UnitCampaignWindow>()) != null
                     && window.transform.Find("_rightTitleLabel").GetComponent<UILabel>().text != "", 10f));

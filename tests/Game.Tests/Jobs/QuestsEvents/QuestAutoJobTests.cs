@@ -1,3 +1,4 @@
+using Game.Tests.Jobs.PvpWvw;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -16,21 +17,17 @@ namespace Game.Tests.Jobs.QuestsEvents
             {
                 so.WriteInt(16); so.WriteShort(1); so.WriteInt(1001);
             });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt(0));
             int trigger = 0;
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_QUEST_RANDOM_AUTO_ACCEPT, PacketType.PACKET_TYPE_QUEST_RANDOM_AUTO_ACCEPT, (rq, so) =>
             {
                 trigger = rq.ReadInt();
                 so.WriteInt(16); so.WriteInt(1); so.WriteInt(1002);
             });
-            // a quest NPC as the NPC table gives it (Consts: clearing 1001 auto-accepts 1002)
-            var npc = new NPCElement { npcNo = 900, npcType = (byte)NPCType.Quest, name = "Quest board", shopNos = new[] { 0 },
-                message1 = "", message2 = "", message3 = "" };
             PlayerPrefs.SetInt("QuestNPCFirstTalk", 1);
             foreach (OkWindowExec w in Object.FindObjectsOfType<OkWindowExec>()) Object.Destroy(w.gameObject);
             try
             {
-                PlayerController.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(npc, 0, null));
+                NpcTalk.To(117);    // the quest NPC (Consts: clearing 1001 auto-accepts 1002)
                 // "Slimes again" is accepted and marked new in the quest list; an OK window tells of it
                 Assert.True(FieldWorld.Run(() => QuestUtil.ContainsNewAcceptQuest(1002), 15f));
                 Assert.Equal(1001, trigger);

@@ -32,7 +32,12 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.EndsWith("(1)", Label(window, "ClearOrderButton"));
                 Assert.EndsWith("(0)", Label(window, "PCInOrderButton"));
             }
-            finally { FieldWorld.Leave(); }
+            finally
+            {
+                // closed as its close button does (the menu's own destroy leaves the quest list and the hidden HUD)
+                if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
+                FieldWorld.Leave();
+            }
         }
 
         [Fact]
@@ -55,7 +60,12 @@ namespace Game.Tests.Jobs.QuestsEvents
                     && bars[0].ListMenuItem.OrderCategory == QuestUtilInfo.OrderCategory.CLEAR_ORDER, 5f));
                 Assert.Equal("Meadow", bars[0].ListMenuItem.Title);
             }
-            finally { FieldWorld.Leave(); }
+            finally
+            {
+                // closed as its close button does (the menu's own destroy leaves the quest list and the hidden HUD)
+                if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
+                FieldWorld.Leave();
+            }
         }
     }
 }
