@@ -38,7 +38,7 @@ namespace Game.Tests.Jobs.PvpWvw
             DefenseTopWindow window = null;
             try
             {
-                NpcTalk.Start(NPCType.Defense, 1);
+                NpcTalk.To(171);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<DefenseTopWindow>()) != null
                     && window.GetComponentsInChildren<DefenseRoomBar>().Any(b => b.element != null), 10f));
                 DefenseRoomBar bar = Assert.Single(window.GetComponentsInChildren<DefenseRoomBar>(), b => b.element != null);

@@ -34,7 +34,7 @@ namespace Game.Tests.Jobs.PvpWvw
             LeagueMenuWindow window = null;
             try
             {
-                NpcTalk.Start(NPCType.League);
+                NpcTalk.To(163);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<LeagueMenuWindow>()) != null
                     && window.transform.Find("TotalRankingRankLabel").GetComponent<UILabel>().text == "12", 10f));
                 Assert.True(initAsked);

@@ -27,7 +27,7 @@ namespace Game.Tests.Jobs.PvpWvw
             PvPRanking.RankingWindow window = null;
             try
             {
-                NpcTalk.Start(NPCType.RankingBoard);
+                NpcTalk.To(111);
                 PvPRanking.RankingMenuWindow menu = null;
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<PvPRanking.RankingMenuWindow>()) != null, 5f));
                 Player.Click(menu.transform.Find("PvPRankingButton").gameObject);

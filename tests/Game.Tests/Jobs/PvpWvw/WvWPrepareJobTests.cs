@@ -30,7 +30,7 @@ namespace Game.Tests.Jobs.PvpWvw
             WvW.PrepareWindow2 window = null;
             try
             {
-                NpcTalk.Start(NPCType.WvW);
+                NpcTalk.To(133);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<WvW.PrepareWindow2>()) != null
                     && window.transform.Find("Prepare01Label").GetComponent<UILabel>().color == Color.green, 10f));
                 Assert.True(asked);

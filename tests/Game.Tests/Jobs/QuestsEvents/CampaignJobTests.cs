@@ -1,3 +1,4 @@
+using Game.Tests.Jobs.PvpWvw;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -19,11 +20,9 @@ namespace Game.Tests.Jobs.QuestsEvents
                 so.WriteInt(99); so.WriteBool(false);   // not in the master data: left out
                 so.WriteInt(7); so.WriteBool(false);    // "Spring campaign", not applied yet
             });
-            var npc = new NPCElement { npcNo = 901, npcType = (byte)NPCType.Campaign, name = "Campaign desk", shopNos = new[] { 30 },
-                message1 = "", message2 = "", message3 = "" };
             try
             {
-                PlayerController.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(npc, 0, null));
+                NpcTalk.To(172);
                 global::UI.CampaignApplyWindow window = null;
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<global::UI.CampaignApplyWindow>()) != null, 10f));
                 Player.RunFrames(2);
@@ -55,11 +54,9 @@ namespace Game.Tests.Jobs.QuestsEvents
                 applied = rq.ReadInt();
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
             });
-            var npc = new NPCElement { npcNo = 901, npcType = (byte)NPCType.Campaign, name = "Campaign desk", shopNos = new[] { 30 },
-                message1 = "", message2 = "", message3 = "" };
             try
             {
-                PlayerController.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(npc, 0, null));
+                NpcTalk.To(172);
                 global::UI.CampaignApplyWindow window = null;
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<global::UI.CampaignApplyWindow>()) != null, 10f));
                 Player.RunFrames(2);
@@ -99,11 +96,9 @@ namespace Game.Tests.Jobs.QuestsEvents
             {
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteStdString("", true);
             });
-            var npc = new NPCElement { npcNo = 902, npcType = (byte)NPCType.UnitCampaign, name = "Coin desk", shopNos = new[] { 31 },
-                message1 = "", message2 = "", message3 = "" };
             try
             {
-                PlayerController.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(npc, 0, null));
+                NpcTalk.To(173);
                 UnitCampaignWindow window = null;
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<UnitCampaignWindow>()) != null
                     && window.transform.Find("_rightTitleLabel").GetComponent<UILabel>().text != "", 10f));
