@@ -1,4 +1,5 @@
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +12,7 @@ namespace Game.Tests.Jobs.Items
         public void CollectBookFromTheMenuListsTheCategoriesWithTheItemsTheServerSaysAreRegistered()
         {
             FieldWorld.Enter();
-            ItemServer.AnswerBag();
+            ItemServer.Hold();
             int askedFor = -1;
             // item 9101 of ServerResources/dat/CollectBookItems.json (a weapon, category 2001) is analysed to 100 %
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_COLLECTBOOK_LIST_SHORT, PacketType.PACKET_TYPE_COLLECTBOOK_LIST_SHORT, (rq, so) => {

@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +13,7 @@ namespace Game.Tests.Jobs.Items
         public void ProductionNpcListsTheRecipeCategoriesOfItsShopAndTheRecipesOfTheFirst()
         {
             FieldWorld.Enter();
-            ItemServer.AnswerBag(new ItemServer.Item(502, 4001, 7));
+            BagItem[] held = ItemServer.Hold((4001, 7));
             try
             {
                 // the craftsman of shop 1: recipe 1 (category 薬) is his; the evolution recipe belongs to no NPC shop

@@ -1,4 +1,5 @@
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +12,7 @@ namespace Game.Tests.Jobs.Items
         public void BlacksmithArousalIsRefusedBelowTheReleaseLevelAndLeadsBackToTheBlacksmith()
         {
             FieldWorld.Enter();
-            ItemServer.AnswerBag(new ItemServer.Item(601, 2001, 1));
+            BagItem[] held = ItemServer.Hold((2001, 1));
             try
             {
                 FieldWorld.TalkTo(5002);           // the blacksmith

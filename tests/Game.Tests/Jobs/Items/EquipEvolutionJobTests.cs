@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -13,7 +14,7 @@ namespace Game.Tests.Jobs.Items
         {
             FieldWorld.Enter();
             // the sword is the first material of evolution recipe 2 (ServerResources/dat/Recipes), the potion of none
-            ItemServer.AnswerBag(new ItemServer.Item(601, 2001, 1), new ItemServer.Item(501, 1001, 3));
+            BagItem[] held = ItemServer.Hold((2001, 1), (1001, 3));
             try
             {
                 FieldWorld.TalkTo(5002);           // the blacksmith
@@ -26,7 +27,7 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => (offered = Object.FindObjectsOfType<EquipEvolutionEquipSelectBar>().Where(b => b.gameObject.activeInHierarchy && b.MetaData != null)
                     .Select(b => (EquipEvolutionEquipSelectBar.BarMetaData)b.MetaData).ToArray()).Length > 0, 10f));
                 Assert.Single(offered);
-                Assert.Equal(601, offered[0].item_info.itemUniqueNo);
+                Assert.Equal(held[0].Uid, offered[0].item_info.itemUniqueNo);
             }
             finally
             {

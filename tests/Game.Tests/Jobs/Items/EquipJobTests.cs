@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +13,7 @@ namespace Game.Tests.Jobs.Items
         public void EquippingASwordFromTheWeaponListSendsThePutOn()
         {
             FieldWorld.Enter();
-            ItemServer.AnswerBag(new ItemServer.Item(602, 2001, 1), new ItemServer.Item(601, 2001, 1), new ItemServer.Item(501, 1001, 3));
+            BagItem[] held = ItemServer.Hold((2001, 1), (2001, 1), (1001, 3));
             long putOn = 0;
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_EQUIPPUTON, PacketType.PACKET_TYPE_EQUIPPUTON, (rq, so) => {
                 putOn = rq.ReadLongLong();
@@ -26,13 +27,13 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => (parts = manager.GetComponent<EquipSetPartsController>()) != null
                     && parts.EquipItemDic[EquipListResponsePacket.EquipParts.RIGHT].Count == 2 && parts.AllowClick, 10f));
                 // both swords are weapons of the right hand, the potion is no equipment
-                Assert.Equal(new long[] { 602, 601 }, parts.EquipItemDic[EquipListResponsePacket.EquipParts.RIGHT].Select(b => b.itemUniqueNo).ToArray());
+                Assert.Equal(new long[] { held[0].Uid, held[1].Uid }, parts.EquipItemDic[EquipListResponsePacket.EquipParts.RIGHT].Select(b => b.itemUniqueNo).ToArray());
 
                 // the weapon part, the sword 601 in its list, OK, yes
                 Player.Click(Object.FindObjectsOfType<EquipPartsBar>().First(b => b.m_PartsName == EquipListResponsePacket.EquipParts.RIGHT).gameObject);
                 ItemBarBase sword = null;
                 Assert.True(FieldWorld.Run(() => (sword = Object.FindObjectOfType<EquipSelectListWindow>().GetComponentsInChildren<ItemBarBase>()
-                    .FirstOrDefault(b => !b.IsNoneBar && b.ItemInfo.itemUniqueNo == 601)) != null, 5f));
+                    .FirstOrDefault(b => !b.IsNoneBar && b.ItemInfo.itemUniqueNo == held[1].Uid)) != null, 5f));
                 Player.Click(sword.gameObject);
                 EquipChangeConformWindow confirm = null;
                 Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<EquipChangeConformWindow>()) != null && parts.AllowClick, 5f));
@@ -42,7 +43,7 @@ namespace Game.Tests.Jobs.Items
                 Player.Click(yesNo.transform.Find("Yes").gameObject);
 
                 Assert.True(FieldWorld.Run(() => putOn != 0, 5f));
-                Assert.Equal(601, putOn);
+                Assert.Equal(held[1].Uid, putOn);
             }
             finally { ItemServer.Leave(); }
         }

@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +13,7 @@ namespace Game.Tests.Jobs.Items
         public void BlacksmithTypeEnhanceWithNothingWornOffersNoEquipment()
         {
             FieldWorld.Enter();
-            ItemServer.AnswerBag(new ItemServer.Item(601, 2001, 1), new ItemServer.Item(602, 2001, 1), new ItemServer.Item(501, 1001, 3));
+            BagItem[] held = ItemServer.Hold((2001, 1), (2001, 1), (1001, 3));
             // (the server stand-in answers the equipment list itself: nothing is worn)
             try
             {

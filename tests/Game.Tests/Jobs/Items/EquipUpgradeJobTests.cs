@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +13,7 @@ namespace Game.Tests.Jobs.Items
         public void BlacksmithUpgradeListsTheUpgradableEquipmentOfTheBag()
         {
             FieldWorld.Enter();
-            ItemServer.AnswerBag(new ItemServer.Item(601, 2001, 1), new ItemServer.Item(501, 1001, 3));
+            BagItem[] held = ItemServer.Hold((2001, 1), (1001, 3));
             try
             {
                 FieldWorld.TalkTo(5002);           // the blacksmith
@@ -24,7 +25,7 @@ namespace Game.Tests.Jobs.Items
                 EQUpgradeItemBar[] bars = null;
                 Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<EQUpgradeItemBar>().Where(b => b.gameObject.activeSelf && b.isEnableSelect).ToArray()).Length > 0, 10f));
                 Assert.Single(bars);
-                Assert.Equal(601, bars[0].Item.itemUniqueNo);
+                Assert.Equal(held[0].Uid, bars[0].Item.itemUniqueNo);
             }
             finally { ItemServer.Leave(); }
         }

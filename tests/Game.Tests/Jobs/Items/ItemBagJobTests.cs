@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -8,24 +9,73 @@ namespace Game.Tests.Jobs.Items
     [Collection("Field")]
     public class ItemBagJobTests
     {
+        // the bag from the main menu: the potion's bar, its detail's use button, yes: the server uses one up and heals
         [Fact]
-        public void ItemBagOpensFromTheMenuListingTheBagTheServerSent()
+        public void UsingAPotionFromTheBagHealsAndTheBagListsOneLess()
         {
             FieldWorld.Enter();
-            ItemServer.AnswerBag(new ItemServer.Item(501, 1001, 3), new ItemServer.Item(502, 4001, 7));
+            BagItem[] held = ItemServer.Hold((1001, 3), (4001, 7));
+            ItemServer.Alice.Hp = 40;
             try
             {
-                FieldWorld.Open(MainMenuExec.UIManagerKind.ITEM_BAG);
-                ItemBagWindow bag = null;
-                Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<ItemBagWindow>()) != null && bag.GetItemBagInfos().Length == 2, 10f));
-
-                string[] names = bag.GetComponentsInChildren<ItemInfoBar>().Where(b => b.gameObject.activeSelf)
-                    .Select(b => b.transform.Find("m_ItemNameLabel").GetComponent<UILabel>().text).ToArray();
-                Assert.Contains(names, n => n.Contains("ポーション"));
-                Assert.Contains(names, n => n.Contains("スライムゼリー"));
+                ItemBagWindow bag = OpenBag(2);
                 Assert.Equal("2/100", bag.transform.Find("m_FrameLabel").GetComponent<UILabel>().text);
+                ItemDetailWindow detail = ClickBar(bag, held[0].Uid);
+                Player.Click(detail.transform.Find("UseButton").gameObject);
+                YesNoExec yesNo = null;
+                Assert.True(FieldWorld.Run(() => (yesNo = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(yesNo.transform.Find("Yes").gameObject);
+
+                // the potion (30 HP) was used: 2 left, HP 70
+                OkWindowExec done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                Assert.Equal(2, held[0].Count);
+                Assert.Equal(70, ItemServer.Alice.Hp);
+                Player.Click(done.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => !bag.IsUseClick && bag.GetItemBagInfos().Any(b => b.itemNo == 1001 && b.itemCount == 2), 10f));
+
+                // its close button ends the job
+                Player.Click(bag.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => bag == null && ItemBagUIManager.m_inst == null, 5f));
             }
             finally { ItemServer.Leave(); }
+        }
+
+        // at full HP the potion is not used: the code's own message, no request
+        [Fact]
+        public void APotionAtFullHpIsNotUsed()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((1001, 3));
+            try
+            {
+                ItemBagWindow bag = OpenBag(1);
+                ItemDetailWindow detail = ClickBar(bag, held[0].Uid);
+                Player.Click(detail.transform.Find("UseButton").gameObject);
+                OkWindowExec full = null;
+                Assert.True(FieldWorld.Run(() => (full = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
+                Assert.Null(Object.FindObjectOfType<YesNoExec>());
+                Assert.Equal(3, held[0].Count);
+                Player.Click(full.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => full == null, 5f));
+            }
+            finally { ItemServer.Leave(); }
+        }
+
+        internal static ItemBagWindow OpenBag(int items)
+        {
+            FieldWorld.Open(MainMenuExec.UIManagerKind.ITEM_BAG);
+            ItemBagWindow bag = null;
+            Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<ItemBagWindow>()) != null && bag.GetItemBagInfos().Length == items && !bag.IsUseClick, 10f));
+            return bag;
+        }
+
+        internal static ItemDetailWindow ClickBar(ItemBagWindow bag, long uid)
+        {
+            Player.Click(bag.GetComponentsInChildren<ItemInfoBar>().First(b => b.gameObject.activeSelf && b.Bag.itemUniqueNo == uid).gameObject);
+            ItemDetailWindow detail = Object.FindObjectOfType<ItemDetailWindow>();
+            Assert.True(FieldWorld.Run(() => !detail.IsUseClick, 5f));
+            return detail;
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +13,7 @@ namespace Game.Tests.Jobs.Items
         public void ExchangeNpcListsTheLineupOfItsFirstCategoryWithTheCostItemsHeld()
         {
             FieldWorld.Enter();
-            ItemServer.AnswerBag(new ItemServer.Item(502, 4001, 7));
+            BagItem[] held = ItemServer.Hold((4001, 7));
             try
             {
                 // the exchanger of shop 1: category 1 trades a potion for 3 slime jellies; the bag holds 7 of them

@@ -1,4 +1,5 @@
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +12,7 @@ namespace Game.Tests.Jobs.Items
         public void RecycleNpcOpensTheRecycleMenuWithThePointsThePlayerHolds()
         {
             FieldWorld.Enter();
-            ItemServer.AnswerBag(new ItemServer.Item(501, 1001, 3), new ItemServer.Item(601, 2001, 1));
+            BagItem[] held = ItemServer.Hold((1001, 3), (2001, 1));
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GET_RECYCLE_POINT_INFO, PacketType.PACKET_TYPE_GET_RECYCLE_POINT_INFO, (rq, so) => {
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
                 so.WriteInt(1234);                 // recycle points held

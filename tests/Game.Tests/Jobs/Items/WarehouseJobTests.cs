@@ -1,4 +1,5 @@
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -11,8 +12,14 @@ namespace Game.Tests.Jobs.Items
         public void WarehouseNpcOpensTheStorageListingTheBagAndTheStoredItems()
         {
             FieldWorld.Enter();
-            ItemServer.AnswerBag(new ItemServer.Item(501, 1001, 3), new ItemServer.Item(502, 4001, 7));
-            ItemServer.Garage.Add(new ItemServer.Item(701, 2001, 1));
+            BagItem[] held = ItemServer.Hold((1001, 3), (4001, 7));
+            // the stand-in keeps no warehouse yet (GARAGE_LIST_BY_PAGE, the server's): one sword stored
+            BagItem[] stored = { new BagItem { Uid = 701, No = 2001, Count = 1 } };
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, (rq, so) => {
+                rq.ReadByte();
+                int page = rq.ReadInt();
+                GameSession.WriteItemPage(so, stored, 50, rq.ReadShort(), page);
+            });
             try
             {
                 FieldWorld.TalkTo(5001);           // the warehouse keeper
@@ -21,7 +28,7 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => (deposit = Object.FindObjectOfType<WarehouseDepositWindow>()) != null && deposit.IsInit
                     && (drawer = Object.FindObjectOfType<WarehouseDrawerWindow>()) != null && drawer.IsInit, 10f));
 
-                Assert.Equal(new long[] { 501, 502 }, deposit.BagItemList.ConvertAll(b => b.itemUniqueNo).ToArray());
+                Assert.Equal(new long[] { held[0].Uid, held[1].Uid }, deposit.BagItemList.ConvertAll(b => b.itemUniqueNo).ToArray());
                 Assert.Equal("1/50", drawer.transform.Find("m_BagFrameValLabel").GetComponent<UILabel>().text);
             }
             finally

@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -16,13 +17,13 @@ namespace Game.Tests.Jobs.Items
         {
             FieldWorld.Enter();
             bool mainUIVisible = UIManager.MainUIVisible;
-            ItemServer.AnswerBag(new ItemServer.Item(901, 5040, 1));
+            BagItem[] held = ItemServer.Hold((5040, 1));
             try
             {
                 FieldWorld.Open(MainMenuExec.UIManagerKind.ITEM_BAG);
                 ItemBagWindow bag = null;
                 Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<ItemBagWindow>()) != null && bag.GetItemBagInfos().Length == 1 && !bag.IsUseClick, 10f));
-                Player.Click(bag.GetComponentsInChildren<ItemInfoBar>().First(b => b.gameObject.activeSelf && b.Bag.itemUniqueNo == 901).gameObject);
+                Player.Click(bag.GetComponentsInChildren<ItemInfoBar>().First(b => b.gameObject.activeSelf && b.Bag.itemUniqueNo == held[0].Uid).gameObject);
                 ItemDetailWindow detail = Object.FindObjectOfType<ItemDetailWindow>();
                 Assert.True(FieldWorld.Run(() => !detail.IsUseClick, 5f));
                 Player.Click(detail.transform.Find("UseButton").gameObject);

@@ -1,6 +1,7 @@
 using System.Linq;
 using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -15,7 +16,7 @@ namespace Game.Tests.Jobs.TitleCharacter
         public void UsingTheNameChangeItemAsksTheServerAndShowsItsRefusal()
         {
             FieldWorld.Enter();
-            ItemServer.AnswerBag(new ItemServer.Item(801, 5080, 1));
+            BagItem[] held = ItemServer.Hold((5080, 1));
             bool mainUIVisible = UIManager.MainUIVisible;
             int asked = 0;
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CAN_CHANGE_NAME, PacketType.PACKET_TYPE_CAN_CHANGE_NAME, (rq, so) => {
@@ -28,7 +29,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 FieldWorld.Open(MainMenuExec.UIManagerKind.ITEM_BAG);
                 ItemBagWindow bag = null;
                 Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<ItemBagWindow>()) != null && bag.GetItemBagInfos().Length == 1 && !bag.IsUseClick, 10f));
-                Player.Click(bag.GetComponentsInChildren<ItemInfoBar>().First(b => b.gameObject.activeSelf && b.Bag.itemUniqueNo == 801).gameObject);
+                Player.Click(bag.GetComponentsInChildren<ItemInfoBar>().First(b => b.gameObject.activeSelf && b.Bag.itemUniqueNo == held[0].Uid).gameObject);
                 ItemDetailWindow detail = Object.FindObjectOfType<ItemDetailWindow>();
                 Assert.True(FieldWorld.Run(() => !detail.IsUseClick, 5f));
                 Player.Click(detail.transform.Find("UseButton").gameObject);

@@ -1,0 +1,72 @@
+// Stand-in for the game's servers: what a character holds (the bag, the equipment worn), kept in memory with the character.
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    // One item of a bag: its unique number, its item number (ServerResources/dat/Items.json), how many, locked or not,
+    // and what was done to a piece of equipment (upgrade count, element).
+    public class BagItem
+    {
+        public long Uid;
+        public int No;
+        public int Count;
+        public bool Locked;
+        public int Upgrade;
+        public int Element;
+    }
+
+    public partial class Character
+    {
+        // the bag (a new character holds nothing)
+        public readonly List<BagItem> Bag = new List<BagItem>();
+
+        // the unique numbers of the items worn, by EquipListResponsePacket.EquipParts and .AvatarParts (0: none)
+        public readonly long[] Equip = new long[(int)EquipListResponsePacket.EquipParts.MAX];
+        public readonly long[] AvatarEquip = new long[(int)EquipListResponsePacket.AvatarParts.MAX];
+
+        long m_NextItemUid = 1001;
+
+        // puts count of an item into the bag: on its stack when it stacks and one is held, else as a new item
+        public BagItem Give(int itemNo, int count)
+        {
+            lock (Bag)
+            {
+                ItemRow row = ItemRows.Find(itemNo);
+                BagItem item = row != null && row.MaxStack > 1 ? Bag.Find(b => b.No == itemNo) : null;
+                if (item == null)
+                {
+                    item = new BagItem { Uid = m_NextItemUid++, No = itemNo };
+                    Bag.Add(item);
+                }
+                item.Count += count;
+                return item;
+            }
+        }
+
+        public BagItem FindItem(long uid)
+        {
+            lock (Bag)
+            {
+                return Bag.Find(b => b.Uid == uid);
+            }
+        }
+
+        // takes count of an item out of the bag (the item goes when none is left)
+        public void Take(BagItem item, int count)
+        {
+            lock (Bag)
+            {
+                item.Count -= count;
+                if (item.Count <= 0)
+                {
+                    Bag.Remove(item);
+                }
+            }
+        }
+
+        public bool IsWorn(long uid)
+        {
+            return System.Array.IndexOf(Equip, uid) >= 0 || System.Array.IndexOf(AvatarEquip, uid) >= 0;
+        }
+    }
+}

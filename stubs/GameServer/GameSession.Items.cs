@@ -1,0 +1,401 @@
+// Stand-in for the game's servers: the requests of the item and equipment jobs, answered from the character's bag and equipment.
+using System;
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    public partial class GameSession
+    {
+        partial void HandleItems(PacketType type, BinaryInputStream request, ref bool handled)
+        {
+            if (handled || Character == null)
+            {
+                return;
+            }
+            ItemRows.Load(m_Server.ResourceDir);
+            handled = true;
+            switch (type)
+            {
+                case PacketType.PACKET_TYPE_INVENTORYLIST_FULL: InventoryFullList(request); break;
+                case PacketType.PACKET_TYPE_INVENTORYUSE: InventoryUse(request); break;
+                case PacketType.PACKET_TYPE_INVENTORYDUMP: InventoryDump(request); break;
+                case PacketType.PACKET_TYPE_INVENTORY_LOCK: InventoryLock(request); break;
+                case PacketType.PACKET_TYPE_ITEMINFO: ItemInfo(request); break;
+                case PacketType.PACKET_TYPE_EQUIPPUTON: EquipPutOn(request); break;
+                case PacketType.PACKET_TYPE_EQUIPTAKEOFF: EquipTakeOff(request); break;
+                case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
+                case PacketType.PACKET_TYPE_EQUIP_BUFF_LIST: Send(type, so => so.WriteByte(0)); break;   // no equipment buffs
+                case PacketType.PACKET_TYPE_GET_ENABLE_ITEM_SPECIAL_BUFF_INFO: ItemSpecialBuffInfo(); break;
+                case PacketType.PACKET_TYPE_ITEM_STATUSUP_INFO_LIST: Send(type, so => so.WriteShort(0)); break;   // no item status-ups
+                case PacketType.PACKET_TYPE_CRYSTALCASE_LIST: CaseList(type, request); break;
+                case PacketType.PACKET_TYPE_ELEMENTCASE_LIST: CaseList(type, request); break;
+                default: handled = false; break;
+            }
+        }
+
+        // ---- the lists of the bag and the equipment (written for the bag's own requests and the login's) ----
+
+        // InventoryListResponsePacket.Read: frames, then each item's unique number, item number, count; the locked ones
+        public static void WriteInventoryList(BinaryOutputStream so, Character c, int frames)
+        {
+            BagItem[] bag = BagOf(c);
+            so.WriteInt(frames);
+            so.WriteInt(bag.Length);
+            foreach (BagItem item in bag)
+            {
+                so.WriteLongLong(item.Uid);
+                so.WriteInt(item.No);
+                so.WriteInt(item.Count);
+            }
+            var locked = new List<int>();
+            for (int i = 0; i < bag.Length; i++)
+            {
+                if (bag[i].Locked) locked.Add(i);
+            }
+            so.WriteShort(locked.Count);
+            foreach (int i in locked)
+            {
+                so.WriteShort(i);
+            }
+        }
+
+        // InventoryListResponsePacket.ReadV2 in the asked version (up to 5): the whole bag on one page
+        public static void WriteBagPage(BinaryOutputStream so, Character c, int frames, int version, int page)
+        {
+            WriteItemPage(so, BagOf(c), frames, version, page);
+        }
+
+        // one page (the only one) of a list of items in the layout of the bag's (InventoryListResponsePacket.ReadV2)
+        public static void WriteItemPage(BinaryOutputStream so, BagItem[] bag, int frames, int version, int page)
+        {
+            so.WriteShort(version);
+            so.WriteInt(frames);
+            so.WriteInt(bag.Length);
+            so.WriteInt(page);
+            so.WriteInt(1);                            // pages
+            so.WriteInt(bag.Length);
+            foreach (BagItem item in bag)
+            {
+                ItemRow row = ItemRows.Find(item.No) ?? new ItemRow();
+                so.WriteLongLong(item.Uid);
+                so.WriteInt(item.No);
+                so.WriteInt(item.Count);
+                so.WriteShort(item.Locked ? 1 : 0);
+                so.WriteInt(0);                        // released character
+                so.WriteByte(0);                       // uneven reduce
+                so.WriteByte(0);                       // arousal count
+                so.WriteInt(0);                        // monster type
+                so.WriteInt(0);                        // type release character
+                so.WriteShort(0);                      // additional status
+                so.WriteInt(0);                        // trade state
+                if (version >= 3)
+                {
+                    so.WriteInt(item.Upgrade);
+                    so.WriteInt(row.MinAtk);
+                    so.WriteInt(row.MaxAtk);
+                    so.WriteInt(row.MinMatk);
+                    so.WriteInt(row.MaxMatk);
+                    so.WriteInt(row.Def);
+                    so.WriteInt(row.Mdef);
+                    so.WriteInt(0);                    // adjusted exp
+                    so.WriteInt(item.Element);
+                    so.WriteByte(0);                   // weapon type
+                    so.WriteInt(0);                    // exp
+                    so.WriteInt(0);                    // slot capacity (no slots)
+                    so.WriteInt(0);                    // slots used
+                }
+                if (version >= 4)
+                {
+                    so.WriteBool(true);                // may be attached to mail
+                    so.WriteBool(true);                // may be traded
+                }
+                if (version >= 5)
+                {
+                    so.WriteBool(false);               // may be sold on the market
+                    so.WriteByte(0);                   // bought with: nothing
+                }
+            }
+        }
+
+        // EquipListResponsePacket: the items worn in each part
+        public static void WriteEquipList(BinaryOutputStream so, Character c)
+        {
+            long[] e = c.Equip;
+            long[] a = c.AvatarEquip;
+            foreach (var part in new[] { EquipListResponsePacket.EquipParts.RIGHT, EquipListResponsePacket.EquipParts.LEFT, EquipListResponsePacket.EquipParts.HEAD,
+                EquipListResponsePacket.EquipParts.TOP, EquipListResponsePacket.EquipParts.UNDER, EquipListResponsePacket.EquipParts.ACCESSARY1, EquipListResponsePacket.EquipParts.ACCESSARY2 })
+            {
+                so.WriteLongLong(e[(int)part]);
+            }
+            foreach (var part in new[] { EquipListResponsePacket.AvatarParts.TOP, EquipListResponsePacket.AvatarParts.UNDER, EquipListResponsePacket.AvatarParts.HEAD, EquipListResponsePacket.AvatarParts.RIGHT })
+            {
+                so.WriteLongLong(a[(int)part]);
+            }
+            so.WriteLongLong(e[(int)EquipListResponsePacket.EquipParts.JUEL]);
+            foreach (var part in new[] { EquipListResponsePacket.AvatarParts.LEFT, EquipListResponsePacket.AvatarParts.ACCESSARY1, EquipListResponsePacket.AvatarParts.ACCESSARY2 })
+            {
+                so.WriteLongLong(a[(int)part]);
+            }
+            so.WriteInt(2);                            // accessory slots open (the two every character has)
+            so.WriteInt(2);                            // avatar accessory slots open
+            so.WriteLongLong(e[(int)EquipListResponsePacket.EquipParts.ACCESSARY3]);
+            so.WriteLongLong(e[(int)EquipListResponsePacket.EquipParts.ACCESSARY4]);
+            so.WriteLongLong(a[(int)EquipListResponsePacket.AvatarParts.ACCESSARY3]);
+            so.WriteLongLong(a[(int)EquipListResponsePacket.AvatarParts.ACCESSARY4]);
+        }
+
+        static BagItem[] BagOf(Character c)
+        {
+            lock (c.Bag)
+            {
+                return c.Bag.ConvertAll(b => new BagItem { Uid = b.Uid, No = b.No, Count = b.Count, Locked = b.Locked, Upgrade = b.Upgrade, Element = b.Element }).ToArray();
+            }
+        }
+
+        // InventoryFullListRequestPacket (inventory type, extended): InventoryFullListResponsePacket of the bag
+        void InventoryFullList(BinaryInputStream request)
+        {
+            int inventoryType = request.ReadByte();
+            BagItem[] bag = BagOf(Character);
+            Send(PacketType.PACKET_TYPE_INVENTORYLIST_FULL, so =>
+            {
+                so.WriteShort(m_Server.Settings.NewCharacter.BagFrames);
+                so.WriteShort(bag.Length);
+                foreach (BagItem item in bag)
+                {
+                    so.WriteLongLong(item.Uid);
+                    so.WriteInt(item.No);
+                    so.WriteShort(item.Count);
+                    so.WriteByte(item.Upgrade);        // build level
+                    so.WriteBool(item.Locked);
+                    so.WriteByte(0);                   // uneven reduce
+                }
+                so.WriteByte(inventoryType);
+                so.WriteInt(Character.No);             // owner
+                so.WriteInt(Character.MaxWeight);
+            });
+        }
+
+        // ---- the bag's own requests ----
+
+        // InventoryUseRequestPacket (unique number, forced): InventoryUseResponsePacket; a use item is used up one at a time,
+        // a recovery item heals the character by its amounts
+        void InventoryUse(BinaryInputStream request)
+        {
+            long uid = request.ReadLongLong();
+            BagItem item = Character.FindItem(uid);
+            ItemRow row = item != null ? ItemRows.Find(item.No) : null;
+            InventoryUseResponsePacket.Result result;
+            if (item == null || row == null)
+            {
+                result = InventoryUseResponsePacket.Result.NG_NON;
+            }
+            else if (row.Kind != (int)ItemElementBase.NewItemKind.USE)
+            {
+                result = InventoryUseResponsePacket.Result.KIND;
+            }
+            else
+            {
+                Character.Hp = Math.Min(Character.MaxHp, Character.Hp + row.HpRepair);
+                Character.Sp = Math.Min(Character.MaxSp, Character.Sp + row.SpRepair);
+                Character.Take(item, 1);
+                result = InventoryUseResponsePacket.Result.OK;
+            }
+            Send(PacketType.PACKET_TYPE_INVENTORYUSE, so => so.WriteByte((int)result));
+        }
+
+        // InventoryDumpRequestPacket (unique number, count): InventoryDumpResponsePacket; worn or locked items stay
+        void InventoryDump(BinaryInputStream request)
+        {
+            long uid = request.ReadLongLong();
+            int count = request.ReadShort();
+            BagItem item = Character.FindItem(uid);
+            InventoryDumpResponsePacket.Result result;
+            if (item == null)
+            {
+                result = InventoryDumpResponsePacket.Result.NO_EXIST;
+            }
+            else if (item.Locked || Character.IsWorn(uid))
+            {
+                result = InventoryDumpResponsePacket.Result.RESULT_LOCK_EQUIP;
+            }
+            else if (item.Count < count)
+            {
+                result = InventoryDumpResponsePacket.Result.DONT_ENOUGH_ITEM;
+            }
+            else
+            {
+                Character.Take(item, count);
+                result = InventoryDumpResponsePacket.Result.SUCCESS;
+            }
+            Send(PacketType.PACKET_TYPE_INVENTORYDUMP, so => so.WriteByte((int)result));
+        }
+
+        // ItemLockRequest (unique number, lock): ItemLockResponse
+        void InventoryLock(BinaryInputStream request)
+        {
+            long uid = request.ReadLongLong();
+            bool locked = request.ReadByte() == 1;
+            BagItem item = Character.FindItem(uid);
+            if (item != null)
+            {
+                item.Locked = locked;
+            }
+            Send(PacketType.PACKET_TYPE_INVENTORY_LOCK, so => so.WriteInt((int)(item != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.NOT_EXSISTS)));
+        }
+
+        // ItemInfoRequestPacket (unique number): the weapon's or the armour's values (ItemInfoWeapon/ClothingResponsePacket)
+        void ItemInfo(BinaryInputStream request)
+        {
+            long uid = request.ReadLongLong();
+            BagItem item = Character.FindItem(uid);
+            ItemRow row = item != null ? ItemRows.Find(item.No) : null;
+            if (row == null)
+            {
+                SendError(PacketType.PACKET_TYPE_ITEMINFO, ServerApiResult.NOT_EXSISTS);
+                return;
+            }
+            if (row.Kind == (int)ItemElementBase.NewItemKind.WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON)
+            {
+                Send(PacketType.PACKET_TYPE_ITEMINFO_WEAPON, so =>
+                {
+                    so.WriteLongLong(uid);
+                    so.WriteInt(item.Upgrade);
+                    so.WriteInt(row.MinAtk);
+                    so.WriteInt(row.MaxAtk);
+                    so.WriteInt(row.MinMatk);
+                    so.WriteInt(row.MaxMatk);
+                    so.WriteInt(0);                    // adjusted exp
+                    so.WriteInt(item.Element);
+                    so.WriteByte(0);                   // slot items
+                    so.WriteInt(0);                    // slot capacity
+                    so.WriteInt(0);                    // slots used
+                    so.WriteByte(0);                   // weapon type
+                    so.WriteInt(0);                    // exp
+                });
+                return;
+            }
+            Send(PacketType.PACKET_TYPE_ITEMINFO_CLOTHING, so =>
+            {
+                so.WriteLongLong(uid);
+                so.WriteInt(item.Upgrade);
+                so.WriteInt(row.Def);
+                so.WriteInt(row.Mdef);
+                so.WriteInt(0);                        // adjusted exp
+                so.WriteInt(item.Element);
+                so.WriteByte(0);                       // slot items
+                so.WriteInt(0);                        // slot capacity
+                so.WriteInt(0);                        // slots used
+                so.WriteInt(0);                        // exp
+            });
+        }
+
+        // ---- equipment ----
+
+        // EquipPutOnRequestPacket (unique number, point, skip notify): EquipPutOnResponsePacket; the part follows from the
+        // item's kind as the bag reads it (ItemBagUIManager.EquipPartsCheck), an accessory takes the point asked or the first free
+        void EquipPutOn(BinaryInputStream request)
+        {
+            long uid = request.ReadLongLong();
+            int point = request.ReadInt();
+            BagItem item = Character.FindItem(uid);
+            ItemRow row = item != null ? ItemRows.Find(item.No) : null;
+            int part = row != null ? EquipPart(row, point) : -1;
+            if (part < 0)
+            {
+                Send(PacketType.PACKET_TYPE_EQUIPPUTON, so =>
+                {
+                    so.WriteByte((int)EquipPutOnResponsePacket.Result.FAILED);
+                    so.WriteLongLong(uid);
+                });
+                return;
+            }
+            bool avatar = row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_ARMOR;
+            (avatar ? Character.AvatarEquip : Character.Equip)[part] = uid;
+            Send(PacketType.PACKET_TYPE_EQUIPPUTON, so =>
+            {
+                so.WriteByte((int)EquipPutOnResponsePacket.Result.SUCCESS);
+                so.WriteLongLong(uid);
+            });
+        }
+
+        // the part as the equipment window sorts the item (EquipSetPartsController.GetEquipParts), the points of the request
+        // for a second weapon or an accessory; -1 for no equipment
+        int EquipPart(ItemRow row, int point)
+        {
+            var p = (EquipPutOnRequestPacket.EquipPoint)point;
+            bool avatar = row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_ARMOR;
+            if (row.Kind == (int)ItemElementBase.NewItemKind.WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON)
+            {
+                if (avatar) return (int)(p == EquipPutOnRequestPacket.EquipPoint.WEAPON_SUB ? EquipListResponsePacket.AvatarParts.LEFT : EquipListResponsePacket.AvatarParts.RIGHT);
+                return (int)(p == EquipPutOnRequestPacket.EquipPoint.WEAPON_SUB ? EquipListResponsePacket.EquipParts.LEFT : EquipListResponsePacket.EquipParts.RIGHT);
+            }
+            if (row.Kind != (int)ItemElementBase.NewItemKind.ARMOR && !avatar)
+            {
+                return -1;
+            }
+            switch ((ItemElementBase.NewItemSubKind)row.SubKind)
+            {
+                case ItemElementBase.NewItemSubKind.HEAD: return avatar ? (int)EquipListResponsePacket.AvatarParts.HEAD : (int)EquipListResponsePacket.EquipParts.HEAD;
+                case ItemElementBase.NewItemSubKind.FUKUPPER: return avatar ? (int)EquipListResponsePacket.AvatarParts.TOP : (int)EquipListResponsePacket.EquipParts.TOP;
+                case ItemElementBase.NewItemSubKind.FUKUUNDER: return avatar ? (int)EquipListResponsePacket.AvatarParts.UNDER : (int)EquipListResponsePacket.EquipParts.UNDER;
+                case ItemElementBase.NewItemSubKind.MAGIC_STONE: return (int)EquipListResponsePacket.EquipParts.JUEL;
+                case ItemElementBase.NewItemSubKind.SUB: return (int)EquipListResponsePacket.EquipParts.LEFT;
+            }
+            switch (p)
+            {
+                case EquipPutOnRequestPacket.EquipPoint.ACCESSARY_TWO: return avatar ? (int)EquipListResponsePacket.AvatarParts.ACCESSARY2 : (int)EquipListResponsePacket.EquipParts.ACCESSARY2;
+                case EquipPutOnRequestPacket.EquipPoint.ACCESSARY_THREE: return avatar ? (int)EquipListResponsePacket.AvatarParts.ACCESSARY3 : (int)EquipListResponsePacket.EquipParts.ACCESSARY3;
+                case EquipPutOnRequestPacket.EquipPoint.ACCESSARY_FOUR: return avatar ? (int)EquipListResponsePacket.AvatarParts.ACCESSARY4 : (int)EquipListResponsePacket.EquipParts.ACCESSARY4;
+                default: return avatar ? (int)EquipListResponsePacket.AvatarParts.ACCESSARY1 : (int)EquipListResponsePacket.EquipParts.ACCESSARY1;
+            }
+        }
+
+        // EquipTakeOffRequestPacket (unique number): EquipTakeOffResponsePacket
+        void EquipTakeOff(BinaryInputStream request)
+        {
+            long uid = request.ReadLongLong();
+            bool worn = Character.IsWorn(uid);
+            Array.ForEach(new[] { Character.Equip, Character.AvatarEquip }, parts =>
+            {
+                int i = Array.IndexOf(parts, uid);
+                if (i >= 0) parts[i] = 0;
+            });
+            Send(PacketType.PACKET_TYPE_EQUIPTAKEOFF, so =>
+            {
+                so.WriteByte((int)(worn ? EquipTakeOffResponsePacket.Result.SUCCESS : EquipTakeOffResponsePacket.Result.FAILED));
+                so.WriteLongLong(uid);
+            });
+        }
+
+        // EquipSetLoadRequest (set): EquipSetLoadResponse; no set is saved, so every part is empty
+        void EquipSetLoad(BinaryInputStream request)
+        {
+            request.ReadInt();
+            Send(PacketType.PACKET_TYPE_EQUIP_SET_LOAD, so =>
+            {
+                for (int i = 0; i < 18; i++) so.WriteLongLong(0);
+            });
+        }
+
+        // EnableItemSpecialBuffResponsePacket: no item's special buff is running
+        void ItemSpecialBuffInfo()
+        {
+            Send(PacketType.PACKET_TYPE_GET_ENABLE_ITEM_SPECIAL_BUFF_INFO, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteInt(0);
+            });
+        }
+
+        // the crystal / element case's list (InventoryListResponsePacket.Read): its capacity, nothing kept
+        void CaseList(PacketType type, BinaryInputStream request)
+        {
+            Send(type, so =>
+            {
+                so.WriteInt(10);
+                so.WriteInt(0);
+            });
+        }
+    }
+}
