@@ -24,6 +24,9 @@ namespace GameServer
         public readonly long[] Equip = new long[(int)EquipListResponsePacket.EquipParts.MAX];
         public readonly long[] AvatarEquip = new long[(int)EquipListResponsePacket.AvatarParts.MAX];
 
+        // the equipment sets saved (EQUIP_SET_SAVE): set number -> the 18 unique numbers in the request's order
+        public readonly Dictionary<int, long[]> EquipSets = new Dictionary<int, long[]>();
+
         long m_NextItemUid = 1001;
 
         // puts count of an item into the bag: on its stack when it stacks and one is held, else as a new item

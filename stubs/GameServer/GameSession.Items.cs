@@ -24,6 +24,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_EQUIPPUTON: EquipPutOn(request); break;
                 case PacketType.PACKET_TYPE_EQUIPTAKEOFF: EquipTakeOff(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
+                case PacketType.PACKET_TYPE_EQUIP_SET_SAVE: EquipSetSave(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_BUFF_LIST: Send(type, so => so.WriteByte(0)); break;   // no equipment buffs
                 case PacketType.PACKET_TYPE_GET_ENABLE_ITEM_SPECIAL_BUFF_INFO: ItemSpecialBuffInfo(); break;
                 case PacketType.PACKET_TYPE_ITEM_STATUSUP_INFO_LIST: Send(type, so => so.WriteShort(0)); break;   // no item status-ups
@@ -368,14 +369,32 @@ namespace GameServer
             });
         }
 
-        // EquipSetLoadRequest (set): EquipSetLoadResponse; no set is saved, so every part is empty
+        // EquipSetLoadRequest (set): EquipSetLoadResponse, the set as it was saved (every part empty before)
         void EquipSetLoad(BinaryInputStream request)
         {
-            request.ReadInt();
+            int setNo = request.ReadInt();
+            long[] set;
+            lock (Character.EquipSets)
+            {
+                set = Character.EquipSets.TryGetValue(setNo, out set) ? (long[])set.Clone() : new long[18];
+            }
             Send(PacketType.PACKET_TYPE_EQUIP_SET_LOAD, so =>
             {
-                for (int i = 0; i < 18; i++) so.WriteLongLong(0);
+                foreach (long uid in set) so.WriteLongLong(uid);
             });
+        }
+
+        // EquipSetSaveRequest (set, 18 unique numbers): EquipSetSaveResponse; the set is kept
+        void EquipSetSave(BinaryInputStream request)
+        {
+            int setNo = request.ReadInt();
+            long[] set = new long[18];
+            for (int i = 0; i < set.Length; i++) set[i] = request.ReadLongLong();
+            lock (Character.EquipSets)
+            {
+                Character.EquipSets[setNo] = set;
+            }
+            Send(PacketType.PACKET_TYPE_EQUIP_SET_SAVE, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
         }
 
         // EnableItemSpecialBuffResponsePacket: no item's special buff is running

@@ -10,16 +10,10 @@ namespace Game.Tests.Jobs.Items
     public class EquipJobTests
     {
         [Fact]
-        public void EquippingASwordFromTheWeaponListSendsThePutOn()
+        public void EquippingASwordFromTheWeaponListPutsItOn()
         {
             FieldWorld.Enter();
             BagItem[] held = ItemServer.Hold((2001, 1), (2001, 1), (1001, 3));
-            long putOn = 0;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_EQUIPPUTON, PacketType.PACKET_TYPE_EQUIPPUTON, (rq, so) => {
-                putOn = rq.ReadLongLong();
-                so.WriteByte((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteLongLong(putOn);
-            });
             try
             {
                 GameObject manager = FieldWorld.Open(MainMenuExec.UIManagerKind.EQUIP);
@@ -29,7 +23,7 @@ namespace Game.Tests.Jobs.Items
                 // both swords are weapons of the right hand, the potion is no equipment
                 Assert.Equal(new long[] { held[0].Uid, held[1].Uid }, parts.EquipItemDic[EquipListResponsePacket.EquipParts.RIGHT].Select(b => b.itemUniqueNo).ToArray());
 
-                // the weapon part, the sword 601 in its list, OK, yes
+                // the weapon part, the second sword in its list, OK, yes
                 Player.Click(Object.FindObjectsOfType<EquipPartsBar>().First(b => b.m_PartsName == EquipListResponsePacket.EquipParts.RIGHT).gameObject);
                 ItemBarBase sword = null;
                 Assert.True(FieldWorld.Run(() => (sword = Object.FindObjectOfType<EquipSelectListWindow>().GetComponentsInChildren<ItemBarBase>()
@@ -40,10 +34,16 @@ namespace Game.Tests.Jobs.Items
                 Player.Click(confirm.transform.Find("OKButton").gameObject);
                 YesNoExec yesNo = null;
                 Assert.True(FieldWorld.Run(() => (yesNo = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                OKWindow[] before = Object.FindObjectsOfType<OKWindow>();
                 Player.Click(yesNo.transform.Find("Yes").gameObject);
 
-                Assert.True(FieldWorld.Run(() => putOn != 0, 5f));
-                Assert.Equal(held[1].Uid, putOn);
+                // the server put it on in the right hand and the window says so; after its OK the weapon part shows it
+                OKWindow done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => w.gameObject.activeSelf && !before.Contains(w))) != null, 5f));
+                Assert.Equal(held[1].Uid, ItemServer.Alice.Equip[(int)EquipListResponsePacket.EquipParts.RIGHT]);
+                Player.Click(done.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<EquipPartsBar>().Any(b => b.m_PartsName == EquipListResponsePacket.EquipParts.RIGHT
+                    && b.transform.Find("NameLabel").GetComponent<UILabel>().text.Contains("ブロンズソード")), 10f));
             }
             finally { ItemServer.Leave(); }
         }

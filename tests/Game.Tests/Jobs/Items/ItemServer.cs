@@ -26,6 +26,7 @@ namespace Game.Tests.Jobs.Items
             lock (alice.Bag) alice.Bag.Clear();
             System.Array.Clear(alice.Equip, 0, alice.Equip.Length);
             System.Array.Clear(alice.AvatarEquip, 0, alice.AvatarEquip.Length);
+            lock (alice.EquipSets) alice.EquipSets.Clear();
             alice.Hp = alice.MaxHp;
             FieldWorld.Server.ClearAnswers();
             // the stand-in's own writers of the bag and equipment lists (GameSession.Items.cs), until its core answers call them
