@@ -12,6 +12,7 @@ namespace GameServer
         public int Count;
         public bool Locked;
         public int Upgrade;
+        public int Exp;                    // the upgrade exp gathered since the item reached its upgrade level
         public int Element;
     }
 

@@ -21,6 +21,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_INVENTORYDUMP: InventoryDump(request); break;
                 case PacketType.PACKET_TYPE_INVENTORY_LOCK: InventoryLock(request); break;
                 case PacketType.PACKET_TYPE_ITEMINFO: ItemInfo(request); break;
+                case PacketType.PACKET_TYPE_ITEM_BUILDUP2: ItemBuildup2(request); break;
                 case PacketType.PACKET_TYPE_EQUIPPUTON: EquipPutOn(request); break;
                 case PacketType.PACKET_TYPE_EQUIPTAKEOFF: EquipTakeOff(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
@@ -101,7 +102,7 @@ namespace GameServer
                     so.WriteInt(0);                    // adjusted exp
                     so.WriteInt(item.Element);
                     so.WriteByte(0);                   // weapon type
-                    so.WriteInt(0);                    // exp
+                    so.WriteInt(item.Exp);
                     so.WriteInt(0);                    // slot capacity (no slots)
                     so.WriteInt(0);                    // slots used
                 }
@@ -149,7 +150,7 @@ namespace GameServer
         {
             lock (c.Bag)
             {
-                return c.Bag.ConvertAll(b => new BagItem { Uid = b.Uid, No = b.No, Count = b.Count, Locked = b.Locked, Upgrade = b.Upgrade, Element = b.Element }).ToArray();
+                return c.Bag.ConvertAll(b => new BagItem { Uid = b.Uid, No = b.No, Count = b.Count, Locked = b.Locked, Upgrade = b.Upgrade, Exp = b.Exp, Element = b.Element }).ToArray();
             }
         }
 
@@ -272,7 +273,7 @@ namespace GameServer
                     so.WriteInt(0);                    // slot capacity
                     so.WriteInt(0);                    // slots used
                     so.WriteByte(0);                   // weapon type
-                    so.WriteInt(0);                    // exp
+                    so.WriteInt(item.Exp);
                 });
                 return;
             }
@@ -287,11 +288,62 @@ namespace GameServer
                 so.WriteByte(0);                       // slot items
                 so.WriteInt(0);                        // slot capacity
                 so.WriteInt(0);                        // slots used
-                so.WriteInt(0);                        // exp
+                so.WriteInt(item.Exp);
             });
         }
 
         // ---- equipment ----
+
+        // ItemBuildup2Request (item, materials and their counts): ItemBuildup2Respons; the materials' upgrade exp is added to
+        // the item (its level rises by the levels of ItemLevels.json, up to its maximum) and costs as much money (1 G a point)
+        void ItemBuildup2(BinaryInputStream request)
+        {
+            long uid = request.ReadLongLong();
+            int n = request.ReadByte();
+            long[] materialUids = new long[n];
+            int[] counts = new int[n];
+            for (int i = 0; i < n; i++) materialUids[i] = request.ReadLongLong();
+            for (int i = 0; i < n; i++) counts[i] = request.ReadShort();
+
+            BagItem item = Character.FindItem(uid);
+            ItemRow row = item != null ? ItemRows.Find(item.No) : null;
+            var materials = new List<BagItem>();
+            int exp = 0;
+            ServerApiResult result = row != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.NOT_EXSISTS;
+            for (int i = 0; i < n && result == ServerApiResult.GAMEAPIRESULT_OK; i++)
+            {
+                BagItem material = Character.FindItem(materialUids[i]);
+                ItemRow materialRow = material != null ? ItemRows.Find(material.No) : null;
+                if (materialRow == null || material == item || material.Count < counts[i] || material.Locked || Character.IsWorn(material.Uid))
+                {
+                    result = ServerApiResult.NOT_EXSISTS;
+                    break;
+                }
+                materials.Add(material);
+                exp += materialRow.UpgradeExp * counts[i];
+            }
+            if (result == ServerApiResult.GAMEAPIRESULT_OK && Character.Money < exp)
+            {
+                result = ServerApiResult.API_ERROR_LACK_MONEY;
+            }
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                Character.Money -= exp;
+                for (int i = 0; i < materials.Count; i++) Character.Take(materials[i], counts[i]);
+                int gathered = (ItemRows.LevelExp(item.Upgrade) ?? 0) + item.Exp + exp;
+                while (item.Upgrade < row.UpgradeMaxLevel && ItemRows.LevelExp(item.Upgrade + 1) <= gathered)
+                {
+                    item.Upgrade++;
+                }
+                item.Exp = gathered - (ItemRows.LevelExp(item.Upgrade) ?? 0);
+            }
+            Send(PacketType.PACKET_TYPE_ITEM_BUILDUP2, so =>
+            {
+                so.WriteInt((int)result);
+                so.WriteInt(item != null ? item.Upgrade : 0);
+                so.WriteByte((int)ItemBuildup2Respons.SUCCESS_CODE.SUCCESS_CODE_NOMAL);
+            });
+        }
 
         // EquipPutOnRequestPacket (unique number, point, skip notify): EquipPutOnResponsePacket; the part follows from the
         // item's kind as the bag reads it (ItemBagUIManager.EquipPartsCheck), an accessory takes the point asked or the first free

@@ -18,6 +18,8 @@ namespace GameServer
         public int HpRepair;
         public int SpRepair;
         public int MinAtk, MaxAtk, MinMatk, MaxMatk, Def, Mdef;
+        public int UpgradeExp;
+        public int UpgradeMaxLevel;
     }
 
     // read once from the served Items.json (its columns by name)
@@ -25,6 +27,7 @@ namespace GameServer
     {
         static readonly object s_Lock = new object();
         static Dictionary<int, ItemRow> s_Rows;
+        static Dictionary<int, int> s_LevelExp;
         static string s_Dir;
 
         public static void Load(string resourceDir)
@@ -55,13 +58,35 @@ namespace GameServer
                             Weight = get("weight"), BuyPrice = get("buy_price"), SellPrice = get("sell_price"),
                             HpRepair = get("hp_auto_repair_amount"), SpRepair = get("sp_auto_repair_amount"),
                             MinAtk = get("min_atk"), MaxAtk = get("max_atk"), MinMatk = get("min_matk"), MaxMatk = get("max_matk"),
-                            Def = get("def"), Mdef = get("mdef"),
+                            Def = get("def"), Mdef = get("mdef"), UpgradeExp = get("upg_exp"), UpgradeMaxLevel = get("upg_max_lv"),
                         };
                         rows[item.No] = item;
                     }
                 }
+                // the upgrade levels (ItemLevels.json): level -> the exp an item has gathered at it
+                var levels = new Dictionary<int, int>();
+                file = resourceDir != null ? Path.Combine(resourceDir, "dat", "ItemLevels.json") : null;
+                if (file != null && File.Exists(file))
+                {
+                    foreach (JArray row in (JArray)JObject.Parse(File.ReadAllText(file))["rows"])
+                    {
+                        levels[(int)row[0]] = (int)row[1];
+                    }
+                }
                 s_Rows = rows;
+                s_LevelExp = levels;
                 s_Dir = resourceDir;
+            }
+        }
+
+        // the exp gathered at an upgrade level (null: no such level)
+        public static int? LevelExp(int level)
+        {
+            Find(0);
+            lock (s_Lock)
+            {
+                int exp;
+                return s_LevelExp.TryGetValue(level, out exp) ? exp : (int?)null;
             }
         }
 
