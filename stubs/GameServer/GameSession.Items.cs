@@ -22,6 +22,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_INVENTORY_LOCK: InventoryLock(request); break;
                 case PacketType.PACKET_TYPE_ITEMINFO: ItemInfo(request); break;
                 case PacketType.PACKET_TYPE_ITEM_BUILDUP2: ItemBuildup2(request); break;
+                case PacketType.PACKET_TYPE_CREATION_KBN: Creation(request); break;
                 case PacketType.PACKET_TYPE_EQUIPPUTON: EquipPutOn(request); break;
                 case PacketType.PACKET_TYPE_EQUIPTAKEOFF: EquipTakeOff(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
@@ -32,6 +33,25 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_CRYSTALCASE_LIST: CaseList(type, request); break;
                 case PacketType.PACKET_TYPE_ELEMENTCASE_LIST: CaseList(type, request); break;
                 default: handled = false; break;
+            }
+        }
+
+        partial void CommandItems(string command, string args, ref bool handled)
+        {
+            if (handled)
+            {
+                return;
+            }
+            handled = true;
+            switch (command)
+            {
+                case "GetCreationBonusL":
+                    // the recipes with a bonus timer running: none
+                    SendCommand(command, "0");
+                    break;
+                default:
+                    handled = false;
+                    break;
             }
         }
 
@@ -289,6 +309,61 @@ namespace GameServer
                 so.WriteInt(0);                        // slot capacity
                 so.WriteInt(0);                        // slots used
                 so.WriteInt(item.Exp);
+            });
+        }
+
+        // ---- crafting and evolution ----
+
+        // CreatinRequest (recipe, the items to use, mode, bonus items, ignore lock, rewrite items): CreationResponsePacket; the
+        // recipe's materials (Recipes.json) come out of the bag, the items named first (an evolution names its equipment
+        // first), with its cost, and its product goes in
+        void Creation(BinaryInputStream request)
+        {
+            int recipeNo = request.ReadInt();
+            int n = request.ReadByte();
+            var uids = new List<long>();
+            for (int i = 0; i < n; i++) uids.Add(request.ReadLongLong());
+
+            RecipeRow recipe = ItemRows.Recipe(recipeNo);
+            ServerApiResult result = recipe != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            var taken = new List<KeyValuePair<BagItem, int>>();
+            for (int i = 0; i < 5 && result == ServerApiResult.GAMEAPIRESULT_OK; i++)
+            {
+                int need = recipe.MaterialCounts[i];
+                if (recipe.MaterialNos[i] == 0 || need == 0) continue;
+                List<BagItem> held;
+                lock (Character.Bag)
+                {
+                    held = Character.Bag.FindAll(b => b.No == recipe.MaterialNos[i] && !b.Locked && !taken.Exists(t => t.Key == b));
+                }
+                held.Sort((a, b) => (uids.Contains(a.Uid) ? 0 : 1).CompareTo(uids.Contains(b.Uid) ? 0 : 1));
+                foreach (BagItem item in held)
+                {
+                    if (need == 0) break;
+                    int take = Math.Min(need, item.Count);
+                    taken.Add(new KeyValuePair<BagItem, int>(item, take));
+                    need -= take;
+                }
+                if (need > 0) result = ServerApiResult.RESULT_NON_MATERIALS;
+            }
+            if (result == ServerApiResult.GAMEAPIRESULT_OK && Character.Money < recipe.Cost)
+            {
+                result = ServerApiResult.API_ERROR_LACK_MONEY;
+            }
+            BagItem product = null;
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                Character.Money -= recipe.Cost;
+                foreach (var t in taken) Character.Take(t.Key, t.Value);
+                product = Character.Give(recipe.ProductNo, recipe.ProductCount);
+            }
+            Send(PacketType.PACKET_TYPE_CREATION_KBN, so =>
+            {
+                so.WriteInt((int)result);
+                so.WriteInt(recipeNo);
+                so.WriteInt(product != null ? product.No : 0);
+                so.WriteShort(product != null ? recipe.ProductCount : 0);
+                so.WriteBool(false);                   // made into the warehouse
             });
         }
 

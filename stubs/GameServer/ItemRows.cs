@@ -22,12 +22,25 @@ namespace GameServer
         public int UpgradeMaxLevel;
     }
 
-    // read once from the served Items.json (its columns by name)
+    // a recipe of Recipes.json: the materials (item, count; the first is the equipment an evolution starts from), the
+    // product (the first of its products, its smallest count) and the cost
+    public class RecipeRow
+    {
+        public int No;
+        public int[] MaterialNos = new int[5];
+        public int[] MaterialCounts = new int[5];
+        public int ProductNo;
+        public int ProductCount;
+        public int Cost;
+    }
+
+    // read once from the served Items.json, ItemLevels.json and Recipes.json (their columns by name)
     public static class ItemRows
     {
         static readonly object s_Lock = new object();
         static Dictionary<int, ItemRow> s_Rows;
         static Dictionary<int, int> s_LevelExp;
+        static Dictionary<int, RecipeRow> s_Recipes;
         static string s_Dir;
 
         public static void Load(string resourceDir)
@@ -73,9 +86,55 @@ namespace GameServer
                         levels[(int)row[0]] = (int)row[1];
                     }
                 }
+                var recipes = new Dictionary<int, RecipeRow>();
+                foreach (Func<string, int> get in Rows(resourceDir, "Recipes"))
+                {
+                    var recipe = new RecipeRow { No = get("recipe_no"), ProductNo = get("product1_item_no"), ProductCount = get("product1_min_num"), Cost = get("create_cost") };
+                    for (int i = 0; i < 5; i++)
+                    {
+                        recipe.MaterialNos[i] = get("material" + (i + 1) + "_item_no");
+                        recipe.MaterialCounts[i] = get("material" + (i + 1) + "_need_count");
+                    }
+                    recipes[recipe.No] = recipe;
+                }
                 s_Rows = rows;
                 s_LevelExp = levels;
+                s_Recipes = recipes;
                 s_Dir = resourceDir;
+            }
+        }
+
+        // the rows of a table ServerResources/dat/<name>.json, each as a reader of its number columns by name
+        static List<Func<string, int>> Rows(string resourceDir, string name)
+        {
+            var list = new List<Func<string, int>>();
+            string file = resourceDir != null ? Path.Combine(resourceDir, "dat", name + ".json") : null;
+            if (file == null || !File.Exists(file))
+            {
+                return list;
+            }
+            JObject spec = JObject.Parse(File.ReadAllText(file));
+            var columns = new List<string>();
+            foreach (var column in (JArray)spec["columns"])
+            {
+                string[] parts = ((string)column).Split(' ');
+                columns.Add(parts.Length > 1 ? parts[1] : string.Empty);
+            }
+            foreach (JArray row in (JArray)spec["rows"])
+            {
+                JArray values = row;
+                list.Add(column => (int)(double)values[columns.IndexOf(column)]);
+            }
+            return list;
+        }
+
+        public static RecipeRow Recipe(int recipeNo)
+        {
+            Find(0);
+            lock (s_Lock)
+            {
+                RecipeRow recipe;
+                return s_Recipes.TryGetValue(recipeNo, out recipe) ? recipe : null;
             }
         }
 
