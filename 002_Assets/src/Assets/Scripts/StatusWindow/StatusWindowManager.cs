@@ -233,7 +233,7 @@ public class StatusWindowManager : MonoBehaviour
 		m_StatusUpObj = CommonApi.CreateUi("UI Root (2D)", "ui/StatusWindow/StatusUpWindow");
 		m_StatusUpCom = m_StatusUpObj.GetComponent<StatusUpWindow>();
 
-		CommonUtil.SetActiveRecursively(m_StatusUpObj, false);
+		m_StatusUpObj.SetActive(false);
 
 		m_statusMainCom.SetManager(this);
 		m_StatusUpCom.SetMane(this);
