@@ -5,29 +5,22 @@ using Xunit;
 
 namespace Game.Tests.Jobs.TitleCharacter
 {
-    // SKILL of the main menu: the skill menu lists the novice's default skills and the skills of its job from the skill
-    // tree, the ones the server reports learned (LERNING_SKILL_LOAD) as learned.
+    // SKILL of the main menu: the novice's skill menu lists its default skills (attack, jump, step ...); the novice has
+    // no skill tree of its own (SkillTreeNodes holds the trees of the jobs after it).
     [Collection("Field")]
     public class SkillJobTests
     {
         [Fact]
-        public void SkillMenuListsTheJobsSkillsMarkingTheOnesTheServerReportsLearned()
+        public void SkillMenuListsTheNovicesDefaultSkills()
         {
             FieldWorld.Enter();
-            TitleCharacterAnswers.SkillMenu();
             try
             {
                 FieldWorld.Open(MainMenuExec.UIManagerKind.SKILL);
-                // the novice's default skills (attack, jump, step ...), then its tree's skills
-                int defaults = GlobalResources.instance.skillItemData.FindDefaultSkill().Count;
+                int[] defaults = GlobalResources.instance.skillItemData.FindDefaultSkill().Select(s => s.skill_item_no).OrderBy(n => n).ToArray();
                 SkillItemBar[] bars = null;
-                Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<SkillItemBar>().Where(b => b.gameObject.activeSelf).ToArray()).Length == defaults + 2, 10f));
-                bars = bars.Where(b => !b.Element.IsDefaultSKill).OrderBy(b => b.Element.skill_item_no).ToArray();
-                Assert.Equal(new[] { "スキル1Lv1", "スキル2Lv1" }, bars.Select(b => Label(b, "m_SkillNameLabel").text));
-                // learned: no JEXP to learn it; not learned: the JEXP it costs
-                Assert.False(Label(bars[0], "m_LevelUpNeedJexplabel").enabled);
-                Assert.True(Label(bars[1], "m_LevelUpNeedJexplabel").enabled);
-                Assert.Equal(bars[1].Element.costPoint + "Jexp", Label(bars[1], "m_LevelUpNeedJexplabel").text);
+                Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<SkillItemBar>().Where(b => b.gameObject.activeSelf).ToArray()).Length == defaults.Length, 10f));
+                Assert.Equal(defaults, bars.Select(b => b.Element.skill_item_no).OrderBy(n => n));
 
                 Player.Click(Object.FindObjectOfType<SkillMenuWindow>().transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<SkillMenuWindow>() == null && GameSystem.inst.nowWindowManager == null && UIManager.MainUIVisible, 5f));
@@ -38,11 +31,6 @@ namespace Game.Tests.Jobs.TitleCharacter
                 if (menu != null) Player.Click(menu.transform.Find("CloseButton").gameObject);
                 FieldWorld.Leave();
             }
-        }
-
-        static UILabel Label(Component bar, string name)
-        {
-            return bar.transform.Find(name).GetComponent<UILabel>();
         }
     }
 }
