@@ -1,0 +1,16 @@
+// Stand-in for the game's servers: what a character keeps of its growth (job exp, released jobs, skill boost, reincarnation).
+using System;
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    public partial class Character
+    {
+        public int JobExp;                 // job exp held (CHRSTAT); the skill boost and the job release spend it
+        public readonly List<int> ReleasedJobs = new List<int>();  // jobs whose second job change is released (JOB_STRAGE)
+        public int ReincarnationCount;
+        public DateTime SkillBoostUntil;   // the boost of all skills lasts until then (BOOST_ALL_SKILL)
+        public DateTime SkillBoostCoolUntil;
+        public int SkillBoostTable;        // the SkillBoostTable row of the running boost
+    }
+}

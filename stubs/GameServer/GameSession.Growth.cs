@@ -1,0 +1,171 @@
+// Stand-in for the game's servers: the requests of the character growth jobs (job storage, skill boost, job release).
+using System;
+using System.IO;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public partial class GameSession
+    {
+        partial void HandleGrowth(PacketType type, BinaryInputStream request, ref bool handled)
+        {
+            if (Character == null) return;
+            handled = true;
+            switch (type)
+            {
+                case PacketType.PACKET_TYPE_JOB_STRAGE: JobStrage(); break;
+                case PacketType.PACKET_TYPE_REINCARNATION_LEARNING_BONUS_SKILL: ReincarnationLearningBonusSkill(); break;
+                case PacketType.PACKET_TYPE_BOOST_ALL_SKILL: BoostAllSkill(request); break;
+                case PacketType.PACKET_TYPE_CANCEL_SKILLBOOST: CancelSkillBoost(); break;
+                case PacketType.PACKET_TYPE_SKILLBOOST_INFO: SkillBoostInfoOfCharacter(); break;
+                default: handled = false; break;
+            }
+        }
+
+        partial void CommandGrowth(string command, string args, ref bool handled)
+        {
+            if (Character == null) return;
+            switch (command)
+            {
+                case "LiberationJob": LiberationJob(args); handled = true; break;
+            }
+        }
+
+        // JobStrageRespons: the released jobs (job no, job exp, master skill item), then whether their skills are complete
+        void JobStrage()
+        {
+            Character c = Character;
+            Send(PacketType.PACKET_TYPE_JOB_STRAGE, so =>
+            {
+                so.WriteShort(c.ReleasedJobs.Count);
+                foreach (int job in c.ReleasedJobs)
+                {
+                    so.WriteByte(job);
+                    so.WriteInt(job == c.Job ? c.JobExp : 0);
+                    so.WriteInt(0);                    // no master skill registered
+                }
+                foreach (int job in c.ReleasedJobs)
+                {
+                    so.WriteBool(false);               // skills not all learnt
+                }
+            });
+        }
+
+        // ReinCarnationLearningBonusSkillResponsePacket: the awakening skills learnt now; a character that has not
+        // reincarnated learns none (not OK: the client shows no list)
+        void ReincarnationLearningBonusSkill()
+        {
+            Send(PacketType.PACKET_TYPE_REINCARNATION_LEARNING_BONUS_SKILL, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE);
+                so.WriteInt(0);
+            });
+        }
+
+        // BoostAllSkillRequestPacket (SkillBoostTable id): the boost of that row starts if the character holds its job
+        // exp and is not cooling down; BoostAllSkillResponsePacket (result, job exp left)
+        void BoostAllSkill(BinaryInputStream request)
+        {
+            Character c = Character;
+            int table = request.ReadByte();
+            JArray row = DatRow("SkillBoostTable", table);
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (row == null) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            else if (DateTime.UtcNow < c.SkillBoostCoolUntil) result = ServerApiResult.SKILLBOOST_IS_COOLTIME_NOW;
+            else if (c.JobExp < (int)row[3]) result = ServerApiResult.NOT_ENOUGH_JOBEXP;
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                c.JobExp -= (int)row[3];
+                c.SkillBoostTable = table;
+                c.SkillBoostUntil = DateTime.UtcNow.AddSeconds((int)row[1]);
+                c.SkillBoostCoolUntil = c.SkillBoostUntil.AddSeconds((int)row[2]);
+            }
+            Send(PacketType.PACKET_TYPE_BOOST_ALL_SKILL, so =>
+            {
+                so.WriteInt((int)result);
+                so.WriteInt(c.JobExp);
+            });
+        }
+
+        // CancelSkillBoostResponsePacket: a running boost ends and its cool time starts
+        void CancelSkillBoost()
+        {
+            Character c = Character;
+            bool running = DateTime.UtcNow < c.SkillBoostUntil;
+            if (running)
+            {
+                JArray row = DatRow("SkillBoostTable", c.SkillBoostTable);
+                c.SkillBoostUntil = DateTime.UtcNow;
+                c.SkillBoostCoolUntil = c.SkillBoostUntil.AddSeconds(row != null ? (int)row[2] : 0);
+            }
+            Send(PacketType.PACKET_TYPE_CANCEL_SKILLBOOST, so =>
+                so.WriteInt((int)(running ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
+        }
+
+        // SkillBoostInfoResponsePacket: the character's boost (running, cooling down or none) and its times
+        void SkillBoostInfoOfCharacter()
+        {
+            Character c = Character;
+            DateTime now = DateTime.UtcNow;
+            JArray row = DatRow("SkillBoostTable", c.SkillBoostTable);
+            SKILLBOOST_STATE state = now < c.SkillBoostUntil ? SKILLBOOST_STATE.VALID
+                : now < c.SkillBoostCoolUntil ? SKILLBOOST_STATE.COOL_TIME : SKILLBOOST_STATE.NONE;
+            Send(PacketType.PACKET_TYPE_SKILLBOOST_INFO, so =>
+            {
+                so.WriteByte((int)state);
+                so.WriteInt(row != null ? (int)row[1] : 0);                                   // effect time
+                so.WriteInt(row != null ? (int)row[2] : 0);                                   // cool time
+                so.WriteInt(state == SKILLBOOST_STATE.VALID ? (int)(c.SkillBoostUntil - now).TotalSeconds : 0);
+                so.WriteInt(state == SKILLBOOST_STATE.COOL_TIME ? (int)(c.SkillBoostCoolUntil - now).TotalSeconds : 0);
+                so.WriteShort(0);                      // boosted skills
+            });
+        }
+
+        // LiberationJob <job>: the second job change of the character's first job is released for the job exp it costs
+        // (Consts SecondJobChangeNeedJEXP, else 100000, as the client reads it) at the level it needs (SecondJobChangeLevel, 50)
+        void LiberationJob(string args)
+        {
+            Character c = Character;
+            int job = int.Parse(args.Trim());
+            int needExp = ConstInt(GameConstants.SECOND_JOBCHANGE_NEED_JEXP, 100000);
+            int needLevel = ConstInt(GameConstants.SECOND_JOBCHANGE_LEVEL, 50);
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (job != c.Job || c.ReleasedJobs.Contains(job)) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            else if (c.Level < needLevel) result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            else if (c.JobExp < needExp) result = ServerApiResult.NOT_ENOUGH_JOBEXP;
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                c.JobExp -= needExp;
+                c.ReleasedJobs.Add(job);
+            }
+            SendCommand("LiberationJob", ((int)result).ToString());
+        }
+
+        // ---- master data the answers read (ServerResources/dat/<table>.json) ----
+
+        // the row of a table whose first column is key (null: none)
+        JArray DatRow(string table, int key)
+        {
+            string file = Path.Combine(m_Server.ResourceDir ?? string.Empty, "dat", table + ".json");
+            if (!File.Exists(file)) return null;
+            foreach (JArray row in (JArray)JObject.Parse(File.ReadAllText(file))["rows"] ?? new JArray())
+            {
+                if (row[0].Type == JTokenType.Integer && (int)row[0] == key) return row;
+            }
+            return null;
+        }
+
+        // the first value of a Consts row, as an int (else the client's default)
+        int ConstInt(string name, int otherwise)
+        {
+            string file = Path.Combine(m_Server.ResourceDir ?? string.Empty, "dat", "Consts.json");
+            if (!File.Exists(file)) return otherwise;
+            foreach (JArray row in (JArray)JObject.Parse(File.ReadAllText(file))["rows"] ?? new JArray())
+            {
+                int value;
+                if ((string)row[0] == name && int.TryParse((string)row[1], out value)) return value;
+            }
+            return otherwise;
+        }
+    }
+}
