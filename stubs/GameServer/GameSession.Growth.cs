@@ -18,6 +18,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_BOOST_ALL_SKILL: BoostAllSkill(request); break;
                 case PacketType.PACKET_TYPE_CANCEL_SKILLBOOST: CancelSkillBoost(); break;
                 case PacketType.PACKET_TYPE_SKILLBOOST_INFO: SkillBoostInfoOfCharacter(); break;
+                case PacketType.PACKET_TYPE_REINCARNATION_EXEC: ReincarnationExec(request); break;
                 default: handled = false; break;
             }
         }
@@ -28,6 +29,7 @@ namespace GameServer
             switch (command)
             {
                 case "LiberationJob": LiberationJob(args); handled = true; break;
+                case "QuestClearCheck": QuestClearCheck(args); handled = true; break;
             }
         }
 
@@ -139,6 +141,36 @@ namespace GameServer
                 c.ReleasedJobs.Add(job);
             }
             SendCommand("LiberationJob", ((int)result).ToString());
+        }
+
+        // ReinCarnationExecRequestPacket (cost items used): the character reincarnates when it meets the trigger of its
+        // reincarnation count (ReincarnationTrigger: lowest level) and holds the money of its level's cost
+        // (ReincarnationLevelCost); it starts again at level 1 of its job. ReinCarnationExecResponsePacket (result)
+        void ReincarnationExec(BinaryInputStream request)
+        {
+            Character c = Character;
+            request.ReadShort();                       // cost items used
+            JArray trigger = DatRow("ReincarnationTrigger", c.ReincarnationCount);
+            JArray cost = trigger != null ? DatRow("ReincarnationLevelCost", Math.Max((int)c.Level, (int)trigger[1])) : null;
+            ServerApiResult result = ServerApiResult.SUCCESS_REINCARNATION;
+            if (trigger == null || cost == null || c.Level < (int)trigger[1]) result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            else if (c.Money < (int)cost[1]) result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY;
+            if (result == ServerApiResult.SUCCESS_REINCARNATION)
+            {
+                c.Money -= (int)cost[1];
+                c.ReincarnationCount++;
+                c.Level = m_Server.Settings.NewCharacter.Level;
+            }
+            m_Server.Log("[game] " + m_Name + " REINCARNATION_EXEC " + c.Name + ": " + result);
+            Send(PacketType.PACKET_TYPE_REINCARNATION_EXEC, so => so.WriteInt((int)result));
+        }
+
+        // QuestClearCheck <quest>: 16 when the quest is cleared; this server hands out no quests, so only "no quest" (0)
+        // counts as cleared
+        void QuestClearCheck(string args)
+        {
+            int quest = int.Parse(args.Split(' ')[0]);
+            SendCommand("QuestClearCheck", (quest == 0 ? (int)ServerApiResult.GAMEAPIRESULT_OK : (int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE).ToString());
         }
 
         // ---- master data the answers read (ServerResources/dat/<table>.json) ----

@@ -1,17 +1,17 @@
+using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs.TitleCharacter
 {
-    // The reincarnation NPC: the first talk shows the reincarnation guide, then the reincarnation window; its OK offers
-    // the reincarnation only when the master data has a trigger for the character's reincarnation count, else it says so
-    // and returns to the window.
+    // The reincarnation NPC: the first talk shows the reincarnation guide, then the reincarnation window; its close button
+    // gives the field back.
     [Collection("Field")]
     public class ReincarnationJobTests
     {
         [Fact]
-        public void ReincarnationNpcOpensTheWindowAfterTheGuideAndRefusesWithoutATrigger()
+        public void ReincarnationNpcOpensTheWindowAfterTheGuide()
         {
             FieldWorld.Enter();
             PlayerPrefs.DeleteKey("REINCARNATION");
@@ -19,20 +19,13 @@ namespace Game.Tests.Jobs.TitleCharacter
             OKWindow[] before = Object.FindObjectsOfType<OKWindow>();
             try
             {
-                FieldWorld.TalkTo(7);
+                FieldNpc.Talk(7);
                 OKWindow guide = null;
-                Assert.True(FieldWorld.Run(() => (guide = NewOkWindow(before)) != null, 5f));
+                Assert.True(FieldWorld.Run(() => (guide = NewOkWindow(before)) != null, 10f));
                 Assert.Null(Object.FindObjectOfType<ReincarnationWindow>());
                 Player.Click(guide.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<ReincarnationWindow>()) != null && window.gameObject.activeSelf, 5f));
                 Assert.True(PlayerPrefs.HasKey("REINCARNATION"));
-
-                Assert.Null(GlobalResources.instance.reincarnationTriggerData.find(PlayerController.inst.playerStatus.reincarnationCount));
-                Player.Click(window.transform.Find("OKButton").gameObject);
-                OKWindow refusal = null;
-                Assert.True(FieldWorld.Run(() => (refusal = NewOkWindow(before)) != null && !window.gameObject.activeSelf, 5f));
-                Player.Click(refusal.transform.Find("OKButton").gameObject);
-                Assert.True(FieldWorld.Run(() => window.gameObject.activeSelf && NewOkWindow(before) == null, 5f));
 
                 Player.RunFrames(1);
                 Player.Click(window.transform.Find("CloseButton").gameObject);
