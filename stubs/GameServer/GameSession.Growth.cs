@@ -1,4 +1,5 @@
-// Stand-in for the game's servers: the requests of the character growth jobs (job storage, skill boost, job release).
+// Stand-in for the game's servers: the requests of the character growth jobs (job storage, skill boost, job release,
+// reincarnation and its awakening skills).
 using System;
 using System.IO;
 using Newtonsoft.Json.Linq;
@@ -19,6 +20,8 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_CANCEL_SKILLBOOST: CancelSkillBoost(); break;
                 case PacketType.PACKET_TYPE_SKILLBOOST_INFO: SkillBoostInfoOfCharacter(); break;
                 case PacketType.PACKET_TYPE_REINCARNATION_EXEC: ReincarnationExec(request); break;
+                case PacketType.PACKET_TYPE_REINCARNATION_CHANGE_BONUS_SKILL_CHECK: ReincarnationChangeBonusSkillCheck(); break;
+                case PacketType.PACKET_TYPE_REINCARNATION_CHANGE_BONUS_SKILL: ReincarnationChangeBonusSkill(request); break;
                 default: handled = false; break;
             }
         }
@@ -53,15 +56,73 @@ namespace GameServer
             });
         }
 
-        // ReinCarnationLearningBonusSkillResponsePacket: the awakening skills learnt now; a character that has not
-        // reincarnated learns none (not OK: the client shows no list)
+        // ReinCarnationLearningBonusSkillResponsePacket: a reincarnated character learns the awakening skill of each skill
+        // of its job's tree (SkillTreeNodes; the first ReincarnationBonusSkill row of that source skill, as the client's
+        // find) it does not hold yet; OK with them, else not OK (the client shows no list)
         void ReincarnationLearningBonusSkill()
         {
+            Character c = Character;
+            var learnt = new System.Collections.Generic.List<int>();
+            if (c.ReincarnationCount > 0)
+            {
+                foreach (JArray node in DatRows("SkillTreeNodes"))
+                {
+                    if ((int)node[0] != c.Job) continue;
+                    foreach (JArray bonus in DatRows("ReincarnationBonusSkill"))
+                    {
+                        if ((int)bonus[0] != (int)node[1]) continue;
+                        if (!c.ReincarnationBonusSkills.Exists(held => BonusSkillGroupMates(held).Contains((int)bonus[1]) || held == (int)bonus[1])) learnt.Add((int)bonus[1]);
+                        break;
+                    }
+                }
+            }
+            c.ReincarnationBonusSkills.AddRange(learnt);
             Send(PacketType.PACKET_TYPE_REINCARNATION_LEARNING_BONUS_SKILL, so =>
             {
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE);
-                so.WriteInt(0);
+                so.WriteInt((int)(learnt.Count > 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE));
+                so.WriteInt(learnt.Count);
+                foreach (int skill in learnt) so.WriteInt(skill);
             });
+        }
+
+        // ReinCarnationChangeCheckBonusSkillResponsePacket: OK when the character holds an awakening skill of a group with
+        // another skill to change to
+        void ReincarnationChangeBonusSkillCheck()
+        {
+            bool changeable = Character.ReincarnationBonusSkills.Exists(skill => BonusSkillGroupMates(skill).Count > 0);
+            Send(PacketType.PACKET_TYPE_REINCARNATION_CHANGE_BONUS_SKILL_CHECK, so =>
+                so.WriteInt((int)(changeable ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
+        }
+
+        // ReinCarnationChangeBonusSkillRequestPacket (item, held awakening skill, the one of its group to take instead):
+        // ReinCarnationChangeBonusSkillResponsePacket (result)
+        void ReincarnationChangeBonusSkill(BinaryInputStream request)
+        {
+            Character c = Character;
+            request.ReadLongLong();                    // the change item used
+            int from = request.ReadInt();
+            int to = request.ReadInt();
+            int index = c.ReincarnationBonusSkills.IndexOf(from);
+            bool ok = index >= 0 && BonusSkillGroupMates(from).Contains(to) && !c.ReincarnationBonusSkills.Contains(to);
+            if (ok) c.ReincarnationBonusSkills[index] = to;
+            Send(PacketType.PACKET_TYPE_REINCARNATION_CHANGE_BONUS_SKILL, so =>
+                so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
+        // the other awakening skills of the group of this one (ReincarnationBonusSkill; group 0: none)
+        System.Collections.Generic.List<int> BonusSkillGroupMates(int bonusSkill)
+        {
+            var mates = new System.Collections.Generic.List<int>();
+            int group = 0;
+            foreach (JArray row in DatRows("ReincarnationBonusSkill"))
+            {
+                if ((int)row[1] == bonusSkill) group = (int)row[2];
+            }
+            foreach (JArray row in DatRows("ReincarnationBonusSkill"))
+            {
+                if (group != 0 && (int)row[2] == group && (int)row[1] != bonusSkill) mates.Add((int)row[1]);
+            }
+            return mates;
         }
 
         // BoostAllSkillRequestPacket (SkillBoostTable id): the boost of that row starts if the character holds its job
@@ -175,12 +236,18 @@ namespace GameServer
 
         // ---- master data the answers read (ServerResources/dat/<table>.json) ----
 
+        // the rows of a table (none when it has no file)
+        JArray DatRows(string table)
+        {
+            string file = Path.Combine(m_Server.ResourceDir ?? string.Empty, "dat", table + ".json");
+            if (!File.Exists(file)) return new JArray();
+            return (JArray)JObject.Parse(File.ReadAllText(file))["rows"] ?? new JArray();
+        }
+
         // the row of a table whose first column is key (null: none)
         JArray DatRow(string table, int key)
         {
-            string file = Path.Combine(m_Server.ResourceDir ?? string.Empty, "dat", table + ".json");
-            if (!File.Exists(file)) return null;
-            foreach (JArray row in (JArray)JObject.Parse(File.ReadAllText(file))["rows"] ?? new JArray())
+            foreach (JArray row in DatRows(table))
             {
                 if (row[0].Type == JTokenType.Integer && (int)row[0] == key) return row;
             }
@@ -190,9 +257,7 @@ namespace GameServer
         // the first value of a Consts row, as an int (else the client's default)
         int ConstInt(string name, int otherwise)
         {
-            string file = Path.Combine(m_Server.ResourceDir ?? string.Empty, "dat", "Consts.json");
-            if (!File.Exists(file)) return otherwise;
-            foreach (JArray row in (JArray)JObject.Parse(File.ReadAllText(file))["rows"] ?? new JArray())
+            foreach (JArray row in DatRows("Consts"))
             {
                 int value;
                 if ((string)row[0] == name && int.TryParse((string)row[1], out value)) return value;
