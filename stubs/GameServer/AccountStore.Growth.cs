@@ -9,7 +9,6 @@ namespace GameServer
         public int JobExp;                 // job exp held (CHRSTAT); the skill boost and the job release spend it
         public readonly List<int> ReleasedJobs = new List<int>();  // jobs whose second job change is released (JOB_STRAGE)
         public int ReincarnationCount;
-        public readonly List<int> LearnedSkills = new List<int>();                // skill items learnt (LERNING_SKILL_LOAD)
         public readonly List<int> ReincarnationBonusSkills = new List<int>();     // awakening skills learnt after a reincarnation
         public DateTime SkillBoostUntil;   // the boost of all skills lasts until then (BOOST_ALL_SKILL)
         public DateTime SkillBoostCoolUntil;

@@ -22,6 +22,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_REINCARNATION_EXEC: ReincarnationExec(request); break;
                 case PacketType.PACKET_TYPE_REINCARNATION_CHANGE_BONUS_SKILL_CHECK: ReincarnationChangeBonusSkillCheck(); break;
                 case PacketType.PACKET_TYPE_REINCARNATION_CHANGE_BONUS_SKILL: ReincarnationChangeBonusSkill(request); break;
+                case PacketType.PACKET_TYPE_CHANGE_GENDER_BY_ITEM: ChangeGenderByItem(request); break;
                 default: handled = false; break;
             }
         }
@@ -232,6 +233,33 @@ namespace GameServer
         {
             int quest = int.Parse(args.Split(' ')[0]);
             SendCommand("QuestClearCheck", (quest == 0 ? (int)ServerApiResult.GAMEAPIRESULT_OK : (int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE).ToString());
+        }
+
+        // ChrGenderChangeRequestPacket (the item used): the character takes the other gender and the first hair style of
+        // it (Hairtypes' sex column), keeping its face; ChrGenderChangeResponse (result, gender, face, hair style)
+        void ChangeGenderByItem(BinaryInputStream request)
+        {
+            Character c = Character;
+            request.ReadLongLong();                    // the gender change item used
+            int gender = c.Gender == 0 ? 1 : 0;
+            JArray hair = null;
+            foreach (JArray row in DatRows("Hairtypes"))
+            {
+                if ((int)row[3] == gender) { hair = row; break; }
+            }
+            if (hair != null)
+            {
+                c.Gender = (byte)gender;
+                c.HairStyle = (byte)(int)hair[0];
+            }
+            m_Server.Log("[game] " + m_Name + " CHANGE_GENDER_BY_ITEM " + c.Name + ": " + (hair != null ? "gender " + c.Gender + " hair " + c.HairStyle : "no hair style of that gender"));
+            Send(PacketType.PACKET_TYPE_CHANGE_GENDER_BY_ITEM, so =>
+            {
+                so.WriteInt((int)(hair != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE));
+                so.WriteByte(c.Gender);
+                so.WriteByte(c.Face);
+                so.WriteShort(c.HairStyle);
+            });
         }
 
         // ---- master data the answers read (ServerResources/dat/<table>.json) ----
