@@ -1,3 +1,4 @@
+using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -7,26 +8,55 @@ namespace Game.Tests.Jobs.GuildRoom
     [Collection("Field")]
     public class GuildMgmtJobTests
     {
+        // the guild NPC's create button checks the money and level a guild costs (5000 G, level 10 without const rows): a new
+        // character (level 1, no money) sees both conditions unmet and no create button
         [Fact]
-        public void GuildMenuOpensShowingTheGuildTheServerSent()
+        public void GuildNpcCreateTellsANewCharacterTheUnmetConditions()
         {
             FieldWorld.Enter();
-            int me = PlayerController.inst.fieldPlayer.playerNo;
-            GuildAnswers.AnswerGuild(FieldWorld.Server, "Lions", me);
             try
             {
-                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.GUILD);
-                Assert.NotNull(window);
-                GuildMenuExec menu = window.GetComponent<GuildMenuExec>();
-                Assert.True(FieldWorld.Run(() => menu.guildInfo != null && menu.m_masterFlag, 10f), "the guild info window did not show the guild");
-                UILabel established = menu.guildInfo.transform.Find("EstablishmentDateLabel").GetComponent<UILabel>();
-                Assert.True(FieldWorld.Run(() => established.text != "", 5f));
-                Assert.Equal("2015.06.15", established.text);
-                Assert.Equal("Lions", menu.m_guildInfo.name);
+                FieldNpc.Talk(104);
+                FieldNpc.ReadToTheEnd();
+                GuildNpcMenu menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<GuildNpcMenu>()) != null && ConnectingDialogBase.Inst == null
+                    && menu.transform.Find("CreateButton").gameObject.activeInHierarchy, 10f), "the guild NPC's menu did not open");
+                Assert.False(menu.m_belongFlag);
+                Player.Click(menu.transform.Find("CreateButton").gameObject);
+                GuildCreateExec create = null;
+                Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<GuildCreateExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "no create window");
+                FieldWorld.Run(() => false, 0.2f);
+                Assert.StartsWith("[FF0000]", create.transform.Find("Conditions2").GetComponent<UILabel>().text);
+                Assert.StartsWith("[FF0000]", create.transform.Find("Conditions3").GetComponent<UILabel>().text);
+                Assert.False(create.transform.Find("CreateButton").gameObject.activeSelf);
+                Player.Click(create.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildCreateExec>() == null && menu.transform.Find("CreateButton").gameObject.activeInHierarchy, 5f), "back did not return to the menu");
             }
             finally
             {
-                GuildAnswers.Close(GuildAnswers.GuildMenuWindows);
+                GuildWorld.Close("GuildNpcMenu", "GuildCreateWindow");
+                FieldWorld.Leave();
+            }
+        }
+
+        // the main menu's guild button tells a character in no guild that it has none (the menu's notice) and gives the main UI back
+        [Fact]
+        public void GuildMenuTellsACharacterInNoGuildItHasNone()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                FieldWorld.Open(MainMenuExec.UIManagerKind.GUILD);
+                OkWindowExec notice = null;
+                Assert.True(FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null && GuildManager.m_inst.guildMenu == null, 10f), "no notice");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.GUILD_MENU_CLOSED_MESSAGE1), notice.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Assert.Null(Object.FindObjectOfType<GuildInfoExec>());
+                Player.Click(notice.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<OkWindowExec>() == null && UIManager.MainUIVisible, 5f), "the notice did not close");
+            }
+            finally
+            {
+                GuildWorld.Close("OkWindow");
                 FieldWorld.Leave();
             }
         }

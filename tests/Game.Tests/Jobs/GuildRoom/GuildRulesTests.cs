@@ -4,29 +4,10 @@ using Xunit;
 
 namespace Game.Tests.Jobs.GuildRoom
 {
-    // the branches the guild jobs rest on: who may see the guild menu, who may apply
+    // the branches the guild jobs rest on: who may apply
     [Collection("Field")]
     public class GuildRulesTests
     {
-        [Fact]
-        public void GuildMenuClosesWithANoticeForACharacterInNoGuild()
-        {
-            FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GUILD_INFO_GET_KBN, PacketType.PACKET_TYPE_GUILD_INFO_GET_KBN, (rq, so) => GuildAnswers.WriteNoGuild(so));
-            try
-            {
-                FieldWorld.Open(MainMenuExec.UIManagerKind.GUILD);
-                Assert.True(FieldWorld.Run(() => GuildManager.m_inst.guildMenu == null, 10f), "the guild menu stayed open");
-                Assert.NotNull(Object.FindObjectOfType<OkWindowExec>());
-                Assert.Null(Object.FindObjectOfType<GuildInfoExec>());
-            }
-            finally
-            {
-                GuildAnswers.Close("OkWindow");
-                FieldWorld.Leave();
-            }
-        }
-
         [Fact]
         public void ApplicationOutsideTheGuildsLevelRangeIsRefusedBeforeItIsSent()
         {

@@ -1,0 +1,141 @@
+// Stand-in for the game's servers: the guilds of one server, made by a character (GUILD_MAKE) or joined, and what the guild jobs keep in them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+
+namespace GameServer
+{
+    public class GuildMember
+    {
+        public int No;
+        public string Name;
+        public short Level = 1;
+        public byte Job;
+        public bool SubLeader;
+        public bool MayScout;
+        public bool MayUseGarage;
+    }
+
+    public class GuildBoardMessage
+    {
+        public int CharacterNo;
+        public string Name;
+        public string Text;
+        public long Posted;                    // unix time (ms)
+    }
+
+    public class Guild
+    {
+        public int No;
+        public string Name;
+        public short Level = 1;
+        public int Exp;
+        public int LeaderNo;
+        public string Message = string.Empty;
+        public long Created;                   // unix time (s)
+        public long Points;                    // contribution points (delivery)
+        public readonly List<GuildMember> Members = new List<GuildMember>();
+        public readonly List<GuildBoardMessage> Board = new List<GuildBoardMessage>();
+
+        // recruiting: how many, the level range, the words (Amount 0: not recruiting)
+        public byte RecruitAmount;
+        public short RecruitMinLevel, RecruitMaxLevel;
+        public string RecruitMessage = string.Empty;
+
+        public GuildMember Member(int characterNo)
+        {
+            return Members.Find(m => m.No == characterNo);
+        }
+    }
+
+    // the guilds of one server and the characters' applications to them
+    public class GuildBook
+    {
+        static readonly ConditionalWeakTable<Server, GuildBook> s_Books = new ConditionalWeakTable<Server, GuildBook>();
+
+        readonly object m_Lock = new object();
+        readonly List<Guild> m_Guilds = new List<Guild>();
+        readonly Dictionary<int, int> m_Applications = new Dictionary<int, int>();    // character -> guild applied to
+        int m_NextNo = 1;
+
+        public static GuildBook Of(Server server)
+        {
+            return s_Books.GetValue(server, s => new GuildBook());
+        }
+
+        public object Lock { get { return m_Lock; } }
+
+        // a new guild led by the leader, its only member
+        public Guild Found(string name, int leaderNo, string leaderName)
+        {
+            lock (m_Lock)
+            {
+                var guild = new Guild { No = m_NextNo++, Name = name, LeaderNo = leaderNo, Created = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+                guild.Members.Add(new GuildMember { No = leaderNo, Name = leaderName, MayScout = true, MayUseGarage = true });
+                m_Guilds.Add(guild);
+                return guild;
+            }
+        }
+
+        public Guild Find(int guildNo)
+        {
+            lock (m_Lock)
+            {
+                return m_Guilds.Find(g => g.No == guildNo);
+            }
+        }
+
+        public Guild FindByName(string name)
+        {
+            lock (m_Lock)
+            {
+                return m_Guilds.Find(g => g.Name == name);
+            }
+        }
+
+        // the guild the character belongs to, or null
+        public Guild GuildOf(int characterNo)
+        {
+            lock (m_Lock)
+            {
+                return m_Guilds.Find(g => g.Member(characterNo) != null);
+            }
+        }
+
+        public Guild[] Recruiting()
+        {
+            lock (m_Lock)
+            {
+                return m_Guilds.Where(g => g.RecruitAmount > 0).ToArray();
+            }
+        }
+
+        public void Remove(Guild guild)
+        {
+            lock (m_Lock)
+            {
+                m_Guilds.Remove(guild);
+            }
+        }
+
+        // the guild the character applied to (0: none)
+        public int ApplicationOf(int characterNo)
+        {
+            lock (m_Lock)
+            {
+                int guildNo;
+                return m_Applications.TryGetValue(characterNo, out guildNo) ? guildNo : 0;
+            }
+        }
+
+        public void Apply(int characterNo, int guildNo)
+        {
+            lock (m_Lock)
+            {
+                if (guildNo == 0) m_Applications.Remove(characterNo);
+                else m_Applications[characterNo] = guildNo;
+            }
+        }
+    }
+}
