@@ -177,10 +177,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_RADAR_SHORT: MapRadar(request); break;
                 case PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE: InventoryListByPage(request); break;
                 case PacketType.PACKET_TYPE_LOGIN_BONUS_GET: LoginBonusGet(); break;
-                case PacketType.PACKET_TYPE_GUILD_INFO_GET_KBN: GuildInfoGet(); break;
                 case PacketType.PACKET_TYPE_PET_LISTING: PetListing(); break;
-                case PacketType.PACKET_TYPE_GET_GUILD_MAIL: GuildMail(request); break;
-                case PacketType.PACKET_TYPE_GUILD_PERMISSION_GET_KBN: GuildPermissionGet(request); break;
                 case PacketType.PACKET_TYPE_MOVE_DETAIL: MoveDetail(request); break;
                 case PacketType.PACKET_TYPE_MAIL_LOAD: MailLoad(request); break;
                 case PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN: LerningSkillLoad(request); break;
