@@ -1,0 +1,95 @@
+// Stand-in for the game's servers: the requests and commands of the shop & trade and social jobs (GameSession's hooks).
+using System;
+using System.IO;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public partial class GameSession
+    {
+        partial void HandleShopSocial(PacketType type, BinaryInputStream request, ref bool handled)
+        {
+            if (handled)
+            {
+                return;
+            }
+            handled = true;
+            switch (type)
+            {
+                case PacketType.PACKET_TYPE_BUY_ITEM: BuyItem(request); break;
+                case PacketType.PACKET_TYPE_EQUIP_BUFF_LIST:
+                    // EquipBuffListResponsePacket (an item's description reads it): no equipment effect item in use
+                    Send(type, so => so.WriteByte(0));
+                    break;
+                default: handled = false; break;
+            }
+        }
+
+        partial void CommandShopSocial(string command, string args, ref bool handled)
+        {
+            if (handled)
+            {
+                return;
+            }
+            handled = true;
+            switch (command)
+            {
+                case "GuildStyleUseCheck":
+                    // result, style, two effects: the character is in no guild, so no guild style lowers a price
+                    SendCommand(command, (int)ServerApiResult.GUILD_NOT_BELONGING + " 0 0 0");
+                    break;
+                default:
+                    handled = false;
+                    break;
+            }
+        }
+
+        // BuyRequestPacket (item, amount): BuyResponsePacket. The price is the item's buy price in the served Items table;
+        // money that does not cover it is refused, else it is paid
+        void BuyItem(BinaryInputStream request)
+        {
+            int itemNo = request.ReadInt();
+            int amount = request.ReadInt();
+            long price = (long)ItemColumn(itemNo, "buy_price") * amount;
+            ServerApiResult result;
+            if (Character == null || amount <= 0)
+            {
+                result = ServerApiResult.BUY_COUNT_INVALID;
+            }
+            else if (Character.Money < price)
+            {
+                result = ServerApiResult.BUY_ERR_MONEYNOTENOUGH;
+            }
+            else
+            {
+                Character.Money -= (int)price;
+                result = ServerApiResult.BUY_SUCCESS;
+            }
+            m_Server.Log("[game] " + m_Name + " BUY_ITEM " + itemNo + " x" + amount + " for " + price + ": " + result);
+            Send(PacketType.PACKET_TYPE_BUY_ITEM, so => so.WriteInt((int)result));
+        }
+
+        // a number of the item's row in the served dat Items.json (0 when there is no such row)
+        int ItemColumn(int itemNo, string column)
+        {
+            JObject table = JObject.Parse(File.ReadAllText(Path.Combine(m_Server.ResourceDir, "dat", "Items.json")));
+            int index = 0;
+            foreach (var c in (JArray)table["columns"])
+            {
+                if (((string)c).Split(' ')[1] == column)
+                {
+                    break;
+                }
+                index++;
+            }
+            foreach (JArray row in (JArray)table["rows"])
+            {
+                if ((int)row[0] == itemNo)
+                {
+                    return (int)row[index];
+                }
+            }
+            return 0;
+        }
+    }
+}
