@@ -1,5 +1,6 @@
 // Stand-in for the game's servers: the requests and commands of the shop & trade and social jobs (GameSession's hooks).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json.Linq;
 
@@ -7,6 +8,12 @@ namespace GameServer
 {
     public partial class GameSession
     {
+        // the items each in-game gacha (GameGachas.json: id) can give
+        static readonly Dictionary<int, int[]> GachaLineups = new Dictionary<int, int[]>
+        {
+            { 1, new[] { 1001, 2001 } },           // the copper coin gacha: a potion, a bronze sword
+        };
+
         partial void HandleShopSocial(PacketType type, BinaryInputStream request, ref bool handled)
         {
             if (handled)
@@ -17,6 +24,8 @@ namespace GameServer
             switch (type)
             {
                 case PacketType.PACKET_TYPE_BUY_ITEM: BuyItem(request); break;
+                case PacketType.PACKET_TYPE_GACHA_LIST_LINEUP: GachaLineup(request); break;
+                case PacketType.PACKET_TYPE_GACHA_DO: GachaDo(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_BUFF_LIST:
                     // EquipBuffListResponsePacket (an item's description reads it): no equipment effect item in use
                     Send(type, so => so.WriteByte(0));
@@ -67,6 +76,45 @@ namespace GameServer
             }
             m_Server.Log("[game] " + m_Name + " BUY_ITEM " + itemNo + " x" + amount + " for " + price + ": " + result);
             Send(PacketType.PACKET_TYPE_BUY_ITEM, so => so.WriteInt((int)result));
+        }
+
+        // GameGachaListRequest (gacha): GameGachaListLineupResponse, the gacha's items, then their "new" marks (none)
+        void GachaLineup(BinaryInputStream request)
+        {
+            int gachaNo = request.ReadInt();
+            int[] items;
+            if (!GachaLineups.TryGetValue(gachaNo, out items))
+            {
+                items = new int[0];
+            }
+            Send(PacketType.PACKET_TYPE_GACHA_LIST_LINEUP, so =>
+            {
+                so.WriteInt(gachaNo);
+                so.WriteShort(items.Length);
+                foreach (int item in items)
+                {
+                    so.WriteInt(item);
+                }
+                foreach (int item in items)
+                {
+                    so.WriteBool(false);
+                }
+            });
+        }
+
+        // GameGachaDoRequest (gacha, set): GameGachaDoResponse. The gacha costs its cost item (GameGachas.json), which a
+        // character of this server never holds (it keeps no bag), so the draw is refused and nothing is given
+        void GachaDo(BinaryInputStream request)
+        {
+            int gachaNo = request.ReadInt();
+            bool set = request.ReadBool();
+            m_Server.Log("[game] " + m_Name + " GACHA_DO " + gachaNo + (set ? " (set)" : string.Empty) + ": no cost item held");
+            Send(PacketType.PACKET_TYPE_GACHA_DO, so =>
+            {
+                so.WriteInt((int)ServerApiResult.ITEM_AMOUNT_SHORTAGE);
+                so.WriteShort(0);                      // pets gained
+                so.WriteShort(0);                      // items gained
+            });
         }
 
         // a number of the item's row in the served dat Items.json (0 when there is no such row)

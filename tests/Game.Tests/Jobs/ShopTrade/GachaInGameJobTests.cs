@@ -20,20 +20,16 @@ namespace Game.Tests.Jobs.ShopTrade
             so.WriteBool(true); so.WriteBool(true); so.WriteBool(false); so.WriteByte(0);
         }
 
-        // the copper coin gacha (pet menu) shows the gacha's lineup from the server and the coins the player holds
+        // the copper coin gacha (the pet window's gacha button) shows the server's lineup of the gacha (a potion and a
+        // weapon) and the coins the player holds; run and yes send the draw, which the server refuses: the result is empty
         [Fact]
-        public void CopperCoinGachaShowsTheLineupAndTheCoinsHeld()
+        public void CopperCoinGachaShowsTheLineupAndItsDrawIsRefusedWithoutCoinsOnTheServer()
         {
             FieldWorld.Enter();
-            int askedGacha = -1;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GACHA_LIST_LINEUP, PacketType.PACKET_TYPE_GACHA_LIST_LINEUP, (rq, so) =>
-            {
-                askedGacha = rq.ReadInt();
-                so.WriteInt(askedGacha); so.WriteShort(1); so.WriteInt(1001); so.WriteBool(true);
-            });
+            // the test's own bag: 7 coins (the gacha's cost item), which a new character cannot have; the server keeps none
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, (rq, so) =>
             {
-                // version, bag frames, items, page, pages, items on this page: 7 coins (the gacha's cost item)
+                // version, bag frames, items, page, pages, items on this page
                 so.WriteShort(6); so.WriteInt(100); so.WriteInt(1); so.WriteInt(0); so.WriteInt(1); so.WriteInt(1);
                 WriteBagItem(so, 9001L, 4001, 7);
             });
@@ -49,18 +45,27 @@ namespace Game.Tests.Jobs.ShopTrade
                 CopperCoinGashaOKWindow message = null;
                 Assert.True(FieldWorld.Run(() => (message = Object.FindObjectOfType<CopperCoinGashaOKWindow>()) != null, 5f));
                 Player.Click(message.transform.Find("OKButton").gameObject);
-                Assert.True(FieldWorld.Run(() => manager.GetComponentsInChildren<CopperCoinGashaLineupBar>().Any(b => b.element != null), 10f));
-                Assert.Equal(1, askedGacha);
-                CopperCoinGashaLineupBar bar = manager.GetComponentsInChildren<CopperCoinGashaLineupBar>().Single(b => b.element != null);
-                Assert.Equal("ポーション", bar.name_label.text);
+                System.Func<CopperCoinGashaLineupBar[]> lineup = () => manager.GetComponentsInChildren<CopperCoinGashaLineupBar>().Where(b => b.element != null).ToArray();
+                Assert.True(FieldWorld.Run(() => lineup().Length == 2, 10f));
+                Assert.Equal(new[] { "ポーション", "ブロンズソード" }, lineup().Select(b => b.name_label.text));
                 UILabel coins = manager.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_copper_coin_num_label");
                 Assert.True(FieldWorld.Run(() => coins.text == "7", 5f));
+
+                Player.Click(manager.transform.Find("GashaWindow/RunButton").gameObject);
+                CopperCoinGashaYesNoWindow question = null;
+                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<CopperCoinGashaYesNoWindow>()) != null, 5f));
+                Player.Click(question.transform.Find("YesButton").gameObject);
+                CopperCoinGashaResultWindow drawn = null;
+                Assert.True(FieldWorld.Run(() => (drawn = Object.FindObjectOfType<CopperCoinGashaResultWindow>()) != null, 10f));
+                Assert.Empty(drawn.GetComponentsInChildren<CopperCoinGashaLineupBar>());
+                Player.Click(drawn.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => drawn == null && manager.transform.Find("GashaWindow").gameObject.activeSelf, 5f));
             }
             finally
             {
                 if (manager != null) Object.Destroy(manager.gameObject);
                 foreach (CopperCoinGashaOKWindow w in Object.FindObjectsOfType<CopperCoinGashaOKWindow>()) Object.Destroy(w.gameObject);   // a message left open (its closer died with the manager)
-                FieldWorld.Server.ClearAnswers();   // the bag of coins and the lineup were this test's
+                FieldWorld.Server.ClearAnswers();   // the bag of coins was this test's
                 FieldWorld.Leave();
             }
         }
