@@ -26,6 +26,11 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_BUY_ITEM: BuyItem(request); break;
                 case PacketType.PACKET_TYPE_GACHA_LIST_LINEUP: GachaLineup(request); break;
                 case PacketType.PACKET_TYPE_GACHA_DO: GachaDo(request); break;
+                case PacketType.PACKET_TYPE_MAIL_GAIN_ITEM:
+                    // MailGainItemRequest (group, mail, amount, to the garage): MailGainItemResponse; this server keeps no
+                    // mail, so there is no such mail to take an item from
+                    Send(type, so => so.WriteInt((int)ServerApiResult._DATA_NOT_FOUND));
+                    break;
                 case PacketType.PACKET_TYPE_EQUIP_BUFF_LIST:
                     // EquipBuffListResponsePacket (an item's description reads it): no equipment effect item in use
                     Send(type, so => so.WriteByte(0));
