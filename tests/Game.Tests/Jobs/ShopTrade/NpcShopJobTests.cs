@@ -1,6 +1,6 @@
 using System.Linq;
 using Game.Tests.Support;
-using Game.Tests.Jobs.PvpWvw;
+using Game.Tests.Jobs.FieldBattle;
 using UnityEngine;
 using Xunit;
 
@@ -9,38 +9,46 @@ namespace Game.Tests.Jobs.ShopTrade
     [Collection("Field")]
     public class NpcShopJobTests
     {
-        static void EmptyList(BinaryOutputStream so)
-        {
-            // version, frames, items, page, pages, items on this page
-            so.WriteShort(6); so.WriteInt(100); so.WriteInt(0); so.WriteInt(0); so.WriteInt(1); so.WriteInt(0);
-        }
-
-        // the item shop NPC: "buy" loads the player's money, bag and equipment and lists the shop's goods from its table
+        // the item shop NPC (101, shop 1004): "buy" lists the shop's potion at its price; buying one with the new
+        // character's 0 G sends BUY_ITEM, which the server refuses, and the refusal is shown
         [Fact]
-        public void ItemShopNpcListsItsGoodsForSale()
+        public void ItemShopNpcSellsThePotionAndTheServerRefusesItForWantOfMoney()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, (rq, so) => EmptyList(so));
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, (rq, so) => EmptyList(so));
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_EQUIPLIST, PacketType.PACKET_TYPE_EQUIPLIST, (rq, so) =>
+            // the storage list, until the server stand-in answers it (an empty storage)
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, (rq, so) =>
             {
-                for (int i = 0; i < 7; i++) so.WriteLongLong(0L);
+                so.WriteShort(6); so.WriteInt(100); so.WriteInt(0); so.WriteInt(0); so.WriteInt(1); so.WriteInt(0);
             });
-            // no guild style in use (result, style, two effects)
-            FieldWorld.Server.AnswerCommand("GuildStyleUseCheck", args => "0 0 0 0");
             ShopWindowManager shop = null;
             try
             {
-                NpcTalk.Start(NPCType.Shop, 1004);
+                FieldNpc.Talk(101);
+                FieldNpc.ReadToTheEnd();
                 ShopBuySellSelectWindow select = null;
                 Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<ShopBuySellSelectWindow>()) != null, 5f));
                 shop = Object.FindObjectOfType<ShopWindowManager>();
                 Player.Click(select.transform.Find("ButtonBuy").gameObject);
                 Assert.True(FieldWorld.Run(() => shop.IsLoadComplete && Object.FindObjectsOfType<ShopItemBar>().Length > 0, 10f));
                 ShopItemBar bar = Assert.Single(Object.FindObjectsOfType<ShopItemBar>());
-                Assert.Equal(1001, bar.GetShopItem().m_ItemNo);
-                Assert.Equal(new[] { 1001 }, shop.m_AllBuyItemList.ToArray());
+                Assert.Equal("ポーション", bar.m_NameInput.GetComponent<UILabel>().text);
+                Assert.Equal("50G", bar.m_PriceInput.GetComponent<UILabel>().text);
+                // the first goods are chosen: the count window prices one and shows the money held
+                UILabel price = shop.BuyDetailMenu.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_PriceLabel");
+                Assert.True(FieldWorld.Run(() => price.text == "50G", 5f));
+                Assert.Equal("0G", shop.BuyDetailMenu.transform.Find("MoneyLabel").GetComponent<UILabel>().text);
+
+                Player.Click(shop.BuyDetailMenu.transform.Find("OKButton").gameObject);
+                StStallBuyConfirmWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<StStallBuyConfirmWindow>()) != null, 5f));
+                Assert.Equal("50G", confirm.transform.Find("PriceLabel").GetComponent<UILabel>().text);
+                Player.Click(confirm.transform.Find("YesButton").gameObject);
+                OKWindow refusal = null;
+                Assert.True(FieldWorld.Run(() => (refusal = Object.FindObjectOfType<OKWindow>()) != null, 5f));
+                Assert.Equal(shop.m_TextDict[(int)ShopWindowManager.TEXT_KEY.BUY_DIALOG_FAIL_MSG], refusal.transform.Find("Message").GetComponent<UILabel>().text);
+                Player.RunFrames(2);
+                Player.Click(refusal.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => refusal == null && !shop.IsBuyWait(), 5f));
             }
             finally
             {
