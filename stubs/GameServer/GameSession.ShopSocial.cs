@@ -26,6 +26,26 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_BUY_ITEM: BuyItem(request); break;
                 case PacketType.PACKET_TYPE_GACHA_LIST_LINEUP: GachaLineup(request); break;
                 case PacketType.PACKET_TYPE_GACHA_DO: GachaDo(request); break;
+                case PacketType.PACKET_TYPE_AUCTION_DISPLAY_LIST_KBN:
+                    // AuctionDisplayListRequest (own, or a search): AuctionDisplayListRespons; this server keeps no
+                    // street stall displays (a new character has put none up), so the list is empty and ends
+                    Send(type, so =>
+                    {
+                        so.WriteBool(false);           // more to come
+                        so.WriteByte(0);               // displays
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_AUCTION_DOWNLOAD_KBN:
+                    // AuctionDownloadRequest (display, amount, ...): AuctionDownloadRespons; no display is kept here, so
+                    // the one asked for is gone (bought or taken back)
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.BuyNotExist);
+                        so.WriteInt(0);                // money gained
+                    });
+                    break;
+                case PacketType.PARTY_CHARACTER_PROFILE_GET: ProfileGet(request); break;
+                case PacketType.PARTY_CHARACTER_PROFILE_SET: ProfileSet(request); break;
                 case PacketType.PACKET_TYPE_MAIL_GAIN_ITEM:
                     // MailGainItemRequest (group, mail, amount, to the garage): MailGainItemResponse; this server keeps no
                     // mail, so there is no such mail to take an item from
@@ -122,6 +142,61 @@ namespace GameServer
             });
         }
 
+        // GetCharacterProfileRequest (character): GetCharacterProfileRespons of a character of this account or of a player
+        // in the same field (the ones this server knows); no guild, no reincarnation
+        void ProfileGet(BinaryInputStream request)
+        {
+            int characterNo = request.ReadInt();
+            Character c = m_Account.Characters.Find(x => x.No == characterNo);
+            Account account = m_Account;
+            if (c == null && Character != null && Seat != 0)
+            {
+                foreach (GameSession other in m_Listener.InField(Character.FieldNo, this))
+                {
+                    if (other.Character.No == characterNo)
+                    {
+                        c = other.Character;
+                        account = other.m_Account;
+                    }
+                }
+            }
+            if (c == null)
+            {
+                SendError(PacketType.PARTY_CHARACTER_PROFILE_GET, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
+                return;
+            }
+            Send(PacketType.PARTY_CHARACTER_PROFILE_GET, so =>
+            {
+                so.WriteInt(c.No);
+                so.WriteStdString(c.Name, false);
+                so.WriteByte(c.Job);
+                so.WriteShort(c.Level);
+                so.WriteShort(1);                      // job level
+                so.WriteInt(0);                        // guild (none)
+                so.WriteStdString(string.Empty, false);
+                so.WriteShort(0);
+                so.WriteInt(0);                        // guild leader
+                so.WriteStdString(c.ProfileMessage, true);
+                so.WriteInt(0);                        // alliance
+                so.WriteInt(0);                        // reincarnations
+                so.WriteBool(false);                   // level limit released
+                so.WriteInt(0);                        // inspection index
+                so.WriteLongLong(new DateTimeOffset(account.Created).ToUnixTimeSeconds());
+            });
+        }
+
+        // SetCharacterProfileRequest (character, message): the character's introduction is kept; SetCharacterProfileRespons
+        void ProfileSet(BinaryInputStream request)
+        {
+            request.ReadInt();                         // character (0: the one playing)
+            string message = request.ReadStdString(true);
+            if (Character != null)
+            {
+                Character.ProfileMessage = message;
+            }
+            Send(PacketType.PARTY_CHARACTER_PROFILE_SET, so => so.WriteInt((int)(Character != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
+        }
+
         // a number of the item's row in the served dat Items.json (0 when there is no such row)
         int ItemColumn(int itemNo, string column)
         {
@@ -144,5 +219,10 @@ namespace GameServer
             }
             return 0;
         }
+    }
+
+    public partial class Character
+    {
+        public string ProfileMessage = string.Empty;   // the introduction the profile shows (PARTY_CHARACTER_PROFILE_SET)
     }
 }

@@ -1,6 +1,6 @@
 using System.Linq;
 using Game.Tests.Support;
-using Game.Tests.Jobs.PvpWvw;
+using Game.Tests.Jobs.FieldBattle;
 using UnityEngine;
 using Xunit;
 
@@ -9,39 +9,97 @@ namespace Game.Tests.Jobs.ShopTrade
     [Collection("Field")]
     public class StreetStallJobTests
     {
-        static void EmptyList(BinaryOutputStream so)
+        // ChrStatResponsePacket of a character of the given level with no money
+        static void ChrStat(BinaryOutputStream so, int level)
         {
-            so.WriteShort(6); so.WriteInt(100); so.WriteInt(0); so.WriteInt(0); so.WriteInt(1); so.WriteInt(0);
+            so.WriteInt(100); so.WriteInt(100); so.WriteInt(50); so.WriteInt(50);   // HP, max HP, SP, max SP
+            so.WriteByte(0); so.WriteByte(1); so.WriteInt(0);                       // ban level, job, money
+            for (int i = 0; i < 1 + 5 + 5 + 9; i++) so.WriteShort(i == 0 ? 0 : 1);   // points left, DEX..MEN, from equipment
+            so.WriteByte(0); so.WriteByte(0); so.WriteByte(0);                    // elements, PK count
+            so.WriteStdString(string.Empty, false);                               // guild name
+            so.WriteShort(level); so.WriteShort(1);                               // level, job level
+            for (int i = 0; i < 4; i++) so.WriteInt(0);                           // exp, job exp
+            so.WriteInt(1000); so.WriteInt(0); so.WriteByte(0); so.WriteInt(0);   // weight, adventure points
         }
 
-        // the street stall NPC shows the player's own stall: the goods on display the server lists for the owner
+        // a display of another player: number, owner, item, uid, first and current count, unit price, builds, hours left, limits
+        static void Display(BinaryOutputStream so, long no, int owner, int item, long uid, int count, int price)
+        {
+            so.WriteLongLong(no); so.WriteInt(owner); so.WriteInt(item); so.WriteLongLong(uid);
+            so.WriteInt(count); so.WriteInt(count); so.WriteInt(price); so.WriteByte(0); so.WriteShort(24); so.WriteInt(0); so.WriteInt(0);
+        }
+
+        // the street stall NPC (106): buy, newest goods lists the other players' displays, a potion and a sword with its
+        // name; buying the sword asks the server, which has no such display any more, and its answer is shown
         [Fact]
-        public void StreetStallNpcShowsTheGoodsOnTheOwnStall()
+        public void StreetStallNpcListsTheDisplaysAndTheServerAnswersThatTheChosenOneIsGone()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+            // the level the stall asks for (10), which a new character does not have
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CHRSTAT, PacketType.PACKET_TYPE_CHRSTAT, (rq, so) => ChrStat(so, 10));
+            // the search of the displays: what other players put up (the own list stays empty)
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_AUCTION_DISPLAY_LIST_KBN, PacketType.PACKET_TYPE_AUCTION_DISPLAY_LIST_KBN, (rq, so) =>
             {
-                // no more pages; one display: number, owner, item, uid, first and current count, unit price, builds, hours left, limits
-                so.WriteBool(false); so.WriteByte(1);
-                so.WriteLongLong(31L); so.WriteInt(PlayerController.inst.fieldPlayer.playerNo); so.WriteInt(1001); so.WriteLongLong(9001L);
-                so.WriteInt(5); so.WriteInt(5); so.WriteInt(100); so.WriteByte(0); so.WriteShort(24); so.WriteInt(0); so.WriteInt(0);
+                rq.ReadByte();
+                bool own = rq.ReadBool();
+                so.WriteBool(false);
+                so.WriteByte(own ? 0 : 2);
+                if (own) return;
+                Display(so, 31L, 701, 1001, 0L, 5, 60);
+                Display(so, 32L, 702, 2001, 9002L, 1, 400);
+                so.WriteBool(false); so.WriteBool(false); so.WriteBool(false);   // no passwords
+                so.WriteByte((int)UnevenType.Normal); so.WriteByte((int)UnevenType.Normal);
             });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, (rq, so) => EmptyList(so));
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, (rq, so) => EmptyList(so));
-            FieldWorld.Server.AnswerCommand("GuildStyleUseCheck", args => "0 0 0 0");
-            StreetStallManager stall = null;
+            // the other player's sword as the stall describes it: uid, upgrades, attack, magic attack, exp, element, slots
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_AUCTION_ITEM_DETAIL_KBN, PacketType.PACKET_TYPE_ITEMINFO_WEAPON, (rq, so) =>
+            {
+                so.WriteLongLong(rq.ReadLongLong()); so.WriteInt(0); so.WriteInt(10); so.WriteInt(14); so.WriteInt(0); so.WriteInt(0);
+                so.WriteInt(0); so.WriteInt(0); so.WriteByte(0); so.WriteInt(0); so.WriteInt(0); so.WriteByte((int)UnevenType.Normal);
+            });
+            // the sellers' profiles (other players)
+            FieldWorld.Server.Answer(PacketType.PARTY_CHARACTER_PROFILE_GET, PacketType.PARTY_CHARACTER_PROFILE_GET, (rq, so) =>
+            {
+                int no = rq.ReadInt();
+                so.WriteInt(no); so.WriteStdString(no == 701 ? "Bob" : "Carol", false); so.WriteByte(1); so.WriteShort(20); so.WriteShort(1);
+                so.WriteInt(0); so.WriteStdString("", false); so.WriteShort(0); so.WriteInt(0); so.WriteStdString("", true); so.WriteInt(0);
+            });
             try
             {
-                NpcTalk.Start(NPCType.StreetStall);
-                StStallBuyItemBar bar = null;
-                Assert.True(FieldWorld.Run(() => (stall = StreetStallManager.inst) != null
-                    && (bar = Object.FindObjectsOfType<StStallBuyItemBar>().FirstOrDefault(b => b.NameLabel.text == "ポーション")) != null, 10f));
-                Assert.Equal("5", bar.ItemCountLabel.text);
+                FieldNpc.Talk(106);
+                FieldNpc.ReadToTheEnd();
+                StStallSelectWindow select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<StStallSelectWindow>()) != null, 10f));
+                Player.Click(select.transform.Find("BuyButton").gameObject);
+                StStallBuySearchSelectWindow search = null;
+                Assert.True(FieldWorld.Run(() => (search = Object.FindObjectOfType<StStallBuySearchSelectWindow>()) != null, 5f));
+                Player.Click(search.transform.Find("NewButton").gameObject);
+
+                System.Func<StStallBuyItemBar[]> bars = () => Object.FindObjectsOfType<StStallBuyItemBar>().Where(b => b.gameObject.activeInHierarchy && !b.IsItemNone).ToArray();
+                Assert.True(FieldWorld.Run(() => bars().Length == 2 && !StreetStallManager.inst.IsUpdateSearchTask, 10f));
+                StStallBuyItemBar sword = bars().Single(b => b.GetItem().item_no == 2001);
+                Assert.True(FieldWorld.Run(() => sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameInput").text.StartsWith("ブロンズソード"), 5f));
+                Assert.Equal("[FFFFFF]400G", sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_PriceLabelObj").text);
+
+                Player.Click(sword.gameObject);
+                StStallBuyDetailWindow detail = Object.FindObjectOfType<StStallBuyDetailWindow>();
+                UILabel seller = detail.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_SellerLabel");
+                Assert.True(FieldWorld.Run(() => seller.text == "Carol", 5f));
+                Player.RunFrames(2);
+                Assert.Equal("[FFFFFF]400G", detail.transform.Find("TotalPriceLabel").GetComponent<UILabel>().text);
+                Player.Click(detail.transform.Find("OKButton").gameObject);
+                StStallBuyConfirmWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<StStallBuyConfirmWindow>()) != null, 5f));
+                Player.Click(confirm.transform.Find("YesButton").gameObject);
+                OKWindow gone = null;
+                Assert.True(FieldWorld.Run(() => (gone = Object.FindObjectOfType<OKWindow>()) != null, 5f));
+                Player.RunFrames(2);
+                Assert.Equal(StreetStallManager.inst.m_TextDict[123], gone.transform.Find("Message").GetComponent<UILabel>().text);
+                Player.Click(gone.transform.Find("OKButton").gameObject);
             }
             finally
             {
-                if (stall != null) Object.Destroy(stall.gameObject);
+                if (StreetStallManager.inst != null) StreetStallManager.inst.AllClose();
+                FieldWorld.Server.ClearAnswers();
                 FieldWorld.Leave();
             }
         }
