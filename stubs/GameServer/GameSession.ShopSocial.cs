@@ -44,6 +44,14 @@ namespace GameServer
                         so.WriteInt(0);                // money gained
                     });
                     break;
+                case PacketType.PACKET_TYPE_TRADE_DISPLAY_LIST:
+                    // TradeListRequest (own, for me, by numbers ...): TradeListResponse; this server keeps no trades
+                    Send(type, so =>
+                    {
+                        so.WriteBool(false);           // more to come
+                        so.WriteShort(0);              // trades
+                    });
+                    break;
                 case PacketType.PARTY_CHARACTER_PROFILE_GET: ProfileGet(request); break;
                 case PacketType.PARTY_CHARACTER_PROFILE_SET: ProfileSet(request); break;
                 case PacketType.PACKET_TYPE_MAIL_GAIN_ITEM:
@@ -71,6 +79,10 @@ namespace GameServer
                 case "GuildStyleUseCheck":
                     // result, style, two effects: the character is in no guild, so no guild style lowers a price
                     SendCommand(command, (int)ServerApiResult.GUILD_NOT_BELONGING + " 0 0 0");
+                    break;
+                case "GetTradeDailyUpCnt":
+                    // trades offered and requests made today (none: this server keeps no trades)
+                    SendCommand(command, "0 0");
                     break;
                 default:
                     handled = false;
