@@ -8,6 +8,9 @@ namespace GameServer
 {
     public partial class GameSession
     {
+        // the places in a character's market box (SyvoDex) on this server
+        const int SyvoDexDepositLimit = 20;
+
         // the items each in-game gacha (GameGachas.json: id) can give
         static readonly Dictionary<int, int[]> GachaLineups = new Dictionary<int, int[]>
         {
@@ -50,6 +53,23 @@ namespace GameServer
                     {
                         so.WriteBool(false);           // more to come
                         so.WriteShort(0);              // trades
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_SYVODEX_UI_OPEN:
+                    // SyvodexUiOpenResponsePacket: the market box's places in use (none: nothing deposited) and its size
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteInt(0);
+                        so.WriteInt(SyvoDexDepositLimit);
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_SYVODEX_ITEM_LIST:
+                    // SyvodexItemListResponsePacket: the items waiting in the market to be taken back (none)
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteByte(0);
                     });
                     break;
                 case PacketType.PARTY_CHARACTER_PROFILE_GET: ProfileGet(request); break;
