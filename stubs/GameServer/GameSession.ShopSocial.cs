@@ -72,6 +72,21 @@ namespace GameServer
                         so.WriteByte(0);
                     });
                     break;
+                case PacketType.PACKET_TYPE_GET_INSPECTION_RANKING_BOARD_ORDER:
+                    // InspectionRankingBoardOrderResponsePacket: this server holds no inspection results, so no one is ranked
+                    Send(type, so => so.WriteShort(0));
+                    break;
+                case PacketType.PACKET_TYPE_GET_INSPECTION_RANKING_BOARD_MY_RANK:
+                    // InspectionRankingBoardMyRankRequestPacket (character): InspectionRankingBoardMyRankResponsePacket; the
+                    // character has no inspection result, so no rank (0) and no index
+                    request.ReadInt();
+                    Send(type, so =>
+                    {
+                        so.WriteInt(0);
+                        so.WriteStdString(Character != null ? Character.Name : string.Empty, false);
+                        so.WriteInt(0);
+                    });
+                    break;
                 case PacketType.PARTY_CHARACTER_PROFILE_GET: ProfileGet(request); break;
                 case PacketType.PARTY_CHARACTER_PROFILE_SET: ProfileSet(request); break;
                 case PacketType.PACKET_TYPE_MAIL_GAIN_ITEM:
