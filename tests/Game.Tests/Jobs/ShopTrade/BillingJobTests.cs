@@ -34,6 +34,11 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.Click(page.transform.Find("DispRoot/CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => page == null && gems.text != string.Empty, 10f));
                 Assert.Equal("0", gems.text);
+                Player.Click(shop.transform.Find("Frame/_closeButton").gameObject);
+                UGUI.YesNoDialog really = null;
+                Assert.True(FieldWorld.Run(() => (really = Object.FindObjectOfType<UGUI.YesNoDialog>()) != null, 5f));
+                Player.Click(really.transform.Find("_yesButton").gameObject);
+                Assert.True(FieldWorld.Run(() => shop == null && UIManager.MainUIVisible, 5f));
             }
             finally { FieldWorld.Leave(); }
         }

@@ -42,10 +42,13 @@ namespace Game.Tests.Jobs.ShopTrade
                 StStallBuyConfirmWindow confirm = null;
                 Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<StStallBuyConfirmWindow>()) != null, 5f));
                 Assert.Equal("50G", confirm.transform.Find("PriceLabel").GetComponent<UILabel>().text);
+                OKWindow[] before = Object.FindObjectsOfType<OKWindow>();
                 Player.Click(confirm.transform.Find("YesButton").gameObject);
                 OKWindow refusal = null;
-                Assert.True(FieldWorld.Run(() => (refusal = Object.FindObjectOfType<OKWindow>()) != null, 5f));
-                Assert.Equal(shop.m_TextDict[(int)ShopWindowManager.TEXT_KEY.BUY_DIALOG_FAIL_MSG], refusal.transform.Find("Message").GetComponent<UILabel>().text);
+                Assert.True(FieldWorld.Run(() => (refusal = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => System.Array.IndexOf(before, w) < 0)) != null, 5f));
+                string refused = refusal.transform.Find("Message").GetComponent<UILabel>().text;
+                Assert.Equal(shop.m_TextDict[(int)ShopWindowManager.TEXT_KEY.BUY_DIALOG_FAIL_MSG], refused);
+                Assert.NotEmpty(refused);
                 Player.RunFrames(2);
                 Player.Click(refusal.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => refusal == null && !shop.IsBuyWait(), 5f));

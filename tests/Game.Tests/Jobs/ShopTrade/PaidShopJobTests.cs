@@ -25,6 +25,12 @@ namespace Game.Tests.Jobs.ShopTrade
                 PaidShop.PaidShopIconBase icon = Assert.Single(window.currentPage.iconCells);
                 Assert.Equal("Daily free gacha", icon.GetComponentsInChildren<Text>(true).Single(t => t.name == "_titleText").text);
                 Assert.Equal("0", window.transform.Find("Frame/Gem/Value").GetComponent<Text>().text);
+                // its close button gives the field back
+                Player.Click(window.transform.Find("Frame/_closeButton").gameObject);
+                UGUI.YesNoDialog really = null;
+                Assert.True(FieldWorld.Run(() => (really = Object.FindObjectOfType<UGUI.YesNoDialog>()) != null, 5f));
+                Player.Click(really.transform.Find("_yesButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible && !SceneManager.invalidGamePlay, 5f));
             }
             finally { FieldWorld.Leave(); }
         }

@@ -89,11 +89,14 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.Click(detail.transform.Find("OKButton").gameObject);
                 StStallBuyConfirmWindow confirm = null;
                 Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<StStallBuyConfirmWindow>()) != null, 5f));
+                OKWindow[] before = Object.FindObjectsOfType<OKWindow>();
                 Player.Click(confirm.transform.Find("YesButton").gameObject);
                 OKWindow gone = null;
-                Assert.True(FieldWorld.Run(() => (gone = Object.FindObjectOfType<OKWindow>()) != null, 5f));
+                Assert.True(FieldWorld.Run(() => (gone = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => System.Array.IndexOf(before, w) < 0)) != null, 5f));
                 Player.RunFrames(2);
-                Assert.Equal(StreetStallManager.inst.m_TextDict[123], gone.transform.Find("Message").GetComponent<UILabel>().text);
+                string answer = gone.transform.Find("Message").GetComponent<UILabel>().text;
+                Assert.Equal(StreetStallManager.inst.m_TextDict[123], answer);
+                Assert.NotEmpty(answer);
                 Player.Click(gone.transform.Find("OKButton").gameObject);
             }
             finally
