@@ -7,49 +7,26 @@ namespace Game.Tests.Jobs.Social
     [Collection("Field")]
     public class ProfileJobTests
     {
+        // the profile (main menu) shows the character the server keeps; the introduction typed in is saved on close
+        // (PROFILE_SET) and the profile opened again shows it
         [Fact]
-        public void ProfileShowsTheIntroductionTheServerKeepsAndClosingSavesTheEditedOne()
+        public void ProfileSavesTheEditedIntroductionAndShowsItWhenOpenedAgain()
         {
             FieldWorld.Enter();
-            int asked = -1;
-            FieldWorld.Server.Answer(PacketType.PARTY_CHARACTER_PROFILE_GET, PacketType.PARTY_CHARACTER_PROFILE_GET, (rq, so) =>
-            {
-                asked = rq.ReadInt();
-                so.WriteInt(asked);
-                so.WriteStdString("Alice", false);
-                so.WriteByte(1);
-                so.WriteShort(1);
-                so.WriteShort(1);
-                so.WriteInt(0);
-                so.WriteStdString("", false);
-                so.WriteShort(0);
-                so.WriteInt(0);
-                so.WriteStdString("I like fishing", true);
-                so.WriteInt(0);
-                so.WriteInt(0);
-                so.WriteBool(false);
-                so.WriteInt(0);
-                so.WriteLongLong(1700000000L);
-            });
-            string saved = null;
-            FieldWorld.Server.Answer(PacketType.PARTY_CHARACTER_PROFILE_SET, PacketType.PARTY_CHARACTER_PROFILE_SET, (rq, so) =>
-            {
-                rq.ReadInt();
-                saved = rq.ReadStdString(true);
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-            });
             try
             {
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.PROFILE);
                 UIInput introduction = window.transform.Find("IntroductionInput").GetComponent<UIInput>();
-                Assert.True(FieldWorld.Run(() => introduction.text == "I like fishing", 10f));
-                Assert.Equal(PlayerController.inst.fieldPlayer.playerNo, asked);
-
-                introduction.text = "Looking for a guild";
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null, 10f));
+                introduction.text = "ギルド募集中";
                 Player.Click(window.transform.Find("CloseButton").gameObject);
-                Assert.True(FieldWorld.Run(() => window == null, 10f));
-                Assert.Equal("Looking for a guild", saved);
-                Assert.True(UIManager.MainUIVisible);
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 10f));
+
+                window = FieldWorld.Open(MainMenuExec.UIManagerKind.PROFILE);
+                introduction = window.transform.Find("IntroductionInput").GetComponent<UIInput>();
+                Assert.True(FieldWorld.Run(() => introduction.text == "ギルド募集中", 10f));
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 10f));
             }
             finally { FieldWorld.Leave(); }
         }
