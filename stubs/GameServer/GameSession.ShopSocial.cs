@@ -87,6 +87,7 @@ namespace GameServer
                         so.WriteInt(0);
                     });
                     break;
+                case PacketType.PACKET_TYPE_CHAT: Chat(request); break;
                 case PacketType.PARTY_CHARACTER_PROFILE_GET: ProfileGet(request); break;
                 case PacketType.PARTY_CHARACTER_PROFILE_SET: ProfileSet(request); break;
                 case PacketType.PACKET_TYPE_MAIL_GAIN_ITEM:
@@ -187,6 +188,50 @@ namespace GameServer
                 so.WriteShort(0);                      // pets gained
                 so.WriteShort(0);                      // items gained
             });
+        }
+
+        // ChatRequestPacket (name, message, type, whisper target, stamp): a ChatResponsePacket of the remark to the speaker and to
+        // whom it reaches: the players in the same field (say, shout, world), the whispered character; a party, guild or
+        // alliance of this server has no other member
+        void Chat(BinaryInputStream request)
+        {
+            request.ReadStdString(false);              // name
+            string message = request.ReadStdString(true);
+            int chatType = request.ReadByte();
+            int target = request.EndOfStream() ? 0 : request.ReadInt();
+            int stamp = request.EndOfStream() ? 0 : request.ReadInt();
+            Character speaker = Character;
+            if (speaker == null || Seat == 0)
+            {
+                return;
+            }
+            var hearers = new List<GameSession> { this };
+            foreach (GameSession other in m_Listener.InField(speaker.FieldNo, this))
+            {
+                bool reached = chatType == (int)ChatType.WHIS ? other.Character.No == target
+                    : chatType == (int)ChatType.SAY || chatType == (int)ChatType.SHOUT || chatType == (int)ChatType.WORLD;
+                if (reached)
+                {
+                    hearers.Add(other);
+                }
+            }
+            int seat = Seat;
+            foreach (GameSession hearer in hearers)
+            {
+                hearer.Send(PacketType.PACKET_TYPE_CHAT, so =>
+                {
+                    so.WriteByte(0);                   // not a game master
+                    so.WriteByte(0);
+                    so.WriteByte(seat & 0xFF);
+                    so.WriteStdString(speaker.Name, false);
+                    so.WriteStdString(message, true);
+                    so.WriteByte(chatType);
+                    so.WriteInt(speaker.No);
+                    so.WriteByte(seat >> 8);
+                    so.WriteInt(target);
+                    so.WriteInt(stamp);
+                });
+            }
         }
 
         // GetCharacterProfileRequest (character): GetCharacterProfileRespons of a character of this account or of a player

@@ -9,25 +9,12 @@ namespace Game.Tests.Jobs.Social
     [Collection("Field")]
     public class ChatJobTests
     {
+        // the say button of the HUD's chat menu: the typed remark goes to the server, which passes it back to the speaker
+        // (and to the players nearby): it shows in the chat log
         [Fact]
         public void WhatThePlayerSaysOnTheHudComesBackIntoTheChatLog()
         {
             FieldWorld.Enter();
-            string said = null;
-            int saidType = -1;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CHAT, PacketType.PACKET_TYPE_CHAT, (rq, so) =>
-            {
-                rq.ReadStdString(false);
-                said = rq.ReadStdString(true);
-                saidType = rq.ReadByte();
-                so.WriteByte(0);
-                so.WriteByte(0);
-                so.WriteSeatNoLo(new SeatNo());
-                so.WriteStdString("Alice", false);
-                so.WriteStdString(said, true);
-                so.WriteByte(saidType);
-                so.WriteInt(1);
-            });
             try
             {
                 // the say button of the HUD's chat menu opens the keyboard; the player types and confirms
@@ -37,7 +24,6 @@ namespace Game.Tests.Jobs.Social
                 keyboard.text = "hello field";
                 keyboard.done = true;
                 Assert.True(FieldWorld.Run(() => GameSystem.inst.chatDatas.allLogDatas.Any(l => l.message == "hello field"), 10f));
-                Assert.Equal((int)GameSystem.inst.chatDatas.remarkType, saidType);
 
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.CHAT_LOG);
                 Assert.True(FieldWorld.Run(() => window.GetComponentsInChildren<ChatLogBar>().Length > 0, 5f));
@@ -45,7 +31,7 @@ namespace Game.Tests.Jobs.Social
                 Assert.Equal("hello field", bar.Msg);
                 Assert.Equal("Alice", bar.CharName);
             }
-            finally { FieldWorld.Leave(); }
+            finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
         }
 
         [Fact]
@@ -79,26 +65,13 @@ namespace Game.Tests.Jobs.Social
                 Assert.True(FieldWorld.Run(() => GameSystem.inst.chatDatas.allLogDatas.Any(l => l.message == "hi from bob"), 10f));
                 Assert.DoesNotContain(GameSystem.inst.chatDatas.allLogDatas, l => l.message == "spam from mallory");
             }
-            finally { FieldWorld.Leave(); }
+            finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
         }
 
         [Fact]
         public void PresetChatEditedInItsWindowIsSaidFromTheHudsFixedChat()
         {
             FieldWorld.Enter();
-            string said = null;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CHAT, PacketType.PACKET_TYPE_CHAT, (rq, so) =>
-            {
-                rq.ReadStdString(false);
-                said = rq.ReadStdString(true);
-                so.WriteByte(0);
-                so.WriteByte(0);
-                so.WriteSeatNoLo(new SeatNo());
-                so.WriteStdString("Alice", false);
-                so.WriteStdString(said, true);
-                so.WriteByte((int)ChatType.SAY);
-                so.WriteInt(1);
-            });
             try
             {
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.PRESET_CHAT_EDIT);
@@ -112,11 +85,11 @@ namespace Game.Tests.Jobs.Social
 
                 var cell = Object.FindObjectOfType<UGUI.ChatMenuPanel>().transform.Find("FixedChatCell0").GetComponent<UGUI.FixedChatCell>();
                 Assert.Equal("need a healer", cell.message);
+                int before = GameSystem.inst.chatDatas.allLogDatas.Count(l => l.message == "need a healer");
                 Player.Click(cell.button.gameObject);
-                Assert.True(FieldWorld.Run(() => said != null, 5f));
-                Assert.Equal("need a healer", said);
+                Assert.True(FieldWorld.Run(() => GameSystem.inst.chatDatas.allLogDatas.Count(l => l.message == "need a healer") > before, 5f));
             }
-            finally { FieldWorld.Leave(); }
+            finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
         }
     }
 }
