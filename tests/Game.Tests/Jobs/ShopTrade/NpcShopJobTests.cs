@@ -56,6 +56,7 @@ namespace Game.Tests.Jobs.ShopTrade
             finally
             {
                 if (shop != null) shop.CloseAll();
+                FieldWorld.Server.ClearAnswers();
                 FieldWorld.Leave();
             }
         }

@@ -37,7 +37,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.Equal(77L, bar.ShopItemInfo.mail_id);
                 Assert.Equal(3, bar.ShopItemInfo.item_count);
             }
-            finally { FieldWorld.Leave(); }
+            finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
         }
     }
 }

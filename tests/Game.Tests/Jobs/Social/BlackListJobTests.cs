@@ -34,6 +34,7 @@ namespace Game.Tests.Jobs.Social
             finally
             {
                 foreach (BlackListManager manager in Object.FindObjectsOfType<BlackListManager>()) Object.Destroy(manager.gameObject);
+                FieldWorld.Server.ClearAnswers();
                 FieldWorld.Leave();
             }
         }

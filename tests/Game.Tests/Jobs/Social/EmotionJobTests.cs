@@ -33,7 +33,7 @@ namespace Game.Tests.Jobs.Social
                 var shown = window.GetComponentsInChildren<EmotionBar>().Where(b => b.Element != null).Select(b => b.Element.emotion_name);
                 Assert.Equal(new[] { "Wave", "Bow", "Dance" }, shown);
             }
-            finally { FieldWorld.Leave(); }
+            finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
         }
     }
 }

@@ -33,6 +33,7 @@ namespace Game.Tests.Jobs.Social
             finally
             {
                 FriendManager.m_inst.AllDelete();
+                FieldWorld.Server.ClearAnswers();
                 FieldWorld.Leave();
             }
         }

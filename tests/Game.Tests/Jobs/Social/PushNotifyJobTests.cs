@@ -62,6 +62,7 @@ namespace Game.Tests.Jobs.Social
             finally
             {
                 foreach (var w in Object.FindObjectsOfType<UiPanelControl>()) if (w is FriendPushNotifications.MainWindow || w is FriendPushNotifications.ConfirmationWindow) Object.Destroy(w.gameObject);
+                FieldWorld.Server.ClearAnswers();
                 FieldWorld.Leave();
             }
         }

@@ -51,6 +51,7 @@ namespace Game.Tests.Jobs.Social
                 VoiceChatManager.Kill();
                 PartyManager.inst.MyPartyInfoReset();
                 foreach (var w in Object.FindObjectsOfType<VoiceChatWindow>()) Object.Destroy(w.gameObject);
+                FieldWorld.Server.ClearAnswers();
                 FieldWorld.Leave();
             }
         }
