@@ -49,6 +49,7 @@ namespace Game.Tests.Jobs.Items
             finally
             {
                 if (CreateWindowManager.m_inst != null) CreateWindowManager.m_inst.Delete();
+                ItemServer.Alice.Money = 0;   // a new character's money again
                 ItemServer.Leave();
             }
         }

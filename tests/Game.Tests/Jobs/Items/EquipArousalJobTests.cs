@@ -28,6 +28,9 @@ namespace Game.Tests.Jobs.Items
 
                 Player.Click(refusal.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => EquipArousalManager.m_Instance == null && Object.FindObjectOfType<UpgradeUISelectMenu>() != null, 5f));
+                // the blacksmith's close gives the field back
+                Player.Click(Object.FindObjectOfType<UpgradeUISelectMenu>().transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<UpgradeUISelectMenu>() == null && UIManager.MainUIVisible, 5f));
             }
             finally { ItemServer.Leave(); }
         }

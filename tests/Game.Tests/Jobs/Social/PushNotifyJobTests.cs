@@ -54,7 +54,7 @@ namespace Game.Tests.Jobs.Social
                 Assert.NotNull(message);
                 // the result window's OK ends the job
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<OKWindowWithMultiMessage>() != null, 5f));
-                GameObject ok = Object.FindObjectOfType<OKWindowWithMultiMessage>().transform.Find("m_ok_button_label").parent.gameObject;
+                GameObject ok = Object.FindObjectOfType<OKWindowWithMultiMessage>().transform.Find("OKButton").gameObject;
                 Player.RunFrames(2);
                 Player.Click(ok);
                 Assert.Equal(GameConstants.WindowResult.OK, result);
