@@ -686,7 +686,7 @@ public class PvRoomCreateWindow : UiPanelControl
             settings.rule, settings.killNum, settings.master_id, settings.limitLowLevel, settings.limitHighLevel,
             settings.isWatch, settings.teamType, settings.countMode, 0, ReincarnationUtilBase.GetReincarnationCountMax(), settings.roomName);
 
-        if (result == ServerApiResult.PvPMakeRoomOk)
+        if (result == ServerApiResult.GAMEAPIRESULT_OK)
         {
             //成功したらレスポンスを引っ張ってルームIDを取る。
             long room = 0;
