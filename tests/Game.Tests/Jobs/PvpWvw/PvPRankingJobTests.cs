@@ -9,6 +9,7 @@ namespace Game.Tests.Jobs.PvpWvw
     public class PvPRankingJobTests
     {
         // the ranking board NPC opens the ranking menu; the PvP ranking lists this week's total ranking from the server
+        // (the test's answer: the ranks of other players, whom this server does not have)
         [Fact]
         public void RankingBoardNpcListsThisWeeksPvPRanking()
         {
@@ -42,6 +43,7 @@ namespace Game.Tests.Jobs.PvpWvw
             }
             finally
             {
+                FieldWorld.Server.ClearAnswers();
                 if (window != null) window.OnBackKey();
                 foreach (var m in Object.FindObjectsOfType<PvPRanking.RankingMenuWindow>()) m.OnBackKey();
                 FieldWorld.Leave();
