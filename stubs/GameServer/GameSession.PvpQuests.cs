@@ -60,8 +60,41 @@ namespace GameServer
                     Character.LeagueEntryRule = -1;
                     Send(type, so => so.WriteInt((int)ServerApiResult.NORMAL));
                     break;
+                case PacketType.PACKET_TYPE_OFFICIAL_PVP_TEAM_ENTRY:
+                    // OfficialPvPTeamEntryRequestPacket (team name, tournament): OffisialPvPMakeTeamResponse; the character
+                    // makes its team of the tournament (its own number is the team's)
+                    string teamName = request.ReadStdString();
+                    Character.OfficialPvTeams[request.ReadInt()] = teamName;
+                    Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+                    break;
+                case PacketType.PACKET_TYPE_OFFICIAL_PVP_GET_TEAM_INFO: OfficialPvTeamInfo(request); break;
                 default: handled = false; break;
             }
+        }
+
+        // OPvPGetTeamInfoRequest (tournament, team; 0: the character's): OffisialPvPGetTeaminfoResponse, the last season's
+        // team and this season's (team 0: none); only teams the character made are held here
+        void OfficialPvTeamInfo(BinaryInputStream request)
+        {
+            int tournament = request.ReadInt();
+            int teamNo = request.ReadInt();
+            string name = null;
+            bool has = (teamNo == 0 || teamNo == Character.No) && Character.OfficialPvTeams.TryGetValue(tournament, out name);
+            Send(PacketType.PACKET_TYPE_OFFICIAL_PVP_GET_TEAM_INFO, so =>
+            {
+                for (int season = 0; season < 2; season++)
+                {
+                    bool now = has && season == 1;
+                    so.WriteInt(now ? Character.No : 0);
+                    so.WriteStdString(now ? name : "");
+                    so.WriteInt(now ? Character.No : 0);    // leader
+                    so.WriteStdString(now ? Character.Name : "");
+                    so.WriteInt(0);                    // score
+                    so.WriteInt(0);                    // final score
+                    so.WriteInt(now ? 1 : 0);          // members
+                    so.WriteInt(0);                    // recruiting
+                }
+            });
         }
 
         // the seconds a league entry waits for a match; the stamina of LeagueUtil.GetStaminaMax without a Consts row
@@ -122,5 +155,8 @@ namespace GameServer
         // the league entry waiting for a match (-1: none) and until when it waits
         public int LeagueEntryRule = -1;
         public DateTime LeagueEntryUntil;
+
+        // the official PvP teams the character made: tournament number -> team name
+        public readonly Dictionary<int, string> OfficialPvTeams = new Dictionary<int, string>();
     }
 }

@@ -1,0 +1,48 @@
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.PvpWvw
+{
+    [Collection("Field")]
+    public class OfficialPvJobTests
+    {
+        // the official PvP NPC names the tournament held for its shop (OfficialPv.json) and opens its menu for a player
+        // without a team; the entry makes the player's team, and the NPC then knows it
+        [Fact]
+        public void OfficialPvNpcEntersThePlayerInTheHeldTournament()
+        {
+            FieldWorld.Enter();
+            OfficialPvMenu menu = null;
+            try
+            {
+                NpcTalk.To(119);
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<OfficialPvMenu>()) != null, 10f));
+                Assert.Equal(StringTable.GetStringTable(3316), menu.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Assert.Equal(StringTable.GetStringTable(3318), menu.transform.Find("EntryButton/Label").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(menu.transform.Find("EntryButton").gameObject);
+                YesNoExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                OkWindowExec done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                Assert.Equal(StringTable.GetStringTable(3327), done.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(done.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<OkWindowExec>() == null, 5f));
+                menu.OnBackKey();
+                Assert.True(FieldWorld.Run(() => OfficialPvMenuManager.inst == null, 5f));
+
+                // the player's team now: the menu offers to leave it
+                NpcTalk.To(119);
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<OfficialPvMenu>()) != null, 10f));
+                Assert.Equal(StringTable.GetStringTable(3319), menu.transform.Find("EntryButton/Label").GetComponent<UILabel>().text);
+            }
+            finally
+            {
+                if (menu != null) menu.OnBackKey();
+                FieldWorld.Leave();
+            }
+        }
+    }
+}
