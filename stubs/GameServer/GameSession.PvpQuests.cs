@@ -68,8 +68,33 @@ namespace GameServer
                     Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
                     break;
                 case PacketType.PACKET_TYPE_OFFICIAL_PVP_GET_TEAM_INFO: OfficialPvTeamInfo(request); break;
+                case PacketType.PACKET_TYPE_SIEGE_REC_APP_ANS:
+                    // SiegeRecAppAnsResponse: the answer to the guild's application to an alliance; it applied to none
+                    Send(type, so => { so.WriteStdString(""); so.WriteInt(0); });
+                    break;
+                case PacketType.PACKET_TYPE_SIEGE_GET_APP_LIST:
+                    // SiegeGetAppListResponse: the guilds applying to the character's alliance; no other guild applies here
+                    Send(type, so => so.WriteByte(0));
+                    break;
+                case PacketType.PACKET_TYPE_SIEGE_GET_ALLIANCE_GUILD: SiegeAllianceGuilds(request); break;
                 default: handled = false; break;
             }
+        }
+
+        // SiegeGetAllianceGuildRequest (alliance): SiegeGetAllianceGuildResponse; an alliance is its making guild's number
+        // here and holds that guild alone (with its name from the guilds of this server), joined when it was made
+        void SiegeAllianceGuilds(BinaryInputStream request)
+        {
+            int alliance = request.ReadInt();
+            Guild guild = m_Server.HasAlliance(alliance) ? GuildBook.Of(m_Server).Find(alliance) : null;
+            Send(PacketType.PACKET_TYPE_SIEGE_GET_ALLIANCE_GUILD, so =>
+            {
+                so.WriteByte(guild != null ? 1 : 0);
+                if (guild == null) return;
+                so.WriteInt(guild.No);
+                so.WriteStdString(guild.Name);
+                so.WriteLongLong(guild.Created);
+            });
         }
 
         // OPvPGetTeamInfoRequest (tournament, team; 0: the character's): OffisialPvPGetTeaminfoResponse, the last season's
