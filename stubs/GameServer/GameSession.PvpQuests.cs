@@ -77,9 +77,25 @@ namespace GameServer
                     Send(type, so => so.WriteByte(0));
                     break;
                 case PacketType.PACKET_TYPE_SIEGE_GET_ALLIANCE_GUILD: SiegeAllianceGuilds(request); break;
+                case PacketType.PACKET_TYPE_DEFENSE_INIT:
+                    // DefenseDataInitRequest: DefenseDataInitResponse, the character takes part in the defense battles
+                    Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+                    break;
+                case PacketType.PACKET_TYPE_DEFENSE_GET_STATUS:
+                    // DefenseStatusGetResponse of a character that has fought no defense battle: all its join tickets left, no
+                    // recovery item used of the one allowed
+                    Send(type, so => { so.WriteInt(DefenseStaminaMax); so.WriteInt(DefenseStaminaMax); so.WriteInt(0); so.WriteInt(1); });
+                    break;
+                case PacketType.PACKET_TYPE_DEFENSE_RANKING:
+                    // DefenseRankingResponsePacket: nobody has fought a defense battle here
+                    Send(type, so => so.WriteShort(0));
+                    break;
                 default: handled = false; break;
             }
         }
+
+        // the join tickets (stamina) of a defense battle
+        const int DefenseStaminaMax = 3;
 
         // SiegeGetAllianceGuildRequest (alliance): SiegeGetAllianceGuildResponse; an alliance is its making guild's number
         // here and holds that guild alone (with its name from the guilds of this server), joined when it was made

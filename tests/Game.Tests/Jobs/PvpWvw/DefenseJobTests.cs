@@ -8,21 +8,12 @@ namespace Game.Tests.Jobs.PvpWvw
     [Collection("Field")]
     public class DefenseJobTests
     {
-        // the defense acceptance NPC lists the open defense rooms of its own missions, with their members
+        // the defense acceptance NPC shows the player's join tickets and lists the open defense rooms of its own missions,
+        // with their members (the test's answer: rooms other players made)
         [Fact]
         public void DefenseNpcListsTheRoomsOfItsMissions()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_DEFENSE_INIT, PacketType.PACKET_TYPE_DEFENSE_INIT, (rq, so) => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_DEFENSE_GET_STATUS, PacketType.PACKET_TYPE_DEFENSE_GET_STATUS, (rq, so) =>
-            {
-                so.WriteInt(3); so.WriteInt(5); so.WriteInt(0); so.WriteInt(1);
-            });
-            foreach (PacketType list in new[] { PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE })
-                FieldWorld.Server.Answer(list, list, (rq, so) =>
-                {
-                    so.WriteShort(6); so.WriteInt(100); so.WriteInt(0); so.WriteInt(0); so.WriteInt(1); so.WriteInt(0);
-                });
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_PVP_LIST_ROOM, PacketType.PACKET_TYPE_PVP_LIST_ROOM, (rq, so) =>
             {
                 // no reserved room; two rooms: uid, display no, map, max members, duration, wait, comment, members, password, rule, option
@@ -45,9 +36,12 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.Equal(501L, bar.element.Value.room_uid);
                 Assert.Equal("砦の防衛", bar.transform.Find("_roomNameLabel").GetComponent<UILabel>().text);
                 Assert.Equal("2/4", bar.transform.Find("_memberLabel").GetComponent<UILabel>().text);
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.COM_TEXT_DEFENSE_JOIN_TICKET_TIME), 3),
+                    window.transform.Find("_joinTicketTimeLabel").GetComponent<UILabel>().text);
             }
             finally
             {
+                FieldWorld.Server.ClearAnswers();
                 if (window != null) window.OnBackKey();
                 FieldWorld.Leave();
             }
