@@ -90,9 +90,44 @@ namespace GameServer
                     // DefenseRankingResponsePacket: nobody has fought a defense battle here
                     Send(type, so => so.WriteShort(0));
                     break;
+                case PacketType.PACKET_TYPE_WORLDOVER_INFO_GET:
+                    // WorldOverInfoGetResponse: OK, and the character's copy on the WvW world when it has one (its number,
+                    // force, field, force changes left)
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteBool(Character.WvWForce != 0);
+                        if (Character.WvWForce == 0) return;
+                        so.WriteInt(Character.No);
+                        so.WriteInt(Character.WvWForce);
+                        so.WriteInt(WvWFieldNo);
+                        so.WriteByte(1);
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_WORLDOVER_COPY2:
+                    // WorldOverCopy2Request (the copy's preparation): OK
+                    Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+                    break;
+                case PacketType.PACKET_TYPE_WORLDOVER_COPY:
+                    // WorldOverCopyRequest (items taken, money sent): the character is copied to the WvW world, into the
+                    // first force while it chose none
+                    for (int items = request.ReadByteAsInt(); items > 0; items--) request.ReadLongLong();
+                    request.ReadInt();
+                    if (Character.WvWForce == 0) Character.WvWForce = 1;
+                    Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+                    break;
+                case PacketType.PACKET_TYPE_WORLDOVER_INFO_SET:
+                    // WorldOverInfoSetRequest (force, field; 0: unchanged): OK for the character's copy
+                    int force = request.ReadInt();
+                    if (force != 0 && Character.WvWForce != 0) Character.WvWForce = force;
+                    Send(type, so => so.WriteInt((int)(Character.WvWForce != 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_FAIL)));
+                    break;
                 default: handled = false; break;
             }
         }
+
+        // the field of the WvW world (Fields.json) the copy enters
+        const int WvWFieldNo = 30;
 
         // the join tickets (stamina) of a defense battle
         const int DefenseStaminaMax = 3;
@@ -199,5 +234,8 @@ namespace GameServer
 
         // the official PvP teams the character made: tournament number -> team name
         public readonly Dictionary<int, string> OfficialPvTeams = new Dictionary<int, string>();
+
+        // the force of the character's copy on the WvW world (0: not copied; 1 red, 2 blue, 3 green)
+        public int WvWForce;
     }
 }
