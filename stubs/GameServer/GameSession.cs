@@ -435,12 +435,12 @@ namespace GameServer
             });
         }
 
-        // WvWGetServerInfoResponsePacket: this server's group and address
+        // WvWGetServerInfoResponsePacket: the WvW world's group and address
         void WvWGetServerInfo()
         {
             Send(PacketType.PACKET_TYPE_WVW_GET_SERVER_INFO, so =>
             {
-                so.WriteInt(m_Server.Settings.ServerGroupNo);
+                so.WriteInt(m_Server.Settings.WvWServerGroupNo);
                 so.WriteStdString("127.0.0.1", true);
                 so.WriteInt(m_Listener.Port);
             });

@@ -20,8 +20,9 @@ namespace GameServer
         // the files the resource server hands out; null = <ProjectDir>/ServerResources
         public string ResourceDir;
 
-        // the server group this server belongs to (told to the client by WVW_GET_SERVER_INFO)
-        public int ServerGroupNo = 120;
+        // the server group of the WvW world (told to the client by WVW_GET_SERVER_INFO; the client takes the server whose group
+        // it is for the WvW world, so it differs from this server's group, the preset 120; this server holds no WvW world)
+        public int WvWServerGroupNo = 110;
 
         // the channels of every field (1..Channels; MOBFIELD_INFO lists them)
         public int Channels = 3;
