@@ -14,8 +14,10 @@ namespace GameServer
             {
                 case PacketType.PACKET_TYPE_MYROOM_BASE_INFO: MyRoomBaseInfo(request); return true;
                 case PacketType.PACKET_TYPE_MYROOM_CHECK_ENTER: MyRoomCheckEnter(request); return true;
+                case PacketType.PACKET_TYPE_MYROOM_GET_RAYOUT_INFO: MyRoomLayoutInfo(request); return true;
                 case PacketType.PACKET_TYPE_MYROOM_HOUSE_GARAGE_GET: MyRoomHouseGarage(); return true;
                 case PacketType.PACKET_TYPE_GUILD_RECRUITMENT_LIST_ORDER: GuildRecruitList(request); return true;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_GET: GuildRoomHouseLayout(); return true;
                 case PacketType.PACKET_TYPE_SIEGE_GET_ALLIANCE_INFO: SiegeAllianceInfo(request); return true;
                 case PacketType.PACKET_TYPE_SIEGE_MAKE_ALLIANCE: SiegeMakeAlliance(); return true;
                 case PacketType.PACKET_TYPE_GARAGE_LIST_KBN: GarageList(request); return true;
@@ -66,6 +68,18 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_MYROOM_CHECK_ENTER, so => so.WriteInt((int)result));
         }
 
+        // MyRoomGetLayoutInfoRequestPacket (the room's character): MyRoomGetLayoutInfoResponsePacket, the furniture placed in
+        // the room (this server keeps no items, so none; the room's map asks it on entry)
+        void MyRoomLayoutInfo(BinaryInputStream request)
+        {
+            Character owner = m_Server.Accounts.FindCharacter(request.ReadInt());
+            Send(PacketType.PACKET_TYPE_MYROOM_GET_RAYOUT_INFO, so =>
+            {
+                so.WriteInt((int)(owner != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.NotExistCharacter));
+                so.WriteInt(0);
+            });
+        }
+
         // MyRoomGetHouseGarageRequestPacket: MyRoomGetHouseGarageResponsePacket, the furniture garage (this server keeps no
         // items, so it is empty)
         void MyRoomHouseGarage()
@@ -89,6 +103,13 @@ namespace GameServer
                 so.WriteByte(0);
                 so.WriteBool(false);                   // more to come
             });
+        }
+
+        // GuildRoomHouseLayoutGetRequestPacket: GuildRoomHouseLayoutGetResponsePacket, the houses placed in the guild's room (this
+        // server keeps no items, so none; the guild room's map asks it on entry)
+        void GuildRoomHouseLayout()
+        {
+            Send(PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_GET, so => so.WriteInt(0));
         }
 
         // command "GuildRoomOpen": the character's guild opens its guild room (GUILD_NOT_BELONGING without a guild,
