@@ -354,7 +354,7 @@ public static class MainMenuExec
 					) ||
 					(
 						SceneManager.currentField != null //フィールド情報がある
-						&& (SceneManager.currentField.field_rule !=
+						&& (SceneManager.currentField.field_rule ==
 						FieldVsRule.Cooperation // 協力タワー識別
 						|| SceneManager.currentField.add_attr.Contains("no_relogin")) //リログ非対応?
 					) ||

@@ -16,6 +16,8 @@ namespace Game.Tests.Jobs.TitleCharacter
             FieldWorld.Enter();
             try
             {
+                // the menu offers the channels in a field of the usual rule (not the cooperation tower's)
+                Assert.True(MainMenuExec.GetEnable(MainMenuExec.UIManagerKind.CHANNEL));
                 FieldWorld.Open(MainMenuExec.UIManagerKind.CHANNEL);
                 ChannelSelectBar[] bars = null;
                 Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<ChannelSelectBar>()).Length == 3 && bars.All(b => b.ChannelNo > 0), 10f));
