@@ -162,6 +162,33 @@ namespace GameServer
             ChangeField(to, position, angle, 0);
         }
 
+        // ReliefMoveMapRequestPacket (the rescue's field on screen, its base field, entrance, room): the rescuer goes to the
+        // rescue (the room's map when the room is one of this server's, else the field on screen at that entrance);
+        // ReliefMoveMapResponsePacket OK, then the field change (INVAILD_PARAMETER and no change for a field not in
+        // Fields.json)
+        void ReliefMoveMap(BinaryInputStream request)
+        {
+            int crossField = request.ReadInt();
+            request.ReadInt();                         // base field
+            int entrance = request.ReadInt();
+            long roomUid = request.ReadLongLong();
+            bool room = roomUid != 0 && m_Server.FindRoom(roomUid) != null;
+            bool ok = Character != null && Seat != 0 && (room || FieldRow(crossField) != null);
+            Send(PacketType.PACKET_TYPE_REFIEF_MOVE_MAP, so => so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+            if (!ok)
+            {
+                return;
+            }
+            if (room)
+            {
+                RoomEntry(roomUid);
+                return;
+            }
+            float angle;
+            float[] position = Entrance(crossField, entrance, out angle);
+            ChangeField(crossField, position, angle, 0);
+        }
+
         // MobfieldDeadReturnRequest (to the home point?): the dead character is revived with full HP and taken to its home
         // (GetHomeInfo's field and entrance; none saved: the start field), or to its field's entrance; answered OK
         // (MobfieldDeadReturnResponse), then the field change

@@ -193,6 +193,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_PORTALTOUCH: PortalTouch(request); break;
                 case PacketType.PACKET_TYPE_MAINTOWER_TRANSPORT: MainTowerTransport(request); break;
                 case PacketType.PACKET_TYPE_MOBFIELD_DEADRETURN: MobfieldDeadReturn(request); break;
+                case PacketType.PACKET_TYPE_REFIEF_MOVE_MAP: ReliefMoveMap(request); break;
                 case PacketType.PACKET_TYPE_PVP_MAKE_ROOM: PvpMakeRoom(request); break;
                 case PacketType.PACKET_TYPE_PVP_LIST_ROOM: PvpListRoom(request); break;
                 default:
