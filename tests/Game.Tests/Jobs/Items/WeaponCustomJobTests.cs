@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -16,13 +17,13 @@ namespace Game.Tests.Jobs.Items
         {
             FieldWorld.Enter();
             bool mainUIVisible = UIManager.MainUIVisible;
-            ItemServer.AnswerBag(new ItemServer.Item(901, 5040, 1));
+            BagItem[] held = ItemServer.Hold((5040, 1));
             try
             {
                 FieldWorld.Open(MainMenuExec.UIManagerKind.ITEM_BAG);
                 ItemBagWindow bag = null;
                 Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<ItemBagWindow>()) != null && bag.GetItemBagInfos().Length == 1 && !bag.IsUseClick, 10f));
-                Player.Click(bag.GetComponentsInChildren<ItemInfoBar>().First(b => b.gameObject.activeSelf && b.Bag.itemUniqueNo == 901).gameObject);
+                Player.Click(bag.GetComponentsInChildren<ItemInfoBar>().First(b => b.gameObject.activeSelf && b.Bag.itemUniqueNo == held[0].Uid).gameObject);
                 ItemDetailWindow detail = Object.FindObjectOfType<ItemDetailWindow>();
                 Assert.True(FieldWorld.Run(() => !detail.IsUseClick, 5f));
                 Player.Click(detail.transform.Find("UseButton").gameObject);
@@ -31,7 +32,7 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => (missing = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
                 Assert.Null(Object.FindObjectOfType<ElementUpgradeWindow>());
                 Assert.False(bag.gameObject.activeSelf);
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.ST3503_ElementStrengthening_NotHasMaterialMessage), missing.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal("属性を強化できる装備がありません。", missing.transform.Find("MessageLabel").GetComponent<UILabel>().text);
 
                 Player.Click(missing.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => missing == null && bag.gameObject.activeSelf && detail.gameObject.activeSelf, 5f));

@@ -42,7 +42,7 @@ namespace Game.Tests.Jobs.PvpWvw
             PvRoomWindowManager manager = null;
             try
             {
-                NpcTalk.Start(NPCType.PvP, 1);
+                NpcTalk.To(107);
                 Assert.True(FieldWorld.Run(() => (manager = PvRoomWindowManager.inst) != null
                     && Object.FindObjectsOfType<PvRoomBar>().Any(b => b.RoomID != 0), 10f));
                 Assert.Equal(601L, askedDetail);
@@ -52,7 +52,7 @@ namespace Game.Tests.Jobs.PvpWvw
             }
             finally
             {
-                if (manager != null) Object.Destroy(manager.gameObject);
+                if (manager != null) manager.Close();
                 FieldWorld.Leave();
             }
         }

@@ -22,7 +22,7 @@ namespace Game.Tests.Jobs.PvpWvw
             WvWRank.RankGetWindow window = null;
             try
             {
-                NpcTalk.Start(NPCType.WvWRankGet);
+                NpcTalk.To(158);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<WvWRank.RankGetWindow>()) != null
                     && window.GetComponentsInChildren<WvWRank.RankBar>().Length == 2, 10f));
                 WvWRank.RankBar[] bars = window.GetComponentsInChildren<WvWRank.RankBar>();

@@ -1,0 +1,166 @@
+// Stand-in for the game's servers: the rows of the item master (ServerResources/dat/Items.json) the item answers read.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public class ItemRow
+    {
+        public int No;
+        public int Kind;
+        public int SubKind;
+        public int MaxStack;
+        public int Weight;
+        public int BuyPrice;
+        public int SellPrice;
+        public int HpRepair;
+        public int SpRepair;
+        public int MinAtk, MaxAtk, MinMatk, MaxMatk, Def, Mdef;
+        public int UpgradeExp;
+        public int UpgradeMaxLevel;
+    }
+
+    // a recipe of Recipes.json: the materials (item, count; the first is the equipment an evolution starts from), the
+    // product (the first of its products, its smallest count) and the cost
+    public class RecipeRow
+    {
+        public int No;
+        public int[] MaterialNos = new int[5];
+        public int[] MaterialCounts = new int[5];
+        public int ProductNo;
+        public int ProductCount;
+        public int Cost;
+    }
+
+    // read once from the served Items.json, ItemLevels.json and Recipes.json (their columns by name)
+    public static class ItemRows
+    {
+        static readonly object s_Lock = new object();
+        static Dictionary<int, ItemRow> s_Rows;
+        static Dictionary<int, int> s_LevelExp;
+        static Dictionary<int, RecipeRow> s_Recipes;
+        static string s_Dir;
+
+        public static void Load(string resourceDir)
+        {
+            lock (s_Lock)
+            {
+                if (s_Rows != null && s_Dir == resourceDir)
+                {
+                    return;
+                }
+                var rows = new Dictionary<int, ItemRow>();
+                string file = resourceDir != null ? Path.Combine(resourceDir, "dat", "Items.json") : null;
+                if (file != null && File.Exists(file))
+                {
+                    JObject spec = JObject.Parse(File.ReadAllText(file));
+                    var columns = new List<string>();
+                    foreach (var column in (JArray)spec["columns"])
+                    {
+                        string[] parts = ((string)column).Split(' ');
+                        columns.Add(parts.Length > 1 ? parts[1] : string.Empty);
+                    }
+                    foreach (JArray row in (JArray)spec["rows"])
+                    {
+                        Func<string, int> get = name => (int)(double)row[columns.IndexOf(name)];
+                        var item = new ItemRow
+                        {
+                            No = get("item_no"), Kind = get("item_kind"), SubKind = get("item_sub_kind"), MaxStack = get("max_stack"),
+                            Weight = get("weight"), BuyPrice = get("buy_price"), SellPrice = get("sell_price"),
+                            HpRepair = get("hp_auto_repair_amount"), SpRepair = get("sp_auto_repair_amount"),
+                            MinAtk = get("min_atk"), MaxAtk = get("max_atk"), MinMatk = get("min_matk"), MaxMatk = get("max_matk"),
+                            Def = get("def"), Mdef = get("mdef"), UpgradeExp = get("upg_exp"), UpgradeMaxLevel = get("upg_max_lv"),
+                        };
+                        rows[item.No] = item;
+                    }
+                }
+                // the upgrade levels (ItemLevels.json): level -> the exp an item has gathered at it
+                var levels = new Dictionary<int, int>();
+                file = resourceDir != null ? Path.Combine(resourceDir, "dat", "ItemLevels.json") : null;
+                if (file != null && File.Exists(file))
+                {
+                    foreach (JArray row in (JArray)JObject.Parse(File.ReadAllText(file))["rows"])
+                    {
+                        levels[(int)row[0]] = (int)row[1];
+                    }
+                }
+                var recipes = new Dictionary<int, RecipeRow>();
+                foreach (Func<string, int> get in Rows(resourceDir, "Recipes"))
+                {
+                    var recipe = new RecipeRow { No = get("recipe_no"), ProductNo = get("product1_item_no"), ProductCount = get("product1_min_num"), Cost = get("create_cost") };
+                    for (int i = 0; i < 5; i++)
+                    {
+                        recipe.MaterialNos[i] = get("material" + (i + 1) + "_item_no");
+                        recipe.MaterialCounts[i] = get("material" + (i + 1) + "_need_count");
+                    }
+                    recipes[recipe.No] = recipe;
+                }
+                s_Rows = rows;
+                s_LevelExp = levels;
+                s_Recipes = recipes;
+                s_Dir = resourceDir;
+            }
+        }
+
+        // the rows of a table ServerResources/dat/<name>.json, each as a reader of its number columns by name
+        static List<Func<string, int>> Rows(string resourceDir, string name)
+        {
+            var list = new List<Func<string, int>>();
+            string file = resourceDir != null ? Path.Combine(resourceDir, "dat", name + ".json") : null;
+            if (file == null || !File.Exists(file))
+            {
+                return list;
+            }
+            JObject spec = JObject.Parse(File.ReadAllText(file));
+            var columns = new List<string>();
+            foreach (var column in (JArray)spec["columns"])
+            {
+                string[] parts = ((string)column).Split(' ');
+                columns.Add(parts.Length > 1 ? parts[1] : string.Empty);
+            }
+            foreach (JArray row in (JArray)spec["rows"])
+            {
+                JArray values = row;
+                list.Add(column => (int)(double)values[columns.IndexOf(column)]);
+            }
+            return list;
+        }
+
+        public static RecipeRow Recipe(int recipeNo)
+        {
+            Find(0);
+            lock (s_Lock)
+            {
+                RecipeRow recipe;
+                return s_Recipes.TryGetValue(recipeNo, out recipe) ? recipe : null;
+            }
+        }
+
+        // the exp gathered at an upgrade level (null: no such level)
+        public static int? LevelExp(int level)
+        {
+            Find(0);
+            lock (s_Lock)
+            {
+                int exp;
+                return s_LevelExp.TryGetValue(level, out exp) ? exp : (int?)null;
+            }
+        }
+
+        // (before a session loaded the rows of its server: those of the project's ServerResources)
+        public static ItemRow Find(int itemNo)
+        {
+            if (s_Rows == null)
+            {
+                Load(new ServerSettings().ResolveResourceDir());
+            }
+            lock (s_Lock)
+            {
+                ItemRow row;
+                return s_Rows != null && s_Rows.TryGetValue(itemNo, out row) ? row : null;
+            }
+        }
+    }
+}
