@@ -45,7 +45,6 @@ namespace GameServer
         public int HomeEntrance;
         public int StatusPoints;           // status points not yet placed (STATUSAPPLY places them)
         public readonly List<int> LearntSkills = new List<int>();   // skill items learnt (LERNING_SKILL_LERN_KBN)
-        public int GuildNo;                // the guild the character belongs to (0: none)
         public int MyRoomType = 1;         // the room of MyRoomType.json the character lives in (every character has the first)
         public int HousingLevel = 1;
         public int HousingExp;

@@ -93,16 +93,47 @@ namespace GameServer
 
         // ---- guild ----
 
-        // GuildRecruitListRequestOrder (from, level check): GuildRecruitListRespons; this server keeps no guilds, so none recruits
+        // GuildRecruitListRequestOrder (from, level check): GuildRecruitListRespons, the guilds recruiting (GuildBook), from the
+        // asked one on, RecruitPage at a time; with the level check only those whose level range holds the character
         void GuildRecruitList(BinaryInputStream request)
         {
-            request.ReadInt();                         // from
-            request.ReadBool();                        // level check
+            int from = request.ReadInt();
+            bool levelCheck = request.ReadBool();
+            var guilds = new List<Guild>(GuildBook.Of(m_Server).Recruiting());
+            if (levelCheck && Character != null)
+            {
+                guilds.RemoveAll(g => Character.Level < g.RecruitMinLevel || Character.Level > g.RecruitMaxLevel);
+            }
+            List<Guild> page = guilds.GetRange(Math.Min(from, guilds.Count), Math.Max(0, Math.Min(RecruitPage, guilds.Count - from)));
             Send(PacketType.PACKET_TYPE_GUILD_RECRUITMENT_LIST_ORDER, so =>
             {
-                so.WriteByte(0);
-                so.WriteBool(false);                   // more to come
+                so.WriteByte(page.Count);
+                foreach (Guild g in page)
+                {
+                    so.WriteInt(g.No);
+                    so.WriteStdString(g.Name, false);
+                    so.WriteShort(g.Level);
+                    so.WriteByte(g.RecruitAmount);
+                    so.WriteShort(g.RecruitMinLevel);
+                    so.WriteShort(g.RecruitMaxLevel);
+                    so.WriteStdString(g.RecruitMessage, true);
+                }
+                so.WriteBool(from + page.Count < guilds.Count);   // more to come
+                foreach (Guild g in page)
+                {
+                    so.WriteInt(g.LeaderNo);
+                    so.WriteInt(0);                    // policy
+                }
             });
+        }
+
+        // the recruiting guilds one GUILD_RECRUITMENT_LIST_ORDER answer lists
+        const int RecruitPage = 20;
+
+        // the character's guild (GuildBook), or null
+        Guild CharacterGuild()
+        {
+            return Character != null ? GuildBook.Of(m_Server).GuildOf(Character.No) : null;
         }
 
         // GuildRoomHouseLayoutGetRequestPacket: GuildRoomHouseLayoutGetResponsePacket, the houses placed in the guild's room (this
@@ -117,11 +148,12 @@ namespace GameServer
         void GuildRoomOpen(string command)
         {
             ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
-            if (Character == null || Character.GuildNo == 0)
+            Guild guild = CharacterGuild();
+            if (guild == null)
             {
                 result = ServerApiResult.GUILD_NOT_BELONGING;
             }
-            else if (!m_Server.OpenGuildRoom(Character.GuildNo))
+            else if (!m_Server.OpenGuildRoom(guild.No))
             {
                 result = ServerApiResult.GUILD_IS_ALREADY_SET_SAME_GUILD_CASTLE;
             }
@@ -131,25 +163,28 @@ namespace GameServer
         // command "GuildRoomOpenCheck": 1 when the character's guild has opened its guild room, else 0
         void GuildRoomOpenCheck(string command)
         {
-            bool open = Character != null && Character.GuildNo != 0 && m_Server.IsGuildRoomOpen(Character.GuildNo);
+            Guild guild = CharacterGuild();
+            bool open = guild != null && m_Server.IsGuildRoomOpen(guild.No);
             SendCommand(command, open ? "1" : "0");
         }
 
-        // SiegeGetAllianceInfoRequest (alliance, 0 = the character's): SiegeGetAllianceInfoResponse; an alliance is its making
-        // guild's number here; none: all 0
+        // SiegeGetAllianceInfoRequest (alliance, 0 = the character's guild's): SiegeGetAllianceInfoResponse; an alliance is its
+        // making guild's number here; none: all 0
         void SiegeAllianceInfo(BinaryInputStream request)
         {
             int alliance = request.ReadInt();
-            if (alliance == 0 && Character != null)
+            Guild own = CharacterGuild();
+            if (alliance == 0 && own != null)
             {
-                alliance = Character.GuildNo;
+                alliance = own.No;
             }
             bool exists = alliance != 0 && m_Server.HasAlliance(alliance);
+            Guild maker = exists ? GuildBook.Of(m_Server).Find(alliance) : null;
             Send(PacketType.PACKET_TYPE_SIEGE_GET_ALLIANCE_INFO, so =>
             {
                 so.WriteInt(exists ? alliance : 0);
                 so.WriteInt(exists ? alliance : 0);    // the guild that made it
-                so.WriteStdString(string.Empty, false); // its name (this server keeps no guild names)
+                so.WriteStdString(maker != null ? maker.Name : string.Empty, false);
                 so.WriteInt(0);                        // recruiting
                 so.WriteInt(exists ? 1 : 0);           // guilds in it
                 so.WriteInt(0);                        // deleted
@@ -161,9 +196,10 @@ namespace GameServer
         void SiegeMakeAlliance()
         {
             ServerApiResult result = ServerApiResult.GUILD_NOT_BELONGING;
-            if (Character != null && Character.GuildNo != 0)
+            Guild guild = CharacterGuild();
+            if (guild != null)
             {
-                m_Server.AddAlliance(Character.GuildNo);
+                m_Server.AddAlliance(guild.No);
                 result = ServerApiResult.GAMEAPIRESULT_OK;
             }
             Send(PacketType.PACKET_TYPE_SIEGE_MAKE_ALLIANCE, so => so.WriteInt((int)result));
