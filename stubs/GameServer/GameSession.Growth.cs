@@ -23,6 +23,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_REINCARNATION_CHANGE_BONUS_SKILL_CHECK: ReincarnationChangeBonusSkillCheck(); break;
                 case PacketType.PACKET_TYPE_REINCARNATION_CHANGE_BONUS_SKILL: ReincarnationChangeBonusSkill(request); break;
                 case PacketType.PACKET_TYPE_CHANGE_GENDER_BY_ITEM: ChangeGenderByItem(request); break;
+                case PacketType.PACKET_TYPE_HAIR_SALON_MODIFY: HairSalonModify(request); break;
                 default: handled = false; break;
             }
         }
@@ -260,6 +261,46 @@ namespace GameServer
                 so.WriteByte(c.Face);
                 so.WriteShort(c.HairStyle);
             });
+        }
+
+        // HairSalonModifyRequest (u8 1, hair colour, skin colour, i16 face, bool makeup stone, i16 hair style; 0, for the face
+        // -1, keeps that look): the character takes the new looks when it holds the money of the changed ones (the prices of
+        // HairSalonTypeList, HairSalonColorList, HairSalonFaceList, HairSalonSkinColorList); HairSalonModifyResponse: `found`
+        // on success (what the salon tests), GAMEAPIRESULT_TOO_LOW_MONEY, or INVAILD_PARAMETER (a look the salon does not offer)
+        void HairSalonModify(BinaryInputStream request)
+        {
+            Character c = Character;
+            request.ReadByte();                        // always 1
+            int hairColor = request.ReadByte();
+            int skinColor = request.ReadByte();
+            int face = request.ReadShort();
+            request.ReadBool();                        // a makeup stone is used (none can be bought here)
+            int hairStyle = request.ReadShort();
+            int price = 0;
+            bool offered = SalonPrice("HairSalonTypeList", hairStyle, 0, ref price) & SalonPrice("HairSalonColorList", hairColor, 0, ref price)
+                & SalonPrice("HairSalonFaceList", face, -1, ref price) & SalonPrice("HairSalonSkinColorList", skinColor, 0, ref price);
+            ServerApiResult result = !offered ? ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER
+                : c.Money < price ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY : ServerApiResult.found;
+            if (result == ServerApiResult.found)
+            {
+                c.Money -= price;
+                if (hairStyle != 0) c.HairStyle = (byte)hairStyle;
+                if (hairColor != 0) c.HairColor = (byte)hairColor;
+                if (face != -1) c.Face = (byte)face;
+                if (skinColor != 0) c.SkinColor = (byte)skinColor;
+            }
+            m_Server.Log("[game] " + m_Name + " HAIR_SALON_MODIFY " + c.Name + " hair " + hairStyle + " colour " + hairColor + " face " + face + " skin " + skinColor + ": " + (int)result + " (" + price + " money)");
+            Send(PacketType.PACKET_TYPE_HAIR_SALON_MODIFY, so => so.WriteInt((int)result));
+        }
+
+        // adds the price of a changed look (its row of the salon table; `keep` changes nothing); false: the salon has no such look
+        bool SalonPrice(string table, int look, int keep, ref int price)
+        {
+            if (look == keep) return true;
+            JArray row = DatRow(table, look);
+            if (row == null) return false;
+            price += (int)row[4];
+            return true;
         }
 
         // ---- master data the answers read (ServerResources/dat/<table>.json) ----
