@@ -37,6 +37,10 @@ namespace GameServer
         readonly System.Collections.Concurrent.ConcurrentDictionary<string, Func<string, string>> m_CommandAnswers
             = new System.Collections.Concurrent.ConcurrentDictionary<string, Func<string, string>>();
 
+        // the rooms made (PVP_MAKE_ROOM), by uid
+        readonly Dictionary<long, Room> m_Rooms = new Dictionary<long, Room>();
+        long m_NextRoomUid = 1;
+
         Server()
         {
         }
@@ -93,6 +97,13 @@ namespace GameServer
             m_CommandAnswers[command] = reply;
         }
 
+        // sends a packet unasked to every client whose character is in a field, as the server does for what others do
+        // there (another player's blow, a revive)
+        public void Push(PacketType type, Action<BinaryOutputStream> writeBody)
+        {
+            m_Game.Push(type, writeBody);
+        }
+
         // forgets the answers and command answers given from outside
         public void ClearAnswers()
         {
@@ -108,6 +119,69 @@ namespace GameServer
         internal bool TryAnswer(PacketType request, out (PacketType, Action<BinaryInputStream, BinaryOutputStream>) answer)
         {
             return m_Answers.TryGetValue(request, out answer);
+        }
+
+        internal void AddRoom(Room room)
+        {
+            lock (m_Rooms)
+            {
+                room.Uid = m_NextRoomUid++;
+                m_Rooms[room.Uid] = room;
+            }
+        }
+
+        internal Room FindRoom(long uid)
+        {
+            lock (m_Rooms)
+            {
+                Room room;
+                return m_Rooms.TryGetValue(uid, out room) ? room : null;
+            }
+        }
+
+        internal Room[] Rooms(Predicate<Room> match)
+        {
+            lock (m_Rooms)
+            {
+                return new List<Room>(m_Rooms.Values).FindAll(match).ToArray();
+            }
+        }
+
+        // the guilds whose guild room is open (GuildRoomOpen), and those that made a siege alliance (SIEGE_MAKE_ALLIANCE)
+        readonly HashSet<int> m_OpenGuildRooms = new HashSet<int>();
+        readonly HashSet<int> m_Alliances = new HashSet<int>();
+
+        // false when it was open already
+        internal bool OpenGuildRoom(int guildNo)
+        {
+            lock (m_OpenGuildRooms)
+            {
+                return m_OpenGuildRooms.Add(guildNo);
+            }
+        }
+
+        internal bool IsGuildRoomOpen(int guildNo)
+        {
+            lock (m_OpenGuildRooms)
+            {
+                return m_OpenGuildRooms.Contains(guildNo);
+            }
+        }
+
+        internal void AddAlliance(int guildNo)
+        {
+            lock (m_Alliances)
+            {
+                m_Alliances.Add(guildNo);
+            }
+        }
+
+        internal bool HasAlliance(int guildNo)
+        {
+            lock (m_Alliances)
+            {
+                return m_Alliances.Contains(guildNo);
+            }
         }
 
         internal void Log(string text)

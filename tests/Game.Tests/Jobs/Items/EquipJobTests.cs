@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -9,16 +10,10 @@ namespace Game.Tests.Jobs.Items
     public class EquipJobTests
     {
         [Fact]
-        public void EquippingASwordFromTheWeaponListSendsThePutOn()
+        public void EquippingASwordFromTheWeaponListPutsItOn()
         {
             FieldWorld.Enter();
-            ItemServer.AnswerBag(new ItemServer.Item(602, 2001, 1), new ItemServer.Item(601, 2001, 1), new ItemServer.Item(501, 1001, 3));
-            long putOn = 0;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_EQUIPPUTON, PacketType.PACKET_TYPE_EQUIPPUTON, (rq, so) => {
-                putOn = rq.ReadLongLong();
-                so.WriteByte((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteLongLong(putOn);
-            });
+            BagItem[] held = ItemServer.Hold((2001, 1), (2001, 1), (1001, 3));
             try
             {
                 GameObject manager = FieldWorld.Open(MainMenuExec.UIManagerKind.EQUIP);
@@ -26,23 +21,29 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => (parts = manager.GetComponent<EquipSetPartsController>()) != null
                     && parts.EquipItemDic[EquipListResponsePacket.EquipParts.RIGHT].Count == 2 && parts.AllowClick, 10f));
                 // both swords are weapons of the right hand, the potion is no equipment
-                Assert.Equal(new long[] { 602, 601 }, parts.EquipItemDic[EquipListResponsePacket.EquipParts.RIGHT].Select(b => b.itemUniqueNo).ToArray());
+                Assert.Equal(new long[] { held[0].Uid, held[1].Uid }, parts.EquipItemDic[EquipListResponsePacket.EquipParts.RIGHT].Select(b => b.itemUniqueNo).ToArray());
 
-                // the weapon part, the sword 601 in its list, OK, yes
+                // the weapon part, the second sword in its list, OK, yes
                 Player.Click(Object.FindObjectsOfType<EquipPartsBar>().First(b => b.m_PartsName == EquipListResponsePacket.EquipParts.RIGHT).gameObject);
                 ItemBarBase sword = null;
                 Assert.True(FieldWorld.Run(() => (sword = Object.FindObjectOfType<EquipSelectListWindow>().GetComponentsInChildren<ItemBarBase>()
-                    .FirstOrDefault(b => !b.IsNoneBar && b.ItemInfo.itemUniqueNo == 601)) != null, 5f));
+                    .FirstOrDefault(b => !b.IsNoneBar && b.ItemInfo.itemUniqueNo == held[1].Uid)) != null, 5f));
                 Player.Click(sword.gameObject);
                 EquipChangeConformWindow confirm = null;
                 Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<EquipChangeConformWindow>()) != null && parts.AllowClick, 5f));
                 Player.Click(confirm.transform.Find("OKButton").gameObject);
                 YesNoExec yesNo = null;
                 Assert.True(FieldWorld.Run(() => (yesNo = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                OKWindow[] before = Object.FindObjectsOfType<OKWindow>();
                 Player.Click(yesNo.transform.Find("Yes").gameObject);
 
-                Assert.True(FieldWorld.Run(() => putOn != 0, 5f));
-                Assert.Equal(601, putOn);
+                // the server put it on in the right hand and the window says so; after its OK the weapon part shows it
+                OKWindow done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => w.gameObject.activeSelf && !before.Contains(w))) != null, 5f));
+                Assert.Equal(held[1].Uid, ItemServer.Alice.Equip[(int)EquipListResponsePacket.EquipParts.RIGHT]);
+                Player.Click(done.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<EquipPartsBar>().Any(b => b.m_PartsName == EquipListResponsePacket.EquipParts.RIGHT
+                    && b.transform.Find("NameLabel").GetComponent<UILabel>().text.Contains("ブロンズソード")), 10f));
             }
             finally { ItemServer.Leave(); }
         }
