@@ -96,17 +96,21 @@ namespace GameServer
                 so.WriteInt((int)(changeable ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
         }
 
-        // ReinCarnationChangeBonusSkillRequestPacket (item, held awakening skill, the one of its group to take instead):
-        // ReinCarnationChangeBonusSkillResponsePacket (result)
+        // ReinCarnationChangeBonusSkillRequestPacket (item, held awakening skill, the one of its group to take instead): the
+        // change item of the bag is used up; ReinCarnationChangeBonusSkillResponsePacket (result)
         void ReincarnationChangeBonusSkill(BinaryInputStream request)
         {
             Character c = Character;
-            request.ReadLongLong();                    // the change item used
+            BagItem ticket = c.FindItem(request.ReadLongLong());
             int from = request.ReadInt();
             int to = request.ReadInt();
             int index = c.ReincarnationBonusSkills.IndexOf(from);
-            bool ok = index >= 0 && BonusSkillGroupMates(from).Contains(to) && !c.ReincarnationBonusSkills.Contains(to);
-            if (ok) c.ReincarnationBonusSkills[index] = to;
+            bool ok = ticket != null && index >= 0 && BonusSkillGroupMates(from).Contains(to) && !c.ReincarnationBonusSkills.Contains(to);
+            if (ok)
+            {
+                c.Take(ticket, 1);
+                c.ReincarnationBonusSkills[index] = to;
+            }
             Send(PacketType.PACKET_TYPE_REINCARNATION_CHANGE_BONUS_SKILL, so =>
                 so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
         }
@@ -207,19 +211,24 @@ namespace GameServer
         }
 
         // ReinCarnationExecRequestPacket (cost items used): the character reincarnates when it meets the trigger of its
-        // reincarnation count (ReincarnationTrigger: lowest level) and holds the money of its level's cost
-        // (ReincarnationLevelCost); it starts again at level 1 of its job. ReinCarnationExecResponsePacket (result)
+        // reincarnation count (ReincarnationTrigger: lowest level) and holds the money and the medals (Consts
+        // ReincarnationCostItemNo) of its level's cost (ReincarnationLevelCost); it starts again at level 1 of its job.
+        // ReinCarnationExecResponsePacket (result)
         void ReincarnationExec(BinaryInputStream request)
         {
             Character c = Character;
             request.ReadShort();                       // cost items used
             JArray trigger = DatRow("ReincarnationTrigger", c.ReincarnationCount);
             JArray cost = trigger != null ? DatRow("ReincarnationLevelCost", Math.Max((int)c.Level, (int)trigger[1])) : null;
+            BagItem medal = null;
+            lock (c.Bag) medal = c.Bag.Find(b => b.No == ConstInt(GameConstants.REINCARNATION_COST_ITEM_NO, 0) && !b.Locked);
             ServerApiResult result = ServerApiResult.SUCCESS_REINCARNATION;
             if (trigger == null || cost == null || c.Level < (int)trigger[1]) result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
             else if (c.Money < (int)cost[1]) result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY;
+            else if ((int)cost[2] > 0 && (medal == null || medal.Count < (int)cost[2])) result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
             if (result == ServerApiResult.SUCCESS_REINCARNATION)
             {
+                if ((int)cost[2] > 0) c.Take(medal, (int)cost[2]);
                 c.Money -= (int)cost[1];
                 c.ReincarnationCount++;
                 c.Level = m_Server.Settings.NewCharacter.Level;
@@ -236,24 +245,25 @@ namespace GameServer
             SendCommand("QuestClearCheck", (quest == 0 ? (int)ServerApiResult.GAMEAPIRESULT_OK : (int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE).ToString());
         }
 
-        // ChrGenderChangeRequestPacket (the item used): the character takes the other gender and the first hair style of
-        // it (Hairtypes' sex column), keeping its face; ChrGenderChangeResponse (result, gender, face, hair style)
+        // ChrGenderChangeRequestPacket (the item of the bag, used up): the character takes the other gender and the first hair
+        // style of it (Hairtypes' sex column), keeping its face; ChrGenderChangeResponse (result, gender, face, hair style)
         void ChangeGenderByItem(BinaryInputStream request)
         {
             Character c = Character;
-            request.ReadLongLong();                    // the gender change item used
+            BagItem ticket = c.FindItem(request.ReadLongLong());
             int gender = c.Gender == 0 ? 1 : 0;
             JArray hair = null;
             foreach (JArray row in DatRows("Hairtypes"))
             {
-                if ((int)row[3] == gender) { hair = row; break; }
+                if (ticket != null && (int)row[3] == gender) { hair = row; break; }
             }
             if (hair != null)
             {
+                c.Take(ticket, 1);
                 c.Gender = (byte)gender;
                 c.HairStyle = (byte)(int)hair[0];
             }
-            m_Server.Log("[game] " + m_Name + " CHANGE_GENDER_BY_ITEM " + c.Name + ": " + (hair != null ? "gender " + c.Gender + " hair " + c.HairStyle : "no hair style of that gender"));
+            m_Server.Log("[game] " + m_Name + " CHANGE_GENDER_BY_ITEM " + c.Name + ": " + (hair != null ? "gender " + c.Gender + " hair " + c.HairStyle : "no such item or no hair style of that gender"));
             Send(PacketType.PACKET_TYPE_CHANGE_GENDER_BY_ITEM, so =>
             {
                 so.WriteInt((int)(hair != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE));

@@ -1,32 +1,59 @@
+using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs.TitleCharacter
 {
-    // STATUS of the main menu: the status window asks the server for the character's status (CHRSTAT) and shows it.
+    // STATUS of the main menu: the status window shows the character's status the server reports (CHRSTAT) with its
+    // points to place; the status-up window places two on STR, OK shows the status as it would be (STATUS_CALC_KBN), and
+    // the main window's apply button places them (STATUSAPPLY): the window then shows the raised STR and the points left.
     [Collection("Field")]
     public class StatusJobTests
     {
         [Fact]
-        public void StatusWindowOpensFromTheMenuShowingTheStatusTheServerSent()
+        public void TwoPointsPlacedOnStrRaiseItAfterThePreviewAndTheApply()
         {
             FieldWorld.Enter();
-            TitleCharacterAnswers.EmptyBag();
-            TitleCharacterAnswers.NoPets();
-            GameServer.ServerSettings.NewCharacterStatus status = FieldWorld.Server.Settings.NewCharacter;
+            GameServer.Character alice = ItemServer.Alice;
+            int str = alice.Str, points = alice.StatusPoints;
+            Assert.True(points >= 2, "a new character has status points to place");
             try
             {
                 FieldWorld.Open(MainMenuExec.UIManagerKind.STATUS);
-                StatusMainWindow window = null;
-                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<StatusMainWindow>()) != null && Label(window, "m_HPLabel") != "", 10f));
+                StatusMainWindow main = null;
+                Assert.True(FieldWorld.Run(() => (main = Object.FindObjectOfType<StatusMainWindow>()) != null && Label(main, "m_StatUpLabel") == points.ToString(), 10f));
+                Assert.Equal("Alice", Label(main, "m_TitleLabel"));
+                Assert.Equal(str.ToString(), Label(main, "m_STRLabel"));
 
-                Assert.Equal("Alice", Label(window, "m_TitleLabel"));
-                Assert.Equal(status.MaxHp + "/" + status.MaxHp, Label(window, "m_HPLabel"));
-                Assert.Equal(status.MaxSp + "/" + status.MaxSp, Label(window, "m_SPLabel"));
-                Assert.Equal(status.Level.ToString(), Label(window, "m_BaseLvLabel"));
-                Assert.Equal(status.Str.ToString(), Label(window, "m_STRLabel"));
-                Assert.Equal(status.StatusPoints.ToString(), Label(window, "m_StatUpLabel"));
+                GameObject upButton = main.transform.Find("StatusPoint/StatusUpButton").gameObject;
+                Assert.True(upButton.GetComponent<BoxCollider>().enabled);
+                Player.Click(upButton);
+                StatusUpWindow up = null;
+                Assert.True(FieldWorld.Run(() => (up = Object.FindObjectOfType<StatusUpWindow>()) != null && up.gameObject.activeInHierarchy && !main.gameObject.activeSelf, 5f));
+                Player.RunFrames(1);
+                GameObject plus = up.transform.Find("STRBar/StatusPlusButton").gameObject;
+                Assert.True(plus.activeInHierarchy);
+                Player.Click(plus);
+                Player.RunFrames(1);
+                Player.Click(plus);
+                Assert.Equal(points - 2, up.currentStatusPt);
+                Assert.Equal((points - 2).ToString(), up.transform.Find("StatusPt/StatusValueInputLabel").GetComponent<UILabel>().text);
+
+                // OK: the main window previews the status the server computes with them
+                Player.Click(up.transform.Find("OKButton").gameObject);
+                string raised = "[4CCCFF]" + (str + 2) + "[FFFFFF]";
+                Assert.True(FieldWorld.Run(() => main.gameObject.activeSelf && Label(main, "m_STRLabel") == raised, 5f), "no preview");
+                Assert.Equal(str, alice.Str);
+
+                // apply: the server places them and the window shows the character's status again
+                Player.Click(main.transform.Find("StatusButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Label(main, "m_STRLabel") == (str + 2).ToString() && Label(main, "m_StatUpLabel") == (points - 2).ToString(), 5f), "not applied");
+                Assert.Equal(str + 2, alice.Str);
+                Assert.Equal(points - 2, alice.StatusPoints);
+
+                Player.Click(main.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => StatusWindowManager.Inst == null && main == null && UIManager.MainUIVisible, 5f));
             }
             finally
             {

@@ -20,13 +20,6 @@ namespace Game.Tests.Jobs.TitleCharacter
             });
         }
 
-        // PetListingResponse: no pets
-        public static void NoPets()
-        {
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_PET_LISTING, PacketType.PACKET_TYPE_PET_LISTING, (rq, so) => so.WriteShort(0));
-        }
-    
-
         // what the skill menu asks: the learned skills (LerningSkillLoadResponsePacket: skill item 2) and the cleared
         // quests (QuestClearListResponse: none)
         public static void SkillMenu()
