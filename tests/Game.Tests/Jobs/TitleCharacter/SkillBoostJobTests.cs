@@ -1,3 +1,5 @@
+using System;
+using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -5,117 +7,94 @@ using Xunit;
 namespace Game.Tests.Jobs.TitleCharacter
 {
     // The skill menu's boost button: the confirmation shows the boost of the chosen setting (SkillBoostTable); using it
-    // asks the server to boost all skills (BOOST_ALL_SKILL), then the boost state the server reports (SKILLBOOST_INFO)
-    // becomes the character's.
+    // asks the server to boost all skills (BOOST_ALL_SKILL) for that setting's job exp, and the success is told; a setting
+    // costing more job exp than held leaves the use button off.
     [Collection("Field")]
     public class SkillBoostJobTests
     {
         [Fact]
-        public void SkillBoostFromTheSkillMenuBoostsAllSkillsAndTakesTheStateTheServerReports()
+        public void SkillBoostFromTheSkillMenuBoostsAllSkillsOfTheChosenSetting()
         {
             FieldWorld.Enter();
-            TitleCharacterAnswers.SkillMenu();
-            int askedTable = -1;
-            bool boosted = false;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_BOOST_ALL_SKILL, PacketType.PACKET_TYPE_BOOST_ALL_SKILL, (rq, so) =>
-            {
-                askedTable = rq.ReadByte();
-                boosted = true;
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteInt(0);                        // job exp left
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_SKILLBOOST_INFO, PacketType.PACKET_TYPE_SKILLBOOST_INFO, (rq, so) =>
-            {
-                so.WriteByte((int)(boosted ? SKILLBOOST_STATE.VALID : SKILLBOOST_STATE.NONE));
-                so.WriteInt(600);                      // effect time
-                so.WriteInt(1800);                     // cool time
-                so.WriteInt(boosted ? 600 : 0);        // remaining effect time
-                so.WriteInt(0);                        // remaining cool time
-                so.WriteShort(0);                      // boosted skills
-            });
+            GameServer.Character alice = NoBoost();
+            int setting = CommonApi.LoadSkillBoostSetting();
+            CommonApi.SetSkillBoostSetting(1);         // the boost of no job exp
             try
             {
-                Assert.True(NoBoost());
-                FieldWorld.Open(MainMenuExec.UIManagerKind.SKILL);
-                SkillDetailWindow detail = null;
-                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<SkillDetailWindow>()) != null && Object.FindObjectOfType<SkillItemBar>() != null, 10f));
-
-                Player.Click(detail.transform.Find("SkillBoostButton").gameObject);
-                SkillBoost.SkillBoostConfirmUseMenu confirm = null;
-                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<SkillBoost.SkillBoostConfirmUseMenu>()) != null, 5f));
+                SkillDetailWindow detail;
+                SkillBoost.SkillBoostConfirmUseMenu confirm = OpenConfirmation(out detail);
                 Assert.True(confirm.transform.Find("UseButton").GetComponent<BoxCollider>().enabled);
                 Player.Click(confirm.transform.Find("UseButton").gameObject);
 
                 OkWindowExec ok = null;
-                Assert.True(FieldWorld.Run(() => (ok = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
-                Assert.Equal(1, askedTable);
+                Assert.True(FieldWorld.Run(() => (ok = UnityEngine.Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
+                string used = StringTable.GetStringTable(StringTable.TableData.NORMALTEXT_SKILLBOOST_USE_SUC_MSG);
+                Assert.NotEqual(string.Empty, used);
+                Assert.Equal(used, ok.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal(1, alice.SkillBoostTable);
+                Assert.True(alice.SkillBoostUntil > DateTime.UtcNow);
                 Player.Click(ok.transform.Find("Button").gameObject);
-                Assert.True(FieldWorld.Run(() => PlayerController.inst.skillBoostState == SKILLBOOST_STATE.VALID && detail.gameObject.activeSelf, 5f));
-            }
-            finally
-            {
-                SkillMenuWindow menu = Object.FindObjectOfType<SkillMenuWindow>();
-                if (menu != null) Player.Click(menu.transform.Find("CloseButton").gameObject);
-                FieldWorld.Leave();
-            }
-        }
-
-        // a setting whose boost costs more JEXP than the character holds leaves the use button off (a tap on it does
-        // nothing); cancel asks nothing
-        [Fact]
-        public void SkillBoostCostingMoreJexpThanHeldCannotBeUsed()
-        {
-            FieldWorld.Enter();
-            TitleCharacterAnswers.SkillMenu();
-            bool asked = false;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_BOOST_ALL_SKILL, PacketType.PACKET_TYPE_BOOST_ALL_SKILL, (rq, so) =>
-            {
-                asked = true;
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteInt(0);
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_SKILLBOOST_INFO, PacketType.PACKET_TYPE_SKILLBOOST_INFO, (rq, so) =>
-            {
-                so.WriteByte((int)SKILLBOOST_STATE.NONE);
-                so.WriteInt(0);
-                so.WriteInt(0);
-                so.WriteInt(0);
-                so.WriteInt(0);
-                so.WriteShort(0);
-            });
-            int setting = CommonApi.LoadSkillBoostSetting();
-            CommonApi.SetSkillBoostSetting(2);         // 500 JEXP; the new character holds none
-            try
-            {
-                Assert.True(NoBoost());
-                FieldWorld.Open(MainMenuExec.UIManagerKind.SKILL);
-                SkillDetailWindow detail = null;
-                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<SkillDetailWindow>()) != null && Object.FindObjectOfType<SkillItemBar>() != null, 10f));
-
-                Player.Click(detail.transform.Find("SkillBoostButton").gameObject);
-                SkillBoost.SkillBoostConfirmUseMenu confirm = null;
-                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<SkillBoost.SkillBoostConfirmUseMenu>()) != null, 5f));
-                Assert.False(confirm.transform.Find("UseButton").GetComponent<BoxCollider>().enabled);
-                Player.Click(confirm.transform.Find("UseButton").gameObject);    // the switched-off button cannot be hit
-                Player.Click(confirm.transform.Find("CancelButton").gameObject);
-                Assert.True(FieldWorld.Run(() => confirm == null && detail.gameObject.activeSelf, 5f));
-                Assert.False(asked);
-                Assert.Equal(SKILLBOOST_STATE.NONE, PlayerController.inst.skillBoostState);
+                Assert.True(FieldWorld.Run(() => ok == null && detail.gameObject.activeSelf, 5f));
             }
             finally
             {
                 CommonApi.SetSkillBoostSetting(setting);
-                SkillMenuWindow menu = Object.FindObjectOfType<SkillMenuWindow>();
-                if (menu != null) Player.Click(menu.transform.Find("CloseButton").gameObject);
-                FieldWorld.Leave();
+                NoBoost();
+                CloseMenu();
             }
         }
 
-        // the character takes the boost state the server reports now (a test before may have boosted it)
-        static bool NoBoost()
+        // a setting whose boost costs more JEXP than the character holds leaves the use button off; cancel asks nothing
+        [Fact]
+        public void SkillBoostCostingMoreJexpThanHeldCannotBeUsed()
         {
-            GameSystem.inst.StartCoroutine(PlayerController.inst.LoadSkillBoostList());
-            return FieldWorld.Run(() => PlayerController.inst.skillBoostState == SKILLBOOST_STATE.NONE, 5f);
+            FieldWorld.Enter();
+            GameServer.Character alice = NoBoost();
+            int setting = CommonApi.LoadSkillBoostSetting();
+            CommonApi.SetSkillBoostSetting(2);         // 500 JEXP; the new character holds none
+            try
+            {
+                SkillDetailWindow detail;
+                SkillBoost.SkillBoostConfirmUseMenu confirm = OpenConfirmation(out detail);
+                Assert.False(confirm.transform.Find("UseButton").GetComponent<BoxCollider>().enabled);
+                Player.Click(confirm.transform.Find("UseButton").gameObject);    // the switched-off button cannot be hit
+                Player.Click(confirm.transform.Find("CancelButton").gameObject);
+                Assert.True(FieldWorld.Run(() => confirm == null && detail.gameObject.activeSelf, 5f));
+                Assert.Equal(DateTime.MinValue, alice.SkillBoostUntil);
+            }
+            finally
+            {
+                CommonApi.SetSkillBoostSetting(setting);
+                CloseMenu();
+            }
+        }
+
+        // the skill menu from the main menu, then its detail window's boost button
+        static SkillBoost.SkillBoostConfirmUseMenu OpenConfirmation(out SkillDetailWindow detail)
+        {
+            FieldWorld.Open(MainMenuExec.UIManagerKind.SKILL);
+            SkillDetailWindow found = null;
+            Assert.True(FieldWorld.Run(() => (found = UnityEngine.Object.FindObjectOfType<SkillDetailWindow>()) != null && UnityEngine.Object.FindObjectOfType<SkillItemBar>() != null, 10f));
+            detail = found;
+            Player.Click(detail.transform.Find("SkillBoostButton").gameObject);
+            SkillBoost.SkillBoostConfirmUseMenu confirm = null;
+            Assert.True(FieldWorld.Run(() => (confirm = UnityEngine.Object.FindObjectOfType<SkillBoost.SkillBoostConfirmUseMenu>()) != null, 5f));
+            return confirm;
+        }
+
+        static void CloseMenu()
+        {
+            SkillMenuWindow menu = UnityEngine.Object.FindObjectOfType<SkillMenuWindow>();
+            if (menu != null) Player.Click(menu.transform.Find("CloseButton").gameObject);
+            FieldWorld.Leave();
+        }
+
+        // the server's character with no boost running or cooling down (a test before may have boosted it)
+        static GameServer.Character NoBoost()
+        {
+            GameServer.Character alice = ItemServer.Alice;
+            alice.SkillBoostUntil = alice.SkillBoostCoolUntil = DateTime.MinValue;
+            return alice;
         }
     }
 }

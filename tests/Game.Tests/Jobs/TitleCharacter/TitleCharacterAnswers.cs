@@ -19,25 +19,5 @@ namespace Game.Tests.Jobs.TitleCharacter
                 so.WriteInt(0);                        // items on this page
             });
         }
-
-        // what the skill menu asks: the learned skills (LerningSkillLoadResponsePacket: skill item 2) and the cleared
-        // quests (QuestClearListResponse: none)
-        public static void SkillMenu()
-        {
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN, PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN, (rq, so) =>
-            {
-                so.WriteShort(1);
-                so.WriteInt(2);                        // learned: skill item 2
-                so.WriteBool(false);                   // no gauges
-                so.WriteInt(0);                        // player no (0: the asking one)
-                so.WriteInt(0);                        // skills from slots
-                so.WriteInt(0);                        // reincarnation bonus skills
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, (rq, so) =>
-            {
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteShort(0);
-            });
-        }
     }
 }
