@@ -1,4 +1,3 @@
-using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -16,8 +15,7 @@ namespace Game.Tests.Jobs.GuildRoom
             FieldWorld.Enter();
             try
             {
-                FieldNpc.Talk(104);
-                FieldNpc.ReadToTheEnd();
+                GuildWorld.Talk(104);
                 GuildNpcMenu menu = null;
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<GuildNpcMenu>()) != null && ConnectingDialogBase.Inst == null
                     && menu.transform.Find("CreateButton").gameObject.activeInHierarchy, 10f), "the guild NPC's menu did not open");
@@ -35,6 +33,32 @@ namespace Game.Tests.Jobs.GuildRoom
             finally
             {
                 GuildWorld.Close("GuildNpcMenu", "GuildCreateWindow");
+                FieldWorld.Leave();
+            }
+        }
+
+        // the main menu's guild button shows the guild the character belongs to; its member button lists the members
+        [Fact]
+        public void GuildMenuShowsTheGuildAndItsMembers()
+        {
+            FieldWorld.Enter();
+            GameServer.Guild guild = GuildWorld.Belong(false);
+            try
+            {
+                GuildMenuExec menu = FieldWorld.Open(MainMenuExec.UIManagerKind.GUILD).GetComponent<GuildMenuExec>();
+                Assert.True(FieldWorld.Run(() => menu.guildInfo != null && ConnectingDialogBase.Inst == null, 10f), "the guild info window did not open");
+                Assert.Equal("Lions", menu.m_guildInfo.name);
+                Assert.False(menu.m_masterFlag);
+                Player.Click(menu.guildInfo.transform.Find("MemberButton").gameObject);
+                GuildMemberBar[] bars = null;
+                Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<GuildMemberBar>()).Length == 2 && ConnectingDialogBase.Inst == null, 10f), "the members were not listed");
+                Assert.Equal("2/10", Object.FindObjectOfType<GuildMemberInfoExec>().transform.Find("MemberCount").GetComponent<UILabel>().text);
+            }
+            finally
+            {
+                GuildWorld.Close("GuildMemberInfoWindow");
+                GuildWorld.Close(GuildWorld.GuildMenuWindows);
+                GuildWorld.Forget(guild);
                 FieldWorld.Leave();
             }
         }
