@@ -32,6 +32,10 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_GUILD_APPLICATION_GET_KBN: GuildApplicationGet(request); break;
                 case PacketType.PACKET_TYPE_GUILD_APPLICATION_SET_KBN: GuildApplicationSet(request); break;
+                case PacketType.PACKET_TYPE_GUILD_LIST_RECRUITMENT_RECOMMENDED: GuildRecruitRecommended(); break;
+                case PacketType.PACKET_TYPE_GUILD_RECRUITMENT_GET_KBN: GuildRecruitGet(request); break;
+                case PacketType.PACKET_TYPE_GUILD_RECRUITMENT_SET_KBN: GuildRecruitSet(request); break;
+                case PacketType.PARTY_CHARACTER_PROFILE_GET: CharacterProfile(request); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST: GuildMessageList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_POST: GuildMessagePost(request); break;
                 default: handled = false; break;
@@ -252,6 +256,109 @@ namespace GameServer
                 }
             }
             Send(PacketType.PACKET_TYPE_GUILD_MESSAGE_POST, so => so.WriteInt((int)(guild != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GUILD_NOT_BELONGING)));
+        }
+
+        // GuildRecruitListRecommended: GuildRecruitListRecommendedRespons, the guilds that recruit (the character's own left out)
+        void GuildRecruitRecommended()
+        {
+            Guild own = OwnGuild;
+            Guild[] guilds = Array.FindAll(Guilds.Recruiting(), g => g != own);
+            Send(PacketType.PACKET_TYPE_GUILD_LIST_RECRUITMENT_RECOMMENDED, so =>
+            {
+                so.WriteByte(guilds.Length);
+                foreach (Guild g in guilds)
+                {
+                    so.WriteInt(g.No);
+                    so.WriteStdString(g.Name, false);
+                    so.WriteShort(g.Level);
+                    so.WriteByte(g.RecruitAmount);
+                    so.WriteShort(g.RecruitMinLevel);
+                    so.WriteShort(g.RecruitMaxLevel);
+                    so.WriteStdString(g.RecruitMessage, true);
+                    so.WriteInt(g.LeaderNo);
+                    so.WriteInt(g.RecruitPolicy);
+                }
+            });
+        }
+
+        // GuildRecruitGetRequest (guild, 0: the own): GuildRecruitGetRespons, what the guild asks of applicants
+        void GuildRecruitGet(BinaryInputStream request)
+        {
+            int guildNo = request.ReadInt();
+            Guild guild = guildNo == 0 ? OwnGuild : Guilds.Find(guildNo);
+            Send(PacketType.PACKET_TYPE_GUILD_RECRUITMENT_GET_KBN, so =>
+            {
+                so.WriteByte(0);
+                so.WriteByte(guild != null ? guild.RecruitAmount : 0);
+                so.WriteShort(guild != null ? guild.RecruitMinLevel : (short)0);
+                so.WriteShort(guild != null ? guild.RecruitMaxLevel : (short)0);
+                so.WriteStdString(guild != null ? guild.RecruitMessage : string.Empty, true);
+                so.WriteInt(guild != null ? guild.RecruitPolicy : 0);
+            });
+        }
+
+        // GuildRecruitSetRequest (guild, amount, levels, words, policy): GuildRecruitSetRespons; the leader (or a member who may
+        // scout) sets the own guild's recruiting (amount 0 ends it)
+        void GuildRecruitSet(BinaryInputStream request)
+        {
+            request.ReadInt();                         // guild (0: the own)
+            byte amount = (byte)request.ReadByte();
+            short min = (short)request.ReadShort();
+            short max = (short)request.ReadShort();
+            string message = request.ReadStdString(true);
+            int policy = request.ReadInt();
+            Guild guild = OwnGuild;
+            GuildMember member = guild != null ? guild.Member(Character.No) : null;
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (guild == null)
+            {
+                result = ServerApiResult.GUILD_NOT_BELONGING;
+            }
+            else if (guild.LeaderNo != Character.No && !member.MayScout)
+            {
+                result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            }
+            else
+            {
+                lock (Guilds.Lock)
+                {
+                    guild.RecruitAmount = amount;
+                    guild.RecruitMinLevel = min;
+                    guild.RecruitMaxLevel = max;
+                    guild.RecruitMessage = message;
+                    guild.RecruitPolicy = policy;
+                }
+            }
+            Send(PacketType.PACKET_TYPE_GUILD_RECRUITMENT_SET_KBN, so => so.WriteInt((int)result));
+        }
+
+        // GetCharacterProfileRequest (character): GetCharacterProfileRespons of a guild member or of the session's character
+        // with its guild; another character is not looked up
+        void CharacterProfile(BinaryInputStream request)
+        {
+            int characterNo = request.ReadInt();
+            GuildMember member = Guilds.FindMember(characterNo);
+            if (member == null && (Character == null || characterNo != Character.No))
+            {
+                SendError(PacketType.PARTY_CHARACTER_PROFILE_GET, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
+                return;
+            }
+            Guild guild = Guilds.GuildOf(characterNo);
+            bool own = Character != null && characterNo == Character.No;
+            Send(PacketType.PARTY_CHARACTER_PROFILE_GET, so =>
+            {
+                so.WriteInt(characterNo);
+                so.WriteStdString(own ? Character.Name : member.Name, false);
+                so.WriteByte(own ? Character.Job : member.Job);
+                so.WriteShort(own ? Character.Level : member.Level);
+                so.WriteShort(1);                      // job level
+                so.WriteInt(guild != null ? guild.No : 0);
+                so.WriteStdString(guild != null ? guild.Name : string.Empty, false);
+                so.WriteShort(guild != null ? guild.Level : (short)0);
+                so.WriteInt(guild != null ? guild.LeaderNo : 0);
+                so.WriteStdString(string.Empty, true); // profile words
+                so.WriteInt(0);                        // alliance
+            });
         }
     }
 }

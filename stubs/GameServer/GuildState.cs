@@ -38,10 +38,11 @@ namespace GameServer
         public readonly List<GuildMember> Members = new List<GuildMember>();
         public readonly List<GuildBoardMessage> Board = new List<GuildBoardMessage>();
 
-        // recruiting: how many, the level range, the words (Amount 0: not recruiting)
+        // recruiting: how many, the level range, the words, the policy (Amount 0: not recruiting)
         public byte RecruitAmount;
         public short RecruitMinLevel, RecruitMaxLevel;
         public string RecruitMessage = string.Empty;
+        public int RecruitPolicy;
 
         public GuildMember Member(int characterNo)
         {
@@ -91,6 +92,16 @@ namespace GameServer
             lock (m_Lock)
             {
                 return m_Guilds.Find(g => g.Name == name);
+            }
+        }
+
+        // the member of any guild with this character number, or null
+        public GuildMember FindMember(int characterNo)
+        {
+            lock (m_Lock)
+            {
+                Guild guild = m_Guilds.Find(g => g.Member(characterNo) != null);
+                return guild != null ? guild.Member(characterNo) : null;
             }
         }
 

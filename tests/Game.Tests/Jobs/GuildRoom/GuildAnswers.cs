@@ -1,4 +1,5 @@
 using System;
+using Game.Tests.Support;
 using GameServer;
 using UnityEngine;
 
@@ -139,6 +140,9 @@ namespace Game.Tests.Jobs.GuildRoom
         // destroys the windows a test opened outside the main menu
         public static void Close(params string[] names)
         {
+            UIManager.MainUIVisible = true;
+            SceneManager.invalidGamePlay = false;
+            FieldWorld.Server.ClearAnswers();
             foreach (string name in names)
             {
                 GameObject go;

@@ -1,4 +1,5 @@
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -12,23 +13,27 @@ namespace Game.Tests.Jobs.GuildRoom
         public void ApplicationOutsideTheGuildsLevelRangeIsRefusedBeforeItIsSent()
         {
             FieldWorld.Enter();
-            bool asked = false, applied = false;
-            GuildAnswers.AnswerRecruiting(FieldWorld.Server, 50, 99, () => asked = true, no => applied = true);
+            Guild lions = GuildWorld.Recruiting(50, 99);
             try
             {
-                GameObject board = GuildManager.m_inst.GuildBoardMenuCreate();
-                Assert.True(FieldWorld.Run(() => asked && ConnectingDialogBase.Inst == null, 10f), "the board did not load");
-                Player.Click(board.GetComponentInChildren<GuildBar>().gameObject);
-                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildDetailExec>() != null && ConnectingDialogBase.Inst == null, 10f), "no guild details");
-                Player.Click("ApplyButton");
-                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<OkWindowExec>() != null, 5f), "the level limit was not shown");
+                GuildWorld.Talk(110);
+                GuildBar bar = null;
+                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<GuildBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "the board did not load");
+                Player.Click(bar.gameObject);
+                GuildDetailExec detail = null;
+                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<GuildDetailExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "no guild details");
+                Player.Click(detail.transform.Find("ApplyButton").gameObject);
+                OkWindowExec notice = null;
+                Assert.True(FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the level limit was not shown");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.GuildDetail_LevelLimitText), notice.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.RunFrames(10);
                 Assert.Null(Object.FindObjectOfType<YesNoExec>());
-                Assert.False(applied);
+                Assert.Equal(0, GuildBook.Of(FieldWorld.Server).ApplicationOf(PlayerController.inst.fieldPlayer.playerNo));
             }
             finally
             {
-                GuildAnswers.Close("GuildBoardMenu", "GuildDetailWindow", "OkWindow");
+                GuildWorld.Close("GuildBoardMenu", "GuildDetailWindow", "OkWindow");
+                GuildWorld.Forget(lions);
                 FieldWorld.Leave();
             }
         }

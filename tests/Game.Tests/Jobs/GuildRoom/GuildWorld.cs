@@ -1,3 +1,4 @@
+using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Support;
 using GameServer;
 using UnityEngine;
@@ -7,6 +8,17 @@ namespace Game.Tests.Jobs.GuildRoom
     // the guilds of the server stand-in (GuildBook) as the guild jobs find them
     static class GuildWorld
     {
+        // Bob (no. 900, another player) founded the guild "Lions", which recruits levels minLv..maxLv
+        public static Guild Recruiting(int minLv, int maxLv)
+        {
+            Guild guild = GuildBook.Of(FieldWorld.Server).Found("Lions", 900, "Bob");
+            guild.RecruitAmount = 10;
+            guild.RecruitMinLevel = (short)minLv;
+            guild.RecruitMaxLevel = (short)maxLv;
+            guild.RecruitMessage = "join us";
+            return guild;
+        }
+
         // Alice belongs to the guild "Lions" that Bob (no. 900) founded: a new character cannot be accepted by another player
         // here, so the test puts her in; lead: Bob has handed her the lead
         public static Guild Belong(bool lead)
@@ -21,19 +33,31 @@ namespace Game.Tests.Jobs.GuildRoom
         // the guilds a test made are gone
         public static void Forget(params Guild[] guilds)
         {
-            foreach (Guild guild in guilds) GuildBook.Of(FieldWorld.Server).Remove(guild);
+            GuildBook book = GuildBook.Of(FieldWorld.Server);
+            foreach (Guild guild in guilds) book.Remove(guild);
+            book.Apply(PlayerController.inst.fieldPlayer.playerNo, 0);
+        }
+
+        // talks to the NPC with the talk key and reads its words to the end
+        public static void Talk(int npcNo)
+        {
+            FieldNpc.Talk(npcNo);
+            FieldNpc.ReadToTheEnd();
         }
 
         // the windows the guild menu opens beside itself (the next menu would find them again)
         public static readonly string[] GuildMenuWindows = { "GuildInfoWindow", "GuildStatusWindow", "GuildLevelUpInfoWindow", "GuildLevelUpWindow", "GuildStyleListDetailWindow" };
 
-        // destroys the windows a test opened outside the main menu
+        // destroys the windows a test left open, hidden ones too (which skips their closing, so the main UI is given back here)
         public static void Close(params string[] names)
         {
-            foreach (string name in names)
+            UIManager.MainUIVisible = true;
+            SceneManager.invalidGamePlay = false;
+            Transform root = GameObject.Find(GameConstants.UI_ROOT_PATH).transform;
+            for (int i = root.childCount - 1; i >= 0; i--)
             {
-                GameObject go;
-                while ((go = GameObject.Find(name)) != null) Object.DestroyImmediate(go);
+                GameObject go = root.GetChild(i).gameObject;
+                if (System.Array.IndexOf(names, go.name) >= 0) Object.DestroyImmediate(go);
             }
         }
     }
