@@ -1,5 +1,7 @@
 // Stand-in for the game's servers: the requests and commands of the guild, guild room and my room jobs (GameSession's hooks).
 using System;
+using System.IO;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -36,6 +38,16 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GUILD_RECRUITMENT_GET_KBN: GuildRecruitGet(request); break;
                 case PacketType.PACKET_TYPE_GUILD_RECRUITMENT_SET_KBN: GuildRecruitSet(request); break;
                 case PacketType.PARTY_CHARACTER_PROFILE_GET: CharacterProfile(request); break;
+                case PacketType.PACKET_TYPE_GUILD_SKILL_LIST: GuildSkillList(); break;
+                case PacketType.PACKET_TYPE_GUILD_LERNING_KBN: GuildSkillLearn(request); break;
+                case PacketType.PACKET_TYPE_GUILD_LEVEL_UP_CHECK:
+                    // GuildLevelUpCheckResponse: this server keeps no level-up conditions (GuildRankUp), so no level is open
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_NOT_CLEAR_GUILD_LVUP);
+                        so.WriteByte(0);
+                    });
+                    break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST: GuildMessageList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_POST: GuildMessagePost(request); break;
                 default: handled = false; break;
@@ -87,7 +99,7 @@ namespace GameServer
             int guildNo = request.ReadInt();
             bool withMembers = request.ReadBool();
             bool withLogins = request.ReadBool();
-            request.ReadBool();                        // abilities (none learnt: not written)
+            bool withAbilities = request.ReadBool();
             Guild guild = guildNo == 0 ? OwnGuild : Guilds.Find(guildNo);
             Send(PacketType.PACKET_TYPE_GUILD_INFO_GET_KBN, so =>
             {
@@ -134,10 +146,23 @@ namespace GameServer
                             so.WriteByte(online ? m_Channel : 0);
                         }
                     }
-                    so.WriteBool(false);               // no abilities
+                    so.WriteBool(withAbilities);
+                    if (withAbilities)
+                    {
+                        // garage, members, power, guard, DEX, INT, MEN, MHP, MSP (the kinds 1-9 of GuildSkills)
+                        for (int kind = 1; kind <= 9; kind++)
+                        {
+                            so.WriteByte(Ability(guild, kind));
+                        }
+                    }
                     foreach (GuildMember m in members)
                     {
                         so.WriteByte(m.SubLeader ? 1 : 0);
+                    }
+                    if (withAbilities)
+                    {
+                        so.WriteByte(Ability(guild, 18));   // facility
+                        so.WriteByte(Ability(guild, 19));   // guardian
                     }
                     foreach (GuildMember m in members)
                     {
@@ -359,6 +384,93 @@ namespace GameServer
                 so.WriteStdString(string.Empty, true); // profile words
                 so.WriteInt(0);                        // alliance
             });
+        }
+    
+        static byte Ability(Guild guild, int kind)
+        {
+            byte level;
+            return guild.Abilities.TryGetValue(kind, out level) ? level : (byte)0;
+        }
+
+        // GuildSkillListRequest: GuildSkillListResponse, the skills the own guild learnt (none in use)
+        void GuildSkillList()
+        {
+            Guild guild = OwnGuild;
+            int[] skills;
+            lock (Guilds.Lock)
+            {
+                skills = guild != null ? guild.Skills.ToArray() : new int[0];
+            }
+            Send(PacketType.PACKET_TYPE_GUILD_SKILL_LIST, so =>
+            {
+                so.WriteShort(skills.Length);
+                foreach (int no in skills)
+                {
+                    so.WriteInt(no);
+                }
+                so.WriteShort(0);                      // skills in use
+            });
+        }
+
+        // LerningGuildSkillRequest (0, skill): LerningGuildSkillRespons. The leader or a sub-leader learns a skill of the
+        // served GuildSkills table for its cost in contribution points; a passive skill raises the guild's ability of its kind
+        void GuildSkillLearn(BinaryInputStream request)
+        {
+            request.ReadInt();
+            int skillNo = request.ReadInt();
+            Guild guild = OwnGuild;
+            JToken row = GuildSkillRow(skillNo);
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            lock (Guilds.Lock)
+            {
+                GuildMember member = guild != null ? guild.Member(Character.No) : null;
+                if (guild == null)
+                {
+                    result = ServerApiResult.GUILD_NOT_BELONGING;
+                }
+                else if (row == null || guild.Skills.Contains(skillNo))
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+                }
+                else if (guild.LeaderNo != Character.No && !member.SubLeader)
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+                }
+                else if (guild.Points < (int)row[2])
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY;
+                }
+                else
+                {
+                    guild.Points -= (int)row[2];
+                    guild.Skills.Add(skillNo);
+                    if ((int)row[8] == 2)
+                    {
+                        guild.Abilities[(int)row[3]] = (byte)(int)row[4];
+                    }
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " GUILD_LERNING " + skillNo + ": " + result);
+            Send(PacketType.PACKET_TYPE_GUILD_LERNING_KBN, so => so.WriteInt((int)result));
+        }
+
+        // the row of a guild skill in the served ServerResources/dat/GuildSkills.json (skill no, name, cost, kind, level, value,
+        // words, icon, type ...), or null
+        JToken GuildSkillRow(int skillNo)
+        {
+            string file = m_Server.ResourceDir != null ? Path.Combine(m_Server.ResourceDir, "dat", "GuildSkills.json") : null;
+            if (file == null || !File.Exists(file))
+            {
+                return null;
+            }
+            foreach (JToken row in JObject.Parse(File.ReadAllText(file))["rows"])
+            {
+                if ((int)row[0] == skillNo)
+                {
+                    return row;
+                }
+            }
+            return null;
         }
     }
 }

@@ -37,6 +37,8 @@ namespace GameServer
         public long Points;                    // contribution points (delivery)
         public readonly List<GuildMember> Members = new List<GuildMember>();
         public readonly List<GuildBoardMessage> Board = new List<GuildBoardMessage>();
+        public readonly List<int> Skills = new List<int>();                              // the skills learnt (GuildSkills rows)
+        public readonly Dictionary<int, byte> Abilities = new Dictionary<int, byte>();   // a passive skill's kind -> its level
 
         // recruiting: how many, the level range, the words, the policy (Amount 0: not recruiting)
         public byte RecruitAmount;
