@@ -48,6 +48,11 @@ namespace GameServer
                         so.WriteByte(0);
                     });
                     break;
+                case PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_INFO: GuildGuardianInfo(); break;
+                case PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_FACILITY_INFO:
+                    // GuildGuardianGetFacilityInfoResponse: no guardian facility built
+                    Send(type, so => so.WriteInt(0));
+                    break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST: GuildMessageList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_POST: GuildMessagePost(request); break;
                 default: handled = false; break;
@@ -471,6 +476,33 @@ namespace GameServer
                 }
             }
             return null;
+        }
+    
+        // GuildGuardianGetInfoRequest: GuildGuardianGetInfoResponse, the guardians the own guild employed (status values not kept: 0)
+        void GuildGuardianInfo()
+        {
+            Guild guild = OwnGuild;
+            GuildGuardian[] guardians;
+            lock (Guilds.Lock)
+            {
+                guardians = guild != null ? guild.Guardians.ToArray() : new GuildGuardian[0];
+            }
+            Send(PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_INFO, so =>
+            {
+                so.WriteInt(guardians.Length);
+                foreach (GuildGuardian g in guardians)
+                {
+                    so.WriteLongLong(g.Uid);
+                    so.WriteInt(g.MobNo);
+                    so.WriteStdString(g.Name, false);
+                    so.WriteInt(0);                    // not locked
+                    so.WriteInt(g.Taken ? 1 : 0);
+                    for (int i = 0; i < 7; i++)
+                    {
+                        so.WriteInt(0);                // hp, atk, matk, def, mdef, cri, exp
+                    }
+                }
+            });
         }
     }
 }

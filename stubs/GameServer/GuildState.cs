@@ -25,6 +25,14 @@ namespace GameServer
         public long Posted;                    // unix time (ms)
     }
 
+    public class GuildGuardian
+    {
+        public long Uid;
+        public int MobNo;
+        public string Name;
+        public bool Taken;                     // appointed to guard (taking state)
+    }
+
     public class Guild
     {
         public int No;
@@ -37,6 +45,7 @@ namespace GameServer
         public long Points;                    // contribution points (delivery)
         public readonly List<GuildMember> Members = new List<GuildMember>();
         public readonly List<GuildBoardMessage> Board = new List<GuildBoardMessage>();
+        public readonly List<GuildGuardian> Guardians = new List<GuildGuardian>();
         public readonly List<int> Skills = new List<int>();                              // the skills learnt (GuildSkills rows)
         public readonly Dictionary<int, byte> Abilities = new Dictionary<int, byte>();   // a passive skill's kind -> its level
 

@@ -1,4 +1,5 @@
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -7,38 +8,33 @@ namespace Game.Tests.Jobs.GuildRoom
     [Collection("Field")]
     public class GuildGuardianJobTests
     {
+        // the guardian NPC's window counts the guardians the guild employed; its cage button opens the cage, which lists them
         [Fact]
-        public void GuardianNpcCountsTheGuildsEmployedGuardians()
+        public void GuardianNpcCountsTheGuildsGuardiansAndOpensTheCage()
         {
             FieldWorld.Enter();
-            bool facilities = false;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_INFO, PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_INFO, (rq, so) =>
-            {
-                so.WriteInt(2);
-                for (int i = 1; i <= 2; i++)
-                {
-                    so.WriteLongLong(100 + i);  // uid
-                    so.WriteInt(500 + i);       // monster
-                    so.WriteStdString("guardian" + i);
-                    so.WriteInt(0);             // not locked
-                    so.WriteInt(0);             // not taken out
-                    for (int s = 0; s < 7; s++) so.WriteInt(10);    // hp, atk, matk, def, mdef, cri, exp
-                }
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_FACILITY_INFO, PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_FACILITY_INFO, (rq, so) =>
-            {
-                facilities = true;
-                so.WriteInt(0);
-            });
+            Guild guild = GuildWorld.Belong(true);
+            // employed earlier with delivered materials, which a new guild cannot have
+            guild.Guardians.Add(new GuildGuardian { Uid = 101, MobNo = 501, Name = "guardian1", Taken = true });
+            guild.Guardians.Add(new GuildGuardian { Uid = 102, MobNo = 502, Name = "guardian2" });
             try
             {
-                GuildGuardianWindow window = GuildGuardianWindow.Create(result => { });
-                Assert.True(FieldWorld.Run(() => facilities && ConnectingDialogBase.Inst == null, 10f), "the guardian window did not load");
-                Assert.Equal("(2)", window.transform.Find("m_CageButtonLabel").GetComponent<UILabel>().text);
+                GuildWorld.Talk(151);
+                GuildGuardianWindow window = null;
+                UILabel cage = null;
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<GuildGuardianWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && (cage = window.transform.Find("Menu/CageButton/Label").GetComponent<UILabel>()).text.EndsWith("(2)"), 10f), "the guardians were not counted");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.GUILD_33) + "(2)", cage.text);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(cage.transform.parent.gameObject);
+                GuildGuardianCageWindow cageWindow = null;
+                Assert.True(FieldWorld.Run(() => (cageWindow = Object.FindObjectOfType<GuildGuardianCageWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && cageWindow.transform.Find("TitleLabel").GetComponent<UILabel>().text.Contains("(2/"), 10f), "the cage did not list the guardians");
             }
             finally
             {
-                GuildAnswers.Close("GuildGuardianWindow");
+                GuildWorld.Close("GuildGuardianCageWindow", "GuildGuardianWindow");
+                GuildWorld.Forget(guild);
                 FieldWorld.Leave();
             }
         }
