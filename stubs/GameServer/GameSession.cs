@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: one client connection of the TCP game server (framing, then one answer per request).
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -182,7 +183,17 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_MAIL_LOAD: MailLoad(request); break;
                 case PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN: LerningSkillLoad(request); break;
                 case PacketType.PACKET_TYPE_ACHIEVE_EVENT: AchieveEventTaken(request); break;
+                case PacketType.PACKET_TYPE_EMOTION_LIST: EmotionList(); break;
+                case PacketType.PACKET_TYPE_MOBFIELDOUT: MobfieldOut(); break;
+                case PacketType.PACKET_TYPE_AUTO_HUNT_CHANGE_STATUS: AutoHuntChangeStatus(request); break;
+                case PacketType.PACKET_TYPE_MOBFIELD_INFO: MobfieldInfo(request); break;
+                case PacketType.PACKET_TYPE_PORTALTOUCH: PortalTouch(request); break;
+                case PacketType.PACKET_TYPE_MAINTOWER_TRANSPORT: MainTowerTransport(request); break;
+                case PacketType.PACKET_TYPE_MOBFIELD_DEADRETURN: MobfieldDeadReturn(request); break;
+                case PacketType.PACKET_TYPE_PVP_MAKE_ROOM: PvpMakeRoom(request); break;
+                case PacketType.PACKET_TYPE_PVP_LIST_ROOM: PvpListRoom(request); break;
                 default:
+                    if (HandleState(type, request)) break;
                     bool handled = false;
                     HandleTitle(type, request, ref handled);
                     HandleGrowth(type, request, ref handled);
@@ -381,9 +392,18 @@ namespace GameServer
                     Character.HomeEntrance = int.Parse(home[1]);
                     SendCommand(command, ((int)ServerApiResult.GAMEAPIRESULT_OK).ToString());
                     break;
+                case "mapchange":
+                case "mapchange_rpos":
+                    MapChangeCommand(command, args);
+                    break;
+                case "GuildRoomOpen":
+                    GuildRoomOpen(command);
+                    break;
                 case "GuildRoomOpenCheck":
-                    // 0: no guild room opened (this server keeps no guilds)
-                    SendCommand(command, "0");
+                    GuildRoomOpenCheck(command);
+                    break;
+                case "GetPetAmount":
+                    GetPetAmount(command);
                     break;
                 default:
                     bool handled = false;
@@ -447,6 +467,7 @@ namespace GameServer
             c.MaxWeight = status.MaxWeight;
             c.ChargeSpeed = status.ChargeSpeed;
             c.MoveSpeedRate = status.MoveSpeedRate;
+            c.StatusPoints = status.StatusPoints;
 
             int no;
             var result = m_Server.Accounts.AddCharacter(m_Account, c, m_Server.Settings.MaxCharacters, out no);
@@ -484,7 +505,9 @@ namespace GameServer
             int characterNo = request.ReadInt();
             request.ReadInt();                         // room
 
-            Character c = m_Server.Accounts.FindCharacter(m_Account, characterNo);
+            // character 0: the account's own character, the one this connection chose or the last one in a field (a field or
+            // channel change logs in again on a new connection without CHRCHANGE)
+            Character c = m_Server.Accounts.FindCharacter(m_Account, characterNo != 0 ? characterNo : Character != null ? Character.No : m_Account.LastLoginCharacterNo);
             int seat = c != null ? (Seat != 0 ? Seat : m_Listener.AllocateSeat(this)) : 0;
             if (c == null || seat == 0)
             {
@@ -536,44 +559,48 @@ namespace GameServer
                 SendError(PacketType.PACKET_TYPE_CHRSTAT, ServerApiResult.GAMEAPIRESULT_INVAILD_STATE);
                 return;
             }
-            Send(PacketType.PACKET_TYPE_CHRSTAT, so =>
+            Send(PacketType.PACKET_TYPE_CHRSTAT, so => WriteChrStat(so, c, new short[5]));
+        }
+
+        // a ChrStatResponsePacket body: the character's status with points added to DEX, STR, INT, MEN, VIT (taken from its
+        // status points)
+        void WriteChrStat(BinaryOutputStream so, Character c, short[] add)
+        {
+            so.WriteInt(c.Hp);
+            so.WriteInt(c.MaxHp);
+            so.WriteInt(c.Sp);
+            so.WriteInt(c.MaxSp);
+            so.WriteByte(0);                           // ban level
+            so.WriteByte(c.Job);
+            so.WriteInt(c.Money);
+            so.WriteShort(c.StatusPoints - add[0] - add[1] - add[2] - add[3] - add[4]);
+            so.WriteShort(c.Dex + add[0]);
+            so.WriteShort(c.Str + add[1]);
+            so.WriteShort(c.Int + add[2]);
+            so.WriteShort(c.Vit + add[4]);
+            so.WriteShort(c.Men + add[3]);
+            for (int i = 0; i < 5; i++)
             {
-                so.WriteInt(c.Hp);
-                so.WriteInt(c.MaxHp);
-                so.WriteInt(c.Sp);
-                so.WriteInt(c.MaxSp);
-                so.WriteByte(0);                       // ban level
-                so.WriteByte(c.Job);
-                so.WriteInt(c.Money);
-                so.WriteShort(0);                      // status points left
-                so.WriteShort(c.Dex);
-                so.WriteShort(c.Str);
-                so.WriteShort(c.Int);
-                so.WriteShort(c.Vit);
-                so.WriteShort(c.Men);
-                for (int i = 0; i < 5; i++)
-                {
-                    so.WriteShort(0);                  // DEX/STR/INT/VIT/MEN from equipment (none)
-                }
-                for (int i = 0; i < 9; i++)
-                {
-                    so.WriteShort(0);                  // ATK, MATK, DEF, MDEF, HIT from equipment (none)
-                }
-                so.WriteByte(0);                       // attack element
-                so.WriteByte(0);                       // defence element
-                so.WriteByte(0);                       // PK count
-                so.WriteStdString(string.Empty, false); // guild name (no guild)
-                so.WriteShort(c.Level);
-                so.WriteShort(1);                      // job level
-                so.WriteInt(0);                        // exp to the next level
-                so.WriteInt(0);                        // exp
-                so.WriteInt(0);                        // job exp to the next level
-                so.WriteInt(0);                        // job exp
-                so.WriteInt(c.MaxWeight);
-                so.WriteInt(0);                        // weight carried (nothing)
-                so.WriteByte(0);                       // adventure points
-                so.WriteInt(0);                        // adventure point heal time (s)
-            });
+                so.WriteShort(0);                      // DEX/STR/INT/VIT/MEN from equipment (none)
+            }
+            for (int i = 0; i < 9; i++)
+            {
+                so.WriteShort(0);                      // ATK, MATK, DEF, MDEF, HIT from equipment (none)
+            }
+            so.WriteByte(0);                           // attack element
+            so.WriteByte(0);                           // defence element
+            so.WriteByte(0);                           // PK count
+            so.WriteStdString(string.Empty, false);    // guild name (no guild)
+            so.WriteShort(c.Level);
+            so.WriteShort(1);                          // job level
+            so.WriteInt(0);                            // exp to the next level
+            so.WriteInt(0);                            // exp
+            so.WriteInt(0);                            // job exp to the next level
+            so.WriteInt(0);                            // job exp
+            so.WriteInt(c.MaxWeight);
+            so.WriteInt(0);                            // weight carried (nothing)
+            so.WriteByte(0);                           // adventure points
+            so.WriteInt(0);                            // adventure point heal time (s)
         }
 
         // ChrInfoRequestPacket (seat): ChrInfoResponsePacket of whoever sits there in this field, sent as type 0x20
@@ -620,14 +647,6 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_SHOP_COURSE_AFFECT, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE));
         }
 
-        // PvpRoomDetailRequest (room uid, 0 = the room the character is in): PvpRoomDetailResponsePacket; this server
-        // holds no PvP rooms, so the answer is always "no room"
-        void PvpRoomDetail(BinaryInputStream request)
-        {
-            request.ReadLongLong();                    // room uid
-            Send(PacketType.PACKET_TYPE_PVP_GET_ROOM_DETAIL, so => so.WriteBool(false));
-        }
-
         // QuestAcceptListResponse: this server hands out no quests, so none is accepted (the field change asks first)
         void QuestAcceptList()
         {
@@ -666,6 +685,68 @@ namespace GameServer
             long param = request.ReadLongLong();
             m_Server.Log("[game] " + m_Name + " achieve event " + ev + " " + param);
             Send(PacketType.PACKET_TYPE_ACHIEVE_EVENT, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+        }
+
+        // MobfieldInfoRequest (field, 0 = the character's): MobfieldInfoRespons, each channel of the field with its traffic
+        // (the characters in it against the field's capacity in Fields.json)
+        void MobfieldInfo(BinaryInputStream request)
+        {
+            int fieldNo = request.ReadInt();
+            if (fieldNo == 0 && Character != null)
+            {
+                fieldNo = Character.FieldNo;
+            }
+            int capacity = 0;
+            foreach (var row in m_Server.Table("Fields"))
+            {
+                if ((int)row["field_no"] == fieldNo) capacity = (int)row["capacity"];
+            }
+            int channels = m_Server.Settings.Channels;
+            Send(PacketType.PACKET_TYPE_MOBFIELD_INFO, so =>
+            {
+                so.WriteShort(channels);
+                for (int ch = 1; ch <= channels; ch++)
+                {
+                    int players = m_Listener.InField(fieldNo, null).Count(s => s.m_Channel == ch);
+                    so.WriteByte(0);
+                    so.WriteByte(ch);
+                    so.WriteInt(fieldNo);
+                    so.WriteShort(capacity > 0 ? Math.Min(100, players * 100 / capacity) : 100);
+                }
+            });
+        }
+
+        // AccountEmotionListResponsePacket: the face emotions the account may use; nothing on this server unlocks one
+        void EmotionList()
+        {
+            Send(PacketType.PACKET_TYPE_EMOTION_LIST, so => so.WriteInt(0));
+        }
+
+        // MobfieldOutRequest: the character leaves its field (logout, or before a world change); MobfieldOutResponse with
+        // the seat it left
+        void MobfieldOut()
+        {
+            int seat = Seat;
+            Seat = 0;
+            m_Server.Log("[game] " + m_Name + " MOBFIELDOUT seat " + seat);
+            Send(PacketType.PACKET_TYPE_MOBFIELDOUT, so =>
+            {
+                so.WriteByte(seat & 0xFF);
+                so.WriteByte(seat >> 8);
+            });
+        }
+
+        // AutoHuntChangeStatusRequest (0 stopped, 1 hunting, 2 paused): the character's auto-hunt status; AutoHuntChageStatusResponse
+        void AutoHuntChangeStatus(BinaryInputStream request)
+        {
+            byte status = request.ReadByte();
+            if (Character == null)
+            {
+                Send(PacketType.PACKET_TYPE_AUTO_HUNT_CHANGE_STATUS, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE));
+                return;
+            }
+            Character.AutoHuntStatus = status;
+            Send(PacketType.PACKET_TYPE_AUTO_HUNT_CHANGE_STATUS, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
         }
 
         // FortInfoListResponse: this server holds no siege forts
@@ -1004,6 +1085,12 @@ namespace GameServer
                 so.WriteInt(line);
                 so.WriteShort((int)requestType);
             });
+        }
+
+        // a packet this connection did not ask for (Server.Push)
+        internal void Push(PacketType type, Action<BinaryOutputStream> writeBody)
+        {
+            Send(type, writeBody);
         }
 
         // frames one packet as GameConnection.MakeFullPacket does (with the sequence of the request it answers)

@@ -23,6 +23,9 @@ namespace GameServer
         // the server group this server belongs to (told to the client by WVW_GET_SERVER_INFO)
         public int ServerGroupNo = 120;
 
+        // the channels of every field (1..Channels; MOBFIELD_INFO lists them)
+        public int Channels = 3;
+
         // how many characters one account may make (CHRLIST max, CHRADD refuses past it)
         public int MaxCharacters = 4;
 
@@ -63,6 +66,9 @@ namespace GameServer
             public float ChargeSpeed = 1f;
             public float MoveSpeedRate = 1f;
             public int BagFrames = 100;
+            public int StatusPoints = 5;       // status points to place
+            public int GarageFrames = 50;      // frames of each garage (warehouse, furniture garage ...)
+            public int PetBoxFrames = 20;      // places in the pet box
         }
 
         // reads a settings file (JSON with the fields above; missing fields keep their defaults)

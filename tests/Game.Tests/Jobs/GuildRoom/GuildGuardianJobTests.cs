@@ -24,7 +24,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 UILabel cage = null;
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<GuildGuardianWindow>()) != null && ConnectingDialogBase.Inst == null
                     && (cage = window.transform.Find("Menu/CageButton/Label").GetComponent<UILabel>()).text.EndsWith("(2)"), 10f), "the guardians were not counted");
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.GUILD_33) + "(2)", cage.text);
+                Assert.Equal("守護者一覧(2)", cage.text);
                 FieldWorld.Run(() => false, 0.2f);
                 Player.Click(cage.transform.parent.gameObject);
                 GuildGuardianCageWindow cageWindow = null;

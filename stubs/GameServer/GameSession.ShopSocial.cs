@@ -1,0 +1,320 @@
+// Stand-in for the game's servers: the requests and commands of the shop & trade and social jobs (GameSession's hooks).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public partial class GameSession
+    {
+        // the places in a character's market box (SyvoDex) on this server
+        const int SyvoDexDepositLimit = 20;
+
+        // the items each in-game gacha (GameGachas.json: id) can give
+        static readonly Dictionary<int, int[]> GachaLineups = new Dictionary<int, int[]>
+        {
+            { 1, new[] { 1001, 2001 } },           // the copper coin gacha: a potion, a bronze sword
+        };
+
+        partial void HandleShopSocial(PacketType type, BinaryInputStream request, ref bool handled)
+        {
+            if (handled)
+            {
+                return;
+            }
+            handled = true;
+            switch (type)
+            {
+                case PacketType.PACKET_TYPE_BUY_ITEM: BuyItem(request); break;
+                case PacketType.PACKET_TYPE_GACHA_LIST_LINEUP: GachaLineup(request); break;
+                case PacketType.PACKET_TYPE_GACHA_DO: GachaDo(request); break;
+                case PacketType.PACKET_TYPE_AUCTION_DISPLAY_LIST_KBN:
+                    // AuctionDisplayListRequest (own, or a search): AuctionDisplayListRespons; this server keeps no
+                    // street stall displays (a new character has put none up), so the list is empty and ends
+                    Send(type, so =>
+                    {
+                        so.WriteBool(false);           // more to come
+                        so.WriteByte(0);               // displays
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_AUCTION_DOWNLOAD_KBN:
+                    // AuctionDownloadRequest (display, amount, ...): AuctionDownloadRespons; no display is kept here, so
+                    // the one asked for is gone (bought or taken back)
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.BuyNotExist);
+                        so.WriteInt(0);                // money gained
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_TRADE_DISPLAY_LIST:
+                    // TradeListRequest (own, for me, by numbers ...): TradeListResponse; this server keeps no trades
+                    Send(type, so =>
+                    {
+                        so.WriteBool(false);           // more to come
+                        so.WriteShort(0);              // trades
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_SYVODEX_UI_OPEN:
+                    // SyvodexUiOpenResponsePacket: the market box's places in use (none: nothing deposited) and its size
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteInt(0);
+                        so.WriteInt(SyvoDexDepositLimit);
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_SYVODEX_ITEM_LIST:
+                    // SyvodexItemListResponsePacket: the items waiting in the market to be taken back (none)
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteByte(0);
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_GET_INSPECTION_RANKING_BOARD_ORDER:
+                    // InspectionRankingBoardOrderResponsePacket: this server holds no inspection results, so no one is ranked
+                    Send(type, so => so.WriteShort(0));
+                    break;
+                case PacketType.PACKET_TYPE_GET_INSPECTION_RANKING_BOARD_MY_RANK:
+                    // InspectionRankingBoardMyRankRequestPacket (character): InspectionRankingBoardMyRankResponsePacket; the
+                    // character has no inspection result, so no rank (0) and no index
+                    request.ReadInt();
+                    Send(type, so =>
+                    {
+                        so.WriteInt(0);
+                        so.WriteStdString(Character != null ? Character.Name : string.Empty, false);
+                        so.WriteInt(0);
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_CHAT: Chat(request); break;
+                case PacketType.PARTY_CHARACTER_PROFILE_GET: ProfileGet(request); break;
+                case PacketType.PARTY_CHARACTER_PROFILE_SET: ProfileSet(request); break;
+                case PacketType.PACKET_TYPE_MAIL_GAIN_ITEM:
+                    // MailGainItemRequest (group, mail, amount, to the garage): MailGainItemResponse; this server keeps no
+                    // mail, so there is no such mail to take an item from
+                    Send(type, so => so.WriteInt((int)ServerApiResult._DATA_NOT_FOUND));
+                    break;
+                case PacketType.PACKET_TYPE_EQUIP_BUFF_LIST:
+                    // EquipBuffListResponsePacket (an item's description reads it): no equipment effect item in use
+                    Send(type, so => so.WriteByte(0));
+                    break;
+                default: handled = false; break;
+            }
+        }
+
+        partial void CommandShopSocial(string command, string args, ref bool handled)
+        {
+            if (handled)
+            {
+                return;
+            }
+            handled = true;
+            switch (command)
+            {
+                case "GuildStyleUseCheck":
+                    // result, style, two effects: the character is in no guild, so no guild style lowers a price
+                    SendCommand(command, (int)ServerApiResult.GUILD_NOT_BELONGING + " 0 0 0");
+                    break;
+                case "GetTradeDailyUpCnt":
+                    // trades offered and requests made today (none: this server keeps no trades)
+                    SendCommand(command, "0 0");
+                    break;
+                default:
+                    handled = false;
+                    break;
+            }
+        }
+
+        // BuyRequestPacket (item, amount): BuyResponsePacket. The price is the item's buy price in the served Items table;
+        // money that does not cover it is refused, else it is paid
+        void BuyItem(BinaryInputStream request)
+        {
+            int itemNo = request.ReadInt();
+            int amount = request.ReadInt();
+            long price = (long)ItemColumn(itemNo, "buy_price") * amount;
+            ServerApiResult result;
+            if (Character == null || amount <= 0)
+            {
+                result = ServerApiResult.BUY_COUNT_INVALID;
+            }
+            else if (Character.Money < price)
+            {
+                result = ServerApiResult.BUY_ERR_MONEYNOTENOUGH;
+            }
+            else
+            {
+                Character.Money -= (int)price;
+                result = ServerApiResult.BUY_SUCCESS;
+            }
+            m_Server.Log("[game] " + m_Name + " BUY_ITEM " + itemNo + " x" + amount + " for " + price + ": " + result);
+            Send(PacketType.PACKET_TYPE_BUY_ITEM, so => so.WriteInt((int)result));
+        }
+
+        // GameGachaListRequest (gacha): GameGachaListLineupResponse, the gacha's items, then their "new" marks (none)
+        void GachaLineup(BinaryInputStream request)
+        {
+            int gachaNo = request.ReadInt();
+            int[] items;
+            if (!GachaLineups.TryGetValue(gachaNo, out items))
+            {
+                items = new int[0];
+            }
+            Send(PacketType.PACKET_TYPE_GACHA_LIST_LINEUP, so =>
+            {
+                so.WriteInt(gachaNo);
+                so.WriteShort(items.Length);
+                foreach (int item in items)
+                {
+                    so.WriteInt(item);
+                }
+                foreach (int item in items)
+                {
+                    so.WriteBool(false);
+                }
+            });
+        }
+
+        // GameGachaDoRequest (gacha, set): GameGachaDoResponse. The gacha costs its cost item (GameGachas.json), which a
+        // character of this server never holds (it keeps no bag), so the draw is refused and nothing is given
+        void GachaDo(BinaryInputStream request)
+        {
+            int gachaNo = request.ReadInt();
+            bool set = request.ReadBool();
+            m_Server.Log("[game] " + m_Name + " GACHA_DO " + gachaNo + (set ? " (set)" : string.Empty) + ": no cost item held");
+            Send(PacketType.PACKET_TYPE_GACHA_DO, so =>
+            {
+                so.WriteInt((int)ServerApiResult.ITEM_AMOUNT_SHORTAGE);
+                so.WriteShort(0);                      // pets gained
+                so.WriteShort(0);                      // items gained
+            });
+        }
+
+        // ChatRequestPacket (name, message, type, whisper target, stamp): a ChatResponsePacket of the remark to the speaker and to
+        // whom it reaches: the players in the same field (say, shout, world), the whispered character; a party, guild or
+        // alliance of this server has no other member
+        void Chat(BinaryInputStream request)
+        {
+            request.ReadStdString(false);              // name
+            string message = request.ReadStdString(true);
+            int chatType = request.ReadByte();
+            int target = request.EndOfStream() ? 0 : request.ReadInt();
+            int stamp = request.EndOfStream() ? 0 : request.ReadInt();
+            Character speaker = Character;
+            if (speaker == null || Seat == 0)
+            {
+                return;
+            }
+            var hearers = new List<GameSession> { this };
+            foreach (GameSession other in m_Listener.InField(speaker.FieldNo, this))
+            {
+                bool reached = chatType == (int)ChatType.WHIS ? other.Character.No == target
+                    : chatType == (int)ChatType.SAY || chatType == (int)ChatType.SHOUT || chatType == (int)ChatType.WORLD;
+                if (reached)
+                {
+                    hearers.Add(other);
+                }
+            }
+            int seat = Seat;
+            foreach (GameSession hearer in hearers)
+            {
+                hearer.Send(PacketType.PACKET_TYPE_CHAT, so =>
+                {
+                    so.WriteByte(0);                   // not a game master
+                    so.WriteByte(0);
+                    so.WriteByte(seat & 0xFF);
+                    so.WriteStdString(speaker.Name, false);
+                    so.WriteStdString(message, true);
+                    so.WriteByte(chatType);
+                    so.WriteInt(speaker.No);
+                    so.WriteByte(seat >> 8);
+                    so.WriteInt(target);
+                    so.WriteInt(stamp);
+                });
+            }
+        }
+
+        // GetCharacterProfileRequest (character): GetCharacterProfileRespons of a character of this account or of a player
+        // in the same field (the ones this server knows); no guild, no reincarnation
+        void ProfileGet(BinaryInputStream request)
+        {
+            int characterNo = request.ReadInt();
+            Character c = m_Account.Characters.Find(x => x.No == characterNo);
+            Account account = m_Account;
+            if (c == null && Character != null && Seat != 0)
+            {
+                foreach (GameSession other in m_Listener.InField(Character.FieldNo, this))
+                {
+                    if (other.Character.No == characterNo)
+                    {
+                        c = other.Character;
+                        account = other.m_Account;
+                    }
+                }
+            }
+            if (c == null)
+            {
+                SendError(PacketType.PARTY_CHARACTER_PROFILE_GET, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
+                return;
+            }
+            Send(PacketType.PARTY_CHARACTER_PROFILE_GET, so =>
+            {
+                so.WriteInt(c.No);
+                so.WriteStdString(c.Name, false);
+                so.WriteByte(c.Job);
+                so.WriteShort(c.Level);
+                so.WriteShort(1);                      // job level
+                so.WriteInt(0);                        // guild (none)
+                so.WriteStdString(string.Empty, false);
+                so.WriteShort(0);
+                so.WriteInt(0);                        // guild leader
+                so.WriteStdString(c.ProfileMessage, true);
+                so.WriteInt(0);                        // alliance
+                so.WriteInt(0);                        // reincarnations
+                so.WriteBool(false);                   // level limit released
+                so.WriteInt(0);                        // inspection index
+                so.WriteLongLong(new DateTimeOffset(account.Created).ToUnixTimeSeconds());
+            });
+        }
+
+        // SetCharacterProfileRequest (character, message): the character's introduction is kept; SetCharacterProfileRespons
+        void ProfileSet(BinaryInputStream request)
+        {
+            request.ReadInt();                         // character (0: the one playing)
+            string message = request.ReadStdString(true);
+            if (Character != null)
+            {
+                Character.ProfileMessage = message;
+            }
+            Send(PacketType.PARTY_CHARACTER_PROFILE_SET, so => so.WriteInt((int)(Character != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
+        }
+
+        // a number of the item's row in the served dat Items.json (0 when there is no such row)
+        int ItemColumn(int itemNo, string column)
+        {
+            JObject table = JObject.Parse(File.ReadAllText(Path.Combine(m_Server.ResourceDir, "dat", "Items.json")));
+            int index = 0;
+            foreach (var c in (JArray)table["columns"])
+            {
+                if (((string)c).Split(' ')[1] == column)
+                {
+                    break;
+                }
+                index++;
+            }
+            foreach (JArray row in (JArray)table["rows"])
+            {
+                if ((int)row[0] == itemNo)
+                {
+                    return (int)row[index];
+                }
+            }
+            return 0;
+        }
+    }
+
+    public partial class Character
+    {
+        public string ProfileMessage = string.Empty;   // the introduction the profile shows (PARTY_CHARACTER_PROFILE_SET)
+    }
+}
