@@ -59,6 +59,10 @@ namespace GameServer
                     // GuildGuardianGetFacilityInfoResponse: no guardian facility built
                     Send(type, so => so.WriteInt(0));
                     break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_GET:
+                    // GuildRoomHouseLayoutGetResponsePacket: the furniture placed in the guild room (none is kept)
+                    Send(type, so => so.WriteInt(0));
+                    break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST: GuildMessageList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_POST: GuildMessagePost(request); break;
                 default: handled = false; break;

@@ -45,6 +45,23 @@ namespace Game.Tests.Jobs.GuildRoom
             FieldNpc.ReadToTheEnd();
         }
 
+        // back from a room's map to the town (field 1), as the game's map change does (the rooms have no portal of their own here)
+        public static void ReturnHome()
+        {
+            if (NetManager.inst.channelFieldNo == 1) return;
+            CommonApi.MapChange(1);
+            FieldWorld.Run(() => !NetManager.inst.isLogin, 10f);
+            FieldWorld.Run(() => NetManager.inst.isLogin && NetManager.inst.channelFieldNo == 1 && PlayerController.inst != null && !NetManager.inst.isLoginWorking, 30f);
+        }
+
+        // the NPC of that number in the field the player is in, or null
+        public static NPCController Npc(int npcNo)
+        {
+            foreach (NPCController npc in Object.FindObjectsOfType<NPCController>())
+                if (npc.NpcElement != null && npc.NpcElement.npcNo == npcNo) return npc;
+            return null;
+        }
+
         // the windows the guild menu opens beside itself (the next menu would find them again)
         public static readonly string[] GuildMenuWindows = { "GuildInfoWindow", "GuildStatusWindow", "GuildLevelUpInfoWindow", "GuildLevelUpWindow", "GuildStyleListDetailWindow" };
 
