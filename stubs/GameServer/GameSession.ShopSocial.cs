@@ -88,6 +88,7 @@ namespace GameServer
                     });
                     break;
                 case PacketType.PACKET_TYPE_CHAT: Chat(request); break;
+                case PacketType.PACKET_TYPE_MAP_NEAR_SESSION: NearCharacters(); break;
                 case PacketType.PARTY_CHARACTER_PROFILE_GET: ProfileGet(request); break;
                 case PacketType.PARTY_CHARACTER_PROFILE_SET: ProfileSet(request); break;
                 case PacketType.PACKET_TYPE_MAIL_GAIN_ITEM:
@@ -232,6 +233,32 @@ namespace GameServer
                     so.WriteInt(stamp);
                 });
             }
+        }
+
+        // NearCharacterInfoRequest: NearCharacterInfoResponse, the other players in the same field
+        void NearCharacters()
+        {
+            var near = new List<GameSession>();
+            if (Character != null && Seat != 0)
+            {
+                near.AddRange(m_Listener.InField(Character.FieldNo, this));
+            }
+            Send(PacketType.PACKET_TYPE_MAP_NEAR_SESSION, so =>
+            {
+                so.WriteShort(near.Count);
+                foreach (GameSession o in near)
+                {
+                    so.WriteStdString(o.Character.Name, false);
+                    so.WriteShort(o.Character.Level);
+                    so.WriteByte(o.Character.Job);
+                    so.WriteInt(o.Character.No);
+                    so.WriteByte(o.Seat & 0xFF);
+                }
+                foreach (GameSession o in near)
+                {
+                    so.WriteByte(o.Seat >> 8);
+                }
+            });
         }
 
         // GetCharacterProfileRequest (character): GetCharacterProfileRespons of a character of this account or of a player
