@@ -14,8 +14,6 @@ namespace Game.Tests.Jobs.FieldBattle
         public void DungeonReceptionOffersTheChallengeDungeonAndClosesBackToTheField()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ACHIEVE_EVENT, PacketType.PACKET_TYPE_ACHIEVE_EVENT, (rq, so) =>
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
             try
             {
                 GameSystem.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(GlobalResources.instance.npcData.find(30), 0, null));
@@ -23,9 +21,9 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<DungeonSelectMenu>()) != null, 5f), "the dungeon choice did not open");
                 Assert.False(UIManager.MainUIVisible);
                 Assert.Equal(30, menu.npcElement.npcNo);
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.NPC_DUNGEONCHA_SELECTMENU),
+                Assert.Equal("チャレンジダンジョン",
                     menu.transform.Find("ChallengeDungeonButton/Label").GetComponent<UILabel>().text);
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.NPC_EVO_DUNGEON_SELECTMENU),
+                Assert.Equal("進化ダンジョン",
                     menu.transform.Find("EvoDungeonButton/Label").GetComponent<UILabel>().text);
 
                 Player.Click(menu.transform.Find("CloseButton").gameObject);
