@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -127,15 +128,16 @@ namespace GameServer
             }
         }
 
-        // BuyRequestPacket (item, amount): BuyResponsePacket. The price is the item's buy price in the served Items table;
-        // money that does not cover it is refused, else it is paid
+        // BuyRequestPacket (item, amount): BuyResponsePacket. The price is the item's buy price (Items.json); money that does
+        // not cover it is refused, else it is paid and the items go into the bag
         void BuyItem(BinaryInputStream request)
         {
             int itemNo = request.ReadInt();
             int amount = request.ReadInt();
-            long price = (long)ItemColumn(itemNo, "buy_price") * amount;
+            ItemRow row = ItemRows.Find(itemNo);
+            long price = row != null ? (long)row.BuyPrice * amount : 0;
             ServerApiResult result;
-            if (Character == null || amount <= 0)
+            if (Character == null || row == null || amount <= 0)
             {
                 result = ServerApiResult.BUY_COUNT_INVALID;
             }
@@ -146,6 +148,7 @@ namespace GameServer
             else
             {
                 Character.Money -= (int)price;
+                Character.Give(itemNo, amount);
                 result = ServerApiResult.BUY_SUCCESS;
             }
             m_Server.Log("[game] " + m_Name + " BUY_ITEM " + itemNo + " x" + amount + " for " + price + ": " + result);
@@ -176,18 +179,54 @@ namespace GameServer
             });
         }
 
-        // GameGachaDoRequest (gacha, set): GameGachaDoResponse. The gacha costs its cost item (GameGachas.json), which a
-        // character of this server never holds (it keeps no bag), so the draw is refused and nothing is given
+        // GameGachaDoRequest (gacha, set): GameGachaDoResponse. A draw costs the gacha's cost item (GameGachas.json: the cost
+        // amount, a set its set cost for its set count) from the bag; without enough of it the draw is refused, else each
+        // draw gives one of the gacha's items into the bag
         void GachaDo(BinaryInputStream request)
         {
             int gachaNo = request.ReadInt();
             bool set = request.ReadBool();
-            m_Server.Log("[game] " + m_Name + " GACHA_DO " + gachaNo + (set ? " (set)" : string.Empty) + ": no cost item held");
+            JArray gacha = TableRow("GameGachas", gachaNo);
+            int[] lineup;
+            Character c = Character;
+            var gained = new List<int>();
+            ServerApiResult result = ServerApiResult.ITEM_AMOUNT_SHORTAGE;
+            if (c != null && gacha != null && GachaLineups.TryGetValue(gachaNo, out lineup))
+            {
+                int cost = set ? (int)gacha[6] : (int)gacha[4];
+                int draws = set ? (int)gacha[5] : 1;
+                lock (c.Bag)
+                {
+                    List<BagItem> coins = c.Bag.FindAll(b => b.No == (int)gacha[3] && !b.Locked);
+                    if (coins.Sum(b => b.Count) >= cost)
+                    {
+                        foreach (BagItem coin in coins)
+                        {
+                            int taken = Math.Min(coin.Count, cost);
+                            c.Take(coin, taken);
+                            cost -= taken;
+                        }
+                        var random = new Random();
+                        for (int i = 0; i < draws; i++)
+                        {
+                            gained.Add(lineup[random.Next(lineup.Length)]);
+                            c.Give(gained[i], 1);
+                        }
+                        result = ServerApiResult.GAMEAPIRESULT_OK;
+                    }
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " GACHA_DO " + gachaNo + (set ? " (set)" : string.Empty) + ": " + result + " " + string.Join(",", gained));
             Send(PacketType.PACKET_TYPE_GACHA_DO, so =>
             {
-                so.WriteInt((int)ServerApiResult.ITEM_AMOUNT_SHORTAGE);
+                so.WriteInt((int)result);
                 so.WriteShort(0);                      // pets gained
-                so.WriteShort(0);                      // items gained
+                so.WriteShort(gained.Count);
+                foreach (int item in gained)
+                {
+                    so.WriteInt(item);
+                    so.WriteShort(1);
+                }
             });
         }
 
@@ -316,27 +355,18 @@ namespace GameServer
             Send(PacketType.PARTY_CHARACTER_PROFILE_SET, so => so.WriteInt((int)(Character != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
         }
 
-        // a number of the item's row in the served dat Items.json (0 when there is no such row)
-        int ItemColumn(int itemNo, string column)
+        // the row of a served table (ServerResources/dat/<name>.json) whose first column is no (null when there is none)
+        JArray TableRow(string name, int no)
         {
-            JObject table = JObject.Parse(File.ReadAllText(Path.Combine(m_Server.ResourceDir, "dat", "Items.json")));
-            int index = 0;
-            foreach (var c in (JArray)table["columns"])
-            {
-                if (((string)c).Split(' ')[1] == column)
-                {
-                    break;
-                }
-                index++;
-            }
+            JObject table = JObject.Parse(File.ReadAllText(Path.Combine(m_Server.ResourceDir, "dat", name + ".json")));
             foreach (JArray row in (JArray)table["rows"])
             {
-                if ((int)row[0] == itemNo)
+                if ((int)row[0] == no)
                 {
-                    return (int)row[index];
+                    return row;
                 }
             }
-            return 0;
+            return null;
         }
     }
 

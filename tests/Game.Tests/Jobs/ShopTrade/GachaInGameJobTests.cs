@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Support;
+using Game.Tests.Jobs.Items;
 using UnityEngine;
 using Xunit;
 
@@ -8,35 +9,14 @@ namespace Game.Tests.Jobs.ShopTrade
     [Collection("Field")]
     public class GachaInGameJobTests
     {
-        // a bag row as the paged inventory list (version 6) carries it
-        static void WriteBagItem(BinaryOutputStream so, long uid, int itemNo, int count)
-        {
-            so.WriteLongLong(uid); so.WriteInt(itemNo); so.WriteInt(count);
-            so.WriteShort(0); so.WriteInt(0); so.WriteByte(0); so.WriteByte(0); so.WriteInt(0); so.WriteInt(0);
-            so.WriteShort(0); so.WriteInt(0);
-            // upgrade, attack/magic min-max, defences, exp adjust, element; weapon type; exp, slot capacity (none), slots used
-            for (int i = 0; i < 9; i++) so.WriteInt(0);
-            so.WriteByte(0); so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);
-            so.WriteBool(true); so.WriteBool(true); so.WriteBool(false); so.WriteByte(0);
-        }
-
         // the copper coin gacha (the pet window's gacha button) shows the server's lineup of the gacha (a potion and a
-        // weapon) and the coins the player holds; run and yes send the draw, which the server refuses: the result is empty
+        // weapon) and the coins the player holds; run and yes draw one: the server takes a coin and gives one of the lineup
         [Fact]
-        public void CopperCoinGachaShowsTheLineupAndItsDrawIsRefusedWithoutCoinsOnTheServer()
+        public void CopperCoinGachaShowsTheLineupAndItsDrawGivesOneOfItForACoin()
         {
             FieldWorld.Enter();
-            // the test's own bag: 7 coins (the gacha's cost item), which a new character cannot have; the server keeps none
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, (rq, so) =>
-            {
-                // version, bag frames, items, page, pages, items on this page
-                so.WriteShort(6); so.WriteInt(100); so.WriteInt(1); so.WriteInt(0); so.WriteInt(1); so.WriteInt(1);
-                WriteBagItem(so, 9001L, 4001, 7);
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, (rq, so) =>
-            {
-                so.WriteShort(6); so.WriteInt(100); so.WriteInt(0); so.WriteInt(0); so.WriteInt(1); so.WriteInt(0);
-            });
+            // 7 coins (the gacha's cost item, slime jellies) in Alice's bag, which a new character does not have
+            ItemServer.Hold((4001, 7));
             CopperCoinGashaManager manager = null;
             try
             {
@@ -57,15 +37,20 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.Click(question.transform.Find("YesButton").gameObject);
                 CopperCoinGashaResultWindow drawn = null;
                 Assert.True(FieldWorld.Run(() => (drawn = Object.FindObjectOfType<CopperCoinGashaResultWindow>()) != null, 10f));
-                Assert.Empty(drawn.GetComponentsInChildren<CopperCoinGashaLineupBar>());
+                CopperCoinGashaLineupBar gained = Assert.Single(drawn.GetComponentsInChildren<CopperCoinGashaLineupBar>());
+                Assert.Contains(gained.element.itemNo, new[] { 1001, 2001 });
+                Assert.Equal(6, ItemServer.Alice.Bag.Single(b => b.No == 4001).Count);
+                Assert.Contains(ItemServer.Alice.Bag, b => b.No == gained.element.itemNo);
+
                 Player.Click(drawn.transform.Find("OKButton").gameObject);
-                Assert.True(FieldWorld.Run(() => drawn == null && manager.transform.Find("GashaWindow").gameObject.activeSelf, 5f));
+                Assert.True(FieldWorld.Run(() => drawn == null && coins.text == "6", 5f));
             }
             finally
             {
                 if (manager != null) Object.Destroy(manager.gameObject);
                 foreach (CopperCoinGashaOKWindow w in Object.FindObjectsOfType<CopperCoinGashaOKWindow>()) Object.Destroy(w.gameObject);   // a message left open (its closer died with the manager)
-                FieldWorld.Server.ClearAnswers();   // the bag of coins was this test's
+                ItemServer.Hold();
+                FieldWorld.Server.ClearAnswers();
                 FieldWorld.Leave();
             }
         }

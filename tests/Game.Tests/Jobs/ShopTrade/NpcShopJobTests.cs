@@ -15,11 +15,6 @@ namespace Game.Tests.Jobs.ShopTrade
         public void ItemShopNpcSellsThePotionAndTheServerRefusesItForWantOfMoney()
         {
             FieldWorld.Enter();
-            // the storage list, until the server stand-in answers it (an empty storage)
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, (rq, so) =>
-            {
-                so.WriteShort(6); so.WriteInt(100); so.WriteInt(0); so.WriteInt(0); so.WriteInt(1); so.WriteInt(0);
-            });
             ShopWindowManager shop = null;
             try
             {
