@@ -89,6 +89,26 @@ namespace GameServer
                     });
                     break;
                 case PacketType.PACKET_TYPE_CHAT: Chat(request); break;
+                case PacketType.PACKET_TYPE_BLACKLIST_CHANGE:
+                    {
+                        // BlackListChangeRequest (character, on the list or off): the character's black list changes;
+                        // BlackListChangeResponsePacket
+                        int target = request.ReadInt();
+                        bool enable = request.ReadBool();
+                        if (Character != null)
+                        {
+                            lock (Character.BlackList)
+                            {
+                                Character.BlackList.Remove(target);
+                                if (enable)
+                                {
+                                    Character.BlackList.Add(target);
+                                }
+                            }
+                        }
+                        Send(type, so => so.WriteInt((int)(Character != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
+                    }
+                    break;
                 case PacketType.PACKET_TYPE_MAP_NEAR_SESSION: NearCharacters(); break;
                 case PacketType.PARTY_CHARACTER_PROFILE_GET: ProfileGet(request); break;
                 case PacketType.PARTY_CHARACTER_PROFILE_SET: ProfileSet(request); break;
@@ -373,5 +393,6 @@ namespace GameServer
     public partial class Character
     {
         public string ProfileMessage = string.Empty;   // the introduction the profile shows (PARTY_CHARACTER_PROFILE_SET)
+        public readonly List<int> BlackList = new List<int>();   // the characters on its black list (BLACKLIST_CHANGE)
     }
 }
