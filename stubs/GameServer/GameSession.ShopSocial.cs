@@ -89,6 +89,21 @@ namespace GameServer
                     });
                     break;
                 case PacketType.PACKET_TYPE_CHAT: Chat(request); break;
+                case PacketType.PACKET_TYPE_PUSH_NOTIFICATION_MESSAGE:
+                    {
+                        // PushNotificationMessageRequestPacket (message, friends, title): PushNotificationMessageResponsePacket
+                        // (no body); this server reaches no device, so the notice is only logged
+                        string message = request.ReadStdString(true);
+                        int count = request.ReadInt();
+                        var friends = new List<int>();
+                        for (int i = 0; i < count; i++)
+                        {
+                            friends.Add(request.ReadInt());
+                        }
+                        m_Server.Log("[game] " + m_Name + " push notice to " + string.Join(",", friends) + ": " + message);
+                        Send(type, so => { });
+                    }
+                    break;
                 case PacketType.PACKET_TYPE_BLACKLIST_CHANGE:
                     {
                         // BlackListChangeRequest (character, on the list or off): the character's black list changes;
