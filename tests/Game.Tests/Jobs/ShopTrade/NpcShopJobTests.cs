@@ -1,6 +1,7 @@
 using System.Linq;
 using Game.Tests.Support;
 using Game.Tests.Jobs.FieldBattle;
+using Game.Tests.Jobs.Items;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +16,7 @@ namespace Game.Tests.Jobs.ShopTrade
         public void ItemShopNpcSellsThePotionAndTheServerRefusesItForWantOfMoney()
         {
             FieldWorld.Enter();
+            ItemServer.Alice.Money = 0;   // a new character's money (a job tested before may have left Alice some)
             ShopWindowManager shop = null;
             try
             {
