@@ -1,6 +1,7 @@
 using System.Linq;
 using Game.Tests.Support;
 using Game.Tests.Jobs.FieldBattle;
+using Game.Tests.Jobs.Items;
 using UnityEngine;
 using Xunit;
 
@@ -15,11 +16,7 @@ namespace Game.Tests.Jobs.ShopTrade
         public void ItemShopNpcSellsThePotionAndTheServerRefusesItForWantOfMoney()
         {
             FieldWorld.Enter();
-            // the storage list, until the server stand-in answers it (an empty storage)
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, (rq, so) =>
-            {
-                so.WriteShort(6); so.WriteInt(100); so.WriteInt(0); so.WriteInt(0); so.WriteInt(1); so.WriteInt(0);
-            });
+            ItemServer.Alice.Money = 0;   // a new character's money (a job tested before may have left Alice some)
             ShopWindowManager shop = null;
             try
             {
