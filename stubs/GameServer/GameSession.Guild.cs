@@ -18,12 +18,6 @@ namespace GameServer
             {
                 return;
             }
-            if (Character != null)
-            {
-                // the guild number the other answers read (guild room, siege) follows the guild the character belongs to
-                Guild own = OwnGuild;
-                Character.GuildNo = own != null ? own.No : 0;
-            }
             handled = true;
             switch (type)
             {
