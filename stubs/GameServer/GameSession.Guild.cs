@@ -37,7 +37,6 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GUILD_LIST_RECRUITMENT_RECOMMENDED: GuildRecruitRecommended(); break;
                 case PacketType.PACKET_TYPE_GUILD_RECRUITMENT_GET_KBN: GuildRecruitGet(request); break;
                 case PacketType.PACKET_TYPE_GUILD_RECRUITMENT_SET_KBN: GuildRecruitSet(request); break;
-                case PacketType.PARTY_CHARACTER_PROFILE_GET: CharacterProfile(request); break;
                 case PacketType.PACKET_TYPE_GUILD_SKILL_LIST: GuildSkillList(); break;
                 case PacketType.PACKET_TYPE_GUILD_LERNING_KBN: GuildSkillLearn(request); break;
                 case PacketType.PACKET_TYPE_GUILD_LEVEL_UP_CHECK:
@@ -366,35 +365,6 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_GUILD_RECRUITMENT_SET_KBN, so => so.WriteInt((int)result));
         }
 
-        // GetCharacterProfileRequest (character): GetCharacterProfileRespons of a guild member or of the session's character
-        // with its guild; another character is not looked up
-        void CharacterProfile(BinaryInputStream request)
-        {
-            int characterNo = request.ReadInt();
-            GuildMember member = Guilds.FindMember(characterNo);
-            if (member == null && (Character == null || characterNo != Character.No))
-            {
-                SendError(PacketType.PARTY_CHARACTER_PROFILE_GET, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
-                return;
-            }
-            Guild guild = Guilds.GuildOf(characterNo);
-            bool own = Character != null && characterNo == Character.No;
-            Send(PacketType.PARTY_CHARACTER_PROFILE_GET, so =>
-            {
-                so.WriteInt(characterNo);
-                so.WriteStdString(own ? Character.Name : member.Name, false);
-                so.WriteByte(own ? Character.Job : member.Job);
-                so.WriteShort(own ? Character.Level : member.Level);
-                so.WriteShort(1);                      // job level
-                so.WriteInt(guild != null ? guild.No : 0);
-                so.WriteStdString(guild != null ? guild.Name : string.Empty, false);
-                so.WriteShort(guild != null ? guild.Level : (short)0);
-                so.WriteInt(guild != null ? guild.LeaderNo : 0);
-                so.WriteStdString(string.Empty, true); // profile words
-                so.WriteInt(0);                        // alliance
-            });
-        }
-    
         static byte Ability(Guild guild, int kind)
         {
             byte level;

@@ -335,8 +335,8 @@ namespace GameServer
             });
         }
 
-        // GetCharacterProfileRequest (character): GetCharacterProfileRespons of a character of this account or of a player
-        // in the same field (the ones this server knows); no guild, no reincarnation
+        // GetCharacterProfileRequest (character): GetCharacterProfileRespons of a character of this account, of a player in
+        // the same field (the ones this server knows) or of a guild member, with its guild; no reincarnation
         void ProfileGet(BinaryInputStream request)
         {
             int characterNo = request.ReadInt();
@@ -353,28 +353,30 @@ namespace GameServer
                     }
                 }
             }
-            if (c == null)
+            GuildMember member = c == null ? Guilds.FindMember(characterNo) : null;
+            if (c == null && member == null)
             {
                 SendError(PacketType.PARTY_CHARACTER_PROFILE_GET, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
                 return;
             }
+            Guild guild = Guilds.GuildOf(characterNo);
             Send(PacketType.PARTY_CHARACTER_PROFILE_GET, so =>
             {
-                so.WriteInt(c.No);
-                so.WriteStdString(c.Name, false);
-                so.WriteByte(c.Job);
-                so.WriteShort(c.Level);
+                so.WriteInt(characterNo);
+                so.WriteStdString(c != null ? c.Name : member.Name, false);
+                so.WriteByte(c != null ? c.Job : member.Job);
+                so.WriteShort(c != null ? c.Level : member.Level);
                 so.WriteShort(1);                      // job level
-                so.WriteInt(0);                        // guild (none)
-                so.WriteStdString(string.Empty, false);
-                so.WriteShort(0);
-                so.WriteInt(0);                        // guild leader
-                so.WriteStdString(c.ProfileMessage, true);
+                so.WriteInt(guild != null ? guild.No : 0);
+                so.WriteStdString(guild != null ? guild.Name : string.Empty, false);
+                so.WriteShort(guild != null ? guild.Level : (short)0);
+                so.WriteInt(guild != null ? guild.LeaderNo : 0);
+                so.WriteStdString(c != null ? c.ProfileMessage : string.Empty, true);
                 so.WriteInt(0);                        // alliance
                 so.WriteInt(0);                        // reincarnations
                 so.WriteBool(false);                   // level limit released
                 so.WriteInt(0);                        // inspection index
-                so.WriteLongLong(new DateTimeOffset(account.Created).ToUnixTimeSeconds());
+                so.WriteLongLong(c != null ? new DateTimeOffset(account.Created).ToUnixTimeSeconds() : 0L);
             });
         }
 
