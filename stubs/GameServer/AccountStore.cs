@@ -45,6 +45,7 @@ namespace GameServer
         public int HomeEntrance;
         public int StatusPoints;           // status points not yet placed (STATUSAPPLY places them)
         public readonly List<int> LearntSkills = new List<int>();   // skill items learnt (LERNING_SKILL_LERN_KBN)
+        public readonly List<BagItem> Garage = new List<BagItem>();  // the warehouse's items (moved from and to the bag)
         public int MyRoomType = 1;         // the room of MyRoomType.json the character lives in (every character has the first)
         public int HousingLevel = 1;
         public int HousingExp;
@@ -52,6 +53,15 @@ namespace GameServer
         public bool MyRoomFriendsMayEnter; // others may enter the room
         public long RoomUid;               // the room last entered (0: none)
         public byte AutoHuntStatus;        // 0 stopped, 1 hunting, 2 paused (AUTO_HUNT_CHANGE_STATUS)
+
+        // a unique number for an item split off a stack (the numbers the bag gives out)
+        public long NewItemUid()
+        {
+            lock (Bag)
+            {
+                return m_NextItemUid++;
+            }
+        }
     }
 
     // A Norvelin platform account (phone number and password), made by /game/register.

@@ -207,42 +207,101 @@ namespace GameServer
 
         // ---- garages ----
 
-        // GarageListRequest (garage): GarageListResponsePacket; this server keeps no items, so every garage is empty
+        // GarageListRequest (garage): GarageListResponsePacket, the warehouse's items (the character's Garage); the other
+        // garages of this list (sub bag, cases ...) hold nothing here
         void GarageList(BinaryInputStream request)
         {
-            request.ReadByte();                        // garage
+            var type = (InventoryType)request.ReadByte();
+            BagItem[] items = GarageOf(type);
             Send(PacketType.PACKET_TYPE_GARAGE_LIST_KBN, so =>
             {
                 so.WriteInt(m_Server.Settings.NewCharacter.GarageFrames);
-                so.WriteInt(0);
+                so.WriteInt(items.Length);
+                foreach (BagItem item in items)
+                {
+                    so.WriteLongLong(item.Uid);
+                    so.WriteInt(item.No);
+                    so.WriteInt(item.Count);
+                }
             });
         }
 
-        // GarageListByPageRequest (garage, page, version): GarageListByPageResponsePacket, one page without items
+        // GarageListByPageRequest (garage, page, version): GarageListByPageResponsePacket, the garage's items on one page
         void GarageListByPage(BinaryInputStream request)
         {
-            request.ReadByte();                        // garage
+            var type = (InventoryType)request.ReadByte();
             int page = request.ReadInt();
             int version = request.ReadShort();
-            Send(PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, so =>
-            {
-                so.WriteShort(version);
-                so.WriteInt(m_Server.Settings.NewCharacter.GarageFrames);
-                so.WriteInt(0);                        // items in the garage
-                so.WriteInt(page);
-                so.WriteInt(1);                        // pages
-                so.WriteInt(0);                        // items on this page
-            });
+            BagItem[] items = GarageOf(type);
+            Send(PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, so => WriteItemPage(so, items, m_Server.Settings.NewCharacter.GarageFrames, version, page));
         }
 
-        // GarageMovetoBagRequest (item, amount: taken out if above 0, put in if below, garage, bag): GarageMovetoBagRespons;
-        // this server keeps no items, so the item to move is in neither place: SERVERAPIRESULT_WAREHOUSE_EXCHANGE_FAIL
+        // a copy of the items of a garage of the character
+        BagItem[] GarageOf(InventoryType type)
+        {
+            if (Character == null || type != InventoryType.GARAGE)
+            {
+                return new BagItem[0];
+            }
+            lock (Character.Bag)
+            {
+                return Character.Garage.ToArray();
+            }
+        }
+
+        // GarageMovetoBagRequest (item, amount: taken out to the bag if above 0, put in from the bag if below, garage, bag):
+        // the items move between the character's bag and its warehouse; GarageMovetoBagRespons OK,
+        // SERVERAPIRESULT_WAREHOUSE_EXCHANGE_FAIL (no such item, too many, worn, or not the warehouse),
+        // SERVERAPIRESULT_UNIQUE_RESPONSE (the warehouse is full)
         void GarageMove(BinaryInputStream request)
         {
-            long item = request.ReadLongLong();
+            long uid = request.ReadLongLong();
             int amount = request.ReadInt();
-            m_Server.Log("[game] " + m_Name + " warehouse move of item " + item + " x" + amount + " refused: no such item here");
-            Send(PacketType.PACKET_TYPE_GARAGE_MOVE_TOBAG_KBN, so => so.WriteInt((int)ServerApiResult.SERVERAPIRESULT_WAREHOUSE_EXCHANGE_FAIL));
+            var type = (InventoryType)request.ReadByte();
+            Character c = Character;
+            ServerApiResult result = ServerApiResult.SERVERAPIRESULT_WAREHOUSE_EXCHANGE_FAIL;
+            if (c != null && type == InventoryType.GARAGE && amount != 0)
+            {
+                lock (c.Bag)
+                {
+                    List<BagItem> from = amount > 0 ? c.Garage : c.Bag;
+                    List<BagItem> to = amount > 0 ? c.Bag : c.Garage;
+                    int count = Math.Abs(amount);
+                    BagItem item = from.Find(b => b.Uid == uid);
+                    if (item == null || item.Count < count || c.IsWorn(uid))
+                    {
+                        result = ServerApiResult.SERVERAPIRESULT_WAREHOUSE_EXCHANGE_FAIL;
+                    }
+                    else if (to == c.Garage && c.Garage.Count >= m_Server.Settings.NewCharacter.GarageFrames && c.Garage.Find(b => b.No == item.No) == null)
+                    {
+                        result = ServerApiResult.SERVERAPIRESULT_UNIQUE_RESPONSE;
+                    }
+                    else
+                    {
+                        ItemRow row = ItemRows.Find(item.No);
+                        BagItem stack = row != null && row.MaxStack > 1 ? to.Find(b => b.No == item.No) : null;
+                        if (count == item.Count && stack == null)
+                        {
+                            from.Remove(item);
+                            to.Add(item);
+                        }
+                        else
+                        {
+                            item.Count -= count;
+                            if (item.Count == 0) from.Remove(item);
+                            if (stack == null)
+                            {
+                                stack = new BagItem { Uid = c.NewItemUid(), No = item.No };
+                                to.Add(stack);
+                            }
+                            stack.Count += count;
+                        }
+                        result = ServerApiResult.GAMEAPIRESULT_OK;
+                    }
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " warehouse move of item " + uid + " x" + amount + ": " + result);
+            Send(PacketType.PACKET_TYPE_GARAGE_MOVE_TOBAG_KBN, so => so.WriteInt((int)result));
         }
 
         // InspectionNotifyRequestPacket: InspectionNotifyResponsePacket, the character's inspection before and now (its

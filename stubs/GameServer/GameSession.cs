@@ -165,7 +165,6 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_SIEGE_INFO_LIST: SiegeInfoList(); break;
                 case PacketType.PACKET_TYPE_FRIENDINFO: FriendInfo(request); break;
                 case PacketType.PACKET_TYPE_BLACKLIST_LOAD: BlackListLoad(); break;
-                case PacketType.PACKET_TYPE_SKILLBOOST_INFO: SkillBoostInfo(); break;
                 case PacketType.PACKET_TYPE_INVENTRYLIST: InventoryList(); break;
                 case PacketType.PACKET_TYPE_STAMP_LIST: StampList(); break;
                 case PacketType.PACKET_TYPE_CHR_SPECIAL_BONUS: CharSpecialBonus(); break;
@@ -597,11 +596,31 @@ namespace GameServer
             so.WriteInt(0);                            // exp to the next level
             so.WriteInt(0);                            // exp
             so.WriteInt(0);                            // job exp to the next level
-            so.WriteInt(0);                            // job exp
+            so.WriteInt(c.JobExp);
             so.WriteInt(c.MaxWeight);
-            so.WriteInt(0);                            // weight carried (nothing)
+            so.WriteInt(WeightCarried(c));
             so.WriteByte(0);                           // adventure points
             so.WriteInt(0);                            // adventure point heal time (s)
+            for (int i = 0; i < 10; i++)
+            {
+                so.WriteBool(false);                   // HP, SP, attacks and defences changed by the field (none)
+            }
+            so.WriteInt(c.ReincarnationCount);
+        }
+
+        // the weight of the items in the character's bag (Items.json weight x count)
+        static int WeightCarried(Character c)
+        {
+            int weight = 0;
+            lock (c.Bag)
+            {
+                foreach (BagItem item in c.Bag)
+                {
+                    ItemRow row = ItemRows.Find(item.No);
+                    if (row != null) weight += row.Weight * item.Count;
+                }
+            }
+            return weight;
         }
 
         // ChrInfoRequestPacket (seat): ChrInfoResponsePacket of whoever sits there in this field, sent as type 0x20
@@ -773,25 +792,17 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_BLACKLIST_LOAD, so => so.WriteShort(0));
         }
 
-        // SkillBoostInfoResponsePacket: no skill boost running or cooling down
-        void SkillBoostInfo()
-        {
-            Send(PacketType.PACKET_TYPE_SKILLBOOST_INFO, so =>
-            {
-                so.WriteByte((int)SKILLBOOST_STATE.NONE);
-                so.WriteInt(0);                        // enable time
-                so.WriteInt(0);                        // cool time
-                so.WriteInt(0);                        // enable time left
-                so.WriteInt(0);                        // cool time left
-                so.WriteShort(0);                      // boosted skills
-            });
-        }
-
-        // InventoryListResponsePacket: the bag's frames and its items (a character gets none at creation)
+        // InventoryListResponsePacket: the bag's frames and the items in the character's bag (none before CHRCHANGE)
         void InventoryList()
         {
+            Character c = Character;
             Send(PacketType.PACKET_TYPE_INVENTRYLIST, so =>
             {
+                if (c != null)
+                {
+                    WriteInventoryList(so, c, m_Server.Settings.NewCharacter.BagFrames);
+                    return;
+                }
                 so.WriteInt(m_Server.Settings.NewCharacter.BagFrames);
                 so.WriteInt(0);                        // items
             });
@@ -831,15 +842,23 @@ namespace GameServer
             });
         }
 
-        // LerningSkillLoadRequest (all, gauges): LerningSkillLoadResponsePacket; a new character has learnt no skill
+        // LerningSkillLoadRequest (all, gauges): LerningSkillLoadResponsePacket, the skills the character learnt
+        // (LERNING_SKILL_LERN_KBN) and its reincarnation bonus skills; no charge gauges, none set in slots
         void LerningSkillLoad(BinaryInputStream request)
         {
             request.ReadBool();                        // all
             bool gauges = request.ReadBool();
-            int playerNo = Character != null ? Character.No : 0;
+            Character c = Character;
+            int playerNo = c != null ? c.No : 0;
+            int[] learnt = c != null ? c.LearntSkills.ToArray() : new int[0];
+            int[] bonus = c != null ? c.ReincarnationBonusSkills.ToArray() : new int[0];
             Send(PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN, so =>
             {
-                so.WriteShort(0);                      // skills learnt
+                so.WriteShort(learnt.Length);          // skills learnt
+                foreach (int skill in learnt)
+                {
+                    so.WriteInt(skill);
+                }
                 so.WriteBool(gauges);
                 if (gauges)
                 {
@@ -847,13 +866,23 @@ namespace GameServer
                 }
                 so.WriteInt(playerNo);
                 so.WriteInt(0);                        // skills set in slots
-                so.WriteInt(0);                        // reincarnation bonus skills
+                so.WriteInt(bonus.Length);             // reincarnation bonus skills
+                foreach (int skill in bonus)
+                {
+                    so.WriteInt(skill);
+                }
             });
         }
 
-        // EquipListResponsePacket: the items worn in each part (0: none; a new character wears nothing)
+        // EquipListResponsePacket: the items the character wears in each part (0: none; nothing before CHRCHANGE)
         void EquipList()
         {
+            Character c = Character;
+            if (c != null)
+            {
+                Send(PacketType.PACKET_TYPE_EQUIPLIST, so => WriteEquipList(so, c));
+                return;
+            }
             Send(PacketType.PACKET_TYPE_EQUIPLIST, so =>
             {
                 for (int i = 0; i < 7; i++)
@@ -958,15 +987,21 @@ namespace GameServer
             });
         }
 
-        // GarageListByPageRequest (inventory, page, version): InventoryListByPageResponsePacket in the asked version; the
-        // bag of a new character is empty, so there is one page without items
+        // GarageListByPageRequest (inventory, page, version): InventoryListByPageResponsePacket in the asked version, the
+        // character's bag on one page (before CHRCHANGE: one page without items)
         void InventoryListByPage(BinaryInputStream request)
         {
             request.ReadByte();                        // inventory type
             int page = request.ReadInt();
             int version = request.ReadShort();
+            Character c = Character;
             Send(PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, so =>
             {
+                if (c != null)
+                {
+                    WriteBagPage(so, c, m_Server.Settings.NewCharacter.BagFrames, version, page);
+                    return;
+                }
                 so.WriteShort(version);
                 so.WriteInt(m_Server.Settings.NewCharacter.BagFrames);
                 so.WriteInt(0);                        // items in the bag

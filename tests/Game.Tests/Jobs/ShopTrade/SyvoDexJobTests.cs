@@ -10,7 +10,7 @@ namespace Game.Tests.Jobs.ShopTrade
     public class SyvoDexJobTests
     {
         // the market navigator NPC (179) opens the market menu; "deposit" shows the market box the server reports: no
-        // place in use of its 20, and nothing in the new character's bag to deposit
+        // place in use of its 20, and the character's bag to deposit from
         [Fact]
         public void MarketNpcDepositShowsTheMarketBoxTheServerKeeps()
         {
@@ -26,7 +26,9 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<SyvoDexDepositWindow>()) != null
                     && window.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "m_LimitLabel" && l.text == "20"), 10f));
                 Assert.Equal("0", window.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_UseSlotLabel").text);
-                Assert.Equal(0, SyvoDexUIManager.inst.GetItemBagInfosCount(SyvoDexUIManager.ItemKind.ALL));
+                // the bag's items to deposit: those the server keeps in the character's bag (the jobs before may have given some)
+                Assert.Equal(FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Bag.Count,
+                    SyvoDexUIManager.inst.GetItemBagInfosCount(SyvoDexUIManager.ItemKind.ALL));
             }
             finally
             {
