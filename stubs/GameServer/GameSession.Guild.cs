@@ -1,5 +1,7 @@
 // Stand-in for the game's servers: the requests and commands of the guild, guild room and my room jobs (GameSession's hooks).
 using System;
+using System.IO;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -32,6 +34,29 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_GUILD_APPLICATION_GET_KBN: GuildApplicationGet(request); break;
                 case PacketType.PACKET_TYPE_GUILD_APPLICATION_SET_KBN: GuildApplicationSet(request); break;
+                case PacketType.PACKET_TYPE_GUILD_LIST_RECRUITMENT_RECOMMENDED: GuildRecruitRecommended(); break;
+                case PacketType.PACKET_TYPE_GUILD_RECRUITMENT_GET_KBN: GuildRecruitGet(request); break;
+                case PacketType.PACKET_TYPE_GUILD_RECRUITMENT_SET_KBN: GuildRecruitSet(request); break;
+                case PacketType.PARTY_CHARACTER_PROFILE_GET: CharacterProfile(request); break;
+                case PacketType.PACKET_TYPE_GUILD_SKILL_LIST: GuildSkillList(); break;
+                case PacketType.PACKET_TYPE_GUILD_LERNING_KBN: GuildSkillLearn(request); break;
+                case PacketType.PACKET_TYPE_GUILD_LEVEL_UP_CHECK:
+                    // GuildLevelUpCheckResponse: this server keeps no level-up conditions (GuildRankUp), so no level is open
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_NOT_CLEAR_GUILD_LVUP);
+                        so.WriteByte(0);
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_INFO: GuildGuardianInfo(); break;
+                case PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_FACILITY_INFO:
+                    // GuildGuardianGetFacilityInfoResponse: no guardian facility built
+                    Send(type, so => so.WriteInt(0));
+                    break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_GET:
+                    // GuildRoomHouseLayoutGetResponsePacket: the furniture placed in the guild room (none is kept)
+                    Send(type, so => so.WriteInt(0));
+                    break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST: GuildMessageList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_POST: GuildMessagePost(request); break;
                 default: handled = false; break;
@@ -83,7 +108,7 @@ namespace GameServer
             int guildNo = request.ReadInt();
             bool withMembers = request.ReadBool();
             bool withLogins = request.ReadBool();
-            request.ReadBool();                        // abilities (none learnt: not written)
+            bool withAbilities = request.ReadBool();
             Guild guild = guildNo == 0 ? OwnGuild : Guilds.Find(guildNo);
             Send(PacketType.PACKET_TYPE_GUILD_INFO_GET_KBN, so =>
             {
@@ -130,10 +155,23 @@ namespace GameServer
                             so.WriteByte(online ? m_Channel : 0);
                         }
                     }
-                    so.WriteBool(false);               // no abilities
+                    so.WriteBool(withAbilities);
+                    if (withAbilities)
+                    {
+                        // garage, members, power, guard, DEX, INT, MEN, MHP, MSP (the kinds 1-9 of GuildSkills)
+                        for (int kind = 1; kind <= 9; kind++)
+                        {
+                            so.WriteByte(Ability(guild, kind));
+                        }
+                    }
                     foreach (GuildMember m in members)
                     {
                         so.WriteByte(m.SubLeader ? 1 : 0);
+                    }
+                    if (withAbilities)
+                    {
+                        so.WriteByte(Ability(guild, 18));   // facility
+                        so.WriteByte(Ability(guild, 19));   // guardian
                     }
                     foreach (GuildMember m in members)
                     {
@@ -252,6 +290,223 @@ namespace GameServer
                 }
             }
             Send(PacketType.PACKET_TYPE_GUILD_MESSAGE_POST, so => so.WriteInt((int)(guild != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GUILD_NOT_BELONGING)));
+        }
+
+        // GuildRecruitListRecommended: GuildRecruitListRecommendedRespons, the guilds that recruit (the character's own left out)
+        void GuildRecruitRecommended()
+        {
+            Guild own = OwnGuild;
+            Guild[] guilds = Array.FindAll(Guilds.Recruiting(), g => g != own);
+            Send(PacketType.PACKET_TYPE_GUILD_LIST_RECRUITMENT_RECOMMENDED, so =>
+            {
+                so.WriteByte(guilds.Length);
+                foreach (Guild g in guilds)
+                {
+                    so.WriteInt(g.No);
+                    so.WriteStdString(g.Name, false);
+                    so.WriteShort(g.Level);
+                    so.WriteByte(g.RecruitAmount);
+                    so.WriteShort(g.RecruitMinLevel);
+                    so.WriteShort(g.RecruitMaxLevel);
+                    so.WriteStdString(g.RecruitMessage, true);
+                    so.WriteInt(g.LeaderNo);
+                    so.WriteInt(g.RecruitPolicy);
+                }
+            });
+        }
+
+        // GuildRecruitGetRequest (guild, 0: the own): GuildRecruitGetRespons, what the guild asks of applicants
+        void GuildRecruitGet(BinaryInputStream request)
+        {
+            int guildNo = request.ReadInt();
+            Guild guild = guildNo == 0 ? OwnGuild : Guilds.Find(guildNo);
+            Send(PacketType.PACKET_TYPE_GUILD_RECRUITMENT_GET_KBN, so =>
+            {
+                so.WriteByte(0);
+                so.WriteByte(guild != null ? guild.RecruitAmount : 0);
+                so.WriteShort(guild != null ? guild.RecruitMinLevel : (short)0);
+                so.WriteShort(guild != null ? guild.RecruitMaxLevel : (short)0);
+                so.WriteStdString(guild != null ? guild.RecruitMessage : string.Empty, true);
+                so.WriteInt(guild != null ? guild.RecruitPolicy : 0);
+            });
+        }
+
+        // GuildRecruitSetRequest (guild, amount, levels, words, policy): GuildRecruitSetRespons; the leader (or a member who may
+        // scout) sets the own guild's recruiting (amount 0 ends it)
+        void GuildRecruitSet(BinaryInputStream request)
+        {
+            request.ReadInt();                         // guild (0: the own)
+            byte amount = (byte)request.ReadByte();
+            short min = (short)request.ReadShort();
+            short max = (short)request.ReadShort();
+            string message = request.ReadStdString(true);
+            int policy = request.ReadInt();
+            Guild guild = OwnGuild;
+            GuildMember member = guild != null ? guild.Member(Character.No) : null;
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (guild == null)
+            {
+                result = ServerApiResult.GUILD_NOT_BELONGING;
+            }
+            else if (guild.LeaderNo != Character.No && !member.MayScout)
+            {
+                result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            }
+            else
+            {
+                lock (Guilds.Lock)
+                {
+                    guild.RecruitAmount = amount;
+                    guild.RecruitMinLevel = min;
+                    guild.RecruitMaxLevel = max;
+                    guild.RecruitMessage = message;
+                    guild.RecruitPolicy = policy;
+                }
+            }
+            Send(PacketType.PACKET_TYPE_GUILD_RECRUITMENT_SET_KBN, so => so.WriteInt((int)result));
+        }
+
+        // GetCharacterProfileRequest (character): GetCharacterProfileRespons of a guild member or of the session's character
+        // with its guild; another character is not looked up
+        void CharacterProfile(BinaryInputStream request)
+        {
+            int characterNo = request.ReadInt();
+            GuildMember member = Guilds.FindMember(characterNo);
+            if (member == null && (Character == null || characterNo != Character.No))
+            {
+                SendError(PacketType.PARTY_CHARACTER_PROFILE_GET, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
+                return;
+            }
+            Guild guild = Guilds.GuildOf(characterNo);
+            bool own = Character != null && characterNo == Character.No;
+            Send(PacketType.PARTY_CHARACTER_PROFILE_GET, so =>
+            {
+                so.WriteInt(characterNo);
+                so.WriteStdString(own ? Character.Name : member.Name, false);
+                so.WriteByte(own ? Character.Job : member.Job);
+                so.WriteShort(own ? Character.Level : member.Level);
+                so.WriteShort(1);                      // job level
+                so.WriteInt(guild != null ? guild.No : 0);
+                so.WriteStdString(guild != null ? guild.Name : string.Empty, false);
+                so.WriteShort(guild != null ? guild.Level : (short)0);
+                so.WriteInt(guild != null ? guild.LeaderNo : 0);
+                so.WriteStdString(string.Empty, true); // profile words
+                so.WriteInt(0);                        // alliance
+            });
+        }
+    
+        static byte Ability(Guild guild, int kind)
+        {
+            byte level;
+            return guild.Abilities.TryGetValue(kind, out level) ? level : (byte)0;
+        }
+
+        // GuildSkillListRequest: GuildSkillListResponse, the skills the own guild learnt (none in use)
+        void GuildSkillList()
+        {
+            Guild guild = OwnGuild;
+            int[] skills;
+            lock (Guilds.Lock)
+            {
+                skills = guild != null ? guild.Skills.ToArray() : new int[0];
+            }
+            Send(PacketType.PACKET_TYPE_GUILD_SKILL_LIST, so =>
+            {
+                so.WriteShort(skills.Length);
+                foreach (int no in skills)
+                {
+                    so.WriteInt(no);
+                }
+                so.WriteShort(0);                      // skills in use
+            });
+        }
+
+        // LerningGuildSkillRequest (0, skill): LerningGuildSkillRespons. The leader or a sub-leader learns a skill of the
+        // served GuildSkills table for its cost in contribution points; a passive skill raises the guild's ability of its kind
+        void GuildSkillLearn(BinaryInputStream request)
+        {
+            request.ReadInt();
+            int skillNo = request.ReadInt();
+            Guild guild = OwnGuild;
+            JToken row = GuildSkillRow(skillNo);
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            lock (Guilds.Lock)
+            {
+                GuildMember member = guild != null ? guild.Member(Character.No) : null;
+                if (guild == null)
+                {
+                    result = ServerApiResult.GUILD_NOT_BELONGING;
+                }
+                else if (row == null || guild.Skills.Contains(skillNo))
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+                }
+                else if (guild.LeaderNo != Character.No && !member.SubLeader)
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+                }
+                else if (guild.Points < (int)row[2])
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY;
+                }
+                else
+                {
+                    guild.Points -= (int)row[2];
+                    guild.Skills.Add(skillNo);
+                    if ((int)row[8] == 2)
+                    {
+                        guild.Abilities[(int)row[3]] = (byte)(int)row[4];
+                    }
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " GUILD_LERNING " + skillNo + ": " + result);
+            Send(PacketType.PACKET_TYPE_GUILD_LERNING_KBN, so => so.WriteInt((int)result));
+        }
+
+        // the row of a guild skill in the served ServerResources/dat/GuildSkills.json (skill no, name, cost, kind, level, value,
+        // words, icon, type ...), or null
+        JToken GuildSkillRow(int skillNo)
+        {
+            string file = m_Server.ResourceDir != null ? Path.Combine(m_Server.ResourceDir, "dat", "GuildSkills.json") : null;
+            if (file == null || !File.Exists(file))
+            {
+                return null;
+            }
+            foreach (JToken row in JObject.Parse(File.ReadAllText(file))["rows"])
+            {
+                if ((int)row[0] == skillNo)
+                {
+                    return row;
+                }
+            }
+            return null;
+        }
+    
+        // GuildGuardianGetInfoRequest: GuildGuardianGetInfoResponse, the guardians the own guild employed (status values not kept: 0)
+        void GuildGuardianInfo()
+        {
+            Guild guild = OwnGuild;
+            GuildGuardian[] guardians;
+            lock (Guilds.Lock)
+            {
+                guardians = guild != null ? guild.Guardians.ToArray() : new GuildGuardian[0];
+            }
+            Send(PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_INFO, so =>
+            {
+                so.WriteInt(guardians.Length);
+                foreach (GuildGuardian g in guardians)
+                {
+                    so.WriteLongLong(g.Uid);
+                    so.WriteInt(g.MobNo);
+                    so.WriteStdString(g.Name, false);
+                    so.WriteInt(0);                    // not locked
+                    so.WriteInt(g.Taken ? 1 : 0);
+                    for (int i = 0; i < 7; i++)
+                    {
+                        so.WriteInt(0);                // hp, atk, matk, def, mdef, cri, exp
+                    }
+                }
+            });
         }
     }
 }
