@@ -1,4 +1,4 @@
-// Stand-in for Unity's navigation (UnityEngine.AI, and NavMeshLink of its AI Navigation package): NavMesh, NavMeshHit, NavMeshPath, NavMeshObstacle(+Shape), OffMeshLink, NavMeshLink; no navigation mesh is baked here, so no position samples onto one and no path is found.
+// Stand-in for Unity's navigation (UnityEngine.AI, and NavMeshLink of its AI Navigation package): NavMesh, NavMeshHit, NavMeshPath, NavMeshObstacle(+Shape), OffMeshLink, NavMeshLink; no navigation mesh is baked here: the ground (the colliders of layer Ground) stands for it, and a path goes straight.
 namespace UnityEngine.AI
 {
     public enum NavMeshObstacleShape
@@ -28,16 +28,20 @@ namespace UnityEngine.AI
     {
         public const int AllAreas = -1;
 
+        // the point dropped onto the ground within maxDistance of it
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity) };
-            return false;
+            RaycastHit ground;
+            bool found = Physics.Raycast(sourcePosition + Vector3.up * maxDistance, Vector3.down, out ground, maxDistance * 2f, 1 << LayerMask.NameToLayer("Ground"));
+            hit = new NavMeshHit { position = found ? ground.point : new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity) };
+            return found;
         }
 
+        // the straight way from source to target
         public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
         {
-            path.corners = new Vector3[0];
-            return false;
+            path.corners = new Vector3[] { sourcePosition, targetPosition };
+            return true;
         }
     }
 
