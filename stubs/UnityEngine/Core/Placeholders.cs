@@ -18,8 +18,8 @@ namespace UnityEngine
             return go;
         }
 
-        // adds a missing component to a placeholder: first its null serialized GameObject/Component fields get
-        // blank children named after the fields (with that component; not again for a type being filled), arrays and lists
+        // adds a missing component to a placeholder: first its null serialized GameObject/Component fields (not those
+        // the Inspector hides) get blank children named after the fields (with that component; not again for a type being filled), arrays and lists
         // become empty, an AnimationCurve an empty curve (as Unity deserializes one), [Serializable] classes and structs
         // of the game get the same inside; then Awake/OnEnable
         internal static Component AddFilled(GameObject go, Type type)
@@ -94,6 +94,8 @@ namespace UnityEngine
                     continue;
                 }
                 if (v != null) continue;
+                // a link the Inspector hides was never made in the editor: it stays null (the code sets it)
+                if ((ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) && f.IsDefined(typeof(HideInInspector), true)) continue;
                 if (ft == typeof(GameObject))
                     f.SetValue(target, Child(go, f.Name));
                 else if (ft == typeof(Transform) || ft == typeof(RectTransform))

@@ -6,7 +6,8 @@ namespace UnityEngine
     public static partial class Player
     {
         // Clicks an active object: every enabled IPointerClickHandler on it gets OnPointerClick (uGUI Button fires
-        // onClick, Toggle flips isOn), then the object gets the message "OnClick" (NGUI's way). An object that is
+        // onClick, Toggle flips isOn); an object with no such handler (not a uGUI one) gets the message "OnClick"
+        // instead (NGUI's way; uGUI sends no message, so a script's own OnClick is not called twice). An object that is
         // null, destroyed, not active in the hierarchy or has a collider switched off is not clicked (as in Unity, it
         // cannot be hit).
         public static void Click(GameObject go)
@@ -15,16 +16,18 @@ namespace UnityEngine
             foreach (Collider c in go.GetComponents<Collider>())
                 if (!c.enabled) return;
             var data = new PointerEventData(EventSystem.current);
+            bool ugui = false;
             foreach (var c in go.GetComponents<Component>())
             {
                 var handler = c as IPointerClickHandler;
                 if (handler == null) continue;
+                ugui = true;
                 var behaviour = c as Behaviour;
                 if (behaviour != null && !behaviour.enabled) continue;
                 try { handler.OnPointerClick(data); }
                 catch (System.Exception e) { Debug.LogException(e); }
             }
-            if (go != null && go.activeInHierarchy)
+            if (!ugui && go != null && go.activeInHierarchy)
                 go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         }
 
