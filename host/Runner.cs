@@ -155,7 +155,7 @@ namespace Host
 				break;
 			case 1:
 				Input.SetAxis("Vertical", 0f);
-				PlayerController.inst.transform.position = talkNpc.transform.position + new Vector3(0f, 1f, -3f);
+				PlayerController.inst.transform.position = talkNpc.transform.position + new Vector3(0f, 0f, -3f);
 				PlayerController.inst.transform.rotation = Quaternion.identity;
 				break;
 			case 2:

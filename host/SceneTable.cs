@@ -42,6 +42,11 @@ namespace Host
 			GameObject system = Root("GameSystem", typeof(GameSystem), typeof(TargetCameraWork));
 			UIRootWithCamera(system.transform);
 			GameObject myPlayer = Child(system.transform, "MyPlayer", typeof(CharacterController), typeof(PlayerController), typeof(PlayerCamera));
+			// the player's capsule as the code makes the other characters' (OPCManager.cs): its foot at the object's position
+			CharacterController capsule = myPlayer.GetComponent<CharacterController>();
+			capsule.height = 2.2f;
+			capsule.slopeLimit = 89f;
+			capsule.center = new Vector3(0f, 1.1f, 0f);
 			Parts.Linked(Child(system.transform, "ShortCutManager").AddComponent<ShortCutManager>());
 			Root("VoiceSoundManager");
 			GameObject mainCamera = Root("Main Camera", typeof(Camera), typeof(AudioListener));
