@@ -80,9 +80,11 @@ namespace Host
 			Root("CharacterSelectWindowManager", typeof(CharacterSelectWindowManager));
 		}
 
+		// the scene's own UI root holds the creation window (CharacterCreateWindowManager.cs:102), which goes with the scene
 		static void SceneCharaMaking()
 		{
 			Parts.Linked(Root("CharacterCreateWindowManager").AddComponent<CharacterCreateWindowManager>());
+			UIRootWithCamera(null);
 		}
 
 		// the field's map comes from an asset bundle after the scene is loaded; the scene holds the camera that views it

@@ -313,19 +313,20 @@ namespace UnityEngine
 
         // ---- finding ----
 
-        // an active object by name, or by path "a/b/c" (a leading "/" asks for a root)
+        // an active object by name, or by path "a/b/c" (a leading "/" asks for a root); the loaded scenes are searched
+        // before the objects kept over scene loads
         public static GameObject Find(string name)
         {
             if (name == null) return null;
             if (name.IndexOf('/') < 0)
             {
-                foreach (GameObject go in Player.LiveGameObjects())
+                foreach (GameObject go in Player.LiveGameObjectsScenesFirst())
                     if (go.name == name) return go;
                 return null;
             }
             bool rooted = name.StartsWith("/");
             string[] parts = name.Trim('/').Split('/');
-            foreach (GameObject go in Player.LiveGameObjects())
+            foreach (GameObject go in Player.LiveGameObjectsScenesFirst())
             {
                 Transform t = go.m_Transform;
                 int i = parts.Length - 1;

@@ -39,6 +39,16 @@ namespace UnityEngine
             }
         }
 
+        // the same, those of the loaded scenes before those kept over scene loads (the DontDestroyOnLoad scene comes last,
+        // as in the hierarchy)
+        internal static IEnumerable<GameObject> LiveGameObjectsScenesFirst()
+        {
+            foreach (GameObject go in LiveGameObjects())
+                if (go.EffectiveScene != DontDestroyOnLoadScene) yield return go;
+            foreach (GameObject go in LiveGameObjects())
+                if (go.EffectiveScene == DontDestroyOnLoadScene) yield return go;
+        }
+
         internal static IEnumerable<Object> FindLiveObjects(Type type, bool first)
         {
             bool wantGo = type.IsAssignableFrom(typeof(GameObject));
