@@ -116,8 +116,10 @@ namespace UnityEngine
 
         public int GetClipCount() { return states.Count; }
 
+        // an Animation of missing art (a blank placeholder) holds a blank clip of any name asked for
         public AnimationClip GetClip(string name)
         {
+            if (this[name] == null && name != null && gameObject.m_IsPlaceholder) AddClip(new AnimationClip { name = name }, name);
             AnimationState s = this[name];
             return s != null ? s.clip : null;
         }
