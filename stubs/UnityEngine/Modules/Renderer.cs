@@ -50,7 +50,14 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh { get; set; }
+        Mesh m_SharedMesh;
+
+        // the renderer of missing art (a blank placeholder) has a blank mesh
+        public Mesh sharedMesh
+        {
+            get { if (m_SharedMesh == null && gameObject.m_IsPlaceholder) m_SharedMesh = new Mesh(); return m_SharedMesh; }
+            set { m_SharedMesh = value; }
+        }
         public Transform[] bones { get; set; } = new Transform[0];
         public bool updateWhenOffscreen { get; set; }
     }
