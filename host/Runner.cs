@@ -41,11 +41,6 @@ namespace Host
 		float talkTime;
 		NPCController talkNpc;
 
-		public Runner()
-		{
-			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => Log("scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
-		}
-
 		public static void Log(string text)
 		{
 			Console.WriteLine("[host " + Time.realtimeSinceStartup.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + "] " + text);
@@ -55,14 +50,22 @@ namespace Host
 		public bool Run(Func<bool> cond, float maxSeconds)
 		{
 			bootLog.Start();
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += LogScene;
 			try
 			{
 				return Frames(cond, maxSeconds);
 			}
 			finally
 			{
+				UnityEngine.SceneManagement.SceneManager.sceneLoaded -= LogScene;
 				bootLog.Stop();
 			}
+		}
+
+		// the scenes loaded while this runner runs
+		static void LogScene(Scene scene, LoadSceneMode mode)
+		{
+			Log("scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
 		}
 
 		bool Frames(Func<bool> cond, float maxSeconds)
