@@ -57,7 +57,8 @@ namespace Host
 		{
 			Root("SceneTitle", typeof(SceneTitle));
 			// the title window, an NGUI panel under the scene's UI root; the buttons it looks up by name (the start button
-			// is the one a click starts the game with; the menu button holds the menu label)
+			// is the one a click starts the game with; the menu button holds the menu label; the account button starts the
+			// inheritance; the menu list holds the option button, which opens the settings)
 			GameObject window = Child(UIRootWithCamera(null).transform, "TitleWindow");
 			GameObject menuButton = Child(window.transform, "MenuButton", typeof(BoxCollider));
 			GameObject[] buttons = new GameObject[]
@@ -66,7 +67,11 @@ namespace Host
 				menuButton,
 				Child(window.transform, "MenuListL", typeof(TitleMenuListExec)),
 				Child(window.transform, "MenuListR", typeof(TitleMenuListExec)),
+				Child(window.transform, "AccountButton", typeof(BoxCollider)),
 			};
+			GameObject optionButton = Child(buttons[2].transform, "OptionButton", typeof(BoxCollider));
+			Child(optionButton.transform, "Label", typeof(UILabel));
+			Parts.Set(buttons[2].GetComponent<TitleMenuListExec>(), "m_Buttons", new GameObject[] { optionButton });
 			TitleWindowExec exec = window.AddComponent<TitleWindowExec>();
 			Parts.Set(exec, "m_Buttons", buttons);
 			Parts.Set(exec, "MenuLabel", Child(menuButton.transform, "Label", typeof(UILabel)).GetComponent<UILabel>());
