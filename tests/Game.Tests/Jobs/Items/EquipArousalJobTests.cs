@@ -1,4 +1,5 @@
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +12,7 @@ namespace Game.Tests.Jobs.Items
         public void BlacksmithArousalIsRefusedBelowTheReleaseLevelAndLeadsBackToTheBlacksmith()
         {
             FieldWorld.Enter();
-            ItemServer.AnswerBag(new ItemServer.Item(601, 2001, 1));
+            BagItem[] held = ItemServer.Hold((2001, 1));
             try
             {
                 FieldWorld.TalkTo(5002);           // the blacksmith
@@ -27,6 +28,9 @@ namespace Game.Tests.Jobs.Items
 
                 Player.Click(refusal.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => EquipArousalManager.m_Instance == null && Object.FindObjectOfType<UpgradeUISelectMenu>() != null, 5f));
+                // the blacksmith's close gives the field back
+                Player.Click(Object.FindObjectOfType<UpgradeUISelectMenu>().transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<UpgradeUISelectMenu>() == null && UIManager.MainUIVisible, 5f));
             }
             finally { ItemServer.Leave(); }
         }

@@ -1,0 +1,347 @@
+// Stand-in for the game's servers: the requests of the character growth jobs (job storage, skill boost, job release,
+// reincarnation and its awakening skills).
+using System;
+using System.IO;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public partial class GameSession
+    {
+        partial void HandleGrowth(PacketType type, BinaryInputStream request, ref bool handled)
+        {
+            if (Character == null) return;
+            handled = true;
+            switch (type)
+            {
+                case PacketType.PACKET_TYPE_JOB_STRAGE: JobStrage(); break;
+                case PacketType.PACKET_TYPE_REINCARNATION_LEARNING_BONUS_SKILL: ReincarnationLearningBonusSkill(); break;
+                case PacketType.PACKET_TYPE_BOOST_ALL_SKILL: BoostAllSkill(request); break;
+                case PacketType.PACKET_TYPE_CANCEL_SKILLBOOST: CancelSkillBoost(); break;
+                case PacketType.PACKET_TYPE_SKILLBOOST_INFO: SkillBoostInfoOfCharacter(); break;
+                case PacketType.PACKET_TYPE_REINCARNATION_EXEC: ReincarnationExec(request); break;
+                case PacketType.PACKET_TYPE_REINCARNATION_CHANGE_BONUS_SKILL_CHECK: ReincarnationChangeBonusSkillCheck(); break;
+                case PacketType.PACKET_TYPE_REINCARNATION_CHANGE_BONUS_SKILL: ReincarnationChangeBonusSkill(request); break;
+                case PacketType.PACKET_TYPE_CHANGE_GENDER_BY_ITEM: ChangeGenderByItem(request); break;
+                case PacketType.PACKET_TYPE_HAIR_SALON_MODIFY: HairSalonModify(request); break;
+                default: handled = false; break;
+            }
+        }
+
+        partial void CommandGrowth(string command, string args, ref bool handled)
+        {
+            if (Character == null) return;
+            switch (command)
+            {
+                case "LiberationJob": LiberationJob(args); handled = true; break;
+                case "QuestClearCheck": QuestClearCheck(args); handled = true; break;
+            }
+        }
+
+        // JobStrageRespons: the released jobs (job no, job exp, master skill item), then whether their skills are complete
+        void JobStrage()
+        {
+            Character c = Character;
+            Send(PacketType.PACKET_TYPE_JOB_STRAGE, so =>
+            {
+                so.WriteShort(c.ReleasedJobs.Count);
+                foreach (int job in c.ReleasedJobs)
+                {
+                    so.WriteByte(job);
+                    so.WriteInt(job == c.Job ? c.JobExp : 0);
+                    so.WriteInt(0);                    // no master skill registered
+                }
+                foreach (int job in c.ReleasedJobs)
+                {
+                    so.WriteBool(false);               // skills not all learnt
+                }
+            });
+        }
+
+        // ReinCarnationLearningBonusSkillResponsePacket: a reincarnated character learns the awakening skill of each skill
+        // of its job's tree (SkillTreeNodes; the first ReincarnationBonusSkill row of that source skill, as the client's
+        // find) it does not hold yet; OK with them, else not OK (the client shows no list)
+        void ReincarnationLearningBonusSkill()
+        {
+            Character c = Character;
+            var learnt = new System.Collections.Generic.List<int>();
+            if (c.ReincarnationCount > 0)
+            {
+                foreach (JArray node in DatRows("SkillTreeNodes"))
+                {
+                    if ((int)node[0] != c.Job) continue;
+                    foreach (JArray bonus in DatRows("ReincarnationBonusSkill"))
+                    {
+                        if ((int)bonus[0] != (int)node[1]) continue;
+                        if (!c.ReincarnationBonusSkills.Exists(held => BonusSkillGroupMates(held).Contains((int)bonus[1]) || held == (int)bonus[1])) learnt.Add((int)bonus[1]);
+                        break;
+                    }
+                }
+            }
+            c.ReincarnationBonusSkills.AddRange(learnt);
+            Send(PacketType.PACKET_TYPE_REINCARNATION_LEARNING_BONUS_SKILL, so =>
+            {
+                so.WriteInt((int)(learnt.Count > 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE));
+                so.WriteInt(learnt.Count);
+                foreach (int skill in learnt) so.WriteInt(skill);
+            });
+        }
+
+        // ReinCarnationChangeCheckBonusSkillResponsePacket: OK when the character holds an awakening skill of a group with
+        // another skill to change to
+        void ReincarnationChangeBonusSkillCheck()
+        {
+            bool changeable = Character.ReincarnationBonusSkills.Exists(skill => BonusSkillGroupMates(skill).Count > 0);
+            Send(PacketType.PACKET_TYPE_REINCARNATION_CHANGE_BONUS_SKILL_CHECK, so =>
+                so.WriteInt((int)(changeable ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
+        }
+
+        // ReinCarnationChangeBonusSkillRequestPacket (item, held awakening skill, the one of its group to take instead): the
+        // change item of the bag is used up; ReinCarnationChangeBonusSkillResponsePacket (result)
+        void ReincarnationChangeBonusSkill(BinaryInputStream request)
+        {
+            Character c = Character;
+            BagItem ticket = c.FindItem(request.ReadLongLong());
+            int from = request.ReadInt();
+            int to = request.ReadInt();
+            int index = c.ReincarnationBonusSkills.IndexOf(from);
+            bool ok = ticket != null && index >= 0 && BonusSkillGroupMates(from).Contains(to) && !c.ReincarnationBonusSkills.Contains(to);
+            if (ok)
+            {
+                c.Take(ticket, 1);
+                c.ReincarnationBonusSkills[index] = to;
+            }
+            Send(PacketType.PACKET_TYPE_REINCARNATION_CHANGE_BONUS_SKILL, so =>
+                so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
+        // the other awakening skills of the group of this one (ReincarnationBonusSkill; group 0: none)
+        System.Collections.Generic.List<int> BonusSkillGroupMates(int bonusSkill)
+        {
+            var mates = new System.Collections.Generic.List<int>();
+            int group = 0;
+            foreach (JArray row in DatRows("ReincarnationBonusSkill"))
+            {
+                if ((int)row[1] == bonusSkill) group = (int)row[2];
+            }
+            foreach (JArray row in DatRows("ReincarnationBonusSkill"))
+            {
+                if (group != 0 && (int)row[2] == group && (int)row[1] != bonusSkill) mates.Add((int)row[1]);
+            }
+            return mates;
+        }
+
+        // BoostAllSkillRequestPacket (SkillBoostTable id): the boost of that row starts if the character holds its job
+        // exp and is not cooling down; BoostAllSkillResponsePacket (result, job exp left)
+        void BoostAllSkill(BinaryInputStream request)
+        {
+            Character c = Character;
+            int table = request.ReadByte();
+            JArray row = DatRow("SkillBoostTable", table);
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (row == null) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            else if (DateTime.UtcNow < c.SkillBoostCoolUntil) result = ServerApiResult.SKILLBOOST_IS_COOLTIME_NOW;
+            else if (c.JobExp < (int)row[3]) result = ServerApiResult.NOT_ENOUGH_JOBEXP;
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                c.JobExp -= (int)row[3];
+                c.SkillBoostTable = table;
+                c.SkillBoostUntil = DateTime.UtcNow.AddSeconds((int)row[1]);
+                c.SkillBoostCoolUntil = c.SkillBoostUntil.AddSeconds((int)row[2]);
+            }
+            Send(PacketType.PACKET_TYPE_BOOST_ALL_SKILL, so =>
+            {
+                so.WriteInt((int)result);
+                so.WriteInt(c.JobExp);
+            });
+        }
+
+        // CancelSkillBoostResponsePacket: a running boost ends and its cool time starts
+        void CancelSkillBoost()
+        {
+            Character c = Character;
+            bool running = DateTime.UtcNow < c.SkillBoostUntil;
+            if (running)
+            {
+                JArray row = DatRow("SkillBoostTable", c.SkillBoostTable);
+                c.SkillBoostUntil = DateTime.UtcNow;
+                c.SkillBoostCoolUntil = c.SkillBoostUntil.AddSeconds(row != null ? (int)row[2] : 0);
+            }
+            Send(PacketType.PACKET_TYPE_CANCEL_SKILLBOOST, so =>
+                so.WriteInt((int)(running ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
+        }
+
+        // SkillBoostInfoResponsePacket: the character's boost (running, cooling down or none) and its times
+        void SkillBoostInfoOfCharacter()
+        {
+            Character c = Character;
+            DateTime now = DateTime.UtcNow;
+            JArray row = DatRow("SkillBoostTable", c.SkillBoostTable);
+            SKILLBOOST_STATE state = now < c.SkillBoostUntil ? SKILLBOOST_STATE.VALID
+                : now < c.SkillBoostCoolUntil ? SKILLBOOST_STATE.COOL_TIME : SKILLBOOST_STATE.NONE;
+            Send(PacketType.PACKET_TYPE_SKILLBOOST_INFO, so =>
+            {
+                so.WriteByte((int)state);
+                so.WriteInt(row != null ? (int)row[1] : 0);                                   // effect time
+                so.WriteInt(row != null ? (int)row[2] : 0);                                   // cool time
+                so.WriteInt(state == SKILLBOOST_STATE.VALID ? (int)(c.SkillBoostUntil - now).TotalSeconds : 0);
+                so.WriteInt(state == SKILLBOOST_STATE.COOL_TIME ? (int)(c.SkillBoostCoolUntil - now).TotalSeconds : 0);
+                so.WriteShort(0);                      // boosted skills
+            });
+        }
+
+        // LiberationJob <job>: the second job change of the character's first job is released for the job exp it costs
+        // (Consts SecondJobChangeNeedJEXP, else 100000, as the client reads it) at the level it needs (SecondJobChangeLevel, 50)
+        void LiberationJob(string args)
+        {
+            Character c = Character;
+            int job = int.Parse(args.Trim());
+            int needExp = ConstInt(GameConstants.SECOND_JOBCHANGE_NEED_JEXP, 100000);
+            int needLevel = ConstInt(GameConstants.SECOND_JOBCHANGE_LEVEL, 50);
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (job != c.Job || c.ReleasedJobs.Contains(job)) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            else if (c.Level < needLevel) result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            else if (c.JobExp < needExp) result = ServerApiResult.NOT_ENOUGH_JOBEXP;
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                c.JobExp -= needExp;
+                c.ReleasedJobs.Add(job);
+            }
+            SendCommand("LiberationJob", ((int)result).ToString());
+        }
+
+        // ReinCarnationExecRequestPacket (cost items used): the character reincarnates when it meets the trigger of its
+        // reincarnation count (ReincarnationTrigger: lowest level) and holds the money and the medals (Consts
+        // ReincarnationCostItemNo) of its level's cost (ReincarnationLevelCost); it starts again at level 1 of its job.
+        // ReinCarnationExecResponsePacket (result)
+        void ReincarnationExec(BinaryInputStream request)
+        {
+            Character c = Character;
+            request.ReadShort();                       // cost items used
+            JArray trigger = DatRow("ReincarnationTrigger", c.ReincarnationCount);
+            JArray cost = trigger != null ? DatRow("ReincarnationLevelCost", Math.Max((int)c.Level, (int)trigger[1])) : null;
+            BagItem medal = null;
+            lock (c.Bag) medal = c.Bag.Find(b => b.No == ConstInt(GameConstants.REINCARNATION_COST_ITEM_NO, 0) && !b.Locked);
+            ServerApiResult result = ServerApiResult.SUCCESS_REINCARNATION;
+            if (trigger == null || cost == null || c.Level < (int)trigger[1]) result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            else if (c.Money < (int)cost[1]) result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY;
+            else if ((int)cost[2] > 0 && (medal == null || medal.Count < (int)cost[2])) result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            if (result == ServerApiResult.SUCCESS_REINCARNATION)
+            {
+                if ((int)cost[2] > 0) c.Take(medal, (int)cost[2]);
+                c.Money -= (int)cost[1];
+                c.ReincarnationCount++;
+                c.Level = m_Server.Settings.NewCharacter.Level;
+            }
+            m_Server.Log("[game] " + m_Name + " REINCARNATION_EXEC " + c.Name + ": " + result);
+            Send(PacketType.PACKET_TYPE_REINCARNATION_EXEC, so => so.WriteInt((int)result));
+        }
+
+        // QuestClearCheck <quest>: 16 when the quest is cleared; this server hands out no quests, so only "no quest" (0)
+        // counts as cleared
+        void QuestClearCheck(string args)
+        {
+            int quest = int.Parse(args.Split(' ')[0]);
+            SendCommand("QuestClearCheck", (quest == 0 ? (int)ServerApiResult.GAMEAPIRESULT_OK : (int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE).ToString());
+        }
+
+        // ChrGenderChangeRequestPacket (the item of the bag, used up): the character takes the other gender and the first hair
+        // style of it (Hairtypes' sex column), keeping its face; ChrGenderChangeResponse (result, gender, face, hair style)
+        void ChangeGenderByItem(BinaryInputStream request)
+        {
+            Character c = Character;
+            BagItem ticket = c.FindItem(request.ReadLongLong());
+            int gender = c.Gender == 0 ? 1 : 0;
+            JArray hair = null;
+            foreach (JArray row in DatRows("Hairtypes"))
+            {
+                if (ticket != null && (int)row[3] == gender) { hair = row; break; }
+            }
+            if (hair != null)
+            {
+                c.Take(ticket, 1);
+                c.Gender = (byte)gender;
+                c.HairStyle = (byte)(int)hair[0];
+            }
+            m_Server.Log("[game] " + m_Name + " CHANGE_GENDER_BY_ITEM " + c.Name + ": " + (hair != null ? "gender " + c.Gender + " hair " + c.HairStyle : "no such item or no hair style of that gender"));
+            Send(PacketType.PACKET_TYPE_CHANGE_GENDER_BY_ITEM, so =>
+            {
+                so.WriteInt((int)(hair != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE));
+                so.WriteByte(c.Gender);
+                so.WriteByte(c.Face);
+                so.WriteShort(c.HairStyle);
+            });
+        }
+
+        // HairSalonModifyRequest (u8 1, hair colour, skin colour, i16 face, bool makeup stone, i16 hair style; 0, for the face
+        // -1, keeps that look): the character takes the new looks when it holds the money of the changed ones (the prices of
+        // HairSalonTypeList, HairSalonColorList, HairSalonFaceList, HairSalonSkinColorList); HairSalonModifyResponse: `found`
+        // on success (what the salon tests), GAMEAPIRESULT_TOO_LOW_MONEY, or INVAILD_PARAMETER (a look the salon does not offer)
+        void HairSalonModify(BinaryInputStream request)
+        {
+            Character c = Character;
+            request.ReadByte();                        // always 1
+            int hairColor = request.ReadByte();
+            int skinColor = request.ReadByte();
+            int face = request.ReadShort();
+            request.ReadBool();                        // a makeup stone is used (none can be bought here)
+            int hairStyle = request.ReadShort();
+            int price = 0;
+            bool offered = SalonPrice("HairSalonTypeList", hairStyle, 0, ref price) & SalonPrice("HairSalonColorList", hairColor, 0, ref price)
+                & SalonPrice("HairSalonFaceList", face, -1, ref price) & SalonPrice("HairSalonSkinColorList", skinColor, 0, ref price);
+            ServerApiResult result = !offered ? ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER
+                : c.Money < price ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY : ServerApiResult.found;
+            if (result == ServerApiResult.found)
+            {
+                c.Money -= price;
+                if (hairStyle != 0) c.HairStyle = (byte)hairStyle;
+                if (hairColor != 0) c.HairColor = (byte)hairColor;
+                if (face != -1) c.Face = (byte)face;
+                if (skinColor != 0) c.SkinColor = (byte)skinColor;
+            }
+            m_Server.Log("[game] " + m_Name + " HAIR_SALON_MODIFY " + c.Name + " hair " + hairStyle + " colour " + hairColor + " face " + face + " skin " + skinColor + ": " + (int)result + " (" + price + " money)");
+            Send(PacketType.PACKET_TYPE_HAIR_SALON_MODIFY, so => so.WriteInt((int)result));
+        }
+
+        // adds the price of a changed look (its row of the salon table; `keep` changes nothing); false: the salon has no such look
+        bool SalonPrice(string table, int look, int keep, ref int price)
+        {
+            if (look == keep) return true;
+            JArray row = DatRow(table, look);
+            if (row == null) return false;
+            price += (int)row[4];
+            return true;
+        }
+
+        // ---- master data the answers read (ServerResources/dat/<table>.json) ----
+
+        // the rows of a table (none when it has no file)
+        JArray DatRows(string table)
+        {
+            string file = Path.Combine(m_Server.ResourceDir ?? string.Empty, "dat", table + ".json");
+            if (!File.Exists(file)) return new JArray();
+            return (JArray)JObject.Parse(File.ReadAllText(file))["rows"] ?? new JArray();
+        }
+
+        // the row of a table whose first column is key (null: none)
+        JArray DatRow(string table, int key)
+        {
+            foreach (JArray row in DatRows(table))
+            {
+                if (row[0].Type == JTokenType.Integer && (int)row[0] == key) return row;
+            }
+            return null;
+        }
+
+        // the first value of a Consts row, as an int (else the client's default)
+        int ConstInt(string name, int otherwise)
+        {
+            foreach (JArray row in DatRows("Consts"))
+            {
+                int value;
+                if ((string)row[0] == name && int.TryParse((string)row[1], out value)) return value;
+            }
+            return otherwise;
+        }
+    }
+}

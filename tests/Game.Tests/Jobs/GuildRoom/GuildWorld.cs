@@ -1,0 +1,81 @@
+using Game.Tests.Jobs.FieldBattle;
+using Game.Tests.Support;
+using GameServer;
+using UnityEngine;
+
+namespace Game.Tests.Jobs.GuildRoom
+{
+    // the guilds of the server stand-in (GuildBook) as the guild jobs find them
+    static class GuildWorld
+    {
+        // Bob (no. 900, another player) founded the guild "Lions", which recruits levels minLv..maxLv
+        public static Guild Recruiting(int minLv, int maxLv)
+        {
+            Guild guild = GuildBook.Of(FieldWorld.Server).Found("Lions", 900, "Bob");
+            guild.RecruitAmount = 10;
+            guild.RecruitMinLevel = (short)minLv;
+            guild.RecruitMaxLevel = (short)maxLv;
+            guild.RecruitMessage = "join us";
+            return guild;
+        }
+
+        // Alice belongs to the guild "Lions" that Bob (no. 900) founded: a new character cannot be accepted by another player
+        // here, so the test puts her in; lead: Bob has handed her the lead
+        public static Guild Belong(bool lead)
+        {
+            GuildBook book = GuildBook.Of(FieldWorld.Server);
+            Guild guild = book.Found("Lions", 900, "Bob");
+            guild.Members.Add(new GuildMember { No = PlayerController.inst.fieldPlayer.playerNo, Name = "Alice" });
+            if (lead) guild.LeaderNo = PlayerController.inst.fieldPlayer.playerNo;
+            return guild;
+        }
+
+        // the guilds a test made are gone
+        public static void Forget(params Guild[] guilds)
+        {
+            GuildBook book = GuildBook.Of(FieldWorld.Server);
+            foreach (Guild guild in guilds) book.Remove(guild);
+            book.Apply(PlayerController.inst.fieldPlayer.playerNo, 0);
+        }
+
+        // talks to the NPC with the talk key and reads its words to the end
+        public static void Talk(int npcNo)
+        {
+            FieldNpc.Talk(npcNo);
+            FieldNpc.ReadToTheEnd();
+        }
+
+        // back from a room's map to the town (field 1), as the game's map change does (the rooms have no portal of their own here)
+        public static void ReturnHome()
+        {
+            if (NetManager.inst.channelFieldNo == 1) return;
+            CommonApi.MapChange(1);
+            FieldWorld.Run(() => !NetManager.inst.isLogin, 10f);
+            FieldWorld.Run(() => NetManager.inst.isLogin && NetManager.inst.channelFieldNo == 1 && PlayerController.inst != null && !NetManager.inst.isLoginWorking, 30f);
+        }
+
+        // the NPC of that number in the field the player is in, or null
+        public static NPCController Npc(int npcNo)
+        {
+            foreach (NPCController npc in Object.FindObjectsOfType<NPCController>())
+                if (npc.NpcElement != null && npc.NpcElement.npcNo == npcNo) return npc;
+            return null;
+        }
+
+        // the windows the guild menu opens beside itself (the next menu would find them again)
+        public static readonly string[] GuildMenuWindows = { "GuildInfoWindow", "GuildStatusWindow", "GuildLevelUpInfoWindow", "GuildLevelUpWindow", "GuildStyleListDetailWindow" };
+
+        // destroys the windows a test left open, hidden ones too (which skips their closing, so the main UI is given back here)
+        public static void Close(params string[] names)
+        {
+            UIManager.MainUIVisible = true;
+            SceneManager.invalidGamePlay = false;
+            Transform root = GameObject.Find(GameConstants.UI_ROOT_PATH).transform;
+            for (int i = root.childCount - 1; i >= 0; i--)
+            {
+                GameObject go = root.GetChild(i).gameObject;
+                if (System.Array.IndexOf(names, go.name) >= 0) Object.DestroyImmediate(go);
+            }
+        }
+    }
+}
