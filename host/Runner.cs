@@ -11,12 +11,12 @@ namespace Host
 {
 	/// <summary>
 	/// The frame loop of the player, with the user's part of a scripted run: the steps to make, in order (a click on a named
-	/// object once it can be hit, a Talk to an NPC, a Typing into a named input), and the name to type when the game asks
+	/// object once it can be hit, a Talk to an NPC, a Typing into a named input, a Walk), and the name to type when the game asks
 	/// for a character's name.
 	/// </summary>
 	public class Runner
 	{
-		// the name or path of an object to click, a Talk or a Typing
+		// the name or path of an object to click, a Talk, a Typing or a Walk
 		public readonly Queue<object> clicks = new Queue<object>();
 		public string characterName;
 
@@ -25,6 +25,9 @@ namespace Host
 
 		// type text into the input (uGUI InputField or NGUI UIInput) of that name or path
 		public class Typing { public string name; public string text; }
+
+		// in the field, walk with the stick (its axes are the field's x and z) to the point x, z
+		public class Walk { public float x; public float z; }
 
 		// sign in through the platform SDK's "random" entry (a new account); the code shows that entry only in the Windows
 		// editor, so the host presses it when the entry panel shows
@@ -117,7 +120,7 @@ namespace Host
 					nameTyped = true;
 				}
 			}
-			if (clicks.Count > 0 && (clicks.Peek() is Talk ? Talking(((Talk)clicks.Peek()).npcNo) : Hit(clicks.Peek()))) clicks.Dequeue();
+			if (clicks.Count > 0 && (clicks.Peek() is Talk ? Talking(((Talk)clicks.Peek()).npcNo) : clicks.Peek() is Walk ? Walking((Walk)clicks.Peek()) : Hit(clicks.Peek()))) clicks.Dequeue();
 		}
 
 		// as a user would, click (or type into) the object once it has been there to hit for a moment
@@ -172,6 +175,19 @@ namespace Host
 			talkPhase++;
 			talkTime = Time.time;
 			return false;
+		}
+
+		// the stick held towards the point until the player stands within half a step of it
+		bool Walking(Walk walk)
+		{
+			if (PlayerController.inst == null || !TakesInput()) return false;
+			Vector3 way = new Vector3(walk.x, 0f, walk.z) - PlayerController.inst.transform.position;
+			way.y = 0f;
+			bool there = way.magnitude < 0.5f;
+			if (there) Log("walked to " + walk.x + "," + walk.z);
+			Input.SetAxis("Horizontal", there ? 0f : way.normalized.x);
+			Input.SetAxis("Vertical", there ? 0f : way.normalized.z);
+			return there;
 		}
 
 		// an object can be hit when it is active, none of its colliders is off, and the game takes input (no fade over the
