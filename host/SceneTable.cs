@@ -42,6 +42,11 @@ namespace Host
 			GameObject system = Root("GameSystem", typeof(GameSystem), typeof(TargetCameraWork));
 			UIRootWithCamera(system.transform);
 			GameObject myPlayer = Child(system.transform, "MyPlayer", typeof(CharacterController), typeof(PlayerController), typeof(PlayerCamera));
+			// the player's capsule as the code makes the other characters' (OPCManager.cs): its foot at the object's position
+			CharacterController capsule = myPlayer.GetComponent<CharacterController>();
+			capsule.height = 2.2f;
+			capsule.slopeLimit = 89f;
+			capsule.center = new Vector3(0f, 1.1f, 0f);
 			Parts.Linked(Child(system.transform, "ShortCutManager").AddComponent<ShortCutManager>());
 			Root("VoiceSoundManager");
 			GameObject mainCamera = Root("Main Camera", typeof(Camera), typeof(AudioListener));
@@ -52,7 +57,8 @@ namespace Host
 		{
 			Root("SceneTitle", typeof(SceneTitle));
 			// the title window, an NGUI panel under the scene's UI root; the buttons it looks up by name (the start button
-			// is the one a click starts the game with; the menu button holds the menu label)
+			// is the one a click starts the game with; the menu button holds the menu label; the account button starts the
+			// inheritance; the menu list holds the option button, which opens the settings)
 			GameObject window = Child(UIRootWithCamera(null).transform, "TitleWindow");
 			GameObject menuButton = Child(window.transform, "MenuButton", typeof(BoxCollider));
 			GameObject[] buttons = new GameObject[]
@@ -61,7 +67,11 @@ namespace Host
 				menuButton,
 				Child(window.transform, "MenuListL", typeof(TitleMenuListExec)),
 				Child(window.transform, "MenuListR", typeof(TitleMenuListExec)),
+				Child(window.transform, "AccountButton", typeof(BoxCollider)),
 			};
+			GameObject optionButton = Child(buttons[2].transform, "OptionButton", typeof(BoxCollider));
+			Child(optionButton.transform, "Label", typeof(UILabel));
+			Parts.Set(buttons[2].GetComponent<TitleMenuListExec>(), "m_Buttons", new GameObject[] { optionButton });
 			TitleWindowExec exec = window.AddComponent<TitleWindowExec>();
 			Parts.Set(exec, "m_Buttons", buttons);
 			Parts.Set(exec, "MenuLabel", Child(menuButton.transform, "Label", typeof(UILabel)).GetComponent<UILabel>());
@@ -75,9 +85,11 @@ namespace Host
 			Root("CharacterSelectWindowManager", typeof(CharacterSelectWindowManager));
 		}
 
+		// the scene's own UI root holds the creation window (CharacterCreateWindowManager.cs:102), which goes with the scene
 		static void SceneCharaMaking()
 		{
 			Parts.Linked(Root("CharacterCreateWindowManager").AddComponent<CharacterCreateWindowManager>());
+			UIRootWithCamera(null);
 		}
 
 		// the field's map comes from an asset bundle after the scene is loaded; the scene holds the camera that views it
