@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -88,6 +89,42 @@ namespace GameServer
                     });
                     break;
                 case PacketType.PACKET_TYPE_CHAT: Chat(request); break;
+                case PacketType.PACKET_TYPE_PUSH_NOTIFICATION_MESSAGE:
+                    {
+                        // PushNotificationMessageRequestPacket (message, friends, title): PushNotificationMessageResponsePacket
+                        // (no body); this server reaches no device, so the notice is only logged
+                        string message = request.ReadStdString(true);
+                        int count = request.ReadInt();
+                        var friends = new List<int>();
+                        for (int i = 0; i < count; i++)
+                        {
+                            friends.Add(request.ReadInt());
+                        }
+                        m_Server.Log("[game] " + m_Name + " push notice to " + string.Join(",", friends) + ": " + message);
+                        Send(type, so => { });
+                    }
+                    break;
+                case PacketType.PACKET_TYPE_BLACKLIST_CHANGE:
+                    {
+                        // BlackListChangeRequest (character, on the list or off): the character's black list changes;
+                        // BlackListChangeResponsePacket
+                        int target = request.ReadInt();
+                        bool enable = request.ReadBool();
+                        if (Character != null)
+                        {
+                            lock (Character.BlackList)
+                            {
+                                Character.BlackList.Remove(target);
+                                if (enable)
+                                {
+                                    Character.BlackList.Add(target);
+                                }
+                            }
+                        }
+                        Send(type, so => so.WriteInt((int)(Character != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
+                    }
+                    break;
+                case PacketType.PACKET_TYPE_MAP_NEAR_SESSION: NearCharacters(); break;
                 case PacketType.PARTY_CHARACTER_PROFILE_GET: ProfileGet(request); break;
                 case PacketType.PARTY_CHARACTER_PROFILE_SET: ProfileSet(request); break;
                 case PacketType.PACKET_TYPE_MAIL_GAIN_ITEM:
@@ -126,15 +163,16 @@ namespace GameServer
             }
         }
 
-        // BuyRequestPacket (item, amount): BuyResponsePacket. The price is the item's buy price in the served Items table;
-        // money that does not cover it is refused, else it is paid
+        // BuyRequestPacket (item, amount): BuyResponsePacket. The price is the item's buy price (Items.json); money that does
+        // not cover it is refused, else it is paid and the items go into the bag
         void BuyItem(BinaryInputStream request)
         {
             int itemNo = request.ReadInt();
             int amount = request.ReadInt();
-            long price = (long)ItemColumn(itemNo, "buy_price") * amount;
+            ItemRow row = ItemRows.Find(itemNo);
+            long price = row != null ? (long)row.BuyPrice * amount : 0;
             ServerApiResult result;
-            if (Character == null || amount <= 0)
+            if (Character == null || row == null || amount <= 0)
             {
                 result = ServerApiResult.BUY_COUNT_INVALID;
             }
@@ -145,6 +183,7 @@ namespace GameServer
             else
             {
                 Character.Money -= (int)price;
+                Character.Give(itemNo, amount);
                 result = ServerApiResult.BUY_SUCCESS;
             }
             m_Server.Log("[game] " + m_Name + " BUY_ITEM " + itemNo + " x" + amount + " for " + price + ": " + result);
@@ -175,18 +214,54 @@ namespace GameServer
             });
         }
 
-        // GameGachaDoRequest (gacha, set): GameGachaDoResponse. The gacha costs its cost item (GameGachas.json), which a
-        // character of this server never holds (it keeps no bag), so the draw is refused and nothing is given
+        // GameGachaDoRequest (gacha, set): GameGachaDoResponse. A draw costs the gacha's cost item (GameGachas.json: the cost
+        // amount, a set its set cost for its set count) from the bag; without enough of it the draw is refused, else each
+        // draw gives one of the gacha's items into the bag
         void GachaDo(BinaryInputStream request)
         {
             int gachaNo = request.ReadInt();
             bool set = request.ReadBool();
-            m_Server.Log("[game] " + m_Name + " GACHA_DO " + gachaNo + (set ? " (set)" : string.Empty) + ": no cost item held");
+            JArray gacha = TableRow("GameGachas", gachaNo);
+            int[] lineup;
+            Character c = Character;
+            var gained = new List<int>();
+            ServerApiResult result = ServerApiResult.ITEM_AMOUNT_SHORTAGE;
+            if (c != null && gacha != null && GachaLineups.TryGetValue(gachaNo, out lineup))
+            {
+                int cost = set ? (int)gacha[6] : (int)gacha[4];
+                int draws = set ? (int)gacha[5] : 1;
+                lock (c.Bag)
+                {
+                    List<BagItem> coins = c.Bag.FindAll(b => b.No == (int)gacha[3] && !b.Locked);
+                    if (coins.Sum(b => b.Count) >= cost)
+                    {
+                        foreach (BagItem coin in coins)
+                        {
+                            int taken = Math.Min(coin.Count, cost);
+                            c.Take(coin, taken);
+                            cost -= taken;
+                        }
+                        var random = new Random();
+                        for (int i = 0; i < draws; i++)
+                        {
+                            gained.Add(lineup[random.Next(lineup.Length)]);
+                            c.Give(gained[i], 1);
+                        }
+                        result = ServerApiResult.GAMEAPIRESULT_OK;
+                    }
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " GACHA_DO " + gachaNo + (set ? " (set)" : string.Empty) + ": " + result + " " + string.Join(",", gained));
             Send(PacketType.PACKET_TYPE_GACHA_DO, so =>
             {
-                so.WriteInt((int)ServerApiResult.ITEM_AMOUNT_SHORTAGE);
+                so.WriteInt((int)result);
                 so.WriteShort(0);                      // pets gained
-                so.WriteShort(0);                      // items gained
+                so.WriteShort(gained.Count);
+                foreach (int item in gained)
+                {
+                    so.WriteInt(item);
+                    so.WriteShort(1);
+                }
             });
         }
 
@@ -234,8 +309,34 @@ namespace GameServer
             }
         }
 
-        // GetCharacterProfileRequest (character): GetCharacterProfileRespons of a character of this account or of a player
-        // in the same field (the ones this server knows); no guild, no reincarnation
+        // NearCharacterInfoRequest: NearCharacterInfoResponse, the other players in the same field
+        void NearCharacters()
+        {
+            var near = new List<GameSession>();
+            if (Character != null && Seat != 0)
+            {
+                near.AddRange(m_Listener.InField(Character.FieldNo, this));
+            }
+            Send(PacketType.PACKET_TYPE_MAP_NEAR_SESSION, so =>
+            {
+                so.WriteShort(near.Count);
+                foreach (GameSession o in near)
+                {
+                    so.WriteStdString(o.Character.Name, false);
+                    so.WriteShort(o.Character.Level);
+                    so.WriteByte(o.Character.Job);
+                    so.WriteInt(o.Character.No);
+                    so.WriteByte(o.Seat & 0xFF);
+                }
+                foreach (GameSession o in near)
+                {
+                    so.WriteByte(o.Seat >> 8);
+                }
+            });
+        }
+
+        // GetCharacterProfileRequest (character): GetCharacterProfileRespons of a character of this account, of a player in
+        // the same field (the ones this server knows) or of a guild member, with its guild; no reincarnation
         void ProfileGet(BinaryInputStream request)
         {
             int characterNo = request.ReadInt();
@@ -252,28 +353,30 @@ namespace GameServer
                     }
                 }
             }
-            if (c == null)
+            GuildMember member = c == null ? Guilds.FindMember(characterNo) : null;
+            if (c == null && member == null)
             {
                 SendError(PacketType.PARTY_CHARACTER_PROFILE_GET, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
                 return;
             }
+            Guild guild = Guilds.GuildOf(characterNo);
             Send(PacketType.PARTY_CHARACTER_PROFILE_GET, so =>
             {
-                so.WriteInt(c.No);
-                so.WriteStdString(c.Name, false);
-                so.WriteByte(c.Job);
-                so.WriteShort(c.Level);
+                so.WriteInt(characterNo);
+                so.WriteStdString(c != null ? c.Name : member.Name, false);
+                so.WriteByte(c != null ? c.Job : member.Job);
+                so.WriteShort(c != null ? c.Level : member.Level);
                 so.WriteShort(1);                      // job level
-                so.WriteInt(0);                        // guild (none)
-                so.WriteStdString(string.Empty, false);
-                so.WriteShort(0);
-                so.WriteInt(0);                        // guild leader
-                so.WriteStdString(c.ProfileMessage, true);
+                so.WriteInt(guild != null ? guild.No : 0);
+                so.WriteStdString(guild != null ? guild.Name : string.Empty, false);
+                so.WriteShort(guild != null ? guild.Level : (short)0);
+                so.WriteInt(guild != null ? guild.LeaderNo : 0);
+                so.WriteStdString(c != null ? c.ProfileMessage : string.Empty, true);
                 so.WriteInt(0);                        // alliance
                 so.WriteInt(0);                        // reincarnations
                 so.WriteBool(false);                   // level limit released
                 so.WriteInt(0);                        // inspection index
-                so.WriteLongLong(new DateTimeOffset(account.Created).ToUnixTimeSeconds());
+                so.WriteLongLong(c != null ? new DateTimeOffset(account.Created).ToUnixTimeSeconds() : 0L);
             });
         }
 
@@ -289,32 +392,24 @@ namespace GameServer
             Send(PacketType.PARTY_CHARACTER_PROFILE_SET, so => so.WriteInt((int)(Character != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
         }
 
-        // a number of the item's row in the served dat Items.json (0 when there is no such row)
-        int ItemColumn(int itemNo, string column)
+        // the row of a served table (ServerResources/dat/<name>.json) whose first column is no (null when there is none)
+        JArray TableRow(string name, int no)
         {
-            JObject table = JObject.Parse(File.ReadAllText(Path.Combine(m_Server.ResourceDir, "dat", "Items.json")));
-            int index = 0;
-            foreach (var c in (JArray)table["columns"])
-            {
-                if (((string)c).Split(' ')[1] == column)
-                {
-                    break;
-                }
-                index++;
-            }
+            JObject table = JObject.Parse(File.ReadAllText(Path.Combine(m_Server.ResourceDir, "dat", name + ".json")));
             foreach (JArray row in (JArray)table["rows"])
             {
-                if ((int)row[0] == itemNo)
+                if ((int)row[0] == no)
                 {
-                    return (int)row[index];
+                    return row;
                 }
             }
-            return 0;
+            return null;
         }
     }
 
     public partial class Character
     {
         public string ProfileMessage = string.Empty;   // the introduction the profile shows (PARTY_CHARACTER_PROFILE_SET)
+        public readonly List<int> BlackList = new List<int>();   // the characters on its black list (BLACKLIST_CHANGE)
     }
 }
