@@ -132,11 +132,14 @@ namespace GameServer
         // the join tickets (stamina) of a defense battle
         const int DefenseStaminaMax = 3;
 
-        // SiegeGetAllianceGuildRequest (alliance): SiegeGetAllianceGuildResponse; an alliance is its making guild's number
-        // here and holds that guild alone (with its name from the guilds of this server), joined when it was made
+        // SiegeGetAllianceGuildRequest (alliance, 0 = the character's): SiegeGetAllianceGuildResponse; an alliance is its
+        // making guild's number here and holds that guild alone (with its name from the guilds of this server), joined
+        // when it was made
         void SiegeAllianceGuilds(BinaryInputStream request)
         {
             int alliance = request.ReadInt();
+            Guild own = GuildBook.Of(m_Server).GuildOf(Character.No);
+            if (alliance == 0 && own != null) alliance = own.No;
             Guild guild = m_Server.HasAlliance(alliance) ? GuildBook.Of(m_Server).Find(alliance) : null;
             Send(PacketType.PACKET_TYPE_SIEGE_GET_ALLIANCE_GUILD, so =>
             {

@@ -30,10 +30,12 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.StartsWith("02:5", dialog.transform.Find("WaitTimeValLabel").GetComponent<UILabel>().text);
                 Player.Click(dialog.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<LeagueMatchDialog>() == null, 10f));
+                FieldWorld.Run(() => false, 0.5f);
             }
             finally
             {
                 if (window != null) window.OnBackKey();
+                FieldWorld.Run(() => window == null, 2f);
                 FieldWorld.Leave();
             }
         }
