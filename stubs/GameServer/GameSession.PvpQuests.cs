@@ -122,6 +122,24 @@ namespace GameServer
                     if (force != 0 && Character.WvWForce != 0) Character.WvWForce = force;
                     Send(type, so => so.WriteInt((int)(Character.WvWForce != 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_FAIL)));
                     break;
+                case PacketType.PACKET_TYPE_WVW_GET_RANK_INFO:
+                    // WvWGetRankInfoResponsePacket: the character's WvW rank; this server holds no WvW battles, so nothing
+                    // is counted towards the next (players defeated, obelisks, cores, seconds played)
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteInt(Character.WvWRank);
+                        so.WriteInt(0); so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_WVW_REGISTER_RANK_INFO:
+                    // WvWRegisterRankRequestPacket (rank): WvWRegisterRankResponsePacket; the rank after the character's
+                    // own is taken (the counts it asks for are the client's to check: none are kept here)
+                    int rank = request.ReadInt();
+                    bool next = rank == Character.WvWRank + 1;
+                    if (next) Character.WvWRank = rank;
+                    Send(type, so => so.WriteInt((int)(next ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+                    break;
                 default: handled = false; break;
             }
         }
@@ -240,5 +258,8 @@ namespace GameServer
 
         // the force of the character's copy on the WvW world (0: not copied; 1 red, 2 blue, 3 green)
         public int WvWForce;
+
+        // the character's WvW rank (WvWRank.json; 1: none yet)
+        public int WvWRank = 1;
     }
 }

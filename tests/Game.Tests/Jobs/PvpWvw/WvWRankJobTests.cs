@@ -8,9 +8,10 @@ namespace Game.Tests.Jobs.PvpWvw
     [Collection("Field")]
     public class WvWRankJobTests
     {
-        // the WvW rank NPC lists the ranks, lets the next one be chosen and shows the player's progress towards it
+        // the WvW rank NPC lists the ranks, lets the next one be chosen and offers it once the player's counts reach its
+        // conditions (the test's answer: WvW battle counts, which a new character cannot have); its Yes registers the rank
         [Fact]
-        public void RankNpcShowsTheNextRankWithTheCountsTheServerSent()
+        public void RankNpcRegistersTheNextRankOnceTheCountsReachIt()
         {
             FieldWorld.Enter();
             int cores = 4;
@@ -39,9 +40,22 @@ namespace Game.Tests.Jobs.PvpWvw
                 cores = 5;
                 Player.Click(bars[0].gameObject);
                 Assert.True(FieldWorld.Run(() => getButton.is_enabled, 5f));
+
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(getButton.gameObject);
+                YesNoWindowWithMultiMessage ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoWindowWithMultiMessage>()) != null, 5f));
+                Player.Click(ask.YesButtonLabel.transform.parent.gameObject);
+                OKWindowWithMultiMessage done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null, 10f));
+                string registered = string.Format(StringTable.GetStringTable(StringTable.TableData.WVW_RANK_UPDATE_SUB_TITLE), "冒険者");
+                Assert.Equal(registered, done.transform.Find("Message").GetComponent<UILabel>().text);
+                Assert.NotEqual("冒険者", registered);
             }
             finally
             {
+                FieldWorld.Server.ClearAnswers();
+                foreach (var ok in Object.FindObjectsOfType<OKWindowWithMultiMessage>()) Object.Destroy(ok.gameObject);
                 if (window != null) window.OnBackKey();
                 FieldWorld.Leave();
             }
