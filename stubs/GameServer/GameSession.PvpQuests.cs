@@ -140,6 +140,22 @@ namespace GameServer
                     if (next) Character.WvWRank = rank;
                     Send(type, so => so.WriteInt((int)(next ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
                     break;
+                case PacketType.PACKET_TYPE_WVW_GET_AREA_INFO:
+                    // WvWGetAreaInfoResponse: the WvW fields and the force holding each; no force holds the field yet
+                    Send(type, so => { so.WriteShort(1); so.WriteInt(WvWFieldNo); so.WriteInt(0); so.WriteInt(0); });
+                    break;
+                case PacketType.PACKET_TYPE_WVW_GET_FORCE_INFO:
+                    // WvWGetforceInfoResponse: the three forces (1 red, 2 blue, 3 green); no battle has scored here
+                    Send(type, so =>
+                    {
+                        so.WriteShort(3);
+                        for (int f = 1; f <= 3; f++) { so.WriteInt(f); so.WriteInt(0); so.WriteInt(0); }
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_WVW_GET_FIELD_INFO:
+                    // WvWGetFieldInfoResponse: the WvW field with no players counted in its forces, and no objects damaged
+                    Send(type, so => { so.WriteInt(1); so.WriteInt(WvWFieldNo); so.WriteInt(0); so.WriteInt(0); so.WriteInt(0); });
+                    break;
                 default: handled = false; break;
             }
         }

@@ -7,7 +7,8 @@ namespace Game.Tests.Jobs.PvpWvw
     [Collection("Field")]
     public class WvWFieldJobTests
     {
-        // the WvW circumstances (HUD icon on the WvW field) show the forces' total points as bars against the leader
+        // the WvW circumstances (the HUD icon's action on the WvW world) show the forces' total points as bars against the
+        // leader (the test's answer: points other players' battles scored)
         [Fact]
         public void WvWCircumstancesShowTheForcesPointsTheServerSent()
         {
@@ -20,20 +21,22 @@ namespace Game.Tests.Jobs.PvpWvw
                 so.WriteInt(2); so.WriteInt(200); so.WriteInt(20);
                 so.WriteInt(3); so.WriteInt(100); so.WriteInt(30);
             });
-            bool closed = false;
             WvWMenu.ForceStatusWindow window = null;
             try
             {
-                new WvWMenu.UIClient().Start(() => closed = true);
+                MenuIconExec.IconClickAction(MenuIconDatas.IconKind.WvWCircumstances, true);
                 Transform panel = null;
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<WvWMenu.ForceStatusWindow>()) != null
                     && (panel = window.transform.Find("TotalStatusPanel")).Find("Red/Bar").localScale.x == 200f, 10f));
                 Assert.Equal(100f, panel.Find("Blue/Bar").localScale.x);
                 Assert.Equal(50f, panel.Find("Green/Bar").localScale.x);
-                Assert.False(closed);
+                // its close gives the HUD back
+                window.OnBackKey();
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
             }
             finally
             {
+                FieldWorld.Server.ClearAnswers();
                 if (window != null) Object.Destroy(window.gameObject);
                 FieldWorld.Leave();
             }
