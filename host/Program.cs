@@ -5,13 +5,15 @@ namespace Host
 {
 	/// <summary>
 	/// The start: reads the settings, points the game at the local servers, loads SceneStart and runs the frame loop.
-	///   dotnet run --project host -- [--settings FILE] [--server] [--seconds N] [--sign-in-random] [--click NAME]... [--talk N]... [--type NAME=TEXT]... [--walk X,Z]... [--name NAME]
+	///   dotnet run --project host -- [--settings FILE] [--server] [--seconds N] [--sign-in-random] [--click NAME]... [--talk N]... [--type NAME=TEXT]... [--walk X,Z]... [--debug-page NAME] [--click-gui TEXT]... [--name NAME]
 	/// --server: run the server stand-in (stubs/GameServer) in this process, on the settings' ports. --seconds: stop after
 	/// N seconds (game time; frames keep to the clock). --sign-in-random: sign in through the platform SDK's "random" entry.
 	/// --click: click the object of that name or path once it can be hit. --talk: in the field, walk up to NPC N of
 	/// ServerResources/dat/NPCs.json and press the talk key. --type: type TEXT into the input (uGUI InputField or NGUI
 	/// UIInput) of that name or path once it can be hit. --walk: in the field, walk with the stick to the point X,Z. Clicks,
-	/// talks, typings and walks run in the order given. --name: the name to type when the game asks for a character's name.
+	/// talks, typings and walks run in the order given. --debug-page: in the field, open the debug menu and draw the debug
+	/// page of that class (BankDebug, LeagueDebug, ...). --click-gui: press that page's button of that label. --name: the
+	/// name to type when the game asks for a character's name.
 	/// </summary>
 	public static class Program
 	{
@@ -32,6 +34,8 @@ namespace Host
 				case "--talk": runner.clicks.Enqueue(new Runner.Talk { npcNo = int.Parse(value) }); i++; break;
 				case "--type": runner.clicks.Enqueue(new Runner.Typing { name = value.Substring(0, value.IndexOf('=')), text = value.Substring(value.IndexOf('=') + 1) }); i++; break;
 				case "--walk": runner.clicks.Enqueue(new Runner.Walk { x = float.Parse(value.Split(',')[0], System.Globalization.CultureInfo.InvariantCulture), z = float.Parse(value.Split(',')[1], System.Globalization.CultureInfo.InvariantCulture) }); i++; break;
+				case "--debug-page": runner.clicks.Enqueue(new Runner.DebugPage { name = value }); i++; break;
+				case "--click-gui": runner.clicks.Enqueue(new Runner.GuiClick { text = value.Replace("\\n", "\n") }); i++; break;
 				case "--name": runner.characterName = value; i++; break;
 				case "--sign-in-random": runner.signInRandom = true; break;
 				case "--server": startServer = true; break;

@@ -29,6 +29,15 @@ namespace Host
 		// in the field, walk with the stick (its axes are the field's x and z) to the point x, z
 		public class Walk { public float x; public float z; }
 
+		// in the field, open the developer's debug menu (CommonApi.CreateDebugMenu) and draw the debug page of that class
+		// (its OnGUI_Draw) every frame from then on
+		public class DebugPage { public string name; }
+
+		// press the immediate-mode GUI button of that label (a debug page's)
+		public class GuiClick { public string text; }
+
+		static MonoBehaviour debugPage;
+
 		// sign in through the platform SDK's "random" entry (a new account); the code shows that entry only in the Windows
 		// editor, so the host presses it when the entry panel shows
 		public bool signInRandom;
@@ -120,7 +129,16 @@ namespace Host
 					nameTyped = true;
 				}
 			}
-			if (clicks.Count > 0 && (clicks.Peek() is Talk ? Talking(((Talk)clicks.Peek()).npcNo) : clicks.Peek() is Walk ? Walking((Walk)clicks.Peek()) : Hit(clicks.Peek()))) clicks.Dequeue();
+			if (debugPage != null) debugPage.GetType().GetMethod("OnGUI_Draw")?.Invoke(debugPage, new object[] { Screen.width / 2f, 120f, 8f, 60f, 40f });
+			if (clicks.Count > 0 && clicks.Peek() is GuiClick) Player.ClickGUI(((GuiClick)clicks.Dequeue()).text);
+			if (clicks.Count > 0 && clicks.Peek() is DebugPage && PlayerController.inst != null && TakesInput())
+			{
+				string page = ((DebugPage)clicks.Dequeue()).name;
+				Log("debug menu, page " + page);
+				CommonApi.CreateDebugMenu();
+				debugPage = (MonoBehaviour)new GameObject(page).AddComponent(typeof(CommonApi).Assembly.GetType(page));
+			}
+			if (clicks.Count > 0 && !(clicks.Peek() is DebugPage || clicks.Peek() is GuiClick) && (clicks.Peek() is Talk ? Talking(((Talk)clicks.Peek()).npcNo) : clicks.Peek() is Walk ? Walking((Walk)clicks.Peek()) : Hit(clicks.Peek()))) clicks.Dequeue();
 		}
 
 		// as a user would, click (or type into) the object once it has been there to hit for a moment

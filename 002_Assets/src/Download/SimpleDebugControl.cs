@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 public class SimpleDebugControl : UiPanelControl {
 	private void Start()
 	{
-		string[] IGNORE_METHOD = new string[] { "Start", "Update", "Awake", "Finalize", "obj_address", "MemberwiseClone" };
+		string[] IGNORE_METHOD = new string[] { "Start", "Update", "Awake", "Finalize", "obj_address", "MemberwiseClone", "OnChildClick" };
 
 		int c = 0;
 		MethodInfo[] a = GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);

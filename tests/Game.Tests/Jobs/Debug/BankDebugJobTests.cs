@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Support;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -8,6 +9,7 @@ namespace Game.Tests.Jobs.Debug
     [Collection("Field")]
     public class BankDebugJobTests
     {
+        // the gold warehouse's answers are the test's until the server stand-in answers BANK_GET_STATUS / BANK_DEPOSIT
         [Fact]
         public void BankDebugPageDepositsTheAmountSetWithItsButtonsAndLogsTheNewBalance()
         {
@@ -24,19 +26,23 @@ namespace Game.Tests.Jobs.Debug
             {
                 so.WriteLongLong(balance);
             });
-            var page = new GameObject("BankDebug").AddComponent<BankDebug>();
+            // the host's --debug-page draws the page in the field; --click-gui presses its buttons
+            var runner = new Runner();
+            runner.clicks.Enqueue(new Runner.DebugPage { name = "BankDebug" });
+            foreach (string button in new[] { ">", "振込金額+10", "振込金額+1", "ゴールド保管庫\n振り込み通信\n(11)" })
+                runner.clicks.Enqueue(new Runner.GuiClick { text = button });
             try
             {
-                // the developer menu draws the page each GUI pass; the user presses its buttons
-                foreach (string button in new[] { ">", "振込金額+10", "振込金額+1", "ゴールド保管庫\n振り込み通信\n(11)" })
-                {
-                    Player.ClickGUI(button);
-                    page.OnGUI_Draw(480f, 120f, 8f, 60f, 40f);
-                }
-                Assert.True(FieldWorld.Run(() => GameSystem.inst.chatDatas.allLogDatas.Any(e => e.message.Contains("money=1,011")), 10f));
+                Assert.True(runner.Run(() => GameSystem.inst.chatDatas.allLogDatas.Any(e => e.message.Contains("money=1,011")), 10f));
                 Assert.Equal(11, deposited);
             }
-            finally { Object.Destroy(page.gameObject); FieldWorld.Leave(); }
+            finally
+            {
+                Object.Destroy(GameObject.Find("BankDebug"));
+                Object.Destroy(Object.FindObjectOfType<SimpleDebugControl>().gameObject);
+                FieldWorld.Server.ClearAnswers();
+                FieldWorld.Leave();
+            }
         }
     }
 }
