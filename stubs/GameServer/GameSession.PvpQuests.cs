@@ -156,8 +156,64 @@ namespace GameServer
                     // WvWGetFieldInfoResponse: the WvW field with no players counted in its forces, and no objects damaged
                     Send(type, so => { so.WriteInt(1); so.WriteInt(WvWFieldNo); so.WriteInt(0); so.WriteInt(0); so.WriteInt(0); });
                     break;
+                case PacketType.PACKET_TYPE_QUEST_FINISH: QuestFinish(request); break;
                 default: handled = false; break;
             }
+        }
+
+        partial void CommandPvpQuests(string command, string args, ref bool handled)
+        {
+            if (handled)
+            {
+                return;
+            }
+            handled = true;
+            switch (command)
+            {
+                case "QuestOrderAccept":
+                case "QuestOrderStop":
+                    // quest, cache update: the character takes the quest (Quests.json) it has not taken or cleared, or
+                    // gives it up; the result alone
+                    int quest = int.Parse(args.Split(' ')[0]);
+                    bool known = m_Server.Table("Quests").Find(r => (int)r["quest_id"] == quest) != null;
+                    bool ok = command == "QuestOrderAccept"
+                        ? known && !Character.AcceptedQuests.Contains(quest) && !Character.ClearedQuests.Contains(quest)
+                        : Character.AcceptedQuests.Contains(quest);
+                    if (ok && command == "QuestOrderAccept") Character.AcceptedQuests.Add(quest);
+                    if (ok && command == "QuestOrderStop") Character.AcceptedQuests.Remove(quest);
+                    SendCommand(command, ((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)).ToString());
+                    break;
+                default:
+                    handled = false;
+                    break;
+            }
+        }
+
+        // QuestFinishRequest (quest, items handed in, open item, campaign): QuestFinishResponse; a quest the character
+        // took is cleared and its least rewards (Quests.json reward_min_exp / jexp / money) given; no item is handed out
+        void QuestFinish(BinaryInputStream request)
+        {
+            int quest = request.ReadInt();
+            var row = m_Server.Table("Quests").Find(r => (int)r["quest_id"] == quest);
+            bool ok = row != null && Character.AcceptedQuests.Remove(quest);
+            if (ok)
+            {
+                Character.ClearedQuests.Add(quest);
+                Character.Money += (int)row["reward_min_money"];
+            }
+            Send(PacketType.PACKET_TYPE_QUEST_FINISH, so =>
+            {
+                so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER));
+                so.WriteBool(ok);
+                if (!ok) return;
+                so.WriteInt((int)row["reward_min_exp"]);
+                so.WriteInt((int)row["reward_min_jexp"]);
+                so.WriteInt((int)row["reward_min_money"]);
+                for (int i = 0; i < 3; i++) so.WriteBool(false);          // reward items got
+                for (int i = 0; i < 3; i++) so.WriteLongLong(0);          // their unique numbers
+                for (int i = 0; i < 3; i++) so.WriteBool(false);          // sent to the bag
+                so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);           // campaign's extra exp, job exp, money
+            });
         }
 
         // the field of the WvW world (Fields.json) the copy enters
@@ -274,6 +330,11 @@ namespace GameServer
 
         // the force of the character's copy on the WvW world (0: not copied; 1 red, 2 blue, 3 green)
         public int WvWForce;
+
+        // the quests the character took (QuestOrderAccept) and those it cleared (QUEST_FINISH), read by QUEST_ACCEPT_LIST and
+        // QUEST_CLEAR_LIST
+        public readonly List<int> AcceptedQuests = new List<int>();
+        public readonly List<int> ClearedQuests = new List<int>();
 
         // the character's WvW rank (WvWRank.json; 1: none yet)
         public int WvWRank = 1;

@@ -21,7 +21,7 @@ namespace Game.Tests.Jobs.QuestsEvents
             {
                 so.WriteInt(16);        // success
                 so.WriteShort(2);
-                so.WriteInt(1001);      // "Slimes in the meadow" (Quests)
+                so.WriteInt(1001);      // "スライム退治" (Quests)
                 so.WriteInt(9999);      // no such quest: not listed
             });
             try
@@ -47,7 +47,7 @@ namespace Game.Tests.Jobs.QuestsEvents
             QuestAnswers.Basics();
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, (rq, so) =>
             {
-                so.WriteInt(16); so.WriteShort(1); so.WriteInt(1001);   // "Slimes in the meadow", genre "Meadow"
+                so.WriteInt(16); so.WriteShort(1); so.WriteInt(1001);   // "スライム退治", genre "はじまりの町"
             });
             try
             {
@@ -58,7 +58,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 QuestBar[] bars = null;
                 Assert.True(FieldWorld.Run(() => (bars = QuestListMenu.instance.GetComponentsInChildren<QuestBar>(true)).Length == 1
                     && bars[0].ListMenuItem.OrderCategory == QuestUtilInfo.OrderCategory.CLEAR_ORDER, 5f));
-                Assert.Equal("Meadow", bars[0].ListMenuItem.Title);
+                Assert.Equal("はじまりの町", bars[0].ListMenuItem.Title);
             }
             finally
             {
