@@ -157,6 +157,7 @@ namespace GameServer
                     Send(type, so => { so.WriteInt(1); so.WriteInt(WvWFieldNo); so.WriteInt(0); so.WriteInt(0); so.WriteInt(0); });
                     break;
                 case PacketType.PACKET_TYPE_QUEST_FINISH: QuestFinish(request); break;
+                case PacketType.PACKET_TYPE_QUEST_RANDOM_AUTO_ACCEPT: QuestRandomAutoAccept(request); break;
                 default: handled = false; break;
             }
         }
@@ -187,6 +188,35 @@ namespace GameServer
                     handled = false;
                     break;
             }
+        }
+
+        // QuestRandomAutoAcceptRequest (trigger quest, cache update): QuestRandomAutoAcceptResponse; the quests the Consts
+        // rows QuestRandomAutoAccept (trigger, next ..., count) give for a trigger the character cleared are taken (those it
+        // has not taken or cleared yet), none otherwise
+        void QuestRandomAutoAccept(BinaryInputStream request)
+        {
+            int trigger = request.ReadInt();
+            var accepted = new List<int>();
+            if (Character.ClearedQuests.Contains(trigger))
+            {
+                foreach (var row in m_Server.Table("Consts"))
+                {
+                    int next;
+                    if ((string)row["const_name"] == "QuestRandomAutoAccept" && (string)row["value0"] == trigger.ToString()
+                        && int.TryParse((string)row["value1"], out next)
+                        && !Character.AcceptedQuests.Contains(next) && !Character.ClearedQuests.Contains(next))
+                    {
+                        Character.AcceptedQuests.Add(next);
+                        accepted.Add(next);
+                    }
+                }
+            }
+            Send(PacketType.PACKET_TYPE_QUEST_RANDOM_AUTO_ACCEPT, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteInt(accepted.Count);
+                foreach (int quest in accepted) so.WriteInt(quest);
+            });
         }
 
         // QuestFinishRequest (quest, items handed in, open item, campaign): QuestFinishResponse; a quest the character

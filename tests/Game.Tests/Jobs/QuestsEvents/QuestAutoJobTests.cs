@@ -8,11 +8,11 @@ namespace Game.Tests.Jobs.QuestsEvents
     [Collection("Field")]
     public class QuestAutoJobTests
     {
+        // (the test's answers: a cleared trigger quest and the server's random pick among its next quests)
         [Fact]
         public void TalkingToAQuestNpcAutoAcceptsTheNextQuestOfAClearedTriggerQuest()
         {
             FieldWorld.Enter();
-            QuestAnswers.Basics();
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, (rq, so) =>
             {
                 so.WriteInt(16); so.WriteShort(1); so.WriteInt(1001);
@@ -35,6 +35,7 @@ namespace Game.Tests.Jobs.QuestsEvents
             }
             finally
             {
+                FieldWorld.Server.ClearAnswers();
                 foreach (OkWindowExec w in Object.FindObjectsOfType<OkWindowExec>()) Object.Destroy(w.gameObject);
                 if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
                 FieldWorld.Leave();

@@ -16,7 +16,6 @@ namespace Game.Tests.Jobs.QuestsEvents
         public void QuestMenuOpensFromTheMenuCountingTheQuestsTheServerListsAsCleared()
         {
             FieldWorld.Enter();
-            QuestAnswers.Basics();
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, (rq, so) =>
             {
                 so.WriteInt(16);        // success
@@ -34,6 +33,7 @@ namespace Game.Tests.Jobs.QuestsEvents
             }
             finally
             {
+                FieldWorld.Server.ClearAnswers();
                 // closed as its close button does (the menu's own destroy leaves the quest list and the hidden HUD)
                 if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
                 FieldWorld.Leave();
@@ -44,7 +44,6 @@ namespace Game.Tests.Jobs.QuestsEvents
         public void ChoosingTheClearedCategoryListsTheGenresOfTheClearedQuests()
         {
             FieldWorld.Enter();
-            QuestAnswers.Basics();
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, (rq, so) =>
             {
                 so.WriteInt(16); so.WriteShort(1); so.WriteInt(1001);   // "スライム退治", genre "はじまりの町"
@@ -62,6 +61,7 @@ namespace Game.Tests.Jobs.QuestsEvents
             }
             finally
             {
+                FieldWorld.Server.ClearAnswers();
                 // closed as its close button does (the menu's own destroy leaves the quest list and the hidden HUD)
                 if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
                 FieldWorld.Leave();
