@@ -158,8 +158,81 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_QUEST_FINISH: QuestFinish(request); break;
                 case PacketType.PACKET_TYPE_QUEST_RANDOM_AUTO_ACCEPT: QuestRandomAutoAccept(request); break;
+                case PacketType.PACKET_TYPE_ACHIEVE_STATUS_LIST:
+                    // AchieveStatusListResponsePacket: the progress towards the achievements; this server counts none
+                    Send(type, so => so.WriteShort(0));
+                    break;
+                case PacketType.PACKET_TYPE_ACHIEVE_GAIN_ALL:
+                    // AchieveGainAllResponsePacket: no achievement is cleared here, so nothing is gained: no items, money,
+                    // exp, job exp, coins, tickets, kp; the bag; no item failed; no stamps
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteByte(0);
+                        for (int i = 0; i < 6; i++) so.WriteInt(0);
+                        so.WriteByte((int)InventoryType.BAG); so.WriteInt(0);
+                        so.WriteByte(0);
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST: CampaignList(request); break;
+                case PacketType.PACKET_TYPE_APPLY_CAMPAIGN:
+                    // ApplyCampaignRequestPacket (campaign): ApplyCampaignResponsePacket OK once for a campaign of
+                    // Campaign.json held now
+                    int campaign = request.ReadInt();
+                    bool held = m_Server.Table("Campaign").Exists(r => (int)r["id"] == campaign && Held(r, "startDate", "endDate"));
+                    bool applies = held && Character.AppliedCampaigns.Add(campaign);
+                    Send(type, so => so.WriteInt((int)(applies ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+                    break;
+                case PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_LIST: VirtualCurrencyList(request); break;
+                case PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_REGISTERED_ADDRESS:
+                    // RegisteredAddressVirtualCurrencyResponsePacket: the character has registered no address
+                    Send(type, so => { so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteStdString("", true); });
+                    break;
                 default: handled = false; break;
             }
+        }
+
+        // a row's period (dates "yyyy/MM/dd") holds today
+        static bool Held(Dictionary<string, Newtonsoft.Json.Linq.JToken> row, string start, string end)
+        {
+            string today = DateTime.Now.ToString("yyyy/MM/dd");
+            return string.CompareOrdinal((string)row[start], today) <= 0 && string.CompareOrdinal(today, (string)row[end]) <= 0;
+        }
+
+        // GetCampaignListRequestPacket (shop): GetCampaignListResponsePacket, the campaigns of Campaign.json held now for the
+        // shop, each with whether the character applied
+        void CampaignList(BinaryInputStream request)
+        {
+            int shop = request.ReadInt();
+            var rows = m_Server.Table("Campaign").FindAll(r => (int)r["shopNo"] == shop && Held(r, "startDate", "endDate"));
+            Send(PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST, so =>
+            {
+                so.WriteShort(rows.Count);
+                foreach (var r in rows)
+                {
+                    so.WriteInt((int)r["id"]);
+                    so.WriteBool(Character.AppliedCampaigns.Contains((int)r["id"]));
+                }
+            });
+        }
+
+        // GetVirtualCurrencyListRequestPacket (shop): GetVirtualCurrencyListResponsePacket, the unit campaigns of
+        // VirtualCurrencyEvent.json held now for the shop; nobody has applied yet
+        void VirtualCurrencyList(BinaryInputStream request)
+        {
+            int shop = request.ReadInt();
+            var rows = m_Server.Table("VirtualCurrencyEvent").FindAll(r => (int)r["shopNo"] == shop && Held(r, "startDate", "endDate"));
+            Send(PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_LIST, so =>
+            {
+                so.WriteInt(rows.Count);
+                foreach (var r in rows)
+                {
+                    so.WriteInt((int)r["id"]);
+                    so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);   // account, character, applications
+                    so.WriteStdString((string)r["startDate"], true);
+                    so.WriteStdString((string)r["endDate"], true);
+                }
+            });
         }
 
         partial void CommandPvpQuests(string command, string args, ref bool handled)
@@ -365,6 +438,9 @@ namespace GameServer
         // QUEST_CLEAR_LIST
         public readonly List<int> AcceptedQuests = new List<int>();
         public readonly List<int> ClearedQuests = new List<int>();
+
+        // the campaigns (Campaign.json) the character applied to
+        public readonly HashSet<int> AppliedCampaigns = new HashSet<int>();
 
         // the character's WvW rank (WvWRank.json; 1: none yet)
         public int WvWRank = 1;

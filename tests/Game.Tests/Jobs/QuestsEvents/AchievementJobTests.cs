@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Jobs.QuestsEvents
 {
+    // the achievements cleared and their progress are the tests' answers: this server counts none
     [Collection("Field")]
     public class AchievementJobTests
     {
@@ -22,7 +23,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 so.WriteByte(0);
                 so.WriteByte(0);
                 so.WriteShort(1);
-                so.WriteInt(2); so.WriteBool(false);   // "First steps" cleared, its reward not gained yet
+                so.WriteInt(2); so.WriteBool(false);   // "はじめの一歩" cleared, its reward not gained yet
                 so.WriteBool(false);
             });
             try
@@ -31,9 +32,9 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.NotNull(window);
                 AchievementCategoryBar[] bars = null;
                 Assert.True(FieldWorld.Run(() => (bars = window.GetComponentsInChildren<AchievementCategoryBar>(true)).Length == 2, 10f));
-                Assert.Equal(new[] { "Travel", "Battle" }, bars.Select(b => b.CategoryName).ToArray());
+                Assert.Equal(new[] { "冒険", "戦闘" }, bars.Select(b => b.CategoryName).ToArray());
             }
-            finally { FieldWorld.Leave(); }
+            finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
         }
 
         // hidden achievements show once cleared (never for staff-only ones), ended ones only while a reward waits,
@@ -56,12 +57,12 @@ namespace Game.Tests.Jobs.QuestsEvents
             try
             {
                 FieldWorld.Open(MainMenuExec.UIManagerKind.ACHIEVE);
-                Assert.True(FieldWorld.Run(() => AchievementManager.m_inst.GetAchievementInfoList("Travel") != null, 10f));
-                Assert.Equal(new[] { 2, 4 }, AchievementManager.m_inst.GetAchievementInfoList("Travel").Select(a => a.element.achive_no).ToArray());
-                Assert.Equal(new[] { 1 }, AchievementManager.m_inst.GetAchievementInfoList("Battle").Select(a => a.element.achive_no).ToArray());
-                Assert.Null(AchievementManager.m_inst.GetAchievementInfoList("Secret"));
+                Assert.True(FieldWorld.Run(() => AchievementManager.m_inst.GetAchievementInfoList("冒険") != null, 10f));
+                Assert.Equal(new[] { 2, 4 }, AchievementManager.m_inst.GetAchievementInfoList("冒険").Select(a => a.element.achive_no).ToArray());
+                Assert.Equal(new[] { 1 }, AchievementManager.m_inst.GetAchievementInfoList("戦闘").Select(a => a.element.achive_no).ToArray());
+                Assert.Null(AchievementManager.m_inst.GetAchievementInfoList("秘密"));
             }
-            finally { FieldWorld.Leave(); }
+            finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
         }
 
         [Fact]
@@ -104,9 +105,9 @@ namespace Game.Tests.Jobs.QuestsEvents
                 // the list is read again: nothing waits, so the categories stand in master-data order and the button is off
                 Assert.True(FieldWorld.Run(() => window.activeSelf && !window.transform.Find("GetButton").GetComponent<BoxCollider>().enabled, 10f));
                 bars = window.GetComponentsInChildren<AchievementCategoryBar>(true);
-                Assert.Equal(new[] { "Battle", "Travel" }, bars.Select(b => b.CategoryName).ToArray());
+                Assert.Equal(new[] { "戦闘", "冒険" }, bars.Select(b => b.CategoryName).ToArray());
             }
-            finally { FieldWorld.Leave(); }
+            finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
         }
 
         // another player's achievements (the friend profile's button): a hidden one shows only if we cleared it too,
@@ -134,9 +135,9 @@ namespace Game.Tests.Jobs.QuestsEvents
                 AchievementCategoryBar[] bars = null;
                 Assert.True(FieldWorld.Run(() => (bars = menu.GetComponentsInChildren<AchievementCategoryBar>(true)).Length > 0, 10f));
                 Assert.Contains(2002, asked);
-                Assert.Equal(new[] { "Battle", "Secret" }, bars.Select(b => b.CategoryName).OrderBy(n => n).ToArray());
+                Assert.Equal(new[] { "戦闘", "秘密" }, bars.Select(b => b.CategoryName).OrderBy(n => n).ToArray());
             }
-            finally { Object.Destroy(menu.gameObject); UIManager.MainUIVisible = true; FieldWorld.Leave(); }
+            finally { FieldWorld.Server.ClearAnswers(); Object.Destroy(menu.gameObject); UIManager.MainUIVisible = true; FieldWorld.Leave(); }
         }
     }
 }
