@@ -158,6 +158,11 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_QUEST_FINISH: QuestFinish(request); break;
                 case PacketType.PACKET_TYPE_QUEST_RANDOM_AUTO_ACCEPT: QuestRandomAutoAccept(request); break;
+                case PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO:
+                    // EverydayLoginGetInfo: the logins in a row and in all, and the bonuses gained of each; this server
+                    // counts the day of the login only: one of each
+                    Send(type, so => { so.WriteInt(1); so.WriteInt(1); so.WriteInt(1); so.WriteInt(1); });
+                    break;
                 case PacketType.PACKET_TYPE_ACHIEVE_STATUS_LIST:
                     // AchieveStatusListResponsePacket: the progress towards the achievements; this server counts none
                     Send(type, so => so.WriteShort(0));

@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Jobs.QuestsEvents
 {
+    // the days of login are the tests' answers: a new account has logged in on one day only
     [Collection("Field")]
     public class LoginBonusJobTests
     {
@@ -35,7 +36,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.True(FieldWorld.Run(() => window.transform.Find("m_LoginContinueRootObj").gameObject.activeSelf, 2f));
                 Assert.False(window.transform.Find("m_LoginTotalRootObj").gameObject.activeSelf);
             }
-            finally { FieldWorld.Leave(); }
+            finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
         }
 
         // LoginBonuss: day 40 is the final day; day 3 gives 500 coins, 800 from the second cycle on
@@ -57,7 +58,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.Equal(41, chips[0].Day);
                 Assert.Equal("800", chips[2].transform.Find("m_CountLabel").GetComponent<UILabel>().text);
             }
-            finally { FieldWorld.Leave(); }
+            finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
         }
 
         // what the login does once in the field (NetManager): a daily bonus to receive puts the login bonus icon on the
@@ -88,6 +89,7 @@ namespace Game.Tests.Jobs.QuestsEvents
             }
             finally
             {
+                FieldWorld.Server.ClearAnswers();
                 MenuIconExec.DeleteIcon(MenuIconDatas.IconKind.LoginBonus);
                 GameSystem.inst.loginBonusReceive.ClearLoginBonusInfo();
                 FieldWorld.Leave();
