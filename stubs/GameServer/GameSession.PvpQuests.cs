@@ -158,6 +158,11 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_QUEST_FINISH: QuestFinish(request); break;
                 case PacketType.PACKET_TYPE_QUEST_RANDOM_AUTO_ACCEPT: QuestRandomAutoAccept(request); break;
+                case PacketType.PACKET_TYPE_MISSION_TOTAL_RANKING:
+                    // MissionTotalRankingRequest (mission): MissionTotalRankingResponsePacket, the solo ranking with
+                    // nobody in it (no mission is played here)
+                    Send(type, so => { so.WriteByte(1); so.WriteShort(0); });
+                    break;
                 case PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO:
                     // EverydayLoginGetInfo: the logins in a row and in all, and the bonuses gained of each; this server
                     // counts the day of the login only: one of each

@@ -3,7 +3,8 @@ using Xunit;
 
 namespace Game.Tests.Jobs.QuestsEvents
 {
-    // the mission ranking has no window in the first commit: the job is its CommonApi calls, run from the field
+    // the mission ranking has no window in the first commit: the job is its CommonApi calls, run from the field (the
+    // test's answer: other players' ranks)
     [Collection("Field")]
     public class MissionJobTests
     {
@@ -21,12 +22,16 @@ namespace Game.Tests.Jobs.QuestsEvents
                 so.WriteInt(75250); so.WriteByte(1); so.WriteShort(17); so.WriteInt(1002); so.WriteStdString("Carol", false);
             });
             MissionTotalRankingSingle[] ranking = null;
-            CommonApi.MissionGetTotalSingleRankingStart(r => ranking = r, 5);
-            Assert.True(FieldWorld.Run(() => ranking != null, 10f));
-            Assert.Equal(5, askedMission);
-            Assert.Equal(new[] { "Bob", "Carol" }, System.Array.ConvertAll(ranking, r => r.name));
-            Assert.Equal(new[] { 61500, 75250 }, System.Array.ConvertAll(ranking, r => r.time_score));
-            Assert.Equal(42, ranking[0].level);
+            try
+            {
+                CommonApi.MissionGetTotalSingleRankingStart(r => ranking = r, 5);
+                Assert.True(FieldWorld.Run(() => ranking != null, 10f));
+                Assert.Equal(5, askedMission);
+                Assert.Equal(new[] { "Bob", "Carol" }, System.Array.ConvertAll(ranking, r => r.name));
+                Assert.Equal(new[] { 61500, 75250 }, System.Array.ConvertAll(ranking, r => r.time_score));
+                Assert.Equal(42, ranking[0].level);
+            }
+            finally { FieldWorld.Server.ClearAnswers(); }
         }
     }
 }

@@ -3,7 +3,8 @@ using Xunit;
 
 namespace Game.Tests.Jobs.QuestsEvents
 {
-    // the total-point ranking event has no window in the first commit: the job is its CommonApi room calls
+    // the total-point ranking event has no window in the first commit: the job is its CommonApi room calls (the test's
+    // answer: a room other players opened)
     [Collection("Field")]
     public class TotalPointJobTests
     {
@@ -19,18 +20,22 @@ namespace Game.Tests.Jobs.QuestsEvents
                 so.WriteLongLong(0L);
                 so.WriteShort(1);
                 so.WriteLongLong(77001L); so.WriteInt(1); so.WriteInt(5); so.WriteInt(8); so.WriteInt(600); so.WriteInt(60);
-                so.WriteStdString("Point rush", true); so.WriteInt(3); so.WriteBool(false);
+                so.WriteStdString("ポイントラッシュ", true); so.WriteInt(3); so.WriteBool(false);
                 so.WriteInt((int)FieldVsRule.TotalPointRanking); so.WriteInt(0);
             });
             PvpRoomInfo[] rooms = null;
-            CommonApi.TotalPointRankingEventListRoomStart((uid, infoS) => rooms = infoS, 1);
-            Assert.True(FieldWorld.Run(() => rooms != null, 10f));
-            Assert.Equal(1, organize);
-            Assert.Equal((int)PvpRoomMode.TotalPointRanking, mode);
-            Assert.Single(rooms);
-            Assert.Equal(77001L, rooms[0].room_uid);
-            Assert.Equal("Point rush", rooms[0].comment);
-            Assert.Equal(3, rooms[0].current_join);
+            try
+            {
+                CommonApi.TotalPointRankingEventListRoomStart((uid, infoS) => rooms = infoS, 1);
+                Assert.True(FieldWorld.Run(() => rooms != null, 10f));
+                Assert.Equal(1, organize);
+                Assert.Equal((int)PvpRoomMode.TotalPointRanking, mode);
+                Assert.Single(rooms);
+                Assert.Equal(77001L, rooms[0].room_uid);
+                Assert.Equal("ポイントラッシュ", rooms[0].comment);
+                Assert.Equal(3, rooms[0].current_join);
+            }
+            finally { FieldWorld.Server.ClearAnswers(); }
         }
     }
 }
