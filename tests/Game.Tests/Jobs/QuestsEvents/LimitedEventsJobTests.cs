@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Game.Tests.Jobs.QuestsEvents
 {
+    // the guild battle's scores and results are the tests' answers: the teams' battles are other players'
     [Collection("Field")]
     public class LimitedEventsJobTests
     {
@@ -32,6 +33,7 @@ namespace Game.Tests.Jobs.QuestsEvents
             }
             finally
             {
+                FieldWorld.Server.ClearAnswers();
                 var timer = Object.FindObjectOfType<AsfGuildBattle.TimerUI>();
                 if (timer != null) Object.Destroy(timer.gameObject);
                 Object.Destroy(controller.gameObject);
@@ -51,11 +53,11 @@ namespace Game.Tests.Jobs.QuestsEvents
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_RESULT, PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_RESULT, (rq, so) =>
             {
                 so.WriteInt(2);
-                so.WriteInt(1); so.WriteInt(11); so.WriteStdString("Red Wolves"); so.WriteInt(20);
-                so.WriteInt(1); so.WriteInt(11); so.WriteStdString("Red Wolves"); so.WriteInt(20);
-                so.WriteInt(2); so.WriteInt(12); so.WriteStdString("Blue Lions"); so.WriteInt(7);
-                so.WriteInt(1); so.WriteInt(12); so.WriteStdString("Blue Lions"); so.WriteInt(7);
-                so.WriteInt(12); so.WriteInt(2); so.WriteInt(7); so.WriteStdString("Blue Lions");   // our team
+                so.WriteInt(1); so.WriteInt(11); so.WriteStdString("赤の狼"); so.WriteInt(20);
+                so.WriteInt(1); so.WriteInt(11); so.WriteStdString("赤の狼"); so.WriteInt(20);
+                so.WriteInt(2); so.WriteInt(12); so.WriteStdString("青の獅子"); so.WriteInt(7);
+                so.WriteInt(1); so.WriteInt(12); so.WriteStdString("青の獅子"); so.WriteInt(7);
+                so.WriteInt(12); so.WriteInt(2); so.WriteInt(7); so.WriteStdString("青の獅子");   // our team
             });
             AsfGuildBattle.EventController controller = AsfGuildBattle.EventController.Create();
             try
@@ -69,16 +71,17 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Player.RunFrames(2);
                 Transform myTeam = result.transform.Find("_myTeamBar");
                 Assert.Equal("2", myTeam.Find("_rankLabel").GetComponent<UILabel>().text);
-                Assert.Equal("Blue Lions", myTeam.Find("_nameLabel").GetComponent<UILabel>().text);
-                Assert.Equal(new[] { "Red Wolves", "Blue Lions" }, result.transform.Find("RankingList").GetComponentsInChildren<AsfGuildBattle.ResultBar>()
+                Assert.Equal("青の獅子", myTeam.Find("_nameLabel").GetComponent<UILabel>().text);
+                Assert.Equal(new[] { "赤の狼", "青の獅子" }, result.transform.Find("RankingList").GetComponentsInChildren<AsfGuildBattle.ResultBar>()
                     .Select(b => ((AsfGuildBattle.ResultBar.BarMetaData)b.MetaData).name).ToArray());
                 // the first team is chosen: its guilds are listed
-                Assert.Equal(new[] { "Red Wolves" }, result.transform.Find("GuildList").GetComponentsInChildren<AsfGuildBattle.ResultBar>()
+                Assert.Equal(new[] { "赤の狼" }, result.transform.Find("GuildList").GetComponentsInChildren<AsfGuildBattle.ResultBar>()
                     .Select(b => ((AsfGuildBattle.ResultBar.BarMetaData)b.MetaData).name).ToArray());
                 Assert.False(UIManager.MainUIVisible);
             }
             finally
             {
+                FieldWorld.Server.ClearAnswers();
                 var timer = Object.FindObjectOfType<AsfGuildBattle.TimerUI>();
                 if (timer != null) Object.Destroy(timer.gameObject);
                 Object.Destroy(controller.gameObject);
