@@ -89,11 +89,15 @@ namespace Game.Tests.Jobs.TitleCharacter
             FieldWorld.Leave();
         }
 
-        // the server's character with no boost running or cooling down (a test before may have boosted it)
+        // the server's character with no boost running or cooling down (a test before may have boosted it), and the game
+        // told so as at the login (the boost state it reads from SKILLBOOST_INFO)
         static GameServer.Character NoBoost()
         {
             GameServer.Character alice = ItemServer.Alice;
             alice.SkillBoostUntil = alice.SkillBoostCoolUntil = DateTime.MinValue;
+            bool loaded = false;
+            PlayerController.inst.StartCoroutine(PlayerController.inst.LoadSkillBoost(() => loaded = true));
+            FieldWorld.Run(() => loaded, 5f);
             return alice;
         }
     }
