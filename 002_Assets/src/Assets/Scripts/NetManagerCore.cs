@@ -796,6 +796,7 @@ public partial class NetManager : MonoBehaviour
 
 		ConnectingDialogBase connectingDlg = ConnectingDialogBase.Create();
 		bool isCancel = false;
+		bool isMatched = false;
 
 		//>> Request厳守：送信しない状態で使われるケースがあったら適宜対応
 		if ((requestPaket != null)) {
@@ -844,7 +845,7 @@ public partial class NetManager : MonoBehaviour
 		}
 
 
-		if (responsePacketBufferNext.Count <= 0) {
+		if (!isMatched) {
 			//パケットが無ければキャンセル時の処理（PagePacketの場合はこちら）
 			if (cancelDest != null) {
 				cancelDest();
@@ -869,6 +870,7 @@ public partial class NetManager : MonoBehaviour
 			if(typeof(T) == (response.GetType())) {
 				if (match((T) response)) {
 					successDest((T) response);
+					isMatched = true;
 				}
 			}
 

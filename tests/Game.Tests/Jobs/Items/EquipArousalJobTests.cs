@@ -1,3 +1,5 @@
+using System.Linq;
+using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Support;
 using GameServer;
 using UnityEngine;
@@ -8,28 +10,94 @@ namespace Game.Tests.Jobs.Items
     [Collection("Field")]
     public class EquipArousalJobTests
     {
+        // at level 60 the blacksmith's arousal lists the parts to awaken; with nothing worn on the head its arousal button
+        // says so, and the close buttons lead back out of the blacksmith
         [Fact]
-        public void BlacksmithArousalIsRefusedBelowTheReleaseLevelAndLeadsBackToTheBlacksmith()
+        public void BlacksmithArousalListsThePartsAndSaysWhenNothingIsWorn()
         {
             FieldWorld.Enter();
-            BagItem[] held = ItemServer.Hold((2001, 1));
+            ItemServer.Hold((2001, 1));
+            Character alice = ItemServer.Alice;
+            short level = alice.Level;
+            alice.Level = 60;
             try
             {
-                FieldWorld.TalkTo(5002);           // the blacksmith
-                UpgradeUISelectMenu menu = null;
-                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<UpgradeUISelectMenu>()) != null && menu.transform.Find("ArousalButton").gameObject.activeSelf, 10f));
+                UpgradeUISelectMenu menu = TalkToTheBlacksmith();
+                // once released, the blacksmith first tells so (once a character)
+                OkWindowExec notice = null;
+                if (FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null, 2f))
+                {
+                    Player.Click(notice.transform.Find("Button").gameObject);
+                    Assert.True(FieldWorld.Run(() => notice == null, 5f));
+                }
+                Assert.True(FieldWorld.Run(() => menu.transform.Find("ArousalButton").gameObject.activeInHierarchy, 5f));
+                FieldWorld.Run(() => false, 0.3f);
                 Player.Click(menu.transform.Find("ArousalButton").gameObject);
 
-                // a new character (level 1) is below the release level (55 without a Consts row): told so, no part list
+                EquipArousalSelectMenu select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<EquipArousalSelectMenu>()) != null && select.gameObject.activeInHierarchy, 10f));
+                FieldWorld.Run(() => false, 0.3f);
+                Assert.Equal(new[] { "頭", "体", "手", "足", "装飾品" }, select.GetComponentsInChildren<ItemBarBase>().Select(b => b.NameLabel.text).ToArray());
+
+                // the head (chosen first) wears nothing
+                Player.Click(select.transform.Find("Buttons/ArousalButton").gameObject);
+                OkWindowExec none = null;
+                Assert.True(FieldWorld.Run(() => (none = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
+                string text = StringTable.GetStringTable((StringTable.TableData)4413);
+                Assert.NotEmpty(text);
+                Assert.Equal(text, none.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(none.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => none == null && select.gameObject.activeInHierarchy, 5f));
+
+                Player.Click(select.transform.Find("Buttons/CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => EquipArousalManager.m_Instance == null && (menu = Object.FindObjectOfType<UpgradeUISelectMenu>()) != null, 5f));
+                CloseTheBlacksmith(menu);
+            }
+            finally
+            {
+                alice.Level = level;
+                ItemServer.Leave();
+            }
+        }
+
+        // below the release level (55 without a Consts row) a new character (level 1) is told so, and its OK leads back
+        [Fact]
+        public void BlacksmithArousalIsRefusedBelowTheReleaseLevel()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold((2001, 1));
+            try
+            {
+                UpgradeUISelectMenu menu = TalkToTheBlacksmith();
+                Assert.True(FieldWorld.Run(() => menu.transform.Find("ArousalButton").gameObject.activeInHierarchy, 5f));
+                Player.Click(menu.transform.Find("ArousalButton").gameObject);
                 OkWindowExec refusal = null;
                 Assert.True(FieldWorld.Run(() => (refusal = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
                 Assert.NotNull(EquipArousalManager.m_Instance);
                 Assert.Null(Object.FindObjectOfType<EquipArousalSelectMenu>());
 
                 Player.Click(refusal.transform.Find("Button").gameObject);
-                Assert.True(FieldWorld.Run(() => EquipArousalManager.m_Instance == null && Object.FindObjectOfType<UpgradeUISelectMenu>() != null, 5f));
+                Assert.True(FieldWorld.Run(() => EquipArousalManager.m_Instance == null && (menu = Object.FindObjectOfType<UpgradeUISelectMenu>()) != null, 5f));
+                CloseTheBlacksmith(menu);
             }
             finally { ItemServer.Leave(); }
+        }
+
+        // its close button, once the menu shows its buttons (after the arousal release check)
+        internal static void CloseTheBlacksmith(UpgradeUISelectMenu menu)
+        {
+            GameObject close = menu.transform.Find("CloseButton").gameObject;
+            Assert.True(FieldWorld.Run(() => close.activeInHierarchy, 5f));
+            Player.Click(close);
+            Assert.True(FieldWorld.Run(() => menu == null, 5f));
+        }
+
+        internal static UpgradeUISelectMenu TalkToTheBlacksmith()
+        {
+            FieldNpc.Talk(5002);
+            UpgradeUISelectMenu menu = null;
+            Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<UpgradeUISelectMenu>()) != null, 10f));
+            return menu;
         }
     }
 }

@@ -16,16 +16,22 @@ namespace Game.Tests.Jobs.Items
             BagItem[] held = ItemServer.Hold((2001, 1), (1001, 3));
             try
             {
-                FieldWorld.TalkTo(5002);           // the blacksmith
-                UpgradeUISelectMenu menu = null;
-                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<UpgradeUISelectMenu>()) != null && menu.transform.Find("UpgradeButton").gameObject.activeSelf, 10f));
+                UpgradeUISelectMenu menu = EquipArousalJobTests.TalkToTheBlacksmith();
+                Assert.True(FieldWorld.Run(() => menu.transform.Find("UpgradeButton").gameObject.activeInHierarchy, 5f));
                 Player.Click(menu.transform.Find("UpgradeButton").gameObject);
 
                 // the sword can be upgraded, the potion not
+                EQUpgradeSelectWindow select = null;
                 EQUpgradeItemBar[] bars = null;
-                Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<EQUpgradeItemBar>().Where(b => b.gameObject.activeSelf && b.isEnableSelect).ToArray()).Length > 0, 10f));
-                Assert.Single(bars);
-                Assert.Equal(held[0].Uid, bars[0].Item.itemUniqueNo);
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<EQUpgradeSelectWindow>()) != null
+                    && (bars = select.GetComponentsInChildren<EQUpgradeItemBar>().Where(b => b.isEnableSelect).ToArray()).Length > 0, 10f));
+                Assert.Equal(new[] { held[0].Uid }, bars.Select(b => b.Item.itemUniqueNo).ToArray());
+
+                // its close button leads back to the blacksmith
+                FieldWorld.Run(() => false, 0.1f);
+                Player.Click(select.transform.Find("Buttons/CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => EQUpgradeWindowManager.inst == null && (menu = Object.FindObjectOfType<UpgradeUISelectMenu>()) != null, 5f));
+                EquipArousalJobTests.CloseTheBlacksmith(menu);
             }
             finally { ItemServer.Leave(); }
         }

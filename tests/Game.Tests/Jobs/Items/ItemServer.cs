@@ -47,11 +47,13 @@ namespace Game.Tests.Jobs.Items
             return items.Select(i => alice.Give(i.no, i.count)).ToArray();
         }
 
-        // closes what a test left open: the windows the game registered for deletion, then the job's manager
+        // closes what a test left open: the windows the game registered for deletion, then the job's manager, and shows the
+        // main UI again (as closing the job's window does)
         public static void Leave()
         {
             CommonApiBase.AllDeleteUIObject();
             FieldWorld.Leave();
+            UIManager.MainUIVisible = true;
         }
     }
 }
