@@ -14,6 +14,7 @@ namespace GameServer
         public int Upgrade;
         public int Exp;                    // the upgrade exp gathered since the item reached its upgrade level
         public int Element;
+        public int MonsterType;            // the monster race a type enhance gave the equipment (0: none)
     }
 
     public partial class Character

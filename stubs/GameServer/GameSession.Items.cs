@@ -23,6 +23,8 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_ITEMINFO: ItemInfo(request); break;
                 case PacketType.PACKET_TYPE_ITEM_BUILDUP2: ItemBuildup2(request); break;
                 case PacketType.PACKET_TYPE_CREATION_KBN: Creation(request); break;
+                case PacketType.PACKET_TYPE_ITEM_EXCHANGE_EXEC: ItemExchange(request); break;
+                case PacketType.PACKET_TYPE_ITEM_TYPE_ENHANCES: ItemTypeEnhance(request); break;
                 case PacketType.PACKET_TYPE_EQUIPPUTON: EquipPutOn(request); break;
                 case PacketType.PACKET_TYPE_EQUIPTAKEOFF: EquipTakeOff(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
@@ -106,7 +108,7 @@ namespace GameServer
                 so.WriteInt(0);                        // released character
                 so.WriteByte(0);                       // uneven reduce
                 so.WriteByte(0);                       // arousal count
-                so.WriteInt(0);                        // monster type
+                so.WriteInt(item.MonsterType);
                 so.WriteInt(0);                        // type release character
                 so.WriteShort(0);                      // additional status
                 so.WriteInt(0);                        // trade state
@@ -170,7 +172,7 @@ namespace GameServer
         {
             lock (c.Bag)
             {
-                return c.Bag.ConvertAll(b => new BagItem { Uid = b.Uid, No = b.No, Count = b.Count, Locked = b.Locked, Upgrade = b.Upgrade, Exp = b.Exp, Element = b.Element }).ToArray();
+                return c.Bag.ConvertAll(b => new BagItem { Uid = b.Uid, No = b.No, Count = b.Count, Locked = b.Locked, Upgrade = b.Upgrade, Exp = b.Exp, Element = b.Element, MonsterType = b.MonsterType }).ToArray();
             }
         }
 
@@ -365,6 +367,59 @@ namespace GameServer
                 so.WriteShort(product != null ? recipe.ProductCount : 0);
                 so.WriteBool(false);                   // made into the warehouse
             });
+        }
+
+        // ItemExchangeExecRequestPacket (lineup): ItemExchangeExecResponsePacket; the lineup's cost items (ItemExchangeLineup.json)
+        // go out of the bag and its item comes in
+        void ItemExchange(BinaryInputStream request)
+        {
+            int[] lineup = ItemRows.ExchangeLineup(request.ReadInt());
+            ServerApiResult result = lineup != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            if (lineup != null)
+            {
+                BagItem cost;
+                lock (Character.Bag)
+                {
+                    cost = Character.Bag.Find(b => b.No == lineup[1] && !b.Locked && b.Count >= lineup[2]);
+                }
+                if (cost == null)
+                {
+                    result = ServerApiResult.RESULT_NON_MATERIALS;
+                }
+                else
+                {
+                    Character.Take(cost, lineup[2]);
+                    Character.Give(lineup[0], 1);
+                }
+            }
+            Send(PacketType.PACKET_TYPE_ITEM_EXCHANGE_EXEC, so => so.WriteInt((int)result));
+        }
+
+        // ItemTypeEnhancesRequest (item, type enhance): ItemTypeEnhancesResponse; the cost items of the row
+        // (ItemTypeEnhances.json) go out of the bag and the item takes its monster race
+        void ItemTypeEnhance(BinaryInputStream request)
+        {
+            BagItem item = Character.FindItem(request.ReadLongLong());
+            int[] row = ItemRows.TypeEnhance(request.ReadInt());
+            ServerApiResult result = item != null && row != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            var costs = new List<KeyValuePair<BagItem, int>>();
+            for (int i = 1; i < 7 && result == ServerApiResult.GAMEAPIRESULT_OK; i += 2)
+            {
+                if (row[i] == 0 || row[i + 1] == 0) continue;
+                BagItem cost;
+                lock (Character.Bag)
+                {
+                    cost = Character.Bag.Find(b => b.No == row[i] && !b.Locked && b.Count >= row[i + 1]);
+                }
+                if (cost == null) result = ServerApiResult.RESULT_NON_MATERIALS;
+                else costs.Add(new KeyValuePair<BagItem, int>(cost, row[i + 1]));
+            }
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                foreach (var c in costs) Character.Take(c.Key, c.Value);
+                item.MonsterType = row[0];
+            }
+            Send(PacketType.PACKET_TYPE_ITEM_TYPE_ENHANCES, so => so.WriteInt((int)result));
         }
 
         // ---- equipment ----

@@ -41,6 +41,8 @@ namespace GameServer
         static Dictionary<int, ItemRow> s_Rows;
         static Dictionary<int, int> s_LevelExp;
         static Dictionary<int, RecipeRow> s_Recipes;
+        static Dictionary<int, int[]> s_ExchangeLineups;
+        static Dictionary<int, int[]> s_TypeEnhances;
         static string s_Dir;
 
         public static void Load(string resourceDir)
@@ -97,9 +99,22 @@ namespace GameServer
                     }
                     recipes[recipe.No] = recipe;
                 }
+                var lineups = new Dictionary<int, int[]>();
+                foreach (Func<string, int> get in Rows(resourceDir, "ItemExchangeLineup"))
+                {
+                    lineups[get("id")] = new[] { get("item_id"), get("cost_item_id"), get("cost_item_count") };
+                }
                 s_Rows = rows;
                 s_LevelExp = levels;
                 s_Recipes = recipes;
+                s_ExchangeLineups = lineups;
+                var typeEnhances = new Dictionary<int, int[]>();
+                foreach (Func<string, int> get in Rows(resourceDir, "ItemTypeEnhances"))
+                {
+                    typeEnhances[get("id")] = new[] { get("type"), get("cost_item1_id"), get("cost_item1_num"), get("cost_item2_id"), get("cost_item2_num"),
+                        get("cost_item3_id"), get("cost_item3_num") };
+                }
+                s_TypeEnhances = typeEnhances;
                 s_Dir = resourceDir;
             }
         }
@@ -135,6 +150,28 @@ namespace GameServer
             {
                 RecipeRow recipe;
                 return s_Recipes.TryGetValue(recipeNo, out recipe) ? recipe : null;
+            }
+        }
+
+        // a lineup of ItemExchangeLineup.json: the item given, the item it costs and how many (null: no such lineup)
+        public static int[] ExchangeLineup(int id)
+        {
+            Find(0);
+            lock (s_Lock)
+            {
+                int[] lineup;
+                return s_ExchangeLineups.TryGetValue(id, out lineup) ? lineup : null;
+            }
+        }
+
+        // a type enhance of ItemTypeEnhances.json: the monster race it gives, then up to three cost items and their counts
+        public static int[] TypeEnhance(int id)
+        {
+            Find(0);
+            lock (s_Lock)
+            {
+                int[] row;
+                return s_TypeEnhances.TryGetValue(id, out row) ? row : null;
             }
         }
 

@@ -33,8 +33,8 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => (races = Object.FindObjectOfType<MobBook.RaceSelectWindow>()) != null && menu == null, 5f));
                 MobBook.RaceBar[] bars = null;
                 Assert.True(FieldWorld.Run(() => (bars = races.GetComponentsInChildren<MobBook.RaceBar>()).Length > 0, 5f));
-                Assert.Equal(new byte[] { 1 }, System.Array.ConvertAll(bars, b => ((MobBook.RaceBar.BarMetaData)b.MetaData).id));
-                Assert.Equal("Beasts", bars[0].transform.Find("m_name_label").GetComponent<UILabel>().text);
+                Assert.Equal(new byte[] { 1, 2 }, System.Array.ConvertAll(bars, b => ((MobBook.RaceBar.BarMetaData)b.MetaData).id));
+                Assert.Equal("獣", bars[0].transform.Find("m_name_label").GetComponent<UILabel>().text);
                 races.OnBackKey();
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<MobBook.MenuWindow>()) != null, 5f));
 
