@@ -25,6 +25,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_CREATION_KBN: Creation(request); break;
                 case PacketType.PACKET_TYPE_ITEM_EXCHANGE_EXEC: ItemExchange(request); break;
                 case PacketType.PACKET_TYPE_ITEM_TYPE_ENHANCES: ItemTypeEnhance(request); break;
+                case PacketType.PACKET_TYPE_WEAPON_ELEMENT_STR: WeaponElementStrengthen(request); break;
                 case PacketType.PACKET_TYPE_EQUIPPUTON: EquipPutOn(request); break;
                 case PacketType.PACKET_TYPE_EQUIPTAKEOFF: EquipTakeOff(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
@@ -420,6 +421,34 @@ namespace GameServer
                 item.MonsterType = row[0];
             }
             Send(PacketType.PACKET_TYPE_ITEM_TYPE_ENHANCES, so => so.WriteInt((int)result));
+        }
+
+        // WeaponElementStrRequest (equipment, the stone's item number): WeaponElementStrResponse; one stone is used up and the
+        // equipment's element rises a level (ElementType: +10, up to the third)
+        void WeaponElementStrengthen(BinaryInputStream request)
+        {
+            BagItem item = Character.FindItem(request.ReadLongLong());
+            int stoneNo = request.ReadInt();
+            BagItem stone;
+            lock (Character.Bag)
+            {
+                stone = Character.Bag.Find(b => b.No == stoneNo && !b.Locked);
+            }
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (item == null || stone == null)
+            {
+                result = ServerApiResult.RESULT_NON_MATERIALS;
+            }
+            else if (item.Element >= (int)ElementType.Unattributed3)
+            {
+                result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            }
+            else
+            {
+                Character.Take(stone, 1);
+                item.Element += 10;
+            }
+            Send(PacketType.PACKET_TYPE_WEAPON_ELEMENT_STR, so => so.WriteInt((int)result));
         }
 
         // ---- equipment ----

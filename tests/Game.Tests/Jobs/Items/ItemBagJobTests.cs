@@ -72,7 +72,9 @@ namespace Game.Tests.Jobs.Items
 
         internal static ItemDetailWindow ClickBar(ItemBagWindow bag, long uid)
         {
-            Player.Click(bag.GetComponentsInChildren<ItemInfoBar>().First(b => b.gameObject.activeSelf && b.Bag.itemUniqueNo == uid).gameObject);
+            ItemInfoBar bar = null;
+            Assert.True(FieldWorld.Run(() => (bar = bag.GetComponentsInChildren<ItemInfoBar>().FirstOrDefault(b => b.gameObject.activeSelf && b.Bag.itemUniqueNo == uid)) != null, 5f));
+            Player.Click(bar.gameObject);
             ItemDetailWindow detail = Object.FindObjectOfType<ItemDetailWindow>();
             Assert.True(FieldWorld.Run(() => !detail.IsUseClick, 5f));
             return detail;

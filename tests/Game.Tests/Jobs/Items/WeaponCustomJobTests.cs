@@ -12,6 +12,42 @@ namespace Game.Tests.Jobs.Items
     [Collection("Field")]
     public class WeaponCustomJobTests
     {
+        // the stone (no element) strengthens the element of the sword worn (no element): Unattributed1 -> Unattributed2
+        [Fact]
+        public void UsingAnElementStoneStrengthensTheWornSword()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((5040, 1), (2001, 1));
+            ItemServer.Alice.Equip[(int)EquipListResponsePacket.EquipParts.RIGHT] = held[1].Uid;
+            try
+            {
+                ItemBagWindow bag = ItemBagJobTests.OpenBag(2);
+                ItemDetailWindow detail = ItemBagJobTests.ClickBar(bag, held[0].Uid);
+                Player.Click(detail.transform.Find("UseButton").gameObject);
+
+                // the window lists the sword, chosen first; its upgrade button, yes
+                ElementUpgradeWindow window = null;
+                ItemInfoBar sword = null;
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<ElementUpgradeWindow>()) != null
+                    && (sword = window.GetComponentsInChildren<ItemInfoBar>().FirstOrDefault(b => b.gameObject.activeInHierarchy && !b.IsOffMode)) != null, 5f));
+                Assert.Equal(held[1].Uid, sword.Bag.itemUniqueNo);
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(window.transform.Find("UpgradeButton").gameObject);
+                YesNoExec yesNo = null;
+                Assert.True(FieldWorld.Run(() => (yesNo = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(yesNo.transform.Find("Yes").gameObject);
+
+                // the server used the stone up and raised the sword's element
+                OkWindowExec done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                Assert.Equal((int)ElementType.Unattributed2, held[1].Element);
+                Assert.DoesNotContain(ItemServer.Alice.Bag, b => b.No == 5040);
+                Player.Click(done.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && bag.gameObject.activeSelf, 5f));
+            }
+            finally { ItemServer.Leave(); }
+        }
+
         [Fact]
         public void UsingAnElementStoneWithoutElementEquipmentSaysTheMaterialIsMissing()
         {
