@@ -12,7 +12,8 @@ namespace Game.Tests.Jobs.TitleCharacter
     // words, and below the first job change's level (5 without a const row) the window closes without offering the change;
     // at that level the first job change window offers the jobs after the novice and yes sends the change of the selected
     // one (JOB_CHANGE), after which the NPC tells the new job. The second job change NPC (21): a first job at its level
-    // without the job exp to release it is told so; once released (JOB_STRAGE) it offers the second jobs of that job.
+    // without the job exp to release it is told so; once released (JOB_STRAGE) it offers the second jobs of that job. The
+    // third job change NPC (175): a novice is sent away; a second job of its level changes to a third job it unlocked.
     [Collection("Field")]
     public class JobChangeJobTests
     {
@@ -148,6 +149,79 @@ namespace Game.Tests.Jobs.TitleCharacter
                 alice.Job = 1;
                 alice.Level = 1;
                 alice.ReleasedJobs.Clear();
+                Leave();
+            }
+        }
+
+        // job3: the third job change NPC (175) tells a novice it is not yet time
+        [Fact]
+        public void ThirdJobChangeNpcSendsANoviceAway()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                FieldNpc.Talk(175);
+                Text message = null;
+                Assert.True(FieldWorld.Run(() => ThirdJobChangeMenuManager.Inst != null && (message = GameObject.Find("messageText")?.GetComponent<Text>()) != null
+                    && message.text == NpcText(175, 1), 10f), "the NPC said nothing");
+                FieldNpc.ReadToTheEnd();
+                Assert.True(FieldWorld.Run(() => ThirdJobChangeMenuManager.Inst == null && UIManager.MainUIVisible, 5f), "the NPC did not let go");
+                Assert.Null(Object.FindObjectOfType<ThirdJobChangeMenu>());
+            }
+            finally
+            {
+                Leave();
+            }
+        }
+
+        // job3: a knight of the third job change's level (Consts ThirdJobChangeLevel) sees the third jobs of his line released
+        // the first time; the paladin he unlocked before is offered first, and OK changes him to it (JOB_CHANGE), told in an
+        // OK window; the dark knight stays locked
+        [Fact]
+        public void ThirdJobChangeNpcChangesAKnightToAnUnlockedThirdJob()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            alice.Job = 4;                             // a knight of level 70 who unlocked the paladin
+            alice.Level = (short)int.Parse(GlobalResources.instance.constData.Find(GameConstants.THIRD_JOBCHANGE_LEVEL).value[0]);
+            alice.ReleasedJobs.Add(6);
+            PlayerPrefs.DeleteKey("ThirdJobUIUnlock" + PlayerController.inst.fieldPlayer.playerNo);
+            try
+            {
+                FieldNpc.Talk(175);
+                OKWindowWithFrame release = null;
+                Assert.True(FieldWorld.Run(() =>
+                {
+                    if (UGUI.PagedMessageWindow.IsCreated()) FieldNpc.ReadToTheEnd();
+                    return (release = Object.FindObjectOfType<OKWindowWithFrame>()) != null;
+                }, 20f), "the third jobs were not released");
+                Player.Click(release.transform.Find("OKButton").gameObject);
+                ThirdJobChangeMenu menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<ThirdJobChangeMenu>()) != null && Object.FindObjectsOfType<ThirdJobChangeMenuBar>().Length == 2, 20f), "no third job menu");
+                ThirdJobChangeMenuBar[] bars = Object.FindObjectsOfType<ThirdJobChangeMenuBar>().OrderBy(b => b.JobInfo.id).ToArray();
+                Assert.Equal(new[] { ThirdJobChangeMenuBar.ThirdJobState.Unlock, ThirdJobChangeMenuBar.ThirdJobState.Lock }, bars.Select(b => b.JobState));
+                Assert.Equal(new[] { 6, 9 }, bars.Select(b => b.JobInfo.id));
+                Assert.Equal("パラディン", menu.transform.Find("RightTitle").GetComponent<UILabel>().text);
+
+                OKWindow[] before = Object.FindObjectsOfType<OKWindow>();
+                Player.RunFrames(1);
+                Player.Click(menu.transform.Find("OKButton").gameObject);
+                OKWindow done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => w.gameObject.activeInHierarchy && !before.Contains(w))) != null, 10f), "the change was not told");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.STR_JOB_CHANGE_SUCCESS), "パラディン"), done.transform.Find("Message").GetComponent<UILabel>().text);
+                Assert.Equal(6, alice.Job);
+                Player.Click(done.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu.gameObject.activeSelf, 30f), "the menu did not come back");
+                Player.RunFrames(2);
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => ThirdJobChangeMenuManager.Inst == null && UIManager.MainUIVisible, 10f), "the menu did not close");
+            }
+            finally
+            {
+                alice.Job = 1;
+                alice.Level = 1;
+                alice.ReleasedJobs.Clear();
+                if (ThirdJobChangeMenuManager.Inst != null) ThirdJobChangeMenuManager.Inst.Close();
                 Leave();
             }
         }
