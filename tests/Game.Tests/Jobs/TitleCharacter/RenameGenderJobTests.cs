@@ -7,23 +7,19 @@ using Xunit;
 
 namespace Game.Tests.Jobs.TitleCharacter
 {
-    // The name-change item used from the item bag's detail window: the job first asks the server whether the character
-    // may change its name; a refusal is shown in an OK window over the hidden bag, closed by its OK button.
+    // The name-change item used from the item bag's detail window: the server lets the character change its name
+    // (CAN_CHANGE_NAME), the name input refuses an empty name with the job's own message, the confirmation shows the old
+    // and the new name, and Apply changes it (CHANGE_NAME_BY_ITEM), told in an OK window.
     [Collection("Field")]
     public class RenameGenderJobTests
     {
         [Fact]
-        public void UsingTheNameChangeItemAsksTheServerAndShowsItsRefusal()
+        public void TheNameChangeItemRenamesTheCharacterAfterRefusingAnEmptyName()
         {
             FieldWorld.Enter();
             BagItem[] held = ItemServer.Hold((5080, 1));
+            Character alice = ItemServer.Alice;
             bool mainUIVisible = UIManager.MainUIVisible;
-            int asked = 0;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CAN_CHANGE_NAME, PacketType.PACKET_TYPE_CAN_CHANGE_NAME, (rq, so) => {
-                asked++;
-                so.WriteInt((int)ServerApiResult.NAME_CHANGE_USED);
-                so.WriteInt(0);
-            });
             try
             {
                 FieldWorld.Open(MainMenuExec.UIManagerKind.ITEM_BAG);
@@ -34,23 +30,53 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.True(FieldWorld.Run(() => !detail.IsUseClick, 5f));
                 Player.Click(detail.transform.Find("UseButton").gameObject);
 
-                // the refusal's message in an OK window, the bag hidden behind it
-                string used = "このキャラクターはすでに名前を変更しています。";
-                OKWindow refusal = null;
-                Assert.True(FieldWorld.Run(() => (refusal = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => w.gameObject.activeSelf && w.transform.Find("Message").GetComponent<UILabel>().text == used)) != null, 10f));
-                Assert.Equal(1, asked);
-                Assert.False(bag.gameObject.activeSelf);
+                // an empty name: the job's own message, then the input again
+                NameInputWindow input = NameInput();
+                Player.Click(input.transform.Find("OKButton").gameObject);
+                OKWindow told = Told(StringTable.GetStringTable(StringTable.TableData.NAME_CHANGE_EMPTY_NAME));
+                Player.Click(told.transform.Find("OKButton").gameObject);
 
-                Player.Click(refusal.transform.Find("OKButton").gameObject);
-                Assert.True(FieldWorld.Run(() => refusal == null, 5f));
+                input = NameInput();
+                input.transform.Find("NameInput").GetComponent<UIInput>().text = "Dora";
+                Player.Click(input.transform.Find("OKButton").gameObject);
+                NameChangeConfirmWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<NameChangeConfirmWindow>()) != null, 5f), "no confirmation");
+                Assert.Equal("Alice", confirm.transform.Find("BeforeText").GetComponent<UILabel>().text);
+                Assert.Equal("Dora", confirm.transform.Find("AfterText").GetComponent<UILabel>().text);
+                Player.Click(confirm.transform.Find("ApplyButton").gameObject);
+
+                told = Told(StringTable.GetStringTable(StringTable.TableData.NAME_CHANGE_COMPLETE));
+                Assert.Equal("Dora", alice.Name);
+                Assert.Equal("Dora", PlayerController.inst.fieldPlayer.playerName);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => told == null && bag.gameObject.activeSelf, 5f));
             }
             finally
             {
                 foreach (CharacterNameChange task in Object.FindObjectsOfType<CharacterNameChange>()) Object.Destroy(task.gameObject);
+                FieldWorld.Server.Accounts.Rename(alice, "Alice");
+                PlayerController.inst.fieldPlayer.playerName = "Alice";
                 ItemServer.Leave();
                 FieldWorld.Server.ClearAnswers();
                 UIManager.MainUIVisible = mainUIVisible;
             }
+        }
+
+        static NameInputWindow NameInput()
+        {
+            NameInputWindow input = null;
+            Assert.True(FieldWorld.Run(() => (input = Object.FindObjectsOfType<NameInputWindow>().FirstOrDefault(w => w.gameObject.activeInHierarchy)) != null, 10f), "no name input");
+            Player.RunFrames(1);
+            return input;
+        }
+
+        // the OK window telling this text (not empty)
+        static OKWindow Told(string text)
+        {
+            Assert.NotEqual(string.Empty, text);
+            OKWindow told = null;
+            Assert.True(FieldWorld.Run(() => (told = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => w.gameObject.activeSelf && w.transform.Find("Message").GetComponent<UILabel>().text == text)) != null, 10f), "not told: " + text);
+            return told;
         }
     }
 }
