@@ -1,4 +1,5 @@
 using Game.Tests.Jobs.FieldBattle;
+using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -6,7 +7,8 @@ using Xunit;
 namespace Game.Tests.Jobs.TitleCharacter
 {
     // The reincarnation NPC: the first talk shows the reincarnation guide, then the reincarnation window; its close button
-    // gives the field back.
+    // gives the field back. rein_bonus: after a reincarnation the job change NPC teaches the awakening skills of the job's
+    // tree (REINCARNATION_LEARNING_BONUS_SKILL), listed in an OK window whose button lets the talk go on.
     [Collection("Field")]
     public class ReincarnationJobTests
     {
@@ -35,6 +37,46 @@ namespace Game.Tests.Jobs.TitleCharacter
             {
                 ReincarnationManager manager = Object.FindObjectOfType<ReincarnationManager>();
                 if (manager != null) manager.Close();
+                FieldWorld.Leave();
+            }
+        }
+
+        [Fact]
+        public void AReincarnatedSwordsmanLearnsTheAwakeningSkillsOfHisTreeAtTheJobChangeNpc()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            alice.Job = 2;                             // a swordsman of level 40 who reincarnated once
+            alice.Level = 40;
+            alice.ReincarnationCount = 1;
+            try
+            {
+                FieldNpc.Talk(20);
+                OkWindowExec learnt = null;
+                Assert.True(FieldWorld.Run(() => (learnt = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "no awakening skills");
+                Assert.Equal(new[] { 221, 231 }, alice.ReincarnationBonusSkills);
+                string learning = StringTable.GetStringTable(StringTable.TableData.CONTENTS_TEXT_3241);
+                Assert.NotEqual(string.Empty, learning);
+                string list = learning + "覚醒スラッシュ・剛\n覚醒ガードブレイク\n";
+                Assert.Equal(list, learnt.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+
+                Player.Click(learnt.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() =>
+                {
+                    if (UGUI.PagedMessageWindow.IsCreated()) FieldNpc.ReadToTheEnd();
+                    return learnt == null && JobWindowManager.instance == null && UIManager.MainUIVisible;
+                }, 15f), "the talk did not end");
+            }
+            finally
+            {
+                alice.Job = 1;
+                alice.Level = 1;
+                alice.ReincarnationCount = 0;
+                alice.ReincarnationBonusSkills.Clear();
+                UGUI.PagedMessageWindow.DestroyWindow();
+                if (JobWindowManager.instance != null) JobWindowManager.instance.AllClose();
+                FieldWorld.Run(() => JobWindowManager.instance == null, 3f);
+                UIManager.MainUIVisible = true;
                 FieldWorld.Leave();
             }
         }
