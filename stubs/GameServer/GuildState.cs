@@ -25,6 +25,14 @@ namespace GameServer
         public long Posted;                    // unix time (ms)
     }
 
+    public class GuildGuardian
+    {
+        public long Uid;
+        public int MobNo;
+        public string Name;
+        public bool Taken;                     // appointed to guard (taking state)
+    }
+
     public class Guild
     {
         public int No;
@@ -37,11 +45,15 @@ namespace GameServer
         public long Points;                    // contribution points (delivery)
         public readonly List<GuildMember> Members = new List<GuildMember>();
         public readonly List<GuildBoardMessage> Board = new List<GuildBoardMessage>();
+        public readonly List<GuildGuardian> Guardians = new List<GuildGuardian>();
+        public readonly List<int> Skills = new List<int>();                              // the skills learnt (GuildSkills rows)
+        public readonly Dictionary<int, byte> Abilities = new Dictionary<int, byte>();   // a passive skill's kind -> its level
 
-        // recruiting: how many, the level range, the words (Amount 0: not recruiting)
+        // recruiting: how many, the level range, the words, the policy (Amount 0: not recruiting)
         public byte RecruitAmount;
         public short RecruitMinLevel, RecruitMaxLevel;
         public string RecruitMessage = string.Empty;
+        public int RecruitPolicy;
 
         public GuildMember Member(int characterNo)
         {
@@ -91,6 +103,16 @@ namespace GameServer
             lock (m_Lock)
             {
                 return m_Guilds.Find(g => g.Name == name);
+            }
+        }
+
+        // the member of any guild with this character number, or null
+        public GuildMember FindMember(int characterNo)
+        {
+            lock (m_Lock)
+            {
+                Guild guild = m_Guilds.Find(g => g.Member(characterNo) != null);
+                return guild != null ? guild.Member(characterNo) : null;
             }
         }
 
