@@ -37,8 +37,8 @@ namespace Game.Tests.Jobs.GuildRoom
             {
                 GuildWorld.Close("OkWindow", "YesNoWindow");
                 GuildWorld.Close(GuildWorld.GuildMenuWindows);
-                GuildWorld.ReturnHome();
                 GuildWorld.Forget(guild);
+                GuildWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

@@ -30,12 +30,13 @@ namespace Game.Tests.Jobs.GuildRoom
             return guild;
         }
 
-        // the guilds a test made are gone
+        // the guilds a test made are gone (and with them the guild name the client keeps, as a guild's end tells it)
         public static void Forget(params Guild[] guilds)
         {
             GuildBook book = GuildBook.Of(FieldWorld.Server);
             foreach (Guild guild in guilds) book.Remove(guild);
             book.Apply(PlayerController.inst.fieldPlayer.playerNo, 0);
+            PlayerController.inst.guildName = string.Empty;
         }
 
         // talks to the NPC with the talk key and reads its words to the end
