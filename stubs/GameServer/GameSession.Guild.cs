@@ -63,6 +63,8 @@ namespace GameServer
                     // GuildRoomHouseLayoutGetResponsePacket: the furniture placed in the guild room (none is kept)
                     Send(type, so => so.WriteInt(0));
                     break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_RENTAL_INFO: GuildRoomRentalInfo(); break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_ENABLE_RENTAL: GuildRoomEnableRental(); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST: GuildMessageList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_POST: GuildMessagePost(request); break;
                 default: handled = false; break;
@@ -469,16 +471,11 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_GUILD_LERNING_KBN, so => so.WriteInt((int)result));
         }
 
-        // the row of a guild skill in the served ServerResources/dat/GuildSkills.json (skill no, name, cost, kind, level, value,
-        // words, icon, type ...), or null
+        // the row of a guild skill in the served GuildSkills table (skill no, name, cost, kind, level, value, words, icon, type ...),
+        // or null
         JToken GuildSkillRow(int skillNo)
         {
-            string file = m_Server.ResourceDir != null ? Path.Combine(m_Server.ResourceDir, "dat", "GuildSkills.json") : null;
-            if (file == null || !File.Exists(file))
-            {
-                return null;
-            }
-            foreach (JToken row in JObject.Parse(File.ReadAllText(file))["rows"])
+            foreach (JToken row in GuildTable("GuildSkills"))
             {
                 if ((int)row[0] == skillNo)
                 {
@@ -486,6 +483,64 @@ namespace GameServer
                 }
             }
             return null;
+        }
+
+        // the rows of the served master-data table ServerResources/dat/<name>.json (none without the file)
+        JToken[] GuildTable(string name)
+        {
+            string file = m_Server.ResourceDir != null ? Path.Combine(m_Server.ResourceDir, "dat", name + ".json") : null;
+            if (file == null || !File.Exists(file))
+            {
+                return new JToken[0];
+            }
+            JToken rows = JObject.Parse(File.ReadAllText(file))["rows"];
+            return rows != null ? new System.Collections.Generic.List<JToken>(rows).ToArray() : new JToken[0];
+        }
+
+        // GuildRoomRentalInfoRequestPacket: GuildRoomRentalInfoResponsePacket, the own guild room's opened sections (the free
+        // ones of GuildRoomRentalSection are open from the start) with what is rented there, then the next section it may open
+        void GuildRoomRentalInfo()
+        {
+            Guild guild = OwnGuild;
+            GuildRoomFrame[] frames = new GuildRoomFrame[0];
+            int next = 0;
+            if (guild != null)
+            {
+                JToken[] sections = GuildTable("GuildRoomRentalSection");
+                lock (Guilds.Lock)
+                {
+                    foreach (JToken section in sections)
+                    {
+                        int id = (int)section[0];
+                        if ((int)section[1] == 0 && guild.Frames.Find(f => f.Section == id) == null)
+                        {
+                            guild.Frames.Add(new GuildRoomFrame { Section = id });
+                        }
+                        else if (next == 0 && guild.Frames.Find(f => f.Section == id) == null)
+                        {
+                            next = id;
+                        }
+                    }
+                    frames = guild.Frames.ToArray();
+                }
+            }
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            Send(PacketType.PACKET_TYPE_GUILD_ROOM_FARM_RENTAL_INFO, so =>
+            {
+                so.WriteInt(frames.Length);
+                foreach (GuildRoomFrame f in frames)
+                {
+                    so.WriteInt(f.Section);
+                    so.WriteInt(f.Facility);
+                    so.WriteInt((int)Math.Max(0, f.RentedUntil - now));
+                    so.WriteInt(f.Exp);
+                }
+                so.WriteInt(next != 0 ? 1 : 0);
+                if (next != 0)
+                {
+                    so.WriteInt(next);
+                }
+            });
         }
     
         // GuildGuardianGetInfoRequest: GuildGuardianGetInfoResponse, the guardians the own guild employed (status values not kept: 0)
@@ -511,6 +566,22 @@ namespace GameServer
                     {
                         so.WriteInt(0);                // hp, atk, matk, def, mdef, cri, exp
                     }
+                }
+            });
+        }
+    
+        // GuildRoomFacilityEnableRentalRequestPacket: GuildRoomFacilityEnableRentalResponsePacket, the facilities of the served
+        // GuildRoomFacility table with the experience the own guild gathered in each (none kept: 0)
+        void GuildRoomEnableRental()
+        {
+            JToken[] facilities = GuildTable("GuildRoomFacility");
+            Send(PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_ENABLE_RENTAL, so =>
+            {
+                so.WriteInt(facilities.Length);
+                foreach (JToken f in facilities)
+                {
+                    so.WriteInt((int)f[0]);
+                    so.WriteInt(0);
                 }
             });
         }

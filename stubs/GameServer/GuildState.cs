@@ -33,6 +33,14 @@ namespace GameServer
         public bool Taken;                     // appointed to guard (taking state)
     }
 
+    public class GuildRoomFrame
+    {
+        public int Section;                    // GuildRoomRentalSection id
+        public int Facility;                   // GuildRoomFacility id rented there (0: none)
+        public long RentedUntil;               // unix time (s)
+        public int Exp;
+    }
+
     public class Guild
     {
         public int No;
@@ -46,6 +54,7 @@ namespace GameServer
         public readonly List<GuildMember> Members = new List<GuildMember>();
         public readonly List<GuildBoardMessage> Board = new List<GuildBoardMessage>();
         public readonly List<GuildGuardian> Guardians = new List<GuildGuardian>();
+        public readonly List<GuildRoomFrame> Frames = new List<GuildRoomFrame>();   // the guild room's opened sections
         public readonly List<int> Skills = new List<int>();                              // the skills learnt (GuildSkills rows)
         public readonly Dictionary<int, byte> Abilities = new Dictionary<int, byte>();   // a passive skill's kind -> its level
 

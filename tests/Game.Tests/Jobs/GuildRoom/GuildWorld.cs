@@ -30,13 +30,16 @@ namespace Game.Tests.Jobs.GuildRoom
             return guild;
         }
 
-        // the guilds a test made are gone (and with them the guild name the client keeps, as a guild's end tells it)
+        // the guilds a test made are gone: the client asks for the character's guild again, as a guild's end tells it to, and
+        // forgets the open guild room, as leaving a guild does
         public static void Forget(params Guild[] guilds)
         {
             GuildBook book = GuildBook.Of(FieldWorld.Server);
             foreach (Guild guild in guilds) book.Remove(guild);
             book.Apply(PlayerController.inst.fieldPlayer.playerNo, 0);
-            PlayerController.inst.guildName = string.Empty;
+            PlayerController.inst.GuildInfoUpdate();
+            FieldWorld.Run(() => PlayerController.inst.guildName == string.Empty, 5f);
+            NetManager.inst.isGuildRoomOpen = false;
         }
 
         // talks to the NPC with the talk key and reads its words to the end
@@ -44,6 +47,19 @@ namespace Game.Tests.Jobs.GuildRoom
         {
             FieldNpc.Talk(npcNo);
             FieldNpc.ReadToTheEnd();
+        }
+
+        // into the guild room as its job test does it (the guild info's room button opens the room, pressed again enters it)
+        public static void EnterGuildRoom()
+        {
+            for (int i = 0; i < 2 && NetManager.inst.channelFieldNo != 20; i++)
+            {
+                GuildMenuExec menu = FieldWorld.Open(MainMenuExec.UIManagerKind.GUILD).GetComponent<GuildMenuExec>();
+                FieldWorld.Run(() => menu.guildInfo != null && ConnectingDialogBase.Inst == null, 10f);
+                Player.Click(menu.guildInfo.transform.Find("GuildRoomButton").gameObject);
+                FieldWorld.Run(() => Player.Click("OkWindow/Button") || Player.Click("YesNoWindow/Yes"), 10f);
+                FieldWorld.Run(() => NetManager.inst.channelFieldNo == 20 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && Npc(144) != null, i == 0 ? 3f : 30f);
+            }
         }
 
         // back from a room's map to the town (field 1), as the game's map change does (the rooms have no portal of their own here)
