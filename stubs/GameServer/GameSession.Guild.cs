@@ -65,6 +65,15 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_RENTAL_INFO: GuildRoomRentalInfo(); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_ENABLE_RENTAL: GuildRoomEnableRental(); break;
+                case PacketType.PACKET_TYPE_MYROOM_GET_RAYOUT_INFO:
+                    // MyRoomGetLayoutInfoResponsePacket: the furniture placed in the room (none is kept)
+                    request.ReadInt();                 // the room's character
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteInt(0);
+                    });
+                    break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST: GuildMessageList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_POST: GuildMessagePost(request); break;
                 default: handled = false; break;

@@ -8,42 +8,27 @@ namespace Game.Tests.Jobs.MyRoom
     [Collection("Field")]
     public class MyRoomEnterJobTests
     {
+        // the my-room door (NPC 155) asks the character's room (MYROOM_BASE_INFO); going to the own room asks to enter
+        // (MYROOM_CHECK_ENTER) and changes the field to the my-room map (TransferMyRoomId 22, the map of the character's room
+        // type in MyRoomType), where the room is laid out and the room's NPC stands
         [Fact]
-        public void MyRoomDoorAsksToEnterTheCharactersOwnRoom()
+        public void MyRoomDoorTakesTheCharacterIntoItsOwnRoom()
         {
             FieldWorld.Enter();
-            int me = PlayerController.inst.fieldPlayer.playerNo;
-            int asked = -1, entering = -1;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MYROOM_BASE_INFO, PacketType.PACKET_TYPE_MYROOM_BASE_INFO, (rq, so) =>
-            {
-                asked = rq.ReadInt();
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteInt(1);         // room type
-                so.WriteInt(1);         // housing level
-                so.WriteInt(0);         // housing exp
-                so.WriteInt(20);        // objects
-                so.WriteBool(false);    // friends may enter
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MYROOM_CHECK_ENTER, PacketType.PACKET_TYPE_MYROOM_CHECK_ENTER, (rq, so) =>
-            {
-                entering = rq.ReadInt();
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_FAIL);
-            });
             try
             {
-                bool finished = false;
-                new MyRoomEnter.UIClient().Start(() => finished = true);
-                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<MyRoomEnter.MenuWindow>() != null, 10f), "the room menu did not open");
-                Assert.Equal(me, asked);
+                GuildWorld.Talk(155);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<MyRoomEnter.MenuWindow>() != null && ConnectingDialogBase.Inst == null, 10f), "the room menu did not open");
                 Player.Click("m_go_my_room_button");
                 Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "no confirmation");
-                Assert.True(FieldWorld.Run(() => entering >= 0 && Object.FindObjectOfType<OKWindowWithMultiMessage>() != null, 10f), "the refused entry was not reported");
-                Assert.Equal(me, entering);
-                Assert.False(finished);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 22 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the room was not entered");
+                Assert.True(FieldWorld.Run(() => GuildWorld.Npc(154) != null, 10f), "the room's NPC is not there");
+                Assert.True(MyRoomEdit.MyRoomEditManager.GetInstance().IsMyRoom(22));
             }
             finally
             {
-                GuildAnswers.Close("MenuWindow", "YesNoWindow", "OKWindow2");
+                GuildWorld.Close("MenuWindow", "YesNoWindow", "OKWindow2");
+                GuildWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }
