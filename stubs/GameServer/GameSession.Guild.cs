@@ -74,6 +74,19 @@ namespace GameServer
                         so.WriteInt(0);
                     });
                     break;
+                case PacketType.PACKET_TYPE_MYROOM_GET_TYPE:
+                    // MyRoomGetSelectableTypeResponsePacket: the rooms the character may choose: the one it lives in (no room is
+                    // bought here)
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteInt(Character != null ? 1 : 0);
+                        if (Character != null)
+                        {
+                            so.WriteInt(Character.MyRoomType);
+                        }
+                    });
+                    break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST: GuildMessageList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_POST: GuildMessagePost(request); break;
                 default: handled = false; break;

@@ -62,6 +62,15 @@ namespace Game.Tests.Jobs.GuildRoom
             }
         }
 
+        // into the character's own room as its job test does it (the my-room door, then the own room)
+        public static void EnterMyRoom()
+        {
+            Talk(155);
+            FieldWorld.Run(() => Player.Click("m_go_my_room_button"), 10f);
+            FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f);
+            FieldWorld.Run(() => NetManager.inst.channelFieldNo == 22 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && Npc(154) != null, 30f);
+        }
+
         // back from a room's map to the town (field 1), as the game's map change does (the rooms have no portal of their own here)
         public static void ReturnHome()
         {

@@ -1,4 +1,3 @@
-using System.Linq;
 using Game.Tests.Jobs.GuildRoom;
 using Game.Tests.Support;
 using UnityEngine;
@@ -9,44 +8,35 @@ namespace Game.Tests.Jobs.MyRoom
     [Collection("Field")]
     public class MyRoomMenuJobTests
     {
+        // in the own room, its NPC (154) opens the housing menu; the room change lists the rooms the character may choose,
+        // the one it lives in marked, and that room cannot be changed to
         [Fact]
-        public void HousingMenuListsTheSelectableRoomsMarkingTheOneInUse()
+        public void HousingMenuListsTheRoomInUseWhichCannotBeChangedTo()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MYROOM_BASE_INFO, PacketType.PACKET_TYPE_MYROOM_BASE_INFO, (rq, so) =>
-            {
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteInt(2);         // room type in use
-                so.WriteInt(1);         // housing level
-                so.WriteInt(0);         // housing exp
-                so.WriteInt(20);        // objects
-                so.WriteBool(false);    // visitors may enter while away
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MYROOM_GET_TYPE, PacketType.PACKET_TYPE_MYROOM_GET_TYPE, (rq, so) =>
-            {
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteInt(3);
-                so.WriteInt(1);
-                so.WriteInt(2);
-                so.WriteInt(5);
-            });
             try
             {
-                bool finished = false;
-                new global::MyRoom.UIClient().Start(() => finished = true);
+                GuildWorld.EnterMyRoom();
+                Assert.Equal(22, NetManager.inst.channelFieldNo);
+                GuildWorld.Talk(154);
                 global::MyRoom.HousingMenuWindow menu = null;
-                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null, 5f), "the housing menu did not open");
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the housing menu did not open");
                 Player.Click(menu.transform.Find("MenuUI/m_room_change_button").gameObject);
-                global::MyRoom.RoomBar[] bars = null;
-                Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<global::MyRoom.RoomBar>()).Length == 3, 10f), "the selectable rooms were not listed");
-                bool[] inUse = bars.OrderBy(b => ((global::MyRoom.RoomBar.BarMetaData)b.MetaData).id)
-                    .Select(b => b.transform.Find("m_e_label").GetComponent<UILabel>().enabled).ToArray();
-                Assert.Equal(new[] { false, true, false }, inUse);
-                Assert.False(finished);
+                global::MyRoom.RoomBar bar = null;
+                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::MyRoom.RoomBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "the rooms were not listed");
+                var room = (global::MyRoom.RoomBar.BarMetaData)bar.MetaData;
+                Assert.Equal(1, room.id);
+                Assert.True(room.is_using);
+                Player.Click(bar.gameObject);
+                global::MyRoom.RoomChangeWindow change = null;
+                Assert.True(FieldWorld.Run(() => (change = Object.FindObjectOfType<global::MyRoom.RoomChangeWindow>()) != null, 5f), "no room window");
+                Assert.Equal(GlobalResources.instance.myRoomTypeData.Find(1).type_name, change.transform.Find("RoomNameLabel").GetComponent<UILabel>().text);
+                Assert.False(change.transform.Find("ChangeButton").GetComponent<UITextButton>().is_enabled);
             }
             finally
             {
-                GuildAnswers.Close("HousingMenuWindow", "RoomChangeMenuWindow");
+                GuildWorld.Close("HousingMenuWindow", "RoomChangeMenuWindow", "RoomChangeWindow");
+                GuildWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }
