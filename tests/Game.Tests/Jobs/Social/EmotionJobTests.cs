@@ -8,6 +8,9 @@ namespace Game.Tests.Jobs.Social
     [Collection("Field")]
     public class EmotionJobTests
     {
+        // the emotion menu lists the emotions open to the player: the free one, the one a cleared quest releases and the
+        // item emotion the account holds (the account's emotion and the cleared quest are what a new character lacks);
+        // its close gives the field back
         [Fact]
         public void EmotionMenuListsTheEmotionsTheAccountAndItsClearedQuestsRelease()
         {
@@ -32,6 +35,8 @@ namespace Game.Tests.Jobs.Social
                 Assert.True(FieldWorld.Run(() => name.text == "Wave", 10f));
                 var shown = window.GetComponentsInChildren<EmotionBar>().Where(b => b.Element != null).Select(b => b.Element.emotion_name);
                 Assert.Equal(new[] { "Wave", "Bow", "Dance" }, shown);
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
             }
             finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
         }
