@@ -190,6 +190,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_PORTALTOUCH: PortalTouch(request); break;
                 case PacketType.PACKET_TYPE_MAINTOWER_TRANSPORT: MainTowerTransport(request); break;
                 case PacketType.PACKET_TYPE_MOBFIELD_DEADRETURN: MobfieldDeadReturn(request); break;
+                case PacketType.PACKET_TYPE_REFIEF_MOVE_MAP: ReliefMoveMap(request); break;
                 case PacketType.PACKET_TYPE_PVP_MAKE_ROOM: PvpMakeRoom(request); break;
                 case PacketType.PACKET_TYPE_PVP_LIST_ROOM: PvpListRoom(request); break;
                 default:
@@ -432,12 +433,12 @@ namespace GameServer
             });
         }
 
-        // WvWGetServerInfoResponsePacket: this server's group and address
+        // WvWGetServerInfoResponsePacket: the WvW world's group and address
         void WvWGetServerInfo()
         {
             Send(PacketType.PACKET_TYPE_WVW_GET_SERVER_INFO, so =>
             {
-                so.WriteInt(m_Server.Settings.ServerGroupNo);
+                so.WriteInt(m_Server.Settings.WvWServerGroupNo);
                 so.WriteStdString("127.0.0.1", true);
                 so.WriteInt(m_Listener.Port);
             });
