@@ -139,6 +139,15 @@ namespace GameServer
             }
         }
 
+        // the room goes (given up by its maker)
+        internal void RemoveRoom(long uid)
+        {
+            lock (m_Rooms)
+            {
+                m_Rooms.Remove(uid);
+            }
+        }
+
         internal Room[] Rooms(Predicate<Room> match)
         {
             lock (m_Rooms)
