@@ -786,10 +786,36 @@ namespace GameServer
             });
         }
 
-        // BlackListGetResponsePacket: the blacklist is empty
+        // BlackListGetResponsePacket: the characters on the character's black list (BLACKLIST_CHANGE keeps it), their names,
+        // then their levels and jobs; none before CHRCHANGE
         void BlackListLoad()
         {
-            Send(PacketType.PACKET_TYPE_BLACKLIST_LOAD, so => so.WriteShort(0));
+            var listed = new System.Collections.Generic.List<Character>();
+            if (Character != null)
+            {
+                lock (Character.BlackList)
+                {
+                    foreach (int no in Character.BlackList)
+                    {
+                        Character c = m_Server.Accounts.FindCharacter(no);
+                        if (c != null) listed.Add(c);
+                    }
+                }
+            }
+            Send(PacketType.PACKET_TYPE_BLACKLIST_LOAD, so =>
+            {
+                so.WriteShort(listed.Count);
+                foreach (Character c in listed)
+                {
+                    so.WriteInt(c.No);
+                    so.WriteStdString(c.Name, false);
+                }
+                foreach (Character c in listed)
+                {
+                    so.WriteShort(c.Level);
+                    so.WriteByte(c.Job);
+                }
+            });
         }
 
         // InventoryListResponsePacket: the bag's frames and the items in the character's bag (none before CHRCHANGE)
