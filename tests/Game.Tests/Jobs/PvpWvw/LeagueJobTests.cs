@@ -33,7 +33,7 @@ namespace Game.Tests.Jobs.PvpWvw
             }
             finally
             {
-                if (window != null) window.OnBackKey();
+                if (window != null) Object.Destroy(window.gameObject);   // as its close button does
                 FieldWorld.Leave();
             }
         }
