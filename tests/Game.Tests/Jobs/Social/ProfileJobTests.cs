@@ -9,9 +9,9 @@ namespace Game.Tests.Jobs.Social
     public class ProfileJobTests
     {
         // the profile (main menu) shows the character the server keeps; the introduction typed in is saved on close
-        // (PROFILE_SET): the server's character holds it
+        // (PROFILE_SET) and the profile opened again shows it
         [Fact]
-        public void ProfileSavesTheEditedIntroductionOnClose()
+        public void ProfileSavesTheEditedIntroductionAndShowsItWhenOpenedAgain()
         {
             FieldWorld.Enter();
             try
@@ -23,6 +23,13 @@ namespace Game.Tests.Jobs.Social
                 Player.Click(window.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 10f));
                 Assert.Equal("ギルド募集中", ItemServer.Alice.ProfileMessage);
+
+                window = FieldWorld.Open(MainMenuExec.UIManagerKind.PROFILE);
+                introduction = window.transform.Find("IntroductionInput").GetComponent<UIInput>();
+                Assert.True(FieldWorld.Run(() => introduction.text == "ギルド募集中", 10f));
+                FieldWorld.Run(() => false, 1f);
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 10f));
             }
             finally { FieldWorld.Leave(); }
         }
