@@ -7,8 +7,9 @@ using Xunit;
 namespace Game.Tests.Jobs.TitleCharacter
 {
     // The skill menu's boost button: the confirmation shows the boost of the chosen setting (SkillBoostTable); using it
-    // asks the server to boost all skills (BOOST_ALL_SKILL) for that setting's job exp, and the success is told; a setting
-    // costing more job exp than held leaves the use button off.
+    // asks the server to boost all skills (BOOST_ALL_SKILL) for that setting's job exp, the success is told and the boost
+    // the server then reports (SKILLBOOST_INFO) becomes the character's; a setting costing more job exp than held leaves
+    // the use button off.
     [Collection("Field")]
     public class SkillBoostJobTests
     {
@@ -34,12 +35,15 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.Equal(1, alice.SkillBoostTable);
                 Assert.True(alice.SkillBoostUntil > DateTime.UtcNow);
                 Player.Click(ok.transform.Find("Button").gameObject);
-                Assert.True(FieldWorld.Run(() => ok == null && detail.gameObject.activeSelf, 5f));
+                // the boost the server reports now (SKILLBOOST_INFO) is the character's
+                Assert.True(FieldWorld.Run(() => ok == null && detail.gameObject.activeSelf && PlayerController.inst.skillBoostState == SKILLBOOST_STATE.VALID, 5f));
             }
             finally
             {
                 CommonApi.SetSkillBoostSetting(setting);
                 NoBoost();
+                GameSystem.inst.StartCoroutine(PlayerController.inst.LoadSkillBoostList());
+                FieldWorld.Run(() => PlayerController.inst.skillBoostState == SKILLBOOST_STATE.NONE, 5f);
                 CloseMenu();
             }
         }

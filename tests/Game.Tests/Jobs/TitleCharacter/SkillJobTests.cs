@@ -8,7 +8,8 @@ namespace Game.Tests.Jobs.TitleCharacter
 {
     // SKILL of the main menu: the menu lists the character's default skills (a novice has no skill tree of its own) and,
     // after the first job change, the skills of its job's tree (SkillTreeNodes) with the job exp each costs to learn, as
-    // none is learnt yet (LERNING_SKILL_LOAD_KBN), greyed while the job exp held is short; the close button gives the field back.
+    // none is learnt yet (LERNING_SKILL_LOAD_KBN), greyed while the job exp held is short; a learnt skill levels up; the
+    // close button gives the field back.
     [Collection("Field")]
     public class SkillJobTests
     {
@@ -39,6 +40,60 @@ namespace Game.Tests.Jobs.TitleCharacter
                 alice.Job = 1;
                 SkillMenuWindow menu = Object.FindObjectOfType<SkillMenuWindow>();
                 if (menu != null) Player.Click(menu.transform.Find("CloseButton").gameObject);
+                FieldWorld.Leave();
+            }
+        }
+
+        // a swordsman who learnt the slash (Lv1) and holds the job exp of its next level: the detail window's level-up
+        // button opens the level-up window, its learn button asks first, yes learns Lv2 (LERNING_SKILL_LERN_KBN), the job
+        // tells it and the menu lists the slash at Lv2
+        [Fact]
+        public void LevelUpLearnsTheNextLevelOfALearntSkill()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            alice.Job = 2;                             // what a new character has not reached: the job, the skill, job exp
+            alice.LearntSkills.Add(201);
+            alice.JobExp = 200;
+            try
+            {
+                CommonApi.GetCharaStatusStart(res => { });
+                Assert.True(FieldWorld.Run(() => PlayerController.inst.playerStatus.jobExperience == 200, 5f));
+                SkillItemBar slash = OpenMenu(2).Single(b => b.Element.skill_item_no == 201);
+                Player.Click(slash.gameObject);
+                SkillDetailWindow detail = Object.FindObjectOfType<SkillDetailWindow>();
+                Assert.True(FieldWorld.Run(() => detail.SelectSkill == slash.Element, 5f));
+                GameObject levelUp = detail.transform.Find("LevelUpButton").gameObject;
+                Assert.True(levelUp.activeSelf);
+                Player.Click(levelUp);
+
+                SkillLevelUpWindow window = null;
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<SkillLevelUpWindow>()) != null, 5f), "no level-up window");
+                Assert.Equal(202, window.SelectSkill.skill_item_no);
+                Player.RunFrames(1);
+                Player.Click(window.transform.Find("LearnButton").gameObject);
+                YesNoExec question = null;
+                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no question");
+                Player.Click(question.transform.Find("Yes").gameObject);
+
+                OkWindowExec learnt = null;
+                string complete = StringTable.GetStringTable(StringTable.TableData.SkillCompleteMes);
+                Assert.NotEqual(string.Empty, complete);
+                Assert.True(FieldWorld.Run(() => (learnt = Object.FindObjectOfType<OkWindowExec>()) != null && learnt.transform.Find("MessageLabel").GetComponent<UILabel>().text == complete, 10f), "the learning was not told");
+                Assert.Contains(202, alice.LearntSkills);
+                Player.Click(learnt.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<SkillItemBar>().Any(b => b.gameObject.activeSelf && b.Element.skill_item_no == 202), 10f), "the menu does not list Lv2");
+                CloseMenu();
+            }
+            finally
+            {
+                alice.Job = 1;
+                alice.LearntSkills.Clear();
+                alice.JobExp = 0;
+                SkillMenuWindow menu = Object.FindObjectOfType<SkillMenuWindow>();
+                if (menu != null) Player.Click(menu.transform.Find("CloseButton").gameObject);
+                CommonApi.GetCharaStatusStart(res => { });
+                FieldWorld.Run(() => PlayerController.inst.playerStatus.jobExperience == 0, 5f);
                 FieldWorld.Leave();
             }
         }
