@@ -117,6 +117,43 @@ namespace Game.Tests.Jobs.TitleCharacter
             }
         }
 
+        // job2: with the job exp held, the release is asked (ui/Common/YesNoWindowWithFrame); yes releases the second job
+        // change for that job exp (the LiberationJob command), told in an OK window
+        [Fact]
+        public void SecondJobChangeNpcReleasesTheSecondJobsForTheJobExp()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            alice.Job = 2;                             // a swordsman of level 50 holding 100000 job exp
+            alice.Level = 50;
+            alice.JobExp = 100000;
+            try
+            {
+                FieldNpc.Talk(21);
+                YesNoWindowWithFrame question = null;
+                Assert.True(FieldWorld.Run(() =>
+                {
+                    if (UGUI.PagedMessageWindow.IsCreated()) FieldNpc.ReadToTheEnd();
+                    return (question = Object.FindObjectOfType<YesNoWindowWithFrame>()) != null;
+                }, 15f), "the release was not asked");
+                Player.Click(question.transform.Find("YesButton").gameObject);
+                OKWindowWithFrame released = null;
+                Assert.True(FieldWorld.Run(() => (released = Object.FindObjectOfType<OKWindowWithFrame>()) != null, 10f), "the release was not told");
+                Assert.Equal(new[] { 2 }, alice.ReleasedJobs);
+                Assert.Equal(0, alice.JobExp);
+                Player.Click(released.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => JobWindowManager.instance == null && UIManager.MainUIVisible, 10f), "the window did not close");
+            }
+            finally
+            {
+                alice.Job = 1;
+                alice.Level = 1;
+                alice.JobExp = 0;
+                alice.ReleasedJobs.Clear();
+                Leave();
+            }
+        }
+
         // job2: once the swordsman's second job change is released, the NPC offers its second jobs
         [Fact]
         public void SecondJobChangeNpcOffersTheSecondJobsOfAReleasedFirstJob()
