@@ -9,7 +9,8 @@ namespace Game.Tests.Jobs.TitleCharacter
 {
     // The name-change item used from the item bag's detail window: the server lets the character change its name
     // (CAN_CHANGE_NAME), the name input refuses an empty name with the job's own message, the confirmation shows the old
-    // and the new name, and Apply changes it (CHANGE_NAME_BY_ITEM), told in an OK window.
+    // and the new name, and Apply changes it (CHANGE_NAME_BY_ITEM), told in an OK window. The gender-change item changes
+    // the gender after a question, then the game logs in again.
     [Collection("Field")]
     public class RenameGenderJobTests
     {
@@ -59,6 +60,51 @@ namespace Game.Tests.Jobs.TitleCharacter
                 ItemServer.Leave();
                 FieldWorld.Server.ClearAnswers();
                 UIManager.MainUIVisible = mainUIVisible;
+            }
+        }
+
+        // the gender-change ticket asks first; yes changes the gender on the server (CHANGE_GENDER_BY_ITEM: the other
+        // gender's first hair style, the ticket used up), told in an OK window, after which the game logs in again
+        [Fact]
+        public void TheGenderChangeItemChangesTheGenderAndLogsInAgain()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((5088, 1));
+            Character alice = ItemServer.Alice;
+            int gender = alice.Gender, hair = alice.HairStyle;
+            try
+            {
+                FieldWorld.Open(MainMenuExec.UIManagerKind.ITEM_BAG);
+                ItemBagWindow bag = null;
+                Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<ItemBagWindow>()) != null && bag.GetItemBagInfos().Length == 1 && !bag.IsUseClick, 10f));
+                Player.Click(bag.GetComponentsInChildren<ItemInfoBar>().First(b => b.gameObject.activeSelf && b.Bag.itemUniqueNo == held[0].Uid).gameObject);
+                ItemDetailWindow detail = Object.FindObjectOfType<ItemDetailWindow>();
+                Assert.True(FieldWorld.Run(() => !detail.IsUseClick, 5f));
+                Player.Click(detail.transform.Find("UseButton").gameObject);
+
+                YesNoWindow question = null;
+                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoWindow>()) != null && question.gameObject.activeSelf, 5f), "not asked");
+                Player.Click(question.transform.Find("YesButton").gameObject);
+                OkWindowExec changed = null;
+                string told = StringTable.GetStringTable(StringTable.TableData.HAIR_AND_FACE_15);
+                Assert.NotEqual(string.Empty, told);
+                Assert.True(FieldWorld.Run(() => (changed = Object.FindObjectOfType<OkWindowExec>()) != null && changed.transform.Find("MessageLabel").GetComponent<UILabel>().text == told, 10f), "the change was not told");
+                Assert.Equal(1 - gender, alice.Gender);
+                Assert.Empty(alice.Bag);
+                Player.Click(changed.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && PlayerController.inst != null && PlayerController.inst.GetAvatar.sex_no == 1 - gender, 30f), "not logged in again");
+            }
+            finally
+            {
+                // the character as it was, on the server and in the field
+                alice.Gender = (byte)gender;
+                alice.HairStyle = (byte)hair;
+                AvatarDisplay avatar = PlayerController.inst.GetAvatar;
+                avatar.sex_no = gender;
+                avatar.hairId = hair;
+                avatar.SetFromIds();
+                ItemServer.Leave();
+                UIManager.MainUIVisible = true;
             }
         }
 
