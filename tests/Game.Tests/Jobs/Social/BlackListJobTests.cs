@@ -44,6 +44,9 @@ namespace Game.Tests.Jobs.Social
                 Player.Click(question.transform.Find("YesButton").gameObject);
                 Assert.True(FieldWorld.Run(() => !ItemServer.Alice.BlackList.Contains(501), 10f));
                 Assert.Equal(new[] { 502 }, ItemServer.Alice.BlackList);
+                // its close button gives the field back
+                Player.Click(Object.FindObjectOfType<BlackListMainWindow>().transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<BlackListMainWindow>() == null && UIManager.MainUIVisible, 5f));
             }
             finally
             {
