@@ -138,9 +138,9 @@ namespace Host
 				return true;
 			}
 			Log("type " + typing.text + " into " + typing.name);
-			InputField field = go.GetComponent<InputField>();
-			if (field != null) field.text = typing.text;
-			else go.GetComponent<UIInput>().text = typing.text;
+			// the input's own component (GetComponents: GetComponent would give a placeholder the kind it lacks)
+			foreach (InputField field in go.GetComponents<InputField>()) field.text = typing.text;
+			foreach (UIInput input in go.GetComponents<UIInput>()) input.text = typing.text;
 			return true;
 		}
 
