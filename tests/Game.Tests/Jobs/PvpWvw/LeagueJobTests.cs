@@ -34,7 +34,7 @@ namespace Game.Tests.Jobs.PvpWvw
             }
             finally
             {
-                if (window != null) window.OnBackKey();
+                if (window != null) Object.Destroy(window.gameObject);   // as its close button does
                 FieldWorld.Run(() => window == null, 2f);
                 FieldWorld.Leave();
             }

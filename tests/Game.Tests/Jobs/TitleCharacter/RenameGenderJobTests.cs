@@ -7,23 +7,20 @@ using Xunit;
 
 namespace Game.Tests.Jobs.TitleCharacter
 {
-    // The name-change item used from the item bag's detail window: the job first asks the server whether the character
-    // may change its name; a refusal is shown in an OK window over the hidden bag, closed by its OK button.
+    // The name-change item used from the item bag's detail window: the server lets the character change its name
+    // (CAN_CHANGE_NAME), the name input refuses an empty name with the job's own message, the confirmation shows the old
+    // and the new name, and Apply changes it (CHANGE_NAME_BY_ITEM), told in an OK window. The gender-change item changes
+    // the gender after a question, then the game logs in again.
     [Collection("Field")]
     public class RenameGenderJobTests
     {
         [Fact]
-        public void UsingTheNameChangeItemAsksTheServerAndShowsItsRefusal()
+        public void TheNameChangeItemRenamesTheCharacterAfterRefusingAnEmptyName()
         {
             FieldWorld.Enter();
             BagItem[] held = ItemServer.Hold((5080, 1));
+            Character alice = ItemServer.Alice;
             bool mainUIVisible = UIManager.MainUIVisible;
-            int asked = 0;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CAN_CHANGE_NAME, PacketType.PACKET_TYPE_CAN_CHANGE_NAME, (rq, so) => {
-                asked++;
-                so.WriteInt((int)ServerApiResult.NAME_CHANGE_USED);
-                so.WriteInt(0);
-            });
             try
             {
                 FieldWorld.Open(MainMenuExec.UIManagerKind.ITEM_BAG);
@@ -34,23 +31,98 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.True(FieldWorld.Run(() => !detail.IsUseClick, 5f));
                 Player.Click(detail.transform.Find("UseButton").gameObject);
 
-                // the refusal's message in an OK window, the bag hidden behind it
-                string used = "このキャラクターはすでに名前を変更しています。";
-                OKWindow refusal = null;
-                Assert.True(FieldWorld.Run(() => (refusal = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => w.gameObject.activeSelf && w.transform.Find("Message").GetComponent<UILabel>().text == used)) != null, 10f));
-                Assert.Equal(1, asked);
-                Assert.False(bag.gameObject.activeSelf);
+                // an empty name: the job's own message, then the input again
+                NameInputWindow input = NameInput();
+                Player.Click(input.transform.Find("OKButton").gameObject);
+                OKWindow told = Told(StringTable.GetStringTable(StringTable.TableData.NAME_CHANGE_EMPTY_NAME));
+                Player.Click(told.transform.Find("OKButton").gameObject);
 
-                Player.Click(refusal.transform.Find("OKButton").gameObject);
-                Assert.True(FieldWorld.Run(() => refusal == null, 5f));
+                input = NameInput();
+                input.transform.Find("NameInput").GetComponent<UIInput>().text = "Dora";
+                Player.Click(input.transform.Find("OKButton").gameObject);
+                NameChangeConfirmWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<NameChangeConfirmWindow>()) != null, 5f), "no confirmation");
+                Assert.Equal("Alice", confirm.transform.Find("BeforeText").GetComponent<UILabel>().text);
+                Assert.Equal("Dora", confirm.transform.Find("AfterText").GetComponent<UILabel>().text);
+                Player.Click(confirm.transform.Find("ApplyButton").gameObject);
+
+                told = Told(StringTable.GetStringTable(StringTable.TableData.NAME_CHANGE_COMPLETE));
+                Assert.Equal("Dora", alice.Name);
+                Assert.Equal("Dora", PlayerController.inst.fieldPlayer.playerName);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => told == null && bag.gameObject.activeSelf, 5f));
             }
             finally
             {
                 foreach (CharacterNameChange task in Object.FindObjectsOfType<CharacterNameChange>()) Object.Destroy(task.gameObject);
+                FieldWorld.Server.Accounts.Rename(alice, "Alice");
+                PlayerController.inst.fieldPlayer.playerName = "Alice";
                 ItemServer.Leave();
                 FieldWorld.Server.ClearAnswers();
                 UIManager.MainUIVisible = mainUIVisible;
             }
+        }
+
+        // the gender-change ticket asks first; yes changes the gender on the server (CHANGE_GENDER_BY_ITEM: the other
+        // gender's first hair style, the ticket used up), told in an OK window, after which the game logs in again
+        [Fact]
+        public void TheGenderChangeItemChangesTheGenderAndLogsInAgain()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((5088, 1));
+            Character alice = ItemServer.Alice;
+            int gender = alice.Gender, hair = alice.HairStyle;
+            try
+            {
+                FieldWorld.Open(MainMenuExec.UIManagerKind.ITEM_BAG);
+                ItemBagWindow bag = null;
+                Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<ItemBagWindow>()) != null && bag.GetItemBagInfos().Length == 1 && !bag.IsUseClick, 10f));
+                Player.Click(bag.GetComponentsInChildren<ItemInfoBar>().First(b => b.gameObject.activeSelf && b.Bag.itemUniqueNo == held[0].Uid).gameObject);
+                ItemDetailWindow detail = Object.FindObjectOfType<ItemDetailWindow>();
+                Assert.True(FieldWorld.Run(() => !detail.IsUseClick, 5f));
+                Player.Click(detail.transform.Find("UseButton").gameObject);
+
+                YesNoWindow question = null;
+                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoWindow>()) != null && question.gameObject.activeSelf, 5f), "not asked");
+                Player.Click(question.transform.Find("YesButton").gameObject);
+                OkWindowExec changed = null;
+                string told = StringTable.GetStringTable(StringTable.TableData.HAIR_AND_FACE_15);
+                Assert.NotEqual(string.Empty, told);
+                Assert.True(FieldWorld.Run(() => (changed = Object.FindObjectOfType<OkWindowExec>()) != null && changed.transform.Find("MessageLabel").GetComponent<UILabel>().text == told, 10f), "the change was not told");
+                Assert.Equal(1 - gender, alice.Gender);
+                Assert.Empty(alice.Bag);
+                Player.Click(changed.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && PlayerController.inst != null && PlayerController.inst.GetAvatar.sex_no == 1 - gender, 30f), "not logged in again");
+            }
+            finally
+            {
+                // the character as it was, on the server and in the field
+                alice.Gender = (byte)gender;
+                alice.HairStyle = (byte)hair;
+                AvatarDisplay avatar = PlayerController.inst.GetAvatar;
+                avatar.sex_no = gender;
+                avatar.hairId = hair;
+                avatar.SetFromIds();
+                ItemServer.Leave();
+                UIManager.MainUIVisible = true;
+            }
+        }
+
+        static NameInputWindow NameInput()
+        {
+            NameInputWindow input = null;
+            Assert.True(FieldWorld.Run(() => (input = Object.FindObjectsOfType<NameInputWindow>().FirstOrDefault(w => w.gameObject.activeInHierarchy)) != null, 10f), "no name input");
+            Player.RunFrames(1);
+            return input;
+        }
+
+        // the OK window telling this text (not empty)
+        static OKWindow Told(string text)
+        {
+            Assert.NotEqual(string.Empty, text);
+            OKWindow told = null;
+            Assert.True(FieldWorld.Run(() => (told = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => w.gameObject.activeSelf && w.transform.Find("Message").GetComponent<UILabel>().text == text)) != null, 10f), "not told: " + text);
+            return told;
         }
     }
 }
