@@ -414,7 +414,7 @@ namespace GameServer
         }
 
         // PvpReserveCancelRequest (room uid): PvpCancelResponsePacket, OK when the character had reserved or made the room:
-        // it leaves the room, and the room is no longer its maker's
+        // it leaves the room, and a room its maker gives up goes
         void PvpCancelRoom(BinaryInputStream request)
         {
             Room room = m_Server.FindRoom(request.ReadLongLong());
@@ -425,7 +425,7 @@ namespace GameServer
                 {
                     room.Members.Remove(Character);
                 }
-                if (room.OwnerNo == Character.No) room.OwnerNo = 0;
+                if (room.OwnerNo == Character.No) m_Server.RemoveRoom(room.Uid);
                 Character.RoomUid = 0;
             }
             Send(PacketType.PACKET_TYPE_PVP_CANCEL_ROOM, so => so.WriteInt((int)(mine ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
