@@ -670,10 +670,21 @@ namespace GameServer
         // QuestAcceptListResponse: this server hands out no quests, so none is accepted (the field change asks first)
         void QuestAcceptList()
         {
+            int[] quests = Character != null ? Character.AcceptedQuests.ToArray() : new int[0];
             Send(PacketType.PACKET_TYPE_QUEST_ACCEPT_LIST, so =>
             {
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteShort(0);
+                so.WriteShort(quests.Length);
+                foreach (int quest in quests)
+                {
+                    so.WriteInt(quest);
+                    so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);     // monsters defeated
+                    so.WriteLongLong(0);                                // enabled from (always)
+                    so.WriteBool(false);                                // clear reserved
+                    so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);     // world items collected
+                    so.WriteBool(false);                                // world cleared
+                    so.WriteBool(false);                                // accept reserved
+                }
             });
         }
 
@@ -861,10 +872,15 @@ namespace GameServer
         // QuestClearListResponse: no quest cleared yet
         void QuestClearList()
         {
+            int[] quests = Character != null ? Character.ClearedQuests.ToArray() : new int[0];
             Send(PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, so =>
             {
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteShort(0);
+                so.WriteShort(quests.Length);
+                foreach (int quest in quests)
+                {
+                    so.WriteInt(quest);
+                }
             });
         }
 

@@ -29,7 +29,7 @@ namespace Game.Tests.Jobs.QuestsEvents
             {
                 NpcTalk.To(117);    // the quest NPC (Consts: clearing 1001 auto-accepts 1002)
                 // "Slimes again" is accepted and marked new in the quest list; an OK window tells of it
-                Assert.True(FieldWorld.Run(() => QuestUtil.ContainsNewAcceptQuest(1002), 15f));
+                Assert.True(FieldWorld.Run(() => trigger != 0 && QuestUtil.ContainsNewAcceptQuest(1002), 15f));
                 Assert.Equal(1001, trigger);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<OkWindowExec>() != null, 5f));
             }

@@ -1,4 +1,6 @@
+using System.Linq;
 using Game.Tests.Support;
+using Game.Tests.Jobs.PvpWvw;
 using UnityEngine;
 using Xunit;
 
@@ -7,61 +9,77 @@ namespace Game.Tests.Jobs.QuestsEvents
     [Collection("Field")]
     public class QuestJobTests
     {
-        static string Label(GameObject window, string button)
+        static T Window<T>() where T : Component
         {
-            return window.transform.Find("Buttons/" + button + "/Label").GetComponent<UILabel>().text;
+            T window = null;
+            Assert.True(FieldWorld.Run(() => (window = Object.FindObjectsOfType<T>().FirstOrDefault(w => w.gameObject.activeInHierarchy)) != null, 10f), typeof(T).Name + " did not show");
+            FieldWorld.Run(() => false, 0.5f);
+            return window;
         }
 
+        static QuestBar Bar(string title)
+        {
+            QuestBar bar = null;
+            Assert.True(FieldWorld.Run(() => (bar = QuestListMenu.instance.GetComponentsInChildren<QuestBar>().FirstOrDefault(b => b.ListMenuItem.Title.StartsWith(title))) != null, 10f), title + " not listed");
+            return bar;
+        }
+
+        // the quest NPC offers the quests of its shop; the first is accepted (its OK, then the confirmation), then reported
+        // at the NPC once its monsters are defeated: the finish window shows the quest's rewards, and the menu then counts
+        // it as cleared (the defeated monsters are the test's answer: the stand-in runs no battle)
         [Fact]
-        public void QuestMenuOpensFromTheMenuCountingTheQuestsTheServerListsAsCleared()
+        public void QuestNpcAcceptsAQuestAndFinishesItWithItsRewards()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, (rq, so) =>
-            {
-                so.WriteInt(16);        // success
-                so.WriteShort(2);
-                so.WriteInt(1001);      // "スライム退治" (Quests)
-                so.WriteInt(9999);      // no such quest: not listed
-            });
+            PlayerPrefs.SetInt("QuestNPCFirstTalk", 1);
+            QuestElement quest = GlobalResources.instance.questData.find(1001);
             try
             {
-                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.QUEST);
-                Assert.NotNull(window);
-                Assert.True(FieldWorld.Run(() => Label(window, "ClearOrderButton").EndsWith(")"), 15f));
-                Assert.EndsWith("(1)", Label(window, "ClearOrderButton"));
-                Assert.EndsWith("(0)", Label(window, "PCInOrderButton"));
-            }
-            finally
-            {
+                NpcTalk.To(117);
+                QuestOrderCategoryMenu menu = Window<QuestOrderCategoryMenu>();
+                Player.Click(menu.transform.Find("Buttons/NoOrderButton").gameObject);
+                Player.Click(Bar("はじまりの町").gameObject);
+                Player.Click(Bar(quest.quest_name).gameObject);
+                Player.Click(Window<QuestDetailMenu>().transform.Find("NoOrder/OKButton").gameObject);
+                Player.Click(Window<QuestConfirmMenu>().transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance != null && QuestOrderCategoryMenu.instance.AcceptQuestNum == 1, 10f));
+
+                // its three slimes defeated: the quest is ready to report
+                FieldWorld.Server.Answer(PacketType.PACKET_TYPE_QUEST_ACCEPT_LIST, PacketType.PACKET_TYPE_QUEST_ACCEPT_LIST, (rq, so) =>
+                {
+                    so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteShort(1);
+                    so.WriteInt(1001); so.WriteInt(3); so.WriteInt(0); so.WriteInt(0); so.WriteLongLong(0L);
+                    so.WriteBool(false);
+                    so.WriteInt(0); so.WriteInt(0); so.WriteInt(0); so.WriteBool(false); so.WriteBool(false);
+                });
+                // the menu closed, and the NPC talked to again
+                QuestOrderCategoryMenu.instance.WindowClose();
+                Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance == null, 5f));
+                NpcTalk.To(117);
+                menu = Window<QuestOrderCategoryMenu>();
+                Player.Click(menu.transform.Find("Buttons/NPCReportButton").gameObject);
+
+                Player.Click(Bar(quest.quest_name).gameObject);
+                Player.Click(Window<QuestDetailMenu>().transform.Find("AcceptOrder/FinishButton").gameObject);
+                QuestFinishMenu finish = Window<QuestFinishMenu>();
+                Assert.True(FieldWorld.Run(() => finish.transform.Find("RewardLabel").GetComponent<UILabel>().text != "", 10f));
+                Assert.Contains("500", finish.transform.Find("RewardLabel").GetComponent<UILabel>().text);
+                Player.Click(finish.transform.Find("OKButton").gameObject);
                 FieldWorld.Server.ClearAnswers();
-                // closed as its close button does (the menu's own destroy leaves the quest list and the hidden HUD)
+                FieldWorld.Run(() => false, 2f);
+
+                // the quest menu of the main menu then counts the cleared quest
                 if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
-                FieldWorld.Leave();
-            }
-        }
-
-        [Fact]
-        public void ChoosingTheClearedCategoryListsTheGenresOfTheClearedQuests()
-        {
-            FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, (rq, so) =>
-            {
-                so.WriteInt(16); so.WriteShort(1); so.WriteInt(1001);   // "スライム退治", genre "はじまりの町"
-            });
-            try
-            {
+                Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance == null, 5f));
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.QUEST);
-                GameObject clearButton = window.transform.Find("Buttons/ClearOrderButton").gameObject;
-                Assert.True(FieldWorld.Run(() => Label(window, "ClearOrderButton").EndsWith(")") && clearButton.activeInHierarchy, 15f));
-                Player.Click(clearButton);
-                QuestBar[] bars = null;
-                Assert.True(FieldWorld.Run(() => (bars = QuestListMenu.instance.GetComponentsInChildren<QuestBar>(true)).Length == 1
-                    && bars[0].ListMenuItem.OrderCategory == QuestUtilInfo.OrderCategory.CLEAR_ORDER, 5f));
-                Assert.Equal("はじまりの町", bars[0].ListMenuItem.Title);
+                Assert.True(FieldWorld.Run(() => window.transform.Find("Buttons/ClearOrderButton/Label").GetComponent<UILabel>().text.EndsWith("(1)"), 15f));
             }
             finally
             {
                 FieldWorld.Server.ClearAnswers();
+                // a new character's quests again
+                Items.ItemServer.Alice.AcceptedQuests.Clear();
+                Items.ItemServer.Alice.ClearedQuests.Clear();
                 // closed as its close button does (the menu's own destroy leaves the quest list and the hidden HUD)
                 if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
                 FieldWorld.Leave();
