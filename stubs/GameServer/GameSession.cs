@@ -165,7 +165,6 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_SIEGE_INFO_LIST: SiegeInfoList(); break;
                 case PacketType.PACKET_TYPE_FRIENDINFO: FriendInfo(request); break;
                 case PacketType.PACKET_TYPE_BLACKLIST_LOAD: BlackListLoad(); break;
-                case PacketType.PACKET_TYPE_SKILLBOOST_INFO: SkillBoostInfo(); break;
                 case PacketType.PACKET_TYPE_INVENTRYLIST: InventoryList(); break;
                 case PacketType.PACKET_TYPE_STAMP_LIST: StampList(); break;
                 case PacketType.PACKET_TYPE_CHR_SPECIAL_BONUS: CharSpecialBonus(); break;
@@ -178,10 +177,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_RADAR_SHORT: MapRadar(request); break;
                 case PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE: InventoryListByPage(request); break;
                 case PacketType.PACKET_TYPE_LOGIN_BONUS_GET: LoginBonusGet(); break;
-                case PacketType.PACKET_TYPE_GUILD_INFO_GET_KBN: GuildInfoGet(); break;
                 case PacketType.PACKET_TYPE_PET_LISTING: PetListing(); break;
-                case PacketType.PACKET_TYPE_GET_GUILD_MAIL: GuildMail(request); break;
-                case PacketType.PACKET_TYPE_GUILD_PERMISSION_GET_KBN: GuildPermissionGet(request); break;
                 case PacketType.PACKET_TYPE_MOVE_DETAIL: MoveDetail(request); break;
                 case PacketType.PACKET_TYPE_MAIL_LOAD: MailLoad(request); break;
                 case PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN: LerningSkillLoad(request); break;
@@ -193,9 +189,11 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_PORTALTOUCH: PortalTouch(request); break;
                 case PacketType.PACKET_TYPE_MAINTOWER_TRANSPORT: MainTowerTransport(request); break;
                 case PacketType.PACKET_TYPE_MOBFIELD_DEADRETURN: MobfieldDeadReturn(request); break;
+                case PacketType.PACKET_TYPE_REFIEF_MOVE_MAP: ReliefMoveMap(request); break;
                 case PacketType.PACKET_TYPE_PVP_MAKE_ROOM: PvpMakeRoom(request); break;
                 case PacketType.PACKET_TYPE_PVP_LIST_ROOM: PvpListRoom(request); break;
                 default:
+                    if (HandleState(type, request)) break;
                     bool handled = false;
                     HandleTitle(type, request, ref handled);
                     HandleGrowth(type, request, ref handled);
@@ -398,9 +396,14 @@ namespace GameServer
                 case "mapchange_rpos":
                     MapChangeCommand(command, args);
                     break;
+                case "GuildRoomOpen":
+                    GuildRoomOpen(command);
+                    break;
                 case "GuildRoomOpenCheck":
-                    // 0: no guild room opened (this server keeps no guilds)
-                    SendCommand(command, "0");
+                    GuildRoomOpenCheck(command);
+                    break;
+                case "GetPetAmount":
+                    GetPetAmount(command);
                     break;
                 default:
                     bool handled = false;
@@ -429,12 +432,12 @@ namespace GameServer
             });
         }
 
-        // WvWGetServerInfoResponsePacket: this server's group and address
+        // WvWGetServerInfoResponsePacket: the WvW world's group and address
         void WvWGetServerInfo()
         {
             Send(PacketType.PACKET_TYPE_WVW_GET_SERVER_INFO, so =>
             {
-                so.WriteInt(m_Server.Settings.ServerGroupNo);
+                so.WriteInt(m_Server.Settings.WvWServerGroupNo);
                 so.WriteStdString("127.0.0.1", true);
                 so.WriteInt(m_Listener.Port);
             });
@@ -464,6 +467,7 @@ namespace GameServer
             c.MaxWeight = status.MaxWeight;
             c.ChargeSpeed = status.ChargeSpeed;
             c.MoveSpeedRate = status.MoveSpeedRate;
+            c.StatusPoints = status.StatusPoints;
 
             int no;
             var result = m_Server.Accounts.AddCharacter(m_Account, c, m_Server.Settings.MaxCharacters, out no);
@@ -555,44 +559,68 @@ namespace GameServer
                 SendError(PacketType.PACKET_TYPE_CHRSTAT, ServerApiResult.GAMEAPIRESULT_INVAILD_STATE);
                 return;
             }
-            Send(PacketType.PACKET_TYPE_CHRSTAT, so =>
+            Send(PacketType.PACKET_TYPE_CHRSTAT, so => WriteChrStat(so, c, new short[5]));
+        }
+
+        // a ChrStatResponsePacket body: the character's status with points added to DEX, STR, INT, MEN, VIT (taken from its
+        // status points)
+        void WriteChrStat(BinaryOutputStream so, Character c, short[] add)
+        {
+            so.WriteInt(c.Hp);
+            so.WriteInt(c.MaxHp);
+            so.WriteInt(c.Sp);
+            so.WriteInt(c.MaxSp);
+            so.WriteByte(0);                           // ban level
+            so.WriteByte(c.Job);
+            so.WriteInt(c.Money);
+            so.WriteShort(c.StatusPoints - add[0] - add[1] - add[2] - add[3] - add[4]);
+            so.WriteShort(c.Dex + add[0]);
+            so.WriteShort(c.Str + add[1]);
+            so.WriteShort(c.Int + add[2]);
+            so.WriteShort(c.Vit + add[4]);
+            so.WriteShort(c.Men + add[3]);
+            for (int i = 0; i < 5; i++)
             {
-                so.WriteInt(c.Hp);
-                so.WriteInt(c.MaxHp);
-                so.WriteInt(c.Sp);
-                so.WriteInt(c.MaxSp);
-                so.WriteByte(0);                       // ban level
-                so.WriteByte(c.Job);
-                so.WriteInt(c.Money);
-                so.WriteShort(0);                      // status points left
-                so.WriteShort(c.Dex);
-                so.WriteShort(c.Str);
-                so.WriteShort(c.Int);
-                so.WriteShort(c.Vit);
-                so.WriteShort(c.Men);
-                for (int i = 0; i < 5; i++)
+                so.WriteShort(0);                      // DEX/STR/INT/VIT/MEN from equipment (none)
+            }
+            for (int i = 0; i < 9; i++)
+            {
+                so.WriteShort(0);                      // ATK, MATK, DEF, MDEF, HIT from equipment (none)
+            }
+            so.WriteByte(0);                           // attack element
+            so.WriteByte(0);                           // defence element
+            so.WriteByte(0);                           // PK count
+            so.WriteStdString(string.Empty, false);    // guild name (no guild)
+            so.WriteShort(c.Level);
+            so.WriteShort(1);                          // job level
+            so.WriteInt(0);                            // exp to the next level
+            so.WriteInt(0);                            // exp
+            so.WriteInt(0);                            // job exp to the next level
+            so.WriteInt(c.JobExp);
+            so.WriteInt(c.MaxWeight);
+            so.WriteInt(WeightCarried(c));
+            so.WriteByte(0);                           // adventure points
+            so.WriteInt(0);                            // adventure point heal time (s)
+            for (int i = 0; i < 10; i++)
+            {
+                so.WriteBool(false);                   // HP, SP, attacks and defences changed by the field (none)
+            }
+            so.WriteInt(c.ReincarnationCount);
+        }
+
+        // the weight of the items in the character's bag (Items.json weight x count)
+        static int WeightCarried(Character c)
+        {
+            int weight = 0;
+            lock (c.Bag)
+            {
+                foreach (BagItem item in c.Bag)
                 {
-                    so.WriteShort(0);                  // DEX/STR/INT/VIT/MEN from equipment (none)
+                    ItemRow row = ItemRows.Find(item.No);
+                    if (row != null) weight += row.Weight * item.Count;
                 }
-                for (int i = 0; i < 9; i++)
-                {
-                    so.WriteShort(0);                  // ATK, MATK, DEF, MDEF, HIT from equipment (none)
-                }
-                so.WriteByte(0);                       // attack element
-                so.WriteByte(0);                       // defence element
-                so.WriteByte(0);                       // PK count
-                so.WriteStdString(string.Empty, false); // guild name (no guild)
-                so.WriteShort(c.Level);
-                so.WriteShort(1);                      // job level
-                so.WriteInt(0);                        // exp to the next level
-                so.WriteInt(0);                        // exp
-                so.WriteInt(0);                        // job exp to the next level
-                so.WriteInt(0);                        // job exp
-                so.WriteInt(c.MaxWeight);
-                so.WriteInt(0);                        // weight carried (nothing)
-                so.WriteByte(0);                       // adventure points
-                so.WriteInt(0);                        // adventure point heal time (s)
-            });
+            }
+            return weight;
         }
 
         // ChrInfoRequestPacket (seat): ChrInfoResponsePacket of whoever sits there in this field, sent as type 0x20
@@ -764,25 +792,17 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_BLACKLIST_LOAD, so => so.WriteShort(0));
         }
 
-        // SkillBoostInfoResponsePacket: no skill boost running or cooling down
-        void SkillBoostInfo()
-        {
-            Send(PacketType.PACKET_TYPE_SKILLBOOST_INFO, so =>
-            {
-                so.WriteByte((int)SKILLBOOST_STATE.NONE);
-                so.WriteInt(0);                        // enable time
-                so.WriteInt(0);                        // cool time
-                so.WriteInt(0);                        // enable time left
-                so.WriteInt(0);                        // cool time left
-                so.WriteShort(0);                      // boosted skills
-            });
-        }
-
-        // InventoryListResponsePacket: the bag's frames and its items (a character gets none at creation)
+        // InventoryListResponsePacket: the bag's frames and the items in the character's bag (none before CHRCHANGE)
         void InventoryList()
         {
+            Character c = Character;
             Send(PacketType.PACKET_TYPE_INVENTRYLIST, so =>
             {
+                if (c != null)
+                {
+                    WriteInventoryList(so, c, m_Server.Settings.NewCharacter.BagFrames);
+                    return;
+                }
                 so.WriteInt(m_Server.Settings.NewCharacter.BagFrames);
                 so.WriteInt(0);                        // items
             });
@@ -822,15 +842,23 @@ namespace GameServer
             });
         }
 
-        // LerningSkillLoadRequest (all, gauges): LerningSkillLoadResponsePacket; a new character has learnt no skill
+        // LerningSkillLoadRequest (all, gauges): LerningSkillLoadResponsePacket, the skills the character learnt
+        // (LERNING_SKILL_LERN_KBN) and its reincarnation bonus skills; no charge gauges, none set in slots
         void LerningSkillLoad(BinaryInputStream request)
         {
             request.ReadBool();                        // all
             bool gauges = request.ReadBool();
-            int playerNo = Character != null ? Character.No : 0;
+            Character c = Character;
+            int playerNo = c != null ? c.No : 0;
+            int[] learnt = c != null ? c.LearntSkills.ToArray() : new int[0];
+            int[] bonus = c != null ? c.ReincarnationBonusSkills.ToArray() : new int[0];
             Send(PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN, so =>
             {
-                so.WriteShort(0);                      // skills learnt
+                so.WriteShort(learnt.Length);          // skills learnt
+                foreach (int skill in learnt)
+                {
+                    so.WriteInt(skill);
+                }
                 so.WriteBool(gauges);
                 if (gauges)
                 {
@@ -838,13 +866,23 @@ namespace GameServer
                 }
                 so.WriteInt(playerNo);
                 so.WriteInt(0);                        // skills set in slots
-                so.WriteInt(0);                        // reincarnation bonus skills
+                so.WriteInt(bonus.Length);             // reincarnation bonus skills
+                foreach (int skill in bonus)
+                {
+                    so.WriteInt(skill);
+                }
             });
         }
 
-        // EquipListResponsePacket: the items worn in each part (0: none; a new character wears nothing)
+        // EquipListResponsePacket: the items the character wears in each part (0: none; nothing before CHRCHANGE)
         void EquipList()
         {
+            Character c = Character;
+            if (c != null)
+            {
+                Send(PacketType.PACKET_TYPE_EQUIPLIST, so => WriteEquipList(so, c));
+                return;
+            }
             Send(PacketType.PACKET_TYPE_EQUIPLIST, so =>
             {
                 for (int i = 0; i < 7; i++)
@@ -949,15 +987,21 @@ namespace GameServer
             });
         }
 
-        // GarageListByPageRequest (inventory, page, version): InventoryListByPageResponsePacket in the asked version; the
-        // bag of a new character is empty, so there is one page without items
+        // GarageListByPageRequest (inventory, page, version): InventoryListByPageResponsePacket in the asked version, the
+        // character's bag on one page (before CHRCHANGE: one page without items)
         void InventoryListByPage(BinaryInputStream request)
         {
             request.ReadByte();                        // inventory type
             int page = request.ReadInt();
             int version = request.ReadShort();
+            Character c = Character;
             Send(PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, so =>
             {
+                if (c != null)
+                {
+                    WriteBagPage(so, c, m_Server.Settings.NewCharacter.BagFrames, version, page);
+                    return;
+                }
                 so.WriteShort(version);
                 so.WriteInt(m_Server.Settings.NewCharacter.BagFrames);
                 so.WriteInt(0);                        // items in the bag
