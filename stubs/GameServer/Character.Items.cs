@@ -17,6 +17,15 @@ namespace GameServer
         public int MonsterType;            // the monster race a type enhance gave the equipment (0: none)
     }
 
+    public partial class Account
+    {
+        // the money in the account's gold warehouse (BANK_*)
+        public long BankMoney;
+
+        // the avatars kept in the account's avatar warehouse (AVATAR_GARAGE_*)
+        public readonly List<BagItem> AvatarGarage = new List<BagItem>();
+    }
+
     public partial class Character
     {
         // the bag (a new character holds nothing)

@@ -26,6 +26,13 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_ITEM_EXCHANGE_EXEC: ItemExchange(request); break;
                 case PacketType.PACKET_TYPE_ITEM_TYPE_ENHANCES: ItemTypeEnhance(request); break;
                 case PacketType.PACKET_TYPE_WEAPON_ELEMENT_STR: WeaponElementStrengthen(request); break;
+                case PacketType.PACKET_TYPE_BANK_GET_STATUS: Send(type, so => so.WriteLongLong(m_Account.BankMoney)); break;
+                case PacketType.PACKET_TYPE_BANK_DEPOSIT: BankDeposit(request); break;
+                case PacketType.PACKET_TYPE_BANK_WITHDRAW: BankWithdraw(request); break;
+                case PacketType.PACKET_TYPE_GET_AVATAR_GARAGE_INFO: AvatarGarageInfo(); break;
+                case PacketType.PACKET_TYPE_PUT_AVATAR_GARAGE_ITEM: AvatarGarageMove(type, request, true); break;
+                case PacketType.PACKET_TYPE_TAKE_OUT_AVATAR_GARAGE_ITEM: AvatarGarageMove(type, request, false); break;
+                case PacketType.PACKET_TYPE_MOVE_AVATAR_GARAGE_ITEM_FROM_SHOPBOX: AvatarGarageFromShopBox(); break;
                 case PacketType.PACKET_TYPE_EQUIPPUTON: EquipPutOn(request); break;
                 case PacketType.PACKET_TYPE_EQUIPTAKEOFF: EquipTakeOff(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
@@ -449,6 +456,106 @@ namespace GameServer
                 item.Element += 10;
             }
             Send(PacketType.PACKET_TYPE_WEAPON_ELEMENT_STR, so => so.WriteInt((int)result));
+        }
+
+        // ---- the gold warehouse ----
+
+        // BankDepositRequest (money): BankDepositResponse; the character pays the money, the warehouse keeps it less the
+        // commission (5 %, as the deposit window says without a Consts row); at least 100 G
+        void BankDeposit(BinaryInputStream request)
+        {
+            int money = request.ReadInt();
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (money < 100)
+            {
+                result = ServerApiResult.BANK_DEPOSIT_MIN_MONEY;
+            }
+            else if (Character.Money < money)
+            {
+                result = ServerApiResult.API_ERROR_LACK_MONEY;
+            }
+            else
+            {
+                Character.Money -= money;
+                m_Account.BankMoney += money - money * 5 / 100;
+            }
+            Send(PacketType.PACKET_TYPE_BANK_DEPOSIT, so => so.WriteInt((int)result));
+        }
+
+        // BankWithdrawRequest (money): BankWithdrawResponse; the money goes from the warehouse to the character
+        void BankWithdraw(BinaryInputStream request)
+        {
+            int money = request.ReadInt();
+            bool kept = money > 0 && m_Account.BankMoney >= money;
+            if (kept)
+            {
+                m_Account.BankMoney -= money;
+                Character.Money += money;
+            }
+            Send(PacketType.PACKET_TYPE_BANK_WITHDRAW, so => so.WriteInt((int)(kept ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.API_ERROR_LACK_MONEY)));
+        }
+
+        // ---- the avatar warehouse ----
+
+        // AvatarGarageGetInfoResponsePacket: its capacity (20) and the avatars kept
+        void AvatarGarageInfo()
+        {
+            BagItem[] kept;
+            lock (m_Account.AvatarGarage)
+            {
+                kept = m_Account.AvatarGarage.ToArray();
+            }
+            Send(PacketType.PACKET_TYPE_GET_AVATAR_GARAGE_INFO, so =>
+            {
+                so.WriteInt(20);
+                so.WriteInt(kept.Length);
+                foreach (BagItem item in kept)
+                {
+                    so.WriteLongLong(item.Uid);
+                    so.WriteInt(item.No);
+                    so.WriteInt(item.Count);
+                }
+            });
+        }
+
+        // AvatarGaragePut/TakeOutItemRequestPacket (inventory, the items and counts): the items move between the bag and the
+        // avatar warehouse (the item warehouse is not kept here: moving from it is refused)
+        void AvatarGarageMove(PacketType type, BinaryInputStream request, bool put)
+        {
+            var inventory = (InventoryType)request.ReadInt();
+            int n = request.ReadInt();
+            ServerApiResult result = inventory == InventoryType.BAG ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            for (int i = 0; i < n; i++)
+            {
+                long uid = request.ReadLongLong();
+                request.ReadInt();                     // count (avatars do not stack)
+                if (result != ServerApiResult.GAMEAPIRESULT_OK) continue;
+                lock (Character.Bag)
+                lock (m_Account.AvatarGarage)
+                {
+                    List<BagItem> from = put ? Character.Bag : m_Account.AvatarGarage;
+                    BagItem item = from.Find(b => b.Uid == uid);
+                    if (item == null || (put && (item.Locked || Character.IsWorn(uid))))
+                    {
+                        result = ServerApiResult.NOT_EXSISTS;
+                        continue;
+                    }
+                    from.Remove(item);
+                    (put ? m_Account.AvatarGarage : Character.Bag).Add(item);
+                }
+            }
+            Send(type, so => so.WriteInt((int)result));
+        }
+
+        // AvatarGarageMoveFromShopResponsePacket: the shop box holds nothing bought, so nothing moves
+        void AvatarGarageFromShopBox()
+        {
+            Send(PacketType.PACKET_TYPE_MOVE_AVATAR_GARAGE_ITEM_FROM_SHOPBOX, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteInt(0);
+                so.WriteInt(0);
+            });
         }
 
         // ---- equipment ----

@@ -1,3 +1,5 @@
+using System.Linq;
+using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Support;
 using GameServer;
 using UnityEngine;
@@ -22,7 +24,7 @@ namespace Game.Tests.Jobs.Items
             });
             try
             {
-                FieldWorld.TalkTo(5001);           // the warehouse keeper
+                FieldNpc.Talk(5001);               // the warehouse keeper
                 WarehouseDepositWindow deposit = null;
                 WarehouseDrawerWindow drawer = null;
                 Assert.True(FieldWorld.Run(() => (deposit = Object.FindObjectOfType<WarehouseDepositWindow>()) != null && deposit.IsInit
@@ -37,6 +39,104 @@ namespace Game.Tests.Jobs.Items
                 if (manager != null) manager.CloseAll();
                 ItemServer.Leave();
             }
+        }
+
+        // the gold warehouse keeper (168): deposit, 1000 G typed in, OK: the warehouse keeps 950 G (5 % commission)
+        [Fact]
+        public void GoldWarehouseKeepsTheMoneyDepositedLessItsCommission()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold();
+            Character alice = ItemServer.Alice;
+            alice.Money = 3000;
+            Account account = FieldWorld.Server.Accounts.FindSignedIn(AccountInfo.inst.unique_id, AccountInfo.inst.token);
+            account.BankMoney = 0;
+            try
+            {
+                FieldNpc.Talk(168);
+                FieldNpc.ReadToTheEnd();
+                Warehouse.UI.WarehouseSelectWindow select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<Warehouse.UI.WarehouseSelectWindow>()) != null, 10f));
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(select.transform.Find("OneButton").gameObject);
+
+                // the first deposit tells the commission first
+                GoldWarehouse.UI.GoldWarehouseInputWindow input = null;
+                OkWindowExec notice = null;
+                Assert.True(FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null || (input = Object.FindObjectOfType<GoldWarehouse.UI.GoldWarehouseInputWindow>()) != null, 10f));
+                if (notice != null) Player.Click(notice.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => (input = Object.FindObjectOfType<GoldWarehouse.UI.GoldWarehouseInputWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+
+                // 1000 typed and entered: the OK button takes it
+                UIInput money = input.transform.Find("InputMoney").GetComponent<UIInput>();
+                money.selected = true;
+                money.text = "1000";
+                Input.SetKey((KeyCode)13, true);
+                FieldWorld.Run(() => false, 0.1f);
+                Input.SetKey((KeyCode)13, false);
+                Assert.True(FieldWorld.Run(() => input.transform.Find("EnterButton").GetComponent<Collider>().enabled, 5f));
+                Player.Click(input.transform.Find("EnterButton").gameObject);
+                GoldWarehouse.UI.GoldWarehouseConfirmWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<GoldWarehouse.UI.GoldWarehouseConfirmWindow>()) != null, 5f));
+                Player.Click(confirm.transform.Find("YesButton").gameObject);
+
+                GoldWarehouse.UI.GoldWarehouseResultWindow result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<GoldWarehouse.UI.GoldWarehouseResultWindow>()) != null, 10f));
+                Assert.Equal(950, account.BankMoney);
+                Assert.Equal(2000, alice.Money);
+
+                // its OK ends the talk
+                Player.Click(result.transform.Find("OkButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<Warehouse.UI.WarehouseSelectWindow>() == null && !SceneManager.invalidGamePlay, 5f));
+            }
+            finally { ItemServer.Leave(); }
+        }
+
+        // the avatar warehouse keeper (162): deposit, the straw hat (an avatar of the bag), OK: the warehouse keeps it
+        [Fact]
+        public void AvatarWarehouseKeepsTheAvatarDeposited()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((6001, 1), (1001, 3));
+            Account account = FieldWorld.Server.Accounts.FindSignedIn(AccountInfo.inst.unique_id, AccountInfo.inst.token);
+            lock (account.AvatarGarage) account.AvatarGarage.Clear();
+            try
+            {
+                FieldNpc.Talk(162);
+                FieldNpc.ReadToTheEnd();
+                AvatarWareHouse.AvatarWarehouseTopMenu top = null;
+                Assert.True(FieldWorld.Run(() => (top = Object.FindObjectOfType<AvatarWareHouse.AvatarWarehouseTopMenu>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(top.transform.Find("DepositButton").gameObject);
+
+                // the bag's avatars: the hat only; chosen, OK
+                AvatarWareHouse.AvatarWarehouseDepositMenu deposit = null;
+                ItemBarBase[] bars = null;
+                Assert.True(FieldWorld.Run(() => (deposit = Object.FindObjectOfType<AvatarWareHouse.AvatarWarehouseDepositMenu>()) != null
+                    && (bars = deposit.GetComponentsInChildren<ItemBarBase>().Where(b => b.gameObject.activeInHierarchy && !b.IsNoneBar).ToArray()).Length > 0, 10f));
+                Assert.Equal(new[] { held[0].Uid }, bars.Select(b => b.ItemInfo.itemUniqueNo).ToArray());
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(bars[0].gameObject);
+                Assert.True(FieldWorld.Run(() => deposit.transform.Find("OKButton").gameObject.activeInHierarchy, 5f));
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(deposit.transform.Find("OKButton").gameObject);
+
+                OkWindowExec done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                Assert.Equal(new[] { held[0].Uid }, account.AvatarGarage.Select(b => b.Uid).ToArray());
+                Assert.DoesNotContain(ItemServer.Alice.Bag, b => b.Uid == held[0].Uid);
+                Player.Click(done.transform.Find("Button").gameObject);
+
+                // the close buttons end the talk
+                Assert.True(FieldWorld.Run(() => deposit.gameObject.activeInHierarchy, 5f));
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(deposit.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => deposit == null && top.gameObject.activeInHierarchy, 5f));
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(top.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => top == null && !SceneManager.invalidGamePlay, 5f));
+            }
+            finally { ItemServer.Leave(); }
         }
     }
 }
