@@ -741,7 +741,7 @@ public class ElementCaseManager : MonoBehaviour {
 	public IEnumerator ReleaseCheck(Action<bool> dst){
 		bool ret = true;
 		NPCElement data = GlobalResources.instance.npcData.find (m_npcNo);
-		string npcName = data.name;
+		string npcName = data?.name;
 
 		if(ElementCaseUtil.ElementCaseEnableCheck() == false){
 			// 開放前
