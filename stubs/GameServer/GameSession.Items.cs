@@ -59,10 +59,33 @@ namespace GameServer
                     // the recipes with a bonus timer running: none
                     SendCommand(command, "0");
                     break;
+                case "HealAdventurePoint":
+                    // (repair item, count, ignore lock): the repair items are used up and the DP repaired (DP_RECOVERT)
+                    SendCommand(command, ((int)HealAdventurePoint(args)).ToString());
+                    break;
                 default:
                     handled = false;
                     break;
             }
+        }
+
+        ServerApiResult HealAdventurePoint(string args)
+        {
+            string[] a = args.Split(' ');
+            int itemNo = int.Parse(a[0]);
+            int count = int.Parse(a[1]);
+            bool ignoreLock = a.Length > 2 && a[2] == "1";
+            BagItem item;
+            lock (Character.Bag)
+            {
+                item = Character.Bag.Find(b => b.No == itemNo && b.Count >= count && (ignoreLock || !b.Locked));
+            }
+            if (item == null)
+            {
+                return ServerApiResult.RESULT_NON_ITEM;
+            }
+            Character.Take(item, count);
+            return ServerApiResult.DP_RECOVERT;
         }
 
         // ---- the lists of the bag and the equipment (written for the bag's own requests and the login's) ----
