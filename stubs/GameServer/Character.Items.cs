@@ -38,6 +38,9 @@ namespace GameServer
         // the equipment sets saved (EQUIP_SET_SAVE): set number -> the 18 unique numbers in the request's order
         public readonly Dictionary<int, long[]> EquipSets = new Dictionary<int, long[]>();
 
+        // the recycle points gathered (GET_RECYCLE_POINT_INFO, EXCHANGE_ITEM_FOR_POINT)
+        public int RecyclePoint;
+
         long m_NextItemUid = 1001;
 
         // puts count of an item into the bag: on its stack when it stacks and one is held, else as a new item

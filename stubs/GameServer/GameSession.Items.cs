@@ -33,6 +33,11 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_PUT_AVATAR_GARAGE_ITEM: AvatarGarageMove(type, request, true); break;
                 case PacketType.PACKET_TYPE_TAKE_OUT_AVATAR_GARAGE_ITEM: AvatarGarageMove(type, request, false); break;
                 case PacketType.PACKET_TYPE_MOVE_AVATAR_GARAGE_ITEM_FROM_SHOPBOX: AvatarGarageFromShopBox(); break;
+                case PacketType.PACKET_TYPE_GET_RECYCLE_POINT_INFO:
+                    Send(type, so => { so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteInt(Character.RecyclePoint); });
+                    break;
+                case PacketType.PACKET_TYPE_EXCHANGE_ITEM_FOR_POINT: RecycleItems(request); break;
+                case PacketType.PACKET_TYPE_EXCHANGE_POINT_FOR_ITEM: RecycleShopTrade(request); break;
                 case PacketType.PACKET_TYPE_EQUIPPUTON: EquipPutOn(request); break;
                 case PacketType.PACKET_TYPE_EQUIPTAKEOFF: EquipTakeOff(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
@@ -479,6 +484,50 @@ namespace GameServer
                 item.Element += 10;
             }
             Send(PacketType.PACKET_TYPE_WEAPON_ELEMENT_STR, so => so.WriteInt((int)result));
+        }
+
+        // RecycleExchageItemForPointRequestPacket (how many, each: unique number, count): RecycleExchageItemForPointResponsePacket;
+        // the bag's items that give points (Items recycle_point), not worn nor locked, go for their points
+        void RecycleItems(BinaryInputStream request)
+        {
+            int n = request.ReadByte();
+            var taken = new List<KeyValuePair<BagItem, int>>();
+            ServerApiResult result = n > 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            for (int i = 0; i < n; i++)
+            {
+                BagItem item = Character.FindItem(request.ReadLongLong());
+                int count = request.ReadByte();
+                ItemRow row = item != null ? ItemRows.Find(item.No) : null;
+                if (row == null || row.RecyclePoint <= 0 || item.Locked || Character.IsWorn(item.Uid) || count <= 0 || count > item.Count)
+                    result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+                else taken.Add(new KeyValuePair<BagItem, int>(item, count));
+            }
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                foreach (var t in taken)
+                {
+                    Character.RecyclePoint += ItemRows.Find(t.Key.No).RecyclePoint * t.Value;
+                    Character.Take(t.Key, t.Value);
+                }
+            }
+            Send(PacketType.PACKET_TYPE_EXCHANGE_ITEM_FOR_POINT, so => so.WriteInt((int)result));
+        }
+
+        // RecycleExchagePointForItemRequestPacket (product, count): RecycleExchagePointForItemResponsePacket; the product
+        // (RecycleShop.json) comes into the bag for its points
+        void RecycleShopTrade(BinaryInputStream request)
+        {
+            int[] product = ItemRows.RecycleProduct(request.ReadInt());
+            int count = request.ReadByte();
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (product == null || count <= 0) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            else if (Character.RecyclePoint < product[1] * count) result = ServerApiResult.RECYCLE_POINT_SHORT;
+            else
+            {
+                Character.RecyclePoint -= product[1] * count;
+                Character.Give(product[0], count);
+            }
+            Send(PacketType.PACKET_TYPE_EXCHANGE_POINT_FOR_ITEM, so => so.WriteInt((int)result));
         }
 
         // ---- the gold warehouse ----

@@ -20,6 +20,7 @@ namespace GameServer
         public int MinAtk, MaxAtk, MinMatk, MaxMatk, Def, Mdef;
         public int UpgradeExp;
         public int UpgradeMaxLevel;
+        public int RecyclePoint;           // the points a recycle gives for one (0: not taken)
     }
 
     // a recipe of Recipes.json: the materials (item, count; the first is the equipment an evolution starts from), the
@@ -43,6 +44,7 @@ namespace GameServer
         static Dictionary<int, RecipeRow> s_Recipes;
         static Dictionary<int, int[]> s_ExchangeLineups;
         static Dictionary<int, int[]> s_TypeEnhances;
+        static Dictionary<int, int[]> s_RecycleShop;
         static string s_Dir;
 
         public static void Load(string resourceDir)
@@ -74,6 +76,7 @@ namespace GameServer
                             HpRepair = get("hp_auto_repair_amount"), SpRepair = get("sp_auto_repair_amount"),
                             MinAtk = get("min_atk"), MaxAtk = get("max_atk"), MinMatk = get("min_matk"), MaxMatk = get("max_matk"),
                             Def = get("def"), Mdef = get("mdef"), UpgradeExp = get("upg_exp"), UpgradeMaxLevel = get("upg_max_lv"),
+                            RecyclePoint = get("recycle_point"),
                         };
                         rows[item.No] = item;
                     }
@@ -115,6 +118,12 @@ namespace GameServer
                         get("cost_item3_id"), get("cost_item3_num") };
                 }
                 s_TypeEnhances = typeEnhances;
+                var recycleShop = new Dictionary<int, int[]>();
+                foreach (Func<string, int> get in Rows(resourceDir, "RecycleShop"))
+                {
+                    recycleShop[get("product_id")] = new[] { get("item_id"), get("need_point") };
+                }
+                s_RecycleShop = recycleShop;
                 s_Dir = resourceDir;
             }
         }
@@ -172,6 +181,17 @@ namespace GameServer
             {
                 int[] row;
                 return s_TypeEnhances.TryGetValue(id, out row) ? row : null;
+            }
+        }
+
+        // a product of RecycleShop.json: its item and the points one costs (null: no such product)
+        public static int[] RecycleProduct(int productId)
+        {
+            Find(0);
+            lock (s_Lock)
+            {
+                int[] row;
+                return s_RecycleShop.TryGetValue(productId, out row) ? row : null;
             }
         }
 

@@ -516,7 +516,7 @@ namespace RecyclePoint {
 
 			var nowTime = SceneManager.serverTimeManager.SeverTime;
 			for(int i=0; i<barList.Count; ++i){
-				if(barList[i].ShopElement.isLimitedTime == true){
+				if(barList[i].ShopElement?.isLimitedTime == true){
 					barList[i].UpdateLimitedLabel(nowTime);
 				}
 			}

@@ -1,3 +1,5 @@
+using System.Linq;
+using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Support;
 using GameServer;
 using UnityEngine;
@@ -8,31 +10,93 @@ namespace Game.Tests.Jobs.Items
     [Collection("Field")]
     public class RecycleJobTests
     {
+        // the recycler (5005): its menu shows the points held; trade, the shop's potion (10 P) chosen first, OK, yes: the
+        // potion comes into the bag for 10 of the 100 points
         [Fact]
-        public void RecycleNpcOpensTheRecycleMenuWithThePointsThePlayerHolds()
+        public void RecyclerTradesPointsForTheShopsPotion()
         {
             FieldWorld.Enter();
-            BagItem[] held = ItemServer.Hold((1001, 3), (2001, 1));
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GET_RECYCLE_POINT_INFO, PacketType.PACKET_TYPE_GET_RECYCLE_POINT_INFO, (rq, so) => {
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteInt(1234);                 // recycle points held
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GET_AVATAR_GARAGE_INFO, PacketType.PACKET_TYPE_GET_AVATAR_GARAGE_INFO, (rq, so) => {
-                so.WriteInt(20);                   // capacity, no avatars kept
-                so.WriteInt(0);
-            });
+            ItemServer.Hold((4001, 3));
+            ItemServer.Alice.RecyclePoint = 100;
             try
             {
-                FieldWorld.TalkTo(5005);           // the recycler
-                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<RecyclePoint.RecyclePointTopMenu>() != null, 10f));
-                Assert.Equal(1234, RecyclePoint.RecyclePointManager.instance.PossessionRecyclePoint);
+                RecyclePoint.RecyclePointTopMenu top = TalkToTheRecycler();
+                Assert.Equal(100, RecyclePoint.RecyclePointManager.instance.PossessionRecyclePoint);
+                Player.Click(top.transform.Find("TradeButton").gameObject);
+
+                RecyclePoint.RecyclePointTradeMenu trade = null;
+                Assert.True(FieldWorld.Run(() => (trade = Object.FindObjectOfType<RecyclePoint.RecyclePointTradeMenu>()) != null
+                    && trade.transform.Find("UsePoint").GetComponent<UILabel>().text == "10", 10f));
+                RecyclePoint.RecyclePointBar[] products = trade.GetComponentsInChildren<RecyclePoint.RecyclePointBar>().Where(b => b.gameObject.activeInHierarchy).ToArray();
+                Assert.Equal(new[] { 1001 }, products.Select(b => b.itemID).ToArray());
+                Assert.Equal("100", trade.transform.Find("PossessionPoint").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(trade.transform.Find("OKButton").gameObject);
+
+                YesNoExec yes = null;
+                Assert.True(FieldWorld.Run(() => (yes = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(yes.transform.Find("Yes").gameObject);
+
+                RecyclePoint.RecyclePointConvertResultMenu result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<RecyclePoint.RecyclePointConvertResultMenu>()) != null, 10f));
+                Assert.Equal("90", result.transform.Find("PossessionPoint").GetComponent<UILabel>().text);
+                Assert.Equal(90, ItemServer.Alice.RecyclePoint);
+                Assert.Contains(ItemServer.Alice.Bag, b => b.No == 1001 && b.Count == 1);
+
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(result.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => trade.gameObject.activeInHierarchy, 5f));
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(trade.transform.Find("CloseButton").gameObject);
+                CloseTheRecycler(top);
             }
-            finally
+            finally { ItemServer.Leave(); }
+        }
+
+        // convert: the bag's items that give points are listed (the jelly, 5 P; the potion gives none), with the points held
+        [Fact]
+        public void RecyclerConvertListsTheItemsThatGivePoints()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((4001, 3), (1001, 2));
+            ItemServer.Alice.RecyclePoint = 100;
+            try
             {
-                RecyclePoint.RecyclePointTopMenu menu = Object.FindObjectOfType<RecyclePoint.RecyclePointTopMenu>();
-                if (menu != null) Player.Click(menu.transform.Find("CloseButton").gameObject);
-                ItemServer.Leave();
+                RecyclePoint.RecyclePointTopMenu top = TalkToTheRecycler();
+                Player.Click(top.transform.Find("ConvertButton").gameObject);
+
+                RecyclePoint.RecyclePointConvertMenu menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<RecyclePoint.RecyclePointConvertMenu>()) != null, 10f));
+                FieldWorld.Run(() => false, 0.2f);
+                RecyclePoint.RecyclePointBar[] choices = menu.transform.Find("ChoiceList").GetComponentsInChildren<RecyclePoint.RecyclePointBar>()
+                    .Where(b => b.gameObject.activeInHierarchy && !b.IsNoneBar).ToArray();
+                Assert.Equal(new[] { held[0].Uid }, choices.Select(b => b.ItemInfo.itemUniqueNo).ToArray());
+                Assert.Equal("5 P", choices[0].transform.Find("Point").GetComponent<UILabel>().text);
+                Assert.Equal("100", menu.transform.Find("PossessionPoint").GetComponent<UILabel>().text);
+
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                CloseTheRecycler(top);
             }
+            finally { ItemServer.Leave(); }
+        }
+
+        internal static RecyclePoint.RecyclePointTopMenu TalkToTheRecycler()
+        {
+            FieldNpc.Talk(5005);
+            RecyclePoint.RecyclePointTopMenu top = null;
+            Assert.True(FieldWorld.Run(() => (top = Object.FindObjectOfType<RecyclePoint.RecyclePointTopMenu>()) != null && ConnectingDialogBase.Inst == null, 10f));
+            FieldWorld.Run(() => false, 0.2f);
+            return top;
+        }
+
+        // the top menu comes back and its close button ends the talk
+        internal static void CloseTheRecycler(RecyclePoint.RecyclePointTopMenu top)
+        {
+            Assert.True(FieldWorld.Run(() => top.transform.Find("CloseButton").gameObject.activeInHierarchy, 5f));
+            FieldWorld.Run(() => false, 0.2f);
+            Player.Click(top.transform.Find("CloseButton").gameObject);
+            Assert.True(FieldWorld.Run(() => top == null && !SceneManager.invalidGamePlay, 5f));
         }
     }
 }
