@@ -1,3 +1,4 @@
+using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Support;
 using GameServer;
 using UnityEngine;
@@ -7,6 +8,17 @@ namespace Game.Tests.Jobs.GuildRoom
     // the guilds of the server stand-in (GuildBook) as the guild jobs find them
     static class GuildWorld
     {
+        // Bob (no. 900, another player) founded the guild "Lions", which recruits levels minLv..maxLv
+        public static Guild Recruiting(int minLv, int maxLv)
+        {
+            Guild guild = GuildBook.Of(FieldWorld.Server).Found("Lions", 900, "Bob");
+            guild.RecruitAmount = 10;
+            guild.RecruitMinLevel = (short)minLv;
+            guild.RecruitMaxLevel = (short)maxLv;
+            guild.RecruitMessage = "join us";
+            return guild;
+        }
+
         // Alice belongs to the guild "Lions" that Bob (no. 900) founded: a new character cannot be accepted by another player
         // here, so the test puts her in; lead: Bob has handed her the lead
         public static Guild Belong(bool lead)
@@ -18,22 +30,77 @@ namespace Game.Tests.Jobs.GuildRoom
             return guild;
         }
 
-        // the guilds a test made are gone
+        // the guilds a test made are gone: the client asks for the character's guild again, as a guild's end tells it to, and
+        // forgets the open guild room, as leaving a guild does
         public static void Forget(params Guild[] guilds)
         {
-            foreach (Guild guild in guilds) GuildBook.Of(FieldWorld.Server).Remove(guild);
+            GuildBook book = GuildBook.Of(FieldWorld.Server);
+            foreach (Guild guild in guilds) book.Remove(guild);
+            book.Apply(PlayerController.inst.fieldPlayer.playerNo, 0);
+            PlayerController.inst.GuildInfoUpdate();
+            FieldWorld.Run(() => PlayerController.inst.guildName == string.Empty, 5f);
+            NetManager.inst.isGuildRoomOpen = false;
+        }
+
+        // talks to the NPC with the talk key and reads its words to the end
+        public static void Talk(int npcNo)
+        {
+            FieldNpc.Talk(npcNo);
+            FieldNpc.ReadToTheEnd();
+        }
+
+        // into the guild room as its job test does it (the guild info's room button opens the room, pressed again enters it)
+        public static void EnterGuildRoom()
+        {
+            for (int i = 0; i < 2 && NetManager.inst.channelFieldNo != 20; i++)
+            {
+                GuildMenuExec menu = FieldWorld.Open(MainMenuExec.UIManagerKind.GUILD).GetComponent<GuildMenuExec>();
+                FieldWorld.Run(() => menu.guildInfo != null && ConnectingDialogBase.Inst == null, 10f);
+                Player.Click(menu.guildInfo.transform.Find("GuildRoomButton").gameObject);
+                FieldWorld.Run(() => Player.Click("OkWindow/Button") || Player.Click("YesNoWindow/Yes"), 10f);
+                FieldWorld.Run(() => NetManager.inst.channelFieldNo == 20 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && Npc(144) != null, i == 0 ? 3f : 30f);
+            }
+        }
+
+        // into the character's own room as its job test does it (the my-room door, then the own room)
+        public static void EnterMyRoom()
+        {
+            Talk(155);
+            FieldWorld.Run(() => Player.Click("m_go_my_room_button"), 10f);
+            FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f);
+            FieldWorld.Run(() => NetManager.inst.channelFieldNo == 22 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && Npc(154) != null, 30f);
+        }
+
+        // back from a room's map to the town (field 1), as the game's map change does (the rooms have no portal of their own here)
+        public static void ReturnHome()
+        {
+            if (NetManager.inst.channelFieldNo == 1) return;
+            CommonApi.MapChange(1);
+            FieldWorld.Run(() => !NetManager.inst.isLogin, 10f);
+            FieldWorld.Run(() => NetManager.inst.isLogin && NetManager.inst.channelFieldNo == 1 && PlayerController.inst != null && !NetManager.inst.isLoginWorking, 30f);
+        }
+
+        // the NPC of that number in the field the player is in, or null
+        public static NPCController Npc(int npcNo)
+        {
+            foreach (NPCController npc in Object.FindObjectsOfType<NPCController>())
+                if (npc.NpcElement != null && npc.NpcElement.npcNo == npcNo) return npc;
+            return null;
         }
 
         // the windows the guild menu opens beside itself (the next menu would find them again)
         public static readonly string[] GuildMenuWindows = { "GuildInfoWindow", "GuildStatusWindow", "GuildLevelUpInfoWindow", "GuildLevelUpWindow", "GuildStyleListDetailWindow" };
 
-        // destroys the windows a test opened outside the main menu
+        // destroys the windows a test left open, hidden ones too (which skips their closing, so the main UI is given back here)
         public static void Close(params string[] names)
         {
-            foreach (string name in names)
+            UIManager.MainUIVisible = true;
+            SceneManager.invalidGamePlay = false;
+            Transform root = GameObject.Find(GameConstants.UI_ROOT_PATH).transform;
+            for (int i = root.childCount - 1; i >= 0; i--)
             {
-                GameObject go;
-                while ((go = GameObject.Find(name)) != null) Object.DestroyImmediate(go);
+                GameObject go = root.GetChild(i).gameObject;
+                if (System.Array.IndexOf(names, go.name) >= 0) Object.DestroyImmediate(go);
             }
         }
     }
