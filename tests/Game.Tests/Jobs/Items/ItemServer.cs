@@ -29,21 +29,6 @@ namespace Game.Tests.Jobs.Items
             lock (alice.EquipSets) alice.EquipSets.Clear();
             alice.Hp = alice.MaxHp;
             FieldWorld.Server.ClearAnswers();
-            // the stand-in's own writers of the bag and equipment lists (GameSession.Items.cs), until its core answers call them
-            GameServer.Server server = FieldWorld.Server;
-            server.Answer(PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, (rq, so) => {
-                rq.ReadByte();
-                int page = rq.ReadInt();
-                GameSession.WriteBagPage(so, alice, 100, rq.ReadShort(), page);
-            });
-            server.Answer(PacketType.PACKET_TYPE_INVENTRYLIST, PacketType.PACKET_TYPE_INVENTRYLIST, (rq, so) => GameSession.WriteInventoryList(so, alice, 100));
-            server.Answer(PacketType.PACKET_TYPE_EQUIPLIST, PacketType.PACKET_TYPE_EQUIPLIST, (rq, so) => GameSession.WriteEquipList(so, alice));
-            // nor does it keep a warehouse yet (GARAGE_LIST_BY_PAGE, asked for by the jobs that count what a character owns): empty
-            server.Answer(PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, (rq, so) => {
-                rq.ReadByte();
-                int page = rq.ReadInt();
-                GameSession.WriteItemPage(so, new BagItem[0], 50, rq.ReadShort(), page);
-            });
             return items.Select(i => alice.Give(i.no, i.count)).ToArray();
         }
 

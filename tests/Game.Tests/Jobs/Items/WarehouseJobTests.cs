@@ -11,17 +11,10 @@ namespace Game.Tests.Jobs.Items
     public class WarehouseJobTests
     {
         [Fact]
-        public void WarehouseNpcOpensTheStorageListingTheBagAndTheStoredItems()
+        public void WarehouseNpcOpensTheStorageListingTheBagAndTheWarehouse()
         {
             FieldWorld.Enter();
             BagItem[] held = ItemServer.Hold((1001, 3), (4001, 7));
-            // the stand-in keeps no warehouse yet (GARAGE_LIST_BY_PAGE, the server's): one sword stored
-            BagItem[] stored = { new BagItem { Uid = 701, No = 2001, Count = 1 } };
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, PacketType.PACKET_TYPE_GARAGE_LIST_BY_PAGE, (rq, so) => {
-                rq.ReadByte();
-                int page = rq.ReadInt();
-                GameSession.WriteItemPage(so, stored, 50, rq.ReadShort(), page);
-            });
             try
             {
                 FieldNpc.Talk(5001);               // the warehouse keeper
@@ -31,7 +24,8 @@ namespace Game.Tests.Jobs.Items
                     && (drawer = Object.FindObjectOfType<WarehouseDrawerWindow>()) != null && drawer.IsInit, 10f));
 
                 Assert.Equal(new long[] { held[0].Uid, held[1].Uid }, deposit.BagItemList.ConvertAll(b => b.itemUniqueNo).ToArray());
-                Assert.Equal("1/50", drawer.transform.Find("m_BagFrameValLabel").GetComponent<UILabel>().text);
+                // the stand-in keeps no warehouse items yet (the warehouse is the server's, issue 19): none stored of its frames
+                Assert.Equal("0/" + FieldWorld.Server.Settings.NewCharacter.GarageFrames, drawer.transform.Find("m_BagFrameValLabel").GetComponent<UILabel>().text);
             }
             finally
             {
