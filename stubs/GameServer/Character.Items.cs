@@ -41,6 +41,10 @@ namespace GameServer
         // the recycle points gathered (GET_RECYCLE_POINT_INFO, EXCHANGE_ITEM_FOR_POINT)
         public int RecyclePoint;
 
+        // the collect book: item number -> analyse rate (%), and who may see it (CollectBookPermissionGetResponse.AccessPermission)
+        public readonly Dictionary<int, int> CollectBook = new Dictionary<int, int>();
+        public int CollectBookPermission;
+
         long m_NextItemUid = 1001;
 
         // puts count of an item into the bag: on its stack when it stacks and one is held, else as a new item

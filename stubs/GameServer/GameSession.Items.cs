@@ -38,6 +38,15 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_EXCHANGE_ITEM_FOR_POINT: RecycleItems(request); break;
                 case PacketType.PACKET_TYPE_EXCHANGE_POINT_FOR_ITEM: RecycleShopTrade(request); break;
+                case PacketType.PACKET_TYPE_COLLECTBOOK_LIST_SHORT: CollectBookList(request); break;
+                case PacketType.PACKET_TYPE_COLLECTBOOK_ANALYZE: CollectBookAnalyze(request); break;
+                case PacketType.PACKET_TYPE_COLLECTBOOK_PERMISSION_GET:
+                    Send(type, so => { so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteByte(Character.CollectBookPermission); });
+                    break;
+                case PacketType.PACKET_TYPE_COLLECTBOOK_PERMISSION_SET:
+                    Character.CollectBookPermission = request.ReadByte();
+                    Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+                    break;
                 case PacketType.PACKET_TYPE_EQUIPPUTON: EquipPutOn(request); break;
                 case PacketType.PACKET_TYPE_EQUIPTAKEOFF: EquipTakeOff(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
@@ -528,6 +537,55 @@ namespace GameServer
                 Character.Give(product[0], count);
             }
             Send(PacketType.PACKET_TYPE_EXCHANGE_POINT_FOR_ITEM, so => so.WriteInt((int)result));
+        }
+
+        // ---- the collect book ----
+
+        // CollectBookDisplayListShortRequest (character, start, limit): CollectBookDisplayListShortResponse, the items of the
+        // character's collect book and their analyse rates (another character's book: empty)
+        void CollectBookList(BinaryInputStream request)
+        {
+            int charaNo = request.ReadInt();
+            var book = new List<KeyValuePair<int, int>>();
+            if (charaNo == Character.No)
+            {
+                lock (Character.CollectBook) book.AddRange(Character.CollectBook);
+            }
+            Send(PacketType.PACKET_TYPE_COLLECTBOOK_LIST_SHORT, so =>
+            {
+                so.WriteShort(book.Count);
+                foreach (var entry in book)
+                {
+                    so.WriteLongLong(entry.Key);
+                    so.WriteByte(entry.Value);
+                }
+            });
+        }
+
+        // CollectBookAnalyzeRequest (item): CollectBookAnalyzeResponse (result, the rate gained); an item of the bag that has a
+        // CollectBookItems row, not worn, is analysed: it is used up and its book entry is complete (100 %)
+        void CollectBookAnalyze(BinaryInputStream request)
+        {
+            BagItem item = Character.FindItem(request.ReadLongLong());
+            bool inBook = item != null && ItemRows.InCollectBook(item.No);
+            int gained = 0;
+            if (inBook && !item.Locked && !Character.IsWorn(item.Uid))
+            {
+                lock (Character.CollectBook)
+                {
+                    int before;
+                    Character.CollectBook.TryGetValue(item.No, out before);
+                    gained = 100 - before;
+                    Character.CollectBook[item.No] = 100;
+                }
+                Character.Take(item, 1);
+            }
+            else inBook = false;
+            Send(PacketType.PACKET_TYPE_COLLECTBOOK_ANALYZE, so =>
+            {
+                so.WriteInt((int)(inBook ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER));
+                so.WriteByte(gained);
+            });
         }
 
         // ---- the gold warehouse ----

@@ -45,6 +45,7 @@ namespace GameServer
         static Dictionary<int, int[]> s_ExchangeLineups;
         static Dictionary<int, int[]> s_TypeEnhances;
         static Dictionary<int, int[]> s_RecycleShop;
+        static HashSet<int> s_CollectBook;
         static string s_Dir;
 
         public static void Load(string resourceDir)
@@ -124,6 +125,12 @@ namespace GameServer
                     recycleShop[get("product_id")] = new[] { get("item_id"), get("need_point") };
                 }
                 s_RecycleShop = recycleShop;
+                var collectBook = new HashSet<int>();
+                foreach (Func<string, int> get in Rows(resourceDir, "CollectBookItems"))
+                {
+                    collectBook.Add(get("item_id"));
+                }
+                s_CollectBook = collectBook;
                 s_Dir = resourceDir;
             }
         }
@@ -192,6 +199,16 @@ namespace GameServer
             {
                 int[] row;
                 return s_RecycleShop.TryGetValue(productId, out row) ? row : null;
+            }
+        }
+
+        // whether an item has a row in CollectBookItems.json (it can be analysed into the collect book)
+        public static bool InCollectBook(int itemNo)
+        {
+            Find(0);
+            lock (s_Lock)
+            {
+                return s_CollectBook.Contains(itemNo);
             }
         }
 
