@@ -45,6 +45,9 @@ namespace GameServer
         public readonly Dictionary<int, int> CollectBook = new Dictionary<int, int>();
         public int CollectBookPermission;
 
+        // the pets collected (Pets.json pet numbers; PET_COLLECTION_LISTING)
+        public readonly List<int> PetCollection = new List<int>();
+
         long m_NextItemUid = 1001;
 
         // puts count of an item into the bag: on its stack when it stacks and one is held, else as a new item

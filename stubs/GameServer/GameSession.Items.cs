@@ -47,6 +47,8 @@ namespace GameServer
                     Character.CollectBookPermission = request.ReadByte();
                     Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
                     break;
+                case PacketType.PACKET_TYPE_PET_COLLECTION_LISTING: PetCollectionList(); break;
+                case PacketType.PACKET_TYPE_PET_GET_EFFECT: PetEffect(request); break;
                 case PacketType.PACKET_TYPE_EQUIPPUTON: EquipPutOn(request); break;
                 case PacketType.PACKET_TYPE_EQUIPTAKEOFF: EquipTakeOff(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
@@ -585,6 +587,53 @@ namespace GameServer
             {
                 so.WriteInt((int)(inBook ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER));
                 so.WriteByte(gained);
+            });
+        }
+
+        // ---- pets ----
+
+        // PetCollectionListingResponse: the pets the character collected
+        void PetCollectionList()
+        {
+            int[] pets;
+            lock (Character.PetCollection) pets = Character.PetCollection.ToArray();
+            Send(PacketType.PACKET_TYPE_PET_COLLECTION_LISTING, so =>
+            {
+                so.WriteShort(pets.Length);
+                foreach (int pet in pets) so.WriteInt(pet);
+            });
+        }
+
+        // PetGetStatusEffectRequest (pet, pet number, level): PetGetStatusEffectResponse, the status the pet adds by its
+        // Pets.json script ("upHp 120*ST_PET_LV;upStr 5*ST_PET_RANK", as the shop's lineup reads it); the character keeps
+        // no pets, so a pet of the box (a unique number) has none
+        void PetEffect(BinaryInputStream request)
+        {
+            request.ReadLongLong();
+            KeyValuePair<string, int>? pet = ItemRows.Pet(request.ReadInt());
+            int level = request.ReadShort();
+            var add = new Dictionary<string, int>();
+            if (pet != null)
+            {
+                foreach (string line in pet.Value.Key.Split(';'))
+                {
+                    string[] split = line.Split(' ');
+                    if (split.Length <= 1) continue;
+                    string expression = split[1].Replace("ST_PET_LV", level.ToString()).Replace("ST_PET_RANK", pet.Value.Value.ToString());
+                    int value = Convert.ToInt32(new System.Data.DataTable().Compute(expression, null));
+                    int sum;
+                    add.TryGetValue(split[0], out sum);
+                    add[split[0]] = sum + value;
+                }
+            }
+            Func<string, int> of = key => { int v; return add.TryGetValue(key, out v) ? v : 0; };
+            Send(PacketType.PACKET_TYPE_PET_GET_EFFECT, so =>
+            {
+                so.WriteBool(pet != null);
+                if (pet == null) return;
+                so.WriteInt(of("upHp"));
+                so.WriteInt(of("upSp"));
+                foreach (string key in new[] { "upStr", "upVit", "upInt", "upMen", "upDex" }) so.WriteShort(of(key));
             });
         }
 

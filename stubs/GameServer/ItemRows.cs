@@ -46,6 +46,7 @@ namespace GameServer
         static Dictionary<int, int[]> s_TypeEnhances;
         static Dictionary<int, int[]> s_RecycleShop;
         static HashSet<int> s_CollectBook;
+        static Dictionary<int, KeyValuePair<string, int>> s_Pets;
         static string s_Dir;
 
         public static void Load(string resourceDir)
@@ -131,6 +132,19 @@ namespace GameServer
                     collectBook.Add(get("item_id"));
                 }
                 s_CollectBook = collectBook;
+                var pets = new Dictionary<int, KeyValuePair<string, int>>();
+                file = resourceDir != null ? Path.Combine(resourceDir, "dat", "Pets.json") : null;
+                if (file != null && File.Exists(file))
+                {
+                    JObject spec = JObject.Parse(File.ReadAllText(file));
+                    var columns = new List<string>();
+                    foreach (var column in (JArray)spec["columns"]) columns.Add(((string)column).Split(' ')[1]);
+                    foreach (JArray row in (JArray)spec["rows"])
+                    {
+                        pets[(int)row[columns.IndexOf("pet_no")]] = new KeyValuePair<string, int>((string)row[columns.IndexOf("script")], (int)row[columns.IndexOf("rank")]);
+                    }
+                }
+                s_Pets = pets;
                 s_Dir = resourceDir;
             }
         }
@@ -209,6 +223,17 @@ namespace GameServer
             lock (s_Lock)
             {
                 return s_CollectBook.Contains(itemNo);
+            }
+        }
+
+        // a pet of Pets.json: its script (the status effects, "upHp 120*ST_PET_LV;...") and its rank (null: no such pet)
+        public static KeyValuePair<string, int>? Pet(int petNo)
+        {
+            Find(0);
+            lock (s_Lock)
+            {
+                KeyValuePair<string, int> pet;
+                return s_Pets.TryGetValue(petNo, out pet) ? pet : (KeyValuePair<string, int>?)null;
             }
         }
 

@@ -8,23 +8,14 @@ namespace Game.Tests.Jobs.Items
     [Collection("Field")]
     public class PetJobTests
     {
+        // the pet collection from the menu: the slime is collected, the wolf not; the slime's description shows the status
+        // its Pets.json script adds at level 1 (HP 120)
         [Fact]
         public void PetCollectionShowsTheCollectedPetsAndDescribesTheFirst()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_PET_COLLECTION_LISTING, PacketType.PACKET_TYPE_PET_COLLECTION_LISTING, (rq, so) => {
-                so.WriteShort(1);
-                so.WriteInt(1);                    // the slime is collected, the wolf not
-            });
-            int describedPet = 0;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_PET_GET_EFFECT, PacketType.PACKET_TYPE_PET_GET_EFFECT, (rq, so) => {
-                rq.ReadLongLong();
-                describedPet = rq.ReadInt();
-                so.WriteBool(true);
-                so.WriteInt(120);                  // hp
-                so.WriteInt(0);                    // sp
-                for (int i = 0; i < 5; i++) so.WriteShort(0);
-            });
+            ItemServer.Hold();
+            lock (ItemServer.Alice.PetCollection) { ItemServer.Alice.PetCollection.Clear(); ItemServer.Alice.PetCollection.Add(1); }
             try
             {
                 FieldWorld.Open(MainMenuExec.UIManagerKind.PET_COLLECTS);
@@ -37,8 +28,7 @@ namespace Game.Tests.Jobs.Items
                 Assert.Equal(2, bars.Length);
                 Assert.Equal(1, bars[0].Element.pet_no);
                 Assert.Null(bars[1].Element);
-                Assert.Equal(1, describedPet);
-                Assert.Contains("120", desc.DescText);
+                Assert.Contains(":120\n", desc.DescText);
             }
             finally { ItemServer.Leave(); }
         }
