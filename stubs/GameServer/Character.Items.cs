@@ -45,8 +45,10 @@ namespace GameServer
         public readonly Dictionary<int, int> CollectBook = new Dictionary<int, int>();
         public int CollectBookPermission;
 
-        // the pets collected (Pets.json pet numbers; PET_COLLECTION_LISTING)
+        // the pets collected (Pets.json pet numbers; PET_COLLECTION_LISTING) and the first pet given (PET_DRAW_SPQCIAL_EVENT:
+        // its pet number, 0 before)
         public readonly List<int> PetCollection = new List<int>();
+        public int FirstPet;
 
         long m_NextItemUid = 1001;
 

@@ -49,6 +49,7 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_PET_COLLECTION_LISTING: PetCollectionList(); break;
                 case PacketType.PACKET_TYPE_PET_GET_EFFECT: PetEffect(request); break;
+                case PacketType.PACKET_TYPE_PET_DRAW_SPQCIAL_EVENT: FirstPetGift(request); break;
                 case PacketType.PACKET_TYPE_EQUIPPUTON: EquipPutOn(request); break;
                 case PacketType.PACKET_TYPE_EQUIPTAKEOFF: EquipTakeOff(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
@@ -602,6 +603,23 @@ namespace GameServer
                 so.WriteShort(pets.Length);
                 foreach (int pet in pets) so.WriteInt(pet);
             });
+        }
+
+        // PetDrawSpecialEventRequest (pet number): PetDrawSpecialEventResponse; the first pet, once: a pet of Pets.json is the
+        // character's and in its collection
+        void FirstPetGift(BinaryInputStream request)
+        {
+            int petNo = request.ReadInt();
+            bool given = Character.FirstPet == 0 && ItemRows.Pet(petNo) != null;
+            if (given)
+            {
+                Character.FirstPet = petNo;
+                lock (Character.PetCollection)
+                {
+                    if (!Character.PetCollection.Contains(petNo)) Character.PetCollection.Add(petNo);
+                }
+            }
+            Send(PacketType.PACKET_TYPE_PET_DRAW_SPQCIAL_EVENT, so => so.WriteInt((int)(given ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
         }
 
         // PetGetStatusEffectRequest (pet, pet number, level): PetGetStatusEffectResponse, the status the pet adds by its
