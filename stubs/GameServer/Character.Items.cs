@@ -17,6 +17,15 @@ namespace GameServer
         public int MonsterType;            // the monster race a type enhance gave the equipment (0: none)
     }
 
+    public partial class Account
+    {
+        // the money in the account's gold warehouse (BANK_*)
+        public long BankMoney;
+
+        // the avatars kept in the account's avatar warehouse (AVATAR_GARAGE_*)
+        public readonly List<BagItem> AvatarGarage = new List<BagItem>();
+    }
+
     public partial class Character
     {
         // the bag (a new character holds nothing)
@@ -28,6 +37,18 @@ namespace GameServer
 
         // the equipment sets saved (EQUIP_SET_SAVE): set number -> the 18 unique numbers in the request's order
         public readonly Dictionary<int, long[]> EquipSets = new Dictionary<int, long[]>();
+
+        // the recycle points gathered (GET_RECYCLE_POINT_INFO, EXCHANGE_ITEM_FOR_POINT)
+        public int RecyclePoint;
+
+        // the collect book: item number -> analyse rate (%), and who may see it (CollectBookPermissionGetResponse.AccessPermission)
+        public readonly Dictionary<int, int> CollectBook = new Dictionary<int, int>();
+        public int CollectBookPermission;
+
+        // the pets collected (Pets.json pet numbers; PET_COLLECTION_LISTING) and the first pet given (PET_DRAW_SPQCIAL_EVENT:
+        // its pet number, 0 before)
+        public readonly List<int> PetCollection = new List<int>();
+        public int FirstPet;
 
         long m_NextItemUid = 1001;
 

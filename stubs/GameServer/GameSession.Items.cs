@@ -26,6 +26,30 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_ITEM_EXCHANGE_EXEC: ItemExchange(request); break;
                 case PacketType.PACKET_TYPE_ITEM_TYPE_ENHANCES: ItemTypeEnhance(request); break;
                 case PacketType.PACKET_TYPE_WEAPON_ELEMENT_STR: WeaponElementStrengthen(request); break;
+                case PacketType.PACKET_TYPE_BANK_GET_STATUS: Send(type, so => so.WriteLongLong(m_Account.BankMoney)); break;
+                case PacketType.PACKET_TYPE_BANK_DEPOSIT: BankDeposit(request); break;
+                case PacketType.PACKET_TYPE_BANK_WITHDRAW: BankWithdraw(request); break;
+                case PacketType.PACKET_TYPE_GET_AVATAR_GARAGE_INFO: AvatarGarageInfo(); break;
+                case PacketType.PACKET_TYPE_PUT_AVATAR_GARAGE_ITEM: AvatarGarageMove(type, request, true); break;
+                case PacketType.PACKET_TYPE_TAKE_OUT_AVATAR_GARAGE_ITEM: AvatarGarageMove(type, request, false); break;
+                case PacketType.PACKET_TYPE_MOVE_AVATAR_GARAGE_ITEM_FROM_SHOPBOX: AvatarGarageFromShopBox(); break;
+                case PacketType.PACKET_TYPE_GET_RECYCLE_POINT_INFO:
+                    Send(type, so => { so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteInt(Character.RecyclePoint); });
+                    break;
+                case PacketType.PACKET_TYPE_EXCHANGE_ITEM_FOR_POINT: RecycleItems(request); break;
+                case PacketType.PACKET_TYPE_EXCHANGE_POINT_FOR_ITEM: RecycleShopTrade(request); break;
+                case PacketType.PACKET_TYPE_COLLECTBOOK_LIST_SHORT: CollectBookList(request); break;
+                case PacketType.PACKET_TYPE_COLLECTBOOK_ANALYZE: CollectBookAnalyze(request); break;
+                case PacketType.PACKET_TYPE_COLLECTBOOK_PERMISSION_GET:
+                    Send(type, so => { so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteByte(Character.CollectBookPermission); });
+                    break;
+                case PacketType.PACKET_TYPE_COLLECTBOOK_PERMISSION_SET:
+                    Character.CollectBookPermission = request.ReadByte();
+                    Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+                    break;
+                case PacketType.PACKET_TYPE_PET_COLLECTION_LISTING: PetCollectionList(); break;
+                case PacketType.PACKET_TYPE_PET_GET_EFFECT: PetEffect(request); break;
+                case PacketType.PACKET_TYPE_PET_DRAW_SPQCIAL_EVENT: FirstPetGift(request); break;
                 case PacketType.PACKET_TYPE_EQUIPPUTON: EquipPutOn(request); break;
                 case PacketType.PACKET_TYPE_EQUIPTAKEOFF: EquipTakeOff(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
@@ -52,10 +76,33 @@ namespace GameServer
                     // the recipes with a bonus timer running: none
                     SendCommand(command, "0");
                     break;
+                case "HealAdventurePoint":
+                    // (repair item, count, ignore lock): the repair items are used up and the DP repaired (DP_RECOVERT)
+                    SendCommand(command, ((int)HealAdventurePoint(args)).ToString());
+                    break;
                 default:
                     handled = false;
                     break;
             }
+        }
+
+        ServerApiResult HealAdventurePoint(string args)
+        {
+            string[] a = args.Split(' ');
+            int itemNo = int.Parse(a[0]);
+            int count = int.Parse(a[1]);
+            bool ignoreLock = a.Length > 2 && a[2] == "1";
+            BagItem item;
+            lock (Character.Bag)
+            {
+                item = Character.Bag.Find(b => b.No == itemNo && b.Count >= count && (ignoreLock || !b.Locked));
+            }
+            if (item == null)
+            {
+                return ServerApiResult.RESULT_NON_ITEM;
+            }
+            Character.Take(item, count);
+            return ServerApiResult.DP_RECOVERT;
         }
 
         // ---- the lists of the bag and the equipment (written for the bag's own requests and the login's) ----
@@ -449,6 +496,263 @@ namespace GameServer
                 item.Element += 10;
             }
             Send(PacketType.PACKET_TYPE_WEAPON_ELEMENT_STR, so => so.WriteInt((int)result));
+        }
+
+        // RecycleExchageItemForPointRequestPacket (how many, each: unique number, count): RecycleExchageItemForPointResponsePacket;
+        // the bag's items that give points (Items recycle_point), not worn nor locked, go for their points
+        void RecycleItems(BinaryInputStream request)
+        {
+            int n = request.ReadByte();
+            var taken = new List<KeyValuePair<BagItem, int>>();
+            ServerApiResult result = n > 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            for (int i = 0; i < n; i++)
+            {
+                BagItem item = Character.FindItem(request.ReadLongLong());
+                int count = request.ReadByte();
+                ItemRow row = item != null ? ItemRows.Find(item.No) : null;
+                if (row == null || row.RecyclePoint <= 0 || item.Locked || Character.IsWorn(item.Uid) || count <= 0 || count > item.Count)
+                    result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+                else taken.Add(new KeyValuePair<BagItem, int>(item, count));
+            }
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                foreach (var t in taken)
+                {
+                    Character.RecyclePoint += ItemRows.Find(t.Key.No).RecyclePoint * t.Value;
+                    Character.Take(t.Key, t.Value);
+                }
+            }
+            Send(PacketType.PACKET_TYPE_EXCHANGE_ITEM_FOR_POINT, so => so.WriteInt((int)result));
+        }
+
+        // RecycleExchagePointForItemRequestPacket (product, count): RecycleExchagePointForItemResponsePacket; the product
+        // (RecycleShop.json) comes into the bag for its points
+        void RecycleShopTrade(BinaryInputStream request)
+        {
+            int[] product = ItemRows.RecycleProduct(request.ReadInt());
+            int count = request.ReadByte();
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (product == null || count <= 0) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            else if (Character.RecyclePoint < product[1] * count) result = ServerApiResult.RECYCLE_POINT_SHORT;
+            else
+            {
+                Character.RecyclePoint -= product[1] * count;
+                Character.Give(product[0], count);
+            }
+            Send(PacketType.PACKET_TYPE_EXCHANGE_POINT_FOR_ITEM, so => so.WriteInt((int)result));
+        }
+
+        // ---- the collect book ----
+
+        // CollectBookDisplayListShortRequest (character, start, limit): CollectBookDisplayListShortResponse, the items of the
+        // character's collect book and their analyse rates (another character's book: empty)
+        void CollectBookList(BinaryInputStream request)
+        {
+            int charaNo = request.ReadInt();
+            var book = new List<KeyValuePair<int, int>>();
+            if (charaNo == Character.No)
+            {
+                lock (Character.CollectBook) book.AddRange(Character.CollectBook);
+            }
+            Send(PacketType.PACKET_TYPE_COLLECTBOOK_LIST_SHORT, so =>
+            {
+                so.WriteShort(book.Count);
+                foreach (var entry in book)
+                {
+                    so.WriteLongLong(entry.Key);
+                    so.WriteByte(entry.Value);
+                }
+            });
+        }
+
+        // CollectBookAnalyzeRequest (item): CollectBookAnalyzeResponse (result, the rate gained); an item of the bag that has a
+        // CollectBookItems row, not worn, is analysed: it is used up and its book entry is complete (100 %)
+        void CollectBookAnalyze(BinaryInputStream request)
+        {
+            BagItem item = Character.FindItem(request.ReadLongLong());
+            bool inBook = item != null && ItemRows.InCollectBook(item.No);
+            int gained = 0;
+            if (inBook && !item.Locked && !Character.IsWorn(item.Uid))
+            {
+                lock (Character.CollectBook)
+                {
+                    int before;
+                    Character.CollectBook.TryGetValue(item.No, out before);
+                    gained = 100 - before;
+                    Character.CollectBook[item.No] = 100;
+                }
+                Character.Take(item, 1);
+            }
+            else inBook = false;
+            Send(PacketType.PACKET_TYPE_COLLECTBOOK_ANALYZE, so =>
+            {
+                so.WriteInt((int)(inBook ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER));
+                so.WriteByte(gained);
+            });
+        }
+
+        // ---- pets ----
+
+        // PetCollectionListingResponse: the pets the character collected
+        void PetCollectionList()
+        {
+            int[] pets;
+            lock (Character.PetCollection) pets = Character.PetCollection.ToArray();
+            Send(PacketType.PACKET_TYPE_PET_COLLECTION_LISTING, so =>
+            {
+                so.WriteShort(pets.Length);
+                foreach (int pet in pets) so.WriteInt(pet);
+            });
+        }
+
+        // PetDrawSpecialEventRequest (pet number): PetDrawSpecialEventResponse; the first pet, once: a pet of Pets.json is the
+        // character's and in its collection
+        void FirstPetGift(BinaryInputStream request)
+        {
+            int petNo = request.ReadInt();
+            bool given = Character.FirstPet == 0 && ItemRows.Pet(petNo) != null;
+            if (given)
+            {
+                Character.FirstPet = petNo;
+                lock (Character.PetCollection)
+                {
+                    if (!Character.PetCollection.Contains(petNo)) Character.PetCollection.Add(petNo);
+                }
+            }
+            Send(PacketType.PACKET_TYPE_PET_DRAW_SPQCIAL_EVENT, so => so.WriteInt((int)(given ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
+        // PetGetStatusEffectRequest (pet, pet number, level): PetGetStatusEffectResponse, the status the pet adds by its
+        // Pets.json script ("upHp 120*ST_PET_LV;upStr 5*ST_PET_RANK", as the shop's lineup reads it); the character keeps
+        // no pets, so a pet of the box (a unique number) has none
+        void PetEffect(BinaryInputStream request)
+        {
+            request.ReadLongLong();
+            KeyValuePair<string, int>? pet = ItemRows.Pet(request.ReadInt());
+            int level = request.ReadShort();
+            var add = new Dictionary<string, int>();
+            if (pet != null)
+            {
+                foreach (string line in pet.Value.Key.Split(';'))
+                {
+                    string[] split = line.Split(' ');
+                    if (split.Length <= 1) continue;
+                    string expression = split[1].Replace("ST_PET_LV", level.ToString()).Replace("ST_PET_RANK", pet.Value.Value.ToString());
+                    int value = Convert.ToInt32(new System.Data.DataTable().Compute(expression, null));
+                    int sum;
+                    add.TryGetValue(split[0], out sum);
+                    add[split[0]] = sum + value;
+                }
+            }
+            Func<string, int> of = key => { int v; return add.TryGetValue(key, out v) ? v : 0; };
+            Send(PacketType.PACKET_TYPE_PET_GET_EFFECT, so =>
+            {
+                so.WriteBool(pet != null);
+                if (pet == null) return;
+                so.WriteInt(of("upHp"));
+                so.WriteInt(of("upSp"));
+                foreach (string key in new[] { "upStr", "upVit", "upInt", "upMen", "upDex" }) so.WriteShort(of(key));
+            });
+        }
+
+        // ---- the gold warehouse ----
+
+        // BankDepositRequest (money): BankDepositResponse; the character pays the money, the warehouse keeps it less the
+        // commission (5 %, as the deposit window says without a Consts row); at least 100 G
+        void BankDeposit(BinaryInputStream request)
+        {
+            int money = request.ReadInt();
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (money < 100)
+            {
+                result = ServerApiResult.BANK_DEPOSIT_MIN_MONEY;
+            }
+            else if (Character.Money < money)
+            {
+                result = ServerApiResult.API_ERROR_LACK_MONEY;
+            }
+            else
+            {
+                Character.Money -= money;
+                m_Account.BankMoney += money - money * 5 / 100;
+            }
+            Send(PacketType.PACKET_TYPE_BANK_DEPOSIT, so => so.WriteInt((int)result));
+        }
+
+        // BankWithdrawRequest (money): BankWithdrawResponse; the money goes from the warehouse to the character
+        void BankWithdraw(BinaryInputStream request)
+        {
+            int money = request.ReadInt();
+            bool kept = money > 0 && m_Account.BankMoney >= money;
+            if (kept)
+            {
+                m_Account.BankMoney -= money;
+                Character.Money += money;
+            }
+            Send(PacketType.PACKET_TYPE_BANK_WITHDRAW, so => so.WriteInt((int)(kept ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.API_ERROR_LACK_MONEY)));
+        }
+
+        // ---- the avatar warehouse ----
+
+        // AvatarGarageGetInfoResponsePacket: its capacity (20) and the avatars kept
+        void AvatarGarageInfo()
+        {
+            BagItem[] kept;
+            lock (m_Account.AvatarGarage)
+            {
+                kept = m_Account.AvatarGarage.ToArray();
+            }
+            Send(PacketType.PACKET_TYPE_GET_AVATAR_GARAGE_INFO, so =>
+            {
+                so.WriteInt(20);
+                so.WriteInt(kept.Length);
+                foreach (BagItem item in kept)
+                {
+                    so.WriteLongLong(item.Uid);
+                    so.WriteInt(item.No);
+                    so.WriteInt(item.Count);
+                }
+            });
+        }
+
+        // AvatarGaragePut/TakeOutItemRequestPacket (inventory, the items and counts): the items move between the bag and the
+        // avatar warehouse (the item warehouse is not kept here: moving from it is refused)
+        void AvatarGarageMove(PacketType type, BinaryInputStream request, bool put)
+        {
+            var inventory = (InventoryType)request.ReadInt();
+            int n = request.ReadInt();
+            ServerApiResult result = inventory == InventoryType.BAG ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            for (int i = 0; i < n; i++)
+            {
+                long uid = request.ReadLongLong();
+                request.ReadInt();                     // count (avatars do not stack)
+                if (result != ServerApiResult.GAMEAPIRESULT_OK) continue;
+                lock (Character.Bag)
+                lock (m_Account.AvatarGarage)
+                {
+                    List<BagItem> from = put ? Character.Bag : m_Account.AvatarGarage;
+                    BagItem item = from.Find(b => b.Uid == uid);
+                    if (item == null || (put && (item.Locked || Character.IsWorn(uid))))
+                    {
+                        result = ServerApiResult.NOT_EXSISTS;
+                        continue;
+                    }
+                    from.Remove(item);
+                    (put ? m_Account.AvatarGarage : Character.Bag).Add(item);
+                }
+            }
+            Send(type, so => so.WriteInt((int)result));
+        }
+
+        // AvatarGarageMoveFromShopResponsePacket: the shop box holds nothing bought, so nothing moves
+        void AvatarGarageFromShopBox()
+        {
+            Send(PacketType.PACKET_TYPE_MOVE_AVATAR_GARAGE_ITEM_FROM_SHOPBOX, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteInt(0);
+                so.WriteInt(0);
+            });
         }
 
         // ---- equipment ----

@@ -20,6 +20,7 @@ namespace GameServer
         public int MinAtk, MaxAtk, MinMatk, MaxMatk, Def, Mdef;
         public int UpgradeExp;
         public int UpgradeMaxLevel;
+        public int RecyclePoint;           // the points a recycle gives for one (0: not taken)
     }
 
     // a recipe of Recipes.json: the materials (item, count; the first is the equipment an evolution starts from), the
@@ -43,6 +44,9 @@ namespace GameServer
         static Dictionary<int, RecipeRow> s_Recipes;
         static Dictionary<int, int[]> s_ExchangeLineups;
         static Dictionary<int, int[]> s_TypeEnhances;
+        static Dictionary<int, int[]> s_RecycleShop;
+        static HashSet<int> s_CollectBook;
+        static Dictionary<int, KeyValuePair<string, int>> s_Pets;
         static string s_Dir;
 
         public static void Load(string resourceDir)
@@ -74,6 +78,7 @@ namespace GameServer
                             HpRepair = get("hp_auto_repair_amount"), SpRepair = get("sp_auto_repair_amount"),
                             MinAtk = get("min_atk"), MaxAtk = get("max_atk"), MinMatk = get("min_matk"), MaxMatk = get("max_matk"),
                             Def = get("def"), Mdef = get("mdef"), UpgradeExp = get("upg_exp"), UpgradeMaxLevel = get("upg_max_lv"),
+                            RecyclePoint = get("recycle_point"),
                         };
                         rows[item.No] = item;
                     }
@@ -115,6 +120,31 @@ namespace GameServer
                         get("cost_item3_id"), get("cost_item3_num") };
                 }
                 s_TypeEnhances = typeEnhances;
+                var recycleShop = new Dictionary<int, int[]>();
+                foreach (Func<string, int> get in Rows(resourceDir, "RecycleShop"))
+                {
+                    recycleShop[get("product_id")] = new[] { get("item_id"), get("need_point") };
+                }
+                s_RecycleShop = recycleShop;
+                var collectBook = new HashSet<int>();
+                foreach (Func<string, int> get in Rows(resourceDir, "CollectBookItems"))
+                {
+                    collectBook.Add(get("item_id"));
+                }
+                s_CollectBook = collectBook;
+                var pets = new Dictionary<int, KeyValuePair<string, int>>();
+                file = resourceDir != null ? Path.Combine(resourceDir, "dat", "Pets.json") : null;
+                if (file != null && File.Exists(file))
+                {
+                    JObject spec = JObject.Parse(File.ReadAllText(file));
+                    var columns = new List<string>();
+                    foreach (var column in (JArray)spec["columns"]) columns.Add(((string)column).Split(' ')[1]);
+                    foreach (JArray row in (JArray)spec["rows"])
+                    {
+                        pets[(int)row[columns.IndexOf("pet_no")]] = new KeyValuePair<string, int>((string)row[columns.IndexOf("script")], (int)row[columns.IndexOf("rank")]);
+                    }
+                }
+                s_Pets = pets;
                 s_Dir = resourceDir;
             }
         }
@@ -172,6 +202,38 @@ namespace GameServer
             {
                 int[] row;
                 return s_TypeEnhances.TryGetValue(id, out row) ? row : null;
+            }
+        }
+
+        // a product of RecycleShop.json: its item and the points one costs (null: no such product)
+        public static int[] RecycleProduct(int productId)
+        {
+            Find(0);
+            lock (s_Lock)
+            {
+                int[] row;
+                return s_RecycleShop.TryGetValue(productId, out row) ? row : null;
+            }
+        }
+
+        // whether an item has a row in CollectBookItems.json (it can be analysed into the collect book)
+        public static bool InCollectBook(int itemNo)
+        {
+            Find(0);
+            lock (s_Lock)
+            {
+                return s_CollectBook.Contains(itemNo);
+            }
+        }
+
+        // a pet of Pets.json: its script (the status effects, "upHp 120*ST_PET_LV;...") and its rank (null: no such pet)
+        public static KeyValuePair<string, int>? Pet(int petNo)
+        {
+            Find(0);
+            lock (s_Lock)
+            {
+                KeyValuePair<string, int> pet;
+                return s_Pets.TryGetValue(petNo, out pet) ? pet : (KeyValuePair<string, int>?)null;
             }
         }
 
