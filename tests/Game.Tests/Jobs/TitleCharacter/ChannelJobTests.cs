@@ -24,6 +24,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.Equal(new[] { 1, 2, 3 }, bars.Select(b => b.ChannelNo).OrderBy(n => n));
                 Assert.Contains(" ch1", bars.Single(b => b.ChannelNo == 1).Label);
                 Assert.Equal(1, NetManager.inst.channelNo);
+                Assert.Equal("ch1", ChannelShown());
 
                 // the current channel leaves OK off; another one puts it on
                 GameObject ok = GameSystem.inst.nowWindowManager.transform.Find("OKButton").gameObject;
@@ -39,11 +40,18 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.True(FieldWorld.Run(() => !NetManager.inst.isLoginWorking && NetManager.inst.isLogin, 30f), "the change did not land");
                 Assert.Equal(2, NetManager.inst.channelNo);
                 Assert.Equal(field, NetManager.inst.channelFieldNo);
+                // the HUD shows the new channel
+                Assert.Equal("ch2", ChannelShown());
             }
             finally
             {
                 FieldWorld.Leave();
             }
+        }
+
+        static string ChannelShown()
+        {
+            return Object.FindObjectOfType<UGUI.SystemIcon>().transform.Find("ChannelText").GetComponent<UnityEngine.UI.Text>().text;
         }
     }
 }
