@@ -17,6 +17,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_CHRDEL: CharacterDelete(request); break;
                 case PacketType.PACKET_TYPE_DELETE_CHARACTER_LIST: DeletedCharacterList(); break;
                 case PacketType.PACKET_TYPE_DELETE_CHARACTER_RESURRECTION: DeletedCharacterRestore(request); break;
+                case PacketType.PACKET_TYPE_EVENT_CHARACTER_RESET: CharacterReset(); break;
                 default: handled = false; break;
             }
         }
@@ -36,6 +37,28 @@ namespace GameServer
                 m_Server.Log("[game] " + m_Name + " CHRDEL \"" + c.Name + "\" no " + no);
             }
             Send(PacketType.PACKET_TYPE_CHRDEL, so => so.WriteByte((int)(c != null ? PacketResult.PACKET_RES_OK : PacketResult.PACKET_RES_NG)));
+        }
+
+        // EventCharacterResetRequest: the character's level, status and skills go back to a new character's (its job, items
+        // and money stay); EventCharacterResetResponse (result)
+        void CharacterReset()
+        {
+            Character c = Character;
+            if (c != null)
+            {
+                var status = m_Server.Settings.NewCharacter;
+                c.Level = status.Level;
+                c.Hp = c.MaxHp = status.MaxHp;
+                c.Sp = c.MaxSp = status.MaxSp;
+                c.Str = status.Str;
+                c.Dex = status.Dex;
+                c.Int = status.Int;
+                c.Vit = status.Vit;
+                c.Men = status.Men;
+                c.StatusPoints = status.StatusPoints;
+                c.LearntSkills.Clear();
+            }
+            Send(PacketType.PACKET_TYPE_EVENT_CHARACTER_RESET, so => so.WriteInt((int)(c != null ? ServerApiResult.ERR_NONE : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
         }
 
         // DeleteChrListRequest: DeleteChrListResponse, the account's deleted characters with their looks (nothing worn)
