@@ -18,6 +18,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_DELETE_CHARACTER_LIST: DeletedCharacterList(); break;
                 case PacketType.PACKET_TYPE_DELETE_CHARACTER_RESURRECTION: DeletedCharacterRestore(request); break;
                 case PacketType.PACKET_TYPE_EVENT_CHARACTER_RESET: CharacterReset(); break;
+                case PacketType.PACKET_TYPE_TUTORIAL_SPECIAL: TutorialSpecial(request); break;
                 default: handled = false; break;
             }
         }
@@ -59,6 +60,30 @@ namespace GameServer
                 c.LearntSkills.Clear();
             }
             Send(PacketType.PACKET_TYPE_EVENT_CHARACTER_RESET, so => so.WriteInt((int)(c != null ? ServerApiResult.ERR_NONE : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
+        }
+
+        // TutorialSpecialRequest (command, arguments) of the tutorial NPC: "GetItem <item> <count>" puts the items into the
+        // character's bag; "PopMob <monster> <level> <x> <y> <z>" and "RemMobAll" are taken (this server keeps no monsters
+        // in its fields); TutorialSpecialResponsePacket (result)
+        void TutorialSpecial(BinaryInputStream request)
+        {
+            string command = request.ReadStdString(false);
+            string[] args = request.ReadStdString(true).Split(' ');
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (Character == null)
+            {
+                result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            }
+            else if (command == "GetItem")
+            {
+                Character.Give(int.Parse(args[0]), int.Parse(args[1]));
+            }
+            else if (command != "PopMob" && command != "RemMobAll")
+            {
+                result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            }
+            m_Server.Log("[game] " + m_Name + " TUTORIAL_SPECIAL " + command + " " + string.Join(" ", args) + ": " + result);
+            Send(PacketType.PACKET_TYPE_TUTORIAL_SPECIAL, so => so.WriteInt((int)result));
         }
 
         // DeleteChrListRequest: DeleteChrListResponse, the account's deleted characters with their looks (nothing worn)

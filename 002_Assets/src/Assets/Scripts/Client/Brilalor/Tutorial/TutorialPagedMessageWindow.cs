@@ -56,7 +56,7 @@ public class TutorialPagedMessageWindow : MonoBehaviour
 
     private void OnClick()
     {
-        
+        StartCoroutine(ClickTask());
     }
 
     IEnumerator ClickTask()

@@ -1,0 +1,125 @@
+using System.Linq;
+using Game.Tests.Jobs.FieldBattle;
+using Game.Tests.Jobs.Items;
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.TitleCharacter
+{
+    // The tutorial NPC (109, talked to with the talk key): the first talk sets up the tutorial, each later one plays the
+    // step the player's saved progress (PlayerPrefs "<player>TutorialProgress") stands at, with its texts of TutorialText.
+    [Collection("Field")]
+    public class TutorialJobTests
+    {
+        // the first message, then the control tutorial's greeting, whose "listen" explains the moves
+        [Fact]
+        public void TheFirstTalksWelcomeThePlayerAndExplainTheMoves()
+        {
+            FieldWorld.Enter();
+            string key = PlayerController.inst.fieldPlayer.playerNo + "TutorialProgress";
+            PlayerPrefs.DeleteKey(key);
+            try
+            {
+                FieldNpc.Talk(109);
+                Assert.True(FieldWorld.Run(() => TutorialManager.inst != null, 5f));
+                FieldNpc.Talk(109);
+                Assert.True(FieldWorld.Run(() => GameObject.Find("messageText")?.GetComponent<UnityEngine.UI.Text>().text == Text(1).Split("<next>")[0], 5f), "no first message");
+                FieldNpc.ReadToTheEnd();
+                Assert.True(FieldWorld.Run(() => PlayerPrefs.GetInt(key) == (int)TutorialManager.TutorialProgress.CONTROL_TUTORIAL_MOVE, 5f));
+
+                FieldNpc.Talk(109);
+                Assert.Equal(Text("あいさつ"), Page());
+                Player.Click(TutorialPagedMessageWindow.inst.gameObject);
+                GameObject listen = null;
+                Assert.True(FieldWorld.Run(() => (listen = GameObject.Find("TutorialSkipWindow/ListenButton")) != null, 5f));
+                Player.Click(listen);
+                Assert.Equal(Text("移動方法").Split("<next>")[0], Page());
+                ReadPages();
+                Assert.Equal((int)TutorialManager.TutorialProgress.CONTROL_TUTORIAL_ATTACK, PlayerPrefs.GetInt(key));
+            }
+            finally
+            {
+                Forget(key);
+            }
+        }
+
+        // a player past the control tutorial chooses the battle: the NPC hands out five potions (TUTORIAL_SPECIAL GetItem,
+        // into the server's bag), asks whether to start and on yes calls up the monster (PopMob)
+        [Fact]
+        public void AfterTheControlsTheBattleStartsWithThePotionsGiven()
+        {
+            FieldWorld.Enter();
+            string key = PlayerController.inst.fieldPlayer.playerNo + "TutorialProgress";
+            PlayerPrefs.SetInt(key, (int)TutorialManager.TutorialProgress.CONTROL_RE_TUTORIAL);
+            try
+            {
+                FieldNpc.Talk(109);
+                Assert.True(FieldWorld.Run(() => TutorialManager.inst != null, 5f));
+                FieldNpc.Talk(109);
+                GameObject next = null;
+                Assert.True(FieldWorld.Run(() => (next = GameObject.Find("TutorialSelectWindow/NextButton")) != null, 5f), "no choice of steps");
+                Player.Click(next);
+                Assert.Equal(Text("戦闘前"), Page());
+                Assert.Equal(TutorialManager.TutorialProgress.BATTLE_TUTORIAL, TutorialManager.inst.m_Progress);
+                Player.Click(TutorialPagedMessageWindow.inst.gameObject);
+
+                GameObject yes = null;
+                Assert.True(FieldWorld.Run(() => (yes = GameObject.Find("YesNoWindow/YesButton")) != null, 10f), "no battle question");
+                Assert.Equal(5, ItemServer.Alice.Bag.Where(b => b.No == 1010001).Sum(b => b.Count));
+                Player.Click(yes);
+                Assert.Equal(Text("戦闘はい"), Page());
+                Assert.True(FieldWorld.Run(() => TutorialManager.inst.m_Progress == TutorialManager.TutorialProgress.BATTLE, 10f));
+                ReadPages();
+            }
+            finally
+            {
+                lock (ItemServer.Alice.Bag) ItemServer.Alice.Bag.RemoveAll(b => b.No == 1010001);
+                Forget(key);
+            }
+        }
+
+        static string Text(string name)
+        {
+            return Text(GlobalResources.instance.tutorialTextData.find(name));
+        }
+
+        static string Text(int id)
+        {
+            return Text(GlobalResources.instance.tutorialTextData.find(id));
+        }
+
+        static string Text(TutorialTextElement row)
+        {
+            string text = row.text.Replace("\\n", "\n");
+            Assert.NotEmpty(text);
+            return text;
+        }
+
+        // the page the tutorial's message window shows, once it shows one
+        static string Page()
+        {
+            Assert.True(FieldWorld.Run(() => TutorialPagedMessageWindow.IsCreate(), 10f), "no tutorial message");
+            return TutorialPagedMessageWindow.inst.GetComponentInChildren<UILabel>().text;
+        }
+
+        // clicks through the tutorial's message window until it closes
+        static void ReadPages()
+        {
+            for (int i = 0; i < 5 && TutorialPagedMessageWindow.IsCreate(); i++)
+            {
+                Player.Click(TutorialPagedMessageWindow.inst.gameObject);
+                FieldWorld.Run(() => false, 0.2f);
+            }
+            Assert.False(TutorialPagedMessageWindow.IsCreate());
+        }
+
+        // the tutorial starts again for the next test
+        static void Forget(string key)
+        {
+            if (TutorialManager.inst != null) Object.Destroy(TutorialManager.inst.gameObject);
+            PlayerPrefs.DeleteKey(key);
+            FieldWorld.Leave();
+        }
+    }
+}
