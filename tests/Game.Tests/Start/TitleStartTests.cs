@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using Game.Tests.Support;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -15,7 +17,51 @@ namespace Game.Tests.Start
         [Fact]
         public void BootOfANewAccountLeadsThroughCharacterCreationBackToTheTitleReadyToStart()
         {
+            AtTheTitle(() =>
+            {
+                Transform window = TitleWindowExec.m_instance.transform;
+                Assert.NotNull(UnityEngine.Object.FindObjectOfType<SceneTitle>());
+                Assert.Equal("1.0.0", window.Find("AppVersionLabel").GetComponent<UILabel>().text);
+                Assert.Equal("Sample Studio", window.Find("CopyrightLabel").GetComponent<UILabel>().text);
+                Assert.True(window.Find("m_touchLabel").GetComponent<UILabel>().enabled);
+                Assert.Equal(0, CommonApi.GetInitGameSystemTask().charaCount);
+            });
+        }
+
+        // config from the title: the menu's option button opens the settings (their pages, titled); a switched setting
+        // is kept on close, which gives the title back
+        [Fact]
+        public void TheTitlesOptionButtonOpensTheSettingsAndKeepsAChange()
+        {
+            AtTheTitle(() =>
+            {
+                Runner menu = new Runner();
+                menu.clicks.Enqueue("MenuButton");
+                menu.clicks.Enqueue("OptionButton");
+                global::Config.Window.ConfigWindow_Main config = null;
+                Assert.True(menu.Run(() => (config = UnityEngine.Object.FindObjectOfType<global::Config.Window.ConfigWindow_Main>()) != null
+                    && config.GetComponentsInChildren<global::Config.Window.ConfigComponent_Toggle>().Length > 0, 20f), "no settings");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.ConfigTitle), config.transform.Find("TitleLabel").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.NotEmpty(config.transform.Find("TitleLabel").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Equal(10, UnityEngine.Object.FindObjectsOfType<global::Config.Window.ConfigCategoryCell>().Count(c => c.gameObject.activeSelf));
+
+                // the graphics page's damage effect, switched off
+                global::Config.Window.ConfigComponent_Toggle effect = config.GetComponentsInChildren<global::Config.Window.ConfigComponent_Toggle>()
+                    .First(t => t.titleLabel.text == StringTable.GetStringTable(StringTable.TableData.OptionDamageEffect));
+                bool before = SceneManager.inst.graphicConfig.dispDamageEffect;
+                UnityEngine.UI.Toggle toggle = effect.GetComponentInChildren<UnityEngine.UI.Toggle>();
+                toggle.isOn = !toggle.isOn;
+                Player.Click(config.transform.Find("CloseButton").gameObject);
+                Assert.True(new Runner().Run(() => config == null && TitleWindowExec.m_instance.transform.Find("GameStartButton").gameObject.activeInHierarchy, 10f), "the title did not come back");
+                Assert.Equal(!before, SceneManager.inst.graphicConfig.dispDamageEffect);
+            });
+        }
+
+        // boots a new account to the title, whose start button can be hit, and runs the check there
+        static void AtTheTitle(Action check)
+        {
             Player.Reset();
+            FieldWorld.ForgetDestroyed();
             // as in a new process: no server mappings read yet (the dat's list adds to what is there)
             GlobalResources.instance.serverMappingInfoList.Clear();
             string data = Path.Combine(Path.GetTempPath(), "avabel-start-test-" + Guid.NewGuid().ToString("N"));
@@ -31,13 +77,7 @@ namespace Game.Tests.Start
                 runner.clicks.Enqueue("YesButton");
 
                 Assert.True(runner.Run(() => TitleWindowExec.m_instance != null && StartButtonHittable(), 150f));
-
-                Transform window = TitleWindowExec.m_instance.transform;
-                Assert.NotNull(UnityEngine.Object.FindObjectOfType<SceneTitle>());
-                Assert.Equal("1.0.0", window.Find("AppVersionLabel").GetComponent<UILabel>().text);
-                Assert.Equal("Sample Studio", window.Find("CopyrightLabel").GetComponent<UILabel>().text);
-                Assert.True(window.Find("m_touchLabel").GetComponent<UILabel>().enabled);
-                Assert.Equal(0, CommonApi.GetInitGameSystemTask().charaCount);
+                check();
             }
             finally
             {
