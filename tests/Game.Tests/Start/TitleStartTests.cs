@@ -57,6 +57,29 @@ namespace Game.Tests.Start
             });
         }
 
+        // inherit: the title's account button offers the hand-over's two ways (register this account, take over another),
+        // with their texts (each way opens the sign-in service's web view, the Android plug-in's, which Windows lacks)
+        [Fact]
+        public void TheTitlesAccountButtonOffersTheHandOver()
+        {
+            AtTheTitle(() =>
+            {
+                Runner account = new Runner();
+                account.clicks.Enqueue("AccountButton");
+                SelectSignInWindow choice = null;
+                Assert.True(account.Run(() => (choice = UnityEngine.Object.FindObjectOfType<SelectSignInWindow>()) != null, 10f), "no choice of the hand-over");
+                Assert.Equal(StringTable.LoginUI5, Text(choice, "TitleLabel"));
+                Assert.Equal(StringTable.LoginUI8, Text(choice, "RegistButton/Text"));
+                Assert.Equal(StringTable.LoginUI9, Text(choice, "CallAccountButton/Text"));
+                Assert.NotEmpty(StringTable.LoginUI8);
+            });
+        }
+
+        static string Text(Component window, string path)
+        {
+            return window.transform.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+        }
+
         // boots a new account to the title, whose start button can be hit, and runs the check there
         static void AtTheTitle(Action check)
         {
