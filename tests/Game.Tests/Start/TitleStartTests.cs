@@ -75,6 +75,47 @@ namespace Game.Tests.Start
             });
         }
 
+        // char_create: the new account's creation refuses an empty name with the code's message, and a name another
+        // account's character has (CHRADD answered NAME_EXIST by the server) with its own
+        [Fact]
+        public void CharacterCreationRefusesAnEmptyNameAndATakenOne()
+        {
+            Booted(server =>
+            {
+                GameServer.Account other = server.Accounts.FindByToken(server.Accounts.IssueToken("norvelinpf_other"));
+                int no;
+                server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Bob" }, 4, out no);
+                Told();                                // the creation's first notice
+                Runner create = new Runner();
+                create.clicks.Enqueue("CompleteButton");
+                NameInputWindow input = null;
+                Assert.True(create.Run(() => (input = UnityEngine.Object.FindObjectsOfType<NameInputWindow>().FirstOrDefault(w => w.gameObject.activeInHierarchy)) != null, 60f), "no name input");
+
+                Player.Click(input.transform.Find("OKButton").gameObject);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.UI_INPUTCHARANAME), Told());
+
+                Assert.True(new Runner().Run(() => input.gameObject.activeInHierarchy, 5f));
+                input.transform.Find("NameInput").GetComponent<UIInput>().text = "Bob";
+                Player.Click(input.transform.Find("OKButton").gameObject);
+                Runner yes = new Runner();
+                yes.clicks.Enqueue("YesNoWindow/YesButton");
+                Assert.True(yes.Run(() => yes.clicks.Count == 0, 10f), "no confirmation");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.UI_UNABLENAME), Told());
+                Assert.Single(server.Accounts.CharactersOf(other));
+            });
+        }
+
+        // the text of the OK window that tells the refusal (not empty), closed with its button
+        static string Told()
+        {
+            GameObject ok = null;
+            Assert.True(new Runner().Run(() => (ok = GameObject.Find("OKWindow")) != null, 10f), "nothing told");
+            string text = ok.transform.Find("Message").GetComponent<UILabel>().text;
+            Assert.NotEmpty(text);
+            Player.Click(ok.transform.Find("OKButton").gameObject);
+            return text;
+        }
+
         static string Text(Component window, string path)
         {
             return window.transform.Find(path).GetComponent<UnityEngine.UI.Text>().text;
@@ -82,6 +123,20 @@ namespace Game.Tests.Start
 
         // boots a new account to the title, whose start button can be hit, and runs the check there
         static void AtTheTitle(Action check)
+        {
+            Booted(server =>
+            {
+                Runner runner = new Runner();
+                runner.clicks.Enqueue("BackButton");
+                runner.clicks.Enqueue("YesButton");
+                Assert.True(runner.Run(() => TitleWindowExec.m_instance != null && StartButtonHittable(), 150f));
+                check();
+            });
+        }
+
+        // boots a new account (signed in through the SDK's random entry) against a server of its own, to its character
+        // creation, and runs the check there
+        static void Booted(Action<GameServer.Server> check)
         {
             Player.Reset();
             FieldWorld.ForgetDestroyed();
@@ -95,12 +150,8 @@ namespace Game.Tests.Start
             try
             {
                 Boot.Start(settings);
-                Runner runner = new Runner { signInRandom = true };
-                runner.clicks.Enqueue("BackButton");
-                runner.clicks.Enqueue("YesButton");
-
-                Assert.True(runner.Run(() => TitleWindowExec.m_instance != null && StartButtonHittable(), 150f));
-                check();
+                Assert.True(new Runner { signInRandom = true }.Run(() => UnityEngine.Object.FindObjectOfType<CharacterCreateWindowManager>() != null, 150f));
+                check(server);
             }
             finally
             {
