@@ -122,8 +122,211 @@ namespace GameServer
                     if (force != 0 && Character.WvWForce != 0) Character.WvWForce = force;
                     Send(type, so => so.WriteInt((int)(Character.WvWForce != 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_FAIL)));
                     break;
+                case PacketType.PACKET_TYPE_WVW_GET_RANK_INFO:
+                    // WvWGetRankInfoResponsePacket: the character's WvW rank; this server holds no WvW battles, so nothing
+                    // is counted towards the next (players defeated, obelisks, cores, seconds played)
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteInt(Character.WvWRank);
+                        so.WriteInt(0); so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_WVW_REGISTER_RANK_INFO:
+                    // WvWRegisterRankRequestPacket (rank): WvWRegisterRankResponsePacket; the rank after the character's
+                    // own is taken (the counts it asks for are the client's to check: none are kept here)
+                    int rank = request.ReadInt();
+                    bool next = rank == Character.WvWRank + 1;
+                    if (next) Character.WvWRank = rank;
+                    Send(type, so => so.WriteInt((int)(next ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+                    break;
+                case PacketType.PACKET_TYPE_WVW_GET_AREA_INFO:
+                    // WvWGetAreaInfoResponse: the WvW fields and the force holding each; no force holds the field yet
+                    Send(type, so => { so.WriteShort(1); so.WriteInt(WvWFieldNo); so.WriteInt(0); so.WriteInt(0); });
+                    break;
+                case PacketType.PACKET_TYPE_WVW_GET_FORCE_INFO:
+                    // WvWGetforceInfoResponse: the three forces (1 red, 2 blue, 3 green); no battle has scored here
+                    Send(type, so =>
+                    {
+                        so.WriteShort(3);
+                        for (int f = 1; f <= 3; f++) { so.WriteInt(f); so.WriteInt(0); so.WriteInt(0); }
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_WVW_GET_FIELD_INFO:
+                    // WvWGetFieldInfoResponse: the WvW field with no players counted in its forces, and no objects damaged
+                    Send(type, so => { so.WriteInt(1); so.WriteInt(WvWFieldNo); so.WriteInt(0); so.WriteInt(0); so.WriteInt(0); });
+                    break;
+                case PacketType.PACKET_TYPE_QUEST_FINISH: QuestFinish(request); break;
+                case PacketType.PACKET_TYPE_QUEST_RANDOM_AUTO_ACCEPT: QuestRandomAutoAccept(request); break;
+                case PacketType.PACKET_TYPE_MISSION_TOTAL_RANKING:
+                    // MissionTotalRankingRequest (mission): MissionTotalRankingResponsePacket, the solo ranking with
+                    // nobody in it (no mission is played here)
+                    Send(type, so => { so.WriteByte(1); so.WriteShort(0); });
+                    break;
+                case PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO:
+                    // EverydayLoginGetInfo: the logins in a row and in all, and the bonuses gained of each; this server
+                    // counts the day of the login only: one of each
+                    Send(type, so => { so.WriteInt(1); so.WriteInt(1); so.WriteInt(1); so.WriteInt(1); });
+                    break;
+                case PacketType.PACKET_TYPE_ACHIEVE_STATUS_LIST:
+                    // AchieveStatusListResponsePacket: the progress towards the achievements; this server counts none
+                    Send(type, so => so.WriteShort(0));
+                    break;
+                case PacketType.PACKET_TYPE_ACHIEVE_GAIN_ALL:
+                    // AchieveGainAllResponsePacket: no achievement is cleared here, so nothing is gained: no items, money,
+                    // exp, job exp, coins, tickets, kp; the bag; no item failed; no stamps
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteByte(0);
+                        for (int i = 0; i < 6; i++) so.WriteInt(0);
+                        so.WriteByte((int)InventoryType.BAG); so.WriteInt(0);
+                        so.WriteByte(0);
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST: CampaignList(request); break;
+                case PacketType.PACKET_TYPE_APPLY_CAMPAIGN:
+                    // ApplyCampaignRequestPacket (campaign): ApplyCampaignResponsePacket OK once for a campaign of
+                    // Campaign.json held now
+                    int campaign = request.ReadInt();
+                    bool held = m_Server.Table("Campaign").Exists(r => (int)r["id"] == campaign && Held(r, "startDate", "endDate"));
+                    bool applies = held && Character.AppliedCampaigns.Add(campaign);
+                    Send(type, so => so.WriteInt((int)(applies ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+                    break;
+                case PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_LIST: VirtualCurrencyList(request); break;
+                case PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_REGISTERED_ADDRESS:
+                    // RegisteredAddressVirtualCurrencyResponsePacket: the character has registered no address
+                    Send(type, so => { so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteStdString("", true); });
+                    break;
                 default: handled = false; break;
             }
+        }
+
+        // a row's period (dates "yyyy/MM/dd") holds today
+        static bool Held(Dictionary<string, Newtonsoft.Json.Linq.JToken> row, string start, string end)
+        {
+            string today = DateTime.Now.ToString("yyyy/MM/dd");
+            return string.CompareOrdinal((string)row[start], today) <= 0 && string.CompareOrdinal(today, (string)row[end]) <= 0;
+        }
+
+        // GetCampaignListRequestPacket (shop): GetCampaignListResponsePacket, the campaigns of Campaign.json held now for the
+        // shop, each with whether the character applied
+        void CampaignList(BinaryInputStream request)
+        {
+            int shop = request.ReadInt();
+            var rows = m_Server.Table("Campaign").FindAll(r => (int)r["shopNo"] == shop && Held(r, "startDate", "endDate"));
+            Send(PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST, so =>
+            {
+                so.WriteShort(rows.Count);
+                foreach (var r in rows)
+                {
+                    so.WriteInt((int)r["id"]);
+                    so.WriteBool(Character.AppliedCampaigns.Contains((int)r["id"]));
+                }
+            });
+        }
+
+        // GetVirtualCurrencyListRequestPacket (shop): GetVirtualCurrencyListResponsePacket, the unit campaigns of
+        // VirtualCurrencyEvent.json held now for the shop; nobody has applied yet
+        void VirtualCurrencyList(BinaryInputStream request)
+        {
+            int shop = request.ReadInt();
+            var rows = m_Server.Table("VirtualCurrencyEvent").FindAll(r => (int)r["shopNo"] == shop && Held(r, "startDate", "endDate"));
+            Send(PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_LIST, so =>
+            {
+                so.WriteInt(rows.Count);
+                foreach (var r in rows)
+                {
+                    so.WriteInt((int)r["id"]);
+                    so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);   // account, character, applications
+                    so.WriteStdString((string)r["startDate"], true);
+                    so.WriteStdString((string)r["endDate"], true);
+                }
+            });
+        }
+
+        partial void CommandPvpQuests(string command, string args, ref bool handled)
+        {
+            if (handled)
+            {
+                return;
+            }
+            handled = true;
+            switch (command)
+            {
+                case "QuestOrderAccept":
+                case "QuestOrderStop":
+                    // quest, cache update: the character takes the quest (Quests.json) it has not taken or cleared, or
+                    // gives it up; the result alone
+                    int quest = int.Parse(args.Split(' ')[0]);
+                    bool known = m_Server.Table("Quests").Find(r => (int)r["quest_id"] == quest) != null;
+                    bool ok = command == "QuestOrderAccept"
+                        ? known && !Character.AcceptedQuests.Contains(quest) && !Character.ClearedQuests.Contains(quest)
+                        : Character.AcceptedQuests.Contains(quest);
+                    if (ok && command == "QuestOrderAccept") Character.AcceptedQuests.Add(quest);
+                    if (ok && command == "QuestOrderStop") Character.AcceptedQuests.Remove(quest);
+                    SendCommand(command, ((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)).ToString());
+                    break;
+                default:
+                    handled = false;
+                    break;
+            }
+        }
+
+        // QuestRandomAutoAcceptRequest (trigger quest, cache update): QuestRandomAutoAcceptResponse; the quests the Consts
+        // rows QuestRandomAutoAccept (trigger, next ..., count) give for a trigger the character cleared are taken (those it
+        // has not taken or cleared yet), none otherwise
+        void QuestRandomAutoAccept(BinaryInputStream request)
+        {
+            int trigger = request.ReadInt();
+            var accepted = new List<int>();
+            if (Character.ClearedQuests.Contains(trigger))
+            {
+                foreach (var row in m_Server.Table("Consts"))
+                {
+                    int next;
+                    if ((string)row["const_name"] == "QuestRandomAutoAccept" && (string)row["value0"] == trigger.ToString()
+                        && int.TryParse((string)row["value1"], out next)
+                        && !Character.AcceptedQuests.Contains(next) && !Character.ClearedQuests.Contains(next))
+                    {
+                        Character.AcceptedQuests.Add(next);
+                        accepted.Add(next);
+                    }
+                }
+            }
+            Send(PacketType.PACKET_TYPE_QUEST_RANDOM_AUTO_ACCEPT, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteInt(accepted.Count);
+                foreach (int quest in accepted) so.WriteInt(quest);
+            });
+        }
+
+        // QuestFinishRequest (quest, items handed in, open item, campaign): QuestFinishResponse; a quest the character
+        // took is cleared and its least rewards (Quests.json reward_min_exp / jexp / money) given; no item is handed out
+        void QuestFinish(BinaryInputStream request)
+        {
+            int quest = request.ReadInt();
+            var row = m_Server.Table("Quests").Find(r => (int)r["quest_id"] == quest);
+            bool ok = row != null && Character.AcceptedQuests.Remove(quest);
+            if (ok)
+            {
+                Character.ClearedQuests.Add(quest);
+                Character.Money += (int)row["reward_min_money"];
+            }
+            Send(PacketType.PACKET_TYPE_QUEST_FINISH, so =>
+            {
+                so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER));
+                so.WriteBool(ok);
+                if (!ok) return;
+                so.WriteInt((int)row["reward_min_exp"]);
+                so.WriteInt((int)row["reward_min_jexp"]);
+                so.WriteInt((int)row["reward_min_money"]);
+                for (int i = 0; i < 3; i++) so.WriteBool(false);          // reward items got
+                for (int i = 0; i < 3; i++) so.WriteLongLong(0);          // their unique numbers
+                for (int i = 0; i < 3; i++) so.WriteBool(false);          // sent to the bag
+                so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);           // campaign's extra exp, job exp, money
+            });
         }
 
         // the field of the WvW world (Fields.json) the copy enters
@@ -132,11 +335,14 @@ namespace GameServer
         // the join tickets (stamina) of a defense battle
         const int DefenseStaminaMax = 3;
 
-        // SiegeGetAllianceGuildRequest (alliance): SiegeGetAllianceGuildResponse; an alliance is its making guild's number
-        // here and holds that guild alone (with its name from the guilds of this server), joined when it was made
+        // SiegeGetAllianceGuildRequest (alliance, 0 = the character's): SiegeGetAllianceGuildResponse; an alliance is its
+        // making guild's number here and holds that guild alone (with its name from the guilds of this server), joined
+        // when it was made
         void SiegeAllianceGuilds(BinaryInputStream request)
         {
             int alliance = request.ReadInt();
+            Guild own = GuildBook.Of(m_Server).GuildOf(Character.No);
+            if (alliance == 0 && own != null) alliance = own.No;
             Guild guild = m_Server.HasAlliance(alliance) ? GuildBook.Of(m_Server).Find(alliance) : null;
             Send(PacketType.PACKET_TYPE_SIEGE_GET_ALLIANCE_GUILD, so =>
             {
@@ -208,7 +414,7 @@ namespace GameServer
         }
 
         // PvpReserveCancelRequest (room uid): PvpCancelResponsePacket, OK when the character had reserved or made the room:
-        // it leaves the room, and the room is no longer its maker's
+        // it leaves the room, and a room its maker gives up goes
         void PvpCancelRoom(BinaryInputStream request)
         {
             Room room = m_Server.FindRoom(request.ReadLongLong());
@@ -219,7 +425,7 @@ namespace GameServer
                 {
                     room.Members.Remove(Character);
                 }
-                if (room.OwnerNo == Character.No) room.OwnerNo = 0;
+                if (room.OwnerNo == Character.No) m_Server.RemoveRoom(room.Uid);
                 Character.RoomUid = 0;
             }
             Send(PacketType.PACKET_TYPE_PVP_CANCEL_ROOM, so => so.WriteInt((int)(mine ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
@@ -237,5 +443,16 @@ namespace GameServer
 
         // the force of the character's copy on the WvW world (0: not copied; 1 red, 2 blue, 3 green)
         public int WvWForce;
+
+        // the quests the character took (QuestOrderAccept) and those it cleared (QUEST_FINISH), read by QUEST_ACCEPT_LIST and
+        // QUEST_CLEAR_LIST
+        public readonly List<int> AcceptedQuests = new List<int>();
+        public readonly List<int> ClearedQuests = new List<int>();
+
+        // the campaigns (Campaign.json) the character applied to
+        public readonly HashSet<int> AppliedCampaigns = new HashSet<int>();
+
+        // the character's WvW rank (WvWRank.json; 1: none yet)
+        public int WvWRank = 1;
     }
 }

@@ -670,10 +670,21 @@ namespace GameServer
         // QuestAcceptListResponse: this server hands out no quests, so none is accepted (the field change asks first)
         void QuestAcceptList()
         {
+            int[] quests = Character != null ? Character.AcceptedQuests.ToArray() : new int[0];
             Send(PacketType.PACKET_TYPE_QUEST_ACCEPT_LIST, so =>
             {
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteShort(0);
+                so.WriteShort(quests.Length);
+                foreach (int quest in quests)
+                {
+                    so.WriteInt(quest);
+                    so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);     // monsters defeated
+                    so.WriteLongLong(0);                                // enabled from (always)
+                    so.WriteBool(false);                                // clear reserved
+                    so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);     // world items collected
+                    so.WriteBool(false);                                // world cleared
+                    so.WriteBool(false);                                // accept reserved
+                }
             });
         }
 
@@ -786,10 +797,36 @@ namespace GameServer
             });
         }
 
-        // BlackListGetResponsePacket: the blacklist is empty
+        // BlackListGetResponsePacket: the characters on the character's black list (BLACKLIST_CHANGE keeps it), their names,
+        // then their levels and jobs; none before CHRCHANGE
         void BlackListLoad()
         {
-            Send(PacketType.PACKET_TYPE_BLACKLIST_LOAD, so => so.WriteShort(0));
+            var listed = new System.Collections.Generic.List<Character>();
+            if (Character != null)
+            {
+                lock (Character.BlackList)
+                {
+                    foreach (int no in Character.BlackList)
+                    {
+                        Character c = m_Server.Accounts.FindCharacter(no);
+                        if (c != null) listed.Add(c);
+                    }
+                }
+            }
+            Send(PacketType.PACKET_TYPE_BLACKLIST_LOAD, so =>
+            {
+                so.WriteShort(listed.Count);
+                foreach (Character c in listed)
+                {
+                    so.WriteInt(c.No);
+                    so.WriteStdString(c.Name, false);
+                }
+                foreach (Character c in listed)
+                {
+                    so.WriteShort(c.Level);
+                    so.WriteByte(c.Job);
+                }
+            });
         }
 
         // InventoryListResponsePacket: the bag's frames and the items in the character's bag (none before CHRCHANGE)
@@ -835,10 +872,15 @@ namespace GameServer
         // QuestClearListResponse: no quest cleared yet
         void QuestClearList()
         {
+            int[] quests = Character != null ? Character.ClearedQuests.ToArray() : new int[0];
             Send(PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, so =>
             {
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteShort(0);
+                so.WriteShort(quests.Length);
+                foreach (int quest in quests)
+                {
+                    so.WriteInt(quest);
+                }
             });
         }
 

@@ -8,11 +8,11 @@ namespace Game.Tests.Jobs.QuestsEvents
     [Collection("Field")]
     public class QuestAutoJobTests
     {
+        // (the test's answers: a cleared trigger quest and the server's random pick among its next quests)
         [Fact]
         public void TalkingToAQuestNpcAutoAcceptsTheNextQuestOfAClearedTriggerQuest()
         {
             FieldWorld.Enter();
-            QuestAnswers.Basics();
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, (rq, so) =>
             {
                 so.WriteInt(16); so.WriteShort(1); so.WriteInt(1001);
@@ -29,12 +29,13 @@ namespace Game.Tests.Jobs.QuestsEvents
             {
                 NpcTalk.To(117);    // the quest NPC (Consts: clearing 1001 auto-accepts 1002)
                 // "Slimes again" is accepted and marked new in the quest list; an OK window tells of it
-                Assert.True(FieldWorld.Run(() => QuestUtil.ContainsNewAcceptQuest(1002), 15f));
+                Assert.True(FieldWorld.Run(() => trigger != 0 && QuestUtil.ContainsNewAcceptQuest(1002), 15f));
                 Assert.Equal(1001, trigger);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<OkWindowExec>() != null, 5f));
             }
             finally
             {
+                FieldWorld.Server.ClearAnswers();
                 foreach (OkWindowExec w in Object.FindObjectsOfType<OkWindowExec>()) Object.Destroy(w.gameObject);
                 if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
                 FieldWorld.Leave();
