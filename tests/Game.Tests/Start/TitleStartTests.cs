@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using Game.Tests.Support;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -15,7 +17,129 @@ namespace Game.Tests.Start
         [Fact]
         public void BootOfANewAccountLeadsThroughCharacterCreationBackToTheTitleReadyToStart()
         {
+            AtTheTitle(() =>
+            {
+                Transform window = TitleWindowExec.m_instance.transform;
+                Assert.NotNull(UnityEngine.Object.FindObjectOfType<SceneTitle>());
+                Assert.Equal("1.0.0", window.Find("AppVersionLabel").GetComponent<UILabel>().text);
+                Assert.Equal("Sample Studio", window.Find("CopyrightLabel").GetComponent<UILabel>().text);
+                Assert.True(window.Find("m_touchLabel").GetComponent<UILabel>().enabled);
+                Assert.Equal(0, CommonApi.GetInitGameSystemTask().charaCount);
+            });
+        }
+
+        // config from the title: the menu's option button opens the settings (their pages, titled); a switched setting
+        // is kept on close, which gives the title back
+        [Fact]
+        public void TheTitlesOptionButtonOpensTheSettingsAndKeepsAChange()
+        {
+            AtTheTitle(() =>
+            {
+                Runner menu = new Runner();
+                menu.clicks.Enqueue("MenuButton");
+                menu.clicks.Enqueue("OptionButton");
+                global::Config.Window.ConfigWindow_Main config = null;
+                Assert.True(menu.Run(() => (config = UnityEngine.Object.FindObjectOfType<global::Config.Window.ConfigWindow_Main>()) != null
+                    && config.GetComponentsInChildren<global::Config.Window.ConfigComponent_Toggle>().Length > 0, 20f), "no settings");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.ConfigTitle), config.transform.Find("TitleLabel").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.NotEmpty(config.transform.Find("TitleLabel").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Equal(10, UnityEngine.Object.FindObjectsOfType<global::Config.Window.ConfigCategoryCell>().Count(c => c.gameObject.activeSelf));
+
+                // the graphics page's damage effect, switched off
+                global::Config.Window.ConfigComponent_Toggle effect = config.GetComponentsInChildren<global::Config.Window.ConfigComponent_Toggle>()
+                    .First(t => t.titleLabel.text == StringTable.GetStringTable(StringTable.TableData.OptionDamageEffect));
+                bool before = SceneManager.inst.graphicConfig.dispDamageEffect;
+                UnityEngine.UI.Toggle toggle = effect.GetComponentInChildren<UnityEngine.UI.Toggle>();
+                toggle.isOn = !toggle.isOn;
+                Player.Click(config.transform.Find("CloseButton").gameObject);
+                Assert.True(new Runner().Run(() => config == null && TitleWindowExec.m_instance.transform.Find("GameStartButton").gameObject.activeInHierarchy, 10f), "the title did not come back");
+                Assert.Equal(!before, SceneManager.inst.graphicConfig.dispDamageEffect);
+            });
+        }
+
+        // inherit: the title's account button offers the hand-over's two ways (register this account, take over another),
+        // with their texts (each way opens the sign-in service's web view, the Android plug-in's, which Windows lacks)
+        [Fact]
+        public void TheTitlesAccountButtonOffersTheHandOver()
+        {
+            AtTheTitle(() =>
+            {
+                Runner account = new Runner();
+                account.clicks.Enqueue("AccountButton");
+                SelectSignInWindow choice = null;
+                Assert.True(account.Run(() => (choice = UnityEngine.Object.FindObjectOfType<SelectSignInWindow>()) != null, 10f), "no choice of the hand-over");
+                Assert.Equal(StringTable.LoginUI5, Text(choice, "TitleLabel"));
+                Assert.Equal(StringTable.LoginUI8, Text(choice, "RegistButton/Text"));
+                Assert.Equal(StringTable.LoginUI9, Text(choice, "CallAccountButton/Text"));
+                Assert.NotEmpty(StringTable.LoginUI8);
+            });
+        }
+
+        // char_create: the new account's creation refuses an empty name with the code's message, and a name another
+        // account's character has (CHRADD answered NAME_EXIST by the server) with its own
+        [Fact]
+        public void CharacterCreationRefusesAnEmptyNameAndATakenOne()
+        {
+            Booted(server =>
+            {
+                GameServer.Account other = server.Accounts.FindByToken(server.Accounts.IssueToken("norvelinpf_other"));
+                int no;
+                server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Bob" }, 4, out no);
+                Told();                                // the creation's first notice
+                Runner create = new Runner();
+                create.clicks.Enqueue("CompleteButton");
+                NameInputWindow input = null;
+                Assert.True(create.Run(() => (input = UnityEngine.Object.FindObjectsOfType<NameInputWindow>().FirstOrDefault(w => w.gameObject.activeInHierarchy)) != null, 60f), "no name input");
+
+                Player.Click(input.transform.Find("OKButton").gameObject);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.UI_INPUTCHARANAME), Told());
+
+                Assert.True(new Runner().Run(() => input.gameObject.activeInHierarchy, 5f));
+                input.transform.Find("NameInput").GetComponent<UIInput>().text = "Bob";
+                Player.Click(input.transform.Find("OKButton").gameObject);
+                Runner yes = new Runner();
+                yes.clicks.Enqueue("YesNoWindow/YesButton");
+                Assert.True(yes.Run(() => yes.clicks.Count == 0, 10f), "no confirmation");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.UI_UNABLENAME), Told());
+                Assert.Single(server.Accounts.CharactersOf(other));
+            });
+        }
+
+        // the text of the OK window that tells the refusal (not empty), closed with its button
+        static string Told()
+        {
+            GameObject ok = null;
+            Assert.True(new Runner().Run(() => (ok = GameObject.Find("OKWindow")) != null, 10f), "nothing told");
+            string text = ok.transform.Find("Message").GetComponent<UILabel>().text;
+            Assert.NotEmpty(text);
+            Player.Click(ok.transform.Find("OKButton").gameObject);
+            return text;
+        }
+
+        static string Text(Component window, string path)
+        {
+            return window.transform.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+        }
+
+        // boots a new account to the title, whose start button can be hit, and runs the check there
+        static void AtTheTitle(Action check)
+        {
+            Booted(server =>
+            {
+                Runner runner = new Runner();
+                runner.clicks.Enqueue("BackButton");
+                runner.clicks.Enqueue("YesButton");
+                Assert.True(runner.Run(() => TitleWindowExec.m_instance != null && StartButtonHittable(), 150f));
+                check();
+            });
+        }
+
+        // boots a new account (signed in through the SDK's random entry) against a server of its own, to its character
+        // creation, and runs the check there
+        static void Booted(Action<GameServer.Server> check)
+        {
             Player.Reset();
+            FieldWorld.ForgetDestroyed();
             // as in a new process: no server mappings read yet (the dat's list adds to what is there)
             GlobalResources.instance.serverMappingInfoList.Clear();
             string data = Path.Combine(Path.GetTempPath(), "avabel-start-test-" + Guid.NewGuid().ToString("N"));
@@ -26,18 +150,8 @@ namespace Game.Tests.Start
             try
             {
                 Boot.Start(settings);
-                Runner runner = new Runner { signInRandom = true };
-                runner.clicks.Enqueue("BackButton");
-                runner.clicks.Enqueue("YesButton");
-
-                Assert.True(runner.Run(() => TitleWindowExec.m_instance != null && StartButtonHittable(), 150f));
-
-                Transform window = TitleWindowExec.m_instance.transform;
-                Assert.NotNull(UnityEngine.Object.FindObjectOfType<SceneTitle>());
-                Assert.Equal("1.0.0", window.Find("AppVersionLabel").GetComponent<UILabel>().text);
-                Assert.Equal("Sample Studio", window.Find("CopyrightLabel").GetComponent<UILabel>().text);
-                Assert.True(window.Find("m_touchLabel").GetComponent<UILabel>().enabled);
-                Assert.Equal(0, CommonApi.GetInitGameSystemTask().charaCount);
+                Assert.True(new Runner { signInRandom = true }.Run(() => UnityEngine.Object.FindObjectOfType<CharacterCreateWindowManager>() != null, 150f));
+                check(server);
             }
             finally
             {
