@@ -87,6 +87,42 @@ namespace GameServer
                         }
                     });
                     break;
+                case PacketType.PACKET_TYPE_MYROOM_GET_CREATE_INFO:
+                    // MyRoomGetCreateInfoResponsePacket: the workshop's slots; nothing is being made, the first slot is free
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteInt(0);                // slots in use
+                        so.WriteInt(1);                // free slots
+                        so.WriteInt(0);
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_MYROOM_GET_FRIEND:
+                    // MyRoomGetFriendResponsePacket: the friends the room lets in (this server keeps no friends)
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteInt(0);
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_MYROOM_CHANGE_FRIEND_OPEN:
+                    // MyRoomChangeOpenStatusRequestPacket (open): whether others may enter the room while its owner is away
+                    bool open = request.ReadBool();
+                    if (Character != null)
+                    {
+                        Character.MyRoomFriendsMayEnter = open;
+                    }
+                    Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+                    break;
+                case PacketType.PACKET_TYPE_MYROOM_REGIST_CAPACITY:
+                    // MyRoomRegistCapacityRequestPacket (capacity): the room capacity the publish setting sends with it
+                    int capacity = request.ReadInt();
+                    if (Character != null)
+                    {
+                        Character.MyRoomCapacity = capacity;
+                    }
+                    Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+                    break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST: GuildMessageList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_POST: GuildMessagePost(request); break;
                 default: handled = false; break;

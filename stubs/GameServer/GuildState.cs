@@ -6,6 +6,11 @@ using System.Runtime.CompilerServices;
 
 namespace GameServer
 {
+    public partial class Character
+    {
+        public int MyRoomCapacity;             // the room capacity the publish setting sent (MYROOM_REGIST_CAPACITY)
+    }
+
     public class GuildMember
     {
         public int No;

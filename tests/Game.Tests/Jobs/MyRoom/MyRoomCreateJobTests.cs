@@ -1,4 +1,3 @@
-using System.Linq;
 using Game.Tests.Jobs.GuildRoom;
 using Game.Tests.Support;
 using UnityEngine;
@@ -9,34 +8,29 @@ namespace Game.Tests.Jobs.MyRoom
     [Collection("Field")]
     public class MyRoomCreateJobTests
     {
+        // in the own room, the housing menu's furniture creation shows the workshop's slots the server reports: a new
+        // character makes nothing yet in its one slot (0 of 1, no bar), and the window is free to use
         [Fact]
-        public void FurnitureCraftingListsTheRecipesInTheWorkshopSlots()
+        public void FurnitureCreationShowsTheWorkshopMakingNothing()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MYROOM_GET_CREATE_INFO, PacketType.PACKET_TYPE_MYROOM_GET_CREATE_INFO, (rq, so) =>
-            {
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteInt(2);
-                so.WriteInt(0); so.WriteInt(801); so.WriteInt(0);       // slot 0: recipe 801, done
-                so.WriteInt(1); so.WriteInt(802); so.WriteInt(7200);    // slot 1: recipe 802, two hours left
-                so.WriteInt(1);
-                so.WriteInt(2);                                         // slot 2 is free
-            });
             try
             {
-                new global::MyRoom.UIClient().Start(() => { });
+                GuildWorld.EnterMyRoom();
+                GuildWorld.Talk(154);
                 global::MyRoom.HousingMenuWindow menu = null;
-                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null, 5f), "the housing menu did not open");
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the housing menu did not open");
                 Player.Click(menu.transform.Find("m_furniture_create_button").gameObject);
-                global::MyRoom.FurnitureCreatingBar[] bars = null;
-                Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<global::MyRoom.FurnitureCreatingBar>()).Length == 2, 10f), "the workshop slots were not listed");
-                var slots = bars.Select(b => (global::MyRoom.FurnitureCreatingBar.BarMetaData)b.MetaData).OrderBy(m => m.frame_index).ToArray();
-                Assert.Equal(new[] { 801, 802 }, slots.Select(m => m.recipe_id).ToArray());
-                Assert.Equal(new[] { true, false }, slots.Select(m => m.is_finished).ToArray());
+                string count = string.Format(StringTable.GetStringTable(StringTable.TableData.Furniture_SelectMake_MadeSort), 0, 1);
+                global::MyRoom.FurnitureCreateMenuWindow create = null;
+                Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<global::MyRoom.FurnitureCreateMenuWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && create.transform.Find("m_creating_count_label").GetComponent<UILabel>().text == count, 10f), "the workshop's slots were not shown");
+                Assert.Empty(Object.FindObjectsOfType<global::MyRoom.FurnitureCreatingBar>());
             }
             finally
             {
-                GuildAnswers.Close("HousingMenuWindow", "FurnitureCreateMenuWindow");
+                GuildWorld.Close("HousingMenuWindow", "FurnitureCreateMenuWindow");
+                GuildWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

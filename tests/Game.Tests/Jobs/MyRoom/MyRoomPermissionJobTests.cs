@@ -8,50 +8,39 @@ namespace Game.Tests.Jobs.MyRoom
     [Collection("Field")]
     public class MyRoomPermissionJobTests
     {
+        // in the own room, the housing menu's permission button lists the friends the room lets in (none); its publish
+        // setting opens the room to visitors while the owner is away, which the server keeps
         [Fact]
-        public void PublishSettingsCloseTheRoomToVisitorsInAbsenceKeepingTheCapacity()
+        public void PublishSettingsOpenTheRoomToVisitorsInAbsence()
         {
             FieldWorld.Enter();
-            bool? open = null;
-            int capacity = -1;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MYROOM_BASE_INFO, PacketType.PACKET_TYPE_MYROOM_BASE_INFO, (rq, so) =>
-            {
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteInt(1);         // room type
-                so.WriteInt(1);         // housing level
-                so.WriteInt(0);         // housing exp
-                so.WriteInt(20);        // objects
-                so.WriteBool(true);     // visitors may enter while away
-                so.WriteInt(3);         // capacity
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MYROOM_CHANGE_FRIEND_OPEN, PacketType.PACKET_TYPE_MYROOM_CHANGE_FRIEND_OPEN, (rq, so) =>
-            {
-                open = rq.ReadBool();
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MYROOM_REGIST_CAPACITY, PacketType.PACKET_TYPE_MYROOM_REGIST_CAPACITY, (rq, so) =>
-            {
-                capacity = rq.ReadInt();
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-            });
+            GameServer.Character alice = FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo);
             try
             {
-                var operations = new global::MyRoom.Operations();
-                operations.CreateOperations(new global::MyRoom.OperationFactory());
-                var factory = new global::MyRoom.UIFactory(() => { });
-                factory.operations = operations;
-                global::MyRoom.PublishSettingWindow window = factory.CreatePublishSettingWindow();
-                Assert.True(FieldWorld.Run(() => operations.publish_setting_manager.maxPerson == 3, 10f), "the room's settings were not read");
-                Player.Click(window.transform.Find("m_permission_button").gameObject);
+                GuildWorld.EnterMyRoom();
+                GuildWorld.Talk(154);
+                global::MyRoom.HousingMenuWindow menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the housing menu did not open");
+                Player.Click(menu.transform.Find("MenuUI/m_permission_button").gameObject);
+                global::MyRoom.PermissionMenuWindow permission = null;
+                Assert.True(FieldWorld.Run(() => (permission = Object.FindObjectOfType<global::MyRoom.PermissionMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the permission menu did not open");
+                Assert.Empty(Object.FindObjectsOfType<global::MyRoom.PermissionBar>());
+
+                Assert.False(alice.MyRoomFriendsMayEnter);
+                Player.Click(permission.transform.Find("PublishSettingButton").gameObject);
+                global::MyRoom.PublishSettingWindow publish = null;
+                Assert.True(FieldWorld.Run(() => (publish = Object.FindObjectOfType<global::MyRoom.PublishSettingWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the publish setting did not open");
+                Player.Click(publish.transform.Find("m_permission_button").gameObject);
                 Player.RunFrames(1);
-                Player.Click(window.transform.Find("m_decision_button").gameObject);
-                Assert.True(FieldWorld.Run(() => open.HasValue && capacity >= 0, 10f), "the settings were not sent");
-                Assert.False(open.Value);
-                Assert.Equal(3, capacity);
+                Player.Click(publish.transform.Find("m_decision_button").gameObject);
+                Assert.True(FieldWorld.Run(() => alice.MyRoomFriendsMayEnter && ConnectingDialogBase.Inst == null, 10f), "the setting was not kept");
+                Assert.Equal(FieldWorld.Server.Settings.NewCharacter.GarageFrames, alice.MyRoomCapacity);     // the capacity the room reported, sent back
             }
             finally
             {
-                GuildAnswers.Close("PublishSettingWindow", "OkWindow");
+                alice.MyRoomFriendsMayEnter = false;
+                GuildWorld.Close("HousingMenuWindow", "PermissionMenuWindow", "PublishSettingWindow", "OkWindow");
+                GuildWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }
