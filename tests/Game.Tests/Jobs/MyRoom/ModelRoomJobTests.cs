@@ -8,30 +8,33 @@ namespace Game.Tests.Jobs.MyRoom
     [Collection("Field")]
     public class ModelRoomJobTests
     {
+        // in the own room, the housing menu's model room button lists the model rooms of MyRoomModelRoom; entering one
+        // changes the field to it (24), where its guide (NPC 161) offers the room's furniture
         [Fact]
-        public void ModelRoomDialogTakesTheCharacterHomeToItsOwnRoom()
+        public void ModelRoomListLeadsIntoTheModelRoomAndItsGuide()
         {
             FieldWorld.Enter();
-            int me = PlayerController.inst.fieldPlayer.playerNo;
-            int entering = -1;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MYROOM_CHECK_ENTER, PacketType.PACKET_TYPE_MYROOM_CHECK_ENTER, (rq, so) =>
-            {
-                entering = rq.ReadInt();
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_FAIL);
-            });
             try
             {
-                bool finished = false;
-                new ModelRoom.UIClient().Start(() => finished = true, NetManager.inst.channelFieldNo);
-                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<ModelRoom.BulkPurchaseDialog>() != null, 10f), "the model room dialog did not open");
-                Player.Click("m_go_my_room_button");
-                Assert.True(FieldWorld.Run(() => entering >= 0, 10f), "no enter request was sent");
-                Assert.Equal(me, entering);
-                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<ModelRoom.BulkPurchaseDialog>() == null, 5f), "the dialog stayed open");
+                GuildWorld.EnterMyRoom();
+                GuildWorld.Talk(154);
+                global::MyRoom.HousingMenuWindow menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the housing menu did not open");
+                Player.Click(menu.transform.Find("MenuUI/m_model_room_button").gameObject);
+                global::MyRoom.ModelRoomBar bar = null;
+                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::MyRoom.ModelRoomBar>()) != null, 10f), "the model rooms were not listed");
+                Assert.Equal(GlobalResources.instance.fieldData.find(24).field_jname, bar.transform.Find("NameLabel").GetComponent<UILabel>().text);
+                Player.Click("ModelRoomMenuWindow/EnterRoomButton");
+                Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "no question to go");
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 24 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && GuildWorld.Npc(161) != null, 30f), "the model room was not entered");
+
+                GuildWorld.Talk(161);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<ModelRoom.BulkPurchaseDialog>() != null, 10f), "the guide's dialog did not open");
             }
             finally
             {
-                GuildAnswers.Close("BulkPurchaseDialog");
+                GuildWorld.Close("HousingMenuWindow", "ModelRoomMenuWindow", "YesNoWindow", "BulkPurchaseDialog");
+                GuildWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }
