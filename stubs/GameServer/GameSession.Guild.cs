@@ -123,6 +123,23 @@ namespace GameServer
                     }
                     Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
                     break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LEVEL_GET:
+                    // GuildRoomHouseLevelGetResponsePacket: the guild's house level (not raised here: the first)
+                    Send(type, so => so.WriteInt(1));
+                    break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_MATERIAL_INFO:
+                    // GuildRoomMaterialInfoResponsePacket: the stone and wood the guild gathered (none kept)
+                    Send(type, so => so.WriteInt(0));
+                    break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_START:
+                    // GuildRoomHouseLayoutStartRequestPacket (start?): the leader starts (or ends) editing the room's layout
+                    request.ReadBool();
+                    Send(type, so => so.WriteInt((int)(OwnGuild != null && OwnGuild.LeaderNo == Character.No ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
+                    break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_GARAGE_GET:
+                    // GuildRoomHouseGarageGetResponsePacket: the guild's stored furniture (none kept)
+                    Send(type, so => so.WriteInt(0));
+                    break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST: GuildMessageList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_POST: GuildMessagePost(request); break;
                 default: handled = false; break;
