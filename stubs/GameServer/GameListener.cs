@@ -130,6 +130,15 @@ namespace GameServer
             }
         }
 
+        // the sessions whose characters sit in a field of the world
+        internal GameSession[] InWorld()
+        {
+            lock (m_Sessions)
+            {
+                return m_Sessions.FindAll(s => s.Seat != 0 && s.Character != null).ToArray();
+            }
+        }
+
         // the sessions whose characters sit in this field, but the one asking
         internal GameSession[] InField(int fieldNo, GameSession except)
         {

@@ -950,14 +950,27 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_EV201509_GET_REWARD_ICON, so => so.WriteInt(0));
         }
 
-        // PartyInfoResponse: this server forms no parties, so the character is in none (no leader, no members)
+        // PartyInfoResponse: the character's party (GameSession.Field.cs: a leader and those who joined its recruitment), its
+        // leader and members; in none: no leader, no members
         void PartyInfo()
         {
+            Character leader = Character != null ? Character.PartyLeader : null;
+            GameSession[] members = leader != null ? Array.FindAll(m_Listener.InWorld(), s => s.Character.PartyLeader == leader) : new GameSession[0];
             Send(PacketType.PARTY_INFO, so =>
             {
-                so.WriteInt(0);                        // leader
+                so.WriteInt(leader != null ? leader.No : 0);   // leader
                 so.WriteInt(0);
-                so.WriteByte(0);                       // members
+                so.WriteByte(members.Length);          // members
+                foreach (GameSession m in members)
+                {
+                    so.WriteInt(m.Character.No);
+                    so.WriteByte(m.Seat & 0xFF);
+                    so.WriteStdString(m.Character.Name, false);
+                    so.WriteInt(m.Character.Job);
+                    so.WriteInt(m.Character.Level);
+                    so.WriteByte(m.Character.MaxHp > 0 ? m.Character.Hp * 100 / m.Character.MaxHp : 0);
+                    so.WriteByte(m.Character.MaxSp > 0 ? m.Character.Sp * 100 / m.Character.MaxSp : 0);
+                }
             });
         }
 

@@ -30,9 +30,9 @@ public class PartyListAcceptAllChannelResponse : ResponsePacket
             committee.maxInspection = response.ReadInt();
             //新スレイヤーズ要素
             committee.featureFilterNum = response.ReadByte();
+            committee.featureNo = new int[committee.featureFilterNum];
             if (0 < committee.featureFilterNum)
             {
-                committee.featureNo = new int[committee.featureFilterNum];
                 //スレイヤーズの特性種別
                 for (int kk = 0; kk < committee.featureFilterNum; ++kk)
                 {

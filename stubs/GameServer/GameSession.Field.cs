@@ -1,0 +1,137 @@
+// Stand-in for the game's servers: the requests and commands of the field & battle jobs (GameSession's hooks).
+using System;
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    // A party's recruitment as its leader posted it (PARTY_CHANGE_ACCEPT_ALL_CHANNEL).
+    public class PartyRecruit
+    {
+        public int Amount, MinLv, MaxLv, MinInspection, MaxInspection;
+        public int[] Features;
+        public string Comment, Password;
+    }
+
+    public partial class Character
+    {
+        public PartyRecruit PartyRecruit;  // the recruitment the character posts (null: none)
+        public Character PartyLeader;      // the leader of the character's party (null: in none)
+    }
+
+    public partial class GameSession
+    {
+        partial void HandleField(PacketType type, BinaryInputStream request, ref bool handled)
+        {
+            if (handled)
+            {
+                return;
+            }
+            handled = true;
+            switch (type)
+            {
+                case PacketType.PACKET_TYPE_PARTY_CHANGE_ACCEPT_ALL_CHANNEL: PartyChangeAccept(request); break;
+                case PacketType.PARTY_LIST_ACCEPT: PartyListAccept(false); break;
+                case PacketType.PACKET_TYPE_PARTY_LIST_ACCEPT_ALL_CHANNEL: PartyListAccept(true); break;
+                case PacketType.PACKET_TYPE_PARTY_TAKEUP_ALL_CHANNEL: PartyTakeup(request); break;
+                default:
+                    handled = false;
+                    break;
+            }
+        }
+
+        // PartyChangeAcceptAllChannelRequest (recruiting?, amount, levels, inspection, jobs, comment, password): the character
+        // posts (or takes back) its party's recruitment; nothing is answered
+        void PartyChangeAccept(BinaryInputStream request)
+        {
+            bool enable = request.ReadBool();
+            var recruit = new PartyRecruit();
+            recruit.Amount = request.ReadByte();
+            recruit.MinLv = request.ReadShort();
+            recruit.MaxLv = request.ReadShort();
+            recruit.MinInspection = request.ReadInt();
+            recruit.MaxInspection = request.ReadInt();
+            recruit.Features = new int[request.ReadByte()];
+            for (int i = 0; i < recruit.Features.Length; i++)
+            {
+                recruit.Features[i] = request.ReadInt();
+            }
+            recruit.Comment = request.ReadStdString(false);
+            recruit.Password = request.ReadStdString(false);
+            if (Character != null)
+            {
+                Character.PartyRecruit = enable ? recruit : null;
+            }
+        }
+
+        // PartyListAcceptRequest / PartyListAcceptAllChannelRequest: PartyListAcceptResponse / PartyListAcceptAllChannelResponse,
+        // the recruitments of the characters in the world (of this channel, or of every channel with their channels); a party's
+        // number is its leader's character number
+        void PartyListAccept(bool allChannels)
+        {
+            List<GameSession> posting = new List<GameSession>(Array.FindAll(m_Listener.InWorld(),
+                s => s.Character.PartyRecruit != null && (allChannels || s.m_Channel == m_Channel)));
+            Send(allChannels ? PacketType.PACKET_TYPE_PARTY_LIST_ACCEPT_ALL_CHANNEL : PacketType.PARTY_LIST_ACCEPT, so =>
+            {
+                so.WriteByte(posting.Count);
+                foreach (GameSession s in posting)
+                {
+                    PartyRecruit r = s.Character.PartyRecruit;
+                    so.WriteByte(s.Seat & 0xFF);
+                    so.WriteByte(r.Amount);
+                    so.WriteShort(r.MinLv);
+                    so.WriteShort(r.MaxLv);
+                    so.WriteInt(r.MinInspection);
+                    so.WriteInt(r.MaxInspection);
+                    so.WriteByte(r.Features.Length);
+                    foreach (int f in r.Features)
+                    {
+                        so.WriteInt(f);
+                    }
+                    so.WriteStdString(r.Comment, false);
+                    so.WriteStdString(r.Password, false);
+                }
+                so.WriteBool(true);                    // the leaders follow
+                foreach (GameSession s in posting)
+                {
+                    so.WriteInt(s.Character.No);
+                    so.WriteStdString(s.Character.Name, false);
+                }
+                foreach (GameSession s in posting)
+                {
+                    so.WriteByte(s.Seat >> 8);
+                }
+                if (allChannels)
+                {
+                    foreach (GameSession s in posting)
+                    {
+                        so.WriteInt(s.m_Channel);
+                    }
+                }
+                foreach (GameSession s in posting)
+                {
+                    so.WriteLongLong(s.Character.No);  // party number
+                }
+            });
+        }
+
+        // PartyTakeupAllChannelRequest (the party's seat, password, kind, its leader): PartyTakeupAllChannelResponse 0 when the
+        // character joins the party its leader recruits for (with the recruitment's password), else JOIN_PARTY_IS_NOTING
+        void PartyTakeup(BinaryInputStream request)
+        {
+            request.ReadByte();                        // seat (low byte)
+            string password = request.ReadStdString(false);
+            request.ReadInt();                         // party kind
+            int leaderNo = request.ReadInt();
+            GameSession leader = Array.Find(m_Listener.InWorld(), s => s.Character.No == leaderNo && s.Character.PartyRecruit != null);
+            if (Character == null || leader == null || leader == this || leader.Character.PartyRecruit.Password != password)
+            {
+                Send(PacketType.PACKET_TYPE_PARTY_TAKEUP_ALL_CHANNEL, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_JOIN_PARTY_IS_NOTING));
+                return;
+            }
+            leader.Character.PartyLeader = leader.Character;
+            Character.PartyLeader = leader.Character;
+            m_Server.Log("[game] " + m_Name + " " + Character.Name + " joins the party of " + leader.Character.Name);
+            Send(PacketType.PACKET_TYPE_PARTY_TAKEUP_ALL_CHANNEL, so => so.WriteInt(0));
+        }
+    }
+}
