@@ -9,7 +9,7 @@ namespace Game.Tests.Jobs.FieldBattle
     {
         // the quest-dungeon guide of field 1 (NPC 5) asks whether to enter; on "yes" the game asks the server for the
         // map change to the dungeon reception (field 10001) and keeps the field (and entrance) to come back to, which the
-        // reception's way out leads to
+        // reception's way out, which the stick walks the player into, leads to
         [Fact]
         public void QuestDungeonGuideSendsThePlayerToTheReceptionRememberingTheWayBack()
         {
@@ -37,12 +37,15 @@ namespace Game.Tests.Jobs.FieldBattle
                 // the reception's way out (FieldPortals) takes the player back to the field the guide stood in
                 PortalController exit = null;
                 Assert.True(FieldWorld.Run(() => (exit = SceneManager.portalManager.Portal.Find(p => p != null && p.toFieldNo == 10001)) != null, 10f), "no way out");
-                PlayerController.inst.transform.position = exit.transform.position + new Vector3(0f, 0f, -0.3f);
-                Input.SetAxis("Vertical", 1f);
+                Vector3 way = exit.transform.position - PlayerController.inst.transform.position;
+                way.y = 0f;
+                Input.SetAxis("Horizontal", way.normalized.x);
+                Input.SetAxis("Vertical", way.normalized.z);
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the way out did not lead back");
             }
             finally
             {
+                Input.SetAxis("Horizontal", 0f);
                 Input.SetAxis("Vertical", 0f);
                 FieldWorld.Leave();
             }
