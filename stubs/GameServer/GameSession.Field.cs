@@ -33,6 +33,15 @@ namespace GameServer
                 case PacketType.PARTY_LIST_ACCEPT: PartyListAccept(false); break;
                 case PacketType.PACKET_TYPE_PARTY_LIST_ACCEPT_ALL_CHANNEL: PartyListAccept(true); break;
                 case PacketType.PACKET_TYPE_PARTY_TAKEUP_ALL_CHANNEL: PartyTakeup(request); break;
+                case PacketType.PACKET_TYPE_USER_RAID_START_UID:
+                    // UserRaidStartUIDRequestPacket: UserRaidStartUIDResponsePacket, the raid a player started (with a raid's
+                    // starting item) that the character may join; nobody starts one on this server: RAID_UID_NONE
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.RAID_UID_NONE);
+                        so.WriteInt(0);
+                    });
+                    break;
                 default:
                     handled = false;
                     break;

@@ -123,6 +123,19 @@ namespace GameServer
             ChangeField(room.MapNo, position, angle, (int)uid);
         }
 
+        // PvpForceStartRequest (room uid, 0 = the room the character is in): the room's waiting ends, it starts now;
+        // PvpForceStartResponsePacket OK, INVAILD_PARAMETER when there is no such room
+        void PvpForceStart(BinaryInputStream request)
+        {
+            long uid = request.ReadLongLong();
+            Room room = m_Server.FindRoom(uid != 0 ? uid : Character != null ? Character.RoomUid : 0);
+            if (room != null)
+            {
+                room.WaitSec = 0;
+            }
+            Send(PacketType.PACKET_TYPE_PVP_FORCE_START, so => so.WriteInt((int)(room != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
         // PvpRoomDetailRequest (room uid, 0 = the room the character is in): PvpRoomDetailResponsePacket, "no room" (false)
         // unless the room is there (in its map for 0)
         void PvpRoomDetail(BinaryInputStream request)

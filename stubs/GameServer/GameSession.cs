@@ -192,6 +192,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_REFIEF_MOVE_MAP: ReliefMoveMap(request); break;
                 case PacketType.PACKET_TYPE_PVP_MAKE_ROOM: PvpMakeRoom(request); break;
                 case PacketType.PACKET_TYPE_PVP_LIST_ROOM: PvpListRoom(request); break;
+                case PacketType.PACKET_TYPE_PVP_FORCE_START: PvpForceStart(request); break;
                 default:
                     if (HandleState(type, request)) break;
                     bool handled = false;
