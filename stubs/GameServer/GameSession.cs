@@ -694,16 +694,25 @@ namespace GameServer
             Send(PacketType.PACKET_SKILL_STATUS_INFO, so => so.WriteShort(0));
         }
 
-        // AchieveClearListRequest (own list?, character): AchieveClearListResponsePacket; no title cleared, none in progress
+        // AchieveClearListRequest (own list?, character): AchieveClearListResponsePacket; the first-pet title (Consts
+        // PetFirstGain.AchiveNo, 1012 without the row) cleared once the first pet was given, none in progress
         void AchieveClearList(BinaryInputStream request)
         {
             request.ReadBool();
             request.ReadInt();                         // target character
+            var firstPet = m_Server.Table("Consts").Find(r => (string)r["const_name"] == "PetFirstGain.AchiveNo");
+            int firstPetTitle = firstPet != null ? int.Parse((string)firstPet["value0"]) : 1012;
+            bool petGiven = Character != null && Character.FirstPet != 0;
             Send(PacketType.PACKET_TYPE_ACHIEVE_CLEAR_LIST, so =>
             {
                 so.WriteByte(0);                       // flags (none)
                 so.WriteByte(0);                       // flags (none)
-                so.WriteShort(0);                      // titles cleared
+                so.WriteShort(petGiven ? 1 : 0);       // titles cleared
+                if (petGiven)
+                {
+                    so.WriteInt(firstPetTitle);
+                    so.WriteBool(true);                // gained
+                }
                 so.WriteBool(false);                   // no titles in progress
             });
         }
@@ -1084,10 +1093,23 @@ namespace GameServer
             });
         }
 
-        // PetListingResponse: a new character owns no pets
+        // PetListingResponse: the character's pets, the first pet given (PET_DRAW_SPQCIAL_EVENT) at level 1; a new character
+        // owns none
         void PetListing()
         {
-            Send(PacketType.PACKET_TYPE_PET_LISTING, so => so.WriteShort(0));
+            int pet = Character != null ? Character.FirstPet : 0;
+            Send(PacketType.PACKET_TYPE_PET_LISTING, so =>
+            {
+                so.WriteShort(pet != 0 ? 1 : 0);
+                if (pet == 0) return;
+                so.WriteLongLong(1);                   // pet uid
+                so.WriteInt(pet);
+                so.WriteBool(false);                   // locked
+                so.WriteShort(1);                      // level
+                so.WriteInt(0);                        // exp
+                so.WriteByte(0);                       // taking mode (kept in the box)
+                so.WriteInt(0);                        // taken by (nobody)
+            });
         }
 
         // GuildMailResponsePacket: the character is in no guild, so there is no guild mail

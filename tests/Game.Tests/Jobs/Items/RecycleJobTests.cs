@@ -54,9 +54,10 @@ namespace Game.Tests.Jobs.Items
             finally { ItemServer.Leave(); }
         }
 
-        // convert: the bag's items that give points are listed (the jelly, 5 P; the potion gives none), with the points held
+        // convert: the bag's items that give points are listed (the jelly, 5 P; the potion gives none), with the points held;
+        // the jelly chosen (all 3), OK, the confirmation's OK: 15 points more, the jelly gone
         [Fact]
-        public void RecyclerConvertListsTheItemsThatGivePoints()
+        public void RecyclerConvertsTheJellyToPoints()
         {
             FieldWorld.Enter();
             BagItem[] held = ItemServer.Hold((4001, 3), (1001, 2));
@@ -75,6 +76,28 @@ namespace Game.Tests.Jobs.Items
                 Assert.Equal("5 P", choices[0].transform.Find("Point").GetComponent<UILabel>().text);
                 Assert.Equal("100", menu.transform.Find("PossessionPoint").GetComponent<UILabel>().text);
 
+                Player.Click(choices[0].gameObject);
+                Assert.True(FieldWorld.Run(() => menu.transform.Find("OKButton").GetComponent<Collider>().enabled, 5f));
+                Assert.Equal("[FFFFFF]15", menu.transform.Find("SelectPoint").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(menu.transform.Find("OKButton").gameObject);
+
+                RecyclePoint.RecyclePointConfirmConvertItemMenu confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<RecyclePoint.RecyclePointConfirmConvertItemMenu>()) != null, 5f));
+                Assert.Equal("15", confirm.transform.Find("Point").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(confirm.transform.Find("OKButton").gameObject);
+
+                RecyclePoint.RecyclePointConvertResultMenu result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<RecyclePoint.RecyclePointConvertResultMenu>()) != null, 10f));
+                Assert.Equal("115", result.transform.Find("PossessionPoint").GetComponent<UILabel>().text);
+                Assert.Equal(115, ItemServer.Alice.RecyclePoint);
+                Assert.DoesNotContain(ItemServer.Alice.Bag, b => b.No == 4001);
+
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(result.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu.gameObject.activeInHierarchy, 5f));
+                FieldWorld.Run(() => false, 0.2f);
                 Player.Click(menu.transform.Find("CloseButton").gameObject);
                 CloseTheRecycler(top);
             }

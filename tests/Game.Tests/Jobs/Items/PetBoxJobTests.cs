@@ -1,0 +1,75 @@
+using System.Linq;
+using Game.Tests.Jobs.FieldBattle;
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.Items
+{
+    [Collection("Field")]
+    public class PetBoxJobTests
+    {
+        // the pet keeper (131), first visit: the first-pet notice, then the gift lists the pets of Consts FirstGiftPetNo
+        // with the first one's status; enter, OK: the slime is the character's; the pet box opens with it and closes; the next
+        // visit opens the box at once (the first-pet title cleared)
+        [Fact]
+        public void PetKeeperGivesTheFirstPet()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold();
+            ItemServer.Alice.FirstPet = 0;
+            try
+            {
+                FieldNpc.Talk(131);
+                FieldNpc.ReadToTheEnd();
+                OkWindowExec notice = null;
+                Assert.True(FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(notice.transform.Find("Button").gameObject);
+
+                PetGiftWindow gift = null;
+                Assert.True(FieldWorld.Run(() => (gift = Object.FindObjectOfType<PetGiftWindow>()) != null
+                    && gift.transform.Find("StatusWindow/StateDescPanel").GetComponent<ItemDescPanel>().DescText.Contains("ぷるぷる"), 10f));
+                Assert.Equal(new[] { 1, 2 }, gift.GetComponentsInChildren<PetBar>().Select(b => b.PetData.pet_no).ToArray());
+                Assert.Contains(":120\n", gift.transform.Find("StatusWindow/StateDescPanel").GetComponent<ItemDescPanel>().DescText);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(gift.transform.Find("StatusWindow/EnterButton").gameObject);
+
+                PetStatusWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectsOfType<PetStatusWindow>().FirstOrDefault(w => w.transform.parent.GetComponent<PetGiftWindow>() == null)) != null, 5f));
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(confirm.transform.Find("OkButton").gameObject);
+
+                OkWindowExec done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
+                Assert.Equal(1, ItemServer.Alice.FirstPet);
+                Assert.Contains(1, ItemServer.Alice.PetCollection);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(done.transform.Find("Button").gameObject);
+
+                PetManageWindow box = null;
+                Assert.True(FieldWorld.Run(() => (box = Object.FindObjectOfType<PetManageWindow>()) != null && ConnectingDialogBase.Inst == null, 5f));
+                FieldWorld.Run(() => false, 0.5f);
+                string count = string.Format(StringTable.GetStringTable(StringTable.TableData.PET_MANAGE_BOX_COUNT), 1);
+                Assert.NotEqual(string.Format(StringTable.GetStringTable(StringTable.TableData.PET_MANAGE_BOX_COUNT), 0), count);
+                Assert.Equal(count, box.transform.Find("BoxButton/Label").GetComponent<UILabel>().text);
+                Player.Click(box.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => box == null && !SceneManager.invalidGamePlay, 5f));
+
+                FieldNpc.Talk(131);
+                FieldNpc.ReadToTheEnd();
+                Assert.True(FieldWorld.Run(() => (box = Object.FindObjectOfType<PetManageWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Null(Object.FindObjectOfType<OkWindowExec>());
+                Assert.Null(Object.FindObjectOfType<PetGiftWindow>());
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(box.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => box == null && !SceneManager.invalidGamePlay, 5f));
+            }
+            finally
+            {
+                ItemServer.Alice.FirstPet = 0;
+                ItemServer.Leave();
+            }
+        }
+    }
+}
