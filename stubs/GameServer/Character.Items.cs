@@ -50,6 +50,10 @@ namespace GameServer
         public readonly List<int> PetCollection = new List<int>();
         public int FirstPet;
 
+        // the adventure points (DP, full at DPControler.DP_MAX): a transport of MainTowerTransport spends its cost_dp, a repair
+        // item (HealAdventurePoint) fills them
+        public int Dp = DPControler.DP_MAX;
+
         long m_NextItemUid = 1001;
 
         // puts count of an item into the bag: on its stack when it stacks and one is held, else as a new item

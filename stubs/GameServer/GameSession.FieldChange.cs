@@ -131,7 +131,7 @@ namespace GameServer
         // how far from a portal of the table a touch may be (m, on the ground)
         const float PortalReach = 2f;
 
-        // MainTowerTransportRequest (transport, [item]): the transport of MainTowerTransport.json costs its price and takes the
+        // MainTowerTransportRequest (transport, [item]): the transport of MainTowerTransport.json costs its price and DP and takes the
         // character to the transport's field; only a refusal is answered (MainTowerTransportResponsePacket: the client reads any
         // answer as one): TransportParamErr (no such transport, or one its quests still lock: this server clears none),
         // TransportOSaifuOverErr (too little money)
@@ -156,6 +156,7 @@ namespace GameServer
                 return;
             }
             Character.Money -= (int)row["price"];
+            Character.Dp -= (int)row["cost_dp"];
             float angle;
             int to = (int)row["mapId"];
             float[] position = Entrance(to, 0, out angle);

@@ -77,7 +77,7 @@ namespace GameServer
                     SendCommand(command, "0");
                     break;
                 case "HealAdventurePoint":
-                    // (repair item, count, ignore lock): the repair items are used up and the DP repaired (DP_RECOVERT)
+                    // (repair item, count, ignore lock): the repair items are used up and the DP filled (DP_RECOVERT)
                     SendCommand(command, ((int)HealAdventurePoint(args)).ToString());
                     break;
                 default:
@@ -102,6 +102,7 @@ namespace GameServer
                 return ServerApiResult.RESULT_NON_ITEM;
             }
             Character.Take(item, count);
+            Character.Dp = DPControler.DP_MAX;
             return ServerApiResult.DP_RECOVERT;
         }
 

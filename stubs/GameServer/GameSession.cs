@@ -599,7 +599,7 @@ namespace GameServer
             so.WriteInt(c.JobExp);
             so.WriteInt(c.MaxWeight);
             so.WriteInt(WeightCarried(c));
-            so.WriteByte(0);                           // adventure points
+            so.WriteByte(c.Dp);                        // adventure points
             so.WriteInt(0);                            // adventure point heal time (s)
             for (int i = 0; i < 10; i++)
             {

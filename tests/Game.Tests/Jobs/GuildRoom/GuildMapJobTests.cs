@@ -9,11 +9,13 @@ namespace Game.Tests.Jobs.GuildRoom
     public class GuildMapJobTests
     {
         // the dedicated-map NPC (shop 77) lists the maps of MainTowerTransport with its shop: the dungeon costs 10 DP, which a
-        // new character does not have (the code's notice); the town costs none, and yes sends the transport, which changes the field
+        // character that spent its DP does not have (the code's notice); the town costs none, and yes sends the transport, which
+        // changes the field
         [Fact]
         public void DedicatedMapMenuRefusesTheDungeonWithoutDPAndTransportsToTheTown()
         {
             FieldWorld.Enter();
+            Items.ItemServer.Alice.Dp = 5;
             try
             {
                 GuildWorld.Talk(124);
@@ -39,6 +41,7 @@ namespace Game.Tests.Jobs.GuildRoom
             finally
             {
                 GuildWorld.Close("GuildDedicatedMapMenu", "GuildDedicatedMapCheckDialog", "OkWindow");
+                Items.ItemServer.Alice.Dp = DPControler.DP_MAX;
                 FieldWorld.Leave();
             }
         }
