@@ -100,7 +100,7 @@ namespace GameServer
                         if (Character.WvWForce == 0) return;
                         so.WriteInt(Character.No);
                         so.WriteInt(Character.WvWForce);
-                        so.WriteInt(WvWFieldNo);
+                        so.WriteInt((Character.WvWCopy ?? Character).FieldNo);
                         so.WriteByte(1);
                     });
                     break;
@@ -108,18 +108,15 @@ namespace GameServer
                     // WorldOverCopy2Request (the copy's preparation): OK
                     Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
                     break;
-                case PacketType.PACKET_TYPE_WORLDOVER_COPY:
-                    // WorldOverCopyRequest (items taken, money sent): the character is copied to the WvW world, into the
-                    // first force while it chose none
-                    for (int items = request.ReadByteAsInt(); items > 0; items--) request.ReadLongLong();
-                    request.ReadInt();
-                    if (Character.WvWForce == 0) Character.WvWForce = 1;
-                    Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
-                    break;
+                case PacketType.PACKET_TYPE_WORLDOVER_COPY: WorldOverCopy(request); break;
                 case PacketType.PACKET_TYPE_WORLDOVER_INFO_SET:
                     // WorldOverInfoSetRequest (force, field; 0: unchanged): OK for the character's copy
                     int force = request.ReadInt();
-                    if (force != 0 && Character.WvWForce != 0) Character.WvWForce = force;
+                    if (force != 0 && Character.WvWForce != 0)
+                    {
+                        Character.WvWForce = force;
+                        if (Character.WvWCopy != null) Character.WvWCopy.WvWForce = force;
+                    }
                     Send(type, so => so.WriteInt((int)(Character.WvWForce != 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_FAIL)));
                     break;
                 case PacketType.PACKET_TYPE_WVW_GET_RANK_INFO:
@@ -331,6 +328,35 @@ namespace GameServer
 
         // the field of the WvW world (Fields.json) the copy enters
         const int WvWFieldNo = 30;
+
+        // WorldOverCopyRequest (items taken, crystals bought): WorldOverCopyResponse; the character is copied to the WvW world
+        // (into the first force while it chose none) with the items of its bag taken and the crystals, which cost
+        // WvWExchangeCrystalRate money each (Consts.json) up to WvWSendMoneyLimit crystals; refused (FAIL) for more crystals
+        // than that or than the character's money pays
+        void WorldOverCopy(BinaryInputStream request)
+        {
+            long[] items = new long[request.ReadByteAsInt()];
+            for (int i = 0; i < items.Length; i++) items[i] = request.ReadLongLong();
+            int crystals = request.ReadInt();
+            int cost = (int)(crystals * ConstNumber("WvWExchangeCrystalRate", 1f));
+            bool ok = crystals >= 0 && crystals <= ConstNumber("WvWSendMoneyLimit", 0f) && cost <= Character.Money;
+            if (ok)
+            {
+                Character.Money -= cost;
+                if (Character.WvWForce == 0) Character.WvWForce = 1;
+                float angle;
+                float[] position = Entrance(WvWFieldNo, 0, out angle);
+                Character.WvWCopy = Character.CopyToWvW(items, crystals, WvWFieldNo, position, angle);
+            }
+            Send(PacketType.PACKET_TYPE_WORLDOVER_COPY, so => so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_FAIL)));
+        }
+
+        // the first value of a Consts.json row as a number (fallback without the row)
+        float ConstNumber(string name, float fallback)
+        {
+            var row = m_Server.Table("Consts").Find(r => (string)r["const_name"] == name);
+            return row != null ? float.Parse((string)row["value0"], System.Globalization.CultureInfo.InvariantCulture) : fallback;
+        }
 
         // the join tickets (stamina) of a defense battle
         const int DefenseStaminaMax = 3;

@@ -285,7 +285,7 @@ namespace GameServer
         // ChrListResponsePacket, then one ChrAvatar2ResponsePacket per character
         void ChrList()
         {
-            Character[] list = m_Server.Accounts.CharactersOf(m_Account);
+            Character[] list = OfWorld(m_Server.Accounts.CharactersOf(m_Account));
             Send(PacketType.PACKET_TYPE_CHRLIST, so =>
             {
                 so.WriteByte(m_Server.Settings.MaxCharacters);
@@ -486,7 +486,7 @@ namespace GameServer
         void ChrChange(BinaryInputStream request)
         {
             int playerNo = request.ReadInt();
-            Character c = m_Server.Accounts.FindCharacter(m_Account, playerNo);
+            Character c = OfWorld(m_Server.Accounts.FindCharacter(m_Account, playerNo));
             if (c == null)
             {
                 SendError(PacketType.PACKET_TYPE_CHRCHANGE, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
@@ -507,7 +507,7 @@ namespace GameServer
 
             // character 0: the account's own character, the one this connection chose or the last one in a field (a field or
             // channel change logs in again on a new connection without CHRCHANGE)
-            Character c = m_Server.Accounts.FindCharacter(m_Account, characterNo != 0 ? characterNo : Character != null ? Character.No : m_Account.LastLoginCharacterNo);
+            Character c = OfWorld(m_Server.Accounts.FindCharacter(m_Account, characterNo != 0 ? characterNo : Character != null ? Character.No : m_Account.LastLoginCharacterNo));
             int seat = c != null ? (Seat != 0 ? Seat : m_Listener.AllocateSeat(this)) : 0;
             if (c == null || seat == 0)
             {

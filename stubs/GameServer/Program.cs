@@ -6,7 +6,7 @@ using System.Threading;
 
 namespace GameServer
 {
-    // dotnet run --project stubs/GameServer [-- --settings FILE] [--game-port N] [--http-port N] [--resources DIR]
+    // dotnet run --project stubs/GameServer [-- --settings FILE] [--game-port N] [--http-port N] [--wvw-port N] [--resources DIR]
     // Settings come from FILE (default: server.json beside the program), the options override them.
     public static class Program
     {
@@ -28,6 +28,7 @@ namespace GameServer
                     case "--settings": break;
                     case "--game-port": settings.GamePort = int.Parse(args[i + 1]); break;
                     case "--http-port": settings.HttpPort = int.Parse(args[i + 1]); break;
+                    case "--wvw-port": settings.WvWPort = int.Parse(args[i + 1]); break;
                     case "--resources": settings.ResourceDir = args[i + 1]; break;
                     case "--project": settings.ProjectDir = args[i + 1]; break;
                     default:
@@ -37,7 +38,7 @@ namespace GameServer
             }
             if (args.Length % 2 != 0)
             {
-                Console.Error.WriteLine("options: --settings FILE --game-port N --http-port N --resources DIR --project DIR");
+                Console.Error.WriteLine("options: --settings FILE --game-port N --http-port N --wvw-port N --resources DIR --project DIR");
                 return 2;
             }
 

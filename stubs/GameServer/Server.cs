@@ -11,7 +11,7 @@ namespace GameServer
     // The HTTP server answers, in this order: the sign-in services, the web API, the resource files, else 404.
     // Requests for any host are answered here (a client with HTTP_PROXY=http://127.0.0.1:<HttpPort> sends the
     // fixed *.example hosts' requests here); nothing is ever forwarded.
-    public sealed class Server : IDisposable
+    public sealed partial class Server : IDisposable
     {
         public ServerSettings Settings { get; private set; }
         public AccountStore Accounts { get; private set; }
@@ -58,6 +58,7 @@ namespace GameServer
             server.m_Game = new GameListener(server, server.Settings.GamePort);
             server.m_Http = new HttpServer(server.Settings.HttpPort, server.HandleHttp, server.Log);
             server.m_Game.Start();
+            server.StartWvWWorld();
             try
             {
                 server.m_Http.Start();
@@ -65,6 +66,7 @@ namespace GameServer
             catch (Exception)
             {
                 server.m_Game.Stop();
+                server.m_WvW.Stop();
                 throw;
             }
             server.Log("[server] game server on 127.0.0.1:" + server.GamePort + ", HTTP on 127.0.0.1:" + server.HttpPort
@@ -76,6 +78,7 @@ namespace GameServer
         {
             m_Http.Stop();
             m_Game.Stop();
+            m_WvW.Stop();
             Log("[server] stopped");
         }
 
@@ -202,7 +205,7 @@ namespace GameServer
         {
             return m_SignIn.Handle(request)
                 ?? m_WebApi.Handle(request)
-                ?? m_Files.Get(request.Path)
+                ?? WithWorldPorts(request.Path, m_Files.Get(request.Path))
                 ?? HttpResponseData.Text(404, "Not found: " + request.Path + "\n");
         }
 

@@ -21,8 +21,11 @@ namespace GameServer
         public string ResourceDir;
 
         // the server group of the WvW world (told to the client by WVW_GET_SERVER_INFO; the client takes the server whose group
-        // it is for the WvW world, so it differs from this server's group, the preset 120; this server holds no WvW world)
+        // it is for the WvW world, so it differs from this server's group, the preset 120)
         public int WvWServerGroupNo = 110;
+
+        // TCP game server of the WvW world (the settings XML served names it for that group; 0: a free port)
+        public int WvWPort = 0;
 
         // the channels of every field (1..Channels; MOBFIELD_INFO lists them)
         public int Channels = 3;
