@@ -42,6 +42,11 @@ namespace GameServer
                         so.WriteInt(0);
                     });
                     break;
+                case PacketType.PACKET_TYPE_CHALLENG_CLEARINFO:
+                    // ChallengeDungeonClearListRequest: ChallengeDungeonClearListResponsePacket, the challenge dungeons the
+                    // character cleared (mission, best time); no dungeon is cleared on this server
+                    Send(type, so => so.WriteShort(0));
+                    break;
                 default:
                     handled = false;
                     break;

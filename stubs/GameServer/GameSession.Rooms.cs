@@ -14,6 +14,7 @@ namespace GameServer
         public int Rule, RuleOption;
         public int Mode;                   // PvpRoomMode
         public int MissionNo;              // the mode's own number: mission, raid, dungeon
+        public int FloorNo;                // a challenge dungeon's floor
         public int LvMin, LvMax;
         public bool InspectionOk;
         public int TeamType;
@@ -28,7 +29,8 @@ namespace GameServer
         const long RoomMapBase = 2100000000L;
 
         // PvpMakeRoomRequest: a room of the asked mode on the asked map (0: the map of the mode's own table, UserRaids for a
-        // raid); PvpMakeRoomResponsePacket PACKET_RES_OK, or PACKET_RES_NG when the map is no field of Fields.json
+        // raid, a challenge dungeon's first floor, whose DP its maker pays); PvpMakeRoomResponsePacket PACKET_RES_OK, or
+        // PACKET_RES_NG when the map is no field of Fields.json (or the DP are short)
         void PvpMakeRoom(BinaryInputStream request)
         {
             var room = new Room();
@@ -58,13 +60,25 @@ namespace GameServer
                 var raid = m_Server.Table("UserRaids").Find(r => (int)r["raid_id"] == room.MissionNo);
                 room.MapNo = raid != null ? (int)raid["field_no"] : 0;
             }
-            if (Character == null || FieldRow(room.MapNo) == null)
+            int dp = 0;
+            if (room.MapNo == 0 && room.Mode == (int)PvpRoomMode.Challenge)
+            {
+                // the dungeon's first floor (ChallengeDungeon start_floor_no, its ChallengeDungeonFloor row) and the DP it costs
+                var dungeon = m_Server.Table("ChallengeDungeon").Find(r => (int)r["dungeon_id"] == room.MissionNo);
+                var floor = dungeon == null ? null : m_Server.Table("ChallengeDungeonFloor").Find(r => (int)r["dungeon_id"] == room.MissionNo
+                    && (int)r["floor_id"] == (int)dungeon["start_floor_no"]);
+                room.MapNo = floor != null ? (int)floor["field_no"] : 0;
+                room.FloorNo = floor != null ? (int)floor["floor_id"] : 0;
+                dp = dungeon != null ? (int)dungeon["use_dp"] : 0;
+            }
+            if (Character == null || FieldRow(room.MapNo) == null || Character.Dp < dp)
             {
                 m_Server.Log("[game] " + m_Name + " room of mode " + room.Mode + " refused: no field " + room.MapNo + " in Fields.json");
                 Send(PacketType.PACKET_TYPE_PVP_MAKE_ROOM, so => so.WriteInt((int)MapApiResult.PACKET_RES_NG));
                 return;
             }
             room.OwnerNo = Character.No;
+            Character.Dp -= dp;
             m_Server.AddRoom(room);
             m_Server.Log("[game] " + m_Name + " room " + room.Uid + " (mode " + room.Mode + ", " + room.MissionNo + ") on field " + room.MapNo);
             Send(PacketType.PACKET_TYPE_PVP_MAKE_ROOM, so => so.WriteInt((int)MapApiResult.PACKET_RES_OK));
@@ -197,7 +211,7 @@ namespace GameServer
                 so.WriteLongLong(0);                   // team 1, team 2 and room search numbers
                 so.WriteLongLong(0);
                 so.WriteLongLong(0);
-                so.WriteInt(0);                        // floor
+                so.WriteInt(room.FloorNo);             // floor
                 so.WriteInt(room.Mode == (int)PvpRoomMode.UserRaid ? room.MissionNo : 0);
                 so.WriteInt(0);                        // field it was provided from
                 so.WriteInt(-1);                       // finished at (not finished)

@@ -1,3 +1,4 @@
+using System.Linq;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -7,24 +8,18 @@ namespace Game.Tests.Jobs.FieldBattle
     [Collection("Field")]
     public class ChalDungeonJobTests
     {
-        // the dungeon reception (NPC 30 of field 99, type Dungeon) opens the dungeon choice (evolution / challenge) where
-        // this language may use both, is handed the NPC (its campaign mark read from the challenge dungeon table), names the
-        // challenge dungeon from the string table, and its close gives the field back
+        // the dungeon reception of field 1 (NPC 30) offers the evolution and the challenge dungeons; its close gives the field
+        // back
         [Fact]
-        public void DungeonReceptionOffersTheChallengeDungeonAndClosesBackToTheField()
+        public void DungeonReceptionOffersBothDungeonsAndClosesBackToTheField()
         {
             FieldWorld.Enter();
             try
             {
-                GameSystem.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(GlobalResources.instance.npcData.find(30), 0, null));
-                DungeonSelectMenu menu = null;
-                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<DungeonSelectMenu>()) != null, 5f), "the dungeon choice did not open");
-                Assert.False(UIManager.MainUIVisible);
+                DungeonSelectMenu menu = Reception();
                 Assert.Equal(30, menu.npcElement.npcNo);
-                Assert.Equal("チャレンジダンジョン",
-                    menu.transform.Find("ChallengeDungeonButton/Label").GetComponent<UILabel>().text);
-                Assert.Equal("進化ダンジョン",
-                    menu.transform.Find("EvoDungeonButton/Label").GetComponent<UILabel>().text);
+                Assert.Equal("チャレンジダンジョン", menu.transform.Find("ChallengeDungeonButton/Label").GetComponent<UILabel>().text);
+                Assert.Equal("進化ダンジョン", menu.transform.Find("EvoDungeonButton/Label").GetComponent<UILabel>().text);
 
                 Player.Click(menu.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<DungeonSelectMenu>() == null && UIManager.MainUIVisible && !SceneManager.invalidGamePlay, 5f),
@@ -32,10 +27,70 @@ namespace Game.Tests.Jobs.FieldBattle
             }
             finally
             {
-                FieldWorld.Server.ClearAnswers();
-                UIManager.MainUIVisible = true;
                 FieldWorld.Leave();
             }
+        }
+
+        // the challenge dungeon's menu lists no open room (nobody recruits), the player makes one: the normal dungeons, the
+        // first dungeon of ChallengeDungeon (10 DP), its room made; the server takes the player into the dungeon's first floor
+        // (ChallengeDungeonFloor: field 30001), where the dungeon's controller runs with the HUD back, 10 of the 100 DP spent
+        [Fact]
+        public void MakingAChallengeDungeonRoomTakesThePlayerToItsFirstFloor()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                Player.Click(Reception().transform.Find("ChallengeDungeonButton").gameObject);
+                ChallengeDungeonMainMenuWindow window = null;
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<ChallengeDungeonMainMenuWindow>()) != null
+                    && Bars(window).Length == 1, 10f), "the challenge dungeon menu did not open");
+                Assert.Equal("募集中の部屋がありません。", Bars(window)[0].NameLabel.text);
+
+                Player.Click(window.transform.Find("CreateButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Bars(window).Length == 1 && Bars(window)[0].NameLabel.text == "通常ダンジョン", 5f), "no dungeon kinds");
+                FieldWorld.Run(() => false, 0.1f);
+                Player.Click(Bars(window)[0].gameObject);
+                Assert.True(FieldWorld.Run(() => Bars(window).Length == 1 && Bars(window)[0].DungeonInfo != null, 5f), "no dungeons");
+                Assert.Equal("\nはじまりの迷宮", Bars(window)[0].NameLabel.text);     // under its kind's tag
+                FieldWorld.Run(() => false, 0.1f);
+                Player.Click(Bars(window)[0].gameObject);
+
+                ChallengeDungeonCreateMenu create = null;
+                Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<ChallengeDungeonCreateMenu>()) != null, 5f), "the room making did not open");
+                Assert.Equal("10DP", create.transform.Find("UseDPValLabel").GetComponent<UILabel>().text);
+                Player.Click(create.transform.Find("CreateButton").gameObject);
+
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 30001 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && UIManager.MainUIVisible, 30f), "the dungeon was not entered");
+                Assert.Equal("はじまりの迷宮", SceneManager.currentField.field_jname);
+                Assert.NotNull(CDgnController.m_inst);
+                Assert.Equal(90, FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp);
+            }
+            finally
+            {
+                if (NetManager.inst.channelFieldNo != 1)
+                {
+                    CommonApi.MapChange(1);
+                    FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f);
+                }
+                FieldWorld.Leave();
+            }
+        }
+
+        // talks to the dungeon reception: its choice of dungeons
+        static DungeonSelectMenu Reception()
+        {
+            FieldNpc.Talk(30);
+            FieldNpc.ReadToTheEnd();
+            DungeonSelectMenu menu = null;
+            Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<DungeonSelectMenu>()) != null, 5f), "the dungeon choice did not open");
+            Assert.False(UIManager.MainUIVisible);
+            return menu;
+        }
+
+        static ChallengeDungeonMenuBar[] Bars(ChallengeDungeonMainMenuWindow window)
+        {
+            return window.GetComponentsInChildren<ChallengeDungeonMenuBar>().Where(b => b.gameObject.activeInHierarchy).ToArray();
         }
     }
 }

@@ -556,7 +556,7 @@ public partial class NetManager : MonoBehaviour {
 							case PvpRoomMode.Officialpvp:
 								yield return OfficialPvController.Create (roomDetailInfo.Value);
 								break;
-							case PvpRoomMode.CharacterDungeon:
+							case PvpRoomMode.Challenge:
 								yield return CDgnController.Create (roomDetailInfo.Value);
 								break;
 							case PvpRoomMode.TechnicalBattle:
