@@ -33,7 +33,8 @@ namespace Game.Tests.Jobs.FieldBattle
 
         // the challenge dungeon's menu lists no open room (nobody recruits), the player makes one: the normal dungeons, the
         // first dungeon of ChallengeDungeon (10 DP), its room made; the server takes the player into the dungeon's first floor
-        // (ChallengeDungeonFloor: field 30001), where the dungeon's controller runs with the HUD back, 10 of the 100 DP spent
+        // (ChallengeDungeonFloor: field 30001), where the dungeon's controller runs with the HUD back, 10 of the 100 DP spent;
+        // the HUD's exit button leaves it
         [Fact]
         public void MakingAChallengeDungeonRoomTakesThePlayerToItsFirstFloor()
         {
@@ -65,6 +66,20 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.Equal("はじまりの迷宮", SceneManager.currentField.field_jname);
                 Assert.NotNull(CDgnController.m_inst);
                 Assert.Equal(90, FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp);
+
+                // the HUD's exit button (its text the string table's) asks; yes takes the player back to the town
+                GameObject exit = null;
+                Assert.True(FieldWorld.Run(() => (exit = Object.FindObjectOfType<UGUI.MainUI>().transform.Find("ExitButton").gameObject).activeInHierarchy, 10f), "no exit button");
+                string label = StringTable.GetStringTable(StringTable.TableData.UI_Exit);
+                Assert.NotEqual(string.Empty, label);
+                Assert.Equal(label, exit.GetComponentInChildren<UnityEngine.UI.Text>().text);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<UGUI.DungeonController.CountPanel>() != null, 5f), "the room does not wait for its members");
+                Player.Click(exit);
+                YesNoExec question = null;
+                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no question");
+                Player.Click(question.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && UIManager.MainUIVisible, 30f), "the dungeon was not left");
             }
             finally
             {
