@@ -47,10 +47,47 @@ namespace GameServer
                     // character cleared (mission, best time); no dungeon is cleared on this server
                     Send(type, so => so.WriteShort(0));
                     break;
+                case PacketType.PACKET_TYPE_RELIEF_SETTING: ReliefSetting(request); break;
+                case PacketType.PACKET_TYPE_RELIFE_LIST: ReliefList(); break;
                 default:
                     handled = false;
                     break;
             }
+        }
+
+        // ReliefSetingsRequestPacket (room, relief): the room's members ask for rescue (or no longer); ReliefSetingsResponsePacket
+        // OK, INVAILD_PARAMETER when there is no such room
+        void ReliefSetting(BinaryInputStream request)
+        {
+            Room room = m_Server.FindRoom(request.ReadLongLong());
+            if (room != null)
+            {
+                room.Relief = request.ReadBool();
+            }
+            Send(PacketType.PACKET_TYPE_RELIEF_SETTING, so => so.WriteInt((int)(room != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
+        // ReliefListRequestPacket: ReliefListResponsePacket, the rooms asking for rescue that are not full (room, quest, maker,
+        // members, wanted, field, the field on screen, entrance: the room's map for both, entrance 0); REFIEF_MOVE_MAP then
+        // takes the rescuer into the room
+        void ReliefList()
+        {
+            Room[] rooms = m_Server.Rooms(r => r.Relief && r.Members.Count < r.MaxJoin);
+            Send(PacketType.PACKET_TYPE_RELIFE_LIST, so =>
+            {
+                so.WriteInt(rooms.Length);
+                foreach (Room r in rooms)
+                {
+                    so.WriteLongLong(r.Uid);
+                    so.WriteInt(r.MissionNo);
+                    so.WriteInt(r.OwnerNo);
+                    so.WriteInt(r.Members.Count);
+                    so.WriteInt(r.MaxJoin);
+                    so.WriteInt(r.MapNo);
+                    so.WriteInt(r.MapNo);
+                    so.WriteInt(0);
+                }
+            });
         }
 
         // PartyChangeAcceptAllChannelRequest (recruiting?, amount, levels, inspection, jobs, comment, password): the character

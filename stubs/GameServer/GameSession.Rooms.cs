@@ -20,6 +20,7 @@ namespace GameServer
         public int TeamType;
         public int CampaignId;
         public int OwnerNo;                // the character that made it
+        public bool Relief;                // its members ask for rescue (a quest map's SOS, RELIEF_SETTING)
         public readonly List<Character> Members = new List<Character>();
     }
 

@@ -336,7 +336,7 @@ namespace GameServer
         }
 
         // GetCharacterProfileRequest (character): GetCharacterProfileRespons of a character of this account, of a player in
-        // the same field (the ones this server knows) or of a guild member, with its guild; no reincarnation
+        // the same field (the ones this server knows), of another field or of a guild member, with its guild; no reincarnation
         void ProfileGet(BinaryInputStream request)
         {
             int characterNo = request.ReadInt();
@@ -352,6 +352,12 @@ namespace GameServer
                         account = other.m_Account;
                     }
                 }
+            }
+            if (c == null)
+            {
+                // a player in another field (a rescue's poster in its quest map): its account's age is not told
+                c = m_Server.Accounts.FindCharacter(characterNo);
+                account = null;
             }
             GuildMember member = c == null ? Guilds.FindMember(characterNo) : null;
             if (c == null && member == null)
@@ -376,7 +382,7 @@ namespace GameServer
                 so.WriteInt(0);                        // reincarnations
                 so.WriteBool(false);                   // level limit released
                 so.WriteInt(0);                        // inspection index
-                so.WriteLongLong(c != null ? new DateTimeOffset(account.Created).ToUnixTimeSeconds() : 0L);
+                so.WriteLongLong(c != null && account != null ? new DateTimeOffset(account.Created).ToUnixTimeSeconds() : 0L);
             });
         }
 

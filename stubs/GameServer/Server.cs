@@ -124,7 +124,7 @@ namespace GameServer
             return m_Answers.TryGetValue(request, out answer);
         }
 
-        internal void AddRoom(Room room)
+        public void AddRoom(Room room)
         {
             lock (m_Rooms)
             {

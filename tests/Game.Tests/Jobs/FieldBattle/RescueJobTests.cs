@@ -1,3 +1,4 @@
+using System.Linq;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -7,45 +8,72 @@ namespace Game.Tests.Jobs.FieldBattle
     [Collection("Field")]
     public class RescueJobTests
     {
-        // the rescue board of field 1 (NPC 6) asks the server for the open relief requests and lays out its page of
-        // bars; a new character has taken no quest, so the request for quest 900 is not posted; closing the board gives
-        // the field back
+        // Bob (another player) asks for rescue from his quest maps of quest 1001 (on the eastern meadow) and of quest 1002;
+        // the player has taken quest 1001 only, so the rescue board of field 1 (NPC 6) lists that request alone; its bar
+        // asks (Bob's name and the quest's), and "yes" takes the player into Bob's quest map, where the quest map's controller runs with the HUD back
         [Fact]
-        public void RescueBoardAsksForTheRequestsAndPostsNoneOfAnUntakenQuest()
+        public void RescueBoardTakesThePlayerIntoTheQuestMapAskingForRescue()
         {
             FieldWorld.Enter();
-            int asked = 0;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_RELIFE_LIST, PacketType.PACKET_TYPE_RELIFE_LIST, (rq, so) =>
+            GameServer.Character alice = FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo);
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_rescue"));
+            int bobNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Bob", Level = 5 }, 4, out bobNo);
+            GameServer.Character bob = FieldWorld.Server.Accounts.FindCharacter(bobNo);
+            GameServer.Room[] rooms = new[] { 1001, 1002 }.Select(quest => new GameServer.Room
             {
-                asked++;
-                so.WriteInt(1);                        // one request
-                so.WriteLongLong(77);                  // room
-                so.WriteInt(900);                      // quest
-                so.WriteInt(42);                       // posted by
-                so.WriteInt(1);
-                so.WriteInt(4);                        // joined / wanted
-                so.WriteInt(1);
-                so.WriteInt(1);                        // fields
-                so.WriteInt(0);                        // port
-            });
-            RescueBoard.UI.RescueBoardWindow board = null;
+                MapNo = 2, MaxJoin = 4, DurationSec = 1800, Comment = "", Password = "", Name = "", Mode = (int)PvpRoomMode.MapQuest,
+                MissionNo = quest, OwnerNo = bobNo, Relief = true,
+            }).ToArray();
             try
             {
+                foreach (GameServer.Room room in rooms)
+                {
+                    room.Members.Add(bob);
+                    FieldWorld.Server.AddRoom(room);
+                }
+                alice.AcceptedQuests.Add(1001);
+                GameSystem.inst.questManager.BeginFullUpdate();
+                Assert.True(FieldWorld.Run(() => GameSystem.inst.questManager.ContainsAcceptedQuest(1001), 5f));
+
                 FieldNpc.Talk(6);
                 FieldNpc.ReadToTheEnd();
-                Assert.True(FieldWorld.Run(() => (board = Object.FindObjectOfType<RescueBoard.UI.RescueBoardWindow>()) != null && asked > 0, 5f), "the board did not ask for the requests");
-                FieldWorld.Run(() => false, 0.5f);
-                RescueBoard.UI.RescueInfoBar[] bars = board.ScrollBarPanel.BarRoot.GetComponentsInChildren<RescueBoard.UI.RescueInfoBar>(true);
-                Assert.Equal(10, bars.Length);
-                Assert.DoesNotContain(bars, b => b.gameObject.activeSelf);
+                RescueBoard.UI.RescueBoardWindow board = null;
+                Assert.True(FieldWorld.Run(() => (board = Object.FindObjectOfType<RescueBoard.UI.RescueBoardWindow>()) != null
+                    && Bars(board).Length > 0, 10f), "no rescue request listed");
+                RescueBoard.UI.RescueInfoBar bar = Assert.Single(Bars(board));
+                Assert.Equal("スライム退治", bar.RoomNameLabel.text);
+                Assert.Equal("1/4", bar.NumLabel.text);
 
-                Player.Click(board.transform.Find("CloseButton").gameObject);
-                Assert.True(FieldWorld.Run(() => board == null && UIManager.MainUIVisible && !SceneManager.invalidGamePlay, 5f), "the field was not given back");
+                Player.Click(bar.gameObject);
+                YesNoWindowWithButton ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoWindowWithButton>()) != null, 5f), "the rescue was not asked");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.SosRescueBoardConfirmSecondLabel), "Bob", "スライム退治"),
+                    ask.Msg.text);
+                Player.Click(ask.transform.Find("YesButton").gameObject);
+
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 2 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && UIManager.MainUIVisible, 30f), "the quest map was not entered");
+                Assert.NotNull(QuestMapController.instance);
+                Assert.Equal(1001, SceneManager.roomDetailInfo.Value.any_master_id);
+                Assert.Contains(alice, rooms[0].Members);
             }
             finally
             {
+                alice.AcceptedQuests.Remove(1001);
+                foreach (GameServer.Room room in rooms) room.Relief = false;   // no longer asking
+                if (NetManager.inst.channelFieldNo != 1)
+                {
+                    CommonApi.MapChange(1);
+                    FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f);
+                }
                 FieldWorld.Leave();
             }
+        }
+
+        static RescueBoard.UI.RescueInfoBar[] Bars(RescueBoard.UI.RescueBoardWindow board)
+        {
+            return board.ScrollBarPanel.BarRoot.GetComponentsInChildren<RescueBoard.UI.RescueInfoBar>(true).Where(b => b.gameObject.activeSelf).ToArray();
         }
     }
 }
