@@ -1,0 +1,48 @@
+using Avabel.AutoGuide;
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.FieldBattle
+{
+    [Collection("Field")]
+    public class AutoPlayJobTests
+    {
+        // on the eastern meadow (field 2, whose row allows auto hunt) the HUD's auto-hunt button starts the auto hunt (the
+        // AutoHunt preset of Resources/AI): with no monster in sight the player walks off on its own, the server is told;
+        // the button again stops it
+        [Fact]
+        public void AutoHuntButtonHuntsOnTheMeadowAndStops()
+        {
+            FieldWorld.Enter();
+            AutoGuidePlayerController auto = PlayerController.inst.autoGuideController;
+            try
+            {
+                CommonApi.MapChange(2);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 2 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && UIManager.MainUIVisible, 30f), "the meadow was not entered");
+                auto = PlayerController.inst.autoGuideController;
+                Vector3 start = PlayerController.inst.transform.position;
+
+                Player.Click(Object.FindObjectOfType<AutoHuntButton>().gameObject);
+                Assert.True(auto.CheckIsRunning(AutoGuidePlayerController.AutoType.Hunt));
+                Assert.True(FieldWorld.Run(() => (PlayerController.inst.transform.position - start).magnitude > 3f, 10f), "the player did not walk on its own");
+                Assert.True(auto.CheckIsRunning(AutoGuidePlayerController.AutoType.Hunt));
+                Assert.Equal(2, FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).AutoHuntStatus);
+
+                Player.Click(Object.FindObjectOfType<AutoHuntButton>().gameObject);
+                Assert.False(auto.CheckIsRunning(AutoGuidePlayerController.AutoType.Hunt));
+            }
+            finally
+            {
+                if (auto.IsRunning) auto.StopNode();
+                if (NetManager.inst.channelFieldNo != 1)
+                {
+                    CommonApi.MapChange(1);
+                    FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f);
+                }
+                FieldWorld.Leave();
+            }
+        }
+    }
+}
