@@ -47,6 +47,11 @@ namespace GameServer
                     // character cleared (mission, best time); no dungeon is cleared on this server
                     Send(type, so => so.WriteShort(0));
                     break;
+                case PacketType.PACKET_TYPE_TECHNICAL_BATTLE_CLEAR_LIST:
+                    // TechnicalBattleClearListRequestPacket: TechnicalBattleClearListResponsePacket, the technical battles the
+                    // character cleared (id, best score); none is cleared on this server
+                    Send(type, so => so.WriteShort(0));
+                    break;
                 case PacketType.PACKET_TYPE_RELIEF_SETTING: ReliefSetting(request); break;
                 case PacketType.PACKET_TYPE_RELIFE_LIST: ReliefList(); break;
                 default:
