@@ -888,7 +888,7 @@ public class TechBattleManager : MonoBehaviour {
         }, selectTechInfo, startWaitTime, limitLvLow, limitLvHigh, recruitType, campaignId);
         CommonUtilBase.DeleteConnectDialog();
 
-        if (ServerApiResult.Normal != resultSever)
+        if (ServerApiResult.GAMEAPIRESULT_OK != resultSever)
         {
             // 挑戦済み
             yield return TechBattleManager.Inst.StartCoroutine(GuildManager.CreateOkWindowTask(StringTable.GetStringTable(3894), StringTable.GetStringTable(3897)));
