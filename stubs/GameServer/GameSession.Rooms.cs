@@ -30,8 +30,8 @@ namespace GameServer
         const long RoomMapBase = 2100000000L;
 
         // PvpMakeRoomRequest: a room of the asked mode on the asked map (0: the map of the mode's own table, UserRaids for a
-        // raid, a challenge dungeon's first floor, whose DP its maker pays, as for a technical battle); PvpMakeRoomResponsePacket
-        // PACKET_RES_OK, or PACKET_RES_NG when the map is no field of Fields.json (or the DP are short)
+        // raid, a challenge dungeon's first floor), whose DP its maker pays (challenge and evolution dungeon, technical battle);
+        // PvpMakeRoomResponsePacket PACKET_RES_OK, or PACKET_RES_NG when the map is no field of Fields.json (or the DP are short)
         void PvpMakeRoom(BinaryInputStream request)
         {
             var room = new Room();
@@ -77,6 +77,12 @@ namespace GameServer
                 // the battle's DP (TechnicalBattle cost_dp)
                 var battle = m_Server.Table("TechnicalBattle").Find(r => (int)r["id"] == room.MissionNo);
                 dp = battle != null ? (int)battle["cost_dp"] : 0;
+            }
+            if (room.Mode == (int)PvpRoomMode.EvolutionDungeon)
+            {
+                // the dungeon's DP (EvolutionDungeon use_dp)
+                var dungeon = m_Server.Table("EvolutionDungeon").Find(r => (int)r["dungeon_id"] == room.MissionNo);
+                dp = dungeon != null ? (int)dungeon["use_dp"] : 0;
             }
             if (Character == null || FieldRow(room.MapNo) == null || Character.Dp < dp)
             {

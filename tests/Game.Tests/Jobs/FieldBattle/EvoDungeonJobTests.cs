@@ -1,0 +1,66 @@
+using System.Linq;
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.FieldBattle
+{
+    [Collection("Field")]
+    public class EvoDungeonJobTests
+    {
+        // the dungeon reception of field 1 (NPC 30) offers the evolution dungeon: its menu lists the dungeons to try
+        // (EvolutionDungeon: one, 10 DP); the dungeon chosen, its detail shows its DP, OK has the server make its room
+        // (told), then takes the player into the dungeon's field (30002), where its controller runs with the HUD back, 10 of
+        // the 100 DP spent
+        [Fact]
+        public void TryingAnEvolutionDungeonTakesThePlayerIn()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                FieldNpc.Talk(30);
+                FieldNpc.ReadToTheEnd();
+                DungeonSelectMenu select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<DungeonSelectMenu>()) != null, 5f), "the dungeon choice did not open");
+                Player.Click(select.transform.Find("EvoDungeonButton").gameObject);
+
+                EvolutionDungeonMainMenu menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<EvolutionDungeonMainMenu>()) != null && Bars(menu).Length > 0, 10f), "the menu did not open");
+                Player.Click(menu.transform.Find("TryButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Bars(menu).Any(b => b.DungeonInfo != null), 5f), "no dungeon to try");
+                EvolutionDungeonMenuBar bar = Assert.Single(Bars(menu));
+                Assert.Equal("進化の洞窟", bar.DungeonInfo.dungeon_name);
+                Player.Click(bar.gameObject);
+
+                EvolutionDungeonDetailMenu detail = null;
+                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<EvolutionDungeonDetailMenu>()) != null, 5f), "the detail did not open");
+                Assert.Equal("10DP", detail.transform.Find("UseDPValLabel").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.1f);
+                Player.Click(detail.transform.Find("OKButton").gameObject);
+
+                OKWindow told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindow>()) != null, 10f), "the room making was not told");
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 30002 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && UIManager.MainUIVisible, 30f), "the dungeon was not entered");
+                Assert.NotNull(Object.FindObjectOfType<EvolutionDungeonController>());
+                Assert.Equal(90, FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp);
+            }
+            finally
+            {
+                FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp = 100;
+                if (NetManager.inst.channelFieldNo != 1)
+                {
+                    CommonApi.MapChange(1);
+                    FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f);
+                }
+                FieldWorld.Leave();
+            }
+        }
+
+        static EvolutionDungeonMenuBar[] Bars(EvolutionDungeonMainMenu menu)
+        {
+            return menu.GetComponentsInChildren<EvolutionDungeonMenuBar>().Where(b => b.gameObject.activeInHierarchy).ToArray();
+        }
+    }
+}
