@@ -42,6 +42,10 @@ namespace Game.Tests.Jobs.Items
 
                 OkWindowExec done = null;
                 Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
+                string given = StringTable.GetStringTable(StringTable.TableData.Pet_Gift_Window_Over_Message);
+                Assert.NotEmpty(given);
+                Assert.Equal(given, done.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.Pet_Gift_Window_Over_Title), done.transform.Find("TitleLabel").GetComponent<UILabel>().text);
                 Assert.Equal(1, ItemServer.Alice.FirstPet);
                 Assert.Contains(1, ItemServer.Alice.PetCollection);
                 FieldWorld.Run(() => false, 0.2f);

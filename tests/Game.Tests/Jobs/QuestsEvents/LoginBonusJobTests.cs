@@ -39,6 +39,27 @@ namespace Game.Tests.Jobs.QuestsEvents
             finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
         }
 
+        // the continued-login page lists the seven days of Consts EverydayLoginBonusItem1..7 under their day names
+        // (LoginBonusUI3..9); the server stand-in counts one login: the first day's bonus is gained, the others not yet
+        [Fact]
+        public void TheContinuedLoginPageListsTheSevenDaysWithTheirBonuses()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.BORNUS);
+                LoginRewardBar[] bars = null;
+                Assert.True(FieldWorld.Run(() => (bars = window.GetComponentsInChildren<LoginRewardBar>(true)).Length == 7, 10f));
+                string[] days = Enumerable.Range(3, 7).Select(n => StringTable.StringTableGetValue("LoginBonusUI" + n)).ToArray();
+                Assert.DoesNotContain(days, d => string.IsNullOrEmpty(d));
+                Assert.Equal(days, bars.Select(b => b.transform.Find("DaysLabel").GetComponent<UILabel>().text).ToArray());
+                Assert.Equal("ポーション ×1", bars[0].transform.Find("RewardLabel").GetComponent<UILabel>().text);
+                Assert.True(bars[0].Icon.enabled);
+                Assert.False(bars[1].Icon.enabled);
+            }
+            finally { FieldWorld.Leave(); }
+        }
+
         // LoginBonuss: day 40 is the final day; day 3 gives 500 coins, 800 from the second cycle on
         [Fact]
         public void AfterTheFinalDayTheTotalLoginListStartsOverWithTheSecondCycleRewards()
