@@ -1,3 +1,4 @@
+using System.Linq;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -33,6 +34,50 @@ namespace Game.Tests.Jobs.Items
                 menu.OnBackKey();
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<MobBook.MenuWindow>() == null, 5f));
                 Assert.True(UIManager.MainUIVisible);
+            }
+            finally
+            {
+                UIManager.MainUIVisible = true;
+                FieldWorld.Leave();
+            }
+        }
+
+        // the field menu lists the fields of the transporter's shop (Consts MobBookFieldListShopNo) where a monster of the
+        // mob book lives (FieldMonsters.json): the eastern meadow, whose list names its slime (MobBook.json), registered
+        [Fact]
+        public void MobBookFieldMenuListsTheEasternMeadowAndItsSlime()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                FieldWorld.Open(MainMenuExec.UIManagerKind.MONSTER_COLLECTS);
+                MobBook.MenuWindow menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<MobBook.MenuWindow>()) != null, 10f));
+                menu.OnChildClick(menu.transform.Find("m_field_button").gameObject);
+                MobBook.FieldBar[] fields = null;
+                Assert.True(FieldWorld.Run(() => (fields = Object.FindObjectsOfType<MobBook.FieldBar>()).Length > 0, 5f));
+                Assert.Equal(new[] { 2 }, System.Array.ConvertAll(fields, b => ((MobBook.FieldBar.BarMetaData)b.MetaData).id));
+                Assert.Equal("東の草原", fields[0].transform.Find("m_name_label").GetComponent<UILabel>().text);
+
+                Player.Click(fields[0].gameObject);
+                MobBook.MobListWindow list = null;
+                MobBook.MobBar[] mobs = null;
+                Assert.True(FieldWorld.Run(() => (list = Object.FindObjectOfType<MobBook.MobListWindow>()) != null
+                    && (mobs = list.GetComponentsInChildren<MobBook.MobBar>()).Length > 0, 5f));
+                MobBook.MobBar.BarMetaData slime = (MobBook.MobBar.BarMetaData)mobs.Single().MetaData;
+                Assert.Equal(101, slime.monster_id);
+                Assert.True(slime.is_opened);
+                Assert.Equal("スライム", mobs[0].transform.Find("m_name_label").GetComponent<UILabel>().text);
+                Assert.Equal("1", list.transform.Find("m_register_count_value_label").GetComponent<UILabel>().text);
+
+                // back: the field menu, the mob book's menu, closed
+                list.OnBackKey();
+                MobBook.FieldSelectWindow select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<MobBook.FieldSelectWindow>()) != null && list == null, 5f));
+                select.OnBackKey();
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<MobBook.MenuWindow>()) != null, 5f));
+                menu.OnBackKey();
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<MobBook.MenuWindow>() == null && UIManager.MainUIVisible, 5f));
             }
             finally
             {
