@@ -26,6 +26,16 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow2/Yes"), 5f), "no question to change the layout");
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 21 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the layout map was not entered");
                 Assert.NotNull(GuildRoomEdit.GuildRoomEditManager.GetInstance().edit_manager);
+
+                // the HUD's exit button leaves the layout map after its question, back into the guild room
+                GameObject exit = Object.FindObjectOfType<UGUI.MainUI>().transform.Find("ExitButton").gameObject;
+                Assert.True(FieldWorld.Run(() => exit.activeInHierarchy, 10f), "no exit button");
+                Player.Click(exit);
+                YesNoWindow leave = null;
+                Assert.True(FieldWorld.Run(() => (leave = Object.FindObjectOfType<YesNoWindow>()) != null, 5f), "not asked");
+                Player.Click(leave.transform.Find("YesButton").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 20 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the layout map was not left");
+                Assert.False(exit.activeSelf);
             }
             finally
             {
