@@ -60,12 +60,40 @@ namespace Game.Tests.Support
             return new Runner().Run(cond, maxSeconds);
         }
 
-        // the window a job opened from the main menu, once it is there; closed by Leave
+        // the window a job opened from the main menu, once it is there; closed by Leave. Opened as a user does on the HUD
+        // (Resources/UGUI/MainUI): the job's menu button, after the main menu, its menu page and the button's category where
+        // they are closed; PROFILE is the status bar's profile button
         public static GameObject Open(MainMenuExec.UIManagerKind kind)
         {
-            MainMenuExec.CreateUIManager(kind);
+            Transform hud = ((UGUI.MainUI)UIManager.inst.mainUI).transform;
+            if (kind == MainMenuExec.UIManagerKind.PROFILE)
+            {
+                Tap(hud.Find("StatusBar/ProfileButton").gameObject);
+            }
+            else
+            {
+                GameObject button = hud.GetComponentsInChildren<UGUI.MainMenuButton>(true).First(b => b.type == UGUI.MainMenuButton.Type.Menu && b.menuType == kind).gameObject;
+                UGUI.MainMenuCategory menu = hud.Find("MainMenuPanel").GetComponent<UGUI.MainMenuCategory>();
+                UGUI.MainMenuCategory.Categoty category = menu.menuCategories.FirstOrDefault(c => button.transform.IsChildOf(c.contentPanel.transform));
+                if (category.mainMenuButton != null && !button.activeInHierarchy)
+                {
+                    if (!menu.isOpen) Tap(hud.Find("MainMenuPanel/MainMenuOpenButton").gameObject);
+                    if (menu.chatPage.mainMenuButton.gameObject.activeInHierarchy) Tap(menu.chatPage.mainMenuButton.gameObject);
+                    Tap(category.mainMenuButton.gameObject);
+                }
+                Tap(button);
+                // a button the menu has switched off (grayed) opens nothing
+                if (!button.GetComponent<UGUI.MainMenuButton>().buttonEnable) return null;
+            }
             Run(() => GameSystem.inst.nowWindowManager != null, 10f);
             return GameSystem.inst.nowWindowManager;
+        }
+
+        static void Tap(GameObject button)
+        {
+            Assert.True(Run(() => button.activeInHierarchy, 5f), button.name + " is not on the screen");
+            Player.Click(button);
+            Player.RunFrames(1);
         }
 
         // talks to an NPC of ServerResources/dat/NPCs.json as a tap on it does (NPCController's dispatch by the NPC's type,
@@ -83,6 +111,10 @@ namespace Game.Tests.Support
                 UnityEngine.Object.Destroy(GameSystem.inst.nowWindowManager);
                 GameSystem.inst.nowWindowManager = null;
             }
+            // the HUD back, as closing the window gives it, with nothing of it selected, as a tap on the field leaves it (a
+            // selected button of the main menu takes the talk key)
+            if (UIManager.inst != null && !UIManager.MainUIVisible) UIManager.MainUIVisible = true;
+            if (UnityEngine.EventSystems.EventSystem.current != null) UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
             Player.RunFrames(2);
         }
 

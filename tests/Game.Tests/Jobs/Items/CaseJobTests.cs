@@ -8,6 +8,30 @@ namespace Game.Tests.Jobs.Items
     [Collection("Field")]
     public class CaseJobTests
     {
+        // a new character (level 1) is below the release level of both cases (20 without a Consts row): the main menu's
+        // case button is switched off (MainMenuExec.GetEnable) and a tap on it opens nothing
+        [Fact]
+        public void CaseMenuIsOffBelowTheReleaseLevelOfBothCases()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                Assert.Null(FieldWorld.Open(MainMenuExec.UIManagerKind.CASE_SELECT));
+                Player.RunFrames(5);
+                Assert.Null(Object.FindObjectOfType<CaseSelectMenu>());
+            }
+            finally { FieldWorld.Leave(); }
+        }
+
+        // the case menu from the main menu's launcher: its button is off below both release levels (above); a player
+        // reaches it when only one of the two levels (Consts rows) is reached, and the other case is refused
+        static GameObject Launch()
+        {
+            MainMenuExec.CreateUIManager(MainMenuExec.UIManagerKind.CASE_SELECT);
+            FieldWorld.Run(() => GameSystem.inst.nowWindowManager != null, 10f);
+            return GameSystem.inst.nowWindowManager;
+        }
+
         [Fact]
         public void CrystalCaseFromTheMenuIsRefusedBelowTheReleaseLevelAndClosesTheCaseMenu()
         {
@@ -15,7 +39,7 @@ namespace Game.Tests.Jobs.Items
             BagItem[] held = ItemServer.Hold((2001, 1));
             try
             {
-                GameObject select = FieldWorld.Open(MainMenuExec.UIManagerKind.CASE_SELECT);
+                GameObject select = Launch();
                 Assert.NotNull(select.GetComponent<CaseSelectMenu>());
                 Player.Click(select.transform.Find("CrystaCaseButton").gameObject);
 
@@ -37,7 +61,7 @@ namespace Game.Tests.Jobs.Items
             ItemServer.Hold((2001, 1));
             try
             {
-                GameObject select = FieldWorld.Open(MainMenuExec.UIManagerKind.CASE_SELECT);
+                GameObject select = Launch();
                 Player.Click(select.transform.Find("ElementCaseButton").gameObject);
                 OkWindowExec refusal = null;
                 Assert.True(FieldWorld.Run(() => (refusal = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
