@@ -8,7 +8,7 @@ namespace Host
 	///   dotnet run --project host -- [--settings FILE] [--server] [--seconds N] [--sign-in-random] [--click NAME]... [--talk N]... [--type NAME=TEXT]... [--walk X,Z]... [--debug-page NAME] [--click-gui TEXT]... [--name NAME]
 	/// --server: run the server stand-in (stubs/GameServer) in this process, on the settings' ports. --seconds: stop after
 	/// N seconds (game time; frames keep to the clock). --sign-in-random: sign in through the platform SDK's "random" entry.
-	/// --click: click the object of that name or path once it can be hit. --talk: in the field, walk up to NPC N of
+	/// --click: click the object of that name or path once it can be hit ("NAME[N]": the Nth object of that name). --talk: in the field, walk up to NPC N of
 	/// ServerResources/dat/NPCs.json and press the talk key. --type: type TEXT into the input (uGUI InputField or NGUI
 	/// UIInput) of that name or path once it can be hit. --walk: in the field, walk with the stick to the point X,Z. Clicks,
 	/// talks, typings and walks run in the order given. --debug-page: in the field, open the debug menu and draw the debug

@@ -145,7 +145,7 @@ namespace Host
 		bool Hit(object step)
 		{
 			Typing typing = step as Typing;
-			GameObject go = GameObject.Find(typing != null ? typing.name : (string)step);
+			GameObject go = Find(typing != null ? typing.name : (string)step);
 			hittableFrames = CanBeHit(go) ? hittableFrames + 1 : 0;
 			if (hittableFrames < 15) return false;
 			hittableFrames = 0;
@@ -160,6 +160,24 @@ namespace Host
 			foreach (InputField field in go.GetComponents<InputField>()) field.text = typing.text;
 			foreach (UIInput input in go.GetComponents<UIInput>()) input.text = typing.text;
 			return true;
+		}
+
+		// the active object of that name or path (GameObject.Find's rules); "NAME[N]": the Nth of them (from 1, in the order
+		// they were made), e.g. the second bar of a list
+		static GameObject Find(string name)
+		{
+			int open = name.EndsWith("]") ? name.LastIndexOf('[') : -1;
+			if (open < 0) return GameObject.Find(name);
+			string[] parts = name.Substring(0, open).Trim('/').Split('/');
+			int n = int.Parse(name.Substring(open + 1, name.Length - open - 2));
+			foreach (Transform found in UnityEngine.Object.FindObjectsOfType<Transform>())
+			{
+				Transform t = found;
+				int i = parts.Length - 1;
+				while (i >= 0 && t != null && t.name == parts[i]) { t = t.parent; i--; }
+				if (i < 0 && --n == 0) return found.gameObject;
+			}
+			return null;
 		}
 
 		// as the player does: a step first (it ends the weapon's sheathing that an idle spell starts, which takes the talk key
