@@ -41,7 +41,7 @@ namespace Host
 			Root("UIFocusManager", typeof(UIFocusManager));
 			GameObject system = Root("GameSystem", typeof(GameSystem), typeof(TargetCameraWork));
 			UIRootWithCamera(system.transform);
-			GameObject myPlayer = Child(system.transform, "MyPlayer", typeof(CharacterController), typeof(PlayerController), typeof(PlayerCamera));
+			GameObject myPlayer = Child(system.transform, "MyPlayer", typeof(CharacterController), typeof(PlayerController), typeof(PlayerCamera), typeof(AudioListener));
 			// the player's capsule as the code makes the other characters' (OPCManager.cs): its foot at the object's position
 			CharacterController capsule = myPlayer.GetComponent<CharacterController>();
 			capsule.height = 2.2f;
