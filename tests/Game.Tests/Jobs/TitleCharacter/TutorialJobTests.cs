@@ -1,4 +1,6 @@
+using System.Linq;
 using Game.Tests.Jobs.FieldBattle;
+using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -38,6 +40,41 @@ namespace Game.Tests.Jobs.TitleCharacter
             }
             finally
             {
+                Forget(key);
+            }
+        }
+
+        // a player past the control tutorial chooses the battle: the NPC hands out five potions (TUTORIAL_SPECIAL GetItem,
+        // into the server's bag), asks whether to start and on yes calls up the monster (PopMob)
+        [Fact]
+        public void AfterTheControlsTheBattleStartsWithThePotionsGiven()
+        {
+            FieldWorld.Enter();
+            string key = PlayerController.inst.fieldPlayer.playerNo + "TutorialProgress";
+            PlayerPrefs.SetInt(key, (int)TutorialManager.TutorialProgress.CONTROL_RE_TUTORIAL);
+            try
+            {
+                FieldNpc.Talk(109);
+                Assert.True(FieldWorld.Run(() => TutorialManager.inst != null, 5f));
+                FieldNpc.Talk(109);
+                GameObject next = null;
+                Assert.True(FieldWorld.Run(() => (next = GameObject.Find("TutorialSelectWindow/NextButton")) != null, 5f), "no choice of steps");
+                Player.Click(next);
+                Assert.Equal(Text("戦闘前"), Page());
+                Assert.Equal(TutorialManager.TutorialProgress.BATTLE_TUTORIAL, TutorialManager.inst.m_Progress);
+                Player.Click(TutorialPagedMessageWindow.inst.gameObject);
+
+                GameObject yes = null;
+                Assert.True(FieldWorld.Run(() => (yes = GameObject.Find("YesNoWindow/YesButton")) != null, 10f), "no battle question");
+                Assert.Equal(5, ItemServer.Alice.Bag.Where(b => b.No == 1010001).Sum(b => b.Count));
+                Player.Click(yes);
+                Assert.Equal(Text("戦闘はい"), Page());
+                Assert.True(FieldWorld.Run(() => TutorialManager.inst.m_Progress == TutorialManager.TutorialProgress.BATTLE, 10f));
+                ReadPages();
+            }
+            finally
+            {
+                lock (ItemServer.Alice.Bag) ItemServer.Alice.Bag.RemoveAll(b => b.No == 1010001);
                 Forget(key);
             }
         }
