@@ -80,9 +80,11 @@ namespace Host
 			Parts.Linked(exec);
 		}
 
+		// the scene's own UI root holds the select window (CharacterSelectWindowManager.cs:94), which goes with the scene
 		static void SceneCharaSelect()
 		{
 			Root("CharacterSelectWindowManager", typeof(CharacterSelectWindowManager));
+			UIRootWithCamera(null);
 		}
 
 		// the scene's own UI root holds the creation window (CharacterCreateWindowManager.cs:102), which goes with the scene
