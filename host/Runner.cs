@@ -36,6 +36,9 @@ namespace Host
 		// press the immediate-mode GUI button of that label (a debug page's)
 		public class GuiClick { public string text; }
 
+		// press the key (held for one frame) once the screen has taken input for a moment
+		public class Key { public KeyCode key; public bool down; }
+
 		static MonoBehaviour debugPage;
 
 		// sign in through the platform SDK's "random" entry (a new account); the code shows that entry only in the Windows
@@ -138,7 +141,7 @@ namespace Host
 				CommonApi.CreateDebugMenu();
 				debugPage = (MonoBehaviour)new GameObject(page).AddComponent(typeof(CommonApi).Assembly.GetType(page));
 			}
-			if (clicks.Count > 0 && !(clicks.Peek() is DebugPage || clicks.Peek() is GuiClick) && (clicks.Peek() is Talk ? Talking(((Talk)clicks.Peek()).npcNo) : clicks.Peek() is Walk ? Walking((Walk)clicks.Peek()) : Hit(clicks.Peek()))) clicks.Dequeue();
+			if (clicks.Count > 0 && !(clicks.Peek() is DebugPage || clicks.Peek() is GuiClick) && (clicks.Peek() is Talk ? Talking(((Talk)clicks.Peek()).npcNo) : clicks.Peek() is Walk ? Walking((Walk)clicks.Peek()) : clicks.Peek() is Key ? Pressing((Key)clicks.Peek()) : Hit(clicks.Peek()))) clicks.Dequeue();
 		}
 
 		// as a user would, click (or type into) the object once it has been there to hit for a moment
@@ -192,6 +195,22 @@ namespace Host
 			}
 			talkPhase++;
 			talkTime = Time.time;
+			return false;
+		}
+
+		bool Pressing(Key key)
+		{
+			if (key.down)
+			{
+				Input.SetKey(key.key, false);
+				return true;
+			}
+			hittableFrames = TakesInput() ? hittableFrames + 1 : 0;
+			if (hittableFrames < 15) return false;
+			hittableFrames = 0;
+			Log("press " + key.key);
+			Input.SetKey(key.key, true);
+			key.down = true;
 			return false;
 		}
 
