@@ -33,6 +33,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 OkWindowExec notice = null;
                 Assert.True(FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "no notice after posting");
                 Assert.Equal(StringTable.GetStringTable(664), notice.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.NotEmpty(notice.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.Click(notice.transform.Find("Button").gameObject);
                 BulletinBoradLogBar[] bars = null;
                 Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<BulletinBoradLogBar>()).Length == 2 && ConnectingDialogBase.Inst == null, 10f), "the board was not read again");

@@ -29,6 +29,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 OkWindowExec notice = null;
                 Assert.True(FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "no notice of the DP");
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.GTDEDICATED_MAP_BODY_DP_LACK), notice.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.NotEmpty(notice.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.Click(notice.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => town.gameObject.activeInHierarchy, 5f), "the menu did not come back");
 

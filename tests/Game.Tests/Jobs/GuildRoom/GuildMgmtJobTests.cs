@@ -74,6 +74,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 OkWindowExec notice = null;
                 Assert.True(FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null && GuildManager.m_inst.guildMenu == null, 10f), "no notice");
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.GUILD_MENU_CLOSED_MESSAGE1), notice.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Assert.NotEmpty(notice.transform.Find("TitleLabel").GetComponent<UILabel>().text);
                 Assert.Null(Object.FindObjectOfType<GuildInfoExec>());
                 Player.Click(notice.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<OkWindowExec>() == null && UIManager.MainUIVisible, 5f), "the notice did not close");

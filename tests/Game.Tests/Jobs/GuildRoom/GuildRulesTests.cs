@@ -26,6 +26,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 OkWindowExec notice = null;
                 Assert.True(FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the level limit was not shown");
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.GuildDetail_LevelLimitText), notice.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.NotEmpty(notice.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.RunFrames(10);
                 Assert.Null(Object.FindObjectOfType<YesNoExec>());
                 Assert.Equal(0, GuildBook.Of(FieldWorld.Server).ApplicationOf(PlayerController.inst.fieldPlayer.playerNo));

@@ -25,6 +25,7 @@ namespace Game.Tests.Jobs.MyRoom
                 global::MyRoom.FurnitureCreateMenuWindow create = null;
                 Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<global::MyRoom.FurnitureCreateMenuWindow>()) != null && ConnectingDialogBase.Inst == null
                     && create.transform.Find("m_creating_count_label").GetComponent<UILabel>().text == count, 10f), "the workshop's slots were not shown");
+                Assert.NotEqual("0/1", count);
                 Assert.Empty(Object.FindObjectsOfType<global::MyRoom.FurnitureCreatingBar>());
             }
             finally
