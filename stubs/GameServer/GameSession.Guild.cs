@@ -58,6 +58,7 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_RENTAL_INFO: GuildRoomRentalInfo(); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_ENABLE_RENTAL: GuildRoomEnableRental(); break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_RENTAL: GuildRoomRental(request); break;
                 case PacketType.PACKET_TYPE_MYROOM_GET_RAYOUT_INFO:
                     // MyRoomGetLayoutInfoResponsePacket: the furniture placed in the room (none is kept)
                     request.ReadInt();                 // the room's character
@@ -623,6 +624,47 @@ namespace GameServer
                     so.WriteInt(0);
                 }
             });
+        }
+
+        // GuildRoomFacilityRentalRequestPacket (frame, facility, days, new): the leader or a sub-leader rents a facility of the
+        // served GuildRoomFacility table into an open frame of the guild room (new) or extends the rental there, for the guild's
+        // GP the client reckons (CommonApi.CalculateGuildFacilityRentalGP, its 70 days); GuildRoomFacilityRentalResponsePacket
+        // with CONFIRM_BEFORE_ASSIGNMENT when rented
+        void GuildRoomRental(BinaryInputStream request)
+        {
+            int section = request.ReadInt();
+            int facility = request.ReadInt();
+            int days = request.ReadInt();
+            bool setUp = request.ReadBool();
+            Guild guild = OwnGuild;
+            JToken row = Array.Find(GuildTable("GuildRoomFacility"), r => (int)r[0] == facility);
+            ServerApiResult result = ServerApiResult.CONFIRM_BEFORE_ASSIGNMENT;
+            lock (Guilds.Lock)
+            {
+                GuildRoomFrame frame = guild != null ? guild.Frames.Find(f => f.Section == section) : null;
+                long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                int gp = row != null ? (int)row[7] * days - (int)((int)row[7] * days * (days / 70.0f)) : 0;
+                if (frame == null || row == null || days < (int)row[5] || days > (int)row[6] || (!setUp && frame.Facility != facility))
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+                }
+                else if (guild.LeaderNo != Character.No && !guild.Member(Character.No).SubLeader)
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+                }
+                else if (guild.Points < gp)
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY;
+                }
+                else
+                {
+                    guild.Points -= gp;
+                    frame.RentedUntil = (setUp || frame.RentedUntil < now ? now : frame.RentedUntil) + days * 86400L;
+                    frame.Facility = facility;
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " GUILD_ROOM_FACILITY_RENTAL " + facility + " in " + section + " for " + days + " days: " + result);
+            Send(PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_RENTAL, so => so.WriteInt((int)result));
         }
     }
 }

@@ -10,12 +10,14 @@ namespace Game.Tests.Jobs.GuildRoom
     public class GuildRoomFacilityJobTests
     {
         // in the guild room, its NPC (144) lists the room's frames: the free section of GuildRoomRentalSection, open and empty,
-        // and the next one to open; the empty frame leads to the rental window, which lists the facilities of GuildRoomFacility
+        // and the next one to open; the empty frame leads to the rental window, which lists the facilities of GuildRoomFacility;
+        // the leader rents the first for a day (99 GP by the client's reckoning), asked and told, and the frame then holds it
         [Fact]
-        public void GuildRoomNpcListsTheFramesAndTheFacilitiesToRent()
+        public void GuildRoomNpcRentsAFacilityIntoTheFreeFrame()
         {
             FieldWorld.Enter();
             Guild guild = GuildWorld.Belong(true);
+            guild.Points = 100;                    // the GP the guild's members gathered (a new guild has none)
             try
             {
                 GuildWorld.EnterGuildRoom();
@@ -32,10 +34,22 @@ namespace Game.Tests.Jobs.GuildRoom
                 global::GuildRoom.RentalBar rental = null;
                 Assert.True(FieldWorld.Run(() => (rental = Object.FindObjectOfType<global::GuildRoom.RentalBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "no facility to rent");
                 Assert.Equal("魔法属座", rental.transform.Find("NameLabel").GetComponent<UILabel>().text);
+                Assert.Equal("99GP", GameObject.Find("RentalWindow/FacilityDetail/NeedGPValueLabel").GetComponent<UILabel>().text);
+
+                Player.Click("RentalWindow/Menu/RentalButton");
+                Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "the setting up was not asked");
+                OKWindowWithMultiMessage told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null, 10f), "the rental was not told");
+                Assert.Equal(string.Format(StringTable.GetStringTable(4824), "魔法属座"), told.transform.Find("Message").GetComponent<UILabel>().text);
+                Assert.Equal(1, guild.Frames.Find(f => f.Section == 1).Facility);
+                Assert.Equal(1, guild.Points);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<global::GuildRoom.FacilityRentalFrameBar>()).Length == 2 && ConnectingDialogBase.Inst == null
+                    && bars.Any(b => b.transform.Find("FacilityBar/NameLabel").GetComponent<UILabel>().text == "魔法属座"), 10f), "the frame does not hold the facility");
             }
             finally
             {
-                GuildWorld.Close("UIClient");
+                GuildWorld.Close("UIClient", "YesNoWindow", "OKWindow2");
                 GuildWorld.Forget(guild);
                 GuildWorld.ReturnHome();
                 FieldWorld.Leave();
