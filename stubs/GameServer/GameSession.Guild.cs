@@ -59,6 +59,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_RENTAL_INFO: GuildRoomRentalInfo(); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_ENABLE_RENTAL: GuildRoomEnableRental(); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_RENTAL: GuildRoomRental(request); break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_ENTRY: GuildRoomFacilityEntry(request); break;
                 case PacketType.PACKET_TYPE_MYROOM_GET_RAYOUT_INFO:
                     // MyRoomGetLayoutInfoResponsePacket: the furniture placed in the room (none is kept)
                     request.ReadInt();                 // the room's character
@@ -665,6 +666,52 @@ namespace GameServer
             }
             m_Server.Log("[game] " + m_Name + " GUILD_ROOM_FACILITY_RENTAL " + facility + " in " + section + " for " + days + " days: " + result);
             Send(PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_RENTAL, so => so.WriteInt((int)result));
+        }
+
+        // GuildRoomFacilityEntryRequestPacket (frame, fix): the facility rented in that frame of the own guild room has a room
+        // on the facility's map (GuildRoomFacility field_no), made at the first entry, which the client enters with
+        // "mapchange <RoomMapBase + uid>"; GuildRoomFacilityEntryResponsePacket with the room, what grows there (nothing
+        // is planted here) and one section of each kind (field, fish, tree, mine) at level 1 without experience
+        void GuildRoomFacilityEntry(BinaryInputStream request)
+        {
+            int section = request.ReadInt();
+            request.ReadBool();
+            Guild guild = OwnGuild;
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            long uid = 0;
+            lock (Guilds.Lock)
+            {
+                GuildRoomFrame frame = guild != null ? guild.Frames.Find(f => f.Section == section) : null;
+                JToken row = frame != null ? Array.Find(GuildTable("GuildRoomFacility"), r => (int)r[0] == frame.Facility) : null;
+                if (row != null && frame.RentedUntil > DateTimeOffset.UtcNow.ToUnixTimeSeconds())
+                {
+                    if (m_Server.FindRoom(frame.RoomUid) == null)
+                    {
+                        var room = new Room { MapNo = (int)row[3], Mode = (int)PvpRoomMode.Standard, MissionNo = frame.Facility, OwnerNo = guild.LeaderNo,
+                            Comment = string.Empty, Password = string.Empty, Name = (string)row[1] };
+                        m_Server.AddRoom(room);
+                        frame.RoomUid = room.Uid;
+                    }
+                    uid = frame.RoomUid;
+                    result = ServerApiResult.GAMEAPIRESULT_OK;
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " GUILD_ROOM_FACILITY_ENTRY " + section + ": " + result + " room " + uid);
+            Send(PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_ENTRY, so =>
+            {
+                so.WriteInt((int)result);
+                so.WriteLongLong(uid);
+                so.WriteInt(0);
+                for (int kind = 1; kind <= 4; kind++)
+                {
+                    so.WriteInt(uid != 0 ? 1 : 0);
+                }
+                for (int kind = 1; kind <= 4; kind++)
+                {
+                    so.WriteInt(0);                    // exp
+                    so.WriteInt(1);                    // level
+                }
+            });
         }
     }
 }

@@ -44,6 +44,7 @@ namespace GameServer
         public int Facility;                   // GuildRoomFacility id rented there (0: none)
         public long RentedUntil;               // unix time (s)
         public int Exp;
+        public long RoomUid;                   // the room of the facility's map its members enter (GUILD_ROOM_FACILITY_ENTRY)
     }
 
     public class Guild
