@@ -12,7 +12,7 @@ namespace Game.Tests.Jobs.GuildRoom
     {
         // in the guild room, the frame that holds the rented farm (魔法属座) leads there from the room's NPC (144): asked, the
         // server's room of the farm's map (field 25) is entered and the farm controller places the farm's field, fishing spot,
-        // mine and grove of GuildRoomFarmPlacement
+        // mine and grove of GuildRoomFarmPlacement; the farm's field (146) shows its one section, empty, and asks for a seed
         [Fact]
         public void RentedFarmIsEnteredFromTheGuildRoomNpc()
         {
@@ -33,10 +33,19 @@ namespace Game.Tests.Jobs.GuildRoom
                     && GuildWorld.Npc(146) != null, 30f), "the farm was not entered");
                 Assert.Equal(guild.Frames.Find(f => f.Section == 1).RoomUid, GuildRoomFarmController.instance.room_uid);
                 Assert.All(new[] { 147, 148, 149 }, npc => Assert.NotNull(GuildWorld.Npc(npc)));
+
+                GuildWorld.Talk(146);
+                GuildRoomField.MainBar[] frames = null;
+                Assert.True(FieldWorld.Run(() => (frames = Object.FindObjectsOfType<GuildRoomField.MainBar>()).Length == 1 && ConnectingDialogBase.Inst == null, 10f), "the field's sections were not shown");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.StringTable_0x1319), frames[0].transform.Find("NameLabel").GetComponent<UILabel>().text);
+                GameObject empty = GameObject.Find("MainWindow/EmptyWindow");
+                Assert.True(empty != null && empty.activeInHierarchy, "the empty section's seed choice is not shown");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.LABEL_SEED_SELECT), empty.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.NotEmpty(empty.transform.Find("MessageLabel").GetComponent<UILabel>().text);
             }
             finally
             {
-                GuildWorld.Close("UIClient", "YesNoWindow2");
+                GuildWorld.Close("UIClient", "YesNoWindow2", "MainWindow");
                 GuildWorld.Forget(guild);
                 GuildWorld.ReturnHome();
                 FieldWorld.Leave();
