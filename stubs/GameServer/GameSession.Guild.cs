@@ -60,6 +60,8 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_ENABLE_RENTAL: GuildRoomEnableRental(); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_RENTAL: GuildRoomRental(request); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_ENTRY: GuildRoomFacilityEntry(request); break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_PLANT_SEED: GuildRoomPlant(request); break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_SINGLE_GET: GuildRoomPlotGet(request); break;
                 case PacketType.PACKET_TYPE_MYROOM_GET_RAYOUT_INFO:
                     // MyRoomGetLayoutInfoResponsePacket: the furniture placed in the room (none is kept)
                     request.ReadInt();                 // the room's character
@@ -670,8 +672,8 @@ namespace GameServer
 
         // GuildRoomFacilityEntryRequestPacket (frame, fix): the facility rented in that frame of the own guild room has a room
         // on the facility's map (GuildRoomFacility field_no), made at the first entry, which the client enters with
-        // "mapchange <RoomMapBase + uid>"; GuildRoomFacilityEntryResponsePacket with the room, what grows there (nothing
-        // is planted here) and one section of each kind (field, fish, tree, mine) at level 1 without experience
+        // "mapchange <RoomMapBase + uid>"; GuildRoomFacilityEntryResponsePacket with the room, what grows there and one
+        // section of each kind (field, fish, tree, mine) at level 1 without experience
         void GuildRoomFacilityEntry(BinaryInputStream request)
         {
             int section = request.ReadInt();
@@ -679,6 +681,7 @@ namespace GameServer
             Guild guild = OwnGuild;
             ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
             long uid = 0;
+            GuildRoomPlot[] plots = new GuildRoomPlot[0];
             lock (Guilds.Lock)
             {
                 GuildRoomFrame frame = guild != null ? guild.Frames.Find(f => f.Section == section) : null;
@@ -693,6 +696,7 @@ namespace GameServer
                         frame.RoomUid = room.Uid;
                     }
                     uid = frame.RoomUid;
+                    plots = frame.Plots.ToArray();
                     result = ServerApiResult.GAMEAPIRESULT_OK;
                 }
             }
@@ -701,7 +705,11 @@ namespace GameServer
             {
                 so.WriteInt((int)result);
                 so.WriteLongLong(uid);
-                so.WriteInt(0);
+                so.WriteInt(plots.Length);
+                foreach (GuildRoomPlot p in plots)
+                {
+                    WritePlot(so, p);
+                }
                 for (int kind = 1; kind <= 4; kind++)
                 {
                     so.WriteInt(uid != 0 ? 1 : 0);
@@ -712,6 +720,71 @@ namespace GameServer
                     so.WriteInt(1);                    // level
                 }
             });
+        }
+
+        // GuildRoomFarmPlantSeedPacket (facility, kind, index, seed, its bag item): a seed of the served GuildRoomSeedItemTable of
+        // that kind, held in the bag, is planted in an empty section (index below the one section of each kind) of the own
+        // guild's rented facility and grows for its harvest time; the seed is used. GuildRoomFarmPlantSeedResponsePacket
+        void GuildRoomPlant(BinaryInputStream request)
+        {
+            int facility = request.ReadInt();
+            int kind = request.ReadInt();
+            int index = request.ReadInt();
+            int seed = request.ReadInt();
+            long uid = request.ReadLongLong();
+            Guild guild = OwnGuild;
+            JToken row = Array.Find(GuildTable("GuildRoomSeedItemTable"), r => (int)r[0] == seed && (int)r[1] == kind);
+            BagItem item = Character != null ? Character.FindItem(uid) : null;
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            lock (Guilds.Lock)
+            {
+                GuildRoomFrame frame = guild != null ? guild.Frames.Find(f => f.Facility == facility) : null;
+                if (frame != null && row != null && item != null && item.No == seed && index == 0
+                    && frame.Plots.Find(p => p.Kind == kind && p.Index == index) == null)
+                {
+                    string[] time = ((string)row[2]).Split(':');
+                    Character.Take(item, 1);
+                    frame.Plots.Add(new GuildRoomPlot { Kind = kind, Index = index, Seed = seed,
+                        Ready = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + int.Parse(time[0]) * 3600 + int.Parse(time[1]) * 60 });
+                    result = ServerApiResult.GAMEAPIRESULT_OK;
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " GUILD_ROOM_FARM_PLANT_SEED " + seed + " in " + facility + "/" + kind + "/" + index + ": " + result);
+            Send(PacketType.PACKET_TYPE_GUILD_ROOM_FARM_PLANT_SEED, so => so.WriteInt((int)result));
+        }
+
+        // GuildRoomFarmSingleGetRequestPacket (facility, kind, index): GuildRoomFarmSingleGetResponsePacket, what grows in that
+        // section of the own guild's facility (an empty section: seed 0), the kind's experience and level (0, 1)
+        void GuildRoomPlotGet(BinaryInputStream request)
+        {
+            int facility = request.ReadInt();
+            int kind = request.ReadInt();
+            int index = request.ReadInt();
+            Guild guild = OwnGuild;
+            GuildRoomPlot plot = null;
+            lock (Guilds.Lock)
+            {
+                GuildRoomFrame frame = guild != null ? guild.Frames.Find(f => f.Facility == facility) : null;
+                plot = frame != null ? frame.Plots.Find(p => p.Kind == kind && p.Index == index) : null;
+            }
+            Send(PacketType.PACKET_TYPE_GUILD_ROOM_FARM_SINGLE_GET, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                WritePlot(so, plot ?? new GuildRoomPlot { Kind = kind, Index = index });
+                so.WriteInt(0);
+                so.WriteInt(1);
+            });
+        }
+
+        // a section's GuildRoomFacilityInfo: kind, index, seed, bonus (none), harvest fixed (no), seconds left to grow
+        void WritePlot(BinaryOutputStream so, GuildRoomPlot p)
+        {
+            so.WriteInt(p.Kind);
+            so.WriteInt(p.Index);
+            so.WriteInt(p.Seed);
+            so.WriteInt(0);
+            so.WriteBool(false);
+            so.WriteInt((int)Math.Max(0, p.Ready - DateTimeOffset.UtcNow.ToUnixTimeSeconds()));
         }
     }
 }

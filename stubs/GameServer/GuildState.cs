@@ -45,6 +45,16 @@ namespace GameServer
         public long RentedUntil;               // unix time (s)
         public int Exp;
         public long RoomUid;                   // the room of the facility's map its members enter (GUILD_ROOM_FACILITY_ENTRY)
+        public readonly List<GuildRoomPlot> Plots = new List<GuildRoomPlot>();   // what grows in the facility's sections
+    }
+
+    // a seed planted in a section of a facility (GuildRoomFarmKind, its index): the seed's item and when it is grown
+    public class GuildRoomPlot
+    {
+        public int Kind;
+        public int Index;
+        public int Seed;
+        public long Ready;                     // unix time (s)
     }
 
     public class Guild

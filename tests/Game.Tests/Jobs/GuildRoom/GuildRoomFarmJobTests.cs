@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Object = UnityEngine.Object;
 using Game.Tests.Support;
 using GameServer;
@@ -12,7 +13,8 @@ namespace Game.Tests.Jobs.GuildRoom
     {
         // in the guild room, the frame that holds the rented farm (魔法属座) leads there from the room's NPC (144): asked, the
         // server's room of the farm's map (field 25) is entered and the farm controller places the farm's field, fishing spot,
-        // mine and grove of GuildRoomFarmPlacement; the farm's field (146) shows its one section, empty, and asks for a seed
+        // mine and grove of GuildRoomFarmPlacement; the farm's field (146) shows its one section, empty, and asks for a seed:
+        // the seed held is planted there (asked, told; the server keeps it growing and the seed is used)
         [Fact]
         public void RentedFarmIsEnteredFromTheGuildRoomNpc()
         {
@@ -23,6 +25,7 @@ namespace Game.Tests.Jobs.GuildRoom
             try
             {
                 GuildWorld.EnterGuildRoom();
+                BagItem seed = Items.ItemServer.Alice.Give(5200, 1);       // the farm's seed (GuildRoomSeedItemTable), bought elsewhere
                 GuildWorld.Talk(144);
                 global::GuildRoom.FacilityRentalFrameBar farm = null;
                 Assert.True(FieldWorld.Run(() => (farm = Array.Find(Object.FindObjectsOfType<global::GuildRoom.FacilityRentalFrameBar>(),
@@ -42,10 +45,26 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(empty != null && empty.activeInHierarchy, "the empty section's seed choice is not shown");
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.LABEL_SEED_SELECT), empty.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Assert.NotEmpty(empty.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+
+                Assert.True(FieldWorld.Run(() => Array.Exists(Object.FindObjectsOfType<GuildRoomField.SeedBar>(),
+                    b => b.transform.Find("NameLabel").GetComponent<UILabel>().text == "魔法の種 ×1") && ConnectingDialogBase.Inst == null, 10f), "the seed held was not listed");
+                Player.Click("MainWindow/EmptyWindow/PlantButton");
+                YesNoWindowWithMultiMessage ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoWindowWithMultiMessage>()) != null, 5f), "planting was not asked");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.FARM_SEED_CONFIRM_MESSAGE), "魔法の種"), ask.transform.Find("MessageLabel0").GetComponent<UILabel>().text);
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                OKWindowWithMultiMessage told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null, 10f), "planting was not told");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.FARM_SEED_RESULT_OK_MESSAGE), "魔法の種"), told.transform.Find("Message").GetComponent<UILabel>().text);
+                Assert.Equal(5200, guild.Frames.Find(f => f.Section == 1).Plots.Single().Seed);
+                Assert.Null(Items.ItemServer.Alice.FindItem(seed.Uid));
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (frames = Object.FindObjectsOfType<GuildRoomField.MainBar>()).Length == 1
+                    && frames[0].transform.Find("NameLabel").GetComponent<UILabel>().text == "魔法の種", 10f), "the section does not show the seed growing");
             }
             finally
             {
-                GuildWorld.Close("UIClient", "YesNoWindow2", "MainWindow");
+                GuildWorld.Close("UIClient", "YesNoWindow2", "MainWindow", "YesNoWindow", "OKWindow2");
                 GuildWorld.Forget(guild);
                 GuildWorld.ReturnHome();
                 FieldWorld.Leave();
