@@ -80,6 +80,59 @@ namespace GameServer
                         }
                     });
                     break;
+                case PacketType.PACKET_TYPE_MYROOM_GET_CREATE_INFO:
+                    // MyRoomGetCreateInfoResponsePacket: the workshop's slots; nothing is being made, the first slot is free
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteInt(0);                // slots in use
+                        so.WriteInt(1);                // free slots
+                        so.WriteInt(0);
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_MYROOM_GET_FRIEND:
+                    // MyRoomGetFriendResponsePacket: the friends the room lets in (this server keeps no friends)
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteInt(0);
+                    });
+                    break;
+                case PacketType.PACKET_TYPE_MYROOM_CHANGE_FRIEND_OPEN:
+                    // MyRoomChangeOpenStatusRequestPacket (open): whether others may enter the room while its owner is away
+                    bool open = request.ReadBool();
+                    if (Character != null)
+                    {
+                        Character.MyRoomFriendsMayEnter = open;
+                    }
+                    Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+                    break;
+                case PacketType.PACKET_TYPE_MYROOM_REGIST_CAPACITY:
+                    // MyRoomRegistCapacityRequestPacket (capacity): the room capacity the publish setting sends with it
+                    int capacity = request.ReadInt();
+                    if (Character != null)
+                    {
+                        Character.MyRoomCapacity = capacity;
+                    }
+                    Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+                    break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LEVEL_GET:
+                    // GuildRoomHouseLevelGetResponsePacket: the guild's house level (not raised here: the first)
+                    Send(type, so => so.WriteInt(1));
+                    break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_MATERIAL_INFO:
+                    // GuildRoomMaterialInfoResponsePacket: the stone and wood the guild gathered (none kept)
+                    Send(type, so => so.WriteInt(0));
+                    break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_START:
+                    // GuildRoomHouseLayoutStartRequestPacket (start?): the leader starts (or ends) editing the room's layout
+                    request.ReadBool();
+                    Send(type, so => so.WriteInt((int)(OwnGuild != null && OwnGuild.LeaderNo == Character.No ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
+                    break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_GARAGE_GET:
+                    // GuildRoomHouseGarageGetResponsePacket: the guild's stored furniture (none kept)
+                    Send(type, so => so.WriteInt(0));
+                    break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST: GuildMessageList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_POST: GuildMessagePost(request); break;
                 default: handled = false; break;

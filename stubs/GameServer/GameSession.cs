@@ -192,6 +192,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_REFIEF_MOVE_MAP: ReliefMoveMap(request); break;
                 case PacketType.PACKET_TYPE_PVP_MAKE_ROOM: PvpMakeRoom(request); break;
                 case PacketType.PACKET_TYPE_PVP_LIST_ROOM: PvpListRoom(request); break;
+                case PacketType.PACKET_TYPE_PVP_FORCE_START: PvpForceStart(request); break;
                 default:
                     if (HandleState(type, request)) break;
                     bool handled = false;
@@ -599,7 +600,7 @@ namespace GameServer
             so.WriteInt(c.JobExp);
             so.WriteInt(c.MaxWeight);
             so.WriteInt(WeightCarried(c));
-            so.WriteByte(0);                           // adventure points
+            so.WriteByte(c.Dp);                        // adventure points
             so.WriteInt(0);                            // adventure point heal time (s)
             for (int i = 0; i < 10; i++)
             {
@@ -694,16 +695,25 @@ namespace GameServer
             Send(PacketType.PACKET_SKILL_STATUS_INFO, so => so.WriteShort(0));
         }
 
-        // AchieveClearListRequest (own list?, character): AchieveClearListResponsePacket; no title cleared, none in progress
+        // AchieveClearListRequest (own list?, character): AchieveClearListResponsePacket; the first-pet title (Consts
+        // PetFirstGain.AchiveNo, 1012 without the row) cleared once the first pet was given, none in progress
         void AchieveClearList(BinaryInputStream request)
         {
             request.ReadBool();
             request.ReadInt();                         // target character
+            var firstPet = m_Server.Table("Consts").Find(r => (string)r["const_name"] == "PetFirstGain.AchiveNo");
+            int firstPetTitle = firstPet != null ? int.Parse((string)firstPet["value0"]) : 1012;
+            bool petGiven = Character != null && Character.FirstPet != 0;
             Send(PacketType.PACKET_TYPE_ACHIEVE_CLEAR_LIST, so =>
             {
                 so.WriteByte(0);                       // flags (none)
                 so.WriteByte(0);                       // flags (none)
-                so.WriteShort(0);                      // titles cleared
+                so.WriteShort(petGiven ? 1 : 0);       // titles cleared
+                if (petGiven)
+                {
+                    so.WriteInt(firstPetTitle);
+                    so.WriteBool(true);                // gained
+                }
                 so.WriteBool(false);                   // no titles in progress
             });
         }
@@ -966,14 +976,27 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_EV201509_GET_REWARD_ICON, so => so.WriteInt(0));
         }
 
-        // PartyInfoResponse: this server forms no parties, so the character is in none (no leader, no members)
+        // PartyInfoResponse: the character's party (GameSession.Field.cs: a leader and those who joined its recruitment), its
+        // leader and members; in none: no leader, no members
         void PartyInfo()
         {
+            Character leader = Character != null ? Character.PartyLeader : null;
+            GameSession[] members = leader != null ? Array.FindAll(m_Listener.InWorld(), s => s.Character.PartyLeader == leader) : new GameSession[0];
             Send(PacketType.PARTY_INFO, so =>
             {
-                so.WriteInt(0);                        // leader
+                so.WriteInt(leader != null ? leader.No : 0);   // leader
                 so.WriteInt(0);
-                so.WriteByte(0);                       // members
+                so.WriteByte(members.Length);          // members
+                foreach (GameSession m in members)
+                {
+                    so.WriteInt(m.Character.No);
+                    so.WriteByte(m.Seat & 0xFF);
+                    so.WriteStdString(m.Character.Name, false);
+                    so.WriteInt(m.Character.Job);
+                    so.WriteInt(m.Character.Level);
+                    so.WriteByte(m.Character.MaxHp > 0 ? m.Character.Hp * 100 / m.Character.MaxHp : 0);
+                    so.WriteByte(m.Character.MaxSp > 0 ? m.Character.Sp * 100 / m.Character.MaxSp : 0);
+                }
             });
         }
 
@@ -1084,10 +1107,23 @@ namespace GameServer
             });
         }
 
-        // PetListingResponse: a new character owns no pets
+        // PetListingResponse: the character's pets, the first pet given (PET_DRAW_SPQCIAL_EVENT) at level 1; a new character
+        // owns none
         void PetListing()
         {
-            Send(PacketType.PACKET_TYPE_PET_LISTING, so => so.WriteShort(0));
+            int pet = Character != null ? Character.FirstPet : 0;
+            Send(PacketType.PACKET_TYPE_PET_LISTING, so =>
+            {
+                so.WriteShort(pet != 0 ? 1 : 0);
+                if (pet == 0) return;
+                so.WriteLongLong(1);                   // pet uid
+                so.WriteInt(pet);
+                so.WriteBool(false);                   // locked
+                so.WriteShort(1);                      // level
+                so.WriteInt(0);                        // exp
+                so.WriteByte(0);                       // taking mode (kept in the box)
+                so.WriteInt(0);                        // taken by (nobody)
+            });
         }
 
         // GuildMailResponsePacket: the character is in no guild, so there is no guild mail
