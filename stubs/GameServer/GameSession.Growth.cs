@@ -10,7 +10,7 @@ namespace GameServer
     {
         partial void HandleGrowth(PacketType type, BinaryInputStream request, ref bool handled)
         {
-            if (Character == null) return;
+            if (handled || Character == null) return;
             handled = true;
             switch (type)
             {
