@@ -1,5 +1,7 @@
 using System.Linq;
+using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
+using GameServer;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -8,7 +10,8 @@ namespace Game.Tests.Jobs.TitleCharacter
 {
     // Character select: after a logout (the back key in the field, yes) the title's start lists the account's characters
     // (CHRLIST / CHRAVATAR2); its new-character bar leads to the creation, its delete button deletes the chosen character
-    // after three questions and the count (CHRDEL), and its login button logs in through the channel choice.
+    // after three questions and the count (CHRDEL), and its login button logs in through the channel choice; the
+    // restoration ticket from the bag brings the deleted character back.
     [Collection("Field")]
     public class CharacterSelectJobTests
     {
@@ -55,27 +58,63 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Player.Click(channels.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && PlayerController.inst != null, 30f), "Alice did not log in");
                 Assert.Equal("Alice", PlayerController.inst.fieldPlayer.playerName);
+
+                // the restoration ticket used from the bag offers Bob (DELETE_CHARACTER_LIST); yes brings him back
+                // (DELETE_CHARACTER_RESURRECTION), the ticket used up
+                BagItem[] held = ItemServer.Hold((5081, 1));
+                FieldWorld.Open(MainMenuExec.UIManagerKind.ITEM_BAG);
+                ItemBagWindow bag = null;
+                Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<ItemBagWindow>()) != null && bag.GetItemBagInfos().Length == 1 && !bag.IsUseClick, 10f));
+                Player.Click(bag.GetComponentsInChildren<ItemInfoBar>().First(b => b.gameObject.activeSelf && b.Bag.itemUniqueNo == held[0].Uid).gameObject);
+                ItemDetailWindow detail = Object.FindObjectOfType<ItemDetailWindow>();
+                Assert.True(FieldWorld.Run(() => !detail.IsUseClick, 5f));
+                Player.Click(detail.transform.Find("UseButton").gameObject);
+                YesNoWindow offer = null;
+                Assert.True(FieldWorld.Run(() => (offer = Object.FindObjectOfType<YesNoWindow>()) != null && offer.gameObject.activeSelf, 10f), "Bob was not offered");
+                Assert.Equal("Bob Lv1", offer.MessageLabel.text);
+                Player.Click(offer.transform.Find("YesButton").gameObject);
+                string told = string.Format(StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_UseItem_OK_Message), "Bob");
+                OkWindowExec result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<OkWindowExec>()) != null && result.transform.Find("MessageLabel").GetComponent<UILabel>().text == told, 10f), "the restoration was not told");
+                Assert.Contains(Account().Characters, c => c.Name == "Bob");
+                Assert.Empty(ItemServer.Alice.Bag);
+                Player.Click(result.transform.Find("Button").gameObject);
             }
             finally
             {
-                FieldWorld.Leave();
+                Account account = Account();
+                lock (account.Characters) account.Characters.RemoveAll(c => c.Name == "Bob");
+                ItemServer.Leave();
             }
         }
 
-        // the back key in the field and yes lead to the title, whose start lists the characters (bars, once all are made)
+        // the back key in the field asks whether to log out (pressed again while the field does not take it yet); yes leads
+        // to the title, whose start lists the characters (bars, once all are made)
         static CharacterSelectBar[] LogoutAndStart()
         {
             Assert.True(FieldWorld.Run(() => UIManager.mainMenuActive && GameSystem.inst.nowWindowManager == null, 30f));
-            Input.SetKey(KeyCode.Escape, true);
-            Player.RunFrames(1);
-            Input.SetKey(KeyCode.Escape, false);
-            Player.RunFrames(1);
+            GameObject question = null;
+            for (int i = 0; i < 5 && question == null; i++)
+            {
+                Input.SetKey(KeyCode.Escape, true);
+                Player.RunFrames(1);
+                Input.SetKey(KeyCode.Escape, false);
+                FieldWorld.Run(() => (question = GameObject.Find("YesNoWindow")) != null, 2f);
+            }
+            Assert.NotNull(question);
+            Assert.Equal(StringTable.GetStringTable(StringTable.TableData.LogoutConfirmMessage) + "\n" + StringTable.GetStringTable(StringTable.TableData.LogoutConfirmNote),
+                question.transform.Find("MessageLabel").GetComponent<UILabel>().text);
             Runner title = new Runner();
             title.clicks.Enqueue("YesNoWindow/Yes");
             title.clicks.Enqueue("GameStartButton");
             CharacterSelectBar[] found = null;
             Assert.True(title.Run(() => Window() != null && (found = Bars()).Length > 0 && UGUI.FadeView.instance.isIdle, 60f), "the list did not show");
             return found;
+        }
+
+        static Account Account()
+        {
+            return FieldWorld.Server.Accounts.FindSignedIn(AccountInfo.inst.unique_id, AccountInfo.inst.token);
         }
 
         static CharacterSelectWindow Window()
