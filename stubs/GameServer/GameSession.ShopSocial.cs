@@ -280,6 +280,12 @@ namespace GameServer
             {
                 return;
             }
+            if (chatType == (int)ChatType.SYSTEM && message.StartsWith("/map ", StringComparison.Ordinal))
+            {
+                // "/map <field> <x> <y> <z> <angle>": the tutorial's end sends the player to the lobby (TutorialManager.TutorialEnd)
+                MapChangeCommand("mapchange", message.Substring(5));
+                return;
+            }
             var hearers = new List<GameSession> { this };
             foreach (GameSession other in m_Listener.InField(speaker.FieldNo, this))
             {

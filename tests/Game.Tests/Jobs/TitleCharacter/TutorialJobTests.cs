@@ -79,6 +79,35 @@ namespace Game.Tests.Jobs.TitleCharacter
             }
         }
 
+        // the battle won (the monster's defeat saves TUTORIAL_END; this server calls up no monster): the next talk ends the
+        // tutorial with its message and the server takes the player to the lobby ("/map" of the system chat)
+        [Fact]
+        public void TheTutorialsEndSendsThePlayerToTheLobby()
+        {
+            FieldWorld.Enter();
+            string key = PlayerController.inst.fieldPlayer.playerNo + "TutorialProgress";
+            PlayerPrefs.SetInt(key, (int)TutorialManager.TutorialProgress.TUTORIAL_END);
+            try
+            {
+                FieldNpc.Talk(109);
+                Assert.True(FieldWorld.Run(() => TutorialManager.inst != null, 5f));
+                FieldNpc.Talk(109);
+                Assert.Equal(Text("チュートリアル終了"), Page());
+                ReadPages();
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == FieldSpecialInfo.SystemFieldLoby.fieldId && NetManager.inst.isLogin
+                    && !NetManager.inst.isLoginWorking, 30f), "the player was not taken to the lobby");
+            }
+            finally
+            {
+                if (NetManager.inst.channelFieldNo != 1)
+                {
+                    CommonApi.MapChange(1);
+                    FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f);
+                }
+                Forget(key);
+            }
+        }
+
         static string Text(string name)
         {
             return Text(GlobalResources.instance.tutorialTextData.find(name));
