@@ -79,6 +79,41 @@ namespace Game.Tests.Jobs.TitleCharacter
             }
         }
 
+        // beaten in the battle (the player's defeat saves BATTLE_RETRY; this server calls up no monster): the next talk offers
+        // the retry; "wait" answers with its message, "try again" calls up the monster again (PopMob) and the battle goes on
+        [Fact]
+        public void AfterADefeatTheNpcOffersTheBattleAgain()
+        {
+            FieldWorld.Enter();
+            string key = PlayerController.inst.fieldPlayer.playerNo + "TutorialProgress";
+            PlayerPrefs.SetInt(key, (int)TutorialManager.TutorialProgress.BATTLE_RETRY);
+            try
+            {
+                FieldNpc.Talk(109);
+                Assert.True(FieldWorld.Run(() => TutorialManager.inst != null, 5f));
+                FieldNpc.Talk(109);
+                Player.Click(Retry("WaitButton"));
+                Assert.Equal(Text("ちょっと待って"), Page());
+                ReadPages();
+
+                FieldNpc.Talk(109);
+                Player.Click(Retry("TryButton"));
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<TutorialBattleRetryManager>() == null, 10f), "the monster was not called up");
+                Assert.Equal(TutorialManager.TutorialProgress.BATTLE, TutorialManager.inst.m_Progress);
+            }
+            finally
+            {
+                Forget(key);
+            }
+        }
+
+        static GameObject Retry(string button)
+        {
+            GameObject found = null;
+            Assert.True(FieldWorld.Run(() => (found = GameObject.Find("TutorialBattleRetryWindow/" + button)) != null, 5f), "no retry offered");
+            return found;
+        }
+
         // the battle won (the monster's defeat saves TUTORIAL_END; this server calls up no monster): the next talk ends the
         // tutorial with its message and the server takes the player to the lobby ("/map" of the system chat)
         [Fact]
