@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the requests and commands of the guild, guild room and my room jobs (GameSession's hooks).
 using System;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -62,6 +63,9 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_ENTRY: GuildRoomFacilityEntry(request); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_PLANT_SEED: GuildRoomPlant(request); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_SINGLE_GET: GuildRoomPlotGet(request); break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_PLANT_HARVEST: GuildRoomHarvest(request); break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_PLANT_HARVEST_GAIN: GuildRoomHarvestGain(request); break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_HARVEST_CLEAR: GuildRoomHarvestClear(request); break;
                 case PacketType.PACKET_TYPE_MYROOM_GET_RAYOUT_INFO:
                     // MyRoomGetLayoutInfoResponsePacket: the furniture placed in the room (none is kept)
                     request.ReadInt();                 // the room's character
@@ -124,10 +128,7 @@ namespace GameServer
                     // GuildRoomHouseLevelGetResponsePacket: the guild's house level (not raised here: the first)
                     Send(type, so => so.WriteInt(1));
                     break;
-                case PacketType.PACKET_TYPE_GUILD_ROOM_MATERIAL_INFO:
-                    // GuildRoomMaterialInfoResponsePacket: the stone and wood the guild gathered (none kept)
-                    Send(type, so => so.WriteInt(0));
-                    break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_MATERIAL_INFO: GuildRoomMaterialInfo(); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_START:
                     // GuildRoomHouseLayoutStartRequestPacket (start?): the leader starts (or ends) editing the room's layout
                     request.ReadBool();
@@ -785,6 +786,171 @@ namespace GameServer
             so.WriteInt(0);
             so.WriteBool(false);
             so.WriteInt((int)Math.Max(0, p.Ready - DateTimeOffset.UtcNow.ToUnixTimeSeconds()));
+        }
+
+        // GuildRoomMaterialInfoRequestPacket: GuildRoomMaterialInfoResponsePacket, the materials the guild gathered (item, count)
+        void GuildRoomMaterialInfo()
+        {
+            Guild guild = OwnGuild;
+            int[][] materials;
+            lock (Guilds.Lock)
+            {
+                materials = guild != null ? guild.Materials.Select(m => new[] { m.Key, m.Value }).ToArray() : new int[0][];
+            }
+            Send(PacketType.PACKET_TYPE_GUILD_ROOM_MATERIAL_INFO, so =>
+            {
+                so.WriteInt(materials.Length);
+                foreach (int[] m in materials)
+                {
+                    so.WriteInt(m[0]);
+                    so.WriteInt(m[1]);
+                }
+            });
+        }
+
+        // the section of the own guild's facility (the frame it is rented in, its plot; a mine or grove never harvested stands
+        // grown as its row of the served GuildRoomSeedItemTable, the first of its kind); called under Guilds.Lock
+        GuildRoomPlot Plot(int facility, int kind, int index, out GuildRoomFrame frame)
+        {
+            Guild guild = OwnGuild;
+            frame = guild != null ? guild.Frames.Find(f => f.Facility == facility) : null;
+            if (frame == null || index != 0)
+            {
+                return null;
+            }
+            GuildRoomPlot plot = frame.Plots.Find(p => p.Kind == kind && p.Index == index);
+            JToken row = Array.Find(GuildTable("GuildRoomSeedItemTable"), r => (int)r[1] == kind);
+            if (plot == null && (kind == 3 || kind == 4) && row != null)
+            {
+                plot = new GuildRoomPlot { Kind = kind, Index = index, Seed = (int)row[0] };
+                frame.Plots.Add(plot);
+            }
+            return plot;
+        }
+
+        // the item number of a const of the served Consts table (StoneItemID, WoodItemID), 0 without its row
+        int ConstItem(string name)
+        {
+            JToken row = Array.Find(GuildTable("Consts"), r => (string)r[0] == name);
+            return row != null ? int.Parse((string)row[1]) : 0;
+        }
+
+        // GuildRoomFarmHarvestRequestPacket (facility, kind, index): a grown section yields (once, until it is cleared): a mine 10
+        // stone, a grove 10 wood (Consts StoneItemID / WoodItemID); a field or fishing spot yields nothing here (no lottery of
+        // the seeds is kept). GuildRoomFarmHarvestResponsePacket with what is there to take (harvest index, item, count)
+        void GuildRoomHarvest(BinaryInputStream request)
+        {
+            int facility = request.ReadInt();
+            int kind = request.ReadInt();
+            int index = request.ReadInt();
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            int[][] harvest = new int[0][];
+            lock (Guilds.Lock)
+            {
+                GuildRoomFrame frame;
+                GuildRoomPlot plot = Plot(facility, kind, index, out frame);
+                if (plot != null && plot.Ready <= DateTimeOffset.UtcNow.ToUnixTimeSeconds())
+                {
+                    if (plot.Harvest == null)
+                    {
+                        int item = kind == 4 ? ConstItem("StoneItemID") : kind == 3 ? ConstItem("WoodItemID") : 0;
+                        plot.Harvest = new System.Collections.Generic.List<int[]>();
+                        if (item != 0)
+                        {
+                            plot.Harvest.Add(new[] { 1, item, 10 });
+                        }
+                    }
+                    harvest = plot.Harvest.ToArray();
+                    result = ServerApiResult.GAMEAPIRESULT_OK;
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " GUILD_ROOM_FARM_PLANT_HARVEST " + facility + "/" + kind + "/" + index + ": " + result + ", " + harvest.Length + " yields");
+            Send(PacketType.PACKET_TYPE_GUILD_ROOM_FARM_PLANT_HARVEST, so =>
+            {
+                so.WriteInt((int)result);
+                so.WriteInt(harvest.Length);
+                foreach (int[] h in harvest)
+                {
+                    so.WriteInt(h[0]);
+                    so.WriteInt(h[1]);
+                    so.WriteInt(h[2]);
+                }
+                so.WriteInt(0);                        // bonus
+            });
+        }
+
+        // GuildRoomFarmHarvestGainRequestPacket (facility, kind, index, harvest index, take, into the bag, count): count of a
+        // yield is taken (stone and wood into the guild's materials, another item into the bag) or thrown away (not take);
+        // GuildRoomFarmHarvestGainResponsePacket
+        void GuildRoomHarvestGain(BinaryInputStream request)
+        {
+            int facility = request.ReadInt();
+            int kind = request.ReadInt();
+            int index = request.ReadInt();
+            int harvestIndex = request.ReadInt();
+            bool take = request.ReadBool();
+            request.ReadBool();                        // into the bag (else the warehouse: this server puts it into the bag)
+            int count = request.ReadInt();
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            lock (Guilds.Lock)
+            {
+                GuildRoomFrame frame;
+                GuildRoomPlot plot = Plot(facility, kind, index, out frame);
+                int[] got = plot != null && plot.Harvest != null ? plot.Harvest.Find(h => h[0] == harvestIndex) : null;
+                if (got != null && count > 0 && count <= got[2])
+                {
+                    if (take && (got[1] == ConstItem("StoneItemID") || got[1] == ConstItem("WoodItemID")))
+                    {
+                        int held;
+                        OwnGuild.Materials.TryGetValue(got[1], out held);
+                        OwnGuild.Materials[got[1]] = held + count;
+                    }
+                    else if (take)
+                    {
+                        Character.Give(got[1], count);
+                    }
+                    got[2] -= count;
+                    if (got[2] == 0)
+                    {
+                        plot.Harvest.Remove(got);
+                    }
+                    result = ServerApiResult.GAMEAPIRESULT_OK;
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " GUILD_ROOM_FARM_PLANT_HARVEST_GAIN " + facility + "/" + kind + "/" + index + " " + (take ? "take " : "throw ") + count + ": " + result);
+            Send(PacketType.PACKET_TYPE_GUILD_ROOM_FARM_PLANT_HARVEST_GAIN, so => so.WriteInt((int)result));
+        }
+
+        // GuildRoomFarmHarvestClearRequestPacket (facility, kind, index): the harvest of a section ends (what was not taken is
+        // lost): a mine or grove grows again for its row's harvest time, a field or fishing spot is empty;
+        // GuildRoomFarmHarvestClearResponsePacket
+        void GuildRoomHarvestClear(BinaryInputStream request)
+        {
+            int facility = request.ReadInt();
+            int kind = request.ReadInt();
+            int index = request.ReadInt();
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            lock (Guilds.Lock)
+            {
+                GuildRoomFrame frame;
+                GuildRoomPlot plot = Plot(facility, kind, index, out frame);
+                JToken row = plot != null ? Array.Find(GuildTable("GuildRoomSeedItemTable"), r => (int)r[0] == plot.Seed) : null;
+                if (plot != null && plot.Harvest != null)
+                {
+                    if (kind == 3 || kind == 4)
+                    {
+                        string[] time = row != null ? ((string)row[2]).Split(':') : new[] { "0", "0" };
+                        plot.Ready = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + int.Parse(time[0]) * 3600 + int.Parse(time[1]) * 60;
+                        plot.Harvest = null;
+                    }
+                    else
+                    {
+                        frame.Plots.Remove(plot);
+                    }
+                    result = ServerApiResult.GAMEAPIRESULT_OK;
+                }
+            }
+            Send(PacketType.PACKET_TYPE_GUILD_ROOM_FARM_HARVEST_CLEAR, so => so.WriteInt((int)result));
         }
     }
 }

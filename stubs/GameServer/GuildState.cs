@@ -55,6 +55,7 @@ namespace GameServer
         public int Index;
         public int Seed;
         public long Ready;                     // unix time (s)
+        public List<int[]> Harvest;            // what it yielded and was not taken yet: harvest index, item, count (null: not harvested)
     }
 
     public class Guild
@@ -73,6 +74,7 @@ namespace GameServer
         public readonly List<GuildRoomFrame> Frames = new List<GuildRoomFrame>();   // the guild room's opened sections
         public readonly List<int> Skills = new List<int>();                              // the skills learnt (GuildSkills rows)
         public readonly Dictionary<int, byte> Abilities = new Dictionary<int, byte>();   // a passive skill's kind -> its level
+        public readonly Dictionary<int, int> Materials = new Dictionary<int, int>();     // the guild room's materials: item -> count
 
         // recruiting: how many, the level range, the words, the policy (Amount 0: not recruiting)
         public byte RecruitAmount;

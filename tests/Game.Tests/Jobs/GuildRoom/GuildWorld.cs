@@ -62,6 +62,21 @@ namespace Game.Tests.Jobs.GuildRoom
             }
         }
 
+        // into the farm (field 25) as its job test does it: the guild rented it into its free frame for ten days, the guild
+        // room's NPC lists that frame, which leads there
+        public static void EnterFarm(Guild guild)
+        {
+            guild.Frames.Add(new GuildRoomFrame { Section = 1, Facility = 1, RentedUntil = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 10 * 86400 });
+            EnterGuildRoom();
+            Talk(144);
+            FieldWorld.Run(() => System.Array.Exists(Object.FindObjectsOfType<global::GuildRoom.FacilityRentalFrameBar>(),
+                b => b.transform.Find("FacilityBar/NameLabel").GetComponent<UILabel>().text == "魔法属座") && ConnectingDialogBase.Inst == null, 10f);
+            Player.Click(System.Array.Find(Object.FindObjectsOfType<global::GuildRoom.FacilityRentalFrameBar>(),
+                b => b.transform.Find("FacilityBar/NameLabel").GetComponent<UILabel>().text == "魔法属座").gameObject);
+            FieldWorld.Run(() => Player.Click("YesNoWindow2/Yes"), 5f);
+            FieldWorld.Run(() => NetManager.inst.channelFieldNo == 25 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && Npc(148) != null, 30f);
+        }
+
         // into the character's own room as its job test does it (the my-room door, then the own room)
         public static void EnterMyRoom()
         {
