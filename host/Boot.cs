@@ -11,6 +11,9 @@ namespace Host
 	/// </summary>
 	public static class Boot
 	{
+		[System.Runtime.InteropServices.DllImport("libc")]
+		static extern int setenv(string name, string value, int overwrite);
+
 		public static void Start(HostSettings settings)
 		{
 			// the code's fixed hosts (settings XML, sign-in) reach the local HTTP server as a proxy; nothing goes further
@@ -19,6 +22,10 @@ namespace Host
 			Environment.SetEnvironmentVariable("HTTPS_PROXY", proxy);
 			Environment.SetEnvironmentVariable("NO_PROXY", "127.0.0.1,localhost");
 			HttpClient.DefaultProxy = WebRequest.DefaultWebProxy = new WebProxy(proxy, true);
+			// their https (the SDK's account service) ends in that server's TLS: its authority is the one trusted (in the
+			// process's own environment, which the TLS library reads)
+			string authority = GameServer.HttpServer.AuthorityFile(settings.httpPort);
+			if (File.Exists(authority) && !OperatingSystem.IsWindows()) setenv("SSL_CERT_FILE", authority, 1);
 
 			Application.systemLanguage = settings.language;
 

@@ -3,7 +3,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 
@@ -77,6 +80,7 @@ namespace GameServer
         readonly Func<HttpRequestData, HttpResponseData> m_Handler;
         readonly Action<string> m_Log;
         readonly List<TcpClient> m_Clients = new List<TcpClient>();
+        readonly Dictionary<string, X509Certificate2> m_Certificates = new Dictionary<string, X509Certificate2>();
         Thread m_AcceptThread;
         volatile bool m_Running;
 
@@ -93,6 +97,7 @@ namespace GameServer
         {
             m_Listener.Start();
             Port = ((IPEndPoint)m_Listener.LocalEndpoint).Port;
+            File.WriteAllText(AuthorityFile(Port), s_Authority.ExportCertificatePem());
             m_Running = true;
             m_AcceptThread = new Thread(AcceptLoop);
             m_AcceptThread.IsBackground = true;
@@ -104,6 +109,7 @@ namespace GameServer
         {
             m_Running = false;
             m_Listener.Stop();
+            File.Delete(AuthorityFile(Port));
             lock (m_Clients)
             {
                 foreach (var client in m_Clients)
@@ -156,8 +162,16 @@ namespace GameServer
                         HttpResponseData response;
                         if (request.Method == "CONNECT")
                         {
-                            // no TLS here: https addresses are not served
-                            response = HttpResponseData.Text(501, "This stand-in does not tunnel TLS.\n");
+                            // https through the proxy: the tunnel ends here, in TLS for the host asked, and its requests are
+                            // answered as the others
+                            byte[] established = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
+                            stream.Write(established, 0, established.Length);
+                            stream.Flush();
+                            SslStream tls = new SslStream(stream);
+                            tls.AuthenticateAsServer(Certificate(request.Host.Substring(0, request.Host.LastIndexOf(':') < 0 ? request.Host.Length : request.Host.LastIndexOf(':'))));
+                            m_Log("[http] CONNECT " + request.Host + " -> TLS");
+                            stream = tls;
+                            continue;
                         }
                         else
                         {
@@ -201,6 +215,48 @@ namespace GameServer
             lock (m_Clients)
             {
                 m_Clients.Remove(client);
+            }
+        }
+
+        // the TLS of the tunnels: a certificate for each host, made by this process's own authority, whose certificate a
+        // client trusts (AuthorityFile: written when a server starts; the host points SSL_CERT_FILE at it)
+        static readonly ECDsa s_AuthorityKey = ECDsa.Create(ECCurve.NamedCurves.nistP256);
+        static readonly X509Certificate2 s_Authority = MakeAuthority();
+
+        public static string AuthorityFile(int port)
+        {
+            return System.IO.Path.Combine(System.IO.Path.GetTempPath(), "gameserver-" + port + "-authority.pem");
+        }
+
+        static X509Certificate2 MakeAuthority()
+        {
+            var request = new CertificateRequest("CN=GameServer local authority", s_AuthorityKey, HashAlgorithmName.SHA256);
+            request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+            request.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.KeyCertSign, true));
+            return request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
+        }
+
+        X509Certificate2 Certificate(string host)
+        {
+            lock (m_Certificates)
+            {
+                X509Certificate2 certificate;
+                if (!m_Certificates.TryGetValue(host, out certificate))
+                {
+                    ECDsa key = ECDsa.Create(ECCurve.NamedCurves.nistP256);
+                    var request = new CertificateRequest("CN=" + host, key, HashAlgorithmName.SHA256);
+                    var names = new SubjectAlternativeNameBuilder();
+                    names.AddDnsName(host);
+                    request.CertificateExtensions.Add(names.Build());
+                    request.CertificateExtensions.Add(new X509EnhancedKeyUsageExtension(new OidCollection { new Oid("1.3.6.1.5.5.7.3.1") }, false));
+                    byte[] serial = Guid.NewGuid().ToByteArray();
+                    using (X509Certificate2 made = request.Create(s_Authority, DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(300), serial))
+                    {
+                        certificate = X509CertificateLoader.LoadPkcs12(made.CopyWithPrivateKey(key).Export(X509ContentType.Pfx), null);
+                    }
+                    m_Certificates[host] = certificate;
+                }
+                return certificate;
             }
         }
 
