@@ -77,7 +77,13 @@ namespace UnityEngine
             Type t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || v is string || v is decimal) return v;
             if (v is Delegate) return Skip;
-            if (v is Events.UnityEventBase) return Activator.CreateInstance(t, true);
+            if (v is Events.UnityEventBase)
+            {
+                // a new event: the persistent calls copied, the runtime listeners not
+                object e = Activator.CreateInstance(t, true);
+                Copy(v, e, typeof(Events.UnityEventBase), map, depth + 1);
+                return e;
+            }
             if (depth > 10) return Skip;
             if (t.IsValueType)
             {

@@ -14,6 +14,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (Delegate d in Calls()) ((UnityAction)d)();
         }
     }
