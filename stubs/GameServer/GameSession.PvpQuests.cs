@@ -140,7 +140,10 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_WVW_GET_AREA_INFO:
                     // WvWGetAreaInfoResponse: the WvW fields and the force holding each; no force holds the field yet
                     Send(type, so => { so.WriteShort(1); so.WriteInt(WvWFieldNo); so.WriteInt(0); so.WriteInt(0); });
+                    ShowWvWObjects();
                     break;
+                case PacketType.PACKET_TYPE_WVW_OBJECT_MENU_INFO_GET: WvWObjectMenuInfo(); break;
+                case PacketType.PACKET_TYPE_WVW_CHARGE: WvWCharge(request); break;
                 case PacketType.PACKET_TYPE_WVW_GET_FORCE_INFO:
                     // WvWGetforceInfoResponse: the three forces (1 red, 2 blue, 3 green); no battle has scored here
                     Send(type, so =>
@@ -195,7 +198,33 @@ namespace GameServer
                     // RegisteredAddressVirtualCurrencyResponsePacket: the character has registered no address
                     Send(type, so => { so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteStdString("", true); });
                     break;
+                case PacketType.PACKET_TYPE_DEBUGCOMMAND: DebugCommand(request); break;
                 default: handled = false; break;
+            }
+        }
+
+        // DebugCommandRequestPacket (command, arguments): the developer's commands the client sends (CommonApi.CheatChangeMoney,
+        // CheatGetItem) change the character and are answered as a command of that name with the result: cheatMoney (money):
+        // the character's money becomes it; cheatItem (item, count): the items go into the bag, the count held is told.
+        // Others (summonghost: this server has no monsters) and bad arguments are refused.
+        void DebugCommand(BinaryInputStream request)
+        {
+            string command = request.ReadStdString(false);
+            string[] args = request.ReadStdString(true).Split(' ');
+            int first, second;
+            bool valid = int.TryParse(args[0], out first);
+            if (command == "cheatMoney" && valid && first >= 0)
+            {
+                Character.Money = first;
+                SendCommand(command, Character.Money.ToString());
+            }
+            else if (command == "cheatItem" && valid && args.Length > 1 && int.TryParse(args[1], out second) && second > 0 && ItemRows.Find(first) != null)
+            {
+                SendCommand(command, Character.Give(first, second).Count.ToString());
+            }
+            else
+            {
+                SendError(PacketType.PACKET_TYPE_DEBUGCOMMAND, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
             }
         }
 

@@ -14,6 +14,62 @@ namespace GameServer
             return InWvWWorld ? Array.FindAll(Array.ConvertAll(characters, c => c.WvWCopy), c => c != null) : characters;
         }
 
+        // the WvW world's field objects a player uses (WvWObjects.json rows of varName ObjectControl on the character's field)
+        // are shown as the WvW console NPC (NPC 100 + NPCType.WvWConsoleObject) with the command ShowWvWObj (object, NPC);
+        // told with the area information, which the client asks for once it stands in the field
+        void ShowWvWObjects()
+        {
+            if (!InWvWWorld || Character == null) return;
+            foreach (var row in m_Server.Table("WvWObjects"))
+            {
+                if ((string)row["varName"] == "ObjectControl" && (int)row["field_no"] == Character.FieldNo)
+                {
+                    SendCommand("ShowWvWObj", (int)row["id"] + " " + (100 + (int)NPCType.WvWConsoleObject));
+                }
+            }
+        }
+
+        // WvWObjectMenuInfoGetResponsePacket: the console's state; no force has scored or holds the field, its gauges are
+        // empty; the crystals of its charge menu were last taken at Character.WvWChargeTime
+        void WvWObjectMenuInfo()
+        {
+            Send(PacketType.PACKET_TYPE_WVW_OBJECT_MENU_INFO_GET, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteShort(3);
+                for (int f = 1; f <= 3; f++) { so.WriteInt(f); so.WriteInt(0); so.WriteInt(0); }
+                so.WriteLongLong(0);                                        // held since
+                so.WriteBool(false);                                        // dead
+                so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);             // max hp, hp, hp added
+                so.WriteInt(0); so.WriteInt(0);                             // def, mdef added
+                so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);             // summon stocks
+                so.WriteLongLong(Character.WvWChargeTime);                  // last charge (msec)
+            });
+        }
+
+        // WvWChargeRequest (object): WvWChargeResponsePacket; the console's charge menu (WvWControlObjectMenu.json, type
+        // CHARGE: value2 crystals, value3 minutes between charges) gives its crystals into the character's money once its
+        // interval has passed since the last charge
+        void WvWCharge(BinaryInputStream request)
+        {
+            int objectId = request.ReadInt();
+            var row = m_Server.Table("WvWControlObjectMenu").Find(r => (int)r["object_control_id"] == objectId
+                && (int)r["type"] == (int)WvWControlObjectMenuElement.CONTROL_MENU_TYPE.CHARGE);
+            long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            int crystals = 0;
+            if (row != null && now - Character.WvWChargeTime >= int.Parse((string)row["value3"]) * 60000L)
+            {
+                crystals = int.Parse((string)row["value2"]);
+                Character.Money += crystals;
+                Character.WvWChargeTime = now;
+            }
+            Send(PacketType.PACKET_TYPE_WVW_CHARGE, so =>
+            {
+                so.WriteInt((int)(crystals > 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE));
+                so.WriteInt(crystals);
+            });
+        }
+
         // the character itself, or its copy on the WvW world (null when it has none)
         Character OfWorld(Character character)
         {
@@ -25,6 +81,9 @@ namespace GameServer
     {
         // the character's copy on the WvW world (null: not copied); it plays there under the character's number
         public Character WvWCopy;
+
+        // when the WvW console's crystals were last charged (unix msec; 0: never)
+        public long WvWChargeTime;
 
         // a copy of the character as it is now (its number, looks and status) on the WvW world, at a place of a field there,
         // holding the items taken (of the character's bag) and the crystals bought as its money

@@ -1,3 +1,4 @@
+using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using Xunit;
 
@@ -16,20 +17,22 @@ namespace Game.Tests.Jobs.Debug
             Assert.True(FieldWorld.Run(() => version != null, 10f));
             Assert.Equal(GameSystemBase.serverVersion, version);
 
-            string command = null, args = null;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_DEBUGCOMMAND, PacketType.PACKET_TYPE_COMMAND, (rq, so) =>
+            // the server runs the developer's money command on the character and tells the money now, which the
+            // character's status then reports
+            try
             {
-                command = rq.ReadStdString(false);
-                args = rq.ReadStdString(true);
-                so.WriteStdString(command, false);
-                so.WriteStdString("1500 ok", true);
-            });
-            string[] answer = null;
-            GameCommandApi.CallDebugCommand(res => answer = res, "cheatMoney", 500, "gold");
-            Assert.True(FieldWorld.Run(() => answer != null, 10f));
-            Assert.Equal("cheatMoney", command);
-            Assert.Equal("500 gold", args);
-            Assert.Equal(new[] { "1500", "ok" }, answer);
+                string[] answer = null;
+                GameCommandApi.CallDebugCommand(res => answer = res, "cheatMoney", 1500);
+                Assert.True(FieldWorld.Run(() => answer != null, 10f));
+                Assert.Equal(new[] { "1500" }, answer);
+                int money = -1;
+                NetManager.inst.ExchangePacket((ChrStatResponsePacket res) => money = res.inHaveMoney, new ChrStatRequestPacket());
+                Assert.True(FieldWorld.Run(() => money == 1500, 10f));
+            }
+            finally
+            {
+                ItemServer.Alice.Money = 0;   // a new character's money again
+            }
         }
     }
 }

@@ -434,6 +434,7 @@ public partial class NetManager : MonoBehaviour
 				npcEle.directionY = wvwObject.rot;
 				CommonUtilBase.StartCoroutine( SceneManager.npcManager.AddNPCTaskSiegeObj( (npc)=>{
 					npc.transform.position = wvwObject.pos;
+					npc.siegeObjectID = id;
 				}, npcEle, id ) );
 			}
 			break;

@@ -1,0 +1,56 @@
+using System.Linq;
+using Game.Tests.Jobs.FieldBattle;
+using Game.Tests.Jobs.Items;
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.PvpWvw
+{
+    [Collection("Field")]
+    public class WvWObjectsJobTests
+    {
+        // on the WvW field the server shows its console (WvWObjects row 1) as the console NPC; talked to, it lists the
+        // object's menus (WvWControlObjectMenu); the charge takes the console's crystals (100) into the character's, once
+        [Fact]
+        public void ConsoleChargeGivesTheConsolesCrystals()
+        {
+            FieldWorld.Enter();
+            WvWConsole.MainWindow2 window = null;
+            try
+            {
+                WvWWorld.Enter();
+                int crystals = ItemServer.Alice.WvWCopy.Money;
+                FieldNpc.Talk(132);
+                FieldNpc.ReadToTheEnd();
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<WvWConsole.MainWindow2>()) != null
+                    && Label(window, "BarNameLabel") == "クリスタル充填", 10f));
+                Assert.Equal(crystals + "C", Label(window, "HaveCristalNumLabel"));
+                Player.Click(window.transform.Find("OKButton").gameObject);
+                string told = string.Format(StringTable.GetStringTable(StringTable.TableData.WVW_OBJECTCONSOLEWINDOW_MSG_03), "クリスタル充填", "100C");
+                UGUI.OkDialog dialog = null;
+                Assert.True(FieldWorld.Run(() => (dialog = Object.FindObjectOfType<UGUI.OkDialog>()) != null
+                    && dialog.GetComponentsInChildren<UnityEngine.UI.Text>(true).Any(t => t.text == told), 10f));
+                Assert.Equal(crystals + 100, ItemServer.Alice.WvWCopy.Money);
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(dialog.transform.Find("_button").gameObject);
+                // the menu is read again: the crystals held now, the charge closed until its interval has passed
+                BoxCollider ok = window.transform.Find("OKButton").GetComponent<BoxCollider>();
+                Assert.True(FieldWorld.Run(() => Label(window, "HaveCristalNumLabel") == (crystals + 100) + "C" && !ok.enabled, 10f));
+                Player.Click(window.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
+            }
+            finally
+            {
+                if (window != null) Object.Destroy(window.gameObject);
+                WvWWorld.Leave();
+                FieldWorld.Leave();
+            }
+        }
+
+        static string Label(Component window, string path)
+        {
+            return window.transform.Find(path).GetComponent<UILabel>().text;
+        }
+    }
+}
