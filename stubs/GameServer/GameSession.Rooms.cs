@@ -58,6 +58,11 @@ namespace GameServer
                 var raid = m_Server.Table("UserRaids").Find(r => (int)r["raid_id"] == room.MissionNo);
                 room.MapNo = raid != null ? (int)raid["field_no"] : 0;
             }
+            if (room.MapNo == 0 && room.Mode == (int)PvpRoomMode.Defense)
+            {
+                var mission = m_Server.Table("Defense").Find(r => (int)r["id"] == room.MissionNo);
+                room.MapNo = mission != null ? (int)mission["field_no"] : 0;
+            }
             if (Character == null || FieldRow(room.MapNo) == null)
             {
                 m_Server.Log("[game] " + m_Name + " room of mode " + room.Mode + " refused: no field " + room.MapNo + " in Fields.json");

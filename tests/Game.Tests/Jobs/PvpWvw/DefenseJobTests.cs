@@ -46,5 +46,50 @@ namespace Game.Tests.Jobs.PvpWvw
                 FieldWorld.Leave();
             }
         }
+
+        // the defense NPC's room creation offers the missions of its shop (Defense.json); the one chosen, its settings are
+        // confirmed with the room's summary (3 more members), the server makes the room of that mission and takes the player
+        // into it: the defense room runs, with the HUD's exit button
+        [Fact]
+        public void DefenseNpcMakesARoomOfItsMission()
+        {
+            FieldWorld.Enter();
+            DefenseAcceptanceMode mode = null;
+            try
+            {
+                NpcTalk.To(171);
+                DefenseTopWindow top = null;
+                Assert.True(FieldWorld.Run(() => (top = Object.FindObjectOfType<DefenseTopWindow>()) != null, 10f));
+                mode = Object.FindObjectOfType<DefenseAcceptanceMode>();
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(top.transform.Find("_createButton").gameObject);
+                DefenseCreateWindow create = null;
+                Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<DefenseCreateWindow>()) != null && create.gameObject.activeSelf, 10f));
+                DefenseKindBar bar = Assert.Single(create.GetComponentsInChildren<DefenseKindBar>());
+                Assert.Equal("砦の防衛", bar.transform.Find("_nameLabel").GetComponent<UILabel>().text);
+                Player.Click(create.transform.Find("_createButton").gameObject);
+                DefenseCreateDetailWindow detail = null;
+                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<DefenseCreateDetailWindow>()) != null && detail.gameObject.activeSelf, 10f));
+                Assert.Equal("砦の防衛", detail.transform.Find("_leftTitleLabel").GetComponent<UILabel>().text);
+                Player.Click(detail.transform.Find("_createButton").gameObject);
+                YesNoExec confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<YesNoExec>()) != null, 10f));
+                Assert.Contains("募集人数 3人", confirm.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(confirm.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => DefenseController.instance != null && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && UIManager.MainUIVisible, 30f), "the room was not entered");
+                Assert.True(FieldWorld.Run(() => UIManager.existExitButton, 10f));
+            }
+            finally
+            {
+                if (mode != null) Object.Destroy(mode.gameObject);
+                if (DefenseController.instance != null)
+                {
+                    CommonApi.MapChange(1);
+                    FieldWorld.Run(() => DefenseController.instance == null && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f);
+                }
+                FieldWorld.Leave();
+            }
+        }
     }
 }

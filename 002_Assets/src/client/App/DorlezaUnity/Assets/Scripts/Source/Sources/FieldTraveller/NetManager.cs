@@ -571,6 +571,7 @@ public partial class NetManager : MonoBehaviour {
                             case PvpRoomMode.RewardDrill:
                                 yield return PvController.CreatePvController (roomDetailInfo.Value);
                                 break;
+							case PvpRoomMode.Defense:
 							case PvpRoomMode.TecDefense:
                                 DefenseController.Create(roomDetailInfo.Value);
 								break;
