@@ -84,6 +84,11 @@ namespace GameServer
                 var dungeon = m_Server.Table("EvolutionDungeon").Find(r => (int)r["dungeon_id"] == room.MissionNo);
                 dp = dungeon != null ? (int)dungeon["use_dp"] : 0;
             }
+            if (room.MapNo == 0 && room.Mode == (int)PvpRoomMode.Defense)
+            {
+                var mission = m_Server.Table("Defense").Find(r => (int)r["id"] == room.MissionNo);
+                room.MapNo = mission != null ? (int)mission["field_no"] : 0;
+            }
             if (Character == null || FieldRow(room.MapNo) == null || Character.Dp < dp)
             {
                 m_Server.Log("[game] " + m_Name + " room of mode " + room.Mode + " refused: no field " + room.MapNo + " in Fields.json");
