@@ -1,4 +1,3 @@
-using System;
 using Game.Tests.Support;
 using UnityEngine;
 
@@ -7,23 +6,12 @@ namespace Game.Tests.Jobs.FieldBattle
     // the skill palette of the HUD, filled as the login fills it
     static class FieldPalette
     {
-        // the palette fills once the bag is listed (INVENTRYLIST_BY_PAGE, one empty page); the server stand-in does not
-        // answer that request at the login, so the page the login still waits for comes with the player's next step
+        // the palette fills once the bag is listed (INVENTRYLIST_BY_PAGE, answered by the server stand-in); a step of the
+        // player's lets the login's waits run on
         public static bool Fill()
         {
-            Action<BinaryInputStream, BinaryOutputStream> emptyBag = (rq, so) =>
-            {
-                so.WriteShort(0);                      // version
-                so.WriteInt(100);                      // frames
-                so.WriteInt(0);                        // items in all
-                so.WriteInt(0);                        // this page
-                so.WriteInt(1);                        // pages
-                so.WriteInt(0);                        // items on this page
-            };
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, emptyBag);
             UGUI.SkillTouchButtonController[] buttons = ShortCutManager.m_inst.shortcutControllers;
             if (buttons[3].kind == ShortcutKind.Attack) return true;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MOVE_DETAIL, PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, emptyBag);
             try
             {
                 Input.SetAxis("Vertical", 1f);
@@ -32,7 +20,6 @@ namespace Game.Tests.Jobs.FieldBattle
             finally
             {
                 Input.SetAxis("Vertical", 0f);
-                FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MOVE_DETAIL, PacketType.PACKET_TYPE_PING, (rq, so) => { });
                 FieldWorld.Run(() => false, 0.5f);
             }
         }

@@ -8,28 +8,29 @@ namespace Game.Tests.Jobs.FieldBattle
     [Collection("Field")]
     public class RescueJobTests
     {
-        // Bob (another player) asks for rescue from his quest maps of quest 1001 (on the eastern meadow) and of quest 1002;
+        // Kai (another player) asks for rescue from his quest maps of quest 1001 (on the eastern meadow) and of quest 1002;
         // the player has taken quest 1001 only, so the rescue board of field 1 (NPC 6) lists that request alone; its bar
-        // asks (Bob's name and the quest's), and "yes" takes the player into Bob's quest map, where the quest map's controller runs with the HUD back
+        // asks (Kai's name and the quest's), and "yes" takes the player into Kai's quest map, where the quest map's controller
+        // runs with the HUD back
         [Fact]
         public void RescueBoardTakesThePlayerIntoTheQuestMapAskingForRescue()
         {
             FieldWorld.Enter();
             GameServer.Character alice = FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo);
             GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_rescue"));
-            int bobNo;
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Bob", Level = 5 }, 4, out bobNo);
-            GameServer.Character bob = FieldWorld.Server.Accounts.FindCharacter(bobNo);
+            int kaiNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Kai", Level = 5 }, 4, out kaiNo);
+            GameServer.Character kai = FieldWorld.Server.Accounts.FindCharacter(kaiNo);
             GameServer.Room[] rooms = new[] { 1001, 1002 }.Select(quest => new GameServer.Room
             {
                 MapNo = 2, MaxJoin = 4, DurationSec = 1800, Comment = "", Password = "", Name = "", Mode = (int)PvpRoomMode.MapQuest,
-                MissionNo = quest, OwnerNo = bobNo, Relief = true,
+                MissionNo = quest, OwnerNo = kaiNo, Relief = true,
             }).ToArray();
             try
             {
                 foreach (GameServer.Room room in rooms)
                 {
-                    room.Members.Add(bob);
+                    room.Members.Add(kai);
                     FieldWorld.Server.AddRoom(room);
                 }
                 alice.AcceptedQuests.Add(1001);
@@ -48,7 +49,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Player.Click(bar.gameObject);
                 YesNoWindowWithButton ask = null;
                 Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoWindowWithButton>()) != null, 5f), "the rescue was not asked");
-                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.SosRescueBoardConfirmSecondLabel), "Bob", "スライム退治"),
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.SosRescueBoardConfirmSecondLabel), "Kai", "スライム退治"),
                     ask.Msg.text);
                 Player.Click(ask.transform.Find("YesButton").gameObject);
 
