@@ -7,8 +7,8 @@ namespace Game.Tests.Jobs.FieldBattle
     // the skill palette of the HUD, filled as the login fills it
     static class FieldPalette
     {
-        // the palette fills once the bag is listed (INVENTRYLIST_BY_PAGE, one empty page); the server stand-in does not
-        // answer that request at the login, so the page the login still waits for comes with the player's next step
+        // the palette fills once the bag is listed (INVENTRYLIST_BY_PAGE, one empty page); when the login's page has not come,
+        // the page it still waits for comes with the player's next step (later bag lists stay the server's, of the real bag)
         public static bool Fill()
         {
             Action<BinaryInputStream, BinaryOutputStream> emptyBag = (rq, so) =>
@@ -20,7 +20,6 @@ namespace Game.Tests.Jobs.FieldBattle
                 so.WriteInt(1);                        // pages
                 so.WriteInt(0);                        // items on this page
             };
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, emptyBag);
             UGUI.SkillTouchButtonController[] buttons = ShortCutManager.m_inst.shortcutControllers;
             if (buttons[3].kind == ShortcutKind.Attack) return true;
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MOVE_DETAIL, PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE, emptyBag);
