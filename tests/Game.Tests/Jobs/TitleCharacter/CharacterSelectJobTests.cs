@@ -27,16 +27,16 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.Equal(CharacterSelectWindow.ChrSelectBarType.NewCreate, bars[1].BarType);
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.CHR_SELECT_NEW_CREATE_BAR_NAME), Info(bars[1]));
 
-                // the new-character bar: the creation of Bob leads back to the list
+                // the new-character bar: the creation of Carol leads back to the list
                 Player.Click(bars[1].gameObject);
-                Runner create = new Runner { characterName = "Bob" };
+                Runner create = new Runner { characterName = "Carol" };
                 create.clicks.Enqueue("CompleteButton");
                 create.clicks.Enqueue("OKButton");
                 create.clicks.Enqueue("YesButton");
-                Assert.True(create.Run(() => Window() != null && (bars = Bars()).Length > 0 && Name(bars[1]) == "Bob" && UGUI.FadeView.instance.isIdle, 60f), "Bob was not listed");
+                Assert.True(create.Run(() => Window() != null && (bars = Bars()).Length > 0 && Name(bars[1]) == "Carol" && UGUI.FadeView.instance.isIdle, 60f), "Carol was not listed");
                 Assert.Equal("Alice", Name(bars[0]));
 
-                // Bob chosen and deleted: the list keeps Alice
+                // Carol chosen and deleted: the list keeps Alice
                 Player.Click(bars[1].gameObject);
                 Player.RunFrames(1);
                 Player.Click(Window().transform.Find("DeleteButton").gameObject);
@@ -45,7 +45,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Yes();
                 GameObject ok = null;
                 Assert.True(FieldWorld.Run(() => (ok = GameObject.Find("OKWindow")) != null, 10f));
-                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.CHR_SELECT_DELETE_AFTER_CONFERM), "Bob"),
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.CHR_SELECT_DELETE_AFTER_CONFERM), "Carol"),
                     ok.transform.Find("Message").GetComponent<UILabel>().text);
                 Player.Click(ok.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (bars = Bars()).Length > 0 && Name(bars[1]) == "", 10f));
@@ -59,7 +59,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && PlayerController.inst != null, 30f), "Alice did not log in");
                 Assert.Equal("Alice", PlayerController.inst.fieldPlayer.playerName);
 
-                // the restoration ticket used from the bag offers Bob (DELETE_CHARACTER_LIST); yes brings him back
+                // the restoration ticket used from the bag offers Carol (DELETE_CHARACTER_LIST); yes brings her back
                 // (DELETE_CHARACTER_RESURRECTION), the ticket used up
                 BagItem[] held = ItemServer.Hold((5081, 1));
                 FieldWorld.Open(MainMenuExec.UIManagerKind.ITEM_BAG);
@@ -70,20 +70,20 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.True(FieldWorld.Run(() => !detail.IsUseClick, 5f));
                 Player.Click(detail.transform.Find("UseButton").gameObject);
                 YesNoWindow offer = null;
-                Assert.True(FieldWorld.Run(() => (offer = Object.FindObjectOfType<YesNoWindow>()) != null && offer.gameObject.activeSelf, 10f), "Bob was not offered");
-                Assert.Equal("Bob Lv1", offer.MessageLabel.text);
+                Assert.True(FieldWorld.Run(() => (offer = Object.FindObjectOfType<YesNoWindow>()) != null && offer.gameObject.activeSelf, 10f), "Carol was not offered");
+                Assert.Equal("Carol Lv1", offer.MessageLabel.text);
                 Player.Click(offer.transform.Find("YesButton").gameObject);
-                string told = string.Format(StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_UseItem_OK_Message), "Bob");
+                string told = string.Format(StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_UseItem_OK_Message), "Carol");
                 OkWindowExec result = null;
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<OkWindowExec>()) != null && result.transform.Find("MessageLabel").GetComponent<UILabel>().text == told, 10f), "the restoration was not told");
-                Assert.Contains(Account().Characters, c => c.Name == "Bob");
+                Assert.Contains(Account().Characters, c => c.Name == "Carol");
                 Assert.Empty(ItemServer.Alice.Bag);
                 Player.Click(result.transform.Find("Button").gameObject);
             }
             finally
             {
                 Account account = Account();
-                lock (account.Characters) account.Characters.RemoveAll(c => c.Name == "Bob");
+                lock (account.Characters) account.Characters.RemoveAll(c => c.Name == "Carol");
                 ItemServer.Leave();
             }
         }
