@@ -25,7 +25,9 @@ namespace Game.Tests.Jobs.GuildRoom
             try
             {
                 GuildWorld.EnterGuildRoom();
-                BagItem seed = Items.ItemServer.Alice.Give(5200, 1);       // the farm's seed (GuildRoomSeedItemTable), bought elsewhere
+                FieldWorld.Server.ClearAnswers();      // an answer an earlier test left (an empty bag) would hide the seed
+                Character alice = FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo);
+                BagItem seed = alice.Give(5200, 1);    // the farm's seed (GuildRoomSeedItemTable), sold nowhere yet
                 GuildWorld.Talk(144);
                 global::GuildRoom.FacilityRentalFrameBar farm = null;
                 Assert.True(FieldWorld.Run(() => (farm = Array.Find(Object.FindObjectsOfType<global::GuildRoom.FacilityRentalFrameBar>(),
@@ -57,7 +59,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null, 10f), "planting was not told");
                 Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.FARM_SEED_RESULT_OK_MESSAGE), "魔法の種"), told.transform.Find("Message").GetComponent<UILabel>().text);
                 Assert.Equal(5200, guild.Frames.Find(f => f.Section == 1).Plots.Single().Seed);
-                Assert.Null(Items.ItemServer.Alice.FindItem(seed.Uid));
+                Assert.Null(alice.FindItem(seed.Uid));
                 Player.Click(told.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (frames = Object.FindObjectsOfType<GuildRoomField.MainBar>()).Length == 1
                     && frames[0].transform.Find("NameLabel").GetComponent<UILabel>().text == "魔法の種", 10f), "the section does not show the seed growing");
