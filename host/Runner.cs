@@ -36,6 +36,9 @@ namespace Host
 		// press the immediate-mode GUI button of that label (a debug page's)
 		public class GuiClick { public string text; }
 
+		// press the key (held for one frame) once the screen has taken input for a moment
+		public class Key { public KeyCode key; public bool down; }
+
 		static MonoBehaviour debugPage;
 
 		// sign in through the platform SDK's "random" entry (a new account); the code shows that entry only in the Windows
@@ -138,14 +141,14 @@ namespace Host
 				CommonApi.CreateDebugMenu();
 				debugPage = (MonoBehaviour)new GameObject(page).AddComponent(typeof(CommonApi).Assembly.GetType(page));
 			}
-			if (clicks.Count > 0 && !(clicks.Peek() is DebugPage || clicks.Peek() is GuiClick) && (clicks.Peek() is Talk ? Talking(((Talk)clicks.Peek()).npcNo) : clicks.Peek() is Walk ? Walking((Walk)clicks.Peek()) : Hit(clicks.Peek()))) clicks.Dequeue();
+			if (clicks.Count > 0 && !(clicks.Peek() is DebugPage || clicks.Peek() is GuiClick) && (clicks.Peek() is Talk ? Talking(((Talk)clicks.Peek()).npcNo) : clicks.Peek() is Walk ? Walking((Walk)clicks.Peek()) : clicks.Peek() is Key ? Pressing((Key)clicks.Peek()) : Hit(clicks.Peek()))) clicks.Dequeue();
 		}
 
 		// as a user would, click (or type into) the object once it has been there to hit for a moment
 		bool Hit(object step)
 		{
 			Typing typing = step as Typing;
-			GameObject go = GameObject.Find(typing != null ? typing.name : (string)step);
+			GameObject go = Find(typing != null ? typing.name : (string)step);
 			hittableFrames = CanBeHit(go) ? hittableFrames + 1 : 0;
 			if (hittableFrames < 15) return false;
 			hittableFrames = 0;
@@ -160,6 +163,24 @@ namespace Host
 			foreach (InputField field in go.GetComponents<InputField>()) field.text = typing.text;
 			foreach (UIInput input in go.GetComponents<UIInput>()) input.text = typing.text;
 			return true;
+		}
+
+		// the active object of that name or path (GameObject.Find's rules); "NAME[N]": the Nth of them (from 1, in the order
+		// they were made), e.g. the second bar of a list
+		static GameObject Find(string name)
+		{
+			int open = name.EndsWith("]") ? name.LastIndexOf('[') : -1;
+			if (open < 0) return GameObject.Find(name);
+			string[] parts = name.Substring(0, open).Trim('/').Split('/');
+			int n = int.Parse(name.Substring(open + 1, name.Length - open - 2));
+			foreach (Transform found in UnityEngine.Object.FindObjectsOfType<Transform>())
+			{
+				Transform t = found;
+				int i = parts.Length - 1;
+				while (i >= 0 && t != null && t.name == parts[i]) { t = t.parent; i--; }
+				if (i < 0 && --n == 0) return found.gameObject;
+			}
+			return null;
 		}
 
 		// as the player does: a step first (it ends the weapon's sheathing that an idle spell starts, which takes the talk key
@@ -192,6 +213,22 @@ namespace Host
 			}
 			talkPhase++;
 			talkTime = Time.time;
+			return false;
+		}
+
+		bool Pressing(Key key)
+		{
+			if (key.down)
+			{
+				Input.SetKey(key.key, false);
+				return true;
+			}
+			hittableFrames = TakesInput() ? hittableFrames + 1 : 0;
+			if (hittableFrames < 15) return false;
+			hittableFrames = 0;
+			Log("press " + key.key);
+			Input.SetKey(key.key, true);
+			key.down = true;
 			return false;
 		}
 

@@ -1,4 +1,6 @@
+using System.Linq;
 using Game.Tests.Jobs.FieldBattle;
+using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -38,6 +40,105 @@ namespace Game.Tests.Jobs.TitleCharacter
             }
             finally
             {
+                Forget(key);
+            }
+        }
+
+        // a player past the control tutorial chooses the battle: the NPC hands out five potions (TUTORIAL_SPECIAL GetItem,
+        // into the server's bag), asks whether to start and on yes calls up the monster (PopMob)
+        [Fact]
+        public void AfterTheControlsTheBattleStartsWithThePotionsGiven()
+        {
+            FieldWorld.Enter();
+            string key = PlayerController.inst.fieldPlayer.playerNo + "TutorialProgress";
+            PlayerPrefs.SetInt(key, (int)TutorialManager.TutorialProgress.CONTROL_RE_TUTORIAL);
+            try
+            {
+                FieldNpc.Talk(109);
+                Assert.True(FieldWorld.Run(() => TutorialManager.inst != null, 5f));
+                FieldNpc.Talk(109);
+                GameObject next = null;
+                Assert.True(FieldWorld.Run(() => (next = GameObject.Find("TutorialSelectWindow/NextButton")) != null, 5f), "no choice of steps");
+                Player.Click(next);
+                Assert.Equal(Text("戦闘前"), Page());
+                Assert.Equal(TutorialManager.TutorialProgress.BATTLE_TUTORIAL, TutorialManager.inst.m_Progress);
+                Player.Click(TutorialPagedMessageWindow.inst.gameObject);
+
+                GameObject yes = null;
+                Assert.True(FieldWorld.Run(() => (yes = GameObject.Find("YesNoWindow/YesButton")) != null, 10f), "no battle question");
+                Assert.Equal(5, ItemServer.Alice.Bag.Where(b => b.No == 1010001).Sum(b => b.Count));
+                Player.Click(yes);
+                Assert.Equal(Text("戦闘はい"), Page());
+                Assert.True(FieldWorld.Run(() => TutorialManager.inst.m_Progress == TutorialManager.TutorialProgress.BATTLE, 10f));
+                ReadPages();
+            }
+            finally
+            {
+                lock (ItemServer.Alice.Bag) ItemServer.Alice.Bag.RemoveAll(b => b.No == 1010001);
+                Forget(key);
+            }
+        }
+
+        // beaten in the battle (the player's defeat saves BATTLE_RETRY; this server calls up no monster): the next talk offers
+        // the retry; "wait" answers with its message, "try again" calls up the monster again (PopMob) and the battle goes on
+        [Fact]
+        public void AfterADefeatTheNpcOffersTheBattleAgain()
+        {
+            FieldWorld.Enter();
+            string key = PlayerController.inst.fieldPlayer.playerNo + "TutorialProgress";
+            PlayerPrefs.SetInt(key, (int)TutorialManager.TutorialProgress.BATTLE_RETRY);
+            try
+            {
+                FieldNpc.Talk(109);
+                Assert.True(FieldWorld.Run(() => TutorialManager.inst != null, 5f));
+                FieldNpc.Talk(109);
+                Player.Click(Retry("WaitButton"));
+                Assert.Equal(Text("ちょっと待って"), Page());
+                ReadPages();
+
+                FieldNpc.Talk(109);
+                Player.Click(Retry("TryButton"));
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<TutorialBattleRetryManager>() == null, 10f), "the monster was not called up");
+                Assert.Equal(TutorialManager.TutorialProgress.BATTLE, TutorialManager.inst.m_Progress);
+            }
+            finally
+            {
+                Forget(key);
+            }
+        }
+
+        static GameObject Retry(string button)
+        {
+            GameObject found = null;
+            Assert.True(FieldWorld.Run(() => (found = GameObject.Find("TutorialBattleRetryWindow/" + button)) != null, 5f), "no retry offered");
+            return found;
+        }
+
+        // the battle won (the monster's defeat saves TUTORIAL_END; this server calls up no monster): the next talk ends the
+        // tutorial with its message and the server takes the player to the lobby ("/map" of the system chat)
+        [Fact]
+        public void TheTutorialsEndSendsThePlayerToTheLobby()
+        {
+            FieldWorld.Enter();
+            string key = PlayerController.inst.fieldPlayer.playerNo + "TutorialProgress";
+            PlayerPrefs.SetInt(key, (int)TutorialManager.TutorialProgress.TUTORIAL_END);
+            try
+            {
+                FieldNpc.Talk(109);
+                Assert.True(FieldWorld.Run(() => TutorialManager.inst != null, 5f));
+                FieldNpc.Talk(109);
+                Assert.Equal(Text("チュートリアル終了"), Page());
+                ReadPages();
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == FieldSpecialInfo.SystemFieldLoby.fieldId && NetManager.inst.isLogin
+                    && !NetManager.inst.isLoginWorking, 30f), "the player was not taken to the lobby");
+            }
+            finally
+            {
+                if (NetManager.inst.channelFieldNo != 1)
+                {
+                    CommonApi.MapChange(1);
+                    FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f);
+                }
                 Forget(key);
             }
         }
