@@ -44,6 +44,18 @@ namespace GameServer
         public int Facility;                   // GuildRoomFacility id rented there (0: none)
         public long RentedUntil;               // unix time (s)
         public int Exp;
+        public long RoomUid;                   // the room of the facility's map its members enter (GUILD_ROOM_FACILITY_ENTRY)
+        public readonly List<GuildRoomPlot> Plots = new List<GuildRoomPlot>();   // what grows in the facility's sections
+    }
+
+    // a seed planted in a section of a facility (GuildRoomFarmKind, its index): the seed's item and when it is grown
+    public class GuildRoomPlot
+    {
+        public int Kind;
+        public int Index;
+        public int Seed;
+        public long Ready;                     // unix time (s)
+        public List<int[]> Harvest;            // what it yielded and was not taken yet: harvest index, item, count (null: not harvested)
     }
 
     public class Guild
@@ -62,6 +74,7 @@ namespace GameServer
         public readonly List<GuildRoomFrame> Frames = new List<GuildRoomFrame>();   // the guild room's opened sections
         public readonly List<int> Skills = new List<int>();                              // the skills learnt (GuildSkills rows)
         public readonly Dictionary<int, byte> Abilities = new Dictionary<int, byte>();   // a passive skill's kind -> its level
+        public readonly Dictionary<int, int> Materials = new Dictionary<int, int>();     // the guild room's materials: item -> count
 
         // recruiting: how many, the level range, the words, the policy (Amount 0: not recruiting)
         public byte RecruitAmount;
