@@ -37,7 +37,7 @@ namespace GameServer
         public string[] HashKeys = new string[] { "YOUR_SHA1_KEY", "YOUR_HASH_SALT" };
 
         // AES key of the Norvelin account service bodies (the SDK's AES key as the client ships it)
-        public string AesKey = "YOUR_AES_KEY_000";
+        public string AesKey = "YOUR_AES_KEY";
 
         // where a new character enters the world (the field must be in the served dat "Fields")
         public StartPoint Start = new StartPoint();

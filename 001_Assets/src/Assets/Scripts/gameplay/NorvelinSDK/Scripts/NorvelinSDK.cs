@@ -47,7 +47,7 @@ public class NorvelinSDK : MonoBehaviour
     private string domain = string.Empty;
 
     [SerializeField]
-    private string aeskey = @"YOUR_AES_KEY_000";
+    private string aeskey = @"YOUR_AES_KEY";
 
     [SerializeField]
     private string sha1Key = @"YOUR_SHA1_KEY";
