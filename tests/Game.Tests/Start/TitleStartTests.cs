@@ -58,7 +58,8 @@ namespace Game.Tests.Start
         }
 
         // inherit: the title's account button offers the hand-over's two ways (register this account, take over another),
-        // with their texts (each way opens the sign-in service's web view, the Android plug-in's, which Windows lacks)
+        // with their texts (each way opens the sign-in service's web view, the Android plug-in's, which Windows lacks); its
+        // close button closes it
         [Fact]
         public void TheTitlesAccountButtonOffersTheHandOver()
         {
@@ -72,6 +73,10 @@ namespace Game.Tests.Start
                 Assert.Equal(StringTable.LoginUI8, Text(choice, "RegistButton/Text"));
                 Assert.Equal(StringTable.LoginUI9, Text(choice, "CallAccountButton/Text"));
                 Assert.NotEmpty(StringTable.LoginUI8);
+
+                // its close button gives the title back
+                Player.Click(choice.transform.Find("CloseButton").gameObject);
+                Assert.True(account.Run(() => choice == null && StartButtonHittable(), 10f), "the choice did not close");
             });
         }
 
