@@ -104,8 +104,8 @@ namespace Game.Tests.Jobs.TitleCharacter
             Assert.NotNull(question);
             Assert.Equal(StringTable.GetStringTable(StringTable.TableData.LogoutConfirmMessage) + "\n" + StringTable.GetStringTable(StringTable.TableData.LogoutConfirmNote),
                 question.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+            Player.Click(question.transform.Find("Yes").gameObject);
             Runner title = new Runner();
-            title.clicks.Enqueue("YesNoWindow/Yes");
             title.clicks.Enqueue("GameStartButton");
             CharacterSelectBar[] found = null;
             Assert.True(title.Run(() => Window() != null && (found = Bars()).Length > 0 && UGUI.FadeView.instance.isIdle, 60f), "the list did not show");
