@@ -82,10 +82,6 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Items.ItemServer.Alice.ClearedQuests.Clear();
                 // closed as its close button does (the menu's own destroy leaves the quest list and the hidden HUD)
                 if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
-                // the report window the NPC's second talk opened beside the one finished (its back key would report again, with
-                // no menu left) and the OK telling of the next quest's auto acceptance
-                foreach (QuestFinishMenu left in Object.FindObjectsOfType<QuestFinishMenu>()) Object.Destroy(left.gameObject);
-                foreach (OkWindowExec w in Object.FindObjectsOfType<OkWindowExec>()) Object.Destroy(w.gameObject);
                 FieldWorld.Leave();
             }
         }
