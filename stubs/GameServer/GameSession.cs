@@ -1091,22 +1091,6 @@ namespace GameServer
             });
         }
 
-        // GuildInfoGetRespons: this server keeps no guilds, so the character is in none
-        void GuildInfoGet()
-        {
-            Send(PacketType.PACKET_TYPE_GUILD_INFO_GET_KBN, so =>
-            {
-                so.WriteBool(false);                   // in a guild
-                so.WriteInt(0);                        // guild no
-                so.WriteStdString(string.Empty, false);
-                so.WriteShort(0);                      // level
-                so.WriteInt(0);                        // exp
-                so.WriteInt(0);                        // leader
-                so.WriteStdString(string.Empty, true); // message
-                so.WriteByte(0);                       // members
-            });
-        }
-
         // PetListingResponse: the character's pets, the first pet given (PET_DRAW_SPQCIAL_EVENT) at level 1; a new character
         // owns none
         void PetListing()
@@ -1123,28 +1107,6 @@ namespace GameServer
                 so.WriteInt(0);                        // exp
                 so.WriteByte(0);                       // taking mode (kept in the box)
                 so.WriteInt(0);                        // taken by (nobody)
-            });
-        }
-
-        // GuildMailResponsePacket: the character is in no guild, so there is no guild mail
-        void GuildMail(BinaryInputStream request)
-        {
-            Send(PacketType.PACKET_TYPE_GET_GUILD_MAIL, so =>
-            {
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteShort(0);
-            });
-        }
-
-        // GuildPermissionGetRequest (character): GuildPermissionGetRespons; no guild (0), so no permissions
-        void GuildPermissionGet(BinaryInputStream request)
-        {
-            request.ReadInt();                         // character
-            Send(PacketType.PACKET_TYPE_GUILD_PERMISSION_GET_KBN, so =>
-            {
-                so.WriteInt(0);
-                so.WriteBool(false);                   // may scout
-                so.WriteBool(false);                   // may use the garage
             });
         }
 
