@@ -66,7 +66,7 @@ namespace Game.Tests.Jobs.GuildRoom
         // room's NPC lists that frame, which leads there
         public static void EnterFarm(Guild guild)
         {
-            guild.Frames.Add(new GuildRoomFrame { Section = 1, Facility = 1, RentedUntil = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 10 * 86400 });
+            if (!guild.Frames.Exists(f => f.Facility == 1)) guild.Frames.Add(new GuildRoomFrame { Section = 1, Facility = 1, RentedUntil = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 10 * 86400 });
             EnterGuildRoom();
             Talk(144);
             FieldWorld.Run(() => System.Array.Exists(Object.FindObjectsOfType<global::GuildRoom.FacilityRentalFrameBar>(),

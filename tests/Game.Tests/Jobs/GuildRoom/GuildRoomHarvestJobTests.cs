@@ -1,0 +1,55 @@
+using System;
+using System.Linq;
+using Object = UnityEngine.Object;
+using Game.Tests.Support;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.GuildRoom
+{
+    [Collection("Field")]
+    public class GuildRoomHarvestJobTests
+    {
+        // in the farm, the field (146) shows its grown section ready to harvest; harvested, the server's harvest of the seed
+        // (魔法の種 has no lottery: nothing) is told, and the server frees the section, which asks for a seed again
+        [Fact]
+        public void GrownFieldIsHarvestedAndFreedAgain()
+        {
+            FieldWorld.Enter();
+            Guild guild = GuildWorld.Belong(true);
+            try
+            {
+                // the farm rented for ten days, its field's seed planted an hour ago has grown (the planting: GuildRoomFarmJobTests)
+                GuildRoomFrame frame = new GuildRoomFrame { Section = 1, Facility = 1, RentedUntil = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 10 * 86400 };
+                frame.Plots.Add(new GuildRoomPlot { Kind = 1, Index = 0, Seed = 5200, Ready = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1800 });
+                guild.Frames.Add(frame);
+                GuildWorld.EnterFarm(guild);
+                GuildWorld.Talk(146);
+                GuildRoomField.MainBar bar = null;
+                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<GuildRoomField.MainBar>()) != null && ConnectingDialogBase.Inst == null
+                    && bar.transform.Find("NameLabel").GetComponent<UILabel>().text == "魔法の種", 10f), "the grown section was not shown");
+                Player.Click(bar.gameObject);
+                GameObject harvest = null;
+                Assert.True(FieldWorld.Run(() => (harvest = GameObject.Find("MainWindow/HarvestWindow")) != null && harvest.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f), "the harvest half is not shown");
+                Assert.Equal("魔法の種", harvest.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Player.Click(harvest.transform.Find("HarvestButton").gameObject);
+                OKWindowWithMultiMessage told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null, 10f), "the harvest was not told");
+                string message = told.transform.Find("Message").GetComponent<UILabel>().text;
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.LABEL_NOT_RETRIEVE_FRAME), message);
+                Assert.NotEmpty(message);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => !frame.Plots.Any() && (bar = Object.FindObjectOfType<GuildRoomField.MainBar>()) != null && ConnectingDialogBase.Inst == null
+                    && bar.transform.Find("NameLabel").GetComponent<UILabel>().text == StringTable.GetStringTable(StringTable.TableData.StringTable_0x1319), 10f), "the section was not freed");
+            }
+            finally
+            {
+                GuildWorld.Close("UIClient", "YesNoWindow2", "MainWindow", "YesNoWindow", "OKWindow2");
+                GuildWorld.Forget(guild);
+                GuildWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
+    }
+}
