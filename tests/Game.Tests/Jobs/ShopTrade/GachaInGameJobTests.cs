@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Support;
+using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Jobs.Items;
 using UnityEngine;
 using Xunit;
@@ -9,7 +10,7 @@ namespace Game.Tests.Jobs.ShopTrade
     [Collection("Field")]
     public class GachaInGameJobTests
     {
-        // the copper coin gacha (the pet window's gacha button) shows the server's lineup of the gacha (a potion and a
+        // the copper coin gacha (the gacha button of the pet box the pet keeper 131 opens) shows the server's lineup of the gacha (a potion and a
         // weapon) and the coins the player holds; run and yes draw one: the server takes a coin and gives one of the lineup
         [Fact]
         public void CopperCoinGachaShowsTheLineupAndItsDrawGivesOneOfItForACoin()
@@ -17,10 +18,19 @@ namespace Game.Tests.Jobs.ShopTrade
             FieldWorld.Enter();
             // 7 coins (the gacha's cost item, slime jellies) in Alice's bag, which a new character does not have
             ItemServer.Hold((4001, 7));
+            // the first pet already given (the box's buttons are off while it holds no pet)
+            ItemServer.Alice.FirstPet = 1;
+            lock (ItemServer.Alice.PetCollection) ItemServer.Alice.PetCollection.Add(1);
             CopperCoinGashaManager manager = null;
             try
             {
-                manager = CopperCoinGashaManager.Create(result => { });
+                FieldNpc.Talk(131);
+                FieldNpc.ReadToTheEnd();
+                PetManageWindow box = null;
+                Assert.True(FieldWorld.Run(() => (box = Object.FindObjectOfType<PetManageWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(box.transform.Find("CopperCoinGashaButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (manager = Object.FindObjectOfType<CopperCoinGashaManager>()) != null, 5f));
                 // the first opening explains the gacha in a message first
                 CopperCoinGashaOKWindow message = null;
                 Assert.True(FieldWorld.Run(() => (message = Object.FindObjectOfType<CopperCoinGashaOKWindow>()) != null, 5f));
@@ -44,14 +54,22 @@ namespace Game.Tests.Jobs.ShopTrade
 
                 Player.Click(drawn.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => drawn == null && coins.text == "6", 5f));
+
+                // close gives the pet box back, and its close the field
+                Player.Click(manager.transform.Find("GashaWindow/CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => manager == null && box.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f));
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(box.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => box == null && !SceneManager.invalidGamePlay, 5f));
             }
             finally
             {
                 if (manager != null) Object.Destroy(manager.gameObject);
                 foreach (CopperCoinGashaOKWindow w in Object.FindObjectsOfType<CopperCoinGashaOKWindow>()) Object.Destroy(w.gameObject);   // a message left open (its closer died with the manager)
                 ItemServer.Hold();
-                FieldWorld.Server.ClearAnswers();
-                FieldWorld.Leave();
+                ItemServer.Alice.FirstPet = 0;
+                lock (ItemServer.Alice.PetCollection) ItemServer.Alice.PetCollection.Remove(1);
+                ItemServer.Leave();
             }
         }
     }
