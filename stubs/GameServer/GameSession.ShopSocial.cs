@@ -30,6 +30,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_BUY_ITEM: BuyItem(request); break;
                 case PacketType.PACKET_TYPE_GACHA_LIST_LINEUP: GachaLineup(request); break;
                 case PacketType.PACKET_TYPE_GACHA_DO: GachaDo(request); break;
+                case PacketType.PACKET_TYPE_FRIEND_MAIL_MULTI_POST: FriendMailPost(request); break;
                 case PacketType.PACKET_TYPE_AUCTION_DISPLAY_LIST_KBN:
                     // AuctionDisplayListRequest (own, or a search): AuctionDisplayListRespons; this server keeps no
                     // street stall displays (a new character has put none up), so the list is empty and ends
@@ -417,11 +418,40 @@ namespace GameServer
             }
             return null;
         }
+
+        // FriendMailMultiPostRequestPacket (addressees, subject, text): FriendMailMultiPostResponsePacket; each addressee,
+        // a character this server keeps, is given the mail; OK when every one was found
+        void FriendMailPost(BinaryInputStream request)
+        {
+            int[] to = new int[request.ReadByte()];
+            for (int i = 0; i < to.Length; i++) to[i] = request.ReadInt();
+            string subject = request.ReadStdString(false);
+            string text = request.ReadStdString(false);
+            Character[] addressees = to.Select(no => m_Server.Accounts.FindCharacter(no)).ToArray();
+            bool found = addressees.Length > 0 && addressees.All(c => c != null);
+            if (found)
+            {
+                foreach (Character c in addressees)
+                {
+                    lock (c.Mails) c.Mails.Add(new FriendMail { From = Character.No, Subject = subject, Text = text });
+                }
+            }
+            Send(PacketType.PACKET_TYPE_FRIEND_MAIL_MULTI_POST, so => so.WriteInt((int)(found ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
     }
 
     public partial class Character
     {
         public string ProfileMessage = string.Empty;   // the introduction the profile shows (PARTY_CHARACTER_PROFILE_SET)
         public readonly List<int> BlackList = new List<int>();   // the characters on its black list (BLACKLIST_CHANGE)
+        public readonly List<FriendMail> Mails = new List<FriendMail>();   // the mails other characters sent it (FRIEND_MAIL_MULTI_POST)
+    }
+
+    // A mail another character sent: the sender's character number, subject and text.
+    public class FriendMail
+    {
+        public int From;
+        public string Subject;
+        public string Text;
     }
 }

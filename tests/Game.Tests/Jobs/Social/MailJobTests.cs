@@ -79,5 +79,70 @@ namespace Game.Tests.Jobs.Social
             }
             finally { FieldWorld.Leave(); }
         }
+
+        // a new mail to a friend (Mio, another character the server keeps): address chosen from the friends, subject and
+        // text typed, send and send again in the confirmation; the server keeps the mail for Mio and answers OK, and the
+        // sent message shows; its OK gives the menu back
+        [Fact]
+        public void NewMailSentToAFriendIsKeptForTheAddresseeAndSaidToBeSent()
+        {
+            FieldWorld.Enter();
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_mail"));
+            int mioNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Mio", Level = 12 }, 4, out mioNo);
+            GameServer.Character mio = FieldWorld.Server.Accounts.FindCharacter(mioNo);
+            // the friend list: this server keeps no friends (a friendship is the other player's acceptance), so Mio is the test's
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_FRIENDINFO, PacketType.PACKET_TYPE_FRIENDINFO, (rq, so) =>
+            {
+                so.WriteByte(1);
+                so.WriteInt(mioNo); so.WriteStdString("Mio"); so.WriteShort(12); so.WriteByte(1); so.WriteByte(0);
+                so.WriteBool(false);
+            });
+            try
+            {
+                GameObject menu = FieldWorld.Open(MainMenuExec.UIManagerKind.MAIL);
+                Assert.True(FieldWorld.Run(() => menu.activeInHierarchy && menu.transform.Find("NewMailButton") != null, 5f));
+                Player.RunFrames(2);
+                Player.Click(menu.transform.Find("NewMailButton").gameObject);
+                MailMakeWindow2 make = null;
+                Assert.True(FieldWorld.Run(() => (make = Object.FindObjectOfType<MailMakeWindow2>()) != null && ConnectingDialogBase.Inst == null, 5f));
+                Player.RunFrames(2);
+                Player.Click(make.transform.Find("AddressInput").gameObject);
+                MailMultiAddressSelectWindow address = null;
+                Assert.True(FieldWorld.Run(() => (address = Object.FindObjectOfType<MailMultiAddressSelectWindow>()) != null
+                    && address.transform.Find("LeftBars").GetComponentsInChildren<MailMultiAddressSelectBar>().Length == 1, 10f));
+                Player.Click(address.transform.Find("LeftBars").GetComponentInChildren<MailMultiAddressSelectBar>().gameObject);
+                Assert.True(FieldWorld.Run(() => address.transform.Find("RightBars").GetComponentsInChildren<MailMultiAddressSelectBar>().Length == 1, 5f));
+                Player.Click(address.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => address == null && make.gameObject.activeSelf, 5f));
+                Assert.Equal("Mio", make.transform.Find("AddressInput/Label").GetComponent<UILabel>().text);
+                make.transform.Find("SubjectInput").GetComponent<UIInput>().text = "hello";
+                make.transform.Find("MessageInput").GetComponent<UIInput>().text = "see you at the gate";
+                Player.Click(make.transform.Find("TransmissionButton").gameObject);
+
+                MailMultiTransmissionConfirmationWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<MailMultiTransmissionConfirmationWindow>()) != null, 5f));
+                Player.Click(confirm.transform.Find("TransmissionButton").gameObject);
+                OkWindowExec sent = null;
+                Assert.True(FieldWorld.Run(() => (sent = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                string message = sent.transform.Find("MessageLabel").GetComponent<UILabel>().text;
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.MAIL_SUCCESS_INFO), message);
+                Assert.NotEmpty(message);
+                GameServer.FriendMail kept = Assert.Single(mio.Mails);
+                Assert.Equal(("hello", "see you at the gate", PlayerController.inst.playerStatus.charaNo), (kept.Subject, kept.Text, kept.From));
+
+                Player.Click(sent.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => sent == null && confirm == null && make == null && menu.activeSelf && ConnectingDialogBase.Inst == null, 10f));
+                Player.RunFrames(2);
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible, 5f));
+            }
+            finally
+            {
+                lock (mio.Mails) mio.Mails.Clear();
+                FieldWorld.Server.ClearAnswers();
+                FieldWorld.Leave();
+            }
+        }
     }
 }
