@@ -10,29 +10,55 @@ namespace Game.Tests.Jobs.Items
     [Collection("Field")]
     public class WarehouseJobTests
     {
+        // the warehouse keeper (5001): the jellies' bar of the bag deposits all 7, the warehouse lists them; their bar there
+        // draws them back to the bag
         [Fact]
-        public void WarehouseNpcOpensTheStorageListingTheBagAndTheWarehouse()
+        public void WarehouseKeeperDepositsTheJelliesAndDrawsThemBack()
         {
             FieldWorld.Enter();
             BagItem[] held = ItemServer.Hold((1001, 3), (4001, 7));
+            Character alice = ItemServer.Alice;
+            lock (alice.Bag) alice.Garage.Clear();
             try
             {
-                FieldNpc.Talk(5001);               // the warehouse keeper
+                FieldNpc.Talk(5001);
                 WarehouseDepositWindow deposit = null;
                 WarehouseDrawerWindow drawer = null;
                 Assert.True(FieldWorld.Run(() => (deposit = Object.FindObjectOfType<WarehouseDepositWindow>()) != null && deposit.IsInit
                     && (drawer = Object.FindObjectOfType<WarehouseDrawerWindow>()) != null && drawer.IsInit, 10f));
-
+                string frames = "/" + FieldWorld.Server.Settings.NewCharacter.GarageFrames;
+                UILabel kept = drawer.transform.Find("m_BagFrameValLabel").GetComponent<UILabel>();
                 Assert.Equal(new long[] { held[0].Uid, held[1].Uid }, deposit.BagItemList.ConvertAll(b => b.itemUniqueNo).ToArray());
-                // the stand-in keeps no warehouse items yet (the warehouse is the server's, issue 19): none stored of its frames
-                Assert.Equal("0/" + FieldWorld.Server.Settings.NewCharacter.GarageFrames, drawer.transform.Find("m_BagFrameValLabel").GetComponent<UILabel>().text);
+                Assert.Equal("0" + frames, kept.text);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(Bar(deposit, held[1].Uid).gameObject);
+
+                Assert.True(FieldWorld.Run(() => drawer.IsInit && kept.text == "1" + frames, 10f));
+                Assert.Equal(new[] { held[0].Uid }, alice.Bag.Select(b => b.Uid).ToArray());
+                ItemBarBase stored = Bar(drawer, held[1].Uid);
+                Assert.Equal(7, stored.ItemInfo.itemCount);
+                Assert.Equal(GlobalResources.instance.itemData.find(4001).jpName, stored.transform.Find("m_NameLabel").GetComponent<UILabel>().text);
+                Assert.NotEmpty(stored.transform.Find("m_NameLabel").GetComponent<UILabel>().text);
+
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(stored.gameObject);
+                Assert.True(FieldWorld.Run(() => drawer.IsInit && kept.text == "0" + frames && deposit.BagItemList.Count == 2, 10f));
+                Assert.Empty(alice.Garage);
+                Assert.Equal(7, alice.Bag.Single(b => b.No == 4001).Count);
             }
             finally
             {
                 WarehouseWindowManager manager = Object.FindObjectOfType<WarehouseWindowManager>();
                 if (manager != null) manager.CloseAll();
+                lock (alice.Bag) alice.Garage.Clear();
                 ItemServer.Leave();
             }
+        }
+
+        // the bar of a window listing the item
+        static ItemBarBase Bar(Component window, long uid)
+        {
+            return window.GetComponentsInChildren<ItemBarBase>().Single(b => b.gameObject.activeInHierarchy && !b.IsNoneBar && b.ItemInfo.itemUniqueNo == uid);
         }
 
         // the gold warehouse keeper (168): deposit, 1000 G typed in, OK: the warehouse keeps 950 G (5 % commission)
