@@ -10,7 +10,7 @@ namespace Game.Tests.Jobs.Items
     [Collection("Field")]
     public class EquipArousalJobTests
     {
-        // at level 60 the blacksmith's arousal lists the parts to awaken; with nothing worn on the head its arousal button
+        // at level 60 the blacksmith's arousal lists the parts to awaken; with nothing worn on the ornament its arousal button
         // says so, and the close buttons lead back out of the blacksmith
         [Fact]
         public void BlacksmithArousalListsThePartsAndSaysWhenNothingIsWorn()
@@ -39,7 +39,7 @@ namespace Game.Tests.Jobs.Items
                 FieldWorld.Run(() => false, 0.3f);
                 Assert.Equal(new[] { "頭", "体", "手", "足", "装飾品" }, select.GetComponentsInChildren<ItemBarBase>().Select(b => b.NameLabel.text).ToArray());
 
-                // the head (chosen first) wears nothing
+                // the ornament (chosen first: the last bar made) wears nothing
                 Player.Click(select.transform.Find("Buttons/ArousalButton").gameObject);
                 OkWindowExec none = null;
                 Assert.True(FieldWorld.Run(() => (none = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
@@ -55,6 +55,57 @@ namespace Game.Tests.Jobs.Items
             }
             finally
             {
+                alice.Level = level;
+                ItemServer.Leave();
+            }
+        }
+
+        // the head wears the leather cap (the server's equipment list): no evolution recipe makes it of another item, so its
+        // arousal is told that the materials are missing
+        [Fact]
+        public void BlacksmithArousalOfTheWornCapSaysItHasNoMaterials()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((3001, 1));
+            Character alice = ItemServer.Alice;
+            alice.Equip[(int)EquipListResponsePacket.EquipParts.HEAD] = held[0].Uid;
+            short level = alice.Level;
+            alice.Level = 60;
+            try
+            {
+                UpgradeUISelectMenu menu = TalkToTheBlacksmith();
+                OkWindowExec notice = null;
+                if (FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null, 2f))
+                {
+                    Player.Click(notice.transform.Find("Button").gameObject);
+                    Assert.True(FieldWorld.Run(() => notice == null, 5f));
+                }
+                Assert.True(FieldWorld.Run(() => menu.transform.Find("ArousalButton").gameObject.activeInHierarchy, 5f));
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(menu.transform.Find("ArousalButton").gameObject);
+                EquipArousalSelectMenu select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<EquipArousalSelectMenu>()) != null && select.gameObject.activeInHierarchy, 10f));
+                FieldWorld.Run(() => false, 0.3f);
+
+                // the head's bar chosen
+                Player.Click(select.GetComponentsInChildren<ItemBarBase>().Single(b => b.NameLabel.text == "頭").gameObject);
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(select.transform.Find("Buttons/ArousalButton").gameObject);
+                OkWindowExec refusal = null;
+                Assert.True(FieldWorld.Run(() => (refusal = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
+                string text = StringTable.GetStringTable((StringTable.TableData)4459);
+                Assert.NotEmpty(text);
+                Assert.Equal(text, refusal.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(refusal.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => refusal == null && select.gameObject.activeInHierarchy, 5f));
+
+                Player.Click(select.transform.Find("Buttons/CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => EquipArousalManager.m_Instance == null && (menu = Object.FindObjectOfType<UpgradeUISelectMenu>()) != null, 5f));
+                CloseTheBlacksmith(menu);
+            }
+            finally
+            {
+                alice.Equip[(int)EquipListResponsePacket.EquipParts.HEAD] = 0;
                 alice.Level = level;
                 ItemServer.Leave();
             }
