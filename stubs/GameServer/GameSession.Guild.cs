@@ -373,6 +373,18 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_GUILD_MESSAGE_POST, so => so.WriteInt((int)(guild != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GUILD_NOT_BELONGING)));
         }
 
+        // a recruiting guild as both recruitment lists write it (number, name, level, recruits wanted, level range, message)
+        static void WriteRecruitingGuild(BinaryOutputStream so, Guild g)
+        {
+            so.WriteInt(g.No);
+            so.WriteStdString(g.Name, false);
+            so.WriteShort(g.Level);
+            so.WriteByte(g.RecruitAmount);
+            so.WriteShort(g.RecruitMinLevel);
+            so.WriteShort(g.RecruitMaxLevel);
+            so.WriteStdString(g.RecruitMessage, true);
+        }
+
         // GuildRecruitListRecommended: GuildRecruitListRecommendedRespons, the guilds that recruit (the character's own left out)
         void GuildRecruitRecommended()
         {
@@ -383,13 +395,7 @@ namespace GameServer
                 so.WriteByte(guilds.Length);
                 foreach (Guild g in guilds)
                 {
-                    so.WriteInt(g.No);
-                    so.WriteStdString(g.Name, false);
-                    so.WriteShort(g.Level);
-                    so.WriteByte(g.RecruitAmount);
-                    so.WriteShort(g.RecruitMinLevel);
-                    so.WriteShort(g.RecruitMaxLevel);
-                    so.WriteStdString(g.RecruitMessage, true);
+                    WriteRecruitingGuild(so, g);
                     so.WriteInt(g.LeaderNo);
                     so.WriteInt(g.RecruitPolicy);
                 }

@@ -110,13 +110,7 @@ namespace GameServer
                 so.WriteByte(page.Count);
                 foreach (Guild g in page)
                 {
-                    so.WriteInt(g.No);
-                    so.WriteStdString(g.Name, false);
-                    so.WriteShort(g.Level);
-                    so.WriteByte(g.RecruitAmount);
-                    so.WriteShort(g.RecruitMinLevel);
-                    so.WriteShort(g.RecruitMaxLevel);
-                    so.WriteStdString(g.RecruitMessage, true);
+                    WriteRecruitingGuild(so, g);
                 }
                 so.WriteBool(from + page.Count < guilds.Count);   // more to come
                 foreach (Guild g in page)
