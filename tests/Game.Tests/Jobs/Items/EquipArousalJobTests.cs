@@ -23,20 +23,7 @@ namespace Game.Tests.Jobs.Items
             try
             {
                 UpgradeUISelectMenu menu = TalkToTheBlacksmith();
-                // once released, the blacksmith first tells so (once a character)
-                OkWindowExec notice = null;
-                if (FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null, 2f))
-                {
-                    Player.Click(notice.transform.Find("Button").gameObject);
-                    Assert.True(FieldWorld.Run(() => notice == null, 5f));
-                }
-                Assert.True(FieldWorld.Run(() => menu.transform.Find("ArousalButton").gameObject.activeInHierarchy, 5f));
-                FieldWorld.Run(() => false, 0.3f);
-                Player.Click(menu.transform.Find("ArousalButton").gameObject);
-
-                EquipArousalSelectMenu select = null;
-                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<EquipArousalSelectMenu>()) != null && select.gameObject.activeInHierarchy, 10f));
-                FieldWorld.Run(() => false, 0.3f);
+                EquipArousalSelectMenu select = OpenTheArousal(menu);
                 Assert.Equal(new[] { "頭", "体", "手", "足", "装飾品" }, select.GetComponentsInChildren<ItemBarBase>().Select(b => b.NameLabel.text).ToArray());
 
                 // the ornament (chosen first: the last bar made) wears nothing
@@ -74,18 +61,7 @@ namespace Game.Tests.Jobs.Items
             try
             {
                 UpgradeUISelectMenu menu = TalkToTheBlacksmith();
-                OkWindowExec notice = null;
-                if (FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null, 2f))
-                {
-                    Player.Click(notice.transform.Find("Button").gameObject);
-                    Assert.True(FieldWorld.Run(() => notice == null, 5f));
-                }
-                Assert.True(FieldWorld.Run(() => menu.transform.Find("ArousalButton").gameObject.activeInHierarchy, 5f));
-                FieldWorld.Run(() => false, 0.3f);
-                Player.Click(menu.transform.Find("ArousalButton").gameObject);
-                EquipArousalSelectMenu select = null;
-                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<EquipArousalSelectMenu>()) != null && select.gameObject.activeInHierarchy, 10f));
-                FieldWorld.Run(() => false, 0.3f);
+                EquipArousalSelectMenu select = OpenTheArousal(menu);
 
                 // the head's bar chosen
                 Player.Click(select.GetComponentsInChildren<ItemBarBase>().Single(b => b.NameLabel.text == "頭").gameObject);
@@ -141,6 +117,25 @@ namespace Game.Tests.Jobs.Items
             Assert.True(FieldWorld.Run(() => close.activeInHierarchy, 5f));
             Player.Click(close);
             Assert.True(FieldWorld.Run(() => menu == null, 5f));
+        }
+
+        // the blacksmith's arousal button, once the blacksmith has told of its release (the first time a character comes)
+        static EquipArousalSelectMenu OpenTheArousal(UpgradeUISelectMenu menu)
+        {
+            OkWindowExec notice = null;
+            if (FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null, 2f))
+            {
+                Player.Click(notice.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => notice == null, 5f));
+            }
+            Assert.True(FieldWorld.Run(() => menu.transform.Find("ArousalButton").gameObject.activeInHierarchy, 5f));
+            FieldWorld.Run(() => false, 0.3f);
+            Player.Click(menu.transform.Find("ArousalButton").gameObject);
+
+            EquipArousalSelectMenu select = null;
+            Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<EquipArousalSelectMenu>()) != null && select.gameObject.activeInHierarchy, 10f));
+            FieldWorld.Run(() => false, 0.3f);
+            return select;
         }
 
         internal static UpgradeUISelectMenu TalkToTheBlacksmith()
