@@ -1,4 +1,5 @@
 using System.Linq;
+using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -18,22 +19,7 @@ namespace Game.Tests.Jobs.FieldBattle
             FieldWorld.Enter();
             try
             {
-                FieldNpc.Talk(30);
-                FieldNpc.ReadToTheEnd();
-                DungeonSelectMenu select = null;
-                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<DungeonSelectMenu>()) != null, 5f), "the dungeon choice did not open");
-                Player.Click(select.transform.Find("EvoDungeonButton").gameObject);
-
-                EvolutionDungeonMainMenu menu = null;
-                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<EvolutionDungeonMainMenu>()) != null && Bars(menu).Length > 0, 10f), "the menu did not open");
-                Player.Click(menu.transform.Find("TryButton").gameObject);
-                Assert.True(FieldWorld.Run(() => Bars(menu).Any(b => b.DungeonInfo != null), 5f), "no dungeon to try");
-                EvolutionDungeonMenuBar bar = Assert.Single(Bars(menu));
-                Assert.Equal("進化の洞窟", bar.DungeonInfo.dungeon_name);
-                Player.Click(bar.gameObject);
-
-                EvolutionDungeonDetailMenu detail = null;
-                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<EvolutionDungeonDetailMenu>()) != null, 5f), "the detail did not open");
+                EvolutionDungeonDetailMenu detail = Detail();
                 Assert.Equal("10DP", detail.transform.Find("UseDPValLabel").GetComponent<UILabel>().text);
                 FieldWorld.Run(() => false, 0.1f);
                 Player.Click(detail.transform.Find("OKButton").gameObject);
@@ -56,6 +42,68 @@ namespace Game.Tests.Jobs.FieldBattle
                 }
                 FieldWorld.Leave();
             }
+        }
+
+        // with fewer DP than the dungeon costs and a DP repair item (5100, Consts DungeonPointRepairItem) in the bag, OK on the
+        // detail opens the DP-short window with the DP left; its back button returns to the detail, whose cancel and the
+        // menu's close give the reception back. The item and the 5 DP are put on the server by the test (a new character
+        // has neither).
+        [Fact]
+        public void TryingWithTooFewDpOpensTheDpShortWindow()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                ItemServer.Hold((5100, 1));
+                ItemServer.Alice.Dp = 5;
+                EvolutionDungeonDetailMenu detail = Detail();
+                FieldWorld.Run(() => false, 0.1f);
+                Player.Click(detail.transform.Find("OKButton").gameObject);
+
+                EvolutionDungeonTryFailMenu fail = null;
+                Assert.True(FieldWorld.Run(() => (fail = Object.FindObjectOfType<EvolutionDungeonTryFailMenu>()) != null && fail.gameObject.activeInHierarchy
+                    && !detail.gameObject.activeSelf, 10f), "the DP-short window did not open");
+                FieldWorld.Run(() => false, 0.1f);
+                Assert.Equal("挑戦回数:5", fail.transform.Find("TryNumLabel").GetComponent<UILabel>().text);
+
+                Player.Click(fail.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => detail.gameObject.activeSelf && !fail.gameObject.activeSelf, 5f), "the detail did not come back");
+                Player.Click(detail.transform.Find("CancelButton").gameObject);
+                EvolutionDungeonMainMenu menu = Object.FindObjectOfType<EvolutionDungeonMainMenu>();
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                DungeonSelectMenu select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<DungeonSelectMenu>()) != null && Object.FindObjectOfType<EvolutionDungeonMainMenu>() == null, 5f), "the reception did not come back");
+                Player.Click(select.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<DungeonSelectMenu>() == null && UIManager.MainUIVisible, 5f), "the field was not given back");
+            }
+            finally
+            {
+                ItemServer.Alice.Dp = 100;
+                ItemServer.Hold();
+                FieldWorld.Leave();
+            }
+        }
+
+        // the talk before the dungeon reception (NPC 30), its evolution dungeon, the list to try, the one dungeon: its detail
+        static EvolutionDungeonDetailMenu Detail()
+        {
+            FieldNpc.Talk(30);
+            FieldNpc.ReadToTheEnd();
+            DungeonSelectMenu select = null;
+            Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<DungeonSelectMenu>()) != null, 5f), "the dungeon choice did not open");
+            Player.Click(select.transform.Find("EvoDungeonButton").gameObject);
+
+            EvolutionDungeonMainMenu menu = null;
+            Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<EvolutionDungeonMainMenu>()) != null && Bars(menu).Length > 0, 10f), "the menu did not open");
+            Player.Click(menu.transform.Find("TryButton").gameObject);
+            Assert.True(FieldWorld.Run(() => Bars(menu).Any(b => b.DungeonInfo != null), 5f), "no dungeon to try");
+            EvolutionDungeonMenuBar bar = Assert.Single(Bars(menu));
+            Assert.Equal("進化の洞窟", bar.DungeonInfo.dungeon_name);
+            Player.Click(bar.gameObject);
+
+            EvolutionDungeonDetailMenu detail = null;
+            Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<EvolutionDungeonDetailMenu>()) != null, 5f), "the detail did not open");
+            return detail;
         }
 
         static EvolutionDungeonMenuBar[] Bars(EvolutionDungeonMainMenu menu)
