@@ -52,6 +52,11 @@ namespace GameServer
                     // character cleared (id, best score); none is cleared on this server
                     Send(type, so => so.WriteShort(0));
                     break;
+                case PacketType.PACKET_TYPE_TECHNICAL_BATTLE_BEST_RANKING_LIST:
+                    // TechnicalBattleBestRankingListRequest (course, last week?): TechnicalBattleBestRankingListResponsePacket,
+                    // the best scores of the course's battles (id, lowest, highest); nobody has played one on this server
+                    Send(type, so => so.WriteShort(0));
+                    break;
                 case PacketType.PACKET_TYPE_DUNGEON_CLEAR_LIST:
                     // DungeonClearListRequest: DungeonClearListResponsePacket, the evolution dungeons the character cleared
                     // (mission, best time); none is cleared on this server

@@ -1,4 +1,5 @@
 using System.Linq;
+using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -16,11 +17,7 @@ namespace Game.Tests.Jobs.FieldBattle
             FieldWorld.Enter();
             try
             {
-                FieldNpc.Talk(130);
-                FieldNpc.ReadToTheEnd();
-                TechBattleRoomSelectMenu menu = null;
-                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<TechBattleRoomSelectMenu>()) != null
-                    && menu.GetComponentsInChildren<TechBattleRoomBar>().Any(b => b.gameObject.activeSelf), 10f), "the room list did not open");
+                TechBattleRoomSelectMenu menu = RoomList();
                 Assert.Equal("テクニカルバトル", menu.transform.Find("TitleLabel").GetComponent<UILabel>().text);
                 TechBattleRoomBar bar = Assert.Single(menu.GetComponentsInChildren<TechBattleRoomBar>().Where(b => b.gameObject.activeSelf));
                 Assert.Equal("ミッションなし", bar.transform.Find("CourseLabel").GetComponent<UILabel>().text);
@@ -35,6 +32,92 @@ namespace Game.Tests.Jobs.FieldBattle
             }
         }
 
+        // the room list's ranking lists the battles with the best score the server keeps (none played yet); a battle chosen,
+        // its ranking shows the player's own record (no rank, no time) and closes back to the list; the list's back, then the
+        // ranking rewards list the battles of the ranking course (none in TechnicalBattle), whose back gives the room list back
+        [Fact]
+        public void RankingAndRewardsShowThePlayerHasNoRecordYet()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                TechBattleRoomSelectMenu menu = RoomList();
+                Player.Click(menu.transform.Find("RankingButton").gameObject);
+                TechBattleRoomCreateBar bar = null;
+                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectsOfType<TechBattleRoomCreateBar>().FirstOrDefault(b => b.Idx == 0)) != null, 10f), "no battle ranked");
+                Assert.Equal("はじまりのバトルステージ", bar.LeftText);
+                Assert.Equal("--:--:--", bar.RightText);
+                Player.Click(bar.gameObject);
+
+                TechBattleRanking ranking = null;
+                Assert.True(FieldWorld.Run(() => (ranking = Object.FindObjectOfType<TechBattleRanking>()) != null
+                    && ranking.transform.Find("BestRankLabel").GetComponent<UILabel>().text == "-", 10f), "the ranking did not open");
+                Assert.Equal("自己ベスト", ranking.transform.Find("BestTimeTextLabel").GetComponent<UILabel>().text);
+                Assert.Equal("--:--:--", ranking.transform.Find("TopRankerBar/TimeLabel").GetComponent<UILabel>().text);
+                Player.Click(ranking.transform.Find("CloseButton").gameObject);
+                TechBattleRoomCreateMenu list = Object.FindObjectOfType<TechBattleRoomCreateMenu>();
+                Assert.True(FieldWorld.Run(() => ranking == null && list.gameObject.activeSelf, 5f), "the ranking did not close");
+                Player.Click(list.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu.gameObject.activeSelf, 5f), "the room list did not come back");
+
+                Player.Click(menu.transform.Find("RankingRewardButton").gameObject);
+                TechBattleRankRewardSelectMenu rewards = null;
+                NameBar none = null;
+                Assert.True(FieldWorld.Run(() => (rewards = Object.FindObjectOfType<TechBattleRankRewardSelectMenu>()) != null
+                    && (none = rewards.GetComponentsInChildren<NameBar>().FirstOrDefault()) != null, 10f), "the rewards did not open");
+                Assert.Equal("コース選択", rewards.transform.Find("LeftTitleLabel").GetComponent<UILabel>().text);
+                Assert.Equal(-1, none.BarIdx);
+                Player.Click(rewards.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => rewards == null && menu.gameObject.activeSelf, 5f), "the room list did not come back");
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible, 5f), "the field was not given back");
+            }
+            finally
+            {
+                FieldWorld.Leave();
+            }
+        }
+
+        // with DP spent and a DP repair item (5100) in the bag, the room list's DP repair opens the repair window with the DP
+        // left; its back gives the room list back. The item and the 5 DP are put on the server by the test (a new character has
+        // neither).
+        [Fact]
+        public void DpRepairOpensTheRepairWindowWithTheDpLeft()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                ItemServer.Hold((5100, 1));
+                ItemServer.Alice.Dp = 5;
+                TechBattleRoomSelectMenu menu = RoomList();
+                Player.Click(menu.transform.Find("DPRepairButton").gameObject);
+                TechBattleTryFailMenu repair = null;
+                Assert.True(FieldWorld.Run(() => (repair = Object.FindObjectOfType<TechBattleTryFailMenu>()) != null, 5f), "the repair window did not open");
+                FieldWorld.Run(() => false, 0.1f);
+                Assert.Equal("挑戦回数:5", repair.transform.Find("TryNumLabel").GetComponent<UILabel>().text);
+                Player.Click(repair.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => repair == null && menu.gameObject.activeSelf, 5f), "the room list did not come back");
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible, 5f), "the field was not given back");
+            }
+            finally
+            {
+                ItemServer.Alice.Dp = 100;
+                ItemServer.Hold();
+                FieldWorld.Leave();
+            }
+        }
+
+        static TechBattleRoomSelectMenu RoomList()
+        {
+            FieldNpc.Talk(130);
+            FieldNpc.ReadToTheEnd();
+            TechBattleRoomSelectMenu menu = null;
+            Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<TechBattleRoomSelectMenu>()) != null
+                && menu.GetComponentsInChildren<TechBattleRoomBar>().Any(b => b.gameObject.activeSelf), 10f), "the room list did not open");
+            return menu;
+        }
+
         // the room list's "make a room" lists the battles of the first course (TechnicalBattle: one); the battle chosen, its
         // settings shown (10 DP), "make" has the server make the room and take the player into the battle's field (30003), where
         // the battle's controller runs with the HUD back, 10 of the 100 DP spent
@@ -44,11 +127,7 @@ namespace Game.Tests.Jobs.FieldBattle
             FieldWorld.Enter();
             try
             {
-                FieldNpc.Talk(130);
-                FieldNpc.ReadToTheEnd();
-                TechBattleRoomSelectMenu menu = null;
-                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<TechBattleRoomSelectMenu>()) != null
-                    && menu.GetComponentsInChildren<TechBattleRoomBar>().Any(b => b.gameObject.activeSelf), 10f), "the room list did not open");
+                TechBattleRoomSelectMenu menu = RoomList();
                 Player.Click(menu.transform.Find("CreateButton").gameObject);
 
                 TechBattleRoomCreateBar bar = null;
