@@ -70,6 +70,17 @@ namespace GameServer
             }
         }
 
+        // the room's play begins (its waiting is over): PvpNotifyResponsePacket Start to its members
+        void RoomStarts(Room room)
+        {
+            foreach (GameSession s in m_Listener.InWorld())
+            {
+                bool member;
+                lock (room.Members) member = room.Members.Contains(s.Character);
+                if (member) s.Push(PacketType.PACKET_TYPE_PVP_NOTIFY, so => so.WriteShort((int)PvpNotifyType.PvpNotifyType_Start));
+            }
+        }
+
         // ReliefSetingsRequestPacket (room, relief): the room's members ask for rescue (or no longer); ReliefSetingsResponsePacket
         // OK, INVAILD_PARAMETER when there is no such room
         void ReliefSetting(BinaryInputStream request)

@@ -166,6 +166,7 @@ namespace GameServer
                 room.WaitSec = 0;
             }
             Send(PacketType.PACKET_TYPE_PVP_FORCE_START, so => so.WriteInt((int)(room != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+            if (room != null) RoomStarts(room);
         }
 
         // PvpRoomDetailRequest (room uid, 0 = the room the character is in): PvpRoomDetailResponsePacket, "no room" (false)

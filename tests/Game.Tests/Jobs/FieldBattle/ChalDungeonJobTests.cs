@@ -34,7 +34,8 @@ namespace Game.Tests.Jobs.FieldBattle
         // the challenge dungeon's menu lists no open room (nobody recruits), the player makes one: the normal dungeons, the
         // first dungeon of ChallengeDungeon (10 DP), its room made; the server takes the player into the dungeon's first floor
         // (ChallengeDungeonFloor: field 30001), where the dungeon's controller runs with the HUD back, 10 of the 100 DP spent;
-        // the HUD's exit button leaves it
+        // its start button has the server start the room, whose start notice begins the floor's play; the HUD's exit button
+        // leaves it
         [Fact]
         public void MakingAChallengeDungeonRoomTakesThePlayerToItsFirstFloor()
         {
@@ -74,6 +75,20 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.NotEqual(string.Empty, label);
                 Assert.Equal(label, exit.GetComponentInChildren<UnityEngine.UI.Text>().text);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<UGUI.DungeonController.CountPanel>() != null, 5f), "the room does not wait for its members");
+
+                // the start button (its maker's) asks; yes has the server start the room now: the floor's play begins
+                GameObject start = null;
+                Assert.True(FieldWorld.Run(() => (start = Object.FindObjectsOfType<UnityEngine.UI.Button>().Select(b => b.gameObject)
+                    .FirstOrDefault(b => b.name.StartsWith("GameStartButton") && b.activeInHierarchy)) != null, 5f), "no start button");
+                label = StringTable.GetStringTable(StringTable.TableData.RAID_BOSS_START_BUTTON);
+                Assert.NotEqual(string.Empty, label);
+                Assert.Equal(label, start.GetComponentInChildren<UnityEngine.UI.Text>().text);
+                Player.Click(start);
+                YesNoExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no start question");
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => CDgnController.m_inst.State == UGUI.DungeonController.PvController.PvState.Playing && UIManager.MainUIVisible
+                    && Object.FindObjectOfType<UGUI.DungeonController.CountPanel>() != null, 10f), "the floor's play did not begin");   // its time counts
                 Player.Click(exit);
                 YesNoExec question = null;
                 Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no question");
