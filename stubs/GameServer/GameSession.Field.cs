@@ -70,15 +70,19 @@ namespace GameServer
             }
         }
 
-        // the room's play begins (its waiting is over): PvpNotifyResponsePacket Start to its members
+        // the room's play begins (its waiting is over) at the room's next turn, a second later: PvpNotifyResponsePacket Start
+        // to its members (after the answer that ended the waiting, which the client takes first)
         void RoomStarts(Room room)
         {
-            foreach (GameSession s in m_Listener.InWorld())
+            System.Threading.Tasks.Task.Delay(1000).ContinueWith(t =>
             {
-                bool member;
-                lock (room.Members) member = room.Members.Contains(s.Character);
-                if (member) s.Push(PacketType.PACKET_TYPE_PVP_NOTIFY, so => so.WriteShort((int)PvpNotifyType.PvpNotifyType_Start));
-            }
+                foreach (GameSession s in m_Listener.InWorld())
+                {
+                    bool member;
+                    lock (room.Members) member = room.Members.Contains(s.Character);
+                    if (member) s.Push(PacketType.PACKET_TYPE_PVP_NOTIFY, so => so.WriteShort((int)PvpNotifyType.PvpNotifyType_Start));
+                }
+            });
         }
 
         // ReliefSetingsRequestPacket (room, relief): the room's members ask for rescue (or no longer); ReliefSetingsResponsePacket

@@ -32,7 +32,7 @@ namespace Game.Tests.Jobs.FieldBattle
 
         // raid 7 is open (another player started it: the test's answer to which raid is open); the reception offers the
         // challenge, and on "yes" the server makes a raid room on the raid's field (UserRaids: 30004) and takes the player
-        // in, where the raid's controller runs with the HUD back
+        // in, where the raid's controller runs with the HUD back, its play begins and its exit button leaves
         [Fact]
         public void RaidReceptionTakesThePlayerIntoTheOpenRaid()
         {
@@ -55,6 +55,22 @@ namespace Game.Tests.Jobs.FieldBattle
                     && UIManager.MainUIVisible, 30f), "the raid was not entered");
                 Assert.Equal("レイドの戦場", SceneManager.currentField.field_jname);
                 Assert.NotNull(UserRaidMapController.instance);
+
+                // entering ends the room's waiting (the controller's start request); the server starts the raid: its play
+                // begins and the HUD's exit button (its text the string table's) comes back; yes on its question leaves
+                GameObject exit = null;
+                Assert.True(FieldWorld.Run(() => UserRaidMapController.instance.GetState() == UGUI.DungeonController.PvController.PvState.Playing
+                    && (exit = Object.FindObjectOfType<UGUI.MainUI>().transform.Find("ExitButton").gameObject).activeInHierarchy, 10f), "the raid's play did not begin");
+                string label = StringTable.GetStringTable(StringTable.TableData.System_UI_2957);
+                Assert.NotEqual(string.Empty, label);
+                Assert.Equal(label, exit.GetComponentInChildren<UnityEngine.UI.Text>().text);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(exit);
+                YesNoExec question = null;
+                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no question");
+                Player.Click(question.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo != 30004 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && UIManager.MainUIVisible, 30f), "the raid was not left");
             }
             finally
             {
