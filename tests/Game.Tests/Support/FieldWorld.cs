@@ -103,6 +103,15 @@ namespace Game.Tests.Support
             GameSystem.inst.StartCoroutine(NPCController.ExecNPCFunctionTask(GlobalResources.instance.npcData.find(npcNo), 0, null));
         }
 
+        // back from another field (a dungeon's, a room's) to the town (field 1), as the game's map change does
+        public static void ReturnHome()
+        {
+            if (NetManager.inst.channelFieldNo == 1) return;
+            CommonApi.MapChange(1);
+            Run(() => !NetManager.inst.isLogin, 10f);
+            Run(() => NetManager.inst.isLogin && NetManager.inst.channelFieldNo == 1 && PlayerController.inst != null && !NetManager.inst.isLoginWorking, 30f);
+        }
+
         // closes what a test left open, so that the next test finds the main menu free
         public static void Leave()
         {

@@ -36,11 +36,7 @@ namespace Game.Tests.Jobs.FieldBattle
             finally
             {
                 if (auto.IsRunning) auto.StopNode();
-                if (NetManager.inst.channelFieldNo != 1)
-                {
-                    CommonApi.MapChange(1);
-                    FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f);
-                }
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

@@ -63,11 +63,7 @@ namespace Game.Tests.Jobs.FieldBattle
             {
                 alice.AcceptedQuests.Remove(1001);
                 foreach (GameServer.Room room in rooms) room.Relief = false;   // no longer asking
-                if (NetManager.inst.channelFieldNo != 1)
-                {
-                    CommonApi.MapChange(1);
-                    FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f);
-                }
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

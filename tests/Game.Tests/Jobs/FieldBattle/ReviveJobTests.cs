@@ -48,11 +48,7 @@ namespace Game.Tests.Jobs.FieldBattle
             finally
             {
                 // back to field 1 for the next tests, by the game's own map change
-                if (NetManager.inst.channelFieldNo != 1)
-                {
-                    CommonApi.MapChange(1);
-                    FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f);
-                }
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

@@ -148,11 +148,7 @@ namespace Game.Tests.Jobs.FieldBattle
             finally
             {
                 FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp = 100;
-                if (NetManager.inst.channelFieldNo != 1)
-                {
-                    CommonApi.MapChange(1);
-                    FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f);
-                }
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

@@ -39,11 +39,7 @@ namespace Game.Tests.Jobs.FieldBattle
             {
                 Input.SetAxis("Horizontal", 0f);
                 Input.SetAxis("Vertical", 0f);
-                if (NetManager.inst.channelFieldNo != 1)
-                {
-                    CommonApi.MapChange(1);
-                    FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f);
-                }
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

@@ -89,10 +89,7 @@ namespace Game.Tests.Jobs.GuildRoom
         // back from a room's map to the town (field 1), as the game's map change does (the rooms have no portal of their own here)
         public static void ReturnHome()
         {
-            if (NetManager.inst.channelFieldNo == 1) return;
-            CommonApi.MapChange(1);
-            FieldWorld.Run(() => !NetManager.inst.isLogin, 10f);
-            FieldWorld.Run(() => NetManager.inst.isLogin && NetManager.inst.channelFieldNo == 1 && PlayerController.inst != null && !NetManager.inst.isLoginWorking, 30f);
+            FieldWorld.ReturnHome();
         }
 
         // the NPC of that number in the field the player is in, or null

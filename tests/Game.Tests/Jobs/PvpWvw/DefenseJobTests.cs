@@ -83,11 +83,7 @@ namespace Game.Tests.Jobs.PvpWvw
             finally
             {
                 if (mode != null) Object.Destroy(mode.gameObject);
-                if (DefenseController.instance != null)
-                {
-                    CommonApi.MapChange(1);
-                    FieldWorld.Run(() => DefenseController.instance == null && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f);
-                }
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }
