@@ -18,8 +18,29 @@ namespace GameServer
         public Character PartyLeader;      // the leader of the character's party (null: in none)
     }
 
+    public sealed partial class Server
+    {
+        public int OpenRaid;               // the raid a player opened with its starting item (UserRaids raid_id; 0: none)
+    }
+
     public partial class GameSession
     {
+        // a raid's starting item (sub kind USER_RAID_START) used on a field where raids start (Fields userraid_start) opens the
+        // raid whose use_chr_item it is and is used up (InventoryUse); elsewhere, or when no raid takes it, it stays
+        InventoryUseResponsePacket.Result UserRaidStart(BagItem item)
+        {
+            var field = FieldRow(Character.FieldNo);
+            var raid = m_Server.Table("UserRaids").Find(r => (int)r["use_chr_item"] == item.No);
+            if (field == null || !(bool)field["userraid_start"] || raid == null)
+            {
+                return InventoryUseResponsePacket.Result.NOT_USE_AREA;
+            }
+            m_Server.OpenRaid = (int)raid["raid_id"];
+            Character.Take(item, 1);
+            m_Server.Log("[game] " + m_Name + " " + Character.Name + " opens raid " + m_Server.OpenRaid);
+            return InventoryUseResponsePacket.Result.OK;
+        }
+
         partial void HandleField(PacketType type, BinaryInputStream request, ref bool handled)
         {
             if (handled)
@@ -35,11 +56,12 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_PARTY_TAKEUP_ALL_CHANNEL: PartyTakeup(request); break;
                 case PacketType.PACKET_TYPE_USER_RAID_START_UID:
                     // UserRaidStartUIDRequestPacket: UserRaidStartUIDResponsePacket, the raid a player started (with a raid's
-                    // starting item) that the character may join; nobody starts one on this server: RAID_UID_NONE
+                    // starting item) that the character may join: RAID_UID_NONE while none is open
+                    int openRaid = m_Server.OpenRaid;
                     Send(type, so =>
                     {
-                        so.WriteInt((int)ServerApiResult.RAID_UID_NONE);
-                        so.WriteInt(0);
+                        so.WriteInt((int)(openRaid != 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.RAID_UID_NONE));
+                        so.WriteInt(openRaid);
                     });
                     break;
                 case PacketType.PACKET_TYPE_CHALLENG_CLEARINFO:

@@ -267,6 +267,10 @@ namespace GameServer
             {
                 result = InventoryUseResponsePacket.Result.KIND;
             }
+            else if (row.SubKind == (int)ItemElementBase.NewItemSubKind.USER_RAID_START)
+            {
+                result = UserRaidStart(item);
+            }
             else
             {
                 Character.Hp = Math.Min(Character.MaxHp, Character.Hp + row.HpRepair);

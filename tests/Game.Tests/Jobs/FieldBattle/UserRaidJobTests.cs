@@ -1,4 +1,6 @@
+using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -30,20 +32,33 @@ namespace Game.Tests.Jobs.FieldBattle
             }
         }
 
-        // raid 7 is open (another player started it: the test's answer to which raid is open); the reception offers the
-        // challenge, and on "yes" the server makes a raid room on the raid's field (UserRaids: 30004) and takes the player
-        // in, where the raid's controller runs with the HUD back, its play begins and its exit button leaves
+        // the raid's starting item (5300, UserRaids use_chr_item of raid 7) used from the bag in field 1 (Fields userraid_start)
+        // opens raid 7 and is used up; the reception then offers the challenge, and on "yes" the server makes a raid room on
+        // the raid's field (UserRaids: 30004) and takes the player in, where the raid's controller runs with the HUD back, its
+        // play begins and its exit button leaves
         [Fact]
         public void RaidReceptionTakesThePlayerIntoTheOpenRaid()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_USER_RAID_START_UID, PacketType.PACKET_TYPE_USER_RAID_START_UID, (rq, so) =>
-            {
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteInt(7);
-            });
+            // a new character holds no starting item: the test puts one in the bag on the server
+            BagItem[] held = ItemServer.Hold((5300, 1));
             try
             {
+                ItemBagWindow bag = ItemBagJobTests.OpenBag(1);
+                ItemDetailWindow detail = ItemBagJobTests.ClickBar(bag, held[0].Uid);
+                Player.Click(detail.transform.Find("UseButton").gameObject);
+                YesNoExec use = null;
+                Assert.True(FieldWorld.Run(() => (use = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "the use was not asked");
+                Player.Click(use.transform.Find("Yes").gameObject);
+                OkWindowExec used = null;
+                Assert.True(FieldWorld.Run(() => (used = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the use was not answered");
+                Assert.Equal("「レイド開始の証」を使いました。", used.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal(0, held[0].Count);
+                Player.Click(used.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => !bag.IsUseClick && bag.GetItemBagInfos().Length == 0, 10f), "the bag did not come back");
+                Player.Click(bag.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => bag == null && ItemBagUIManager.m_inst == null && UIManager.MainUIVisible, 5f), "the bag did not close");
+
                 FieldNpc.Talk(4);
                 FieldNpc.ReadToTheEnd();
                 YesNoExec offer = null;
@@ -74,7 +89,8 @@ namespace Game.Tests.Jobs.FieldBattle
             }
             finally
             {
-                FieldWorld.Server.ClearAnswers();
+                FieldWorld.Server.OpenRaid = 0;
+                ItemServer.Hold();
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
