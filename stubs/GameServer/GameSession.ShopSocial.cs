@@ -447,11 +447,12 @@ namespace GameServer
         public readonly List<FriendMail> Mails = new List<FriendMail>();   // the mails other characters sent it (FRIEND_MAIL_MULTI_POST)
     }
 
-    // A mail another character sent: the sender's character number, subject and text.
+    // A mail another character sent: the sender's character number, subject, text and when it was sent.
     public class FriendMail
     {
         public int From;
         public string Subject;
         public string Text;
+        public DateTime Sent = DateTime.UtcNow;
     }
 }

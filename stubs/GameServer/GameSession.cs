@@ -955,13 +955,33 @@ namespace GameServer
             });
         }
 
-        // FriendMailResponsePacket: this server keeps no mail, so the mailbox is empty
+        // FriendMailRequest (from, how many): FriendMailResponsePacket, the mails other characters sent this one
+        // (GameSession.ShopSocial.cs keeps them), numbered from 1 in the order they came
         void FriendMail(BinaryInputStream request)
         {
+            int from = request.ReadShort();
+            int count = request.ReadShort();
+            Character c = Character;
+            FriendMail[] mails = new FriendMail[0];
+            if (c != null) lock (c.Mails) mails = c.Mails.Skip(from).Take(count).ToArray();
             Send(PacketType.PACKET_TYPE_GET_FRIEND_MAIL, so =>
             {
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteShort(0);
+                so.WriteShort(mails.Length);
+                for (int i = 0; i < mails.Length; i++)
+                {
+                    Character sender = m_Server.Accounts.FindCharacter(mails[i].From);
+                    so.WriteInt(from + i + 1);
+                    so.WriteInt(mails[i].From);
+                    so.WriteStdString(sender != null ? sender.Name : string.Empty, false);
+                    so.WriteStdString(mails[i].Text, true);
+                    so.WriteBool(false);               // received
+                    so.WriteInt(0);                    // sending
+                    so.WriteShort(0);                  // mail box kind
+                    so.WriteStdString(mails[i].Subject, false);
+                    so.WriteBool(false);               // opened
+                    so.WriteLongLong(new DateTimeOffset(mails[i].Sent).ToUnixTimeMilliseconds());
+                }
             });
         }
 

@@ -8,32 +8,24 @@ namespace Game.Tests.Jobs.Social
     [Collection("Field")]
     public class MailJobTests
     {
-        // the mail menu lists the friend inbox and opens a mail in the reading window (sender, subject, text); its close
-        // gives the list back, and the menu's close the field
+        // the mail menu lists the friend inbox the server keeps and opens a mail in the reading window (sender, subject,
+        // text); its close gives the list back, and the menu's close the field
         [Fact]
         public void MailMenuOpensTheMailAFriendSentInTheReadingWindow()
         {
             FieldWorld.Enter();
-            int asked = -1;
-            // the inbox: a mail another player (Bob) sent
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GET_FRIEND_MAIL, PacketType.PACKET_TYPE_GET_FRIEND_MAIL, (rq, so) =>
-            {
-                rq.ReadShort();
-                asked = rq.ReadShort();
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteShort(1);
-                so.WriteInt(31); so.WriteInt(701); so.WriteStdString("Bob", false);
-                so.WriteStdString("see you at the gate", true);
-                so.WriteBool(false); so.WriteInt(0); so.WriteShort(0);
-                so.WriteStdString("Party time", false);
-                so.WriteBool(false); so.WriteLongLong(1700000000000L);
-            });
+            // the inbox: a mail another player (Bob, a character of another account the server keeps) sent Alice, kept as
+            // the server keeps a mail sent to her (FRIEND_MAIL_MULTI_POST); Bob plays on no client here, so the test puts it
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_mailbob"));
+            int bobNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Bob", Level = 8 }, 4, out bobNo);
+            GameServer.Character alice = Items.ItemServer.Alice;
+            lock (alice.Mails) alice.Mails.Add(new GameServer.FriendMail { From = bobNo, Subject = "Party time", Text = "see you at the gate" });
             try
             {
                 GameObject menu = FieldWorld.Open(MainMenuExec.UIManagerKind.MAIL);
-                Assert.True(FieldWorld.Run(() => menu.GetComponentsInChildren<MailListBar>().Any(b => b.MailInfo.mail_no == 31), 10f));
-                Assert.Equal(20, asked);
-                Player.Click(menu.GetComponentsInChildren<MailListBar>().Single(b => b.MailInfo.mail_no == 31).gameObject);
+                Assert.True(FieldWorld.Run(() => menu.GetComponentsInChildren<MailListBar>().Any(b => b.MailInfo.mail_no == 1), 10f));
+                Player.Click(menu.GetComponentsInChildren<MailListBar>().Single(b => b.MailInfo.mail_no == 1).gameObject);
                 FriendMailWindow mail = null;
                 Assert.True(FieldWorld.Run(() => (mail = Object.FindObjectOfType<FriendMailWindow>()) != null, 5f));
                 Assert.Equal("Bob", mail.transform.Find("AddressButton/Label").GetComponent<UILabel>().text);
@@ -45,7 +37,7 @@ namespace Game.Tests.Jobs.Social
                 Player.Click(menu.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible, 5f));
             }
-            finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
+            finally { lock (alice.Mails) alice.Mails.Clear(); FieldWorld.Leave(); }
         }
 
         // writing a mail to no one: the mail window's send with no address chosen says to choose one
