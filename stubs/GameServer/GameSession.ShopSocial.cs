@@ -58,13 +58,27 @@ namespace GameServer
                     });
                     break;
                 case PacketType.PACKET_TYPE_SYVODEX_UI_OPEN:
-                    // SyvodexUiOpenResponsePacket: the market box's places in use (none: nothing deposited) and its size
+                    // SyvodexUiOpenResponsePacket: the market box's places in use (the items deposited) and its size
                     Send(type, so =>
                     {
                         so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                        so.WriteInt(0);
+                        so.WriteInt(Character != null ? Character.SyvoDex.Count : 0);
                         so.WriteInt(SyvoDexDepositLimit);
                     });
+                    break;
+                case PacketType.PACKET_TYPE_SYVODEX_DEPOSIT:
+                    {
+                        // SyvodexDepositRequestPacket (bag item): the whole item leaves the bag for the market box while a
+                        // place is free; SyvodexDepositResponsePacket
+                        BagItem item = Character != null ? Character.FindItem(request.ReadLongLong()) : null;
+                        bool kept = item != null && Character.SyvoDex.Count < SyvoDexDepositLimit;
+                        if (kept)
+                        {
+                            lock (Character.Bag) Character.Bag.Remove(item);
+                            Character.SyvoDex.Add(item);
+                        }
+                        Send(type, so => so.WriteInt((int)(kept ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+                    }
                     break;
                 case PacketType.PACKET_TYPE_SYVODEX_ITEM_LIST:
                     // SyvodexItemListResponsePacket: the items waiting in the market to be taken back (none)
@@ -445,6 +459,7 @@ namespace GameServer
         public string ProfileMessage = string.Empty;   // the introduction the profile shows (PARTY_CHARACTER_PROFILE_SET)
         public readonly List<int> BlackList = new List<int>();   // the characters on its black list (BLACKLIST_CHANGE)
         public readonly List<FriendMail> Mails = new List<FriendMail>();   // the mails other characters sent it (FRIEND_MAIL_MULTI_POST)
+        public readonly List<BagItem> SyvoDex = new List<BagItem>();   // the items deposited in its market box (SYVODEX_DEPOSIT)
     }
 
     // A mail another character sent: the sender's character number, subject, text and when it was sent.

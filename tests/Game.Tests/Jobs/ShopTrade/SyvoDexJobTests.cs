@@ -1,6 +1,7 @@
 using System.Linq;
 using Game.Tests.Support;
 using Game.Tests.Jobs.FieldBattle;
+using Game.Tests.Jobs.Items;
 using UnityEngine;
 using Xunit;
 
@@ -10,11 +11,13 @@ namespace Game.Tests.Jobs.ShopTrade
     public class SyvoDexJobTests
     {
         // the market navigator NPC (179) opens the market menu; "deposit" shows the market box the server reports: no
-        // place in use of its 20, and the character's bag to deposit from
+        // place in use of its 20, and the character's bag to deposit from (a slime jelly, the test's); the jelly chosen
+        // and sent leaves the bag for the box the server keeps, which shows 1 place in use
         [Fact]
-        public void MarketNpcDepositShowsTheMarketBoxTheServerKeeps()
+        public void MarketNpcDepositShowsTheMarketBoxTheServerKeepsAndTakesTheItemSentIn()
         {
             FieldWorld.Enter();
+            GameServer.BagItem jelly = ItemServer.Hold((4001, 3))[0];
             SyvoDexDepositWindow window = null;
             try
             {
@@ -25,15 +28,29 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.Click(menu.transform.Find("DepositButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<SyvoDexDepositWindow>()) != null
                     && window.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "m_LimitLabel" && l.text == "20"), 10f));
-                Assert.Equal("0", window.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_UseSlotLabel").text);
-                // the bag's items to deposit: those the server keeps in the character's bag (the jobs before may have given some)
-                Assert.Equal(FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Bag.Count,
-                    SyvoDexUIManager.inst.GetItemBagInfosCount(SyvoDexUIManager.ItemKind.ALL));
+                UILabel used = window.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_UseSlotLabel");
+                Assert.Equal("0", used.text);
+                Assert.Equal(1, SyvoDexUIManager.inst.GetItemBagInfosCount(SyvoDexUIManager.ItemKind.ALL));
+
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null, 5f));
+                Player.Click(window.GetComponentsInChildren<ItemInfoBar>().First(b => b.Bag.itemUniqueNo == jelly.Uid).gameObject);
+                Player.Click(window.transform.Find("SendButton").gameObject);
+                Assert.True(FieldWorld.Run(() => used.text == "1", 10f));
+                Assert.Equal(0, SyvoDexUIManager.inst.GetItemBagInfosCount(SyvoDexUIManager.ItemKind.ALL));
+                Assert.Equal((4001, 3), (Assert.Single(ItemServer.Alice.SyvoDex).No, ItemServer.Alice.SyvoDex[0].Count));
+                Assert.Empty(ItemServer.Alice.Bag);
+
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && (menu = Object.FindObjectOfType<SyvoDexSelectWindow>()) != null, 5f));
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => SyvoDexUIManager.inst == null && UIManager.MainUIVisible, 5f));
             }
             finally
             {
                 if (SyvoDexUIManager.inst != null) SyvoDexUIManager.inst.AllDelete();
                 if (window != null) Object.Destroy(window.gameObject);
+                ItemServer.Alice.SyvoDex.Clear();
+                ItemServer.Hold();
                 FieldWorld.Leave();
             }
         }
