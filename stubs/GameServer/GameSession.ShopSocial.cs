@@ -32,14 +32,25 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GACHA_DO: GachaDo(request); break;
                 case PacketType.PACKET_TYPE_FRIEND_MAIL_MULTI_POST: FriendMailPost(request); break;
                 case PacketType.PACKET_TYPE_AUCTION_DISPLAY_LIST_KBN:
-                    // AuctionDisplayListRequest (own, or a search): AuctionDisplayListRespons; this server keeps no
-                    // street stall displays (a new character has put none up), so the list is empty and ends
-                    Send(type, so =>
                     {
-                        so.WriteBool(false);           // more to come
-                        so.WriteByte(0);               // displays
-                    });
+                        // AuctionDisplayListRequest (limit, own only, ...): AuctionDisplayListRespons; the own list holds the
+                        // character's displays this server keeps, a search none (no other player has put any up here)
+                        request.ReadByte();
+                        StallDisplay[] displays = request.ReadBool() && Character != null ? Character.Displays.ToArray() : new StallDisplay[0];
+                        Send(type, so =>
+                        {
+                            so.WriteBool(false);           // more to come
+                            so.WriteByte(displays.Length);
+                            foreach (StallDisplay d in displays)
+                            {
+                                so.WriteLongLong(d.No); so.WriteInt(Character.No); so.WriteInt(d.ItemNo); so.WriteLongLong(d.Uid);
+                                so.WriteInt(d.Count); so.WriteInt(d.Count); so.WriteInt(d.Price);
+                                so.WriteByte(0); so.WriteShort(24); so.WriteInt(0); so.WriteInt(0);   // builds, hours left, limits
+                            }
+                        });
+                    }
                     break;
+                case PacketType.PACKET_TYPE_AUCTION_UPLOAD_KBN: AuctionUpload(request); break;
                 case PacketType.PACKET_TYPE_AUCTION_DOWNLOAD_KBN:
                     // AuctionDownloadRequest (display, amount, ...): AuctionDownloadRespons; no display is kept here, so
                     // the one asked for is gone (bought or taken back)
@@ -433,6 +444,25 @@ namespace GameServer
             return null;
         }
 
+        // AuctionUploadRequest (from the garage, item, amount, unit price, ...): AuctionUploadRespons. The amount leaves the bag
+        // for a display of the character's street stall at that price; the code takes 1092 for the display made
+        // (StStallSellConfirmWindow.PushOK)
+        void AuctionUpload(BinaryInputStream request)
+        {
+            request.ReadBool();                        // from the garage (the bag's items are sold here)
+            BagItem item = Character != null ? Character.FindItem(request.ReadLongLong()) : null;
+            int amount = request.ReadInt();
+            int price = request.ReadInt();
+            bool kept = item != null && amount > 0 && amount <= item.Count && price > 0;
+            if (kept)
+            {
+                Character.Take(item, amount);
+                lock (Character.Displays) Character.Displays.Add(new StallDisplay { No = Character.NewItemUid(), ItemNo = item.No, Uid = item.Uid, Count = amount, Price = price });
+            }
+            m_Server.Log("[game] " + m_Name + " AUCTION_UPLOAD " + (item != null ? item.No : 0) + " x" + amount + " at " + price + ": " + kept);
+            Send(PacketType.PACKET_TYPE_AUCTION_UPLOAD_KBN, so => so.WriteInt((int)(kept ? ServerApiResult._16_CANNOT_NEW_EQUIP_ITEM_AHEAD_EXCEEDED : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
         // FriendMailMultiPostRequestPacket (addressees, subject, text): FriendMailMultiPostResponsePacket; each addressee,
         // a character this server keeps, is given the mail; OK when every one was found
         void FriendMailPost(BinaryInputStream request)
@@ -460,6 +490,17 @@ namespace GameServer
         public readonly List<int> BlackList = new List<int>();   // the characters on its black list (BLACKLIST_CHANGE)
         public readonly List<FriendMail> Mails = new List<FriendMail>();   // the mails other characters sent it (FRIEND_MAIL_MULTI_POST)
         public readonly List<BagItem> SyvoDex = new List<BagItem>();   // the items deposited in its market box (SYVODEX_DEPOSIT)
+        public readonly List<StallDisplay> Displays = new List<StallDisplay>();   // its street stall's displays (AUCTION_UPLOAD_KBN)
+    }
+
+    // A display of a street stall: its number, the item (number, uid), how many and the unit price.
+    public class StallDisplay
+    {
+        public long No;
+        public int ItemNo;
+        public long Uid;
+        public int Count;
+        public int Price;
     }
 
     // A mail another character sent: the sender's character number, subject, text and when it was sent.

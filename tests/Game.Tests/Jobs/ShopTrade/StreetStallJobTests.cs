@@ -1,6 +1,7 @@
 using System.Linq;
 using Game.Tests.Support;
 using Game.Tests.Jobs.FieldBattle;
+using Game.Tests.Jobs.Items;
 using UnityEngine;
 using Xunit;
 
@@ -103,6 +104,81 @@ namespace Game.Tests.Jobs.ShopTrade
             {
                 if (StreetStallManager.inst != null) StreetStallManager.inst.AllClose();
                 FieldWorld.Server.ClearAnswers();
+                FieldWorld.Leave();
+            }
+        }
+
+        // the street stall NPC (106): sell, a free place of the own stall, a normal sale, the bag's potions (the test's), 70 G
+        // typed and confirmed: the server keeps the display and the potions leave the bag; the sale is said with the item's
+        // name and count, and the own stall then lists the display
+        [Fact]
+        public void StreetStallNpcPutsTheBagsPotionsUpForSaleAndTheStallListsTheDisplayTheServerKeeps()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            short level = alice.Level;
+            alice.Level = 10;                          // the level the stall asks for, which a new character does not have
+            ItemServer.Hold((1001, 5));
+            try
+            {
+                FieldNpc.Talk(106);
+                FieldNpc.ReadToTheEnd();
+                StStallSelectWindow select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<StStallSelectWindow>()) != null, 10f));
+                Player.Click(select.transform.Find("SellButton").gameObject);
+                StStallSellCheckWindow check = null;
+                Assert.True(FieldWorld.Run(() => (check = Object.FindObjectOfType<StStallSellCheckWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && check.GetComponentsInChildren<StStallBuyItemBar>().Length > 0, 10f));
+                Player.Click(check.GetComponentsInChildren<StStallBuyItemBar>()[0].gameObject);
+                StStallSellTypeSelectWindow type = null;
+                Assert.True(FieldWorld.Run(() => (type = Object.FindObjectOfType<StStallSellTypeSelectWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                Player.Click(type.transform.Find("SellButton").gameObject);
+                StStallSellSelectWindow bag = null;
+                System.Func<ItemBarBase> potion = () => bag.GetComponentsInChildren<ItemBarBase>().FirstOrDefault(b => !b.IsNoneBar && b.ItemInfo.itemNo == 1001);
+                Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<StStallSellSelectWindow>()) != null && ConnectingDialogBase.Inst == null && potion() != null, 10f));
+                Player.Click(potion().gameObject);
+
+                StStallInputWindow input = null;
+                Assert.True(FieldWorld.Run(() => (input = Object.FindObjectOfType<StStallInputWindow>()) != null, 10f));
+                Player.RunFrames(2);
+                UIInput price = input.transform.Find("PriceKeyInput").GetComponent<UIInput>();
+                price.selected = true;
+                price.text = "70";
+                Input.SetKey((KeyCode)13, true);
+                FieldWorld.Run(() => false, 0.1f);
+                Input.SetKey((KeyCode)13, false);
+                Player.Click(input.transform.Find("OKButton").gameObject);
+                StStallSellConfirmWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<StStallSellConfirmWindow>()) != null, 10f));
+                Assert.Equal("[FFFFFF]70G", confirm.transform.Find("PriceInputLabel").GetComponent<UILabel>().text);
+                Player.RunFrames(2);
+                Player.Click(confirm.transform.Find("OKButton").gameObject);
+
+                OKWindowWithFrame sold = null;
+                Assert.True(FieldWorld.Run(() => (sold = Object.FindObjectOfType<OKWindowWithFrame>()) != null, 10f));
+                GameServer.StallDisplay display = Assert.Single(alice.Displays);
+                Assert.Equal((1001, 5, 70), (display.ItemNo, display.Count, display.Price));
+                Assert.Empty(alice.Bag);
+                Assert.Equal(StreetStallManager.inst.m_TextDict[49], sold.TitleLabel.text);
+                Assert.NotEmpty(sold.TitleLabel.text);
+
+                Player.Click(sold.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => sold == null && select.gameObject.activeSelf, 5f));
+                Player.Click(select.transform.Find("SellButton").gameObject);
+                Assert.True(FieldWorld.Run(() => check.gameObject.activeSelf && ConnectingDialogBase.Inst == null
+                    && check.GetComponentsInChildren<StStallBuyItemBar>()[0].NameLabel.text == "ポーション", 10f));
+                Assert.Equal("5", check.GetComponentsInChildren<StStallBuyItemBar>()[0].ItemCountLabel.text);
+                Player.Click(check.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => select.gameObject.activeSelf, 5f));
+                Player.Click(select.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => StreetStallManager.inst == null && UIManager.MainUIVisible, 5f));
+            }
+            finally
+            {
+                if (StreetStallManager.inst != null) StreetStallManager.inst.AllClose();
+                alice.Level = level;
+                lock (alice.Displays) alice.Displays.Clear();
+                ItemServer.Hold();
                 FieldWorld.Leave();
             }
         }

@@ -700,7 +700,7 @@ public class StreetStallManager : MonoBehaviour
         }
         else
         {
-            CommonUtilBase.SetActiveRecursively(m_SellItemCheckObj.gameObject, false);
+            m_SellItemCheckObj.gameObject.SetActive(false);
         }
     }
 
