@@ -60,14 +60,9 @@ namespace GameServer
                         so.WriteInt(0);                // money gained
                     });
                     break;
-                case PacketType.PACKET_TYPE_TRADE_DISPLAY_LIST:
-                    // TradeListRequest (own, for me, by numbers ...): TradeListResponse; this server keeps no trades
-                    Send(type, so =>
-                    {
-                        so.WriteBool(false);           // more to come
-                        so.WriteShort(0);              // trades
-                    });
-                    break;
+                case PacketType.PACKET_TYPE_TRADE_DISPLAY_LIST: TradeList(request); break;
+                case PacketType.PACKET_TYPE_TRADE_EXCHANGE: TradeExchange(request); break;
+                case PacketType.PACKET_TYPE_TRADE_DOWNLOAD: TradeDownload(request); break;
                 case PacketType.PACKET_TYPE_SYVODEX_UI_OPEN:
                     // SyvodexUiOpenResponsePacket: the market box's places in use (the items deposited) and its size
                     Send(type, so =>
@@ -463,6 +458,91 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_AUCTION_UPLOAD_KBN, so => so.WriteInt((int)(kept ? ServerApiResult._16_CANNOT_NEW_EQUIP_ITEM_AHEAD_EXCEEDED : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
         }
 
+        // TradeListRequest (own, recent, for me, by numbers, answers to numbers; start, amount, numbers): TradeListResponse of the
+        // trades this server keeps: the character's own (not yet closed), those offered to it, those of the numbers and the
+        // answers to them; none recent
+        void TradeList(BinaryInputStream request)
+        {
+            var kind = (TradeListRequest.ListType)request.ReadByte();
+            request.ReadInt();
+            request.ReadByte();
+            long[] numbers = new long[request.ReadByte()];
+            for (int i = 0; i < numbers.Length; i++) numbers[i] = request.ReadLongLong();
+            int me = Character != null ? Character.No : 0;
+            Trade[] trades;
+            lock (m_Server.Trades)
+            {
+                trades = m_Server.Trades.Where(t => kind == TradeListRequest.ListType.OWN ? t.Owner == me && !t.Closed
+                    : kind == TradeListRequest.ListType.FOR_ME ? t.Partner == me && t.RequestNo == 0
+                    : kind == TradeListRequest.ListType.ID ? numbers.Contains(t.No)
+                    : kind == TradeListRequest.ListType.RESPONS_OF && numbers.Contains(t.RequestNo)).ToArray();
+            }
+            Send(PacketType.PACKET_TYPE_TRADE_DISPLAY_LIST, so =>
+            {
+                so.WriteBool(false);                   // more to come
+                so.WriteShort(trades.Length);
+                foreach (Trade t in trades)
+                {
+                    so.WriteLongLong(t.No); so.WriteLongLong(t.RequestNo); so.WriteInt(t.Owner); so.WriteInt(t.Partner);
+                    so.WriteLongLong(t.ExchangeNo); so.WriteInt((int)new DateTimeOffset(t.Created).ToUnixTimeSeconds()); so.WriteInt(t.Money);
+                    so.WriteByte(t.Items.Count);
+                    foreach (BagItem item in t.Items)
+                    {
+                        so.WriteInt(item.No); so.WriteShort(item.Count); so.WriteLongLong(item.Uid);
+                    }
+                }
+                foreach (Trade t in trades) so.WriteBool(false);                    // finished
+                foreach (Trade t in trades) foreach (BagItem item in t.Items) so.WriteBool(false);   // premium tickets used
+                foreach (Trade t in trades) so.WriteInt(0);                         // commission
+            });
+        }
+
+        // TradeExchangeRequest (own trade, the answer to it): TradeExchangeResponse; the character takes the answer, and each
+        // of the two is exchanged for the other
+        void TradeExchange(BinaryInputStream request)
+        {
+            long no = request.ReadLongLong();
+            long answerNo = request.ReadLongLong();
+            bool done = false;
+            lock (m_Server.Trades)
+            {
+                Trade own = m_Server.Trades.Find(t => t.No == no && Character != null && t.Owner == Character.No && t.ExchangeNo == 0);
+                Trade answer = m_Server.Trades.Find(t => t.No == answerNo && t.RequestNo == no);
+                if (own != null && answer != null)
+                {
+                    own.ExchangeNo = answerNo;
+                    answer.ExchangeNo = no;
+                    done = true;
+                }
+            }
+            Send(PacketType.PACKET_TYPE_TRADE_EXCHANGE, so => so.WriteInt((int)(done ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
+        // TradeDownloadRequest (own trade, the one it was exchanged for, to the garage): TradeDownloadResponse; the money and items
+        // of the other go to the character (into the bag) and its own trade is closed
+        void TradeDownload(BinaryInputStream request)
+        {
+            long no = request.ReadLongLong();
+            long otherNo = request.ReadLongLong();
+            Trade own, other;
+            lock (m_Server.Trades)
+            {
+                own = m_Server.Trades.Find(t => t.No == no && Character != null && t.Owner == Character.No && t.ExchangeNo == otherNo && !t.Closed);
+                other = m_Server.Trades.Find(t => t.No == otherNo && otherNo != 0);
+                if (own != null && other != null)
+                {
+                    own.Closed = true;
+                }
+            }
+            if (own != null && other != null)
+            {
+                Character.Money += other.Money;
+                foreach (BagItem item in other.Items) Character.Give(item.No, item.Count);
+            }
+            m_Server.Log("[game] " + m_Name + " TRADE_DOWNLOAD " + no + " for " + otherNo + ": " + (own != null && other != null));
+            Send(PacketType.PACKET_TYPE_TRADE_DOWNLOAD, so => so.WriteInt((int)(own != null && other != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
         // FriendMailMultiPostRequestPacket (addressees, subject, text): FriendMailMultiPostResponsePacket; each addressee,
         // a character this server keeps, is given the mail; OK when every one was found
         void FriendMailPost(BinaryInputStream request)
@@ -491,6 +571,26 @@ namespace GameServer
         public readonly List<FriendMail> Mails = new List<FriendMail>();   // the mails other characters sent it (FRIEND_MAIL_MULTI_POST)
         public readonly List<BagItem> SyvoDex = new List<BagItem>();   // the items deposited in its market box (SYVODEX_DEPOSIT)
         public readonly List<StallDisplay> Displays = new List<StallDisplay>();   // its street stall's displays (AUCTION_UPLOAD_KBN)
+    }
+
+    public sealed partial class Server
+    {
+        public readonly List<Trade> Trades = new List<Trade>();   // the trades characters offered one another and their answers
+    }
+
+    // A trade: its number, the trade it answers (0: an offer), its owner, the character it is for, the trade it was
+    // exchanged for, when it was made, the money and items it holds, and whether its owner has taken the other's.
+    public class Trade
+    {
+        public long No;
+        public long RequestNo;
+        public int Owner;
+        public int Partner;
+        public long ExchangeNo;
+        public DateTime Created = DateTime.UtcNow;
+        public int Money;
+        public readonly List<BagItem> Items = new List<BagItem>();
+        public bool Closed;
     }
 
     // A display of a street stall: its number, the item (number, uid), how many and the unit price.

@@ -1,6 +1,7 @@
 using System.Linq;
 using Game.Tests.Support;
 using Game.Tests.Jobs.FieldBattle;
+using Game.Tests.Jobs.Items;
 using UnityEngine;
 using Xunit;
 
@@ -56,7 +57,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<StStallSelectWindow>()) != null, 10f));
                 Player.Click(select.transform.Find("TradeButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<TradeMenuWindow>()) != null, 5f));
-                UILabel sent = window.transform.Find("SendWindow/NameLabel").GetComponent<UILabel>();
+                UILabel sent = window.transform.Find("SendWindow/TradeStateBar/NameLabel").GetComponent<UILabel>();
                 Assert.True(FieldWorld.Run(() => sent.text == StringTable.GetStringTable(StringTable.TableData.FRIEND_SEND_NON) && ConnectingDialogBase.Inst == null, 10f));
 
                 Player.Click(window.transform.Find("ReceiveButton").gameObject);
@@ -70,6 +71,79 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.RunFrames(1);
                 if (StreetStallManager.inst != null) StreetStallManager.inst.AllClose();
                 FieldWorld.Server.ClearAnswers();
+                FieldWorld.Leave();
+            }
+        }
+
+        // the street stall NPC's trade button: the sent trade (two potions Alice offered Ken, a character of another account)
+        // is at step 2, as Ken answered it with 500 G; it shows the answer, and its execution takes it: the server exchanges
+        // the two trades and hands Ken's 500 G to Alice, which the result lists
+        [Fact]
+        public void SentTradeAnsweredByThePartnerIsTakenAndItsMoneyHandedOver()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            (short level, int money) before = (alice.Level, alice.Money);
+            alice.Level = 10;                          // the level the stall asks for, which a new character does not have
+            alice.Money = 0;
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_trade"));
+            int ken;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Ken", Level = 30 }, 4, out ken);
+            // Alice's offer made before (its potions left her bag then) and Ken's answer to it, what another player did
+            var offer = new GameServer.Trade { No = 901, Owner = alice.No, Partner = ken };
+            offer.Items.Add(new GameServer.BagItem { Uid = 9901, No = 1001, Count = 2 });
+            lock (FieldWorld.Server.Trades)
+            {
+                FieldWorld.Server.Trades.Add(offer);
+                FieldWorld.Server.Trades.Add(new GameServer.Trade { No = 902, RequestNo = 901, Owner = ken, Partner = alice.No, Money = 500 });
+            }
+            TradeMenuWindow window = null;
+            try
+            {
+                FieldNpc.Talk(106);
+                FieldNpc.ReadToTheEnd();
+                StStallSelectWindow select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<StStallSelectWindow>()) != null, 10f));
+                Player.Click(select.transform.Find("TradeButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<TradeMenuWindow>()) != null, 5f));
+                Transform sent = window.transform.Find("SendWindow/TradeStateBar");
+                Assert.True(FieldWorld.Run(() => sent.Find("NameLabel").GetComponent<UILabel>().text == "Ken" && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.ES_TRADE_STATE), 2), sent.Find("StateLabel").GetComponent<UILabel>().text);
+
+                Player.Click(sent.gameObject);
+                TradeEstablishedWindow established = null;
+                Assert.True(FieldWorld.Run(() => (established = Object.FindObjectOfType<TradeEstablishedWindow>()) != null, 5f));
+                Player.RunFrames(2);
+                Player.Click(established.transform.Find("EnterButton").gameObject);
+                YesNoExec sure = null;
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(sure.transform.Find("Yes").gameObject);
+
+                OkWindowExec result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                Assert.Equal(500, alice.Money);
+                Assert.True(offer.Closed);
+                Player.RunFrames(2);
+                string shown = result.transform.Find("MessageLabel").GetComponent<UILabel>().text;
+                Assert.StartsWith(StringTable.GetStringTable(StringTable.TableData.TRADE_WINDOW_COMPLETE_MESSAGE), shown);
+                Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.TRADE_WINDOW_COMPLETE_MESSAGE));
+                Assert.EndsWith("500G", shown);
+
+                Player.Click(result.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => result == null && established == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f));
+                Player.RunFrames(2);
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && select.gameObject.activeSelf, 5f));
+                Player.Click(select.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => StreetStallManager.inst == null && UIManager.MainUIVisible, 5f));
+            }
+            finally
+            {
+                if (window != null) Object.Destroy(window.gameObject);
+                Player.RunFrames(1);
+                if (StreetStallManager.inst != null) StreetStallManager.inst.AllClose();
+                lock (FieldWorld.Server.Trades) FieldWorld.Server.Trades.Clear();
+                (alice.Level, alice.Money) = before;
                 FieldWorld.Leave();
             }
         }
