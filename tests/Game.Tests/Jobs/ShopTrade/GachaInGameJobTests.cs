@@ -11,13 +11,14 @@ namespace Game.Tests.Jobs.ShopTrade
     public class GachaInGameJobTests
     {
         // the copper coin gacha (the gacha button of the pet box the pet keeper 131 opens) shows the server's lineup of the gacha (a potion and a
-        // weapon) and the coins the player holds; run and yes draw one: the server takes a coin and gives one of the lineup
+        // weapon) and the coins the player holds; run and yes draw one: the server takes a coin and gives one of the lineup;
+        // with no coin left, run is refused by the code: the coins are short
         [Fact]
         public void CopperCoinGachaShowsTheLineupAndItsDrawGivesOneOfItForACoin()
         {
             FieldWorld.Enter();
-            // 7 coins (the gacha's cost item, slime jellies) in Alice's bag, which a new character does not have
-            ItemServer.Hold((4001, 7));
+            // a coin (the gacha's cost item, a slime jelly) in Alice's bag, which a new character does not have
+            ItemServer.Hold((4001, 1));
             // the first pet already given (the box's buttons are off while it holds no pet)
             ItemServer.Alice.FirstPet = 1;
             lock (ItemServer.Alice.PetCollection) ItemServer.Alice.PetCollection.Add(1);
@@ -39,7 +40,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => lineup().Length == 2, 10f));
                 Assert.Equal(new[] { "ポーション", "ブロンズソード" }, lineup().Select(b => b.name_label.text));
                 UILabel coins = manager.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_copper_coin_num_label");
-                Assert.True(FieldWorld.Run(() => coins.text == "7", 5f));
+                Assert.True(FieldWorld.Run(() => coins.text == "1", 5f));
 
                 Player.Click(manager.transform.Find("GashaWindow/RunButton").gameObject);
                 CopperCoinGashaYesNoWindow question = null;
@@ -49,11 +50,19 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => (drawn = Object.FindObjectOfType<CopperCoinGashaResultWindow>()) != null, 10f));
                 CopperCoinGashaLineupBar gained = Assert.Single(drawn.GetComponentsInChildren<CopperCoinGashaLineupBar>());
                 Assert.Contains(gained.element.itemNo, new[] { 1001, 2001 });
-                Assert.Equal(6, ItemServer.Alice.Bag.Single(b => b.No == 4001).Count);
+                Assert.DoesNotContain(ItemServer.Alice.Bag, b => b.No == 4001);
                 Assert.Contains(ItemServer.Alice.Bag, b => b.No == gained.element.itemNo);
 
                 Player.Click(drawn.transform.Find("OKButton").gameObject);
-                Assert.True(FieldWorld.Run(() => drawn == null && coins.text == "6", 5f));
+                Assert.True(FieldWorld.Run(() => drawn == null && coins.text == "0", 5f));
+                Player.Click(manager.transform.Find("GashaWindow/RunButton").gameObject);
+                CopperCoinGashaOKWindow shortfall = null;
+                Assert.True(FieldWorld.Run(() => (shortfall = Object.FindObjectOfType<CopperCoinGashaOKWindow>()) != null, 5f));
+                string said = shortfall.transform.Find("MessageLabel").GetComponent<UILabel>().text;
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.GachaWindowShortfallMessage), "スライムゼリー"), said);
+                Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.GachaWindowShortfallMessage));
+                Player.Click(shortfall.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => shortfall == null, 5f));
 
                 // close gives the pet box back, and its close the field
                 Player.Click(manager.transform.Find("GashaWindow/CloseButton").gameObject);
