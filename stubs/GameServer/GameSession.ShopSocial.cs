@@ -149,9 +149,22 @@ namespace GameServer
                 case PacketType.PARTY_CHARACTER_PROFILE_GET: ProfileGet(request); break;
                 case PacketType.PARTY_CHARACTER_PROFILE_SET: ProfileSet(request); break;
                 case PacketType.PACKET_TYPE_MAIL_GAIN_ITEM:
-                    // MailGainItemRequest (group, mail, amount, to the garage): MailGainItemResponse; this server keeps no
-                    // mail, so there is no such mail to take an item from
-                    Send(type, so => so.WriteInt((int)ServerApiResult._DATA_NOT_FOUND));
+                    {
+                        // MailGainItemRequest (group, mail, amount, to the garage): MailGainItemResponse; the amount of a shop
+                        // mail's item goes into the bag (the mail goes when none is left); no other mail holds an item here
+                        int group = request.ReadByte();
+                        long no = request.ReadLongLong();
+                        int amount = request.ReadShort();
+                        ShopMail mail = group == (int)MailGroup.Shop && Character != null ? Character.ShopMails.Find(m => m.No == no) : null;
+                        bool given = mail != null && amount > 0 && amount <= mail.Count;
+                        if (given)
+                        {
+                            Character.Give(mail.ItemNo, amount);
+                            mail.Count -= amount;
+                            if (mail.Count == 0) lock (Character.ShopMails) Character.ShopMails.Remove(mail);
+                        }
+                        Send(type, so => so.WriteInt((int)(given ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult._DATA_NOT_FOUND)));
+                    }
                     break;
                 case PacketType.PACKET_TYPE_EQUIP_BUFF_LIST:
                     // EquipBuffListResponsePacket (an item's description reads it): no equipment effect item in use
@@ -570,6 +583,7 @@ namespace GameServer
         public readonly List<int> BlackList = new List<int>();   // the characters on its black list (BLACKLIST_CHANGE)
         public readonly List<FriendMail> Mails = new List<FriendMail>();   // the mails other characters sent it (FRIEND_MAIL_MULTI_POST)
         public readonly List<BagItem> SyvoDex = new List<BagItem>();   // the items deposited in its market box (SYVODEX_DEPOSIT)
+        public readonly List<ShopMail> ShopMails = new List<ShopMail>();   // the items bought for it, waiting in its shop mail box
         public readonly List<StallDisplay> Displays = new List<StallDisplay>();   // its street stall's displays (AUCTION_UPLOAD_KBN)
     }
 
@@ -591,6 +605,14 @@ namespace GameServer
         public int Money;
         public readonly List<BagItem> Items = new List<BagItem>();
         public bool Closed;
+    }
+
+    // A shop mail: its number and the item bought (number, how many).
+    public class ShopMail
+    {
+        public long No;
+        public int ItemNo;
+        public int Count;
     }
 
     // A display of a street stall: its number, the item (number, uid), how many and the unit price.

@@ -1143,14 +1143,22 @@ namespace GameServer
             Array.Copy(place, 3, c.Rotation, 0, 3);
         }
 
-        // MailLoadRequest (mail group): MailLoadResponse; this server keeps no mail, so the group is empty
+        // MailLoadRequest (mail group): MailLoadResponse; the shop group holds the shop mails kept for the character
+        // (GameSession.ShopSocial.cs), each with its item; the other groups are empty
         void MailLoad(BinaryInputStream request)
         {
             int group = request.ReadByte();
+            ShopMail[] mails = group == (int)MailGroup.Shop && Character != null ? Character.ShopMails.ToArray() : new ShopMail[0];
             Send(PacketType.PACKET_TYPE_MAIL_LOAD, so =>
             {
                 so.WriteByte(group);
-                so.WriteShort(0);
+                so.WriteShort(mails.Length);
+                foreach (ShopMail m in mails)
+                {
+                    so.WriteLongLong(m.No); so.WriteInt(0); so.WriteStdString(string.Empty, false); so.WriteStdString(string.Empty, false);
+                    so.WriteBool(false);               // protected
+                    so.WriteBool(true); so.WriteInt(m.ItemNo); so.WriteShort(m.Count);
+                }
             });
         }
 

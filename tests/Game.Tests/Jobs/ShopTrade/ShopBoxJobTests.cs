@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Support;
+using Game.Tests.Jobs.Items;
 using UnityEngine;
 using Xunit;
 
@@ -8,26 +9,20 @@ namespace Game.Tests.Jobs.ShopTrade
     [Collection("Field")]
     public class ShopBoxJobTests
     {
-        // the shop mail box (main menu) lists the items of the shop mails and describes the chosen one; receiving it asks
-        // the server, which keeps no such mail: the error is shown
+        // the shop mail box (main menu) lists the items of the shop mails the server keeps and describes the chosen one;
+        // receiving it asks the server, which hands the item over into the bag, and the receipt is shown; the close closes it
         [Fact]
-        public void ShopMailBoxDescribesTheWeaponOfAShopMailAndShowsTheServersRefusalToHandItOver()
+        public void ShopMailBoxDescribesTheWeaponOfAShopMailAndHandsItOverIntoTheBag()
         {
             FieldWorld.Enter();
-            int askedGroup = -1;
-            // the test's own shop mail: a bought bronze sword, which a new character cannot have (nothing is bought here)
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MAIL_LOAD, PacketType.PACKET_TYPE_MAIL_LOAD, (rq, so) =>
-            {
-                askedGroup = rq.ReadByteAsInt();
-                so.WriteByte(askedGroup); so.WriteShort(1);
-                so.WriteLongLong(77L); so.WriteInt(0); so.WriteStdString("shop", false); so.WriteStdString("", false); so.WriteBool(false);
-                so.WriteBool(true); so.WriteInt(2001); so.WriteShort(1);
-            });
+            // a shop mail with a bought bronze sword, which a new character cannot have (nothing is bought here)
+            GameServer.Character alice = ItemServer.Alice;
+            ItemServer.Hold();
+            lock (alice.ShopMails) alice.ShopMails.Add(new GameServer.ShopMail { No = 77, ItemNo = 2001, Count = 1 });
             try
             {
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.SHOP_MAIL_BOX);
                 Assert.True(FieldWorld.Run(() => window.GetComponentsInChildren<ShopBoxItemBar>().Any(b => !b.IsOffMode), 10f));
-                Assert.Equal((int)MailGroup.Shop, askedGroup);
                 ShopBoxItemBar bar = window.GetComponentsInChildren<ShopBoxItemBar>().Single(b => !b.IsOffMode);
                 Assert.Equal("ブロンズソード", bar.ItemNameLabel.text);
                 ShopBoxDetailWindow detail = Object.FindObjectOfType<ShopBoxDetailWindow>();
@@ -37,14 +32,24 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.Contains("[4CCCFF]10[FFFFFF]～[4CCCFF]14[FFFFFF]", desc.DescText);
 
                 Player.Click(detail.transform.Find("ReceiptButton").gameObject);
-                OkWindowExec refusal = null;
-                Assert.True(FieldWorld.Run(() => (refusal = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
-                string refused = refusal.transform.Find("MessageLabel").GetComponent<UILabel>().text;
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.MAIL_M20_ERROR_RECEIEVING), refused);
-                Assert.NotEmpty(refused);
-                Player.Click(refusal.transform.Find("Button").gameObject);
+                OkWindowExec received = null;
+                Assert.True(FieldWorld.Run(() => (received = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
+                string said = received.transform.Find("MessageLabel").GetComponent<UILabel>().text;
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.MAIL_M01_MSG_RECEIEVED_ITEM), "ブロンズソードx1"), said);
+                Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.MAIL_M01_MSG_RECEIEVED_ITEM));
+                Assert.Contains(alice.Bag, b => b.No == 2001);
+                Assert.Empty(alice.ShopMails);
+                Player.Click(received.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => received == null && !window.GetComponentsInChildren<ShopBoxItemBar>().Any(b => !b.IsOffMode), 5f));
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null, 5f));
             }
-            finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
+            finally
+            {
+                lock (alice.ShopMails) alice.ShopMails.Clear();
+                ItemServer.Hold();
+                FieldWorld.Leave();
+            }
         }
     }
 }
