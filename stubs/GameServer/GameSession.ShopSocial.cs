@@ -146,6 +146,25 @@ namespace GameServer
                     }
                     break;
                 case PacketType.PACKET_TYPE_MAP_NEAR_SESSION: NearCharacters(); break;
+                case PacketType.PACKET_TYPE_FRIEND_ASK_KBN:
+                    {
+                        // FrinedAskRequest (character, message): the request is kept for that character, and its answer is
+                        // the asker's FriendAskRespons; no such character is answered at once
+                        int target = request.ReadInt();
+                        Character asked = m_Server.Accounts.FindCharacter(target);
+                        if (asked != null && Character != null)
+                        {
+                            lock (asked.FriendAsks) asked.FriendAsks.Add(Character.No);
+                            break;
+                        }
+                        Send(type, so =>
+                        {
+                            so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
+                            so.WriteInt(0);                // not accepted
+                            so.WriteInt(target);
+                        });
+                    }
+                    break;
                 case PacketType.PARTY_CHARACTER_PROFILE_GET: ProfileGet(request); break;
                 case PacketType.PARTY_CHARACTER_PROFILE_SET: ProfileSet(request); break;
                 case PacketType.PACKET_TYPE_MAIL_GAIN_ITEM:
@@ -583,6 +602,7 @@ namespace GameServer
         public readonly List<int> BlackList = new List<int>();   // the characters on its black list (BLACKLIST_CHANGE)
         public readonly List<FriendMail> Mails = new List<FriendMail>();   // the mails other characters sent it (FRIEND_MAIL_MULTI_POST)
         public readonly List<BagItem> SyvoDex = new List<BagItem>();   // the items deposited in its market box (SYVODEX_DEPOSIT)
+        public readonly List<int> FriendAsks = new List<int>();   // the characters that asked it for friendship (FRIEND_ASK_KBN)
         public readonly List<ShopMail> ShopMails = new List<ShopMail>();   // the items bought for it, waiting in its shop mail box
         public readonly List<StallDisplay> Displays = new List<StallDisplay>();   // its street stall's displays (AUCTION_UPLOAD_KBN)
     }

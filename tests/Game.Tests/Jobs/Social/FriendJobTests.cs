@@ -39,15 +39,21 @@ namespace Game.Tests.Jobs.Social
         }
 
         // the friend menu's search button lists the players near the player (the server knows none here, so the test plays
-        // another player standing nearby), and back gives the friend menu again
+        // another player standing nearby: Dave, a character of another account the server keeps); Dave's profile, apply, a
+        // message and OK send the request: the server keeps it for Dave and the code says it was sent; Dave's yes (his
+        // doing) makes him a friend
         [Fact]
-        public void FriendSearchListsThePlayersNearby()
+        public void FriendSearchListsThePlayersNearbyAndAsksOneForFriendship()
         {
             FieldWorld.Enter();
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_friend"));
+            int daveNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Dave", Level = 12 }, 4, out daveNo);
+            GameServer.Character dave = FieldWorld.Server.Accounts.FindCharacter(daveNo);
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MAP_NEAR_SESSION, PacketType.PACKET_TYPE_MAP_NEAR_SESSION, (rq, so) =>
             {
                 so.WriteShort(1);
-                so.WriteStdString("Dave", false); so.WriteShort(12); so.WriteByte(1); so.WriteInt(703); so.WriteByte(2);
+                so.WriteStdString("Dave", false); so.WriteShort(12); so.WriteByte(1); so.WriteInt(daveNo); so.WriteByte(2);
                 so.WriteByte(0);
             });
             try
@@ -60,14 +66,40 @@ namespace Game.Tests.Jobs.Social
                 FriendSearchExec search = null;
                 Assert.True(FieldWorld.Run(() => (search = Object.FindObjectOfType<FriendSearchExec>()) != null
                     && search.GetComponentsInChildren<FriendSearchBar>().Any(b => b.gameObject.activeInHierarchy), 10f));
-                FriendSearchBar dave = search.GetComponentsInChildren<FriendSearchBar>().Single(b => b.gameObject.activeInHierarchy);
-                Assert.Equal(703, dave.CharInfo.player_no);
-                Assert.Equal("Dave", dave.transform.Find("NameLabel").GetComponent<UILabel>().text);
-                Player.Click(search.transform.Find("BackButton").gameObject);
-                Assert.True(FieldWorld.Run(() => search == null && window.activeSelf, 5f));
+                FriendSearchBar bar = search.GetComponentsInChildren<FriendSearchBar>().Single(b => b.gameObject.activeInHierarchy);
+                Assert.Equal(daveNo, bar.CharInfo.player_no);
+                Assert.Equal("Dave", bar.transform.Find("NameLabel").GetComponent<UILabel>().text);
+
+                Player.Click(bar.gameObject);
+                FriendProfileExec profile = null;
+                Assert.True(FieldWorld.Run(() => (profile = Object.FindObjectOfType<FriendProfileExec>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                Player.RunFrames(2);
+                Player.Click(profile.transform.Find("ApplyButton").gameObject);
+                FriendInputExec input = null;
+                Assert.True(FieldWorld.Run(() => (input = Object.FindObjectOfType<FriendInputExec>()) != null, 5f));
+                input.transform.Find("Input").GetComponent<UIInput>().text = "hello";
+                Player.Click(input.transform.Find("OkButton").gameObject);
+                OkWindowExec sent = null;
+                Assert.True(FieldWorld.Run(() => (sent = Object.FindObjectOfType<OkWindowExec>()) != null && dave.FriendAsks.Count == 1, 5f));
+                Player.RunFrames(2);
+                string said = sent.transform.Find("MessageLabel").GetComponent<UILabel>().text;
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.FRIEND_SEND) + "\n" + StringTable.GetStringTable(StringTable.TableData.FRIEND_OK), said);
+                Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.FRIEND_OK));
+                Assert.Equal(PlayerController.inst.playerStatus.charaNo, dave.FriendAsks[0]);
+
+                // Dave's yes, which the server sends the asker
+                FieldWorld.Server.Push(PacketType.PACKET_TYPE_FRIEND_ASK_KBN, so =>
+                {
+                    so.WriteInt((int)ServerApiResult.FREIND_LIST_ADD_SUCCESS); so.WriteInt(1); so.WriteInt(daveNo);
+                });
+                Assert.True(FieldWorld.Run(() => GameSystem.inst.friendDatas.IsFriend(daveNo), 5f));
+                Player.Click(sent.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => sent == null, 5f));
             }
             finally
             {
+                lock (dave.FriendAsks) dave.FriendAsks.Clear();
+                GameSystem.inst.friendDatas.DeleteFriend(daveNo);
                 FriendManager.m_inst.AllDelete();
                 FieldWorld.Server.ClearAnswers();
                 FieldWorld.Leave();
