@@ -52,13 +52,24 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_AUCTION_UPLOAD_KBN: AuctionUpload(request); break;
                 case PacketType.PACKET_TYPE_AUCTION_DOWNLOAD_KBN:
-                    // AuctionDownloadRequest (display, amount, ...): AuctionDownloadRespons; no display is kept here, so
-                    // the one asked for is gone (bought or taken back)
-                    Send(type, so =>
                     {
-                        so.WriteInt((int)ServerApiResult.BuyNotExist);
-                        so.WriteInt(0);                // money gained
-                    });
+                        // AuctionDownloadRequest (display, amount, ...): AuctionDownloadRespons; the character's own display
+                        // taken back (amount -1) returns its items to the bag, which the code takes as 1030; any other
+                        // display asked for is gone (bought or taken back)
+                        long no = request.ReadLongLong();
+                        int amount = request.ReadInt();
+                        StallDisplay own = amount == -1 && Character != null ? Character.Displays.Find(d => d.No == no) : null;
+                        if (own != null)
+                        {
+                            lock (Character.Displays) Character.Displays.Remove(own);
+                            Character.Give(own.ItemNo, own.Count);
+                        }
+                        Send(type, so =>
+                        {
+                            so.WriteInt((int)(own != null ? ServerApiResult.kAlreadyBackedBullion : ServerApiResult.BuyNotExist));
+                            so.WriteInt(0);                // money gained
+                        });
+                    }
                     break;
                 case PacketType.PACKET_TYPE_TRADE_DISPLAY_LIST: TradeList(request); break;
                 case PacketType.PACKET_TYPE_TRADE_EXCHANGE: TradeExchange(request); break;

@@ -110,9 +110,9 @@ namespace Game.Tests.Jobs.ShopTrade
 
         // the street stall NPC (106): sell, a free place of the own stall, a normal sale, the bag's potions (the test's), 70 G
         // typed and confirmed: the server keeps the display and the potions leave the bag; the sale is said with the item's
-        // name and count, and the own stall then lists the display
+        // name and count, and the own stall then lists the display; taken back, the potions return to the bag
         [Fact]
-        public void StreetStallNpcPutsTheBagsPotionsUpForSaleAndTheStallListsTheDisplayTheServerKeeps()
+        public void StreetStallNpcPutsTheBagsPotionsUpForSaleListsTheDisplayTheServerKeepsAndTakesItBack()
         {
             FieldWorld.Enter();
             GameServer.Character alice = ItemServer.Alice;
@@ -168,6 +168,23 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => check.gameObject.activeSelf && ConnectingDialogBase.Inst == null
                     && check.GetComponentsInChildren<StStallBuyItemBar>()[0].NameLabel.text == "ポーション", 10f));
                 Assert.Equal("5", check.GetComponentsInChildren<StStallBuyItemBar>()[0].ItemCountLabel.text);
+
+                // the display taken back: the server returns the potions to the bag, which the return window says
+                Player.Click(check.GetComponentsInChildren<StStallBuyItemBar>()[0].gameObject);
+                StStallSellCancelWindow cancel = null;
+                Assert.True(FieldWorld.Run(() => (cancel = Object.FindObjectOfType<StStallSellCancelWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                Player.RunFrames(5);
+                Player.Click(cancel.transform.Find("OKButton").gameObject);
+                StStallReturnItemWindow returned = null;
+                Assert.True(FieldWorld.Run(() => (returned = Object.FindObjectOfType<StStallReturnItemWindow>()) != null, 10f));
+                Assert.Empty(alice.Displays);
+                Assert.Equal((1001, 5), (alice.Bag.Single().No, alice.Bag.Single().Count));
+                Player.RunFrames(2);
+                string message = returned.transform.Find("MessageLabel").GetComponent<UILabel>().text;
+                Assert.Equal(StreetStallManager.inst.m_TextDict[60], message);
+                Assert.NotEmpty(message);
+                Player.Click(returned.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => returned == null && check.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f));
                 Player.Click(check.transform.Find("BackButton").gameObject);
                 Assert.True(FieldWorld.Run(() => select.gameObject.activeSelf, 5f));
                 Player.Click(select.transform.Find("CloseButton").gameObject);
