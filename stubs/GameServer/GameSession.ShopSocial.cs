@@ -98,12 +98,35 @@ namespace GameServer
                     }
                     break;
                 case PacketType.PACKET_TYPE_SYVODEX_ITEM_LIST:
-                    // SyvodexItemListResponsePacket: the items waiting in the market to be taken back (none)
-                    Send(type, so =>
                     {
-                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                        so.WriteByte(0);
-                    });
+                        // SyvodexItemListResponsePacket: the items waiting in the market box to be taken back, each by its
+                        // serial code (the deposited item's uid)
+                        BagItem[] kept = Character != null ? Character.SyvoDex.ToArray() : new BagItem[0];
+                        Send(type, so =>
+                        {
+                            so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                            so.WriteByte(kept.Length);
+                            foreach (BagItem item in kept)
+                            {
+                                so.WriteStdString(item.Uid.ToString(), true);
+                                so.WriteInt(item.No);
+                            }
+                        });
+                    }
+                    break;
+                case PacketType.PACKET_TYPE_SYVODEX_ITEM_RETRIEVE:
+                    {
+                        // SyvodexRetrieveRequestPacket (serial code): the item of the market box goes back into the bag;
+                        // SyvodexRetrieveResponsePacket
+                        string code = request.ReadStdString(true);
+                        BagItem item = Character != null ? Character.SyvoDex.Find(b => b.Uid.ToString() == code) : null;
+                        if (item != null)
+                        {
+                            lock (Character.SyvoDex) Character.SyvoDex.Remove(item);
+                            Character.Give(item.No, item.Count);
+                        }
+                        Send(type, so => so.WriteInt((int)(item != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult._DATA_NOT_FOUND)));
+                    }
                     break;
                 case PacketType.PACKET_TYPE_GET_INSPECTION_RANKING_BOARD_ORDER:
                     // InspectionRankingBoardOrderResponsePacket: this server holds no inspection results, so no one is ranked

@@ -12,9 +12,9 @@ namespace Game.Tests.Jobs.ShopTrade
     {
         // the market navigator NPC (179) opens the market menu; "deposit" shows the market box the server reports: no
         // place in use of its 20, and the character's bag to deposit from (a slime jelly, the test's); the jelly chosen
-        // and sent leaves the bag for the box the server keeps, which shows 1 place in use
+        // and sent leaves the bag for the box the server keeps, which shows 1 place in use; taken back, it returns to the bag
         [Fact]
-        public void MarketNpcDepositShowsTheMarketBoxTheServerKeepsAndTakesTheItemSentIn()
+        public void MarketNpcDepositShowsTheMarketBoxTheServerKeepsTakesTheItemSentInAndGivesItBack()
         {
             FieldWorld.Enter();
             GameServer.BagItem jelly = ItemServer.Hold((4001, 3))[0];
@@ -40,6 +40,27 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.Equal((4001, 3), (Assert.Single(ItemServer.Alice.SyvoDex).No, ItemServer.Alice.SyvoDex[0].Count));
                 Assert.Empty(ItemServer.Alice.Bag);
 
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && (menu = Object.FindObjectOfType<SyvoDexSelectWindow>()) != null, 5f));
+
+                // "take back" lists the jelly the box keeps; taken back, it leaves the box for the bag, where the deposit
+                // window finds it again
+                Player.Click(menu.transform.Find("RetrieveButton").gameObject);
+                SyvoDexRetrieveWindow retrieve = null;
+                Assert.True(FieldWorld.Run(() => (retrieve = Object.FindObjectOfType<SyvoDexRetrieveWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                string name = GlobalResources.instance.itemData.find(4001).jpName;
+                Assert.True(FieldWorld.Run(() => retrieve.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "rightTtitleLabel").text == name, 5f));
+                Assert.NotEmpty(name);
+                Player.Click(retrieve.transform.Find("RetrieveButton").gameObject);
+                Assert.True(FieldWorld.Run(() => ItemServer.Alice.SyvoDex.Count == 0 && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Equal((4001, 3), (Assert.Single(ItemServer.Alice.Bag).No, ItemServer.Alice.Bag[0].Count));
+                Player.RunFrames(2);
+                Player.Click(retrieve.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => retrieve == null && (menu = Object.FindObjectOfType<SyvoDexSelectWindow>()) != null, 5f));
+                Player.Click(menu.transform.Find("DepositButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<SyvoDexDepositWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && window.GetComponentsInChildren<ItemInfoBar>().Any(b => b.Bag.itemNo == 4001), 10f));
+                Assert.Equal(1, SyvoDexUIManager.inst.GetItemBagInfosCount(SyvoDexUIManager.ItemKind.ALL));
                 Player.Click(window.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null && (menu = Object.FindObjectOfType<SyvoDexSelectWindow>()) != null, 5f));
                 Player.Click(menu.transform.Find("CloseButton").gameObject);
