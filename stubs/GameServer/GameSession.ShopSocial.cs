@@ -72,6 +72,7 @@ namespace GameServer
                     }
                     break;
                 case PacketType.PACKET_TYPE_TRADE_DISPLAY_LIST: TradeList(request); break;
+                case PacketType.PACKET_TYPE_TRADE_UPLOAD: TradeUpload(request); break;
                 case PacketType.PACKET_TYPE_TRADE_EXCHANGE: TradeExchange(request); break;
                 case PacketType.PACKET_TYPE_TRADE_DOWNLOAD: TradeDownload(request); break;
                 case PacketType.PACKET_TYPE_SYVODEX_UI_OPEN:
@@ -561,6 +562,43 @@ namespace GameServer
                 foreach (Trade t in trades) foreach (BagItem item in t.Items) so.WriteBool(false);   // premium tickets used
                 foreach (Trade t in trades) so.WriteInt(0);                         // commission
             });
+        }
+
+        // TradeUploadRequest (the offer answered or 0, the character it is for, from the garage, money, items (uid, amount),
+        // premium tickets): TradeUploadResponse. The money and the items leave the character for a trade the server keeps: an
+        // offer to that character (the code takes 1037 for it made) or the answer to that offer (the code takes 1046)
+        void TradeUpload(BinaryInputStream request)
+        {
+            long answered = request.ReadLongLong();
+            int partner = request.ReadInt();
+            request.ReadBool();                        // from the garage (the bag's items are offered here)
+            int money = request.ReadInt();
+            var items = new List<(BagItem item, int amount)>();
+            int count = request.ReadByte();
+            for (int i = 0; i < count; i++)
+            {
+                BagItem item = Character != null ? Character.FindItem(request.ReadLongLong()) : null;
+                items.Add((item, request.ReadShort()));
+            }
+            Trade offer = null;
+            lock (m_Server.Trades) if (answered != 0) offer = m_Server.Trades.Find(t => t.No == answered && t.RequestNo == 0);
+            bool kept = Character != null && money >= 0 && money <= Character.Money && (money > 0 || count > 0)
+                && items.All(p => p.item != null && p.amount > 0 && p.amount <= p.item.Count)
+                && (answered == 0 ? m_Server.Accounts.FindCharacter(partner) != null : offer != null && offer.Partner == Character.No);
+            if (kept)
+            {
+                var trade = new Trade { No = Character.NewItemUid(), RequestNo = answered, Owner = Character.No, Partner = answered == 0 ? partner : offer.Owner, Money = money };
+                Character.Money -= money;
+                foreach (var p in items)
+                {
+                    Character.Take(p.item, p.amount);
+                    trade.Items.Add(new BagItem { Uid = p.item.Uid, No = p.item.No, Count = p.amount });
+                }
+                lock (m_Server.Trades) m_Server.Trades.Add(trade);
+            }
+            m_Server.Log("[game] " + m_Name + " TRADE_UPLOAD " + answered + " for " + partner + ", " + money + " G and " + count + " items: " + kept);
+            Send(PacketType.PACKET_TYPE_TRADE_UPLOAD, so => so.WriteInt((int)(!kept ? ServerApiResult.TradeNotConditionError
+                : answered == 0 ? ServerApiResult.TradeInterruptSucceeded : ServerApiResult.REQUEST_POST_COMPLETE)));
         }
 
         // TradeExchangeRequest (own trade, the answer to it): TradeExchangeResponse; the character takes the answer, and each

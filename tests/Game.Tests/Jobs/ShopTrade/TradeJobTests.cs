@@ -10,43 +10,28 @@ namespace Game.Tests.Jobs.ShopTrade
     [Collection("Field")]
     public class TradeJobTests
     {
-        // ChrStatResponsePacket of a level 10 character with no money (the street stall, and so its trade button, asks for level 10)
-        static void ChrStatOfLevel10(BinaryOutputStream so)
-        {
-            so.WriteInt(100); so.WriteInt(100); so.WriteInt(50); so.WriteInt(50);
-            so.WriteByte(0); so.WriteByte(1); so.WriteInt(0);
-            for (int i = 0; i < 1 + 5 + 5 + 9; i++) so.WriteShort(i == 0 ? 0 : 1);
-            so.WriteByte(0); so.WriteByte(0); so.WriteByte(0);
-            so.WriteStdString(string.Empty, false);
-            so.WriteShort(10); so.WriteShort(1);
-            for (int i = 0; i < 4; i++) so.WriteInt(0);
-            so.WriteInt(1000); so.WriteInt(0); so.WriteByte(0); so.WriteInt(0);
-        }
-
-        // the street stall NPC's trade button opens the trade menu: nothing offered by the player (the server keeps no
-        // trade of a new character); "received" lists the trade another player offered the player, with that player's name
+        // the street stall NPC's trade button opens the trade menu: nothing offered by the player yet; the offer made to Bob,
+        // a friend, of 300 G is kept by the server and the menu then lists it as the player's own at step 1; "received" lists
+        // the trade Bob offered the player, with his name
         [Fact]
-        public void TradeMenuFromTheStallShowsNoOwnOfferAndListsTheTradeAnotherPlayerOffered()
+        public void TradeMenuFromTheStallMakesAnOfferToAFriendListsItAsItsOwnAndListsTheTradeAnotherPlayerOffered()
         {
             FieldWorld.Enter();
-            int me = PlayerController.inst.fieldPlayer.playerNo;
-            // the level the stall asks for (10), which a new character does not have
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CHRSTAT, PacketType.PACKET_TYPE_CHRSTAT, (rq, so) => ChrStatOfLevel10(so));
-            // what another player did: character 4242 offered the player a trade (500 G); the other lists stay empty
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_TRADE_DISPLAY_LIST, PacketType.PACKET_TYPE_TRADE_DISPLAY_LIST, (rq, so) =>
+            GameServer.Character alice = ItemServer.Alice;
+            (short level, int money) before = (alice.Level, alice.Money);
+            alice.Level = 10;                          // the level the stall asks for, which a new character does not have
+            alice.Money = 1000;
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_trade_bob"));
+            int bob;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Bob", Level = 40 }, 4, out bob);
+            // what another player did: Bob offered the player a trade (500 G)
+            lock (FieldWorld.Server.Trades) FieldWorld.Server.Trades.Add(new GameServer.Trade { No = 88, Owner = bob, Partner = alice.No, Money = 500 });
+            // the friend list: this server keeps no friends (a friendship is the other player's acceptance), so Bob is the test's
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_FRIENDINFO, PacketType.PACKET_TYPE_FRIENDINFO, (rq, so) =>
             {
-                bool forMe = rq.ReadByte() == (int)TradeListRequest.ListType.FOR_ME;
+                so.WriteByte(1);
+                so.WriteInt(bob); so.WriteStdString("Bob"); so.WriteShort(40); so.WriteByte(1); so.WriteByte(0);
                 so.WriteBool(false);
-                so.WriteShort(forMe ? 1 : 0);
-                if (!forMe) return;
-                // display, request, owner, partner, exchange, date, money, items
-                so.WriteLongLong(88L); so.WriteLongLong(0L); so.WriteInt(4242); so.WriteInt(me); so.WriteLongLong(0L); so.WriteInt(1700000000); so.WriteInt(500);
-                so.WriteByte(0);
-            });
-            FieldWorld.Server.Answer(PacketType.PARTY_CHARACTER_PROFILE_GET, PacketType.PARTY_CHARACTER_PROFILE_GET, (rq, so) =>
-            {
-                so.WriteInt(rq.ReadInt()); so.WriteStdString("Bob", false); so.WriteByte(1); so.WriteShort(40); so.WriteShort(1);
-                so.WriteInt(0); so.WriteStdString("", false); so.WriteShort(0); so.WriteInt(0); so.WriteStdString("", true); so.WriteInt(0);
             });
             TradeMenuWindow window = null;
             try
@@ -57,13 +42,57 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<StStallSelectWindow>()) != null, 10f));
                 Player.Click(select.transform.Find("TradeButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<TradeMenuWindow>()) != null, 5f));
-                UILabel sent = window.transform.Find("SendWindow/TradeStateBar/NameLabel").GetComponent<UILabel>();
-                Assert.True(FieldWorld.Run(() => sent.text == StringTable.GetStringTable(StringTable.TableData.FRIEND_SEND_NON) && ConnectingDialogBase.Inst == null, 10f));
+                Transform sent = window.transform.Find("SendWindow/TradeStateBar");
+                Assert.True(FieldWorld.Run(() => sent.Find("NameLabel").GetComponent<UILabel>().text == StringTable.GetStringTable(StringTable.TableData.FRIEND_SEND_NON) && ConnectingDialogBase.Inst == null, 10f));
+
+                Player.Click(sent.gameObject);
+                TradeContentSelectWindow make = null;
+                Assert.True(FieldWorld.Run(() => (make = Object.FindObjectOfType<TradeContentSelectWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                Player.RunFrames(2);
+                Player.Click(make.transform.Find("AddressInput").gameObject);
+                MailAddressSelectWindow address = null;
+                FriendAddressBar friend = null;
+                Assert.True(FieldWorld.Run(() => (address = Object.FindObjectOfType<MailAddressSelectWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && (friend = address.GetComponentsInChildren<FriendAddressBar>().FirstOrDefault(b => b._FriendInfo.inCharaNo == bob)) != null, 10f));
+                Player.Click(friend.gameObject);
+                Assert.True(FieldWorld.Run(() => address == null && make.gameObject.activeSelf, 5f));
+                Assert.Equal("Bob", make.transform.Find("AddressInput/Label").GetComponent<UILabel>().text);
+                UIInput sum = make.transform.Find("SumInput").GetComponent<UIInput>();
+                sum.selected = true;
+                sum.text = "300";
+                Input.SetKey((KeyCode)13, true);
+                FieldWorld.Run(() => false, 0.1f);
+                Input.SetKey((KeyCode)13, false);
+                sum.selected = false;
+                Player.Click(make.transform.Find("ApplyButton").gameObject);
+                YesNoExec sure = null;
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(sure.transform.Find("Yes").gameObject);
+
+                OkWindowExec made = null;
+                Assert.True(FieldWorld.Run(() => (made = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                GameServer.Trade offer = FieldWorld.Server.Trades.Single(t => t.Owner == alice.No);
+                Assert.Equal((bob, 300, 0L), (offer.Partner, offer.Money, offer.RequestNo));
+                Assert.Equal(700, alice.Money);
+                Player.RunFrames(2);
+                string shown = made.transform.Find("MessageLabel").GetComponent<UILabel>().text;
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_ID_LABEL_WORDING_ID_3132), "Bob"), shown);
+                Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_ID_LABEL_WORDING_ID_3132));
+                Player.Click(made.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => made == null && make == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null
+                    && sent.Find("NameLabel").GetComponent<UILabel>().text == "Bob", 10f));
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.ES_TRADE_STATE), 1), sent.Find("StateLabel").GetComponent<UILabel>().text);
 
                 Player.Click(window.transform.Find("ReceiveButton").gameObject);
-                TradeStateBar offer = null;
-                Assert.True(FieldWorld.Run(() => (offer = window.GetComponentInChildren<TradeStateBar>()) != null && offer.transform.Find("NameLabel").GetComponent<UILabel>().text == "Bob", 10f));
-                Assert.EndsWith("4,242", offer.transform.Find("PlayerNoLabel").GetComponent<UILabel>().text);
+                TradeStateBar received = null;
+                Assert.True(FieldWorld.Run(() => (received = window.transform.Find("ReceiveWindow").GetComponentInChildren<TradeStateBar>()) != null
+                    && received.transform.Find("NameLabel").GetComponent<UILabel>().text == "Bob" && ConnectingDialogBase.Inst == null, 10f));
+                Assert.EndsWith(bob.ToString("#,0"), received.transform.Find("PlayerNoLabel").GetComponent<UILabel>().text);
+                Player.RunFrames(2);
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && select.gameObject.activeSelf, 5f));
+                Player.Click(select.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => StreetStallManager.inst == null && UIManager.MainUIVisible, 5f));
             }
             finally
             {
@@ -71,6 +100,8 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.RunFrames(1);
                 if (StreetStallManager.inst != null) StreetStallManager.inst.AllClose();
                 FieldWorld.Server.ClearAnswers();
+                lock (FieldWorld.Server.Trades) FieldWorld.Server.Trades.Clear();
+                (alice.Level, alice.Money) = before;
                 FieldWorld.Leave();
             }
         }
