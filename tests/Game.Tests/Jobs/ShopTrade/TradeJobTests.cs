@@ -12,9 +12,10 @@ namespace Game.Tests.Jobs.ShopTrade
     {
         // the street stall NPC's trade button opens the trade menu: nothing offered by the player yet; the offer made to Bob,
         // a friend, of 300 G is kept by the server and the menu then lists it as the player's own at step 1; "received" lists
-        // the trade Bob offered the player, with his name
+        // the trade Bob offered the player, with his name, and the player's answer to it (200 G), kept by the server, brings
+        // it to step 3
         [Fact]
-        public void TradeMenuFromTheStallMakesAnOfferToAFriendListsItAsItsOwnAndListsTheTradeAnotherPlayerOffered()
+        public void TradeMenuFromTheStallMakesAnOfferToAFriendAndAnswersTheTradeAnotherPlayerOffered()
         {
             FieldWorld.Enter();
             GameServer.Character alice = ItemServer.Alice;
@@ -88,6 +89,38 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => (received = window.transform.Find("ReceiveWindow").GetComponentInChildren<TradeStateBar>()) != null
                     && received.transform.Find("NameLabel").GetComponent<UILabel>().text == "Bob" && ConnectingDialogBase.Inst == null, 10f));
                 Assert.EndsWith(bob.ToString("#,0"), received.transform.Find("PlayerNoLabel").GetComponent<UILabel>().text);
+
+                // Bob's offer answered with 200 G: the server keeps the answer, and the offer moves on to step 3
+                Player.RunFrames(2);
+                Player.Click(received.gameObject);
+                TradeReplyWindow reply = null;
+                Assert.True(FieldWorld.Run(() => (reply = Object.FindObjectOfType<TradeReplyWindow>()) != null, 5f));
+                Assert.Equal("Bob", Object.FindObjectOfType<TradePartnerContentWindow>().transform.Find("AddressLabel").GetComponent<UILabel>().text);
+                Player.Click(reply.transform.Find("ReplyButton").gameObject);
+                TradePreparationWindow answer = null;
+                Assert.True(FieldWorld.Run(() => (answer = Object.FindObjectOfType<TradePreparationWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                sum = answer.transform.Find("SumInput").GetComponent<UIInput>();
+                sum.selected = true;
+                sum.text = "200";
+                Input.SetKey((KeyCode)13, true);
+                FieldWorld.Run(() => false, 0.1f);
+                Input.SetKey((KeyCode)13, false);
+                sum.selected = false;
+                Player.Click(answer.transform.Find("ReadinessButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(sure.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => (made = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                GameServer.Trade answered = FieldWorld.Server.Trades.Single(t => t.Owner == alice.No && t.RequestNo == 88);
+                Assert.Equal((bob, 200), (answered.Partner, answered.Money));
+                Assert.Equal(500, alice.Money);
+                Player.RunFrames(2);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.STREET_TRADE_PLEASE_WAIT_OBJECTION), made.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.STREET_TRADE_PLEASE_WAIT_OBJECTION));
+                Player.Click(made.transform.Find("Button").gameObject);
+                string step3 = string.Format(StringTable.GetStringTable(StringTable.TableData.ES_TRADE_STATE), 3);
+                Assert.True(FieldWorld.Run(() => made == null && answer == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null
+                    && (received = window.transform.Find("ReceiveWindow").GetComponentInChildren<TradeStateBar>()) != null
+                    && received.transform.Find("StateLabel").GetComponent<UILabel>().text == step3, 10f));
                 Player.RunFrames(2);
                 Player.Click(window.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null && select.gameObject.activeSelf, 5f));
