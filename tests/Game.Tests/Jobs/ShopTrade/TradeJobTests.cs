@@ -10,9 +10,9 @@ namespace Game.Tests.Jobs.ShopTrade
     [Collection("Field")]
     public class TradeJobTests
     {
-        // the street stall NPC's trade button opens the trade menu: nothing offered by the player yet; the offer made to Bob,
+        // the street stall NPC's trade button opens the trade menu: nothing offered by the player yet; the offer made to Ben,
         // a friend, of 300 G is kept by the server and the menu then lists it as the player's own at step 1; "received" lists
-        // the trade Bob offered the player, with his name, and the player's answer to it (200 G), kept by the server, brings
+        // the trade Ben offered the player, with his name, and the player's answer to it (200 G), kept by the server, brings
         // it to step 3
         [Fact]
         public void TradeMenuFromTheStallMakesAnOfferToAFriendAndAnswersTheTradeAnotherPlayerOffered()
@@ -22,16 +22,16 @@ namespace Game.Tests.Jobs.ShopTrade
             (short level, int money) before = (alice.Level, alice.Money);
             alice.Level = 10;                          // the level the stall asks for, which a new character does not have
             alice.Money = 1000;
-            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_trade_bob"));
-            int bob;
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Bob", Level = 40 }, 4, out bob);
-            // what another player did: Bob offered the player a trade (500 G)
-            lock (FieldWorld.Server.Trades) FieldWorld.Server.Trades.Add(new GameServer.Trade { No = 88, Owner = bob, Partner = alice.No, Money = 500 });
-            // the friend list: this server keeps no friends (a friendship is the other player's acceptance), so Bob is the test's
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_trade_ben"));
+            int ben;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Ben", Level = 40 }, 4, out ben);
+            // what another player did: Ben offered the player a trade (500 G)
+            lock (FieldWorld.Server.Trades) FieldWorld.Server.Trades.Add(new GameServer.Trade { No = 88, Owner = ben, Partner = alice.No, Money = 500 });
+            // the friend list: this server keeps no friends (a friendship is the other player's acceptance), so Ben is the test's
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_FRIENDINFO, PacketType.PACKET_TYPE_FRIENDINFO, (rq, so) =>
             {
                 so.WriteByte(1);
-                so.WriteInt(bob); so.WriteStdString("Bob"); so.WriteShort(40); so.WriteByte(1); so.WriteByte(0);
+                so.WriteInt(ben); so.WriteStdString("Ben"); so.WriteShort(40); so.WriteByte(1); so.WriteByte(0);
                 so.WriteBool(false);
             });
             TradeMenuWindow window = null;
@@ -54,10 +54,10 @@ namespace Game.Tests.Jobs.ShopTrade
                 MailAddressSelectWindow address = null;
                 FriendAddressBar friend = null;
                 Assert.True(FieldWorld.Run(() => (address = Object.FindObjectOfType<MailAddressSelectWindow>()) != null && ConnectingDialogBase.Inst == null
-                    && (friend = address.GetComponentsInChildren<FriendAddressBar>().FirstOrDefault(b => b._FriendInfo.inCharaNo == bob)) != null, 10f));
+                    && (friend = address.GetComponentsInChildren<FriendAddressBar>().FirstOrDefault(b => b._FriendInfo.inCharaNo == ben)) != null, 10f));
                 Player.Click(friend.gameObject);
                 Assert.True(FieldWorld.Run(() => address == null && make.gameObject.activeSelf, 5f));
-                Assert.Equal("Bob", make.transform.Find("AddressInput/Label").GetComponent<UILabel>().text);
+                Assert.Equal("Ben", make.transform.Find("AddressInput/Label").GetComponent<UILabel>().text);
                 UIInput sum = make.transform.Find("SumInput").GetComponent<UIInput>();
                 sum.selected = true;
                 sum.text = "300";
@@ -73,29 +73,29 @@ namespace Game.Tests.Jobs.ShopTrade
                 OkWindowExec made = null;
                 Assert.True(FieldWorld.Run(() => (made = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
                 GameServer.Trade offer = FieldWorld.Server.Trades.Single(t => t.Owner == alice.No);
-                Assert.Equal((bob, 300, 0L), (offer.Partner, offer.Money, offer.RequestNo));
+                Assert.Equal((ben, 300, 0L), (offer.Partner, offer.Money, offer.RequestNo));
                 Assert.Equal(700, alice.Money);
                 Player.RunFrames(2);
                 string shown = made.transform.Find("MessageLabel").GetComponent<UILabel>().text;
-                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_ID_LABEL_WORDING_ID_3132), "Bob"), shown);
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_ID_LABEL_WORDING_ID_3132), "Ben"), shown);
                 Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_ID_LABEL_WORDING_ID_3132));
                 Player.Click(made.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => made == null && make == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null
-                    && sent.Find("NameLabel").GetComponent<UILabel>().text == "Bob", 10f));
+                    && sent.Find("NameLabel").GetComponent<UILabel>().text == "Ben", 10f));
                 Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.ES_TRADE_STATE), 1), sent.Find("StateLabel").GetComponent<UILabel>().text);
 
                 Player.Click(window.transform.Find("ReceiveButton").gameObject);
                 TradeStateBar received = null;
                 Assert.True(FieldWorld.Run(() => (received = window.transform.Find("ReceiveWindow").GetComponentInChildren<TradeStateBar>()) != null
-                    && received.transform.Find("NameLabel").GetComponent<UILabel>().text == "Bob" && ConnectingDialogBase.Inst == null, 10f));
-                Assert.EndsWith(bob.ToString("#,0"), received.transform.Find("PlayerNoLabel").GetComponent<UILabel>().text);
+                    && received.transform.Find("NameLabel").GetComponent<UILabel>().text == "Ben" && ConnectingDialogBase.Inst == null, 10f));
+                Assert.EndsWith(ben.ToString("#,0"), received.transform.Find("PlayerNoLabel").GetComponent<UILabel>().text);
 
-                // Bob's offer answered with 200 G: the server keeps the answer, and the offer moves on to step 3
+                // Ben's offer answered with 200 G: the server keeps the answer, and the offer moves on to step 3
                 Player.RunFrames(2);
                 Player.Click(received.gameObject);
                 TradeReplyWindow reply = null;
                 Assert.True(FieldWorld.Run(() => (reply = Object.FindObjectOfType<TradeReplyWindow>()) != null, 5f));
-                Assert.Equal("Bob", Object.FindObjectOfType<TradePartnerContentWindow>().transform.Find("AddressLabel").GetComponent<UILabel>().text);
+                Assert.Equal("Ben", Object.FindObjectOfType<TradePartnerContentWindow>().transform.Find("AddressLabel").GetComponent<UILabel>().text);
                 Player.Click(reply.transform.Find("ReplyButton").gameObject);
                 TradePreparationWindow answer = null;
                 Assert.True(FieldWorld.Run(() => (answer = Object.FindObjectOfType<TradePreparationWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
@@ -111,7 +111,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.Click(sure.transform.Find("Yes").gameObject);
                 Assert.True(FieldWorld.Run(() => (made = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
                 GameServer.Trade answered = FieldWorld.Server.Trades.Single(t => t.Owner == alice.No && t.RequestNo == 88);
-                Assert.Equal((bob, 200), (answered.Partner, answered.Money));
+                Assert.Equal((ben, 200), (answered.Partner, answered.Money));
                 Assert.Equal(500, alice.Money);
                 Player.RunFrames(2);
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.STREET_TRADE_PLEASE_WAIT_OBJECTION), made.transform.Find("MessageLabel").GetComponent<UILabel>().text);
