@@ -32,47 +32,102 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GACHA_DO: GachaDo(request); break;
                 case PacketType.PACKET_TYPE_FRIEND_MAIL_MULTI_POST: FriendMailPost(request); break;
                 case PacketType.PACKET_TYPE_AUCTION_DISPLAY_LIST_KBN:
-                    // AuctionDisplayListRequest (own, or a search): AuctionDisplayListRespons; this server keeps no
-                    // street stall displays (a new character has put none up), so the list is empty and ends
-                    Send(type, so =>
                     {
-                        so.WriteBool(false);           // more to come
-                        so.WriteByte(0);               // displays
-                    });
+                        // AuctionDisplayListRequest (limit, own only, ...): AuctionDisplayListRespons; the own list holds the
+                        // character's displays this server keeps, a search none (no other player has put any up here)
+                        request.ReadByte();
+                        StallDisplay[] displays = request.ReadBool() && Character != null ? Character.Displays.ToArray() : new StallDisplay[0];
+                        Send(type, so =>
+                        {
+                            so.WriteBool(false);           // more to come
+                            so.WriteByte(displays.Length);
+                            foreach (StallDisplay d in displays)
+                            {
+                                so.WriteLongLong(d.No); so.WriteInt(Character.No); so.WriteInt(d.ItemNo); so.WriteLongLong(d.Uid);
+                                so.WriteInt(d.Count); so.WriteInt(d.Count); so.WriteInt(d.Price);
+                                so.WriteByte(0); so.WriteShort(24); so.WriteInt(0); so.WriteInt(0);   // builds, hours left, limits
+                            }
+                        });
+                    }
                     break;
+                case PacketType.PACKET_TYPE_AUCTION_UPLOAD_KBN: AuctionUpload(request); break;
                 case PacketType.PACKET_TYPE_AUCTION_DOWNLOAD_KBN:
-                    // AuctionDownloadRequest (display, amount, ...): AuctionDownloadRespons; no display is kept here, so
-                    // the one asked for is gone (bought or taken back)
-                    Send(type, so =>
                     {
-                        so.WriteInt((int)ServerApiResult.BuyNotExist);
-                        so.WriteInt(0);                // money gained
-                    });
+                        // AuctionDownloadRequest (display, amount, ...): AuctionDownloadRespons; the character's own display
+                        // taken back (amount -1) returns its items to the bag, which the code takes as 1030; any other
+                        // display asked for is gone (bought or taken back)
+                        long no = request.ReadLongLong();
+                        int amount = request.ReadInt();
+                        StallDisplay own = amount == -1 && Character != null ? Character.Displays.Find(d => d.No == no) : null;
+                        if (own != null)
+                        {
+                            lock (Character.Displays) Character.Displays.Remove(own);
+                            Character.Give(own.ItemNo, own.Count);
+                        }
+                        Send(type, so =>
+                        {
+                            so.WriteInt((int)(own != null ? ServerApiResult.kAlreadyBackedBullion : ServerApiResult.BuyNotExist));
+                            so.WriteInt(0);                // money gained
+                        });
+                    }
                     break;
-                case PacketType.PACKET_TYPE_TRADE_DISPLAY_LIST:
-                    // TradeListRequest (own, for me, by numbers ...): TradeListResponse; this server keeps no trades
-                    Send(type, so =>
-                    {
-                        so.WriteBool(false);           // more to come
-                        so.WriteShort(0);              // trades
-                    });
-                    break;
+                case PacketType.PACKET_TYPE_TRADE_DISPLAY_LIST: TradeList(request); break;
+                case PacketType.PACKET_TYPE_TRADE_UPLOAD: TradeUpload(request); break;
+                case PacketType.PACKET_TYPE_TRADE_EXCHANGE: TradeExchange(request); break;
+                case PacketType.PACKET_TYPE_TRADE_DOWNLOAD: TradeDownload(request); break;
                 case PacketType.PACKET_TYPE_SYVODEX_UI_OPEN:
-                    // SyvodexUiOpenResponsePacket: the market box's places in use (none: nothing deposited) and its size
+                    // SyvodexUiOpenResponsePacket: the market box's places in use (the items deposited) and its size
                     Send(type, so =>
                     {
                         so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                        so.WriteInt(0);
+                        so.WriteInt(Character != null ? Character.SyvoDex.Count : 0);
                         so.WriteInt(SyvoDexDepositLimit);
                     });
                     break;
-                case PacketType.PACKET_TYPE_SYVODEX_ITEM_LIST:
-                    // SyvodexItemListResponsePacket: the items waiting in the market to be taken back (none)
-                    Send(type, so =>
+                case PacketType.PACKET_TYPE_SYVODEX_DEPOSIT:
                     {
-                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                        so.WriteByte(0);
-                    });
+                        // SyvodexDepositRequestPacket (bag item): the whole item leaves the bag for the market box while a
+                        // place is free; SyvodexDepositResponsePacket
+                        BagItem item = Character != null ? Character.FindItem(request.ReadLongLong()) : null;
+                        bool kept = item != null && Character.SyvoDex.Count < SyvoDexDepositLimit;
+                        if (kept)
+                        {
+                            lock (Character.Bag) Character.Bag.Remove(item);
+                            Character.SyvoDex.Add(item);
+                        }
+                        Send(type, so => so.WriteInt((int)(kept ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+                    }
+                    break;
+                case PacketType.PACKET_TYPE_SYVODEX_ITEM_LIST:
+                    {
+                        // SyvodexItemListResponsePacket: the items waiting in the market box to be taken back, each by its
+                        // serial code (the deposited item's uid)
+                        BagItem[] kept = Character != null ? Character.SyvoDex.ToArray() : new BagItem[0];
+                        Send(type, so =>
+                        {
+                            so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                            so.WriteByte(kept.Length);
+                            foreach (BagItem item in kept)
+                            {
+                                so.WriteStdString(item.Uid.ToString(), true);
+                                so.WriteInt(item.No);
+                            }
+                        });
+                    }
+                    break;
+                case PacketType.PACKET_TYPE_SYVODEX_ITEM_RETRIEVE:
+                    {
+                        // SyvodexRetrieveRequestPacket (serial code): the item of the market box goes back into the bag;
+                        // SyvodexRetrieveResponsePacket
+                        string code = request.ReadStdString(true);
+                        BagItem item = Character != null ? Character.SyvoDex.Find(b => b.Uid.ToString() == code) : null;
+                        if (item != null)
+                        {
+                            lock (Character.SyvoDex) Character.SyvoDex.Remove(item);
+                            Character.Give(item.No, item.Count);
+                        }
+                        Send(type, so => so.WriteInt((int)(item != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult._DATA_NOT_FOUND)));
+                    }
                     break;
                 case PacketType.PACKET_TYPE_GET_INSPECTION_RANKING_BOARD_ORDER:
                     // InspectionRankingBoardOrderResponsePacket: this server holds no inspection results, so no one is ranked
@@ -126,12 +181,44 @@ namespace GameServer
                     }
                     break;
                 case PacketType.PACKET_TYPE_MAP_NEAR_SESSION: NearCharacters(); break;
+                case PacketType.PACKET_TYPE_FRIEND_ASK_KBN:
+                    {
+                        // FrinedAskRequest (character, message): the request is kept for that character, and its answer is
+                        // the asker's FriendAskRespons; no such character is answered at once
+                        int target = request.ReadInt();
+                        Character asked = m_Server.Accounts.FindCharacter(target);
+                        if (asked != null && Character != null)
+                        {
+                            lock (asked.FriendAsks) asked.FriendAsks.Add(Character.No);
+                            break;
+                        }
+                        Send(type, so =>
+                        {
+                            so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
+                            so.WriteInt(0);                // not accepted
+                            so.WriteInt(target);
+                        });
+                    }
+                    break;
                 case PacketType.PARTY_CHARACTER_PROFILE_GET: ProfileGet(request); break;
                 case PacketType.PARTY_CHARACTER_PROFILE_SET: ProfileSet(request); break;
                 case PacketType.PACKET_TYPE_MAIL_GAIN_ITEM:
-                    // MailGainItemRequest (group, mail, amount, to the garage): MailGainItemResponse; this server keeps no
-                    // mail, so there is no such mail to take an item from
-                    Send(type, so => so.WriteInt((int)ServerApiResult._DATA_NOT_FOUND));
+                    {
+                        // MailGainItemRequest (group, mail, amount, to the garage): MailGainItemResponse; the amount of a shop
+                        // mail's item goes into the bag (the mail goes when none is left); no other mail holds an item here
+                        int group = request.ReadByte();
+                        long no = request.ReadLongLong();
+                        int amount = request.ReadShort();
+                        ShopMail mail = group == (int)MailGroup.Shop && Character != null ? Character.ShopMails.Find(m => m.No == no) : null;
+                        bool given = mail != null && amount > 0 && amount <= mail.Count;
+                        if (given)
+                        {
+                            Character.Give(mail.ItemNo, amount);
+                            mail.Count -= amount;
+                            if (mail.Count == 0) lock (Character.ShopMails) Character.ShopMails.Remove(mail);
+                        }
+                        Send(type, so => so.WriteInt((int)(given ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult._DATA_NOT_FOUND)));
+                    }
                     break;
                 case PacketType.PACKET_TYPE_EQUIP_BUFF_LIST:
                     // EquipBuffListResponsePacket (an item's description reads it): no equipment effect item in use
@@ -419,6 +506,147 @@ namespace GameServer
             return null;
         }
 
+        // AuctionUploadRequest (from the garage, item, amount, unit price, ...): AuctionUploadRespons. The amount leaves the bag
+        // for a display of the character's street stall at that price; the code takes 1092 for the display made
+        // (StStallSellConfirmWindow.PushOK)
+        void AuctionUpload(BinaryInputStream request)
+        {
+            request.ReadBool();                        // from the garage (the bag's items are sold here)
+            BagItem item = Character != null ? Character.FindItem(request.ReadLongLong()) : null;
+            int amount = request.ReadInt();
+            int price = request.ReadInt();
+            bool kept = item != null && amount > 0 && amount <= item.Count && price > 0;
+            if (kept)
+            {
+                Character.Take(item, amount);
+                lock (Character.Displays) Character.Displays.Add(new StallDisplay { No = Character.NewItemUid(), ItemNo = item.No, Uid = item.Uid, Count = amount, Price = price });
+            }
+            m_Server.Log("[game] " + m_Name + " AUCTION_UPLOAD " + (item != null ? item.No : 0) + " x" + amount + " at " + price + ": " + kept);
+            Send(PacketType.PACKET_TYPE_AUCTION_UPLOAD_KBN, so => so.WriteInt((int)(kept ? ServerApiResult._16_CANNOT_NEW_EQUIP_ITEM_AHEAD_EXCEEDED : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
+        // TradeListRequest (own, recent, for me, by numbers, answers to numbers; start, amount, numbers): TradeListResponse of the
+        // trades this server keeps: the character's own (not yet closed), those offered to it, those of the numbers and the
+        // answers to them; none recent
+        void TradeList(BinaryInputStream request)
+        {
+            var kind = (TradeListRequest.ListType)request.ReadByte();
+            request.ReadInt();
+            request.ReadByte();
+            long[] numbers = new long[request.ReadByte()];
+            for (int i = 0; i < numbers.Length; i++) numbers[i] = request.ReadLongLong();
+            int me = Character != null ? Character.No : 0;
+            Trade[] trades;
+            lock (m_Server.Trades)
+            {
+                trades = m_Server.Trades.Where(t => kind == TradeListRequest.ListType.OWN ? t.Owner == me && !t.Closed
+                    : kind == TradeListRequest.ListType.FOR_ME ? t.Partner == me && t.RequestNo == 0
+                    : kind == TradeListRequest.ListType.ID ? numbers.Contains(t.No)
+                    : kind == TradeListRequest.ListType.RESPONS_OF && numbers.Contains(t.RequestNo)).ToArray();
+            }
+            Send(PacketType.PACKET_TYPE_TRADE_DISPLAY_LIST, so =>
+            {
+                so.WriteBool(false);                   // more to come
+                so.WriteShort(trades.Length);
+                foreach (Trade t in trades)
+                {
+                    so.WriteLongLong(t.No); so.WriteLongLong(t.RequestNo); so.WriteInt(t.Owner); so.WriteInt(t.Partner);
+                    so.WriteLongLong(t.ExchangeNo); so.WriteInt((int)new DateTimeOffset(t.Created).ToUnixTimeSeconds()); so.WriteInt(t.Money);
+                    so.WriteByte(t.Items.Count);
+                    foreach (BagItem item in t.Items)
+                    {
+                        so.WriteInt(item.No); so.WriteShort(item.Count); so.WriteLongLong(item.Uid);
+                    }
+                }
+                foreach (Trade t in trades) so.WriteBool(false);                    // finished
+                foreach (Trade t in trades) foreach (BagItem item in t.Items) so.WriteBool(false);   // premium tickets used
+                foreach (Trade t in trades) so.WriteInt(0);                         // commission
+            });
+        }
+
+        // TradeUploadRequest (the offer answered or 0, the character it is for, from the garage, money, items (uid, amount),
+        // premium tickets): TradeUploadResponse. The money and the items leave the character for a trade the server keeps: an
+        // offer to that character (the code takes 1037 for it made) or the answer to that offer (the code takes 1046)
+        void TradeUpload(BinaryInputStream request)
+        {
+            long answered = request.ReadLongLong();
+            int partner = request.ReadInt();
+            request.ReadBool();                        // from the garage (the bag's items are offered here)
+            int money = request.ReadInt();
+            var items = new List<(BagItem item, int amount)>();
+            int count = request.ReadByte();
+            for (int i = 0; i < count; i++)
+            {
+                BagItem item = Character != null ? Character.FindItem(request.ReadLongLong()) : null;
+                items.Add((item, request.ReadShort()));
+            }
+            Trade offer = null;
+            lock (m_Server.Trades) if (answered != 0) offer = m_Server.Trades.Find(t => t.No == answered && t.RequestNo == 0);
+            bool kept = Character != null && money >= 0 && money <= Character.Money && (money > 0 || count > 0)
+                && items.All(p => p.item != null && p.amount > 0 && p.amount <= p.item.Count)
+                && (answered == 0 ? m_Server.Accounts.FindCharacter(partner) != null : offer != null && offer.Partner == Character.No);
+            if (kept)
+            {
+                var trade = new Trade { No = Character.NewItemUid(), RequestNo = answered, Owner = Character.No, Partner = answered == 0 ? partner : offer.Owner, Money = money };
+                Character.Money -= money;
+                foreach (var p in items)
+                {
+                    Character.Take(p.item, p.amount);
+                    trade.Items.Add(new BagItem { Uid = p.item.Uid, No = p.item.No, Count = p.amount });
+                }
+                lock (m_Server.Trades) m_Server.Trades.Add(trade);
+            }
+            m_Server.Log("[game] " + m_Name + " TRADE_UPLOAD " + answered + " for " + partner + ", " + money + " G and " + count + " items: " + kept);
+            Send(PacketType.PACKET_TYPE_TRADE_UPLOAD, so => so.WriteInt((int)(!kept ? ServerApiResult.TradeNotConditionError
+                : answered == 0 ? ServerApiResult.TradeInterruptSucceeded : ServerApiResult.REQUEST_POST_COMPLETE)));
+        }
+
+        // TradeExchangeRequest (own trade, the answer to it): TradeExchangeResponse; the character takes the answer, and each
+        // of the two is exchanged for the other
+        void TradeExchange(BinaryInputStream request)
+        {
+            long no = request.ReadLongLong();
+            long answerNo = request.ReadLongLong();
+            bool done = false;
+            lock (m_Server.Trades)
+            {
+                Trade own = m_Server.Trades.Find(t => t.No == no && Character != null && t.Owner == Character.No && t.ExchangeNo == 0);
+                Trade answer = m_Server.Trades.Find(t => t.No == answerNo && t.RequestNo == no);
+                if (own != null && answer != null)
+                {
+                    own.ExchangeNo = answerNo;
+                    answer.ExchangeNo = no;
+                    done = true;
+                }
+            }
+            Send(PacketType.PACKET_TYPE_TRADE_EXCHANGE, so => so.WriteInt((int)(done ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
+        // TradeDownloadRequest (own trade, the one it was exchanged for, to the garage): TradeDownloadResponse; the money and items
+        // of the other go to the character (into the bag) and its own trade is closed
+        void TradeDownload(BinaryInputStream request)
+        {
+            long no = request.ReadLongLong();
+            long otherNo = request.ReadLongLong();
+            Trade own, other;
+            lock (m_Server.Trades)
+            {
+                own = m_Server.Trades.Find(t => t.No == no && Character != null && t.Owner == Character.No && t.ExchangeNo == otherNo && !t.Closed);
+                other = m_Server.Trades.Find(t => t.No == otherNo && otherNo != 0);
+                if (own != null && other != null)
+                {
+                    own.Closed = true;
+                }
+            }
+            if (own != null && other != null)
+            {
+                Character.Money += other.Money;
+                foreach (BagItem item in other.Items) Character.Give(item.No, item.Count);
+            }
+            m_Server.Log("[game] " + m_Name + " TRADE_DOWNLOAD " + no + " for " + otherNo + ": " + (own != null && other != null));
+            Send(PacketType.PACKET_TYPE_TRADE_DOWNLOAD, so => so.WriteInt((int)(own != null && other != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
         // FriendMailMultiPostRequestPacket (addressees, subject, text): FriendMailMultiPostResponsePacket; each addressee,
         // a character this server keeps, is given the mail; OK when every one was found
         void FriendMailPost(BinaryInputStream request)
@@ -445,13 +673,56 @@ namespace GameServer
         public string ProfileMessage = string.Empty;   // the introduction the profile shows (PARTY_CHARACTER_PROFILE_SET)
         public readonly List<int> BlackList = new List<int>();   // the characters on its black list (BLACKLIST_CHANGE)
         public readonly List<FriendMail> Mails = new List<FriendMail>();   // the mails other characters sent it (FRIEND_MAIL_MULTI_POST)
+        public readonly List<BagItem> SyvoDex = new List<BagItem>();   // the items deposited in its market box (SYVODEX_DEPOSIT)
+        public readonly List<int> FriendAsks = new List<int>();   // the characters that asked it for friendship (FRIEND_ASK_KBN)
+        public readonly List<ShopMail> ShopMails = new List<ShopMail>();   // the items bought for it, waiting in its shop mail box
+        public readonly List<StallDisplay> Displays = new List<StallDisplay>();   // its street stall's displays (AUCTION_UPLOAD_KBN)
     }
 
-    // A mail another character sent: the sender's character number, subject and text.
+    public sealed partial class Server
+    {
+        public readonly List<Trade> Trades = new List<Trade>();   // the trades characters offered one another and their answers
+    }
+
+    // A trade: its number, the trade it answers (0: an offer), its owner, the character it is for, the trade it was
+    // exchanged for, when it was made, the money and items it holds, and whether its owner has taken the other's.
+    public class Trade
+    {
+        public long No;
+        public long RequestNo;
+        public int Owner;
+        public int Partner;
+        public long ExchangeNo;
+        public DateTime Created = DateTime.UtcNow;
+        public int Money;
+        public readonly List<BagItem> Items = new List<BagItem>();
+        public bool Closed;
+    }
+
+    // A shop mail: its number and the item bought (number, how many).
+    public class ShopMail
+    {
+        public long No;
+        public int ItemNo;
+        public int Count;
+    }
+
+    // A display of a street stall: its number, the item (number, uid), how many and the unit price.
+    public class StallDisplay
+    {
+        public long No;
+        public int ItemNo;
+        public long Uid;
+        public int Count;
+        public int Price;
+    }
+
+    // A mail another character sent: the sender's character number, subject, text and when it was sent.
     public class FriendMail
     {
         public int From;
         public string Subject;
         public string Text;
+        public DateTime Sent = DateTime.UtcNow;
     }
 }

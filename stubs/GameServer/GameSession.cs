@@ -955,13 +955,33 @@ namespace GameServer
             });
         }
 
-        // FriendMailResponsePacket: this server keeps no mail, so the mailbox is empty
+        // FriendMailRequest (from, how many): FriendMailResponsePacket, the mails other characters sent this one
+        // (GameSession.ShopSocial.cs keeps them), numbered from 1 in the order they came
         void FriendMail(BinaryInputStream request)
         {
+            int from = request.ReadShort();
+            int count = request.ReadShort();
+            Character c = Character;
+            FriendMail[] mails = new FriendMail[0];
+            if (c != null) lock (c.Mails) mails = c.Mails.Skip(from).Take(count).ToArray();
             Send(PacketType.PACKET_TYPE_GET_FRIEND_MAIL, so =>
             {
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteShort(0);
+                so.WriteShort(mails.Length);
+                for (int i = 0; i < mails.Length; i++)
+                {
+                    Character sender = m_Server.Accounts.FindCharacter(mails[i].From);
+                    so.WriteInt(from + i + 1);
+                    so.WriteInt(mails[i].From);
+                    so.WriteStdString(sender != null ? sender.Name : string.Empty, false);
+                    so.WriteStdString(mails[i].Text, true);
+                    so.WriteBool(false);               // received
+                    so.WriteInt(0);                    // sending
+                    so.WriteShort(0);                  // mail box kind
+                    so.WriteStdString(mails[i].Subject, false);
+                    so.WriteBool(false);               // opened
+                    so.WriteLongLong(new DateTimeOffset(mails[i].Sent).ToUnixTimeMilliseconds());
+                }
             });
         }
 
@@ -1123,14 +1143,22 @@ namespace GameServer
             Array.Copy(place, 3, c.Rotation, 0, 3);
         }
 
-        // MailLoadRequest (mail group): MailLoadResponse; this server keeps no mail, so the group is empty
+        // MailLoadRequest (mail group): MailLoadResponse; the shop group holds the shop mails kept for the character
+        // (GameSession.ShopSocial.cs), each with its item; the other groups are empty
         void MailLoad(BinaryInputStream request)
         {
             int group = request.ReadByte();
+            ShopMail[] mails = group == (int)MailGroup.Shop && Character != null ? Character.ShopMails.ToArray() : new ShopMail[0];
             Send(PacketType.PACKET_TYPE_MAIL_LOAD, so =>
             {
                 so.WriteByte(group);
-                so.WriteShort(0);
+                so.WriteShort(mails.Length);
+                foreach (ShopMail m in mails)
+                {
+                    so.WriteLongLong(m.No); so.WriteInt(0); so.WriteStdString(string.Empty, false); so.WriteStdString(string.Empty, false);
+                    so.WriteBool(false);               // protected
+                    so.WriteBool(true); so.WriteInt(m.ItemNo); so.WriteShort(m.Count);
+                }
             });
         }
 

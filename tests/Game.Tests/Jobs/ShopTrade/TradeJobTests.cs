@@ -1,6 +1,7 @@
 using System.Linq;
 using Game.Tests.Support;
 using Game.Tests.Jobs.FieldBattle;
+using Game.Tests.Jobs.Items;
 using UnityEngine;
 using Xunit;
 
@@ -9,43 +10,29 @@ namespace Game.Tests.Jobs.ShopTrade
     [Collection("Field")]
     public class TradeJobTests
     {
-        // ChrStatResponsePacket of a level 10 character with no money (the street stall, and so its trade button, asks for level 10)
-        static void ChrStatOfLevel10(BinaryOutputStream so)
-        {
-            so.WriteInt(100); so.WriteInt(100); so.WriteInt(50); so.WriteInt(50);
-            so.WriteByte(0); so.WriteByte(1); so.WriteInt(0);
-            for (int i = 0; i < 1 + 5 + 5 + 9; i++) so.WriteShort(i == 0 ? 0 : 1);
-            so.WriteByte(0); so.WriteByte(0); so.WriteByte(0);
-            so.WriteStdString(string.Empty, false);
-            so.WriteShort(10); so.WriteShort(1);
-            for (int i = 0; i < 4; i++) so.WriteInt(0);
-            so.WriteInt(1000); so.WriteInt(0); so.WriteByte(0); so.WriteInt(0);
-        }
-
-        // the street stall NPC's trade button opens the trade menu: nothing offered by the player (the server keeps no
-        // trade of a new character); "received" lists the trade another player offered the player, with that player's name
+        // the street stall NPC's trade button opens the trade menu: nothing offered by the player yet; the offer made to Ben,
+        // a friend, of 300 G is kept by the server and the menu then lists it as the player's own at step 1; "received" lists
+        // the trade Ben offered the player, with his name, and the player's answer to it (200 G), kept by the server, brings
+        // it to step 3
         [Fact]
-        public void TradeMenuFromTheStallShowsNoOwnOfferAndListsTheTradeAnotherPlayerOffered()
+        public void TradeMenuFromTheStallMakesAnOfferToAFriendAndAnswersTheTradeAnotherPlayerOffered()
         {
             FieldWorld.Enter();
-            int me = PlayerController.inst.fieldPlayer.playerNo;
-            // the level the stall asks for (10), which a new character does not have
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CHRSTAT, PacketType.PACKET_TYPE_CHRSTAT, (rq, so) => ChrStatOfLevel10(so));
-            // what another player did: character 4242 offered the player a trade (500 G); the other lists stay empty
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_TRADE_DISPLAY_LIST, PacketType.PACKET_TYPE_TRADE_DISPLAY_LIST, (rq, so) =>
+            GameServer.Character alice = ItemServer.Alice;
+            (short level, int money) before = (alice.Level, alice.Money);
+            alice.Level = 10;                          // the level the stall asks for, which a new character does not have
+            alice.Money = 1000;
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_trade_ben"));
+            int ben;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Ben", Level = 40 }, 4, out ben);
+            // what another player did: Ben offered the player a trade (500 G)
+            lock (FieldWorld.Server.Trades) FieldWorld.Server.Trades.Add(new GameServer.Trade { No = 88, Owner = ben, Partner = alice.No, Money = 500 });
+            // the friend list: this server keeps no friends (a friendship is the other player's acceptance), so Ben is the test's
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_FRIENDINFO, PacketType.PACKET_TYPE_FRIENDINFO, (rq, so) =>
             {
-                bool forMe = rq.ReadByte() == (int)TradeListRequest.ListType.FOR_ME;
+                so.WriteByte(1);
+                so.WriteInt(ben); so.WriteStdString("Ben"); so.WriteShort(40); so.WriteByte(1); so.WriteByte(0);
                 so.WriteBool(false);
-                so.WriteShort(forMe ? 1 : 0);
-                if (!forMe) return;
-                // display, request, owner, partner, exchange, date, money, items
-                so.WriteLongLong(88L); so.WriteLongLong(0L); so.WriteInt(4242); so.WriteInt(me); so.WriteLongLong(0L); so.WriteInt(1700000000); so.WriteInt(500);
-                so.WriteByte(0);
-            });
-            FieldWorld.Server.Answer(PacketType.PARTY_CHARACTER_PROFILE_GET, PacketType.PARTY_CHARACTER_PROFILE_GET, (rq, so) =>
-            {
-                so.WriteInt(rq.ReadInt()); so.WriteStdString("Bob", false); so.WriteByte(1); so.WriteShort(40); so.WriteShort(1);
-                so.WriteInt(0); so.WriteStdString("", false); so.WriteShort(0); so.WriteInt(0); so.WriteStdString("", true); so.WriteInt(0);
             });
             TradeMenuWindow window = null;
             try
@@ -56,13 +43,89 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<StStallSelectWindow>()) != null, 10f));
                 Player.Click(select.transform.Find("TradeButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<TradeMenuWindow>()) != null, 5f));
-                UILabel sent = window.transform.Find("SendWindow/NameLabel").GetComponent<UILabel>();
-                Assert.True(FieldWorld.Run(() => sent.text == StringTable.GetStringTable(StringTable.TableData.FRIEND_SEND_NON) && ConnectingDialogBase.Inst == null, 10f));
+                Transform sent = window.transform.Find("SendWindow/TradeStateBar");
+                Assert.True(FieldWorld.Run(() => sent.Find("NameLabel").GetComponent<UILabel>().text == StringTable.GetStringTable(StringTable.TableData.FRIEND_SEND_NON) && ConnectingDialogBase.Inst == null, 10f));
+
+                Player.Click(sent.gameObject);
+                TradeContentSelectWindow make = null;
+                Assert.True(FieldWorld.Run(() => (make = Object.FindObjectOfType<TradeContentSelectWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                Player.RunFrames(2);
+                Player.Click(make.transform.Find("AddressInput").gameObject);
+                MailAddressSelectWindow address = null;
+                FriendAddressBar friend = null;
+                Assert.True(FieldWorld.Run(() => (address = Object.FindObjectOfType<MailAddressSelectWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && (friend = address.GetComponentsInChildren<FriendAddressBar>().FirstOrDefault(b => b._FriendInfo.inCharaNo == ben)) != null, 10f));
+                Player.Click(friend.gameObject);
+                Assert.True(FieldWorld.Run(() => address == null && make.gameObject.activeSelf, 5f));
+                Assert.Equal("Ben", make.transform.Find("AddressInput/Label").GetComponent<UILabel>().text);
+                UIInput sum = make.transform.Find("SumInput").GetComponent<UIInput>();
+                sum.selected = true;
+                sum.text = "300";
+                Input.SetKey((KeyCode)13, true);
+                FieldWorld.Run(() => false, 0.1f);
+                Input.SetKey((KeyCode)13, false);
+                sum.selected = false;
+                Player.Click(make.transform.Find("ApplyButton").gameObject);
+                YesNoExec sure = null;
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(sure.transform.Find("Yes").gameObject);
+
+                OkWindowExec made = null;
+                Assert.True(FieldWorld.Run(() => (made = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                GameServer.Trade offer = FieldWorld.Server.Trades.Single(t => t.Owner == alice.No);
+                Assert.Equal((ben, 300, 0L), (offer.Partner, offer.Money, offer.RequestNo));
+                Assert.Equal(700, alice.Money);
+                Player.RunFrames(2);
+                string shown = made.transform.Find("MessageLabel").GetComponent<UILabel>().text;
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_ID_LABEL_WORDING_ID_3132), "Ben"), shown);
+                Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_ID_LABEL_WORDING_ID_3132));
+                Player.Click(made.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => made == null && make == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null
+                    && sent.Find("NameLabel").GetComponent<UILabel>().text == "Ben", 10f));
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.ES_TRADE_STATE), 1), sent.Find("StateLabel").GetComponent<UILabel>().text);
 
                 Player.Click(window.transform.Find("ReceiveButton").gameObject);
-                TradeStateBar offer = null;
-                Assert.True(FieldWorld.Run(() => (offer = window.GetComponentInChildren<TradeStateBar>()) != null && offer.transform.Find("NameLabel").GetComponent<UILabel>().text == "Bob", 10f));
-                Assert.EndsWith("4,242", offer.transform.Find("PlayerNoLabel").GetComponent<UILabel>().text);
+                TradeStateBar received = null;
+                Assert.True(FieldWorld.Run(() => (received = window.transform.Find("ReceiveWindow").GetComponentInChildren<TradeStateBar>()) != null
+                    && received.transform.Find("NameLabel").GetComponent<UILabel>().text == "Ben" && ConnectingDialogBase.Inst == null, 10f));
+                Assert.EndsWith(ben.ToString("#,0"), received.transform.Find("PlayerNoLabel").GetComponent<UILabel>().text);
+
+                // Ben's offer answered with 200 G: the server keeps the answer, and the offer moves on to step 3
+                Player.RunFrames(2);
+                Player.Click(received.gameObject);
+                TradeReplyWindow reply = null;
+                Assert.True(FieldWorld.Run(() => (reply = Object.FindObjectOfType<TradeReplyWindow>()) != null, 5f));
+                Assert.Equal("Ben", Object.FindObjectOfType<TradePartnerContentWindow>().transform.Find("AddressLabel").GetComponent<UILabel>().text);
+                Player.Click(reply.transform.Find("ReplyButton").gameObject);
+                TradePreparationWindow answer = null;
+                Assert.True(FieldWorld.Run(() => (answer = Object.FindObjectOfType<TradePreparationWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                sum = answer.transform.Find("SumInput").GetComponent<UIInput>();
+                sum.selected = true;
+                sum.text = "200";
+                Input.SetKey((KeyCode)13, true);
+                FieldWorld.Run(() => false, 0.1f);
+                Input.SetKey((KeyCode)13, false);
+                sum.selected = false;
+                Player.Click(answer.transform.Find("ReadinessButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(sure.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => (made = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                GameServer.Trade answered = FieldWorld.Server.Trades.Single(t => t.Owner == alice.No && t.RequestNo == 88);
+                Assert.Equal((ben, 200), (answered.Partner, answered.Money));
+                Assert.Equal(500, alice.Money);
+                Player.RunFrames(2);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.STREET_TRADE_PLEASE_WAIT_OBJECTION), made.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.STREET_TRADE_PLEASE_WAIT_OBJECTION));
+                Player.Click(made.transform.Find("Button").gameObject);
+                string step3 = string.Format(StringTable.GetStringTable(StringTable.TableData.ES_TRADE_STATE), 3);
+                Assert.True(FieldWorld.Run(() => made == null && answer == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null
+                    && (received = window.transform.Find("ReceiveWindow").GetComponentInChildren<TradeStateBar>()) != null
+                    && received.transform.Find("StateLabel").GetComponent<UILabel>().text == step3, 10f));
+                Player.RunFrames(2);
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && select.gameObject.activeSelf, 5f));
+                Player.Click(select.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => StreetStallManager.inst == null && UIManager.MainUIVisible, 5f));
             }
             finally
             {
@@ -70,6 +133,81 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.RunFrames(1);
                 if (StreetStallManager.inst != null) StreetStallManager.inst.AllClose();
                 FieldWorld.Server.ClearAnswers();
+                lock (FieldWorld.Server.Trades) FieldWorld.Server.Trades.Clear();
+                (alice.Level, alice.Money) = before;
+                FieldWorld.Leave();
+            }
+        }
+
+        // the street stall NPC's trade button: the sent trade (two potions Alice offered Ken, a character of another account)
+        // is at step 2, as Ken answered it with 500 G; it shows the answer, and its execution takes it: the server exchanges
+        // the two trades and hands Ken's 500 G to Alice, which the result lists
+        [Fact]
+        public void SentTradeAnsweredByThePartnerIsTakenAndItsMoneyHandedOver()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            (short level, int money) before = (alice.Level, alice.Money);
+            alice.Level = 10;                          // the level the stall asks for, which a new character does not have
+            alice.Money = 0;
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_trade"));
+            int ken;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Ken", Level = 30 }, 4, out ken);
+            // Alice's offer made before (its potions left her bag then) and Ken's answer to it, what another player did
+            var offer = new GameServer.Trade { No = 901, Owner = alice.No, Partner = ken };
+            offer.Items.Add(new GameServer.BagItem { Uid = 9901, No = 1001, Count = 2 });
+            lock (FieldWorld.Server.Trades)
+            {
+                FieldWorld.Server.Trades.Add(offer);
+                FieldWorld.Server.Trades.Add(new GameServer.Trade { No = 902, RequestNo = 901, Owner = ken, Partner = alice.No, Money = 500 });
+            }
+            TradeMenuWindow window = null;
+            try
+            {
+                FieldNpc.Talk(106);
+                FieldNpc.ReadToTheEnd();
+                StStallSelectWindow select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<StStallSelectWindow>()) != null, 10f));
+                Player.Click(select.transform.Find("TradeButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<TradeMenuWindow>()) != null, 5f));
+                Transform sent = window.transform.Find("SendWindow/TradeStateBar");
+                Assert.True(FieldWorld.Run(() => sent.Find("NameLabel").GetComponent<UILabel>().text == "Ken" && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.ES_TRADE_STATE), 2), sent.Find("StateLabel").GetComponent<UILabel>().text);
+
+                Player.Click(sent.gameObject);
+                TradeEstablishedWindow established = null;
+                Assert.True(FieldWorld.Run(() => (established = Object.FindObjectOfType<TradeEstablishedWindow>()) != null, 5f));
+                Player.RunFrames(2);
+                Player.Click(established.transform.Find("EnterButton").gameObject);
+                YesNoExec sure = null;
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(sure.transform.Find("Yes").gameObject);
+
+                OkWindowExec result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                Assert.Equal(500, alice.Money);
+                Assert.True(offer.Closed);
+                Player.RunFrames(2);
+                string shown = result.transform.Find("MessageLabel").GetComponent<UILabel>().text;
+                Assert.StartsWith(StringTable.GetStringTable(StringTable.TableData.TRADE_WINDOW_COMPLETE_MESSAGE), shown);
+                Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.TRADE_WINDOW_COMPLETE_MESSAGE));
+                Assert.EndsWith("500G", shown);
+
+                Player.Click(result.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => result == null && established == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f));
+                Player.RunFrames(2);
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && select.gameObject.activeSelf, 5f));
+                Player.Click(select.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => StreetStallManager.inst == null && UIManager.MainUIVisible, 5f));
+            }
+            finally
+            {
+                if (window != null) Object.Destroy(window.gameObject);
+                Player.RunFrames(1);
+                if (StreetStallManager.inst != null) StreetStallManager.inst.AllClose();
+                lock (FieldWorld.Server.Trades) FieldWorld.Server.Trades.Clear();
+                (alice.Level, alice.Money) = before;
                 FieldWorld.Leave();
             }
         }
