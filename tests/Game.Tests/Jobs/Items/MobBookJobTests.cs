@@ -28,6 +28,17 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => (bars = races.GetComponentsInChildren<MobBook.RaceBar>()).Length > 0, 5f));
                 Assert.Equal(new byte[] { 1, 2 }, System.Array.ConvertAll(bars, b => ((MobBook.RaceBar.BarMetaData)b.MetaData).id));
                 Assert.Equal("獣", bars[0].transform.Find("m_name_label").GetComponent<UILabel>().text);
+
+                // 獣 lists the slime, whose race (Monsters.json) is 1 (MonsterRaceElement.MONSTER_RACE.ANIMAL)
+                Player.Click(bars[0].gameObject);
+                MobBook.MobListWindow list = null;
+                MobBook.MobBar[] mobs = null;
+                Assert.True(FieldWorld.Run(() => (list = Object.FindObjectOfType<MobBook.MobListWindow>()) != null
+                    && (mobs = list.GetComponentsInChildren<MobBook.MobBar>()).Length > 0, 5f));
+                Assert.Equal(101, ((MobBook.MobBar.BarMetaData)mobs.Single().MetaData).monster_id);
+                Assert.Equal("スライム", mobs[0].transform.Find("m_name_label").GetComponent<UILabel>().text);
+                list.OnBackKey();
+                Assert.True(FieldWorld.Run(() => (races = Object.FindObjectOfType<MobBook.RaceSelectWindow>()) != null && list == null, 5f));
                 races.OnBackKey();
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<MobBook.MenuWindow>()) != null, 5f));
 
