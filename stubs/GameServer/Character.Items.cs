@@ -54,6 +54,9 @@ namespace GameServer
         // item (HealAdventurePoint) fills them
         public int Dp = DPControler.DP_MAX;
 
+        // the rune items crystallized into the crystal case (CRYSTALCASE_CRYSTALLIZE)
+        public readonly List<BagItem> CrystalCase = new List<BagItem>();
+
         long m_NextItemUid = 1001;
 
         // puts count of an item into the bag: on its stack when it stacks and one is held, else as a new item

@@ -59,6 +59,8 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_ITEM_STATUSUP_INFO_LIST: Send(type, so => so.WriteShort(0)); break;   // no item status-ups
                 case PacketType.PACKET_TYPE_CRYSTALCASE_LIST: CaseList(type, request); break;
                 case PacketType.PACKET_TYPE_ELEMENTCASE_LIST: CaseList(type, request); break;
+                case PacketType.PACKET_TYPE_CRYSTALCASE_GET_STATUS: CrystalCaseStatus(); break;
+                case PacketType.PACKET_TYPE_CRYSTALCASE_CRYSTALLIZE: CrystalCaseCrystallize(request); break;
                 default: handled = false; break;
             }
         }
@@ -322,6 +324,7 @@ namespace GameServer
         {
             long uid = request.ReadLongLong();
             BagItem item = Character.FindItem(uid);
+            lock (Character.CrystalCase) item = item ?? Character.CrystalCase.Find(b => b.Uid == uid);
             ItemRow row = item != null ? ItemRows.Find(item.No) : null;
             if (row == null)
             {
@@ -923,14 +926,55 @@ namespace GameServer
             });
         }
 
-        // the crystal / element case's list (InventoryListResponsePacket.Read): its capacity, nothing kept
+        // the crystal / element case's list (InventoryListResponsePacket.Read): its capacity, the items crystallized into the
+        // crystal case (the element case keeps nothing)
         void CaseList(PacketType type, BinaryInputStream request)
         {
+            BagItem[] kept;
+            lock (Character.CrystalCase) kept = type == PacketType.PACKET_TYPE_CRYSTALCASE_LIST ? Character.CrystalCase.ToArray() : new BagItem[0];
             Send(type, so =>
             {
                 so.WriteInt(10);
-                so.WriteInt(0);
+                so.WriteInt(kept.Length);
+                foreach (BagItem item in kept)
+                {
+                    so.WriteLongLong(item.Uid);
+                    so.WriteInt(item.No);
+                    so.WriteInt(item.Count);
+                }
             });
+        }
+
+        // CrystalCaseGetAddStatusResponse: the 13 values the crystal case adds (the items kept add none here)
+        void CrystalCaseStatus()
+        {
+            Send(PacketType.PACKET_TYPE_CRYSTALCASE_GET_STATUS, so =>
+            {
+                for (int i = 0; i < 13; i++) so.WriteInt(0);
+            });
+        }
+
+        // CrystalCaseCrystallizeRequest (unique number, amount, inventory, cost item): a rune item of the bag not worn goes
+        // into the crystal case while it has room (CRYSTALCASE_ITEM_OVER when full, CRYSTALCASE_ERROR_ITEM otherwise)
+        void CrystalCaseCrystallize(BinaryInputStream request)
+        {
+            BagItem item = Character.FindItem(request.ReadLongLong());
+            ItemRow row = item != null ? ItemRows.Find(item.No) : null;
+            ServerApiResult result = ServerApiResult.SERVER_API_RESULT_CRYSTALCASE_ERROR_ITEM;
+            lock (Character.CrystalCase)
+            {
+                if (Character.CrystalCase.Count >= 10)
+                {
+                    result = ServerApiResult.SERVER_API_RESULT_CRYSTALCASE_ITEM_OVER;
+                }
+                else if (row != null && row.IsRune && !Character.IsWorn(item.Uid))
+                {
+                    lock (Character.Bag) Character.Bag.Remove(item);
+                    Character.CrystalCase.Add(item);
+                    result = ServerApiResult.GAMEAPIRESULT_OK;
+                }
+            }
+            Send(PacketType.PACKET_TYPE_CRYSTALCASE_CRYSTALLIZE, so => so.WriteInt((int)result));
         }
     }
 }

@@ -21,6 +21,7 @@ namespace GameServer
         public int UpgradeExp;
         public int UpgradeMaxLevel;
         public int RecyclePoint;           // the points a recycle gives for one (0: not taken)
+        public bool IsRune;                // a rune item (the crystal case takes it)
     }
 
     // a recipe of Recipes.json: the materials (item, count; the first is the equipment an evolution starts from), the
@@ -78,7 +79,7 @@ namespace GameServer
                             HpRepair = get("hp_auto_repair_amount"), SpRepair = get("sp_auto_repair_amount"),
                             MinAtk = get("min_atk"), MaxAtk = get("max_atk"), MinMatk = get("min_matk"), MaxMatk = get("max_matk"),
                             Def = get("def"), Mdef = get("mdef"), UpgradeExp = get("upg_exp"), UpgradeMaxLevel = get("upg_max_lv"),
-                            RecyclePoint = get("recycle_point"),
+                            RecyclePoint = get("recycle_point"), IsRune = (bool)row[columns.IndexOf("is_rune")],
                         };
                         rows[item.No] = item;
                     }

@@ -1,3 +1,5 @@
+using System.Linq;
+using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Support;
 using GameServer;
 using UnityEngine;
@@ -51,6 +53,78 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<CrystalCaseManager>() == null && select == null, 5f));
             }
             finally { ItemServer.Leave(); }
+        }
+
+        // the crystal case NPC 138 at the release level (20 without a Consts row), which a new character has not reached (the
+        // server's character is raised to it): its words say the case is open; the empty place of the case takes the rune
+        // sword of the bag (the server keeps it in the case), and the case then lists it crystallized
+        [Fact]
+        public void CrystalCaseNpcCrystallizesTheRuneSwordOfTheBag()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold((2010, 1));
+            Character alice = ItemServer.Alice;
+            alice.Level = 20;
+            try
+            {
+                CommonApi.GetCharaStatusStart(res => { });
+                Assert.True(FieldWorld.Run(() => PlayerController.inst.playerStatus.level == 20, 5f));
+                FieldNpc.Talk(138);
+                CaseSelectMenu select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<CaseSelectMenu>()) != null, 10f));
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(select.transform.Find("CrystaCaseButton").gameObject);
+
+                // the NPC's words for an open case (NpcTexts.json 1382), then the notice of the first opening (once a character)
+                string words = GlobalResources.instance.npcTextData.GetText(138, 2);
+                Assert.NotEmpty(words);
+                Assert.True(FieldWorld.Run(() => GameObject.Find("messageText")?.GetComponent<UnityEngine.UI.Text>()?.text == words, 10f));
+                FieldNpc.ReadToTheEnd();
+                OkWindowExec notice = null;
+                if (FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null, 3f))
+                {
+                    Player.Click(notice.transform.Find("Button").gameObject);
+                }
+                CrystalCaseSelectMenu menu = null;
+                CrystalItemInfoBar[] places = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<CrystalCaseSelectMenu>()) != null
+                    && (places = menu.GetComponentsInChildren<CrystalItemInfoBar>()).Length > 0, 10f));
+                Assert.Equal(0, places[0].CrystalItemInfo.ItemNo);
+
+                // the empty place: the bag's rune items; the sword, OK
+                Player.Click(places[0].gameObject);
+                CrystalCaseItemSelectMenu items = null;
+                CrystalItemBar sword = null;
+                Assert.True(FieldWorld.Run(() => (items = Object.FindObjectOfType<CrystalCaseItemSelectMenu>()) != null
+                    && (sword = items.GetComponentInChildren<CrystalItemBar>()) != null && sword.CostItemInfo != null, 10f));
+                Assert.Equal(2010, sword.CostItemInfo.ItemElement.itemNo);
+                Player.Click(items.transform.Find("OKButton").gameObject);
+                string done = StringTable.GetStringTable(4508u);
+                Assert.NotEmpty(done);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<UnityEngine.UI.Text>()
+                    .Any(t => t.text == done && t.GetComponentInParent<UGUI.InformTextWindow>() != null), 10f));
+                Assert.Equal(2010, Assert.Single(alice.CrystalCase).No);
+                Assert.Empty(alice.Bag);
+
+                // back to the case: the sword crystallized in it; its close button closes the case and the menu
+                Assert.True(FieldWorld.Run(() => items.gameObject.activeInHierarchy && items.transform.Find("CloseButton").gameObject.activeInHierarchy, 10f));
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(items.transform.Find("CloseButton").gameObject);
+                ItemBarBase kept = null;
+                Assert.True(FieldWorld.Run(() => menu.gameObject.activeInHierarchy && (kept = menu.GetComponentsInChildren<CrystalItemInfoBar>()
+                    .Where(b => b.CrystalItemInfo != null && b.CrystalItemInfo.ItemNo == 2010).Select(b => b.GetComponent<ItemBarBase>()).FirstOrDefault()) != null, 10f));
+                Assert.StartsWith("ルーンソード" + StringTable.GetStringTable(4510u), kept.NameLabel.text);
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => CrystalCaseManager.inst == null && select == null, 10f));
+            }
+            finally
+            {
+                lock (alice.CrystalCase) alice.CrystalCase.Clear();
+                alice.Level = 1;
+                CommonApi.GetCharaStatusStart(res => { });
+                FieldWorld.Run(() => PlayerController.inst.playerStatus.level == 1, 3f);
+                ItemServer.Leave();
+            }
         }
 
         // the element case from the menu (no NPC: the code reads no NPC's name then) is refused below its release level too
