@@ -208,7 +208,7 @@ public class PetFoodUseConfirmMenu : UiPanelControl
             // 結果表示
             PetSynthesisResultWindow.Create(delegate (GameConstants.WindowResult res)
             {
-                this.CallBack.Invoke(GameConstants.WindowResult.Openside);
+                this.CallBack.Invoke(GameConstants.WindowResult.OK);
             }, beforeData, afterData, false);
 		}
 		else

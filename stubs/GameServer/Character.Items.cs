@@ -50,6 +50,12 @@ namespace GameServer
         public readonly List<int> PetCollection = new List<int>();
         public int FirstPet;
 
+        // that pet's level and exp (PET_FEED_ITEM_UNIQUE adds the exp of its food), and whether it walks with the character
+        // (taken out of the box) or stays in the box
+        public short PetLevel = 1;
+        public int PetExp;
+        public bool PetTaken;
+
         // the adventure points (DP, full at DPControler.DP_MAX): a transport of MainTowerTransport spends its cost_dp, a repair
         // item (HealAdventurePoint) fills them
         public int Dp = DPControler.DP_MAX;

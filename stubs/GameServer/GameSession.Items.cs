@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the requests of the item and equipment jobs, answered from the character's bag and equipment.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GameServer
 {
@@ -60,6 +61,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_CRYSTALCASE_LIST: CaseList(type, request); break;
                 case PacketType.PACKET_TYPE_ELEMENTCASE_LIST: CaseList(type, request); break;
                 case PacketType.PACKET_TYPE_CRYSTALCASE_GET_STATUS: CrystalCaseStatus(); break;
+                case PacketType.PACKET_TYPE_PET_FEED_ITEM_UNIQUE: PetFeed(request); break;
                 case PacketType.PACKET_TYPE_CRYSTALCASE_CRYSTALLIZE: CrystalCaseCrystallize(request); break;
                 default: handled = false; break;
             }
@@ -943,6 +945,31 @@ namespace GameServer
                     so.WriteInt(item.Count);
                 }
             });
+        }
+
+        // PetFeedRequest (pet, then each food's unique number and count): PetFeedResponse; the foods of PetFoodItems.json for
+        // the character's pet go out of the bag and their exp to the pet (INVAILD_PARAMETER for another pet or item)
+        void PetFeed(BinaryInputStream request)
+        {
+            long petUid = request.ReadLongLong();
+            int count = request.ReadShort();
+            var foods = new List<KeyValuePair<BagItem, int>>();
+            for (int i = 0; i < count; i++)
+            {
+                foods.Add(new KeyValuePair<BagItem, int>(Character.FindItem(request.ReadLongLong()), request.ReadShort()));
+            }
+            Func<BagItem, int> exp = item => item == null ? 0 : DatTable.Rows(System.IO.File.ReadAllText(System.IO.Path.Combine(m_Server.ResourceDir, "dat", "PetFoodItems.json")))
+                .Where(r => (int)r["item_id"] == item.No && (int)r["pet_id"] == Character.FirstPet).Select(r => (int)r["exp"]).FirstOrDefault();
+            bool ok = petUid == 1 && Character.FirstPet != 0 && foods.Count > 0 && foods.All(f => exp(f.Key) > 0 && f.Key.Count >= f.Value);
+            if (ok)
+            {
+                foreach (var food in foods)
+                {
+                    Character.PetExp += exp(food.Key) * food.Value;
+                    Character.Take(food.Key, food.Value);
+                }
+            }
+            Send(PacketType.PACKET_TYPE_PET_FEED_ITEM_UNIQUE, so => so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
         }
 
         // CrystalCaseGetAddStatusResponse: the 13 values the crystal case adds (the items kept add none here)

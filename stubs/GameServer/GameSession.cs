@@ -1099,10 +1099,10 @@ namespace GameServer
                 so.WriteLongLong(1);                   // pet uid
                 so.WriteInt(pet);
                 so.WriteBool(false);                   // locked
-                so.WriteShort(1);                      // level
-                so.WriteInt(0);                        // exp
-                so.WriteByte(0);                       // taking mode (kept in the box)
-                so.WriteInt(0);                        // taken by (nobody)
+                so.WriteShort(Character.PetLevel);     // level
+                so.WriteInt(Character.PetExp);         // exp
+                so.WriteByte((byte)(Character.PetTaken ? 1 : 0));   // taking mode (kept in the box / walking)
+                so.WriteInt(Character.PetTaken ? Character.No : 0); // taken by (nobody / the character)
             });
         }
 

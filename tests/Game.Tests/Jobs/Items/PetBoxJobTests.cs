@@ -1,6 +1,7 @@
 using System.Linq;
 using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -72,6 +73,64 @@ namespace Game.Tests.Jobs.Items
             finally
             {
                 ItemServer.Alice.FirstPet = 0;
+                ItemServer.Leave();
+            }
+        }
+
+        // the pet box's food: the slime walking with Alice (the server's pet, given and taken out of the box, which a new
+        // character has not) eats the 3 slime jellies of the bag (PetFoodItems.json, 10 exp each): the server takes them and
+        // gives the pet 30 exp, and the result shows it at 60 % of level 1 (PetLevels.json: 50 exp to level 2)
+        [Fact]
+        public void PetBoxFeedsTheSlimeThreeJellies()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold((4001, 3));
+            Character alice = ItemServer.Alice;
+            alice.FirstPet = 1;
+            alice.PetTaken = true;
+            try
+            {
+                FieldNpc.Talk(131);
+                FieldNpc.ReadToTheEnd();
+                PetManageWindow box = null;
+                Assert.True(FieldWorld.Run(() => (box = Object.FindObjectOfType<PetManageWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(box.transform.Find("FoodButton").gameObject);
+
+                PetFoodChooseMenu choose = null;
+                PetFoodBar jellies = null;
+                Assert.True(FieldWorld.Run(() => (choose = Object.FindObjectOfType<PetFoodChooseMenu>()) != null
+                    && (jellies = choose.GetComponentsInChildren<PetFoodBar>().FirstOrDefault(b => b.ItemInfo.itemNo == 4001)) != null, 10f));
+                Assert.Equal(3, jellies.ItemInfo.itemCount);
+                Player.Click(jellies.gameObject);
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(choose.transform.Find("OKButton").gameObject);
+                PetFoodUseConfirmMenu confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<PetFoodUseConfirmMenu>()) != null, 5f));
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(confirm.transform.Find("OKButton").gameObject);
+
+                PetSynthesisResultWindow result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<PetSynthesisResultWindow>()) != null, 10f));
+                Assert.Equal(30, alice.PetExp);
+                Assert.Empty(alice.Bag);
+                string title = StringTable.GetStringTable((StringTable.TableData)4065);
+                Assert.NotEmpty(title);
+                Assert.Equal(title, result.transform.Find("m_TitleLabel").GetComponent<UILabel>().text);
+                Assert.True(FieldWorld.Run(() => result.transform.Find("m_ResultPetBar").GetComponentInChildren<ItemDescPanel>().DescText.Contains("60"), 5f));
+                Player.Click(result.transform.Find("OkButton").gameObject);
+
+                // back in the box, which closes
+                Assert.True(FieldWorld.Run(() => box.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f));
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(box.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => box == null && !SceneManager.invalidGamePlay, 5f));
+            }
+            finally
+            {
+                alice.FirstPet = 0;
+                alice.PetTaken = false;
+                alice.PetExp = 0;
                 ItemServer.Leave();
             }
         }
