@@ -15,6 +15,7 @@ namespace GameServer
         public int Exp;                    // the upgrade exp gathered since the item reached its upgrade level
         public int Element;
         public int MonsterType;            // the monster race a type enhance gave the equipment (0: none)
+        public byte Arousal;               // how often the equipment was awakened (AROSAL)
     }
 
     public partial class Account

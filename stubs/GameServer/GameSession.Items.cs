@@ -62,6 +62,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_ELEMENTCASE_LIST: CaseList(type, request); break;
                 case PacketType.PACKET_TYPE_CRYSTALCASE_GET_STATUS: CrystalCaseStatus(); break;
                 case PacketType.PACKET_TYPE_PET_FEED_ITEM_UNIQUE: PetFeed(request); break;
+                case PacketType.PACKET_TYPE_AROSAL: Arousal(request); break;
                 case PacketType.PACKET_TYPE_CRYSTALCASE_CRYSTALLIZE: CrystalCaseCrystallize(request); break;
                 default: handled = false; break;
             }
@@ -160,7 +161,7 @@ namespace GameServer
                 so.WriteShort(item.Locked ? 1 : 0);
                 so.WriteInt(0);                        // released character
                 so.WriteByte(0);                       // uneven reduce
-                so.WriteByte(0);                       // arousal count
+                so.WriteByte(item.Arousal);            // arousal count
                 so.WriteInt(item.MonsterType);
                 so.WriteInt(0);                        // type release character
                 so.WriteShort(0);                      // additional status
@@ -944,6 +945,36 @@ namespace GameServer
                     so.WriteInt(item.No);
                     so.WriteInt(item.Count);
                 }
+            });
+        }
+
+        // BuildArosalRequest (the equipment, the material equipment, then the orbs, stones and special items: unique number and
+        // count each): BuildArosalResponse (result, success); the materials go out of the bag and the equipment is awakened
+        // once more (INVAILD_PARAMETER when an item is missing or the equipment is its own material)
+        void Arousal(BinaryInputStream request)
+        {
+            BagItem target = Character.FindItem(request.ReadLongLong());
+            BagItem cost = Character.FindItem(request.ReadLongLong());
+            var used = new List<KeyValuePair<BagItem, int>>();
+            for (int list = 0; list < 3; list++)
+            {
+                int count = request.ReadByte();
+                for (int i = 0; i < count; i++)
+                {
+                    used.Add(new KeyValuePair<BagItem, int>(Character.FindItem(request.ReadLongLong()), request.ReadShort()));
+                }
+            }
+            bool ok = target != null && cost != null && cost != target && used.All(u => u.Key != null && u.Key.Count >= u.Value);
+            if (ok)
+            {
+                Character.Take(cost, cost.Count);
+                foreach (var u in used) Character.Take(u.Key, u.Value);
+                target.Arousal++;
+            }
+            Send(PacketType.PACKET_TYPE_AROSAL, so =>
+            {
+                so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER));
+                so.WriteBool(ok);
             });
         }
 

@@ -87,6 +87,76 @@ namespace Game.Tests.Jobs.Items
             }
         }
 
+        // the mithril helm worn (item level 6 at +10, the evolution recipe 3 groups it with the helm it evolves into) is awakened
+        // with a second one at +10, an awakening stone and an orb of strength (ItemArousals.json, rank 6): the server takes
+        // the materials and counts the helm awakened once; the result names it
+        [Fact]
+        public void BlacksmithAwakensTheWornHelmWithASecondHelmAStoneAndAnOrb()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((3011, 1), (3011, 1), (4102, 1), (4103, 1));
+            held[0].Upgrade = held[1].Upgrade = 10;    // upgraded to their most, which a new character's helms are not
+            Character alice = ItemServer.Alice;
+            alice.Equip[(int)EquipListResponsePacket.EquipParts.HEAD] = held[0].Uid;
+            short level = alice.Level;
+            alice.Level = 60;
+            try
+            {
+                UpgradeUISelectMenu menu = TalkToTheBlacksmith();
+                EquipArousalSelectMenu select = OpenTheArousal(menu);
+                Player.Click(select.GetComponentsInChildren<ItemBarBase>().Single(b => b.NameLabel.text == "頭").gameObject);
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(select.transform.Find("Buttons/ArousalButton").gameObject);
+
+                // the material, the stone and the orb, each chosen in the item list its place opens
+                Choose("EquipArousalMaterialSelectInfo", "ItemBarBase", held[1].Uid);
+                Choose("EquipArousalStoneSelectInfo", "ItemBarBase_", held[2].Uid);
+                Choose("EquipArousalOrbSelectInfo", "ItemBarBase_", held[3].Uid);
+
+                YesNoWindowWithMultiMessage confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<YesNoWindowWithMultiMessage>()) != null, 5f));
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(confirm.transform.Find("YesButton").gameObject);
+
+                OKWindowWithItemBar result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<OKWindowWithItemBar>()) != null, 10f));
+                Assert.Equal(1, held[0].Arousal);
+                Assert.Equal(new[] { held[0].Uid }, alice.Bag.Select(b => b.Uid).ToArray());
+                string text = StringTable.GetStringTable(StringTable.TableData.ItemArousalMenu_ArousalResult_message);
+                Assert.NotEmpty(text);
+                Assert.Equal(text, result.transform.Find("Message").GetComponent<UILabel>().text);
+                Player.Click(result.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => EquipArousalManager.m_Instance == null && (menu = Object.FindObjectOfType<UpgradeUISelectMenu>()) != null, 10f));
+                CloseTheBlacksmith(menu);
+            }
+            finally
+            {
+                alice.Equip[(int)EquipListResponsePacket.EquipParts.HEAD] = 0;
+                alice.Level = level;
+                ItemServer.Leave();
+            }
+        }
+
+        // in the material window of that view: its place (a bar of that name), the item of that unique number in the item list
+        // it opens, OK there, then the window's OK
+        static void Choose(string view, string place, long uid)
+        {
+            EquipArousalMaterialSelectInfo window = null;
+            Assert.True(FieldWorld.Run(() => (window = Object.FindObjectsOfType<EquipArousalMaterialSelectInfo>().FirstOrDefault(w => w.name == view)) != null, 10f), view);
+            FieldWorld.Run(() => false, 0.3f);
+            Player.Click(window.GetComponentsInChildren<ItemBarBase>().First(b => b.name.StartsWith(place)).gameObject);
+            ItemSelectWindow items = null;
+            Assert.True(FieldWorld.Run(() => (items = Object.FindObjectOfType<ItemSelectWindow>()) != null && items.gameObject.activeInHierarchy, 5f), view);
+            FieldWorld.Run(() => false, 0.3f);
+            ItemBarBase bar = items.GetComponentsInChildren<ItemBarBase>().First(b => b.ItemInfo.itemUniqueNo == uid);
+            Player.Click(bar.gameObject);
+            FieldWorld.Run(() => false, 0.3f);
+            Player.Click(items.transform.Find("OKButton").gameObject);
+            Assert.True(FieldWorld.Run(() => window.gameObject.activeInHierarchy, 5f), view);
+            FieldWorld.Run(() => false, 0.3f);
+            Player.Click(window.transform.Find("OKButton").gameObject);
+        }
+
         // below the release level (55 without a Consts row) a new character (level 1) is told so, and its OK leads back
         [Fact]
         public void BlacksmithArousalIsRefusedBelowTheReleaseLevel()
