@@ -55,6 +55,52 @@ namespace Game.Tests.Jobs.Items
             }
         }
 
+        // the warehouse keeper with the count choice ticked: the jellies' bar asks how many (all 7 first); two taps down and
+        // OK deposit 5, and 2 stay in the bag
+        [Fact]
+        public void WarehouseKeeperDepositsTheCountChosen()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((4001, 7));
+            Character alice = ItemServer.Alice;
+            lock (alice.Bag) alice.Garage.Clear();
+            try
+            {
+                FieldNpc.Talk(5001);
+                WarehouseDepositWindow deposit = null;
+                WarehouseDrawerWindow drawer = null;
+                Assert.True(FieldWorld.Run(() => (deposit = Object.FindObjectOfType<WarehouseDepositWindow>()) != null && deposit.IsInit
+                    && (drawer = Object.FindObjectOfType<WarehouseDrawerWindow>()) != null && drawer.IsInit, 10f));
+                Player.Click(drawer.transform.Find("m_countCheckBox").gameObject);
+                Assert.True(drawer.IsSelectCount);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(Bar(deposit, held[0].Uid).gameObject);
+
+                WarehouseCountOnlyWindow count = null;
+                Assert.True(FieldWorld.Run(() => (count = Object.FindObjectOfType<WarehouseCountOnlyWindow>()) != null, 5f));
+                UIInput number = count.transform.Find("CountInput").GetComponent<UIInput>();
+                Assert.Equal("7", number.text);
+                foreach (string tap in new[] { "DownButton", "DownButton", "OKButton" })
+                {
+                    FieldWorld.Run(() => false, 0.2f);
+                    Player.Click(count.transform.Find(tap).gameObject);
+                }
+                Assert.True(FieldWorld.Run(() => drawer.IsInit && deposit.IsInit && alice.Garage.Count == 1, 10f));
+                Assert.Equal(5, alice.Garage.Single().Count);
+                Assert.Equal(2, alice.Bag.Single().Count);
+                Assert.True(FieldWorld.Run(() => drawer.GetComponentsInChildren<ItemBarBase>().Any(b => b.gameObject.activeInHierarchy && !b.IsNoneBar && b.ItemInfo.itemCount == 5), 10f));
+            }
+            finally
+            {
+                WarehouseWindowManager manager = Object.FindObjectOfType<WarehouseWindowManager>();
+                if (manager != null) manager.CloseAll();
+                FieldWorld.Run(() => false, 0.2f);
+                PlayerPrefs.SetInt("IsCountCheck", 0);    // the choice is kept for the next visit: unticked again
+                lock (alice.Bag) alice.Garage.Clear();
+                ItemServer.Leave();
+            }
+        }
+
         // the bar of a window listing the item
         static ItemBarBase Bar(Component window, long uid)
         {
