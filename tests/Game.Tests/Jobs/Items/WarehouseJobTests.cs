@@ -71,7 +71,7 @@ namespace Game.Tests.Jobs.Items
                 WarehouseDrawerWindow drawer = null;
                 Assert.True(FieldWorld.Run(() => (deposit = Object.FindObjectOfType<WarehouseDepositWindow>()) != null && deposit.IsInit
                     && (drawer = Object.FindObjectOfType<WarehouseDrawerWindow>()) != null && drawer.IsInit, 10f));
-                Player.Click(drawer.transform.Find("m_countCheckBox").gameObject);
+                Player.Click(drawer.transform.Find("CountCheckBox").gameObject);
                 Assert.True(drawer.IsSelectCount);
                 FieldWorld.Run(() => false, 0.2f);
                 Player.Click(Bar(deposit, held[0].Uid).gameObject);
@@ -96,6 +96,60 @@ namespace Game.Tests.Jobs.Items
                 if (manager != null) manager.CloseAll();
                 FieldWorld.Run(() => false, 0.2f);
                 PlayerPrefs.SetInt("IsCountCheck", 0);    // the choice is kept for the next visit: unticked again
+                lock (alice.Bag) alice.Garage.Clear();
+                ItemServer.Leave();
+            }
+        }
+
+        // the warehouse keeper in the detail mode (its tick taken off): the jellies' bar shows them with the count to deposit
+        // (all 7 first); two taps down and OK deposit 5, which the keeper's window tells, and 2 stay in the bag
+        [Fact]
+        public void WarehouseKeeperInTheDetailModeDepositsTheCountChosen()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((4001, 7));
+            Character alice = ItemServer.Alice;
+            lock (alice.Bag) alice.Garage.Clear();
+            try
+            {
+                FieldNpc.Talk(5001);
+                WarehouseDepositWindow deposit = null;
+                WarehouseDrawerWindow drawer = null;
+                Assert.True(FieldWorld.Run(() => (deposit = Object.FindObjectOfType<WarehouseDepositWindow>()) != null && deposit.IsInit
+                    && (drawer = Object.FindObjectOfType<WarehouseDrawerWindow>()) != null && drawer.IsInit, 10f));
+                Player.Click(drawer.transform.Find("DetailCheckBox").gameObject);
+                Assert.True(drawer.IsOpenDetail);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(Bar(deposit, held[0].Uid).gameObject);
+
+                WarehouseDepositCountWindow detail = null;
+                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<WarehouseDepositCountWindow>()) != null, 5f));
+                UILabel number = detail.transform.Find("CountInput/Input/Label").GetComponent<UILabel>();
+                Assert.Equal("7", number.text);
+                foreach (string tap in new[] { "CountInput/DownButton", "CountInput/DownButton", "OKButton" })
+                {
+                    FieldWorld.Run(() => false, 0.3f);
+                    Player.Click(detail.transform.Find(tap).gameObject);
+                }
+                OKWindow told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindow>()) != null, 10f));
+                Assert.Equal(5, alice.Garage.Single().Count);
+                Assert.Equal(2, alice.Bag.Single().Count);
+                string text = string.Format(Object.FindObjectOfType<WarehouseWindowManager>().m_TextDict[(int)WarehouseWindowManager.TEXT_KEY.DPCD_SUCCESS_MSG],
+                    GlobalResources.instance.itemData.find(4001).jpName, 5);
+                Assert.NotEmpty(text);
+                Assert.Equal(text, told.transform.Find("Message").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => deposit.gameObject.activeInHierarchy && drawer.IsInit && drawer.GetComponentsInChildren<ItemBarBase>()
+                    .Any(b => b.gameObject.activeInHierarchy && !b.IsNoneBar && b.ItemInfo.itemCount == 5), 10f));
+            }
+            finally
+            {
+                WarehouseWindowManager manager = Object.FindObjectOfType<WarehouseWindowManager>();
+                if (manager != null) manager.CloseAll();
+                FieldWorld.Run(() => false, 0.2f);
+                PlayerPrefs.SetInt("IsDetailCheck", 1);    // the mode is kept for the next visit: ticked again
                 lock (alice.Bag) alice.Garage.Clear();
                 ItemServer.Leave();
             }

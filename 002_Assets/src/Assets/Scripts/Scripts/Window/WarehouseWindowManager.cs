@@ -389,7 +389,7 @@ public class WarehouseWindowManager : MonoBehaviour {
         m_DespoitCountPosX = m_Deposit.transform.localPosition.x + m_DepositCountObj.transform.Find("Back").localScale.x / 2;
         Vector3 pos = new Vector3(m_DespoitCountPosX, m_DepositCountObj.transform.localPosition.y);
         m_DepositCountCom.SetPos(pos);
-        m_DepositCountObj.SetActive(true);
+        CommonUtilBase.SetActiveRecursively(m_DepositCountObj, true);
         m_DepositCountCom.Init(in_Item);
     }
 
@@ -399,7 +399,7 @@ public class WarehouseWindowManager : MonoBehaviour {
         m_DrawerCountPosX = m_Drawer.gameObject.transform.localPosition.x - m_DrawerCountObj.transform.Find("Back").localScale.x / 2;
         Vector3 pos = new Vector3(m_DrawerCountPosX, m_DrawerCountObj.transform.localPosition.y);
         m_DrawerCountCom.SetPos(pos);
-        m_DrawerCountObj.SetActive(true);
+        CommonUtilBase.SetActiveRecursively(m_DrawerCountObj, true);
         m_DrawerCountCom.Init(in_Item, ref bag);
     }
 
