@@ -102,9 +102,10 @@ namespace Game.Tests.Jobs.Items
         }
 
         // the warehouse keeper in the detail mode (its tick taken off): the jellies' bar shows them with the count to deposit
-        // (all 7 first); two taps down and OK deposit 5, which the keeper's window tells, and 2 stay in the bag
+        // (all 7 first); two taps down and OK deposit 5, which the keeper's window tells, and 2 stay in the bag; the stored
+        // bar draws the 5 back the same way
         [Fact]
-        public void WarehouseKeeperInTheDetailModeDepositsTheCountChosen()
+        public void WarehouseKeeperInTheDetailModeDepositsTheCountChosenAndDrawsItBack()
         {
             FieldWorld.Enter();
             BagItem[] held = ItemServer.Hold((4001, 7));
@@ -141,8 +142,24 @@ namespace Game.Tests.Jobs.Items
                 Assert.Equal(text, told.transform.Find("Message").GetComponent<UILabel>().text);
                 FieldWorld.Run(() => false, 0.2f);
                 Player.Click(told.transform.Find("OKButton").gameObject);
-                Assert.True(FieldWorld.Run(() => deposit.gameObject.activeInHierarchy && drawer.IsInit && drawer.GetComponentsInChildren<ItemBarBase>()
-                    .Any(b => b.gameObject.activeInHierarchy && !b.IsNoneBar && b.ItemInfo.itemCount == 5), 10f));
+                ItemBarBase stored = null;
+                Assert.True(FieldWorld.Run(() => deposit.gameObject.activeInHierarchy && drawer.IsInit && (stored = drawer.GetComponentsInChildren<ItemBarBase>()
+                    .FirstOrDefault(b => b.gameObject.activeInHierarchy && !b.IsNoneBar && b.ItemInfo.itemCount == 5)) != null, 10f));
+
+                // drawn back the same way: the stored jellies' bar, all 5, OK
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(stored.gameObject);
+                WarehouseDrawerCountWindow draw = null;
+                Assert.True(FieldWorld.Run(() => (draw = Object.FindObjectOfType<WarehouseDrawerCountWindow>()) != null, 5f));
+                Assert.Equal("5", draw.transform.Find("CountInput/Input/Label").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(draw.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindow>()) != null, 10f));
+                Assert.Empty(alice.Garage);
+                Assert.Equal(7, alice.Bag.Single().Count);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => deposit.gameObject.activeInHierarchy && drawer.IsInit && deposit.IsInit, 10f));
             }
             finally
             {
