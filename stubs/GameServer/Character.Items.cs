@@ -15,6 +15,7 @@ namespace GameServer
         public int Exp;                    // the upgrade exp gathered since the item reached its upgrade level
         public int Element;
         public int MonsterType;            // the monster race a type enhance gave the equipment (0: none)
+        public byte Arousal;               // how often the equipment was awakened (AROSAL)
     }
 
     public partial class Account
@@ -50,9 +51,18 @@ namespace GameServer
         public readonly List<int> PetCollection = new List<int>();
         public int FirstPet;
 
+        // that pet's level and exp (PET_FEED_ITEM_UNIQUE adds the exp of its food), and whether it walks with the character
+        // (taken out of the box) or stays in the box
+        public short PetLevel = 1;
+        public int PetExp;
+        public bool PetTaken;
+
         // the adventure points (DP, full at DPControler.DP_MAX): a transport of MainTowerTransport spends its cost_dp, a repair
         // item (HealAdventurePoint) fills them
         public int Dp = DPControler.DP_MAX;
+
+        // the rune items crystallized into the crystal case (CRYSTALCASE_CRYSTALLIZE)
+        public readonly List<BagItem> CrystalCase = new List<BagItem>();
 
         long m_NextItemUid = 1001;
 

@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the requests of the item and equipment jobs, answered from the character's bag and equipment.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GameServer
 {
@@ -59,6 +60,10 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_ITEM_STATUSUP_INFO_LIST: Send(type, so => so.WriteShort(0)); break;   // no item status-ups
                 case PacketType.PACKET_TYPE_CRYSTALCASE_LIST: CaseList(type, request); break;
                 case PacketType.PACKET_TYPE_ELEMENTCASE_LIST: CaseList(type, request); break;
+                case PacketType.PACKET_TYPE_CRYSTALCASE_GET_STATUS: CrystalCaseStatus(); break;
+                case PacketType.PACKET_TYPE_PET_FEED_ITEM_UNIQUE: PetFeed(request); break;
+                case PacketType.PACKET_TYPE_AROSAL: Arousal(request); break;
+                case PacketType.PACKET_TYPE_CRYSTALCASE_CRYSTALLIZE: CrystalCaseCrystallize(request); break;
                 default: handled = false; break;
             }
         }
@@ -156,7 +161,7 @@ namespace GameServer
                 so.WriteShort(item.Locked ? 1 : 0);
                 so.WriteInt(0);                        // released character
                 so.WriteByte(0);                       // uneven reduce
-                so.WriteByte(0);                       // arousal count
+                so.WriteByte(item.Arousal);            // arousal count
                 so.WriteInt(item.MonsterType);
                 so.WriteInt(0);                        // type release character
                 so.WriteShort(0);                      // additional status
@@ -326,6 +331,7 @@ namespace GameServer
         {
             long uid = request.ReadLongLong();
             BagItem item = Character.FindItem(uid);
+            lock (Character.CrystalCase) item = item ?? Character.CrystalCase.Find(b => b.Uid == uid);
             ItemRow row = item != null ? ItemRows.Find(item.No) : null;
             if (row == null)
             {
@@ -927,14 +933,110 @@ namespace GameServer
             });
         }
 
-        // the crystal / element case's list (InventoryListResponsePacket.Read): its capacity, nothing kept
+        // the crystal / element case's list (InventoryListResponsePacket.Read): its capacity, the items crystallized into the
+        // crystal case (the element case keeps nothing)
         void CaseList(PacketType type, BinaryInputStream request)
         {
+            BagItem[] kept;
+            lock (Character.CrystalCase) kept = type == PacketType.PACKET_TYPE_CRYSTALCASE_LIST ? Character.CrystalCase.ToArray() : new BagItem[0];
             Send(type, so =>
             {
                 so.WriteInt(10);
-                so.WriteInt(0);
+                so.WriteInt(kept.Length);
+                foreach (BagItem item in kept)
+                {
+                    so.WriteLongLong(item.Uid);
+                    so.WriteInt(item.No);
+                    so.WriteInt(item.Count);
+                }
             });
+        }
+
+        // BuildArosalRequest (the equipment, the material equipment, then the orbs, stones and special items: unique number and
+        // count each): BuildArosalResponse (result, success); the materials go out of the bag and the equipment is awakened
+        // once more (INVAILD_PARAMETER when an item is missing or the equipment is its own material)
+        void Arousal(BinaryInputStream request)
+        {
+            BagItem target = Character.FindItem(request.ReadLongLong());
+            BagItem cost = Character.FindItem(request.ReadLongLong());
+            var used = new List<KeyValuePair<BagItem, int>>();
+            for (int list = 0; list < 3; list++)
+            {
+                int count = request.ReadByte();
+                for (int i = 0; i < count; i++)
+                {
+                    used.Add(new KeyValuePair<BagItem, int>(Character.FindItem(request.ReadLongLong()), request.ReadShort()));
+                }
+            }
+            bool ok = target != null && cost != null && cost != target && used.All(u => u.Key != null && u.Key.Count >= u.Value);
+            if (ok)
+            {
+                Character.Take(cost, cost.Count);
+                foreach (var u in used) Character.Take(u.Key, u.Value);
+                target.Arousal++;
+            }
+            Send(PacketType.PACKET_TYPE_AROSAL, so =>
+            {
+                so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER));
+                so.WriteBool(ok);
+            });
+        }
+
+        // PetFeedRequest (pet, then each food's unique number and count): PetFeedResponse; the foods of PetFoodItems.json for
+        // the character's pet go out of the bag and their exp to the pet (INVAILD_PARAMETER for another pet or item)
+        void PetFeed(BinaryInputStream request)
+        {
+            long petUid = request.ReadLongLong();
+            int count = request.ReadShort();
+            var foods = new List<KeyValuePair<BagItem, int>>();
+            for (int i = 0; i < count; i++)
+            {
+                foods.Add(new KeyValuePair<BagItem, int>(Character.FindItem(request.ReadLongLong()), request.ReadShort()));
+            }
+            Func<BagItem, int> exp = item => item == null ? 0 : DatTable.Rows(System.IO.File.ReadAllText(System.IO.Path.Combine(m_Server.ResourceDir, "dat", "PetFoodItems.json")))
+                .Where(r => (int)r["item_id"] == item.No && (int)r["pet_id"] == Character.FirstPet).Select(r => (int)r["exp"]).FirstOrDefault();
+            bool ok = petUid == 1 && Character.FirstPet != 0 && foods.Count > 0 && foods.All(f => exp(f.Key) > 0 && f.Key.Count >= f.Value);
+            if (ok)
+            {
+                foreach (var food in foods)
+                {
+                    Character.PetExp += exp(food.Key) * food.Value;
+                    Character.Take(food.Key, food.Value);
+                }
+            }
+            Send(PacketType.PACKET_TYPE_PET_FEED_ITEM_UNIQUE, so => so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
+        // CrystalCaseGetAddStatusResponse: the 13 values the crystal case adds (the items kept add none here)
+        void CrystalCaseStatus()
+        {
+            Send(PacketType.PACKET_TYPE_CRYSTALCASE_GET_STATUS, so =>
+            {
+                for (int i = 0; i < 13; i++) so.WriteInt(0);
+            });
+        }
+
+        // CrystalCaseCrystallizeRequest (unique number, amount, inventory, cost item): a rune item of the bag not worn goes
+        // into the crystal case while it has room (CRYSTALCASE_ITEM_OVER when full, CRYSTALCASE_ERROR_ITEM otherwise)
+        void CrystalCaseCrystallize(BinaryInputStream request)
+        {
+            BagItem item = Character.FindItem(request.ReadLongLong());
+            ItemRow row = item != null ? ItemRows.Find(item.No) : null;
+            ServerApiResult result = ServerApiResult.SERVER_API_RESULT_CRYSTALCASE_ERROR_ITEM;
+            lock (Character.CrystalCase)
+            {
+                if (Character.CrystalCase.Count >= 10)
+                {
+                    result = ServerApiResult.SERVER_API_RESULT_CRYSTALCASE_ITEM_OVER;
+                }
+                else if (row != null && row.IsRune && !Character.IsWorn(item.Uid))
+                {
+                    lock (Character.Bag) Character.Bag.Remove(item);
+                    Character.CrystalCase.Add(item);
+                    result = ServerApiResult.GAMEAPIRESULT_OK;
+                }
+            }
+            Send(PacketType.PACKET_TYPE_CRYSTALCASE_CRYSTALLIZE, so => so.WriteInt((int)result));
         }
     }
 }
