@@ -203,6 +203,15 @@ namespace GameServer
             }
         }
 
+        // EverydayLoginNotifyResponsePacket, unasked at the character's first login of the day (MOBFIELDIN of a login): the
+        // login bonuses gained in a row; this server counts the day of the login only (as EVERYDAYLOGIN_INFO)
+        void EverydayLoginNotify(Character c)
+        {
+            if (c.LastLoginDay == DateTime.Today) return;
+            c.LastLoginDay = DateTime.Today;
+            Send(PacketType.PACKET_TYPE_EVERYDAYLOGIN_NOTIFY, so => so.WriteInt(1));
+        }
+
         // DebugCommandRequestPacket (command, arguments): the developer's commands the client sends (CommonApi.CheatChangeMoney,
         // CheatGetItem) change the character and are answered as a command of that name with the result: cheatMoney (money):
         // the character's money becomes it; cheatItem (item, count): the items go into the bag, the count held is told.
@@ -509,5 +518,8 @@ namespace GameServer
 
         // the character's WvW rank (WvWRank.json; 1: none yet)
         public int WvWRank = 1;
+
+        // the day of the character's last login (EVERYDAYLOGIN_NOTIFY at the first of a day)
+        public DateTime LastLoginDay;
     }
 }

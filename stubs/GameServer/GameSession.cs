@@ -545,6 +545,7 @@ namespace GameServer
                 so.WriteShort(GameListener.FirstMobSeat);
                 so.WriteByte(seat >> 8);               // seat (high byte)
             });
+            if (isLogin) EverydayLoginNotify(c);
         }
 
         // ChrStatResponsePacket: the status of the character in the field

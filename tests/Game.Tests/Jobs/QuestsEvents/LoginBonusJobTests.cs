@@ -60,6 +60,33 @@ namespace Game.Tests.Jobs.QuestsEvents
             finally { FieldWorld.Leave(); }
         }
 
+        // a login (NetManager's, as the channel change does it) on the day's first login is told the day's bonus by the
+        // server (EVERYDAYLOGIN_NOTIFY, one login in a row: the first day's potion); Alice's last login is put on the day
+        // before on the server, since the field world logged her in today already
+        [Fact]
+        public void TheDaysFirstLoginTellsTheBonusOfTheDay()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            alice.LastLoginDay = System.DateTime.Today.AddDays(-1);
+            string told = StringTable.StringTableGetValue("LoginBonusUI3") + StringTable.GetStringTable(StringTable.TableData.HINT_MESSAGE5) + "\nポーション ×1\n";
+            System.Func<bool> shown = () => Object.FindObjectsOfType<UnityEngine.UI.Text>()
+                .Any(t => t.text.StartsWith(told) && t.GetComponentInParent<UGUI.InformTextWindow>() != null);
+            try
+            {
+                Assert.True(FieldWorld.Run(() => !shown(), 10f));
+                NetManager.inst.StartCoroutine(NetManager.inst.ChannelChange(NetManager.inst.channelNo));
+                Assert.True(FieldWorld.Run(shown, 30f));
+                Assert.Equal("1日目", StringTable.StringTableGetValue("LoginBonusUI3"));
+                Assert.Equal(System.DateTime.Today, alice.LastLoginDay);
+            }
+            finally
+            {
+                FieldWorld.Run(() => !NetManager.inst.isLoginWorking && NetManager.inst.isLogin, 30f);
+                FieldWorld.Leave();
+            }
+        }
+
         // LoginBonuss: day 40 is the final day; day 3 gives 500 coins, 800 from the second cycle on
         [Fact]
         public void AfterTheFinalDayTheTotalLoginListStartsOverWithTheSecondCycleRewards()
