@@ -1,4 +1,6 @@
 using Game.Tests.Support;
+using GameServer;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -7,30 +9,36 @@ namespace Game.Tests.Jobs.Debug
     [Collection("Field")]
     public class MyRoomApiDebugJobTests
     {
+        // the host's --debug-page makes the page in the field; it draws no buttons, so its OpenMyRoom is run as the debug
+        // menu runs a command (a coroutine of the page): Alice lives in the first room, so it opens the next of MyRoomType
         [Fact]
-        public void MyRoomApiDebugOpensTheDefaultRoomForACharacterWithoutARoom()
+        public void MyRoomApiDebugOpensTheNextRoomForACharacterLivingInTheFirst()
         {
             FieldWorld.Enter();
-            int askedFor = -1, opened = -1;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MYROOM_BASE_INFO, PacketType.PACKET_TYPE_MYROOM_BASE_INFO, (rq, so) =>
-            {
-                askedFor = rq.ReadInt();
-                so.WriteInt((int)ServerApiResult.CHARACTER_ROOM_IS_NOT_REGISTERED);
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MYROOM_OPEN, PacketType.PACKET_TYPE_MYROOM_OPEN, (rq, so) =>
-            {
-                opened = rq.ReadInt();
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-            });
-            var tester = new GameObject("MyRoomApiDebug").AddComponent<MyRoomApiDebug>();
+            Character alice = Items.ItemServer.Alice;
+            int money = alice.Money, housing = alice.HousingLevel;
+            // a new character has neither the housing level nor the money of the second room (level 10, 100,000 G)
+            alice.HousingLevel = 10;
+            alice.Money = 100000;
+            var runner = new Runner();
+            runner.clicks.Enqueue(new Runner.DebugPage { name = "MyRoomApiDebug" });
             try
             {
-                tester.StartCoroutine(tester.OpenMyRoom());
-                Assert.True(FieldWorld.Run(() => opened >= 0, 10f));
-                Assert.Equal(PlayerController.inst.playerStatus.charaNo, askedFor);
-                Assert.Equal(0, opened);
+                MyRoomApiDebug page = null;
+                Assert.True(runner.Run(() => (page = Object.FindObjectOfType<MyRoomApiDebug>()) != null, 10f));
+                page.StartCoroutine(page.OpenMyRoom());
+                Assert.True(FieldWorld.Run(() => alice.MyRoomType == 2, 10f));
+                Assert.Equal(0, alice.Money);
             }
-            finally { Object.Destroy(tester.gameObject); FieldWorld.Leave(); }
+            finally
+            {
+                Object.Destroy(GameObject.Find("MyRoomApiDebug"));
+                Object.Destroy(Object.FindObjectOfType<SimpleDebugControl>().gameObject);
+                alice.MyRoomType = 1;
+                alice.Money = money;
+                alice.HousingLevel = housing;
+                FieldWorld.Leave();
+            }
         }
     }
 }
