@@ -320,6 +320,10 @@ namespace GameServer
                     if (ok && command == "QuestOrderStop") Character.AcceptedQuests.Remove(quest);
                     SendCommand(command, ((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)).ToString());
                     break;
+                case "GetPvpScore":
+                    // the character's PvP points (its own row of the ranking); this server keeps no battle results: none
+                    SendCommand(command, "0");
+                    break;
                 default:
                     handled = false;
                     break;
