@@ -144,6 +144,12 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_WVW_OBJECT_MENU_INFO_GET: WvWObjectMenuInfo(); break;
                 case PacketType.PACKET_TYPE_WVW_CHARGE: WvWCharge(request); break;
+                case PacketType.PACKET_TYPE_WVW_CREATE_WEAPON:
+                    // WvWWeaponCreateRequestPacket (build menu): WvWWeaponCreateResponsePacket; a weapon is a monster the server
+                    // calls up at the console, and this server calls up none: no weapon can be built here
+                    request.ReadInt();
+                    Send(type, so => so.WriteInt((int)ServerApiResult.WVW_CAN_NOT_CREATE_WEAPON));
+                    break;
                 case PacketType.PACKET_TYPE_WVW_GET_FORCE_INFO:
                     // WvWGetforceInfoResponse: the three forces (1 red, 2 blue, 3 green); no battle has scored here
                     Send(type, so =>

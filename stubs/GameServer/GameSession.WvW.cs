@@ -15,7 +15,8 @@ namespace GameServer
         }
 
         // the WvW world's field objects a player uses (WvWObjects.json rows of varName ObjectControl on the character's field)
-        // are shown as the WvW console NPC (NPC 100 + NPCType.WvWConsoleObject) with the command ShowWvWObj (object, NPC);
+        // are shown as the WvW console NPC (NPC 100 + NPCType.WvWConsoleObject), those of WeaponCreate as the build-weapon
+        // console NPC (100 + NPCType.WvWBuildWeaponConsole), with the command ShowWvWObj (object, NPC);
         // told with the area information, which the client asks for once it stands in the field
         void ShowWvWObjects()
         {
@@ -25,6 +26,10 @@ namespace GameServer
                 if ((string)row["varName"] == "ObjectControl" && (int)row["field_no"] == Character.FieldNo)
                 {
                     SendCommand("ShowWvWObj", (int)row["id"] + " " + (100 + (int)NPCType.WvWConsoleObject));
+                }
+                if ((string)row["varName"] == "WeaponCreate" && (int)row["field_no"] == Character.FieldNo)
+                {
+                    SendCommand("ShowWvWObj", (int)row["id"] + " " + (100 + (int)NPCType.WvWBuildWeaponConsole));
                 }
             }
         }

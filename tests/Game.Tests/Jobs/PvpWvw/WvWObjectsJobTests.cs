@@ -13,10 +13,11 @@ namespace Game.Tests.Jobs.PvpWvw
         // on the WvW field the server shows its console (WvWObjects row 1) as the console NPC; talked to, it lists the
         // object's menus (WvWControlObjectMenu); the charge takes the console's crystals (100) into the character's, once
         [Fact]
-        public void ConsoleChargeGivesTheConsolesCrystals()
+        public void ConsoleChargeGivesTheConsolesCrystalsAndTheBuildConsoleListsItsWeapon()
         {
             FieldWorld.Enter();
             WvWConsole.MainWindow2 window = null;
+            WvWBuildWeapon.WvWBuildWeaponMenu build = null;
             try
             {
                 WvWWorld.Enter();
@@ -39,10 +40,31 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.True(FieldWorld.Run(() => Label(window, "HaveCristalNumLabel") == (crystals + 100) + "C" && !ok.enabled, 10f));
                 Player.Click(window.transform.Find("BackButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
+
+                // the build-weapon console (WvWObjects row 2) lists its weapon (WvWControlObjectMenu, 50 crystals) against the
+                // crystals held; the build, confirmed, is refused by the server, which calls up no weapon
+                FieldNpc.Talk(166);
+                FieldNpc.ReadToTheEnd();
+                Assert.True(FieldWorld.Run(() => (build = Object.FindObjectOfType<WvWBuildWeapon.WvWBuildWeaponMenu>()) != null
+                    && Label(build, "DetailRoot/NameLabel") == "攻城兵器", 10f));
+                Assert.Equal((crystals + 100) + "/50C", Label(build, "DetailRoot/CostLabel"));
+                Player.Click(build.transform.Find("BuildButton").gameObject);
+                YesNoWindowWithButton confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<YesNoWindowWithButton>()) != null, 5f));
+                Player.Click(confirm.transform.Find("YesButton").gameObject);
+                OkWindowExec refused = null;
+                string cannot = StringTable.GetStringTable(StringTable.TableData.STRING_5644);
+                Assert.False(string.IsNullOrEmpty(cannot));
+                Assert.True(FieldWorld.Run(() => (refused = Object.FindObjectOfType<OkWindowExec>()) != null
+                    && Label(refused, "MessageLabel") == cannot, 10f));
+                Player.Click(refused.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => build == null && UIManager.MainUIVisible, 5f));
+                Assert.Equal(crystals + 100, ItemServer.Alice.WvWCopy.Money);
             }
             finally
             {
                 if (window != null) Object.Destroy(window.gameObject);
+                if (build != null) Object.Destroy(build.gameObject);
                 WvWWorld.Leave();
                 FieldWorld.Leave();
             }
