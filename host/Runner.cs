@@ -246,13 +246,13 @@ namespace Host
 		}
 
 		// an object can be hit when it is active, none of its colliders is off, and the game takes input (no fade over the
-		// screen, no connecting dialog, NGUI input not blocked)
+		// screen, no connecting dialog, NGUI input not blocked, which a UGUI dialog does for NGUI only: UGUI's objects can still be hit)
 		static bool CanBeHit(GameObject go)
 		{
 			if (go == null || !go.activeInHierarchy) return false;
 			foreach (Collider c in go.GetComponents<Collider>())
 				if (!c.enabled) return false;
-			return TakesInput();
+			return TakesInput() || go.GetComponentInParent<Canvas>() != null && UGUI.FadeView.instance.isIdle && ConnectingDialogBase.Inst == null;
 		}
 
 		static bool TakesInput()
