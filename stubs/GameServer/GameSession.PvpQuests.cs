@@ -144,6 +144,12 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_WVW_OBJECT_MENU_INFO_GET: WvWObjectMenuInfo(); break;
                 case PacketType.PACKET_TYPE_WVW_CHARGE: WvWCharge(request); break;
+                case PacketType.PACKET_TYPE_WVW_CREATE_WEAPON:
+                    // WvWWeaponCreateRequestPacket (build menu): WvWWeaponCreateResponsePacket; a weapon is a monster the server
+                    // calls up at the console, and this server calls up none: no weapon can be built here
+                    request.ReadInt();
+                    Send(type, so => so.WriteInt((int)ServerApiResult.WVW_CAN_NOT_CREATE_WEAPON));
+                    break;
                 case PacketType.PACKET_TYPE_WVW_GET_FORCE_INFO:
                     // WvWGetforceInfoResponse: the three forces (1 red, 2 blue, 3 green); no battle has scored here
                     Send(type, so =>
@@ -199,8 +205,35 @@ namespace GameServer
                     Send(type, so => { so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteStdString("", true); });
                     break;
                 case PacketType.PACKET_TYPE_DEBUGCOMMAND: DebugCommand(request); break;
+                case PacketType.PACKET_TYPE_MYROOM_OPEN: MyRoomOpen(request); break;
                 default: handled = false; break;
             }
+        }
+
+        // MyRoomOpenRoomRequestPacket (room type): MyRoomOpenRoomResponsePacket; the character moves into the room of
+        // MyRoomType.json, paying its cost_money, once its housing level reaches the row's cost_level
+        void MyRoomOpen(BinaryInputStream request)
+        {
+            int roomType = request.ReadInt();
+            var row = m_Server.Table("MyRoomType").Find(r => (int)r["myroom_type_id"] == roomType);
+            ServerApiResult result = row == null ? ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER
+                : Character.HousingLevel < (int)row["cost_level"] ? ServerApiResult.GAMEAPIRESULT_MYROOM_NOT_ENOUGH_HOUSING_LEVEL
+                : Character.Money < (int)row["cost_money"] ? ServerApiResult.API_ERROR_LACK_MONEY : ServerApiResult.GAMEAPIRESULT_OK;
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                Character.Money -= (int)row["cost_money"];
+                Character.MyRoomType = roomType;
+            }
+            Send(PacketType.PACKET_TYPE_MYROOM_OPEN, so => so.WriteInt((int)result));
+        }
+
+        // EverydayLoginNotifyResponsePacket, unasked at the character's first login of the day (MOBFIELDIN of a login): the
+        // login bonuses gained in a row; this server counts the day of the login only (as EVERYDAYLOGIN_INFO)
+        void EverydayLoginNotify(Character c)
+        {
+            if (c.LastLoginDay == DateTime.Today) return;
+            c.LastLoginDay = DateTime.Today;
+            Send(PacketType.PACKET_TYPE_EVERYDAYLOGIN_NOTIFY, so => so.WriteInt(1));
         }
 
         // DebugCommandRequestPacket (command, arguments): the developer's commands the client sends (CommonApi.CheatChangeMoney,
@@ -292,6 +325,10 @@ namespace GameServer
                     if (ok && command == "QuestOrderAccept") Character.AcceptedQuests.Add(quest);
                     if (ok && command == "QuestOrderStop") Character.AcceptedQuests.Remove(quest);
                     SendCommand(command, ((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)).ToString());
+                    break;
+                case "GetPvpScore":
+                    // the character's PvP points (its own row of the ranking); this server keeps no battle results: none
+                    SendCommand(command, "0");
                     break;
                 default:
                     handled = false;
@@ -509,5 +546,8 @@ namespace GameServer
 
         // the character's WvW rank (WvWRank.json; 1: none yet)
         public int WvWRank = 1;
+
+        // the day of the character's last login (EVERYDAYLOGIN_NOTIFY at the first of a day)
+        public DateTime LastLoginDay;
     }
 }
