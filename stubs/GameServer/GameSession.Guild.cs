@@ -124,6 +124,18 @@ namespace GameServer
                     }
                     Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
                     break;
+                case PacketType.PACKET_TYPE_MYROOM_SELL_FURNITURE:
+                    // MyRoomSellFurniureRequestPacket (the furniture's unique number): the piece leaves the garage for its
+                    // item's sell price
+                    long uid = request.ReadLongLong();
+                    BagItem sold = Character != null ? Character.Furniture.Find(f => f.Uid == uid) : null;
+                    if (sold != null)
+                    {
+                        Character.Furniture.Remove(sold);
+                        Character.Money += (ItemRows.Find(sold.No) ?? new ItemRow()).SellPrice;
+                    }
+                    Send(type, so => so.WriteInt((int)(sold != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.IllegalRequest)));
+                    break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LEVEL_GET:
                     // GuildRoomHouseLevelGetResponsePacket: the guild's house level (not raised here: the first)
                     Send(type, so => so.WriteInt(1));

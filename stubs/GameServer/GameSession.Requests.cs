@@ -80,14 +80,19 @@ namespace GameServer
             });
         }
 
-        // MyRoomGetHouseGarageRequestPacket: MyRoomGetHouseGarageResponsePacket, the furniture garage (this server keeps no
-        // items, so it is empty)
+        // MyRoomGetHouseGarageRequestPacket: MyRoomGetHouseGarageResponsePacket, the furniture garage (the character's furniture)
         void MyRoomHouseGarage()
         {
             Send(PacketType.PACKET_TYPE_MYROOM_HOUSE_GARAGE_GET, so =>
             {
                 so.WriteInt(m_Server.Settings.NewCharacter.GarageFrames);
-                so.WriteInt(0);
+                so.WriteInt(Character != null ? Character.Furniture.Count : 0);
+                foreach (BagItem item in Character != null ? Character.Furniture : new List<BagItem>())
+                {
+                    so.WriteLongLong(item.Uid);
+                    so.WriteInt(item.No);
+                    so.WriteInt(item.Count);
+                }
             });
         }
 

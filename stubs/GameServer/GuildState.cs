@@ -9,6 +9,7 @@ namespace GameServer
     public partial class Character
     {
         public int MyRoomCapacity;             // the room capacity the publish setting sent (MYROOM_REGIST_CAPACITY)
+        public readonly List<BagItem> Furniture = new List<BagItem>();   // the furniture garage (MYROOM_HOUSE_GARAGE_GET)
     }
 
     public class GuildMember
