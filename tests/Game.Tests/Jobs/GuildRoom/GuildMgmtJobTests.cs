@@ -8,11 +8,12 @@ namespace Game.Tests.Jobs.GuildRoom
     public class GuildMgmtJobTests
     {
         // the guild NPC's create button checks the money and level a guild costs (5000 G, level 10 without const rows): a new
-        // character (level 1, no money) sees both conditions unmet and no create button
+        // character (level 1, no money) sees both conditions unmet and no create button; one that meets them founds its guild
         [Fact]
-        public void GuildNpcCreateTellsANewCharacterTheUnmetConditions()
+        public void GuildNpcCreateTellsANewCharacterTheUnmetConditionsAndFoundsTheGuildOfOneMeetingThem()
         {
             FieldWorld.Enter();
+            GameServer.Character alice = Game.Tests.Jobs.Items.ItemServer.Alice;
             try
             {
                 GuildWorld.Talk(104);
@@ -29,10 +30,36 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.False(create.transform.Find("CreateButton").gameObject.activeSelf);
                 Player.Click(create.transform.Find("BackButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildCreateExec>() == null && menu.transform.Find("CreateButton").gameObject.activeInHierarchy, 5f), "back did not return to the menu");
+
+                // a character of level 10 with 5000 G (a new character has neither: put on the server, and the client reads its
+                // status again) meets both; the typed name is founded, told, and the character belongs to it
+                alice.Level = 10;
+                alice.Money = 5000;
+                CommonApi.GetCharaStatusStart(res => { });
+                Assert.True(FieldWorld.Run(() => PlayerController.inst.playerStatus.level == 10 && PlayerController.inst.playerStatus.money == 5000, 5f));
+                Player.Click(menu.transform.Find("CreateButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<GuildCreateExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "no create window");
+                Assert.Equal(StringTable.GetStringTable(797), create.transform.Find("Conditions2").GetComponent<UILabel>().text);
+                Assert.Equal(StringTable.GetStringTable(797), create.transform.Find("Conditions3").GetComponent<UILabel>().text);
+                create.transform.Find("Input").GetComponent<InputCheck>().text = "Tigers";
+                Player.Click(create.transform.Find("CreateButton").gameObject);
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the founding was not told");
+                Assert.Equal(string.Format(StringTable.GetStringTable(789), "Tigers") + "\n" + StringTable.GetStringTable(790), told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.NotEmpty(StringTable.GetStringTable(790));
+                Assert.Equal(0, alice.Money);
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => PlayerController.inst.guildName == "Tigers" && Object.FindObjectOfType<GuildCreateExec>() == null, 10f), "the character is not in the guild");
             }
             finally
             {
-                GuildWorld.Close("GuildNpcMenu", "GuildCreateWindow");
+                GuildWorld.Close("GuildNpcMenu", "GuildCreateWindow", "OkWindow");
+                GameServer.Guild founded = GameServer.GuildBook.Of(FieldWorld.Server).FindByName("Tigers");
+                if (founded != null) GuildWorld.Forget(founded);
+                alice.Level = 1;
+                alice.Money = 0;
+                CommonApi.GetCharaStatusStart(res => { });
+                FieldWorld.Run(() => PlayerController.inst.playerStatus.level == 1, 3f);
                 FieldWorld.Leave();
             }
         }
