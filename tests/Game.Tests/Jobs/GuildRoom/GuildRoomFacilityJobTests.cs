@@ -11,7 +11,8 @@ namespace Game.Tests.Jobs.GuildRoom
     {
         // in the guild room, its NPC (144) lists the room's frames: the free section of GuildRoomRentalSection, open and empty,
         // and the next one to open; the empty frame leads to the rental window, which lists the facilities of GuildRoomFacility;
-        // the leader rents the first for a day (99 GP by the client's reckoning), asked and told, and the frame then holds it
+        // the leader rents the first for a day (99 GP by the client's reckoning), asked and told, and the frame then holds it;
+        // with under a day left, the frame asks whether to see the facility or go there
         [Fact]
         public void GuildRoomNpcRentsAFacilityIntoTheFreeFrame()
         {
@@ -43,13 +44,24 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.Equal(string.Format(StringTable.GetStringTable(4824), "魔法属座"), told.transform.Find("Message").GetComponent<UILabel>().text);
                 Assert.Equal(1, guild.Frames.Find(f => f.Section == 1).Facility);
                 Assert.Equal(1, guild.Points);
+                guild.Frames.Find(f => f.Section == 1).RentedUntil -= 43200;   // half a day of the rental gone by
                 Player.Click(told.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<global::GuildRoom.FacilityRentalFrameBar>()).Length == 2 && ConnectingDialogBase.Inst == null
                     && bars.Any(b => b.transform.Find("FacilityBar/NameLabel").GetComponent<UILabel>().text == "魔法属座"), 10f), "the frame does not hold the facility");
+
+                // with half a day left, the frame asks what to do; going there asks to go
+                Player.Click(bars.First(b => b.transform.Find("FacilityBar/NameLabel").GetComponent<UILabel>().text == "魔法属座").gameObject);
+                YesNoWindowWithMultiMessage asked = null;
+                Assert.True(FieldWorld.Run(() => (asked = GameObject.Find("YesNoWindow3")?.GetComponent<YesNoWindowWithMultiMessage>()) != null, 5f), "the frame did not ask");
+                Assert.Equal(StringTable.GetStringTable(4710), asked.transform.Find("MessageLabel0").GetComponent<UILabel>().text);
+                Assert.NotEmpty(StringTable.GetStringTable(4710));
+                Assert.Equal(StringTable.GetStringTable(4712), asked.transform.Find("No/Label").GetComponent<UILabel>().text);
+                Player.Click(asked.transform.Find("No").gameObject);
+                Assert.True(FieldWorld.Run(() => GameObject.Find("YesNoWindow2") != null && GameObject.Find("YesNoWindow3") == null, 5f), "going to the facility was not asked");
             }
             finally
             {
-                GuildWorld.Close("UIClient", "YesNoWindow", "OKWindow2");
+                GuildWorld.Close("UIClient", "YesNoWindow", "OKWindow2", "YesNoWindow2", "YesNoWindow3");
                 GuildWorld.Forget(guild);
                 GuildWorld.ReturnHome();
                 FieldWorld.Leave();
