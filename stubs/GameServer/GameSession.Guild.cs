@@ -76,17 +76,34 @@ namespace GameServer
                     });
                     break;
                 case PacketType.PACKET_TYPE_MYROOM_GET_TYPE:
-                    // MyRoomGetSelectableTypeResponsePacket: the rooms the character may choose: the one it lives in (no room is
-                    // bought here)
+                    // MyRoomGetSelectableTypeResponsePacket: the rooms the character may choose: the one it lives in and those
+                    // it bought
                     Send(type, so =>
                     {
                         so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                        so.WriteInt(Character != null ? 1 : 0);
+                        so.WriteInt(Character != null ? 1 + Character.MyRoomsBought.Count : 0);
                         if (Character != null)
                         {
                             so.WriteInt(Character.MyRoomType);
+                            Character.MyRoomsBought.ForEach(so.WriteInt);
                         }
                     });
+                    break;
+                case PacketType.PACKET_TYPE_MYROOM_OPEN:
+                    // MyRoomOpenRoomRequestPacket (room type): a room of MyRoomType bought for its cost_money (gold) at its
+                    // cost_level of housing; one held or unknown is refused
+                    int roomType = request.ReadInt();
+                    JToken room = Array.Find(GuildTable("MyRoomType"), r => (int)r[0] == roomType);
+                    ServerApiResult bought = room == null || Character == null || roomType == Character.MyRoomType || Character.MyRoomsBought.Contains(roomType)
+                        ? ServerApiResult.API_NO_ITEM
+                        : Character.HousingLevel < (int)room[5] || Character.Money < (int)room[6] ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY
+                        : ServerApiResult.GAMEAPIRESULT_OK;
+                    if (bought == ServerApiResult.GAMEAPIRESULT_OK)
+                    {
+                        Character.Money -= (int)room[6];
+                        Character.MyRoomsBought.Add(roomType);
+                    }
+                    Send(type, so => so.WriteInt((int)bought));
                     break;
                 case PacketType.PACKET_TYPE_MYROOM_GET_CREATE_INFO:
                     // MyRoomGetCreateInfoResponsePacket: the workshop's slots; nothing is being made, the first slot is free

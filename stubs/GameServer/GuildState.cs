@@ -10,6 +10,7 @@ namespace GameServer
     {
         public int MyRoomCapacity;             // the room capacity the publish setting sent (MYROOM_REGIST_CAPACITY)
         public readonly List<BagItem> Furniture = new List<BagItem>();   // the furniture garage (MYROOM_HOUSE_GARAGE_GET)
+        public readonly List<int> MyRoomsBought = new List<int>();       // the MyRoomType rooms bought (MYROOM_OPEN)
     }
 
     public class GuildMember

@@ -40,5 +40,51 @@ namespace Game.Tests.Jobs.MyRoom
                 FieldWorld.Leave();
             }
         }
+
+        // the room change's purchase offers the rooms of MyRoomType; the second, paid in gold at housing level 10, is bought
+        // and told, and is then no longer offered
+        [Fact]
+        public void RoomPurchaseBuysTheSecondRoomForGold()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = Game.Tests.Jobs.Items.ItemServer.Alice;
+            alice.HousingLevel = 10;                   // a housing level and money a new character has not: put on the server
+            alice.Money = 100000;
+            try
+            {
+                GuildWorld.EnterMyRoom();
+                GuildWorld.Talk(154);
+                global::MyRoom.HousingMenuWindow menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the housing menu did not open");
+                Player.Click(menu.transform.Find("MenuUI/m_room_change_button").gameObject);
+                global::MyRoom.RoomChangeMenuWindow rooms = null;
+                Assert.True(FieldWorld.Run(() => (rooms = Object.FindObjectOfType<global::MyRoom.RoomChangeMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the rooms were not listed");
+                Player.Click(rooms.transform.Find("m_room_buy_button").gameObject);
+                global::MyRoom.PurchaseRoomBar offered = null;
+                Assert.True(FieldWorld.Run(() => (offered = System.Array.Find(Object.FindObjectsOfType<global::MyRoom.PurchaseRoomBar>(), b => ((global::MyRoom.PurchaseRoomBar.BarMetaData)b.MetaData).id == 2)) != null && ConnectingDialogBase.Inst == null, 10f), "the room to buy was not listed");
+                Player.Click(offered.gameObject);
+                Assert.True(FieldWorld.Run(() => GameObject.Find("RoomBuyWindow/BuyButton").GetComponent<UITextButton>().is_enabled, 5f), "the room cannot be bought");
+                Player.Click("RoomBuyWindow/BuyButton");
+                Assert.True(FieldWorld.Run(() => Player.Click("RoomBuyDialog1/Yes"), 5f), "the purchase was not asked");
+                OKWindowWithMultiMessage told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the purchase was not told");
+                string message = told.transform.Find("Message0").GetComponent<UILabel>().text;
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.DATA_FURNITURE_BUY_MESSAGE_NO_MONEY), GlobalResources.instance.myRoomTypeData.Find(2).type_name), message);
+                Assert.NotEmpty(message);
+                Assert.Equal(new[] { 2 }, alice.MyRoomsBought);
+                Assert.Equal(0, alice.Money);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => !GameObject.Find("RoomBuyWindow/BuyButton").GetComponent<UITextButton>().is_enabled && ConnectingDialogBase.Inst == null, 10f), "the bought room is still offered");
+            }
+            finally
+            {
+                alice.MyRoomsBought.Clear();
+                alice.HousingLevel = 1;
+                alice.Money = 0;
+                GuildWorld.Close("HousingMenuWindow", "RoomChangeMenuWindow", "RoomBuyWindow", "RoomBuyDialog1", "FurnitureBuyDialog2");
+                GuildWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
     }
 }
