@@ -760,7 +760,8 @@ namespace GameServer
 
         // GuildRoomFarmPlantSeedPacket (facility, kind, index, seed, its bag item): a seed of the served GuildRoomSeedItemTable of
         // that kind, held in the bag, is planted in an empty section (index below the one section of each kind) of the own
-        // guild's rented facility and grows for its harvest time; the seed is used. GuildRoomFarmPlantSeedResponsePacket
+        // guild's rented facility and grows for its harvest time; the seed is used (bag item 0: the seed is bought for its
+        // row's cost in gold). GuildRoomFarmPlantSeedResponsePacket
         void GuildRoomPlant(BinaryInputStream request)
         {
             int facility = request.ReadInt();
@@ -775,11 +776,11 @@ namespace GameServer
             lock (Guilds.Lock)
             {
                 GuildRoomFrame frame = guild != null ? guild.Frames.Find(f => f.Facility == facility) : null;
-                if (frame != null && row != null && item != null && item.No == seed && index == 0
+                if (frame != null && row != null && (item != null && item.No == seed || uid == 0 && Character.Money >= (int)row[4]) && index == 0
                     && frame.Plots.Find(p => p.Kind == kind && p.Index == index) == null)
                 {
                     string[] time = ((string)row[2]).Split(':');
-                    Character.Take(item, 1);
+                    if (item != null) Character.Take(item, 1); else Character.Money -= (int)row[4];
                     frame.Plots.Add(new GuildRoomPlot { Kind = kind, Index = index, Seed = seed,
                         Ready = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + int.Parse(time[0]) * 3600 + int.Parse(time[1]) * 60 });
                     result = ServerApiResult.GAMEAPIRESULT_OK;

@@ -72,5 +72,49 @@ namespace Game.Tests.Jobs.GuildRoom
                 FieldWorld.Leave();
             }
         }
+
+        // with no seed held, the empty field's plant button offers the seeds to buy (GuildRoomSeedItemTable); 魔法の種 is bought
+        // for its cost in gold and planted (asked, told; the server takes the gold)
+        [Fact]
+        public void EmptyFieldBuysTheSeedItPlants()
+        {
+            FieldWorld.Enter();
+            Guild guild = GuildWorld.Belong(true);
+            Character alice = FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo);
+            alice.Money = 500;                         // gold a new character does not hold
+            try
+            {
+                GuildWorld.EnterFarm(guild);
+                GuildWorld.Talk(146);
+                Assert.True(FieldWorld.Run(() => GameObject.Find("MainWindow/EmptyWindow") != null && ConnectingDialogBase.Inst == null, 10f), "the empty section was not shown");
+                Player.Click("MainWindow/EmptyWindow/PlantButton");
+                GuildRoomField.SeedBuyBar offered = null;
+                Assert.True(FieldWorld.Run(() => (offered = Object.FindObjectOfType<GuildRoomField.SeedBuyBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "no seed was offered");
+                Assert.Equal("魔法の種", offered.transform.Find("NameLabel").GetComponent<UILabel>().text);
+                Player.Click(offered.gameObject);
+                GameObject buy = GameObject.Find("SeedBuyWindow");
+                Assert.True(FieldWorld.Run(() => buy.transform.Find("ItemNameLabel").GetComponent<UILabel>().text == "魔法の種", 5f), "the seed was not chosen");
+                Player.Click(buy.transform.Find("BuyButton").gameObject);
+                YesNoWindowWithMultiMessage ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoWindowWithMultiMessage>()) != null, 5f), "planting was not asked");
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                OKWindowWithMultiMessage told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null, 10f), "planting was not told");
+                string message = told.transform.Find("Message").GetComponent<UILabel>().text;
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.FARM_SEED_RESULT_OK_MESSAGE), "魔法の種"), message);
+                Assert.NotEmpty(message);
+                Assert.Equal(5200, guild.Frames.Find(f => f.Section == 1).Plots.Single().Seed);
+                Assert.Equal(400, alice.Money);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+            }
+            finally
+            {
+                alice.Money = 0;
+                GuildWorld.Close("UIClient", "YesNoWindow2", "MainWindow", "SeedBuyWindow", "YesNoWindow", "OKWindow2");
+                GuildWorld.Forget(guild);
+                GuildWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
     }
 }
