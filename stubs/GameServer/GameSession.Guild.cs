@@ -872,8 +872,9 @@ namespace GameServer
         }
 
         // GuildRoomFarmHarvestRequestPacket (facility, kind, index): a grown section yields (once, until it is cleared): a mine 10
-        // stone, a grove 10 wood (Consts StoneItemID / WoodItemID); a field or fishing spot yields nothing here (no lottery of
-        // the seeds is kept). GuildRoomFarmHarvestResponsePacket with what is there to take (harvest index, item, count)
+        // stone, a grove 10 wood (Consts StoneItemID / WoodItemID), and the seed's lottery of the served GuildRoomItemTable (its
+        // lottery_id_field_fish row: each item at its rate, that many). GuildRoomFarmHarvestResponsePacket with what is there
+        // to take (harvest index, item, count)
         void GuildRoomHarvest(BinaryInputStream request)
         {
             int facility = request.ReadInt();
@@ -894,6 +895,15 @@ namespace GameServer
                         if (item != 0)
                         {
                             plot.Harvest.Add(new[] { 1, item, 10 });
+                        }
+                        JToken seed = Array.Find(GuildTable("GuildRoomSeedItemTable"), r => (int)r[0] == plot.Seed);
+                        JToken lottery = seed != null ? Array.Find(GuildTable("GuildRoomItemTable"), r => (int)r[0] == (int)seed[6]) : null;
+                        for (int i = 0; lottery != null && i < 5; i++)
+                        {
+                            if ((int)lottery[2 + i * 3] != 0 && Random.Shared.NextDouble() < (double)lottery[3 + i * 3])
+                            {
+                                plot.Harvest.Add(new[] { plot.Harvest.Count + 1, (int)lottery[2 + i * 3], (int)lottery[4 + i * 3] });
+                            }
                         }
                     }
                     harvest = plot.Harvest.ToArray();

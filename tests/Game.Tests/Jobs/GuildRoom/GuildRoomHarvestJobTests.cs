@@ -12,12 +12,14 @@ namespace Game.Tests.Jobs.GuildRoom
     public class GuildRoomHarvestJobTests
     {
         // in the farm, the field (146) shows its grown section ready to harvest; harvested, the server's harvest of the seed
-        // (魔法の種 has no lottery: nothing) is told, and the server frees the section, which asks for a seed again
+        // (魔法の種's lottery of GuildRoomItemTable: 3 potions) is listed and all of it taken into the bag, told; then the
+        // server frees the section, which asks for a seed again
         [Fact]
         public void GrownFieldIsHarvestedAndFreedAgain()
         {
             FieldWorld.Enter();
             Guild guild = GuildWorld.Belong(true);
+            Character alice = FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo);
             try
             {
                 // the farm rented for ten days, its field's seed planted an hour ago has grown (the planting: GuildRoomFarmJobTests)
@@ -34,18 +36,26 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(FieldWorld.Run(() => (harvest = GameObject.Find("MainWindow/HarvestWindow")) != null && harvest.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f), "the harvest half is not shown");
                 Assert.Equal("魔法の種", harvest.transform.Find("TitleLabel").GetComponent<UILabel>().text);
                 Player.Click(harvest.transform.Find("HarvestButton").gameObject);
+                GuildRoomField.HarvestItemSelectWindow yields = null;
+                Assert.True(FieldWorld.Run(() => (yields = Object.FindObjectOfType<GuildRoomField.HarvestItemSelectWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the harvest's items were not shown");
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(yields.transform.Find("AcceptButton").gameObject);
+                GuildRoomField.HarvestResultWindow result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<GuildRoomField.HarvestResultWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the items taken were not told");
+                string taken = result.transform.Find("ResultLabel").GetComponent<UILabel>().text;
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.StringTable_0x103d), "ポーション", 3) + "\n", taken);
+                Assert.Equal(3, alice.Bag.Where(b => b.No == 1001).Sum(b => b.Count));
+                Player.Click(result.transform.Find("OKButton").gameObject);
                 OKWindowWithMultiMessage told = null;
-                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null, 10f), "the harvest was not told");
-                string message = told.transform.Find("Message").GetComponent<UILabel>().text;
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.LABEL_NOT_RETRIEVE_FRAME), message);
-                Assert.NotEmpty(message);
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null, 10f), "the harvest's end was not told");
                 Player.Click(told.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => !frame.Plots.Any() && (bar = Object.FindObjectOfType<GuildRoomField.MainBar>()) != null && ConnectingDialogBase.Inst == null
                     && bar.transform.Find("NameLabel").GetComponent<UILabel>().text == StringTable.GetStringTable(StringTable.TableData.StringTable_0x1319), 10f), "the section was not freed");
             }
             finally
             {
-                GuildWorld.Close("UIClient", "YesNoWindow2", "MainWindow", "YesNoWindow", "OKWindow2");
+                alice.Bag.RemoveAll(b => b.No == 1001);
+                GuildWorld.Close("UIClient", "YesNoWindow2", "MainWindow", "YesNoWindow", "OKWindow2", "HarvestItemSelectBagWindow", "HarvestItemSelectWindow", "HarvestResultWindow");
                 GuildWorld.Forget(guild);
                 GuildWorld.ReturnHome();
                 FieldWorld.Leave();
