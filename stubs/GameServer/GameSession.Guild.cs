@@ -76,17 +76,34 @@ namespace GameServer
                     });
                     break;
                 case PacketType.PACKET_TYPE_MYROOM_GET_TYPE:
-                    // MyRoomGetSelectableTypeResponsePacket: the rooms the character may choose: the one it lives in (no room is
-                    // bought here)
+                    // MyRoomGetSelectableTypeResponsePacket: the rooms the character may choose: the one it lives in and those
+                    // it bought
                     Send(type, so =>
                     {
                         so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                        so.WriteInt(Character != null ? 1 : 0);
+                        so.WriteInt(Character != null ? 1 + Character.MyRoomsBought.Count : 0);
                         if (Character != null)
                         {
                             so.WriteInt(Character.MyRoomType);
+                            Character.MyRoomsBought.ForEach(so.WriteInt);
                         }
                     });
+                    break;
+                case PacketType.PACKET_TYPE_MYROOM_OPEN:
+                    // MyRoomOpenRoomRequestPacket (room type): a room of MyRoomType bought for its cost_money (gold) at its
+                    // cost_level of housing; one held or unknown is refused
+                    int roomType = request.ReadInt();
+                    JToken room = Array.Find(GuildTable("MyRoomType"), r => (int)r[0] == roomType);
+                    ServerApiResult bought = room == null || Character == null || roomType == Character.MyRoomType || Character.MyRoomsBought.Contains(roomType)
+                        ? ServerApiResult.API_NO_ITEM
+                        : Character.HousingLevel < (int)room[5] || Character.Money < (int)room[6] ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY
+                        : ServerApiResult.GAMEAPIRESULT_OK;
+                    if (bought == ServerApiResult.GAMEAPIRESULT_OK)
+                    {
+                        Character.Money -= (int)room[6];
+                        Character.MyRoomsBought.Add(roomType);
+                    }
+                    Send(type, so => so.WriteInt((int)bought));
                     break;
                 case PacketType.PACKET_TYPE_MYROOM_GET_CREATE_INFO:
                     // MyRoomGetCreateInfoResponsePacket: the workshop's slots; nothing is being made, the first slot is free
@@ -123,6 +140,18 @@ namespace GameServer
                         Character.MyRoomCapacity = capacity;
                     }
                     Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+                    break;
+                case PacketType.PACKET_TYPE_MYROOM_SELL_FURNITURE:
+                    // MyRoomSellFurniureRequestPacket (the furniture's unique number): the piece leaves the garage for its
+                    // item's sell price
+                    long uid = request.ReadLongLong();
+                    BagItem sold = Character != null ? Character.Furniture.Find(f => f.Uid == uid) : null;
+                    if (sold != null)
+                    {
+                        Character.Furniture.Remove(sold);
+                        Character.Money += (ItemRows.Find(sold.No) ?? new ItemRow()).SellPrice;
+                    }
+                    Send(type, so => so.WriteInt((int)(sold != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.IllegalRequest)));
                     break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LEVEL_GET:
                     // GuildRoomHouseLevelGetResponsePacket: the guild's house level (not raised here: the first)
@@ -731,7 +760,8 @@ namespace GameServer
 
         // GuildRoomFarmPlantSeedPacket (facility, kind, index, seed, its bag item): a seed of the served GuildRoomSeedItemTable of
         // that kind, held in the bag, is planted in an empty section (index below the one section of each kind) of the own
-        // guild's rented facility and grows for its harvest time; the seed is used. GuildRoomFarmPlantSeedResponsePacket
+        // guild's rented facility and grows for its harvest time; the seed is used (bag item 0: the seed is bought for its
+        // row's cost in gold). GuildRoomFarmPlantSeedResponsePacket
         void GuildRoomPlant(BinaryInputStream request)
         {
             int facility = request.ReadInt();
@@ -746,11 +776,11 @@ namespace GameServer
             lock (Guilds.Lock)
             {
                 GuildRoomFrame frame = guild != null ? guild.Frames.Find(f => f.Facility == facility) : null;
-                if (frame != null && row != null && item != null && item.No == seed && index == 0
+                if (frame != null && row != null && (item != null && item.No == seed || uid == 0 && Character.Money >= (int)row[4]) && index == 0
                     && frame.Plots.Find(p => p.Kind == kind && p.Index == index) == null)
                 {
                     string[] time = ((string)row[2]).Split(':');
-                    Character.Take(item, 1);
+                    if (item != null) Character.Take(item, 1); else Character.Money -= (int)row[4];
                     frame.Plots.Add(new GuildRoomPlot { Kind = kind, Index = index, Seed = seed,
                         Ready = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + int.Parse(time[0]) * 3600 + int.Parse(time[1]) * 60 });
                     result = ServerApiResult.GAMEAPIRESULT_OK;
@@ -842,8 +872,9 @@ namespace GameServer
         }
 
         // GuildRoomFarmHarvestRequestPacket (facility, kind, index): a grown section yields (once, until it is cleared): a mine 10
-        // stone, a grove 10 wood (Consts StoneItemID / WoodItemID); a field or fishing spot yields nothing here (no lottery of
-        // the seeds is kept). GuildRoomFarmHarvestResponsePacket with what is there to take (harvest index, item, count)
+        // stone, a grove 10 wood (Consts StoneItemID / WoodItemID), and the seed's lottery of the served GuildRoomItemTable (its
+        // lottery_id_field_fish row: each item at its rate, that many). GuildRoomFarmHarvestResponsePacket with what is there
+        // to take (harvest index, item, count)
         void GuildRoomHarvest(BinaryInputStream request)
         {
             int facility = request.ReadInt();
@@ -864,6 +895,15 @@ namespace GameServer
                         if (item != 0)
                         {
                             plot.Harvest.Add(new[] { 1, item, 10 });
+                        }
+                        JToken seed = Array.Find(GuildTable("GuildRoomSeedItemTable"), r => (int)r[0] == plot.Seed);
+                        JToken lottery = seed != null ? Array.Find(GuildTable("GuildRoomItemTable"), r => (int)r[0] == (int)seed[6]) : null;
+                        for (int i = 0; lottery != null && i < 5; i++)
+                        {
+                            if ((int)lottery[2 + i * 3] != 0 && Random.Shared.NextDouble() < (double)lottery[3 + i * 3])
+                            {
+                                plot.Harvest.Add(new[] { plot.Harvest.Count + 1, (int)lottery[2 + i * 3], (int)lottery[4 + i * 3] });
+                            }
                         }
                     }
                     harvest = plot.Harvest.ToArray();
