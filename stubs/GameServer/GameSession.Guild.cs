@@ -53,10 +53,6 @@ namespace GameServer
                     // GuildGuardianGetFacilityInfoResponse: no guardian facility built
                     Send(type, so => so.WriteInt(0));
                     break;
-                case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_GET:
-                    // GuildRoomHouseLayoutGetResponsePacket: the furniture placed in the guild room (none is kept)
-                    Send(type, so => so.WriteInt(0));
-                    break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_RENTAL_INFO: GuildRoomRentalInfo(); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_ENABLE_RENTAL: GuildRoomEnableRental(); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_RENTAL: GuildRoomRental(request); break;
@@ -66,15 +62,6 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_PLANT_HARVEST: GuildRoomHarvest(request); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_PLANT_HARVEST_GAIN: GuildRoomHarvestGain(request); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_HARVEST_CLEAR: GuildRoomHarvestClear(request); break;
-                case PacketType.PACKET_TYPE_MYROOM_GET_RAYOUT_INFO:
-                    // MyRoomGetLayoutInfoResponsePacket: the furniture placed in the room (none is kept)
-                    request.ReadInt();                 // the room's character
-                    Send(type, so =>
-                    {
-                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                        so.WriteInt(0);
-                    });
-                    break;
                 case PacketType.PACKET_TYPE_MYROOM_GET_TYPE:
                     // MyRoomGetSelectableTypeResponsePacket: the rooms the character may choose: the one it lives in and those
                     // it bought

@@ -205,26 +205,8 @@ namespace GameServer
                     Send(type, so => { so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteStdString("", true); });
                     break;
                 case PacketType.PACKET_TYPE_DEBUGCOMMAND: DebugCommand(request); break;
-                case PacketType.PACKET_TYPE_MYROOM_OPEN: MyRoomOpen(request); break;
                 default: handled = false; break;
             }
-        }
-
-        // MyRoomOpenRoomRequestPacket (room type): MyRoomOpenRoomResponsePacket; the character moves into the room of
-        // MyRoomType.json, paying its cost_money, once its housing level reaches the row's cost_level
-        void MyRoomOpen(BinaryInputStream request)
-        {
-            int roomType = request.ReadInt();
-            var row = m_Server.Table("MyRoomType").Find(r => (int)r["myroom_type_id"] == roomType);
-            ServerApiResult result = row == null ? ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER
-                : Character.HousingLevel < (int)row["cost_level"] ? ServerApiResult.GAMEAPIRESULT_MYROOM_NOT_ENOUGH_HOUSING_LEVEL
-                : Character.Money < (int)row["cost_money"] ? ServerApiResult.API_ERROR_LACK_MONEY : ServerApiResult.GAMEAPIRESULT_OK;
-            if (result == ServerApiResult.GAMEAPIRESULT_OK)
-            {
-                Character.Money -= (int)row["cost_money"];
-                Character.MyRoomType = roomType;
-            }
-            Send(PacketType.PACKET_TYPE_MYROOM_OPEN, so => so.WriteInt((int)result));
         }
 
         // EverydayLoginNotifyResponsePacket, unasked at the character's first login of the day (MOBFIELDIN of a login): the

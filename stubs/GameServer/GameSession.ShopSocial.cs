@@ -220,10 +220,6 @@ namespace GameServer
                         Send(type, so => so.WriteInt((int)(given ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult._DATA_NOT_FOUND)));
                     }
                     break;
-                case PacketType.PACKET_TYPE_EQUIP_BUFF_LIST:
-                    // EquipBuffListResponsePacket (an item's description reads it): no equipment effect item in use
-                    Send(type, so => so.WriteByte(0));
-                    break;
                 default: handled = false; break;
             }
         }

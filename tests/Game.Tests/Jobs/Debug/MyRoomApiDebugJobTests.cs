@@ -27,14 +27,14 @@ namespace Game.Tests.Jobs.Debug
                 MyRoomApiDebug page = null;
                 Assert.True(runner.Run(() => (page = Object.FindObjectOfType<MyRoomApiDebug>()) != null, 10f));
                 page.StartCoroutine(page.OpenMyRoom());
-                Assert.True(FieldWorld.Run(() => alice.MyRoomType == 2, 10f));
+                Assert.True(FieldWorld.Run(() => alice.MyRoomsBought.Contains(2), 10f));
                 Assert.Equal(0, alice.Money);
             }
             finally
             {
                 Object.Destroy(GameObject.Find("MyRoomApiDebug"));
                 Object.Destroy(Object.FindObjectOfType<SimpleDebugControl>().gameObject);
-                alice.MyRoomType = 1;
+                alice.MyRoomsBought.Remove(2);
                 alice.Money = money;
                 alice.HousingLevel = housing;
                 FieldWorld.Leave();
