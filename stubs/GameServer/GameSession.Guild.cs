@@ -40,6 +40,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GUILD_RECRUITMENT_SET_KBN: GuildRecruitSet(request); break;
                 case PacketType.PACKET_TYPE_GUILD_SKILL_LIST: GuildSkillList(); break;
                 case PacketType.PACKET_TYPE_GUILD_LERNING_KBN: GuildSkillLearn(request); break;
+                case PacketType.PACKET_TYPE_GUILD_PAYMENT_LIST_KBN: GuildPaymentList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_LEVEL_UP_CHECK:
                     // GuildLevelUpCheckResponse: this server keeps no level-up conditions (GuildRankUp), so no level is open
                     Send(type, so =>
@@ -493,6 +494,27 @@ namespace GameServer
                 }
                 so.WriteShort(0);                      // skills in use
             });
+        }
+
+        // GuildPaymentListRequest (0, count, count x (unique no, count)): GuildPaymentListRespons. The items leave the bag and
+        // the guild's points grow by their payment value
+        void GuildPaymentList(BinaryInputStream request)
+        {
+            request.ReadInt();
+            int n = request.ReadInt();
+            Guild guild = OwnGuild;
+            ServerApiResult result = guild != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GUILD_NOT_BELONGING;
+            for (int i = 0; i < n; i++)
+            {
+                BagItem item = Character.FindItem(request.ReadLongLong());
+                int count = request.ReadShort();
+                ItemRow row = item != null ? ItemRows.Find(item.No) : null;
+                if (guild == null || row == null || row.PaymentValue <= 0 || item.Count < count) { result = guild == null ? result : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER; continue; }
+                Character.Take(item, count);
+                lock (Guilds.Lock) guild.Points += (long)row.PaymentValue * count;
+            }
+            m_Server.Log("[game] " + m_Name + " GUILD_PAYMENT_LIST " + n + ": " + result);
+            Send(PacketType.PACKET_TYPE_GUILD_PAYMENT_LIST_KBN, so => so.WriteInt((int)result));
         }
 
         // LerningGuildSkillRequest (0, skill): LerningGuildSkillRespons. The leader or a sub-leader learns a skill of the

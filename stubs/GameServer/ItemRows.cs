@@ -22,6 +22,7 @@ namespace GameServer
         public int UpgradeMaxLevel;
         public int RecyclePoint;           // the points a recycle gives for one (0: not taken)
         public bool IsRune;                // a rune item (the crystal case takes it)
+        public int PaymentValue;           // the guild points a delivery of one gives (0: not taken)
     }
 
     // a recipe of Recipes.json: the materials (item, count; the first is the equipment an evolution starts from), the
@@ -80,6 +81,7 @@ namespace GameServer
                             MinAtk = get("min_atk"), MaxAtk = get("max_atk"), MinMatk = get("min_matk"), MaxMatk = get("max_matk"),
                             Def = get("def"), Mdef = get("mdef"), UpgradeExp = get("upg_exp"), UpgradeMaxLevel = get("upg_max_lv"),
                             RecyclePoint = get("recycle_point"), IsRune = (bool)row[columns.IndexOf("is_rune")],
+                            PaymentValue = get("payment_value"),
                         };
                         rows[item.No] = item;
                     }

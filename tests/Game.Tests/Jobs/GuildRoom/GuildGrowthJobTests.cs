@@ -47,5 +47,60 @@ namespace Game.Tests.Jobs.GuildRoom
                 FieldWorld.Leave();
             }
         }
+
+        // the guild NPC's point delivery: the select window's OK opens the sale window in guild point mode, which lists the coins
+        // held; the coins chosen are confirmed and delivered: they leave the bag and the guild's points grow by their payment value
+        [Fact]
+        public void GuildNpcDeliversCoinsForGuildPoints()
+        {
+            FieldWorld.Enter();
+            Guild guild = GuildWorld.Belong(false);   // the membership of a guild, which a new character does not have
+            FieldWorld.Server.ClearAnswers();      // an answer an earlier test left (an empty bag) would hide the coins
+            Character alice = FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo);
+            BagItem coins = alice.Give(4002, 3);   // coins of a payment value, which a new character does not hold
+            try
+            {
+                GuildWorld.Talk(104);
+                GuildNpcMenu menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<GuildNpcMenu>()) != null && ConnectingDialogBase.Inst == null
+                    && menu.transform.Find("PointGetButton").gameObject.activeInHierarchy, 10f), "the guild NPC's menu did not open");
+                Player.Click(menu.transform.Find("PointGetButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildPointGetSelect>() != null, 5f), "no select window");
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click("GuildPointGetSelectWindow/OKButton");
+                ShopSellSelectWindow sell = null;
+                ShopItemBar coinBar = null;
+                Assert.True(FieldWorld.Run(() => (sell = Object.FindObjectOfType<ShopSellSelectWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && (coinBar = Object.FindObjectsOfType<ShopItemBar>().FirstOrDefault(b => b.gameObject.activeInHierarchy && b.m_ItemNo == 4002)) != null, 10f), "the coins were not listed");
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(coinBar.gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<ShopItemBar>().Any(b => b.name != coinBar.name && b.m_ItemNo == 4002 && b.m_Count == 3), 5f), "the coins were not chosen");
+                Player.Click(sell.transform.Find("OKButton").gameObject);
+                ShopSellConfirmWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<ShopSellConfirmWindow>()) != null && confirm.gameObject.activeInHierarchy
+                    && confirm.transform.Find("Description/DescriptionLabel").GetComponent<UILabel>().text != "", 5f), "the delivery was not confirmed");
+                Assert.Equal("古びた金貨 x3\n", confirm.transform.Find("Description/DescriptionLabel").GetComponent<UILabel>().text);
+                Player.Click(confirm.transform.Find("ButtonOk").gameObject);
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the delivery was not told");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.STRING_841), told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.NotEmpty(told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal(300, guild.Points);
+                Assert.Null(alice.FindItem(coins.Uid));
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<OkWindowExec>() == null && sell.transform.Find("BackButton").gameObject.activeInHierarchy, 10f), "the result did not close");
+                Player.Click(sell.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<ShopWindowManager>() == null && menu.transform.Find("CloseButton").gameObject.activeInHierarchy, 10f), "the sale window did not close");
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+            }
+            finally
+            {
+                if (alice.FindItem(coins.Uid) != null) alice.Take(alice.FindItem(coins.Uid), alice.FindItem(coins.Uid).Count);
+                GuildWorld.Close("GuildNpcMenu", "GuildPointGetSelectWindow", "ShopWindowManager", "ShopSellSelectWindow", "ShopSellConfirmWindow",
+                    "ShopSellItemCountWindow", "ShopSellItemDetailCountWindow", "OkWindow");
+                GuildWorld.Forget(guild);
+                FieldWorld.Leave();
+            }
+        }
     }
 }
