@@ -19,7 +19,7 @@ namespace Game.Tests.Jobs.FieldBattle
             {
                 TechBattleRoomSelectMenu menu = RoomList();
                 Assert.Equal("テクニカルバトル", menu.transform.Find("TitleLabel").GetComponent<UILabel>().text);
-                TechBattleRoomBar bar = Assert.Single(menu.GetComponentsInChildren<TechBattleRoomBar>().Where(b => b.gameObject.activeSelf));
+                TechBattleRoomBar bar = Assert.Single(menu.GetComponentsInChildren<TechBattleRoomBar>(), b => b.gameObject.activeSelf);
                 Assert.Equal("ミッションなし", bar.transform.Find("CourseLabel").GetComponent<UILabel>().text);
                 Assert.Equal("DP\n\n上限 100P", menu.transform.Find("DungeonPointLabel").GetComponent<UILabel>().text);
 
