@@ -29,11 +29,11 @@ namespace Game.Tests.Jobs.Items
                 FieldWorld.Run(() => false, 0.3f);
                 Player.Click(bars[0].gameObject);
 
-                // the races: none, 獣, 不死; 獣, OK, then the confirmation's OK
+                // the races: none, 獣, 虫; 獣, OK, then the confirmation's OK
                 EquipTypeEnhanceTypeSelectMenu types = null;
                 Assert.True(FieldWorld.Run(() => (types = Object.FindObjectOfType<EquipTypeEnhanceTypeSelectMenu>()) != null, 5f));
                 NameBar[] races = types.GetComponentsInChildren<NameBar>();
-                Assert.Equal(new[] { StringTable.GetStringTable(StringTable.TableData.None), "獣", "不死" }, races.Select(b => b.NameText).ToArray());
+                Assert.Equal(new[] { StringTable.GetStringTable(StringTable.TableData.None), "獣", "虫" }, races.Select(b => b.NameText).ToArray());
                 Player.Click(races[1].gameObject);
                 Assert.True(FieldWorld.Run(() => types.transform.Find("OKButton").GetComponent<Collider>().enabled, 5f));
                 FieldWorld.Run(() => false, 0.1f);
