@@ -21,11 +21,7 @@ namespace Game.Tests.Jobs.Items
             lock (alice.Bag) alice.Garage.Clear();
             try
             {
-                FieldNpc.Talk(5001);
-                WarehouseDepositWindow deposit = null;
-                WarehouseDrawerWindow drawer = null;
-                Assert.True(FieldWorld.Run(() => (deposit = Object.FindObjectOfType<WarehouseDepositWindow>()) != null && deposit.IsInit
-                    && (drawer = Object.FindObjectOfType<WarehouseDrawerWindow>()) != null && drawer.IsInit, 10f));
+                var (deposit, drawer) = OpenKeeper();
                 string frames = "/" + FieldWorld.Server.Settings.NewCharacter.GarageFrames;
                 UILabel kept = drawer.transform.Find("m_BagFrameValLabel").GetComponent<UILabel>();
                 Assert.Equal(new long[] { held[0].Uid, held[1].Uid }, deposit.BagItemList.ConvertAll(b => b.itemUniqueNo).ToArray());
@@ -66,11 +62,7 @@ namespace Game.Tests.Jobs.Items
             lock (alice.Bag) alice.Garage.Clear();
             try
             {
-                FieldNpc.Talk(5001);
-                WarehouseDepositWindow deposit = null;
-                WarehouseDrawerWindow drawer = null;
-                Assert.True(FieldWorld.Run(() => (deposit = Object.FindObjectOfType<WarehouseDepositWindow>()) != null && deposit.IsInit
-                    && (drawer = Object.FindObjectOfType<WarehouseDrawerWindow>()) != null && drawer.IsInit, 10f));
+                var (deposit, drawer) = OpenKeeper();
                 Player.Click(drawer.transform.Find("CountCheckBox").gameObject);
                 Assert.True(drawer.IsSelectCount);
                 FieldWorld.Run(() => false, 0.2f);
@@ -113,11 +105,7 @@ namespace Game.Tests.Jobs.Items
             lock (alice.Bag) alice.Garage.Clear();
             try
             {
-                FieldNpc.Talk(5001);
-                WarehouseDepositWindow deposit = null;
-                WarehouseDrawerWindow drawer = null;
-                Assert.True(FieldWorld.Run(() => (deposit = Object.FindObjectOfType<WarehouseDepositWindow>()) != null && deposit.IsInit
-                    && (drawer = Object.FindObjectOfType<WarehouseDrawerWindow>()) != null && drawer.IsInit, 10f));
+                var (deposit, drawer) = OpenKeeper();
                 Player.Click(drawer.transform.Find("DetailCheckBox").gameObject);
                 Assert.True(drawer.IsOpenDetail);
                 FieldWorld.Run(() => false, 0.2f);
@@ -170,6 +158,17 @@ namespace Game.Tests.Jobs.Items
                 lock (alice.Bag) alice.Garage.Clear();
                 ItemServer.Leave();
             }
+        }
+
+        // the talk key before the warehouse keeper (5001): its bag and warehouse windows, once both are ready
+        static (WarehouseDepositWindow, WarehouseDrawerWindow) OpenKeeper()
+        {
+            FieldNpc.Talk(5001);
+            WarehouseDepositWindow deposit = null;
+            WarehouseDrawerWindow drawer = null;
+            Assert.True(FieldWorld.Run(() => (deposit = Object.FindObjectOfType<WarehouseDepositWindow>()) != null && deposit.IsInit
+                && (drawer = Object.FindObjectOfType<WarehouseDrawerWindow>()) != null && drawer.IsInit, 10f));
+            return (deposit, drawer);
         }
 
         // the bar of a window listing the item
