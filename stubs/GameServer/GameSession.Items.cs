@@ -713,17 +713,7 @@ namespace GameServer
             {
                 kept = m_Account.AvatarGarage.ToArray();
             }
-            Send(PacketType.PACKET_TYPE_GET_AVATAR_GARAGE_INFO, so =>
-            {
-                so.WriteInt(20);
-                so.WriteInt(kept.Length);
-                foreach (BagItem item in kept)
-                {
-                    so.WriteLongLong(item.Uid);
-                    so.WriteInt(item.No);
-                    so.WriteInt(item.Count);
-                }
-            });
+            Send(PacketType.PACKET_TYPE_GET_AVATAR_GARAGE_INFO, so => WriteGarage(so, 20, kept));
         }
 
         // AvatarGaragePut/TakeOutItemRequestPacket (inventory, the items and counts): the items move between the bag and the
@@ -939,17 +929,7 @@ namespace GameServer
         {
             BagItem[] kept;
             lock (Character.CrystalCase) kept = type == PacketType.PACKET_TYPE_CRYSTALCASE_LIST ? Character.CrystalCase.ToArray() : new BagItem[0];
-            Send(type, so =>
-            {
-                so.WriteInt(10);
-                so.WriteInt(kept.Length);
-                foreach (BagItem item in kept)
-                {
-                    so.WriteLongLong(item.Uid);
-                    so.WriteInt(item.No);
-                    so.WriteInt(item.Count);
-                }
-            });
+            Send(type, so => WriteGarage(so, 10, kept));
         }
 
         // BuildArosalRequest (the equipment, the material equipment, then the orbs, stones and special items: unique number and

@@ -83,17 +83,8 @@ namespace GameServer
         // MyRoomGetHouseGarageRequestPacket: MyRoomGetHouseGarageResponsePacket, the furniture garage (the character's furniture)
         void MyRoomHouseGarage()
         {
-            Send(PacketType.PACKET_TYPE_MYROOM_HOUSE_GARAGE_GET, so =>
-            {
-                so.WriteInt(m_Server.Settings.NewCharacter.GarageFrames);
-                so.WriteInt(Character != null ? Character.Furniture.Count : 0);
-                foreach (BagItem item in Character != null ? Character.Furniture : new List<BagItem>())
-                {
-                    so.WriteLongLong(item.Uid);
-                    so.WriteInt(item.No);
-                    so.WriteInt(item.Count);
-                }
-            });
+            Send(PacketType.PACKET_TYPE_MYROOM_HOUSE_GARAGE_GET,
+                so => WriteGarage(so, m_Server.Settings.NewCharacter.GarageFrames, Character != null ? Character.Furniture : new List<BagItem>()));
         }
 
         // ---- guild ----
@@ -212,17 +203,21 @@ namespace GameServer
         {
             var type = (InventoryType)request.ReadByte();
             BagItem[] items = GarageOf(type);
-            Send(PacketType.PACKET_TYPE_GARAGE_LIST_KBN, so =>
+            Send(PacketType.PACKET_TYPE_GARAGE_LIST_KBN, so => WriteGarage(so, m_Server.Settings.NewCharacter.GarageFrames, items));
+        }
+
+        // a garage as InventoryListResponsePacket.Read reads it, up to its locked items: its frames, then each item's unique
+        // number, item number and count
+        static void WriteGarage(BinaryOutputStream so, int frames, ICollection<BagItem> items)
+        {
+            so.WriteInt(frames);
+            so.WriteInt(items.Count);
+            foreach (BagItem item in items)
             {
-                so.WriteInt(m_Server.Settings.NewCharacter.GarageFrames);
-                so.WriteInt(items.Length);
-                foreach (BagItem item in items)
-                {
-                    so.WriteLongLong(item.Uid);
-                    so.WriteInt(item.No);
-                    so.WriteInt(item.Count);
-                }
-            });
+                so.WriteLongLong(item.Uid);
+                so.WriteInt(item.No);
+                so.WriteInt(item.Count);
+            }
         }
 
         // GarageListByPageRequest (garage, page, version): GarageListByPageResponsePacket, the garage's items on one page
