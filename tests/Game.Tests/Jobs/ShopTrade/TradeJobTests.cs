@@ -37,12 +37,8 @@ namespace Game.Tests.Jobs.ShopTrade
             TradeMenuWindow window = null;
             try
             {
-                FieldNpc.Talk(106);
-                FieldNpc.ReadToTheEnd();
-                StStallSelectWindow select = null;
-                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<StStallSelectWindow>()) != null, 10f));
-                Player.Click(select.transform.Find("TradeButton").gameObject);
-                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<TradeMenuWindow>()) != null, 5f));
+                StStallSelectWindow select;
+                (select, window) = OpenTradeMenu();
                 Transform sent = window.transform.Find("SendWindow/TradeStateBar");
                 Assert.True(FieldWorld.Run(() => sent.Find("NameLabel").GetComponent<UILabel>().text == StringTable.GetStringTable(StringTable.TableData.FRIEND_SEND_NON) && ConnectingDialogBase.Inst == null, 10f));
 
@@ -121,11 +117,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => made == null && answer == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null
                     && (received = window.transform.Find("ReceiveWindow").GetComponentInChildren<TradeStateBar>()) != null
                     && received.transform.Find("StateLabel").GetComponent<UILabel>().text == step3, 10f));
-                Player.RunFrames(2);
-                Player.Click(window.transform.Find("CloseButton").gameObject);
-                Assert.True(FieldWorld.Run(() => window == null && select.gameObject.activeSelf, 5f));
-                Player.Click(select.transform.Find("CloseButton").gameObject);
-                Assert.True(FieldWorld.Run(() => StreetStallManager.inst == null && UIManager.MainUIVisible, 5f));
+                CloseTradeMenu(window, select);
             }
             finally
             {
@@ -164,12 +156,8 @@ namespace Game.Tests.Jobs.ShopTrade
             TradeMenuWindow window = null;
             try
             {
-                FieldNpc.Talk(106);
-                FieldNpc.ReadToTheEnd();
-                StStallSelectWindow select = null;
-                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<StStallSelectWindow>()) != null, 10f));
-                Player.Click(select.transform.Find("TradeButton").gameObject);
-                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<TradeMenuWindow>()) != null, 5f));
+                StStallSelectWindow select;
+                (select, window) = OpenTradeMenu();
                 Transform sent = window.transform.Find("SendWindow/TradeStateBar");
                 Assert.True(FieldWorld.Run(() => sent.Find("NameLabel").GetComponent<UILabel>().text == "Ken" && ConnectingDialogBase.Inst == null, 10f));
                 Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.ES_TRADE_STATE), 2), sent.Find("StateLabel").GetComponent<UILabel>().text);
@@ -195,11 +183,7 @@ namespace Game.Tests.Jobs.ShopTrade
 
                 Player.Click(result.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => result == null && established == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f));
-                Player.RunFrames(2);
-                Player.Click(window.transform.Find("CloseButton").gameObject);
-                Assert.True(FieldWorld.Run(() => window == null && select.gameObject.activeSelf, 5f));
-                Player.Click(select.transform.Find("CloseButton").gameObject);
-                Assert.True(FieldWorld.Run(() => StreetStallManager.inst == null && UIManager.MainUIVisible, 5f));
+                CloseTradeMenu(window, select);
             }
             finally
             {
@@ -210,6 +194,29 @@ namespace Game.Tests.Jobs.ShopTrade
                 (alice.Level, alice.Money) = before;
                 FieldWorld.Leave();
             }
+        }
+
+        // the talk key before the street stall NPC (106), then its trade button: the stall's menu and the trade menu
+        static (StStallSelectWindow, TradeMenuWindow) OpenTradeMenu()
+        {
+            FieldNpc.Talk(106);
+            FieldNpc.ReadToTheEnd();
+            StStallSelectWindow select = null;
+            TradeMenuWindow window = null;
+            Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<StStallSelectWindow>()) != null, 10f));
+            Player.Click(select.transform.Find("TradeButton").gameObject);
+            Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<TradeMenuWindow>()) != null, 5f));
+            return (select, window);
+        }
+
+        // the trade menu's close button, then the stall menu's: the HUD is back
+        static void CloseTradeMenu(TradeMenuWindow window, StStallSelectWindow select)
+        {
+            Player.RunFrames(2);
+            Player.Click(window.transform.Find("CloseButton").gameObject);
+            Assert.True(FieldWorld.Run(() => window == null && select.gameObject.activeSelf, 5f));
+            Player.Click(select.transform.Find("CloseButton").gameObject);
+            Assert.True(FieldWorld.Run(() => StreetStallManager.inst == null && UIManager.MainUIVisible, 5f));
         }
     }
 }
