@@ -41,7 +41,7 @@ namespace Game.Tests.Jobs.GuildRoom
             {
                 GuildWorld.Close("UIClient", "YesNoWindow2", "OKWindow2");
                 GuildWorld.Forget(guild);
-                GuildWorld.ReturnHome();
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

@@ -38,7 +38,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 GuildWorld.Close("OkWindow", "YesNoWindow");
                 GuildWorld.Close(GuildWorld.GuildMenuWindows);
                 GuildWorld.Forget(guild);
-                GuildWorld.ReturnHome();
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

@@ -63,7 +63,7 @@ namespace Game.Tests.Jobs.GuildRoom
             {
                 GuildWorld.Close("UIClient", "YesNoWindow", "OKWindow2", "YesNoWindow2", "YesNoWindow3");
                 GuildWorld.Forget(guild);
-                GuildWorld.ReturnHome();
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

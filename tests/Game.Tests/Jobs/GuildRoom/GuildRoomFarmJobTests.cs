@@ -68,7 +68,7 @@ namespace Game.Tests.Jobs.GuildRoom
             {
                 GuildWorld.Close("UIClient", "YesNoWindow2", "MainWindow", "YesNoWindow", "OKWindow2");
                 GuildWorld.Forget(guild);
-                GuildWorld.ReturnHome();
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }
@@ -112,7 +112,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 alice.Money = 0;
                 GuildWorld.Close("UIClient", "YesNoWindow2", "MainWindow", "SeedBuyWindow", "YesNoWindow", "OKWindow2");
                 GuildWorld.Forget(guild);
-                GuildWorld.ReturnHome();
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

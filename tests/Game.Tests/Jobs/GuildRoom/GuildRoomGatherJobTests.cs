@@ -37,7 +37,7 @@ namespace Game.Tests.Jobs.GuildRoom
             {
                 GuildWorld.Close("UIClient", "YesNoWindow2", "MiningWindow", "ItemListWindow");
                 GuildWorld.Forget(guild);
-                GuildWorld.ReturnHome();
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

@@ -57,7 +57,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 alice.Bag.RemoveAll(b => b.No == 1001);
                 GuildWorld.Close("UIClient", "YesNoWindow2", "MainWindow", "YesNoWindow", "OKWindow2", "HarvestItemSelectBagWindow", "HarvestItemSelectWindow", "HarvestResultWindow");
                 GuildWorld.Forget(guild);
-                GuildWorld.ReturnHome();
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

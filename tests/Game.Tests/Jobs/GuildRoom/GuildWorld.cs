@@ -86,12 +86,6 @@ namespace Game.Tests.Jobs.GuildRoom
             FieldWorld.Run(() => NetManager.inst.channelFieldNo == 22 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && Npc(154) != null, 30f);
         }
 
-        // back from a room's map to the town (field 1), as the game's map change does (the rooms have no portal of their own here)
-        public static void ReturnHome()
-        {
-            FieldWorld.ReturnHome();
-        }
-
         // the NPC of that number in the field the player is in, or null
         public static NPCController Npc(int npcNo)
         {

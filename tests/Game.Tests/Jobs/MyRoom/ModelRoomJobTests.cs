@@ -34,7 +34,7 @@ namespace Game.Tests.Jobs.MyRoom
             finally
             {
                 GuildWorld.Close("HousingMenuWindow", "ModelRoomMenuWindow", "YesNoWindow", "BulkPurchaseDialog");
-                GuildWorld.ReturnHome();
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

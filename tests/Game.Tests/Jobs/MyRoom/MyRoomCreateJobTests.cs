@@ -31,7 +31,7 @@ namespace Game.Tests.Jobs.MyRoom
             finally
             {
                 GuildWorld.Close("HousingMenuWindow", "FurnitureCreateMenuWindow");
-                GuildWorld.ReturnHome();
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

@@ -29,7 +29,7 @@ namespace Game.Tests.Jobs.MyRoom
             finally
             {
                 GuildWorld.Close("HousingMenuWindow", "YesNoWindow2");
-                GuildWorld.ReturnHome();
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

@@ -28,7 +28,7 @@ namespace Game.Tests.Jobs.MyRoom
             finally
             {
                 GuildWorld.Close("MenuWindow", "YesNoWindow", "OKWindow2");
-                GuildWorld.ReturnHome();
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

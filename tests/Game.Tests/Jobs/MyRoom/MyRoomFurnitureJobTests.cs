@@ -55,7 +55,7 @@ namespace Game.Tests.Jobs.MyRoom
                 alice.Furniture.Clear();
                 alice.Money = money;
                 GuildWorld.Close("HousingMenuWindow", "FurnitureListWindow", "FurnitureSaleWindow", "StatusPreviewWindow", "FurnitureSaleConfirmationWindow", "OKWindow2");
-                GuildWorld.ReturnHome();
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

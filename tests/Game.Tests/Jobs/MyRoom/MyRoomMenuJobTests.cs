@@ -36,7 +36,7 @@ namespace Game.Tests.Jobs.MyRoom
             finally
             {
                 GuildWorld.Close("HousingMenuWindow", "RoomChangeMenuWindow", "RoomChangeWindow");
-                GuildWorld.ReturnHome();
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }
@@ -82,7 +82,7 @@ namespace Game.Tests.Jobs.MyRoom
                 alice.HousingLevel = 1;
                 alice.Money = 0;
                 GuildWorld.Close("HousingMenuWindow", "RoomChangeMenuWindow", "RoomBuyWindow", "RoomBuyDialog1", "FurnitureBuyDialog2");
-                GuildWorld.ReturnHome();
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

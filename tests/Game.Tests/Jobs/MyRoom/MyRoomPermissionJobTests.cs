@@ -40,7 +40,7 @@ namespace Game.Tests.Jobs.MyRoom
             {
                 alice.MyRoomFriendsMayEnter = false;
                 GuildWorld.Close("HousingMenuWindow", "PermissionMenuWindow", "PublishSettingWindow", "OkWindow");
-                GuildWorld.ReturnHome();
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

@@ -31,7 +31,7 @@ namespace Game.Tests.Jobs.PvpWvw
             }
             finally
             {
-                GuildWorld.ReturnHome();
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }
