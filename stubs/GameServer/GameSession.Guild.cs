@@ -93,16 +93,6 @@ namespace GameServer
                     }
                     Send(type, so => so.WriteInt((int)bought));
                     break;
-                case PacketType.PACKET_TYPE_MYROOM_GET_CREATE_INFO:
-                    // MyRoomGetCreateInfoResponsePacket: the workshop's slots; nothing is being made, the first slot is free
-                    Send(type, so =>
-                    {
-                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                        so.WriteInt(0);                // slots in use
-                        so.WriteInt(1);                // free slots
-                        so.WriteInt(0);
-                    });
-                    break;
                 case PacketType.PACKET_TYPE_MYROOM_GET_FRIEND:
                     // MyRoomGetFriendResponsePacket: the friends the room lets in (this server keeps no friends)
                     Send(type, so =>
@@ -157,7 +147,7 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST: GuildMessageList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_POST: GuildMessagePost(request); break;
-                default: handled = false; break;
+                default: handled = MyRoomWorkshop(type, request); break;
             }
         }
 
@@ -1006,6 +996,118 @@ namespace GameServer
                 }
             }
             Send(PacketType.PACKET_TYPE_GUILD_ROOM_FARM_HARVEST_CLEAR, so => so.WriteInt((int)result));
+        }
+
+        // the my room's workshop (furniture creation), from the character's state: MyRoomGetCreateInfo / GetDeliveryInfo /
+        // DeliveryItem / StartCreate / ReceiveCreateItem of the MyRoomRecipe rows; false for any other request
+        bool MyRoomWorkshop(PacketType type, BinaryInputStream request)
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            ServerApiResult result = ServerApiResult.IllegalRequest;
+            switch (type)
+            {
+                case PacketType.PACKET_TYPE_MYROOM_GET_CREATE_INFO:
+                    // MyRoomGetCreateInfoResponsePacket: the slots in use (slot, recipe, seconds left), then the free slots
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteInt(Character.Workshop.Count);
+                        foreach (WorkshopSlot made in Character.Workshop)
+                        {
+                            so.WriteInt(made.Slot);
+                            so.WriteInt(made.Recipe);
+                            so.WriteInt((int)Math.Max(0, made.Started + (long)((float)RecipeRow(made.Recipe)[14] * 3600) - now));
+                        }
+                        int[] free = Enumerable.Range(0, WorkshopSlots).Where(i => !Character.Workshop.Any(w => w.Slot == i)).ToArray();
+                        so.WriteInt(free.Length);
+                        Array.ForEach(free, so.WriteInt);
+                    });
+                    return true;
+                case PacketType.PACKET_TYPE_MYROOM_GET_DELIVERY_INFO:
+                    // MyRoomGetDeliveryInfoResponsePacket: the materials delivered to each recipe (one count a material)
+                    Send(type, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                        so.WriteInt(Character.RecipeDeliveries.Count);
+                        foreach (var delivered in Character.RecipeDeliveries)
+                        {
+                            so.WriteInt(delivered.Key);
+                            so.WriteInt(delivered.Value.Length);
+                            Array.ForEach(delivered.Value, so.WriteInt);
+                        }
+                    });
+                    return true;
+                case PacketType.PACKET_TYPE_MYROOM_DELIVERY_ITEM:
+                    // MyRoomDeliveryItemRequestPacket (recipe, n, n x (unique number, count)): bag items given to a recipe's
+                    // materials; one that is no material of it, or more than held, is refused
+                    int recipeNo = request.ReadInt();
+                    int n = request.ReadInt();
+                    JToken recipe = RecipeRow(recipeNo);
+                    result = recipe != null ? ServerApiResult.GAMEAPIRESULT_OK : result;
+                    for (int i = 0; i < n; i++)
+                    {
+                        BagItem item = Character.FindItem(request.ReadLongLong());
+                        int count = request.ReadInt();
+                        int material = recipe == null || item == null ? -1 : Enumerable.Range(0, 4).FirstOrDefault(m => (int)recipe[5 + m * 2] == item.No, -1);
+                        if (material < 0 || item.Count < count) { result = ServerApiResult.IllegalRequest; continue; }
+                        Character.Take(item, count);
+                        if (!Character.RecipeDeliveries.ContainsKey(recipeNo)) Character.RecipeDeliveries[recipeNo] = new int[4];
+                        Character.RecipeDeliveries[recipeNo][material] += count;
+                    }
+                    Send(type, so => so.WriteInt((int)result));
+                    return true;
+                case PacketType.PACKET_TYPE_MYROOM_START_CREATE:
+                    // MyRoomStartCreateRequestPacket (recipe, slot): a free slot starts the recipe once its materials are
+                    // delivered, for its cost in gold; the delivered materials are used up
+                    recipeNo = request.ReadInt();
+                    int slot = request.ReadInt();
+                    recipe = RecipeRow(recipeNo);
+                    int[] given;
+                    Character.RecipeDeliveries.TryGetValue(recipeNo, out given);
+                    if (recipe == null || slot < 0 || slot >= WorkshopSlots || Character.Workshop.Any(w => w.Slot == slot)
+                        || Enumerable.Range(0, 4).Any(m => (given != null ? given[m] : 0) < (int)recipe[6 + m * 2]))
+                    {
+                        result = ServerApiResult.IllegalRequest;
+                    }
+                    else if (Character.Money < (int)recipe[15])
+                    {
+                        result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY;
+                    }
+                    else
+                    {
+                        Character.Money -= (int)recipe[15];
+                        Character.RecipeDeliveries.Remove(recipeNo);
+                        Character.Workshop.Add(new WorkshopSlot { Slot = slot, Recipe = recipeNo, Started = now });
+                        result = ServerApiResult.GAMEAPIRESULT_OK;
+                    }
+                    Send(type, so => so.WriteInt((int)result));
+                    return true;
+                case PacketType.PACKET_TYPE_MYROOM_RECEIVE_CREATE_ITEM:
+                    // MyRoomReceiveCreateItemRequestpacket (slot): a piece whose making time is over goes into the furniture garage
+                    slot = request.ReadInt();
+                    WorkshopSlot done = Character.Workshop.Find(w => w.Slot == slot);
+                    recipe = done != null ? RecipeRow(done.Recipe) : null;
+                    if (recipe != null && done.Started + (long)((float)recipe[14] * 3600) <= now)
+                    {
+                        Character.Workshop.Remove(done);
+                        Character.Furniture.Add(new BagItem { Uid = DateTime.UtcNow.Ticks, No = (int)recipe[13], Count = 1 });
+                        result = ServerApiResult.GAMEAPIRESULT_OK;
+                    }
+                    Send(type, so => so.WriteInt((int)result));
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        // the workshop's slots (GuildRoomHouseSlot has no rows for a my room: one)
+        const int WorkshopSlots = 1;
+
+        // the MyRoomRecipe row of a recipe: id, category, housing level, key item, its count, 4 x (material, count), the
+        // piece made, hours, cost, exp
+        JToken RecipeRow(int recipeNo)
+        {
+            return Array.Find(GuildTable("MyRoomRecipe"), r => (int)r[0] == recipeNo);
         }
     }
 }

@@ -1,5 +1,7 @@
 using Game.Tests.Jobs.GuildRoom;
+using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -9,13 +11,20 @@ namespace Game.Tests.Jobs.MyRoom
     public class MyRoomCreateJobTests
     {
         // in the own room, the housing menu's furniture creation shows the workshop's slots the server reports: a new
-        // character makes nothing yet in its one slot (0 of 1, no bar), and the window is free to use
+        // character makes nothing yet in its one slot (0 of 1, no bar). Made from materials: the category テーブル lists the
+        // oak table, its recipe wants 1 木材, delivered from the bag; then it is made (the server takes the materials and
+        // 100 G) and, its time over, received into the furniture garage, which the result tells
         [Fact]
-        public void FurnitureCreationShowsTheWorkshopMakingNothing()
+        public void FurnitureCreationMakesATableOfDeliveredWoodAndReceivesIt()
         {
             FieldWorld.Enter();
+            Character alice = ItemServer.Alice;
+            int money = alice.Money;
             try
             {
+                // a new character holds no wood and no money: 1 木材 and 1000 G are put on the server
+                ItemServer.Hold((5202, 1));
+                alice.Money = 1000;
                 GuildWorld.EnterMyRoom();
                 GuildWorld.Talk(154);
                 global::MyRoom.HousingMenuWindow menu = null;
@@ -27,10 +36,56 @@ namespace Game.Tests.Jobs.MyRoom
                     && create.transform.Find("m_creating_count_label").GetComponent<UILabel>().text == count, 10f), "the workshop's slots were not shown");
                 Assert.NotEqual("0/1", count);
                 Assert.Empty(Object.FindObjectsOfType<global::MyRoom.FurnitureCreatingBar>());
+
+                Player.Click(create.transform.Find("m_furniture_mat_button").gameObject);
+                GameObject ok = null;
+                Assert.True(FieldWorld.Run(() => (ok = GameObject.Find("CreateCategorySelectWindow/OKButton")) != null && ok.GetComponent<UIButton>().isEnabled, 10f), "the category was not chosen");
+                Assert.Equal("オークのテーブル\n", GameObject.Find("CreateCategorySelectWindow/m_recipe_list_label").GetComponent<UILabel>().text);
+                Player.Click(ok);
+                GameObject deliver = null;
+                Assert.True(FieldWorld.Run(() => (deliver = GameObject.Find("RecipeSelectWindow/DeliverButton")) != null && deliver.GetComponent<UIButton>().isEnabled && ConnectingDialogBase.Inst == null, 10f), "the recipe did not ask for its materials");
+                Player.Click(deliver);
+                global::MyRoom.DeliverBar wood = null;
+                Assert.True(FieldWorld.Run(() => (wood = Object.FindObjectOfType<global::MyRoom.DeliverBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "the wood was not asked for");
+                Player.Click(wood.transform.Find("CountInput/UpButton").gameObject);
+                Player.Click(GameObject.Find("DeliverWindow/DeliverButton"));
+                OKWindowWithMultiMessage told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the delivery was not told");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.candidate_message_deliverSucceeded), "木材"), told.transform.Find("Message").GetComponent<UILabel>().text);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+
+                GameObject make = null;
+                Assert.True(FieldWorld.Run(() => (make = GameObject.Find("RecipeSelectWindow/CreateButton")) != null && make.GetComponent<UIButton>().isEnabled && ConnectingDialogBase.Inst == null, 10f), "the delivered recipe could not be made");
+                Player.Click(make);
+                Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "the making was not asked");
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the making was not told");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData._5203_Wccを作り始めましたのでRep), "オークのテーブル"), told.transform.Find("Message").GetComponent<UILabel>().text);
+                Assert.Equal(900, alice.Money);
+                Assert.Empty(alice.Bag);
+                // the table takes an hour to make: its start is put two hours back on the server
+                alice.Workshop[0].Started -= 7200;
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Player.Click("RecipeSelectWindow/CloseButton"), 10f), "the recipe window did not close");
+                Assert.True(FieldWorld.Run(() => Player.Click("CreateCategorySelectWindow/CancelButton"), 10f), "the category window did not close");
+                global::MyRoom.FurnitureCreatingBar bar = null;
+                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::MyRoom.FurnitureCreatingBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "the piece being made was not listed");
+                Player.Click(bar.gameObject);
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the receipt was not told");
+                string message = told.transform.Find("Message").GetComponent<UILabel>().text;
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.Furniture_SelectMake_GetBox), "オークのテーブル"), message);
+                Assert.NotEqual("オークのテーブル", message);
+                Assert.Equal(7001, Assert.Single(alice.Furniture).No);
+                Assert.Empty(alice.Workshop);
+                Player.Click(told.transform.Find("OKButton").gameObject);
             }
             finally
             {
-                GuildWorld.Close("HousingMenuWindow", "FurnitureCreateMenuWindow");
+                alice.Furniture.Clear();
+                alice.Workshop.Clear();
+                alice.RecipeDeliveries.Clear();
+                alice.Money = money;
+                ItemServer.Hold();
+                GuildWorld.Close("HousingMenuWindow", "FurnitureCreateMenuWindow", "CreateCategorySelectWindow", "RecipeSelectWindow", "DeliverWindow", "YesNoWindow", "OKWindow2");
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
