@@ -13,7 +13,8 @@ namespace Game.Tests.Jobs.MyRoom
         // in the own room, the housing menu's furniture creation shows the workshop's slots the server reports: a new
         // character makes nothing yet in its one slot (0 of 1, no bar). Made from materials: the category テーブル lists the
         // oak table, its recipe wants 1 木材, delivered from the bag; then it is made (the server takes the materials and
-        // 100 G) and, its time over, received into the furniture garage, which the result tells
+        // 100 G), a second one finds the slot busy, and the first, its time over, is received into the furniture garage,
+        // which the result tells
         [Fact]
         public void FurnitureCreationMakesATableOfDeliveredWoodAndReceivesIt()
         {
@@ -22,8 +23,8 @@ namespace Game.Tests.Jobs.MyRoom
             int money = alice.Money;
             try
             {
-                // a new character holds no wood and no money: 1 木材 and 1000 G are put on the server
-                ItemServer.Hold((5202, 1));
+                // a new character holds no wood and no money: 2 木材 and 1000 G are put on the server
+                ItemServer.Hold((5202, 2));
                 alice.Money = 1000;
                 GuildWorld.EnterMyRoom();
                 GuildWorld.Talk(154);
@@ -44,27 +45,35 @@ namespace Game.Tests.Jobs.MyRoom
                 Player.Click(ok);
                 GameObject deliver = null;
                 Assert.True(FieldWorld.Run(() => (deliver = GameObject.Find("RecipeSelectWindow/DeliverButton")) != null && deliver.GetComponent<UIButton>().isEnabled && ConnectingDialogBase.Inst == null, 10f), "the recipe did not ask for its materials");
-                Player.Click(deliver);
-                global::MyRoom.DeliverBar wood = null;
-                Assert.True(FieldWorld.Run(() => (wood = Object.FindObjectOfType<global::MyRoom.DeliverBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "the wood was not asked for");
-                Player.Click(wood.transform.Find("CountInput/UpButton").gameObject);
-                Player.Click(GameObject.Find("DeliverWindow/DeliverButton"));
-                OKWindowWithMultiMessage told = null;
-                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the delivery was not told");
-                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.candidate_message_deliverSucceeded), "木材"), told.transform.Find("Message").GetComponent<UILabel>().text);
-                Player.Click(told.transform.Find("OKButton").gameObject);
-
+                DeliverWood(deliver);
                 GameObject make = null;
                 Assert.True(FieldWorld.Run(() => (make = GameObject.Find("RecipeSelectWindow/CreateButton")) != null && make.GetComponent<UIButton>().isEnabled && ConnectingDialogBase.Inst == null, 10f), "the delivered recipe could not be made");
                 Player.Click(make);
                 Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "the making was not asked");
+                OKWindowWithMultiMessage told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the making was not told");
                 Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData._5203_Wccを作り始めましたのでRep), "オークのテーブル"), told.transform.Find("Message").GetComponent<UILabel>().text);
                 Assert.Equal(900, alice.Money);
-                Assert.Empty(alice.Bag);
+                Assert.Equal(1, Assert.Single(alice.Bag).Count);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+
+                // a second table, its wood delivered, finds the one slot busy: the code's own dialog tells it
+                Assert.True(FieldWorld.Run(() => (deliver = GameObject.Find("RecipeSelectWindow/DeliverButton")) != null && deliver.GetComponent<UIButton>().isEnabled && ConnectingDialogBase.Inst == null, 10f), "the recipe did not ask for its materials again");
+                DeliverWood(deliver);
+                Assert.True(FieldWorld.Run(() => (make = GameObject.Find("RecipeSelectWindow/CreateButton")) != null && make.GetComponent<UIButton>().isEnabled && ConnectingDialogBase.Inst == null, 10f), "the second table could not be made");
+                Player.Click(make);
+                Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "the second making was not asked");
+                GameObject busy = null;
+                Assert.True(FieldWorld.Run(() => (busy = GameObject.Find("FurnitureCreateDialog")) != null && ConnectingDialogBase.Inst == null, 10f), "the busy slot was not told");
+                string refusal = busy.transform.Find("MessageLabel0").GetComponent<UILabel>().text;
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData._5204_ひがたりませんかくにんしよしょJp), refusal);
+                Assert.NotEmpty(refusal);
+                Assert.Single(alice.Workshop);
+                Assert.Equal(900, alice.Money);
+                Player.Click(busy.transform.Find("Yes").gameObject);
+
                 // the table takes an hour to make: its start is put two hours back on the server
                 alice.Workshop[0].Started -= 7200;
-                Player.Click(told.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Player.Click("RecipeSelectWindow/CloseButton"), 10f), "the recipe window did not close");
                 Assert.True(FieldWorld.Run(() => Player.Click("CreateCategorySelectWindow/CancelButton"), 10f), "the category window did not close");
                 global::MyRoom.FurnitureCreatingBar bar = null;
@@ -85,10 +94,24 @@ namespace Game.Tests.Jobs.MyRoom
                 alice.RecipeDeliveries.Clear();
                 alice.Money = money;
                 ItemServer.Hold();
-                GuildWorld.Close("HousingMenuWindow", "FurnitureCreateMenuWindow", "CreateCategorySelectWindow", "RecipeSelectWindow", "DeliverWindow", "YesNoWindow", "OKWindow2");
+                GuildWorld.Close("HousingMenuWindow", "FurnitureCreateMenuWindow", "CreateCategorySelectWindow", "RecipeSelectWindow", "DeliverWindow", "YesNoWindow", "FurnitureCreateDialog", "OKWindow2");
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
+        }
+
+        // the recipe's deliver button: 1 木材 counted and delivered from the bag, the result told and closed
+        static void DeliverWood(GameObject deliver)
+        {
+            Player.Click(deliver);
+            global::MyRoom.DeliverBar wood = null;
+            Assert.True(FieldWorld.Run(() => (wood = Object.FindObjectOfType<global::MyRoom.DeliverBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "the wood was not asked for");
+            Player.Click(wood.transform.Find("CountInput/UpButton").gameObject);
+            Player.Click(GameObject.Find("DeliverWindow/DeliverButton"));
+            OKWindowWithMultiMessage told = null;
+            Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the delivery was not told");
+            Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.candidate_message_deliverSucceeded), "木材"), told.transform.Find("Message").GetComponent<UILabel>().text);
+            Player.Click(told.transform.Find("OKButton").gameObject);
         }
     }
 }
