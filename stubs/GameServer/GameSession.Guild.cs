@@ -999,7 +999,8 @@ namespace GameServer
         }
 
         // the my room's workshop (furniture creation), from the character's state: MyRoomGetCreateInfo / GetDeliveryInfo /
-        // DeliveryItem / StartCreate / ReceiveCreateItem of the MyRoomRecipe rows; false for any other request
+        // DeliveryItem / StartCreate / ReceiveCreateItem of the MyRoomRecipe rows, and the furniture shop (PurchaseFurniture);
+        // false for any other request
         bool MyRoomWorkshop(PacketType type, BinaryInputStream request)
         {
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -1092,6 +1093,24 @@ namespace GameServer
                         Character.Workshop.Remove(done);
                         Character.Furniture.Add(new BagItem { Uid = DateTime.UtcNow.Ticks, No = (int)recipe[13], Count = 1 });
                         result = ServerApiResult.GAMEAPIRESULT_OK;
+                    }
+                    Send(type, so => so.WriteInt((int)result));
+                    return true;
+                case PacketType.PACKET_TYPE_MYROOM_PURCHASE_FURNITURE:
+                    // MyRoomPurchaseFurniureRequestPacket (product, count): a MyRoomShopItem product bought for its
+                    // purchase_price in gold goes into the furniture garage
+                    int product = request.ReadInt();
+                    int bought = request.ReadInt();
+                    JToken sale = Array.Find(GuildTable("MyRoomShopItem"), r => (int)r[3] == product);
+                    result = sale == null || bought < 1 ? ServerApiResult.IllegalRequest
+                        : Character.Money < (int)sale[2] * bought ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY : ServerApiResult.GAMEAPIRESULT_OK;
+                    if (result == ServerApiResult.GAMEAPIRESULT_OK)
+                    {
+                        Character.Money -= (int)sale[2] * bought;
+                        for (int i = 0; i < bought; i++)
+                        {
+                            Character.Furniture.Add(new BagItem { Uid = DateTime.UtcNow.Ticks + i, No = (int)sale[1], Count = 1 });
+                        }
                     }
                     Send(type, so => so.WriteInt((int)result));
                     return true;

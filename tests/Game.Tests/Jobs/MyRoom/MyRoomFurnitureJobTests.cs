@@ -59,5 +59,51 @@ namespace Game.Tests.Jobs.MyRoom
                 FieldWorld.Leave();
             }
         }
+
+        // the housing menu's furniture purchase: the category テーブル lists the oak table at 500 G; bought (yes), the
+        // server takes the gold and puts the table into the furniture garage, and the result is told
+        [Fact]
+        public void FurniturePurchaseBuysATableForGold()
+        {
+            FieldWorld.Enter();
+            Character alice = ItemServer.Alice;
+            int money = alice.Money;
+            try
+            {
+                // a new character holds no money: 1000 G are put on the server
+                alice.Money = 1000;
+                GuildWorld.EnterMyRoom();
+                GuildWorld.Talk(154);
+                global::MyRoom.HousingMenuWindow menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the housing menu did not open");
+                Player.Click(menu.transform.Find("m_furniture_buy_button").gameObject);
+                GameObject ok = null;
+                Assert.True(FieldWorld.Run(() => (ok = GameObject.Find("FurnitureCategorySelectWindow/OKButton")) != null && ok.GetComponent<UIButton>().isEnabled && ConnectingDialogBase.Inst == null, 10f), "the category was not chosen");
+                Player.Click(ok);
+                global::MyRoom.FurnitureBuyBar bar = null;
+                GameObject buy = null;
+                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::MyRoom.FurnitureBuyBar>()) != null && (buy = GameObject.Find("FurnitureBuyWindow/BuyButton")).GetComponent<UIButton>().isEnabled
+                    && ConnectingDialogBase.Inst == null, 10f), "the table was not offered");
+                Assert.Equal("オークのテーブル", bar.transform.Find("m_name_label").GetComponent<UILabel>().text);
+                Player.Click(buy);
+                Assert.True(FieldWorld.Run(() => Player.Click("FurnitureBuyDialog1/Yes"), 5f), "the purchase was not asked");
+                GameObject told = null;
+                Assert.True(FieldWorld.Run(() => (told = GameObject.Find("FurnitureBuyDialog2")) != null && ConnectingDialogBase.Inst == null, 10f), "the purchase was not told");
+                string message = told.transform.Find("Message0").GetComponent<UILabel>().text;
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.Furniture_SelectBuy_BoughtFurnitureList), "オークのテーブル"), message);
+                Assert.NotEqual("オークのテーブル", message);
+                Assert.Equal(7001, Assert.Single(alice.Furniture).No);
+                Assert.Equal(500, alice.Money);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+            }
+            finally
+            {
+                alice.Furniture.Clear();
+                alice.Money = money;
+                GuildWorld.Close("HousingMenuWindow", "FurnitureCategorySelectWindow", "FurnitureBuyWindow", "FurnitureBuyDialog1", "FurnitureBuyDialog2");
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
     }
 }
