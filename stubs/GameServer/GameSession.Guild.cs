@@ -788,7 +788,7 @@ namespace GameServer
                 if (frame != null && row != null && (item != null && item.No == seed || uid == 0 && Character.Money >= (int)row[4]) && index == 0
                     && frame.Plots.Find(p => p.Kind == kind && p.Index == index) == null)
                 {
-                    string[] time = ((string)row[2]).Split(':');
+                    string[] time = GrowTime(row).Split(':');
                     if (item != null) Character.Take(item, 1); else Character.Money -= (int)row[4];
                     frame.Plots.Add(new GuildRoomPlot { Kind = kind, Index = index, Seed = seed,
                         Ready = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + int.Parse(time[0]) * 3600 + int.Parse(time[1]) * 60 });
@@ -1006,6 +1006,14 @@ namespace GameServer
                 }
             }
             Send(PacketType.PACKET_TYPE_GUILD_ROOM_FARM_HARVEST_CLEAR, so => so.WriteInt((int)result));
+        }
+
+        // the time a row of the served GuildRoomSeedItemTable takes to grow ("h:mm"): a fishing spot's bait waits for the fish_time
+        // of its lottery_id_field_fish row of GuildRoomItemTable, as the client reads it; the other kinds grow for their harvest_time
+        string GrowTime(JToken seed)
+        {
+            JToken lottery = (int)seed[1] == 2 ? Array.Find(GuildTable("GuildRoomItemTable"), r => (int)r[0] == (int)seed[6]) : null;
+            return lottery != null ? (string)lottery[17] : (string)seed[2];
         }
     }
 }
