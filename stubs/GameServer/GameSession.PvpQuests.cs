@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the requests and commands of the PvP / WvW, quest & event jobs (GameSession's hooks).
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -504,6 +505,43 @@ namespace GameServer
             }
             Send(PacketType.PACKET_TYPE_PVP_CANCEL_ROOM, so => so.WriteInt((int)(mine ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
         }
+
+        // FortInfoListResponse: the forts of SiegeForts.json, none owned (no siege is fought here); while a session of
+        // SiegeTimeTable.json is held by the server's clock (Japan time, as the game reads it), each has its battle on, with
+        // the time since the start and the milliseconds left
+        void SiegeInfoList()
+        {
+            DateTime now = (DateTimeOffset.UtcNow + m_Server.ClockAhead).UtcDateTime.AddHours(9);
+            TimeSpan past = TimeSpan.Zero, rest = TimeSpan.Zero;
+            foreach (JArray row in DatRows("SiegeTimeTable"))
+            {
+                DateTime day = DateTime.ParseExact((string)row[0], "yyyyMMdd", null);
+                TimeSpan start = TimeSpan.Parse((string)row[1]), end = TimeSpan.Parse((string)row[2]);
+                if (day == now.Date && start <= now.TimeOfDay && now.TimeOfDay < end)
+                {
+                    past = now.TimeOfDay - start;
+                    rest = end - now.TimeOfDay;
+                }
+            }
+            JArray forts = DatRows("SiegeForts");
+            Send(PacketType.PACKET_TYPE_SIEGE_INFO_LIST, so =>
+            {
+                so.WriteShort((short)forts.Count);
+                foreach (JArray fort in forts)
+                {
+                    so.WriteInt((int)fort[0]); so.WriteShort(1); so.WriteBool(rest > TimeSpan.Zero);
+                    so.WriteLongLong((long)past.TotalSeconds); so.WriteInt(0); so.WriteInt(0); so.WriteStdString("");
+                }
+                foreach (JArray fort in forts) so.WriteLongLong(0);
+                foreach (JArray fort in forts) so.WriteInt((int)rest.TotalMilliseconds);
+            });
+        }
+    }
+
+    public sealed partial class Server
+    {
+        // how far the server's clock (GetSrvTime) is ahead of the real one
+        public TimeSpan ClockAhead;
     }
 
     public partial class Character

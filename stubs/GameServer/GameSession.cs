@@ -363,7 +363,7 @@ namespace GameServer
             switch (command)
             {
                 case "GetSrvTime":
-                    SendCommand(command, DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString());
+                    SendCommand(command, (DateTimeOffset.UtcNow + m_Server.ClockAhead).ToUnixTimeSeconds().ToString());
                     break;
                 case "clientlog":
                 case "clientlog2":
@@ -785,12 +785,6 @@ namespace GameServer
             }
             Character.AutoHuntStatus = status;
             Send(PacketType.PACKET_TYPE_AUTO_HUNT_CHANGE_STATUS, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
-        }
-
-        // FortInfoListResponse: this server holds no siege forts
-        void SiegeInfoList()
-        {
-            Send(PacketType.PACKET_TYPE_SIEGE_INFO_LIST, so => so.WriteShort(0));
         }
 
         // FriendInfoRequestPacket (with logins?): FriendInfoResponsePacket; this server keeps no friends
