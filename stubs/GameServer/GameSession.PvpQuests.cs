@@ -1,7 +1,6 @@
 // Stand-in for the game's servers: the requests and commands of the PvP / WvW, quest & event jobs (GameSession's hooks).
 using System;
 using System.Collections.Generic;
-using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -513,7 +512,7 @@ namespace GameServer
         {
             DateTime now = (DateTimeOffset.UtcNow + m_Server.ClockAhead).UtcDateTime.AddHours(9);
             TimeSpan past = TimeSpan.Zero, rest = TimeSpan.Zero;
-            foreach (JArray row in DatRows("SiegeTimeTable"))
+            foreach (var row in DatRows("SiegeTimeTable"))
             {
                 DateTime day = DateTime.ParseExact((string)row[0], "yyyyMMdd", null);
                 TimeSpan start = TimeSpan.Parse((string)row[1]), end = TimeSpan.Parse((string)row[2]);
@@ -523,17 +522,17 @@ namespace GameServer
                     rest = end - now.TimeOfDay;
                 }
             }
-            JArray forts = DatRows("SiegeForts");
+            var forts = DatRows("SiegeForts");
             Send(PacketType.PACKET_TYPE_SIEGE_INFO_LIST, so =>
             {
                 so.WriteShort((short)forts.Count);
-                foreach (JArray fort in forts)
+                foreach (var fort in forts)
                 {
                     so.WriteInt((int)fort[0]); so.WriteShort(1); so.WriteBool(rest > TimeSpan.Zero);
                     so.WriteLongLong((long)past.TotalSeconds); so.WriteInt(0); so.WriteInt(0); so.WriteStdString("");
                 }
-                foreach (JArray fort in forts) so.WriteLongLong(0);
-                foreach (JArray fort in forts) so.WriteInt((int)rest.TotalMilliseconds);
+                foreach (var fort in forts) so.WriteLongLong(0);
+                foreach (var fort in forts) so.WriteInt((int)rest.TotalMilliseconds);
             });
         }
     }
