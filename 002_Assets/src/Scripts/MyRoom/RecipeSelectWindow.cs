@@ -312,8 +312,8 @@ namespace MyRoom {
 			},
 				StringTable.GetStringTable(StringTable.TableData._5200_アイテムをつくる),
 				string.Format(StringTable.GetStringTable(StringTable.TableData._5201_製作中が空いていないため金額に応じて前略), item_name),
-				StringTable.GetStringTable(StringTable.TableData._13_はい),
-				StringTable.GetStringTable(StringTable.TableData._12_いいえ));
+				StringTable.GetStringTable(StringTable.TableData._12_いいえ),
+				StringTable.GetStringTable(StringTable.TableData._13_はい));
 		}
 
 		private void ClickCreateYesButton() {

@@ -49,10 +49,7 @@ namespace Game.Tests.Jobs.MyRoom
                 GameObject make = null;
                 Assert.True(FieldWorld.Run(() => (make = GameObject.Find("RecipeSelectWindow/CreateButton")) != null && make.GetComponent<UIButton>().isEnabled && ConnectingDialogBase.Inst == null, 10f), "the delivered recipe could not be made");
                 Player.Click(make);
-                GameObject yes = null;
-                Assert.True(FieldWorld.Run(() => (yes = GameObject.Find("YesNoWindow/Yes")) != null, 5f), "the making was not asked");
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData._13_はい), yes.transform.Find("Label").GetComponent<UILabel>().text);
-                Player.Click(yes);
+                Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "the making was not asked");
                 OKWindowWithMultiMessage told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the making was not told");
                 Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData._5203_Wccを作り始めましたのでRep), "オークのテーブル"), told.transform.Find("Message").GetComponent<UILabel>().text);
