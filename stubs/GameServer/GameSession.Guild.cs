@@ -157,6 +157,8 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST: GuildMessageList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_POST: GuildMessagePost(request); break;
+                case PacketType.PACKET_TYPE_MYROOM_CHANGE_LAYOUT: MyRoomChangeLayout(request); break;
+                case PacketType.PACKET_TYPE_MYROOM_FINISH_LAYOUT_CHANGE: Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK)); break;
                 default: handled = false; break;
             }
         }
@@ -1006,6 +1008,47 @@ namespace GameServer
                 }
             }
             Send(PacketType.PACKET_TYPE_GUILD_ROOM_FARM_HARVEST_CLEAR, so => so.WriteInt((int)result));
+        }
+        // MyRoomChangeLayoutRequestPacket (unique number, change type, direction, parent, placement no, x, y): a piece of the
+        // furniture garage is placed in the room (MoveToRoom), moved there (RoomToRoom) or put back (MoveToGarage);
+        // MyRoomChangeLayoutResponsePacket
+        void MyRoomChangeLayout(BinaryInputStream request)
+        {
+            long uid = request.ReadLongLong();
+            var change = (MyRoomLayoutChangeType)request.ReadInt();
+            var piece = new MyRoomPiece { Direction = request.ReadInt(), ParentUid = request.ReadLongLong(), PlacementNo = request.ReadInt(), X = request.ReadInt(), Y = request.ReadInt() };
+            MyRoomPiece placed = Character != null ? Character.MyRoomLayout.Find(p => p.Item.Uid == uid) : null;
+            piece.Item = placed != null ? placed.Item : Character != null ? Character.Furniture.Find(f => f.Uid == uid) : null;
+            if (piece.Item != null)
+            {
+                Character.Furniture.Remove(piece.Item);
+                Character.MyRoomLayout.Remove(placed);
+                if (change == MyRoomLayoutChangeType.MoveToGarage)
+                {
+                    Character.Furniture.Add(piece.Item);
+                }
+                else
+                {
+                    Character.MyRoomLayout.Add(piece);
+                }
+            }
+            Send(PacketType.PACKET_TYPE_MYROOM_CHANGE_LAYOUT, so => so.WriteInt((int)(piece.Item != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.IllegalRequest)));
+        }
+
+        // the pieces placed in a character's room, as MyRoomGetLayoutInfoResponsePacket reads them (after its count)
+        static void WriteMyRoomLayout(BinaryOutputStream so, Character owner)
+        {
+            so.WriteInt(owner != null ? owner.MyRoomLayout.Count : 0);
+            foreach (MyRoomPiece p in owner != null ? owner.MyRoomLayout : new System.Collections.Generic.List<MyRoomPiece>())
+            {
+                so.WriteLongLong(p.Item.Uid);
+                so.WriteInt(p.Direction);
+                so.WriteLongLong(p.ParentUid);
+                so.WriteInt(p.PlacementNo);
+                so.WriteInt(p.Item.No);
+                so.WriteInt(p.X);
+                so.WriteInt(p.Y);
+            }
         }
     }
 }

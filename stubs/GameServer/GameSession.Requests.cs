@@ -69,14 +69,14 @@ namespace GameServer
         }
 
         // MyRoomGetLayoutInfoRequestPacket (the room's character): MyRoomGetLayoutInfoResponsePacket, the furniture placed in
-        // the room (this server keeps no items, so none; the room's map asks it on entry)
+        // the room (the room's map asks it on entry)
         void MyRoomLayoutInfo(BinaryInputStream request)
         {
             Character owner = m_Server.Accounts.FindCharacter(request.ReadInt());
             Send(PacketType.PACKET_TYPE_MYROOM_GET_RAYOUT_INFO, so =>
             {
                 so.WriteInt((int)(owner != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.NotExistCharacter));
-                so.WriteInt(0);
+                WriteMyRoomLayout(so, owner);
             });
         }
 
