@@ -126,11 +126,11 @@ namespace GameServer
             return Character != null ? GuildBook.Of(m_Server).GuildOf(Character.No) : null;
         }
 
-        // GuildRoomHouseLayoutGetRequestPacket: GuildRoomHouseLayoutGetResponsePacket, the houses placed in the guild's room (this
-        // server keeps no items, so none; the guild room's map asks it on entry)
+        // GuildRoomHouseLayoutGetRequestPacket: GuildRoomHouseLayoutGetResponsePacket, the houses placed in the guild's room (the
+        // guild room's map asks it on entry)
         void GuildRoomHouseLayout()
         {
-            Send(PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_GET, so => so.WriteInt(0));
+            Send(PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_GET, so => WriteGuildRoomLayout(so, CharacterGuild()));
         }
 
         // command "GuildRoomOpen": the character's guild opens its guild room (GUILD_NOT_BELONGING without a guild,

@@ -89,6 +89,8 @@ namespace GameServer
         public readonly List<int> Skills = new List<int>();                              // the skills learnt (GuildSkills rows)
         public readonly Dictionary<int, byte> Abilities = new Dictionary<int, byte>();   // a passive skill's kind -> its level
         public readonly Dictionary<int, int> Materials = new Dictionary<int, int>();     // the guild room's materials: item -> count
+        public readonly List<BagItem> Furniture = new List<BagItem>();                   // the guild's furniture garage (GUILD_ROOM_HOUSE_GARAGE_GET)
+        public readonly List<MyRoomPiece> RoomLayout = new List<MyRoomPiece>();          // the furniture placed in the guild room (GUILD_ROOM_HOUSE_LAYOUT_CHANGE)
 
         // recruiting: how many, the level range, the words, the policy (Amount 0: not recruiting)
         public byte RecruitAmount;
