@@ -41,14 +41,8 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GUILD_SKILL_LIST: GuildSkillList(); break;
                 case PacketType.PACKET_TYPE_GUILD_LERNING_KBN: GuildSkillLearn(request); break;
                 case PacketType.PACKET_TYPE_GUILD_PAYMENT_LIST_KBN: GuildPaymentList(request); break;
-                case PacketType.PACKET_TYPE_GUILD_LEVEL_UP_CHECK:
-                    // GuildLevelUpCheckResponse: this server keeps no level-up conditions (GuildRankUp), so no level is open
-                    Send(type, so =>
-                    {
-                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_NOT_CLEAR_GUILD_LVUP);
-                        so.WriteByte(0);
-                    });
-                    break;
+                case PacketType.PACKET_TYPE_GUILD_LEVEL_UP_CHECK: GuildLevelUpCheck(); break;
+                case PacketType.PACKET_TYPE_GUILD_STYLE_LIST: GuildStyleList(); break;
                 case PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_INFO: GuildGuardianInfo(); break;
                 case PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_FACILITY_INFO:
                     // GuildGuardianGetFacilityInfoResponse: no guardian facility built
@@ -163,6 +157,7 @@ namespace GameServer
 
         partial void CommandGuild(string command, string args, ref bool handled)
         {
+            if (command == "GuildLevelUp") { GuildLevelUp(command); handled = true; }
         }
 
         // GuildCreateRequest (name, cost): GuildCreateRespons. A character in a guild, a name taken or money short of the
@@ -1006,6 +1001,116 @@ namespace GameServer
                 }
             }
             Send(PacketType.PACKET_TYPE_GUILD_ROOM_FARM_HARVEST_CLEAR, so => so.WriteInt((int)result));
+        }
+
+        // the GuildRankUp row of the step from the guild's level to the next (guild lv, members needed, skills to have learnt
+        // "no;no", guild points the step costs, the check's wording, the skills it releases, the result's wording), or null
+        JToken GuildRankUpRow(Guild guild)
+        {
+            return guild != null ? Array.Find(GuildTable("GuildRankUp"), r => (int)r[0] == guild.Level) : null;
+        }
+
+        // the skills of a GuildRankUp row's list ("1801;1901")
+        static int[] GuildRankUpSkills(JToken row)
+        {
+            return ((string)row[2]).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+        }
+
+        // whether the guild meets the row's conditions: its members, its skills learnt and the points the step costs
+        static bool GuildRankUpMet(Guild guild, JToken row)
+        {
+            return guild.Members.Count >= (int)row[1] && GuildRankUpSkills(row).All(guild.Skills.Contains) && guild.Points >= long.Parse((string)row[3]);
+        }
+
+        // GuildStyleListRequest: GuildStyleListResponse, the styles of the own guild (this server keeps none: none in use, none
+        // raised)
+        void GuildStyleList()
+        {
+            Send(PacketType.PACKET_TYPE_GUILD_STYLE_LIST, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteShort(0);
+                so.WriteShort(0);
+            });
+        }
+
+        // GuildLevelUpCheckRequest: GuildLevelUpCheckResponse, the conditions of the own guild's next level (its GuildRankUp
+        // row): the skills to learn, then the members, each with the check's wording; OK when they are met, a guild at its
+        // last level (no row) gets none
+        void GuildLevelUpCheck()
+        {
+            Guild guild = OwnGuild;
+            ServerApiResult result;
+            int[] skills;
+            int members;
+            string title;
+            int learnt;
+            lock (Guilds.Lock)
+            {
+                JToken row = GuildRankUpRow(guild);
+                result = row == null ? ServerApiResult.GUILD_LV_MAX : GuildRankUpMet(guild, row) ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_NOT_CLEAR_GUILD_LVUP;
+                skills = row != null ? GuildRankUpSkills(row) : new int[0];
+                members = row != null ? (int)row[1] : 0;
+                title = row != null ? (string)row[4] : string.Empty;
+                learnt = row != null ? skills.Count(guild.Skills.Contains) : 0;
+            }
+            Send(PacketType.PACKET_TYPE_GUILD_LEVEL_UP_CHECK, so =>
+            {
+                so.WriteInt((int)result);
+                so.WriteByte(title.Length > 0 ? 2 : 0);
+                if (title.Length == 0)
+                {
+                    return;
+                }
+                so.WriteByte((int)GuildLevelUpCondType.SKILL_LEARN);
+                so.WriteInt(skills.Length);
+                foreach (int no in skills)
+                {
+                    so.WriteInt(no);
+                }
+                so.WriteByte(learnt);
+                so.WriteStdString(title, false);
+                so.WriteByte((int)GuildLevelUpCondType.MEMBER);
+                so.WriteShort(members);
+                so.WriteStdString(title, false);
+            });
+        }
+
+        // command "GuildLevelUp": the leader or a sub-leader raises the own guild a level once the GuildRankUp row's conditions
+        // are met, paying the row's points (GUILD_LV_MAX at the last level)
+        void GuildLevelUp(string command)
+        {
+            Guild guild = OwnGuild;
+            ServerApiResult result;
+            lock (Guilds.Lock)
+            {
+                JToken row = GuildRankUpRow(guild);
+                GuildMember member = guild != null ? guild.Member(Character.No) : null;
+                if (guild == null)
+                {
+                    result = ServerApiResult.GUILD_NOT_BELONGING;
+                }
+                else if (row == null)
+                {
+                    result = ServerApiResult.GUILD_LV_MAX;
+                }
+                else if (guild.LeaderNo != Character.No && !member.SubLeader)
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+                }
+                else if (!GuildRankUpMet(guild, row))
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_NOT_CLEAR_GUILD_LVUP;
+                }
+                else
+                {
+                    guild.Points -= long.Parse((string)row[3]);
+                    guild.Level++;
+                    result = ServerApiResult.GAMEAPIRESULT_OK;
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " GuildLevelUp: " + result);
+            SendCommand(command, ((int)result).ToString());
         }
     }
 }

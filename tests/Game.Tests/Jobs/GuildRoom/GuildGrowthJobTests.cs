@@ -48,6 +48,52 @@ namespace Game.Tests.Jobs.GuildRoom
             }
         }
 
+        // the guild status's level-up lists the conditions of the guild's next level (its GuildRankUp row: a skill learnt, the
+        // members, the points it costs); the leader of a guild meeting them raises the guild a level, which the status then shows
+        [Fact]
+        public void GuildStatusLevelsUpAGuildMeetingItsConditions()
+        {
+            FieldWorld.Enter();
+            Guild guild = GuildWorld.Belong(true);
+            guild.Skills.Add(1801);         // a skill learnt and points earned, which a new guild cannot have
+            guild.Points = 1500;
+            try
+            {
+                GuildMenuExec menu = FieldWorld.Open(MainMenuExec.UIManagerKind.GUILD).GetComponent<GuildMenuExec>();
+                Assert.True(FieldWorld.Run(() => menu.guildInfo != null && ConnectingDialogBase.Inst == null, 10f), "the guild info window did not open");
+                Player.Click(menu.guildInfo.transform.Find("StatusButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu.guildStatus.transform.Find("LvUpButton").gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f), "the guild status did not open");
+                Player.Click(menu.guildStatus.transform.Find("LvUpButton").gameObject);
+                UILabel conditions = menu.guildLvUpInfo.transform.Find("Disp/LvUpInfoFrame/DetailLabel").GetComponent<UILabel>();
+                Assert.True(FieldWorld.Run(() => conditions.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f), "the conditions were not shown");
+                Assert.Equal(string.Format(StringTable.StringTableGetValue("GuildLevelUpInfoDetailUI9"), "・商会研究\n", 2), conditions.text);
+                Assert.NotEmpty(StringTable.StringTableGetValue("GuildLevelUpInfoDetailUI9"));
+                GameObject levelUp = menu.guildLvUpInfo.transform.Find("LvUpButton").gameObject;
+                Assert.True(levelUp.GetComponent<Collider>().enabled, "the conditions met do not let the guild level up");
+                Player.Click(levelUp);
+                Transform result = menu.guildLvUp.transform;
+                Assert.True(FieldWorld.Run(() => result.Find("OKButton").gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f), "the level-up was not shown");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.GUILD_00971), 2), result.Find("m_GuildLvUpLabel").GetComponent<UILabel>().text);
+                Assert.Equal(StringTable.StringTableGetValue("GuildLevelUpResultDetailUI4"), result.Find("Disp/EnableSkillInfoFrame/SkillLabel").GetComponent<UILabel>().text);
+                Assert.NotEmpty(result.Find("Disp/EnableSkillInfoFrame/SkillLabel").GetComponent<UILabel>().text);
+                Assert.Equal(2, guild.Level);
+                Assert.Equal(500, guild.Points);
+                Player.Click(result.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu.guildStatus.transform.Find("LvUpButton").gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f), "the guild status did not come back");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.GUILD_LABEL5) + 2, menu.guildStatus.transform.Find("m_GuildLvLabel").GetComponent<UILabel>().text);
+                Player.Click(menu.guildStatus.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu.guildInfo.transform.Find("CloseButton").gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f), "the guild info did not come back");
+                Player.Click(menu.guildInfo.transform.Find("CloseButton").gameObject);
+            }
+            finally
+            {
+                GuildWorld.Close(GuildWorld.GuildMenuWindows);
+                GuildWorld.Close("GuildMenuWindow", "OkWindow");
+                GuildWorld.Forget(guild);
+                FieldWorld.Leave();
+            }
+        }
+
         // the guild NPC's point delivery: the select window's OK opens the sale window in guild point mode, which lists the coins
         // held; the coins chosen are confirmed and delivered: they leave the bag and the guild's points grow by their payment value
         [Fact]

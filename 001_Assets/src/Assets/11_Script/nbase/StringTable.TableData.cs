@@ -5819,6 +5819,8 @@ public static partial class StringTable
 		WvWAreaFixedChat1 = 6842,
 		WvWAreaFixedChat2 = 6843,
 		WvWAreaFixedChat3 = 6844,
+		GuildLevelUpInfoDetailUI9 = 6847,
+		GuildLevelUpResultDetailUI4 = 6848,
 	}
 
 	static StringTable()
