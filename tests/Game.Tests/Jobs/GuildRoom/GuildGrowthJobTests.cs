@@ -94,8 +94,8 @@ namespace Game.Tests.Jobs.GuildRoom
             }
         }
 
-        // the guild NPC's point delivery: the select window's OK opens the sale window in guild point mode, which lists the coins
-        // held; the coins chosen are confirmed and delivered: they leave the bag and the guild's points grow by their payment value
+        // the guild NPC's point delivery: the select window's OK opens the sale window in guild point mode, which starts without
+        // an error and lists the coins held; the coins chosen are confirmed and delivered: they leave the bag and the guild's points grow by their payment value
         [Fact]
         public void GuildNpcDeliversCoinsForGuildPoints()
         {
@@ -113,11 +113,17 @@ namespace Game.Tests.Jobs.GuildRoom
                 Player.Click(menu.transform.Find("PointGetButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildPointGetSelect>() != null, 5f), "no select window");
                 FieldWorld.Run(() => false, 0.2f);
+                var errors = new System.Collections.Generic.List<string>();
+                System.Action<string> logged = errors.Add;
+                Player.ErrorLogged += logged;
                 Player.Click("GuildPointGetSelectWindow/OKButton");
                 ShopSellSelectWindow sell = null;
                 ShopItemBar coinBar = null;
-                Assert.True(FieldWorld.Run(() => (sell = Object.FindObjectOfType<ShopSellSelectWindow>()) != null && ConnectingDialogBase.Inst == null
-                    && (coinBar = Object.FindObjectsOfType<ShopItemBar>().FirstOrDefault(b => b.gameObject.activeInHierarchy && b.m_ItemNo == 4002)) != null, 10f), "the coins were not listed");
+                bool listed = FieldWorld.Run(() => (sell = Object.FindObjectOfType<ShopSellSelectWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && (coinBar = Object.FindObjectsOfType<ShopItemBar>().FirstOrDefault(b => b.gameObject.activeInHierarchy && b.m_ItemNo == 4002)) != null, 10f);
+                Player.ErrorLogged -= logged;
+                Assert.True(listed, "the coins were not listed");
+                Assert.Empty(errors);           // the shop's windows started without an error
                 FieldWorld.Run(() => false, 0.2f);
                 Player.Click(coinBar.gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<ShopItemBar>().Any(b => b.name != coinBar.name && b.m_ItemNo == 4002 && b.m_Count == 3), 5f), "the coins were not chosen");
