@@ -43,6 +43,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GUILD_PAYMENT_LIST_KBN: GuildPaymentList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_LEVEL_UP_CHECK: GuildLevelUpCheck(); break;
                 case PacketType.PACKET_TYPE_GUILD_STYLE_LIST: GuildStyleList(); break;
+                case PacketType.PACKET_TYPE_MYROOM_CHANGE_TYPE: MyRoomChangeType(request); break;
                 case PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_INFO: GuildGuardianInfo(); break;
                 case PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_FACILITY_INFO:
                     // GuildGuardianGetFacilityInfoResponse: no guardian facility built
@@ -1111,6 +1112,21 @@ namespace GameServer
             }
             m_Server.Log("[game] " + m_Name + " GuildLevelUp: " + result);
             SendCommand(command, ((int)result).ToString());
+        }
+
+        // MyRoomChangeTypeRequestPacket (room type): MyRoomChangeTypeResponsePacket. The character moves into a room it holds
+        // beside the one it lives in (MYROOM_OPEN), which it keeps; one it does not hold is refused
+        void MyRoomChangeType(BinaryInputStream request)
+        {
+            int roomType = request.ReadInt();
+            ServerApiResult result = Character != null && Character.MyRoomsBought.Remove(roomType) ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.API_NO_ITEM;
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                Character.MyRoomsBought.Add(Character.MyRoomType);
+                Character.MyRoomType = roomType;
+            }
+            m_Server.Log("[game] " + m_Name + " MYROOM_CHANGE_TYPE " + roomType + ": " + result);
+            Send(PacketType.PACKET_TYPE_MYROOM_CHANGE_TYPE, so => so.WriteInt((int)result));
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Game.Tests.Jobs.MyRoom
                 GuildWorld.Talk(154);
                 global::MyRoom.HousingMenuWindow menu = null;
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the housing menu did not open");
-                Player.Click(menu.transform.Find("MenuUI/m_model_room_button").gameObject);
+                Player.Click(menu.transform.Find("m_model_room_button").gameObject);
                 global::MyRoom.ModelRoomBar bar = null;
                 Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::MyRoom.ModelRoomBar>()) != null, 10f), "the model rooms were not listed");
                 Assert.Equal(GlobalResources.instance.fieldData.find(24).field_jname, bar.transform.Find("NameLabel").GetComponent<UILabel>().text);

@@ -21,7 +21,7 @@ namespace Game.Tests.Jobs.MyRoom
                 GuildWorld.Talk(154);
                 global::MyRoom.HousingMenuWindow menu = null;
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the housing menu did not open");
-                Player.Click(menu.transform.Find("MenuUI/m_permission_button").gameObject);
+                Player.Click(menu.transform.Find("m_permission_button").gameObject);
                 global::MyRoom.PermissionMenuWindow permission = null;
                 Assert.True(FieldWorld.Run(() => (permission = Object.FindObjectOfType<global::MyRoom.PermissionMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the permission menu did not open");
                 Assert.Empty(Object.FindObjectsOfType<global::MyRoom.PermissionBar>());
