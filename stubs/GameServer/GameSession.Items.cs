@@ -117,14 +117,7 @@ namespace GameServer
         public static void WriteInventoryList(BinaryOutputStream so, Character c, int frames)
         {
             BagItem[] bag = BagOf(c);
-            so.WriteInt(frames);
-            so.WriteInt(bag.Length);
-            foreach (BagItem item in bag)
-            {
-                so.WriteLongLong(item.Uid);
-                so.WriteInt(item.No);
-                so.WriteInt(item.Count);
-            }
+            WriteGarage(so, frames, bag);
             var locked = new List<int>();
             for (int i = 0; i < bag.Length; i++)
             {
