@@ -137,11 +137,14 @@ namespace GameServer
                     Send(type, so => so.WriteInt((int)(OwnGuild != null && OwnGuild.LeaderNo == Character.No ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
                     break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_GARAGE_GET:
-                    // GuildRoomHouseGarageGetResponsePacket: the guild's stored furniture (none kept)
-                    Send(type, so => so.WriteInt(0));
+                    // GuildRoomHouseGarageGetResponsePacket: the guild's stored furniture
+                    Send(type, so => WriteGuildFurniture(so, OwnGuild));
                     break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST: GuildMessageList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_POST: GuildMessagePost(request); break;
+                case PacketType.PACKET_TYPE_MYROOM_CHANGE_LAYOUT: MyRoomChangeLayout(request); break;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_CHANGE: GuildRoomHouseLayoutChange(request); break;
+                case PacketType.PACKET_TYPE_MYROOM_FINISH_LAYOUT_CHANGE: Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK)); break;
                 default: handled = MyRoomWorkshop(type, request); break;
             }
         }
@@ -992,6 +995,107 @@ namespace GameServer
                 }
             }
             Send(PacketType.PACKET_TYPE_GUILD_ROOM_FARM_HARVEST_CLEAR, so => so.WriteInt((int)result));
+        }
+        // MyRoomChangeLayoutRequestPacket (unique number, change type, direction, parent, placement no, x, y): a piece of the
+        // furniture garage is placed in the room (MoveToRoom), moved there (RoomToRoom) or put back (MoveToGarage);
+        // MyRoomChangeLayoutResponsePacket
+        void MyRoomChangeLayout(BinaryInputStream request)
+        {
+            long uid = request.ReadLongLong();
+            var change = (MyRoomLayoutChangeType)request.ReadInt();
+            var piece = new MyRoomPiece { Direction = request.ReadInt(), ParentUid = request.ReadLongLong(), PlacementNo = request.ReadInt(), X = request.ReadInt(), Y = request.ReadInt() };
+            MyRoomPiece placed = Character != null ? Character.MyRoomLayout.Find(p => p.Item.Uid == uid) : null;
+            piece.Item = placed != null ? placed.Item : Character != null ? Character.Furniture.Find(f => f.Uid == uid) : null;
+            if (piece.Item != null)
+            {
+                Character.Furniture.Remove(piece.Item);
+                Character.MyRoomLayout.Remove(placed);
+                if (change == MyRoomLayoutChangeType.MoveToGarage)
+                {
+                    Character.Furniture.Add(piece.Item);
+                }
+                else
+                {
+                    Character.MyRoomLayout.Add(piece);
+                }
+            }
+            Send(PacketType.PACKET_TYPE_MYROOM_CHANGE_LAYOUT, so => so.WriteInt((int)(piece.Item != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.IllegalRequest)));
+        }
+
+        // the pieces placed in a character's room, as MyRoomGetLayoutInfoResponsePacket reads them (after its count)
+        static void WriteMyRoomLayout(BinaryOutputStream so, Character owner)
+        {
+            so.WriteInt(owner != null ? owner.MyRoomLayout.Count : 0);
+            foreach (MyRoomPiece p in owner != null ? owner.MyRoomLayout : new System.Collections.Generic.List<MyRoomPiece>())
+            {
+                so.WriteLongLong(p.Item.Uid);
+                so.WriteInt(p.Direction);
+                so.WriteLongLong(p.ParentUid);
+                so.WriteInt(p.PlacementNo);
+                so.WriteInt(p.Item.No);
+                so.WriteInt(p.X);
+                so.WriteInt(p.Y);
+            }
+        }
+        // GuildRoomHouseLayoutChangeRequestPacket (unique number, change type, position, direction, parent, attach point,
+        // position 1, 2): a piece of the guild's garage is placed in the guild room (1), moved there (2) or put back (0);
+        // the result int
+        void GuildRoomHouseLayoutChange(BinaryInputStream request)
+        {
+            long uid = request.ReadLongLong();
+            int change = request.ReadInt();
+            request.ReadJavaFloat();
+            request.ReadJavaFloat();
+            request.ReadJavaFloat();
+            var piece = new MyRoomPiece { Direction = request.ReadInt(), ParentUid = request.ReadLongLong(), PlacementNo = request.ReadInt(), X = request.ReadInt(), Y = request.ReadInt() };
+            Guild guild = OwnGuild;
+            MyRoomPiece placed = guild != null ? guild.RoomLayout.Find(p => p.Item.Uid == uid) : null;
+            piece.Item = placed != null ? placed.Item : guild != null ? guild.Furniture.Find(f => f.Uid == uid) : null;
+            if (piece.Item != null)
+            {
+                guild.Furniture.Remove(piece.Item);
+                guild.RoomLayout.Remove(placed);
+                if (change == 0)
+                {
+                    guild.Furniture.Add(piece.Item);
+                }
+                else
+                {
+                    guild.RoomLayout.Add(piece);
+                }
+            }
+            Send(PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_CHANGE, so => so.WriteInt((int)(piece.Item != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.IllegalRequest)));
+        }
+
+        // the guild's garage, as GuildRoomHouseGarageGetResponsePacket reads it
+        static void WriteGuildFurniture(BinaryOutputStream so, Guild guild)
+        {
+            so.WriteInt(guild != null ? guild.Furniture.Count : 0);
+            foreach (BagItem f in guild != null ? guild.Furniture : new System.Collections.Generic.List<BagItem>())
+            {
+                so.WriteLongLong(f.Uid);
+                so.WriteInt(f.No);
+                so.WriteInt(f.Count);
+            }
+        }
+
+        // the pieces placed in a guild's room, as GuildRoomHouseLayoutGetResponsePacket reads them
+        static void WriteGuildRoomLayout(BinaryOutputStream so, Guild guild)
+        {
+            so.WriteInt(guild != null ? guild.RoomLayout.Count : 0);
+            foreach (MyRoomPiece p in guild != null ? guild.RoomLayout : new System.Collections.Generic.List<MyRoomPiece>())
+            {
+                so.WriteLongLong(p.Item.Uid);
+                so.WriteInt(p.Item.No);
+                so.WriteJavaFloat(0f);
+                so.WriteJavaFloat(0f);
+                so.WriteJavaFloat(0f);
+                so.WriteInt(p.Direction);
+                so.WriteLongLong(p.ParentUid);
+                so.WriteInt(p.PlacementNo);
+                so.WriteInt(p.X);
+                so.WriteInt(p.Y);
+            }
         }
 
         // the my room's workshop (furniture creation), from the character's state: MyRoomGetCreateInfo / GetDeliveryInfo /

@@ -69,14 +69,14 @@ namespace GameServer
         }
 
         // MyRoomGetLayoutInfoRequestPacket (the room's character): MyRoomGetLayoutInfoResponsePacket, the furniture placed in
-        // the room (this server keeps no items, so none; the room's map asks it on entry)
+        // the room (the room's map asks it on entry)
         void MyRoomLayoutInfo(BinaryInputStream request)
         {
             Character owner = m_Server.Accounts.FindCharacter(request.ReadInt());
             Send(PacketType.PACKET_TYPE_MYROOM_GET_RAYOUT_INFO, so =>
             {
                 so.WriteInt((int)(owner != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.NotExistCharacter));
-                so.WriteInt(0);
+                WriteMyRoomLayout(so, owner);
             });
         }
 
@@ -126,11 +126,11 @@ namespace GameServer
             return Character != null ? GuildBook.Of(m_Server).GuildOf(Character.No) : null;
         }
 
-        // GuildRoomHouseLayoutGetRequestPacket: GuildRoomHouseLayoutGetResponsePacket, the houses placed in the guild's room (this
-        // server keeps no items, so none; the guild room's map asks it on entry)
+        // GuildRoomHouseLayoutGetRequestPacket: GuildRoomHouseLayoutGetResponsePacket, the houses placed in the guild's room (the
+        // guild room's map asks it on entry)
         void GuildRoomHouseLayout()
         {
-            Send(PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_GET, so => so.WriteInt(0));
+            Send(PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_GET, so => WriteGuildRoomLayout(so, CharacterGuild()));
         }
 
         // command "GuildRoomOpen": the character's guild opens its guild room (GUILD_NOT_BELONGING without a guild,

@@ -9,7 +9,9 @@ namespace Game.Tests.Jobs.GuildRoom
     public class GuildRoomEditJobTests
     {
         // in the guild room, the leader's housing window (from the room's NPC) asks to change the layout and then changes the
-        // field to the guild room's layout map (LayoutMapNo 21), where the layout is laid out for editing
+        // field to the guild room's layout map (LayoutMapNo 21), where the layout is laid out for editing; there the HUD's edit
+        // icon opens the placement menu: a floor piece of the guild's garage is chosen, placed and the layout published, the
+        // server keeps it in the room, and back in the guild room it stands there
         [Fact]
         public void HousingLayoutChangeTakesTheLeaderToTheLayoutMap()
         {
@@ -17,6 +19,8 @@ namespace Game.Tests.Jobs.GuildRoom
             Guild guild = GuildWorld.Belong(true);
             try
             {
+                // a new guild holds no furniture: the table (item 7001) is put in its garage on the server
+                guild.Furniture.Add(new BagItem { Uid = 88003, No = 7001, Count = 1 });
                 GuildWorld.EnterGuildRoom();
                 GuildWorld.Talk(144);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<global::GuildRoom.FacilityWindow>() != null && ConnectingDialogBase.Inst == null, 10f), "the facility window did not open");
@@ -27,6 +31,44 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 21 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the layout map was not entered");
                 Assert.NotNull(GuildRoomEdit.GuildRoomEditManager.GetInstance().edit_manager);
 
+                // the room's window stays open over the map with the code's notice (GoLayoutMapManager answers OK, which the
+                // housing window's check takes for a refusal): its OK, then the housing window's close (set up in its Start)
+                Assert.True(FieldWorld.Run(() => Player.Click("UIClient/OKWindow/OKButton"), 5f), "no notice over the layout map");
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<global::GuildRoom.HousingWindow>() != null && ConnectingDialogBase.Inst == null, 5f), "no housing window over the layout map");
+                FieldWorld.Run(() => false, 0.1f);
+                Player.Click("HousingWindow/Menu/CloseButton");
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<global::GuildRoom.UIClient>() == null, 5f), "the room's window did not close");
+                UGUI.RoomEditIcon icon = null;
+                Assert.True(FieldWorld.Run(() => (icon = Object.FindObjectOfType<UGUI.RoomEditIcon>()) != null, 5f), "no edit icon on the HUD");
+                Player.Click(icon.transform.Find("_button").gameObject);
+                Assert.True(FieldWorld.Run(() => Player.Click("DeployFurnitureMenuWindow/FloorButton"), 10f), "the placement menu did not open");
+                GuildRoomEdit.AddFurnitureBar add = null;
+                Assert.True(FieldWorld.Run(() => (add = Object.FindObjectOfType<GuildRoomEdit.AddFurnitureBar>()) != null, 5f), "the floor's placement list did not open");
+                Player.Click(add.gameObject);
+                global::GuildRoom.FurnitureBar bar = null;
+                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<GuildRoomEdit.SelectFurnitureWindow>()?.GetComponentInChildren<global::GuildRoom.FurnitureBar>()) != null, 5f), "the garage's furniture was not listed");
+                Assert.Equal("オークのテーブル", bar.name_label_text);
+                Assert.True(FieldWorld.Run(() => Player.Click("SelectFurnitureWindow/PlacementButton"), 5f), "the table could not be chosen");
+                Assert.True(FieldWorld.Run(() => System.Array.Exists(Object.FindObjectsOfType<GuildRoomEdit.FurnitureObject>(), f => f.furniture.id == 7001), 10f), "the table was not put up to be placed");
+                Assert.True(FieldWorld.Run(() => Player.Click("FurnitureMovementUI/PlacementButton"), 5f), "the table could not be placed");
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildRoomEdit.FloorFurniturePlacementBar>() != null, 5f), "the table is not listed as placed");
+                Player.Click("FloorFurniturePlacementWindow/CloseButton");
+                Assert.True(FieldWorld.Run(() => Player.Click("DeployFurnitureMenuWindow/PublishMenuButton"), 5f), "the placement menu did not come back");
+                Assert.True(FieldWorld.Run(() => Player.Click("PublishMenuWindow/PublishButton"), 5f), "the publish menu did not open");
+                YesNoWindowWithMultiMessage ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoWindowWithMultiMessage>()) != null, 5f), "the publishing was not asked");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.temp4805), ask.transform.Find("MessageLabel0").GetComponent<UILabel>().text);
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                OKWindowWithMultiMessage told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the publishing was not told");
+                string message = told.transform.Find("Message").GetComponent<UILabel>().text;
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.temp4888), message);
+                Assert.NotEmpty(message);
+                Assert.Empty(guild.Furniture);
+                Assert.Equal(7001, Assert.Single(guild.RoomLayout).Item.No);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Player.Click("PublishMenuWindow/CloseButton"), 5f), "the publish menu did not come back");
+
                 // the HUD's exit button leaves the layout map after its question, back into the guild room
                 GameObject exit = Object.FindObjectOfType<UGUI.MainUI>().transform.Find("ExitButton").gameObject;
                 Assert.True(FieldWorld.Run(() => exit.activeInHierarchy, 10f), "no exit button");
@@ -36,10 +78,14 @@ namespace Game.Tests.Jobs.GuildRoom
                 Player.Click(leave.transform.Find("YesButton").gameObject);
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 20 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the layout map was not left");
                 Assert.False(exit.activeSelf);
+                Assert.True(FieldWorld.Run(() => System.Array.Exists(Object.FindObjectsOfType<GuildRoomEdit.FurnitureObject>(), f => f.furniture.id == 7001), 10f), "the table does not stand in the guild room");
             }
             finally
             {
-                GuildWorld.Close("UIClient", "YesNoWindow2", "OKWindow2");
+                guild.Furniture.Clear();
+                guild.RoomLayout.Clear();
+                GuildWorld.Close("UIClient", "YesNoWindow2", "OKWindow2", "DeployFurnitureMenuWindow", "FloorFurniturePlacementWindow", "SelectFurnitureWindow",
+                    "FurnitureMovementUI", "PublishMenuWindow", "YesNoWindow");
                 GuildWorld.Forget(guild);
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
