@@ -154,6 +154,9 @@ namespace Game.Tests.Support
                     if (!ReferenceEquals(value, null) && value == null) field.SetValue(null, null);
                 }
             }
+            // the system effects' prefabs (the shadow's among them) are kept in a static table that a boot fills once and skips
+            // where a path is in it: destroyed with the engine, they are loaded again
+            ((CompactDictionary<string, UnityEngine.Object>)typeof(EffectManager).GetField("sysEffectPrehabTable", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
             NorvelinAccount.data = new NorvelinAccount.Account();
             typeof(GameSystemBase).GetField("init_state", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, GameSystemBase.sceneInitState.Begin);
         }

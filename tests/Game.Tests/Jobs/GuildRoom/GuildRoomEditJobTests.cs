@@ -49,7 +49,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<GuildRoomEdit.SelectFurnitureWindow>()?.GetComponentInChildren<global::GuildRoom.FurnitureBar>()) != null, 5f), "the garage's furniture was not listed");
                 Assert.Equal("オークのテーブル", bar.name_label_text);
                 Assert.True(FieldWorld.Run(() => Player.Click("SelectFurnitureWindow/PlacementButton"), 5f), "the table could not be chosen");
-                Assert.True(FieldWorld.Run(() => System.Array.Exists(Object.FindObjectsOfType<GuildRoomEdit.FurnitureObject>(), f => f.furniture.id == 7001), 10f), "the table was not put up to be placed");
+                Assert.True(FieldWorld.Run(() => System.Array.Exists(Object.FindObjectsOfType<GuildRoomEdit.FurnitureObject>(), f => f.furniture != null && f.furniture.id == 7001), 10f), "the table was not put up to be placed");
                 Assert.True(FieldWorld.Run(() => Player.Click("FurnitureMovementUI/PlacementButton"), 5f), "the table could not be placed");
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildRoomEdit.FloorFurniturePlacementBar>() != null, 5f), "the table is not listed as placed");
                 Player.Click("FloorFurniturePlacementWindow/CloseButton");
@@ -78,7 +78,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 Player.Click(leave.transform.Find("YesButton").gameObject);
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 20 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the layout map was not left");
                 Assert.False(exit.activeSelf);
-                Assert.True(FieldWorld.Run(() => System.Array.Exists(Object.FindObjectsOfType<GuildRoomEdit.FurnitureObject>(), f => f.furniture.id == 7001), 10f), "the table does not stand in the guild room");
+                Assert.True(FieldWorld.Run(() => System.Array.Exists(Object.FindObjectsOfType<GuildRoomEdit.FurnitureObject>(), f => f.furniture != null && f.furniture.id == 7001), 10f), "the table does not stand in the guild room");
             }
             finally
             {

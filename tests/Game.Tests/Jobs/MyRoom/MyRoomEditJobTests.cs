@@ -44,7 +44,7 @@ namespace Game.Tests.Jobs.MyRoom
                 Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<MyRoomEdit.SelectFurnitureWindow>()?.GetComponentInChildren<global::GuildRoom.FurnitureBar>()) != null, 5f), "the garage's furniture was not listed");
                 Assert.Equal("オークのテーブル", bar.name_label_text);
                 Assert.True(FieldWorld.Run(() => Player.Click("SelectFurnitureWindow/PlacementButton"), 5f), "the table could not be chosen");
-                Assert.True(FieldWorld.Run(() => System.Array.Exists(Object.FindObjectsOfType<GuildRoomEdit.FurnitureObject>(), f => f.furniture.id == 7001), 10f), "the table was not put up to be placed");
+                Assert.True(FieldWorld.Run(() => System.Array.Exists(Object.FindObjectsOfType<GuildRoomEdit.FurnitureObject>(), f => f.furniture != null && f.furniture.id == 7001), 10f), "the table was not put up to be placed");
                 Assert.True(FieldWorld.Run(() => Player.Click("FurnitureMovementUI/PlacementButton"), 5f), "the table could not be placed");
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildRoomEdit.FloorFurniturePlacementBar>() != null, 5f), "the table is not listed as placed");
                 Player.Click("FloorFurniturePlacementWindow/CloseButton");
@@ -63,7 +63,7 @@ namespace Game.Tests.Jobs.MyRoom
                 Assert.Equal(7001, Assert.Single(alice.MyRoomLayout).Item.No);
                 Player.Click(told.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 22 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the room was not entered again");
-                Assert.True(FieldWorld.Run(() => System.Array.Exists(Object.FindObjectsOfType<GuildRoomEdit.FurnitureObject>(), f => f.furniture.id == 7001), 10f), "the table does not stand in the room");
+                Assert.True(FieldWorld.Run(() => System.Array.Exists(Object.FindObjectsOfType<GuildRoomEdit.FurnitureObject>(), f => f.furniture != null && f.furniture.id == 7001), 10f), "the table does not stand in the room");
             }
             finally
             {
