@@ -2,6 +2,7 @@ using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Support;
 using GameServer;
 using UnityEngine;
+using Xunit;
 
 namespace Game.Tests.Jobs.GuildRoom
 {
@@ -92,6 +93,43 @@ namespace Game.Tests.Jobs.GuildRoom
             foreach (NPCController npc in Object.FindObjectsOfType<NPCController>())
                 if (npc.NpcElement != null && npc.NpcElement.npcNo == npcNo) return npc;
             return null;
+        }
+
+        // in an edit map (the guild's or the room's, the same windows): the HUD's edit icon → the placement menu's floor → add →
+        // the garage's first piece, the oak table → place → the floor list's close → publish → yes (asked with question); the
+        // result window once the server answered
+        public static OKWindowWithMultiMessage PlaceTableAndPublish(string question)
+        {
+            UGUI.RoomEditIcon icon = null;
+            Assert.True(FieldWorld.Run(() => (icon = Object.FindObjectOfType<UGUI.RoomEditIcon>()) != null, 5f), "no edit icon on the HUD");
+            Player.Click(icon.transform.Find("_button").gameObject);
+            Assert.True(FieldWorld.Run(() => Player.Click("DeployFurnitureMenuWindow/FloorButton"), 10f), "the placement menu did not open");
+            GuildRoomEdit.AddFurnitureBar add = null;
+            Assert.True(FieldWorld.Run(() => (add = Object.FindObjectOfType<GuildRoomEdit.AddFurnitureBar>()) != null, 5f), "the floor's placement list did not open");
+            Player.Click(add.gameObject);
+            global::GuildRoom.FurnitureBar bar = null;
+            Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<GuildRoomEdit.SelectFurnitureWindow>()?.GetComponentInChildren<global::GuildRoom.FurnitureBar>()) != null, 5f), "the garage's furniture was not listed");
+            Assert.Equal("オークのテーブル", bar.name_label_text);
+            Assert.True(FieldWorld.Run(() => Player.Click("SelectFurnitureWindow/PlacementButton"), 5f), "the table could not be chosen");
+            Assert.True(FieldWorld.Run(TableStands, 10f), "the table was not put up to be placed");
+            Assert.True(FieldWorld.Run(() => Player.Click("FurnitureMovementUI/PlacementButton"), 5f), "the table could not be placed");
+            Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildRoomEdit.FloorFurniturePlacementBar>() != null, 5f), "the table is not listed as placed");
+            Player.Click("FloorFurniturePlacementWindow/CloseButton");
+            Assert.True(FieldWorld.Run(() => Player.Click("DeployFurnitureMenuWindow/PublishMenuButton"), 5f), "the placement menu did not come back");
+            Assert.True(FieldWorld.Run(() => Player.Click("PublishMenuWindow/PublishButton"), 5f), "the publish menu did not open");
+            YesNoWindowWithMultiMessage ask = null;
+            Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoWindowWithMultiMessage>()) != null, 5f), "the publishing was not asked");
+            Assert.Equal(question, ask.transform.Find("MessageLabel0").GetComponent<UILabel>().text);
+            Player.Click(ask.transform.Find("Yes").gameObject);
+            OKWindowWithMultiMessage told = null;
+            Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the publishing was not told");
+            return told;
+        }
+
+        // the oak table (furniture 7001) stands in the field as a furniture object
+        public static bool TableStands()
+        {
+            return System.Array.Exists(Object.FindObjectsOfType<GuildRoomEdit.FurnitureObject>(), f => f.furniture != null && f.furniture.id == 7001);
         }
 
         // the windows the guild menu opens beside itself (the next menu would find them again)

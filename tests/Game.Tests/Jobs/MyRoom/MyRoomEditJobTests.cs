@@ -33,29 +33,7 @@ namespace Game.Tests.Jobs.MyRoom
                 Assert.True(MyRoomEdit.MyRoomEditManager.GetInstance().is_layout_room);
                 Assert.True(MyRoomEdit.MyRoomEditManager.GetInstance().IsMyRoom(23));
 
-                UGUI.RoomEditIcon icon = null;
-                Assert.True(FieldWorld.Run(() => (icon = Object.FindObjectOfType<UGUI.RoomEditIcon>()) != null, 5f), "no edit icon on the HUD");
-                Player.Click(icon.transform.Find("_button").gameObject);
-                Assert.True(FieldWorld.Run(() => Player.Click("DeployFurnitureMenuWindow/FloorButton"), 10f), "the placement menu did not open");
-                GuildRoomEdit.AddFurnitureBar add = null;
-                Assert.True(FieldWorld.Run(() => (add = Object.FindObjectOfType<GuildRoomEdit.AddFurnitureBar>()) != null, 5f), "the floor's placement list did not open");
-                Player.Click(add.gameObject);
-                global::GuildRoom.FurnitureBar bar = null;
-                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<MyRoomEdit.SelectFurnitureWindow>()?.GetComponentInChildren<global::GuildRoom.FurnitureBar>()) != null, 5f), "the garage's furniture was not listed");
-                Assert.Equal("オークのテーブル", bar.name_label_text);
-                Assert.True(FieldWorld.Run(() => Player.Click("SelectFurnitureWindow/PlacementButton"), 5f), "the table could not be chosen");
-                Assert.True(FieldWorld.Run(() => System.Array.Exists(Object.FindObjectsOfType<GuildRoomEdit.FurnitureObject>(), f => f.furniture != null && f.furniture.id == 7001), 10f), "the table was not put up to be placed");
-                Assert.True(FieldWorld.Run(() => Player.Click("FurnitureMovementUI/PlacementButton"), 5f), "the table could not be placed");
-                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildRoomEdit.FloorFurniturePlacementBar>() != null, 5f), "the table is not listed as placed");
-                Player.Click("FloorFurniturePlacementWindow/CloseButton");
-                Assert.True(FieldWorld.Run(() => Player.Click("DeployFurnitureMenuWindow/PublishMenuButton"), 5f), "the placement menu did not come back");
-                Assert.True(FieldWorld.Run(() => Player.Click("PublishMenuWindow/PublishButton"), 5f), "the publish menu did not open");
-                YesNoWindowWithMultiMessage ask = null;
-                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoWindowWithMultiMessage>()) != null, 5f), "the publishing was not asked");
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.DIALOG_MESSAGE_MYROOM_PUBLISH), ask.transform.Find("MessageLabel0").GetComponent<UILabel>().text);
-                Player.Click(ask.transform.Find("Yes").gameObject);
-                OKWindowWithMultiMessage told = null;
-                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the publishing was not told");
+                OKWindowWithMultiMessage told = GuildWorld.PlaceTableAndPublish(StringTable.GetStringTable(StringTable.TableData.DIALOG_MESSAGE_MYROOM_PUBLISH));
                 string message = told.transform.Find("Message").GetComponent<UILabel>().text;
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.DIALOG_MESSAGE_MYROOM_PUBLISH_SUCCESS), message);
                 Assert.NotEmpty(message);
@@ -63,7 +41,7 @@ namespace Game.Tests.Jobs.MyRoom
                 Assert.Equal(7001, Assert.Single(alice.MyRoomLayout).Item.No);
                 Player.Click(told.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 22 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the room was not entered again");
-                Assert.True(FieldWorld.Run(() => System.Array.Exists(Object.FindObjectsOfType<GuildRoomEdit.FurnitureObject>(), f => f.furniture != null && f.furniture.id == 7001), 10f), "the table does not stand in the room");
+                Assert.True(FieldWorld.Run(GuildWorld.TableStands, 10f), "the table does not stand in the room");
             }
             finally
             {
