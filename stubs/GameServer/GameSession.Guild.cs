@@ -1004,22 +1004,28 @@ namespace GameServer
             long uid = request.ReadLongLong();
             var change = (MyRoomLayoutChangeType)request.ReadInt();
             var piece = new MyRoomPiece { Direction = request.ReadInt(), ParentUid = request.ReadLongLong(), PlacementNo = request.ReadInt(), X = request.ReadInt(), Y = request.ReadInt() };
-            MyRoomPiece placed = Character != null ? Character.MyRoomLayout.Find(p => p.Item.Uid == uid) : null;
-            piece.Item = placed != null ? placed.Item : Character != null ? Character.Furniture.Find(f => f.Uid == uid) : null;
-            if (piece.Item != null)
+            bool moved = Character != null && MovePiece(uid, piece, change == MyRoomLayoutChangeType.MoveToGarage, Character.Furniture, Character.MyRoomLayout);
+            Send(PacketType.PACKET_TYPE_MYROOM_CHANGE_LAYOUT, so => so.WriteInt((int)(moved ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.IllegalRequest)));
+        }
+
+        // moves the piece uid (from the garage or where it stands in the room) back into the garage or to piece's place in
+        // the room; false when neither holds it
+        static bool MovePiece(long uid, MyRoomPiece piece, bool toGarage, System.Collections.Generic.List<BagItem> garage, System.Collections.Generic.List<MyRoomPiece> layout)
+        {
+            MyRoomPiece placed = layout.Find(p => p.Item.Uid == uid);
+            piece.Item = placed != null ? placed.Item : garage.Find(f => f.Uid == uid);
+            if (piece.Item == null) return false;
+            garage.Remove(piece.Item);
+            layout.Remove(placed);
+            if (toGarage)
             {
-                Character.Furniture.Remove(piece.Item);
-                Character.MyRoomLayout.Remove(placed);
-                if (change == MyRoomLayoutChangeType.MoveToGarage)
-                {
-                    Character.Furniture.Add(piece.Item);
-                }
-                else
-                {
-                    Character.MyRoomLayout.Add(piece);
-                }
+                garage.Add(piece.Item);
             }
-            Send(PacketType.PACKET_TYPE_MYROOM_CHANGE_LAYOUT, so => so.WriteInt((int)(piece.Item != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.IllegalRequest)));
+            else
+            {
+                layout.Add(piece);
+            }
+            return true;
         }
 
         // the pieces placed in a character's room, as MyRoomGetLayoutInfoResponsePacket reads them (after its count)
@@ -1049,22 +1055,8 @@ namespace GameServer
             request.ReadJavaFloat();
             var piece = new MyRoomPiece { Direction = request.ReadInt(), ParentUid = request.ReadLongLong(), PlacementNo = request.ReadInt(), X = request.ReadInt(), Y = request.ReadInt() };
             Guild guild = OwnGuild;
-            MyRoomPiece placed = guild != null ? guild.RoomLayout.Find(p => p.Item.Uid == uid) : null;
-            piece.Item = placed != null ? placed.Item : guild != null ? guild.Furniture.Find(f => f.Uid == uid) : null;
-            if (piece.Item != null)
-            {
-                guild.Furniture.Remove(piece.Item);
-                guild.RoomLayout.Remove(placed);
-                if (change == 0)
-                {
-                    guild.Furniture.Add(piece.Item);
-                }
-                else
-                {
-                    guild.RoomLayout.Add(piece);
-                }
-            }
-            Send(PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_CHANGE, so => so.WriteInt((int)(piece.Item != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.IllegalRequest)));
+            bool moved = guild != null && MovePiece(uid, piece, change == 0, guild.Furniture, guild.RoomLayout);
+            Send(PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_CHANGE, so => so.WriteInt((int)(moved ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.IllegalRequest)));
         }
 
         // the guild's garage, as GuildRoomHouseGarageGetResponsePacket reads it
