@@ -138,7 +138,7 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_GARAGE_GET:
                     // GuildRoomHouseGarageGetResponsePacket: the guild's stored furniture
-                    Send(type, so => WriteGuildFurniture(so, OwnGuild));
+                    Send(type, so => WriteItems(so, OwnGuild != null ? OwnGuild.Furniture : new System.Collections.Generic.List<BagItem>()));
                     break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_LIST: GuildMessageList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_MESSAGE_POST: GuildMessagePost(request); break;
@@ -1031,8 +1031,9 @@ namespace GameServer
         // the pieces placed in a character's room, as MyRoomGetLayoutInfoResponsePacket reads them (after its count)
         static void WriteMyRoomLayout(BinaryOutputStream so, Character owner)
         {
-            so.WriteInt(owner != null ? owner.MyRoomLayout.Count : 0);
-            foreach (MyRoomPiece p in owner != null ? owner.MyRoomLayout : new System.Collections.Generic.List<MyRoomPiece>())
+            var pieces = owner != null ? owner.MyRoomLayout : new System.Collections.Generic.List<MyRoomPiece>();
+            so.WriteInt(pieces.Count);
+            foreach (MyRoomPiece p in pieces)
             {
                 so.WriteLongLong(p.Item.Uid);
                 so.WriteInt(p.Direction);
@@ -1059,23 +1060,12 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_CHANGE, so => so.WriteInt((int)(moved ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.IllegalRequest)));
         }
 
-        // the guild's garage, as GuildRoomHouseGarageGetResponsePacket reads it
-        static void WriteGuildFurniture(BinaryOutputStream so, Guild guild)
-        {
-            so.WriteInt(guild != null ? guild.Furniture.Count : 0);
-            foreach (BagItem f in guild != null ? guild.Furniture : new System.Collections.Generic.List<BagItem>())
-            {
-                so.WriteLongLong(f.Uid);
-                so.WriteInt(f.No);
-                so.WriteInt(f.Count);
-            }
-        }
-
         // the pieces placed in a guild's room, as GuildRoomHouseLayoutGetResponsePacket reads them
         static void WriteGuildRoomLayout(BinaryOutputStream so, Guild guild)
         {
-            so.WriteInt(guild != null ? guild.RoomLayout.Count : 0);
-            foreach (MyRoomPiece p in guild != null ? guild.RoomLayout : new System.Collections.Generic.List<MyRoomPiece>())
+            var pieces = guild != null ? guild.RoomLayout : new System.Collections.Generic.List<MyRoomPiece>();
+            so.WriteInt(pieces.Count);
+            foreach (MyRoomPiece p in pieces)
             {
                 so.WriteLongLong(p.Item.Uid);
                 so.WriteInt(p.Item.No);

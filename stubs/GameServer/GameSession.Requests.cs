@@ -211,6 +211,13 @@ namespace GameServer
         static void WriteGarage(BinaryOutputStream so, int frames, ICollection<BagItem> items)
         {
             so.WriteInt(frames);
+            WriteItems(so, items);
+        }
+
+        // the items of a garage's list after its frames (count, then unique number, item, count each); the guild room's
+        // furniture garage lists its pieces alike
+        static void WriteItems(BinaryOutputStream so, ICollection<BagItem> items)
+        {
             so.WriteInt(items.Count);
             foreach (BagItem item in items)
             {
