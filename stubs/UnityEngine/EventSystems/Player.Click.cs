@@ -6,8 +6,9 @@ namespace UnityEngine
     public static partial class Player
     {
         // Clicks an active object: every enabled IPointerClickHandler on it gets OnPointerClick (uGUI Button fires
-        // onClick, Toggle flips isOn); an object with no such handler (not a uGUI one) gets the message "OnClick"
-        // instead (NGUI's way; uGUI sends no message, so a script's own OnClick is not called twice). An object that is
+        // onClick, Toggle flips isOn); an object with no such handler (not a uGUI one) is tapped as NGUI's UICamera
+        // does: the message "OnPress" (true), a frame with the finger down, "OnPress" (false), then "OnClick" while it
+        // can still be hit (uGUI sends no message, so a script's own OnClick is not called twice). An object that is
         // null, destroyed, not active in the hierarchy or has a collider switched off is not clicked (as in Unity, it
         // cannot be hit).
         public static void Click(GameObject go)
@@ -27,8 +28,15 @@ namespace UnityEngine
                 try { handler.OnPointerClick(data); }
                 catch (System.Exception e) { Debug.LogException(e); }
             }
-            if (!ugui && go != null && go.activeInHierarchy)
-                go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            if (ugui) return;
+            go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            if (!s_InStep) Step();
+            if (go == null || !go.activeInHierarchy) return;
+            go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            if (go == null || !go.activeInHierarchy) return;
+            foreach (Collider c in go.GetComponents<Collider>())
+                if (!c.enabled) return;
+            go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         }
 
         // Finds the active object by path or name (GameObject.Find's rules) and clicks it; false when none is found.

@@ -89,9 +89,12 @@ namespace Game.Tests.Support
             return GameSystem.inst.nowWindowManager;
         }
 
-        static void Tap(GameObject button)
+        // taps the button as a user does: once it has stood on the screen for a moment (a window that just opened may still
+        // hide its buttons while it starts)
+        public static void Tap(GameObject button)
         {
-            Assert.True(Run(() => button.activeInHierarchy, 5f), button.name + " is not on the screen");
+            int frames = 0;
+            Assert.True(Run(() => (frames = button.activeInHierarchy ? frames + 1 : 0) >= 10, 5f), button.name + " is not on the screen");
             Player.Click(button);
             Player.RunFrames(1);
         }

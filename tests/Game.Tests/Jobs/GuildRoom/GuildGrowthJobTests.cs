@@ -110,7 +110,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 GuildNpcMenu menu = null;
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<GuildNpcMenu>()) != null && ConnectingDialogBase.Inst == null
                     && menu.transform.Find("PointGetButton").gameObject.activeInHierarchy, 10f), "the guild NPC's menu did not open");
-                Player.Click(menu.transform.Find("PointGetButton").gameObject);
+                FieldWorld.Tap(menu.transform.Find("PointGetButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildPointGetSelect>() != null, 5f), "no select window");
                 FieldWorld.Run(() => false, 0.2f);
                 var errors = new System.Collections.Generic.List<string>();

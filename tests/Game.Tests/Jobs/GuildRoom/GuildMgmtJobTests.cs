@@ -21,7 +21,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<GuildNpcMenu>()) != null && ConnectingDialogBase.Inst == null
                     && menu.transform.Find("CreateButton").gameObject.activeInHierarchy, 10f), "the guild NPC's menu did not open");
                 Assert.False(menu.m_belongFlag);
-                Player.Click(menu.transform.Find("CreateButton").gameObject);
+                FieldWorld.Tap(menu.transform.Find("CreateButton").gameObject);
                 GuildCreateExec create = null;
                 Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<GuildCreateExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "no create window");
                 FieldWorld.Run(() => false, 0.2f);

@@ -11,14 +11,15 @@ namespace Game.Tests.Jobs.GuildRoom
     {
         // in the guild room, its NPC (144) lists the room's frames: the free section of GuildRoomRentalSection, open and empty,
         // and the next one to open; the empty frame leads to the rental window, which lists the facilities of GuildRoomFacility;
-        // the leader rents the first for a day (99 GP by the client's reckoning), asked and told, and the frame then holds it;
-        // with under a day left, the frame asks whether to see the facility or go there
+        // a day costs 99 GP by the client's reckoning; a tap on the day counter's up button makes it two days (195 GP), and the
+        // leader rents the first for them, asked and told, and the frame then holds it; with under a day left, the frame asks
+        // whether to see the facility or go there
         [Fact]
         public void GuildRoomNpcRentsAFacilityIntoTheFreeFrame()
         {
             FieldWorld.Enter();
             Guild guild = GuildWorld.Belong(true);
-            guild.Points = 100;                    // the GP the guild's members gathered (a new guild has none)
+            guild.Points = 200;                    // the GP the guild's members gathered (a new guild has none)
             try
             {
                 GuildWorld.EnterGuildRoom();
@@ -37,14 +38,18 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.Equal("魔法属座", rental.transform.Find("NameLabel").GetComponent<UILabel>().text);
                 Assert.Equal("99GP", GameObject.Find("RentalWindow/FacilityDetail/NeedGPValueLabel").GetComponent<UILabel>().text);
 
+                Player.Click("RentalWindow/FacilityDetail/Counter/UpButton");
+                Assert.Equal("2日", GameObject.Find("RentalWindow/FacilityDetail/TimeLabel").GetComponent<UILabel>().text);
+                Assert.Equal("195GP", GameObject.Find("RentalWindow/FacilityDetail/NeedGPValueLabel").GetComponent<UILabel>().text);
                 Player.Click("RentalWindow/Menu/RentalButton");
                 Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "the setting up was not asked");
                 OKWindowWithMultiMessage told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null, 10f), "the rental was not told");
                 Assert.Equal(string.Format(StringTable.GetStringTable(4824), "魔法属座"), told.transform.Find("Message").GetComponent<UILabel>().text);
                 Assert.Equal(1, guild.Frames.Find(f => f.Section == 1).Facility);
-                Assert.Equal(1, guild.Points);
-                guild.Frames.Find(f => f.Section == 1).RentedUntil -= 43200;   // half a day of the rental gone by
+                Assert.Equal(5, guild.Points);
+                Assert.InRange(guild.Frames.Find(f => f.Section == 1).RentedUntil - System.DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 2 * 86400 - 60, 2 * 86400);
+                guild.Frames.Find(f => f.Section == 1).RentedUntil -= 86400 + 43200;   // a day and a half of the rental gone by
                 Player.Click(told.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<global::GuildRoom.FacilityRentalFrameBar>()).Length == 2 && ConnectingDialogBase.Inst == null
                     && bars.Any(b => b.transform.Find("FacilityBar/NameLabel").GetComponent<UILabel>().text == "魔法属座"), 10f), "the frame does not hold the facility");

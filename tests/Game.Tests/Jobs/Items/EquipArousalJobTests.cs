@@ -183,9 +183,7 @@ namespace Game.Tests.Jobs.Items
         // its close button, once the menu shows its buttons (after the arousal release check)
         internal static void CloseTheBlacksmith(UpgradeUISelectMenu menu)
         {
-            GameObject close = menu.transform.Find("CloseButton").gameObject;
-            Assert.True(FieldWorld.Run(() => close.activeInHierarchy, 5f));
-            Player.Click(close);
+            FieldWorld.Tap(menu.transform.Find("CloseButton").gameObject);
             Assert.True(FieldWorld.Run(() => menu == null, 5f));
         }
 

@@ -40,9 +40,7 @@ namespace Game.Tests.Jobs.PvpWvw
                     && exchange.GetComponentsInChildren<WvW.CrystalChangeBar>().Length == 3, 5f));
                 GameObject up = exchange.GetComponentsInChildren<WvW.CrystalChangeBar>()
                     .First(b => ((WvW.CrystalChangeBar.BarMetaData)b.MetaData).crystal_count == 100).transform.Find("Counter/UpButton").gameObject;
-                up.SendMessage("OnPress", true);
-                FieldWorld.Run(() => false, 0.1f);
-                up.SendMessage("OnPress", false);
+                Player.Click(up);
                 Assert.True(FieldWorld.Run(() => exchange.transform.Find("CrystalValueLabel").GetComponent<UILabel>().text == "100", 5f));
                 Assert.Equal("1,000", exchange.transform.Find("CostValueLabel").GetComponent<UILabel>().text);
                 Player.Click(exchange.transform.Find("BuyButton").gameObject);
