@@ -5,7 +5,7 @@ namespace Host
 {
 	/// <summary>
 	/// The start: reads the settings, points the game at the local servers, loads SceneStart and runs the frame loop.
-	///   dotnet run --project host -- [--settings FILE] [--server] [--seconds N] [--sign-in-random] [--click NAME]... [--talk N]... [--type NAME=TEXT]... [--walk X,Z]... [--key KEY]... [--debug-page NAME] [--click-gui TEXT]... [--name NAME]
+	///   dotnet run --project host -- [--settings FILE] [--server] [--seconds N] [--sign-in-random] [--click NAME]... [--talk N]... [--type NAME=TEXT]... [--walk X,Z]... [--key KEY]... [--debug-page NAME] [--click-gui TEXT]... [--type-gui LABEL=TEXT]... [--name NAME]
 	/// --server: run the server stand-in (stubs/GameServer) in this process, on the settings' ports. --seconds: stop after
 	/// N seconds (game time; frames keep to the clock). --sign-in-random: sign in through the platform SDK's "random" entry.
 	/// --click: click the object of that name or path once it can be hit ("NAME[N]": the Nth object of that name). --talk: in the field, walk up to NPC N of
@@ -13,7 +13,8 @@ namespace Host
 	/// UIInput) of that name or path once it can be hit. --walk: in the field, walk with the stick to the point X,Z. --key:
 	/// press the key of that KeyCode name (Escape: the back key) for one frame. Clicks, talks, typings, walks and keys run in
 	/// the order given. --debug-page: in the field, open the debug menu and draw the debug
-	/// page of that class (BankDebug, LeagueDebug, ...). --click-gui: press that page's button of that label. --name: the
+	/// page of that class (BankDebug, LeagueDebug, ...). --click-gui: press that page's button of that label once it is drawn.
+	/// --type-gui: type TEXT into that page's text field that follows the button LABEL, once it is drawn. --name: the
 	/// name to type when the game asks for a character's name.
 	/// </summary>
 	public static class Program
@@ -38,6 +39,7 @@ namespace Host
 				case "--walk": runner.clicks.Enqueue(new Runner.Walk { x = float.Parse(value.Split(',')[0], System.Globalization.CultureInfo.InvariantCulture), z = float.Parse(value.Split(',')[1], System.Globalization.CultureInfo.InvariantCulture) }); i++; break;
 				case "--debug-page": runner.clicks.Enqueue(new Runner.DebugPage { name = value }); i++; break;
 				case "--click-gui": runner.clicks.Enqueue(new Runner.GuiClick { text = value.Replace("\\n", "\n") }); i++; break;
+				case "--type-gui": runner.clicks.Enqueue(new Runner.GuiTyping { label = value.Substring(0, value.IndexOf('=')), text = value.Substring(value.IndexOf('=') + 1) }); i++; break;
 				case "--name": runner.characterName = value; i++; break;
 				case "--sign-in-random": runner.signInRandom = true; break;
 				case "--server": startServer = true; break;

@@ -33,8 +33,12 @@ namespace Host
 		// (its OnGUI_Draw) every frame from then on
 		public class DebugPage { public string name; }
 
-		// press the immediate-mode GUI button of that label (a debug page's)
+		// press the immediate-mode GUI button of that label (a debug page's) once the page draws it
 		public class GuiClick { public string text; }
+
+		// type text into the immediate-mode GUI text field that follows the button of that label (a debug page's) once the
+		// page draws it
+		public class GuiTyping { public string label; public string text; }
 
 		// press the key (held for one frame) once the screen has taken input for a moment
 		public class Key { public KeyCode key; public bool down; }
@@ -132,16 +136,31 @@ namespace Host
 					nameTyped = true;
 				}
 			}
-			if (debugPage != null) debugPage.GetType().GetMethod("OnGUI_Draw")?.Invoke(debugPage, new object[] { Screen.width / 2f, 120f, 8f, 60f, 40f });
-			if (clicks.Count > 0 && clicks.Peek() is GuiClick) Player.ClickGUI(((GuiClick)clicks.Dequeue()).text);
+			if (debugPage != null) DrawDebugPage();
 			if (clicks.Count > 0 && clicks.Peek() is DebugPage && PlayerController.inst != null && TakesInput())
 			{
 				string page = ((DebugPage)clicks.Dequeue()).name;
 				Log("debug menu, page " + page);
-				CommonApi.CreateDebugMenu();
+				// the debug menu once (a second would find the first's buttons renamed); the page drawn is the last one opened
+				if (UnityEngine.Object.FindObjectOfType<SimpleDebugControl>() == null) CommonApi.CreateDebugMenu();
+				if (debugPage != null) UnityEngine.Object.Destroy(debugPage.gameObject);
 				debugPage = (MonoBehaviour)new GameObject(page).AddComponent(typeof(CommonApi).Assembly.GetType(page));
 			}
-			if (clicks.Count > 0 && !(clicks.Peek() is DebugPage || clicks.Peek() is GuiClick) && (clicks.Peek() is Talk ? Talking(((Talk)clicks.Peek()).npcNo) : clicks.Peek() is Walk ? Walking((Walk)clicks.Peek()) : clicks.Peek() is Key ? Pressing((Key)clicks.Peek()) : Hit(clicks.Peek()))) clicks.Dequeue();
+			if (clicks.Count > 0 && !(clicks.Peek() is DebugPage || clicks.Peek() is GuiClick || clicks.Peek() is GuiTyping) && (clicks.Peek() is Talk ? Talking(((Talk)clicks.Peek()).npcNo) : clicks.Peek() is Walk ? Walking((Walk)clicks.Peek()) : clicks.Peek() is Key ? Pressing((Key)clicks.Peek()) : Hit(clicks.Peek()))) clicks.Dequeue();
+		}
+
+		// draws the debug page (its OnGUI_Draw) as one GUI pass, with the next step's press or typing when it is one: the step is
+		// done when the page drew its button or field, else it waits for a pass that does
+		void DrawDebugPage()
+		{
+			object step = clicks.Count > 0 ? clicks.Peek() : null;
+			if (step is GuiClick) Player.ClickGUI(((GuiClick)step).text);
+			if (step is GuiTyping) Player.TypeGUI(((GuiTyping)step).label, ((GuiTyping)step).text);
+			debugPage.GetType().GetMethod("OnGUI_Draw")?.Invoke(debugPage, new object[] { Screen.width / 2f, 120f, 8f, 60f, 40f });
+			if (!Player.EndGUIPass() || !(step is GuiClick || step is GuiTyping)) return;
+			clicks.Dequeue();
+			if (step is GuiClick) Log("press the debug page's button " + ((GuiClick)step).text.Replace("\n", "\\n"));
+			else Log("type " + ((GuiTyping)step).text + " into the debug page's field " + ((GuiTyping)step).label);
 		}
 
 		// as a user would, click (or type into) the object once it has been there to hit for a moment

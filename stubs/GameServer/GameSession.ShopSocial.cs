@@ -370,6 +370,14 @@ namespace GameServer
                 MapChangeCommand("mapchange", message.Substring(5));
                 return;
             }
+            if (chatType == (int)ChatType.SYSTEM && message.StartsWith("/item ", StringComparison.Ordinal))
+            {
+                // "/item <item> [count]": the item search debug page's give (ItemSearchDebug), into the bag
+                string[] a = message.Substring(6).Split(' ');
+                if (ItemRows.Find(int.Parse(a[0])) != null) speaker.Give(int.Parse(a[0]), a.Length > 1 ? int.Parse(a[1]) : 1);
+                m_Server.Log("[game] " + m_Name + " " + message);
+                return;
+            }
             var hearers = new List<GameSession> { this };
             foreach (GameSession other in m_Listener.InField(speaker.FieldNo, this))
             {

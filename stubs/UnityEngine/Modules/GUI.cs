@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI (UnityEngine): GUI, GUILayout, GUILayoutOption, GUISkin, GUIStyle, Event, EventType and Gizmos; nothing is drawn; a button answers true only when Player.ClickGUI pressed it.
+// Stand-in for Unity's immediate-mode GUI (UnityEngine): GUI, GUILayout, GUILayoutOption, GUISkin, GUIStyle, Event, EventType and Gizmos; nothing is drawn; a button answers true only when Player.ClickGUI pressed it, a text field answers what Player.TypeGUI typed into it.
 namespace UnityEngine
 {
     public enum EventType
@@ -63,7 +63,7 @@ namespace UnityEngine
 
         public static bool Button(string text, params GUILayoutOption[] options) { return Player.TakeGUIClick(text); }
         public static bool RepeatButton(string text, params GUILayoutOption[] options) { return Player.TakeGUIClick(text); }
-        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
+        public static string TextField(string text, params GUILayoutOption[] options) { return Player.TakeGUITyping(text); }
     }
 
     public static class Gizmos

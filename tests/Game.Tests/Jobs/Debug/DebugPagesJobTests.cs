@@ -31,5 +31,32 @@ namespace Game.Tests.Jobs.Debug
                 FieldWorld.Leave();
             }
         }
+
+        // the item search's second page: a name typed into its field (--type-gui), its search lists the items of that name,
+        // and a found item's "１コ獲得" gives one into the bag, which lists it
+        [Fact]
+        public void ItemSearchDebugPageFindsAnItemByItsNameAndGivesOne()
+        {
+            FieldWorld.Enter();
+            Items.ItemServer.Hold();
+            var runner = new Runner();
+            runner.clicks.Enqueue(new Runner.DebugPage { name = "ItemSearchDebug" });
+            runner.clicks.Enqueue(new Runner.GuiClick { text = ">>" });
+            runner.clicks.Enqueue(new Runner.GuiTyping { label = "名前:", text = "ゼリー" });
+            runner.clicks.Enqueue(new Runner.GuiClick { text = "検索" });
+            runner.clicks.Enqueue(new Runner.GuiClick { text = "１コ獲得" });
+            try
+            {
+                Assert.True(runner.Run(() => runner.clicks.Count == 0, 10f), "the page did not find the item");
+                ItemBagWindow bag = Items.ItemBagJobTests.OpenBag(1);
+                Assert.Contains(bag.GetItemBagInfos(), b => b.itemNo == 4001 && b.itemCount == 1);
+            }
+            finally
+            {
+                Object.Destroy(GameObject.Find("ItemSearchDebug"));
+                Object.Destroy(Object.FindObjectOfType<SimpleDebugControl>().gameObject);
+                Items.ItemServer.Leave();
+            }
+        }
     }
 }
