@@ -95,6 +95,7 @@ public class PartyManager : MonoBehaviour
 		memberInfoS = infos ?? new PartyMemberInfo[] { };
 		leaderInfo = (memberInfoS.Length > 0) ? leader : (PartyMemberInfo?)null;
 		IsAreaParty = isArea && memberInfoS.Length > 0;
+		SceneManager.inst.voiceChatConfig.Load();	// 保存済みの受信設定を適用する(パーティ中なら受信ONでボイスチャット開始)
 	}
 
 	/// <summary>

@@ -8,29 +8,33 @@ namespace Game.Tests.Jobs.Social
     [Collection("Field")]
     public class VoiceChatJobTests
     {
+        // Alice leads a party: the party window posts her recruitment and reads the party back, whose saved receiving setting
+        // (on) starts the voice chat: the voice button shows, grey while the Photon cloud is not reachable; its window
+        // turns receiving off, which ends the voice chat
         [Fact]
-        public void VoiceChatInAPartyShowsNotConnectedWhilePhotonIsOfflineAndItsWindowTurnsReceivingOff()
+        public void APartyShowsTheVoiceButtonAndItsWindowTurnsReceivingOff()
         {
             FieldWorld.Enter();
-            int me = PlayerController.inst.fieldPlayer.playerNo;
-            FieldWorld.Server.Answer(PacketType.PARTY_INFO, PacketType.PARTY_INFO, (rq, so) =>
-            {
-                so.WriteInt(me);
-                so.WriteInt(0);
-                so.WriteByte(2);
-                so.WriteInt(me); so.WriteSeatNoLo(PlayerController.inst.seatId); so.WriteStdString("Alice"); so.WriteInt(1); so.WriteInt(1); so.WriteByte(100); so.WriteByte(100);
-                so.WriteInt(701); so.WriteSeatNoLo(new SeatNo()); so.WriteStdString("Bob"); so.WriteInt(1); so.WriteInt(20); so.WriteByte(100); so.WriteByte(100);
-            });
+            GameServer.Character alice = Items.ItemServer.Alice;
+            // another player joined her party (the server's state: no second player plays here)
+            alice.PartyLeader = alice;
             try
             {
-                PartyManager.inst.GetPartyInfoExec();
-                Assert.True(FieldWorld.Run(() => PartyManager.inst.memberInfoS.Length == 2, 10f));
-
-                // receiving switched on in a party starts the voice chat; the Photon cloud is not reachable
-                SceneManager.inst.voiceChatConfig.isMuteVoiceChat = false;
+                FieldWorld.Open(MainMenuExec.UIManagerKind.PARTY);
+                PartyMenuWindow menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<PartyMenuWindow>()) != null, 5f), "no party window");
+                FieldWorld.Tap(menu.transform.Find("CreateButton").gameObject);
+                FieldWorld.Tap(menu.transform.Find("PartyCreate/RecruitButton").gameObject);
+                PartyJoinCheckWindow check = null;
+                Assert.True(FieldWorld.Run(() => (check = Object.FindObjectOfType<PartyJoinCheckWindow>()) != null, 5f), "the terms were not shown");
+                FieldWorld.Tap(check.transform.Find("JoinButton").gameObject);
+                OkWindowExec posted = null;
+                Assert.True(FieldWorld.Run(() => (posted = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the recruitment was not posted");
+                Assert.True(FieldWorld.Run(() => PartyManager.inst.memberInfoS.Length == 1, 5f), "the party was not read back");
+                FieldWorld.Tap(posted.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<PartyMenuWindow>() == null && UIManager.MainUIVisible, 5f), "the field was not given back");
                 Assert.NotNull(VoiceChatManager.Instance);
                 Assert.False(VoiceChatManager.Instance.IsConnected);
-                Assert.False(VoiceChatManager.IsReady);
                 GameObject button = Object.FindObjectOfType<UGUI.VoiceChatStatus>().transform.Find("Button").gameObject;
                 Assert.True(button.activeInHierarchy);
                 Assert.Equal(Color.gray, button.GetComponent<Image>().color);     // not connected
@@ -38,20 +42,21 @@ namespace Game.Tests.Jobs.Social
                 Player.Click(button);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<VoiceChatWindow>() != null, 5f));
                 GameObject window = Object.FindObjectOfType<VoiceChatWindow>().gameObject;
-                Player.RunFrames(2);
-                Player.Click(window.transform.Find("ReceiveOnOffButton").gameObject);
+                FieldWorld.Tap(window.transform.Find("ReceiveOnOffButton").gameObject);
                 Assert.True(SceneManager.inst.voiceChatConfig.isMuteVoiceChat);
                 Assert.Null(VoiceChatManager.Instance);
-                Player.RunFrames(1);
-                Player.Click(window.transform.Find("OkButton").gameObject);
+                FieldWorld.Tap(window.transform.Find("OkButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
             }
             finally
             {
+                alice.PartyLeader = null;
+                SceneManager.inst.voiceChatConfig.isMuteVoiceChat = false;
+                SceneManager.inst.voiceChatConfig.Save();
                 VoiceChatManager.Kill();
+                if (PartyWindowManager.m_inst != null) PartyWindowManager.m_inst.PartyMenuAllDelete();
                 PartyManager.inst.MyPartyInfoReset();
                 foreach (var w in Object.FindObjectsOfType<VoiceChatWindow>()) Object.Destroy(w.gameObject);
-                FieldWorld.Server.ClearAnswers();
                 FieldWorld.Leave();
             }
         }
