@@ -6,6 +6,7 @@ using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Garnorex.Plugin.WebView;
 
 namespace Host
 {
@@ -70,12 +71,14 @@ namespace Host
 		{
 			bootLog.Start();
 			UnityEngine.SceneManagement.SceneManager.sceneLoaded += LogScene;
+			WebViewPlugin.PageLoaded += LogPage;
 			try
 			{
 				return Frames(cond, maxSeconds);
 			}
 			finally
 			{
+				WebViewPlugin.PageLoaded -= LogPage;
 				UnityEngine.SceneManagement.SceneManager.sceneLoaded -= LogScene;
 				bootLog.Stop();
 			}
@@ -85,6 +88,12 @@ namespace Host
 		static void LogScene(Scene scene, LoadSceneMode mode)
 		{
 			Log("scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
+		}
+
+		// the pages the web view shows (the Android plug-in's, over the game), with their text
+		static void LogPage(WebViewPlugin view)
+		{
+			Log("web view: " + view.Url + ": " + view.Text);
 		}
 
 		bool Frames(Func<bool> cond, float maxSeconds)
@@ -146,6 +155,11 @@ namespace Host
 				if (debugPage != null) UnityEngine.Object.Destroy(debugPage.gameObject);
 				debugPage = (MonoBehaviour)new GameObject(page).AddComponent(typeof(CommonApi).Assembly.GetType(page));
 			}
+			if (clicks.Count > 0 && WebViewPlugin.Shown != null)
+			{
+				if (OnWebView(WebViewPlugin.Shown, clicks.Peek())) clicks.Dequeue();
+				return;
+			}
 			if (clicks.Count > 0 && !(clicks.Peek() is DebugPage || clicks.Peek() is GuiClick || clicks.Peek() is GuiTyping) && (clicks.Peek() is Talk ? Talking(((Talk)clicks.Peek()).npcNo) : clicks.Peek() is Walk ? Walking((Walk)clicks.Peek()) : clicks.Peek() is Key ? Pressing((Key)clicks.Peek()) : Hit(clicks.Peek()))) clicks.Dequeue();
 		}
 
@@ -161,6 +175,32 @@ namespace Host
 			clicks.Dequeue();
 			if (step is GuiClick) Log("press the debug page's button " + ((GuiClick)step).text.Replace("\n", "\\n"));
 			else Log("type " + ((GuiTyping)step).text + " into the debug page's field " + ((GuiTyping)step).label);
+		}
+
+		// while the web view covers the game, the user's steps go to its page: a click presses the page's link or button of
+		// that text, a typing types into its text field of that name, the Escape key is the device's back key (the page
+		// before, or the web view closed); a step waits for a page that has what it names
+		bool OnWebView(WebViewPlugin view, object step)
+		{
+			Typing typing = step as Typing;
+			Key key = step as Key;
+			if (typing != null && view.Type(typing.name, typing.text))
+			{
+				Log("type " + typing.text + " into the web view's " + typing.name);
+				return true;
+			}
+			if (step is string && view.Press((string)step))
+			{
+				Log("click the web view's " + step);
+				return true;
+			}
+			if (key != null && key.key == KeyCode.Escape && !view.IsLoading)
+			{
+				Log("press Escape (back) on the web view");
+				view.Back();
+				return true;
+			}
+			return false;
 		}
 
 		// as a user would, click (or type into) the object once it has been there to hit for a moment

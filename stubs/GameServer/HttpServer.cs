@@ -62,6 +62,7 @@ namespace GameServer
         public int Status = 200;
         public string ContentType = "application/octet-stream";
         public byte[] Body = new byte[0];
+        public string Location;      // where a redirect (302) leads
 
         public static HttpResponseData Text(int status, string text, string contentType = "text/plain; charset=utf-8")
         {
@@ -71,6 +72,16 @@ namespace GameServer
         public static HttpResponseData Json(string json)
         {
             return Text(200, json, "application/json; charset=utf-8");
+        }
+
+        public static HttpResponseData Html(string html)
+        {
+            return Text(200, html, "text/html; charset=utf-8");
+        }
+
+        public static HttpResponseData Redirect(string location)
+        {
+            return new HttpResponseData { Status = 302, Location = location };
         }
     }
 
@@ -394,6 +405,7 @@ namespace GameServer
             head.Append("HTTP/1.1 ").Append(response.Status).Append(' ').Append(Reason(response.Status)).Append("\r\n");
             head.Append("Content-Type: ").Append(response.ContentType).Append("\r\n");
             head.Append("Content-Length: ").Append(response.Body.Length).Append("\r\n");
+            if (response.Location != null) head.Append("Location: ").Append(response.Location).Append("\r\n");
             head.Append("Cache-Control: no-cache\r\n");
             head.Append("Connection: ").Append(close ? "close" : "keep-alive").Append("\r\n");
             head.Append("\r\n");
@@ -411,6 +423,7 @@ namespace GameServer
             switch (status)
             {
                 case 200: return "OK";
+                case 302: return "Found";
                 case 400: return "Bad Request";
                 case 401: return "Unauthorized";
                 case 403: return "Forbidden";

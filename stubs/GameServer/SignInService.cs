@@ -1,6 +1,8 @@
-// Stand-in for the game's servers: the sign-in services - the Garnorex token service and the Norvelin account service.
+// Stand-in for the game's servers: the sign-in services - the Garnorex token service with its hand-over pages, and the Norvelin account service.
 using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Security.Cryptography;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -11,12 +13,22 @@ namespace GameServer
     //                      (made on its first sign-in); a hash that no configured key makes -> 403
     //   checkGarnorexAuth  at -> {"status":true,"result":<at is the account's current token>}
     //   getAsoid           at -> the account's 10-character garnorex id; an unknown token -> 401
+    // Hand-over pages (AuthManager.OpenAccountWebview posts them in its web view with the account's token "at"; a page
+    // ends by leading to the game's callback URL, uuidauth://, which the web view hands to the game):
+    //   transid/set    the account of the token gets a take-over code (the same one when asked again), shown with a link
+    //                  back to the game (no passcode: the game counts the page as closed by it, a registration's end)
+    //   transid/input  a form for a take-over code; the code of an account hands that account over: a new token for it (the
+    //                  one it had no longer signs in) and a 111-character passcode that getAuth takes for its gid, both sent
+    //                  to the callback URL (at, legacy_token); another code shows the form again with the refusal
     // Norvelin account service (/game/...): JSON {"gameid":..,"data":AES(json)} in, {"result","errcode","data":AES(json)}
     // out, with the SDK's AES key (AESCoder, ECB). Codes as NorvelinAccount shows them: 102 phone taken, 104 cannot
     // decrypt, 105 wrong password, 107 no such user, 111 bad JSON, 112 wrong code, 113 code expired.
     public class SignInService
     {
         readonly Server m_Server;
+        readonly Dictionary<Account, string> m_Codes = new Dictionary<Account, string>();
+        readonly Dictionary<string, Account> m_ByCode = new Dictionary<string, Account>();
+        readonly Dictionary<string, Account> m_ByPasscode = new Dictionary<string, Account>();
 
         public SignInService(Server server)
         {
@@ -33,6 +45,14 @@ namespace GameServer
                 case "getAuth": return GetAuth(request.Fields());
                 case "checkGarnorexAuth": return CheckAuth(request.Fields());
                 case "getAsoid": return GetAsoid(request.Fields());
+            }
+            if (path.EndsWith("/transid/set", StringComparison.Ordinal))
+            {
+                return RegisterPage(request.Fields());
+            }
+            if (path.EndsWith("/transid/input", StringComparison.Ordinal))
+            {
+                return TakeOverPage(request.Fields());
             }
             if (path.StartsWith("/game/", StringComparison.Ordinal))
             {
@@ -70,7 +90,12 @@ namespace GameServer
                 m_Server.Log("[signin] getAuth " + gid + ": the hash fits no key");
                 return HttpResponseData.Text(403, string.Empty);
             }
-            string token = m_Server.Accounts.IssueToken(gid);
+            Account handedOver;
+            lock (m_Codes)
+            {
+                m_ByPasscode.TryGetValue(gid, out handedOver);
+            }
+            string token = m_Server.Accounts.IssueToken(handedOver != null ? handedOver.Gid : gid);
             m_Server.Log("[signin] getAuth " + gid + " -> token for " + m_Server.Accounts.FindByToken(token).GarnorexId);
             return HttpResponseData.Text(200, token);
         }
@@ -89,6 +114,87 @@ namespace GameServer
             fields.TryGetValue("at", out at);
             Account account = m_Server.Accounts.FindByToken(at);
             return account != null ? HttpResponseData.Text(200, account.GarnorexId) : HttpResponseData.Text(401, string.Empty);
+        }
+
+        // ---- hand-over pages ----
+
+        HttpResponseData RegisterPage(Dictionary<string, string> fields)
+        {
+            string at;
+            fields.TryGetValue("at", out at);
+            Account account = m_Server.Accounts.FindByToken(at);
+            if (account == null)
+            {
+                return HttpResponseData.Text(401, string.Empty);
+            }
+            string code;
+            lock (m_Codes)
+            {
+                if (!m_Codes.TryGetValue(account, out code))
+                {
+                    code = NewCode(8, "ABCDEFGHJKLMNPQRSTUVWXYZ23456789");
+                    m_Codes[account] = code;
+                    m_ByCode[code] = account;
+                }
+            }
+            m_Server.Log("[signin] take-over code of " + account.GarnorexId + ": " + code);
+            return HttpResponseData.Html("<html><body>\n<p>引き継ぎコード: " + code + "</p>\n"
+                + "<p>別の端末のタイトルで「引き継ぎ」を選び、このコードを入力してください。</p>\n"
+                + "<a href=\"uuidauth://?auth_type_code=account\">ゲームに戻る</a>\n</body></html>\n");
+        }
+
+        HttpResponseData TakeOverPage(Dictionary<string, string> fields)
+        {
+            string at, code;
+            fields.TryGetValue("at", out at);
+            if (m_Server.Accounts.FindByToken(at) == null)
+            {
+                return HttpResponseData.Text(401, string.Empty);
+            }
+            if (!fields.TryGetValue("code", out code))
+            {
+                return TakeOverForm(at, "引き継ぎコードを入力してください。");
+            }
+            Account account;
+            string passcode;
+            lock (m_Codes)
+            {
+                if (!m_ByCode.TryGetValue(code.Trim().ToUpperInvariant(), out account))
+                {
+                    m_Server.Log("[signin] take-over refused: no account has the code " + code);
+                    return TakeOverForm(at, "引き継ぎコードが違います。");
+                }
+                passcode = null;
+                foreach (KeyValuePair<string, Account> p in m_ByPasscode)
+                {
+                    if (p.Value == account) passcode = p.Key;
+                }
+                if (passcode == null)
+                {
+                    passcode = NewCode(111, "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789");
+                    m_ByPasscode[passcode] = account;
+                }
+            }
+            string token = m_Server.Accounts.IssueToken(account.Gid);
+            m_Server.Log("[signin] take-over: account " + account.GarnorexId + " handed over");
+            return HttpResponseData.Redirect("uuidauth://?at=" + passcode + "&legacy_token=" + token + "&auth_type_code=account");
+        }
+
+        static HttpResponseData TakeOverForm(string at, string message)
+        {
+            return HttpResponseData.Html("<html><body>\n<p>" + message + "</p>\n"
+                + "<form action=\"\" method=\"post\">\n<input type=\"hidden\" name=\"at\" value=\"" + WebUtility.HtmlEncode(at) + "\">\n"
+                + "<input type=\"text\" name=\"code\">\n<button type=\"submit\">引き継ぐ</button>\n</form>\n</body></html>\n");
+        }
+
+        static string NewCode(int length, string chars)
+        {
+            var buf = new char[length];
+            for (int i = 0; i < length; i++)
+            {
+                buf[i] = chars[RandomNumberGenerator.GetInt32(chars.Length)];
+            }
+            return new string(buf);
         }
 
         // ---- Norvelin account service ----

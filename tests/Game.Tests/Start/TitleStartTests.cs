@@ -58,8 +58,7 @@ namespace Game.Tests.Start
         }
 
         // inherit: the title's account button offers the hand-over's two ways (register this account, take over another),
-        // with their texts (each way opens the sign-in service's web view, the Android plug-in's, which Windows lacks); its
-        // close button closes it
+        // with their texts; its close button closes it
         [Fact]
         public void TheTitlesAccountButtonOffersTheHandOver()
         {
@@ -77,6 +76,42 @@ namespace Game.Tests.Start
                 // its close button gives the title back
                 Player.Click(choice.transform.Find("CloseButton").gameObject);
                 Assert.True(account.Run(() => choice == null && StartButtonHittable(), 10f), "the choice did not close");
+            });
+        }
+
+        // inherit: registering shows this account's take-over code (the sign-in service's page in the web view), whose link
+        // back to the game ends it; taking over with the code Bob's account was given on his device (another player's) hands
+        // that account over: the game signs in to it, and its start lists Bob
+        [Fact]
+        public void TheHandOverRegistersACodeAndTakesOverTheAccountOfOne()
+        {
+            Booted(server =>
+            {
+                GameServer.Account bob = server.Accounts.FindByToken(server.Accounts.IssueToken("norvelinpf_other"));
+                int no;
+                server.Accounts.AddCharacter(bob, new GameServer.Character { Name = "Bob" }, 4, out no);
+                string bobToken = bob.Token;
+                string page = new System.Net.Http.HttpClient().PostAsync("http://127.0.0.1:" + server.HttpPort + "/transid/set/",
+                    new System.Net.Http.FormUrlEncodedContent(new[] { new System.Collections.Generic.KeyValuePair<string, string>("at", bobToken) })).Result.Content.ReadAsStringAsync().Result;
+                string code = System.Text.RegularExpressions.Regex.Match(page, "引き継ぎコード: (\\w+)").Groups[1].Value;
+
+                Runner runner = new Runner();
+                foreach (string step in new[] { "BackButton", "YesButton", "AccountButton", "RegistButton" }) runner.clicks.Enqueue(step);
+                Assert.True(runner.Run(() => Garnorex.Plugin.WebView.WebViewPlugin.Shown != null, 150f), "no registration page");
+                Assert.StartsWith("引き継ぎコード: ", Garnorex.Plugin.WebView.WebViewPlugin.Shown.Text);
+                Assert.DoesNotContain(code, Garnorex.Plugin.WebView.WebViewPlugin.Shown.Text);
+                runner.clicks.Enqueue("ゲームに戻る");
+                Assert.True(runner.Run(() => Garnorex.Plugin.WebView.WebViewPlugin.Shown == null && UnityEngine.Object.FindObjectOfType<SelectSignInWindow>() == null && StartButtonHittable(), 10f), "the title did not come back");
+
+                foreach (string step in new[] { "AccountButton", "CallAccountButton" }) runner.clicks.Enqueue(step);
+                runner.clicks.Enqueue(new Runner.Typing { name = "code", text = code });
+                runner.clicks.Enqueue("引き継ぐ");
+                Assert.True(runner.Run(() => AccountInfo.inst.unique_id == bob.GarnorexId, 20f), "the account was not taken over");
+                Assert.NotEqual(bobToken, bob.Token);          // the code's device no longer signs in with its token
+                Assert.Equal(bob.Token, AccountInfo.inst.token);
+                runner.clicks.Enqueue("GameStartButton");
+                Assert.True(runner.Run(() => UnityEngine.Object.FindObjectOfType<CharacterSelectWindowManager>() != null
+                    && CharacterSelectWindow.m_ChrListResPacket != null && CharacterSelectWindow.m_ChrListResPacket.inCharaInfo.Select(c => c.inCharaName).SequenceEqual(new[] { "Bob" }), 20f), "the start did not list Bob");
             });
         }
 

@@ -11,6 +11,8 @@ namespace UnityEngine
     internal sealed class HttpTransfer
     {
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { Proxy = new CurrentProxy() }) { Timeout = Timeout.InfiniteTimeSpan };
+        // for a caller that follows redirects itself (a web view, which hands some addresses to the game)
+        static readonly HttpClient clientNoRedirect = new HttpClient(new HttpClientHandler { Proxy = new CurrentProxy(), AllowAutoRedirect = false }) { Timeout = Timeout.InfiniteTimeSpan };
         static readonly AutoResetEvent finished = new AutoResetEvent(false);
         static int running;
 
@@ -23,6 +25,7 @@ namespace UnityEngine
 
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         volatile bool done;
+        bool followRedirects = true;
         long received, expected = -1;
 
         public byte[] bytes;
@@ -47,9 +50,10 @@ namespace UnityEngine
         }
 
         // finish runs on the transfer's thread once the answer is in, before isDone turns true.
-        public static HttpTransfer Start(string url, string method, byte[] body, IEnumerable<KeyValuePair<string, string>> headers, Action<HttpTransfer> finish)
+        public static HttpTransfer Start(string url, string method, byte[] body, IEnumerable<KeyValuePair<string, string>> headers, Action<HttpTransfer> finish, bool followRedirects = true)
         {
             HttpTransfer t = new HttpTransfer();
+            t.followRedirects = followRedirects;
             List<KeyValuePair<string, string>> h = headers == null ? new List<KeyValuePair<string, string>>() : new List<KeyValuePair<string, string>>(headers);
             Interlocked.Increment(ref running);
             Task.Run(() => t.Run(url, method, body, h, finish));
@@ -84,7 +88,7 @@ namespace UnityEngine
                         req.Content.Headers.Remove(kv.Key);
                         req.Content.Headers.TryAddWithoutValidation(kv.Key, kv.Value);
                     }
-                    using (HttpResponseMessage res = await client.SendAsync(req, HttpCompletionOption.ResponseHeadersRead, cancel.Token).ConfigureAwait(false))
+                    using (HttpResponseMessage res = await (followRedirects ? client : clientNoRedirect).SendAsync(req, HttpCompletionOption.ResponseHeadersRead, cancel.Token).ConfigureAwait(false))
                     {
                         responseCode = (long)res.StatusCode;
                         reasonPhrase = res.ReasonPhrase;

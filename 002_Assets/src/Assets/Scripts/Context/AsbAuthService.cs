@@ -114,6 +114,19 @@ namespace Avabel.Context
                 yield return null;
             }
 
+            // 引き継ぎ成功: 引き継いだアカウント(保存済みのパスコードとToken)で認証し直し、以後の通信をそのアカウントで行う
+            if (result.Value == AuthManager.AuthResultCode.CallingSuccess)
+            {
+                yield return Login((code, isFaile) =>
+                {
+                    if (!isFaile)
+                    {
+                        AccountInfo.SetGarnorexId(garnorexID);
+                        AccountInfo.SetGarnorexToken(garnorexToken);
+                    }
+                });
+            }
+
             if (dest != null)
             {
                 dest(result.Value);
