@@ -197,7 +197,7 @@ namespace Host
 			if (key != null && key.key == KeyCode.Escape && !view.IsLoading)
 			{
 				Log("press Escape (back) on the web view");
-				view.Back();
+				view.GoBackPage();
 				return true;
 			}
 			return false;
