@@ -6,6 +6,7 @@ using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Garnorex.Plugin.WebView;
 
 namespace Host
 {
@@ -33,8 +34,12 @@ namespace Host
 		// (its OnGUI_Draw) every frame from then on
 		public class DebugPage { public string name; }
 
-		// press the immediate-mode GUI button of that label (a debug page's)
+		// press the immediate-mode GUI button of that label (a debug page's) once the page draws it
 		public class GuiClick { public string text; }
+
+		// type text into the immediate-mode GUI text field that follows the button of that label (a debug page's) once the
+		// page draws it
+		public class GuiTyping { public string label; public string text; }
 
 		// press the key (held for one frame) once the screen has taken input for a moment
 		public class Key { public KeyCode key; public bool down; }
@@ -66,12 +71,14 @@ namespace Host
 		{
 			bootLog.Start();
 			UnityEngine.SceneManagement.SceneManager.sceneLoaded += LogScene;
+			WebViewPlugin.PageLoaded += LogPage;
 			try
 			{
 				return Frames(cond, maxSeconds);
 			}
 			finally
 			{
+				WebViewPlugin.PageLoaded -= LogPage;
 				UnityEngine.SceneManagement.SceneManager.sceneLoaded -= LogScene;
 				bootLog.Stop();
 			}
@@ -81,6 +88,12 @@ namespace Host
 		static void LogScene(Scene scene, LoadSceneMode mode)
 		{
 			Log("scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
+		}
+
+		// the pages the web view shows (the Android plug-in's, over the game), with their text
+		static void LogPage(WebViewPlugin view)
+		{
+			Log("web view: " + view.Url + ": " + view.Text);
 		}
 
 		bool Frames(Func<bool> cond, float maxSeconds)
@@ -132,16 +145,62 @@ namespace Host
 					nameTyped = true;
 				}
 			}
-			if (debugPage != null) debugPage.GetType().GetMethod("OnGUI_Draw")?.Invoke(debugPage, new object[] { Screen.width / 2f, 120f, 8f, 60f, 40f });
-			if (clicks.Count > 0 && clicks.Peek() is GuiClick) Player.ClickGUI(((GuiClick)clicks.Dequeue()).text);
+			if (debugPage != null) DrawDebugPage();
 			if (clicks.Count > 0 && clicks.Peek() is DebugPage && PlayerController.inst != null && TakesInput())
 			{
 				string page = ((DebugPage)clicks.Dequeue()).name;
 				Log("debug menu, page " + page);
-				CommonApi.CreateDebugMenu();
+				// the debug menu once (a second would find the first's buttons renamed); the page drawn is the last one opened
+				if (UnityEngine.Object.FindObjectOfType<SimpleDebugControl>() == null) CommonApi.CreateDebugMenu();
+				if (debugPage != null) UnityEngine.Object.Destroy(debugPage.gameObject);
 				debugPage = (MonoBehaviour)new GameObject(page).AddComponent(typeof(CommonApi).Assembly.GetType(page));
 			}
-			if (clicks.Count > 0 && !(clicks.Peek() is DebugPage || clicks.Peek() is GuiClick) && (clicks.Peek() is Talk ? Talking(((Talk)clicks.Peek()).npcNo) : clicks.Peek() is Walk ? Walking((Walk)clicks.Peek()) : clicks.Peek() is Key ? Pressing((Key)clicks.Peek()) : Hit(clicks.Peek()))) clicks.Dequeue();
+			if (clicks.Count > 0 && WebViewPlugin.Shown != null)
+			{
+				if (OnWebView(WebViewPlugin.Shown, clicks.Peek())) clicks.Dequeue();
+				return;
+			}
+			if (clicks.Count > 0 && !(clicks.Peek() is DebugPage || clicks.Peek() is GuiClick || clicks.Peek() is GuiTyping) && (clicks.Peek() is Talk ? Talking(((Talk)clicks.Peek()).npcNo) : clicks.Peek() is Walk ? Walking((Walk)clicks.Peek()) : clicks.Peek() is Key ? Pressing((Key)clicks.Peek()) : Hit(clicks.Peek()))) clicks.Dequeue();
+		}
+
+		// draws the debug page (its OnGUI_Draw) as one GUI pass, with the next step's press or typing when it is one: the step is
+		// done when the page drew its button or field, else it waits for a pass that does
+		void DrawDebugPage()
+		{
+			object step = clicks.Count > 0 ? clicks.Peek() : null;
+			if (step is GuiClick) Player.ClickGUI(((GuiClick)step).text);
+			if (step is GuiTyping) Player.TypeGUI(((GuiTyping)step).label, ((GuiTyping)step).text);
+			debugPage.GetType().GetMethod("OnGUI_Draw")?.Invoke(debugPage, new object[] { Screen.width / 2f, 120f, 8f, 60f, 40f });
+			if (!Player.EndGUIPass() || !(step is GuiClick || step is GuiTyping)) return;
+			clicks.Dequeue();
+			if (step is GuiClick) Log("press the debug page's button " + ((GuiClick)step).text.Replace("\n", "\\n"));
+			else Log("type " + ((GuiTyping)step).text + " into the debug page's field " + ((GuiTyping)step).label);
+		}
+
+		// while the web view covers the game, the user's steps go to its page: a click presses the page's link or button of
+		// that text, a typing types into its text field of that name, the Escape key is the device's back key (the page
+		// before, or the web view closed); a step waits for a page that has what it names
+		bool OnWebView(WebViewPlugin view, object step)
+		{
+			Typing typing = step as Typing;
+			Key key = step as Key;
+			if (typing != null && view.Type(typing.name, typing.text))
+			{
+				Log("type " + typing.text + " into the web view's " + typing.name);
+				return true;
+			}
+			if (step is string && view.Press((string)step))
+			{
+				Log("click the web view's " + step);
+				return true;
+			}
+			if (key != null && key.key == KeyCode.Escape && !view.IsLoading)
+			{
+				Log("press Escape (back) on the web view");
+				view.GoBackPage();
+				return true;
+			}
+			return false;
 		}
 
 		// as a user would, click (or type into) the object once it has been there to hit for a moment
