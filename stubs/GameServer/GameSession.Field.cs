@@ -86,6 +86,13 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_RELIEF_SETTING: ReliefSetting(request); break;
                 case PacketType.PACKET_TYPE_RELIFE_LIST: ReliefList(); break;
+                case PacketType.PACKET_TYPE_PUSH_NOTIFICATION_MODE:
+                    // PushNotificationModeRequestPacket (whose push notices the account takes: Config.NotifyConfig.PushNoticeType):
+                    // kept for the account; PushNotificationModeResponsePacket (no body)
+                    m_Account.PushNotificationMode = request.ReadShort();
+                    m_Server.Log("[game] " + m_Name + " push notices of " + m_Account.GarnorexId + ": mode " + m_Account.PushNotificationMode);
+                    Send(type, so => { });
+                    break;
                 default:
                     handled = false;
                     break;
