@@ -9,6 +9,7 @@ namespace Game.Tests.Jobs.GuildRoom
     public class GuildGuardianJobTests
     {
         // the guardian NPC's window counts the guardians the guild employed; its cage button opens the cage, which lists them
+        // against the cages a guild has (Consts GuildGuardianCageCount 5)
         [Fact]
         public void GuardianNpcCountsTheGuildsGuardiansAndOpensTheCage()
         {
@@ -30,6 +31,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 GuildGuardianCageWindow cageWindow = null;
                 Assert.True(FieldWorld.Run(() => (cageWindow = Object.FindObjectOfType<GuildGuardianCageWindow>()) != null && ConnectingDialogBase.Inst == null
                     && cageWindow.transform.Find("TitleLabel").GetComponent<UILabel>().text.Contains("(2/"), 10f), "the cage did not list the guardians");
+                Assert.EndsWith("(2/5)", cageWindow.transform.Find("TitleLabel").GetComponent<UILabel>().text);
             }
             finally
             {

@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests.Jobs.TitleCharacter
 {
     // The job change NPC (20): it asks the server for the character's status and released jobs; a novice hears the NPC's
-    // words, and below the first job change's level (5 without a const row) the window closes without offering the change;
+    // words, and below the first job change's level (Consts FirstJobChangeLevel 10) the window closes without offering the change;
     // at that level the first job change window offers the jobs after the novice and yes sends the change of the selected
     // one (JOB_CHANGE), after which the NPC tells the new job. The second job change NPC (21): a first job at its level
     // without the job exp to release it is told so; once released (JOB_STRAGE) it offers the second jobs of that job. The
