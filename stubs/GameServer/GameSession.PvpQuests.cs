@@ -119,24 +119,8 @@ namespace GameServer
                     }
                     Send(type, so => so.WriteInt((int)(Character.WvWForce != 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_FAIL)));
                     break;
-                case PacketType.PACKET_TYPE_WVW_GET_RANK_INFO:
-                    // WvWGetRankInfoResponsePacket: the character's WvW rank; this server holds no WvW battles, so nothing
-                    // is counted towards the next (players defeated, obelisks, cores, seconds played)
-                    Send(type, so =>
-                    {
-                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                        so.WriteInt(Character.WvWRank);
-                        so.WriteInt(0); so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);
-                    });
-                    break;
-                case PacketType.PACKET_TYPE_WVW_REGISTER_RANK_INFO:
-                    // WvWRegisterRankRequestPacket (rank): WvWRegisterRankResponsePacket; the rank after the character's
-                    // own is taken (the counts it asks for are the client's to check: none are kept here)
-                    int rank = request.ReadInt();
-                    bool next = rank == Character.WvWRank + 1;
-                    if (next) Character.WvWRank = rank;
-                    Send(type, so => so.WriteInt((int)(next ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
-                    break;
+                case PacketType.PACKET_TYPE_WVW_GET_RANK_INFO: WvWRankInfo(); break;
+                case PacketType.PACKET_TYPE_WVW_REGISTER_RANK_INFO: WvWRegisterRank(request); break;
                 case PacketType.PACKET_TYPE_WVW_GET_AREA_INFO:
                     // WvWGetAreaInfoResponse: the WvW fields and the force holding each; no force holds the field yet
                     Send(type, so => { so.WriteShort(1); so.WriteInt(WvWFieldNo); so.WriteInt(0); so.WriteInt(0); });
@@ -563,8 +547,6 @@ namespace GameServer
         // the campaigns (Campaign.json) the character applied to
         public readonly HashSet<int> AppliedCampaigns = new HashSet<int>();
 
-        // the character's WvW rank (WvWRank.json; 1: none yet)
-        public int WvWRank = 1;
 
         // the day of the character's last login (EVERYDAYLOGIN_NOTIFY at the first of a day)
         public DateTime LastLoginDay;

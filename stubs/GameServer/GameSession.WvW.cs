@@ -75,6 +75,49 @@ namespace GameServer
             });
         }
 
+        // WvWGetRankInfoResponsePacket: the character's WvW rank and what it has done in the WvW battles towards the next
+        // (players defeated, obelisks and cores destroyed, seconds played)
+        void WvWRankInfo()
+        {
+            Character c = Character;
+            Send(PacketType.PACKET_TYPE_WVW_GET_RANK_INFO, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteInt(c.WvWRank);
+                so.WriteInt(c.WvWDefeatedPlayers);
+                so.WriteInt(c.WvWObelisks);
+                so.WriteInt(c.WvWCores);
+                so.WriteInt(c.WvWSecondsPlayed);
+            });
+        }
+
+        // WvWRegisterRankRequestPacket (rank): WvWRegisterRankResponsePacket; the rank of WvWRank.json that follows the
+        // character's own (rank_condition) is taken once its counts reach the rank's and the play time its minutes, for its
+        // crystals (the character's money); INVAILD_PARAMETER for another rank, INVAILD_STATE while a condition is not met
+        void WvWRegisterRank(BinaryInputStream request)
+        {
+            int rank = request.ReadInt();
+            Character c = Character;
+            var row = m_Server.Table("WvWRank").Find(r => (int)r["rank_id"] == rank);
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (row == null || (int)row["rank_condition"] != c.WvWRank)
+            {
+                result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            }
+            else if (c.WvWDefeatedPlayers < (int)row["defeat_player_count"] || c.WvWObelisks < (int)row["destroy_obelisk_count"]
+                || c.WvWCores < (int)row["destroy_core_count"] || c.WvWSecondsPlayed / 60 < (int)row["play_time"] || c.Money < (int)row["cost_crystal"])
+            {
+                result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            }
+            else
+            {
+                c.Money -= (int)row["cost_crystal"];
+                c.WvWRank = rank;
+            }
+            m_Server.Log("[game] " + m_Name + " WvW rank " + rank + " for " + c.Name + ": " + result);
+            Send(PacketType.PACKET_TYPE_WVW_REGISTER_RANK_INFO, so => so.WriteInt((int)result));
+        }
+
         // the character itself, or its copy on the WvW world (null when it has none)
         Character OfWorld(Character character)
         {
@@ -86,6 +129,11 @@ namespace GameServer
     {
         // the character's copy on the WvW world (null: not copied); it plays there under the character's number
         public Character WvWCopy;
+
+        // the character's WvW rank (WvWRank.json; 1: none yet) and what it did in the WvW battles: players defeated, obelisks
+        // and cores destroyed, seconds played
+        public int WvWRank = 1;
+        public int WvWDefeatedPlayers, WvWObelisks, WvWCores, WvWSecondsPlayed;
 
         // when the WvW console's crystals were last charged (unix msec; 0: never)
         public long WvWChargeTime;

@@ -9,17 +9,16 @@ namespace Game.Tests.Jobs.PvpWvw
     public class WvWRankJobTests
     {
         // the WvW rank NPC lists the ranks, lets the next one be chosen and offers it once the player's counts reach its
-        // conditions (the test's answer: WvW battle counts, which a new character cannot have); its Yes registers the rank
+        // conditions; its Yes registers the rank on the server. The WvW battles Alice fought (players defeated, cores, time)
+        // are set on the server stand-in: a new character has fought none
         [Fact]
         public void RankNpcRegistersTheNextRankOnceTheCountsReachIt()
         {
             FieldWorld.Enter();
-            int cores = 4;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_WVW_GET_RANK_INFO, PacketType.PACKET_TYPE_WVW_GET_RANK_INFO, (rq, so) =>
-            {
-                // result, rank (1: none yet), defeated players, obelisks, cores, seconds played
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteInt(1); so.WriteInt(3); so.WriteInt(0); so.WriteInt(cores); so.WriteInt(600);
-            });
+            GameServer.Character alice = Items.ItemServer.Alice;
+            alice.WvWDefeatedPlayers = 3;
+            alice.WvWCores = 4;
+            alice.WvWSecondsPlayed = 600;
             WvWRank.RankGetWindow window = null;
             try
             {
@@ -37,7 +36,7 @@ namespace Game.Tests.Jobs.PvpWvw
                 // 4 of the 5 cores the rank asks for: it cannot be taken yet; with the fifth it can
                 UITextButton getButton = window.transform.Find("GetButton").GetComponent<UITextButton>();
                 Assert.False(getButton.is_enabled);
-                cores = 5;
+                alice.WvWCores = 5;
                 Player.Click(bars[0].gameObject);
                 Assert.True(FieldWorld.Run(() => getButton.is_enabled, 5f));
 
@@ -51,10 +50,12 @@ namespace Game.Tests.Jobs.PvpWvw
                 string registered = string.Format(StringTable.GetStringTable(StringTable.TableData.WVW_RANK_UPDATE_SUB_TITLE), "冒険者");
                 Assert.Equal(registered, done.transform.Find("Message").GetComponent<UILabel>().text);
                 Assert.NotEqual("冒険者", registered);
+                Assert.Equal(2, alice.WvWRank);
             }
             finally
             {
-                FieldWorld.Server.ClearAnswers();
+                alice.WvWRank = 1;
+                alice.WvWDefeatedPlayers = alice.WvWCores = alice.WvWSecondsPlayed = 0;
                 foreach (var ok in Object.FindObjectsOfType<OKWindowWithMultiMessage>()) Object.Destroy(ok.gameObject);
                 if (window != null) window.OnBackKey();
                 FieldWorld.Leave();
