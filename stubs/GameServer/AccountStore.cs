@@ -17,6 +17,7 @@ namespace GameServer
         public bool FacebookRewardGained;  // nothing on this server grants these rewards
         public bool GoogleReviewRewardGained;
         public bool IosReviewRewardGained;
+        public readonly List<int> Emotions = new List<int>();   // the item emotions the account holds (EMOTION_LIST)
         public int PushNotificationMode = 1;   // whose push notices the account takes (PUSH_NOTIFICATION_MODE; 1 until it chose)
     }
 

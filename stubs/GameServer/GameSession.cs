@@ -754,10 +754,16 @@ namespace GameServer
             });
         }
 
-        // AccountEmotionListResponsePacket: the face emotions the account may use; nothing on this server unlocks one
+        // AccountEmotionListResponsePacket: the item emotions (Emotion.json emotion_no) the account holds
         void EmotionList()
         {
-            Send(PacketType.PACKET_TYPE_EMOTION_LIST, so => so.WriteInt(0));
+            int[] emotions;
+            lock (m_Account.Emotions) emotions = m_Account.Emotions.ToArray();
+            Send(PacketType.PACKET_TYPE_EMOTION_LIST, so =>
+            {
+                so.WriteInt(emotions.Length);
+                foreach (int emotion in emotions) so.WriteInt(emotion);
+            });
         }
 
         // MobfieldOutRequest: the character leaves its field (logout, or before a world change); MobfieldOutResponse with

@@ -9,26 +9,19 @@ namespace Game.Tests.Jobs.Social
     public class EmotionJobTests
     {
         // the emotion menu lists the emotions open to the player: the free one, the one a cleared quest releases and the
-        // item emotion the account holds (the account's emotion and the cleared quest are what a new character lacks);
-        // its close gives the field back
+        // item emotion the account holds (the account's emotion and the cleared quest, which a new character lacks, are set
+        // on the server stand-in); its close gives the field back
         [Fact]
         public void EmotionMenuListsTheEmotionsTheAccountAndItsClearedQuestsRelease()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_EMOTION_LIST, PacketType.PACKET_TYPE_EMOTION_LIST, (rq, so) =>
-            {
-                so.WriteInt(1);
-                so.WriteInt(3);                     // Dance (an item emotion) is the account's
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, PacketType.PACKET_TYPE_QUEST_CLEAR_LIST, (rq, so) =>
-            {
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteShort(1);
-                so.WriteInt(900);                   // the quest that releases Bow
-            });
+            GameServer.Character alice = Items.ItemServer.Alice;
+            GameServer.Account account = FieldWorld.Server.Accounts.FindSignedIn(AccountInfo.inst.unique_id, AccountInfo.inst.token);
+            lock (account.Emotions) account.Emotions.Add(3);      // Dance (an item emotion)
+            alice.ClearedQuests.Add(900);                         // the quest that releases Bow
             try
             {
-                // the login's check of the account's emotions, again now that the server answers it
+                // the login's check of the account's emotions, again now that the account holds one
                 CommonUtilBase.StartCoroutine(EmotionMenuExec.EmotionReleaseCheckTask());
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.EMOTION);
                 UILabel name = window.transform.Find("EmotionNameLabel").GetComponent<UILabel>();
@@ -38,7 +31,12 @@ namespace Game.Tests.Jobs.Social
                 Player.Click(window.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
             }
-            finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
+            finally
+            {
+                lock (account.Emotions) account.Emotions.Clear();
+                alice.ClearedQuests.Remove(900);
+                FieldWorld.Leave();
+            }
         }
     }
 }
