@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the requests and commands of the PvP / WvW, quest & event jobs (GameSession's hooks).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GameServer
 {
@@ -153,11 +154,7 @@ namespace GameServer
                     // nobody in it (no mission is played here)
                     Send(type, so => { so.WriteByte(1); so.WriteShort(0); });
                     break;
-                case PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO:
-                    // EverydayLoginGetInfo: the logins in a row and in all, and the bonuses gained of each; this server
-                    // counts the day of the login only: one of each
-                    Send(type, so => { so.WriteInt(1); so.WriteInt(1); so.WriteInt(1); so.WriteInt(1); });
-                    break;
+                case PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO: EverydayLoginInfo(); break;
                 case PacketType.PACKET_TYPE_ACHIEVE_STATUS_LIST:
                     // AchieveStatusListResponsePacket: the progress towards the achievements; this server counts none
                     Send(type, so => so.WriteShort(0));
@@ -193,13 +190,76 @@ namespace GameServer
             }
         }
 
-        // EverydayLoginNotifyResponsePacket, unasked at the character's first login of the day (MOBFIELDIN of a login): the
-        // login bonuses gained in a row; this server counts the day of the login only (as EVERYDAYLOGIN_INFO)
+        // EverydayLoginNotifyResponsePacket, unasked at the character's first login of the day (MOBFIELDIN of a login), which
+        // counts the login (in a row, in all): the daily bonus of the day in the row of daily bonuses (LOGIN_BONUS_GET gives it)
         void EverydayLoginNotify(Character c)
         {
-            if (c.LastLoginDay == DateTime.Today) return;
-            c.LastLoginDay = DateTime.Today;
-            Send(PacketType.PACKET_TYPE_EVERYDAYLOGIN_NOTIFY, so => so.WriteInt(1));
+            DateTime today = DateTime.Today;
+            if (c.LastLoginDay == today) return;
+            c.LoginDaysInRow = c.LastLoginDay == today.AddDays(-1) ? c.LoginDaysInRow + 1 : 1;
+            c.LoginDays++;
+            c.LastLoginDay = today;
+            int due = DailyBonusOfToday(c);
+            Send(PacketType.PACKET_TYPE_EVERYDAYLOGIN_NOTIFY, so => so.WriteInt(due));
+        }
+
+        // the place of today's daily bonus in the character's row of daily bonuses (a day missed starts a new row)
+        static int DailyBonusOfToday(Character c)
+        {
+            DateTime today = DateTime.Today;
+            return c.LastBonusDay == today ? c.DailyBonusesInRow : c.LastBonusDay == today.AddDays(-1) ? c.DailyBonusesInRow + 1 : 1;
+        }
+
+        // EverydayLoginGetInfo: the daily bonuses gained in a row and the logins in a row, the total bonuses gained and the logins
+        // in all
+        void EverydayLoginInfo()
+        {
+            Character c = Character;
+            Send(PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO, so =>
+            {
+                so.WriteInt(c.DailyBonusesInRow);
+                so.WriteInt(c.LoginDaysInRow);
+                so.WriteInt(c.TotalBonuses);
+                so.WriteInt(c.LoginDays);
+            });
+        }
+
+        // LoginBonusGetResponsePacket, daily then total bonus (given?, sent to the mail box?, gained in a row / in all, logins in a
+        // row / in all): once a day the character gains the daily bonus, the item of Consts EverydayLoginBonusItem<day of the
+        // row of seven>, and a total bonus, whose day of LoginBonuss.json (counted again after its last day) gives its item
+        // (of the second cycle after the first) where it has a row; both go into the bag. The rows' shop coins are the paid
+        // shop's, which this server does not hold.
+        void LoginBonusGet()
+        {
+            Character c = Character;
+            bool daily = c != null && c.LastBonusDay != DateTime.Today, total = false;
+            if (daily)
+            {
+                c.DailyBonusesInRow = DailyBonusOfToday(c);
+                c.LastBonusDay = DateTime.Today;
+                int day = (c.DailyBonusesInRow - 1) % 7 + 1;
+                var item = m_Server.Table("Consts").Find(r => (string)r["const_name"] == "EverydayLoginBonusItem" + day);
+                if (item != null) c.Give(int.Parse((string)item["value0"]), 1);
+                c.TotalBonuses++;
+                var rows = m_Server.Table("LoginBonuss");
+                int finalDay = rows.Count > 0 ? rows.Max(r => (int)r["day"]) : 360;
+                var row = rows.Find(r => (int)r["day"] == (c.TotalBonuses - 1) % finalDay + 1);
+                string cycle = c.TotalBonuses > finalDay ? "_2nd" : string.Empty;
+                total = row != null;
+                if (total && (int)row["item_no" + cycle] != 0) c.Give((int)row["item_no" + cycle], (int)row["item_num" + cycle]);
+                m_Server.Log("[game] " + m_Name + " login bonus of " + c.Name + ": daily " + c.DailyBonusesInRow + " in a row, total " + c.TotalBonuses + (total ? " (a total bonus)" : string.Empty));
+            }
+            Send(PacketType.PACKET_TYPE_LOGIN_BONUS_GET, so =>
+            {
+                so.WriteBool(daily);
+                so.WriteBool(false);
+                so.WriteInt(c != null ? c.DailyBonusesInRow : 0);
+                so.WriteInt(c != null ? c.LoginDaysInRow : 0);
+                so.WriteBool(total);
+                so.WriteBool(false);
+                so.WriteInt(c != null ? c.TotalBonuses : 0);
+                so.WriteInt(c != null ? c.LoginDays : 0);
+            });
         }
 
         // DebugCommandRequestPacket (command, arguments): the developer's commands the client sends (CommonApi.CheatChangeMoney,
@@ -550,5 +610,10 @@ namespace GameServer
 
         // the day of the character's last login (EVERYDAYLOGIN_NOTIFY at the first of a day)
         public DateTime LastLoginDay;
+
+        // the logins counted once a day, in a row and in all; the daily bonuses gained in a row, the total bonuses gained and the
+        // day of the last (LOGIN_BONUS_GET)
+        public int LoginDaysInRow, LoginDays, DailyBonusesInRow, TotalBonuses;
+        public DateTime LastBonusDay;
     }
 }

@@ -1093,21 +1093,6 @@ namespace GameServer
             });
         }
 
-        // LoginBonusGetResponsePacket: this server holds no login bonus, so neither the daily nor the total one is given
-        void LoginBonusGet()
-        {
-            Send(PacketType.PACKET_TYPE_LOGIN_BONUS_GET, so =>
-            {
-                for (int i = 0; i < 2; i++)
-                {
-                    so.WriteBool(false);               // bonus given
-                    so.WriteBool(false);               // bonus sent by mail
-                    so.WriteInt(0);                    // gains in a row
-                    so.WriteInt(0);                    // logins in a row
-                }
-            });
-        }
-
         // PetListingResponse: the character's pets, the first pet given (PET_DRAW_SPQCIAL_EVENT) at level 1; a new character
         // owns none
         void PetListing()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Jobs.QuestsEvents
 {
-    // the days of login are the tests' answers: a new account has logged in on one day only
+    // the days of login a test needs past the one a new account has are set on the server stand-in's character, and put back
     [Collection("Field")]
     public class LoginBonusJobTests
     {
@@ -13,15 +13,10 @@ namespace Game.Tests.Jobs.QuestsEvents
         public void LoginBonusOpensFromTheMenuOnThePageOfTheTotalLoginDayTheServerSent()
         {
             FieldWorld.Enter();
-            int asked = 0;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO, PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO, (rq, so) =>
-            {
-                asked++;
-                so.WriteInt(3);     // chain_total_gain_count
-                so.WriteInt(3);     // chain_total_login_count
-                so.WriteInt(33);    // total_login_gain_count
-                so.WriteInt(40);    // total_login_count
-            });
+            GameServer.Character alice = Items.ItemServer.Alice;
+            int gained = alice.TotalBonuses, logins = alice.LoginDays;
+            alice.TotalBonuses = 33;
+            alice.LoginDays = 40;
             try
             {
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.BORNUS);
@@ -29,14 +24,13 @@ namespace Game.Tests.Jobs.QuestsEvents
                 LoginBonusTotalChip[] chips = null;
                 Assert.True(FieldWorld.Run(() => (chips = window.GetComponentsInChildren<LoginBonusTotalChip>(true)).Length == 30 && chips[0].Day != 0, 10f));
                 // 33 bonuses gained: the total list shows its 2nd page of 30 days, 31..60
-                Assert.Equal(2, asked);
                 Assert.Equal(31, chips[0].Day);
                 Assert.Equal(60, chips.Last().Day);
                 // it opens on the continued-login page
                 Assert.True(FieldWorld.Run(() => window.transform.Find("m_LoginContinueRootObj").gameObject.activeSelf, 2f));
                 Assert.False(window.transform.Find("m_LoginTotalRootObj").gameObject.activeSelf);
             }
-            finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
+            finally { alice.TotalBonuses = gained; alice.LoginDays = logins; FieldWorld.Leave(); }
         }
 
         // the continued-login page lists the seven days of Consts EverydayLoginBonusItem1..7 under their day names
@@ -92,12 +86,10 @@ namespace Game.Tests.Jobs.QuestsEvents
         public void AfterTheFinalDayTheTotalLoginListStartsOverWithTheSecondCycleRewards()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO, PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO, (rq, so) =>
-            {
-                so.WriteInt(3); so.WriteInt(3);
-                so.WriteInt(45);    // 45 bonuses gained: the 5th day of the second cycle
-                so.WriteInt(50);
-            });
+            GameServer.Character alice = Items.ItemServer.Alice;
+            int gained = alice.TotalBonuses, logins = alice.LoginDays;
+            alice.TotalBonuses = 45;    // the 5th day of the second cycle
+            alice.LoginDays = 50;
             try
             {
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.BORNUS);
@@ -106,25 +98,22 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.Equal(41, chips[0].Day);
                 Assert.Equal("800", chips[2].transform.Find("m_CountLabel").GetComponent<UILabel>().text);
             }
-            finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
+            finally { alice.TotalBonuses = gained; alice.LoginDays = logins; FieldWorld.Leave(); }
         }
 
         // what the login does once in the field (NetManager): a daily bonus to receive puts the login bonus icon on the
-        // menu and tells of the new delivery
+        // menu and tells of the new delivery; the server gives it into the bag, once a day. Alice gained her last on the day
+        // before, the third in a row (set on the server stand-in): today's is the fourth day's potion
         [Fact]
         public void DailyBonusAtLoginPutsTheBonusIconOnTheMenuAndTellsOfTheDelivery()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_COMEBACK_CHECK, PacketType.PACKET_TYPE_COMEBACK_CHECK, (rq, so) =>
-            {
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_FAIL);    // no come-back bonus
-                so.WriteStdString("", true);
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_LOGIN_BONUS_GET, PacketType.PACKET_TYPE_LOGIN_BONUS_GET, (rq, so) =>
-            {
-                so.WriteBool(true); so.WriteBool(false); so.WriteInt(4); so.WriteInt(4);   // daily: the 4th day's bonus
-                so.WriteBool(false); so.WriteBool(false); so.WriteInt(0); so.WriteInt(0);  // total: nothing today
-            });
+            GameServer.Character alice = Items.ItemServer.Alice;
+            Items.ItemServer.Hold();
+            System.DateTime lastBonus = alice.LastBonusDay;
+            int inRow = alice.DailyBonusesInRow, gained = alice.TotalBonuses;
+            alice.LastBonusDay = System.DateTime.Today.AddDays(-1);
+            alice.DailyBonusesInRow = 3;
             MenuIconExec.DeleteIcon(MenuIconDatas.IconKind.LoginBonus);
             try
             {
@@ -134,10 +123,22 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.Equal(4, GameSystem.inst.loginBonusReceive.loginBonusResponse.dailyLoginBonusInfo.chainGainCount);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<UnityEngine.UI.Text>()
                     .Any(t => t.text == "新しい配達物が届きました。" && t.GetComponentInParent<UGUI.InformTextWindow>() != null), 5f));
+                // the potion (Consts EverydayLoginBonusItem4) is in the bag; a second ask the same day gives nothing
+                Assert.Equal(new[] { (1001, 1) }, alice.Bag.Select(b => (b.No, b.Count)));
+                Assert.Equal(System.DateTime.Today, alice.LastBonusDay);
+                Assert.Equal(gained + 1, alice.TotalBonuses);
+                GameSystem.inst.loginBonusReceive.ClearLoginBonusInfo();
+                GameSystem.inst.loginBonusReceive.StartLoginBonusRequest(false);
+                FieldWorld.Run(() => false, 1f);
+                Assert.Null(GameSystem.inst.loginBonusReceive.loginBonusResponse);
+                Assert.Single(alice.Bag);
             }
             finally
             {
-                FieldWorld.Server.ClearAnswers();
+                Items.ItemServer.Hold();
+                alice.LastBonusDay = lastBonus;
+                alice.DailyBonusesInRow = inRow;
+                alice.TotalBonuses = gained;
                 MenuIconExec.DeleteIcon(MenuIconDatas.IconKind.LoginBonus);
                 GameSystem.inst.loginBonusReceive.ClearLoginBonusInfo();
                 FieldWorld.Leave();
