@@ -15,22 +15,20 @@ namespace Game.Tests.Jobs.Social
         public void BlackListRowTappedAsksAndTakesThePlayerOffTheList()
         {
             FieldWorld.Enter();
-            // the players on Alice's black list, which a new character has not put there
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_BLACKLIST_LOAD, PacketType.PACKET_TYPE_BLACKLIST_LOAD, (rq, so) =>
-            {
-                so.WriteShort(2);
-                so.WriteInt(501); so.WriteStdString("Mallory", false);
-                so.WriteInt(502); so.WriteStdString("Trudy", false);
-                so.WriteShort(12); so.WriteByte(1);
-                so.WriteShort(34); so.WriteByte(1);
-            });
-            lock (ItemServer.Alice.BlackList) { ItemServer.Alice.BlackList.Clear(); ItemServer.Alice.BlackList.AddRange(new[] { 501, 502 }); }
+            // the players on Alice's black list, which a new character has not put there: characters of another account the
+            // server keeps
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_blacklist"));
+            int mallory, trudy;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Mallory", Level = 12, Job = 1 }, 4, out mallory);
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Trudy", Level = 34, Job = 1 }, 4, out trudy);
+            lock (ItemServer.Alice.BlackList) { ItemServer.Alice.BlackList.Clear(); ItemServer.Alice.BlackList.AddRange(new[] { mallory, trudy }); }
             try
             {
                 FieldWorld.Open(MainMenuExec.UIManagerKind.BLACK_LIST);
                 System.Func<BlackListBar[]> shown = () => Object.FindObjectsOfType<BlackListBar>().Where(b => b.gameObject.activeInHierarchy && b.PlayerNo != 0).OrderBy(b => b.PlayerNo).ToArray();
                 Assert.True(FieldWorld.Run(() => shown().Length == 2, 10f));
                 Assert.Equal(new[] { "Mallory", "Trudy" }, shown().Select(b => b.PlayerName));
+                Assert.Equal(12, shown()[0].Level);
                 Assert.Equal(34, shown()[1].Level);
                 UILabel count = Object.FindObjectOfType<BlackListMainWindow>().transform.Find("BarNumLabel").GetComponent<UILabel>();
                 Assert.Equal("2/" + BlackListManager.inst.BlackListMax, count.text);
@@ -42,8 +40,15 @@ namespace Game.Tests.Jobs.Social
                 Assert.Equal(string.Format(StringTable.GetStringTable(2479u), "Mallory"), asked);
                 Player.RunFrames(2);
                 Player.Click(question.transform.Find("YesButton").gameObject);
-                Assert.True(FieldWorld.Run(() => !ItemServer.Alice.BlackList.Contains(501), 10f));
-                Assert.Equal(new[] { 502 }, ItemServer.Alice.BlackList);
+                Assert.True(FieldWorld.Run(() => !ItemServer.Alice.BlackList.Contains(mallory), 10f));
+                Assert.Equal(new[] { trudy }, ItemServer.Alice.BlackList);
+                // the code's OK window, then the list read again: Trudy alone, 1 of the 50
+                OKWindow done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OKWindow>()) != null, 5f));
+                Player.RunFrames(2);
+                Player.Click(done.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => shown().Length == 1 && count.text == "1/" + BlackListManager.inst.BlackListMax, 10f));
+                Assert.Equal("Trudy", shown()[0].PlayerName);
                 // its close button gives the field back
                 Player.Click(Object.FindObjectOfType<BlackListMainWindow>().transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<BlackListMainWindow>() == null && UIManager.MainUIVisible, 5f));
@@ -52,7 +57,7 @@ namespace Game.Tests.Jobs.Social
             {
                 foreach (BlackListManager manager in Object.FindObjectsOfType<BlackListManager>()) Object.Destroy(manager.gameObject);
                 lock (ItemServer.Alice.BlackList) ItemServer.Alice.BlackList.Clear();
-                FieldWorld.Server.ClearAnswers();
+                lock (other.Characters) other.Characters.Clear();
                 FieldWorld.Leave();
             }
         }
