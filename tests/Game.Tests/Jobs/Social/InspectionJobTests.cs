@@ -10,8 +10,8 @@ namespace Game.Tests.Jobs.Social
     [Collection("Field")]
     public class InspectionJobTests
     {
-        // the inspection board NPC (174) shows the board's ranks and the player's own: the server has no result of the
-        // new character (rank 0)
+        // the inspection board NPC (174) shows the board's ranks and the player's own, with the player's level: the server
+        // has no result of the new character (rank 0)
         [Fact]
         public void InspectionBoardNpcShowsTheTopRanksAndThePlayersOwnRank()
         {
@@ -34,6 +34,7 @@ namespace Game.Tests.Jobs.Social
                 var me = (InspectionRankingBar.InspectionBarMetaData)mine.MetaData;
                 Assert.Equal(0, me.ranking);
                 Assert.Equal("Alice", me.name);
+                Assert.Equal("Lv1", mine.transform.Find("m_level_label").GetComponent<UILabel>().text);
                 Assert.True(FieldWorld.Run(() => window.GetComponentsInChildren<InspectionRankingBar>(true).Any(b => b != mine && b.MetaData != null), 5f));
                 var board = window.GetComponentsInChildren<InspectionRankingBar>(true).Where(b => b != mine && b.MetaData != null)
                     .Select(b => ((InspectionRankingBar.InspectionBarMetaData)b.MetaData).name);

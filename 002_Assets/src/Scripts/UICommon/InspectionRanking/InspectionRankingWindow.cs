@@ -206,7 +206,7 @@ namespace InspectionRanking
 		public void GetMyRankingDatas(int ranking, string name, int inspection)
 		{
 			string characterName = PlayerController.inst.fieldPlayer.playerName;
-			InspectionRankingBar.InspectionBarMetaData meta_data = new InspectionRankingBar.InspectionBarMetaData(ranking, characterName, inspection);
+			InspectionRankingBar.InspectionBarMetaData meta_data = new InspectionRankingBar.InspectionBarMetaData(ranking, PlayerController.inst.fieldPlayer.playerNo, characterName, PlayerController.inst.playerStatus.level, inspection);
 			m_my_ranking_bar.MetaData = meta_data;
 		}
 
