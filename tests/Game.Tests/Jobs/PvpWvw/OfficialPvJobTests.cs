@@ -44,5 +44,31 @@ namespace Game.Tests.Jobs.PvpWvw
                 FieldWorld.Leave();
             }
         }
+
+        // 観戦 outside the tournament's battles tells when they can be watched: the qualifying days with the times of its rule
+        // (OfficialPvRules.json); its OK gives the menu back
+        [Fact]
+        public void WatchingOutsideTheBattlesTellsTheQualifyingDaysAndHours()
+        {
+            FieldWorld.Enter();
+            OfficialPvMenu menu = null;
+            try
+            {
+                NpcTalk.To(119);
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<OfficialPvMenu>()) != null, 10f));
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(menu.transform.Find("WatchingButton").gameObject);
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
+                Assert.Equal("予選期間（12/1 20:00～12/10 22:00）中に観戦できます。", told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => told == null && menu.gameObject.activeSelf, 5f));
+            }
+            finally
+            {
+                if (menu != null) menu.OnBackKey();
+                FieldWorld.Leave();
+            }
+        }
     }
 }
