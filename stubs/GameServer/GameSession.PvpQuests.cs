@@ -549,7 +549,16 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_PVP_CANCEL_ROOM, so => so.WriteInt((int)(mine ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
         }
 
-        // FortInfoListResponse: the forts of SiegeForts.json, none owned (no siege is fought here); while a session of
+        // the guild of the alliance holding a fort (null: none holds it)
+        Guild FortHolder(int fort)
+        {
+            int alliance;
+            lock (m_Server.FortHolders) if (!m_Server.FortHolders.TryGetValue(fort, out alliance)) return null;
+            return GuildBook.Of(m_Server).Find(alliance);
+        }
+
+        // FortInfoListResponse: the forts of SiegeForts.json and the alliance holding each (Server.FortHolders; an alliance is
+        // its making guild here); while a session of
         // SiegeTimeTable.json is held by the server's clock (Japan time, as the game reads it), each has its battle on, with
         // the time since the start and the milliseconds left
         void SiegeInfoList()
@@ -572,8 +581,10 @@ namespace GameServer
                 so.WriteShort((short)forts.Count);
                 foreach (var fort in forts)
                 {
+                    Guild holder = FortHolder((int)fort[0]);
                     so.WriteInt((int)fort[0]); so.WriteShort(1); so.WriteBool(rest > TimeSpan.Zero);
-                    so.WriteLongLong((long)past.TotalSeconds); so.WriteInt(0); so.WriteInt(0); so.WriteStdString("");
+                    so.WriteLongLong((long)past.TotalSeconds); so.WriteInt(holder != null ? holder.No : 0); so.WriteInt(holder != null ? holder.No : 0);
+                    so.WriteStdString(holder != null ? holder.Name : "");
                 }
                 foreach (var fort in forts) so.WriteLongLong(0);
                 foreach (var fort in forts) so.WriteInt((int)rest.TotalMilliseconds);
@@ -585,6 +596,9 @@ namespace GameServer
     {
         // how far the server's clock (GetSrvTime) is ahead of the real one
         public TimeSpan ClockAhead;
+
+        // the forts an alliance holds: fort (SiegeForts.json) -> the alliance (its making guild's number), won in a siege
+        public readonly Dictionary<int, int> FortHolders = new Dictionary<int, int>();
     }
 
     public partial class Character

@@ -11,12 +11,16 @@ namespace Game.Tests.Jobs.PvpWvw
     {
         // the siege reception NPC offers a guild leader without an alliance to make one; with it, the siege menu lists the
         // alliance's guilds (the player's guild: the test puts Alice in one, as no other player can accept her here); during a
-        // session it leads through the reception field and its preparation NPC into a fort's field
+        // session it leads through the reception field and its preparation NPC, whose list names the fort's holder, into a fort's
+        // field. The fort is held by the alliance of the guild "Ravens", which won it in an earlier siege (other players': set on
+        // the server stand-in)
         [Fact]
         public void SiegeNpcMakesTheLeadersAllianceAndLeadsItIntoAFortDuringASession()
         {
             FieldWorld.Enter();
             GuildWorld.Belong(lead: true);
+            GameServer.Guild ravens = GameServer.GuildBook.Of(FieldWorld.Server).Found("Ravens", 901, "Dan");
+            lock (FieldWorld.Server.FortHolders) FieldWorld.Server.FortHolders[1] = ravens.No;
             SiegeMenuWindow menu = null;
             try
             {
@@ -70,6 +74,7 @@ namespace Game.Tests.Jobs.PvpWvw
                 SiegeFortsElement east = GlobalResources.instance.siegeFortsData.Find(1);
                 Assert.NotEmpty(east.fort_name);
                 Assert.Equal(east.fort_name, fort.transform.Find("FortNameLabel").GetComponent<UILabel>().text);
+                Assert.Equal("Ravens", fort.transform.Find("OwnerGuildNameLabel").GetComponent<UILabel>().text);
                 Player.Click(fort.gameObject);
                 YesNoWindowWithFrame sure = null;
                 Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoWindowWithFrame>()) != null, 10f));
@@ -85,8 +90,9 @@ namespace Game.Tests.Jobs.PvpWvw
             {
                 if (menu != null) menu.OnBackKey();
                 FieldWorld.Server.ClockAhead = System.TimeSpan.Zero;
+                lock (FieldWorld.Server.FortHolders) FieldWorld.Server.FortHolders.Clear();
                 FieldWorld.ReturnHome();
-                GuildWorld.Forget(GameServer.GuildBook.Of(FieldWorld.Server).FindByName("Lions"));
+                GuildWorld.Forget(GameServer.GuildBook.Of(FieldWorld.Server).FindByName("Lions"), ravens);
                 FieldWorld.Leave();
             }
         }
