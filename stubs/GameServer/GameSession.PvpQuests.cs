@@ -129,6 +129,7 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_WVW_OBJECT_MENU_INFO_GET: WvWObjectMenuInfo(); break;
                 case PacketType.PACKET_TYPE_WVW_CHARGE: WvWCharge(request); break;
+                case PacketType.PACKET_TYPE_WVW_GET_INTO_WEAPON: WvWGetIntoWeapon(request); break;
                 case PacketType.PACKET_TYPE_WVW_CREATE_WEAPON:
                     // WvWWeaponCreateRequestPacket (build menu): WvWWeaponCreateResponsePacket; a weapon is a monster the server
                     // calls up at the console, and this server calls up none: no weapon can be built here
@@ -190,12 +191,13 @@ namespace GameServer
             }
         }
 
-        // EverydayLoginNotifyResponsePacket, unasked at the character's first login of the day (MOBFIELDIN of a login), which
-        // counts the login (in a row, in all): the daily bonus of the day in the row of daily bonuses (LOGIN_BONUS_GET gives it)
+        // EverydayLoginNotifyResponsePacket, unasked at the character's first login of the day on its home world (MOBFIELDIN of
+        // a login), which counts the login (in a row, in all): the daily bonus of the day in the row of daily bonuses
+        // (LOGIN_BONUS_GET gives it)
         void EverydayLoginNotify(Character c)
         {
             DateTime today = DateTime.Today;
-            if (c.LastLoginDay == today) return;
+            if (InWvWWorld || c.LastLoginDay == today) return;
             c.LoginDaysInRow = c.LastLoginDay == today.AddDays(-1) ? c.LoginDaysInRow + 1 : 1;
             c.LoginDays++;
             c.LastLoginDay = today;
@@ -227,12 +229,12 @@ namespace GameServer
         // LoginBonusGetResponsePacket, daily then total bonus (given?, sent to the mail box?, gained in a row / in all, logins in a
         // row / in all): once a day the character gains the daily bonus, the item of Consts EverydayLoginBonusItem<day of the
         // row of seven>, and a total bonus, whose day of LoginBonuss.json (counted again after its last day) gives its item
-        // (of the second cycle after the first) where it has a row; both go into the bag. The rows' shop coins are the paid
-        // shop's, which this server does not hold.
+        // (of the second cycle after the first) where it has a row; both go into the bag (on the home world: the copy on the WvW
+        // world gains none). The rows' shop coins are the paid shop's, which this server does not hold.
         void LoginBonusGet()
         {
             Character c = Character;
-            bool daily = c != null && c.LastBonusDay != DateTime.Today, total = false;
+            bool daily = c != null && !InWvWWorld && c.LastBonusDay != DateTime.Today, total = false;
             if (daily)
             {
                 c.DailyBonusesInRow = DailyBonusOfToday(c);

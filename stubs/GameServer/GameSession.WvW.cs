@@ -16,7 +16,8 @@ namespace GameServer
 
         // the WvW world's field objects a player uses (WvWObjects.json rows of varName ObjectControl on the character's field)
         // are shown as the WvW console NPC (NPC 100 + NPCType.WvWConsoleObject), those of WeaponCreate as the build-weapon
-        // console NPC (100 + NPCType.WvWBuildWeaponConsole), with the command ShowWvWObj (object, NPC);
+        // console NPC (100 + NPCType.WvWBuildWeaponConsole), those of WeaponControl as the installed weapon's seat (100 +
+        // NPCType.InstallationWeapon), with the command ShowWvWObj (object, NPC);
         // told with the area information, which the client asks for once it stands in the field
         void ShowWvWObjects()
         {
@@ -30,6 +31,10 @@ namespace GameServer
                 if ((string)row["varName"] == "WeaponCreate" && (int)row["field_no"] == Character.FieldNo)
                 {
                     SendCommand("ShowWvWObj", (int)row["id"] + " " + (100 + (int)NPCType.WvWBuildWeaponConsole));
+                }
+                if ((string)row["varName"] == "WeaponControl" && (int)row["field_no"] == Character.FieldNo)
+                {
+                    SendCommand("ShowWvWObj", (int)row["id"] + " " + (100 + (int)NPCType.InstallationWeapon));
                 }
             }
         }
@@ -73,6 +78,15 @@ namespace GameServer
                 so.WriteInt((int)(crystals > 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE));
                 so.WriteInt(crystals);
             });
+        }
+
+        // WvWWeaponGetIntoRequestPacket (the weapon's object: the seat's addAttr1): WvWWeaponGetIntoResponsePacket; a weapon is a
+        // monster standing at its object, and this server places no monster: NotExistCharacter, nothing to board
+        void WvWGetIntoWeapon(BinaryInputStream request)
+        {
+            int weapon = request.ReadInt();
+            m_Server.Log("[game] " + m_Name + " boarding the weapon of WvW object " + weapon + ": no weapon stands there");
+            Send(PacketType.PACKET_TYPE_WVW_GET_INTO_WEAPON, so => so.WriteInt((int)ServerApiResult.NotExistCharacter));
         }
 
         // WvWGetRankInfoResponsePacket: the character's WvW rank and what it has done in the WvW battles towards the next

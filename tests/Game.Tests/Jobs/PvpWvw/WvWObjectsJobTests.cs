@@ -70,6 +70,33 @@ namespace Game.Tests.Jobs.PvpWvw
             }
         }
 
+        // the installed weapon's seat (WvWObjects row 3, shown by the server as NPC 167) asks whether to board its weapon (row
+        // 4); yes asks the server, which has no weapon standing there (it places no monster): the code's refusal tells so
+        [Fact]
+        public void InstalledWeaponSeatAsksToBoardAndTellsThatNoWeaponStandsThere()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                WvWWorld.Enter();
+                FieldNpc.Talk(167);
+                FieldNpc.ReadToTheEnd();
+                YesNoExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 10f), "the seat asked nothing");
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.Common206), Label(told, "MessageLabel"));
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => told == null && UIManager.MainUIVisible, 5f));
+            }
+            finally
+            {
+                WvWWorld.Leave();
+                FieldWorld.Leave();
+            }
+        }
+
         static string Label(Component window, string path)
         {
             return window.transform.Find(path).GetComponent<UILabel>().text;
