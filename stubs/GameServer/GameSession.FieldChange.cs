@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -123,6 +124,29 @@ namespace GameServer
             }
             float[] position = Entrance(to, entrance, out angle);
             ChangeField(to, position, angle, 0);
+        }
+
+        // a login from the title (CHRCHANGE, then MOBFIELDIN of a login, on the home world) of a character standing in a field:
+        // the title offers the channels of the lobby (ChannelSelectWindow.TitleGetChannelInfo) unless the character stands in a
+        // guerrilla field below 30000, and logs in without a choice in a fort's field, 40000 or none; the character enters
+        // where the choice said: the lobby's entrance for the others
+        void LandFromTitle(Character c)
+        {
+            var field = FieldRow(c.FieldNo);
+            bool fort = m_Server.Table("SiegeForts").Exists(f => f.Where(v => v.Key.StartsWith("fort_field_no")).Any(v => (int)v.Value == c.FieldNo));
+            if (InWvWWorld || c.FieldNo == 0 || c.FieldNo == 40000 || c.FieldNo == QueDunReception || fort
+                || (field != null && c.FieldNo < 30000 && (int)field["field_rule"] == (int)FieldVsRule.GUERRILLA))
+            {
+                return;
+            }
+            float angle;
+            float[] position = Entrance(QueDunReception, 0, out angle);
+            m_Server.Log("[game] " + m_Name + " " + c.Name + " logs in from the title: field " + c.FieldNo + " -> the lobby " + QueDunReception);
+            c.FieldNo = QueDunReception;
+            Array.Copy(position, c.Position, 3);
+            c.Rotation[0] = 0f;
+            c.Rotation[1] = angle;
+            c.Rotation[2] = 0f;
         }
 
         // the quest-dungeon reception, also the lobby (FieldSpecialInfo.SystemFieldQueDunReception / SystemFieldLoby)

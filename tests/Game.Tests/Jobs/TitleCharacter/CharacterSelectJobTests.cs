@@ -50,14 +50,19 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Player.Click(ok.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (bars = Bars()).Length > 0 && Name(bars[1]) == "", 10f));
 
-                // Alice logs in through the channel choice
+                // Alice logs in through the channel choice, which offers the lobby's channels (she stood in the town, not in a
+                // guerrilla field): she enters the lobby
                 Player.Click(Window().transform.Find("LoginButton").gameObject);
                 ChannelSelectWindow channels = null;
                 Assert.True(FieldWorld.Run(() => (channels = Object.FindObjectOfType<ChannelSelectWindow>()) != null
                     && Object.FindObjectsOfType<ChannelSelectBar>().Length == 3, 10f));
+                string lobby = GlobalResources.instance.fieldData.find(FieldSpecialInfo.SystemFieldLoby.fieldId).field_jname;
+                Assert.All(Object.FindObjectsOfType<ChannelSelectBar>(), b => Assert.StartsWith(lobby, b.Label));
                 Player.Click(channels.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && PlayerController.inst != null, 30f), "Alice did not log in");
                 Assert.Equal("Alice", PlayerController.inst.fieldPlayer.playerName);
+                Assert.Equal(FieldSpecialInfo.SystemFieldLoby.fieldId, NetManager.inst.channelFieldNo);
+                Assert.Equal(FieldSpecialInfo.SystemFieldLoby.fieldId, ItemServer.Alice.FieldNo);
 
                 // the restoration ticket used from the bag offers Carol (DELETE_CHARACTER_LIST); yes brings her back
                 // (DELETE_CHARACTER_RESURRECTION), the ticket used up
@@ -85,6 +90,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Account account = Account();
                 lock (account.Characters) account.Characters.RemoveAll(c => c.Name == "Carol");
                 ItemServer.Leave();
+                FieldWorld.ReturnHome();
             }
         }
 
