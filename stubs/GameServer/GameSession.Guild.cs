@@ -145,8 +145,91 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_MYROOM_CHANGE_LAYOUT: MyRoomChangeLayout(request); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_CHANGE: GuildRoomHouseLayoutChange(request); break;
                 case PacketType.PACKET_TYPE_MYROOM_FINISH_LAYOUT_CHANGE: Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK)); break;
+                case PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_SCORE: GuildBattleScore(); break;
+                case PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_RESULT: GuildBattleResult(); break;
                 default: handled = MyRoomWorkshop(type, request); break;
             }
+        }
+
+        // ---- the guild battle (an ASF guild battle: a limited event on a field) ----
+
+        // the session of AsfGuildBattleTimeTable.json running on a field by the server's clock (Japan time, as the siege's):
+        // the time left, or null when none runs
+        TimeSpan? GuildBattleLeft(int fieldNo)
+        {
+            DateTime now = (DateTimeOffset.UtcNow + m_Server.ClockAhead).UtcDateTime.AddHours(9);
+            foreach (var row in m_Server.Table("AsfGuildBattleTimeTable"))
+            {
+                DateTime day = DateTime.ParseExact((string)row["game_period"], "yyyyMMdd", null);
+                TimeSpan start = TimeSpan.Parse((string)row["game_start_time"]), end = TimeSpan.Parse((string)row["game_end_time"]);
+                if ((int)row["field_no"] == fieldNo && day == now.Date && start <= now.TimeOfDay && now.TimeOfDay < end)
+                {
+                    return end - now.TimeOfDay;
+                }
+            }
+            return null;
+        }
+
+        // MOBFIELDIN's etcAttrFlags: 0x4 (an ASF guild battle) while a session runs on the field
+        int FieldEventFlags(int fieldNo)
+        {
+            return GuildBattleLeft(fieldNo) != null ? 0x4 : 0;
+        }
+
+        // the teams of the guild battle, best first: each guild of the server leads its own (an alliance is its making guild
+        // here), scored by the cores its members destroyed (Guild.CoreKills)
+        Guild[] GuildBattleTeams()
+        {
+            return Guilds.All().OrderByDescending(g => g.CoreKills).ThenBy(g => g.No).ToArray();
+        }
+
+        // a team's rank: 1 + the teams with more cores
+        static int GuildBattleRank(Guild[] teams, Guild team)
+        {
+            return team != null ? 1 + teams.Count(t => t.CoreKills > team.CoreKills) : 0;
+        }
+
+        // AsfGuildBattleGetScoreResponsePacket: the seconds left of the field's session and before its start (0: running), the
+        // rank and the cores of the character's team (0 without a guild)
+        void GuildBattleScore()
+        {
+            TimeSpan left = (Character != null ? GuildBattleLeft(Character.FieldNo) : null) ?? TimeSpan.Zero;
+            Guild own = OwnGuild;
+            int rank = GuildBattleRank(GuildBattleTeams(), own);
+            Send(PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_SCORE, so =>
+            {
+                so.WriteInt((int)left.TotalSeconds);
+                so.WriteInt(0);
+                so.WriteInt(rank);
+                so.WriteInt(own != null ? own.CoreKills : 0);
+            });
+        }
+
+        // AsfGuildBattleGetResultResponsePacket: the teams ranked (rank, leading guild, cores, its guilds with their cores), then
+        // the character's team (leading guild, rank, cores, name; none without a guild)
+        void GuildBattleResult()
+        {
+            Guild[] teams = GuildBattleTeams();
+            Guild own = OwnGuild;
+            Send(PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_RESULT, so =>
+            {
+                so.WriteInt(teams.Length);
+                foreach (Guild team in teams)
+                {
+                    so.WriteInt(GuildBattleRank(teams, team));
+                    so.WriteInt(team.No);
+                    so.WriteStdString(team.Name);
+                    so.WriteInt(team.CoreKills);
+                    so.WriteInt(1);
+                    so.WriteInt(team.No);
+                    so.WriteStdString(team.Name);
+                    so.WriteInt(team.CoreKills);
+                }
+                so.WriteInt(own != null ? own.No : 0);
+                so.WriteInt(GuildBattleRank(teams, own));
+                so.WriteInt(own != null ? own.CoreKills : 0);
+                so.WriteStdString(own != null ? own.Name : "");
+            });
         }
 
         partial void CommandGuild(string command, string args, ref bool handled)

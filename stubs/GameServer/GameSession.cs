@@ -545,6 +545,7 @@ namespace GameServer
                 so.WriteInt(c.FieldNo);                // field geometry: the field's own
                 so.WriteShort(GameListener.FirstMobSeat);
                 so.WriteByte(seat >> 8);               // seat (high byte)
+                so.WriteByte(FieldEventFlags(c.FieldNo));   // the field's events (GameSession.Guild.cs)
             });
             if (isLogin) EverydayLoginNotify(c);
         }

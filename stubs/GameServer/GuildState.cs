@@ -82,6 +82,7 @@ namespace GameServer
         public string Message = string.Empty;
         public long Created;                   // unix time (s)
         public long Points;                    // contribution points (delivery)
+        public int CoreKills;                  // the cores its members destroyed in the guild battle (ASF_GUILD_BATTLE_GET_SCORE)
         public readonly List<GuildMember> Members = new List<GuildMember>();
         public readonly List<GuildBoardMessage> Board = new List<GuildBoardMessage>();
         public readonly List<GuildGuardian> Guardians = new List<GuildGuardian>();
@@ -165,6 +166,14 @@ namespace GameServer
             lock (m_Lock)
             {
                 return m_Guilds.Find(g => g.Member(characterNo) != null);
+            }
+        }
+
+        public Guild[] All()
+        {
+            lock (m_Lock)
+            {
+                return m_Guilds.ToArray();
             }
         }
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using Game.Tests.Jobs.GuildRoom;
 using Game.Tests.Support;
 using UnityEngine;
 using UnityEngine.UI;
@@ -6,7 +7,10 @@ using Xunit;
 
 namespace Game.Tests.Jobs.QuestsEvents
 {
-    // the guild battle's scores and results are the tests' answers: the teams' battles are other players'
+    // the ASF guild battle runs on field 1 during its session of AsfGuildBattleTimeTable.json (2026/12/20 20:00-22:00, Japan
+    // time): a test cannot wait for that day, so it puts the server's clock at 20:30 of it, and a login then (a channel
+    // change) enters the field with the event on. Alice's guild "Lions" and another one, "Wolves", scored the cores a new
+    // guild has not (set on the server stand-in)
     [Collection("Field")]
     public class LimitedEventsJobTests
     {
@@ -14,56 +18,25 @@ namespace Game.Tests.Jobs.QuestsEvents
         public void GuildBattleEventShowsTheKillsAndRankTheServerScored()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_SCORE, PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_SCORE, (rq, so) =>
-            {
-                so.WriteInt(600);   // rest time (s)
-                so.WriteInt(0);     // not waiting for the start
-                so.WriteInt(3);     // rank
-                so.WriteInt(12);    // core kills
-            });
-            // what the field change does when MOBFIELDIN says an ASF guild battle is on
-            AsfGuildBattle.EventController controller = AsfGuildBattle.EventController.Create();
+            GameServer.Guild lions = null, wolves = null;
             try
             {
-                AsfGuildBattle.TimerUI timer = null;
-                Assert.True(FieldWorld.Run(() => (timer = Object.FindObjectOfType<AsfGuildBattle.TimerUI>()) != null
-                    && timer.transform.Find("m_ranking_label").GetComponent<Text>().text != "", 10f));
-                Assert.Equal("12体撃破 3位", timer.transform.Find("m_ranking_label").GetComponent<Text>().text);
-                Assert.Same(controller, GameSystem.inst.asfGuildBattleEventController);
+                AsfGuildBattle.TimerUI timer = EnterDuringTheBattle(out lions, out wolves);
+                Assert.True(FieldWorld.Run(() => timer.transform.Find("m_ranking_label").GetComponent<Text>().text != "", 10f));
+                Assert.Equal("12体撃破 2位", timer.transform.Find("m_ranking_label").GetComponent<Text>().text);
+                Assert.NotNull(GameSystem.inst.asfGuildBattleEventController);
             }
-            finally
-            {
-                FieldWorld.Server.ClearAnswers();
-                var timer = Object.FindObjectOfType<AsfGuildBattle.TimerUI>();
-                if (timer != null) Object.Destroy(timer.gameObject);
-                Object.Destroy(controller.gameObject);
-                UIManager.pvpPanelActive = false;
-                FieldWorld.Leave();
-            }
+            finally { Leave(lions, wolves); }
         }
 
         [Fact]
         public void GuildBattleTimersButtonShowsTheResultWithOwnTeamsRank()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_SCORE, PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_SCORE, (rq, so) =>
-            {
-                so.WriteInt(0); so.WriteInt(0); so.WriteInt(2); so.WriteInt(7);
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_RESULT, PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_RESULT, (rq, so) =>
-            {
-                so.WriteInt(2);
-                so.WriteInt(1); so.WriteInt(11); so.WriteStdString("赤の狼"); so.WriteInt(20);
-                so.WriteInt(1); so.WriteInt(11); so.WriteStdString("赤の狼"); so.WriteInt(20);
-                so.WriteInt(2); so.WriteInt(12); so.WriteStdString("青の獅子"); so.WriteInt(7);
-                so.WriteInt(1); so.WriteInt(12); so.WriteStdString("青の獅子"); so.WriteInt(7);
-                so.WriteInt(12); so.WriteInt(2); so.WriteInt(7); so.WriteStdString("青の獅子");   // our team
-            });
-            AsfGuildBattle.EventController controller = AsfGuildBattle.EventController.Create();
+            GameServer.Guild lions = null, wolves = null;
             try
             {
-                AsfGuildBattle.TimerUI timer = null;
-                Assert.True(FieldWorld.Run(() => (timer = Object.FindObjectOfType<AsfGuildBattle.TimerUI>()) != null, 5f));
+                AsfGuildBattle.TimerUI timer = EnterDuringTheBattle(out lions, out wolves);
                 Player.RunFrames(2);
                 Player.Click(timer.transform.Find("_button").gameObject);
                 AsfGuildBattle.ResultWindow result = null;
@@ -71,24 +44,42 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Player.RunFrames(2);
                 Transform myTeam = result.transform.Find("_myTeamBar");
                 Assert.Equal("2", myTeam.Find("_rankLabel").GetComponent<UILabel>().text);
-                Assert.Equal("青の獅子", myTeam.Find("_nameLabel").GetComponent<UILabel>().text);
-                Assert.Equal(new[] { "赤の狼", "青の獅子" }, result.transform.Find("RankingList").GetComponentsInChildren<AsfGuildBattle.ResultBar>()
+                Assert.Equal("Lions", myTeam.Find("_nameLabel").GetComponent<UILabel>().text);
+                Assert.Equal(new[] { "Wolves", "Lions" }, result.transform.Find("RankingList").GetComponentsInChildren<AsfGuildBattle.ResultBar>()
                     .Select(b => ((AsfGuildBattle.ResultBar.BarMetaData)b.MetaData).name).ToArray());
                 // the first team is chosen: its guilds are listed
-                Assert.Equal(new[] { "赤の狼" }, result.transform.Find("GuildList").GetComponentsInChildren<AsfGuildBattle.ResultBar>()
+                Assert.Equal(new[] { "Wolves" }, result.transform.Find("GuildList").GetComponentsInChildren<AsfGuildBattle.ResultBar>()
                     .Select(b => ((AsfGuildBattle.ResultBar.BarMetaData)b.MetaData).name).ToArray());
                 Assert.False(UIManager.MainUIVisible);
             }
-            finally
-            {
-                FieldWorld.Server.ClearAnswers();
-                var timer = Object.FindObjectOfType<AsfGuildBattle.TimerUI>();
-                if (timer != null) Object.Destroy(timer.gameObject);
-                Object.Destroy(controller.gameObject);
-                UIManager.pvpPanelActive = false;
-                UIManager.MainUIVisible = true;
-                FieldWorld.Leave();
-            }
+            finally { Leave(lions, wolves); }
+        }
+
+        // the guilds' scores, the clock in the session, and a login into field 1: the field's event controller and its timer
+        static AsfGuildBattle.TimerUI EnterDuringTheBattle(out GameServer.Guild lions, out GameServer.Guild wolves)
+        {
+            lions = GuildWorld.Belong(lead: false);
+            lions.CoreKills = 12;
+            wolves = GameServer.GuildBook.Of(FieldWorld.Server).Found("Wolves", 902, "Eve");
+            wolves.CoreKills = 20;
+            FieldWorld.Server.ClockAhead = new System.DateTimeOffset(2026, 12, 20, 20, 30, 0, System.TimeSpan.FromHours(9)) - System.DateTimeOffset.UtcNow;
+            NetManager.inst.StartCoroutine(NetManager.inst.ChannelChange(NetManager.inst.channelNo));
+            Assert.True(FieldWorld.Run(() => !NetManager.inst.isLoginWorking && NetManager.inst.isLogin && GameSystem.inst.asfGuildBattleEventController != null, 30f), "the event did not start");
+            AsfGuildBattle.TimerUI timer = null;
+            Assert.True(FieldWorld.Run(() => (timer = Object.FindObjectOfType<AsfGuildBattle.TimerUI>()) != null, 5f));
+            return timer;
+        }
+
+        static void Leave(GameServer.Guild lions, GameServer.Guild wolves)
+        {
+            FieldWorld.Server.ClockAhead = System.TimeSpan.Zero;
+            foreach (var window in Object.FindObjectsOfType<AsfGuildBattle.ResultWindow>()) Object.Destroy(window.gameObject);
+            foreach (var timer in Object.FindObjectsOfType<AsfGuildBattle.TimerUI>()) Object.Destroy(timer.gameObject);
+            foreach (var controller in Object.FindObjectsOfType<AsfGuildBattle.EventController>()) Object.Destroy(controller.gameObject);
+            UIManager.pvpPanelActive = false;
+            UIManager.MainUIVisible = true;
+            if (lions != null) GuildWorld.Forget(lions, wolves);
+            FieldWorld.Leave();
         }
     }
 }
