@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -126,16 +125,13 @@ namespace GameServer
             ChangeField(to, position, angle, 0);
         }
 
-        // a login from the title (CHRCHANGE, then MOBFIELDIN of a login, on the home world) of a character standing in a field:
-        // the title offers the channels of the lobby (ChannelSelectWindow.TitleGetChannelInfo) unless the character stands in a
-        // guerrilla field below 30000, and logs in without a choice in a fort's field, 40000 or none; the character enters
-        // where the choice said: the lobby's entrance for the others
+        // a login from the title's channel choice (CHRCHANGE, then MOBFIELDIN of a login in the channel chosen, on the home
+        // world): the choice offered the channels of the lobby (ChannelSelectWindow.TitleGetChannelInfo) unless the character
+        // stands in a guerrilla field below 30000; the character enters where the choice said: the lobby's entrance
         void LandFromTitle(Character c)
         {
             var field = FieldRow(c.FieldNo);
-            bool fort = m_Server.Table("SiegeForts").Exists(f => f.Where(v => v.Key.StartsWith("fort_field_no")).Any(v => (int)v.Value == c.FieldNo));
-            if (InWvWWorld || c.FieldNo == 0 || c.FieldNo == 40000 || c.FieldNo == QueDunReception || fort
-                || (field != null && c.FieldNo < 30000 && (int)field["field_rule"] == (int)FieldVsRule.GUERRILLA))
+            if (InWvWWorld || c.FieldNo == QueDunReception || (field != null && c.FieldNo < 30000 && (int)field["field_rule"] == (int)FieldVsRule.GUERRILLA))
             {
                 return;
             }

@@ -136,14 +136,7 @@ namespace GameServer
                     request.ReadInt();
                     Send(type, so => so.WriteInt((int)ServerApiResult.WVW_CAN_NOT_CREATE_WEAPON));
                     break;
-                case PacketType.PACKET_TYPE_WVW_GET_FORCE_INFO:
-                    // WvWGetforceInfoResponse: the three forces (1 red, 2 blue, 3 green); no battle has scored here
-                    Send(type, so =>
-                    {
-                        so.WriteShort(3);
-                        for (int f = 1; f <= 3; f++) { so.WriteInt(f); so.WriteInt(0); so.WriteInt(0); }
-                    });
-                    break;
+                case PacketType.PACKET_TYPE_WVW_GET_FORCE_INFO: WvWForceInfo(); break;
                 case PacketType.PACKET_TYPE_WVW_GET_FIELD_INFO:
                     // WvWGetFieldInfoResponse: the WvW field with no players counted in its forces, and no objects damaged
                     Send(type, so => { so.WriteInt(1); so.WriteInt(WvWFieldNo); so.WriteInt(0); so.WriteInt(0); so.WriteInt(0); });

@@ -80,6 +80,19 @@ namespace GameServer
             });
         }
 
+        // WvWGetforceInfoResponse: the three forces (1 red, 2 blue, 3 green) with the points their battles scored in all and
+        // today (Server.WvWForcePoints)
+        void WvWForceInfo()
+        {
+            int[,] points;
+            lock (m_Server.WvWForcePoints) points = (int[,])m_Server.WvWForcePoints.Clone();
+            Send(PacketType.PACKET_TYPE_WVW_GET_FORCE_INFO, so =>
+            {
+                so.WriteShort(3);
+                for (int f = 1; f <= 3; f++) { so.WriteInt(f); so.WriteInt(points[f, 0]); so.WriteInt(points[f, 1]); }
+            });
+        }
+
         // WvWWeaponGetIntoRequestPacket (the weapon's object: the seat's addAttr1): WvWWeaponGetIntoResponsePacket; a weapon is a
         // monster standing at its object, and this server places no monster: NotExistCharacter, nothing to board
         void WvWGetIntoWeapon(BinaryInputStream request)
@@ -137,6 +150,12 @@ namespace GameServer
         {
             return character != null && InWvWWorld ? character.WvWCopy : character;
         }
+    }
+
+    public sealed partial class Server
+    {
+        // the points each force's battles scored on the WvW world: [force 1 red, 2 blue, 3 green; 0 in all, 1 today]
+        public readonly int[,] WvWForcePoints = new int[4, 2];
     }
 
     public partial class Character

@@ -512,7 +512,7 @@ namespace GameServer
                 Send(PacketType.PACKET_TYPE_MOBFIELDIN, so => so.WriteByte((int)(c == null ? MapApiResult.PACKET_RES_NG : MapApiResult.MOBFIELDIN_FULL)));
                 return;
             }
-            if (isLogin && Character != null) LandFromTitle(c);
+            if (isLogin && channel > 0 && Character != null) LandFromTitle(c);
             if (c.FieldNo == 0)
             {
                 var start = m_Server.Settings.Start;

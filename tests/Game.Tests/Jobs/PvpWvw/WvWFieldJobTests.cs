@@ -9,7 +9,7 @@ namespace Game.Tests.Jobs.PvpWvw
     public class WvWFieldJobTests
     {
         // on the WvW world the HUD carries the WvW icons; the circumstances icon shows the forces' total points as bars
-        // against the leader (the test's answer: points other players' battles scored)
+        // against the leader (points other players' battles scored, set on the server stand-in)
         [Fact]
         public void WvWCircumstancesIconShowsTheForcesPointsTheServerSent()
         {
@@ -22,14 +22,9 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.True(FieldWorld.Run(() => (icon = Object.FindObjectsOfType<UGUI.MenuIcon>()
                     .FirstOrDefault(i => i.type == MenuIconDatas.IconKind.WvWCircumstances && i.gameObject.activeInHierarchy)) != null, 10f));
                 Assert.True(MenuIconExec.IsExistsIcon(MenuIconDatas.IconKind.WvWReturn));
-                FieldWorld.Server.Answer(PacketType.PACKET_TYPE_WVW_GET_FORCE_INFO, PacketType.PACKET_TYPE_WVW_GET_FORCE_INFO, (rq, so) =>
-                {
-                    // force (1 red, 2 blue, 3 green), total, today
-                    so.WriteShort(3);
-                    so.WriteInt(1); so.WriteInt(400); so.WriteInt(10);
-                    so.WriteInt(2); so.WriteInt(200); so.WriteInt(20);
-                    so.WriteInt(3); so.WriteInt(100); so.WriteInt(30);
-                });
+                // the forces' points in all and today, kept by the server
+                int[,] points = { { 0, 0 }, { 400, 10 }, { 200, 20 }, { 100, 30 } };
+                lock (FieldWorld.Server.WvWForcePoints) System.Array.Copy(points, FieldWorld.Server.WvWForcePoints, points.Length);
                 Player.Click(icon.gameObject);
                 Transform panel = null;
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<WvWMenu.ForceStatusWindow>()) != null
@@ -42,7 +37,7 @@ namespace Game.Tests.Jobs.PvpWvw
             }
             finally
             {
-                FieldWorld.Server.ClearAnswers();
+                lock (FieldWorld.Server.WvWForcePoints) System.Array.Clear(FieldWorld.Server.WvWForcePoints, 0, FieldWorld.Server.WvWForcePoints.Length);
                 if (window != null) Object.Destroy(window.gameObject);
                 WvWWorld.Leave();
                 FieldWorld.Leave();

@@ -34,38 +34,44 @@ namespace Game.Tests.Jobs.Social
             finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
         }
 
+        // what players nearby say comes into the log, but not the remarks of one on the player's black list (Oscar, a
+        // character of another account, put on Alice's list on the server stand-in); their remarks are other players', pushed
+        // as the server passes them on
         [Fact]
         public void ChatFromABlackListedPlayerStaysOutOfTheLog()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_BLACKLIST_LOAD, PacketType.PACKET_TYPE_BLACKLIST_LOAD, (rq, so) =>
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_chatoscar"));
+            int oscar;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Oscar", Level = 9 }, 4, out oscar);
+            GameServer.Character alice = Items.ItemServer.Alice;
+            lock (alice.BlackList) alice.BlackList.Add(oscar);
+            System.Action<string, int, string> says = (name, no, text) => FieldWorld.Server.Push(PacketType.PACKET_TYPE_CHAT, so =>
             {
-                so.WriteShort(1);
-                so.WriteInt(501); so.WriteStdString("Mallory", false);
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CHAT, PacketType.PACKET_TYPE_CHAT, (rq, so) =>
-            {
-                rq.ReadStdString(false);
-                string text = rq.ReadStdString(true);
-                // the server passes on what the nearby players say: here Mallory, who is on the player's black list
                 so.WriteByte(0);
                 so.WriteByte(0);
                 so.WriteSeatNoLo(new SeatNo());
-                so.WriteStdString(text == "ping" ? "Mallory" : "Bob", false);
-                so.WriteStdString(text == "ping" ? "spam from mallory" : "hi from bob", true);
+                so.WriteStdString(name, false);
+                so.WriteStdString(text, true);
                 so.WriteByte((int)ChatType.SAY);
-                so.WriteInt(text == "ping" ? 501 : 701);
+                so.WriteInt(no);
             });
             try
             {
                 CommonUtilBase.StartCoroutine(BlackListManager.GetBlackListInfo());
-                Assert.True(FieldWorld.Run(() => BlackListManager.Contains(501), 10f));
-                CommonApi.ChatSay(ChatType.SAY, "ping");
-                CommonApi.ChatSay(ChatType.SAY, "pong");
+                Assert.True(FieldWorld.Run(() => BlackListManager.Contains(oscar), 10f));
+                says("Oscar", oscar, "spam from oscar");
+                says("Bob", 701, "hi from bob");
                 Assert.True(FieldWorld.Run(() => GameSystem.inst.chatDatas.allLogDatas.Any(l => l.message == "hi from bob"), 10f));
-                Assert.DoesNotContain(GameSystem.inst.chatDatas.allLogDatas, l => l.message == "spam from mallory");
+                Assert.DoesNotContain(GameSystem.inst.chatDatas.allLogDatas, l => l.message == "spam from oscar");
             }
-            finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
+            finally
+            {
+                lock (alice.BlackList) alice.BlackList.Clear();
+                lock (other.Characters) other.Characters.Clear();
+                CommonUtilBase.StartCoroutine(BlackListManager.GetBlackListInfo());
+                FieldWorld.Leave();
+            }
         }
 
         [Fact]
