@@ -14,6 +14,8 @@ namespace Game.Tests.Jobs.QuestsEvents
         {
             FieldWorld.Enter();
             GameServer.Character alice = Items.ItemServer.Alice;
+            alice.AcceptedQuests.Remove(1002);
+            alice.ClearedQuests.Remove(1002);
             alice.ClearedQuests.Add(1001);
             PlayerPrefs.SetInt("QuestNPCFirstTalk", 1);
             foreach (OkWindowExec w in Object.FindObjectsOfType<OkWindowExec>()) Object.Destroy(w.gameObject);
@@ -21,8 +23,7 @@ namespace Game.Tests.Jobs.QuestsEvents
             {
                 NpcTalk.To(117);    // the quest NPC (Consts: clearing 1001 auto-accepts 1002)
                 // "Slimes again" is accepted and marked new in the quest list; an OK window tells of it
-                Assert.True(FieldWorld.Run(() => QuestUtil.ContainsNewAcceptQuest(1002), 15f));
-                Assert.Contains(1002, alice.AcceptedQuests);
+                Assert.True(FieldWorld.Run(() => alice.AcceptedQuests.Contains(1002) && QuestUtil.ContainsNewAcceptQuest(1002), 15f));
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<OkWindowExec>() != null, 5f));
             }
             finally
