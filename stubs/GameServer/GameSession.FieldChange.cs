@@ -125,6 +125,26 @@ namespace GameServer
             ChangeField(to, position, angle, 0);
         }
 
+        // a login from the title's channel choice (CHRCHANGE, then MOBFIELDIN of a login in the channel chosen, on the home
+        // world): the choice offered the channels of the lobby (ChannelSelectWindow.TitleGetChannelInfo) unless the character
+        // stands in a guerrilla field below 30000; the character enters where the choice said: the lobby's entrance
+        void LandFromTitle(Character c)
+        {
+            var field = FieldRow(c.FieldNo);
+            if (InWvWWorld || c.FieldNo == QueDunReception || (field != null && c.FieldNo < 30000 && (int)field["field_rule"] == (int)FieldVsRule.GUERRILLA))
+            {
+                return;
+            }
+            float angle;
+            float[] position = Entrance(QueDunReception, 0, out angle);
+            m_Server.Log("[game] " + m_Name + " " + c.Name + " logs in from the title: field " + c.FieldNo + " -> the lobby " + QueDunReception);
+            c.FieldNo = QueDunReception;
+            Array.Copy(position, c.Position, 3);
+            c.Rotation[0] = 0f;
+            c.Rotation[1] = angle;
+            c.Rotation[2] = 0f;
+        }
+
         // the quest-dungeon reception, also the lobby (FieldSpecialInfo.SystemFieldQueDunReception / SystemFieldLoby)
         const int QueDunReception = 10001;
 

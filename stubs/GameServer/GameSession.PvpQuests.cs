@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the requests and commands of the PvP / WvW, quest & event jobs (GameSession's hooks).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GameServer
 {
@@ -119,24 +120,8 @@ namespace GameServer
                     }
                     Send(type, so => so.WriteInt((int)(Character.WvWForce != 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_FAIL)));
                     break;
-                case PacketType.PACKET_TYPE_WVW_GET_RANK_INFO:
-                    // WvWGetRankInfoResponsePacket: the character's WvW rank; this server holds no WvW battles, so nothing
-                    // is counted towards the next (players defeated, obelisks, cores, seconds played)
-                    Send(type, so =>
-                    {
-                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                        so.WriteInt(Character.WvWRank);
-                        so.WriteInt(0); so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);
-                    });
-                    break;
-                case PacketType.PACKET_TYPE_WVW_REGISTER_RANK_INFO:
-                    // WvWRegisterRankRequestPacket (rank): WvWRegisterRankResponsePacket; the rank after the character's
-                    // own is taken (the counts it asks for are the client's to check: none are kept here)
-                    int rank = request.ReadInt();
-                    bool next = rank == Character.WvWRank + 1;
-                    if (next) Character.WvWRank = rank;
-                    Send(type, so => so.WriteInt((int)(next ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
-                    break;
+                case PacketType.PACKET_TYPE_WVW_GET_RANK_INFO: WvWRankInfo(); break;
+                case PacketType.PACKET_TYPE_WVW_REGISTER_RANK_INFO: WvWRegisterRank(request); break;
                 case PacketType.PACKET_TYPE_WVW_GET_AREA_INFO:
                     // WvWGetAreaInfoResponse: the WvW fields and the force holding each; no force holds the field yet
                     Send(type, so => { so.WriteShort(1); so.WriteInt(WvWFieldNo); so.WriteInt(0); so.WriteInt(0); });
@@ -144,20 +129,14 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_WVW_OBJECT_MENU_INFO_GET: WvWObjectMenuInfo(); break;
                 case PacketType.PACKET_TYPE_WVW_CHARGE: WvWCharge(request); break;
+                case PacketType.PACKET_TYPE_WVW_GET_INTO_WEAPON: WvWGetIntoWeapon(request); break;
                 case PacketType.PACKET_TYPE_WVW_CREATE_WEAPON:
                     // WvWWeaponCreateRequestPacket (build menu): WvWWeaponCreateResponsePacket; a weapon is a monster the server
                     // calls up at the console, and this server calls up none: no weapon can be built here
                     request.ReadInt();
                     Send(type, so => so.WriteInt((int)ServerApiResult.WVW_CAN_NOT_CREATE_WEAPON));
                     break;
-                case PacketType.PACKET_TYPE_WVW_GET_FORCE_INFO:
-                    // WvWGetforceInfoResponse: the three forces (1 red, 2 blue, 3 green); no battle has scored here
-                    Send(type, so =>
-                    {
-                        so.WriteShort(3);
-                        for (int f = 1; f <= 3; f++) { so.WriteInt(f); so.WriteInt(0); so.WriteInt(0); }
-                    });
-                    break;
+                case PacketType.PACKET_TYPE_WVW_GET_FORCE_INFO: WvWForceInfo(); break;
                 case PacketType.PACKET_TYPE_WVW_GET_FIELD_INFO:
                     // WvWGetFieldInfoResponse: the WvW field with no players counted in its forces, and no objects damaged
                     Send(type, so => { so.WriteInt(1); so.WriteInt(WvWFieldNo); so.WriteInt(0); so.WriteInt(0); so.WriteInt(0); });
@@ -169,11 +148,7 @@ namespace GameServer
                     // nobody in it (no mission is played here)
                     Send(type, so => { so.WriteByte(1); so.WriteShort(0); });
                     break;
-                case PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO:
-                    // EverydayLoginGetInfo: the logins in a row and in all, and the bonuses gained of each; this server
-                    // counts the day of the login only: one of each
-                    Send(type, so => { so.WriteInt(1); so.WriteInt(1); so.WriteInt(1); so.WriteInt(1); });
-                    break;
+                case PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO: EverydayLoginInfo(); break;
                 case PacketType.PACKET_TYPE_ACHIEVE_STATUS_LIST:
                     // AchieveStatusListResponsePacket: the progress towards the achievements; this server counts none
                     Send(type, so => so.WriteShort(0));
@@ -209,13 +184,77 @@ namespace GameServer
             }
         }
 
-        // EverydayLoginNotifyResponsePacket, unasked at the character's first login of the day (MOBFIELDIN of a login): the
-        // login bonuses gained in a row; this server counts the day of the login only (as EVERYDAYLOGIN_INFO)
+        // EverydayLoginNotifyResponsePacket, unasked at the character's first login of the day on its home world (MOBFIELDIN of
+        // a login), which counts the login (in a row, in all): the daily bonus of the day in the row of daily bonuses
+        // (LOGIN_BONUS_GET gives it)
         void EverydayLoginNotify(Character c)
         {
-            if (c.LastLoginDay == DateTime.Today) return;
-            c.LastLoginDay = DateTime.Today;
-            Send(PacketType.PACKET_TYPE_EVERYDAYLOGIN_NOTIFY, so => so.WriteInt(1));
+            DateTime today = DateTime.Today;
+            if (InWvWWorld || c.LastLoginDay == today) return;
+            c.LoginDaysInRow = c.LastLoginDay == today.AddDays(-1) ? c.LoginDaysInRow + 1 : 1;
+            c.LoginDays++;
+            c.LastLoginDay = today;
+            int due = DailyBonusOfToday(c);
+            Send(PacketType.PACKET_TYPE_EVERYDAYLOGIN_NOTIFY, so => so.WriteInt(due));
+        }
+
+        // the place of today's daily bonus in the character's row of daily bonuses (a day missed starts a new row)
+        static int DailyBonusOfToday(Character c)
+        {
+            DateTime today = DateTime.Today;
+            return c.LastBonusDay == today ? c.DailyBonusesInRow : c.LastBonusDay == today.AddDays(-1) ? c.DailyBonusesInRow + 1 : 1;
+        }
+
+        // EverydayLoginGetInfo: the daily bonuses gained in a row and the logins in a row, the total bonuses gained and the logins
+        // in all
+        void EverydayLoginInfo()
+        {
+            Character c = Character;
+            Send(PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO, so =>
+            {
+                so.WriteInt(c.DailyBonusesInRow);
+                so.WriteInt(c.LoginDaysInRow);
+                so.WriteInt(c.TotalBonuses);
+                so.WriteInt(c.LoginDays);
+            });
+        }
+
+        // LoginBonusGetResponsePacket, daily then total bonus (given?, sent to the mail box?, gained in a row / in all, logins in a
+        // row / in all): once a day the character gains the daily bonus, the item of Consts EverydayLoginBonusItem<day of the
+        // row of seven>, and a total bonus, whose day of LoginBonuss.json (counted again after its last day) gives its item
+        // (of the second cycle after the first) where it has a row; both go into the bag (on the home world: the copy on the WvW
+        // world gains none). The rows' shop coins are the paid shop's, which this server does not hold.
+        void LoginBonusGet()
+        {
+            Character c = Character;
+            bool daily = c != null && !InWvWWorld && c.LastBonusDay != DateTime.Today, total = false;
+            if (daily)
+            {
+                c.DailyBonusesInRow = DailyBonusOfToday(c);
+                c.LastBonusDay = DateTime.Today;
+                int day = (c.DailyBonusesInRow - 1) % 7 + 1;
+                var item = m_Server.Table("Consts").Find(r => (string)r["const_name"] == "EverydayLoginBonusItem" + day);
+                if (item != null) c.Give(int.Parse((string)item["value0"]), 1);
+                c.TotalBonuses++;
+                var rows = m_Server.Table("LoginBonuss");
+                int finalDay = rows.Count > 0 ? rows.Max(r => (int)r["day"]) : 360;
+                var row = rows.Find(r => (int)r["day"] == (c.TotalBonuses - 1) % finalDay + 1);
+                string cycle = c.TotalBonuses > finalDay ? "_2nd" : string.Empty;
+                total = row != null;
+                if (total && (int)row["item_no" + cycle] != 0) c.Give((int)row["item_no" + cycle], (int)row["item_num" + cycle]);
+                m_Server.Log("[game] " + m_Name + " login bonus of " + c.Name + ": daily " + c.DailyBonusesInRow + " in a row, total " + c.TotalBonuses + (total ? " (a total bonus)" : string.Empty));
+            }
+            Send(PacketType.PACKET_TYPE_LOGIN_BONUS_GET, so =>
+            {
+                so.WriteBool(daily);
+                so.WriteBool(false);
+                so.WriteInt(c != null ? c.DailyBonusesInRow : 0);
+                so.WriteInt(c != null ? c.LoginDaysInRow : 0);
+                so.WriteBool(total);
+                so.WriteBool(false);
+                so.WriteInt(c != null ? c.TotalBonuses : 0);
+                so.WriteInt(c != null ? c.LoginDays : 0);
+            });
         }
 
         // DebugCommandRequestPacket (command, arguments): the developer's commands the client sends (CommonApi.CheatChangeMoney,
@@ -505,7 +544,16 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_PVP_CANCEL_ROOM, so => so.WriteInt((int)(mine ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
         }
 
-        // FortInfoListResponse: the forts of SiegeForts.json, none owned (no siege is fought here); while a session of
+        // the guild of the alliance holding a fort (null: none holds it)
+        Guild FortHolder(int fort)
+        {
+            int alliance;
+            lock (m_Server.FortHolders) if (!m_Server.FortHolders.TryGetValue(fort, out alliance)) return null;
+            return GuildBook.Of(m_Server).Find(alliance);
+        }
+
+        // FortInfoListResponse: the forts of SiegeForts.json and the alliance holding each (Server.FortHolders; an alliance is
+        // its making guild here); while a session of
         // SiegeTimeTable.json is held by the server's clock (Japan time, as the game reads it), each has its battle on, with
         // the time since the start and the milliseconds left
         void SiegeInfoList()
@@ -528,8 +576,10 @@ namespace GameServer
                 so.WriteShort((short)forts.Count);
                 foreach (var fort in forts)
                 {
+                    Guild holder = FortHolder((int)fort[0]);
                     so.WriteInt((int)fort[0]); so.WriteShort(1); so.WriteBool(rest > TimeSpan.Zero);
-                    so.WriteLongLong((long)past.TotalSeconds); so.WriteInt(0); so.WriteInt(0); so.WriteStdString("");
+                    so.WriteLongLong((long)past.TotalSeconds); so.WriteInt(holder != null ? holder.No : 0); so.WriteInt(holder != null ? holder.No : 0);
+                    so.WriteStdString(holder != null ? holder.Name : "");
                 }
                 foreach (var fort in forts) so.WriteLongLong(0);
                 foreach (var fort in forts) so.WriteInt((int)rest.TotalMilliseconds);
@@ -541,6 +591,9 @@ namespace GameServer
     {
         // how far the server's clock (GetSrvTime) is ahead of the real one
         public TimeSpan ClockAhead;
+
+        // the forts an alliance holds: fort (SiegeForts.json) -> the alliance (its making guild's number), won in a siege
+        public readonly Dictionary<int, int> FortHolders = new Dictionary<int, int>();
     }
 
     public partial class Character
@@ -563,10 +616,13 @@ namespace GameServer
         // the campaigns (Campaign.json) the character applied to
         public readonly HashSet<int> AppliedCampaigns = new HashSet<int>();
 
-        // the character's WvW rank (WvWRank.json; 1: none yet)
-        public int WvWRank = 1;
 
         // the day of the character's last login (EVERYDAYLOGIN_NOTIFY at the first of a day)
         public DateTime LastLoginDay;
+
+        // the logins counted once a day, in a row and in all; the daily bonuses gained in a row, the total bonuses gained and the
+        // day of the last (LOGIN_BONUS_GET)
+        public int LoginDaysInRow, LoginDays, DailyBonusesInRow, TotalBonuses;
+        public DateTime LastBonusDay;
     }
 }

@@ -16,7 +16,8 @@ namespace GameServer
 
         // the WvW world's field objects a player uses (WvWObjects.json rows of varName ObjectControl on the character's field)
         // are shown as the WvW console NPC (NPC 100 + NPCType.WvWConsoleObject), those of WeaponCreate as the build-weapon
-        // console NPC (100 + NPCType.WvWBuildWeaponConsole), with the command ShowWvWObj (object, NPC);
+        // console NPC (100 + NPCType.WvWBuildWeaponConsole), those of WeaponControl as the installed weapon's seat (100 +
+        // NPCType.InstallationWeapon), with the command ShowWvWObj (object, NPC);
         // told with the area information, which the client asks for once it stands in the field
         void ShowWvWObjects()
         {
@@ -30,6 +31,10 @@ namespace GameServer
                 if ((string)row["varName"] == "WeaponCreate" && (int)row["field_no"] == Character.FieldNo)
                 {
                     SendCommand("ShowWvWObj", (int)row["id"] + " " + (100 + (int)NPCType.WvWBuildWeaponConsole));
+                }
+                if ((string)row["varName"] == "WeaponControl" && (int)row["field_no"] == Character.FieldNo)
+                {
+                    SendCommand("ShowWvWObj", (int)row["id"] + " " + (100 + (int)NPCType.InstallationWeapon));
                 }
             }
         }
@@ -75,6 +80,71 @@ namespace GameServer
             });
         }
 
+        // WvWGetforceInfoResponse: the three forces (1 red, 2 blue, 3 green) with the points their battles scored in all and
+        // today (Server.WvWForcePoints)
+        void WvWForceInfo()
+        {
+            int[,] points;
+            lock (m_Server.WvWForcePoints) points = (int[,])m_Server.WvWForcePoints.Clone();
+            Send(PacketType.PACKET_TYPE_WVW_GET_FORCE_INFO, so =>
+            {
+                so.WriteShort(3);
+                for (int f = 1; f <= 3; f++) { so.WriteInt(f); so.WriteInt(points[f, 0]); so.WriteInt(points[f, 1]); }
+            });
+        }
+
+        // WvWWeaponGetIntoRequestPacket (the weapon's object: the seat's addAttr1): WvWWeaponGetIntoResponsePacket; a weapon is a
+        // monster standing at its object, and this server places no monster: NotExistCharacter, nothing to board
+        void WvWGetIntoWeapon(BinaryInputStream request)
+        {
+            int weapon = request.ReadInt();
+            m_Server.Log("[game] " + m_Name + " boarding the weapon of WvW object " + weapon + ": no weapon stands there");
+            Send(PacketType.PACKET_TYPE_WVW_GET_INTO_WEAPON, so => so.WriteInt((int)ServerApiResult.NotExistCharacter));
+        }
+
+        // WvWGetRankInfoResponsePacket: the character's WvW rank and what it has done in the WvW battles towards the next
+        // (players defeated, obelisks and cores destroyed, seconds played)
+        void WvWRankInfo()
+        {
+            Character c = Character;
+            Send(PacketType.PACKET_TYPE_WVW_GET_RANK_INFO, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteInt(c.WvWRank);
+                so.WriteInt(c.WvWDefeatedPlayers);
+                so.WriteInt(c.WvWObelisks);
+                so.WriteInt(c.WvWCores);
+                so.WriteInt(c.WvWSecondsPlayed);
+            });
+        }
+
+        // WvWRegisterRankRequestPacket (rank): WvWRegisterRankResponsePacket; the rank of WvWRank.json that follows the
+        // character's own (rank_condition) is taken once its counts reach the rank's and the play time its minutes, for its
+        // crystals (the character's money); INVAILD_PARAMETER for another rank, INVAILD_STATE while a condition is not met
+        void WvWRegisterRank(BinaryInputStream request)
+        {
+            int rank = request.ReadInt();
+            Character c = Character;
+            var row = m_Server.Table("WvWRank").Find(r => (int)r["rank_id"] == rank);
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (row == null || (int)row["rank_condition"] != c.WvWRank)
+            {
+                result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            }
+            else if (c.WvWDefeatedPlayers < (int)row["defeat_player_count"] || c.WvWObelisks < (int)row["destroy_obelisk_count"]
+                || c.WvWCores < (int)row["destroy_core_count"] || c.WvWSecondsPlayed / 60 < (int)row["play_time"] || c.Money < (int)row["cost_crystal"])
+            {
+                result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            }
+            else
+            {
+                c.Money -= (int)row["cost_crystal"];
+                c.WvWRank = rank;
+            }
+            m_Server.Log("[game] " + m_Name + " WvW rank " + rank + " for " + c.Name + ": " + result);
+            Send(PacketType.PACKET_TYPE_WVW_REGISTER_RANK_INFO, so => so.WriteInt((int)result));
+        }
+
         // the character itself, or its copy on the WvW world (null when it has none)
         Character OfWorld(Character character)
         {
@@ -82,10 +152,21 @@ namespace GameServer
         }
     }
 
+    public sealed partial class Server
+    {
+        // the points each force's battles scored on the WvW world: [force 1 red, 2 blue, 3 green; 0 in all, 1 today]
+        public readonly int[,] WvWForcePoints = new int[4, 2];
+    }
+
     public partial class Character
     {
         // the character's copy on the WvW world (null: not copied); it plays there under the character's number
         public Character WvWCopy;
+
+        // the character's WvW rank (WvWRank.json; 1: none yet) and what it did in the WvW battles: players defeated, obelisks
+        // and cores destroyed, seconds played
+        public int WvWRank = 1;
+        public int WvWDefeatedPlayers, WvWObelisks, WvWCores, WvWSecondsPlayed;
 
         // when the WvW console's crystals were last charged (unix msec; 0: never)
         public long WvWChargeTime;

@@ -512,6 +512,7 @@ namespace GameServer
                 Send(PacketType.PACKET_TYPE_MOBFIELDIN, so => so.WriteByte((int)(c == null ? MapApiResult.PACKET_RES_NG : MapApiResult.MOBFIELDIN_FULL)));
                 return;
             }
+            if (isLogin && channel > 0 && Character != null) LandFromTitle(c);
             if (c.FieldNo == 0)
             {
                 var start = m_Server.Settings.Start;
@@ -544,6 +545,7 @@ namespace GameServer
                 so.WriteInt(c.FieldNo);                // field geometry: the field's own
                 so.WriteShort(GameListener.FirstMobSeat);
                 so.WriteByte(seat >> 8);               // seat (high byte)
+                so.WriteByte(FieldEventFlags(c.FieldNo));   // the field's events (GameSession.Guild.cs)
             });
             if (isLogin) EverydayLoginNotify(c);
         }
@@ -754,10 +756,16 @@ namespace GameServer
             });
         }
 
-        // AccountEmotionListResponsePacket: the face emotions the account may use; nothing on this server unlocks one
+        // AccountEmotionListResponsePacket: the item emotions (Emotion.json emotion_no) the account holds
         void EmotionList()
         {
-            Send(PacketType.PACKET_TYPE_EMOTION_LIST, so => so.WriteInt(0));
+            int[] emotions;
+            lock (m_Account.Emotions) emotions = m_Account.Emotions.ToArray();
+            Send(PacketType.PACKET_TYPE_EMOTION_LIST, so =>
+            {
+                so.WriteInt(emotions.Length);
+                foreach (int emotion in emotions) so.WriteInt(emotion);
+            });
         }
 
         // MobfieldOutRequest: the character leaves its field (logout, or before a world change); MobfieldOutResponse with
@@ -1084,21 +1092,6 @@ namespace GameServer
                 so.WriteInt(page);
                 so.WriteInt(1);                        // pages
                 so.WriteInt(0);                        // items on this page
-            });
-        }
-
-        // LoginBonusGetResponsePacket: this server holds no login bonus, so neither the daily nor the total one is given
-        void LoginBonusGet()
-        {
-            Send(PacketType.PACKET_TYPE_LOGIN_BONUS_GET, so =>
-            {
-                for (int i = 0; i < 2; i++)
-                {
-                    so.WriteBool(false);               // bonus given
-                    so.WriteBool(false);               // bonus sent by mail
-                    so.WriteInt(0);                    // gains in a row
-                    so.WriteInt(0);                    // logins in a row
-                }
             });
         }
 
