@@ -57,10 +57,12 @@ namespace Host
 		{
 			Root("SceneTitle", typeof(SceneTitle));
 			// the title window, an NGUI panel under the scene's UI root; the buttons it looks up by name (the start button
-			// is the one a click starts the game with; the menu button holds the menu label; the account button starts the
-			// inheritance; the menu list holds the option button, which opens the settings)
+			// is the one a click starts the game with; the menu button holds the menu label and opens the two menu lists;
+			// the account button starts the inheritance; the shop, Facebook, icon and client buttons stand on the title;
+			// the lists hold the tool menu's buttons, each with the label its list writes)
 			GameObject window = Child(UIRootWithCamera(null).transform, "TitleWindow");
 			GameObject menuButton = Child(window.transform, "MenuButton", typeof(BoxCollider));
+			GameObject shopButton = LabelledButton(window.transform, "ShopButton");
 			GameObject[] buttons = new GameObject[]
 			{
 				Child(window.transform, "GameStartButton", typeof(BoxCollider)),
@@ -68,16 +70,34 @@ namespace Host
 				Child(window.transform, "MenuListL", typeof(TitleMenuListExec)),
 				Child(window.transform, "MenuListR", typeof(TitleMenuListExec)),
 				Child(window.transform, "AccountButton", typeof(BoxCollider)),
+				shopButton,
+				Child(window.transform, "FacebookButton", typeof(BoxCollider)),
+				Child(window.transform, "IconButton", typeof(BoxCollider)),
+				Child(window.transform, "IrunaButton", typeof(BoxCollider)),
 			};
-			GameObject optionButton = Child(buttons[2].transform, "OptionButton", typeof(BoxCollider));
-			Child(optionButton.transform, "Label", typeof(UILabel));
-			Parts.Set(buttons[2].GetComponent<TitleMenuListExec>(), "m_Buttons", new GameObject[] { optionButton });
+			MenuList(buttons[2], "WebButton", "InformationButton", "InquiryButton", "SerialCodeButton", "FriendCodeButton");
+			MenuList(buttons[3], "AffiliateButton", "ResourceDownloadButton", "DeleteCacheButton", "OptionButton");
 			TitleWindowExec exec = window.AddComponent<TitleWindowExec>();
 			Parts.Set(exec, "m_Buttons", buttons);
+			Parts.Set(exec, "m_ShopButton", shopButton);
 			Parts.Set(exec, "MenuLabel", Child(menuButton.transform, "Label", typeof(UILabel)).GetComponent<UILabel>());
 			Parts.Set(exec, "MenuListL", Parts.Linked(buttons[2].GetComponent<TitleMenuListExec>()));
 			Parts.Set(exec, "MenuListR", Parts.Linked(buttons[3].GetComponent<TitleMenuListExec>()));
 			Parts.Linked(exec);
+		}
+
+		// a title menu list's buttons, in its order
+		static void MenuList(GameObject list, params string[] names)
+		{
+			GameObject[] buttons = Array.ConvertAll(names, name => LabelledButton(list.transform, name));
+			Parts.Set(list.GetComponent<TitleMenuListExec>(), "m_Buttons", buttons);
+		}
+
+		static GameObject LabelledButton(Transform parent, string name)
+		{
+			GameObject button = Child(parent, name, typeof(BoxCollider));
+			Child(button.transform, "Label", typeof(UILabel));
+			return button;
 		}
 
 		// the scene's own UI root holds the select window (CharacterSelectWindowManager.cs:94), which goes with the scene

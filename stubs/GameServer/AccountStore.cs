@@ -14,7 +14,7 @@ namespace GameServer
         public DateTime Created;
         public readonly List<Character> Characters = new List<Character>();
         public int LastLoginCharacterNo;   // 0 until a character entered a field
-        public bool FacebookRewardGained;  // nothing on this server grants these rewards
+        public bool FacebookRewardGained;  // the rewards received once (FACEBOOK_GAIN, GOOGLEREVIEW_GAIN, IOSREVIEW_GAIN)
         public bool GoogleReviewRewardGained;
         public bool IosReviewRewardGained;
     }

@@ -19,6 +19,9 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_DELETE_CHARACTER_RESURRECTION: DeletedCharacterRestore(request); break;
                 case PacketType.PACKET_TYPE_EVENT_CHARACTER_RESET: CharacterReset(); break;
                 case PacketType.PACKET_TYPE_TUTORIAL_SPECIAL: TutorialSpecial(request); break;
+                case PacketType.PACKET_TYPE_FACEBOOK_GAIN: FacebookGain(); break;
+                case PacketType.PACKET_TYPE_GOOGLEREVIEW_GAIN: ReviewGain(type, ref m_Account.GoogleReviewRewardGained); break;
+                case PacketType.PACKET_TYPE_IOSREVIEW_GAIN: ReviewGain(type, ref m_Account.IosReviewRewardGained); break;
                 default: handled = false; break;
             }
         }
@@ -84,6 +87,34 @@ namespace GameServer
             }
             m_Server.Log("[game] " + m_Name + " TUTORIAL_SPECIAL " + command + " " + string.Join(" ", args) + ": " + result);
             Send(PacketType.PACKET_TYPE_TUTORIAL_SPECIAL, so => so.WriteInt((int)result));
+        }
+
+        // FacebookGainRequest (after the Facebook page, from the title): the account's Facebook reward, once; FacebookGainResponse
+        // (FacebookGainSuccess, or FacebookGainAlready when the account has it)
+        void FacebookGain()
+        {
+            ServerApiResult result;
+            lock (m_Account)
+            {
+                result = m_Account.FacebookRewardGained ? ServerApiResult.FacebookGainAlready : ServerApiResult.FacebookGainSuccess;
+                m_Account.FacebookRewardGained = true;
+            }
+            m_Server.Log("[game] " + m_Name + " FACEBOOK_GAIN: " + result);
+            Send(PacketType.PACKET_TYPE_FACEBOOK_GAIN, so => so.WriteInt((int)result));
+        }
+
+        // GoogleReviewGainRequest / IosReviewGainRequest (after the store review): the account's review reward, once; the
+        // response (OK, or ALREADY_GAIN_REVIEW_REWARD when the account has it)
+        void ReviewGain(PacketType type, ref bool gained)
+        {
+            ServerApiResult result;
+            lock (m_Account)
+            {
+                result = gained ? ServerApiResult.ALREADY_GAIN_REVIEW_REWARD : ServerApiResult.GAMEAPIRESULT_OK;
+                gained = true;
+            }
+            m_Server.Log("[game] " + m_Name + " " + type + ": " + result);
+            Send(type, so => so.WriteInt((int)result));
         }
 
         // DeleteChrListRequest: DeleteChrListResponse, the account's deleted characters with their looks (nothing worn)

@@ -15,6 +15,7 @@ namespace GameServer
     //   /utility/getcoin/                   {"coin":0,...}                  nothing paid: no coins, no gacha points
     //   /gacha/detail/                      [{daily free gacha}]            only the daily free gacha, today's spin used
     //   /product/number/                    {"page_number":0}               no product on sale
+    //   /utility/serial_code/               {"result_code":"10001"}         this server issued no serial code: invalid
     public class WebApi
     {
         // the gacha every account is offered: one free spin a day (category 2), none left today
@@ -43,6 +44,7 @@ namespace GameServer
                 case "/utility/getcoin": answer = "{\"coin\":0,\"paid_coin\":0,\"free_coin\":0,\"gacha_point\":0}"; break;
                 case "/gacha/detail": answer = FreeGacha; break;
                 case "/product/number": answer = "{\"page_number\":0}"; break;
+                case "/utility/serial_code": answer = "{\"result_code\":\"10001\"}"; break;
                 default: return null;
             }
             Dictionary<string, string> fields = request.Fields();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Game.Tests.Support;
 using Host;
 using UnityEngine;
@@ -80,6 +81,155 @@ namespace Game.Tests.Start
             });
         }
 
+        // the title's web pages: the menu's web shop, notices, inquiry and user registration buttons each open the web shop's
+        // login, sent on to its page; its close button gives the title back
+        [Fact]
+        public void TheTitlesMenuOpensTheWebShopPagesAndClosesBackToTheTitle()
+        {
+            AtTheTitle(() =>
+            {
+                foreach (var page in new[] { ("WebButton", "/shop/"), ("InformationButton", "/shop_information/"), ("InquiryButton", "/shop_contact/"), ("AffiliateButton", "/user_affiliate/") })
+                {
+                    PaidShop.PaidShopWebViewWindow view = Opened<PaidShop.PaidShopWebViewWindow>("MenuButton", page.Item1);
+                    WebViewObject web = view.GetWebViewWindow().WebViewObject;
+                    string data = (string)typeof(WebViewObject).GetField("lastPostData", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(web);
+                    Assert.EndsWith("&redirect_page=" + page.Item2, data);
+                    Player.Click(view.transform.Find("DispRoot/CloseButton").gameObject);
+                    Assert.True(new Runner().Run(() => view == null && StartButtonHittable(), 10f), page.Item1 + ": the title did not come back");
+                }
+            });
+        }
+
+        // the Facebook button: the game's Facebook page, then (closed) the account's first reward from the server, told in an
+        // OK window; the page again gives nothing more
+        [Fact]
+        public void TheTitlesFacebookButtonShowsThePageAndGetsTheRewardOnce()
+        {
+            AtTheTitle(server =>
+            {
+                PaidShop.PaidShopWebViewWindow view = Opened<PaidShop.PaidShopWebViewWindow>("FacebookButton");
+                Assert.Equal("https://www.facebook.com/example.game", view.URL);
+                Player.Click(view.transform.Find("DispRoot/CloseButton").gameObject);
+                OKWindow told = null;
+                Assert.True(new Runner().Run(() => (told = UnityEngine.Object.FindObjectOfType<OKWindow>()) != null, 10f), "no reward told");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.初回報酬100), told.transform.Find("Message").GetComponent<UILabel>().text);
+                Assert.True(server.Accounts.FindSignedIn(AccountInfo.inst.unique_id, AccountInfo.inst.token).FacebookRewardGained);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+
+                view = Opened<PaidShop.PaidShopWebViewWindow>("FacebookButton");
+                Player.Click(view.transform.Find("DispRoot/CloseButton").gameObject);
+                Assert.True(new Runner().Run(() => view == null && StartButtonHittable(), 10f), "the title did not come back");
+                Assert.Null(UnityEngine.Object.FindObjectOfType<OKWindow>());
+            });
+        }
+
+        // a reward the account already has (received on another device) is refused: no reward told, and the title asks no more
+        [Fact]
+        public void TheFacebookRewardIsRefusedToAnAccountThatHasIt()
+        {
+            AtTheTitle(server =>
+            {
+                server.Accounts.FindSignedIn(AccountInfo.inst.unique_id, AccountInfo.inst.token).FacebookRewardGained = true;
+                PaidShop.PaidShopWebViewWindow view = Opened<PaidShop.PaidShopWebViewWindow>("FacebookButton");
+                Player.Click(view.transform.Find("DispRoot/CloseButton").gameObject);
+                Assert.True(new Runner().Run(() => view == null && StartButtonHittable() && NetManager.inst.isFacebookGain, 10f), "the title did not come back");
+                Assert.Null(UnityEngine.Object.FindObjectOfType<OKWindow>());
+            });
+        }
+
+        // the serial code: the 16 letters typed, sent to the web API, which issued no such code: the code's refusal
+        [Fact]
+        public void TheTitlesSerialCodeIsSentAndAnUnknownCodeRefused()
+        {
+            AtTheTitle(() =>
+            {
+                InputDialogControl input = Opened<InputDialogControl>("MenuButton", "SerialCodeButton");
+                Assert.True(new Runner().Run(() => input.transform.Find("Message").GetComponent<UILabel>().text == StringTable.GetStringTable(StringTable.TableData.セットポイント250), 5f));
+                input.transform.Find("Input").GetComponent<UIInput>().text = "ABCD1234EFGH5678";
+                Player.Click(input.transform.Find("Enter").gameObject);
+                UGUI.OkDialog told = null;
+                Assert.True(new Runner().Run(() => (told = UnityEngine.Object.FindObjectOfType<UGUI.OkDialog>()) != null, 10f), "nothing told");
+                Assert.Contains(StringTable.GetStringTable(StringTable.TableData.シリアル動作テスト8), told.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text));
+                Player.Click(told.transform.Find("_button").gameObject);
+                Assert.True(new Runner().Run(() => told == null && StartButtonHittable(), 10f), "the title did not come back");
+            });
+        }
+
+        // the icon, client and friend code buttons open the browser at their pages
+        [Fact]
+        public void TheTitlesLinkButtonsOpenTheBrowser()
+        {
+            AtTheTitle(() =>
+            {
+                Runner links = new Runner();
+                foreach (string name in new[] { "IconButton", "IrunaButton", "MenuButton", "FriendCodeButton" }) links.clicks.Enqueue(name);
+                Assert.True(links.Run(() => Player.OpenedUrls.Count == 3, 10f));
+                Assert.Equal(new[] { AvabelSetting.Instance.PromotionUrlOnPlatform, "https://play.google.com/store/apps/details?id=com.example.gameclient",
+                    AvabelSetting.Instance.GetDataOnPlatform().FriendInvitationUrl }, Player.OpenedUrls);
+                Assert.DoesNotContain(null, Player.OpenedUrls);
+            });
+        }
+
+        // the cache's deletion asks first: no keeps the title; yes empties the downloads' cache and quits the game
+        [Fact]
+        public void TheTitlesDeleteCacheAsksThenEmptiesTheCacheAndQuits()
+        {
+            AtTheTitle(() =>
+            {
+                string cache = Path.Combine(Application.temporaryCachePath, "UnityCache");
+                Directory.CreateDirectory(cache);
+                UGUI.YesNoDialog ask = Opened<UGUI.YesNoDialog>("MenuButton", "DeleteCacheButton");
+                Assert.Contains(StringTable.GetStringTable(StringTable.TableData.STRING_TABLE_SENTENCE_1439), ask.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text));
+                Player.Click(ask.transform.Find("_noButton").gameObject);
+                Assert.True(new Runner().Run(() => ask == null && StartButtonHittable(), 10f), "the title did not come back");
+                Assert.True(Directory.Exists(cache));
+
+                ask = Opened<UGUI.YesNoDialog>("MenuButton", "DeleteCacheButton");
+                Player.Click(ask.transform.Find("_yesButton").gameObject);
+                Assert.False(new Runner().Run(null, 10f));
+                Assert.True(Player.QuitRequested);
+                Assert.False(Directory.Exists(cache));
+            });
+        }
+
+        // the shop button opens the AC shop (nothing bought on this account); closed, the title comes back
+        [Fact]
+        public void TheTitlesShopButtonOpensTheShop()
+        {
+            AtTheTitle(() =>
+            {
+                PaidShop.PaidShopWindow shop = Opened<PaidShop.PaidShopWindow>("ShopButton");
+                Assert.True(new Runner().Run(() => shop.currentPage != null, 15f));
+                Assert.Equal(PaidShop.PaidShopCategory.Pickup, shop.currentCategory);
+                Player.Click(shop.transform.Find("Frame/_closeButton").gameObject);
+                Player.Click(Opened<UGUI.YesNoDialog>().transform.Find("_yesButton").gameObject);
+                Assert.True(new Runner().Run(() => shop == null && StartButtonHittable(), 10f), "the title did not come back");
+            });
+        }
+
+        // the resource download waits (the connection dialog up) until the boot's download of the asset bundles is done, then
+        // gives the title back
+        [Fact]
+        public void TheTitlesResourceDownloadWaitsForTheDownloadsAndGivesTheTitleBack()
+        {
+            AtTheTitle(() =>
+            {
+                ResourceDownload download = Opened<ResourceDownload>("MenuButton", "ResourceDownloadButton");
+                Assert.True(new Runner().Run(() => download == null && StartButtonHittable(), 30f), "the title did not come back");
+                Assert.True(SceneManager.dlAssetBundle == null || SceneManager.dlAssetBundle.IsDoneForAll);
+            });
+        }
+
+        // the window a click (after the earlier ones) opened
+        static T Opened<T>(params string[] clicks) where T : Component
+        {
+            Runner runner = new Runner();
+            foreach (string name in clicks) runner.clicks.Enqueue(name);
+            T window = null;
+            Assert.True(runner.Run(() => runner.clicks.Count == 0 && (window = UnityEngine.Object.FindObjectOfType<T>()) != null, 10f), "no " + typeof(T).Name);
+            return window;
+        }
+
         // char_create: the new account's creation refuses an empty name with the code's message, and a name another
         // account's character has (CHRADD answered NAME_EXIST by the server) with its own
         [Fact]
@@ -129,13 +279,18 @@ namespace Game.Tests.Start
         // boots a new account to the title, whose start button can be hit, and runs the check there
         static void AtTheTitle(Action check)
         {
+            AtTheTitle(server => check());
+        }
+
+        static void AtTheTitle(Action<GameServer.Server> check)
+        {
             Booted(server =>
             {
                 Runner runner = new Runner();
                 runner.clicks.Enqueue("BackButton");
                 runner.clicks.Enqueue("YesButton");
                 Assert.True(runner.Run(() => TitleWindowExec.m_instance != null && StartButtonHittable(), 150f));
-                check();
+                check(server);
             });
         }
 
