@@ -68,7 +68,7 @@ namespace Game.Tests.Support
             Transform hud = ((UGUI.MainUI)UIManager.inst.mainUI).transform;
             if (kind == MainMenuExec.UIManagerKind.PROFILE)
             {
-                Tap(hud.Find("StatusBar/ProfileButton").gameObject);
+                Tap(hud.Find("TopUiRoot/StatusBar/ProfileButton").gameObject);
             }
             else
             {

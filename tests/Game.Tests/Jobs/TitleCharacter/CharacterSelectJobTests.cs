@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests.Jobs.TitleCharacter
 {
-    // Character select: after a logout (the back key in the field, yes) the title's start lists the account's characters
+    // Character select: after a logout (the back key in the field, yes; the title shows without the HUD) the title's start lists the account's characters
     // (CHRLIST / CHRAVATAR2); its new-character bar leads to the creation, its delete button deletes the chosen character
     // after three questions and the count (CHRDEL), and its login button logs in through the channel choice; the
     // restoration ticket from the bag brings the deleted character back.
@@ -105,6 +105,11 @@ namespace Game.Tests.Jobs.TitleCharacter
             Assert.Equal(StringTable.GetStringTable(StringTable.TableData.LogoutConfirmMessage) + "\n" + StringTable.GetStringTable(StringTable.TableData.LogoutConfirmNote),
                 question.transform.Find("MessageLabel").GetComponent<UILabel>().text);
             Player.Click(question.transform.Find("Yes").gameObject);
+            // the title without the field's HUD (its status, channel, party and guide buttons)
+            Assert.True(FieldWorld.Run(() => TitleWindowExec.m_instance != null, 30f), "no title");
+            Transform hud = ((UGUI.MainUI)UIManager.inst.mainUI).transform;
+            Assert.False(hud.Find("TopUiRoot/StatusBar").gameObject.activeInHierarchy);
+            Assert.False(hud.Find("TopUiRoot/SystemIcon").gameObject.activeInHierarchy);
             Runner title = new Runner();
             title.clicks.Enqueue("GameStartButton");
             CharacterSelectBar[] found = null;
