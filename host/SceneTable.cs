@@ -114,10 +114,12 @@ namespace Host
 			UIRootWithCamera(null);
 		}
 
-		// the field's map comes from an asset bundle after the scene is loaded; the scene holds the camera that views it
+		// the field's map comes from an asset bundle after the scene is loaded; the scene holds the camera that views it and
+		// its own UI root, which holds the windows opened in the field: they go with the scene at a field's or channel's change
 		static void SceneField()
 		{
 			Root("Main Camera", typeof(Camera), typeof(AudioListener)).tag = "MainCamera";
+			UIRootWithCamera(null);
 		}
 
 		// ---- building ----

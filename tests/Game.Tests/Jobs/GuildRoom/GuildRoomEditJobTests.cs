@@ -31,13 +31,8 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 21 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the layout map was not entered");
                 Assert.NotNull(GuildRoomEdit.GuildRoomEditManager.GetInstance().edit_manager);
 
-                // the room's window stays open over the map with the code's notice (GoLayoutMapManager answers OK, which the
-                // housing window's check takes for a refusal): its OK, then the housing window's close (set up in its Start)
-                Assert.True(FieldWorld.Run(() => Player.Click("UIClient/OKWindow/OKButton"), 5f), "no notice over the layout map");
-                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<global::GuildRoom.HousingWindow>() != null && ConnectingDialogBase.Inst == null, 5f), "no housing window over the layout map");
-                FieldWorld.Run(() => false, 0.1f);
-                Player.Click("HousingWindow/Menu/CloseButton");
-                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<global::GuildRoom.UIClient>() == null, 5f), "the room's window did not close");
+                // the room's window goes with the guild room's field: the layout map opens with nothing over it
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<global::GuildRoom.UIClient>() == null, 5f), "the room's window stayed over the layout map");
                 OKWindowWithMultiMessage told = GuildWorld.PlaceTableAndPublish(StringTable.GetStringTable(StringTable.TableData.temp4805));
                 string message = told.transform.Find("Message").GetComponent<UILabel>().text;
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.temp4888), message);

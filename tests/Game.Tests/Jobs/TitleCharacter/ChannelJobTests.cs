@@ -40,7 +40,9 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.True(FieldWorld.Run(() => !NetManager.inst.isLoginWorking && NetManager.inst.isLogin, 30f), "the change did not land");
                 Assert.Equal(2, NetManager.inst.channelNo);
                 Assert.Equal(field, NetManager.inst.channelFieldNo);
-                // the HUD shows the new channel
+                // the window goes with the field it was opened in; the HUD shows the new channel
+                Assert.True(GameSystem.inst.nowWindowManager == null);
+                Assert.True(UIManager.MainUIVisible);
                 Assert.Equal("ch2", ChannelShown());
             }
             finally
@@ -51,7 +53,7 @@ namespace Game.Tests.Jobs.TitleCharacter
 
         static string ChannelShown()
         {
-            return Object.FindObjectOfType<UGUI.SystemIcon>().transform.Find("ChannelText").GetComponent<UnityEngine.UI.Text>().text;
+            return ((UGUI.MainUI)UIManager.inst.mainUI).transform.Find("TopUiRoot/SystemIcon/ChannelText").GetComponent<UnityEngine.UI.Text>().text;
         }
     }
 }
