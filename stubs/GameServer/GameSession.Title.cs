@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the requests of the title, character select and tutorial jobs (GameSession's hooks).
+// Stand-in for the game's servers: the requests of the title, character select, tutorial and job menu jobs (GameSession's hooks).
 using System;
 
 namespace GameServer
@@ -22,8 +22,71 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_FACEBOOK_GAIN: FacebookGain(); break;
                 case PacketType.PACKET_TYPE_GOOGLEREVIEW_GAIN: ReviewGain(type, ref m_Account.GoogleReviewRewardGained); break;
                 case PacketType.PACKET_TYPE_IOSREVIEW_GAIN: ReviewGain(type, ref m_Account.IosReviewRewardGained); break;
+                case PacketType.PACKET_TYPE_LERNING_SKILL_RESET_KBN: LearntSkillReset(); break;
                 default: handled = false; break;
             }
+        }
+
+        partial void CommandTitle(string command, string args, ref bool handled)
+        {
+            if (Character == null) return;
+            switch (command)
+            {
+                case "BeginnerJobChange": BeginnerJobChange(args); handled = true; break;
+                case "BeginnerStatusReset": BeginnerStatusReset(); handled = true; break;
+            }
+        }
+
+        // whether the character is of a first job (Features.json jobRank 1) at most at the level up to which it may change
+        // again (Consts ReChangeJobMaxLevel, 30 without the row, as the job window)
+        bool MayChangeFirstJobAgain(Character c)
+        {
+            var row = m_Server.Table("Features").Find(r => (int)r["id"] == c.Job);
+            return row != null && (int)row["jobRank"] == 1 && c.Level <= ConstNumber(GameConstants.RECHANGE_JOB_MAX_LV, 30);
+        }
+
+        // the job menu's change again (BeginnerJobChange job): a first job up to that level takes another first job; "result
+        // takeOff" (nothing taken off; INVAILD_PARAMETER: not another first job; INVAILD_STATE: not a first job of that level)
+        void BeginnerJobChange(string args)
+        {
+            Character c = Character;
+            int job = int.Parse(args.Trim());
+            var row = m_Server.Table("Features").Find(r => (int)r["id"] == job);
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (row == null || (int)row["jobRank"] != 1 || job == c.Job) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            else if (!MayChangeFirstJobAgain(c)) result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            else c.Job = (byte)job;
+            m_Server.Log("[game] " + m_Name + " BeginnerJobChange " + job + ": " + result);
+            SendCommand("BeginnerJobChange", (int)result + " 0");
+        }
+
+        // the job menu's status reset (BeginnerStatusReset): a first job up to that level gets the points it placed back to
+        // place again; "result"
+        void BeginnerStatusReset()
+        {
+            Character c = Character;
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            if (MayChangeFirstJobAgain(c))
+            {
+                var status = m_Server.Settings.NewCharacter;
+                c.StatusPoints += c.Str - status.Str + c.Dex - status.Dex + c.Int - status.Int + c.Vit - status.Vit + c.Men - status.Men;
+                c.Str = status.Str;
+                c.Dex = status.Dex;
+                c.Int = status.Int;
+                c.Vit = status.Vit;
+                c.Men = status.Men;
+                result = ServerApiResult.GAMEAPIRESULT_OK;
+            }
+            SendCommand("BeginnerStatusReset", ((int)result).ToString());
+        }
+
+        // LerningSkillResetRequest (the job menu's skill reset): the character forgets the skills it learnt;
+        // LerningSkillResetResponsePacket (result)
+        void LearntSkillReset()
+        {
+            Character c = Character;
+            if (c != null) c.LearntSkills.Clear();
+            Send(PacketType.PACKET_TYPE_LERNING_SKILL_RESET_KBN, so => so.WriteInt((int)(c != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
         }
 
         // CharaDelRequest (character number): the account's character leaves the list; CharaDelResponse (PacketResult)

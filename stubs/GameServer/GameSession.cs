@@ -218,6 +218,7 @@ namespace GameServer
         partial void HandlePvpQuests(PacketType type, BinaryInputStream request, ref bool handled);
 
         // the commands of one area's jobs, answered in GameSession.<area>.cs in the same way
+        partial void CommandTitle(string command, string args, ref bool handled);
         partial void CommandGrowth(string command, string args, ref bool handled);
         partial void CommandItems(string command, string args, ref bool handled);
         partial void CommandGuild(string command, string args, ref bool handled);
@@ -406,6 +407,7 @@ namespace GameServer
                     break;
                 default:
                     bool handled = false;
+                    CommandTitle(command, args, ref handled);
                     CommandGrowth(command, args, ref handled);
                     CommandItems(command, args, ref handled);
                     CommandGuild(command, args, ref handled);

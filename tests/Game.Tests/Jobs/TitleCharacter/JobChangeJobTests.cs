@@ -11,7 +11,7 @@ namespace Game.Tests.Jobs.TitleCharacter
     // The job change NPC (20): it asks the server for the character's status and released jobs; a novice hears the NPC's
     // words, and below the first job change's level (5 without a const row) the window closes without offering the change;
     // at that level the first job change window offers the jobs after the novice and yes sends the change of the selected
-    // one (JOB_CHANGE), after which the NPC tells the new job. The second job change NPC (21): a first job at its level
+    // one (JOB_CHANGE), after which the NPC tells the new job; a first job gets the job menu. The second job change NPC (21): a first job at its level
     // without the job exp to release it is told so; once released (JOB_STRAGE) it offers the second jobs of that job. The
     // third job change NPC (175): a novice is sent away; a second job of its level changes to a third job it unlocked.
     [Collection("Field")]
@@ -80,6 +80,72 @@ namespace Game.Tests.Jobs.TitleCharacter
                 alice.Level = 1;
                 Leave();
             }
+        }
+
+        // a first job up to the change-again level (30 without a const row) hears that the skills are reset past it and gets the
+        // job menu (ui/JobWindow/JObMenuWindow): its change again asks, then offers the first jobs; yes on another sends the
+        // change (JOB_CHANGE), the NPC tells it and the menu closes. Its close button closes it.
+        [Fact]
+        public void JobChangeNpcOffersAFirstJobTheJobMenuToChangeAgain()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            alice.Job = 2;                             // a swordsman of level 10, which a new character is not
+            alice.Level = 10;
+            try
+            {
+                JobMenuWindow menu = JobMenu();
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => JobWindowManager.instance == null && menu == null && UIManager.MainUIVisible, 5f), "the menu did not close");
+
+                menu = JobMenu();
+                Player.Click(menu.transform.Find("JobChangeButton").gameObject);
+                YesNoWindow question = null;
+                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoWindow>()) != null, 5f), "not asked");
+                Assert.Equal(JobWindowManager.instance.textDictionary[(int)JobWindowManager.TEXT_KEY.JD_REJOB_MSG], question.MessageLabel.text);
+                Player.Click(question.transform.Find("YesButton").gameObject);
+                JobChangeMode mode = null;
+                Assert.True(FieldWorld.Run(() => (mode = Object.FindObjectOfType<JobChangeMode>()) != null && mode.selectedJobElement != null, 10f), "no job change window");
+                Assert.Equal(JobChangeMode.Mode.ReChange, mode.mode);
+                PreviewJobChangeWindow window = Object.FindObjectOfType<PreviewJobChangeWindow>();
+                Assert.True(FieldWorld.Run(() => window.previewVisible, 10f), "the job's preview did not load");
+                Player.Click(Object.FindObjectOfType<JobSelectPanel>().barGameObjects.Select(b => b.GetComponentInChildren<JobSelectBar>()).Single(b => b.element.id == 3).gameObject);
+                Assert.True(FieldWorld.Run(() => mode.selectedJobNo == 3 && window.previewVisible, 10f), "the mage was not chosen");
+                Player.Click(Object.FindObjectOfType<JobChangeButtonPanel>().okayButton);
+                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoWindow>()) != null && !window.visible, 5f), "no confirmation");
+                Player.Click(question.transform.Find("YesButton").gameObject);
+
+                Text message = null;
+                string changed = string.Format(JobWindowManager.instance.textDictionary[(int)JobWindowManager.TEXT_KEY.REJOB_COMP_MSG], "メイジ");
+                Assert.True(FieldWorld.Run(() => (message = GameObject.Find("messageText")?.GetComponent<Text>()) != null && message.text == changed, 15f), "the change was not told");
+                Assert.Equal(3, alice.Job);
+                FieldNpc.ReadToTheEnd();
+                Assert.True(FieldWorld.Run(() => JobWindowManager.instance == null && UIManager.MainUIVisible, 10f), "the menu did not close");
+            }
+            finally
+            {
+                alice.Job = 1;
+                alice.Level = 1;
+                Leave();
+            }
+        }
+
+        // the job menu of NPC 20, after its words, with its buttons
+        static JobMenuWindow JobMenu()
+        {
+            FieldNpc.Talk(20);
+            Text message = null;
+            Assert.True(FieldWorld.Run(() => JobWindowManager.instance != null && (message = GameObject.Find("messageText")?.GetComponent<Text>()) != null && message.text != string.Empty, 10f), "the NPC said nothing");
+            Assert.Equal(JobWindowManager.instance.textDictionary[(int)JobWindowManager.TEXT_KEY.JC_SKILL_RESET_MSG], message.text);
+            FieldNpc.ReadToTheEnd();
+            JobMenuWindow menu = null;
+            Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<JobMenuWindow>()) != null
+                && menu.transform.Find("CloseButton/Label").GetComponent<UILabel>().text != string.Empty, 5f), "no job menu");
+            Assert.False(UIManager.MainUIVisible);
+            foreach (string button in new[] { "StatusResetButton", "SkillResetButton", "JobChangeButton", "SecoundJobPreviewButton", "CloseButton" })
+                Assert.True(menu.transform.Find(button).GetComponent<Collider>().enabled, button);
+            Assert.Equal(JobWindowManager.instance.textDictionary[(int)JobWindowManager.TEXT_KEY.CLOSE], menu.transform.Find("CloseButton/Label").GetComponent<UILabel>().text);
+            return menu;
         }
 
         // job2: a first job at the second job change's level (50 without a const row) not yet released hears that it is
