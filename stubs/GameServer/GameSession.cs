@@ -408,7 +408,7 @@ namespace GameServer
                 default:
                     bool handled = false;
                     CommandTitle(command, args, ref handled);
-                    CommandGrowth(command, args, ref handled);
+                    if (!handled) CommandGrowth(command, args, ref handled);
                     CommandItems(command, args, ref handled);
                     CommandGuild(command, args, ref handled);
                     CommandShopSocial(command, args, ref handled);

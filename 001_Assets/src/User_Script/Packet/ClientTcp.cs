@@ -234,7 +234,7 @@ public enum ServerApiResult
     Full = 1026,
     Fail_Server = 1027,
     COMMUNICATION_ERROR = 1028,
-    ApiResultSuccessEnd = 1029,
+    ApiResultSuccessEnd = 16,
     kAlreadyBackedBullion = 1030,
     found = 1031,
     _GUILD_TEAM_FP_CHECK_NG = 1032,

@@ -84,7 +84,7 @@ namespace Game.Tests.Jobs.TitleCharacter
 
         // a first job up to the change-again level (30 without a const row) hears that the skills are reset past it and gets the
         // job menu (ui/JobWindow/JObMenuWindow): its change again asks, then offers the first jobs; yes on another sends the
-        // change (JOB_CHANGE), the NPC tells it and the menu closes. Its close button closes it.
+        // change (BeginnerJobChange), the NPC tells it and the menu closes. Its close button closes it.
         [Fact]
         public void JobChangeNpcOffersAFirstJobTheJobMenuToChangeAgain()
         {
@@ -254,6 +254,69 @@ namespace Game.Tests.Jobs.TitleCharacter
                 alice.ReleasedJobs.Clear();
                 Leave();
             }
+        }
+
+        // job2: 解放 on a second job not yet unlocked opens the unlock menu (ui/SecondJobChangeMenu/SecondJobChangeUnlockMenu)
+        // with the materials it needs (SecondFeatureSettings) and those held; its cancel goes back to the second jobs; its OK
+        // gives the materials for the job (LiberationJob of the knight), changes to it (JOB_CHANGE), tells it and closes
+        [Fact]
+        public void SecondJobUnlockGivesTheMaterialsAndChangesToTheJob()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            alice.Job = 2;                             // a swordsman of level 50, released, holding five slime jellies
+            alice.Level = 50;
+            alice.ReleasedJobs.Add(2);
+            ItemServer.Hold((4001, 5));
+            try
+            {
+                SecondJobChangeUnlockMenu menu = UnlockMenu();
+                Player.Click(menu.transform.Find("CancelButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && Object.FindObjectOfType<JobChangeMode>() != null, 10f), "not back to the second jobs");
+
+                menu = UnlockMenu();
+                Player.Click(menu.transform.Find("OKButton").gameObject);
+                OKWindow told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindow>()) != null && told.gameObject.activeSelf, 10f), "the unlock was not told");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.JOB_9_CONFIRM), "ナイト"), told.transform.Find("Message").GetComponent<UILabel>().text);
+                Assert.Equal(4, alice.Job);
+                Assert.Contains(4, alice.ReleasedJobs);
+                Assert.Empty(alice.Bag);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => JobWindowManager.instance == null && UIManager.MainUIVisible, 15f), "the window did not close");
+            }
+            finally
+            {
+                alice.Job = 1;
+                alice.Level = 1;
+                alice.ReleasedJobs.Clear();
+                ItemServer.Hold();
+                Leave();
+            }
+        }
+
+        // the unlock menu of the knight, from NPC 21's second jobs: the five slime jellies needed and held, OK on
+        static SecondJobChangeUnlockMenu UnlockMenu()
+        {
+            if (JobWindowManager.instance == null) FieldNpc.Talk(21);
+            JobChangeMode mode = null;
+            Assert.True(FieldWorld.Run(() =>
+            {
+                if (UGUI.PagedMessageWindow.IsCreated()) FieldNpc.ReadToTheEnd();
+                return (mode = Object.FindObjectOfType<JobChangeMode>()) != null && mode.selectedJobElement != null;
+            }, 15f), "no second job window");
+            Assert.Equal(4, mode.selectedJobNo);
+            PreviewJobChangeWindow window = Object.FindObjectOfType<PreviewJobChangeWindow>();
+            Assert.True(FieldWorld.Run(() => window.previewVisible, 10f), "the job's preview did not load");
+            JobChangeButtonPanel buttons = Object.FindObjectOfType<JobChangeButtonPanel>();
+            Assert.Equal(StringTable.GetStringTable(StringTable.TableData.JOB_CHANGE_BUTTON_RELEASE), buttons.okayLabel.text);
+            Player.Click(buttons.okayButton);
+            SecondJobChangeUnlockMenu menu = null;
+            Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<SecondJobChangeUnlockMenu>()) != null
+                && menu.transform.Find("MatDescPanel/CountLabel").GetComponent<UILabel>().text == "5\n" && ConnectingDialogBase.Inst == null, 10f), "no unlock menu");
+            Assert.Equal("スライムゼリーx5\n", menu.transform.Find("MatDescPanel/DescLabel").GetComponent<UILabel>().text);
+            Assert.True(menu.transform.Find("OKButton").GetComponent<Collider>().enabled);
+            return menu;
         }
 
         // job3: the third job change NPC (175) tells a novice it is not yet time
