@@ -39,5 +39,46 @@ namespace Game.Tests.Jobs.PvpWvw
                 FieldWorld.Leave();
             }
         }
+
+        // the league menu's rule button tells the league's rules, its reward button lists this week's ranking rewards (its
+        // close gives the menu back), and its close button closes the menu
+        [Fact]
+        public void LeagueMenuTellsTheRulesListsTheRewardsAndCloses()
+        {
+            FieldWorld.Enter();
+            LeagueMenuWindow window = null;
+            try
+            {
+                NpcTalk.To(163);
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<LeagueMenuWindow>()) != null
+                    && window.transform.Find("TotalRankingRankLabel").GetComponent<UILabel>().text == "－" && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Equal(StringTable.GetStringTable(2145), window.transform.Find("Buttons/RuleDescButton/Label").GetComponent<UILabel>().text);
+
+                Player.Click(window.transform.Find("Buttons/RuleDescButton").gameObject);
+                OkWindowExec rules = null;
+                Assert.True(FieldWorld.Run(() => (rules = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "no rules");
+                Assert.Equal("\n" + StringTable.GetStringTable(5034) + "\n", rules.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(rules.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => rules == null, 5f), "the rules did not close");
+
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(window.transform.Find("Buttons/RewardButton").gameObject);
+                LeagueRewardWindow rewards = null;
+                Assert.True(FieldWorld.Run(() => (rewards = Object.FindObjectOfType<LeagueRewardWindow>()) != null && !window.gameObject.activeSelf, 5f), "no rewards");
+                Assert.True(FieldWorld.Run(() => rewards.transform.Find("RewardDetailLabel").GetComponent<UILabel>().text == StringTable.GetStringTable(StringTable.TableData.League5050), 5f));
+                Player.Click(rewards.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => rewards == null && window.gameObject.activeSelf, 5f), "the menu did not come back");
+
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(window.transform.Find("Buttons/CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null, 5f), "the menu did not close");
+            }
+            finally
+            {
+                if (window != null) Object.Destroy(window.gameObject);
+                FieldWorld.Run(() => window == null, 2f);
+                FieldWorld.Leave();
+            }
+        }
     }
 }
