@@ -11,7 +11,7 @@ namespace Game.Tests.Jobs.Items
     public class WarehouseJobTests
     {
         // the warehouse keeper (5001): the jellies' bar of the bag deposits all 7, the warehouse lists them; their bar there
-        // draws them back to the bag
+        // draws them back to the bag; the close button closes the warehouse
         [Fact]
         public void WarehouseKeeperDepositsTheJelliesAndDrawsThemBack()
         {
@@ -41,6 +41,10 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => drawer.IsInit && kept.text == "0" + frames && deposit.BagItemList.Count == 2, 10f));
                 Assert.Empty(alice.Garage);
                 Assert.Equal(7, alice.Bag.Single(b => b.No == 4001).Count);
+
+                // its close button closes both windows and gives the field back
+                Player.Click(deposit.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<WarehouseWindowManager>() == null && UIManager.MainUIVisible, 5f), "the warehouse did not close");
             }
             finally
             {
@@ -273,6 +277,60 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => top == null && !SceneManager.invalidGamePlay, 5f));
             }
             finally { ItemServer.Leave(); }
+        }
+
+        // the avatar warehouse keeper (162): draw, the straw hat kept in the warehouse, OK: it goes back into the bag, told in an
+        // OK window; the close buttons end the talk
+        [Fact]
+        public void AvatarWarehouseDrawsTheAvatarBackIntoTheBag()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold((1001, 3));
+            Account account = FieldWorld.Server.Accounts.FindSignedIn(AccountInfo.inst.unique_id, AccountInfo.inst.token);
+            lock (account.AvatarGarage)
+            {
+                account.AvatarGarage.Clear();
+                account.AvatarGarage.Add(new BagItem { Uid = 88101, No = 6001, Count = 1 });   // deposited before
+            }
+            try
+            {
+                FieldNpc.Talk(162);
+                FieldNpc.ReadToTheEnd();
+                AvatarWareHouse.AvatarWarehouseTopMenu top = null;
+                Assert.True(FieldWorld.Run(() => (top = Object.FindObjectOfType<AvatarWareHouse.AvatarWarehouseTopMenu>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(top.transform.Find("DrawerButton").gameObject);
+
+                AvatarWareHouse.AvatarWarehouseDrawerMenu drawer = null;
+                ItemBarBase[] bars = null;
+                Assert.True(FieldWorld.Run(() => (drawer = Object.FindObjectOfType<AvatarWareHouse.AvatarWarehouseDrawerMenu>()) != null
+                    && (bars = drawer.GetComponentsInChildren<ItemBarBase>().Where(b => b.gameObject.activeInHierarchy && !b.IsNoneBar).ToArray()).Length > 0, 10f), "nothing to draw listed");
+                Assert.Equal(new long[] { 88101 }, bars.Select(b => b.ItemInfo.itemUniqueNo).ToArray());
+                Assert.Equal(GlobalResources.instance.itemData.find(6001).jpName, drawer.transform.Find("RightTitleLabel").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(drawer.transform.Find("OKButton").gameObject);
+
+                OkWindowExec done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the draw was not told");
+                Assert.Equal(string.Format(StringTable.GetStringTable((StringTable.TableData)5458), GlobalResources.instance.itemData.find(6001).jpName),
+                    done.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Empty(account.AvatarGarage);
+                Assert.Contains(ItemServer.Alice.Bag, b => b.No == 6001);
+                Player.Click(done.transform.Find("Button").gameObject);
+
+                Assert.True(FieldWorld.Run(() => drawer.gameObject.activeInHierarchy, 5f));
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(drawer.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => drawer == null && top.gameObject.activeInHierarchy, 5f), "the top menu did not come back");
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(top.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => top == null && !SceneManager.invalidGamePlay && UIManager.MainUIVisible, 5f));
+            }
+            finally
+            {
+                lock (account.AvatarGarage) account.AvatarGarage.Clear();
+                ItemServer.Leave();
+            }
         }
     }
 }
