@@ -51,11 +51,12 @@ namespace GameServer
         public readonly List<int> PetCollection = new List<int>();
         public int FirstPet;
 
-        // that pet's level and exp (PET_FEED_ITEM_UNIQUE adds the exp of its food), and whether it walks with the character
-        // (taken out of the box) or stays in the box
+        // that pet's level and exp (PET_FEED_ITEM_UNIQUE adds the exp of its food), whether it walks with the character
+        // (taken out of the box) or stays in the box, and whether it is locked (PET_CHANGE_STATE)
         public short PetLevel = 1;
         public int PetExp;
         public bool PetTaken;
+        public bool PetLocked;
 
         // the adventure points (DP, full at DPControler.DP_MAX): a transport of MainTowerTransport spends its cost_dp, a repair
         // item (HealAdventurePoint) fills them

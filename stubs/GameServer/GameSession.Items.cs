@@ -51,6 +51,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_PET_COLLECTION_LISTING: PetCollectionList(); break;
                 case PacketType.PACKET_TYPE_PET_GET_EFFECT: PetEffect(request); break;
                 case PacketType.PACKET_TYPE_PET_DRAW_SPQCIAL_EVENT: FirstPetGift(request); break;
+                case PacketType.PACKET_TYPE_PET_CHANGE_STATE: PetChangeState(request); break;
                 case PacketType.PACKET_TYPE_EQUIPPUTON: EquipPutOn(request); break;
                 case PacketType.PACKET_TYPE_EQUIPTAKEOFF: EquipTakeOff(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
@@ -624,6 +625,18 @@ namespace GameServer
                 }
             }
             Send(PacketType.PACKET_TYPE_PET_DRAW_SPQCIAL_EVENT, so => so.WriteInt((int)(given ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
+        // PetChangeStateRequest (pet, lock -1/0/1, taking mode -1/0/1) of the pet box: the character's pet (unique number 1) is
+        // locked or not, walks with the character or stays in the box; PetChangeStateResponse (result)
+        void PetChangeState(BinaryInputStream request)
+        {
+            bool mine = request.ReadLongLong() == 1 && Character.FirstPet != 0;
+            int locked = (sbyte)request.ReadByte();
+            int taking = (sbyte)request.ReadByte();
+            if (mine && locked >= 0) Character.PetLocked = locked == 1;
+            if (mine && taking >= 0) Character.PetTaken = taking == 1;
+            Send(PacketType.PACKET_TYPE_PET_CHANGE_STATE, so => so.WriteInt((int)(mine ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
         }
 
         // PetGetStatusEffectRequest (pet, pet number, level): PetGetStatusEffectResponse, the status the pet adds by its

@@ -486,10 +486,10 @@ namespace GameServer
 
         // ---- pets ----
 
-        // command "GetPetAmount": "<pets in the pet box> <its size>" (a character of this server owns no pets)
+        // command "GetPetAmount": "<pets in the pet box> <its size>" (the first pet given is the character's one pet)
         void GetPetAmount(string command)
         {
-            SendCommand(command, "0 " + m_Server.Settings.NewCharacter.PetBoxFrames);
+            SendCommand(command, (Character != null && Character.FirstPet != 0 ? 1 : 0) + " " + m_Server.Settings.NewCharacter.PetBoxFrames);
         }
     }
 }

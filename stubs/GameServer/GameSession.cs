@@ -1115,7 +1115,7 @@ namespace GameServer
                 if (pet == 0) return;
                 so.WriteLongLong(1);                   // pet uid
                 so.WriteInt(pet);
-                so.WriteBool(false);                   // locked
+                so.WriteBool(Character.PetLocked);     // locked
                 so.WriteShort(Character.PetLevel);     // level
                 so.WriteInt(Character.PetExp);         // exp
                 so.WriteByte((byte)(Character.PetTaken ? 1 : 0));   // taking mode (kept in the box / walking)

@@ -134,5 +134,61 @@ namespace Game.Tests.Jobs.Items
                 ItemServer.Leave();
             }
         }
+
+        // the pet box (the manage window's box button) lists the slime in the box, 1 of its 20 frames; its walk button takes it
+        // out (PET_CHANGE_STATE), told in an OK window; back gives the manage window, whose synthesis button opens the
+        // synthesis / evolution menu listing the slime (below its highest level); back closes both
+        [Fact]
+        public void PetBoxTakesTheSlimeOutAndTheSynthesisMenuListsIt()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold();
+            Character alice = ItemServer.Alice;
+            alice.FirstPet = 1;                        // the slime in the box, which a new character has not
+            try
+            {
+                FieldNpc.Talk(131);
+                FieldNpc.ReadToTheEnd();
+                PetManageWindow manage = null;
+                Assert.True(FieldWorld.Run(() => (manage = Object.FindObjectOfType<PetManageWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(manage.transform.Find("BoxButton").gameObject);
+
+                PetBoxWindow box = null;
+                Assert.True(FieldWorld.Run(() => (box = Object.FindObjectOfType<PetBoxWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && box.transform.Find("Right/TitleLabel").GetComponent<UILabel>().text != string.Empty, 10f), "no pet box");
+                Assert.Equal(string.Format(StringTable.GetStringTable((StringTable.TableData)3994), 1, FieldWorld.Server.Settings.NewCharacter.PetBoxFrames),
+                    box.transform.Find("Left/TitleLabel").GetComponent<UILabel>().text);
+                Assert.Equal(new[] { 1 }, box.GetComponentsInChildren<PetBar>().Select(b => b.PetData.pet_no).ToArray());
+                Player.Click(box.transform.Find("Right/StrollButton").gameObject);
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the walk was not told");
+                Assert.Contains(string.Format(StringTable.GetStringTable((StringTable.TableData)4003), "スライム"), told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.True(alice.PetTaken);
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => box.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the box did not come back");
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(box.transform.Find("Left/BackButton").gameObject);
+
+                Assert.True(FieldWorld.Run(() => box == null && manage.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the manage window did not come back");
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(manage.transform.Find("CreEvoButton").gameObject);
+                PetSynEvoMenuWindow synthesis = null;
+                Assert.True(FieldWorld.Run(() => (synthesis = Object.FindObjectOfType<PetSynEvoMenuWindow>()) != null, 10f), "no synthesis menu");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.PET_RISP_WORD_41), synthesis.transform.Find("Text").GetComponent<UILabel>().text);
+                Assert.Equal(new[] { 1 }, synthesis.GetComponentsInChildren<PetBar>().Select(b => b.PetData.pet_no).ToArray());
+                Player.Click(synthesis.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => synthesis == null && manage.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the manage window did not come back");
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(manage.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => manage == null && !SceneManager.invalidGamePlay, 5f));
+            }
+            finally
+            {
+                alice.FirstPet = 0;
+                alice.PetTaken = false;
+                ItemServer.Leave();
+            }
+        }
     }
 }
