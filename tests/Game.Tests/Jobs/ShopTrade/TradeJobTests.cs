@@ -197,6 +197,74 @@ namespace Game.Tests.Jobs.ShopTrade
         }
 
         // the talk key before the street stall NPC (106), then its trade button: the stall's menu and the trade menu
+        // the trade offer's item bar opens the bag's attachment choice (ui/MailWindow/AttachItemSelectBagWindow, with its detail
+        // window): it lists the bag's items; the jellies chosen, their count taken down to 2 and attached, the offer shows them;
+        // the choice's close gives the offer back without a change
+        [Fact]
+        public void TradeOfferAttachesTheCountOfAnItemChosenFromTheBag()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            short before = alice.Level;
+            alice.Level = 10;                          // the level the stall asks for, which a new character does not have
+            ItemServer.Hold((4001, 3), (1001, 2));
+            TradeMenuWindow window = null;
+            try
+            {
+                StStallSelectWindow select;
+                (select, window) = OpenTradeMenu();
+                Transform sent = window.transform.Find("SendWindow/TradeStateBar");
+                Assert.True(FieldWorld.Run(() => sent.Find("NameLabel").GetComponent<UILabel>().text == StringTable.GetStringTable(StringTable.TableData.FRIEND_SEND_NON) && ConnectingDialogBase.Inst == null, 10f));
+                Player.Click(sent.gameObject);
+                TradeContentSelectWindow make = null;
+                Assert.True(FieldWorld.Run(() => (make = Object.FindObjectOfType<TradeContentSelectWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                Player.RunFrames(2);
+
+                AttachItemSelectBagWindow bag = AttachChoice(make);
+                Player.Click(bag.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => bag == null && make.gameObject.activeSelf, 5f), "the offer did not come back");
+                Assert.Null(make.transform.Find("ItemBar").GetComponent<TradeItemBar>().Bag);
+
+                bag = AttachChoice(make);
+                AttachItemBar jellies = bag.GetComponentsInChildren<AttachItemBar>().Single(b => b.Bag.itemNo == 4001);
+                Player.Click(jellies.gameObject);
+                AttachItemSelectDetailWindow detail = Object.FindObjectOfType<AttachItemSelectDetailWindow>();
+                UILabel count = detail.transform.Find("CountInput/Input/Label").GetComponent<UILabel>();
+                Assert.True(FieldWorld.Run(() => count.text == "3" && ConnectingDialogBase.Inst == null, 5f), "the jellies were not shown");
+                Player.Click(detail.transform.Find("CountInput/DownButton").gameObject);
+                Assert.Equal("2", count.text);
+                Player.Click(detail.transform.Find("AttachButton").gameObject);
+                Assert.True(FieldWorld.Run(() => bag == null && detail == null && make.gameObject.activeSelf, 5f), "the offer did not come back");
+                TradeItemBar item = make.transform.Find("ItemBar").GetComponent<TradeItemBar>();
+                Assert.Equal(4001, item.Bag.Value.itemNo);
+                Assert.Equal(2, item.SelectItemCount);
+
+                Player.Click(make.transform.Find("CancelButton").gameObject);
+                Assert.True(FieldWorld.Run(() => make == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 5f), "the trade menu did not come back");
+                CloseTradeMenu(window, select);
+            }
+            finally
+            {
+                if (window != null) Object.Destroy(window.gameObject);
+                Player.RunFrames(1);
+                if (StreetStallManager.inst != null) StreetStallManager.inst.AllClose();
+                alice.Level = before;
+                ItemServer.Leave();
+            }
+        }
+
+        // the attachment choice of the offer's item bar, listing the bag's two items
+        static AttachItemSelectBagWindow AttachChoice(TradeContentSelectWindow make)
+        {
+            Player.Click(make.transform.Find("ItemBar").gameObject);
+            AttachItemSelectBagWindow bag = null;
+            Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<AttachItemSelectBagWindow>()) != null && ConnectingDialogBase.Inst == null
+                && bag.GetComponentsInChildren<AttachItemBar>().Count(b => b.Bag.itemNo > 0) == 2, 10f), "the bag's items were not listed");
+            Assert.NotNull(Object.FindObjectOfType<AttachItemSelectDetailWindow>());
+            Player.RunFrames(2);
+            return bag;
+        }
+
         static (StStallSelectWindow, TradeMenuWindow) OpenTradeMenu()
         {
             FieldNpc.Talk(106);

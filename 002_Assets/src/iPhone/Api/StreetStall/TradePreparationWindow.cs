@@ -143,7 +143,7 @@ public class TradePreparationWindow : UiPanelControl
 		{
 			this.partnerContent.gameObject.SetActive(true);
 			base.gameObject.SetActive(true);
-			if (res == GameConstants.WindowResult.DECIDE)
+			if (res == GameConstants.WindowResult.OK)
 			{
 				if (selectItem != null)
 				{

@@ -221,7 +221,7 @@ public class TradeContentSelectWindow : UiPanelControl
         {
             gameObject.SetActive(true);
 
-            if (res == GameConstants.WindowResult.DECIDE)
+            if (res == GameConstants.WindowResult.OK)
             {
                 if (selectItem != null)
                 {
