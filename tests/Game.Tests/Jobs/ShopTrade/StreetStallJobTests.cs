@@ -108,9 +108,10 @@ namespace Game.Tests.Jobs.ShopTrade
             }
         }
 
-        // the street stall NPC (106): sell, a free place of the own stall, a normal sale, the bag's potions (the test's), 70 G
-        // typed and confirmed: the server keeps the display and the potions leave the bag; the sale is said with the item's
-        // name and count, and the own stall then lists the display; taken back, the potions return to the bag
+        // the street stall NPC (106): sell, a free place of the own stall, a normal sale, the bag's 5 potions (the test's), the
+        // count taken down to 3, 70 G typed and confirmed: the server keeps the display and the 3 potions leave the bag; the
+        // sale is said with the item's name and count, and the own stall then lists the display; taken back, the potions
+        // return to the bag
         [Fact]
         public void StreetStallNpcPutsTheBagsPotionsUpForSaleListsTheDisplayTheServerKeepsAndTakesItBack()
         {
@@ -141,6 +142,11 @@ namespace Game.Tests.Jobs.ShopTrade
                 StStallInputWindow input = null;
                 Assert.True(FieldWorld.Run(() => (input = Object.FindObjectOfType<StStallInputWindow>()) != null, 10f));
                 Player.RunFrames(2);
+                Assert.Equal("5", input.transform.Find("CountInput/Input/Label").GetComponent<UILabel>().text);
+                Player.Click(input.transform.Find("CountInput/DownButton").gameObject);
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(input.transform.Find("CountInput/DownButton").gameObject);
+                Assert.Equal("3", input.transform.Find("CountInput/Input/Label").GetComponent<UILabel>().text);
                 UIInput price = input.transform.Find("PriceKeyInput").GetComponent<UIInput>();
                 price.selected = true;
                 price.text = "70";
@@ -157,8 +163,8 @@ namespace Game.Tests.Jobs.ShopTrade
                 OKWindowWithFrame sold = null;
                 Assert.True(FieldWorld.Run(() => (sold = Object.FindObjectOfType<OKWindowWithFrame>()) != null, 10f));
                 GameServer.StallDisplay display = Assert.Single(alice.Displays);
-                Assert.Equal((1001, 5, 70), (display.ItemNo, display.Count, display.Price));
-                Assert.Empty(alice.Bag);
+                Assert.Equal((1001, 3, 70), (display.ItemNo, display.Count, display.Price));
+                Assert.Equal((1001, 2), (alice.Bag.Single().No, alice.Bag.Single().Count));
                 Assert.Equal(StreetStallManager.inst.m_TextDict[49], sold.TitleLabel.text);
                 Assert.NotEmpty(sold.TitleLabel.text);
 
@@ -167,7 +173,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.Click(select.transform.Find("SellButton").gameObject);
                 Assert.True(FieldWorld.Run(() => check.gameObject.activeSelf && ConnectingDialogBase.Inst == null
                     && check.GetComponentsInChildren<StStallBuyItemBar>()[0].NameLabel.text == "ポーション", 10f));
-                Assert.Equal("5", check.GetComponentsInChildren<StStallBuyItemBar>()[0].ItemCountLabel.text);
+                Assert.Equal("3", check.GetComponentsInChildren<StStallBuyItemBar>()[0].ItemCountLabel.text);
 
                 // the display taken back: the server returns the potions to the bag, which the return window says
                 Player.Click(check.GetComponentsInChildren<StStallBuyItemBar>()[0].gameObject);
