@@ -40,7 +40,8 @@ namespace Game.Tests.Jobs.QuestsEvents
             }
         }
 
-        // the unit (virtual currency) campaign desk (shop 31) lists the campaigns of VirtualCurrencyEvent held now
+        // the unit (virtual currency) campaign desk (shop 31) lists the campaigns of VirtualCurrencyEvent held now; apply asks
+        // first, then offers the campaign menu (address, apply, cancel), whose cancel gives the list back; close ends the talk
         [Fact]
         public void UnitCampaignNpcListsTheVirtualCurrencyCampaignsOpenToApply()
         {
@@ -50,10 +51,23 @@ namespace Game.Tests.Jobs.QuestsEvents
                 NpcTalk.To(173);
                 UnitCampaignWindow window = null;
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<UnitCampaignWindow>()) != null
-                    && window.transform.Find("_rightTitleLabel").GetComponent<UILabel>().text != "", 10f));
-                Assert.Equal("コイン回収イベント", window.transform.Find("_rightTitleLabel").GetComponent<UILabel>().text);
-                Assert.Contains("コインを集めて景品と交換しましょう。", window.transform.Find("_detailLabel").GetComponent<UILabel>().text);
-                Assert.True(window.transform.Find("_applyButtonCollider").GetComponent<BoxCollider>().enabled);
+                    && window.transform.Find("RightTitleLabel").GetComponent<UILabel>().text != "", 10f));
+                Assert.Equal("コイン回収イベント", window.transform.Find("RightTitleLabel").GetComponent<UILabel>().text);
+                Assert.Contains("コインを集めて景品と交換しましょう。", window.transform.Find("DetailPanel/DetailLabel").GetComponent<UILabel>().text);
+                Assert.True(window.transform.Find("ApplyButton").GetComponent<BoxCollider>().enabled);
+
+                Player.Click(window.transform.Find("ApplyButton").gameObject);
+                YesNoExec sure = null;
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "the apply was not asked");
+                Player.Click(sure.transform.Find("Yes").gameObject);
+                UnitCampaignMenu menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<UnitCampaignMenu>()) != null, 5f), "no campaign menu");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.UNITCAMPAIGN_MENU_APPLY), menu.transform.Find("ApplyButton/Label").GetComponent<UILabel>().text);
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && window.gameObject.activeSelf, 5f), "the list did not come back");
+
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && Object.FindObjectOfType<UnitCampaignControl>() == null, 5f), "the list did not close");
             }
             finally
             {
