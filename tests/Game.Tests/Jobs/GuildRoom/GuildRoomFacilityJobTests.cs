@@ -12,7 +12,7 @@ namespace Game.Tests.Jobs.GuildRoom
         // in the guild room, its NPC (144) lists the room's frames: the free section of GuildRoomRentalSection, open and empty,
         // and the next one to open; the empty frame leads to the rental window, which lists the facilities of GuildRoomFacility;
         // the leader rents the first for a day (99 GP by the client's reckoning), asked and told, and the frame then holds it;
-        // with under a day left, the frame asks whether to see the facility or go there
+        // with under a day left, the frame asks whether to see the facility (its detail, whose back asks again) or go there
         [Fact]
         public void GuildRoomNpcRentsAFacilityIntoTheFreeFrame()
         {
@@ -56,6 +56,15 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.Equal(StringTable.GetStringTable(4710), asked.transform.Find("MessageLabel0").GetComponent<UILabel>().text);
                 Assert.NotEmpty(StringTable.GetStringTable(4710));
                 Assert.Equal(StringTable.GetStringTable(4712), asked.transform.Find("No/Label").GetComponent<UILabel>().text);
+
+                // its detail shows the facility rented there; back asks again
+                Player.Click(asked.transform.Find("Yes").gameObject);
+                global::GuildRoom.FacilityDetailWindow detail = null;
+                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<global::GuildRoom.FacilityDetailWindow>()) != null
+                    && detail.transform.Find("FacilityDetail/TitleLabel").GetComponent<UILabel>().text == "魔法属座", 5f), "no detail");
+                Player.RunFrames(2);
+                Player.Click(detail.transform.Find("Menu/BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => detail == null && (asked = GameObject.Find("YesNoWindow3")?.GetComponent<YesNoWindowWithMultiMessage>()) != null, 5f), "the frame did not ask again");
                 Player.Click(asked.transform.Find("No").gameObject);
                 Assert.True(FieldWorld.Run(() => GameObject.Find("YesNoWindow2") != null && GameObject.Find("YesNoWindow3") == null, 5f), "going to the facility was not asked");
             }
