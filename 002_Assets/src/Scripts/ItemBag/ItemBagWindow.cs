@@ -660,7 +660,7 @@ public class ItemBagWindow : UiPanelControl
 					GetClothUniqueInfoExec( ref bag );
 					break;
 				// 消費
-				case ItemElementBase.NewItemKind.DEACRE:
+				case ItemElementBase.NewItemKind.USE:
 					m_ItemDic[ ItemKind.USE ].Add( bag );
 					break;
 				// 収集品
@@ -788,7 +788,7 @@ public class ItemBagWindow : UiPanelControl
 					m_BarList[i].SetEquipMark( isEquip, "E", (Color)new Color32( 255, 0, 0, 255 ), (Color)new Color32(0,0,0,255));
 				}
 				// 消費品
-				else if( ( ele.itemKind == ( int )ItemElementBase.NewItemKind.DEACRE ) && 
+				else if( ( ele.itemKind == ( int )ItemElementBase.NewItemKind.USE ) && 
 					     ele.isShortCut > 0 ){
 					bool isShortCut = ShortCutManager.m_inst.myCharaShortcut.IsShortCut( m_SelectList[nowSelectNo].itemUniqueNo );
 					m_BarList[i].SetEquipMark( isShortCut, "S", (Color)new Color32( 0, 200, 255, 255 ), (Color)new Color32( 0, 0, 255, 255 ) );

@@ -9,7 +9,8 @@ namespace Game.Tests.Jobs.Items
     [Collection("Field")]
     public class ItemBagJobTests
     {
-        // the bag from the main menu: the potion's bar, its detail's use button, yes: the server uses one up and heals
+        // the bag from the main menu: the potion's bar, its detail's use button, yes: the server uses one up and heals; the
+        // consumables' category lists the potion
         [Fact]
         public void UsingAPotionFromTheBagHealsAndTheBagListsOneLess()
         {
@@ -33,6 +34,14 @@ namespace Game.Tests.Jobs.Items
                 Assert.Equal(70, ItemServer.Alice.Hp);
                 Player.Click(done.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => !bag.IsUseClick && bag.GetItemBagInfos().Any(b => b.itemNo == 1001 && b.itemCount == 2), 10f));
+
+                // the consumables' category (消費) lists the potion only
+                Player.Click(bag.transform.Find("CategoryButton").gameObject);
+                CategoryBar use = null;
+                Assert.True(FieldWorld.Run(() => (use = bag.GetComponentsInChildren<CategoryBar>(true).FirstOrDefault(c => c.CategoryNo == 1)) != null, 5f));
+                Player.Click(use.gameObject);
+                Assert.True(FieldWorld.Run(() => !bag.IsUseClick && Listed(bag).SequenceEqual(new[] { 1001 }), 5f), "the consumables were not listed");
+                FieldWorld.Run(() => false, 0.3f);
 
                 // its close button ends the job
                 Player.Click(bag.transform.Find("CloseButton").gameObject);
@@ -60,6 +69,12 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => full == null, 5f));
             }
             finally { ItemServer.Leave(); }
+        }
+
+        // the items of the bars shown
+        static int[] Listed(ItemBagWindow bag)
+        {
+            return bag.GetComponentsInChildren<ItemInfoBar>().Where(b => b.gameObject.activeSelf && b.GetComponent<Collider>().enabled).Select(b => b.Bag.itemNo).ToArray();
         }
 
         internal static ItemBagWindow OpenBag(int items)

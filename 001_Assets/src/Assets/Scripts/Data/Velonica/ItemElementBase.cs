@@ -108,7 +108,6 @@ public class ItemElementBase
 		CHARGE = 10,
 		POTENTIAL_UNSEAL = 11,
 		WEAPON_UNSEAL = 12,
-		DEACRE = 13,
 		Avatar = 14,
 		AvatarInvalid = 15,
 		ACCESSORY = 16,
