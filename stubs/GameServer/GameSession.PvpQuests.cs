@@ -144,6 +144,7 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_WVW_OBJECT_MENU_INFO_GET: WvWObjectMenuInfo(); break;
                 case PacketType.PACKET_TYPE_WVW_CHARGE: WvWCharge(request); break;
+                case PacketType.PACKET_TYPE_WVW_RETURN_LOBBY: WvWReturnLobby(); break;
                 case PacketType.PACKET_TYPE_WVW_CREATE_WEAPON:
                     // WvWWeaponCreateRequestPacket (build menu): WvWWeaponCreateResponsePacket; a weapon is a monster the server
                     // calls up at the console, and this server calls up none: no weapon can be built here

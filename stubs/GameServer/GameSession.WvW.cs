@@ -34,6 +34,27 @@ namespace GameServer
             }
         }
 
+        // WvWReturnLobbyRequest (the HUD's return icon on the WvW world): the copy goes back to its force's lobby (WvWfield.json
+        // lobby_enter_team; without a lobby row the WvW field's entrance, where it came in) for the WvWTransport cost of that way
+        // from its field, paid from its money (the crystals it brought); WvWReturnLobbyResponsePacket OK, then the field change
+        // (INVAILD_STATE off the WvW world, TOO_LOW_MONEY)
+        void WvWReturnLobby()
+        {
+            Character c = Character;
+            var lobby = m_Server.Table("WvWfield").Find(r => c != null && (int)r["lobby_enter_team"] == c.WvWForce);
+            int to = lobby != null ? (int)lobby["field_no"] : WvWFieldNo;
+            var way = m_Server.Table("WvWTransport").Find(r => c != null && (int)r["field_no"] == c.FieldNo && (int)r["trans_field"] == to);
+            int cost = way != null ? (int)way["cost"] : 0;
+            ServerApiResult result = !InWvWWorld || c == null ? ServerApiResult.GAMEAPIRESULT_INVAILD_STATE
+                : c.Money < cost ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY : ServerApiResult.GAMEAPIRESULT_OK;
+            Send(PacketType.PACKET_TYPE_WVW_RETURN_LOBBY, so => so.WriteInt((int)result));
+            if (result != ServerApiResult.GAMEAPIRESULT_OK) return;
+            c.Money -= cost;
+            float angle;
+            float[] position = Entrance(to, way != null ? (int)way["trans_entrance"] : 0, out angle);
+            ChangeField(to, position, angle, 0);
+        }
+
         // WvWObjectMenuInfoGetResponsePacket: the console's state; no force has scored or holds the field, its gauges are
         // empty; the crystals of its charge menu were last taken at Character.WvWChargeTime
         void WvWObjectMenuInfo()

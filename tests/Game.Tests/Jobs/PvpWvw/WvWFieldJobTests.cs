@@ -48,5 +48,52 @@ namespace Game.Tests.Jobs.PvpWvw
                 FieldWorld.Leave();
             }
         }
+
+        // on the WvW world the HUD's return icon asks whether to go back to the lobby (ui/WvW/WvWReturnLobbyWindow, its cost
+        // and the crystals held); no closes it; yes takes the copy back where it came in (the server's field change, no
+        // lobby field of its force in WvWfield) and the world logs in there again, the question gone
+        [Fact]
+        public void WvWReturnIconAsksAndTakesTheCopyBackToItsEntrance()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                WvWWorld.Enter();
+                WvWReturnLobbyWindow window = Ask();
+                Player.Click(window.transform.Find("NoButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f), "the question did not close");
+
+                GameServer.Character copy = Items.ItemServer.Alice.WvWCopy;
+                copy.Position[0] += 20f;               // walked away from the entrance
+                float[] entrance = (float[])copy.Position.Clone();
+                entrance[0] -= 20f;
+                window = Ask();
+                Player.Click(window.transform.Find("YesButton").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.isLoginWorking, 10f), "no field change");
+                Assert.True(FieldWorld.Run(WvWWorld.InWvWWorld, 30f), "not back on the WvW world's field");
+                Assert.Equal(entrance, copy.Position);
+                Assert.True(window == null);
+            }
+            finally
+            {
+                WvWWorld.Leave();
+                FieldWorld.Leave();
+            }
+        }
+
+        // the HUD's return icon's question, with its buttons
+        static WvWReturnLobbyWindow Ask()
+        {
+            UGUI.MenuIcon icon = null;
+            Assert.True(FieldWorld.Run(() => (icon = Object.FindObjectsOfType<UGUI.MenuIcon>()
+                .FirstOrDefault(i => i.type == MenuIconDatas.IconKind.WvWReturn && i.gameObject.activeInHierarchy)) != null, 10f), "no return icon");
+            Player.Click(icon.gameObject);
+            WvWReturnLobbyWindow window = null;
+            Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<WvWReturnLobbyWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "not asked");
+            Assert.Equal(StringTable.GetStringTable(StringTable.TableData.WVW_RETURN_LOBBY_TITLE), window.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+            Assert.True(window.transform.Find("YesButton").GetComponent<Collider>().enabled);
+            FieldWorld.Run(() => false, 0.2f);
+            return window;
+        }
     }
 }
