@@ -1,5 +1,6 @@
-// Stand-in for the game's servers: the requests of the title, character select and tutorial jobs (GameSession's hooks).
+// Stand-in for the game's servers: the requests of the title, character select, tutorial and job menu jobs (GameSession's hooks).
 using System;
+using System.Linq;
 
 namespace GameServer
 {
@@ -19,8 +20,121 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_DELETE_CHARACTER_RESURRECTION: DeletedCharacterRestore(request); break;
                 case PacketType.PACKET_TYPE_EVENT_CHARACTER_RESET: CharacterReset(); break;
                 case PacketType.PACKET_TYPE_TUTORIAL_SPECIAL: TutorialSpecial(request); break;
+                case PacketType.PACKET_TYPE_FACEBOOK_GAIN: FacebookGain(); break;
+                case PacketType.PACKET_TYPE_GOOGLEREVIEW_GAIN: ReviewGain(type, ref m_Account.GoogleReviewRewardGained); break;
+                case PacketType.PACKET_TYPE_IOSREVIEW_GAIN: ReviewGain(type, ref m_Account.IosReviewRewardGained); break;
+                case PacketType.PACKET_TYPE_LERNING_SKILL_RESET_KBN: LearntSkillReset(); break;
                 default: handled = false; break;
             }
+        }
+
+        partial void CommandTitle(string command, string args, ref bool handled)
+        {
+            if (Character == null) return;
+            switch (command)
+            {
+                case "BeginnerJobChange": BeginnerJobChange(args); handled = true; break;
+                case "BeginnerStatusReset": BeginnerStatusReset(); handled = true; break;
+                case "LiberationJob": handled = SecondJobUnlock(args); break;
+            }
+        }
+
+        // the second job unlock menu's release (LiberationJob of a job after the character's own, with a SecondFeatureSettings
+        // row; LiberationJob of the own job, for job exp, is the second job change NPC's): at the row's unlock level the
+        // character gives its unlock items (bag, then warehouse) and may take that job; "result" (OK; TOO_LOW_LV;
+        // TOO_LOW_AMOUNT: too few items; INVAILD_PARAMETER: released already). False for the own job's form.
+        bool SecondJobUnlock(string args)
+        {
+            Character c = Character;
+            int job = int.Parse(args.Trim());
+            var unlock = m_Server.Table("SecondFeatureSettings").Find(r => (int)r["jobId"] == job);
+            var row = m_Server.Table("Features").Find(r => (int)r["id"] == job);
+            if (job == c.Job || unlock == null || row == null || ((int)row["formerJobId"] != c.Job && (int)row["formerJobId2"] != c.Job))
+            {
+                return false;
+            }
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            var held = new System.Collections.Generic.List<BagItem>(c.Bag.FindAll(b => !c.IsWorn(b.Uid) && !b.Locked));
+            held.AddRange(c.Garage.FindAll(b => !b.Locked));
+            for (int i = 1; i <= 5; i++)
+            {
+                int no = (int)unlock["unlockItem" + i];
+                if (no != 0 && held.FindAll(b => b.No == no).Sum(b => b.Count) < (int)unlock["unlockItemCount" + i]) result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_AMOUNT;
+            }
+            if (c.ReleasedJobs.Contains(job)) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            else if (c.Level < (int)unlock["unlockLevel"]) result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_LV;
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                for (int i = 1; i <= 5; i++)
+                {
+                    int no = (int)unlock["unlockItem" + i];
+                    int left = (int)unlock["unlockItemCount" + i];
+                    foreach (BagItem item in held.FindAll(b => b.No == no))
+                    {
+                        if (left <= 0 || no == 0) break;
+                        int taken = Math.Min(left, item.Count);
+                        left -= taken;
+                        if (c.Bag.Contains(item)) c.Take(item, taken);
+                        else if ((item.Count -= taken) <= 0) c.Garage.Remove(item);
+                    }
+                }
+                c.ReleasedJobs.Add(job);
+            }
+            m_Server.Log("[game] " + m_Name + " LiberationJob " + job + " (unlock): " + result);
+            SendCommand("LiberationJob", ((int)result).ToString());
+            return true;
+        }
+
+        // whether the character is of a first job (Features.json jobRank 1) at most at the level up to which it may change
+        // again (Consts ReChangeJobMaxLevel, 30 without the row, as the job window)
+        bool MayChangeFirstJobAgain(Character c)
+        {
+            var row = m_Server.Table("Features").Find(r => (int)r["id"] == c.Job);
+            return row != null && (int)row["jobRank"] == 1 && c.Level <= ConstNumber(GameConstants.RECHANGE_JOB_MAX_LV, 30);
+        }
+
+        // the job menu's change again (BeginnerJobChange job): a first job up to that level takes another first job; "result
+        // takeOff" (nothing taken off; INVAILD_PARAMETER: not another first job; INVAILD_STATE: not a first job of that level)
+        void BeginnerJobChange(string args)
+        {
+            Character c = Character;
+            int job = int.Parse(args.Trim());
+            var row = m_Server.Table("Features").Find(r => (int)r["id"] == job);
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (row == null || (int)row["jobRank"] != 1 || job == c.Job) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            else if (!MayChangeFirstJobAgain(c)) result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            else c.Job = (byte)job;
+            m_Server.Log("[game] " + m_Name + " BeginnerJobChange " + job + ": " + result);
+            SendCommand("BeginnerJobChange", (int)result + " 0");
+        }
+
+        // the job menu's status reset (BeginnerStatusReset): a first job up to that level gets the points it placed back to
+        // place again; "result"
+        void BeginnerStatusReset()
+        {
+            Character c = Character;
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            if (MayChangeFirstJobAgain(c))
+            {
+                var status = m_Server.Settings.NewCharacter;
+                c.StatusPoints += c.Str - status.Str + c.Dex - status.Dex + c.Int - status.Int + c.Vit - status.Vit + c.Men - status.Men;
+                c.Str = status.Str;
+                c.Dex = status.Dex;
+                c.Int = status.Int;
+                c.Vit = status.Vit;
+                c.Men = status.Men;
+                result = ServerApiResult.GAMEAPIRESULT_OK;
+            }
+            SendCommand("BeginnerStatusReset", ((int)result).ToString());
+        }
+
+        // LerningSkillResetRequest (the job menu's skill reset): the character forgets the skills it learnt;
+        // LerningSkillResetResponsePacket (result)
+        void LearntSkillReset()
+        {
+            Character c = Character;
+            if (c != null) c.LearntSkills.Clear();
+            Send(PacketType.PACKET_TYPE_LERNING_SKILL_RESET_KBN, so => so.WriteInt((int)(c != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
         }
 
         // CharaDelRequest (character number): the account's character leaves the list; CharaDelResponse (PacketResult)
@@ -84,6 +198,34 @@ namespace GameServer
             }
             m_Server.Log("[game] " + m_Name + " TUTORIAL_SPECIAL " + command + " " + string.Join(" ", args) + ": " + result);
             Send(PacketType.PACKET_TYPE_TUTORIAL_SPECIAL, so => so.WriteInt((int)result));
+        }
+
+        // FacebookGainRequest (after the Facebook page, from the title): the account's Facebook reward, once; FacebookGainResponse
+        // (FacebookGainSuccess, or FacebookGainAlready when the account has it)
+        void FacebookGain()
+        {
+            ServerApiResult result;
+            lock (m_Account)
+            {
+                result = m_Account.FacebookRewardGained ? ServerApiResult.FacebookGainAlready : ServerApiResult.FacebookGainSuccess;
+                m_Account.FacebookRewardGained = true;
+            }
+            m_Server.Log("[game] " + m_Name + " FACEBOOK_GAIN: " + result);
+            Send(PacketType.PACKET_TYPE_FACEBOOK_GAIN, so => so.WriteInt((int)result));
+        }
+
+        // GoogleReviewGainRequest / IosReviewGainRequest (after the store review): the account's review reward, once; the
+        // response (OK, or ALREADY_GAIN_REVIEW_REWARD when the account has it)
+        void ReviewGain(PacketType type, ref bool gained)
+        {
+            ServerApiResult result;
+            lock (m_Account)
+            {
+                result = gained ? ServerApiResult.ALREADY_GAIN_REVIEW_REWARD : ServerApiResult.GAMEAPIRESULT_OK;
+                gained = true;
+            }
+            m_Server.Log("[game] " + m_Name + " " + type + ": " + result);
+            Send(type, so => so.WriteInt((int)result));
         }
 
         // DeleteChrListRequest: DeleteChrListResponse, the account's deleted characters with their looks (nothing worn)

@@ -218,6 +218,7 @@ namespace GameServer
         partial void HandlePvpQuests(PacketType type, BinaryInputStream request, ref bool handled);
 
         // the commands of one area's jobs, answered in GameSession.<area>.cs in the same way
+        partial void CommandTitle(string command, string args, ref bool handled);
         partial void CommandGrowth(string command, string args, ref bool handled);
         partial void CommandItems(string command, string args, ref bool handled);
         partial void CommandGuild(string command, string args, ref bool handled);
@@ -406,7 +407,8 @@ namespace GameServer
                     break;
                 default:
                     bool handled = false;
-                    CommandGrowth(command, args, ref handled);
+                    CommandTitle(command, args, ref handled);
+                    if (!handled) CommandGrowth(command, args, ref handled);
                     CommandItems(command, args, ref handled);
                     CommandGuild(command, args, ref handled);
                     CommandShopSocial(command, args, ref handled);
@@ -1106,7 +1108,7 @@ namespace GameServer
                 if (pet == 0) return;
                 so.WriteLongLong(1);                   // pet uid
                 so.WriteInt(pet);
-                so.WriteBool(false);                   // locked
+                so.WriteBool(Character.PetLocked);     // locked
                 so.WriteShort(Character.PetLevel);     // level
                 so.WriteInt(Character.PetExp);         // exp
                 so.WriteByte((byte)(Character.PetTaken ? 1 : 0));   // taking mode (kept in the box / walking)

@@ -11,7 +11,7 @@ namespace Game.Tests.Jobs.TitleCharacter
     // The job change NPC (20): it asks the server for the character's status and released jobs; a novice hears the NPC's
     // words, and below the first job change's level (Consts FirstJobChangeLevel 10) the window closes without offering the change;
     // at that level the first job change window offers the jobs after the novice and yes sends the change of the selected
-    // one (JOB_CHANGE), after which the NPC tells the new job. The second job change NPC (21): a first job at its level
+    // one (JOB_CHANGE), after which the NPC tells the new job; a first job gets the job menu. The second job change NPC (21): a first job at its level
     // without the job exp to release it is told so; once released (JOB_STRAGE) it offers the second jobs of that job. The
     // third job change NPC (175): a novice is sent away; a second job of its level changes to a third job it unlocked.
     [Collection("Field")]
@@ -80,6 +80,72 @@ namespace Game.Tests.Jobs.TitleCharacter
                 alice.Level = 1;
                 Leave();
             }
+        }
+
+        // a first job up to the change-again level (30 without a const row) hears that the skills are reset past it and gets the
+        // job menu (ui/JobWindow/JObMenuWindow): its change again asks, then offers the first jobs; yes on another sends the
+        // change (BeginnerJobChange), the NPC tells it and the menu closes. Its close button closes it.
+        [Fact]
+        public void JobChangeNpcOffersAFirstJobTheJobMenuToChangeAgain()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            alice.Job = 2;                             // a swordsman of level 10, which a new character is not
+            alice.Level = 10;
+            try
+            {
+                JobMenuWindow menu = JobMenu();
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => JobWindowManager.instance == null && menu == null && UIManager.MainUIVisible, 5f), "the menu did not close");
+
+                menu = JobMenu();
+                Player.Click(menu.transform.Find("JobChangeButton").gameObject);
+                YesNoWindow question = null;
+                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoWindow>()) != null, 5f), "not asked");
+                Assert.Equal(JobWindowManager.instance.textDictionary[(int)JobWindowManager.TEXT_KEY.JD_REJOB_MSG], question.MessageLabel.text);
+                Player.Click(question.transform.Find("YesButton").gameObject);
+                JobChangeMode mode = null;
+                Assert.True(FieldWorld.Run(() => (mode = Object.FindObjectOfType<JobChangeMode>()) != null && mode.selectedJobElement != null, 10f), "no job change window");
+                Assert.Equal(JobChangeMode.Mode.ReChange, mode.mode);
+                PreviewJobChangeWindow window = Object.FindObjectOfType<PreviewJobChangeWindow>();
+                Assert.True(FieldWorld.Run(() => window.previewVisible, 10f), "the job's preview did not load");
+                Player.Click(Object.FindObjectOfType<JobSelectPanel>().barGameObjects.Select(b => b.GetComponentInChildren<JobSelectBar>()).Single(b => b.element.id == 3).gameObject);
+                Assert.True(FieldWorld.Run(() => mode.selectedJobNo == 3 && window.previewVisible, 10f), "the mage was not chosen");
+                Player.Click(Object.FindObjectOfType<JobChangeButtonPanel>().okayButton);
+                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoWindow>()) != null && !window.visible, 5f), "no confirmation");
+                Player.Click(question.transform.Find("YesButton").gameObject);
+
+                Text message = null;
+                string changed = string.Format(JobWindowManager.instance.textDictionary[(int)JobWindowManager.TEXT_KEY.REJOB_COMP_MSG], "メイジ");
+                Assert.True(FieldWorld.Run(() => (message = GameObject.Find("messageText")?.GetComponent<Text>()) != null && message.text == changed, 15f), "the change was not told");
+                Assert.Equal(3, alice.Job);
+                FieldNpc.ReadToTheEnd();
+                Assert.True(FieldWorld.Run(() => JobWindowManager.instance == null && UIManager.MainUIVisible, 10f), "the menu did not close");
+            }
+            finally
+            {
+                alice.Job = 1;
+                alice.Level = 1;
+                Leave();
+            }
+        }
+
+        // the job menu of NPC 20, after its words, with its buttons
+        static JobMenuWindow JobMenu()
+        {
+            FieldNpc.Talk(20);
+            Text message = null;
+            Assert.True(FieldWorld.Run(() => JobWindowManager.instance != null && (message = GameObject.Find("messageText")?.GetComponent<Text>()) != null && message.text != string.Empty, 10f), "the NPC said nothing");
+            Assert.Equal(JobWindowManager.instance.textDictionary[(int)JobWindowManager.TEXT_KEY.JC_SKILL_RESET_MSG], message.text);
+            FieldNpc.ReadToTheEnd();
+            JobMenuWindow menu = null;
+            Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<JobMenuWindow>()) != null
+                && menu.transform.Find("CloseButton/Label").GetComponent<UILabel>().text != string.Empty, 5f), "no job menu");
+            Assert.False(UIManager.MainUIVisible);
+            foreach (string button in new[] { "StatusResetButton", "SkillResetButton", "JobChangeButton", "SecoundJobPreviewButton", "CloseButton" })
+                Assert.True(menu.transform.Find(button).GetComponent<Collider>().enabled, button);
+            Assert.Equal(JobWindowManager.instance.textDictionary[(int)JobWindowManager.TEXT_KEY.CLOSE], menu.transform.Find("CloseButton/Label").GetComponent<UILabel>().text);
+            return menu;
         }
 
         // job2: a first job at the second job change's level (50 without a const row) not yet released hears that it is
@@ -188,6 +254,69 @@ namespace Game.Tests.Jobs.TitleCharacter
                 alice.ReleasedJobs.Clear();
                 Leave();
             }
+        }
+
+        // job2: 解放 on a second job not yet unlocked opens the unlock menu (ui/SecondJobChangeMenu/SecondJobChangeUnlockMenu)
+        // with the materials it needs (SecondFeatureSettings) and those held; its cancel goes back to the second jobs; its OK
+        // gives the materials for the job (LiberationJob of the knight), changes to it (JOB_CHANGE), tells it and closes
+        [Fact]
+        public void SecondJobUnlockGivesTheMaterialsAndChangesToTheJob()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            alice.Job = 2;                             // a swordsman of level 50, released, holding five slime jellies
+            alice.Level = 50;
+            alice.ReleasedJobs.Add(2);
+            ItemServer.Hold((4001, 5));
+            try
+            {
+                SecondJobChangeUnlockMenu menu = UnlockMenu();
+                Player.Click(menu.transform.Find("CancelButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && Object.FindObjectOfType<JobChangeMode>() != null, 10f), "not back to the second jobs");
+
+                menu = UnlockMenu();
+                Player.Click(menu.transform.Find("OKButton").gameObject);
+                OKWindow told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindow>()) != null && told.gameObject.activeSelf, 10f), "the unlock was not told");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.JOB_9_CONFIRM), "ナイト"), told.transform.Find("Message").GetComponent<UILabel>().text);
+                Assert.Equal(4, alice.Job);
+                Assert.Contains(4, alice.ReleasedJobs);
+                Assert.Empty(alice.Bag);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => JobWindowManager.instance == null && UIManager.MainUIVisible, 15f), "the window did not close");
+            }
+            finally
+            {
+                alice.Job = 1;
+                alice.Level = 1;
+                alice.ReleasedJobs.Clear();
+                ItemServer.Hold();
+                Leave();
+            }
+        }
+
+        // the unlock menu of the knight, from NPC 21's second jobs: the five slime jellies needed and held, OK on
+        static SecondJobChangeUnlockMenu UnlockMenu()
+        {
+            if (JobWindowManager.instance == null) FieldNpc.Talk(21);
+            JobChangeMode mode = null;
+            Assert.True(FieldWorld.Run(() =>
+            {
+                if (UGUI.PagedMessageWindow.IsCreated()) FieldNpc.ReadToTheEnd();
+                return (mode = Object.FindObjectOfType<JobChangeMode>()) != null && mode.selectedJobElement != null;
+            }, 15f), "no second job window");
+            Assert.Equal(4, mode.selectedJobNo);
+            PreviewJobChangeWindow window = Object.FindObjectOfType<PreviewJobChangeWindow>();
+            Assert.True(FieldWorld.Run(() => window.previewVisible, 10f), "the job's preview did not load");
+            JobChangeButtonPanel buttons = Object.FindObjectOfType<JobChangeButtonPanel>();
+            Assert.Equal(StringTable.GetStringTable(StringTable.TableData.JOB_CHANGE_BUTTON_RELEASE), buttons.okayLabel.text);
+            Player.Click(buttons.okayButton);
+            SecondJobChangeUnlockMenu menu = null;
+            Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<SecondJobChangeUnlockMenu>()) != null
+                && menu.transform.Find("MatDescPanel/CountLabel").GetComponent<UILabel>().text == "5\n" && ConnectingDialogBase.Inst == null, 10f), "no unlock menu");
+            Assert.Equal("スライムゼリーx5\n", menu.transform.Find("MatDescPanel/DescLabel").GetComponent<UILabel>().text);
+            Assert.True(menu.transform.Find("OKButton").GetComponent<Collider>().enabled);
+            return menu;
         }
 
         // job3: the third job change NPC (175) tells a novice it is not yet time
