@@ -28,6 +28,7 @@ namespace GameServer
             switch (type)
             {
                 case PacketType.PACKET_TYPE_BUY_ITEM: BuyItem(request); break;
+                case PacketType.PACKET_TYPE_SEL_ITEM: SelItem(request); break;
                 case PacketType.PACKET_TYPE_GACHA_LIST_LINEUP: GachaLineup(request); break;
                 case PacketType.PACKET_TYPE_GACHA_DO: GachaDo(request); break;
                 case PacketType.PACKET_TYPE_FRIEND_MAIL_MULTI_POST: FriendMailPost(request); break;
@@ -272,6 +273,24 @@ namespace GameServer
             }
             m_Server.Log("[game] " + m_Name + " BUY_ITEM " + itemNo + " x" + amount + " for " + price + ": " + result);
             Send(PacketType.PACKET_TYPE_BUY_ITEM, so => so.WriteInt((int)result));
+        }
+
+        // SelRequestPacket (item, amount): SelResponsePacket. The amount of a bag item, not worn nor locked, goes for the item's
+        // sell price (Items.json) each; NOT_EXSISTS when the bag has not so many of it or it is worn or locked
+        void SelItem(BinaryInputStream request)
+        {
+            long uid = request.ReadLongLong();
+            int amount = request.ReadInt();
+            BagItem item = Character != null ? Character.FindItem(uid) : null;
+            ItemRow row = item != null ? ItemRows.Find(item.No) : null;
+            bool sold = row != null && amount > 0 && amount <= item.Count && !item.Locked && !Character.IsWorn(uid);
+            if (sold)
+            {
+                Character.Take(item, amount);
+                Character.Money += row.SellPrice * amount;
+            }
+            m_Server.Log("[game] " + m_Name + " SEL_ITEM " + uid + " x" + amount + ": " + sold);
+            Send(PacketType.PACKET_TYPE_SEL_ITEM, so => so.WriteInt((int)(sold ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.NOT_EXSISTS)));
         }
 
         // GameGachaListRequest (gacha): GameGachaListLineupResponse, the gacha's items, then their "new" marks (none)

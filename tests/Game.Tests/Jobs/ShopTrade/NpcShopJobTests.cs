@@ -57,5 +57,49 @@ namespace Game.Tests.Jobs.ShopTrade
                 FieldWorld.Leave();
             }
         }
+
+        // selling at the item shop NPC (101): the bag's 3 potions chosen (all of the stack), sold: SEL_ITEM pays their sell
+        // price (10 G each), the money shown after it is the server's, and the potions are gone from the server's bag
+        [Fact]
+        public void ItemShopNpcBuysTheBagsPotionsForTheirSellPrice()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold((1001, 3));
+            ItemServer.Alice.Money = 0;
+            ShopWindowManager shop = null;
+            try
+            {
+                FieldNpc.Talk(101);
+                FieldNpc.ReadToTheEnd();
+                ShopBuySellSelectWindow select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<ShopBuySellSelectWindow>()) != null, 5f));
+                shop = Object.FindObjectOfType<ShopWindowManager>();
+                Player.Click(select.transform.Find("ButtonSell").gameObject);
+                ShopItemBar potion = null;
+                Assert.True(FieldWorld.Run(() => (potion = Object.FindObjectsOfType<ShopItemBar>().FirstOrDefault(b => b.name == "BagItemBar:0" && b.gameObject.activeInHierarchy)) != null, 10f));
+                Player.RunFrames(2);
+                Player.Click(potion.gameObject);
+                ShopSellItemCountWindow count = null;
+                Assert.True(FieldWorld.Run(() => (count = Object.FindObjectsOfType<ShopSellItemCountWindow>().FirstOrDefault(w => w.gameObject.activeInHierarchy)) != null, 5f));
+                Assert.Equal(3, count.ItemCount);
+                Player.Click(count.transform.Find("OKButton").gameObject);
+                ShopSellSelectWindow sell = Object.FindObjectOfType<ShopSellSelectWindow>();
+                Assert.True(FieldWorld.Run(() => sell.transform.Find("OKButton").gameObject.activeInHierarchy && count.gameObject.activeInHierarchy == false, 5f));
+                Player.Click(sell.transform.Find("OKButton").gameObject);
+                ShopSellConfirmWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectsOfType<ShopSellConfirmWindow>().FirstOrDefault(w => w.gameObject.activeInHierarchy)) != null, 5f));
+                Player.Click(confirm.transform.Find("ButtonOk").gameObject);
+                UILabel money = sell.transform.Find("m_MyMoneyLabel").GetComponent<UILabel>();
+                Assert.True(FieldWorld.Run(() => money.text == "30G ", 10f), money.text);
+                Assert.Equal(30, ItemServer.Alice.Money);
+                Assert.Empty(ItemServer.Alice.Bag);
+            }
+            finally
+            {
+                if (shop != null) shop.CloseAll();
+                ItemServer.Alice.Money = 0;
+                FieldWorld.Leave();
+            }
+        }
     }
 }
