@@ -180,6 +180,15 @@ namespace GameServer
             }
         }
 
+        // every character of every account
+        public Character[] AllCharacters()
+        {
+            lock (m_Lock)
+            {
+                return new List<Character>(m_ByName.Values).ToArray();
+            }
+        }
+
         // the character takes a new name; false when another character has it
         public bool Rename(Character character, string name)
         {

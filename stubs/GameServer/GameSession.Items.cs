@@ -331,6 +331,12 @@ namespace GameServer
                 SendError(PacketType.PACKET_TYPE_ITEMINFO, ServerApiResult.NOT_EXSISTS);
                 return;
             }
+            WriteItemInfo(uid, item, row);
+        }
+
+        // ItemInfoWeaponResponsePacket of a weapon, ItemInfoClothingResponsePacket of any other item
+        void WriteItemInfo(long uid, BagItem item, ItemRow row)
+        {
             if (row.Kind == (int)ItemElementBase.NewItemKind.WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON)
             {
                 Send(PacketType.PACKET_TYPE_ITEMINFO_WEAPON, so =>

@@ -32,46 +32,10 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GACHA_LIST_LINEUP: GachaLineup(request); break;
                 case PacketType.PACKET_TYPE_GACHA_DO: GachaDo(request); break;
                 case PacketType.PACKET_TYPE_FRIEND_MAIL_MULTI_POST: FriendMailPost(request); break;
-                case PacketType.PACKET_TYPE_AUCTION_DISPLAY_LIST_KBN:
-                    {
-                        // AuctionDisplayListRequest (limit, own only, ...): AuctionDisplayListRespons; the own list holds the
-                        // character's displays this server keeps, a search none (no other player has put any up here)
-                        request.ReadByte();
-                        StallDisplay[] displays = request.ReadBool() && Character != null ? Character.Displays.ToArray() : new StallDisplay[0];
-                        Send(type, so =>
-                        {
-                            so.WriteBool(false);           // more to come
-                            so.WriteByte(displays.Length);
-                            foreach (StallDisplay d in displays)
-                            {
-                                so.WriteLongLong(d.No); so.WriteInt(Character.No); so.WriteInt(d.ItemNo); so.WriteLongLong(d.Uid);
-                                so.WriteInt(d.Count); so.WriteInt(d.Count); so.WriteInt(d.Price);
-                                so.WriteByte(0); so.WriteShort(24); so.WriteInt(0); so.WriteInt(0);   // builds, hours left, limits
-                            }
-                        });
-                    }
-                    break;
+                case PacketType.PACKET_TYPE_AUCTION_DISPLAY_LIST_KBN: AuctionDisplayList(request); break;
                 case PacketType.PACKET_TYPE_AUCTION_UPLOAD_KBN: AuctionUpload(request); break;
-                case PacketType.PACKET_TYPE_AUCTION_DOWNLOAD_KBN:
-                    {
-                        // AuctionDownloadRequest (display, amount, ...): AuctionDownloadRespons; the character's own display
-                        // taken back (amount -1) returns its items to the bag, which the code takes as 1030; any other
-                        // display asked for is gone (bought or taken back)
-                        long no = request.ReadLongLong();
-                        int amount = request.ReadInt();
-                        StallDisplay own = amount == -1 && Character != null ? Character.Displays.Find(d => d.No == no) : null;
-                        if (own != null)
-                        {
-                            lock (Character.Displays) Character.Displays.Remove(own);
-                            Character.Give(own.ItemNo, own.Count);
-                        }
-                        Send(type, so =>
-                        {
-                            so.WriteInt((int)(own != null ? ServerApiResult.kAlreadyBackedBullion : ServerApiResult.BuyNotExist));
-                            so.WriteInt(0);                // money gained
-                        });
-                    }
-                    break;
+                case PacketType.PACKET_TYPE_AUCTION_DOWNLOAD_KBN: AuctionDownload(request); break;
+                case PacketType.PACKET_TYPE_AUCTION_ITEM_DETAIL_KBN: AuctionItemDetail(request); break;
                 case PacketType.PACKET_TYPE_TRADE_DISPLAY_LIST: TradeList(request); break;
                 case PacketType.PACKET_TYPE_TRADE_UPLOAD: TradeUpload(request); break;
                 case PacketType.PACKET_TYPE_TRADE_EXCHANGE: TradeExchange(request); break;
@@ -521,6 +485,142 @@ namespace GameServer
             return null;
         }
 
+        // AuctionDisplayListRequest (limit, own only, start, recent, item range, items, categories, order, start index, premium,
+        // password, money range): AuctionDisplayListRespons. The own list holds the character's displays; a search the other
+        // characters' displays this server keeps, of the items asked for (any without) at a unit price in the range, the newest
+        // first, up to the limit
+        void AuctionDisplayList(BinaryInputStream request)
+        {
+            int limit = request.ReadByte();
+            bool own = request.ReadBool();
+            request.ReadLongLong();                    // start display
+            request.ReadByte();                        // recent count
+            request.ReadInt();                         // lowest item
+            request.ReadInt();                         // highest item
+            int[] items = new int[request.ReadByte()];
+            for (int i = 0; i < items.Length; i++) items[i] = request.ReadInt();
+            request.ReadShort();                       // categories (the client's)
+            request.ReadShort();
+            request.ReadByte();                        // order
+            int from = request.ReadInt();
+            request.ReadBool();                        // no premium buyers' displays
+            request.ReadBool();                        // no displays with a password (none has one here)
+            int minMoney = request.ReadInt();
+            int maxMoney = request.ReadInt();
+            var found = new List<KeyValuePair<Character, StallDisplay>>();
+            foreach (Character owner in own ? (Character != null ? new[] { Character } : new Character[0]) : m_Server.Accounts.AllCharacters())
+            {
+                if (!own && owner == Character) continue;
+                lock (owner.Displays)
+                {
+                    foreach (StallDisplay d in owner.Displays)
+                    {
+                        if (own || ((items.Length == 0 || items.Contains(d.ItemNo)) && d.Price >= minMoney && d.Price <= maxMoney))
+                        {
+                            found.Add(new KeyValuePair<Character, StallDisplay>(owner, d));
+                        }
+                    }
+                }
+            }
+            found.Sort((a, b) => b.Value.No.CompareTo(a.Value.No));
+            var page = found.Skip(own ? 0 : from).Take(limit).ToList();
+            Send(PacketType.PACKET_TYPE_AUCTION_DISPLAY_LIST_KBN, so =>
+            {
+                so.WriteBool(found.Count > from + page.Count && !own);   // more to come
+                so.WriteByte(page.Count);
+                foreach (var p in page)
+                {
+                    StallDisplay d = p.Value;
+                    so.WriteLongLong(d.No); so.WriteInt(p.Key.No); so.WriteInt(d.ItemNo); so.WriteLongLong(d.Uid);
+                    so.WriteInt(d.FirstCount); so.WriteInt(d.Count); so.WriteInt(d.Price);
+                    so.WriteByte(0); so.WriteShort(24); so.WriteInt(0); so.WriteInt(0);   // builds, hours left, limits
+                }
+            });
+        }
+
+        // AuctionDownloadRequest (display, amount, to the garage, password, premium ticket): AuctionDownloadRespons. Amount -1
+        // takes the character's own display back: its items return to the bag, which the code takes as 1030. Else the amount of
+        // another character's display is bought: the buyer pays the unit price each to the seller and the items go into its bag
+        // (BuySuccess); BuyNotExist for a display gone or holding fewer, BuySeller for the own one, BuyMoney without the money
+        void AuctionDownload(BinaryInputStream request)
+        {
+            long no = request.ReadLongLong();
+            int amount = request.ReadInt();
+            ServerApiResult result = ServerApiResult.BuyNotExist;
+            Character seller = null;
+            StallDisplay display = null;
+            foreach (Character c in m_Server.Accounts.AllCharacters())
+            {
+                lock (c.Displays) display = c.Displays.Find(d => d.No == no);
+                if (display != null) { seller = c; break; }
+            }
+            if (Character == null || display == null)
+            {
+                result = amount == -1 ? ServerApiResult.GAMEAPIRESULT_FAIL : ServerApiResult.BuyNotExist;
+            }
+            else if (amount == -1)
+            {
+                if (seller == Character)
+                {
+                    lock (seller.Displays) seller.Displays.Remove(display);
+                    if (display.Count > 0) Character.Give(display.ItemNo, display.Count);
+                    result = ServerApiResult.kAlreadyBackedBullion;
+                }
+                else result = ServerApiResult.GAMEAPIRESULT_FAIL;
+            }
+            else if (seller == Character) result = ServerApiResult.BuySeller;
+            else if (amount <= 0 || amount > display.Count) result = ServerApiResult.BuyNotExist;
+            else if (Character.Money < (long)display.Price * amount) result = ServerApiResult.BuyMoney;
+            else
+            {
+                lock (seller.Displays)
+                {
+                    display.Count -= amount;
+                    if (display.Count == 0) seller.Displays.Remove(display);
+                }
+                Character.Money -= display.Price * amount;
+                seller.Money += display.Price * amount;
+                Character.Give(display.ItemNo, amount);
+                result = ServerApiResult.BuySuccess;
+            }
+            m_Server.Log("[game] " + m_Name + " AUCTION_DOWNLOAD " + no + " x" + amount + ": " + result);
+            Send(PacketType.PACKET_TYPE_AUCTION_DOWNLOAD_KBN, so =>
+            {
+                so.WriteInt((int)result);
+                so.WriteInt(0);                        // money gained (a buy pays the seller at once)
+            });
+        }
+
+        // AuctionItemDetailRequest (item, display): the values of an item of a street stall's display, of a trade or of the bag,
+        // as ITEMINFO answers them (ItemInfoWeapon/ClothingResponsePacket, every other item as clothing); ERROR when none holds it
+        void AuctionItemDetail(BinaryInputStream request)
+        {
+            long uid = request.ReadLongLong();
+            long displayNo = request.ReadLongLong();
+            BagItem item = null;
+            foreach (Character c in m_Server.Accounts.AllCharacters())
+            {
+                lock (c.Displays)
+                {
+                    StallDisplay d = c.Displays.Find(x => displayNo != 0 ? x.No == displayNo : x.Uid == uid);
+                    if (d != null) item = new BagItem { Uid = uid, No = d.ItemNo, Count = d.Count };
+                }
+                if (item != null) break;
+            }
+            lock (m_Server.Trades)
+            {
+                foreach (Trade t in m_Server.Trades) item = item ?? t.Items.Find(b => b.Uid == uid);
+            }
+            item = item ?? (Character != null ? Character.FindItem(uid) : null);
+            ItemRow row = item != null ? ItemRows.Find(item.No) : null;
+            if (row == null)
+            {
+                SendError(PacketType.PACKET_TYPE_AUCTION_ITEM_DETAIL_KBN, ServerApiResult.NOT_EXSISTS);
+                return;
+            }
+            WriteItemInfo(uid, item, row);
+        }
+
         // AuctionUploadRequest (from the garage, item, amount, unit price, ...): AuctionUploadRespons. The amount leaves the bag
         // for a display of the character's street stall at that price; the code takes 1092 for the display made
         // (StStallSellConfirmWindow.PushOK)
@@ -534,7 +634,7 @@ namespace GameServer
             if (kept)
             {
                 Character.Take(item, amount);
-                lock (Character.Displays) Character.Displays.Add(new StallDisplay { No = Character.NewItemUid(), ItemNo = item.No, Uid = item.Uid, Count = amount, Price = price });
+                lock (Character.Displays) Character.Displays.Add(new StallDisplay { No = Character.NewItemUid(), ItemNo = item.No, Uid = item.Uid, FirstCount = amount, Count = amount, Price = price });
             }
             m_Server.Log("[game] " + m_Name + " AUCTION_UPLOAD " + (item != null ? item.No : 0) + " x" + amount + " at " + price + ": " + kept);
             Send(PacketType.PACKET_TYPE_AUCTION_UPLOAD_KBN, so => so.WriteInt((int)(kept ? ServerApiResult._16_CANNOT_NEW_EQUIP_ITEM_AHEAD_EXCEEDED : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
@@ -722,12 +822,14 @@ namespace GameServer
         public int Count;
     }
 
-    // A display of a street stall: its number, the item (number, uid), how many and the unit price.
+    // A display of a street stall: its number, the item (number, uid), how many were put up, how many are left and the unit
+    // price.
     public class StallDisplay
     {
         public long No;
         public int ItemNo;
         public long Uid;
+        public int FirstCount;
         public int Count;
         public int Price;
     }

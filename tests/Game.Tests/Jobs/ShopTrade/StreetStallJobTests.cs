@@ -10,60 +10,27 @@ namespace Game.Tests.Jobs.ShopTrade
     [Collection("Field")]
     public class StreetStallJobTests
     {
-        // ChrStatResponsePacket of a character of the given level with no money
-        static void ChrStat(BinaryOutputStream so, int level)
-        {
-            so.WriteInt(100); so.WriteInt(100); so.WriteInt(50); so.WriteInt(50);   // HP, max HP, SP, max SP
-            so.WriteByte(0); so.WriteByte(1); so.WriteInt(0);                       // ban level, job, money
-            for (int i = 0; i < 1 + 5 + 5 + 9; i++) so.WriteShort(i == 0 ? 0 : 1);   // points left, DEX..MEN, from equipment
-            so.WriteByte(0); so.WriteByte(0); so.WriteByte(0);                    // elements, PK count
-            so.WriteStdString(string.Empty, false);                               // guild name
-            so.WriteShort(level); so.WriteShort(1);                               // level, job level
-            for (int i = 0; i < 4; i++) so.WriteInt(0);                           // exp, job exp
-            so.WriteInt(1000); so.WriteInt(0); so.WriteByte(0); so.WriteInt(0);   // weight, adventure points
-        }
-
-        // a display of another player: number, owner, item, uid, first and current count, unit price, builds, hours left, limits
-        static void Display(BinaryOutputStream so, long no, int owner, int item, long uid, int count, int price)
-        {
-            so.WriteLongLong(no); so.WriteInt(owner); so.WriteInt(item); so.WriteLongLong(uid);
-            so.WriteInt(count); so.WriteInt(count); so.WriteInt(price); so.WriteByte(0); so.WriteShort(24); so.WriteInt(0); so.WriteInt(0);
-        }
-
-        // the street stall NPC (106): buy, newest goods lists the other players' displays, a potion and a sword with its
-        // name; buying the sword asks the server, which has no such display any more, and its answer is shown
+        // the street stall NPC (106): buy, newest goods lists the displays other characters keep on the server, Nina's potions
+        // and Omar's sword with its name and price; buying the sword pays Omar its 400 G and puts it into the bag, which the
+        // stall says
         [Fact]
-        public void StreetStallNpcListsTheDisplaysAndTheServerAnswersThatTheChosenOneIsGone()
+        public void StreetStallNpcListsOtherCharactersDisplaysAndBuysOne()
         {
             FieldWorld.Enter();
-            // the level the stall asks for (10), which a new character does not have
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CHRSTAT, PacketType.PACKET_TYPE_CHRSTAT, (rq, so) => ChrStat(so, 10));
-            // the search of the displays: what other players put up (the own list stays empty)
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_AUCTION_DISPLAY_LIST_KBN, PacketType.PACKET_TYPE_AUCTION_DISPLAY_LIST_KBN, (rq, so) =>
-            {
-                rq.ReadByte();
-                bool own = rq.ReadBool();
-                so.WriteBool(false);
-                so.WriteByte(own ? 0 : 2);
-                if (own) return;
-                Display(so, 31L, 701, 1001, 0L, 5, 60);
-                Display(so, 32L, 702, 2001, 9002L, 1, 400);
-                so.WriteBool(false); so.WriteBool(false); so.WriteBool(false);   // no passwords
-                so.WriteByte((int)UnevenType.Normal); so.WriteByte((int)UnevenType.Normal);
-            });
-            // the other player's sword as the stall describes it: uid, upgrades, attack, magic attack, exp, element, slots
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_AUCTION_ITEM_DETAIL_KBN, PacketType.PACKET_TYPE_ITEMINFO_WEAPON, (rq, so) =>
-            {
-                so.WriteLongLong(rq.ReadLongLong()); so.WriteInt(0); so.WriteInt(10); so.WriteInt(14); so.WriteInt(0); so.WriteInt(0);
-                so.WriteInt(0); so.WriteInt(0); so.WriteByte(0); so.WriteInt(0); so.WriteInt(0); so.WriteByte((int)UnevenType.Normal);
-            });
-            // the sellers' profiles (other players)
-            FieldWorld.Server.Answer(PacketType.PARTY_CHARACTER_PROFILE_GET, PacketType.PARTY_CHARACTER_PROFILE_GET, (rq, so) =>
-            {
-                int no = rq.ReadInt();
-                so.WriteInt(no); so.WriteStdString(no == 701 ? "Bob" : "Carol", false); so.WriteByte(1); so.WriteShort(20); so.WriteShort(1);
-                so.WriteInt(0); so.WriteStdString("", false); so.WriteShort(0); so.WriteInt(0); so.WriteStdString("", true); so.WriteInt(0);
-            });
+            GameServer.Character alice = ItemServer.Alice;
+            (short level, int money) before = (alice.Level, alice.Money);
+            alice.Level = 10;                          // the level the stall asks for, which a new character does not have
+            alice.Money = 1000;
+            ItemServer.Hold();
+            // what other players did: Nina put up 5 potions at 60 G, Omar a sword at 400 G
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_stall"));
+            int nina, omar;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Nina", Level = 20 }, 4, out nina);
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Omar", Level = 20 }, 4, out omar);
+            GameServer.Character seller = FieldWorld.Server.Accounts.FindCharacter(omar);
+            GameServer.Character[] sellers = { FieldWorld.Server.Accounts.FindCharacter(nina), seller };
+            sellers[0].Displays.Add(new GameServer.StallDisplay { No = 31, ItemNo = 1001, Uid = 9001, FirstCount = 5, Count = 5, Price = 60 });
+            seller.Displays.Add(new GameServer.StallDisplay { No = 32, ItemNo = 2001, Uid = 9002, FirstCount = 1, Count = 1, Price = 400 });
             try
             {
                 FieldNpc.Talk(106);
@@ -83,27 +50,32 @@ namespace Game.Tests.Jobs.ShopTrade
 
                 Player.Click(sword.gameObject);
                 StStallBuyDetailWindow detail = Object.FindObjectOfType<StStallBuyDetailWindow>();
-                UILabel seller = detail.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_SellerLabel");
-                Assert.True(FieldWorld.Run(() => seller.text == "Carol", 5f));
+                UILabel sellerName = detail.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_SellerLabel");
+                Assert.True(FieldWorld.Run(() => sellerName.text == "Omar", 5f));
                 Player.RunFrames(2);
                 Assert.Equal("[FFFFFF]400G", detail.transform.Find("TotalPriceLabel").GetComponent<UILabel>().text);
                 Player.Click(detail.transform.Find("OKButton").gameObject);
                 StStallBuyConfirmWindow confirm = null;
                 Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<StStallBuyConfirmWindow>()) != null, 5f));
-                OKWindow[] before = Object.FindObjectsOfType<OKWindow>();
+                OKWindow[] shown = Object.FindObjectsOfType<OKWindow>();
                 Player.Click(confirm.transform.Find("YesButton").gameObject);
-                OKWindow gone = null;
-                Assert.True(FieldWorld.Run(() => (gone = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => System.Array.IndexOf(before, w) < 0)) != null, 5f));
+                OKWindow bought = null;
+                Assert.True(FieldWorld.Run(() => (bought = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => System.Array.IndexOf(shown, w) < 0)) != null, 5f));
+                Assert.Equal((600, 400), (alice.Money, seller.Money));
+                Assert.Equal((2001, 1), (alice.Bag.Single().No, alice.Bag.Single().Count));
+                Assert.Empty(seller.Displays);
                 Player.RunFrames(2);
-                string answer = gone.transform.Find("Message").GetComponent<UILabel>().text;
-                Assert.Equal(StreetStallManager.inst.m_TextDict[123], answer);
-                Assert.NotEmpty(answer);
-                Player.Click(gone.transform.Find("OKButton").gameObject);
+                string answer = bought.transform.Find("Message").GetComponent<UILabel>().text;
+                Assert.StartsWith(string.Format(StreetStallManager.inst.m_TextDict[121], sword.NameLabel.text, 1), answer);
+                Assert.NotEmpty(StreetStallManager.inst.m_TextDict[121]);
+                Player.Click(bought.transform.Find("OKButton").gameObject);
             }
             finally
             {
                 if (StreetStallManager.inst != null) StreetStallManager.inst.AllClose();
-                FieldWorld.Server.ClearAnswers();
+                foreach (GameServer.Character c in sellers) lock (c.Displays) c.Displays.Clear();
+                (alice.Level, alice.Money) = before;
+                ItemServer.Hold();
                 FieldWorld.Leave();
             }
         }

@@ -132,8 +132,9 @@ namespace Game.Tests.Jobs.ShopTrade
         }
 
         // the street stall NPC's trade button: the sent trade (two potions Alice offered Ken, a character of another account)
-        // is at step 2, as Ken answered it with 500 G; it shows the answer, and its execution takes it: the server exchanges
-        // the two trades and hands Ken's 500 G to Alice, which the result lists
+        // is at step 2, as Ken answered it with 500 G and a bronze sword; it shows the answer, and its execution takes it: the
+        // server exchanges the two trades, describes Ken's sword and hands the 500 G and the sword to Alice, which the result
+        // lists
         [Fact]
         public void SentTradeAnsweredByThePartnerIsTakenAndItsMoneyHandedOver()
         {
@@ -151,8 +152,11 @@ namespace Game.Tests.Jobs.ShopTrade
             lock (FieldWorld.Server.Trades)
             {
                 FieldWorld.Server.Trades.Add(offer);
-                FieldWorld.Server.Trades.Add(new GameServer.Trade { No = 902, RequestNo = 901, Owner = ken, Partner = alice.No, Money = 500 });
+                var answer = new GameServer.Trade { No = 902, RequestNo = 901, Owner = ken, Partner = alice.No, Money = 500 };
+                answer.Items.Add(new GameServer.BagItem { Uid = 9902, No = 2001, Count = 1 });
+                FieldWorld.Server.Trades.Add(answer);
             }
+            ItemServer.Hold();
             TradeMenuWindow window = null;
             try
             {
@@ -174,11 +178,13 @@ namespace Game.Tests.Jobs.ShopTrade
                 OkWindowExec result = null;
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
                 Assert.Equal(500, alice.Money);
+                Assert.Equal((2001, 1), (alice.Bag.Single().No, alice.Bag.Single().Count));
                 Assert.True(offer.Closed);
                 Player.RunFrames(2);
                 string shown = result.transform.Find("MessageLabel").GetComponent<UILabel>().text;
                 Assert.StartsWith(StringTable.GetStringTable(StringTable.TableData.TRADE_WINDOW_COMPLETE_MESSAGE), shown);
                 Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.TRADE_WINDOW_COMPLETE_MESSAGE));
+                Assert.Contains("ブロンズソード", shown);
                 Assert.EndsWith("500G", shown);
 
                 Player.Click(result.transform.Find("Button").gameObject);
@@ -192,6 +198,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 if (StreetStallManager.inst != null) StreetStallManager.inst.AllClose();
                 lock (FieldWorld.Server.Trades) FieldWorld.Server.Trades.Clear();
                 (alice.Level, alice.Money) = before;
+                ItemServer.Hold();
                 FieldWorld.Leave();
             }
         }
