@@ -61,6 +61,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_CRYSTALCASE_LIST: CaseList(type, request); break;
                 case PacketType.PACKET_TYPE_ELEMENTCASE_LIST: CaseList(type, request); break;
                 case PacketType.PACKET_TYPE_CRYSTALCASE_GET_STATUS: CrystalCaseStatus(); break;
+                case PacketType.PACKET_TYPE_ELEMENTCASE_GET_STATUS: ElementCaseStatus(); break;
                 case PacketType.PACKET_TYPE_PET_FEED_ITEM_UNIQUE: PetFeed(request); break;
                 case PacketType.PACKET_TYPE_AROSAL: Arousal(request); break;
                 case PacketType.PACKET_TYPE_CRYSTALCASE_CRYSTALLIZE: CrystalCaseCrystallize(request); break;
@@ -992,6 +993,16 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_CRYSTALCASE_GET_STATUS, so =>
             {
                 for (int i = 0; i < 13; i++) so.WriteInt(0);
+            });
+        }
+
+        // ElementCaseGetAddStatusResponse: the resistances to fire, water, wind, earth, light, dark the element case adds, then
+        // those of its soul gems (the element case keeps no items here: none)
+        void ElementCaseStatus()
+        {
+            Send(PacketType.PACKET_TYPE_ELEMENTCASE_GET_STATUS, so =>
+            {
+                for (int i = 0; i < 12; i++) so.WriteJavaFloat(0f);
             });
         }
 

@@ -145,5 +145,46 @@ namespace Game.Tests.Jobs.Items
             }
             finally { ItemServer.Leave(); }
         }
+
+        // the element case from the main menu at its release level (20 without a Consts row; the server's character is raised
+        // to it): the case menu's element case button opens the case; with no element item held the first opening says so,
+        // and the case then shows what it adds (ELEMENTCASE_GET_STATUS: nothing is kept in it, so +0% each)
+        [Fact]
+        public void ElementCaseFromTheMainMenuShowsWhatItAdds()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold();
+            Character alice = ItemServer.Alice;
+            alice.Level = 20;
+            try
+            {
+                CommonApi.GetCharaStatusStart(res => { });
+                Assert.True(FieldWorld.Run(() => PlayerController.inst.playerStatus.level == 20, 5f));
+                // the menu's category closed, as a tap beside it does: its buttons check their level again when it reopens
+                ((UGUI.MainUI)UIManager.inst.mainUI).transform.Find("MainMenuPanel").GetComponent<UGUI.MainMenuCategory>().CloseCurrentCategory(true);
+                GameObject select = FieldWorld.Open(MainMenuExec.UIManagerKind.CASE_SELECT);
+                Assert.NotNull(select);
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(select.transform.Find("ElementCaseButton").gameObject);
+                OkWindowExec notice = null;
+                if (FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null, 3f))
+                {
+                    Player.Click(notice.transform.Find("Button").gameObject);
+                }
+                ElementCaseSelectMenu menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<ElementCaseSelectMenu>()) != null && menu.gameObject.activeInHierarchy, 10f));
+                string added = ElementCaseManager.inst.GetTotalAddStatusString();
+                Assert.Contains(StringTable.GetStringTable(StringTable.TableData.CRYSTALCASE_EL_FLAME) + " +0% +0%", added);
+                Assert.True(FieldWorld.Run(() => menu.GetComponentsInChildren<UILabel>(true).Any(l => l.text == added), 5f));
+            }
+            finally
+            {
+                if (ElementCaseManager.inst != null) Object.Destroy(ElementCaseManager.inst.gameObject);
+                alice.Level = 1;
+                CommonApi.GetCharaStatusStart(res => { });
+                FieldWorld.Run(() => PlayerController.inst.playerStatus.level == 1, 3f);
+                ItemServer.Leave();
+            }
+        }
     }
 }
