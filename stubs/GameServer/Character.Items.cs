@@ -61,6 +61,9 @@ namespace GameServer
         // item (HealAdventurePoint) fills them
         public int Dp = DPControler.DP_MAX;
 
+        // the mob book: monster number -> the item it was registered with (MOBBOOKLIST_GET; a new character has none)
+        public readonly Dictionary<int, int> MobBook = new Dictionary<int, int>();
+
         // the rune items crystallized into the crystal case (CRYSTALCASE_CRYSTALLIZE)
         public readonly List<BagItem> CrystalCase = new List<BagItem>();
 

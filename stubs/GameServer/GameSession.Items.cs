@@ -62,6 +62,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_ELEMENTCASE_LIST: CaseList(type, request); break;
                 case PacketType.PACKET_TYPE_CRYSTALCASE_GET_STATUS: CrystalCaseStatus(); break;
                 case PacketType.PACKET_TYPE_ELEMENTCASE_GET_STATUS: ElementCaseStatus(); break;
+                case PacketType.PACKET_TYPE_MOBBOOKLIST_GET: MobBookList(request); break;
                 case PacketType.PACKET_TYPE_PET_FEED_ITEM_UNIQUE: PetFeed(request); break;
                 case PacketType.PACKET_TYPE_AROSAL: Arousal(request); break;
                 case PacketType.PACKET_TYPE_CRYSTALCASE_CRYSTALLIZE: CrystalCaseCrystallize(request); break;
@@ -599,6 +600,32 @@ namespace GameServer
             {
                 so.WriteInt((int)(inBook ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER));
                 so.WriteByte(gained);
+            });
+        }
+
+        // MobBookListGetRequest (from, ascending, how many): MobBookListGetResponse, the monsters of the character's mob book
+        // and the item each was registered with, by monster number, from the asked one on; the next one's place while more are left
+        void MobBookList(BinaryInputStream request)
+        {
+            int from = Math.Max(0, request.ReadInt());
+            bool ascending = request.ReadBool();
+            int limit = request.ReadInt();
+            List<KeyValuePair<int, int>> book;
+            lock (Character.MobBook) book = Character.MobBook.ToList();
+            book.Sort((a, b) => ascending ? a.Key.CompareTo(b.Key) : b.Key.CompareTo(a.Key));
+            var page = book.Skip(from).Take(Math.Max(0, limit)).ToList();
+            bool more = from + page.Count < book.Count;
+            Send(PacketType.PACKET_TYPE_MOBBOOKLIST_GET, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteBool(more);
+                so.WriteShort(page.Count);
+                foreach (var entry in page)
+                {
+                    so.WriteInt(entry.Key);
+                    so.WriteInt(entry.Value);
+                }
+                if (more) so.WriteInt(from + page.Count);
             });
         }
 

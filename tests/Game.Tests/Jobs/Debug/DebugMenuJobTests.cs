@@ -44,5 +44,39 @@ namespace Game.Tests.Jobs.Debug
                 FieldWorld.Leave();
             }
         }
+
+        // the debug menu's GetMobBookList reads the character's mob book from the server (MOBBOOKLIST_GET): the slime the
+        // server's character holds with its jelly is what the game receives
+        [Fact]
+        public void DebugMenuGetsTheCharactersMobBook()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = Game.Tests.Jobs.Items.ItemServer.Alice;
+            lock (alice.MobBook) alice.MobBook[101] = 4001;
+            var runner = new Runner();
+            runner.clicks.Enqueue(new Runner.DebugPage { name = "BankDebug" });
+            SimpleDebugControl menu = null;
+            MobBookListGetResponse received = null;
+            PacketRecieveHandler listen = (type, packet) => received = packet as MobBookListGetResponse ?? received;
+            NetManager.inst.packetRecieveEvent += listen;
+            try
+            {
+                Assert.True(runner.Run(() => (menu = Object.FindObjectOfType<SimpleDebugControl>()) != null, 10f));
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(menu.transform.Find("GetMobBookList").gameObject);
+                Assert.True(FieldWorld.Run(() => received != null, 5f));
+                Assert.Equal(ServerApiResult.GAMEAPIRESULT_OK, received.result);
+                MobBookListGetResponse.MobInfo mob = Assert.Single(received.data.mobInfoS);
+                Assert.Equal((101, 4001), (mob.mob_no, mob.item_no));
+            }
+            finally
+            {
+                NetManager.inst.packetRecieveEvent -= listen;
+                lock (alice.MobBook) alice.MobBook.Clear();
+                if (menu != null) Object.Destroy(menu.gameObject);
+                Object.Destroy(GameObject.Find("BankDebug"));
+                FieldWorld.Leave();
+            }
+        }
     }
 }
