@@ -382,9 +382,9 @@ namespace GameServer
 
         // ---- skills, job, name ----
 
-        // LerningSkillLernRequest (skill item): the character learns it (LerningSkillLernResponsePacket OK) when SkillItems.json
-        // has it, the character's level reaches its limitLv and its preconditions are learnt; else INVAILD_PARAMETER (no such
-        // skill, or learnt already) or INVAILD_STATE
+        // LerningSkillLernRequest (skill item): the character learns it for the job exp it costs (its costPoint;
+        // LerningSkillLernResponsePacket OK) when SkillItems.json has it, the character's level reaches its limitLv and its
+        // preconditions are learnt; else INVAILD_PARAMETER (no such skill, or learnt already), INVAILD_STATE or NOT_ENOUGH_JOBEXP
         void LerningSkillLern(BinaryInputStream request)
         {
             int skill = request.ReadInt();
@@ -399,8 +399,13 @@ namespace GameServer
             {
                 result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
             }
+            else if (c.JobExp < (int)row["costPoint"])
+            {
+                result = ServerApiResult.NOT_ENOUGH_JOBEXP;
+            }
             else
             {
+                c.JobExp -= (int)row["costPoint"];
                 c.LearntSkills.Add(skill);
             }
             m_Server.Log("[game] " + m_Name + " learning skill " + skill + ": " + result);

@@ -81,6 +81,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.NotEqual(string.Empty, complete);
                 Assert.True(FieldWorld.Run(() => (learnt = Object.FindObjectOfType<OkWindowExec>()) != null && learnt.transform.Find("MessageLabel").GetComponent<UILabel>().text == complete, 10f), "the learning was not told");
                 Assert.Contains(202, alice.LearntSkills);
+                Assert.Equal(100, alice.JobExp);      // Lv2's 100 job exp spent
                 Player.Click(learnt.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<SkillItemBar>().Any(b => b.gameObject.activeSelf && b.Element.skill_item_no == 202), 10f), "the menu does not list Lv2");
                 CloseMenu();
