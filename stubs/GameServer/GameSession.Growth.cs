@@ -53,7 +53,7 @@ namespace GameServer
                 }
                 foreach (int job in c.ReleasedJobs)
                 {
-                    so.WriteBool(false);               // skills not all learnt
+                    so.WriteBool(Mastered(c, job));    // all its skills learnt
                 }
             });
         }
@@ -191,11 +191,18 @@ namespace GameServer
         }
 
         // LiberationJob <job>: the second job change of the character's first job is released for the job exp it costs
-        // (Consts SecondJobChangeNeedJEXP, else 100000, as the client reads it) at the level it needs (SecondJobChangeLevel, 50)
+        // (Consts SecondJobChangeNeedJEXP, else 100000, as the client reads it) at the level it needs (SecondJobChangeLevel, 50);
+        // another job with a SecondFeatureSettings row naming the jobs to master first (a third job) is unlocked for its items
         void LiberationJob(string args)
         {
             Character c = Character;
             int job = int.Parse(args.Trim());
+            JArray unlock = job != c.Job ? DatRow("SecondFeatureSettings", job) : null;
+            if (unlock != null && ((int)unlock[43] != 0 || (int)unlock[44] != 0))
+            {
+                UnlockThirdJob(c, job, unlock);
+                return;
+            }
             int needExp = ConstInt(GameConstants.SECOND_JOBCHANGE_NEED_JEXP, 100000);
             int needLevel = ConstInt(GameConstants.SECOND_JOBCHANGE_LEVEL, 50);
             ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
@@ -208,6 +215,49 @@ namespace GameServer
                 c.ReleasedJobs.Add(job);
             }
             SendCommand("LiberationJob", ((int)result).ToString());
+        }
+
+        // a third job unlocked (LiberationJob): at its row's level, with the jobs it names mastered, the row's items (up to five,
+        // with their counts) leave the bag and the job is released; INVAILD_PARAMETER when unlocked already, INVAILD_STATE when
+        // the level or a mastered job is missing, RESULT_NON_MATERIALS without the items
+        void UnlockThirdJob(Character c, int job, JArray row)
+        {
+            var costs = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<BagItem, int>>();
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (c.ReleasedJobs.Contains(job)) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            else if (c.Level < (int)row[1] || !Mastered(c, (int)row[43]) || !Mastered(c, (int)row[44])) result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            for (int i = 2; i < 12 && result == ServerApiResult.GAMEAPIRESULT_OK; i += 2)
+            {
+                int itemNo = (int)row[i], count = (int)row[i + 1];
+                if (itemNo == 0 || count == 0) continue;
+                BagItem item;
+                lock (c.Bag) item = c.Bag.Find(b => b.No == itemNo && b.Count >= count && !b.Locked);
+                if (item == null) result = ServerApiResult.RESULT_NON_MATERIALS;
+                else costs.Add(new System.Collections.Generic.KeyValuePair<BagItem, int>(item, count));
+            }
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                foreach (var cost in costs) c.Take(cost.Key, cost.Value);
+                c.ReleasedJobs.Add(job);
+            }
+            m_Server.Log("[game] " + m_Name + " LiberationJob " + job + " of " + c.Name + ": " + result);
+            SendCommand("LiberationJob", ((int)result).ToString());
+        }
+
+        // whether the character mastered a job (0: none asked): the job is its own or one it holds (ReleasedJobs), it has a tree
+        // (SkillTreeNodes) and every skill of it is learnt
+        bool Mastered(Character c, int job)
+        {
+            if (job == 0) return true;
+            if (job != c.Job && !c.ReleasedJobs.Contains(job)) return false;
+            bool tree = false;
+            foreach (JArray node in DatRows("SkillTreeNodes"))
+            {
+                if ((int)node[0] != job) continue;
+                if (!c.LearntSkills.Contains((int)node[1])) return false;
+                tree = true;
+            }
+            return tree;
         }
 
         // ReinCarnationExecRequestPacket (cost items used): the character reincarnates when it meets the trigger of its

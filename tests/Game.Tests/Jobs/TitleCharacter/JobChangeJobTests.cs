@@ -263,6 +263,66 @@ namespace Game.Tests.Jobs.TitleCharacter
             }
         }
 
+        // job3: a knight of the third job change's level who mastered the swordsman's and the mage's trees (SecondFeatureSettings
+        // needMasterJob) and holds the 10 slime jellies of the paladin's unlock: the locked paladin's OK opens the unlock, whose
+        // conditions are all met; its OK unlocks it (LiberationJob: the server takes the jellies and releases the paladin) and
+        // changes the knight to it, told in an OK window
+        [Fact]
+        public void ThirdJobChangeNpcUnlocksThePaladinForItsItems()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            alice.Job = 4;                             // a knight of level 70 who holds and mastered the first jobs
+            alice.Level = (short)int.Parse(GlobalResources.instance.constData.Find(GameConstants.THIRD_JOBCHANGE_LEVEL).value[0]);
+            alice.ReleasedJobs.AddRange(new[] { 2, 3 });
+            alice.LearntSkills.AddRange(new[] { 201, 211, 301, 311 });
+            ItemServer.Hold((4001, 10));
+            PlayerPrefs.SetInt("ThirdJobUIUnlock" + PlayerController.inst.fieldPlayer.playerNo, 1);
+            try
+            {
+                FieldNpc.Talk(175);
+                ThirdJobChangeMenu menu = null;
+                Assert.True(FieldWorld.Run(() =>
+                {
+                    if (UGUI.PagedMessageWindow.IsCreated()) FieldNpc.ReadToTheEnd();
+                    return (menu = Object.FindObjectOfType<ThirdJobChangeMenu>()) != null && Object.FindObjectsOfType<ThirdJobChangeMenuBar>().Length == 2;
+                }, 20f), "no third job menu");
+                ThirdJobChangeMenuBar paladin = Object.FindObjectsOfType<ThirdJobChangeMenuBar>().Single(b => b.JobInfo.id == 6);
+                Assert.Equal(ThirdJobChangeMenuBar.ThirdJobState.Lock, paladin.JobState);
+                Player.RunFrames(1);
+                Player.Click(menu.transform.Find("OKButton").gameObject);
+                ThirdJobChangeUnlockMenu unlock = null;
+                Assert.True(FieldWorld.Run(() => (unlock = Object.FindObjectOfType<ThirdJobChangeUnlockMenu>()) != null && unlock.gameObject.activeInHierarchy, 5f), "no unlock");
+                string ok = StringTable.GetStringTable(StringTable.TableData.JOB_UNLOCK_CONDITION_OK);
+                Assert.Equal(new[] { ok, ok, ok, ok }, new[] { "LevelResult", "Master1Result", "Master2Result", "ItemResult" }
+                    .Select(n => unlock.transform.Find("Conditions/" + n).GetComponent<UILabel>().text));
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.JOB_UNLOCK_CONDITION_MASTER), "ソードマン"),
+                    unlock.transform.Find("Conditions/Master1").GetComponent<UILabel>().text);
+
+                OKWindow[] before = Object.FindObjectsOfType<OKWindow>();
+                Player.RunFrames(1);
+                Player.Click(unlock.transform.Find("OKButton").gameObject);
+                OKWindow done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => w.gameObject.activeInHierarchy && !before.Contains(w))) != null, 10f), "the unlock was not told");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.JOB_UNLOCK_SUCCESS), "パラディン"), done.transform.Find("Message").GetComponent<UILabel>().text);
+                Assert.Contains(6, alice.ReleasedJobs);
+                Assert.Equal(6, alice.Job);
+                Assert.Empty(alice.Bag);
+                Player.Click(done.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu.gameObject.activeSelf, 30f), "the menu did not come back");
+            }
+            finally
+            {
+                alice.Job = 1;
+                alice.Level = 1;
+                alice.ReleasedJobs.Clear();
+                alice.LearntSkills.Clear();
+                ItemServer.Hold();
+                if (ThirdJobChangeMenuManager.Inst != null) ThirdJobChangeMenuManager.Inst.Close();
+                Leave();
+            }
+        }
+
         static string NpcText(int npc, int text)
         {
             return GlobalResources.instance.npcTextData.GetText(npc, (byte)text);
