@@ -1,4 +1,5 @@
-// Stand-in for the game's servers: what a character keeps of its growth (job exp, released jobs, skill boost, reincarnation).
+// Stand-in for the game's servers: what a character keeps of its growth (job exp, released jobs, skill boost, reincarnation,
+// the waiting time of its name).
 using System;
 using System.Collections.Generic;
 
@@ -13,5 +14,6 @@ namespace GameServer
         public DateTime SkillBoostUntil;   // the boost of all skills lasts until then (BOOST_ALL_SKILL)
         public DateTime SkillBoostCoolUntil;
         public int SkillBoostTable;        // the SkillBoostTable row of the running boost
+        public DateTime NextNameChange;    // the name may change again from then (CHANGE_NAME_BY_ITEM)
     }
 }

@@ -461,32 +461,54 @@ namespace GameServer
             return row != null && int.TryParse((string)row["value0"], out value) ? value : fallback;
         }
 
-        // CanChangeNameRequest: CanChangeNameResponse OK (no waiting time on this server)
+        // CanChangeNameRequest: CanChangeNameResponse OK, or NAME_CHANGE_REST_COOL_TIME and the seconds left while the waiting
+        // time after the last change runs
         void CanChangeName()
         {
+            Character c = Character;
+            int rest = c != null ? NameChangeRest(c) : 0;
             Send(PacketType.PACKET_TYPE_CAN_CHANGE_NAME, so =>
             {
-                so.WriteInt(Character != null ? (int)ServerApiResult.GAMEAPIRESULT_OK : (int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE);
-                so.WriteInt(0);                        // seconds to wait
+                so.WriteInt((int)(c == null ? ServerApiResult.GAMEAPIRESULT_INVAILD_STATE
+                    : rest > 0 ? ServerApiResult.NAME_CHANGE_REST_COOL_TIME : ServerApiResult.GAMEAPIRESULT_OK));
+                so.WriteInt(rest);                     // seconds to wait
             });
         }
 
-        // ChangeNameByItemRequest (name-change item, name): the character takes the name unless another character has it
-        // (NAME_CHANGE_NAME_USED) or it is empty (NAME_CHANGE_NOT_CHANGED_ITEM); the item is the client's bag's (this server
-        // keeps no bag); ChangeNameByItemResponse
+        // ChangeNameByItemRequest (name-change item, name): the character takes the name for one name-change item of its bag,
+        // and the next change waits the interval (Consts CharacterNameChangeInterval, else 30 days, as the client reads it);
+        // ChangeNameByItemResponse (result, seconds to wait). NAME_CHANGE_NOT_CHANGED_ITEM without the item or a name,
+        // NAME_CHANGE_REST_COOL_TIME while the waiting time runs, OLD_AND_NEW_NAMES_ARE_SAME, NAME_CHANGE_NAME_USED when another
+        // character has it
         void ChangeNameByItem(BinaryInputStream request)
         {
-            request.ReadLongLong();                    // item
+            Character c = Character;
+            BagItem ticket = c != null ? c.FindItem(request.ReadLongLong()) : null;
             string name = request.ReadStdString(true);
-            ServerApiResult result = Character == null || string.IsNullOrWhiteSpace(name) ? ServerApiResult.NAME_CHANGE_NOT_CHANGED_ITEM
-                : m_Server.Accounts.Rename(Character, name) ? ServerApiResult.GAMEAPIRESULT_OK
+            int rest = c != null ? NameChangeRest(c) : 0;
+            ServerApiResult result = ticket == null || string.IsNullOrWhiteSpace(name) ? ServerApiResult.NAME_CHANGE_NOT_CHANGED_ITEM
+                : rest > 0 ? ServerApiResult.NAME_CHANGE_REST_COOL_TIME
+                : name == c.Name ? ServerApiResult.OLD_AND_NEW_NAMES_ARE_SAME
+                : m_Server.Accounts.Rename(c, name) ? ServerApiResult.GAMEAPIRESULT_OK
                 : ServerApiResult.NAME_CHANGE_NAME_USED;
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                c.Take(ticket, 1);
+                c.NextNameChange = DateTime.UtcNow.AddSeconds(ConstNumber("CharacterNameChangeInterval", 30 * 24 * 60 * 60));
+                rest = NameChangeRest(c);
+            }
             m_Server.Log("[game] " + m_Name + " name change to \"" + name + "\": " + result);
             Send(PacketType.PACKET_TYPE_CHANGE_NAME_BY_ITEM, so =>
             {
                 so.WriteInt((int)result);
-                so.WriteInt(0);                        // seconds to wait before the next change
+                so.WriteInt(rest);                     // seconds to wait before the next change
             });
+        }
+
+        // the seconds left before the character may change its name again (0: it may)
+        static int NameChangeRest(Character c)
+        {
+            return (int)Math.Max(0, Math.Ceiling((c.NextNameChange - DateTime.UtcNow).TotalSeconds));
         }
 
         // ---- pets ----

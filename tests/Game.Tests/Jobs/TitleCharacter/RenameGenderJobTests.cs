@@ -49,6 +49,8 @@ namespace Game.Tests.Jobs.TitleCharacter
                 told = Told(StringTable.GetStringTable(StringTable.TableData.NAME_CHANGE_COMPLETE));
                 Assert.Equal("Dora", alice.Name);
                 Assert.Equal("Dora", PlayerController.inst.fieldPlayer.playerName);
+                Assert.Empty(alice.Bag);                // the ticket used up, and the next change waits 30 days
+                Assert.InRange(alice.NextNameChange, System.DateTime.UtcNow.AddDays(29.9), System.DateTime.UtcNow.AddDays(30));
                 Player.Click(told.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => told == null && bag.gameObject.activeSelf, 5f));
             }
@@ -57,9 +59,44 @@ namespace Game.Tests.Jobs.TitleCharacter
                 foreach (CharacterNameChange task in Object.FindObjectsOfType<CharacterNameChange>()) Object.Destroy(task.gameObject);
                 FieldWorld.Server.Accounts.Rename(alice, "Alice");
                 PlayerController.inst.fieldPlayer.playerName = "Alice";
+                alice.NextNameChange = default(System.DateTime);
                 ItemServer.Leave();
                 FieldWorld.Server.ClearAnswers();
                 UIManager.MainUIVisible = mainUIVisible;
+            }
+        }
+
+        // a name changed 10 days ago: the name-change item is refused while the waiting time runs (CAN_CHANGE_NAME), the days
+        // left told, and the ticket stays
+        [Fact]
+        public void TheNameChangeItemWaitsForTheTimeAfterTheLastChange()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((5080, 1));
+            Character alice = ItemServer.Alice;
+            alice.NextNameChange = System.DateTime.UtcNow.AddDays(20);   // what the last change kept
+            try
+            {
+                FieldWorld.Open(MainMenuExec.UIManagerKind.ITEM_BAG);
+                ItemBagWindow bag = null;
+                Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<ItemBagWindow>()) != null && bag.GetItemBagInfos().Length == 1 && !bag.IsUseClick, 10f));
+                Player.Click(bag.GetComponentsInChildren<ItemInfoBar>().First(b => b.gameObject.activeSelf && b.Bag.itemUniqueNo == held[0].Uid).gameObject);
+                ItemDetailWindow detail = Object.FindObjectOfType<ItemDetailWindow>();
+                Assert.True(FieldWorld.Run(() => !detail.IsUseClick, 5f));
+                Player.Click(detail.transform.Find("UseButton").gameObject);
+
+                OKWindow told = Told(string.Format(StringTable.GetStringTable(StringTable.TableData.NAME_CHANGE_REST_COOL_TIME), 20));
+                Assert.Equal("Alice", alice.Name);
+                Assert.Single(alice.Bag);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => told == null && Object.FindObjectOfType<NameInputWindow>() == null, 5f));
+            }
+            finally
+            {
+                foreach (CharacterNameChange task in Object.FindObjectsOfType<CharacterNameChange>()) Object.Destroy(task.gameObject);
+                alice.NextNameChange = default(System.DateTime);
+                ItemServer.Leave();
+                UIManager.MainUIVisible = true;
             }
         }
 
