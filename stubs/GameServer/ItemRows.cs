@@ -23,6 +23,7 @@ namespace GameServer
         public int RecyclePoint;           // the points a recycle gives for one (0: not taken)
         public bool IsRune;                // a rune item (the crystal case takes it)
         public int PaymentValue;           // the guild points a delivery of one gives (0: not taken)
+        public int EquipLv;                // the level a character needs to put it on
     }
 
     // a recipe of Recipes.json: the materials (item, count; the first is the equipment an evolution starts from), the
@@ -81,7 +82,7 @@ namespace GameServer
                             MinAtk = get("min_atk"), MaxAtk = get("max_atk"), MinMatk = get("min_matk"), MaxMatk = get("max_matk"),
                             Def = get("def"), Mdef = get("mdef"), UpgradeExp = get("upg_exp"), UpgradeMaxLevel = get("upg_max_lv"),
                             RecyclePoint = get("recycle_point"), IsRune = (bool)row[columns.IndexOf("is_rune")],
-                            PaymentValue = get("payment_value"),
+                            PaymentValue = get("payment_value"), EquipLv = get("equip_lv"),
                         };
                         rows[item.No] = item;
                     }

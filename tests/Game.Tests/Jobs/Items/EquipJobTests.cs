@@ -47,5 +47,47 @@ namespace Game.Tests.Jobs.Items
             }
             finally { ItemServer.Leave(); }
         }
+
+        // a level-1 character chooses the mithril helm (equip level 50) for its head: the server refuses it (EQUIPPUTON FAILED),
+        // the failure window says the level is too low, and the head stays empty
+        [Fact]
+        public void AHelmAboveTheCharactersLevelIsRefused()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((3011, 1));
+            EquipFailureWindow failure = null;
+            try
+            {
+                GameObject manager = FieldWorld.Open(MainMenuExec.UIManagerKind.EQUIP);
+                EquipSetPartsController parts = null;
+                Assert.True(FieldWorld.Run(() => (parts = manager.GetComponent<EquipSetPartsController>()) != null
+                    && parts.EquipItemDic[EquipListResponsePacket.EquipParts.HEAD].Count == 1 && parts.AllowClick, 10f));
+                Player.Click(Object.FindObjectsOfType<EquipPartsBar>().First(b => b.m_PartsName == EquipListResponsePacket.EquipParts.HEAD).gameObject);
+                ItemBarBase helm = null;
+                Assert.True(FieldWorld.Run(() => (helm = Object.FindObjectOfType<EquipSelectListWindow>().GetComponentsInChildren<ItemBarBase>()
+                    .FirstOrDefault(b => !b.IsNoneBar && b.ItemInfo.itemUniqueNo == held[0].Uid)) != null, 5f));
+                Player.Click(helm.gameObject);
+                EquipChangeConformWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<EquipChangeConformWindow>()) != null && parts.AllowClick, 5f));
+                Player.Click(confirm.transform.Find("OKButton").gameObject);
+                YesNoExec yesNo = null;
+                Assert.True(FieldWorld.Run(() => (yesNo = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(yesNo.transform.Find("Yes").gameObject);
+
+                Assert.True(FieldWorld.Run(() => (failure = Object.FindObjectOfType<EquipFailureWindow>()) != null, 5f), "no failure window");
+                Player.RunFrames(2);
+                string level = StringTable.GetStringTable((StringTable.TableData)1373);
+                Assert.NotEmpty(level);
+                Assert.StartsWith(level + "\n", failure.transform.Find("message2Label").GetComponent<UILabel>().text);
+                Assert.Equal(0L, ItemServer.Alice.Equip[(int)EquipListResponsePacket.EquipParts.HEAD]);
+                failure.OnBackKey();                   // the back key closes it
+                Assert.True(FieldWorld.Run(() => failure == null, 5f));
+            }
+            finally
+            {
+                if (failure != null) Object.Destroy(failure.gameObject);
+                ItemServer.Leave();
+            }
+        }
     }
 }
