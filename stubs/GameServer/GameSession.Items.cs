@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -991,7 +992,8 @@ namespace GameServer
         }
 
         // PetFeedRequest (pet, then each food's unique number and count): PetFeedResponse; the foods of PetFoodItems.json for
-        // the character's pet go out of the bag and their exp to the pet (INVAILD_PARAMETER for another pet or item)
+        // the character's pet go out of the bag and their exp to the pet, which rises the levels of its exp table (PetLevels.json
+        // total_exp, up to its max_lv of Pets.json; its exp counts from its level's); INVAILD_PARAMETER for another pet or item
         void PetFeed(BinaryInputStream request)
         {
             long petUid = request.ReadLongLong();
@@ -1011,6 +1013,14 @@ namespace GameServer
                     Character.PetExp += exp(food.Key) * food.Value;
                     Character.Take(food.Key, food.Value);
                 }
+                JArray pet = DatRow("Pets", Character.FirstPet);
+                Func<int, int?> total = level => DatRows("PetLevels").Cast<JArray>().Where(r => (int)r[0] == level && (int)r[3] == (int)pet[7]).Select(r => (int?)(int)r[1]).FirstOrDefault();
+                int gathered = (total(Character.PetLevel) ?? 0) + Character.PetExp;
+                while (Character.PetLevel < (int)pet[6] && total(Character.PetLevel + 1) <= gathered)
+                {
+                    Character.PetLevel++;
+                }
+                Character.PetExp = gathered - (total(Character.PetLevel) ?? 0);
             }
             Send(PacketType.PACKET_TYPE_PET_FEED_ITEM_UNIQUE, so => so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
         }

@@ -78,13 +78,14 @@ namespace Game.Tests.Jobs.Items
         }
 
         // the pet box's food: the slime walking with Alice (the server's pet, given and taken out of the box, which a new
-        // character has not) eats the 3 slime jellies of the bag (PetFoodItems.json, 10 exp each): the server takes them and
-        // gives the pet 30 exp, and the result shows it at 60 % of level 1 (PetLevels.json: 50 exp to level 2)
+        // character has not) eats the 6 slime jellies of the bag (PetFoodItems.json, 10 exp each): the server takes them and
+        // gives the pet 60 exp, which raises it to level 2 (PetLevels.json: 50 exp to level 2, 120 to level 3), and the
+        // result shows it at level 2 with 10 of the 70 exp to level 3 (14 %)
         [Fact]
-        public void PetBoxFeedsTheSlimeThreeJellies()
+        public void PetBoxFeedsTheSlimeSixJellies()
         {
             FieldWorld.Enter();
-            ItemServer.Hold((4001, 3));
+            ItemServer.Hold((4001, 6));
             Character alice = ItemServer.Alice;
             alice.FirstPet = 1;
             alice.PetTaken = true;
@@ -101,7 +102,7 @@ namespace Game.Tests.Jobs.Items
                 PetFoodBar jellies = null;
                 Assert.True(FieldWorld.Run(() => (choose = Object.FindObjectOfType<PetFoodChooseMenu>()) != null
                     && (jellies = choose.GetComponentsInChildren<PetFoodBar>().FirstOrDefault(b => b.ItemInfo.itemNo == 4001)) != null, 10f));
-                Assert.Equal(3, jellies.ItemInfo.itemCount);
+                Assert.Equal(6, jellies.ItemInfo.itemCount);
                 Player.Click(jellies.gameObject);
                 FieldWorld.Run(() => false, 0.3f);
                 Player.Click(choose.transform.Find("OKButton").gameObject);
@@ -112,12 +113,12 @@ namespace Game.Tests.Jobs.Items
 
                 PetSynthesisResultWindow result = null;
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<PetSynthesisResultWindow>()) != null, 10f));
-                Assert.Equal(30, alice.PetExp);
+                Assert.Equal((2, 10), (alice.PetLevel, alice.PetExp));
                 Assert.Empty(alice.Bag);
                 string title = StringTable.GetStringTable((StringTable.TableData)4065);
                 Assert.NotEmpty(title);
                 Assert.Equal(title, result.transform.Find("m_TitleLabel").GetComponent<UILabel>().text);
-                Assert.True(FieldWorld.Run(() => result.transform.Find("m_ResultPetBar").GetComponentInChildren<ItemDescPanel>().DescText.Contains("60"), 5f));
+                Assert.True(FieldWorld.Run(() => result.transform.Find("m_ResultPetBar").GetComponentInChildren<ItemDescPanel>().DescText.Contains("Lv[FFFF00]2[FFFFFF]([FFFF00]14[FFFFFF]%)"), 5f));
                 Player.Click(result.transform.Find("OkButton").gameObject);
 
                 // back in the box, which closes
@@ -131,6 +132,7 @@ namespace Game.Tests.Jobs.Items
                 alice.FirstPet = 0;
                 alice.PetTaken = false;
                 alice.PetExp = 0;
+                alice.PetLevel = 1;
                 ItemServer.Leave();
             }
         }
