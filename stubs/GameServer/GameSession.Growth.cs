@@ -263,7 +263,7 @@ namespace GameServer
         // ReinCarnationExecRequestPacket (cost items used): the character reincarnates when it meets the trigger of its
         // reincarnation count (ReincarnationTrigger: lowest level) and holds the money and the medals (Consts
         // ReincarnationCostItemNo) of its level's cost (ReincarnationLevelCost); it starts again at level 1 of its job.
-        // ReinCarnationExecResponsePacket (result)
+        // ReinCarnationExecResponsePacket (result), then its new status (CHRSTAT)
         void ReincarnationExec(BinaryInputStream request)
         {
             Character c = Character;
@@ -285,6 +285,14 @@ namespace GameServer
             }
             m_Server.Log("[game] " + m_Name + " REINCARNATION_EXEC " + c.Name + ": " + result);
             Send(PacketType.PACKET_TYPE_REINCARNATION_EXEC, so => so.WriteInt((int)result));
+            if (result == ServerApiResult.SUCCESS_REINCARNATION) PushChrStat(c);
+        }
+
+        // the character's status told unasked (ChrStatResponsePacket, which the client takes as its own status at once), as after
+        // a change of its level the client does not ask for
+        void PushChrStat(Character c)
+        {
+            Send(PacketType.PACKET_TYPE_CHRSTAT, so => WriteChrStat(so, c, new short[5]));
         }
 
         // QuestClearCheck <quest>: 16 when the quest is cleared; this server hands out no quests, so only "no quest" (0)

@@ -41,7 +41,7 @@ namespace GameServer
         }
 
         // EventCharacterResetRequest: the character's level, status and skills go back to a new character's (its job, items
-        // and money stay); EventCharacterResetResponse (result)
+        // and money stay); EventCharacterResetResponse (result), then its new status (CHRSTAT)
         void CharacterReset()
         {
             Character c = Character;
@@ -60,6 +60,7 @@ namespace GameServer
                 c.LearntSkills.Clear();
             }
             Send(PacketType.PACKET_TYPE_EVENT_CHARACTER_RESET, so => so.WriteInt((int)(c != null ? ServerApiResult.ERR_NONE : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
+            if (c != null) PushChrStat(c);
         }
 
         // TutorialSpecialRequest (command, arguments) of the tutorial NPC: "GetItem <item> <count>" puts the items into the

@@ -45,7 +45,8 @@ namespace Game.Tests.Jobs.TitleCharacter
 
         // the window's OK checks the conditions of the first reincarnation (ReincarnationTrigger, ReincarnationLevelCost): a
         // new character is below the level, so the confirmation marks it unmet and its OK stays off; at level 100 with the
-        // money and the medal OK reincarnates (REINCARNATION_EXEC): told, the server's character starts again at level 1
+        // money and the medal OK reincarnates (REINCARNATION_EXEC): told, the server's character starts again at level 1, which
+        // the game shows at once
         [Fact]
         public void ReincarnationNeedsTheLevelThenReincarnatesForTheMoneyAndTheMedal()
         {
@@ -84,6 +85,8 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.Equal(1, alice.Level);
                 Assert.Equal(0, alice.Money);
                 Assert.Empty(alice.Bag);
+                // the game has the new status at once (the server tells it with the answer)
+                Assert.Equal((1, 1), (PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount));
                 Player.Click(done.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<ReincarnationManager>() == null && UIManager.MainUIVisible, 10f));
             }
@@ -94,6 +97,8 @@ namespace Game.Tests.Jobs.TitleCharacter
                 alice.ReincarnationCount = 0;
                 ReincarnationManager manager = Object.FindObjectOfType<ReincarnationManager>();
                 if (manager != null) manager.Close();
+                CommonApi.GetCharaStatusStart(res => { });
+                FieldWorld.Run(() => PlayerController.inst.playerStatus.reincarnationCount == 0, 3f);
                 ItemServer.Leave();
             }
         }
