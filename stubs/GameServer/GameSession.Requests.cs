@@ -339,8 +339,8 @@ namespace GameServer
             });
         }
 
-        // StatusApplyRequestPacket (points added to DEX, STR, INT, MEN, VIT): the character's status takes them;
-        // StatusApplyResponsepPacket OK, or FAILED when it has not the points
+        // StatusApplyRequestPacket (points added to DEX, STR, INT, MEN, VIT): the character's status takes them (a point of VIT
+        // adds HpPerVit to its HP, one of MEN SpPerMen to its SP); StatusApplyResponsepPacket OK, or FAILED when it has not the points
         void StatusApply(BinaryInputStream request)
         {
             short[] add = ReadStatusPoints(request);
@@ -354,8 +354,34 @@ namespace GameServer
                 c.Men += add[3];
                 c.Vit += add[4];
                 c.StatusPoints -= add[0] + add[1] + add[2] + add[3] + add[4];
+                c.MaxHp += HpPerVit * add[4];
+                c.Hp += HpPerVit * add[4];
+                c.MaxSp += SpPerMen * add[3];
+                c.Sp += SpPerMen * add[3];
             }
             Send(PacketType.PACKET_TYPE_STATUSAPPLY, so => so.WriteByte((int)(ok ? StatusApplyResponsepPacket.Result.OK : StatusApplyResponsepPacket.Result.FAILED)));
+        }
+
+        // the HP a point of VIT adds, the SP a point of MEN adds
+        const int HpPerVit = 10;
+        const int SpPerMen = 5;
+
+        // the values the character fights with, with points added to DEX, STR, INT, MEN, VIT: attack and magic attack (lowest,
+        // highest), defence and magic defence (added, rate), hit, in the order of ChrStatResponsePacket. A point of STR, INT,
+        // VIT, MEN, DEX adds one to the attack, magic attack, defence, magic defence, hit, over what the equipment worn gives
+        // (Items.json min_atk/max_atk, min_matk/max_matk, def, mdef, hit); no rates
+        static short[] BattleValues(Character c, short[] add)
+        {
+            int[] v = { c.Str + add[1], c.Str + add[1], c.Int + add[2], c.Int + add[2], c.Vit + add[4], 0, c.Men + add[3], 0, c.Dex + add[0] };
+            foreach (long uid in c.Equip)
+            {
+                BagItem item = uid != 0 ? c.FindItem(uid) : null;
+                ItemRow row = item != null ? ItemRows.Find(item.No) : null;
+                if (row == null) continue;
+                v[0] += row.MinAtk; v[1] += row.MaxAtk; v[2] += row.MinMatk; v[3] += row.MaxMatk;
+                v[4] += row.Def; v[6] += row.Mdef; v[8] += row.Hit;
+            }
+            return Array.ConvertAll(v, x => (short)x);
         }
 
         // DEX, STR, INT, MEN, VIT as the status requests write them

@@ -561,13 +561,13 @@ namespace GameServer
         }
 
         // a ChrStatResponsePacket body: the character's status with points added to DEX, STR, INT, MEN, VIT (taken from its
-        // status points)
+        // status points), and the HP, SP and battle values they give
         void WriteChrStat(BinaryOutputStream so, Character c, short[] add)
         {
-            so.WriteInt(c.Hp);
-            so.WriteInt(c.MaxHp);
-            so.WriteInt(c.Sp);
-            so.WriteInt(c.MaxSp);
+            so.WriteInt(c.Hp + HpPerVit * add[4]);
+            so.WriteInt(c.MaxHp + HpPerVit * add[4]);
+            so.WriteInt(c.Sp + SpPerMen * add[3]);
+            so.WriteInt(c.MaxSp + SpPerMen * add[3]);
             so.WriteByte(0);                           // ban level
             so.WriteByte(c.Job);
             so.WriteInt(c.Money);
@@ -581,9 +581,9 @@ namespace GameServer
             {
                 so.WriteShort(0);                      // DEX/STR/INT/VIT/MEN from equipment (none)
             }
-            for (int i = 0; i < 9; i++)
+            foreach (short value in BattleValues(c, add))
             {
-                so.WriteShort(0);                      // ATK, MATK, DEF, MDEF, HIT from equipment (none)
+                so.WriteShort(value);                  // ATK, MATK, DEF, MDEF, HIT (GameSession.Requests.cs)
             }
             so.WriteByte(0);                           // attack element
             so.WriteByte(0);                           // defence element

@@ -17,7 +17,7 @@ namespace GameServer
         public int SellPrice;
         public int HpRepair;
         public int SpRepair;
-        public int MinAtk, MaxAtk, MinMatk, MaxMatk, Def, Mdef;
+        public int MinAtk, MaxAtk, MinMatk, MaxMatk, Def, Mdef, Hit;
         public int UpgradeExp;
         public int UpgradeMaxLevel;
         public int RecyclePoint;           // the points a recycle gives for one (0: not taken)
@@ -80,7 +80,7 @@ namespace GameServer
                             Weight = get("weight"), BuyPrice = get("buy_price"), SellPrice = get("sell_price"),
                             HpRepair = get("hp_auto_repair_amount"), SpRepair = get("sp_auto_repair_amount"),
                             MinAtk = get("min_atk"), MaxAtk = get("max_atk"), MinMatk = get("min_matk"), MaxMatk = get("max_matk"),
-                            Def = get("def"), Mdef = get("mdef"), UpgradeExp = get("upg_exp"), UpgradeMaxLevel = get("upg_max_lv"),
+                            Def = get("def"), Mdef = get("mdef"), Hit = get("hit"), UpgradeExp = get("upg_exp"), UpgradeMaxLevel = get("upg_max_lv"),
                             RecyclePoint = get("recycle_point"), IsRune = (bool)row[columns.IndexOf("is_rune")],
                             PaymentValue = get("payment_value"), EquipLv = get("equip_lv"),
                         };

@@ -6,18 +6,21 @@ using Xunit;
 namespace Game.Tests.Jobs.TitleCharacter
 {
     // STATUS of the main menu: the status window shows the character's status the server reports (CHRSTAT) with its
-    // points to place; the status-up window places two on STR, OK shows the status as it would be (STATUS_CALC_KBN), and
-    // the main window's apply button places them (STATUSAPPLY): the window then shows the raised STR and the points left.
+    // points to place; the status-up window places two on STR and one on VIT, OK shows the status as it would be
+    // (STATUS_CALC_KBN), and the main window's apply button places them (STATUSAPPLY): the window then shows the raised STR,
+    // the attack it gives (a point each, no weapon worn), the HP the VIT point gives (10) and the points left.
     [Collection("Field")]
     public class StatusJobTests
     {
         [Fact]
-        public void TwoPointsPlacedOnStrRaiseItAfterThePreviewAndTheApply()
+        public void PointsPlacedOnStrAndVitRaiseTheAttackAndTheHpAfterThePreviewAndTheApply()
         {
             FieldWorld.Enter();
             GameServer.Character alice = ItemServer.Alice;
+            ItemServer.Hold();
+            (short str, short vit, int points, int hp, int maxHp) before = (alice.Str, alice.Vit, alice.StatusPoints, alice.Hp, alice.MaxHp);
             int str = alice.Str, points = alice.StatusPoints;
-            Assert.True(points >= 2, "a new character has status points to place");
+            Assert.True(points >= 3, "a new character has status points to place");
             try
             {
                 FieldWorld.Open(MainMenuExec.UIManagerKind.STATUS);
@@ -37,20 +40,24 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Player.Click(plus);
                 Player.RunFrames(1);
                 Player.Click(plus);
-                Assert.Equal(points - 2, up.currentStatusPt);
-                Assert.Equal((points - 2).ToString(), up.transform.Find("StatusPt/StatusValueInputLabel").GetComponent<UILabel>().text);
+                Player.RunFrames(1);
+                Player.Click(up.transform.Find("VITBar/StatusPlusButton").gameObject);
+                Assert.Equal(points - 3, up.currentStatusPt);
+                Assert.Equal((points - 3).ToString(), up.transform.Find("StatusPt/StatusValueInputLabel").GetComponent<UILabel>().text);
 
                 // OK: the main window previews the status the server computes with them
                 Player.Click(up.transform.Find("OKButton").gameObject);
                 string raised = "[4CCCFF]" + (str + 2) + "[FFFFFF]";
                 Assert.True(FieldWorld.Run(() => main.gameObject.activeSelf && Label(main, "m_STRLabel") == raised, 5f), "no preview");
+                Assert.Equal(raised + "~" + raised, Label(main, "m_ATKLabel"));
                 Assert.Equal(str, alice.Str);
 
                 // apply: the server places them and the window shows the character's status again
                 Player.Click(main.transform.Find("StatusButton").gameObject);
-                Assert.True(FieldWorld.Run(() => Label(main, "m_STRLabel") == (str + 2).ToString() && Label(main, "m_StatUpLabel") == (points - 2).ToString(), 5f), "not applied");
-                Assert.Equal(str + 2, alice.Str);
-                Assert.Equal(points - 2, alice.StatusPoints);
+                Assert.True(FieldWorld.Run(() => Label(main, "m_STRLabel") == (str + 2).ToString() && Label(main, "m_StatUpLabel") == (points - 3).ToString(), 5f), "not applied");
+                Assert.Equal((str + 2) + "~" + (str + 2), Label(main, "m_ATKLabel"));
+                Assert.Equal((before.hp + 10) + "/" + (before.maxHp + 10), Label(main, "m_HPLabel"));
+                Assert.Equal((str + 2, before.vit + 1, points - 3, before.maxHp + 10), (alice.Str, alice.Vit, alice.StatusPoints, alice.MaxHp));
 
                 Player.Click(main.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => StatusWindowManager.Inst == null && main == null && UIManager.MainUIVisible, 5f));
@@ -58,6 +65,7 @@ namespace Game.Tests.Jobs.TitleCharacter
             finally
             {
                 if (StatusWindowManager.Inst != null) StatusWindowManager.Inst.CloseAll();
+                (alice.Str, alice.Vit, alice.StatusPoints, alice.Hp, alice.MaxHp) = before;
                 FieldWorld.Leave();
             }
         }
