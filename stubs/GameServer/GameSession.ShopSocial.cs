@@ -51,22 +51,23 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_SYVODEX_DEPOSIT:
                     {
-                        // SyvodexDepositRequestPacket (bag item): the whole item leaves the bag for the market box while a
-                        // place is free; SyvodexDepositResponsePacket
+                        // SyvodexDepositRequestPacket (bag item): one of the item (a stack gives one at a time), neither
+                        // locked nor worn, leaves the bag for a place of the market box while one is free, under a serial
+                        // code of its own; SyvodexDepositResponsePacket
                         BagItem item = Character != null ? Character.FindItem(request.ReadLongLong()) : null;
-                        bool kept = item != null && Character.SyvoDex.Count < SyvoDexDepositLimit;
+                        bool kept = item != null && !item.Locked && !Character.IsWorn(item.Uid) && Character.SyvoDex.Count < SyvoDexDepositLimit;
                         if (kept)
                         {
-                            lock (Character.Bag) Character.Bag.Remove(item);
-                            Character.SyvoDex.Add(item);
+                            Character.Take(item, 1);
+                            lock (Character.SyvoDex) Character.SyvoDex.Add(new BagItem { Uid = Character.NewItemUid(), No = item.No, Count = 1 });
                         }
                         Send(type, so => so.WriteInt((int)(kept ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
                     }
                     break;
                 case PacketType.PACKET_TYPE_SYVODEX_ITEM_LIST:
                     {
-                        // SyvodexItemListResponsePacket: the items waiting in the market box to be taken back, each by its
-                        // serial code (the deposited item's uid)
+                        // SyvodexItemListResponsePacket: the items waiting in the market box to be taken back, one a place,
+                        // each by its serial code
                         BagItem[] kept = Character != null ? Character.SyvoDex.ToArray() : new BagItem[0];
                         Send(type, so =>
                         {
@@ -788,7 +789,7 @@ namespace GameServer
         public string ProfileMessage = string.Empty;   // the introduction the profile shows (PARTY_CHARACTER_PROFILE_SET)
         public readonly List<int> BlackList = new List<int>();   // the characters on its black list (BLACKLIST_CHANGE)
         public readonly List<FriendMail> Mails = new List<FriendMail>();   // the mails other characters sent it (FRIEND_MAIL_MULTI_POST)
-        public readonly List<BagItem> SyvoDex = new List<BagItem>();   // the items deposited in its market box (SYVODEX_DEPOSIT)
+        public readonly List<BagItem> SyvoDex = new List<BagItem>();   // the items deposited in its market box, one a place (SYVODEX_DEPOSIT)
         public readonly List<int> FriendAsks = new List<int>();   // the characters that asked it for friendship (FRIEND_ASK_KBN)
         public readonly List<ShopMail> ShopMails = new List<ShopMail>();   // the items bought for it, waiting in its shop mail box
         public readonly List<StallDisplay> Displays = new List<StallDisplay>();   // its street stall's displays (AUCTION_UPLOAD_KBN)

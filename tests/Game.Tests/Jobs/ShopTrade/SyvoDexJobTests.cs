@@ -11,8 +11,9 @@ namespace Game.Tests.Jobs.ShopTrade
     public class SyvoDexJobTests
     {
         // the market navigator NPC (179) opens the market menu; "deposit" shows the market box the server reports: no
-        // place in use of its 20, and the character's bag to deposit from (a slime jelly, the test's); the jelly chosen
-        // and sent leaves the bag for the box the server keeps, which shows 1 place in use; taken back, it returns to the bag
+        // place in use of its 20, and the character's bag to deposit from (3 slime jellies, the test's); the jellies chosen
+        // and sent go one a place into the box the server keeps: the row stays chosen, so sending three times takes the
+        // three (3 places in use, the bag empty); the box lists each, and one taken back returns to the bag
         [Fact]
         public void MarketNpcDepositShowsTheMarketBoxTheServerKeepsTakesTheItemSentInAndGivesItBack()
         {
@@ -34,10 +35,14 @@ namespace Game.Tests.Jobs.ShopTrade
 
                 Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null, 5f));
                 Player.Click(window.GetComponentsInChildren<ItemInfoBar>().First(b => b.Bag.itemUniqueNo == jelly.Uid).gameObject);
-                Player.Click(window.transform.Find("SendButton").gameObject);
-                Assert.True(FieldWorld.Run(() => used.text == "1", 10f));
+                for (int sent = 1; sent <= 3; sent++)
+                {
+                    Player.Click(window.transform.Find("SendButton").gameObject);
+                    Assert.True(FieldWorld.Run(() => used.text == sent.ToString() && !SyvoDexUIManager.inst.IsWait, 10f), "sent " + sent);
+                    Assert.Null(Object.FindObjectOfType<OkWindowExec>());
+                }
                 Assert.Equal(0, SyvoDexUIManager.inst.GetItemBagInfosCount(SyvoDexUIManager.ItemKind.ALL));
-                Assert.Equal((4001, 3), (Assert.Single(ItemServer.Alice.SyvoDex).No, ItemServer.Alice.SyvoDex[0].Count));
+                Assert.Equal(new[] { 4001, 4001, 4001 }, ItemServer.Alice.SyvoDex.Select(b => b.No * b.Count));
                 Assert.Empty(ItemServer.Alice.Bag);
 
                 Player.Click(window.transform.Find("CloseButton").gameObject);
@@ -51,9 +56,10 @@ namespace Game.Tests.Jobs.ShopTrade
                 string name = GlobalResources.instance.itemData.find(4001).jpName;
                 Assert.True(FieldWorld.Run(() => retrieve.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "rightTtitleLabel").text == name, 5f));
                 Assert.NotEmpty(name);
+                Assert.Equal(3, SyvoDexUIManager.inst.GetSyvoDexData().Count);
                 Player.Click(retrieve.transform.Find("RetrieveButton").gameObject);
-                Assert.True(FieldWorld.Run(() => ItemServer.Alice.SyvoDex.Count == 0 && ConnectingDialogBase.Inst == null, 10f));
-                Assert.Equal((4001, 3), (Assert.Single(ItemServer.Alice.Bag).No, ItemServer.Alice.Bag[0].Count));
+                Assert.True(FieldWorld.Run(() => ItemServer.Alice.SyvoDex.Count == 2 && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Equal((4001, 1), (Assert.Single(ItemServer.Alice.Bag).No, ItemServer.Alice.Bag[0].Count));
                 Player.RunFrames(2);
                 Player.Click(retrieve.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => retrieve == null && (menu = Object.FindObjectOfType<SyvoDexSelectWindow>()) != null, 5f));
