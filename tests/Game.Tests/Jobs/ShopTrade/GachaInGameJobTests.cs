@@ -17,8 +17,8 @@ namespace Game.Tests.Jobs.ShopTrade
         public void CopperCoinGachaShowsTheLineupAndItsDrawGivesOneOfItForACoin()
         {
             FieldWorld.Enter();
-            // a coin (the gacha's cost item, a slime jelly) in Alice's bag, which a new character does not have
-            ItemServer.Hold((4001, 1));
+            // a copper coin (the gacha's cost item) in Alice's bag, which a new character does not have
+            ItemServer.Hold((4003, 1));
             // the first pet already given (the box's buttons are off while it holds no pet)
             ItemServer.Alice.FirstPet = 1;
             lock (ItemServer.Alice.PetCollection) ItemServer.Alice.PetCollection.Add(1);
@@ -50,7 +50,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => (drawn = Object.FindObjectOfType<CopperCoinGashaResultWindow>()) != null, 10f));
                 CopperCoinGashaLineupBar gained = Assert.Single(drawn.GetComponentsInChildren<CopperCoinGashaLineupBar>());
                 Assert.Contains(gained.element.itemNo, new[] { 1001, 2001 });
-                Assert.DoesNotContain(ItemServer.Alice.Bag, b => b.No == 4001);
+                Assert.DoesNotContain(ItemServer.Alice.Bag, b => b.No == 4003);
                 Assert.Contains(ItemServer.Alice.Bag, b => b.No == gained.element.itemNo);
 
                 Player.Click(drawn.transform.Find("OKButton").gameObject);
@@ -59,7 +59,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 CopperCoinGashaOKWindow shortfall = null;
                 Assert.True(FieldWorld.Run(() => (shortfall = Object.FindObjectOfType<CopperCoinGashaOKWindow>()) != null, 5f));
                 string said = shortfall.transform.Find("MessageLabel").GetComponent<UILabel>().text;
-                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.GachaWindowShortfallMessage), "スライムゼリー"), said);
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.GachaWindowShortfallMessage), "銅貨"), said);
                 Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.GachaWindowShortfallMessage));
                 Player.Click(shortfall.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => shortfall == null, 5f));

@@ -10,7 +10,7 @@ namespace Game.Tests.Jobs.ShopTrade
     [Collection("Field")]
     public class NpcShopJobTests
     {
-        // the item shop NPC (101, shop 1004): "buy" lists the shop's potion at its price; buying one with the new
+        // the item shop NPC (101, shop 1004): "buy" lists the shop's goods, the potion at its price; buying one with the new
         // character's 0 G sends BUY_ITEM, which the server refuses, and the refusal is shown
         [Fact]
         public void ItemShopNpcSellsThePotionAndTheServerRefusesItForWantOfMoney()
@@ -27,8 +27,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 shop = Object.FindObjectOfType<ShopWindowManager>();
                 Player.Click(select.transform.Find("ButtonBuy").gameObject);
                 Assert.True(FieldWorld.Run(() => shop.IsLoadComplete && Object.FindObjectsOfType<ShopItemBar>().Length > 0, 10f));
-                ShopItemBar bar = Assert.Single(Object.FindObjectsOfType<ShopItemBar>());
-                Assert.Equal("ポーション", bar.m_NameInput.GetComponent<UILabel>().text);
+                ShopItemBar bar = Object.FindObjectsOfType<ShopItemBar>().Single(b => b.m_NameInput.GetComponent<UILabel>().text == "ポーション");
                 Assert.Equal("50G", bar.m_PriceInput.GetComponent<UILabel>().text);
                 // the first goods are chosen: the count window prices one and shows the money held
                 UILabel price = shop.BuyDetailMenu.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_PriceLabel");
