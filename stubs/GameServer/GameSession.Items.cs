@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -62,6 +63,8 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_CRYSTALCASE_LIST: CaseList(type, request); break;
                 case PacketType.PACKET_TYPE_ELEMENTCASE_LIST: CaseList(type, request); break;
                 case PacketType.PACKET_TYPE_CRYSTALCASE_GET_STATUS: CrystalCaseStatus(); break;
+                case PacketType.PACKET_TYPE_ELEMENTCASE_GET_STATUS: ElementCaseStatus(); break;
+                case PacketType.PACKET_TYPE_MOBBOOKLIST_GET: MobBookList(request); break;
                 case PacketType.PACKET_TYPE_PET_FEED_ITEM_UNIQUE: PetFeed(request); break;
                 case PacketType.PACKET_TYPE_AROSAL: Arousal(request); break;
                 case PacketType.PACKET_TYPE_CRYSTALCASE_CRYSTALLIZE: CrystalCaseCrystallize(request); break;
@@ -332,6 +335,12 @@ namespace GameServer
                 SendError(PacketType.PACKET_TYPE_ITEMINFO, ServerApiResult.NOT_EXSISTS);
                 return;
             }
+            WriteItemInfo(uid, item, row);
+        }
+
+        // ItemInfoWeaponResponsePacket of a weapon, ItemInfoClothingResponsePacket of any other item
+        void WriteItemInfo(long uid, BagItem item, ItemRow row)
+        {
             if (row.Kind == (int)ItemElementBase.NewItemKind.WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON)
             {
                 Send(PacketType.PACKET_TYPE_ITEMINFO_WEAPON, so =>
@@ -596,6 +605,32 @@ namespace GameServer
             });
         }
 
+        // MobBookListGetRequest (from, ascending, how many): MobBookListGetResponse, the monsters of the character's mob book
+        // and the item each was registered with, by monster number, from the asked one on; the next one's place while more are left
+        void MobBookList(BinaryInputStream request)
+        {
+            int from = Math.Max(0, request.ReadInt());
+            bool ascending = request.ReadBool();
+            int limit = request.ReadInt();
+            List<KeyValuePair<int, int>> book;
+            lock (Character.MobBook) book = Character.MobBook.ToList();
+            book.Sort((a, b) => ascending ? a.Key.CompareTo(b.Key) : b.Key.CompareTo(a.Key));
+            var page = book.Skip(from).Take(Math.Max(0, limit)).ToList();
+            bool more = from + page.Count < book.Count;
+            Send(PacketType.PACKET_TYPE_MOBBOOKLIST_GET, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteBool(more);
+                so.WriteShort(page.Count);
+                foreach (var entry in page)
+                {
+                    so.WriteInt(entry.Key);
+                    so.WriteInt(entry.Value);
+                }
+                if (more) so.WriteInt(from + page.Count);
+            });
+        }
+
         // ---- pets ----
 
         // PetCollectionListingResponse: the pets the character collected
@@ -816,14 +851,15 @@ namespace GameServer
         }
 
         // EquipPutOnRequestPacket (unique number, point, skip notify): EquipPutOnResponsePacket; the part follows from the
-        // item's kind as the bag reads it (ItemBagUIManager.EquipPartsCheck), an accessory takes the point asked or the first free
+        // item's kind as the bag reads it (ItemBagUIManager.EquipPartsCheck), an accessory takes the point asked or the first free;
+        // FAILED for no equipment or equipment above the character's level (its equip_lv)
         void EquipPutOn(BinaryInputStream request)
         {
             long uid = request.ReadLongLong();
             int point = request.ReadInt();
             BagItem item = Character.FindItem(uid);
             ItemRow row = item != null ? ItemRows.Find(item.No) : null;
-            int part = row != null ? EquipPart(row, point) : -1;
+            int part = row != null && row.EquipLv <= Character.Level ? EquipPart(row, point) : -1;
             if (part < 0)
             {
                 Send(PacketType.PACKET_TYPE_EQUIPPUTON, so =>
@@ -969,7 +1005,8 @@ namespace GameServer
         }
 
         // PetFeedRequest (pet, then each food's unique number and count): PetFeedResponse; the foods of PetFoodItems.json for
-        // the character's pet go out of the bag and their exp to the pet (INVAILD_PARAMETER for another pet or item)
+        // the character's pet go out of the bag and their exp to the pet, which rises the levels of its exp table (PetLevels.json
+        // total_exp, up to its max_lv of Pets.json; its exp counts from its level's); INVAILD_PARAMETER for another pet or item
         void PetFeed(BinaryInputStream request)
         {
             long petUid = request.ReadLongLong();
@@ -989,6 +1026,14 @@ namespace GameServer
                     Character.PetExp += exp(food.Key) * food.Value;
                     Character.Take(food.Key, food.Value);
                 }
+                JArray pet = DatRow("Pets", Character.FirstPet);
+                Func<int, int?> total = level => DatRows("PetLevels").Cast<JArray>().Where(r => (int)r[0] == level && (int)r[3] == (int)pet[7]).Select(r => (int?)(int)r[1]).FirstOrDefault();
+                int gathered = (total(Character.PetLevel) ?? 0) + Character.PetExp;
+                while (Character.PetLevel < (int)pet[6] && total(Character.PetLevel + 1) <= gathered)
+                {
+                    Character.PetLevel++;
+                }
+                Character.PetExp = gathered - (total(Character.PetLevel) ?? 0);
             }
             Send(PacketType.PACKET_TYPE_PET_FEED_ITEM_UNIQUE, so => so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
         }
@@ -999,6 +1044,16 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_CRYSTALCASE_GET_STATUS, so =>
             {
                 for (int i = 0; i < 13; i++) so.WriteInt(0);
+            });
+        }
+
+        // ElementCaseGetAddStatusResponse: the resistances to fire, water, wind, earth, light, dark the element case adds, then
+        // those of its soul gems (the element case keeps no items here: none)
+        void ElementCaseStatus()
+        {
+            Send(PacketType.PACKET_TYPE_ELEMENTCASE_GET_STATUS, so =>
+            {
+                for (int i = 0; i < 12; i++) so.WriteJavaFloat(0f);
             });
         }
 

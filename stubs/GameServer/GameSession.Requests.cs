@@ -339,8 +339,8 @@ namespace GameServer
             });
         }
 
-        // StatusApplyRequestPacket (points added to DEX, STR, INT, MEN, VIT): the character's status takes them;
-        // StatusApplyResponsepPacket OK, or FAILED when it has not the points
+        // StatusApplyRequestPacket (points added to DEX, STR, INT, MEN, VIT): the character's status takes them (a point of VIT
+        // adds HpPerVit to its HP, one of MEN SpPerMen to its SP); StatusApplyResponsepPacket OK, or FAILED when it has not the points
         void StatusApply(BinaryInputStream request)
         {
             short[] add = ReadStatusPoints(request);
@@ -354,8 +354,34 @@ namespace GameServer
                 c.Men += add[3];
                 c.Vit += add[4];
                 c.StatusPoints -= add[0] + add[1] + add[2] + add[3] + add[4];
+                c.MaxHp += HpPerVit * add[4];
+                c.Hp += HpPerVit * add[4];
+                c.MaxSp += SpPerMen * add[3];
+                c.Sp += SpPerMen * add[3];
             }
             Send(PacketType.PACKET_TYPE_STATUSAPPLY, so => so.WriteByte((int)(ok ? StatusApplyResponsepPacket.Result.OK : StatusApplyResponsepPacket.Result.FAILED)));
+        }
+
+        // the HP a point of VIT adds, the SP a point of MEN adds
+        const int HpPerVit = 10;
+        const int SpPerMen = 5;
+
+        // the values the character fights with, with points added to DEX, STR, INT, MEN, VIT: attack and magic attack (lowest,
+        // highest), defence and magic defence (added, rate), hit, in the order of ChrStatResponsePacket. A point of STR, INT,
+        // VIT, MEN, DEX adds one to the attack, magic attack, defence, magic defence, hit, over what the equipment worn gives
+        // (Items.json min_atk/max_atk, min_matk/max_matk, def, mdef, hit); no rates
+        static short[] BattleValues(Character c, short[] add)
+        {
+            int[] v = { c.Str + add[1], c.Str + add[1], c.Int + add[2], c.Int + add[2], c.Vit + add[4], 0, c.Men + add[3], 0, c.Dex + add[0] };
+            foreach (long uid in c.Equip)
+            {
+                BagItem item = uid != 0 ? c.FindItem(uid) : null;
+                ItemRow row = item != null ? ItemRows.Find(item.No) : null;
+                if (row == null) continue;
+                v[0] += row.MinAtk; v[1] += row.MaxAtk; v[2] += row.MinMatk; v[3] += row.MaxMatk;
+                v[4] += row.Def; v[6] += row.Mdef; v[8] += row.Hit;
+            }
+            return Array.ConvertAll(v, x => (short)x);
         }
 
         // DEX, STR, INT, MEN, VIT as the status requests write them
@@ -382,9 +408,9 @@ namespace GameServer
 
         // ---- skills, job, name ----
 
-        // LerningSkillLernRequest (skill item): the character learns it (LerningSkillLernResponsePacket OK) when SkillItems.json
-        // has it, the character's level reaches its limitLv and its preconditions are learnt; else INVAILD_PARAMETER (no such
-        // skill, or learnt already) or INVAILD_STATE
+        // LerningSkillLernRequest (skill item): the character learns it for the job exp it costs (its costPoint;
+        // LerningSkillLernResponsePacket OK) when SkillItems.json has it, the character's level reaches its limitLv and its
+        // preconditions are learnt; else INVAILD_PARAMETER (no such skill, or learnt already), INVAILD_STATE or NOT_ENOUGH_JOBEXP
         void LerningSkillLern(BinaryInputStream request)
         {
             int skill = request.ReadInt();
@@ -399,8 +425,13 @@ namespace GameServer
             {
                 result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
             }
+            else if (c.JobExp < (int)row["costPoint"])
+            {
+                result = ServerApiResult.NOT_ENOUGH_JOBEXP;
+            }
             else
             {
+                c.JobExp -= (int)row["costPoint"];
                 c.LearntSkills.Add(skill);
             }
             m_Server.Log("[game] " + m_Name + " learning skill " + skill + ": " + result);
@@ -456,32 +487,54 @@ namespace GameServer
             return row != null && int.TryParse((string)row["value0"], out value) ? value : fallback;
         }
 
-        // CanChangeNameRequest: CanChangeNameResponse OK (no waiting time on this server)
+        // CanChangeNameRequest: CanChangeNameResponse OK, or NAME_CHANGE_REST_COOL_TIME and the seconds left while the waiting
+        // time after the last change runs
         void CanChangeName()
         {
+            Character c = Character;
+            int rest = c != null ? NameChangeRest(c) : 0;
             Send(PacketType.PACKET_TYPE_CAN_CHANGE_NAME, so =>
             {
-                so.WriteInt(Character != null ? (int)ServerApiResult.GAMEAPIRESULT_OK : (int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE);
-                so.WriteInt(0);                        // seconds to wait
+                so.WriteInt((int)(c == null ? ServerApiResult.GAMEAPIRESULT_INVAILD_STATE
+                    : rest > 0 ? ServerApiResult.NAME_CHANGE_REST_COOL_TIME : ServerApiResult.GAMEAPIRESULT_OK));
+                so.WriteInt(rest);                     // seconds to wait
             });
         }
 
-        // ChangeNameByItemRequest (name-change item, name): the character takes the name unless another character has it
-        // (NAME_CHANGE_NAME_USED) or it is empty (NAME_CHANGE_NOT_CHANGED_ITEM); the item is the client's bag's (this server
-        // keeps no bag); ChangeNameByItemResponse
+        // ChangeNameByItemRequest (name-change item, name): the character takes the name for one name-change item of its bag,
+        // and the next change waits the interval (Consts CharacterNameChangeInterval, else 30 days, as the client reads it);
+        // ChangeNameByItemResponse (result, seconds to wait). NAME_CHANGE_NOT_CHANGED_ITEM without the item or a name,
+        // NAME_CHANGE_REST_COOL_TIME while the waiting time runs, OLD_AND_NEW_NAMES_ARE_SAME, NAME_CHANGE_NAME_USED when another
+        // character has it
         void ChangeNameByItem(BinaryInputStream request)
         {
-            request.ReadLongLong();                    // item
+            Character c = Character;
+            BagItem ticket = c != null ? c.FindItem(request.ReadLongLong()) : null;
             string name = request.ReadStdString(true);
-            ServerApiResult result = Character == null || string.IsNullOrWhiteSpace(name) ? ServerApiResult.NAME_CHANGE_NOT_CHANGED_ITEM
-                : m_Server.Accounts.Rename(Character, name) ? ServerApiResult.GAMEAPIRESULT_OK
+            int rest = c != null ? NameChangeRest(c) : 0;
+            ServerApiResult result = ticket == null || string.IsNullOrWhiteSpace(name) ? ServerApiResult.NAME_CHANGE_NOT_CHANGED_ITEM
+                : rest > 0 ? ServerApiResult.NAME_CHANGE_REST_COOL_TIME
+                : name == c.Name ? ServerApiResult.OLD_AND_NEW_NAMES_ARE_SAME
+                : m_Server.Accounts.Rename(c, name) ? ServerApiResult.GAMEAPIRESULT_OK
                 : ServerApiResult.NAME_CHANGE_NAME_USED;
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                c.Take(ticket, 1);
+                c.NextNameChange = DateTime.UtcNow.AddSeconds(ConstNumber("CharacterNameChangeInterval", 30 * 24 * 60 * 60));
+                rest = NameChangeRest(c);
+            }
             m_Server.Log("[game] " + m_Name + " name change to \"" + name + "\": " + result);
             Send(PacketType.PACKET_TYPE_CHANGE_NAME_BY_ITEM, so =>
             {
                 so.WriteInt((int)result);
-                so.WriteInt(0);                        // seconds to wait before the next change
+                so.WriteInt(rest);                     // seconds to wait before the next change
             });
+        }
+
+        // the seconds left before the character may change its name again (0: it may)
+        static int NameChangeRest(Character c)
+        {
+            return (int)Math.Max(0, Math.Ceiling((c.NextNameChange - DateTime.UtcNow).TotalSeconds));
         }
 
         // ---- pets ----

@@ -10,7 +10,7 @@ namespace Game.Tests.Jobs.ShopTrade
     [Collection("Field")]
     public class NpcShopJobTests
     {
-        // the item shop NPC (101, shop 1004): "buy" lists the shop's potion at its price; buying one with the new
+        // the item shop NPC (101, shop 1004): "buy" lists the shop's goods, the potion at its price; buying one with the new
         // character's 0 G sends BUY_ITEM, which the server refuses, and the refusal is shown
         [Fact]
         public void ItemShopNpcSellsThePotionAndTheServerRefusesItForWantOfMoney()
@@ -27,8 +27,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 shop = Object.FindObjectOfType<ShopWindowManager>();
                 Player.Click(select.transform.Find("ButtonBuy").gameObject);
                 Assert.True(FieldWorld.Run(() => shop.IsLoadComplete && Object.FindObjectsOfType<ShopItemBar>().Length > 0, 10f));
-                ShopItemBar bar = Assert.Single(Object.FindObjectsOfType<ShopItemBar>());
-                Assert.Equal("ポーション", bar.m_NameInput.GetComponent<UILabel>().text);
+                ShopItemBar bar = Object.FindObjectsOfType<ShopItemBar>().Single(b => b.m_NameInput.GetComponent<UILabel>().text == "ポーション");
                 Assert.Equal("50G", bar.m_PriceInput.GetComponent<UILabel>().text);
                 // the first goods are chosen: the count window prices one and shows the money held
                 UILabel price = shop.BuyDetailMenu.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_PriceLabel");
@@ -54,6 +53,50 @@ namespace Game.Tests.Jobs.ShopTrade
             {
                 if (shop != null) shop.CloseAll();
                 FieldWorld.Server.ClearAnswers();
+                FieldWorld.Leave();
+            }
+        }
+
+        // selling at the item shop NPC (101): the bag's 3 potions chosen (all of the stack), sold: SEL_ITEM pays their sell
+        // price (10 G each), the money shown after it is the server's, and the potions are gone from the server's bag
+        [Fact]
+        public void ItemShopNpcBuysTheBagsPotionsForTheirSellPrice()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold((1001, 3));
+            ItemServer.Alice.Money = 0;
+            ShopWindowManager shop = null;
+            try
+            {
+                FieldNpc.Talk(101);
+                FieldNpc.ReadToTheEnd();
+                ShopBuySellSelectWindow select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<ShopBuySellSelectWindow>()) != null, 5f));
+                shop = Object.FindObjectOfType<ShopWindowManager>();
+                Player.Click(select.transform.Find("ButtonSell").gameObject);
+                ShopItemBar potion = null;
+                Assert.True(FieldWorld.Run(() => (potion = Object.FindObjectsOfType<ShopItemBar>().FirstOrDefault(b => b.name == "BagItemBar:0" && b.gameObject.activeInHierarchy)) != null, 10f));
+                Player.RunFrames(2);
+                Player.Click(potion.gameObject);
+                ShopSellItemCountWindow count = null;
+                Assert.True(FieldWorld.Run(() => (count = Object.FindObjectsOfType<ShopSellItemCountWindow>().FirstOrDefault(w => w.gameObject.activeInHierarchy)) != null, 5f));
+                Assert.Equal(3, count.ItemCount);
+                Player.Click(count.transform.Find("OKButton").gameObject);
+                ShopSellSelectWindow sell = Object.FindObjectOfType<ShopSellSelectWindow>();
+                Assert.True(FieldWorld.Run(() => sell.transform.Find("OKButton").gameObject.activeInHierarchy && count.gameObject.activeInHierarchy == false, 5f));
+                Player.Click(sell.transform.Find("OKButton").gameObject);
+                ShopSellConfirmWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectsOfType<ShopSellConfirmWindow>().FirstOrDefault(w => w.gameObject.activeInHierarchy)) != null, 5f));
+                Player.Click(confirm.transform.Find("ButtonOk").gameObject);
+                UILabel money = sell.transform.Find("m_MyMoneyLabel").GetComponent<UILabel>();
+                Assert.True(FieldWorld.Run(() => money.text == "30G ", 10f), money.text);
+                Assert.Equal(30, ItemServer.Alice.Money);
+                Assert.Empty(ItemServer.Alice.Bag);
+            }
+            finally
+            {
+                if (shop != null) shop.CloseAll();
+                ItemServer.Alice.Money = 0;
                 FieldWorld.Leave();
             }
         }
