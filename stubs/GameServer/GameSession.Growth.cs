@@ -2,6 +2,7 @@
 // reincarnation and its awakening skills).
 using System;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -192,15 +193,14 @@ namespace GameServer
 
         // LiberationJob <job>: the second job change of the character's first job is released for the job exp it costs
         // (Consts SecondJobChangeNeedJEXP, else 100000, as the client reads it) at the level it needs (SecondJobChangeLevel, 50);
-        // another job with a SecondFeatureSettings row naming the jobs to master first (a third job) is unlocked for its items
+        // a job after the own one with a SecondFeatureSettings row (the second job unlock menu's, the third job's) is unlocked
+        // for its items
         void LiberationJob(string args)
         {
             Character c = Character;
             int job = int.Parse(args.Trim());
-            JArray unlock = job != c.Job ? DatRow("SecondFeatureSettings", job) : null;
-            if (unlock != null && ((int)unlock[43] != 0 || (int)unlock[44] != 0))
+            if (job != c.Job && UnlockJob(c, job))
             {
-                UnlockThirdJob(c, job, unlock);
                 return;
             }
             int needExp = ConstInt(GameConstants.SECOND_JOBCHANGE_NEED_JEXP, 100000);
@@ -217,31 +217,49 @@ namespace GameServer
             SendCommand("LiberationJob", ((int)result).ToString());
         }
 
-        // a third job unlocked (LiberationJob): at its row's level, with the jobs it names mastered, the row's items (up to five,
-        // with their counts) leave the bag and the job is released; INVAILD_PARAMETER when unlocked already, INVAILD_STATE when
-        // the level or a mastered job is missing, RESULT_NON_MATERIALS without the items
-        void UnlockThirdJob(Character c, int job, JArray row)
+        // a job after the character's own (Features formerJobId / formerJobId2) with a SecondFeatureSettings row, unlocked
+        // (LiberationJob): at the row's unlock level, with the jobs it names mastered (needMasterJob1/2), the character gives its
+        // unlock items (bag, then warehouse) and may take that job; "result" (OK; TOO_LOW_LV; INVAILD_STATE: a job to master
+        // first is not; TOO_LOW_AMOUNT: too few items; INVAILD_PARAMETER: released already). False for a job of no such row.
+        bool UnlockJob(Character c, int job)
         {
-            var costs = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<BagItem, int>>();
-            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
-            if (c.ReleasedJobs.Contains(job)) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
-            else if (c.Level < (int)row[1] || !Mastered(c, (int)row[43]) || !Mastered(c, (int)row[44])) result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
-            for (int i = 2; i < 12 && result == ServerApiResult.GAMEAPIRESULT_OK; i += 2)
+            var unlock = m_Server.Table("SecondFeatureSettings").Find(r => (int)r["jobId"] == job);
+            var row = m_Server.Table("Features").Find(r => (int)r["id"] == job);
+            if (unlock == null || row == null || ((int)row["formerJobId"] != c.Job && (int)row["formerJobId2"] != c.Job))
             {
-                int itemNo = (int)row[i], count = (int)row[i + 1];
-                if (itemNo == 0 || count == 0) continue;
-                BagItem item;
-                lock (c.Bag) item = c.Bag.Find(b => b.No == itemNo && b.Count >= count && !b.Locked);
-                if (item == null) result = ServerApiResult.RESULT_NON_MATERIALS;
-                else costs.Add(new System.Collections.Generic.KeyValuePair<BagItem, int>(item, count));
+                return false;
             }
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            var held = new System.Collections.Generic.List<BagItem>(c.Bag.FindAll(b => !c.IsWorn(b.Uid) && !b.Locked));
+            held.AddRange(c.Garage.FindAll(b => !b.Locked));
+            for (int i = 1; i <= 5; i++)
+            {
+                int no = (int)unlock["unlockItem" + i];
+                if (no != 0 && held.FindAll(b => b.No == no).Sum(b => b.Count) < (int)unlock["unlockItemCount" + i]) result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_AMOUNT;
+            }
+            if (c.ReleasedJobs.Contains(job)) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            else if (c.Level < (int)unlock["unlockLevel"]) result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_LV;
+            else if (!Mastered(c, (int)unlock["needMasterJob1"]) || !Mastered(c, (int)unlock["needMasterJob2"])) result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
             if (result == ServerApiResult.GAMEAPIRESULT_OK)
             {
-                foreach (var cost in costs) c.Take(cost.Key, cost.Value);
+                for (int i = 1; i <= 5; i++)
+                {
+                    int no = (int)unlock["unlockItem" + i];
+                    int left = (int)unlock["unlockItemCount" + i];
+                    foreach (BagItem item in held.FindAll(b => b.No == no))
+                    {
+                        if (left <= 0 || no == 0) break;
+                        int taken = Math.Min(left, item.Count);
+                        left -= taken;
+                        if (c.Bag.Contains(item)) c.Take(item, taken);
+                        else if ((item.Count -= taken) <= 0) c.Garage.Remove(item);
+                    }
+                }
                 c.ReleasedJobs.Add(job);
             }
-            m_Server.Log("[game] " + m_Name + " LiberationJob " + job + " of " + c.Name + ": " + result);
+            m_Server.Log("[game] " + m_Name + " LiberationJob " + job + " of " + c.Name + " (unlock): " + result);
             SendCommand("LiberationJob", ((int)result).ToString());
+            return true;
         }
 
         // whether the character mastered a job (0: none asked): the job is its own or one it holds (ReleasedJobs), it has a tree

@@ -35,54 +35,7 @@ namespace GameServer
             {
                 case "BeginnerJobChange": BeginnerJobChange(args); handled = true; break;
                 case "BeginnerStatusReset": BeginnerStatusReset(); handled = true; break;
-                case "LiberationJob": handled = SecondJobUnlock(args); break;
             }
-        }
-
-        // the second job unlock menu's release (LiberationJob of a job after the character's own, with a SecondFeatureSettings
-        // row; LiberationJob of the own job, for job exp, is the second job change NPC's): at the row's unlock level the
-        // character gives its unlock items (bag, then warehouse) and may take that job; "result" (OK; TOO_LOW_LV;
-        // TOO_LOW_AMOUNT: too few items; INVAILD_PARAMETER: released already). False for the own job's form.
-        bool SecondJobUnlock(string args)
-        {
-            Character c = Character;
-            int job = int.Parse(args.Trim());
-            var unlock = m_Server.Table("SecondFeatureSettings").Find(r => (int)r["jobId"] == job);
-            var row = m_Server.Table("Features").Find(r => (int)r["id"] == job);
-            if (job == c.Job || unlock == null || row == null || ((int)row["formerJobId"] != c.Job && (int)row["formerJobId2"] != c.Job))
-            {
-                return false;
-            }
-            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
-            var held = new System.Collections.Generic.List<BagItem>(c.Bag.FindAll(b => !c.IsWorn(b.Uid) && !b.Locked));
-            held.AddRange(c.Garage.FindAll(b => !b.Locked));
-            for (int i = 1; i <= 5; i++)
-            {
-                int no = (int)unlock["unlockItem" + i];
-                if (no != 0 && held.FindAll(b => b.No == no).Sum(b => b.Count) < (int)unlock["unlockItemCount" + i]) result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_AMOUNT;
-            }
-            if (c.ReleasedJobs.Contains(job)) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
-            else if (c.Level < (int)unlock["unlockLevel"]) result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_LV;
-            if (result == ServerApiResult.GAMEAPIRESULT_OK)
-            {
-                for (int i = 1; i <= 5; i++)
-                {
-                    int no = (int)unlock["unlockItem" + i];
-                    int left = (int)unlock["unlockItemCount" + i];
-                    foreach (BagItem item in held.FindAll(b => b.No == no))
-                    {
-                        if (left <= 0 || no == 0) break;
-                        int taken = Math.Min(left, item.Count);
-                        left -= taken;
-                        if (c.Bag.Contains(item)) c.Take(item, taken);
-                        else if ((item.Count -= taken) <= 0) c.Garage.Remove(item);
-                    }
-                }
-                c.ReleasedJobs.Add(job);
-            }
-            m_Server.Log("[game] " + m_Name + " LiberationJob " + job + " (unlock): " + result);
-            SendCommand("LiberationJob", ((int)result).ToString());
-            return true;
         }
 
         // whether the character is of a first job (Features.json jobRank 1) at most at the level up to which it may change
