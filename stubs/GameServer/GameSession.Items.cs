@@ -316,7 +316,7 @@ namespace GameServer
             {
                 item.Locked = locked;
             }
-            Send(PacketType.PACKET_TYPE_INVENTORY_LOCK, so => so.WriteInt((int)(item != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.NOT_EXSISTS)));
+            Send(PacketType.PACKET_TYPE_INVENTORY_LOCK, so => so.WriteInt((int)(item != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_NO_SUCH_ITEMSTACK)));
         }
 
         // ItemInfoRequestPacket (unique number): the weapon's or the armour's values (ItemInfoWeapon/ClothingResponsePacket)
@@ -328,7 +328,7 @@ namespace GameServer
             ItemRow row = item != null ? ItemRows.Find(item.No) : null;
             if (row == null)
             {
-                SendError(PacketType.PACKET_TYPE_ITEMINFO, ServerApiResult.NOT_EXSISTS);
+                SendError(PacketType.PACKET_TYPE_ITEMINFO, ServerApiResult.GAMEAPIRESULT_NO_SUCH_ITEMSTACK);
                 return;
             }
             if (row.Kind == (int)ItemElementBase.NewItemKind.WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON)
@@ -728,7 +728,7 @@ namespace GameServer
                     BagItem item = from.Find(b => b.Uid == uid);
                     if (item == null || (put && (item.Locked || Character.IsWorn(uid))))
                     {
-                        result = ServerApiResult.NOT_EXSISTS;
+                        result = ServerApiResult.GAMEAPIRESULT_NO_SUCH_ITEMSTACK;
                         continue;
                     }
                     from.Remove(item);
@@ -766,14 +766,14 @@ namespace GameServer
             ItemRow row = item != null ? ItemRows.Find(item.No) : null;
             var materials = new List<BagItem>();
             int exp = 0;
-            ServerApiResult result = row != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.NOT_EXSISTS;
+            ServerApiResult result = row != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_NO_SUCH_ITEMSTACK;
             for (int i = 0; i < n && result == ServerApiResult.GAMEAPIRESULT_OK; i++)
             {
                 BagItem material = Character.FindItem(materialUids[i]);
                 ItemRow materialRow = material != null ? ItemRows.Find(material.No) : null;
                 if (materialRow == null || material == item || material.Count < counts[i] || material.Locked || Character.IsWorn(material.Uid))
                 {
-                    result = ServerApiResult.NOT_EXSISTS;
+                    result = ServerApiResult.GAMEAPIRESULT_NO_SUCH_ITEMSTACK;
                     break;
                 }
                 materials.Add(material);

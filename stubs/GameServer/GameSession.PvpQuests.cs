@@ -62,10 +62,11 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_OFFICIAL_PVP_TEAM_ENTRY:
                     // OfficialPvPTeamEntryRequestPacket (team name, tournament): OffisialPvPMakeTeamResponse; the character
-                    // makes its team of the tournament (its own number is the team's)
+                    // makes its team of the tournament (its own number is the team's), answered with the value OfficialPvMenu's
+                    // entry takes for made (InternalServerError; every other value is its refusal)
                     string teamName = request.ReadStdString();
                     Character.OfficialPvTeams[request.ReadInt()] = teamName;
-                    Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+                    Send(type, so => so.WriteInt((int)ServerApiResult.InternalServerError));
                     break;
                 case PacketType.PACKET_TYPE_OFFICIAL_PVP_GET_TEAM_INFO: OfficialPvTeamInfo(request); break;
                 case PacketType.PACKET_TYPE_SIEGE_REC_APP_ANS:

@@ -34,7 +34,10 @@ namespace Game.Tests.Jobs.GuildRoom
                 Player.Click("GuildSkillDetailWindow/LearnButton");
                 Assert.True(FieldWorld.Run(() => Player.Click("GuildSkillLevelUpWindow/LearnButton"), 5f), "no learn window");
                 Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "no confirmation");
-                Assert.True(FieldWorld.Run(() => Player.Click("OkWindow/Button"), 10f), "no result");
+                OkWindowExec learnt = null;
+                Assert.True(FieldWorld.Run(() => (learnt = Object.FindObjectOfType<OkWindowExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "no result");
+                Assert.Equal("習得しました。", learnt.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(learnt.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => skills.transform.Find("GuildPointLabel").GetComponent<UILabel>().text == "3321" && ConnectingDialogBase.Inst == null, 10f), "the points were not paid");
                 Assert.Equal(3321, guild.Points);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<GuildSkillBar>().Any(b => b.GetElement().skill_no == 1801 && b.GetLearnFlag()), 5f), "the skill is not shown learnt");
@@ -135,8 +138,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 Player.Click(confirm.transform.Find("ButtonOk").gameObject);
                 OkWindowExec told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the delivery was not told");
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.STRING_841), told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
-                Assert.NotEmpty(told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal("ギルドポイントに変換しました。", told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Assert.Equal(300, guild.Points);
                 Assert.Null(alice.FindItem(coins.Uid));
                 Player.Click(told.transform.Find("Button").gameObject);

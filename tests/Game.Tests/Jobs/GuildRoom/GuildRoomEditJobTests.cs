@@ -31,13 +31,13 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 21 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the layout map was not entered");
                 Assert.NotNull(GuildRoomEdit.GuildRoomEditManager.GetInstance().edit_manager);
 
-                // the room's window stays open over the map with the code's notice (GoLayoutMapManager answers OK, which the
-                // housing window's check takes for a refusal): its OK, then the housing window's close (set up in its Start)
-                Assert.True(FieldWorld.Run(() => Player.Click("UIClient/OKWindow/OKButton"), 5f), "no notice over the layout map");
-                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<global::GuildRoom.HousingWindow>() != null && ConnectingDialogBase.Inst == null, 5f), "no housing window over the layout map");
-                FieldWorld.Run(() => false, 0.1f);
-                Player.Click("HousingWindow/Menu/CloseButton");
-                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<global::GuildRoom.UIClient>() == null, 5f), "the room's window did not close");
+                // the layout change started: the room's window shows nothing more over the map (no notice, no housing window);
+                // its empty client is left under the UI root, which the field change here keeps, and would be found by name by
+                // the edit menu's CreateUi: it goes as the field it belongs to
+                FieldWorld.Run(() => false, 0.5f);
+                Assert.Null(GameObject.Find("UIClient/OKWindow"));
+                Assert.Null(Object.FindObjectOfType<global::GuildRoom.HousingWindow>());
+                GuildWorld.Close("UIClient");
                 OKWindowWithMultiMessage told = GuildWorld.PlaceTableAndPublish(StringTable.GetStringTable(StringTable.TableData.temp4805));
                 string message = told.transform.Find("Message").GetComponent<UILabel>().text;
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.temp4888), message);

@@ -27,11 +27,10 @@ namespace Game.Tests.Jobs.PvpWvw
                 Player.Click(ask.transform.Find("Yes").gameObject);
                 OkWindowExec done = null;
                 Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
-                Assert.Equal(StringTable.GetStringTable(3327), done.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal("エントリー完了", done.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Assert.Equal("エントリーしました。\n\n大会の開始までお待ちください。", done.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.Click(done.transform.Find("Button").gameObject);
-                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<OkWindowExec>() == null, 5f));
-                menu.OnBackKey();
-                Assert.True(FieldWorld.Run(() => OfficialPvMenuManager.inst == null, 5f));
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<OkWindowExec>() == null && OfficialPvMenuManager.inst == null, 5f));
 
                 // the player's team now: the menu offers to leave it
                 NpcTalk.To(119);
