@@ -49,10 +49,14 @@ namespace Game.Tests.Jobs.MyRoom
                 GameObject make = null;
                 Assert.True(FieldWorld.Run(() => (make = GameObject.Find("RecipeSelectWindow/CreateButton")) != null && make.GetComponent<UIButton>().isEnabled && ConnectingDialogBase.Inst == null, 10f), "the delivered recipe could not be made");
                 Player.Click(make);
-                Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "the making was not asked");
+                YesNoWindowWithMultiMessage ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoWindowWithMultiMessage>()) != null, 5f), "the making was not asked");
+                Assert.Equal(("オークのテーブルを作りますか？", "はい", "いいえ"), (ask.transform.Find("MessageLabel0").GetComponent<UILabel>().text,
+                    ask.transform.Find("Yes/Label").GetComponent<UILabel>().text, ask.transform.Find("No/Label").GetComponent<UILabel>().text));
+                Player.Click(ask.transform.Find("Yes").gameObject);
                 OKWindowWithMultiMessage told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the making was not told");
-                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData._5203_Wccを作り始めましたのでRep), "オークのテーブル"), told.transform.Find("Message").GetComponent<UILabel>().text);
+                Assert.Equal("オークのテーブルを作り始めました。", told.transform.Find("Message").GetComponent<UILabel>().text);
                 Assert.Equal(900, alice.Money);
                 Assert.Equal(1, Assert.Single(alice.Bag).Count);
                 Player.Click(told.transform.Find("OKButton").gameObject);
@@ -66,8 +70,7 @@ namespace Game.Tests.Jobs.MyRoom
                 GameObject busy = null;
                 Assert.True(FieldWorld.Run(() => (busy = GameObject.Find("FurnitureCreateDialog")) != null && ConnectingDialogBase.Inst == null, 10f), "the busy slot was not told");
                 string refusal = busy.transform.Find("MessageLabel0").GetComponent<UILabel>().text;
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData._5204_ひがたりませんかくにんしよしょJp), refusal);
-                Assert.NotEmpty(refusal);
+                Assert.Equal("製作枠が空いていません。製作枠はショップで確認できます。", refusal);
                 Assert.Single(alice.Workshop);
                 Assert.Equal(900, alice.Money);
                 Player.Click(busy.transform.Find("Yes").gameObject);

@@ -96,8 +96,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => (gone = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => System.Array.IndexOf(before, w) < 0)) != null, 5f));
                 Player.RunFrames(2);
                 string answer = gone.transform.Find("Message").GetComponent<UILabel>().text;
-                Assert.Equal(StreetStallManager.inst.m_TextDict[123], answer);
-                Assert.NotEmpty(answer);
+                Assert.Equal("この商品はすでに売れたか、出品が取り消されました。", answer);
                 Player.Click(gone.transform.Find("OKButton").gameObject);
             }
             finally
@@ -159,8 +158,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 GameServer.StallDisplay display = Assert.Single(alice.Displays);
                 Assert.Equal((1001, 5, 70), (display.ItemNo, display.Count, display.Price));
                 Assert.Empty(alice.Bag);
-                Assert.Equal(StreetStallManager.inst.m_TextDict[49], sold.TitleLabel.text);
-                Assert.NotEmpty(sold.TitleLabel.text);
+                Assert.Equal("出品完了", sold.TitleLabel.text);
 
                 Player.Click(sold.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => sold == null && select.gameObject.activeSelf, 5f));

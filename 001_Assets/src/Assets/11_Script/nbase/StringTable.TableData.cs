@@ -663,7 +663,7 @@ public static partial class StringTable
 		Common_0013 = 13,
 		COMMON_003 = 3,
 		Common_0205 = 205,
-		Common_0206 = 206,
+		Common_0206 = 6867,
 		COMMON_1 = 1,
 		COMMON_11 = 11,
 		COMMON_2 = 2,
