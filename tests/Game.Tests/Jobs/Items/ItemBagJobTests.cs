@@ -62,6 +62,30 @@ namespace Game.Tests.Jobs.Items
             finally { ItemServer.Leave(); }
         }
 
+        // the detail's lock, yes: the server keeps the potion locked, and the result says it was locked
+        [Fact]
+        public void LockingAPotionOfTheBagIsKeptAndSaidLocked()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((1001, 3));
+            try
+            {
+                ItemBagWindow bag = OpenBag(1);
+                ItemDetailWindow detail = ClickBar(bag, held[0].Uid);
+                Player.Click(detail.transform.Find("ItemLockButton").gameObject);
+                YesNoExec yesNo = null;
+                Assert.True(FieldWorld.Run(() => (yesNo = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(yesNo.transform.Find("Yes").gameObject);
+                OkWindowExec done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                Assert.True(held[0].Locked);
+                Assert.Equal("「ポーション」をロックしました。", done.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(done.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => done == null && bag.gameObject.activeSelf, 5f));
+            }
+            finally { ItemServer.Leave(); }
+        }
+
         internal static ItemBagWindow OpenBag(int items)
         {
             FieldWorld.Open(MainMenuExec.UIManagerKind.ITEM_BAG);
