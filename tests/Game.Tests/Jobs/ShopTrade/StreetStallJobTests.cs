@@ -137,8 +137,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 GameServer.StallDisplay display = Assert.Single(alice.Displays);
                 Assert.Equal((1001, 3, 70), (display.ItemNo, display.Count, display.Price));
                 Assert.Equal((1001, 2), (alice.Bag.Single().No, alice.Bag.Single().Count));
-                Assert.Equal(StreetStallManager.inst.m_TextDict[49], sold.TitleLabel.text);
-                Assert.NotEmpty(sold.TitleLabel.text);
+                Assert.Equal("出品完了", sold.TitleLabel.text);
 
                 Player.Click(sold.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => sold == null && select.gameObject.activeSelf, 5f));
