@@ -241,7 +241,7 @@ namespace GameServer
         }
 
         // SelRequestPacket (item, amount): SelResponsePacket. The amount of a bag item, not worn nor locked, goes for the item's
-        // sell price (Items.json) each; NOT_EXSISTS when the bag has not so many of it or it is worn or locked
+        // sell price (Items.json) each; NO_SUCH_ITEMSTACK when the bag has not so many of it or it is worn or locked
         void SelItem(BinaryInputStream request)
         {
             long uid = request.ReadLongLong();
@@ -255,7 +255,7 @@ namespace GameServer
                 Character.Money += row.SellPrice * amount;
             }
             m_Server.Log("[game] " + m_Name + " SEL_ITEM " + uid + " x" + amount + ": " + sold);
-            Send(PacketType.PACKET_TYPE_SEL_ITEM, so => so.WriteInt((int)(sold ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.NOT_EXSISTS)));
+            Send(PacketType.PACKET_TYPE_SEL_ITEM, so => so.WriteInt((int)(sold ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_NO_SUCH_ITEMSTACK)));
         }
 
         // GameGachaListRequest (gacha): GameGachaListLineupResponse, the gacha's items, then their "new" marks (none)
@@ -624,7 +624,7 @@ namespace GameServer
             ItemRow row = item != null ? ItemRows.Find(item.No) : null;
             if (row == null)
             {
-                SendError(PacketType.PACKET_TYPE_AUCTION_ITEM_DETAIL_KBN, ServerApiResult.NOT_EXSISTS);
+                SendError(PacketType.PACKET_TYPE_AUCTION_ITEM_DETAIL_KBN, ServerApiResult.GAMEAPIRESULT_NO_SUCH_ITEMSTACK);
                 return;
             }
             WriteItemInfo(uid, item, row);

@@ -47,6 +47,8 @@ namespace Game.Tests.Support
             runner.clicks.Enqueue("YesButton");
             Assert.True(runner.Run(InField, 120f), "the start did not reach the field");
             Assert.True(Run(() => !NetManager.inst.isLoginWorking && UIManager.mainMenuActive && GameSystem.inst.nowWindowManager == null, 30f), "the main menu did not open");
+            // the day's first login brings the login bonus into the bag: the tests set the bag after it
+            Assert.True(Run(() => Jobs.Items.ItemServer.Alice.LastBonusDay == DateTime.Today && ConnectingDialogBase.Inst == null, 10f), "the day's login bonus was not given");
         }
 
         static bool InField()

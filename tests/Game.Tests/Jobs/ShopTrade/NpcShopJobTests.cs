@@ -57,7 +57,8 @@ namespace Game.Tests.Jobs.ShopTrade
             }
         }
 
-        // selling at the item shop NPC (101): the bag's 3 potions chosen (all of the stack), sold: SEL_ITEM pays their sell
+        // selling at the item shop NPC (101): the bag's 3 potions chosen (all of the stack at a tap, as the shop's option of
+        // no count asked is on at first), sold: SEL_ITEM pays their sell
         // price (10 G each), the money shown after it is the server's, and the potions are gone from the server's bag
         [Fact]
         public void ItemShopNpcBuysTheBagsPotionsForTheirSellPrice()
@@ -76,14 +77,10 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.Click(select.transform.Find("ButtonSell").gameObject);
                 ShopItemBar potion = null;
                 Assert.True(FieldWorld.Run(() => (potion = Object.FindObjectsOfType<ShopItemBar>().FirstOrDefault(b => b.name == "BagItemBar:0" && b.gameObject.activeInHierarchy)) != null, 10f));
-                Player.RunFrames(2);
-                Player.Click(potion.gameObject);
-                ShopSellItemCountWindow count = null;
-                Assert.True(FieldWorld.Run(() => (count = Object.FindObjectsOfType<ShopSellItemCountWindow>().FirstOrDefault(w => w.gameObject.activeInHierarchy)) != null, 5f));
-                Assert.Equal(3, count.ItemCount);
-                Player.Click(count.transform.Find("OKButton").gameObject);
+                FieldWorld.Tap(potion.gameObject);
                 ShopSellSelectWindow sell = Object.FindObjectOfType<ShopSellSelectWindow>();
-                Assert.True(FieldWorld.Run(() => sell.transform.Find("OKButton").gameObject.activeInHierarchy && count.gameObject.activeInHierarchy == false, 5f));
+                Assert.True(FieldWorld.Run(() => sell.transform.Find("OKButton").gameObject.activeInHierarchy, 5f));
+                Assert.Null(Object.FindObjectsOfType<ShopSellItemCountWindow>().FirstOrDefault(w => w.gameObject.activeInHierarchy));
                 Player.Click(sell.transform.Find("OKButton").gameObject);
                 ShopSellConfirmWindow confirm = null;
                 Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectsOfType<ShopSellConfirmWindow>().FirstOrDefault(w => w.gameObject.activeInHierarchy)) != null, 5f));

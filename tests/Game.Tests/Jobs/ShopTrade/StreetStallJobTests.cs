@@ -66,8 +66,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.Empty(seller.Displays);
                 Player.RunFrames(2);
                 string answer = bought.transform.Find("Message").GetComponent<UILabel>().text;
-                Assert.StartsWith(string.Format(StreetStallManager.inst.m_TextDict[121], sword.NameLabel.text, 1), answer);
-                Assert.NotEmpty(StreetStallManager.inst.m_TextDict[121]);
+                Assert.Matches("^ブロンズソード.*を1個購入しました。\n$", answer);
                 Player.Click(bought.transform.Find("OKButton").gameObject);
             }
             finally
