@@ -174,22 +174,6 @@ namespace GameServer
                     // counts the day of the login only: one of each
                     Send(type, so => { so.WriteInt(1); so.WriteInt(1); so.WriteInt(1); so.WriteInt(1); });
                     break;
-                case PacketType.PACKET_TYPE_ACHIEVE_STATUS_LIST:
-                    // AchieveStatusListResponsePacket: the progress towards the achievements; this server counts none
-                    Send(type, so => so.WriteShort(0));
-                    break;
-                case PacketType.PACKET_TYPE_ACHIEVE_GAIN_ALL:
-                    // AchieveGainAllResponsePacket: no achievement is cleared here, so nothing is gained: no items, money,
-                    // exp, job exp, coins, tickets, kp; the bag; no item failed; no stamps
-                    Send(type, so =>
-                    {
-                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                        so.WriteByte(0);
-                        for (int i = 0; i < 6; i++) so.WriteInt(0);
-                        so.WriteByte((int)InventoryType.BAG); so.WriteInt(0);
-                        so.WriteByte(0);
-                    });
-                    break;
                 case PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST: CampaignList(request); break;
                 case PacketType.PACKET_TYPE_APPLY_CAMPAIGN:
                     // ApplyCampaignRequestPacket (campaign): ApplyCampaignResponsePacket OK once for a campaign of
@@ -305,6 +289,7 @@ namespace GameServer
                         ? known && !Character.AcceptedQuests.Contains(quest) && !Character.ClearedQuests.Contains(quest)
                         : Character.AcceptedQuests.Contains(quest);
                     if (ok && command == "QuestOrderAccept") Character.AcceptedQuests.Add(quest);
+                    if (ok) lock (Character.QuestDefeats) Character.QuestDefeats.Remove(quest);
                     if (ok && command == "QuestOrderStop") Character.AcceptedQuests.Remove(quest);
                     SendCommand(command, ((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)).ToString());
                     break;
@@ -348,12 +333,13 @@ namespace GameServer
         }
 
         // QuestFinishRequest (quest, items handed in, open item, campaign): QuestFinishResponse; a quest the character
-        // took is cleared and its least rewards (Quests.json reward_min_exp / jexp / money) given; no item is handed out
+        // took and did (its monsters defeated, its achievements cleared) is cleared and its least rewards (Quests.json
+        // reward_min_exp / jexp / money) given; no item is handed out
         void QuestFinish(BinaryInputStream request)
         {
             int quest = request.ReadInt();
             var row = m_Server.Table("Quests").Find(r => (int)r["quest_id"] == quest);
-            bool ok = row != null && Character.AcceptedQuests.Remove(quest);
+            bool ok = row != null && Character.AcceptedQuests.Contains(quest) && QuestDone(row) && Character.AcceptedQuests.Remove(quest);
             if (ok)
             {
                 Character.ClearedQuests.Add(quest);
@@ -372,6 +358,24 @@ namespace GameServer
                 for (int i = 0; i < 3; i++) so.WriteBool(false);          // sent to the bag
                 so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);           // campaign's extra exp, job exp, money
             });
+            if (ok) GainExp(Character, (int)row["reward_min_exp"], 0, (int)row["reward_min_jexp"]);
+        }
+
+        // a quest's task is done: the monsters of a defeat quest (mob1..mob3 x num) defeated, the achievements of an
+        // achievement quest (its mob1..mob3 ids) cleared
+        bool QuestDone(System.Collections.Generic.Dictionary<string, Newtonsoft.Json.Linq.JToken> row)
+        {
+            int kind = (int)row["quest_kind"];
+            int[] defeats;
+            lock (Character.QuestDefeats) if (!Character.QuestDefeats.TryGetValue((int)row["quest_id"], out defeats)) defeats = new int[3];
+            for (int i = 0; i < 3; i++)
+            {
+                int target = (int)row["mob" + (i + 1) + "_id"];
+                if (target == 0) continue;
+                if ((kind == (int)QuestElement.QUEST_KIND.DEFEAT || kind == (int)QuestElement.QUEST_KIND.DEF_COL) && defeats[i] < (int)row["mob" + (i + 1) + "_num"]) return false;
+                if (kind == (int)QuestElement.QUEST_KIND.ACHIEVE && !Character.HasAchieved(target)) return false;
+            }
+            return true;
         }
 
         // the field of the WvW world (Fields.json) the copy enters

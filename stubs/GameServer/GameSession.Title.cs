@@ -63,8 +63,8 @@ namespace GameServer
         }
 
         // TutorialSpecialRequest (command, arguments) of the tutorial NPC: "GetItem <item> <count>" puts the items into the
-        // character's bag; "PopMob <monster> <level> <x> <y> <z>" and "RemMobAll" are taken (this server keeps no monsters
-        // in its fields); TutorialSpecialResponsePacket (result)
+        // character's bag; "PopMob <monster> <level> <x> <y> <z>" calls up the monster there (from the character) and
+        // "RemMobAll" sends those it called up away (GameSession.Monsters.cs); TutorialSpecialResponsePacket (result)
         void TutorialSpecial(BinaryInputStream request)
         {
             string command = request.ReadStdString(false);
@@ -78,7 +78,15 @@ namespace GameServer
             {
                 Character.Give(int.Parse(args[0]), int.Parse(args[1]));
             }
-            else if (command != "PopMob" && command != "RemMobAll")
+            else if (command == "PopMob")
+            {
+                PopMob(args);
+            }
+            else if (command == "RemMobAll")
+            {
+                RemoveMobs();
+            }
+            else
             {
                 result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
             }

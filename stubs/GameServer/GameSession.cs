@@ -203,6 +203,7 @@ namespace GameServer
                     HandleGuild(type, request, ref handled);
                     HandleShopSocial(type, request, ref handled);
                     HandlePvpQuests(type, request, ref handled);
+                    HandleMonsters(type, request, ref handled);
                     if (!handled) SendError(type, ServerApiResult.GAMEAPIRESULT_FAIL);
                     break;
             }
@@ -216,6 +217,7 @@ namespace GameServer
         partial void HandleGuild(PacketType type, BinaryInputStream request, ref bool handled);
         partial void HandleShopSocial(PacketType type, BinaryInputStream request, ref bool handled);
         partial void HandlePvpQuests(PacketType type, BinaryInputStream request, ref bool handled);
+        partial void HandleMonsters(PacketType type, BinaryInputStream request, ref bool handled);
 
         // the commands of one area's jobs, answered in GameSession.<area>.cs in the same way
         partial void CommandGrowth(string command, string args, ref bool handled);
@@ -546,6 +548,7 @@ namespace GameServer
                 so.WriteByte(seat >> 8);               // seat (high byte)
             });
             if (isLogin) EverydayLoginNotify(c);
+            EnterField(c);
         }
 
         // ChrStatResponsePacket: the status of the character in the field
@@ -591,8 +594,8 @@ namespace GameServer
             so.WriteStdString(string.Empty, false);    // guild name (no guild)
             so.WriteShort(c.Level);
             so.WriteShort(1);                          // job level
-            so.WriteInt(0);                            // exp to the next level
-            so.WriteInt(0);                            // exp
+            so.WriteInt(c.ExpToNextLevel);             // exp to the next level
+            so.WriteInt(c.Exp);                        // exp
             so.WriteInt(0);                            // job exp to the next level
             so.WriteInt(c.JobExp);
             so.WriteInt(c.MaxWeight);
@@ -621,11 +624,17 @@ namespace GameServer
             return weight;
         }
 
-        // ChrInfoRequestPacket (seat): ChrInfoResponsePacket of whoever sits there in this field, sent as type 0x20
+        // ChrInfoRequestPacket (seat): ChrInfoResponsePacket of whoever sits there in this field, sent as type 0x20; for a
+        // monster's seat its MobInfoResponsePacket (GameSession.Monsters.cs)
         void ChrInfo(BinaryInputStream request)
         {
             int seat = request.ReadByteAsInt();
             seat |= request.ReadByteAsInt() << 8;
+            if (seat >= GameListener.FirstMobSeat)
+            {
+                MobInfo(seat);
+                return;
+            }
             GameSession owner = m_Listener.FindBySeat(seat);
             if (owner == null || Character == null || owner.Character.FieldNo != Character.FieldNo)
             {
@@ -665,18 +674,22 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_SHOP_COURSE_AFFECT, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE));
         }
 
-        // QuestAcceptListResponse: this server hands out no quests, so none is accepted (the field change asks first)
+        // QuestAcceptListResponse: the quests the character took, with the monsters it defeated for each (the field change asks
+        // first)
         void QuestAcceptList()
         {
-            int[] quests = Character != null ? Character.AcceptedQuests.ToArray() : new int[0];
+            Character c = Character;
+            int[] quests = c != null ? c.AcceptedQuests.ToArray() : new int[0];
             Send(PacketType.PACKET_TYPE_QUEST_ACCEPT_LIST, so =>
             {
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
                 so.WriteShort(quests.Length);
                 foreach (int quest in quests)
                 {
+                    int[] defeats;
+                    lock (c.QuestDefeats) if (!c.QuestDefeats.TryGetValue(quest, out defeats)) defeats = new int[3];
                     so.WriteInt(quest);
-                    so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);     // monsters defeated
+                    so.WriteInt(defeats[0]); so.WriteInt(defeats[1]); so.WriteInt(defeats[2]);     // monsters defeated
                     so.WriteLongLong(0);                                // enabled from (always)
                     so.WriteBool(false);                                // clear reserved
                     so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);     // world items collected
@@ -692,24 +705,28 @@ namespace GameServer
             Send(PacketType.PACKET_SKILL_STATUS_INFO, so => so.WriteShort(0));
         }
 
-        // AchieveClearListRequest (own list?, character): AchieveClearListResponsePacket; the first-pet title (Consts
-        // PetFirstGain.AchiveNo, 1012 without the row) cleared once the first pet was given, none in progress
+        // AchieveClearListRequest (own list?, character; 0: this one): AchieveClearListResponsePacket, the achievements the
+        // character cleared (GameSession.Monsters.cs) with whether their rewards were gained, and the first-pet title (Consts
+        // PetFirstGain.AchiveNo, 1012 without the row) once the first pet was given; none in progress
         void AchieveClearList(BinaryInputStream request)
         {
             request.ReadBool();
-            request.ReadInt();                         // target character
+            int target = request.ReadInt();
+            Character c = target != 0 ? m_Server.Accounts.FindCharacter(target) : Character;
             var firstPet = m_Server.Table("Consts").Find(r => (string)r["const_name"] == "PetFirstGain.AchiveNo");
             int firstPetTitle = firstPet != null ? int.Parse((string)firstPet["value0"]) : 1012;
-            bool petGiven = Character != null && Character.FirstPet != 0;
+            var cleared = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<int, bool>>();
+            if (c != null) lock (c.Achievements) cleared.AddRange(c.Achievements);
+            if (c != null && c.FirstPet != 0) cleared.Add(new System.Collections.Generic.KeyValuePair<int, bool>(firstPetTitle, true));
             Send(PacketType.PACKET_TYPE_ACHIEVE_CLEAR_LIST, so =>
             {
                 so.WriteByte(0);                       // flags (none)
                 so.WriteByte(0);                       // flags (none)
-                so.WriteShort(petGiven ? 1 : 0);       // titles cleared
-                if (petGiven)
+                so.WriteShort(cleared.Count);          // titles cleared
+                foreach (var a in cleared)
                 {
-                    so.WriteInt(firstPetTitle);
-                    so.WriteBool(true);                // gained
+                    so.WriteInt(a.Key);
+                    so.WriteBool(a.Value);             // gained
                 }
                 so.WriteBool(false);                   // no titles in progress
             });

@@ -26,8 +26,24 @@ namespace UnityEngine
         public Object LoadAsset(string name)
         {
             Object o;
-            if (!assets.TryGetValue(name, out o) || o == null) assets[name] = o = Resources.Load(name);
+            if (!assets.TryGetValue(name, out o) || o == null) assets[name] = o = Model(name, Resources.Load(name));
             return o;
+        }
+
+        // A monster's model (a bundle of the folder "monster/") with no art, a blank placeholder, holds what a model holds and
+        // the field's code looks up in it: an Animation (of blank clips) and its skeleton's root bone "Hips" with a skinned
+        // mesh, as the base avatar's view does.
+        static Object Model(string path, Object asset)
+        {
+            GameObject go = asset as GameObject;
+            if (go == null || !go.m_IsPlaceholder || !path.StartsWith("monster/", StringComparison.Ordinal) || go.transform.Find("Hips") != null) return asset;
+            go.GetComponent<Animation>();
+            GameObject hips = new GameObject("Hips", false, go.m_IsAsset);
+            hips.m_IsPlaceholder = true;
+            hips.m_Scene = go.EffectiveScene;
+            Player.Reparent(hips.transform, go.transform);
+            hips.GetComponent<SkinnedMeshRenderer>();
+            return asset;
         }
 
         // The main asset, loaded under the path the bundle was asked for.

@@ -1,4 +1,6 @@
 using System.Collections.Concurrent;
+using System.Linq;
+using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -43,6 +45,55 @@ namespace Game.Tests.Jobs.FieldBattle
             Assert.True(FieldWorld.Run(() => !player.IsAttacking(), 3f), "the attack did not end");
             Assert.Equal(new[] { (PacketType.PACKET_TYPE_CASTSPELL, 101, at), (PacketType.PACKET_TYPE_INVOKESKILL, 101, at) },
                 sent.ToArray()[0..2]);
+        }
+
+        // on the eastern meadow (field 2) the server has placed its slimes (FieldMonsters): one comes up before the player;
+        // the attack key at it hits it (the server takes its HP) until it falls: its exp shows over it ("5Exp", Monsters
+        // status_exp) and the server keeps the exp and puts its drop (スライムゼリー, MonsterDrops) into the bag
+        [Fact]
+        public void AttackKeyAtASlimeDefeatsItForItsExp()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            int exp = alice.Exp;
+            try
+            {
+                CommonApi.MapChange(2);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 2 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && UIManager.MainUIVisible, 30f), "the meadow was not entered");
+                Assert.True(FieldPalette.Fill(), "the palette was not filled");
+                FieldPlayerController slime = null;
+                Assert.True(FieldWorld.Run(() => (slime = Object.FindObjectsOfType<FieldPlayerController>().FirstOrDefault(f => f.isMob && f.monster != null)) != null, 15f),
+                    "no slime came up");
+                Assert.Equal("スライム", slime.monster.monster_jname);
+
+                // the player walks up to it: it stands before the player
+                PlayerController player = PlayerController.inst;
+                Vector3 at = slime.transform.position;
+                player.transform.position = at + new Vector3(0f, 0f, -1.5f);
+                player.transform.LookAt(at);
+                FieldWorld.Run(() => false, 0.3f);
+                UnityEngine.UI.Text shown = null;
+                for (int i = 0; i < 10 && shown == null; i++)
+                {
+                    Input.SetKey(KeyCode.Z, true);
+                    FieldWorld.Run(() => player.IsAttacking(), 1f);
+                    Input.SetKey(KeyCode.Z, false);
+                    FieldWorld.Run(() => (shown = UGUI.ExpView.Instance.GetComponentsInChildren<UnityEngine.UI.Text>(true).FirstOrDefault(t => t.text.Contains("Exp"))) != null
+                        || !player.IsAttacking(), 3f);
+                }
+                Assert.True(shown != null, "no exp shown");
+                Assert.StartsWith("<color=#FFA040>5Exp</color>", shown.text);
+                Assert.Equal(exp + 5, alice.Exp);
+                Assert.Contains(alice.Bag, b => b.No == 4001);
+            }
+            finally
+            {
+                Input.SetKey(KeyCode.Z, false);
+                ItemServer.Hold();
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
         }
 
         // the same key before an NPC talks to it and does not attack
