@@ -58,22 +58,44 @@ namespace Game.Tests.Jobs.FieldBattle
             int exp = alice.Exp;
             try
             {
-                CommonApi.MapChange(2);
-                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 2 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
-                    && UIManager.MainUIVisible, 30f), "the meadow was not entered");
-                Assert.True(FieldPalette.Fill(), "the palette was not filled");
-                FieldPlayerController slime = null;
-                Assert.True(FieldWorld.Run(() => (slime = Object.FindObjectsOfType<FieldPlayerController>().FirstOrDefault(f => f.isMob && f.monster != null)) != null, 15f),
-                    "no slime came up");
-                Assert.Equal("スライム", slime.monster.monster_jname);
+                EnterTheMeadow();
+                Assert.StartsWith("<color=#FFA040>5Exp</color>", DefeatASlime());
+                Assert.Equal(exp + 5, alice.Exp);
+                Assert.Contains(alice.Bag, b => b.No == 4001);
+            }
+            finally
+            {
+                ItemServer.Hold();
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
 
-                // the player walks up to it: it stands before the player
-                PlayerController player = PlayerController.inst;
-                Vector3 at = slime.transform.position;
-                player.transform.position = at + new Vector3(0f, 0f, -1.5f);
-                player.transform.LookAt(at);
-                FieldWorld.Run(() => false, 0.3f);
-                UnityEngine.UI.Text shown = null;
+        // into the eastern meadow (field 2), as its portal takes the player, with the palette filled
+        internal static void EnterTheMeadow()
+        {
+            CommonApi.MapChange(2);
+            Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 2 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                && UIManager.MainUIVisible, 30f), "the meadow was not entered");
+            Assert.True(FieldPalette.Fill(), "the palette was not filled");
+        }
+
+        // the player walks up to a slime that came up (it stands before the player) and presses the attack key until it falls:
+        // the exp shown over it
+        internal static string DefeatASlime()
+        {
+            FieldPlayerController slime = null;
+            Assert.True(FieldWorld.Run(() => (slime = Object.FindObjectsOfType<FieldPlayerController>().FirstOrDefault(f => f.isMob && f.monster != null && !f.IsDead)) != null, 15f),
+                "no slime came up");
+            Assert.Equal("スライム", slime.monster.monster_jname);
+            PlayerController player = PlayerController.inst;
+            Vector3 at = slime.transform.position;
+            player.transform.position = at + new Vector3(0f, 0f, -1.5f);
+            player.transform.LookAt(at);
+            FieldWorld.Run(() => false, 0.3f);
+            UnityEngine.UI.Text shown = null;
+            try
+            {
                 for (int i = 0; i < 10 && shown == null; i++)
                 {
                     Input.SetKey(KeyCode.Z, true);
@@ -82,18 +104,16 @@ namespace Game.Tests.Jobs.FieldBattle
                     FieldWorld.Run(() => (shown = UGUI.ExpView.Instance.GetComponentsInChildren<UnityEngine.UI.Text>(true).FirstOrDefault(t => t.text.Contains("Exp"))) != null
                         || !player.IsAttacking(), 3f);
                 }
-                Assert.True(shown != null, "no exp shown");
-                Assert.StartsWith("<color=#FFA040>5Exp</color>", shown.text);
-                Assert.Equal(exp + 5, alice.Exp);
-                Assert.Contains(alice.Bag, b => b.No == 4001);
             }
             finally
             {
                 Input.SetKey(KeyCode.Z, false);
-                ItemServer.Hold();
-                FieldWorld.ReturnHome();
-                FieldWorld.Leave();
             }
+            Assert.True(shown != null, "no exp shown");
+            Assert.True(slime == null || slime.IsDead, "the slime did not fall");
+            string text = shown.text;
+            FieldWorld.Run(() => shown == null, 3f);
+            return text;
         }
 
         // the same key before an NPC talks to it and does not attack

@@ -24,15 +24,18 @@ namespace Game.Tests.Jobs.QuestsEvents
             return bar;
         }
 
-        // the quest NPC offers the quests of its shop; the first is accepted (its OK, then the confirmation), then reported
-        // at the NPC once its monsters are defeated: the finish window shows the quest's rewards, and the menu then counts
-        // it as cleared (the defeated monsters are the test's answer: the stand-in runs no battle)
+        // the quest NPC offers the quests of its shop; the first (defeat 3 slimes of the eastern meadow) is accepted (its OK,
+        // then the confirmation); the player defeats three slimes on the meadow (the server counts them) and reports it at the
+        // NPC: the finish window shows the quest's rewards, the server gives them (500 G, 100 exp) and the menu then counts it
+        // as cleared
         [Fact]
         public void QuestNpcAcceptsAQuestAndFinishesItWithItsRewards()
         {
             FieldWorld.Enter();
             PlayerPrefs.SetInt("QuestNPCFirstTalk", 1);
             QuestElement quest = GlobalResources.instance.questData.find(1001);
+            GameServer.Character alice = Items.ItemServer.Alice;
+            int money = alice.Money;
             try
             {
                 NpcTalk.To(117);
@@ -44,17 +47,13 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Player.Click(Window<QuestConfirmMenu>().transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance != null && QuestOrderCategoryMenu.instance.AcceptQuestNum == 1, 10f));
 
-                // its three slimes defeated: the quest is ready to report
-                FieldWorld.Server.Answer(PacketType.PACKET_TYPE_QUEST_ACCEPT_LIST, PacketType.PACKET_TYPE_QUEST_ACCEPT_LIST, (rq, so) =>
-                {
-                    so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteShort(1);
-                    so.WriteInt(1001); so.WriteInt(3); so.WriteInt(0); so.WriteInt(0); so.WriteLongLong(0L);
-                    so.WriteBool(false);
-                    so.WriteInt(0); so.WriteInt(0); so.WriteInt(0); so.WriteBool(false); so.WriteBool(false);
-                });
-                // the menu closed, and the NPC talked to again
+                // the menu closed, the player defeats three slimes on the meadow and comes back to the NPC
                 QuestOrderCategoryMenu.instance.WindowClose();
                 Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance == null, 5f));
+                FieldBattle.BattleJobTests.EnterTheMeadow();
+                for (int i = 0; i < 3; i++) FieldBattle.BattleJobTests.DefeatASlime();
+                Assert.Equal(new[] { 3, 0, 0 }, alice.QuestDefeats[1001]);
+                FieldWorld.ReturnHome();
                 NpcTalk.To(117);
                 menu = Window<QuestOrderCategoryMenu>();
                 Player.Click(menu.transform.Find("Buttons/NPCReportButton").gameObject);
@@ -65,8 +64,10 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.True(FieldWorld.Run(() => finish.transform.Find("RewardLabel").GetComponent<UILabel>().text != "", 10f));
                 Assert.Contains("500", finish.transform.Find("RewardLabel").GetComponent<UILabel>().text);
                 Player.Click(finish.transform.Find("OKButton").gameObject);
-                FieldWorld.Server.ClearAnswers();
                 FieldWorld.Run(() => false, 2f);
+                Assert.Contains(1001, alice.ClearedQuests);
+                Assert.Equal(money + 500, alice.Money);
+                Assert.Equal(2, alice.Level);              // 3 x 5 exp and the quest's 100: level 2 at 100
 
                 // the quest menu of the main menu then counts the cleared quest
                 if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
@@ -76,10 +77,15 @@ namespace Game.Tests.Jobs.QuestsEvents
             }
             finally
             {
-                FieldWorld.Server.ClearAnswers();
-                // a new character's quests again
-                Items.ItemServer.Alice.AcceptedQuests.Clear();
-                Items.ItemServer.Alice.ClearedQuests.Clear();
+                // a new character's quests, level and bag again
+                alice.AcceptedQuests.Clear();
+                alice.ClearedQuests.Clear();
+                alice.QuestDefeats.Clear();
+                alice.Money = money;
+                alice.Level = 1;
+                alice.Exp = 0;
+                Items.ItemServer.Hold();
+                FieldWorld.ReturnHome();
                 // closed as its close button does (the menu's own destroy leaves the quest list and the hidden HUD)
                 if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
                 FieldWorld.Leave();
