@@ -158,7 +158,7 @@ namespace GameServer
         }
 
         // the monsters a character called up leave (the tutorial's RemMobAll)
-        internal void Remove(int calledBy)
+        public void Remove(int calledBy)
         {
             FieldMob[] gone;
             lock (m_Lock)

@@ -59,7 +59,7 @@ namespace Game.Tests.Jobs.FieldBattle
             try
             {
                 EnterTheMeadow();
-                Assert.StartsWith("<color=#FFA040>5Exp</color>", DefeatASlime());
+                Assert.StartsWith("<color=#FFA040>5Exp</color>", Defeat("スライム"));
                 Assert.Equal(exp + 5, alice.Exp);
                 Assert.Contains(alice.Bag, b => b.No == 4001);
             }
@@ -80,14 +80,14 @@ namespace Game.Tests.Jobs.FieldBattle
             Assert.True(FieldPalette.Fill(), "the palette was not filled");
         }
 
-        // the player walks up to a slime that came up (it stands before the player) and presses the attack key until it falls:
-        // the exp shown over it
-        internal static string DefeatASlime()
+        // the player walks up to a monster of that name that came up (it stands before the player) and presses the attack key
+        // until it falls: the exp shown over it
+        internal static string Defeat(string name)
         {
             FieldPlayerController slime = null;
             Assert.True(FieldWorld.Run(() => (slime = Object.FindObjectsOfType<FieldPlayerController>().FirstOrDefault(f => f.isMob && f.monster != null && !f.IsDead)) != null, 15f),
-                "no slime came up");
-            Assert.Equal("スライム", slime.monster.monster_jname);
+                "no monster came up");
+            Assert.Equal(name, slime.monster.monster_jname);
             PlayerController player = PlayerController.inst;
             Vector3 at = slime.transform.position;
             player.transform.position = at + new Vector3(0f, 0f, -1.5f);

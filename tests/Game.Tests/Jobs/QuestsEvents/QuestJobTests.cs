@@ -51,7 +51,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 QuestOrderCategoryMenu.instance.WindowClose();
                 Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance == null, 5f));
                 FieldBattle.BattleJobTests.EnterTheMeadow();
-                for (int i = 0; i < 3; i++) FieldBattle.BattleJobTests.DefeatASlime();
+                for (int i = 0; i < 3; i++) FieldBattle.BattleJobTests.Defeat("スライム");
                 Assert.Equal(new[] { 3, 0, 0 }, alice.QuestDefeats[1001]);
                 FieldWorld.ReturnHome();
                 NpcTalk.To(117);

@@ -45,15 +45,21 @@ namespace Game.Tests.Jobs.TitleCharacter
         }
 
         // a player past the control tutorial chooses the battle: the NPC hands out five potions (TUTORIAL_SPECIAL GetItem,
-        // into the server's bag), asks whether to start and on yes calls up the monster (PopMob)
+        // into the server's bag), asks whether to start and on yes calls up the training slime (PopMob: the server places it
+        // 35 m behind the player); the player defeats it with the attack key, which wins the battle and gives the tutorial's
+        // title (1015, kept by the server); the next talk ends the tutorial with its message and the server takes the player to
+        // the lobby, whose login finds the title and opens the event notice
         [Fact]
-        public void AfterTheControlsTheBattleStartsWithThePotionsGiven()
+        public void TheBattleIsFoughtAndWonToTheLobby()
         {
             FieldWorld.Enter();
             string key = PlayerController.inst.fieldPlayer.playerNo + "TutorialProgress";
             PlayerPrefs.SetInt(key, (int)TutorialManager.TutorialProgress.CONTROL_RE_TUTORIAL);
+            PlayerPrefs.DeleteKey("PickupDisplayDate");    // the notice shows once a day
+            GameServer.Character alice = ItemServer.Alice;
             try
             {
+                Assert.True(FieldPalette.Fill(), "the palette was not filled");
                 FieldNpc.Talk(109);
                 Assert.True(FieldWorld.Run(() => TutorialManager.inst != null, 5f));
                 FieldNpc.Talk(109);
@@ -66,21 +72,40 @@ namespace Game.Tests.Jobs.TitleCharacter
 
                 GameObject yes = null;
                 Assert.True(FieldWorld.Run(() => (yes = GameObject.Find("YesNoWindow/YesButton")) != null, 10f), "no battle question");
-                Assert.Equal(5, ItemServer.Alice.Bag.Where(b => b.No == 1010001).Sum(b => b.Count));
+                Assert.Equal(5, alice.Bag.Where(b => b.No == 1010001).Sum(b => b.Count));
                 Player.Click(yes);
                 Assert.Equal(Text("戦闘はい"), Page());
                 Assert.True(FieldWorld.Run(() => TutorialManager.inst.m_Progress == TutorialManager.TutorialProgress.BATTLE, 10f));
                 ReadPages();
+
+                BattleJobTests.Defeat("訓練用スライム");
+                Assert.Equal((int)TutorialManager.TutorialProgress.TUTORIAL_END, PlayerPrefs.GetInt(key));
+                Assert.True(alice.HasAchieved(1015), "no tutorial title");
+
+                FieldNpc.Talk(109);
+                Assert.Equal(Text("チュートリアル終了"), Page());
+                ReadPages();
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == FieldSpecialInfo.SystemFieldLoby.fieldId && NetManager.inst.isLogin
+                    && !NetManager.inst.isLoginWorking, 30f), "the player was not taken to the lobby");
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<PickupEventListWindow>() != null, 10f), "the event notice did not open");
             }
             finally
             {
                 lock (ItemServer.Alice.Bag) ItemServer.Alice.Bag.RemoveAll(b => b.No == 1010001);
+                lock (alice.Achievements) alice.Achievements.RemoveAll(a => a.Key == 1015 || a.Key == 1);
+                lock (alice.AchieveCounts) alice.AchieveCounts.Clear();
+                PlayerPrefs.DeleteKey("TutorialClearAchieve_" + alice.No);
+                PickupEventListWindow notice = Object.FindObjectOfType<PickupEventListWindow>();
+                if (notice != null) Object.Destroy(notice.gameObject);
+                if (PickupEventListExec.Instance != null) Object.Destroy(PickupEventListExec.Instance.gameObject);
+                FieldWorld.ReturnHome();
                 Forget(key);
             }
         }
 
-        // beaten in the battle (the player's defeat saves BATTLE_RETRY; this server calls up no monster): the next talk offers
-        // the retry; "wait" answers with its message, "try again" calls up the monster again (PopMob) and the battle goes on
+        // beaten in the battle (the player's defeat saves BATTLE_RETRY; the monsters here do not strike back, so the test sets
+        // it): the next talk offers the retry; "wait" answers with its message, "try again" calls up the monster again (PopMob)
+        // and the battle goes on
         [Fact]
         public void AfterADefeatTheNpcOffersTheBattleAgain()
         {
@@ -100,9 +125,12 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Player.Click(Retry("TryButton"));
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<TutorialBattleRetryManager>() == null, 10f), "the monster was not called up");
                 Assert.Equal(TutorialManager.TutorialProgress.BATTLE, TutorialManager.inst.m_Progress);
+                Assert.Single(GameServer.MobBook.Of(FieldWorld.Server).In(1, 0), m => m.CalledBy == ItemServer.Alice.No);
             }
             finally
             {
+                // the monster called up leaves (as the tutorial's RemMobAll has it)
+                GameServer.MobBook.Of(FieldWorld.Server).Remove(ItemServer.Alice.No);
                 Forget(key);
             }
         }
@@ -112,31 +140,6 @@ namespace Game.Tests.Jobs.TitleCharacter
             GameObject found = null;
             Assert.True(FieldWorld.Run(() => (found = GameObject.Find("TutorialBattleRetryWindow/" + button)) != null, 5f), "no retry offered");
             return found;
-        }
-
-        // the battle won (the monster's defeat saves TUTORIAL_END; this server calls up no monster): the next talk ends the
-        // tutorial with its message and the server takes the player to the lobby ("/map" of the system chat)
-        [Fact]
-        public void TheTutorialsEndSendsThePlayerToTheLobby()
-        {
-            FieldWorld.Enter();
-            string key = PlayerController.inst.fieldPlayer.playerNo + "TutorialProgress";
-            PlayerPrefs.SetInt(key, (int)TutorialManager.TutorialProgress.TUTORIAL_END);
-            try
-            {
-                FieldNpc.Talk(109);
-                Assert.True(FieldWorld.Run(() => TutorialManager.inst != null, 5f));
-                FieldNpc.Talk(109);
-                Assert.Equal(Text("チュートリアル終了"), Page());
-                ReadPages();
-                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == FieldSpecialInfo.SystemFieldLoby.fieldId && NetManager.inst.isLogin
-                    && !NetManager.inst.isLoginWorking, 30f), "the player was not taken to the lobby");
-            }
-            finally
-            {
-                FieldWorld.ReturnHome();
-                Forget(key);
-            }
         }
 
         static string Text(string name)
