@@ -57,7 +57,7 @@ namespace GameServer
             }
         }
 
-        internal FieldMob Find(int seat)
+        public FieldMob Find(int seat)
         {
             lock (m_Lock)
             {

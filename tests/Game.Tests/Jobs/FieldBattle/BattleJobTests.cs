@@ -65,6 +65,7 @@ namespace Game.Tests.Jobs.FieldBattle
             }
             finally
             {
+                alice.Exp = exp;
                 ItemServer.Hold();
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
@@ -80,37 +81,47 @@ namespace Game.Tests.Jobs.FieldBattle
             Assert.True(FieldPalette.Fill(), "the palette was not filled");
         }
 
-        // the player walks up to a monster of that name that came up (it stands before the player) and presses the attack key
-        // until it falls: the exp shown over it
-        internal static string Defeat(string name)
+        // a monster of that name that came up on the screen
+        internal static FieldPlayerController CameUp(string name)
         {
-            FieldPlayerController slime = null;
-            Assert.True(FieldWorld.Run(() => (slime = Object.FindObjectsOfType<FieldPlayerController>().FirstOrDefault(f => f.isMob && f.monster != null && !f.IsDead)) != null, 15f),
-                "no monster came up");
-            Assert.Equal(name, slime.monster.monster_jname);
+            FieldPlayerController mob = null;
+            Assert.True(FieldWorld.Run(() => (mob = Object.FindObjectsOfType<FieldPlayerController>().FirstOrDefault(f => f.isMob && f.monster != null
+                && !f.IsDead && f.monster.monster_jname == name)) != null, 15f), name + " did not come up");
+            return mob;
+        }
+
+        // the player walks up to the monster (it stands before the player) and swings the attack key once
+        internal static void Strike(FieldPlayerController mob)
+        {
             PlayerController player = PlayerController.inst;
-            Vector3 at = slime.transform.position;
+            Vector3 at = mob.transform.position;
             player.transform.position = at + new Vector3(0f, 0f, -1.5f);
             player.transform.LookAt(at);
             FieldWorld.Run(() => false, 0.3f);
-            UnityEngine.UI.Text shown = null;
             try
             {
-                for (int i = 0; i < 10 && shown == null; i++)
-                {
-                    Input.SetKey(KeyCode.Z, true);
-                    FieldWorld.Run(() => player.IsAttacking(), 1f);
-                    Input.SetKey(KeyCode.Z, false);
-                    FieldWorld.Run(() => (shown = UGUI.ExpView.Instance.GetComponentsInChildren<UnityEngine.UI.Text>(true).FirstOrDefault(t => t.text.Contains("Exp"))) != null
-                        || !player.IsAttacking(), 3f);
-                }
+                Input.SetKey(KeyCode.Z, true);
+                FieldWorld.Run(() => player.IsAttacking(), 1f);
             }
             finally
             {
                 Input.SetKey(KeyCode.Z, false);
             }
+            FieldWorld.Run(() => !player.IsAttacking(), 3f);
+        }
+
+        // the player strikes a monster of that name that came up until it falls: the exp shown over it
+        internal static string Defeat(string name)
+        {
+            FieldPlayerController mob = CameUp(name);
+            UnityEngine.UI.Text shown = null;
+            for (int i = 0; i < 10 && shown == null; i++)
+            {
+                Strike(mob);
+                FieldWorld.Run(() => (shown = UGUI.ExpView.Instance.GetComponentsInChildren<UnityEngine.UI.Text>(true).FirstOrDefault(t => t.text.Contains("Exp"))) != null, 0.5f);
+            }
             Assert.True(shown != null, "no exp shown");
-            Assert.True(slime == null || slime.IsDead, "the slime did not fall");
+            Assert.True(mob == null || mob.IsDead, name + " did not fall");
             string text = shown.text;
             FieldWorld.Run(() => shown == null, 3f);
             return text;

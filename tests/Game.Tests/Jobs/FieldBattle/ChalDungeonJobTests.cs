@@ -34,12 +34,14 @@ namespace Game.Tests.Jobs.FieldBattle
         // the challenge dungeon's menu lists no open room (nobody recruits), the player makes one: the normal dungeons, the
         // first dungeon of ChallengeDungeon (10 DP), its room made; the server takes the player into the dungeon's first floor
         // (ChallengeDungeonFloor: field 30001), where the dungeon's controller runs with the HUD back, 10 of the 100 DP spent;
-        // its start button has the server start the room, whose start notice begins the floor's play; the HUD's exit button
-        // leaves it
+        // its start button has the server start the room, whose start notice begins the floor's play; the floor's slimes
+        // (FieldMonsters of its mob_field_no1) stand there, one falls to the attack key; the HUD's exit button leaves it
         [Fact]
         public void MakingAChallengeDungeonRoomTakesThePlayerToItsFirstFloor()
         {
             FieldWorld.Enter();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            int exp = alice.Exp;
             try
             {
                 Player.Click(Reception().transform.Find("ChallengeDungeonButton").gameObject);
@@ -89,6 +91,8 @@ namespace Game.Tests.Jobs.FieldBattle
                 Player.Click(ask.transform.Find("Yes").gameObject);
                 Assert.True(FieldWorld.Run(() => CDgnController.m_inst.State == UGUI.DungeonController.PvController.PvState.Playing && UIManager.MainUIVisible
                     && Object.FindObjectOfType<UGUI.DungeonController.CountPanel>() != null, 10f), "the floor's play did not begin");   // its time counts
+                Assert.True(FieldPalette.Fill(), "the palette was not filled");
+                Assert.StartsWith("<color=#FFA040>5Exp</color>", BattleJobTests.Defeat("スライム"));
                 Player.Click(exit);
                 YesNoExec question = null;
                 Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no question");
@@ -98,6 +102,8 @@ namespace Game.Tests.Jobs.FieldBattle
             }
             finally
             {
+                alice.Exp = exp;
+                lock (alice.Bag) alice.Bag.RemoveAll(b => b.No == 4001);
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }

@@ -34,8 +34,9 @@ namespace Game.Tests.Jobs.FieldBattle
 
         // the raid's starting item (5300, UserRaids use_chr_item of raid 7) used from the bag in field 1 (Fields userraid_start)
         // opens raid 7 and is used up; the reception then offers the challenge, and on "yes" the server makes a raid room on
-        // the raid's field (UserRaids: 30004) and takes the player in, where the raid's controller runs with the HUD back, its
-        // play begins and its exit button leaves
+        // the raid's field (UserRaids: 30004) and takes the player in, where the raid's controller runs with the HUD back and
+        // the raid's boss (UserRaids mob_no: 巨大スライム) stands, which the attack key hits (the server takes its HP); its play
+        // begins and its exit button leaves
         [Fact]
         public void RaidReceptionTakesThePlayerIntoTheOpenRaid()
         {
@@ -70,6 +71,11 @@ namespace Game.Tests.Jobs.FieldBattle
                     && UIManager.MainUIVisible, 30f), "the raid was not entered");
                 Assert.Equal("レイドの戦場", SceneManager.currentField.field_jname);
                 Assert.NotNull(UserRaidMapController.instance);
+                Assert.True(FieldPalette.Fill(), "the palette was not filled");
+                FieldPlayerController boss = BattleJobTests.CameUp("巨大スライム");
+                BattleJobTests.Strike(boss);
+                GameServer.FieldMob kept = GameServer.MobBook.Of(FieldWorld.Server).Find((int)boss.fieldPlayer.SeatId);
+                Assert.True(kept.Hp < kept.MaxHp, "the boss was not hit");
 
                 // entering ends the room's waiting (the controller's start request); the server starts the raid: its play
                 // begins and the HUD's exit button (its text the string table's) comes back; yes on its question leaves
