@@ -9,13 +9,15 @@ namespace Game.Tests.Jobs.FieldBattle
     public class AutoPlayJobTests
     {
         // on the eastern meadow (field 2, whose row allows auto hunt) the HUD's auto-hunt button starts the auto hunt (the
-        // AutoHunt preset of Resources/AI): with no monster in sight the player walks off on its own, the server is told;
-        // the button again stops it
+        // AutoHunt preset of Resources/AI): the player walks off on its own to the meadow's slimes and defeats one (the server
+        // gives its exp), the server is told; the button again stops it
         [Fact]
         public void AutoHuntButtonHuntsOnTheMeadowAndStops()
         {
             FieldWorld.Enter();
             AutoGuidePlayerController auto = PlayerController.inst.autoGuideController;
+            GameServer.Character alice = Items.ItemServer.Alice;
+            int exp = alice.Exp;
             try
             {
                 CommonApi.MapChange(2);
@@ -27,6 +29,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Player.Click(Object.FindObjectOfType<AutoHuntButton>().gameObject);
                 Assert.True(auto.CheckIsRunning(AutoGuidePlayerController.AutoType.Hunt));
                 Assert.True(FieldWorld.Run(() => (PlayerController.inst.transform.position - start).magnitude > 3f, 10f), "the player did not walk on its own");
+                Assert.True(FieldWorld.Run(() => alice.Exp > exp, 30f), "no slime was defeated");
                 Assert.True(auto.CheckIsRunning(AutoGuidePlayerController.AutoType.Hunt));
                 Assert.Equal(2, FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).AutoHuntStatus);
 
@@ -36,6 +39,8 @@ namespace Game.Tests.Jobs.FieldBattle
             finally
             {
                 if (auto.IsRunning) auto.StopNode();
+                alice.Exp = exp;
+                Items.ItemServer.Hold();
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }

@@ -12,7 +12,7 @@ namespace Game.Tests.Jobs.FieldBattle
         // the dungeon reception of field 1 (NPC 30) offers the evolution dungeon: its menu lists the dungeons to try
         // (EvolutionDungeon: one, 10 DP); the dungeon chosen, its detail shows its DP, OK has the server make its room
         // (told), then takes the player into the dungeon's field (30002), where its controller runs with the HUD back, 10 of
-        // the 100 DP spent
+        // the 100 DP spent, and its slimes (FieldMonsters of 30002) stand there
         [Fact]
         public void TryingAnEvolutionDungeonTakesThePlayerIn()
         {
@@ -30,6 +30,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 30002 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
                     && UIManager.MainUIVisible, 30f), "the dungeon was not entered");
                 Assert.NotNull(Object.FindObjectOfType<EvolutionDungeonController>());
+                BattleJobTests.CameUp("スライム");
                 Assert.Equal(90, FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp);
             }
             finally

@@ -120,7 +120,8 @@ namespace Game.Tests.Jobs.FieldBattle
 
         // the room list's "make a room" lists the battles of the first course (TechnicalBattle: one); the battle chosen, its
         // settings shown (10 DP), "make" has the server make the room and take the player into the battle's field (30003), where
-        // the battle's controller runs with the HUD back, 10 of the 100 DP spent
+        // the battle's controller runs with the HUD back, 10 of the 100 DP spent, and its slimes (FieldMonsters of 30003)
+        // stand there
         [Fact]
         public void MakingARoomTakesThePlayerIntoTheBattle()
         {
@@ -143,6 +144,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 30003 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
                     && UIManager.MainUIVisible, 30f), "the battle was not entered");
                 Assert.NotNull(Object.FindObjectOfType<TechBattleRoomController>());
+                BattleJobTests.CameUp("スライム");
                 Assert.Equal(90, FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp);
             }
             finally
