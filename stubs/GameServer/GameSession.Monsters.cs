@@ -23,12 +23,13 @@ namespace GameServer
         public int CalledBy;               // the character that called it up (the tutorial's PopMob; 0: the field's own)
     }
 
-    // The monsters of the world: those of each field and room, placed when the first character enters it. Every MobMoveSeconds
+    // The monsters of a world (the home world, the WvW world): those of each field and room, placed when the first character
+    // enters it. Every MobMoveSeconds
     // each character is told where the monsters of its field stand (MOVE_POS): the client asks for one it does not know
     // (CHRINFO), and asks again while the model it loads for the first MOBINFO is not there yet.
     public class MobBook
     {
-        static readonly ConditionalWeakTable<Server, MobBook> s_Books = new ConditionalWeakTable<Server, MobBook>();
+        static readonly ConditionalWeakTable<GameListener, MobBook> s_Books = new ConditionalWeakTable<GameListener, MobBook>();
 
         // seconds between the moves told, and until a defeated monster leaves the field and stands again
         const int MobMoveSeconds = 2;
@@ -43,9 +44,15 @@ namespace GameServer
         GameListener m_Listener;
         Timer m_Timer;
 
+        // the home world's monsters
         public static MobBook Of(Server server)
         {
-            return s_Books.GetValue(server, s => new MobBook { m_Server = s });
+            return Of(server, server.HomeWorld);
+        }
+
+        internal static MobBook Of(Server server, GameListener world)
+        {
+            return s_Books.GetValue(world, w => new MobBook { m_Server = server, m_Listener = w });
         }
 
         // the monsters standing in a field (or a room's map)
@@ -66,13 +73,12 @@ namespace GameServer
         }
 
         // the monsters of a field or room map (its FieldMonsters rows) are placed once, when the first character enters it
-        internal void Enter(GameListener listener, int fieldNo, long room, IEnumerable<Dictionary<string, JToken>> rows, Action<MobBook> extra)
+        internal void Enter(int fieldNo, long room, IEnumerable<Dictionary<string, JToken>> rows, Action<MobBook> extra)
         {
             lock (m_Lock)
             {
-                if (m_Listener == null)
+                if (m_Timer == null)
                 {
-                    m_Listener = listener;
                     m_Timer = new Timer(t => TellMoves(), null, MobMoveSeconds * 1000, MobMoveSeconds * 1000);
                 }
                 if (!m_Placed.Add((fieldNo, room))) return;
@@ -177,16 +183,12 @@ namespace GameServer
 
         GameSession[] SessionsIn(int fieldNo, long room)
         {
-            GameListener listener = m_Listener;
-            return listener == null ? new GameSession[0]
-                : Array.FindAll(listener.InWorld(), s => s.Character.FieldNo == fieldNo && s.MobRoom() == room);
+            return Array.FindAll(m_Listener.InWorld(), s => s.Character.FieldNo == fieldNo && s.MobRoom() == room);
         }
 
         void TellMoves()
         {
-            GameListener listener = m_Listener;
-            if (listener == null) return;
-            foreach (GameSession s in listener.InWorld())
+            foreach (GameSession s in m_Listener.InWorld())
             {
                 foreach (FieldMob mob in In(s.Character.FieldNo, s.MobRoom()))
                 {
@@ -194,6 +196,12 @@ namespace GameServer
                 }
             }
         }
+    }
+
+    public sealed partial class Server
+    {
+        // the home world's listener (GamePort)
+        internal GameListener HomeWorld { get { return m_Game; } }
     }
 
     public partial class Character
@@ -220,6 +228,9 @@ namespace GameServer
 
     public partial class GameSession
     {
+        // the monsters of this connection's world
+        MobBook Mobs { get { return MobBook.Of(m_Server, m_Listener); } }
+
         // the room whose map the character stands in, or 0 in an open field
         internal long MobRoom()
         {
@@ -271,7 +282,7 @@ namespace GameServer
                 };
             }
             var rows = m_Server.Table("FieldMonsters").FindAll(r => fields.Contains((int)r["field_no"]));
-            MobBook.Of(m_Server).Enter(m_Listener, c.FieldNo, roomUid, rows, extra);
+            Mobs.Enter(c.FieldNo, roomUid, rows, extra);
             Achieve(c, AchieveType.MapArrival, c.FieldNo);
         }
 
@@ -284,13 +295,13 @@ namespace GameServer
             {
                 at[i] = c.Position[i] + float.Parse(args[2 + i], CultureInfo.InvariantCulture);
             }
-            MobBook.Of(m_Server).Add(c.FieldNo, MobRoom(), int.Parse(args[0]), int.Parse(args[1]), at, c.No);
+            Mobs.Add(c.FieldNo, MobRoom(), int.Parse(args[0]), int.Parse(args[1]), at, c.No);
         }
 
         // the tutorial's RemMobAll: the monsters the character called up leave
         void RemoveMobs()
         {
-            MobBook.Of(m_Server).Remove(Character.No);
+            Mobs.Remove(Character.No);
         }
 
         // MovePosResponsePacket: where a monster of the character's field stands
@@ -320,7 +331,7 @@ namespace GameServer
         // team, HP left in percent, level); ERROR for a seat with no monster of the character's field
         void MobInfo(int seat)
         {
-            FieldMob mob = MobBook.Of(m_Server).Find(seat);
+            FieldMob mob = Mobs.Find(seat);
             if (mob == null || Character == null || mob.FieldNo != Character.FieldNo || mob.Room != MobRoom() || mob.Hp <= 0)
             {
                 SendError(PacketType.PACKET_TYPE_CHRINFO, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
@@ -359,7 +370,7 @@ namespace GameServer
             for (int i = 0; i < 3; i++) request.ReadJavaFloat();
             seat |= request.ReadByteAsInt() << 8;
             Character c = Character;
-            FieldMob mob = MobBook.Of(m_Server).Find(seat);
+            FieldMob mob = Mobs.Find(seat);
             if (c == null || Seat == 0 || mob == null || mob.FieldNo != c.FieldNo || mob.Room != MobRoom())
             {
                 return;
@@ -402,7 +413,7 @@ namespace GameServer
         void Defeat(Character c, FieldMob mob, Dictionary<string, JToken> row)
         {
             m_Server.Log("[game] " + m_Name + " " + c.Name + " defeats monster " + mob.MonsterNo + " on seat " + mob.Seat);
-            MobBook.Of(m_Server).Defeated(mob);
+            Mobs.Defeated(mob);
             GainExp(c, (int)row["status_exp"], mob.Seat);
             foreach (var drop in m_Server.Table("MonsterDrops").FindAll(r => (int)r["monster_no"] == mob.MonsterNo))
             {
