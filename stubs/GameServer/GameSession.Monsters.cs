@@ -231,12 +231,12 @@ namespace GameServer
         // the monsters of this connection's world
         MobBook Mobs { get { return MobBook.Of(m_Server, m_Listener); } }
 
-        // the room whose map the character stands in, or 0 in an open field
+        // the room whose map the character stands in (the room its field change named, MOBFIELDIN), or 0 in an open field
+        long m_MobRoom;
+
         internal long MobRoom()
         {
-            Character c = Character;
-            Room room = c != null && c.RoomUid != 0 ? m_Server.FindRoom(c.RoomUid) : null;
-            return room != null && room.MapNo == c.FieldNo ? room.Uid : 0;
+            return m_MobRoom;
         }
 
         partial void HandleMonsters(PacketType type, BinaryInputStream request, ref bool handled)
@@ -257,10 +257,10 @@ namespace GameServer
 
         // the character entered its field (MOBFIELDIN): the field's monsters are placed if nobody was there yet (those of its
         // FieldMonsters rows; a room's map: those of its table), and reaching the field counts for the achievements
-        void EnterField(Character c)
+        void EnterField(Character c, int roomNo)
         {
-            long roomUid = MobRoom();
-            Room room = roomUid != 0 ? m_Server.FindRoom(roomUid) : null;
+            Room room = roomNo != 0 ? m_Server.FindRoom(roomNo) : null;
+            long roomUid = m_MobRoom = room != null && room.MapNo == c.FieldNo ? room.Uid : 0;
             List<int> fields = new List<int> { c.FieldNo };
             Action<MobBook> extra = null;
             if (room != null && room.Mode == (int)PvpRoomMode.Challenge)

@@ -502,7 +502,7 @@ namespace GameServer
             bool isLogin = request.ReadBool();
             int channel = request.ReadByte();
             int characterNo = request.ReadInt();
-            request.ReadInt();                         // room
+            int room = request.ReadInt();              // room (the field change's)
 
             // character 0: the account's own character, the one this connection chose or the last one in a field (a field or
             // channel change logs in again on a new connection without CHRCHANGE)
@@ -548,7 +548,7 @@ namespace GameServer
                 so.WriteByte(seat >> 8);               // seat (high byte)
             });
             if (isLogin) EverydayLoginNotify(c);
-            EnterField(c);
+            EnterField(c, room);
         }
 
         // ChrStatResponsePacket: the status of the character in the field

@@ -20,14 +20,14 @@ namespace Game.Tests.Jobs.QuestsEvents
         static QuestBar Bar(string title)
         {
             QuestBar bar = null;
-            Assert.True(FieldWorld.Run(() => (bar = QuestListMenu.instance.GetComponentsInChildren<QuestBar>().FirstOrDefault(b => b.ListMenuItem.Title.StartsWith(title))) != null, 10f), title + " not listed");
+            Assert.True(FieldWorld.Run(() => (bar = QuestListMenu.instance.GetComponentsInChildren<QuestBar>().FirstOrDefault(b => b.ListMenuItem.Title != null && b.ListMenuItem.Title.StartsWith(title))) != null, 10f), title + " not listed");
             return bar;
         }
 
         // the quest NPC offers the quests of its shop; the first (defeat 3 slimes of the eastern meadow) is accepted (its OK,
         // then the confirmation); the player defeats three slimes on the meadow (the server counts them) and reports it at the
-        // NPC: the finish window shows the quest's rewards, the server gives them (500 G, 100 exp) and the menu then counts it
-        // as cleared
+        // NPC: the finish window shows the quest's rewards, the server gives them (500 G, 100 exp); the next quest (seeing the
+        // meadow: an achievement), taken on its own, follows with its rewards, and the menu then counts both as cleared
         [Fact]
         public void QuestNpcAcceptsAQuestAndFinishesItWithItsRewards()
         {
@@ -64,16 +64,31 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.True(FieldWorld.Run(() => finish.transform.Find("RewardLabel").GetComponent<UILabel>().text != "", 10f));
                 Assert.Contains("500", finish.transform.Find("RewardLabel").GetComponent<UILabel>().text);
                 Player.Click(finish.transform.Find("OKButton").gameObject);
-                FieldWorld.Run(() => false, 2f);
-                Assert.Contains(1001, alice.ClearedQuests);
-                Assert.Equal(money + 500, alice.Money);
-                Assert.Equal(2, alice.Level);              // 3 x 5 exp and the quest's 100: level 2 at 100
 
-                // the quest menu of the main menu then counts the cleared quest
+                // the next quest (Consts QuestRandomAutoAccept) is taken on its own, which a window tells; the meadow seen (its
+                // achievement), it is ready to report too: its detail shows its rewards, and it is finished as well
+                OkWindowExec taken = null;
+                Assert.True(FieldWorld.Run(() => (taken = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the next quest's taking was not told");
+                Assert.Contains(1002, alice.AcceptedQuests);
+                Player.Click(taken.transform.Find("Button").gameObject);
+                Player.Click(Window<QuestOrderCategoryMenu>().transform.Find("Buttons/NPCReportButton").gameObject);
+                Player.Click(Bar("草原の見回り").gameObject);
+                QuestDetailMenu detail = Window<QuestDetailMenu>();
+                Assert.True(FieldWorld.Run(() => detail.transform.Find("m_questDetailLabel").GetComponent<UILabel>().text.Contains("草原の見回り"), 5f));
+                Assert.Contains("報酬\n\n 200EXP\n 20JEXP\n 1,000G", detail.transform.Find("m_questDetailLabel").GetComponent<UILabel>().text);
+                Player.Click(detail.transform.Find("AcceptOrder/FinishButton").gameObject);
+                QuestFinishMenu next = Window<QuestFinishMenu>();
+                Player.Click(next.transform.Find("OKButton").gameObject);
+                FieldWorld.Run(() => false, 2f);
+                Assert.Equal(new[] { 1001, 1002 }, alice.ClearedQuests);
+                Assert.Equal(money + 1500, alice.Money);
+                Assert.Equal(3, alice.Level);              // 3 x 5 exp and the quests' 100 and 200: level 2 at 100, 3 at 200 more
+
+                // the quest menu of the main menu then counts the cleared quests
                 if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
                 Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance == null, 5f));
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.QUEST);
-                Assert.True(FieldWorld.Run(() => window.transform.Find("Buttons/ClearOrderButton/Label").GetComponent<UILabel>().text.EndsWith("(1)"), 15f));
+                Assert.True(FieldWorld.Run(() => window.transform.Find("Buttons/ClearOrderButton/Label").GetComponent<UILabel>().text.EndsWith("(2)"), 15f));
             }
             finally
             {

@@ -104,8 +104,8 @@ namespace Game.Tests.Jobs.TitleCharacter
         }
 
         // beaten in the battle (the player's defeat saves BATTLE_RETRY; the monsters here do not strike back, so the test sets
-        // it): the next talk offers the retry; "wait" answers with its message, "try again" calls up the monster again (PopMob)
-        // and the battle goes on
+        // it): the next talk offers the retry; "wait" answers with its message, "try again" calls up the monster again (PopMob),
+        // which comes up, and the battle goes on
         [Fact]
         public void AfterADefeatTheNpcOffersTheBattleAgain()
         {
@@ -125,7 +125,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Player.Click(Retry("TryButton"));
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<TutorialBattleRetryManager>() == null, 10f), "the monster was not called up");
                 Assert.Equal(TutorialManager.TutorialProgress.BATTLE, TutorialManager.inst.m_Progress);
-                Assert.Single(GameServer.MobBook.Of(FieldWorld.Server).In(1, 0), m => m.CalledBy == ItemServer.Alice.No);
+                BattleJobTests.CameUp("訓練用スライム");
             }
             finally
             {
