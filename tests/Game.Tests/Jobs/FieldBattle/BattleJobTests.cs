@@ -49,7 +49,8 @@ namespace Game.Tests.Jobs.FieldBattle
 
         // on the eastern meadow (field 2) the server has placed its slimes (FieldMonsters): one comes up before the player;
         // the attack key at it hits it (the server takes its HP) until it falls: its exp shows over it ("5Exp", Monsters
-        // status_exp) and the server keeps the exp and puts its drop (スライムゼリー, MonsterDrops) into the bag
+        // status_exp), the server keeps the exp (the profile's status shows it) and puts its drop (スライムゼリー, MonsterDrops)
+        // into the bag
         [Fact]
         public void AttackKeyAtASlimeDefeatsItForItsExp()
         {
@@ -62,6 +63,12 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.StartsWith("<color=#FFA040>5Exp</color>", Defeat("スライム"));
                 Assert.Equal(exp + 5, alice.Exp);
                 Assert.Contains(alice.Bag, b => b.No == 4001);
+
+                // the profile's status shows the exp held and the next level's
+                GameObject profile = FieldWorld.Open(MainMenuExec.UIManagerKind.PROFILE);
+                Assert.True(FieldWorld.Run(() => profile.GetComponentsInChildren<UILabel>(true).Any(l => l.text == (exp + 5) + "\n100"), 10f), "the exp is not shown");
+                Player.Click(profile.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => profile == null && UIManager.MainUIVisible, 10f));
             }
             finally
             {
