@@ -23,6 +23,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 CommonApi.MapChange(2);
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 2 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
                     && UIManager.MainUIVisible, 30f), "the meadow was not entered");
+                Assert.True(FieldPalette.Fill(), "the palette was not filled");
                 auto = PlayerController.inst.autoGuideController;
                 Vector3 start = PlayerController.inst.transform.position;
 
