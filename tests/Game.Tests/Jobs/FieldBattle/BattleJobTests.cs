@@ -1,4 +1,6 @@
 using System.Collections.Concurrent;
+using System.Linq;
+using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -43,6 +45,93 @@ namespace Game.Tests.Jobs.FieldBattle
             Assert.True(FieldWorld.Run(() => !player.IsAttacking(), 3f), "the attack did not end");
             Assert.Equal(new[] { (PacketType.PACKET_TYPE_CASTSPELL, 101, at), (PacketType.PACKET_TYPE_INVOKESKILL, 101, at) },
                 sent.ToArray()[0..2]);
+        }
+
+        // on the eastern meadow (field 2) the server has placed its slimes (FieldMonsters): one comes up before the player;
+        // the attack key at it hits it (the server takes its HP) until it falls: its exp shows over it ("5Exp", Monsters
+        // status_exp), the server keeps the exp (the profile's status shows it) and puts its drop (スライムゼリー, MonsterDrops)
+        // into the bag
+        [Fact]
+        public void AttackKeyAtASlimeDefeatsItForItsExp()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            int exp = alice.Exp;
+            try
+            {
+                EnterTheMeadow();
+                Assert.StartsWith("<color=#FFA040>5Exp</color>", Defeat("スライム"));
+                Assert.Equal(exp + 5, alice.Exp);
+                Assert.Contains(alice.Bag, b => b.No == 4001);
+
+                // the profile's status shows the exp held and the next level's
+                GameObject profile = FieldWorld.Open(MainMenuExec.UIManagerKind.PROFILE);
+                Assert.True(FieldWorld.Run(() => profile.GetComponentsInChildren<UILabel>(true).Any(l => l.text == (exp + 5) + "\n100"), 10f), "the exp is not shown");
+                Player.Click(profile.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => profile == null && UIManager.MainUIVisible, 10f));
+            }
+            finally
+            {
+                alice.Exp = exp;
+                ItemServer.Hold();
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
+
+        // into the eastern meadow (field 2), as its portal takes the player, with the palette filled
+        internal static void EnterTheMeadow()
+        {
+            CommonApi.MapChange(2);
+            Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 2 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                && UIManager.MainUIVisible, 30f), "the meadow was not entered");
+            Assert.True(FieldPalette.Fill(), "the palette was not filled");
+        }
+
+        // a monster of that name that came up on the screen
+        internal static FieldPlayerController CameUp(string name)
+        {
+            FieldPlayerController mob = null;
+            Assert.True(FieldWorld.Run(() => (mob = Object.FindObjectsOfType<FieldPlayerController>().FirstOrDefault(f => f.isMob && f.monster != null
+                && !f.IsDead && f.monster.monster_jname == name)) != null, 15f), name + " did not come up");
+            return mob;
+        }
+
+        // the player walks up to the monster (it stands before the player) and swings the attack key once
+        internal static void Strike(FieldPlayerController mob)
+        {
+            PlayerController player = PlayerController.inst;
+            Vector3 at = mob.transform.position;
+            player.transform.position = at + new Vector3(0f, 0f, -1.5f);
+            player.transform.LookAt(at);
+            FieldWorld.Run(() => false, 0.3f);
+            try
+            {
+                Input.SetKey(KeyCode.Z, true);
+                FieldWorld.Run(() => player.IsAttacking(), 1f);
+            }
+            finally
+            {
+                Input.SetKey(KeyCode.Z, false);
+            }
+            FieldWorld.Run(() => !player.IsAttacking(), 3f);
+        }
+
+        // the player strikes a monster of that name that came up until it falls: the exp shown over it
+        internal static string Defeat(string name)
+        {
+            FieldPlayerController mob = CameUp(name);
+            UnityEngine.UI.Text shown = null;
+            for (int i = 0; i < 10 && shown == null; i++)
+            {
+                Strike(mob);
+                FieldWorld.Run(() => (shown = UGUI.ExpView.Instance.GetComponentsInChildren<UnityEngine.UI.Text>(true).FirstOrDefault(t => t.text.Contains("Exp"))) != null, 0.5f);
+            }
+            Assert.True(shown != null, "no exp shown");
+            Assert.True(mob == null || mob.IsDead, name + " did not fall");
+            string text = shown.text;
+            FieldWorld.Run(() => shown == null, 3f);
+            return text;
         }
 
         // the same key before an NPC talks to it and does not attack
