@@ -4,12 +4,13 @@ using System.Collections.Generic;
 
 namespace GameServer
 {
-    // A party's recruitment as its leader posted it (PARTY_CHANGE_ACCEPT_ALL_CHANNEL).
+    // A party's recruitment as its leader posted it (PARTY_CHANGE_ACCEPT_ALL_CHANNEL), with the leader's channel and seat then.
     public class PartyRecruit
     {
         public int Amount, MinLv, MaxLv, MinInspection, MaxInspection;
         public int[] Features;
         public string Comment, Password;
+        public int Channel, Seat;
     }
 
     public partial class Character
@@ -54,6 +55,7 @@ namespace GameServer
                 case PacketType.PARTY_LIST_ACCEPT: PartyListAccept(false); break;
                 case PacketType.PACKET_TYPE_PARTY_LIST_ACCEPT_ALL_CHANNEL: PartyListAccept(true); break;
                 case PacketType.PACKET_TYPE_PARTY_TAKEUP_ALL_CHANNEL: PartyTakeup(request); break;
+                case PacketType.PACKET_TYPE_PARTY_INFO_FROM_PARTY_NO_KBN: PartyInfoFromPartyNo(request); break;
                 case PacketType.PACKET_TYPE_USER_RAID_START_UID:
                     // UserRaidStartUIDRequestPacket: UserRaidStartUIDResponsePacket, the raid a player started (with a raid's
                     // starting item) that the character may join: RAID_UID_NONE while none is open
@@ -167,6 +169,8 @@ namespace GameServer
             }
             recruit.Comment = request.ReadStdString(false);
             recruit.Password = request.ReadStdString(false);
+            recruit.Channel = m_Channel;
+            recruit.Seat = Seat;
             if (Character != null)
             {
                 Character.PartyRecruit = enable ? recruit : null;
@@ -174,19 +178,19 @@ namespace GameServer
         }
 
         // PartyListAcceptRequest / PartyListAcceptAllChannelRequest: PartyListAcceptResponse / PartyListAcceptAllChannelResponse,
-        // the recruitments of the characters in the world (of this channel, or of every channel with their channels); a party's
-        // number is its leader's character number
+        // the recruitments the characters posted (on this channel, or on every channel with their channels); a party's number is
+        // its leader's character number
         void PartyListAccept(bool allChannels)
         {
-            List<GameSession> posting = new List<GameSession>(Array.FindAll(m_Listener.InWorld(),
-                s => s.Character.PartyRecruit != null && (allChannels || s.m_Channel == m_Channel)));
+            List<Character> posting = new List<Character>(Array.FindAll(m_Server.Accounts.AllCharacters(),
+                c => c.PartyRecruit != null && (allChannels || c.PartyRecruit.Channel == m_Channel)));
             Send(allChannels ? PacketType.PACKET_TYPE_PARTY_LIST_ACCEPT_ALL_CHANNEL : PacketType.PARTY_LIST_ACCEPT, so =>
             {
                 so.WriteByte(posting.Count);
-                foreach (GameSession s in posting)
+                foreach (Character c in posting)
                 {
-                    PartyRecruit r = s.Character.PartyRecruit;
-                    so.WriteByte(s.Seat & 0xFF);
+                    PartyRecruit r = c.PartyRecruit;
+                    so.WriteByte(r.Seat & 0xFF);
                     so.WriteByte(r.Amount);
                     so.WriteShort(r.MinLv);
                     so.WriteShort(r.MaxLv);
@@ -201,25 +205,25 @@ namespace GameServer
                     so.WriteStdString(r.Password, false);
                 }
                 so.WriteBool(true);                    // the leaders follow
-                foreach (GameSession s in posting)
+                foreach (Character c in posting)
                 {
-                    so.WriteInt(s.Character.No);
-                    so.WriteStdString(s.Character.Name, false);
+                    so.WriteInt(c.No);
+                    so.WriteStdString(c.Name, false);
                 }
-                foreach (GameSession s in posting)
+                foreach (Character c in posting)
                 {
-                    so.WriteByte(s.Seat >> 8);
+                    so.WriteByte(c.PartyRecruit.Seat >> 8);
                 }
                 if (allChannels)
                 {
-                    foreach (GameSession s in posting)
+                    foreach (Character c in posting)
                     {
-                        so.WriteInt(s.m_Channel);
+                        so.WriteInt(c.PartyRecruit.Channel);
                     }
                 }
-                foreach (GameSession s in posting)
+                foreach (Character c in posting)
                 {
-                    so.WriteLongLong(s.Character.No);  // party number
+                    so.WriteLongLong(c.No);            // party number
                 }
             });
         }
@@ -232,16 +236,47 @@ namespace GameServer
             string password = request.ReadStdString(false);
             request.ReadInt();                         // party kind
             int leaderNo = request.ReadInt();
-            GameSession leader = Array.Find(m_Listener.InWorld(), s => s.Character.No == leaderNo && s.Character.PartyRecruit != null);
-            if (Character == null || leader == null || leader == this || leader.Character.PartyRecruit.Password != password)
+            Character leader = m_Server.Accounts.FindCharacter(leaderNo);
+            if (Character == null || leader == null || leader.PartyRecruit == null || leader == Character || leader.PartyRecruit.Password != password)
             {
                 Send(PacketType.PACKET_TYPE_PARTY_TAKEUP_ALL_CHANNEL, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_JOIN_PARTY_IS_NOTING));
                 return;
             }
-            leader.Character.PartyLeader = leader.Character;
-            Character.PartyLeader = leader.Character;
-            m_Server.Log("[game] " + m_Name + " " + Character.Name + " joins the party of " + leader.Character.Name);
+            leader.PartyLeader = leader;
+            Character.PartyLeader = leader;
+            m_Server.Log("[game] " + m_Name + " " + Character.Name + " joins the party of " + leader.Name);
             Send(PacketType.PACKET_TYPE_PARTY_TAKEUP_ALL_CHANNEL, so => so.WriteInt(0));
+        }
+
+        // the members of the party this character leads: it and those who joined it
+        Character[] PartyMembers(Character leader)
+        {
+            return Array.FindAll(m_Server.Accounts.AllCharacters(), c => c == leader || c.PartyLeader == leader);
+        }
+
+        // PartyGetInfoFromPartyNoRequest (party: its leader's number): PartyInfoFromPartyNoResponse, the members of the party
+        // that leader recruits for or leads (number, name, exp, job), then their levels; _DATA_NOT_FOUND for no such party
+        void PartyInfoFromPartyNo(BinaryInputStream request)
+        {
+            Character leader = m_Server.Accounts.FindCharacter((int)request.ReadLongLong());
+            Character[] members = leader != null && (leader.PartyRecruit != null || leader.PartyLeader == leader) ? PartyMembers(leader) : null;
+            Send(PacketType.PACKET_TYPE_PARTY_INFO_FROM_PARTY_NO_KBN, so =>
+            {
+                so.WriteInt((int)(members != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult._DATA_NOT_FOUND));
+                if (members == null) return;
+                so.WriteInt(members.Length);
+                foreach (Character m in members)
+                {
+                    so.WriteInt(m.No);
+                    so.WriteStdString(m.Name, false);
+                    so.WriteLongLong(0);               // exp
+                    so.WriteInt(m.Job);
+                }
+                foreach (Character m in members)
+                {
+                    so.WriteInt(m.Level);
+                }
+            });
         }
     }
 }

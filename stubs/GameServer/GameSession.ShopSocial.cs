@@ -149,13 +149,14 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_MAP_NEAR_SESSION: NearCharacters(); break;
                 case PacketType.PACKET_TYPE_FRIEND_ASK_KBN:
                     {
-                        // FrinedAskRequest (character, message): the request is kept for that character, and its answer is
-                        // the asker's FriendAskRespons; no such character is answered at once
+                        // FrinedAskRequest (character, message): the request is kept for that character (Server.AskFriend), and
+                        // its answer is the asker's FriendAskRespons; no such character is answered at once
                         int target = request.ReadInt();
+                        string message = request.ReadStdString(false);
                         Character asked = m_Server.Accounts.FindCharacter(target);
                         if (asked != null && Character != null)
                         {
-                            lock (asked.FriendAsks) asked.FriendAsks.Add(Character.No);
+                            m_Server.AskFriend(Character, asked, message);
                             break;
                         }
                         Send(type, so =>
@@ -164,6 +165,34 @@ namespace GameServer
                             so.WriteInt(0);                // not accepted
                             so.WriteInt(target);
                         });
+                    }
+                    break;
+                case PacketType.PACKET_TYPE_FRIEND_ANSWER_KBN:
+                    {
+                        // FrinedAnswerRequest (the character that asked, yes?): Server.AnswerFriend; FriendAnswerRespons
+                        int asker = request.ReadInt();
+                        bool yes = request.ReadBool();
+                        ServerApiResult result = Character != null ? m_Server.AnswerFriend(Character, asker, yes) : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+                        Send(type, so => so.WriteInt((int)result));
+                    }
+                    break;
+                case PacketType.PACKET_TYPE_FRIEND_DEL_KBN:
+                    {
+                        // FrinedDelRequest (character): FriendDelRespons; the two are friends no more: FRIEND_SET_SUCCEEDED (what
+                        // the profile's remove takes), or OK when they were not friends (the black list's entry goes on with it)
+                        int target = request.ReadInt();
+                        bool removed = false;
+                        Character other = m_Server.Accounts.FindCharacter(target);
+                        if (Character != null)
+                        {
+                            lock (Character.Friends) removed = Character.Friends.Remove(target);
+                        }
+                        if (other != null && Character != null)
+                        {
+                            lock (other.Friends) other.Friends.Remove(Character.No);
+                        }
+                        m_Server.Log("[game] " + m_Name + " FRIEND_DEL " + target + ": " + removed);
+                        Send(type, so => so.WriteInt((int)(removed ? ServerApiResult.FRIEND_SET_SUCCEEDED : ServerApiResult.GAMEAPIRESULT_OK)));
                     }
                     break;
                 case PacketType.PARTY_CHARACTER_PROFILE_GET: ProfileGet(request); break;
@@ -799,13 +828,88 @@ namespace GameServer
         public readonly List<FriendMail> Mails = new List<FriendMail>();   // the mails other characters sent it (FRIEND_MAIL_MULTI_POST)
         public readonly List<BagItem> SyvoDex = new List<BagItem>();   // the items deposited in its market box, one a place (SYVODEX_DEPOSIT)
         public readonly List<int> FriendAsks = new List<int>();   // the characters that asked it for friendship (FRIEND_ASK_KBN)
+        public readonly List<int> Friends = new List<int>();   // its friends, in the order they became friends (FRIEND_ANSWER_KBN)
         public readonly List<ShopMail> ShopMails = new List<ShopMail>();   // the items bought for it, waiting in its shop mail box
         public readonly List<StallDisplay> Displays = new List<StallDisplay>();   // its street stall's displays (AUCTION_UPLOAD_KBN)
+    }
+
+    public partial class Character
+    {
+        // its friends this server keeps
+        public Character[] FriendList(Server server)
+        {
+            lock (Friends)
+            {
+                return Friends.Select(no => server.Accounts.FindCharacter(no)).Where(c => c != null).ToArray();
+            }
+        }
     }
 
     public sealed partial class Server
     {
         public readonly List<Trade> Trades = new List<Trade>();   // the trades characters offered one another and their answers
+
+        // the session of a world in which this character plays now, or null
+        internal GameSession SessionOf(int characterNo)
+        {
+            foreach (GameSession s in m_Game.InWorld().Concat(m_WvW.InWorld()))
+            {
+                if (s.Character.No == characterNo) return s;
+            }
+            return null;
+        }
+
+        // a character asks another for friendship (FRIEND_ASK_KBN; a player who plays on no client here does it through this):
+        // the request is kept for the one asked, whose client, when it plays, is told (FriendPromptRespons)
+        public void AskFriend(Character asker, Character asked, string message)
+        {
+            lock (asked.FriendAsks)
+            {
+                if (!asked.FriendAsks.Contains(asker.No)) asked.FriendAsks.Add(asker.No);
+            }
+            GameSession session = SessionOf(asked.No);
+            if (session != null)
+            {
+                session.Push(PacketType.PACKET_TYPE_FRIEND_PROMPT_KBN, so =>
+                {
+                    so.WriteInt(asker.No);
+                    so.WriteStdString(asker.Name, false);
+                    so.WriteStdString(message, false);
+                });
+            }
+            Log("[game] " + asker.Name + " asks " + asked.Name + " for friendship");
+        }
+
+        // a character's yes or no to the friendship another asked it for (FRIEND_ANSWER_KBN; a player who plays on no client here
+        // answers through this): the request goes, a yes makes the two friends, and the asker's client, when it plays, is told
+        // (FriendAskRespons: FREIND_LIST_ADD_SUCCESS, the answer, the one who answered); INVAILD_PARAMETER for no such request
+        public ServerApiResult AnswerFriend(Character answering, int askerNo, bool yes)
+        {
+            bool asked;
+            lock (answering.FriendAsks) asked = answering.FriendAsks.Remove(askerNo);
+            Character asker = asked ? Accounts.FindCharacter(askerNo) : null;
+            if (asker == null)
+            {
+                return ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            }
+            if (yes)
+            {
+                lock (answering.Friends) if (!answering.Friends.Contains(asker.No)) answering.Friends.Add(asker.No);
+                lock (asker.Friends) if (!asker.Friends.Contains(answering.No)) asker.Friends.Add(answering.No);
+            }
+            GameSession session = SessionOf(asker.No);
+            if (session != null)
+            {
+                session.Push(PacketType.PACKET_TYPE_FRIEND_ASK_KBN, so =>
+                {
+                    so.WriteInt((int)ServerApiResult.FREIND_LIST_ADD_SUCCESS);
+                    so.WriteInt(yes ? 1 : 0);
+                    so.WriteInt(answering.No);
+                });
+            }
+            Log("[game] " + answering.Name + (yes ? " accepts " : " declines ") + asker.Name + "'s friendship");
+            return ServerApiResult.GAMEAPIRESULT_OK;
+        }
     }
 
     // A trade: its number, the trade it answers (0: an offer), its owner, the character it is for, the trade it was

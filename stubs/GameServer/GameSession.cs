@@ -797,14 +797,33 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_AUTO_HUNT_CHANGE_STATUS, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
         }
 
-        // FriendInfoRequestPacket (with logins?): FriendInfoResponsePacket; this server keeps no friends
+        // FriendInfoRequestPacket (with logins?): FriendInfoResponsePacket, the character's friends (a yes to a friend request makes
+        // them: GameSession.ShopSocial.cs) and, asked for, whether each plays now and on which channel, and its last login; then
+        // whether each hunts automatically
         void FriendInfo(BinaryInputStream request)
         {
             bool withLogins = request.ReadBool();
+            Character[] friends = Character != null ? Character.FriendList(m_Server) : new Character[0];
+            GameSession[] sessions = friends.Select(c => m_Server.SessionOf(c.No)).ToArray();
             Send(PacketType.PACKET_TYPE_FRIENDINFO, so =>
             {
-                so.WriteByte(0);                       // friends
+                so.WriteByte(friends.Length);
+                foreach (Character c in friends)
+                {
+                    so.WriteInt(c.No);
+                    so.WriteStdString(c.Name);
+                    so.WriteShort(c.Level);
+                    so.WriteByte(c.Job);
+                    so.WriteByte(0);                   // friendliness
+                }
                 so.WriteBool(withLogins);
+                if (withLogins)
+                {
+                    foreach (GameSession s in sessions) so.WriteBool(s != null);
+                    foreach (GameSession s in sessions) so.WriteByte(s != null ? s.m_Channel : 0);
+                    foreach (Character c in friends) so.WriteLongLong(c.LastLoginDay.Ticks > 0 ? new DateTimeOffset(c.LastLoginDay).ToUnixTimeSeconds() : 0);
+                }
+                foreach (GameSession s in sessions) so.WriteByte(s != null && s.Character.AutoHuntStatus == 1 ? 1 : 0);
             });
         }
 
@@ -998,25 +1017,26 @@ namespace GameServer
         }
 
         // PartyInfoResponse: the character's party (GameSession.Field.cs: a leader and those who joined its recruitment), its
-        // leader and members; in none: no leader, no members
+        // leader and members (the seat of those who play now); in none: no leader, no members
         void PartyInfo()
         {
             Character leader = Character != null ? Character.PartyLeader : null;
-            GameSession[] members = leader != null ? Array.FindAll(m_Listener.InWorld(), s => s.Character.PartyLeader == leader) : new GameSession[0];
+            Character[] members = leader != null ? PartyMembers(leader) : new Character[0];
             Send(PacketType.PARTY_INFO, so =>
             {
                 so.WriteInt(leader != null ? leader.No : 0);   // leader
                 so.WriteInt(0);
                 so.WriteByte(members.Length);          // members
-                foreach (GameSession m in members)
+                foreach (Character m in members)
                 {
-                    so.WriteInt(m.Character.No);
-                    so.WriteByte(m.Seat & 0xFF);
-                    so.WriteStdString(m.Character.Name, false);
-                    so.WriteInt(m.Character.Job);
-                    so.WriteInt(m.Character.Level);
-                    so.WriteByte(m.Character.MaxHp > 0 ? m.Character.Hp * 100 / m.Character.MaxHp : 0);
-                    so.WriteByte(m.Character.MaxSp > 0 ? m.Character.Sp * 100 / m.Character.MaxSp : 0);
+                    GameSession s = m_Server.SessionOf(m.No);
+                    so.WriteInt(m.No);
+                    so.WriteByte(s != null ? s.Seat & 0xFF : 0);
+                    so.WriteStdString(m.Name, false);
+                    so.WriteInt(m.Job);
+                    so.WriteInt(m.Level);
+                    so.WriteByte(m.MaxHp > 0 ? m.Hp * 100 / m.MaxHp : 0);
+                    so.WriteByte(m.MaxSp > 0 ? m.Sp * 100 / m.MaxSp : 0);
                 }
             });
         }

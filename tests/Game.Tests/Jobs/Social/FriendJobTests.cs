@@ -8,54 +8,53 @@ namespace Game.Tests.Jobs.Social
     [Collection("Field")]
     public class FriendJobTests
     {
+        // the friend menu lists the friends the server keeps: Bea, who plays now (her own client, on channel 1), and Cole, who
+        // does not; the friendships were made before (each one's yes, on no client here: the server's state)
         [Fact]
-        public void FriendListOpensFromTheMenuListingTheFriendsTheServerSent()
+        public void FriendListOpensFromTheMenuListingTheFriendsTheServerKeeps()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_FRIENDINFO, PacketType.PACKET_TYPE_FRIENDINFO, (rq, so) =>
+            GameServer.Character alice = Items.ItemServer.Alice;
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_friend_cole"));
+            int coleNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Cole", Level = 25 }, 4, out coleNo);
+            GameServer.Character cole = FieldWorld.Server.Accounts.FindCharacter(coleNo);
+            using var bea = new OtherPlayer("Bea", 20);
+            foreach (GameServer.Character friend in new[] { bea.Character, cole })
             {
-                so.WriteByte(2);
-                so.WriteInt(701); so.WriteStdString("Bob"); so.WriteShort(20); so.WriteByte(1); so.WriteByte(0);
-                so.WriteInt(702); so.WriteStdString("Carol"); so.WriteShort(25); so.WriteByte(1); so.WriteByte(0);
-                so.WriteBool(true);
-                so.WriteBool(true); so.WriteBool(false);
-                so.WriteByte(3); so.WriteByte(0);
-            });
+                alice.Friends.Add(friend.No);
+                friend.Friends.Add(alice.No);
+            }
             try
             {
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.FRIEND);
                 UILabel count = window.transform.Find("FriendCountLabel").GetComponent<UILabel>();
                 Assert.True(FieldWorld.Run(() => count.text.EndsWith("  2/" + FriendManager.FRIEND_MEMBER_MAX), 10f));
                 Assert.True(FieldWorld.Run(() => window.GetComponentsInChildren<FriendBar>().Any(b => b.gameObject.activeInHierarchy), 5f));
-                FriendBar bob = window.GetComponentsInChildren<FriendBar>().First(b => b.gameObject.activeInHierarchy && b.transform.Find("m_NameLabel").GetComponent<UILabel>().text == "Bob");
-                Assert.Equal("ch3", bob.transform.Find("m_OnlineLabel").GetComponent<UILabel>().text);
+                System.Func<string, FriendBar> bar = name => window.GetComponentsInChildren<FriendBar>().First(b => b.gameObject.activeInHierarchy && b.transform.Find("m_NameLabel").GetComponent<UILabel>().text == name);
+                Assert.Equal("ch1", bar("Bea").transform.Find("m_OnlineLabel").GetComponent<UILabel>().text);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.INPUT_PANEL_OFFLINE), bar("Cole").transform.Find("m_OnlineLabel").GetComponent<UILabel>().text);
+                Assert.Equal("25", bar("Cole").transform.Find("m_LevelLabel").GetComponent<UILabel>().text);
             }
             finally
             {
+                alice.Friends.Clear();
                 FriendManager.m_inst.AllDelete();
-                FieldWorld.Server.ClearAnswers();
                 FieldWorld.Leave();
             }
         }
 
-        // the friend menu's search button lists the players near the player (the server knows none here, so the test plays
-        // another player standing nearby: Dave, a character of another account the server keeps); Dave's profile, apply, a
-        // message and OK send the request: the server keeps it for Dave and the code says it was sent; Dave's yes (his
-        // doing) makes him a friend
+        // the friend menu's search button lists the players near the player (Dave, who plays on his own client in the same
+        // field); Dave's profile, apply, a message and OK send the request: the server keeps it for Dave, whose client is told,
+        // and the code says it was sent; Dave's yes on his client makes the two friends on the server, the player's client is
+        // told, and the friend list then holds Dave
         [Fact]
         public void FriendSearchListsThePlayersNearbyAndAsksOneForFriendship()
         {
             FieldWorld.Enter();
-            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_friend"));
-            int daveNo;
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Dave", Level = 12 }, 4, out daveNo);
-            GameServer.Character dave = FieldWorld.Server.Accounts.FindCharacter(daveNo);
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MAP_NEAR_SESSION, PacketType.PACKET_TYPE_MAP_NEAR_SESSION, (rq, so) =>
-            {
-                so.WriteShort(1);
-                so.WriteStdString("Dave", false); so.WriteShort(12); so.WriteByte(1); so.WriteInt(daveNo); so.WriteByte(2);
-                so.WriteByte(0);
-            });
+            GameServer.Character alice = Items.ItemServer.Alice;
+            using var dave = new OtherPlayer("Dave", 12);
+            int daveNo = dave.Character.No;
             try
             {
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.FRIEND);
@@ -80,28 +79,34 @@ namespace Game.Tests.Jobs.Social
                 input.transform.Find("Input").GetComponent<UIInput>().text = "hello";
                 Player.Click(input.transform.Find("OkButton").gameObject);
                 OkWindowExec sent = null;
-                Assert.True(FieldWorld.Run(() => (sent = Object.FindObjectOfType<OkWindowExec>()) != null && dave.FriendAsks.Count == 1, 5f));
+                Assert.True(FieldWorld.Run(() => (sent = Object.FindObjectOfType<OkWindowExec>()) != null && dave.Received(PacketType.PACKET_TYPE_FRIEND_PROMPT_KBN) != null, 5f));
                 Player.RunFrames(2);
                 string said = sent.transform.Find("MessageLabel").GetComponent<UILabel>().text;
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.FRIEND_SEND) + "\n" + StringTable.GetStringTable(StringTable.TableData.FRIEND_OK), said);
                 Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.FRIEND_OK));
-                Assert.Equal(PlayerController.inst.playerStatus.charaNo, dave.FriendAsks[0]);
+                Assert.Equal(alice.No, Assert.Single(dave.Character.FriendAsks));
+                BinaryInputStream prompt = dave.Received(PacketType.PACKET_TYPE_FRIEND_PROMPT_KBN);
+                Assert.Equal((alice.No, "Alice", "hello"), (prompt.ReadInt(), prompt.ReadStdString(false), prompt.ReadStdString(false)));
 
-                // Dave's yes, which the server sends the asker
-                FieldWorld.Server.Push(PacketType.PACKET_TYPE_FRIEND_ASK_KBN, so =>
-                {
-                    so.WriteInt((int)ServerApiResult.FREIND_LIST_ADD_SUCCESS); so.WriteInt(1); so.WriteInt(daveNo);
-                });
+                // Dave's yes, on his client
+                dave.Send(new FrinedAnswerRequest(alice.No, true));
                 Assert.True(FieldWorld.Run(() => GameSystem.inst.friendDatas.IsFriend(daveNo), 5f));
+                Assert.Equal((daveNo, alice.No), (Assert.Single(alice.Friends), Assert.Single(dave.Character.Friends)));
+                Assert.Empty(dave.Character.FriendAsks);
                 Player.Click(sent.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => sent == null, 5f));
+
+                FriendManager.m_inst.AllDelete();
+                window = FieldWorld.Open(MainMenuExec.UIManagerKind.FRIEND);
+                Assert.True(FieldWorld.Run(() => window.GetComponentsInChildren<FriendBar>().Any(b => b.gameObject.activeInHierarchy), 10f));
+                FriendBar friend = Assert.Single(window.GetComponentsInChildren<FriendBar>(), b => b.gameObject.activeInHierarchy);
+                Assert.Equal(("Dave", "ch1"), (friend.transform.Find("m_NameLabel").GetComponent<UILabel>().text, friend.transform.Find("m_OnlineLabel").GetComponent<UILabel>().text));
             }
             finally
             {
-                lock (dave.FriendAsks) dave.FriendAsks.Clear();
+                alice.Friends.Clear();
                 GameSystem.inst.friendDatas.DeleteFriend(daveNo);
                 FriendManager.m_inst.AllDelete();
-                FieldWorld.Server.ClearAnswers();
                 FieldWorld.Leave();
             }
         }
