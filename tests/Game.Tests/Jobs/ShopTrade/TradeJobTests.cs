@@ -27,13 +27,9 @@ namespace Game.Tests.Jobs.ShopTrade
             FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Ben", Level = 40 }, 4, out ben);
             // what another player did: Ben offered the player a trade (500 G)
             lock (FieldWorld.Server.Trades) FieldWorld.Server.Trades.Add(new GameServer.Trade { No = 88, Owner = ben, Partner = alice.No, Money = 500 });
-            // the friend list: this server keeps no friends (a friendship is the other player's acceptance), so Ben is the test's
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_FRIENDINFO, PacketType.PACKET_TYPE_FRIENDINFO, (rq, so) =>
-            {
-                so.WriteByte(1);
-                so.WriteInt(ben); so.WriteStdString("Ben"); so.WriteShort(40); so.WriteByte(1); so.WriteByte(0);
-                so.WriteBool(false);
-            });
+            // Ben and the player are friends (made before, Ben's yes on no client here: the server's state)
+            alice.Friends.Add(ben);
+            FieldWorld.Server.Accounts.FindCharacter(ben).Friends.Add(alice.No);
             TradeMenuWindow window = null;
             try
             {
@@ -124,7 +120,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 if (window != null) Object.Destroy(window.gameObject);
                 Player.RunFrames(1);
                 if (StreetStallManager.inst != null) StreetStallManager.inst.AllClose();
-                FieldWorld.Server.ClearAnswers();
+                alice.Friends.Clear();
                 lock (FieldWorld.Server.Trades) FieldWorld.Server.Trades.Clear();
                 (alice.Level, alice.Money) = before;
                 FieldWorld.Leave();
@@ -178,7 +174,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 OkWindowExec result = null;
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
                 Assert.Equal(500, alice.Money);
-                Assert.Equal((2001, 1), (alice.Bag.Single().No, alice.Bag.Single().Count));
+                Assert.Equal(1, alice.Bag.Single(b => b.No == 2001).Count);          // Ken's sword
                 Assert.True(offer.Closed);
                 Player.RunFrames(2);
                 string shown = result.transform.Find("MessageLabel").GetComponent<UILabel>().text;

@@ -83,13 +83,10 @@ namespace Game.Tests.Jobs.Social
             int mioNo;
             FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Mio", Level = 12 }, 4, out mioNo);
             GameServer.Character mio = FieldWorld.Server.Accounts.FindCharacter(mioNo);
-            // the friend list: this server keeps no friends (a friendship is the other player's acceptance), so Mio is the test's
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_FRIENDINFO, PacketType.PACKET_TYPE_FRIENDINFO, (rq, so) =>
-            {
-                so.WriteByte(1);
-                so.WriteInt(mioNo); so.WriteStdString("Mio"); so.WriteShort(12); so.WriteByte(1); so.WriteByte(0);
-                so.WriteBool(false);
-            });
+            // Mio and Alice are friends (made before, Mio's yes on no client here: the server's state)
+            GameServer.Character alice = Items.ItemServer.Alice;
+            alice.Friends.Add(mioNo);
+            mio.Friends.Add(alice.No);
             try
             {
                 GameObject menu = FieldWorld.Open(MainMenuExec.UIManagerKind.MAIL);
@@ -132,7 +129,7 @@ namespace Game.Tests.Jobs.Social
             finally
             {
                 lock (mio.Mails) mio.Mails.Clear();
-                FieldWorld.Server.ClearAnswers();
+                alice.Friends.Clear();
                 FieldWorld.Leave();
             }
         }

@@ -38,16 +38,18 @@ namespace Game.Tests.Jobs.Social
         public void PushNoticeWindowSendsToTheOfflineFriendPicked()
         {
             FieldWorld.Enter();
-            // Alice's friends (other players): Bob offline, Carol online
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_FRIENDINFO, PacketType.PACKET_TYPE_FRIENDINFO, (rq, so) =>
+            // Alice's friends (made before, their yeses on no client here: the server's state): Bram, who does not play now,
+            // and Cara, who plays on her own client
+            GameServer.Character alice = Items.ItemServer.Alice;
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_push_bram"));
+            int bramNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Bram", Level = 20 }, 4, out bramNo);
+            using var cara = new OtherPlayer("Cara", 25);
+            foreach (GameServer.Character friend in new[] { FieldWorld.Server.Accounts.FindCharacter(bramNo), cara.Character })
             {
-                so.WriteByte(2);
-                so.WriteInt(701); so.WriteStdString("Bob"); so.WriteShort(20); so.WriteByte(1); so.WriteByte(0);
-                so.WriteInt(702); so.WriteStdString("Carol"); so.WriteShort(25); so.WriteByte(1); so.WriteByte(0);
-                so.WriteBool(true);
-                so.WriteBool(false); so.WriteBool(true);
-                so.WriteByte(0); so.WriteByte(3);
-            });
+                alice.Friends.Add(friend.No);
+                friend.Friends.Add(alice.No);
+            }
             GameConstants.WindowResult? result = null;
             try
             {
@@ -57,14 +59,14 @@ namespace Game.Tests.Jobs.Social
                 FriendPushNotifications.MainWindow window = Object.FindObjectOfType<FriendPushNotifications.MainWindow>();
                 System.Func<FriendPushNotifications.FriendBar[]> bars = () => window.GetComponentsInChildren<FriendPushNotifications.FriendBar>().Where(b => b.MetaData != null).ToArray();
                 Assert.True(FieldWorld.Run(() => bars().Length > 0, 10f));
-                Assert.Equal(new[] { "Bob" }, bars().Select(b => ((FriendPushNotifications.FriendBar.BarMetaData)b.MetaData).name));
+                Assert.Equal(new[] { "Bram" }, bars().Select(b => ((FriendPushNotifications.FriendBar.BarMetaData)b.MetaData).name));
 
                 Player.Click(bars()[0].gameObject);
                 window.transform.Find("TextInput").GetComponent<UIInput>().text = "come to the gate";
                 Player.Click(window.transform.Find("SendButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<FriendPushNotifications.ConfirmationWindow>() != null, 5f));
                 var confirmation = Object.FindObjectOfType<FriendPushNotifications.ConfirmationWindow>();
-                Assert.Equal("Bob\n", confirmation.transform.Find("NamesLabel").GetComponent<UILabel>().text);
+                Assert.Equal("Bram\n", confirmation.transform.Find("NamesLabel").GetComponent<UILabel>().text);
                 Assert.Equal("come to the gate", confirmation.transform.Find("InputTextLabel").GetComponent<UILabel>().text);
                 Player.Click(confirmation.transform.Find("TransmissionButton").gameObject);
 
@@ -78,7 +80,7 @@ namespace Game.Tests.Jobs.Social
             finally
             {
                 foreach (var w in Object.FindObjectsOfType<UiPanelControl>()) if (w is FriendPushNotifications.MainWindow || w is FriendPushNotifications.ConfirmationWindow) Object.Destroy(w.gameObject);
-                FieldWorld.Server.ClearAnswers();
+                alice.Friends.Clear();
                 FieldWorld.Leave();
             }
         }
