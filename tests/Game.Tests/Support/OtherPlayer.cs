@@ -8,7 +8,8 @@ using Xunit;
 namespace Game.Tests.Support
 {
     // Another player's client: a new character of an account of its own, logged in to the field world's server over a
-    // connection of its own as the game logs in (AUTH, CHRCHANGE, MOBFIELDIN: it stands in the start field, channel 1), sending
+    // connection of its own as the game logs in (AUTH, CHRCHANGE, MOBFIELDIN: it stands in the start field, on channel 1 unless
+    // told), sending
     // the requests its player makes (the game's request classes); what the server sends it is kept. Disposed, it logs out.
     public sealed class OtherPlayer : IDisposable
     {
@@ -19,7 +20,7 @@ namespace Game.Tests.Support
 
         public GameServer.Character Character { get; }
 
-        public OtherPlayer(string name, short level)
+        public OtherPlayer(string name, short level, int channel = 1)
         {
             GameServer.Server server = FieldWorld.Server;
             string token = server.Accounts.IssueToken("norvelinpf_" + name);
@@ -32,7 +33,7 @@ namespace Game.Tests.Support
             new Thread(Receive) { IsBackground = true }.Start();
             Send(new AuthRequest(new AccountInfo { unique_id = account.GarnorexId, token = token }, null));
             Send(new CharaChangeRequest(no));
-            Send(new MobfieldInRequest(false, false, 1, no));
+            Send(new MobfieldInRequest(false, false, channel, no));
             Assert.True(SpinWait.SpinUntil(() => Received(PacketType.PACKET_TYPE_MOBFIELDIN) != null, 10000), name + " did not log in");
         }
 

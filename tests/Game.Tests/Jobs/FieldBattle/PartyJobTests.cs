@@ -1,4 +1,3 @@
-using System.Collections.Concurrent;
 using System.Linq;
 using Game.Tests.Support;
 using UnityEngine;
@@ -45,30 +44,26 @@ namespace Game.Tests.Jobs.FieldBattle
             }
         }
 
-        // the window searches every channel's recruiting parties and lists the open one of another player (its comment marked
-        // with its channel, its leader; the one locked by a password stays out); choosing it shows its members, and joining it
-        // asks the server, which knows no such party (its leader does not play here) and refuses: the refusal is shown
+        // the window searches every channel's recruiting parties and lists the open one of another player (Boris, on channel 2:
+        // its comment marked with its channel, its leader; Dana's, locked by a password, stays out); choosing it shows its
+        // members as the server keeps them (Boris and Cleo), and joining it makes the character a member on the server: the
+        // code says so and reads the party back, three members
         [Fact]
-        public void JoiningAListedPartyAsksTheServerAndShowsItsAnswer()
+        public void JoiningAListedPartyMakesTheCharacterAMember()
         {
             FieldWorld.Enter();
-            OtherPlayersParties(1);
-            var asked = new ConcurrentQueue<int>();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_PARTY_INFO_FROM_PARTY_NO_KBN, PacketType.PACKET_TYPE_PARTY_INFO_FROM_PARTY_NO_KBN, (rq, so) =>
-            {
-                asked.Enqueue((int)rq.ReadLongLong());
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteInt(2);                        // its members: Bob (its leader) and Carol
-                foreach ((int no, string name) in new[] { (42, "Bob"), (44, "Carol") })
-                {
-                    so.WriteInt(no);
-                    so.WriteStdString(name, false);
-                    so.WriteLongLong(0);
-                    so.WriteInt(0);
-                }
-                so.WriteInt(12);
-                so.WriteInt(9);                        // their levels
-            });
+            GameServer.Character alice = Items.ItemServer.Alice;
+            alice.PartyRecruit = null;                 // the character recruits for no party of its own
+            using var bob = new OtherPlayer("Boris", 30, 2);
+            using var dave = new OtherPlayer("Dana", 30);
+            OtherPlayersParties(bob, dave, 1);
+            // Cleo joined Boris's party before (on no client here: the server's state)
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_party_carol"));
+            int carolNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Cleo", Level = 9 }, 4, out carolNo);
+            GameServer.Character carol = FieldWorld.Server.Accounts.FindCharacter(carolNo);
+            bob.Character.PartyLeader = bob.Character;
+            carol.PartyLeader = bob.Character;
             try
             {
                 PartyRecruitingBar bar = null;
@@ -76,39 +71,46 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectsOfType<PartyRecruitingBar>().FirstOrDefault(b => b.gameObject.activeInHierarchy && b.AcceptInfo.party_no != 0)) != null, 10f),
                     "no recruiting party listed");
                 Assert.Equal("Slimes at the lake(ch2)", bar.transform.Find("m_CommentLabel").GetComponent<UILabel>().text);
-                Assert.Equal("Bob", bar.transform.Find("m_LeaderNameLabel").GetComponent<UILabel>().text);
+                Assert.Equal("Boris", bar.transform.Find("m_LeaderNameLabel").GetComponent<UILabel>().text);
                 Assert.Single(Object.FindObjectsOfType<PartyRecruitingBar>(), b => b.gameObject.activeInHierarchy);
 
                 Player.Click(bar.gameObject);
                 PartyJoinCheckWithMemberWindow check = null;
                 Assert.True(FieldWorld.Run(() => (check = Object.FindObjectOfType<PartyJoinCheckWithMemberWindow>()) != null
                     && check.GetComponentsInChildren<PartyJoinCheckMemberBar>().Length == 2, 5f), "the party's members were not shown");
-                Assert.Equal(new[] { 500 }, asked.ToArray());
-                Assert.Equal(new[] { "Bob", "Carol" }, check.GetComponentsInChildren<CharacterBar>().Select(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text));
+                Assert.Equal(new[] { "Boris", "Cleo" }, check.GetComponentsInChildren<CharacterBar>().Select(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text));
                 Player.Click(check.transform.Find("JoinButton").gameObject);
 
-                OkWindowExec refusal = null;
-                Assert.True(FieldWorld.Run(() => (refusal = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the server's answer was not shown");
-                Assert.Equal("パーティに参加できませんでした。", refusal.transform.Find("MessageLabel").GetComponent<UILabel>().text);
-                Player.Click(refusal.transform.Find("Button").gameObject);
+                OkWindowExec joined = null;
+                Assert.True(FieldWorld.Run(() => (joined = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the server's answer was not shown");
+                Assert.Equal(bob.Character, alice.PartyLeader);
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.PO_PARTY_JOIN_WHETHOR), "Boris"), joined.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.PO_PARTY_JOIN_WHETHOR));
+                Assert.True(FieldWorld.Run(() => PartyManager.inst.memberInfoS.Length == 3, 5f), "the party was not read back");
+                Player.Click(joined.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<PartyMenuWindow>() == null && UIManager.MainUIVisible, 5f), "the field was not given back");
             }
             finally
             {
-                FieldWorld.Server.ClearAnswers();
+                alice.PartyLeader = null;
+                bob.Character.PartyRecruit = dave.Character.PartyRecruit = null;   // they log out
                 if (PartyWindowManager.m_inst != null) PartyWindowManager.m_inst.PartyMenuAllDelete();
+                PartyManager.inst.MyPartyInfoReset();
                 FieldWorld.Leave();
             }
         }
 
-        // a party for levels above the character's refuses it before the server is asked
+        // a party for levels above the character's refuses it before the server is asked: the character joins no party; the
+        // party's back button gives the list back
         [Fact]
         public void APartyForHigherLevelsRefusesTheCharacterWithoutAskingTheServer()
         {
             FieldWorld.Enter();
-            OtherPlayersParties(50);
-            int asked = 0;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_PARTY_TAKEUP_ALL_CHANNEL, PacketType.PACKET_TYPE_PARTY_TAKEUP_ALL_CHANNEL, (rq, so) => { asked++; so.WriteInt(0); });
+            GameServer.Character alice = Items.ItemServer.Alice;
+            alice.PartyRecruit = null;
+            using var bob = new OtherPlayer("Bruno", 60, 2);
+            using var dave = new OtherPlayer("Daria", 60);
+            OtherPlayersParties(bob, dave, 50);
             try
             {
                 PartyRecruitingBar bar = null;
@@ -126,11 +128,13 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.Equal("レベルが条件に合いません。", refusal.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.Click(refusal.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => refusal == null && check.gameObject.activeSelf, 5f), "the party was not shown again");
-                Assert.Equal(0, asked);
+                Assert.Null(alice.PartyLeader);
+                FieldWorld.Tap(check.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => check == null && Object.FindObjectOfType<PartyMenuWindow>().gameObject.activeSelf, 5f), "the list was not given back");
             }
             finally
             {
-                FieldWorld.Server.ClearAnswers();
+                bob.Character.PartyRecruit = dave.Character.PartyRecruit = null;   // they log out
                 if (PartyWindowManager.m_inst != null) PartyWindowManager.m_inst.PartyMenuAllDelete();
                 FieldWorld.Leave();
             }
@@ -144,37 +148,13 @@ namespace Game.Tests.Jobs.FieldBattle
             return menu;
         }
 
-        // the recruiting parties of other players, which the server lists: an open one for levels from minLevel up (Bob's,
-        // party 500 on channel 2) and one locked by a password (Dave's)
-        static void OtherPlayersParties(int minLevel)
+        // other players post their parties' recruitments on their clients: an open one for levels from minLevel up (Boris's, on
+        // channel 2) and one locked by a password (Dana's)
+        static void OtherPlayersParties(OtherPlayer bob, OtherPlayer dave, int minLevel)
         {
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_PARTY_LIST_ACCEPT_ALL_CHANNEL, PacketType.PACKET_TYPE_PARTY_LIST_ACCEPT_ALL_CHANNEL, (rq, so) =>
-            {
-                so.WriteByte(2);
-                foreach (string password in new[] { string.Empty, "1234" })
-                {
-                    so.WriteByte(7);                   // its leader's seat
-                    so.WriteByte(3);                   // members wanted
-                    so.WriteShort(minLevel);
-                    so.WriteShort(100);                // levels
-                    so.WriteInt(0);
-                    so.WriteInt(99999);                // inspection
-                    so.WriteByte(0);                   // any job
-                    so.WriteStdString(password == string.Empty ? "Slimes at the lake" : "Members only", false);
-                    so.WriteStdString(password, false);
-                }
-                so.WriteBool(true);
-                so.WriteInt(42);
-                so.WriteStdString("Bob", false);       // leaders
-                so.WriteInt(43);
-                so.WriteStdString("Dave", false);
-                so.WriteByte(0);
-                so.WriteByte(0);                       // seats (high byte)
-                so.WriteInt(2);
-                so.WriteInt(1);                        // channels
-                so.WriteLongLong(500);
-                so.WriteLongLong(501);                 // party nos
-            });
+            bob.Send(new PartyChangeAcceptAllChannelRequest(true, 3, minLevel, 100, "Slimes at the lake", string.Empty, 0, 99999, 0, new int[0]));
+            dave.Send(new PartyChangeAcceptAllChannelRequest(true, 3, minLevel, 100, "Members only", "1234", 0, 99999, 0, new int[0]));
+            Assert.True(FieldWorld.Run(() => bob.Character.PartyRecruit != null && dave.Character.PartyRecruit != null, 5f), "the recruitments were not posted");
         }
     }
 }
