@@ -143,7 +143,7 @@ namespace GameServer
         }
 
         // the room goes (given up by its maker)
-        internal void RemoveRoom(long uid)
+        public void RemoveRoom(long uid)
         {
             lock (m_Rooms)
             {

@@ -8,32 +8,37 @@ namespace Game.Tests.Jobs.PvpWvw
     [Collection("Field")]
     public class DefenseJobTests
     {
-        // the defense acceptance NPC shows the player's join tickets and lists the open defense rooms of its own missions,
-        // with their members (the test's answer: rooms other players made)
+        // the defense acceptance NPC shows the player's join tickets and lists the open defense rooms of its own missions, with
+        // their members: rooms other players made, which the server keeps (Rex's of this NPC's mission, with Sid in it; Uma's of
+        // another NPC's mission)
         [Fact]
         public void DefenseNpcListsTheRoomsOfItsMissions()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_PVP_LIST_ROOM, PacketType.PACKET_TYPE_PVP_LIST_ROOM, (rq, so) =>
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_defense"));
+            GameServer.Character[] players = new[] { "Rex", "Sid", "Uma", "Vic", "Wes" }.Select(name =>
             {
-                // no reserved room; two rooms: uid, display no, map, max members, duration, wait, comment, members, password, rule, option
-                so.WriteLongLong(0L); so.WriteShort(2);
-                foreach (int room in new[] { 1, 2 })
-                {
-                    so.WriteLongLong(500 + room); so.WriteInt(room); so.WriteInt(1); so.WriteInt(4); so.WriteInt(600); so.WriteInt(60);
-                    so.WriteStdString("", true); so.WriteInt(room + 1); so.WriteBool(false); so.WriteInt(0); so.WriteInt(0);
-                }
-                // their missions: the first is this NPC's (shop 1), the second another NPC's
-                so.WriteBool(true); so.WriteInt(1); so.WriteInt(2);
-            });
+                int no;
+                FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = name, Level = 20 }, 5, out no);
+                return FieldWorld.Server.Accounts.FindCharacter(no);
+            }).ToArray();
+            GameServer.Room[] rooms = new[] { (1, players.Take(2)), (2, players.Skip(2)) }.Select(r =>
+            {
+                var room = new GameServer.Room { MapNo = 1, MaxJoin = 4, DurationSec = 600, WaitSec = 60, Comment = "", Password = "", Name = "",
+                    Mode = (int)PvpRoomMode.Defense, MissionNo = r.Item1, OwnerNo = r.Item2.First().No, LvMin = 1, LvMax = 999 };
+                room.Members.AddRange(r.Item2);
+                FieldWorld.Server.AddRoom(room);
+                return room;
+            }).ToArray();
             DefenseTopWindow window = null;
             try
             {
                 NpcTalk.To(171);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<DefenseTopWindow>()) != null
                     && window.GetComponentsInChildren<DefenseRoomBar>().Any(b => b.element != null), 10f));
-                DefenseRoomBar bar = Assert.Single(window.GetComponentsInChildren<DefenseRoomBar>(), b => b.element != null);
-                Assert.Equal(501L, bar.element.Value.room_uid);
+                DefenseRoomBar[] bars = window.GetComponentsInChildren<DefenseRoomBar>().Where(b => b.element != null).ToArray();
+                DefenseRoomBar bar = Assert.Single(bars, b => b.element.Value.room_uid == rooms[0].Uid);
+                Assert.DoesNotContain(bars, b => b.element.Value.room_uid == rooms[1].Uid);
                 Assert.Equal("砦の防衛", bar.transform.Find("_roomNameLabel").GetComponent<UILabel>().text);
                 Assert.Equal("2/4", bar.transform.Find("_memberLabel").GetComponent<UILabel>().text);
                 Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.COM_TEXT_DEFENSE_JOIN_TICKET_TIME), 3),
@@ -41,7 +46,7 @@ namespace Game.Tests.Jobs.PvpWvw
             }
             finally
             {
-                FieldWorld.Server.ClearAnswers();
+                foreach (GameServer.Room room in rooms) FieldWorld.Server.RemoveRoom(room.Uid);   // their makers give them up
                 if (window != null) window.OnBackKey();
                 FieldWorld.Leave();
             }

@@ -64,52 +64,45 @@ namespace Game.Tests.Jobs.PvpWvw
             }
         }
 
-        // other players' rooms (the test's answer: no other player plays here) are listed with their details; joining one
-        // that this server does not hold is refused with the code's message
+        // another player's room, which the server keeps (Gus's free battle, Gus in it), is listed with its details; joining it
+        // takes the player's place in it on the server, and the player enters the room at once: its map, as one of its members
         [Fact]
-        public void PvPNpcListsOtherPlayersRoomsAndRefusesAGoneOne()
+        public void PvPNpcListsAnotherPlayersRoomAndTheJoinEntersIt()
         {
             FieldWorld.Enter();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_PVP_LIST_ROOM, PacketType.PACKET_TYPE_PVP_LIST_ROOM, (rq, so) =>
-            {
-                // no reserved room; one room: uid, display no, map, max, duration, wait, comment, members, password, rule, option
-                so.WriteLongLong(0L); so.WriteShort(1);
-                so.WriteLongLong(601L); so.WriteInt(1); so.WriteInt(1); so.WriteInt(4); so.WriteInt(600); so.WriteInt(60);
-                so.WriteStdString("", true); so.WriteInt(1); so.WriteBool(false); so.WriteInt((int)FieldVsRule.PvM); so.WriteInt(0);
-            });
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_PVP_GET_ROOM_DETAIL, PacketType.PACKET_TYPE_PVP_GET_ROOM_DETAIL, (rq, so) =>
-            {
-                so.WriteBool(true);
-                so.WriteLongLong(rq.ReadLongLong()); so.WriteInt(1); so.WriteInt(1); so.WriteInt(4); so.WriteInt(600); so.WriteInt(60);
-                so.WriteStdString("", false); so.WriteStdString("", false); so.WriteInt((int)FieldVsRule.PvM); so.WriteInt(0);
-                // not finished, no winner, no teams; one member: Bob, Lv 30
-                so.WriteBool(false); so.WriteInt(-1); so.WriteByte(0);
-                so.WriteByte(1); so.WriteInt(77); so.WriteShort((int)GameConstants.TeamType.Pc); so.WriteInt(30); so.WriteInt(1); so.WriteStdString("Bob", false);
-                // no mission, level limits, the rule it was made from
-                so.WriteBool(false); so.WriteShort(1); so.WriteShort(100); so.WriteInt(1);
-            });
+            GameServer.Character alice = Items.ItemServer.Alice;
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_pvroom"));
+            int gusNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Gus", Level = 30 }, 4, out gusNo);
+            var room = new GameServer.Room { MapNo = 1, MaxJoin = 4, DurationSec = 600, WaitSec = 60, Comment = "", Password = "", Name = "",
+                Rule = (int)FieldVsRule.PvM, Mode = (int)PvpRoomMode.Pvp, MissionNo = 1, OwnerNo = gusNo, LvMin = 1, LvMax = 100 };
+            room.Members.Add(FieldWorld.Server.Accounts.FindCharacter(gusNo));
+            FieldWorld.Server.AddRoom(room);
             try
             {
                 NpcTalk.To(107);
                 PvRoomSearchWindow search = Window<PvRoomSearchWindow>();
-                PvRoomBar room = Assert.Single(search.GetComponentsInChildren<PvRoomBar>(), b => b.RoomID != 0);
-                Assert.Equal(601L, room.RoomID);
-                Player.Click(room.gameObject);
+                PvRoomBar bar = Assert.Single(search.GetComponentsInChildren<PvRoomBar>(), b => b.RoomID != 0);
+                Assert.Equal(room.Uid, bar.RoomID);
+                Player.Click(bar.gameObject);
                 PvRoomDetailWindow detail = Window<PvRoomDetailWindow>();
                 manager = PvRoomWindowManager.inst;
                 Assert.Equal(manager.m_TextDict[56] + ":1/4", Label(detail, "m_PersonNumLabel"));
-                Assert.StartsWith("Bob Lv:30", detail.GetComponentsInChildren<PvRoomBar>().Single().Label.text);
+                Assert.StartsWith("Gus Lv:30", detail.GetComponentsInChildren<PvRoomBar>().Single().Label.text);
                 Player.Click(detail.transform.Find("JoinButton").gameObject);
-                OKWindow refused = Window<OKWindow>();
-                Assert.Equal(manager.m_TextDict[76], refused.transform.Find("Message").GetComponent<UILabel>().text);
-                Assert.NotEmpty(manager.m_TextDict[76]);
-                Player.Click(refused.transform.Find("OKButton").gameObject);
-                Assert.True(FieldWorld.Run(() => PvRoomWindowManager.inst == null, 10f));
+                YesNoWindow enter = Window<YesNoWindow>();
+                Assert.Equal(room.Uid, alice.RoomUid);
+                Assert.Equal(manager.m_TextDict[82], enter.transform.Find("Message").GetComponent<UILabel>().text);
+                Player.Click(enter.transform.Find("YesButton").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && SceneManager.roomDetailInfo.HasValue
+                    && SceneManager.roomDetailInfo.Value.room_uid == room.Uid, 30f), "the room was not entered");
+                Assert.Contains(alice, room.Members);
             }
             finally
             {
-                FieldWorld.Server.ClearAnswers();
                 if (PvRoomWindowManager.inst != null) PvRoomWindowManager.inst.Close();
+                FieldWorld.ReturnHome();
+                FieldWorld.Server.RemoveRoom(room.Uid);   // Gus gives it up
                 FieldWorld.Leave();
             }
         }
