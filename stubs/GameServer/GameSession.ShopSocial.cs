@@ -859,9 +859,9 @@ namespace GameServer
             return null;
         }
 
-        // a character asks another for friendship (FRIEND_ASK_KBN; a player who plays on no client here does it through this):
-        // the request is kept for the one asked, whose client, when it plays, is told (FriendPromptRespons)
-        public void AskFriend(Character asker, Character asked, string message)
+        // a character asks another for friendship (FRIEND_ASK_KBN): the request is kept for the one asked, whose client, when it
+        // plays, is told (FriendPromptRespons)
+        internal void AskFriend(Character asker, Character asked, string message)
         {
             lock (asked.FriendAsks)
             {
@@ -880,10 +880,10 @@ namespace GameServer
             Log("[game] " + asker.Name + " asks " + asked.Name + " for friendship");
         }
 
-        // a character's yes or no to the friendship another asked it for (FRIEND_ANSWER_KBN; a player who plays on no client here
-        // answers through this): the request goes, a yes makes the two friends, and the asker's client, when it plays, is told
-        // (FriendAskRespons: FREIND_LIST_ADD_SUCCESS, the answer, the one who answered); INVAILD_PARAMETER for no such request
-        public ServerApiResult AnswerFriend(Character answering, int askerNo, bool yes)
+        // a character's yes or no to the friendship another asked it for (FRIEND_ANSWER_KBN): the request goes, a yes makes the
+        // two friends, and the asker's client, when it plays, is told (FriendAskRespons: FREIND_LIST_ADD_SUCCESS, the answer, the
+        // one who answered); INVAILD_PARAMETER for no such request
+        internal ServerApiResult AnswerFriend(Character answering, int askerNo, bool yes)
         {
             bool asked;
             lock (answering.FriendAsks) asked = answering.FriendAsks.Remove(askerNo);
