@@ -25,7 +25,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 ShopBuySellSelectWindow select = null;
                 Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<ShopBuySellSelectWindow>()) != null, 5f));
                 shop = Object.FindObjectOfType<ShopWindowManager>();
-                Player.Click(select.transform.Find("ButtonBuy").gameObject);
+                FieldWorld.Tap(select.transform.Find("ButtonBuy").gameObject);
                 Assert.True(FieldWorld.Run(() => shop.IsLoadComplete && Object.FindObjectsOfType<ShopItemBar>().Length > 0, 10f));
                 ShopItemBar bar = Object.FindObjectsOfType<ShopItemBar>().Single(b => b.m_NameInput.GetComponent<UILabel>().text == "ポーション");
                 Assert.Equal("50G", bar.m_PriceInput.GetComponent<UILabel>().text);
@@ -74,7 +74,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 ShopBuySellSelectWindow select = null;
                 Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<ShopBuySellSelectWindow>()) != null, 5f));
                 shop = Object.FindObjectOfType<ShopWindowManager>();
-                Player.Click(select.transform.Find("ButtonSell").gameObject);
+                FieldWorld.Tap(select.transform.Find("ButtonSell").gameObject);
                 ShopItemBar potion = null;
                 Assert.True(FieldWorld.Run(() => (potion = Object.FindObjectsOfType<ShopItemBar>().FirstOrDefault(b => b.name == "BagItemBar:0" && b.gameObject.activeInHierarchy)) != null, 10f));
                 FieldWorld.Tap(potion.gameObject);
