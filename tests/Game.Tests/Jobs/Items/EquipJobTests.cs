@@ -80,7 +80,8 @@ namespace Game.Tests.Jobs.Items
                 Assert.NotEmpty(level);
                 Assert.StartsWith(level + "\n", failure.transform.Find("message2Label").GetComponent<UILabel>().text);
                 Assert.Equal(0L, ItemServer.Alice.Equip[(int)EquipListResponsePacket.EquipParts.HEAD]);
-                failure.OnBackKey();                   // the back key closes it
+                Assert.Equal(StringTable.GetStringTable((StringTable.TableData)11), failure.transform.Find("OKButton/Label").GetComponent<UILabel>().text);
+                Player.Click(failure.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => failure == null, 5f));
             }
             finally
