@@ -13,6 +13,8 @@ namespace GameServer
     //   /utility/usercourse_integration/    []                              no paid course on the account
     //   /ignition/shopmaintenance/          {"is_shop_maintenance":false}   the web shop is open
     //   /utility/getcoin/                   {"coin":0,...}                  nothing paid: no coins, no gacha points
+    //   /gacha/ (category)                  [{daily free gacha}]            the gachas of that category: "free" (the login's
+    //                                                                       check for a free spin) and none gives the daily free one
     //   /gacha/detail/                      [{daily free gacha}]            only the daily free gacha, today's spin used
     //   /product/number/                    {"page_number":0}               no product on sale
     //   /utility/serial_code/               {"result_code":"10001"}         this server issued no serial code: invalid
@@ -42,6 +44,7 @@ namespace GameServer
                 case "/utility/usercourse_integration": answer = "[]"; break;
                 case "/ignition/shopmaintenance": answer = "{\"is_shop_maintenance\":false}"; break;
                 case "/utility/getcoin": answer = "{\"coin\":0,\"paid_coin\":0,\"free_coin\":0,\"gacha_point\":0}"; break;
+                case "/gacha": answer = Gachas(request.Fields()); break;
                 case "/gacha/detail": answer = FreeGacha; break;
                 case "/product/number": answer = "{\"page_number\":0}"; break;
                 case "/utility/serial_code": answer = "{\"result_code\":\"10001\"}"; break;
@@ -57,6 +60,14 @@ namespace GameServer
                 return HttpResponseData.Text(401, "{\"error\":\"invalid garnorex id or token\"}", "application/json; charset=utf-8");
             }
             return HttpResponseData.Json(answer);
+        }
+
+        // the gachas of the category asked: the daily free gacha is the one gacha, free of charge
+        static string Gachas(Dictionary<string, string> fields)
+        {
+            string category;
+            fields.TryGetValue("category", out category);
+            return string.IsNullOrEmpty(category) || category == "free" ? FreeGacha : "[]";
         }
     }
 }
