@@ -147,6 +147,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_MYROOM_FINISH_LAYOUT_CHANGE: Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK)); break;
                 case PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_SCORE: GuildBattleScore(); break;
                 case PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_RESULT: GuildBattleResult(); break;
+                case PacketType.PACKET_TYPE_SIEGE_INFO_DETAIL: FortDetail(); break;
                 default: handled = MyRoomWorkshop(type, request); break;
             }
         }
@@ -235,6 +236,65 @@ namespace GameServer
         partial void CommandGuild(string command, string args, ref bool handled)
         {
             if (command == "GuildLevelUp") { GuildLevelUp(command); handled = true; }
+            if (command == "GainFortRewardList") { GainFortReward(command); handled = true; }
+        }
+
+        // ---- a held fort (the siege) ----
+
+        // the box of a fort for its holders: item, count (three potions), for the siege it was won in (one defence)
+        static readonly int[][] FortBox = { new[] { 1001, 3 } };
+
+        // the fort (SiegeForts.json) whose field the character stands in, or 0; holder: whether the character's guild's alliance
+        // holds it (Server.FortHolders: an alliance is its making guild here)
+        int FortHere(out bool holder)
+        {
+            holder = false;
+            if (Character == null) return 0;
+            var fort = m_Server.Table("SiegeForts").Find(r => Enumerable.Range(1, 5).Any(i => (int)r["fort_field_no" + i] == Character.FieldNo));
+            if (fort == null) return 0;
+            int no = (int)fort["fort_no"], alliance;
+            Guild own = OwnGuild;
+            lock (m_Server.FortHolders) holder = own != null && m_Server.FortHolders.TryGetValue(no, out alliance) && alliance == own.No;
+            return no;
+        }
+
+        // FortInfoDetailRequest (the arms merchant's box in a fort): FortInfoDetailResponse, the fort the character stands in
+        // (none off a fort's field), its holder, one defence while held and whether its box is there for the character (a holder
+        // who has not emptied it)
+        void FortDetail()
+        {
+            bool holder;
+            int fort = FortHere(out holder);
+            Guild owner = fort != 0 ? FortHolder(fort) : null;
+            bool box = holder && !Character.FortBoxesTaken.Contains(fort);
+            Send(PacketType.PACKET_TYPE_SIEGE_INFO_DETAIL, so =>
+            {
+                so.WriteBool(fort != 0);
+                if (fort == 0) return;
+                so.WriteInt(fort); so.WriteShort(1); so.WriteBool(false); so.WriteLongLong(0);
+                so.WriteInt(owner != null ? owner.No : 0); so.WriteInt(owner != null ? owner.No : 0);
+                so.WriteStdString(owner != null ? owner.Name : "");
+                so.WriteInt(owner != null ? 1 : 0);    // continuous defences
+                so.WriteInt(0);                        // economic value
+                so.WriteBool(box);
+                so.WriteInt(0);                        // the battle's time left
+            });
+        }
+
+        // command "GainFortRewardList" (to the garage 0/1): "<result> <item,count;...>": a holder in its fort takes the fort's
+        // box into the bag, once; INVAILD_STATE for anyone else or a box already taken
+        void GainFortReward(string command)
+        {
+            bool holder;
+            int fort = FortHere(out holder);
+            if (!holder || Character.FortBoxesTaken.Contains(fort))
+            {
+                SendCommand(command, (int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE + " ");
+                return;
+            }
+            Character.FortBoxesTaken.Add(fort);
+            foreach (int[] item in FortBox) Character.Give(item[0], item[1]);
+            SendCommand(command, (int)ServerApiResult.GAMEAPIRESULT_OK + " " + string.Join(";", FortBox.Select(i => i[0] + "," + i[1])));
         }
 
         // GuildCreateRequest (name, cost): GuildCreateRespons. A character in a guild, a name taken or money short of the

@@ -97,6 +97,99 @@ namespace Game.Tests.Jobs.PvpWvw
             }
         }
 
+        // a fort's holder: Alice's guild made the alliance that won the east fort (set on the server stand-in, as an earlier
+        // siege); during a session the preparation NPC of the reception field offers her the fort's fields to choose from, the
+        // field chosen and confirmed takes her in, and there the arms merchant (121) hands her the fort's box (three potions)
+        // once: a second visit finds it taken
+        [Fact]
+        public void AFortsHolderChoosesItsFieldAndTakesTheFortsBox()
+        {
+            FieldWorld.Enter();
+            Items.ItemServer.Hold();
+            GameServer.Guild lions = GuildWorld.Belong(lead: true);
+            SiegeMenuWindow menu = null;
+            try
+            {
+                FieldBattle.FieldNpc.Talk(122);
+                YesNoExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 10f));
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                OkWindowExec made = null;
+                Assert.True(FieldWorld.Run(() => (made = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                Player.Click(made.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => SiegeMenuWindowManager.inst == null, 5f));
+                lock (FieldWorld.Server.FortHolders) FieldWorld.Server.FortHolders[1] = lions.No;
+                FieldWorld.Server.ClockAhead = new System.DateTimeOffset(2026, 12, 13, 20, 30, 0, System.TimeSpan.FromHours(9)) - System.DateTimeOffset.UtcNow;
+
+                FieldBattle.FieldNpc.Talk(122);
+                menu = OpenedMenu();
+                Player.Click(menu.transform.Find("RoomMoveButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 10f));
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => ask == null, 5f));
+                menu.OnBackKey();
+                menu = null;
+                int reception = FieldSpecialInfo.SystemFieldSiegeReception.fieldId;
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == reception && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the reception was not entered");
+
+                FieldBattle.FieldNpc.Talk(223);
+                FieldNpcRead();
+                menu = OpenedMenu();
+                Player.Click(menu.transform.Find("RoomMoveButton").gameObject);
+                SiegeFortsBar fort = null;
+                Assert.True(FieldWorld.Run(() => (fort = menu.GetComponentInChildren<SiegeFortsBar>()) != null, 10f));
+                Assert.Equal("Lions", fort.transform.Find("OwnerGuildNameLabel").GetComponent<UILabel>().text);
+                Player.Click(fort.gameObject);
+                YesNoWindowWithFrame sure = null;
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoWindowWithFrame>()) != null, 10f));
+                Player.Click(sure.transform.Find("YesButton").gameObject);
+
+                // the holder's choice of the fort's fields (SiegeForts.json: field 31 only)
+                SiegeFieldBar field = null;
+                Assert.True(FieldWorld.Run(() => (field = Object.FindObjectOfType<SiegeFieldBar>()) != null && field.gameObject.activeInHierarchy, 10f), "no choice of the fort's fields");
+                SiegeFortsElement east = GlobalResources.instance.siegeFortsData.Find(1);
+                FieldElement fortField = GlobalResources.instance.fieldData.find(east.fort_field_no[0]);
+                Assert.Equal(fortField.field_jname, field.transform.Find("NameLabel").GetComponent<UILabel>().text);
+                Assert.Single(Object.FindObjectsOfType<SiegeFieldBar>());
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(field.gameObject);
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 10f));
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == fortField.field_no && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the fort was not entered");
+                menu = null;
+
+                // the arms merchant's box: the fort's reward for its one defence, into the bag
+                int potions = Items.ItemServer.Alice.Bag.Where(b => b.No == 1001).Sum(b => b.Count);
+                FieldBattle.FieldNpc.Talk(121);
+                FieldNpcRead();
+                OccupiedTowerItemBox box = null;
+                string got = string.Format(StringTable.GetStringTable(StringTable.TableData.FORT_ITEM_BOX_TEXT_720), GlobalResources.instance.itemData.find(1001).jpName);
+                Assert.True(FieldWorld.Run(() => (box = Object.FindObjectOfType<OccupiedTowerItemBox>()) != null
+                    && box.transform.Find("StateMessageLabel").GetComponent<UILabel>().text == got + "\n", 10f), "the box was not handed over");
+                Assert.Equal(potions + 3, Items.ItemServer.Alice.Bag.Where(b => b.No == 1001).Sum(b => b.Count));
+                Player.Click(box.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => box == null && !SceneManager.invalidGamePlay, 5f));
+
+                FieldBattle.FieldNpc.Talk(121);
+                FieldNpcRead();
+                Assert.True(FieldWorld.Run(() => (box = Object.FindObjectOfType<OccupiedTowerItemBox>()) != null
+                    && box.transform.Find("StateMessageLabel").GetComponent<UILabel>().text == StringTable.GetStringTable(StringTable.TableData.FORT_ITEM_BOX_MESSAGE_703), 10f), "the box was not told taken");
+                Assert.Equal(potions + 3, Items.ItemServer.Alice.Bag.Where(b => b.No == 1001).Sum(b => b.Count));
+                Player.Click(box.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => box == null, 5f));
+            }
+            finally
+            {
+                if (menu != null) menu.OnBackKey();
+                FieldWorld.Server.ClockAhead = System.TimeSpan.Zero;
+                lock (FieldWorld.Server.FortHolders) FieldWorld.Server.FortHolders.Clear();
+                Items.ItemServer.Alice.FortBoxesTaken.Clear();
+                FieldWorld.ReturnHome();
+                GuildWorld.Forget(lions);
+                Items.ItemServer.Leave();
+            }
+        }
+
         static SiegeMenuWindow OpenedMenu()
         {
             SiegeMenuWindow menu = null;
