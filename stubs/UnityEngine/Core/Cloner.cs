@@ -60,6 +60,7 @@ namespace UnityEngine
             go.layer = src.layer;
             go.tag = src.tag;
             go.m_IsPlaceholder = src.m_IsPlaceholder;
+            go.m_IsView = src.m_IsView;
             map[src] = go;
             Transform t = go.m_Transform;
             map[st] = t;

@@ -12,6 +12,7 @@ namespace UnityEngine
         internal int m_Scene;
         internal bool m_IsAsset;        // a loaded prefab: lives in no scene, gets no callbacks
         internal bool m_IsPlaceholder;  // a blank prefab (or an instance of one): GetComponent<T> adds a missing T
+        internal bool m_IsView;         // an object of a written prefab view: missing art as a placeholder, but GetComponent<T> finds only what it has
         int m_Layer;
         string m_Tag = "Untagged";
 
@@ -130,7 +131,7 @@ namespace UnityEngine
         {
             foreach (Component c in m_Components)
                 if (type.IsInstanceOfType(c)) return c;
-            if (m_IsPlaceholder && !m_Destroyed) return Placeholders.AddFilled(this, type);
+            if (m_IsPlaceholder && !m_IsView && !m_Destroyed) return Placeholders.AddFilled(this, type);
             return null;
         }
 

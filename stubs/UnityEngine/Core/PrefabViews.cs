@@ -43,7 +43,7 @@ namespace UnityEngine
             foreach (KeyValuePair<Component, JObject> m in members)
                 foreach (JProperty p in m.Value.Properties())
                     SetMember(m.Key, p.Name, p.Value, root, file + ": " + PathOf(m.Key.m_GameObject) + ": " + m.Key.GetType().Name);
-            foreach (GameObject go in objects) go.m_IsPlaceholder = true;
+            foreach (GameObject go in objects) go.m_IsPlaceholder = go.m_IsView = true;
             foreach (GameObject go in objects)
                 foreach (Component c in go.m_Components.ToArray())
                     if (!(c is Transform)) Placeholders.FillMissing(c, NullMembers(members, c));
