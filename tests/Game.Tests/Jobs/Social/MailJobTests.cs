@@ -25,6 +25,14 @@ namespace Game.Tests.Jobs.Social
             {
                 GameObject menu = FieldWorld.Open(MainMenuExec.UIManagerKind.MAIL);
                 Assert.True(FieldWorld.Run(() => menu.GetComponentsInChildren<MailListBar>().Any(b => b.MailInfo.mail_no == 1), 10f));
+                // the boxes' pull-down shows its options only while open: its button opens them, a tap beside closes them
+                Transform options = menu.transform.Find("PullDownButton/List");
+                Assert.True(options.Find("Grid").childCount > 1);
+                Assert.Equal(0f, options.localScale.y);
+                Player.Click(menu.transform.Find("PullDownButton/Button").gameObject);
+                Assert.True(FieldWorld.Run(() => options.localScale.y == 1f, 2f), "the options did not open");
+                Player.Click(menu.transform.Find("PullDownButton/CancelCol").gameObject);
+                Assert.True(FieldWorld.Run(() => options.localScale.y == 0f, 2f), "the options did not close");
                 Player.Click(menu.GetComponentsInChildren<MailListBar>().Single(b => b.MailInfo.mail_no == 1).gameObject);
                 FriendMailWindow mail = null;
                 Assert.True(FieldWorld.Run(() => (mail = Object.FindObjectOfType<FriendMailWindow>()) != null, 5f));
