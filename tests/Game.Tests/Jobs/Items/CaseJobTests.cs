@@ -175,7 +175,15 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<ElementCaseSelectMenu>()) != null && menu.gameObject.activeInHierarchy, 10f));
                 string added = ElementCaseManager.inst.GetTotalAddStatusString();
                 Assert.Contains(StringTable.GetStringTable(StringTable.TableData.CRYSTALCASE_EL_FLAME) + " +0% +0%", added);
-                Assert.True(FieldWorld.Run(() => menu.GetComponentsInChildren<UILabel>(true).Any(l => l.text == added), 5f));
+                Assert.True(FieldWorld.Run(() => menu.transform.Find("SynthesisMode/ItemDescPanel").GetComponent<ItemDescPanel>().DescText == added, 5f));
+                // the item detail's and the addition's pages, then the close button ends the case
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null, 5f));
+                Player.Click(menu.transform.Find("ButtonMode2/DetailButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu.transform.Find("DetailMode").gameObject.activeSelf && !menu.transform.Find("SynthesisMode").gameObject.activeSelf, 5f));
+                Player.Click(menu.transform.Find("ButtonMode2/SynthesisButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu.transform.Find("SynthesisMode").gameObject.activeSelf, 5f));
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && ElementCaseManager.inst == null, 5f), "the case did not close");
             }
             finally
             {
