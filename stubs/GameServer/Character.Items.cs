@@ -18,6 +18,18 @@ namespace GameServer
         public byte Arousal;               // how often the equipment was awakened (AROSAL)
     }
 
+    // One pet a character keeps: its unique number, its pet number (ServerResources/dat/Pets.json), level and exp (counted
+    // from its level's), whether it walks with the character (taken out of the box) and whether it is locked.
+    public class Pet
+    {
+        public long Uid;
+        public int No;
+        public short Level = 1;
+        public int Exp;
+        public bool Taken;
+        public bool Locked;
+    }
+
     public partial class Account
     {
         // the money in the account's gold warehouse (BANK_*)
@@ -51,12 +63,18 @@ namespace GameServer
         public readonly List<int> PetCollection = new List<int>();
         public int FirstPet;
 
-        // that pet's level and exp (PET_FEED_ITEM_UNIQUE adds the exp of its food), whether it walks with the character
-        // (taken out of the box) or stays in the box, and whether it is locked (PET_CHANGE_STATE)
-        public short PetLevel = 1;
-        public int PetExp;
-        public bool PetTaken;
-        public bool PetLocked;
+        // the pets the character keeps in its pet box (PET_LISTING): the first pet given and those it got since; their exp
+        // rises by food (PET_FEED_ITEM_UNIQUE) and synthesis (PET_MIX), they walk with the character or stay in the box, are
+        // locked (PET_CHANGE_STATE) or sold (PET_SELL)
+        public readonly List<Pet> Pets = new List<Pet>();
+
+        public Pet FindPet(long uid)
+        {
+            lock (Pets)
+            {
+                return Pets.Find(p => p.Uid == uid);
+            }
+        }
 
         // the adventure points (DP, full at DPControler.DP_MAX): a transport of MainTowerTransport spends its cost_dp, a repair
         // item (HealAdventurePoint) fills them

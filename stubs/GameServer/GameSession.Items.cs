@@ -53,6 +53,8 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_PET_GET_EFFECT: PetEffect(request); break;
                 case PacketType.PACKET_TYPE_PET_DRAW_SPQCIAL_EVENT: FirstPetGift(request); break;
                 case PacketType.PACKET_TYPE_PET_CHANGE_STATE: PetChangeState(request); break;
+                case PacketType.PACKET_TYPE_PET_SELL: PetSell(request); break;
+                case PacketType.PACKET_TYPE_PET_MIX: PetMix(request); break;
                 case PacketType.PACKET_TYPE_EQUIPPUTON: EquipPutOn(request); break;
                 case PacketType.PACKET_TYPE_EQUIPTAKEOFF: EquipTakeOff(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
@@ -646,7 +648,7 @@ namespace GameServer
         }
 
         // PetDrawSpecialEventRequest (pet number): PetDrawSpecialEventResponse; the first pet, once: a pet of Pets.json is the
-        // character's and in its collection
+        // character's (in its box, level 1) and in its collection
         void FirstPetGift(BinaryInputStream request)
         {
             int petNo = request.ReadInt();
@@ -654,6 +656,7 @@ namespace GameServer
             if (given)
             {
                 Character.FirstPet = petNo;
+                lock (Character.Pets) Character.Pets.Add(new Pet { Uid = Character.Pets.Count == 0 ? 1 : Character.Pets.Max(p => p.Uid) + 1, No = petNo });
                 lock (Character.PetCollection)
                 {
                     if (!Character.PetCollection.Contains(petNo)) Character.PetCollection.Add(petNo);
@@ -662,16 +665,94 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_PET_DRAW_SPQCIAL_EVENT, so => so.WriteInt((int)(given ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
         }
 
-        // PetChangeStateRequest (pet, lock -1/0/1, taking mode -1/0/1) of the pet box: the character's pet (unique number 1) is
-        // locked or not, walks with the character or stays in the box; PetChangeStateResponse (result)
+        // PetChangeStateRequest (pet, lock -1/0/1, taking mode -1/0/1) of the pet box: the character's pet is locked or not,
+        // walks with the character (the one pet taken out) or stays in the box; PetChangeStateResponse (result)
         void PetChangeState(BinaryInputStream request)
         {
-            bool mine = request.ReadLongLong() == 1 && Character.FirstPet != 0;
+            Pet pet = Character.FindPet(request.ReadLongLong());
             int locked = (sbyte)request.ReadByte();
             int taking = (sbyte)request.ReadByte();
-            if (mine && locked >= 0) Character.PetLocked = locked == 1;
-            if (mine && taking >= 0) Character.PetTaken = taking == 1;
-            Send(PacketType.PACKET_TYPE_PET_CHANGE_STATE, so => so.WriteInt((int)(mine ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+            if (pet != null && locked >= 0) pet.Locked = locked == 1;
+            if (pet != null && taking >= 0)
+            {
+                lock (Character.Pets) foreach (Pet other in Character.Pets) other.Taken = false;
+                pet.Taken = taking == 1;
+            }
+            Send(PacketType.PACKET_TYPE_PET_CHANGE_STATE, so => so.WriteInt((int)(pet != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
+        // PetSellRequest (pets): the pets of the box (not locked, not walking) go for their Pets.json sell_price, paid to the
+        // character; PetSellResponse (result, the price paid); INVAILD_PARAMETER and nothing sold when one cannot go
+        void PetSell(BinaryInputStream request)
+        {
+            int count = request.ReadByte();
+            var pets = new List<Pet>();
+            for (int i = 0; i < count; i++) pets.Add(Character.FindPet(request.ReadLongLong()));
+            bool ok = count > 0 && pets.All(p => p != null && !p.Locked && !p.Taken) && pets.Distinct().Count() == count;
+            int price = ok ? pets.Sum(p => (int)DatRow("Pets", p.No)[9]) : 0;
+            if (ok)
+            {
+                lock (Character.Pets) foreach (Pet pet in pets) Character.Pets.Remove(pet);
+                Character.Money += price;
+            }
+            Send(PacketType.PACKET_TYPE_PET_SELL, so =>
+            {
+                so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER));
+                so.WriteInt(price);
+            });
+        }
+
+        // a pet's exp rises by exp: the levels of its exp table (PetLevels.json total_exp, up to its max_lv of Pets.json) it
+        // reaches, its exp counting from its level's
+        void RaisePet(Pet pet, int exp)
+        {
+            JArray row = DatRow("Pets", pet.No);
+            Func<int, int?> total = level => DatRows("PetLevels").Cast<JArray>().Where(r => (int)r[0] == level && (int)r[3] == (int)row[7]).Select(r => (int?)(int)r[1]).FirstOrDefault();
+            int gathered = (total(pet.Level) ?? 0) + pet.Exp + exp;
+            while (pet.Level < (int)row[6] && total(pet.Level + 1) <= gathered)
+            {
+                pet.Level++;
+            }
+            pet.Exp = gathered - (total(pet.Level) ?? 0);
+        }
+
+        // PetMixRequest (pet, material pets, calculation only): the materials (the box's, not locked, not walking) give the pet
+        // their Pets.json material_exp times their level, for their sell prices in gold; PetMixResponse: the calculation
+        // (OK, the level after, the exp, the cost), or the synthesis (PET_MIX_SUCCEEDED: the materials gone, the pet raised,
+        // the gold paid; TOO_LOW_MONEY short of it); INVAILD_PARAMETER for pets not the character's
+        void PetMix(BinaryInputStream request)
+        {
+            Pet pet = Character.FindPet(request.ReadLongLong());
+            int count = request.ReadByte();
+            var materials = new List<Pet>();
+            for (int i = 0; i < count; i++) materials.Add(Character.FindPet(request.ReadLongLong()));
+            bool calc = request.ReadBool();
+            bool ok = pet != null && materials.All(m => m != null && m != pet && !m.Locked && !m.Taken) && materials.Distinct().Count() == count;
+            int exp = ok ? materials.Sum(m => (int)DatRow("Pets", m.No)[8] * m.Level) : 0;
+            int cost = ok ? materials.Sum(m => (int)DatRow("Pets", m.No)[9]) : 0;
+            ServerApiResult result = !ok || (!calc && count == 0) ? ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER
+                : calc ? ServerApiResult.GAMEAPIRESULT_OK
+                : Character.Money < cost ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY : ServerApiResult.PET_MIX_SUCCEEDED;
+            short after = 0;
+            if (ok)
+            {
+                Pet raised = calc ? new Pet { No = pet.No, Level = pet.Level, Exp = pet.Exp } : pet;
+                if (result == ServerApiResult.PET_MIX_SUCCEEDED)
+                {
+                    lock (Character.Pets) foreach (Pet m in materials) Character.Pets.Remove(m);
+                    Character.Money -= cost;
+                }
+                if (calc || result == ServerApiResult.PET_MIX_SUCCEEDED) RaisePet(raised, exp);
+                after = raised.Level;
+            }
+            Send(PacketType.PACKET_TYPE_PET_MIX, so =>
+            {
+                so.WriteInt((int)result);
+                so.WriteBool(false);                   // no great success
+                so.WriteShort(after);
+                so.WriteInt(exp);
+                so.WriteInt(cost);
+            });
         }
 
         // PetGetStatusEffectRequest (pet, pet number, level): PetGetStatusEffectResponse, the status the pet adds by its
@@ -1005,11 +1086,10 @@ namespace GameServer
         }
 
         // PetFeedRequest (pet, then each food's unique number and count): PetFeedResponse; the foods of PetFoodItems.json for
-        // the character's pet go out of the bag and their exp to the pet, which rises the levels of its exp table (PetLevels.json
-        // total_exp, up to its max_lv of Pets.json; its exp counts from its level's); INVAILD_PARAMETER for another pet or item
+        // the character's pet go out of the bag and their exp to the pet (RaisePet); INVAILD_PARAMETER for another pet or item
         void PetFeed(BinaryInputStream request)
         {
-            long petUid = request.ReadLongLong();
+            Pet pet = Character.FindPet(request.ReadLongLong());
             int count = request.ReadShort();
             var foods = new List<KeyValuePair<BagItem, int>>();
             for (int i = 0; i < count; i++)
@@ -1017,23 +1097,17 @@ namespace GameServer
                 foods.Add(new KeyValuePair<BagItem, int>(Character.FindItem(request.ReadLongLong()), request.ReadShort()));
             }
             Func<BagItem, int> exp = item => item == null ? 0 : DatTable.Rows(System.IO.File.ReadAllText(System.IO.Path.Combine(m_Server.ResourceDir, "dat", "PetFoodItems.json")))
-                .Where(r => (int)r["item_id"] == item.No && (int)r["pet_id"] == Character.FirstPet).Select(r => (int)r["exp"]).FirstOrDefault();
-            bool ok = petUid == 1 && Character.FirstPet != 0 && foods.Count > 0 && foods.All(f => exp(f.Key) > 0 && f.Key.Count >= f.Value);
+                .Where(r => (int)r["item_id"] == item.No && (int)r["pet_id"] == pet.No).Select(r => (int)r["exp"]).FirstOrDefault();
+            bool ok = pet != null && foods.Count > 0 && foods.All(f => exp(f.Key) > 0 && f.Key.Count >= f.Value);
             if (ok)
             {
+                int gained = 0;
                 foreach (var food in foods)
                 {
-                    Character.PetExp += exp(food.Key) * food.Value;
+                    gained += exp(food.Key) * food.Value;
                     Character.Take(food.Key, food.Value);
                 }
-                JArray pet = DatRow("Pets", Character.FirstPet);
-                Func<int, int?> total = level => DatRows("PetLevels").Cast<JArray>().Where(r => (int)r[0] == level && (int)r[3] == (int)pet[7]).Select(r => (int?)(int)r[1]).FirstOrDefault();
-                int gathered = (total(Character.PetLevel) ?? 0) + Character.PetExp;
-                while (Character.PetLevel < (int)pet[6] && total(Character.PetLevel + 1) <= gathered)
-                {
-                    Character.PetLevel++;
-                }
-                Character.PetExp = gathered - (total(Character.PetLevel) ?? 0);
+                RaisePet(pet, gained);
             }
             Send(PacketType.PACKET_TYPE_PET_FEED_ITEM_UNIQUE, so => so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
         }

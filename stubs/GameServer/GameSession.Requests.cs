@@ -539,10 +539,10 @@ namespace GameServer
 
         // ---- pets ----
 
-        // command "GetPetAmount": "<pets in the pet box> <its size>" (the first pet given is the character's one pet)
+        // command "GetPetAmount": "<pets in the pet box> <its size>"
         void GetPetAmount(string command)
         {
-            SendCommand(command, (Character != null && Character.FirstPet != 0 ? 1 : 0) + " " + m_Server.Settings.NewCharacter.PetBoxFrames);
+            SendCommand(command, (Character != null ? Character.Pets.Count : 0) + " " + m_Server.Settings.NewCharacter.PetBoxFrames);
         }
     }
 }

@@ -1097,22 +1097,25 @@ namespace GameServer
             });
         }
 
-        // PetListingResponse: the character's pets, the first pet given (PET_DRAW_SPQCIAL_EVENT) at level 1; a new character
-        // owns none
+        // PetListingResponse: the character's pets (Character.Pets); a new character owns none
         void PetListing()
         {
-            int pet = Character != null ? Character.FirstPet : 0;
+            Pet[] pets;
+            if (Character != null) lock (Character.Pets) pets = Character.Pets.ToArray();
+            else pets = new Pet[0];
             Send(PacketType.PACKET_TYPE_PET_LISTING, so =>
             {
-                so.WriteShort(pet != 0 ? 1 : 0);
-                if (pet == 0) return;
-                so.WriteLongLong(1);                   // pet uid
-                so.WriteInt(pet);
-                so.WriteBool(Character.PetLocked);     // locked
-                so.WriteShort(Character.PetLevel);     // level
-                so.WriteInt(Character.PetExp);         // exp
-                so.WriteByte((byte)(Character.PetTaken ? 1 : 0));   // taking mode (kept in the box / walking)
-                so.WriteInt(Character.PetTaken ? Character.No : 0); // taken by (nobody / the character)
+                so.WriteShort(pets.Length);
+                foreach (Pet pet in pets)
+                {
+                    so.WriteLongLong(pet.Uid);
+                    so.WriteInt(pet.No);
+                    so.WriteBool(pet.Locked);
+                    so.WriteShort(pet.Level);
+                    so.WriteInt(pet.Exp);
+                    so.WriteByte((byte)(pet.Taken ? 1 : 0));       // taking mode (kept in the box / walking)
+                    so.WriteInt(pet.Taken ? Character.No : 0);     // taken by (nobody / the character)
+                }
             });
         }
 

@@ -48,6 +48,7 @@ namespace Game.Tests.Jobs.Items
                 Assert.Equal(given, done.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.Pet_Gift_Window_Over_Title), done.transform.Find("TitleLabel").GetComponent<UILabel>().text);
                 Assert.Equal(1, ItemServer.Alice.FirstPet);
+                Assert.Equal(new[] { 1 }, ItemServer.Alice.Pets.Select(p => p.No).ToArray());
                 Assert.Contains(1, ItemServer.Alice.PetCollection);
                 FieldWorld.Run(() => false, 0.2f);
                 Player.Click(done.transform.Find("Button").gameObject);
@@ -73,6 +74,7 @@ namespace Game.Tests.Jobs.Items
             finally
             {
                 ItemServer.Alice.FirstPet = 0;
+                lock (ItemServer.Alice.Pets) ItemServer.Alice.Pets.Clear();
                 ItemServer.Leave();
             }
         }
@@ -88,7 +90,8 @@ namespace Game.Tests.Jobs.Items
             ItemServer.Hold((4001, 6));
             Character alice = ItemServer.Alice;
             alice.FirstPet = 1;
-            alice.PetTaken = true;
+            Pet slime = new Pet { Uid = 1, No = 1, Taken = true };
+            lock (alice.Pets) alice.Pets.Add(slime);
             try
             {
                 FieldNpc.Talk(131);
@@ -113,7 +116,7 @@ namespace Game.Tests.Jobs.Items
 
                 PetSynthesisResultWindow result = null;
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<PetSynthesisResultWindow>()) != null, 10f));
-                Assert.Equal((2, 10), (alice.PetLevel, alice.PetExp));
+                Assert.Equal((2, 10), (slime.Level, slime.Exp));
                 Assert.Empty(alice.Bag);
                 string title = StringTable.GetStringTable((StringTable.TableData)4065);
                 Assert.NotEmpty(title);
@@ -130,9 +133,7 @@ namespace Game.Tests.Jobs.Items
             finally
             {
                 alice.FirstPet = 0;
-                alice.PetTaken = false;
-                alice.PetExp = 0;
-                alice.PetLevel = 1;
+                lock (alice.Pets) alice.Pets.Clear();
                 ItemServer.Leave();
             }
         }
@@ -147,6 +148,8 @@ namespace Game.Tests.Jobs.Items
             ItemServer.Hold();
             Character alice = ItemServer.Alice;
             alice.FirstPet = 1;                        // the slime in the box, which a new character has not
+            Pet slime = new Pet { Uid = 1, No = 1 };
+            lock (alice.Pets) alice.Pets.Add(slime);
             try
             {
                 FieldNpc.Talk(131);
@@ -166,7 +169,7 @@ namespace Game.Tests.Jobs.Items
                 OkWindowExec told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the walk was not told");
                 Assert.Contains(string.Format(StringTable.GetStringTable((StringTable.TableData)4003), "スライム"), told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
-                Assert.True(alice.PetTaken);
+                Assert.True(slime.Taken);
                 Player.Click(told.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => box.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the box did not come back");
                 FieldWorld.Run(() => false, 0.5f);
@@ -188,7 +191,7 @@ namespace Game.Tests.Jobs.Items
             finally
             {
                 alice.FirstPet = 0;
-                alice.PetTaken = false;
+                lock (alice.Pets) alice.Pets.Clear();
                 ItemServer.Leave();
             }
         }

@@ -21,6 +21,7 @@ namespace Game.Tests.Jobs.ShopTrade
             ItemServer.Hold((4003, 1));
             // the first pet already given (the box's buttons are off while it holds no pet)
             ItemServer.Alice.FirstPet = 1;
+            lock (ItemServer.Alice.Pets) ItemServer.Alice.Pets.Add(new GameServer.Pet { Uid = 1, No = 1 });
             lock (ItemServer.Alice.PetCollection) ItemServer.Alice.PetCollection.Add(1);
             CopperCoinGashaManager manager = null;
             try
@@ -77,6 +78,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 foreach (CopperCoinGashaOKWindow w in Object.FindObjectsOfType<CopperCoinGashaOKWindow>()) Object.Destroy(w.gameObject);   // a message left open (its closer died with the manager)
                 ItemServer.Hold();
                 ItemServer.Alice.FirstPet = 0;
+                lock (ItemServer.Alice.Pets) ItemServer.Alice.Pets.Clear();
                 lock (ItemServer.Alice.PetCollection) ItemServer.Alice.PetCollection.Remove(1);
                 ItemServer.Leave();
             }
