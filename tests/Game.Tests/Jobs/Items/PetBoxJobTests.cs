@@ -195,5 +195,57 @@ namespace Game.Tests.Jobs.Items
                 ItemServer.Leave();
             }
         }
+
+        // selling a pet from the pet box: Alice keeps the slime and a wolf (which a new character has not); the wolf chosen,
+        // its sell button asks with its price (Pets.json sell_price 200); sold: the server takes the wolf and pays 200 G, the
+        // OK window says so, and the box gives the manage window back, which lists the slime alone
+        [Fact]
+        public void PetBoxSellsTheWolfForItsPrice()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold();
+            Character alice = ItemServer.Alice;
+            alice.FirstPet = 1;
+            alice.Money = 0;
+            lock (alice.Pets) { alice.Pets.Add(new Pet { Uid = 1, No = 1 }); alice.Pets.Add(new Pet { Uid = 2, No = 2 }); }
+            try
+            {
+                FieldNpc.Talk(131);
+                FieldNpc.ReadToTheEnd();
+                PetManageWindow manage = null;
+                Assert.True(FieldWorld.Run(() => (manage = Object.FindObjectOfType<PetManageWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(manage.transform.Find("BoxButton").gameObject);
+                PetBoxWindow box = null;
+                Assert.True(FieldWorld.Run(() => (box = Object.FindObjectOfType<PetBoxWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && box.GetComponentsInChildren<PetBar>().Length == 2, 10f), "no pet box");
+                Player.Click(box.GetComponentsInChildren<PetBar>().Single(b => b.PetData.pet_uid == 2).gameObject);
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && box.transform.Find("Right/SellButton").GetComponent<Collider>().enabled, 10f));
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(box.transform.Find("Right/SellButton").gameObject);
+
+                PetSellConfirmMenu sell = null;
+                Assert.True(FieldWorld.Run(() => (sell = Object.FindObjectOfType<PetSellConfirmMenu>()) != null, 5f), "no sale question");
+                Assert.Equal("200G", sell.transform.Find("SellPriceValLabel").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(sell.transform.Find("OKButton").gameObject);
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the sale was not told");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.PET_SELL_RESULT_MSG), told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal(new long[] { 1 }, alice.Pets.Select(p => p.Uid).ToArray());
+                Assert.Equal(200, alice.Money);
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => box == null && sell == null && manage.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the manage window did not come back");
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(manage.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => manage == null && !SceneManager.invalidGamePlay, 5f));
+            }
+            finally
+            {
+                alice.FirstPet = 0;
+                lock (alice.Pets) alice.Pets.Clear();
+                ItemServer.Leave();
+            }
+        }
     }
 }
