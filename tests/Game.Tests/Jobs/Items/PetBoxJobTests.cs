@@ -247,5 +247,74 @@ namespace Game.Tests.Jobs.Items
                 ItemServer.Leave();
             }
         }
+
+        // synthesis of two pets: Alice keeps the slime and a wolf (which a new character has not) and 1000 G; the synthesis menu
+        // lists both, the slime chosen and confirmed is the pet raised, the wolf the material: the server's calculation shows
+        // the wolf's 20 exp (Pets.json material_exp, level 1) for its price, 200 G; synthesized, the server takes the wolf and the
+        // gold and gives the slime the exp, which the result window shows; cancel and close go back to the field
+        [Fact]
+        public void PetSynthesisFeedsTheWolfToTheSlime()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold();
+            Character alice = ItemServer.Alice;
+            alice.FirstPet = 1;
+            alice.Money = 1000;
+            Pet slime = new Pet { Uid = 1, No = 1 };
+            lock (alice.Pets) { alice.Pets.Add(slime); alice.Pets.Add(new Pet { Uid = 2, No = 2 }); }
+            try
+            {
+                FieldNpc.Talk(131);
+                FieldNpc.ReadToTheEnd();
+                PetManageWindow manage = null;
+                Assert.True(FieldWorld.Run(() => (manage = Object.FindObjectOfType<PetManageWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(manage.transform.Find("CreEvoButton").gameObject);
+                PetSynEvoMenuWindow synEvo = null;
+                Assert.True(FieldWorld.Run(() => (synEvo = Object.FindObjectOfType<PetSynEvoMenuWindow>()) != null
+                    && synEvo.GetComponentsInChildren<PetBar>().Length == 2, 10f), "the synthesis menu did not list both pets");
+                Player.Click(synEvo.GetComponentsInChildren<PetBar>().Single(b => b.PetData.pet_uid == 1).gameObject);
+                PetStatusWindow status = null;
+                Assert.True(FieldWorld.Run(() => (status = Object.FindObjectOfType<PetStatusWindow>()) != null, 5f));
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(status.transform.Find("OkButton").gameObject);
+
+                PetSynthesisMenu menu = null;
+                MaterialPetBar wolf = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<PetSynthesisMenu>()) != null && ConnectingDialogBase.Inst == null
+                    && (wolf = menu.transform.Find("HavingPets").GetComponentsInChildren<MaterialPetBar>().FirstOrDefault(b => b.PetData.pet_uid == 2)) != null, 10f), "the wolf is not offered as material");
+                Player.Click(wolf.gameObject);
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && menu.transform.Find("CostLabel").GetComponent<UILabel>().text == "200G", 10f), "no calculation");
+                Assert.Equal("20Exp", menu.transform.Find("ExpLabel").GetComponent<UILabel>().text);
+                Assert.Equal(2, alice.Pets.Count);
+                Player.Click(menu.transform.Find("OKButton").gameObject);
+                PetSynthesisConfirmWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<PetSynthesisConfirmWindow>()) != null, 5f), "no confirmation");
+                Assert.Equal("200G", confirm.transform.Find("CostLabel").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(confirm.transform.Find("SynthesisButton").gameObject);
+
+                PetSynthesisResultWindow result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<PetSynthesisResultWindow>()) != null, 10f), "no result");
+                Assert.Equal(new long[] { 1 }, alice.Pets.Select(p => p.Uid).ToArray());
+                Assert.Equal((1, 20), (slime.Level, slime.Exp));
+                Assert.Equal(800, alice.Money);
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(result.transform.Find("OkButton").gameObject);
+                Assert.True(FieldWorld.Run(() => result == null && menu != null && menu.gameObject.activeSelf, 10f), "the synthesis menu did not come back");
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(menu.transform.Find("CancelButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && synEvo == null && manage.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the manage window did not come back");
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(manage.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => manage == null && !SceneManager.invalidGamePlay, 5f));
+            }
+            finally
+            {
+                alice.FirstPet = 0;
+                lock (alice.Pets) alice.Pets.Clear();
+                ItemServer.Leave();
+            }
+        }
     }
 }
