@@ -177,9 +177,17 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_LIST: VirtualCurrencyList(request); break;
                 case PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_REGISTERED_ADDRESS:
-                    // RegisteredAddressVirtualCurrencyResponsePacket: the character has registered no address
-                    Send(type, so => { so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteStdString("", true); });
+                    // RegisteredAddressVirtualCurrencyResponsePacket: the address the character registered ("" before)
+                    Send(type, so => { so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteStdString(Character.UnitCampaignAddress, true); });
                     break;
+                case PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_ADDRESS:
+                    // AddressVirtualCurrencyRequestPacket (address): AddressVirtualCurrencyResponsePacket OK, the address kept for the
+                    // character's applications; INVAILD_PARAMETER for none
+                    string address = request.ReadStdString(false);
+                    if (address.Length > 0) Character.UnitCampaignAddress = address;
+                    Send(type, so => so.WriteInt((int)(address.Length > 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+                    break;
+                case PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_APPLY: VirtualCurrencyApply(request); break;
                 case PacketType.PACKET_TYPE_DEBUGCOMMAND: DebugCommand(request); break;
                 default: handled = false; break;
             }
@@ -308,7 +316,7 @@ namespace GameServer
         }
 
         // GetVirtualCurrencyListRequestPacket (shop): GetVirtualCurrencyListResponsePacket, the unit campaigns of
-        // VirtualCurrencyEvent.json held now for the shop; nobody has applied yet
+        // VirtualCurrencyEvent.json held now for the shop, with the character's applications (lots) to each
         void VirtualCurrencyList(BinaryInputStream request)
         {
             int shop = request.ReadInt();
@@ -318,12 +326,39 @@ namespace GameServer
                 so.WriteInt(rows.Count);
                 foreach (var r in rows)
                 {
+                    int lots;
+                    Character.UnitCampaignLots.TryGetValue((int)r["id"], out lots);
                     so.WriteInt((int)r["id"]);
-                    so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);   // account, character, applications
+                    so.WriteInt(0); so.WriteInt(lots > 0 ? Character.No : 0); so.WriteInt(lots);   // account, character, applications
                     so.WriteStdString((string)r["startDate"], true);
                     so.WriteStdString((string)r["endDate"], true);
                 }
             });
+        }
+
+        // ApplyVirtualCurrencyRequestPacket (campaign, item, lots): ApplyVirtualCurrencyResponsePacket; for a unit campaign of
+        // VirtualCurrencyEvent.json held now, lots times its itemAmount of its applyItemNo go out of the bag and the lots are the
+        // character's applications; ERROR_EXPIRED for a campaign not held, ERROR_NO_CONTINUE without an address registered,
+        // ERROR_ITEM_NOHAVE for items short of it
+        void VirtualCurrencyApply(BinaryInputStream request)
+        {
+            int campaign = request.ReadInt();
+            BagItem item = Character.FindItem(request.ReadLongLong());
+            int lots = request.ReadInt();
+            var row = m_Server.Table("VirtualCurrencyEvent").Find(r => (int)r["id"] == campaign && Held(r, "startDate", "endDate"));
+            int need = row != null ? lots * (int)row["itemAmount"] : 0;
+            ServerApiResult result = row == null ? ServerApiResult.ERROR_EXPIRED
+                : Character.UnitCampaignAddress.Length == 0 ? ServerApiResult.ERROR_NO_CONTINUE
+                : lots <= 0 || item == null || item.No != (int)row["applyItemNo"] || item.Count < need ? ServerApiResult.ERROR_ITEM_NOHAVE
+                : ServerApiResult.GAMEAPIRESULT_OK;
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                Character.Take(item, need);
+                int had;
+                Character.UnitCampaignLots.TryGetValue(campaign, out had);
+                Character.UnitCampaignLots[campaign] = had + lots;
+            }
+            Send(PacketType.PACKET_TYPE_VIRTUAL_CURRENCY_APPLY, so => so.WriteInt((int)result));
         }
 
         partial void CommandPvpQuests(string command, string args, ref bool handled)
@@ -616,6 +651,10 @@ namespace GameServer
 
         // the campaigns (Campaign.json) the character applied to
         public readonly HashSet<int> AppliedCampaigns = new HashSet<int>();
+
+        // the unit campaigns' address the character registered, and its applications: campaign (VirtualCurrencyEvent.json) -> lots
+        public string UnitCampaignAddress = "";
+        public readonly Dictionary<int, int> UnitCampaignLots = new Dictionary<int, int>();
 
 
         // the day of the character's last login (EVERYDAYLOGIN_NOTIFY at the first of a day)

@@ -76,5 +76,73 @@ namespace Game.Tests.Jobs.QuestsEvents
                 FieldWorld.Leave();
             }
         }
+
+        // the unit campaign's address and application: Alice holds 25 of the campaign's coins (5001, 10 a lot; which a new
+        // character has not); the campaign menu's address button takes the address typed, which the server keeps; its apply
+        // offers the lots the coins make (2), and applying them the server takes 20 coins and counts the 2 lots, as the OK
+        // window says; the menu and the list then close
+        [Fact]
+        public void UnitCampaignRegistersTheAddressAndAppliesTwoLotsOfCoins()
+        {
+            FieldWorld.Enter();
+            GameServer.BagItem coins = Items.ItemServer.Hold((5001, 25))[0];
+            GameServer.Character alice = Items.ItemServer.Alice;
+            try
+            {
+                NpcTalk.To(173);
+                UnitCampaignWindow window = null;
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<UnitCampaignWindow>()) != null
+                    && window.transform.Find("RightTitleLabel").GetComponent<UILabel>().text != "", 10f));
+                Player.Click(window.transform.Find("ApplyButton").gameObject);
+                YesNoExec sure = null;
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(sure.transform.Find("Yes").gameObject);
+                UnitCampaignMenu menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<UnitCampaignMenu>()) != null, 5f));
+
+                Player.Click(menu.transform.Find("RegistCodeButton").gameObject);
+                UnitCampaignRegistCode regist = null;
+                Assert.True(FieldWorld.Run(() => (regist = Object.FindObjectOfType<UnitCampaignRegistCode>()) != null, 5f), "no address window");
+                UIInput code = regist.transform.Find("CodeInput").GetComponent<UIInput>();
+                code.selected = true;
+                code.text = "alice-wallet-01";
+                Input.SetKey((KeyCode)13, true);
+                FieldWorld.Run(() => false, 0.1f);
+                Input.SetKey((KeyCode)13, false);
+                Assert.True(regist.transform.Find("OKButton").GetComponent<BoxCollider>().enabled);
+                Player.Click(regist.transform.Find("OKButton").gameObject);
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the address was not told");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.UNITCAMPAIGN_REGIST_SUCCESS), told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal("alice-wallet-01", alice.UnitCampaignAddress);
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => regist == null && menu.gameObject.activeSelf, 5f), "the menu did not come back");
+
+                Player.Click(menu.transform.Find("ApplyButton").gameObject);
+                UnitCampaignCountWindow count = null;
+                Assert.True(FieldWorld.Run(() => (count = Object.FindObjectOfType<UnitCampaignCountWindow>()) != null && count.gameObject.activeInHierarchy, 5f), "no count window");
+                Assert.Equal("2", count.transform.Find("CountInput/Input/Label").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(count.transform.Find("ApplyButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the application was not told");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.UNITCAMPAIGN_APPLY_SUCCESS), "コイン回収イベント", 2), told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal(5, coins.Count);
+                Assert.Equal(2, alice.UnitCampaignLots[12]);
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => count == null && menu.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the menu did not come back");
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && window.gameObject.activeSelf, 5f), "the list did not come back");
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && Object.FindObjectOfType<UnitCampaignControl>() == null, 5f), "the list did not close");
+            }
+            finally
+            {
+                var control = Object.FindObjectOfType<UnitCampaignControl>();
+                if (control != null) Object.Destroy(control.gameObject);
+                alice.UnitCampaignAddress = "";
+                alice.UnitCampaignLots.Clear();
+                Items.ItemServer.Leave();
+            }
+        }
     }
 }
