@@ -146,23 +146,23 @@ namespace Game.Tests.Jobs.Social
         }
 
         // replying to a friend's mail: the reading window's reply opens the writing window (MailMakeWindow2) addressed to the
-        // sender (its address pull-down names him), with the subject and the text quoted; sent, the server keeps the reply for Ken
+        // sender (its address pull-down names her), with the subject and the text quoted; sent, the server keeps the reply for Rei
         [Fact]
         public void ReplyToAFriendsMailIsKeptForTheSender()
         {
             FieldWorld.Enter();
-            // Ken's mail to Alice, kept as the server keeps a mail sent to her (another player's: the test puts it)
-            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_replyken"));
-            int kenNo;
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Ken", Level = 8 }, 4, out kenNo);
-            GameServer.Character ken = FieldWorld.Server.Accounts.FindCharacter(kenNo);
+            // Rei's mail to Alice, kept as the server keeps a mail sent to her (another player's: the test puts it)
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_replyrei"));
+            int reiNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Rei", Level = 8 }, 4, out reiNo);
+            GameServer.Character rei = FieldWorld.Server.Accounts.FindCharacter(reiNo);
             GameServer.Character alice = Items.ItemServer.Alice;
-            lock (alice.Mails) alice.Mails.Add(new GameServer.FriendMail { From = kenNo, Subject = "Party time", Text = "see you at the gate" });
-            // the friend list: Ken accepted Alice's friendship (another player's acceptance, which this server does not keep)
+            lock (alice.Mails) alice.Mails.Add(new GameServer.FriendMail { From = reiNo, Subject = "Party time", Text = "see you at the gate" });
+            // the friend list: Rei accepted Alice's friendship (another player's acceptance, which this server does not keep)
             FieldWorld.Server.Answer(PacketType.PACKET_TYPE_FRIENDINFO, PacketType.PACKET_TYPE_FRIENDINFO, (rq, so) =>
             {
                 so.WriteByte(1);
-                so.WriteInt(kenNo); so.WriteStdString("Ken"); so.WriteShort(8); so.WriteByte(1); so.WriteByte(0);
+                so.WriteInt(reiNo); so.WriteStdString("Rei"); so.WriteShort(8); so.WriteByte(1); so.WriteByte(0);
                 so.WriteBool(false);
             });
             try
@@ -176,7 +176,7 @@ namespace Game.Tests.Jobs.Social
                 Player.Click(mail.transform.Find("ReplyButton").gameObject);
                 MailMakeWindow2 make = null;
                 Assert.True(FieldWorld.Run(() => (make = Object.FindObjectOfType<MailMakeWindow2>()) != null && ConnectingDialogBase.Inst == null
-                    && make.transform.Find("PullDownButton/Button/Label").GetComponent<UILabel>().text == "Ken", 5f), "the reply is not addressed to Ken");
+                    && make.transform.Find("PullDownButton/Button/Label").GetComponent<UILabel>().text == "Rei", 5f), "the reply is not addressed to Rei");
                 Assert.Equal("Party time", make.transform.Find("SubjectInput").GetComponent<UIInput>().text);
                 Assert.Equal("\n>see you at the gate", make.transform.Find("MessageInput").GetComponent<UIInput>().text);
                 Player.RunFrames(2);
@@ -187,7 +187,7 @@ namespace Game.Tests.Jobs.Social
                 OkWindowExec sent = null;
                 Assert.True(FieldWorld.Run(() => (sent = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.MAIL_SUCCESS_INFO), sent.transform.Find("MessageLabel").GetComponent<UILabel>().text);
-                GameServer.FriendMail kept = Assert.Single(ken.Mails);
+                GameServer.FriendMail kept = Assert.Single(rei.Mails);
                 Assert.Equal(("Party time", "\n>see you at the gate", alice.No), (kept.Subject, kept.Text, kept.From));
                 Player.Click(sent.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => sent == null && make == null && ConnectingDialogBase.Inst == null, 10f));
