@@ -48,6 +48,7 @@ namespace Game.Tests.Jobs.Items
                 Assert.Equal(given, done.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.Pet_Gift_Window_Over_Title), done.transform.Find("TitleLabel").GetComponent<UILabel>().text);
                 Assert.Equal(1, ItemServer.Alice.FirstPet);
+                Assert.Equal(new[] { 1 }, ItemServer.Alice.Pets.Select(p => p.No).ToArray());
                 Assert.Contains(1, ItemServer.Alice.PetCollection);
                 FieldWorld.Run(() => false, 0.2f);
                 Player.Click(done.transform.Find("Button").gameObject);
@@ -73,6 +74,7 @@ namespace Game.Tests.Jobs.Items
             finally
             {
                 ItemServer.Alice.FirstPet = 0;
+                lock (ItemServer.Alice.Pets) ItemServer.Alice.Pets.Clear();
                 ItemServer.Leave();
             }
         }
@@ -88,7 +90,8 @@ namespace Game.Tests.Jobs.Items
             ItemServer.Hold((4001, 6));
             Character alice = ItemServer.Alice;
             alice.FirstPet = 1;
-            alice.PetTaken = true;
+            Pet slime = new Pet { Uid = 1, No = 1, Taken = true };
+            lock (alice.Pets) alice.Pets.Add(slime);
             try
             {
                 FieldNpc.Talk(131);
@@ -113,7 +116,7 @@ namespace Game.Tests.Jobs.Items
 
                 PetSynthesisResultWindow result = null;
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<PetSynthesisResultWindow>()) != null, 10f));
-                Assert.Equal((2, 10), (alice.PetLevel, alice.PetExp));
+                Assert.Equal((2, 10), (slime.Level, slime.Exp));
                 Assert.Empty(alice.Bag);
                 string title = StringTable.GetStringTable((StringTable.TableData)4065);
                 Assert.NotEmpty(title);
@@ -130,9 +133,7 @@ namespace Game.Tests.Jobs.Items
             finally
             {
                 alice.FirstPet = 0;
-                alice.PetTaken = false;
-                alice.PetExp = 0;
-                alice.PetLevel = 1;
+                lock (alice.Pets) alice.Pets.Clear();
                 ItemServer.Leave();
             }
         }
@@ -147,6 +148,8 @@ namespace Game.Tests.Jobs.Items
             ItemServer.Hold();
             Character alice = ItemServer.Alice;
             alice.FirstPet = 1;                        // the slime in the box, which a new character has not
+            Pet slime = new Pet { Uid = 1, No = 1 };
+            lock (alice.Pets) alice.Pets.Add(slime);
             try
             {
                 FieldNpc.Talk(131);
@@ -166,7 +169,7 @@ namespace Game.Tests.Jobs.Items
                 OkWindowExec told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the walk was not told");
                 Assert.Contains(string.Format(StringTable.GetStringTable((StringTable.TableData)4003), "スライム"), told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
-                Assert.True(alice.PetTaken);
+                Assert.True(slime.Taken);
                 Player.Click(told.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => box.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the box did not come back");
                 FieldWorld.Run(() => false, 0.5f);
@@ -188,7 +191,128 @@ namespace Game.Tests.Jobs.Items
             finally
             {
                 alice.FirstPet = 0;
-                alice.PetTaken = false;
+                lock (alice.Pets) alice.Pets.Clear();
+                ItemServer.Leave();
+            }
+        }
+
+        // selling a pet from the pet box: Alice keeps the slime and a wolf (which a new character has not); the wolf chosen,
+        // its sell button asks with its price (Pets.json sell_price 200); sold: the server takes the wolf and pays 200 G, the
+        // OK window says so, and the box gives the manage window back, which lists the slime alone
+        [Fact]
+        public void PetBoxSellsTheWolfForItsPrice()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold();
+            Character alice = ItemServer.Alice;
+            alice.FirstPet = 1;
+            alice.Money = 0;
+            lock (alice.Pets) { alice.Pets.Add(new Pet { Uid = 1, No = 1 }); alice.Pets.Add(new Pet { Uid = 2, No = 2 }); }
+            try
+            {
+                FieldNpc.Talk(131);
+                FieldNpc.ReadToTheEnd();
+                PetManageWindow manage = null;
+                Assert.True(FieldWorld.Run(() => (manage = Object.FindObjectOfType<PetManageWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(manage.transform.Find("BoxButton").gameObject);
+                PetBoxWindow box = null;
+                Assert.True(FieldWorld.Run(() => (box = Object.FindObjectOfType<PetBoxWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && box.GetComponentsInChildren<PetBar>().Length == 2, 10f), "no pet box");
+                Player.Click(box.GetComponentsInChildren<PetBar>().Single(b => b.PetData.pet_uid == 2).gameObject);
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && box.transform.Find("Right/SellButton").GetComponent<Collider>().enabled, 10f));
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(box.transform.Find("Right/SellButton").gameObject);
+
+                PetSellConfirmMenu sell = null;
+                Assert.True(FieldWorld.Run(() => (sell = Object.FindObjectOfType<PetSellConfirmMenu>()) != null, 5f), "no sale question");
+                Assert.Equal("200G", sell.transform.Find("SellPriceValLabel").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(sell.transform.Find("OKButton").gameObject);
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the sale was not told");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.PET_SELL_RESULT_MSG), told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal(new long[] { 1 }, alice.Pets.Select(p => p.Uid).ToArray());
+                Assert.Equal(200, alice.Money);
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => box == null && sell == null && manage.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the manage window did not come back");
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(manage.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => manage == null && !SceneManager.invalidGamePlay, 5f));
+            }
+            finally
+            {
+                alice.FirstPet = 0;
+                lock (alice.Pets) alice.Pets.Clear();
+                ItemServer.Leave();
+            }
+        }
+
+        // synthesis of two pets: Alice keeps the slime and a wolf (which a new character has not) and 1000 G; the synthesis menu
+        // lists both, the slime chosen and confirmed is the pet raised, the wolf the material: the server's calculation shows
+        // the wolf's 20 exp (Pets.json material_exp, level 1) for its price, 200 G; synthesized, the server takes the wolf and the
+        // gold and gives the slime the exp, which the result window shows; cancel and close go back to the field
+        [Fact]
+        public void PetSynthesisFeedsTheWolfToTheSlime()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold();
+            Character alice = ItemServer.Alice;
+            alice.FirstPet = 1;
+            alice.Money = 1000;
+            Pet slime = new Pet { Uid = 1, No = 1 };
+            lock (alice.Pets) { alice.Pets.Add(slime); alice.Pets.Add(new Pet { Uid = 2, No = 2 }); }
+            try
+            {
+                FieldNpc.Talk(131);
+                FieldNpc.ReadToTheEnd();
+                PetManageWindow manage = null;
+                Assert.True(FieldWorld.Run(() => (manage = Object.FindObjectOfType<PetManageWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(manage.transform.Find("CreEvoButton").gameObject);
+                PetSynEvoMenuWindow synEvo = null;
+                Assert.True(FieldWorld.Run(() => (synEvo = Object.FindObjectOfType<PetSynEvoMenuWindow>()) != null
+                    && synEvo.GetComponentsInChildren<PetBar>().Length == 2, 10f), "the synthesis menu did not list both pets");
+                Player.Click(synEvo.GetComponentsInChildren<PetBar>().Single(b => b.PetData.pet_uid == 1).gameObject);
+                PetStatusWindow status = null;
+                Assert.True(FieldWorld.Run(() => (status = Object.FindObjectOfType<PetStatusWindow>()) != null, 5f));
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(status.transform.Find("OkButton").gameObject);
+
+                PetSynthesisMenu menu = null;
+                MaterialPetBar wolf = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<PetSynthesisMenu>()) != null && ConnectingDialogBase.Inst == null
+                    && (wolf = menu.transform.Find("HavingPets").GetComponentsInChildren<MaterialPetBar>().FirstOrDefault(b => b.PetData.pet_uid == 2)) != null, 10f), "the wolf is not offered as material");
+                Player.Click(wolf.gameObject);
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && menu.transform.Find("CostLabel").GetComponent<UILabel>().text == "200G", 10f), "no calculation");
+                Assert.Equal("20Exp", menu.transform.Find("ExpLabel").GetComponent<UILabel>().text);
+                Assert.Equal(2, alice.Pets.Count);
+                Player.Click(menu.transform.Find("OKButton").gameObject);
+                PetSynthesisConfirmWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<PetSynthesisConfirmWindow>()) != null, 5f), "no confirmation");
+                Assert.Equal("200G", confirm.transform.Find("CostLabel").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(confirm.transform.Find("SynthesisButton").gameObject);
+
+                PetSynthesisResultWindow result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<PetSynthesisResultWindow>()) != null, 10f), "no result");
+                Assert.Equal(new long[] { 1 }, alice.Pets.Select(p => p.Uid).ToArray());
+                Assert.Equal((1, 20), (slime.Level, slime.Exp));
+                Assert.Equal(800, alice.Money);
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(result.transform.Find("OkButton").gameObject);
+                Assert.True(FieldWorld.Run(() => result == null && menu != null && menu.gameObject.activeSelf, 10f), "the synthesis menu did not come back");
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(menu.transform.Find("CancelButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && synEvo == null && manage.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the manage window did not come back");
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(manage.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => manage == null && !SceneManager.invalidGamePlay, 5f));
+            }
+            finally
+            {
+                alice.FirstPet = 0;
+                lock (alice.Pets) alice.Pets.Clear();
                 ItemServer.Leave();
             }
         }

@@ -25,6 +25,14 @@ namespace Game.Tests.Jobs.Social
             {
                 GameObject menu = FieldWorld.Open(MainMenuExec.UIManagerKind.MAIL);
                 Assert.True(FieldWorld.Run(() => menu.GetComponentsInChildren<MailListBar>().Any(b => b.MailInfo.mail_no == 1), 10f));
+                // the boxes' pull-down shows its options only while open: its button opens them, a tap beside closes them
+                Transform options = menu.transform.Find("PullDownButton/List");
+                Assert.True(options.Find("Grid").childCount > 1);
+                Assert.Equal(0f, options.localScale.y);
+                Player.Click(menu.transform.Find("PullDownButton/Button").gameObject);
+                Assert.True(FieldWorld.Run(() => options.localScale.y == 1f, 2f), "the options did not open");
+                Player.Click(menu.transform.Find("PullDownButton/CancelCol").gameObject);
+                Assert.True(FieldWorld.Run(() => options.localScale.y == 0f, 2f), "the options did not close");
                 Player.Click(menu.GetComponentsInChildren<MailListBar>().Single(b => b.MailInfo.mail_no == 1).gameObject);
                 FriendMailWindow mail = null;
                 Assert.True(FieldWorld.Run(() => (mail = Object.FindObjectOfType<FriendMailWindow>()) != null, 5f));
@@ -132,6 +140,56 @@ namespace Game.Tests.Jobs.Social
                 alice.Friends.Clear();
                 FieldWorld.Leave();
             }
+        }
+
+        // replying to a friend's mail: the reading window's reply opens the writing window (MailMakeWindow2) addressed to the
+        // sender (its address pull-down names her), with the subject and the text quoted; sent, the server keeps the reply for Rei
+        [Fact]
+        public void ReplyToAFriendsMailIsKeptForTheSender()
+        {
+            FieldWorld.Enter();
+            // Rei's mail to Alice, kept as the server keeps a mail sent to her (another player's: the test puts it)
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_replyrei"));
+            int reiNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Rei", Level = 8 }, 4, out reiNo);
+            GameServer.Character rei = FieldWorld.Server.Accounts.FindCharacter(reiNo);
+            GameServer.Character alice = Items.ItemServer.Alice;
+            lock (alice.Mails) alice.Mails.Add(new GameServer.FriendMail { From = reiNo, Subject = "Party time", Text = "see you at the gate" });
+            // the friend list: Rei accepted Alice's friendship (another player's acceptance, which this server does not keep)
+            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_FRIENDINFO, PacketType.PACKET_TYPE_FRIENDINFO, (rq, so) =>
+            {
+                so.WriteByte(1);
+                so.WriteInt(reiNo); so.WriteStdString("Rei"); so.WriteShort(8); so.WriteByte(1); so.WriteByte(0);
+                so.WriteBool(false);
+            });
+            try
+            {
+                GameObject menu = FieldWorld.Open(MainMenuExec.UIManagerKind.MAIL);
+                Assert.True(FieldWorld.Run(() => menu.GetComponentsInChildren<MailListBar>().Any(b => b.MailInfo.mail_no == 1), 10f));
+                Player.Click(menu.GetComponentsInChildren<MailListBar>().Single(b => b.MailInfo.mail_no == 1).gameObject);
+                FriendMailWindow mail = null;
+                Assert.True(FieldWorld.Run(() => (mail = Object.FindObjectOfType<FriendMailWindow>()) != null && ConnectingDialogBase.Inst == null, 5f));
+                Player.RunFrames(2);
+                Player.Click(mail.transform.Find("ReplyButton").gameObject);
+                MailMakeWindow2 make = null;
+                Assert.True(FieldWorld.Run(() => (make = Object.FindObjectOfType<MailMakeWindow2>()) != null && ConnectingDialogBase.Inst == null
+                    && make.transform.Find("PullDownButton/Button/Label").GetComponent<UILabel>().text == "Rei", 5f), "the reply is not addressed to Rei");
+                Assert.Equal("Party time", make.transform.Find("SubjectInput").GetComponent<UIInput>().text);
+                Assert.Equal("\n>see you at the gate", make.transform.Find("MessageInput").GetComponent<UIInput>().text);
+                Player.RunFrames(2);
+                Player.Click(make.transform.Find("TransmissionButton").gameObject);
+                MailMultiTransmissionConfirmationWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<MailMultiTransmissionConfirmationWindow>()) != null, 5f));
+                Player.Click(confirm.transform.Find("TransmissionButton").gameObject);
+                OkWindowExec sent = null;
+                Assert.True(FieldWorld.Run(() => (sent = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.MAIL_SUCCESS_INFO), sent.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                GameServer.FriendMail kept = Assert.Single(rei.Mails);
+                Assert.Equal(("Party time", "\n>see you at the gate", alice.No), (kept.Subject, kept.Text, kept.From));
+                Player.Click(sent.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => sent == null && make == null && ConnectingDialogBase.Inst == null, 10f));
+            }
+            finally { lock (alice.Mails) alice.Mails.Clear(); FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
         }
     }
 }
