@@ -737,7 +737,7 @@ namespace GameServer
             if (ok)
             {
                 Pet raised = calc ? new Pet { No = pet.No, Level = pet.Level, Exp = pet.Exp } : pet;
-                if (result == ServerApiResult.PET_MIX_SUCCEEDED)
+                if (!calc && result == ServerApiResult.PET_MIX_SUCCEEDED)
                 {
                     lock (Character.Pets) foreach (Pet m in materials) Character.Pets.Remove(m);
                     Character.Money -= cost;
