@@ -145,11 +145,7 @@ namespace GameServer
                     break;
                 case PacketType.PACKET_TYPE_QUEST_FINISH: QuestFinish(request); break;
                 case PacketType.PACKET_TYPE_QUEST_RANDOM_AUTO_ACCEPT: QuestRandomAutoAccept(request); break;
-                case PacketType.PACKET_TYPE_MISSION_TOTAL_RANKING:
-                    // MissionTotalRankingRequest (mission): MissionTotalRankingResponsePacket, the solo ranking with
-                    // nobody in it (no mission is played here)
-                    Send(type, so => { so.WriteByte(1); so.WriteShort(0); });
-                    break;
+                case PacketType.PACKET_TYPE_MISSION_TOTAL_RANKING: MissionTotalRanking(request); break;
                 case PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO: EverydayLoginInfo(); break;
                 case PacketType.PACKET_TYPE_GET_CAMPAIGN_LIST: CampaignList(request); break;
                 case PacketType.PACKET_TYPE_APPLY_CAMPAIGN:
@@ -225,7 +221,6 @@ namespace GameServer
             if (daily)
             {
                 c.DailyBonusesInRow = DailyBonusOfToday(c);
-                c.LastBonusDay = DateTime.Today;
                 int day = (c.DailyBonusesInRow - 1) % 7 + 1;
                 var item = m_Server.Table("Consts").Find(r => (string)r["const_name"] == "EverydayLoginBonusItem" + day);
                 if (item != null) c.Give(int.Parse((string)item["value0"]), 1);
@@ -236,6 +231,7 @@ namespace GameServer
                 string cycle = c.TotalBonuses > finalDay ? "_2nd" : string.Empty;
                 total = row != null;
                 if (total && (int)row["item_no" + cycle] != 0) c.Give((int)row["item_no" + cycle], (int)row["item_num" + cycle]);
+                c.LastBonusDay = DateTime.Today;       // the day's bonus counted as given once it is in the bag
                 m_Server.Log("[game] " + m_Name + " login bonus of " + c.Name + ": daily " + c.DailyBonusesInRow + " in a row, total " + c.TotalBonuses + (total ? " (a total bonus)" : string.Empty));
             }
             Send(PacketType.PACKET_TYPE_LOGIN_BONUS_GET, so =>
@@ -377,6 +373,28 @@ namespace GameServer
                     handled = false;
                     break;
             }
+        }
+
+        // MissionTotalRankingRequest (mission): MissionTotalRankingResponsePacket, the solo ranking of the characters that
+        // cleared the mission, the fastest first: clear time, job, level, number, name
+        void MissionTotalRanking(BinaryInputStream request)
+        {
+            int mission = request.ReadInt();
+            Character[] ranked = m_Server.Accounts.AllCharacters().Where(c => c.MissionClearMs.ContainsKey(mission))
+                .OrderBy(c => c.MissionClearMs[mission]).ToArray();
+            Send(PacketType.PACKET_TYPE_MISSION_TOTAL_RANKING, so =>
+            {
+                so.WriteByte(1);                       // solo ranking
+                so.WriteShort(ranked.Length);
+                foreach (Character c in ranked)
+                {
+                    so.WriteInt(c.MissionClearMs[mission]);
+                    so.WriteByte(c.Job);
+                    so.WriteShort(c.Level);
+                    so.WriteInt(c.No);
+                    so.WriteStdString(c.Name, false);
+                }
+            });
         }
 
         // QuestRandomAutoAcceptRequest (trigger quest, cache update): QuestRandomAutoAcceptResponse; the quests the Consts
@@ -653,6 +671,9 @@ namespace GameServer
         // QUEST_CLEAR_LIST
         public readonly List<int> AcceptedQuests = new List<int>();
         public readonly List<int> ClearedQuests = new List<int>();
+
+        // the missions the character cleared: mission -> its best clear time in ms (MISSION_TOTAL_RANKING ranks them)
+        public readonly Dictionary<int, int> MissionClearMs = new Dictionary<int, int>();
 
         // the campaigns (Campaign.json) the character applied to
         public readonly HashSet<int> AppliedCampaigns = new HashSet<int>();

@@ -305,14 +305,15 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_GARAGE_MOVE_TOBAG_KBN, so => so.WriteInt((int)result));
         }
 
-        // InspectionNotifyRequestPacket: InspectionNotifyResponsePacket, the character's inspection before and now (its
-        // equipment's; a character of this server wears nothing, so 0)
+        // InspectionNotifyRequestPacket: InspectionNotifyResponsePacket, the character's inspection before and now (the result
+        // the server keeps, unchanged here)
         void InspectionNotify()
         {
+            int inspection = Character != null ? Character.Inspection : 0;
             Send(PacketType.PACKET_TYPE_INSPECTION_NOTIFY, so =>
             {
-                so.WriteInt(0);
-                so.WriteInt(0);
+                so.WriteInt(inspection);
+                so.WriteInt(inspection);
             });
         }
 

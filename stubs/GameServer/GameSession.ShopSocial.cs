@@ -96,19 +96,36 @@ namespace GameServer
                     }
                     break;
                 case PacketType.PACKET_TYPE_GET_INSPECTION_RANKING_BOARD_ORDER:
-                    // InspectionRankingBoardOrderResponsePacket: this server holds no inspection results, so no one is ranked
-                    Send(type, so => so.WriteShort(0));
+                    {
+                        // InspectionRankingBoardOrderResponsePacket: the characters with an inspection result, the highest
+                        // first: rank, number, name, inspection
+                        Character[] board = InspectionBoard();
+                        Send(type, so =>
+                        {
+                            so.WriteShort(board.Length);
+                            for (int i = 0; i < board.Length; i++)
+                            {
+                                so.WriteInt(i + 1);
+                                so.WriteInt(board[i].No);
+                                so.WriteStdString(board[i].Name, false);
+                                so.WriteInt(board[i].Inspection);
+                            }
+                        });
+                    }
                     break;
                 case PacketType.PACKET_TYPE_GET_INSPECTION_RANKING_BOARD_MY_RANK:
-                    // InspectionRankingBoardMyRankRequestPacket (character): InspectionRankingBoardMyRankResponsePacket; the
-                    // character has no inspection result, so no rank (0) and no index
-                    request.ReadInt();
-                    Send(type, so =>
                     {
-                        so.WriteInt(0);
-                        so.WriteStdString(Character != null ? Character.Name : string.Empty, false);
-                        so.WriteInt(0);
-                    });
+                        // InspectionRankingBoardMyRankRequestPacket (character): InspectionRankingBoardMyRankResponsePacket, the
+                        // character's place on the board (0 without an inspection result), name and inspection
+                        request.ReadInt();
+                        int rank = Character != null ? Array.IndexOf(InspectionBoard(), Character) + 1 : 0;
+                        Send(type, so =>
+                        {
+                            so.WriteInt(rank);
+                            so.WriteStdString(Character != null ? Character.Name : string.Empty, false);
+                            so.WriteInt(Character != null ? Character.Inspection : 0);
+                        });
+                    }
                     break;
                 case PacketType.PACKET_TYPE_CHAT: Chat(request); break;
                 case PacketType.PACKET_TYPE_PUSH_NOTIFICATION_MESSAGE:
@@ -240,6 +257,12 @@ namespace GameServer
                     handled = false;
                     break;
             }
+        }
+
+        // the inspection board: the characters with an inspection result, the highest first
+        Character[] InspectionBoard()
+        {
+            return m_Server.Accounts.AllCharacters().Where(c => c.Inspection > 0).OrderByDescending(c => c.Inspection).ToArray();
         }
 
         // BuyRequestPacket (item, amount): BuyResponsePacket. The price is the item's buy price (Items.json); money that does
@@ -831,6 +854,7 @@ namespace GameServer
         public readonly List<int> Friends = new List<int>();   // its friends, in the order they became friends (FRIEND_ANSWER_KBN)
         public readonly List<ShopMail> ShopMails = new List<ShopMail>();   // the items bought for it, waiting in its shop mail box
         public readonly List<StallDisplay> Displays = new List<StallDisplay>();   // its street stall's displays (AUCTION_UPLOAD_KBN)
+        public int Inspection;   // its inspection result (0: none), which ranks it on the inspection board
     }
 
     public partial class Character

@@ -3,8 +3,8 @@ using Xunit;
 
 namespace Game.Tests.Jobs.QuestsEvents
 {
-    // the total-point ranking event has no window in the first commit: the job is its CommonApi room calls (the test's
-    // answer: a room other players opened)
+    // the total-point ranking event has no window in the first commit and nothing in it calls the event's room list: the job
+    // is its CommonApi room call, answered from the rooms the server keeps (one another player opened)
     [Collection("Field")]
     public class TotalPointJobTests
     {
@@ -12,30 +12,25 @@ namespace Game.Tests.Jobs.QuestsEvents
         public void TotalPointRankingEventListsTheEventRoomsTheServerHasOpen()
         {
             FieldWorld.Enter();
-            int organize = -1, mode = -1;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_PVP_LIST_ROOM, PacketType.PACKET_TYPE_PVP_LIST_ROOM, (rq, so) =>
-            {
-                organize = rq.ReadByte();
-                mode = rq.ReadByte();
-                so.WriteLongLong(0L);
-                so.WriteShort(1);
-                so.WriteLongLong(77001L); so.WriteInt(1); so.WriteInt(5); so.WriteInt(8); so.WriteInt(600); so.WriteInt(60);
-                so.WriteStdString("ポイントラッシュ", true); so.WriteInt(3); so.WriteBool(false);
-                so.WriteInt((int)FieldVsRule.TotalPointRanking); so.WriteInt(0);
-            });
+            // Pia's event room, she waiting in it: what another player did, kept on the server
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_totalpoint"));
+            int piaNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Pia", Level = 20 }, 4, out piaNo);
+            var room = new GameServer.Room { MapNo = 5, MaxJoin = 8, DurationSec = 600, WaitSec = 60, Comment = "ポイントラッシュ", Password = "", Name = "",
+                Rule = (int)FieldVsRule.TotalPointRanking, Mode = (int)PvpRoomMode.TotalPointRanking, OwnerNo = piaNo, LvMin = 1, LvMax = 100 };
+            room.Members.Add(FieldWorld.Server.Accounts.FindCharacter(piaNo));
+            FieldWorld.Server.AddRoom(room);
             PvpRoomInfo[] rooms = null;
+            long mine = -1;
             try
             {
-                CommonApi.TotalPointRankingEventListRoomStart((uid, infoS) => rooms = infoS, 1);
+                CommonApi.TotalPointRankingEventListRoomStart((uid, infoS) => (mine, rooms) = (uid, infoS), 1);
                 Assert.True(FieldWorld.Run(() => rooms != null, 10f));
-                Assert.Equal(1, organize);
-                Assert.Equal((int)PvpRoomMode.TotalPointRanking, mode);
-                Assert.Single(rooms);
-                Assert.Equal(77001L, rooms[0].room_uid);
-                Assert.Equal("ポイントラッシュ", rooms[0].comment);
-                Assert.Equal(3, rooms[0].current_join);
+                Assert.Equal(0L, mine);
+                PvpRoomInfo listed = Assert.Single(rooms);
+                Assert.Equal((room.Uid, "ポイントラッシュ", 1, 8), (listed.room_uid, listed.comment, listed.current_join, listed.maximum_join));
             }
-            finally { FieldWorld.Server.ClearAnswers(); }
+            finally { FieldWorld.Server.RemoveRoom(room.Uid); }
         }
     }
 }

@@ -10,19 +10,19 @@ namespace Game.Tests.Jobs.Social
     [Collection("Field")]
     public class InspectionJobTests
     {
-        // the inspection board NPC (174) shows the board's ranks and the player's own, with the player's level: the server
-        // has no result of the new character (rank 0)
+        // the inspection board NPC (174) shows the board the server ranks from its characters' inspection results, and the
+        // player's own place on it, with the player's level
         [Fact]
         public void InspectionBoardNpcShowsTheTopRanksAndThePlayersOwnRank()
         {
             FieldWorld.Enter();
-            // the board: the results of other players
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_GET_INSPECTION_RANKING_BOARD_ORDER, PacketType.PACKET_TYPE_GET_INSPECTION_RANKING_BOARD_ORDER, (rq, so) =>
-            {
-                so.WriteShort(2);
-                so.WriteInt(1); so.WriteInt(701); so.WriteStdString("Bob", false); so.WriteInt(9000);
-                so.WriteInt(2); so.WriteInt(702); so.WriteStdString("Carol", false); so.WriteInt(8000);
-            });
+            // the inspection results the server keeps: two other players' and Alice's
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_inspection"));
+            int inezNo, ivoNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Inez", Level = 40, Inspection = 9000 }, 4, out inezNo);
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Ivo", Level = 35, Inspection = 8000 }, 4, out ivoNo);
+            GameServer.Character alice = Items.ItemServer.Alice;
+            alice.Inspection = 8500;
             InspectionRankingWindow window = null;
             try
             {
@@ -31,21 +31,26 @@ namespace Game.Tests.Jobs.Social
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<InspectionRankingWindow>()) != null, 5f));
                 InspectionRankingBar mine = window.transform.Find("MyRankingBar").GetComponent<InspectionRankingBar>();
                 Assert.True(FieldWorld.Run(() => mine.MetaData != null, 10f));
-                var me = (InspectionRankingBar.InspectionBarMetaData)mine.MetaData;
-                Assert.Equal(0, me.ranking);
-                Assert.Equal("Alice", me.name);
-                Assert.Equal("Lv1", mine.transform.Find("m_level_label").GetComponent<UILabel>().text);
+                Assert.Equal(("2", "Alice", "Lv1", "8500"), (Label(mine, "m_ranking_label"), Label(mine, "m_name_label"), Label(mine, "m_level_label"),
+                    Label(mine, "m_inspection_label")));
                 Assert.True(FieldWorld.Run(() => window.GetComponentsInChildren<InspectionRankingBar>(true).Any(b => b != mine && b.MetaData != null), 5f));
                 var board = window.GetComponentsInChildren<InspectionRankingBar>(true).Where(b => b != mine && b.MetaData != null)
-                    .Select(b => ((InspectionRankingBar.InspectionBarMetaData)b.MetaData).name);
-                Assert.Equal(new[] { "Bob", "Carol" }, board);
+                    .Select(b => Label(b, "m_name_label"));
+                Assert.Equal(new[] { "Inez", "Alice", "Ivo" }, board);
             }
             finally
             {
                 if (window != null) Object.Destroy(window.gameObject);
-                FieldWorld.Server.ClearAnswers();
+                alice.Inspection = 0;
+                FieldWorld.Server.Accounts.FindCharacter(inezNo).Inspection = 0;
+                FieldWorld.Server.Accounts.FindCharacter(ivoNo).Inspection = 0;
                 FieldWorld.Leave();
             }
+        }
+
+        static string Label(InspectionRankingBar bar, string name)
+        {
+            return bar.transform.Find(name).GetComponent<UILabel>().text;
         }
     }
 }

@@ -155,13 +155,9 @@ namespace Game.Tests.Jobs.Social
             GameServer.Character rei = FieldWorld.Server.Accounts.FindCharacter(reiNo);
             GameServer.Character alice = Items.ItemServer.Alice;
             lock (alice.Mails) alice.Mails.Add(new GameServer.FriendMail { From = reiNo, Subject = "Party time", Text = "see you at the gate" });
-            // the friend list: Rei accepted Alice's friendship (another player's acceptance, which this server does not keep)
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_FRIENDINFO, PacketType.PACKET_TYPE_FRIENDINFO, (rq, so) =>
-            {
-                so.WriteByte(1);
-                so.WriteInt(reiNo); so.WriteStdString("Rei"); so.WriteShort(8); so.WriteByte(1); so.WriteByte(0);
-                so.WriteBool(false);
-            });
+            // Rei and Alice are friends (made before, Rei's yes on no client here: the server's state)
+            alice.Friends.Add(reiNo);
+            rei.Friends.Add(alice.No);
             try
             {
                 GameObject menu = FieldWorld.Open(MainMenuExec.UIManagerKind.MAIL);
@@ -189,7 +185,7 @@ namespace Game.Tests.Jobs.Social
                 Player.Click(sent.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => sent == null && make == null && ConnectingDialogBase.Inst == null, 10f));
             }
-            finally { lock (alice.Mails) alice.Mails.Clear(); FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
+            finally { lock (alice.Mails) alice.Mails.Clear(); alice.Friends.Clear(); rei.Friends.Clear(); FieldWorld.Leave(); }
         }
     }
 }
