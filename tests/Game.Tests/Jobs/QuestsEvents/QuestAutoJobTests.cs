@@ -24,7 +24,9 @@ namespace Game.Tests.Jobs.QuestsEvents
                 NpcTalk.To(117);    // the quest NPC (Consts: clearing 1001 auto-accepts 1002)
                 // "Slimes again" is accepted and marked new in the quest list; an OK window tells of it
                 Assert.True(FieldWorld.Run(() => alice.AcceptedQuests.Contains(1002) && QuestUtil.ContainsNewAcceptQuest(1002), 15f));
-                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<OkWindowExec>() != null, 5f));
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
+                Assert.Equal("「草原の見回り」を自動で受けました。", told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
             }
             finally
             {

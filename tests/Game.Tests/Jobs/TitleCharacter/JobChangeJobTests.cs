@@ -145,6 +145,7 @@ namespace Game.Tests.Jobs.TitleCharacter
             foreach (string button in new[] { "StatusResetButton", "SkillResetButton", "JobChangeButton", "SecoundJobPreviewButton", "CloseButton" })
                 Assert.True(menu.transform.Find(button).GetComponent<Collider>().enabled, button);
             Assert.Equal(JobWindowManager.instance.textDictionary[(int)JobWindowManager.TEXT_KEY.CLOSE], menu.transform.Find("CloseButton/Label").GetComponent<UILabel>().text);
+            Assert.Equal("再転職", menu.transform.Find("JobChangeButton/Label").GetComponent<UILabel>().text);
             return menu;
         }
 
