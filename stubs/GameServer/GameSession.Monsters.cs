@@ -21,6 +21,8 @@ namespace GameServer
         public readonly float[] Position = new float[3];
         public float[] From, To;           // the area of its FieldMonsters row, where it stands again after a defeat (null: it does not)
         public int CalledBy;               // the character that called it up (the tutorial's PopMob; 0: the field's own)
+        public int WvWObject;              // a WvW weapon: its WvWObjects row (0: none)
+        public int Crew;                   // a WvW weapon: the character aboard (0: none)
     }
 
     // The monsters of a world (the home world, the WvW world): those of each field and room, placed when the first character
@@ -98,7 +100,7 @@ namespace GameServer
         }
 
         // a monster of Monsters.json on the next free seat, at a place within from..to (its row's level where level is 0)
-        internal FieldMob Add(int fieldNo, long room, int monsterNo, int level, float[] from, int calledBy, float[] to = null)
+        internal FieldMob Add(int fieldNo, long room, int monsterNo, int level, float[] from, int calledBy, float[] to = null, int wvwObject = 0)
         {
             var row = m_Server.Table("Monsters").Find(r => (int)r["monster_no"] == monsterNo);
             if (row == null)
@@ -106,7 +108,7 @@ namespace GameServer
                 m_Server.Log("[game] no monster " + monsterNo + " in Monsters.json for field " + fieldNo);
                 return null;
             }
-            FieldMob mob = new FieldMob { FieldNo = fieldNo, Room = room, MonsterNo = monsterNo, CalledBy = calledBy };
+            FieldMob mob = new FieldMob { FieldNo = fieldNo, Room = room, MonsterNo = monsterNo, CalledBy = calledBy, WvWObject = wvwObject };
             mob.Level = level > 0 ? level : (int)row["level_no"];
             mob.MaxHp = Math.Max(1, (int)row["status_mhp"]);
             lock (m_Lock)
@@ -256,7 +258,8 @@ namespace GameServer
         }
 
         // the character entered its field (MOBFIELDIN): the field's monsters are placed if nobody was there yet (those of its
-        // FieldMonsters rows; a room's map: those of its table), and reaching the field counts for the achievements
+        // FieldMonsters rows; a room's map: those of its table; a WvW field: its installed weapons too), and reaching the field
+        // counts for the achievements
         void EnterField(Character c, int roomNo)
         {
             Room room = roomNo != 0 ? m_Server.FindRoom(roomNo) : null;
@@ -281,6 +284,7 @@ namespace GameServer
                     }
                 };
             }
+            if (InWvWWorld) extra = PlaceWvWWeapons;
             var rows = m_Server.Table("FieldMonsters").FindAll(r => fields.Contains((int)r["field_no"]));
             Mobs.Enter(c.FieldNo, roomUid, rows, extra);
             Achieve(c, AchieveType.MapArrival, c.FieldNo);
@@ -348,7 +352,7 @@ namespace GameServer
                 so.WriteByte(HpPercent(mob.Hp, mob.MaxHp));
                 so.WriteShort(mob.Level);
                 so.WriteByte(seat >> 8);
-                so.WriteInt(0);                        // WvW object (none)
+                so.WriteInt(mob.WvWObject);            // WvW object (a weapon's WvWObjects row; 0: none)
             });
         }
 

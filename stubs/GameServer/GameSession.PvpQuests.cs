@@ -132,12 +132,8 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_WVW_CHARGE: WvWCharge(request); break;
                 case PacketType.PACKET_TYPE_WVW_GET_INTO_WEAPON: WvWGetIntoWeapon(request); break;
                 case PacketType.PACKET_TYPE_WVW_RETURN_LOBBY: WvWReturnLobby(); break;
-                case PacketType.PACKET_TYPE_WVW_CREATE_WEAPON:
-                    // WvWWeaponCreateRequestPacket (build menu): WvWWeaponCreateResponsePacket; a weapon is a monster the server
-                    // calls up at the console, and this server calls up none: no weapon can be built here
-                    request.ReadInt();
-                    Send(type, so => so.WriteInt((int)ServerApiResult.WVW_CAN_NOT_CREATE_WEAPON));
-                    break;
+                case PacketType.PACKET_TYPE_WVW_CREATE_WEAPON: WvWCreateWeapon(request); break;
+                case PacketType.PACKET_TYPE_WVW_GET_OUT_WEAPON: WvWGetOutWeapon(); break;
                 case PacketType.PACKET_TYPE_WVW_GET_FORCE_INFO: WvWForceInfo(); break;
                 case PacketType.PACKET_TYPE_WVW_GET_FIELD_INFO:
                     // WvWGetFieldInfoResponse: the WvW field with no players counted in its forces, and no objects damaged

@@ -1,5 +1,7 @@
 // Stand-in for the game's servers: the WvW world's side of a connection (the characters copied there by WORLDOVER_COPY).
 using System;
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -114,13 +116,130 @@ namespace GameServer
             });
         }
 
-        // WvWWeaponGetIntoRequestPacket (the weapon's object: the seat's addAttr1): WvWWeaponGetIntoResponsePacket; a weapon is a
-        // monster standing at its object, and this server places no monster: NotExistCharacter, nothing to board
+        // the seconds a built weapon stands before it leaves the field, and that a weapon is boarded for
+        const int WvWWeaponLifeSeconds = 300;
+
+        // the installed weapons of the character's WvW field (the Weapon rows of WvWObjects that a WeaponControl seat of the
+        // field names in its addAttr1) stand there as monsters of their WvWWeapon row, placed with the field's monsters
+        void PlaceWvWWeapons(MobBook book)
+        {
+            Character c = Character;
+            foreach (var seat in m_Server.Table("WvWObjects").FindAll(r => (string)r["varName"] == "WeaponControl" && (int)r["field_no"] == c.FieldNo))
+            {
+                int objectId;
+                if (!int.TryParse((string)seat["addAttr1"], out objectId)) continue;
+                var obj = m_Server.Table("WvWObjects").Find(r => (int)r["id"] == objectId && (string)r["varName"] == "Weapon");
+                var weapon = m_Server.Table("WvWWeapon").Find(r => (int)r["wvwObjID"] == objectId);
+                if (obj == null || weapon == null) continue;
+                book.Add(c.FieldNo, 0, WvWWeaponMob(weapon, 0), 0, WvWObjectPlace(obj), 0, null, objectId);
+            }
+        }
+
+        // the weapon's monster for a force (WvWWeapon mob of the force: 1 red, 2 blue, 3 green; its wvwMobNo otherwise)
+        static int WvWWeaponMob(Dictionary<string, JToken> weapon, int force)
+        {
+            string[] columns = { "wvwMobNo", "wvwRedMobNo", "wvwBlueMobNo", "wvwGreenMobNo" };
+            return (int)weapon[columns[force >= 1 && force <= 3 ? force : 0]];
+        }
+
+        static float[] WvWObjectPlace(Dictionary<string, JToken> obj)
+        {
+            return new[] { (float)obj["x"], (float)obj["y"], (float)obj["z"] };
+        }
+
+        // WvWWeaponCreateRequestPacket (the build menu's WvWControlObjectMenu row, type CREATE_WEAPON: value1 the weapon's
+        // WvWObjects row, value2 its WvWWeapon row, value3 the crystals it costs): the crystals are taken from the character's
+        // money and the weapon stands at its object as a monster, the builder aboard; WvWWeaponCreateResponsePacket
+        // WVW_PASSIVE_OBJ_CREATE with its seat, its WvWWeapon row and the seconds it stands (then it leaves the field);
+        // WVW_OBJ_DISABLE for a menu or object not of the character's field, WVW_CAN_NOT_CREATE_WEAPON without the crystals or
+        // while the object's weapon still stands
+        void WvWCreateWeapon(BinaryInputStream request)
+        {
+            int menuId = request.ReadInt();
+            Character c = Character;
+            var menu = m_Server.Table("WvWControlObjectMenu").Find(r => (int)r["id"] == menuId
+                && (int)r["type"] == (int)WvWControlObjectMenuElement.CONTROL_MENU_TYPE.CREATE_WEAPON);
+            int objectId = 0, weaponId = 0, cost = 0;
+            if (menu != null)
+            {
+                int.TryParse((string)menu["value1"], out objectId);
+                int.TryParse((string)menu["value2"], out weaponId);
+                int.TryParse((string)menu["value3"], out cost);
+            }
+            var obj = m_Server.Table("WvWObjects").Find(r => (int)r["id"] == objectId);
+            var weapon = m_Server.Table("WvWWeapon").Find(r => (int)r["uniqueID"] == weaponId);
+            ServerApiResult result = ServerApiResult.WVW_PASSIVE_OBJ_CREATE;
+            if (!InWvWWorld || c == null || obj == null || weapon == null || (int)obj["field_no"] != c.FieldNo)
+            {
+                result = ServerApiResult.WVW_OBJ_DISABLE;
+            }
+            else if (c.Money < cost || Array.Exists(Mobs.In(c.FieldNo, 0), m => m.WvWObject == objectId))
+            {
+                result = ServerApiResult.WVW_CAN_NOT_CREATE_WEAPON;
+            }
+            m_Server.Log("[game] " + m_Name + " builds the weapon of WvW menu " + menuId + ": " + result);
+            if (result != ServerApiResult.WVW_PASSIVE_OBJ_CREATE)
+            {
+                Send(PacketType.PACKET_TYPE_WVW_CREATE_WEAPON, so => so.WriteInt((int)result));
+                return;
+            }
+            c.Money -= cost;
+            FieldMob mob = Mobs.Add(c.FieldNo, 0, WvWWeaponMob(weapon, c.WvWForce), 0, WvWObjectPlace(obj), 0, null, objectId);
+            mob.Crew = c.No;
+            Send(PacketType.PACKET_TYPE_WVW_CREATE_WEAPON, so =>
+            {
+                so.WriteInt((int)result);
+                so.WriteShort(mob.Seat);
+                so.WriteInt(weaponId);
+                so.WriteInt(WvWWeaponLifeSeconds);
+            });
+            System.Threading.Tasks.Task.Delay(WvWWeaponLifeSeconds * 1000).ContinueWith(t =>
+            {
+                lock (mob) mob.Hp = 0;
+                Mobs.Defeated(mob);
+            });
+        }
+
+        // WvWWeaponGetIntoRequestPacket (the weapon's object: the seat's addAttr1): WvWWeaponGetIntoResponsePacket OK with the
+        // seat of the weapon standing at that object in the character's field, its WvWWeapon row and the seconds of the boarding;
+        // the character is its crew; NotExistCharacter when no weapon stands there, MonsterActiveLimit while another character of the
+        // field is aboard
         void WvWGetIntoWeapon(BinaryInputStream request)
         {
-            int weapon = request.ReadInt();
-            m_Server.Log("[game] " + m_Name + " boarding the weapon of WvW object " + weapon + ": no weapon stands there");
-            Send(PacketType.PACKET_TYPE_WVW_GET_INTO_WEAPON, so => so.WriteInt((int)ServerApiResult.NotExistCharacter));
+            int objectId = request.ReadInt();
+            Character c = Character;
+            FieldMob mob = c == null ? null : Array.Find(Mobs.In(c.FieldNo, MobRoom()), m => m.WvWObject == objectId);
+            var weapon = m_Server.Table("WvWWeapon").Find(r => (int)r["wvwObjID"] == objectId);
+            ServerApiResult result = ServerApiResult.NotExistCharacter;
+            if (mob != null && weapon != null)
+            {
+                lock (mob)
+                {
+                    bool manned = mob.Crew != c.No && Array.Exists(m_Listener.InField(c.FieldNo, this), s => s.Character.No == mob.Crew);
+                    result = manned ? ServerApiResult.MonsterActiveLimit : ServerApiResult.GAMEAPIRESULT_OK;
+                    if (result == ServerApiResult.GAMEAPIRESULT_OK) mob.Crew = c.No;
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " boards the weapon of WvW object " + objectId + ": " + result);
+            Send(PacketType.PACKET_TYPE_WVW_GET_INTO_WEAPON, so =>
+            {
+                so.WriteInt((int)result);
+                if (result != ServerApiResult.GAMEAPIRESULT_OK) return;
+                so.WriteShort(mob.Seat);
+                so.WriteInt((int)weapon["uniqueID"]);
+                so.WriteInt(WvWWeaponLifeSeconds);
+            });
+        }
+
+        // WvWWeaponGetOutRequestPacket: the character leaves the weapon it is aboard; WvWWeaponGetOutResponsePacket OK
+        void WvWGetOutWeapon()
+        {
+            Character c = Character;
+            foreach (FieldMob mob in Mobs.In(c.FieldNo, MobRoom()))
+            {
+                lock (mob) if (mob.Crew == c.No) mob.Crew = 0;
+            }
+            Send(PacketType.PACKET_TYPE_WVW_GET_OUT_WEAPON, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
         }
 
         // WvWGetRankInfoResponsePacket: the character's WvW rank and what it has done in the WvW battles towards the next

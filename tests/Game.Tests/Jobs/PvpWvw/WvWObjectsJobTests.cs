@@ -11,9 +11,10 @@ namespace Game.Tests.Jobs.PvpWvw
     public class WvWObjectsJobTests
     {
         // on the WvW field the server shows its console (WvWObjects row 1) as the console NPC; talked to, it lists the
-        // object's menus (WvWControlObjectMenu); the charge takes the console's crystals (100) into the character's, once
+        // object's menus (WvWControlObjectMenu); the charge takes the console's crystals (100) into the character's, once; the
+        // build-weapon console builds its weapon for those crystals, and the builder is aboard
         [Fact]
-        public void ConsoleChargeGivesTheConsolesCrystalsAndTheBuildConsoleListsItsWeapon()
+        public void ConsoleChargeGivesTheConsolesCrystalsAndTheBuildConsoleBuildsAWeaponToBoard()
         {
             FieldWorld.Enter();
             WvWConsole.MainWindow2 window = null;
@@ -42,7 +43,7 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
 
                 // the build-weapon console (WvWObjects row 2) lists its weapon (WvWControlObjectMenu, 50 crystals) against the
-                // crystals held; the build, confirmed, is refused by the server, which calls up no weapon
+                // crystals held; the build, confirmed, takes the crystals, the weapon stands at the console and the builder is aboard
                 FieldNpc.Talk(166);
                 FieldNpc.ReadToTheEnd();
                 Assert.True(FieldWorld.Run(() => (build = Object.FindObjectOfType<WvWBuildWeapon.WvWBuildWeaponMenu>()) != null
@@ -52,14 +53,12 @@ namespace Game.Tests.Jobs.PvpWvw
                 YesNoWindowWithButton confirm = null;
                 Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<YesNoWindowWithButton>()) != null, 5f));
                 Player.Click(confirm.transform.Find("YesButton").gameObject);
-                OkWindowExec refused = null;
-                string cannot = StringTable.GetStringTable(StringTable.TableData.STRING_5644);
-                Assert.False(string.IsNullOrEmpty(cannot));
-                Assert.True(FieldWorld.Run(() => (refused = Object.FindObjectOfType<OkWindowExec>()) != null
-                    && Label(refused, "MessageLabel") == cannot, 10f));
-                Player.Click(refused.transform.Find("Button").gameObject);
-                Assert.True(FieldWorld.Run(() => build == null && UIManager.MainUIVisible, 5f));
-                Assert.Equal(crystals + 100, ItemServer.Alice.WvWCopy.Money);
+                Assert.True(FieldWorld.Run(() => PlayerController.inst.boardingWeapon != null, 15f), "not aboard the built weapon");
+                Assert.Equal(5, PlayerController.inst.boardingWeapon.WvWObjectInfo.id);
+                AssertTimeLeftShows();
+                Assert.Equal(crystals + 50, ItemServer.Alice.WvWCopy.Money);
+
+                GetOff();
             }
             finally
             {
@@ -71,9 +70,9 @@ namespace Game.Tests.Jobs.PvpWvw
         }
 
         // the installed weapon's seat (WvWObjects row 3, shown by the server as NPC 167) asks whether to board its weapon (row
-        // 4); yes asks the server, which has no weapon standing there (it places no monster): the code's refusal tells so
+        // 4), which the server placed with the field's monsters; yes boards it
         [Fact]
-        public void InstalledWeaponSeatAsksToBoardAndTellsThatNoWeaponStandsThere()
+        public void InstalledWeaponSeatBoardsItsWeapon()
         {
             FieldWorld.Enter();
             try
@@ -83,18 +82,43 @@ namespace Game.Tests.Jobs.PvpWvw
                 FieldNpc.ReadToTheEnd();
                 YesNoExec ask = null;
                 Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 10f), "the seat asked nothing");
+                // the weapon comes into sight beside the seat (the server tells where it stands, the client asks what it is)
+                Assert.True(FieldWorld.Run(() => SceneManager.mobManager.Any(m => m is InstallationWeapon.InstallationWeaponController
+                    && m.WvWObjectInfo.id == 4), 10f), "no weapon stands beside the seat");
                 Player.Click(ask.transform.Find("Yes").gameObject);
-                OkWindowExec told = null;
-                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.Common206), Label(told, "MessageLabel"));
-                Player.Click(told.transform.Find("Button").gameObject);
-                Assert.True(FieldWorld.Run(() => told == null && UIManager.MainUIVisible, 5f));
+                Assert.True(FieldWorld.Run(() => PlayerController.inst.boardingWeapon != null, 10f), "not aboard the installed weapon");
+                Assert.Equal(4, PlayerController.inst.boardingWeapon.WvWObjectInfo.id);
+                AssertTimeLeftShows();
+                GetOff();
             }
             finally
             {
                 WvWWorld.Leave();
                 FieldWorld.Leave();
             }
+        }
+
+        // aboard, the HUD shows the weapon's time left (the server's 5 minutes, counting down) in place of the main menu
+        static void AssertTimeLeftShows()
+        {
+            UGUI.DungeonController.CountPanel count = Object.FindObjectOfType<UGUI.DungeonController.CountPanel>();
+            Assert.NotNull(count);
+            Assert.Matches("^0[45]:[0-5][0-9]$", count.countLabel.text);
+            Assert.False(UIManager.mainMenuActive);
+        }
+
+        // the back key leaves the weapon
+        static void GetOff()
+        {
+            Input.SetKey(KeyCode.Escape, true);
+            Player.RunFrames(1);
+            Input.SetKey(KeyCode.Escape, false);
+            Assert.True(FieldWorld.Run(() => PlayerController.inst.boardingWeapon == null && UIManager.mainMenuActive, 10f), "still aboard");
+            // the camera, turned with the weapon, back behind the player facing north (a double tap on the field resets it), as
+            // the field's tests find it
+            PlayerController.inst.transform.rotation = Quaternion.identity;
+            TouchButtonManager.SetNow(TouchButtonManager.ButtonType.CameraReset);
+            Assert.True(FieldWorld.Run(() => Camera.main.transform.forward.z > 0.9f, 5f), "the camera did not turn back");
         }
 
         static string Label(Component window, string path)

@@ -41,7 +41,7 @@ namespace WvWWeapon
 		public override bool ReadResponse(BinaryInputStream response)
 		{
 			this.result = (ServerApiResult)response.ReadInt();
-			if (this.result == ServerApiResult.GAMEAPIRESULT_OK && !response.EndOfStream())
+			if (this.result == ServerApiResult.WVW_PASSIVE_OBJ_CREATE && !response.EndOfStream())
 			{
 				this.mobSeatNo = response.ReadSeatNoWord();
 				this.wvwWeaponId = response.ReadInt();
