@@ -736,13 +736,14 @@ namespace GameServer
             });
         }
 
-        // AchieveEventRequest (event, parameter: the NPC talked to, ...): AchieveEventResponsePacket; the event is taken (no title
-        // counts events here)
+        // AchieveEventRequest (event, parameter: the NPC talked to, ...): AchieveEventResponsePacket; a talk to an NPC counts for
+        // the achievements that count talks to it (Acheivements kind NpcTalk)
         void AchieveEventTaken(BinaryInputStream request)
         {
             int ev = request.ReadShort();
             long param = request.ReadLongLong();
             m_Server.Log("[game] " + m_Name + " achieve event " + ev + " " + param);
+            if (ev == (int)AchieveEvent.NPC_TALK && Character != null) Achieve(Character, AchieveType.NpcTalk, (int)param);
             Send(PacketType.PACKET_TYPE_ACHIEVE_EVENT, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
         }
 
