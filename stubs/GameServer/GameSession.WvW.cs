@@ -150,9 +150,9 @@ namespace GameServer
         // WvWWeaponCreateRequestPacket (the build menu's WvWControlObjectMenu row, type CREATE_WEAPON: value1 the weapon's
         // WvWObjects row, value2 its WvWWeapon row, value3 the crystals it costs): the crystals are taken from the character's
         // money and the weapon stands at its object as a monster, the builder aboard; WvWWeaponCreateResponsePacket
-        // WVW_PASSIVE_OBJ_CREATE with its seat, its WvWWeapon row and the seconds it stands (then it leaves the field);
-        // WVW_OBJ_DISABLE for a menu or object not of the character's field, WVW_CAN_NOT_CREATE_WEAPON without the crystals or
-        // while the object's weapon still stands
+        // WVW_PASSIVE_OBJ_CREATE with its seat, its WvWWeapon row and the seconds it stands (then its crew is put off and it
+        // leaves the field); WVW_OBJ_DISABLE for a menu or object not of the character's field, WVW_CAN_NOT_CREATE_WEAPON
+        // without the crystals or while the object's weapon still stands
         void WvWCreateWeapon(BinaryInputStream request)
         {
             int menuId = request.ReadInt();
@@ -196,6 +196,11 @@ namespace GameServer
             System.Threading.Tasks.Task.Delay(WvWWeaponLifeSeconds * 1000).ContinueWith(t =>
             {
                 lock (mob) mob.Hp = 0;
+                foreach (GameSession s in m_Listener.InField(mob.FieldNo, null))
+                {
+                    // WvWWeaponForceGetOutResponsePacket: the crew is put off the weapon that leaves
+                    if (s.Character.No == mob.Crew) s.Send(PacketType.PACKET_TYPE_WVW_FORCE_GET_OUT_WEAPON, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+                }
                 Mobs.Defeated(mob);
             });
         }
