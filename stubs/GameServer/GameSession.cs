@@ -175,6 +175,7 @@ namespace GameServer
                 case PacketType.PARTY_INFO: PartyInfo(); break;
                 case PacketType.PACKET_TYPE_COMEBACK_CHECK: ComeBackCheck(); break;
                 case PacketType.PACKET_TYPE_RADAR_SHORT: MapRadar(request); break;
+                case PacketType.PACKET_TYPE_EMOTION_KBN: Emotion(request); break;
                 case PacketType.PACKET_TYPE_INVENTRYLIST_BY_PAGE: InventoryListByPage(request); break;
                 case PacketType.PACKET_TYPE_LOGIN_BONUS_GET: LoginBonusGet(); break;
                 case PacketType.PACKET_TYPE_PET_LISTING: PetListing(); break;
@@ -1067,6 +1068,29 @@ namespace GameServer
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE);
                 so.WriteStdString(string.Empty, true);
             });
+        }
+
+        // EmotionRequest (loop, the effect's random value, the emotion; 0 ends it): EmotionResponsePacket to every character in
+        // this field, this one too (the client plays an emotion when the server tells it, its own as well)
+        void Emotion(BinaryInputStream request)
+        {
+            request.ReadByte();
+            bool loop = request.ReadBool();
+            int random = request.ReadInt();
+            int emotion = request.ReadInt();
+            int seat = Seat;
+            foreach (GameSession s in m_Listener.InField(Character.FieldNo, null))
+            {
+                s.Send(PacketType.PACKET_TYPE_EMOTION_KBN, so =>
+                {
+                    so.WriteByte(seat & 0xFF);
+                    so.WriteByte(0);
+                    so.WriteBool(loop);
+                    so.WriteByte(seat >> 8);
+                    so.WriteInt(random);
+                    so.WriteInt(emotion);
+                });
+            }
         }
 
         // MapRadarRequest (max, min radius): MapRadarResponsePacket, the other characters in this field within the ring
