@@ -110,5 +110,105 @@ namespace Game.Tests.Jobs.Social
                 FieldWorld.Leave();
             }
         }
+
+        // two players ask for friendship on their own clients (Gus and Hal, in the field); the community menu's 申請 lists both
+        // asks, a bar opens the answer window: yes to Gus makes the two friends on the server, no to Hal leaves none; the list
+        // is then empty and its close gives the field back
+        [Fact]
+        public void FriendAsksAreListedAndAnsweredYesOrNoFromTheApplyWindow()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            using var gus = new OtherPlayer("Gus", 14);
+            using var hal = new OtherPlayer("Hal", 16);
+            gus.Character.Job = hal.Character.Job = 1;     // made by the game's creation, each has its first job
+            try
+            {
+                // their asks, on their clients
+                gus.Send(new FrinedAskRequest(alice.No, "hi from gus"));
+                hal.Send(new FrinedAskRequest(alice.No, "hi from hal"));
+                Assert.True(FieldWorld.Run(() => FriendManager.m_inst.GetApplyList(FriendManager.ApplyKind.Friend).Count == 2, 10f));
+                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.APPLY);
+                System.Func<string, FriendApplyPlayerBar> bar = name => window.GetComponentsInChildren<FriendApplyPlayerBar>().FirstOrDefault(b => b.gameObject.activeInHierarchy && b.transform.Find("NameLabel").GetComponent<UILabel>().text == name);
+                Assert.True(FieldWorld.Run(() => bar("Gus") != null && bar("Hal") != null && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Equal("14", bar("Gus").transform.Find("LevelLabel").GetComponent<UILabel>().text);
+
+                Player.Click(bar("Gus").gameObject);
+                FriendPromptExec prompt = null;
+                Assert.True(FieldWorld.Run(() => (prompt = Object.FindObjectOfType<FriendPromptExec>()) != null, 5f));
+                Assert.Equal("hi from gus", prompt.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.RunFrames(2);
+                Player.Click(prompt.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => prompt == null && window.activeSelf && bar("Gus") == null && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Equal((gus.Character.No, alice.No), (Assert.Single(alice.Friends), Assert.Single(gus.Character.Friends)));
+                Assert.True(GameSystem.inst.friendDatas.IsFriend(gus.Character.No));
+
+                Player.Click(bar("Hal").gameObject);
+                Assert.True(FieldWorld.Run(() => (prompt = Object.FindObjectOfType<FriendPromptExec>()) != null, 5f));
+                Player.RunFrames(2);
+                Player.Click(prompt.transform.Find("No").gameObject);
+                Assert.True(FieldWorld.Run(() => prompt == null && window.activeSelf && bar("Hal") == null && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Empty(hal.Character.Friends);
+                Assert.Empty(alice.FriendAsks);
+                Assert.Single(alice.Friends);
+
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
+            }
+            finally
+            {
+                alice.Friends.Clear();
+                alice.FriendAsks.Clear();
+                GameSystem.inst.friendDatas.DeleteFriend(gus.Character.No);
+                FriendManager.m_inst.GetApplyList(FriendManager.ApplyKind.Friend).Clear();
+                FieldWorld.Leave();
+            }
+        }
+
+        // the friend menu's bar of a friend (Ivy, friends made before: the server's state) opens her profile; its remove and
+        // yes there end the friendship on the server for both, and the code says so
+        [Fact]
+        public void FriendRemovedFromTheProfileIsNoFriendOnTheServer()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_friend_ivy"));
+            int ivyNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Ivy", Level = 18 }, 4, out ivyNo);
+            GameServer.Character ivy = FieldWorld.Server.Accounts.FindCharacter(ivyNo);
+            alice.Friends.Add(ivyNo);
+            ivy.Friends.Add(alice.No);
+            try
+            {
+                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.FRIEND);
+                Assert.True(FieldWorld.Run(() => window.GetComponentsInChildren<FriendBar>().Any(b => b.gameObject.activeInHierarchy) && ConnectingDialogBase.Inst == null, 10f));
+                Player.RunFrames(2);
+                Player.Click(window.GetComponentsInChildren<FriendBar>().Single(b => b.gameObject.activeInHierarchy).gameObject);
+                FriendProfileExec profile = null;
+                Assert.True(FieldWorld.Run(() => (profile = Object.FindObjectOfType<FriendProfileExec>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                Player.RunFrames(2);
+                Player.Click(profile.transform.Find("RemoveButton").gameObject);
+                YesNoExec sure = null;
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(sure.transform.Find("Yes").gameObject);
+                OkWindowExec removed = null;
+                Assert.True(FieldWorld.Run(() => (removed = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                Player.RunFrames(2);
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.STD_ui_friendProfile_removeBodySuccessful), "Ivy"),
+                    removed.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Empty(alice.Friends);
+                Assert.Empty(ivy.Friends);
+                Assert.False(GameSystem.inst.friendDatas.IsFriend(ivyNo));
+                Player.Click(removed.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => removed == null && profile == null && UIManager.MainUIVisible, 5f));
+            }
+            finally
+            {
+                alice.Friends.Clear();
+                GameSystem.inst.friendDatas.DeleteFriend(ivyNo);
+                FriendManager.m_inst.AllDelete();
+                FieldWorld.Leave();
+            }
+        }
     }
 }
