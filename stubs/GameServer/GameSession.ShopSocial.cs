@@ -32,6 +32,8 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GACHA_LIST_LINEUP: GachaLineup(request); break;
                 case PacketType.PACKET_TYPE_GACHA_DO: GachaDo(request); break;
                 case PacketType.PACKET_TYPE_FRIEND_MAIL_MULTI_POST: FriendMailPost(request); break;
+                case PacketType.PACKET_TYPE_MAIL_POST: MailPost(request); break;
+                case PacketType.PACKET_TYPE_GET_SEND_FRIEND_MAIL: SentFriendMail(request); break;
                 case PacketType.PACKET_TYPE_AUCTION_DISPLAY_LIST_KBN: AuctionDisplayList(request); break;
                 case PacketType.PACKET_TYPE_AUCTION_UPLOAD_KBN: AuctionUpload(request); break;
                 case PacketType.PACKET_TYPE_AUCTION_DOWNLOAD_KBN: AuctionDownload(request); break;
@@ -814,10 +816,75 @@ namespace GameServer
             {
                 foreach (Character c in addressees)
                 {
-                    lock (c.Mails) c.Mails.Add(new FriendMail { From = Character.No, Subject = subject, Text = text });
+                    lock (c.Mails) c.Mails.Add(new FriendMail { From = Character.No, To = c.No, Subject = subject, Text = text });
                 }
             }
             Send(PacketType.PACKET_TYPE_FRIEND_MAIL_MULTI_POST, so => so.WriteInt((int)(found ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
+        // MailPostRequest (group, addressee, subject, text, attached item's unique number (0: none) and count): MailPostResponse;
+        // the addressee, a character this server keeps, is given the mail, and the attached count leaves the bag with it
+        // (INVAILD_PARAMETER for no such character, or an item not in the bag in that count)
+        void MailPost(BinaryInputStream request)
+        {
+            request.ReadByte();                        // group (a friend's mail)
+            Character to = m_Server.Accounts.FindCharacter(request.ReadInt());
+            string subject = request.ReadStdString(false);
+            string text = request.ReadStdString(true);
+            long uid = request.ReadLongLong();
+            int count = request.ReadShort();
+            BagItem item = uid != 0 && Character != null ? Character.FindItem(uid) : null;
+            bool ok = to != null && Character != null && (uid == 0 || (item != null && count > 0 && item.Count >= count));
+            if (ok)
+            {
+                var mail = new FriendMail { From = Character.No, To = to.No, Subject = subject, Text = text };
+                if (item != null)
+                {
+                    mail.ItemNo = item.No;
+                    mail.ItemCount = count;
+                    Character.Take(item, count);
+                }
+                lock (to.Mails) to.Mails.Add(mail);
+            }
+            Send(PacketType.PACKET_TYPE_MAIL_POST, so => so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
+        // FriendSendMailRequestPacket (from, how many): FriendSendMailResponsePacket, the mails this character sent to the
+        // characters this server keeps (each addressee's name, the text, the attached item and count, the subject), numbered
+        // from 1 in the order they were sent
+        void SentFriendMail(BinaryInputStream request)
+        {
+            int from = request.ReadShort();
+            int count = request.ReadShort();
+            var sent = new List<FriendMail>();
+            if (Character != null)
+            {
+                foreach (Character c in m_Server.Accounts.AllCharacters())
+                {
+                    lock (c.Mails) sent.AddRange(c.Mails.Where(m => m.From == Character.No));
+                }
+            }
+            FriendMail[] mails = sent.OrderBy(m => m.Sent).Skip(from).Take(count).ToArray();
+            Send(PacketType.PACKET_TYPE_GET_SEND_FRIEND_MAIL, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteShort(mails.Length);
+                for (int i = 0; i < mails.Length; i++)
+                {
+                    Character to = m_Server.Accounts.FindCharacter(mails[i].To);
+                    so.WriteInt(from + i + 1);
+                    so.WriteInt(mails[i].To);
+                    so.WriteStdString(to != null ? to.Name : string.Empty, false);
+                    so.WriteStdString(mails[i].Text, true);
+                    so.WriteBool(false);               // protected
+                    so.WriteInt(mails[i].ItemNo);
+                    so.WriteShort(mails[i].ItemCount);
+                    so.WriteStdString(mails[i].Subject, false);
+                    so.WriteBool(false);               // opened
+                    so.WriteBool(false);               // sent to several
+                    so.WriteLongLong(new DateTimeOffset(mails[i].Sent).ToUnixTimeMilliseconds());
+                }
+            });
         }
     }
 
@@ -947,10 +1014,14 @@ namespace GameServer
         public int Price;
     }
 
-    // A mail another character sent: the sender's character number, subject, text and when it was sent.
+    // A mail another character sent: the sender's and addressee's character numbers, the item attached (number, count; 0:
+    // none), subject, text and when it was sent.
     public class FriendMail
     {
         public int From;
+        public int To;
+        public int ItemNo;
+        public int ItemCount;
         public string Subject;
         public string Text;
         public DateTime Sent = DateTime.UtcNow;

@@ -1017,8 +1017,8 @@ namespace GameServer
                     so.WriteStdString(sender != null ? sender.Name : string.Empty, false);
                     so.WriteStdString(mails[i].Text, true);
                     so.WriteBool(false);               // received
-                    so.WriteInt(0);                    // sending
-                    so.WriteShort(0);                  // mail box kind
+                    so.WriteInt(mails[i].ItemNo);      // the item attached, and its count
+                    so.WriteShort(mails[i].ItemCount);
                     so.WriteStdString(mails[i].Subject, false);
                     so.WriteBool(false);               // opened
                     so.WriteLongLong(new DateTimeOffset(mails[i].Sent).ToUnixTimeMilliseconds());

@@ -155,13 +155,10 @@ namespace Game.Tests.Jobs.Social
             GameServer.Character rei = FieldWorld.Server.Accounts.FindCharacter(reiNo);
             GameServer.Character alice = Items.ItemServer.Alice;
             lock (alice.Mails) alice.Mails.Add(new GameServer.FriendMail { From = reiNo, Subject = "Party time", Text = "see you at the gate" });
-            // the friend list: Rei accepted Alice's friendship (another player's acceptance, which this server does not keep)
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_FRIENDINFO, PacketType.PACKET_TYPE_FRIENDINFO, (rq, so) =>
-            {
-                so.WriteByte(1);
-                so.WriteInt(reiNo); so.WriteStdString("Rei"); so.WriteShort(8); so.WriteByte(1); so.WriteByte(0);
-                so.WriteBool(false);
-            });
+            // Rei and Alice are friends (made before, Rei's yes on no client here: the server's state)
+            rei.Job = 1;
+            alice.Friends.Add(reiNo);
+            rei.Friends.Add(alice.No);
             try
             {
                 GameObject menu = FieldWorld.Open(MainMenuExec.UIManagerKind.MAIL);
@@ -189,7 +186,80 @@ namespace Game.Tests.Jobs.Social
                 Player.Click(sent.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => sent == null && make == null && ConnectingDialogBase.Inst == null, 10f));
             }
-            finally { lock (alice.Mails) alice.Mails.Clear(); FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
+            finally { lock (alice.Mails) alice.Mails.Clear(); alice.Friends.Clear(); FieldWorld.Leave(); }
+        }
+
+        // a mail whose send failed is kept on the device (as the mail writing window keeps it, MailMakeWindow.cs:686); the mail
+        // menu's sent box lists it, its resend opens the writing window with its text: a friend (Nao, friends made before: the
+        // server's state) chosen as the address, a subject typed, send and yes; the server keeps the mail for Nao, the code says
+        // it was sent, and the sent box then lists the mail the server holds as sent to Nao
+        [Fact]
+        public void FailedMailResentFromTheSentBoxIsKeptForTheAddressee()
+        {
+            FieldWorld.Enter();
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_mailnao"));
+            int naoNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Nao", Level = 9, Job = 1 }, 4, out naoNo);
+            GameServer.Character nao = FieldWorld.Server.Accounts.FindCharacter(naoNo);
+            GameServer.Character alice = Items.ItemServer.Alice;
+            alice.Friends.Add(naoNo);
+            nao.Friends.Add(alice.No);
+            MailMenuWindow.SetConserveMail(MailMenuWindow.ConserveType.Failed, string.Empty, "see you at the gate", MailGroup.PROPERTY_MODIFICATION, true);
+            try
+            {
+                GameObject menu = FieldWorld.Open(MainMenuExec.UIManagerKind.MAIL);
+                Assert.True(FieldWorld.Run(() => menu.activeInHierarchy && ConnectingDialogBase.Inst == null, 5f));
+                Player.RunFrames(2);
+                string sentBox = StringTable.GetStringTable(2581) + StringTable.GetStringTable(2608);
+                Player.Click(menu.transform.Find("PullDownButton/Button").gameObject);
+                Transform option = null;
+                Assert.True(FieldWorld.Run(() => (option = menu.transform.Find("PullDownButton/List/Grid").Cast<Transform>().FirstOrDefault(o => o.GetComponentInChildren<UILabel>().text == sentBox)) != null, 5f));
+                Player.Click(option.gameObject);
+                Assert.True(FieldWorld.Run(() => menu.GetComponentsInChildren<MailListBar>().Any(b => b.MailInfo.is_failed) && ConnectingDialogBase.Inst == null, 10f));
+                Player.Click(menu.GetComponentsInChildren<MailListBar>().Single(b => b.MailInfo.is_failed).gameObject);
+                FriendMailWindow failed = null;
+                Assert.True(FieldWorld.Run(() => (failed = Object.FindObjectOfType<FriendMailWindow>()) != null, 5f));
+                Player.RunFrames(2);
+                Player.Click(failed.transform.Find("ReplyButton").gameObject);
+                MailMakeWindow make = null;
+                Assert.True(FieldWorld.Run(() => (make = Object.FindObjectOfType<MailMakeWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Equal("see you at the gate", make.transform.Find("MessageInput").GetComponent<UIInput>().text);
+                Player.RunFrames(2);
+                Player.Click(make.transform.Find("AddressInput").gameObject);
+                MailAddressSelectWindow address = null;
+                Assert.True(FieldWorld.Run(() => (address = Object.FindObjectOfType<MailAddressSelectWindow>()) != null
+                    && address.GetComponentsInChildren<FriendAddressBar>().Any(b => b.gameObject.activeInHierarchy) && ConnectingDialogBase.Inst == null, 10f));
+                Player.Click(address.GetComponentsInChildren<FriendAddressBar>().Single(b => b.gameObject.activeInHierarchy).gameObject);
+                Assert.True(FieldWorld.Run(() => address == null && make.gameObject.activeSelf, 5f));
+                Assert.Equal("Nao", make.transform.Find("AddressInput/Label").GetComponent<UILabel>().text);
+                make.transform.Find("SubjectInput").GetComponent<UIInput>().text = "the gate";
+                Player.Click(make.transform.Find("TransmissionButton").gameObject);
+                YesNoExec sure = null;
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(sure.transform.Find("Yes").gameObject);
+                OkWindowExec sent = null;
+                Assert.True(FieldWorld.Run(() => (sent = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                Player.RunFrames(2);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.S_2550), sent.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                GameServer.FriendMail kept = Assert.Single(nao.Mails);
+                Assert.Equal(("the gate", "see you at the gate", alice.No), (kept.Subject, kept.Text, kept.From));
+
+                Player.Click(sent.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => sent == null && make == null && failed == null && menu.activeSelf
+                    && menu.GetComponentsInChildren<MailListBar>().Any(b => !b.MailInfo.is_failed && b.MailInfo.title == "the gate" && b.MailInfo.player_no == naoNo), 10f));
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible, 5f));
+            }
+            finally
+            {
+                foreach (MailInfo mail in MailMenuWindow.GetConserveMailList(MailMenuWindow.ConserveType.Failed, false))
+                {
+                    MailMenuWindow.DeleteConserveMail(MailMenuWindow.ConserveType.Failed, (int)mail.mail_no);
+                }
+                lock (nao.Mails) nao.Mails.Clear();
+                alice.Friends.Clear();
+                FieldWorld.Leave();
+            }
         }
     }
 }
