@@ -202,17 +202,26 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_MAIL_GAIN_ITEM:
                     {
                         // MailGainItemRequest (group, mail, amount, to the garage): MailGainItemResponse; the amount of a shop
-                        // mail's item goes into the bag (the mail goes when none is left); no other mail holds an item here
+                        // mail's item goes into the bag (the mail goes when none is left); a friend's mail (numbered as the
+                        // inbox lists it) gives all the items attached to it (MAIL_POST)
                         int group = request.ReadByte();
                         long no = request.ReadLongLong();
                         int amount = request.ReadShort();
                         ShopMail mail = group == (int)MailGroup.Shop && Character != null ? Character.ShopMails.Find(m => m.No == no) : null;
+                        FriendMail friendMail = null;
+                        if (group == (int)MailGroup.Friend && Character != null) lock (Character.Mails) friendMail = no >= 1 && no <= Character.Mails.Count ? Character.Mails[(int)no - 1] : null;
                         bool given = mail != null && amount > 0 && amount <= mail.Count;
                         if (given)
                         {
                             Character.Give(mail.ItemNo, amount);
                             mail.Count -= amount;
                             if (mail.Count == 0) lock (Character.ShopMails) Character.ShopMails.Remove(mail);
+                        }
+                        else if (friendMail != null && friendMail.ItemCount > 0)
+                        {
+                            Character.Give(friendMail.ItemNo, friendMail.ItemCount);
+                            friendMail.ItemNo = friendMail.ItemCount = 0;
+                            given = true;
                         }
                         Send(type, so => so.WriteInt((int)(given ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult._DATA_NOT_FOUND)));
                     }

@@ -261,5 +261,51 @@ namespace Game.Tests.Jobs.Social
                 FieldWorld.Leave();
             }
         }
+
+        // Tom, on his own client, mails Alice three potions of his bag (MAIL_POST: the server takes them from his bag and keeps
+        // them on the mail); the mail menu opens the mail in the attachment window, its receipt and yes: the potions go into
+        // Alice's bag on the server, the code says they were received, and the mail holds no item any more
+        [Fact]
+        public void PotionsAttachedToAFriendsMailAreReceivedIntoTheBag()
+        {
+            FieldWorld.Enter();
+            Items.ItemServer.Hold();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            using var tom = new OtherPlayer("Tom", 15);
+            GameServer.BagItem potions = tom.Character.Give(1001, 5);
+            try
+            {
+                tom.Send(new MailPostRequest(MailGroup.Friend, alice.No, "a gift", "three potions", potions.Uid, 3));
+                Assert.True(FieldWorld.Run(() => alice.Mails.Count == 1, 5f));
+                Assert.Equal(2, potions.Count);
+                GameObject menu = FieldWorld.Open(MainMenuExec.UIManagerKind.MAIL);
+                Assert.True(FieldWorld.Run(() => menu.GetComponentsInChildren<MailListBar>().Any(b => b.MailInfo.appended_item_count == 3) && ConnectingDialogBase.Inst == null, 10f));
+                Player.RunFrames(2);
+                Player.Click(menu.GetComponentsInChildren<MailListBar>().Single(b => b.MailInfo.appended_item_count == 3).gameObject);
+                FriendAttachMailWindow mail = null;
+                Assert.True(FieldWorld.Run(() => (mail = Object.FindObjectOfType<FriendAttachMailWindow>()) != null && ConnectingDialogBase.Inst == null, 5f));
+                Assert.Equal("ポーションx3", mail.transform.Find("AttachItem/NameLabel").GetComponent<UILabel>().text);
+                Player.RunFrames(2);
+                Player.Click(mail.transform.Find("ReceiptButton").gameObject);
+                YesNoExec sure = null;
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(sure.transform.Find("Yes").gameObject);
+                OkWindowExec received = null;
+                Assert.True(FieldWorld.Run(() => (received = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                Player.RunFrames(2);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.UI_K_2115), received.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal(3, alice.Bag.Single(b => b.No == 1001).Count);
+                Assert.Equal(0, alice.Mails.Single().ItemCount);
+                Player.Click(received.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => received == null && mail == null && menu.activeSelf, 10f));
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible, 5f));
+            }
+            finally
+            {
+                lock (alice.Mails) alice.Mails.Clear();
+                Items.ItemServer.Leave();
+            }
+        }
     }
 }
