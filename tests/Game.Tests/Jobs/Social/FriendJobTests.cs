@@ -111,43 +111,43 @@ namespace Game.Tests.Jobs.Social
             }
         }
 
-        // two players ask for friendship on their own clients (Gus and Hal, in the field); the community menu's 申請 lists both
-        // asks, a bar opens the answer window: yes to Gus makes the two friends on the server, no to Hal leaves none; the list
+        // two players ask for friendship on their own clients (Quin and Rory, in the field); the community menu's 申請 lists both
+        // asks, a bar opens the answer window: yes to Quin makes the two friends on the server, no to Rory leaves none; the list
         // is then empty and its close gives the field back
         [Fact]
         public void FriendAsksAreListedAndAnsweredYesOrNoFromTheApplyWindow()
         {
             FieldWorld.Enter();
             GameServer.Character alice = Items.ItemServer.Alice;
-            using var gus = new OtherPlayer("Gus", 14);
-            using var hal = new OtherPlayer("Hal", 16);
+            using var gus = new OtherPlayer("Quin", 14);
+            using var hal = new OtherPlayer("Rory", 16);
             gus.Character.Job = hal.Character.Job = 1;     // made by the game's creation, each has its first job
             try
             {
                 // their asks, on their clients
-                gus.Send(new FrinedAskRequest(alice.No, "hi from gus"));
-                hal.Send(new FrinedAskRequest(alice.No, "hi from hal"));
+                gus.Send(new FrinedAskRequest(alice.No, "hi from quin"));
+                hal.Send(new FrinedAskRequest(alice.No, "hi from rory"));
                 Assert.True(FieldWorld.Run(() => FriendManager.m_inst.GetApplyList(FriendManager.ApplyKind.Friend).Count == 2, 10f));
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.APPLY);
                 System.Func<string, FriendApplyPlayerBar> bar = name => window.GetComponentsInChildren<FriendApplyPlayerBar>().FirstOrDefault(b => b.gameObject.activeInHierarchy && b.transform.Find("NameLabel").GetComponent<UILabel>().text == name);
-                Assert.True(FieldWorld.Run(() => bar("Gus") != null && bar("Hal") != null && ConnectingDialogBase.Inst == null, 10f));
-                Assert.Equal("14", bar("Gus").transform.Find("LevelLabel").GetComponent<UILabel>().text);
+                Assert.True(FieldWorld.Run(() => bar("Quin") != null && bar("Rory") != null && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Equal("14", bar("Quin").transform.Find("LevelLabel").GetComponent<UILabel>().text);
 
-                Player.Click(bar("Gus").gameObject);
+                Player.Click(bar("Quin").gameObject);
                 FriendPromptExec prompt = null;
                 Assert.True(FieldWorld.Run(() => (prompt = Object.FindObjectOfType<FriendPromptExec>()) != null, 5f));
-                Assert.Equal("hi from gus", prompt.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal("hi from quin", prompt.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.RunFrames(2);
                 Player.Click(prompt.transform.Find("Yes").gameObject);
-                Assert.True(FieldWorld.Run(() => prompt == null && window.activeSelf && bar("Gus") == null && ConnectingDialogBase.Inst == null, 10f));
+                Assert.True(FieldWorld.Run(() => prompt == null && window.activeSelf && bar("Quin") == null && ConnectingDialogBase.Inst == null, 10f));
                 Assert.Equal((gus.Character.No, alice.No), (Assert.Single(alice.Friends), Assert.Single(gus.Character.Friends)));
                 Assert.True(GameSystem.inst.friendDatas.IsFriend(gus.Character.No));
 
-                Player.Click(bar("Hal").gameObject);
+                Player.Click(bar("Rory").gameObject);
                 Assert.True(FieldWorld.Run(() => (prompt = Object.FindObjectOfType<FriendPromptExec>()) != null, 5f));
                 Player.RunFrames(2);
                 Player.Click(prompt.transform.Find("No").gameObject);
-                Assert.True(FieldWorld.Run(() => prompt == null && window.activeSelf && bar("Hal") == null && ConnectingDialogBase.Inst == null, 10f));
+                Assert.True(FieldWorld.Run(() => prompt == null && window.activeSelf && bar("Rory") == null && ConnectingDialogBase.Inst == null, 10f));
                 Assert.Empty(hal.Character.Friends);
                 Assert.Empty(alice.FriendAsks);
                 Assert.Single(alice.Friends);
