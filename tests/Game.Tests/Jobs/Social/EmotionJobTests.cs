@@ -38,5 +38,48 @@ namespace Game.Tests.Jobs.Social
                 FieldWorld.Leave();
             }
         }
+
+        // an emotion put on the palette from the emotion menu (its shortcut button, the palette's first slot, the change
+        // window's enter) is played by the palette's button: the request goes to the server stand-in, which tells the
+        // field, the player too, and the player plays it; the slot is emptied after (the palette is kept in PlayerPrefs)
+        [Fact]
+        public void EmotionPutOnThePaletteIsPlayedByItsButton()
+        {
+            FieldWorld.Enter();
+            UGUI.SkillTouchButtonController[] buttons = ShortCutManager.m_inst.shortcutControllers;
+            try
+            {
+                Assert.True(FieldBattle.FieldPalette.Fill(), "the palette was not filled");
+                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.EMOTION);
+                UILabel name = window.transform.Find("EmotionNameLabel").GetComponent<UILabel>();
+                Assert.True(FieldWorld.Run(() => name.text == "Wave", 10f));
+                FieldWorld.Tap(window.transform.Find("ShortcutButton").gameObject);
+                Transform grid = null;
+                Assert.True(FieldWorld.Run(() => (grid = GameObject.Find("ShortCutRegistWindow")?.transform.Find("ListPanel/Grid")) != null
+                    && grid.childCount == ShortCutManager.POKET_ITEM_COUNT, 10f), "the palette's slots are not listed");
+                FieldWorld.Tap(grid.GetChild(0).gameObject);
+                GameObject enter = null;
+                Assert.True(FieldWorld.Run(() => (enter = GameObject.Find("ShortCutChangeWindow/EnterButton")) != null, 5f));
+                FieldWorld.Tap(enter);
+                GameObject ok = null;
+                Assert.True(FieldWorld.Run(() => (ok = GameObject.Find("OkWindow/Button")) != null, 5f));
+                FieldWorld.Tap(ok);
+                FieldWorld.Tap(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && buttons[0].kind == ShortcutKind.Emotion, 5f), "the palette does not hold the emotion");
+                Assert.Equal(1, buttons[0].emotionElement.emotion_no);
+
+                UGUI.SkillTouchButton button = GameObject.Find("SkillButton1").GetComponent<UGUI.SkillTouchButton>();
+                button.OnPointerDown(null);
+                FieldWorld.Run(() => false, 0.2f);
+                button.OnPointerUp(null);
+                Assert.True(FieldWorld.Run(() => PlayerController.inst.getIsEmotioning(), 5f), "the player does not play the emotion");
+            }
+            finally
+            {
+                ShortCutManager.m_inst.ShortcutReset(0);
+                ShortCutManager.m_inst.ShortCutButtonUpdate();
+                FieldWorld.Leave();
+            }
+        }
     }
 }
