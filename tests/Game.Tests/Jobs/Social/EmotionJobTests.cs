@@ -40,7 +40,7 @@ namespace Game.Tests.Jobs.Social
         }
 
         // an emotion put on the palette from the emotion menu (its shortcut button, the palette's first slot, the change
-        // window's enter) is played by the palette's button: the request goes to the server stand-in, which tells the
+        // window's enter) is played by the palette's button (its key): the request goes to the server stand-in, which tells the
         // field, the player too, and the player plays it; the slot is emptied after (the palette is kept in PlayerPrefs)
         [Fact]
         public void EmotionPutOnThePaletteIsPlayedByItsButton()
@@ -68,10 +68,11 @@ namespace Game.Tests.Jobs.Social
                 Assert.True(FieldWorld.Run(() => window == null && buttons[0].kind == ShortcutKind.Emotion, 5f), "the palette does not hold the emotion");
                 Assert.Equal(1, buttons[0].emotionElement.emotion_no);
 
-                UGUI.SkillTouchButton button = GameObject.Find("SkillButton1").GetComponent<UGUI.SkillTouchButton>();
-                button.OnPointerDown(null);
-                FieldWorld.Run(() => false, 0.2f);
-                button.OnPointerUp(null);
+                Assert.False(PlayerController.inst.getIsEmotioning());
+                // the palette's first button, by its key (ControlPad: V)
+                Input.SetKey(KeyCode.V, true);
+                FieldWorld.Run(() => false, 0.1f);
+                Input.SetKey(KeyCode.V, false);
                 Assert.True(FieldWorld.Run(() => PlayerController.inst.getIsEmotioning(), 5f), "the player does not play the emotion");
             }
             finally
