@@ -63,6 +63,7 @@ namespace Game.Tests.Jobs.Social
                 FieldWorld.Tap(enter);
                 GameObject ok = null;
                 Assert.True(FieldWorld.Run(() => (ok = GameObject.Find("OkWindow/Button")) != null, 5f));
+                Assert.Equal("「Wave」\nを登録しました。", GameObject.Find("OkWindow/MessageLabel").GetComponent<UILabel>().text);
                 FieldWorld.Tap(ok);
                 FieldWorld.Tap(window.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null && buttons[0].kind == ShortcutKind.Emotion, 5f), "the palette does not hold the emotion");
