@@ -364,7 +364,8 @@ namespace GameServer
         // HitAttackRequestPacket (hit area, seat, distance, skill, where, seat high byte, angle, part): the character's blow on
         // a monster of its field; its damage (the character's STR x 2 and level, less the monster's physical defence; at
         // least 1) is taken from the monster's HP and HitSkillResponsePacket tells the field. At 0 HP
-        // the monster is defeated by the character: exp (EXP), the drop (MOBDROP_ITEM), the counts of quests and achievements.
+        // the monster is defeated by the character: exp (EXP), the drop (MOBDROP_ITEM), the counts of quests and achievements;
+        // short of it the monster strikes back.
         void HitAttack(BinaryInputStream request)
         {
             request.ReadInt();                         // hit area
@@ -408,6 +409,45 @@ namespace GameServer
             if (hp == 0)
             {
                 Defeat(c, mob, row);
+            }
+            else if (mob.WvWObject == 0)
+            {
+                StrikeBack(c, mob, row);
+            }
+        }
+
+        // a monster the character hit and that lives strikes back, once for each blow it took: its damage (the row's STR and
+        // weapon attack, less the character's defence; at least 1) is taken from the character's HP and HitSkillResponsePacket
+        // tells the field, with the HP left in percent. At 0 HP the character is dead (the client offers the return to the home
+        // point; MOBFIELD_DEADRETURN revives it)
+        void StrikeBack(Character c, FieldMob mob, Dictionary<string, JToken> row)
+        {
+            int attack = (int)row["status_str"] + new Random().Next((int)row["weapon_min_atk"], (int)row["weapon_max_atk"] + 1);
+            int damage = Math.Max(1, attack - BattleValues(c, new short[5])[4]);
+            int hp;
+            lock (c)
+            {
+                if (c.Hp <= 0) return;
+                c.Hp = Math.Max(0, c.Hp - damage);
+                hp = c.Hp;
+            }
+            m_Server.Log("[game] monster " + mob.MonsterNo + " on seat " + mob.Seat + " hits " + m_Name + " " + c.Name + ": " + damage + " damage, HP " + hp + "/" + c.MaxHp
+                + (hp == 0 ? ", dead" : ""));
+            int target = Seat;
+            foreach (GameSession s in m_Listener.InField(c.FieldNo, null))
+            {
+                if (s.MobRoom() != mob.Room) continue;
+                s.Send(PacketType.PACKET_TYPE_HITSKILL, so =>
+                {
+                    so.WriteShort(mob.Seat);
+                    so.WriteShort(target);
+                    so.WriteInt(damage);
+                    so.WriteByte(HpPercent(hp, c.MaxHp));
+                    so.WriteBool(false);               // critical
+                    so.WriteBool(true);                // the damage is shown
+                    so.WriteByte(0);                   // attack element
+                    so.WriteByte(0);                   // defence element
+                });
             }
         }
 

@@ -1,3 +1,4 @@
+using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -7,32 +8,24 @@ namespace Game.Tests.Jobs.FieldBattle
     [Collection("Field")]
     public class ReviveJobTests
     {
-        // a blow the server reports (HITSKILL on the player's seat, HP down to 0) kills the player: the game offers the
-        // return to the home point, and choosing it (and confirming) asks the server for the dead return, which revives the
-        // player at the home point (the lobby, 10001, which the game saves as home at the first login)
+        // on the eastern meadow a slime the player strikes strikes back (the server takes its blow from the character's HP):
+        // with 1 HP left its blow kills the player; the game offers the return to the home point, and choosing it (and
+        // confirming) asks the server for the dead return, which revives the player at the home point (the lobby, 10001,
+        // which the game saves as home at the first login)
         [Fact]
         public void KilledPlayerReturnsToTheHomePointRevived()
         {
             FieldWorld.Enter();
-            int seat = PlayerController.inst.fieldPlayer.SeatId;
+            GameServer.Character alice = ItemServer.Alice;
             ReturnHomePointDialog dialog = null;
             try
             {
-                // a monster's blow, which the server sends unasked
-                FieldWorld.Server.Push(PacketType.PACKET_TYPE_HITSKILL, so =>
-                {
-                    so.WriteShort(0);                      // from: no seat (a monster not in view)
-                    so.WriteShort(seat);                   // to: the player
-                    so.WriteInt(99999);                    // damage
-                    so.WriteByte(0);                       // HP left: 0%
-                    so.WriteBool(false);
-                    so.WriteBool(true);
-                    so.WriteByte(0);
-                    so.WriteByte(0);
-                });
-                Assert.True(FieldWorld.Run(() => PlayerController.inst.IsDead, 5f), "the blow did not kill the player");
+                BattleJobTests.EnterTheMeadow();
+                alice.Hp = 1;
+                BattleJobTests.Strike(BattleJobTests.CameUp("スライム"));
+                Assert.True(FieldWorld.Run(() => PlayerController.inst.IsDead, 5f), "the slime's blow did not kill the player");
                 Assert.True(FieldWorld.Run(() => (dialog = Object.FindObjectOfType<ReturnHomePointDialog>()) != null, 5f), "no return dialog");
-                Assert.Equal(0, PlayerController.inst.playerStatus.hp);
+                Assert.Equal((0, 0), (PlayerController.inst.playerStatus.hp, alice.Hp));
 
                 Player.Click(dialog.transform.Find("m_ReturnButton").gameObject);
                 YesNoExec confirm = null;
@@ -43,10 +36,12 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => !NetManager.inst.isLoginWorking && NetManager.inst.isLogin && UIManager.MainUIVisible, 30f), "the home point was not entered");
                 Assert.False(PlayerController.inst.IsDead);
                 Assert.Equal(PlayerController.inst.playerStatus.maxHp, PlayerController.inst.playerStatus.hp);
+                Assert.Equal(alice.MaxHp, alice.Hp);
                 Assert.Equal(10001, NetManager.inst.channelFieldNo);
             }
             finally
             {
+                alice.Hp = alice.MaxHp;
                 // back to field 1 for the next tests, by the game's own map change
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
