@@ -86,6 +86,9 @@ namespace GameServer
         // the rune items crystallized into the crystal case (CRYSTALCASE_CRYSTALLIZE)
         public readonly List<BagItem> CrystalCase = new List<BagItem>();
 
+        // the astra equipment put into the element case (ELEMENTCASE_IN) and not yet given back (ELEMENTCASE_OUT)
+        public readonly List<BagItem> ElementCase = new List<BagItem>();
+
         long m_NextItemUid = 1001;
 
         // puts count of an item into the bag: on its stack when it stacks and one is held, else as a new item

@@ -70,6 +70,8 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_PET_FEED_ITEM_UNIQUE: PetFeed(request); break;
                 case PacketType.PACKET_TYPE_AROSAL: Arousal(request); break;
                 case PacketType.PACKET_TYPE_CRYSTALCASE_CRYSTALLIZE: CrystalCaseCrystallize(request); break;
+                case PacketType.PACKET_TYPE_ELEMENTCASE_IN: ElementCaseIn(request); break;
+                case PacketType.PACKET_TYPE_ELEMENTCASE_OUT: ElementCaseOut(request); break;
                 default: handled = false; break;
             }
         }
@@ -1047,12 +1049,13 @@ namespace GameServer
         }
 
         // the crystal / element case's list (InventoryListResponsePacket.Read): its capacity, the items crystallized into the
-        // crystal case (the element case keeps nothing)
+        // crystal case or put into the element case
         void CaseList(PacketType type, BinaryInputStream request)
         {
-            BagItem[] kept;
-            lock (Character.CrystalCase) kept = type == PacketType.PACKET_TYPE_CRYSTALCASE_LIST ? Character.CrystalCase.ToArray() : new BagItem[0];
-            Send(type, so => WriteGarage(so, 10, kept));
+            List<BagItem> kept = type == PacketType.PACKET_TYPE_CRYSTALCASE_LIST ? Character.CrystalCase : Character.ElementCase;
+            BagItem[] items;
+            lock (kept) items = kept.ToArray();
+            Send(type, so => WriteGarage(so, 10, items));
         }
 
         // BuildArosalRequest (the equipment, the material equipment, then the orbs, stones and special items: unique number and
@@ -1122,7 +1125,7 @@ namespace GameServer
         }
 
         // ElementCaseGetAddStatusResponse: the resistances to fire, water, wind, earth, light, dark the element case adds, then
-        // those of its soul gems (the element case keeps no items here: none)
+        // those of its soul gems (the items of Items.json give none: no row says a resistance)
         void ElementCaseStatus()
         {
             Send(PacketType.PACKET_TYPE_ELEMENTCASE_GET_STATUS, so =>
@@ -1152,6 +1155,61 @@ namespace GameServer
                 }
             }
             Send(PacketType.PACKET_TYPE_CRYSTALCASE_CRYSTALLIZE, so => so.WriteInt((int)result));
+        }
+
+        // ElementCaseInRequest (unique number, amount, bag or warehouse): an astra equipment not worn goes out of the bag or
+        // the warehouse into the element case while it has room (ElementCaseMax when full, INVAILD_PARAMETER otherwise)
+        void ElementCaseIn(BinaryInputStream request)
+        {
+            long uid = request.ReadLongLong();
+            request.ReadInt();
+            List<BagItem> from = (InventoryType)request.ReadByte() == InventoryType.GARAGE ? Character.Garage : Character.Bag;
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            lock (Character.Bag)
+            {
+                BagItem item = from.Find(b => b.Uid == uid);
+                ItemRow row = item != null ? ItemRows.Find(item.No) : null;
+                lock (Character.ElementCase)
+                {
+                    if (Character.ElementCase.Count >= 10)
+                    {
+                        result = ServerApiResult.ElementCaseMax;
+                    }
+                    else if (row != null && row.IsAstra && !Character.IsWorn(uid))
+                    {
+                        from.Remove(item);
+                        Character.ElementCase.Add(item);
+                        result = ServerApiResult.GAMEAPIRESULT_OK;
+                    }
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " element case in of item " + uid + ": " + result);
+            Send(PacketType.PACKET_TYPE_ELEMENTCASE_IN, so => so.WriteInt((int)result));
+        }
+
+        // ElementCaseOutRequest (unique number, amount, bag or warehouse): the item of the element case goes back; the answer is
+        // the result the restore window's success branch checks (ERR_CRYSTAL_LOCK), INVAILD_PARAMETER for an item not kept
+        void ElementCaseOut(BinaryInputStream request)
+        {
+            long uid = request.ReadLongLong();
+            request.ReadInt();
+            List<BagItem> to = (InventoryType)request.ReadByte() == InventoryType.GARAGE ? Character.Garage : Character.Bag;
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            lock (Character.Bag)
+            {
+                lock (Character.ElementCase)
+                {
+                    BagItem item = Character.ElementCase.Find(b => b.Uid == uid);
+                    if (item != null)
+                    {
+                        Character.ElementCase.Remove(item);
+                        to.Add(item);
+                        result = ServerApiResult.ERR_CRYSTAL_LOCK;
+                    }
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " element case out of item " + uid + ": " + result);
+            Send(PacketType.PACKET_TYPE_ELEMENTCASE_OUT, so => so.WriteInt((int)result));
         }
     }
 }

@@ -22,6 +22,7 @@ namespace GameServer
         public int UpgradeMaxLevel;
         public int RecyclePoint;           // the points a recycle gives for one (0: not taken)
         public bool IsRune;                // a rune item (the crystal case takes it)
+        public bool IsAstra;               // an astra equipment (the element case takes it)
         public int PaymentValue;           // the guild points a delivery of one gives (0: not taken)
         public int EquipLv;                // the level a character needs to put it on
     }
@@ -82,6 +83,7 @@ namespace GameServer
                             MinAtk = get("min_atk"), MaxAtk = get("max_atk"), MinMatk = get("min_matk"), MaxMatk = get("max_matk"),
                             Def = get("def"), Mdef = get("mdef"), Hit = get("hit"), UpgradeExp = get("upg_exp"), UpgradeMaxLevel = get("upg_max_lv"),
                             RecyclePoint = get("recycle_point"), IsRune = (bool)row[columns.IndexOf("is_rune")],
+                            IsAstra = (bool)row[columns.IndexOf("is_astra")],
                             PaymentValue = get("payment_value"), EquipLv = get("equip_lv"),
                         };
                         rows[item.No] = item;
