@@ -333,6 +333,7 @@ namespace GameServer
             long uid = request.ReadLongLong();
             BagItem item = Character.FindItem(uid);
             lock (Character.CrystalCase) item = item ?? Character.CrystalCase.Find(b => b.Uid == uid);
+            lock (Character.ElementCase) item = item ?? Character.ElementCase.Find(b => b.Uid == uid);
             ItemRow row = item != null ? ItemRows.Find(item.No) : null;
             if (row == null)
             {
@@ -1183,7 +1184,7 @@ namespace GameServer
                     }
                 }
             }
-            m_Server.Log("[game] " + m_Name + " element case in of item " + uid + ": " + result);
+            m_Server.Log("[game] " + m_Name + " element case in of item " + uid + ": " + (result == ServerApiResult.GAMEAPIRESULT_OK ? "kept" : result.ToString()));
             Send(PacketType.PACKET_TYPE_ELEMENTCASE_IN, so => so.WriteInt((int)result));
         }
 
@@ -1208,7 +1209,7 @@ namespace GameServer
                     }
                 }
             }
-            m_Server.Log("[game] " + m_Name + " element case out of item " + uid + ": " + result);
+            m_Server.Log("[game] " + m_Name + " element case out of item " + uid + ": " + (result == ServerApiResult.ERR_CRYSTAL_LOCK ? "given back" : result.ToString()));
             Send(PacketType.PACKET_TYPE_ELEMENTCASE_OUT, so => so.WriteInt((int)result));
         }
     }

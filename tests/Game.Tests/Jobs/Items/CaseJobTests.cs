@@ -127,6 +127,86 @@ namespace Game.Tests.Jobs.Items
             }
         }
 
+        // the element case at NPC 138 at its release level (the server's character is raised to it): the case's empty place
+        // lists the astra sword of the bag; OK puts it into the server's element case, and the case then lists it; the kept
+        // sword's restore window gives it back to the bag
+        [Fact]
+        public void ElementCaseNpcKeepsTheAstraSwordAndRestoresIt()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold((2020, 1));
+            Character alice = ItemServer.Alice;
+            alice.Level = 20;
+            try
+            {
+                CommonApi.GetCharaStatusStart(res => { });
+                Assert.True(FieldWorld.Run(() => PlayerController.inst.playerStatus.level == 20, 5f));
+                FieldNpc.Talk(138);
+                CaseSelectMenu select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<CaseSelectMenu>()) != null, 10f));
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(select.transform.Find("ElementCaseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => UGUI.PagedMessageWindow.IsCreated(), 10f));
+                FieldNpc.ReadToTheEnd();
+                OkWindowExec notice = null;
+                if (FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null, 3f))
+                {
+                    Player.Click(notice.transform.Find("Button").gameObject);
+                }
+                ElementCaseSelectMenu menu = null;
+                ElementItemInfoBar place = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<ElementCaseSelectMenu>()) != null && menu.gameObject.activeInHierarchy
+                    && (place = menu.GetComponentsInChildren<ElementItemInfoBar>().FirstOrDefault(b => b.ElementItemInfo != null && b.ElementItemInfo.ItemNo == 0)) != null, 10f));
+
+                // the empty place: the bag's astra equipment; the sword, OK
+                Player.Click(place.gameObject);
+                ElementCaseItemSelectMenu items = null;
+                ElementItemBar sword = null;
+                Assert.True(FieldWorld.Run(() => (items = Object.FindObjectOfType<ElementCaseItemSelectMenu>()) != null
+                    && (sword = items.GetComponentInChildren<ElementItemBar>()) != null && sword.CostItemInfo != null, 10f));
+                Assert.Equal("アステラソード", sword.CostItemInfo.ItemElement.jpName);
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(items.transform.Find("OKButton").gameObject);
+                string kept = StringTable.GetStringTable(StringTable.TableData.GAMEDATA_5517);
+                Assert.NotEmpty(kept);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<UnityEngine.UI.Text>()
+                    .Any(t => t.text == kept && t.GetComponentInParent<UGUI.InformTextWindow>() != null), 10f));
+                Assert.Equal(2020, Assert.Single(alice.ElementCase).No);
+                Assert.Empty(alice.Bag);
+
+                // back to the case: its list holds the sword; the sword's restore window, OK
+                Assert.True(FieldWorld.Run(() => items.gameObject.activeInHierarchy && items.transform.Find("CloseButton").gameObject.activeInHierarchy, 10f));
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(items.transform.Find("CloseButton").gameObject);
+                ElementItemInfoBar keptBar = null;
+                Assert.True(FieldWorld.Run(() => menu.gameObject.activeInHierarchy && (keptBar = menu.GetComponentsInChildren<ElementItemInfoBar>()
+                    .FirstOrDefault(b => b.ElementItemInfo != null && b.ElementItemInfo.ItemNo == 2020)) != null, 10f));
+                Assert.StartsWith("アステラソード", keptBar.GetComponent<ItemBarBase>().NameLabel.text);
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(keptBar.gameObject);
+                ElementCaseItemRestoreMenu restore = null;
+                Assert.True(FieldWorld.Run(() => (restore = Object.FindObjectOfType<ElementCaseItemRestoreMenu>()) != null && restore.gameObject.activeInHierarchy
+                    && restore.transform.Find("OKButton").gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Contains(restore.GetComponentsInChildren<ItemBarBase>(), b => b.NameLabel.text.StartsWith("アステラソード"));
+                Player.Click(restore.transform.Find("OKButton").gameObject);
+                string restored = StringTable.GetStringTable(StringTable.TableData.STR_TABLE_SELECTED_RESTORE_ITEM_MSG);
+                Assert.NotEmpty(restored);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<UnityEngine.UI.Text>()
+                    .Any(t => t.text == restored && t.GetComponentInParent<UGUI.InformTextWindow>() != null), 10f));
+                Assert.Empty(alice.ElementCase);
+                Assert.Equal(2020, Assert.Single(alice.Bag).No);
+            }
+            finally
+            {
+                lock (alice.ElementCase) alice.ElementCase.Clear();
+                if (ElementCaseManager.inst != null) Object.Destroy(ElementCaseManager.inst.gameObject);
+                alice.Level = 1;
+                CommonApi.GetCharaStatusStart(res => { });
+                FieldWorld.Run(() => PlayerController.inst.playerStatus.level == 1, 3f);
+                ItemServer.Leave();
+            }
+        }
+
         // the element case from the menu (no NPC: the code reads no NPC's name then) is refused below its release level too
         [Fact]
         public void ElementCaseFromTheMenuIsRefusedBelowTheReleaseLevel()
