@@ -1189,7 +1189,7 @@ namespace GameServer
         }
 
         // ElementCaseOutRequest (unique number, amount, bag or warehouse): the item of the element case goes back; the answer is
-        // the result the restore window's success branch checks (ERR_CRYSTAL_LOCK), INVAILD_PARAMETER for an item not kept
+        // OK (ERR_CRYSTAL_LOCK, the one result the restore window's success branch checks, is the OK value), INVAILD_PARAMETER for an item not kept
         void ElementCaseOut(BinaryInputStream request)
         {
             long uid = request.ReadLongLong();
@@ -1205,11 +1205,11 @@ namespace GameServer
                     {
                         Character.ElementCase.Remove(item);
                         to.Add(item);
-                        result = ServerApiResult.ERR_CRYSTAL_LOCK;
+                        result = ServerApiResult.GAMEAPIRESULT_OK;
                     }
                 }
             }
-            m_Server.Log("[game] " + m_Name + " element case out of item " + uid + ": " + (result == ServerApiResult.ERR_CRYSTAL_LOCK ? "given back" : result.ToString()));
+            m_Server.Log("[game] " + m_Name + " element case out of item " + uid + ": " + (result == ServerApiResult.GAMEAPIRESULT_OK ? "given back" : result.ToString()));
             Send(PacketType.PACKET_TYPE_ELEMENTCASE_OUT, so => so.WriteInt((int)result));
         }
     }
