@@ -390,22 +390,7 @@ namespace GameServer
                 hp = mob.Hp;
             }
             m_Server.Log("[game] " + m_Name + " " + c.Name + " hits monster " + mob.MonsterNo + " on seat " + seat + ": " + damage + " damage, HP " + hp + "/" + mob.MaxHp);
-            int attacker = Seat;
-            foreach (GameSession s in m_Listener.InField(c.FieldNo, null))
-            {
-                if (s.MobRoom() != mob.Room) continue;
-                s.Send(PacketType.PACKET_TYPE_HITSKILL, so =>
-                {
-                    so.WriteShort(attacker);
-                    so.WriteShort(seat);
-                    so.WriteInt(damage);
-                    so.WriteByte(HpPercent(hp, mob.MaxHp));
-                    so.WriteBool(false);               // critical
-                    so.WriteBool(true);                // the damage is shown
-                    so.WriteByte(0);                   // attack element
-                    so.WriteByte(0);                   // defence element
-                });
-            }
+            TellHit(c.FieldNo, mob.Room, Seat, seat, damage, HpPercent(hp, mob.MaxHp));
             if (hp == 0)
             {
                 Defeat(c, mob, row);
@@ -413,6 +398,27 @@ namespace GameServer
             else if (mob.WvWObject == 0)
             {
                 StrikeBack(c, mob, row);
+            }
+        }
+
+        // HitSkillResponsePacket to the characters of the field in the monster's room: the blow (from, to, damage) and the HP
+        // left in percent
+        void TellHit(int fieldNo, long room, int from, int to, int damage, int hpPercent)
+        {
+            foreach (GameSession s in m_Listener.InField(fieldNo, null))
+            {
+                if (s.MobRoom() != room) continue;
+                s.Send(PacketType.PACKET_TYPE_HITSKILL, so =>
+                {
+                    so.WriteShort(from);
+                    so.WriteShort(to);
+                    so.WriteInt(damage);
+                    so.WriteByte(hpPercent);
+                    so.WriteBool(false);               // critical
+                    so.WriteBool(true);                // the damage is shown
+                    so.WriteByte(0);                   // attack element
+                    so.WriteByte(0);                   // defence element
+                });
             }
         }
 
@@ -433,22 +439,7 @@ namespace GameServer
             }
             m_Server.Log("[game] monster " + mob.MonsterNo + " on seat " + mob.Seat + " hits " + m_Name + " " + c.Name + ": " + damage + " damage, HP " + hp + "/" + c.MaxHp
                 + (hp == 0 ? ", dead" : ""));
-            int target = Seat;
-            foreach (GameSession s in m_Listener.InField(c.FieldNo, null))
-            {
-                if (s.MobRoom() != mob.Room) continue;
-                s.Send(PacketType.PACKET_TYPE_HITSKILL, so =>
-                {
-                    so.WriteShort(mob.Seat);
-                    so.WriteShort(target);
-                    so.WriteInt(damage);
-                    so.WriteByte(HpPercent(hp, c.MaxHp));
-                    so.WriteBool(false);               // critical
-                    so.WriteBool(true);                // the damage is shown
-                    so.WriteByte(0);                   // attack element
-                    so.WriteByte(0);                   // defence element
-                });
-            }
+            TellHit(c.FieldNo, mob.Room, mob.Seat, Seat, damage, HpPercent(hp, c.MaxHp));
         }
 
         // the character defeated the monster: its exp (Monsters status_exp), its drop (MonsterDrops: the row's item, at its rate
