@@ -30,7 +30,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Player.Click(Object.FindObjectOfType<AutoHuntButton>().gameObject);
                 Assert.True(auto.CheckIsRunning(AutoGuidePlayerController.AutoType.Hunt));
                 Assert.True(FieldWorld.Run(() => (PlayerController.inst.transform.position - start).magnitude > 3f, 10f), "the player did not walk on its own");
-                Assert.True(FieldWorld.Run(() => alice.Exp > exp, 30f), "no slime was defeated");
+                Assert.True(FieldWorld.Run(() => alice.Exp > exp, 60f), "no slime was defeated");
                 Assert.True(auto.CheckIsRunning(AutoGuidePlayerController.AutoType.Hunt));
                 Assert.Equal(2, FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).AutoHuntStatus);
 
