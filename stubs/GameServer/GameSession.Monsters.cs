@@ -251,6 +251,10 @@ namespace GameServer
             switch (type)
             {
                 case PacketType.PACKET_TYPE_HITATTACK: HitAttack(request); break;
+                case PacketType.PACKET_TYPE_CASTSPELL:
+                case PacketType.PACKET_TYPE_CASTSPELL_WEAPON_KBN:
+                case PacketType.PACKET_TYPE_INVOKESKILL:
+                case PacketType.PACKET_TYPE_INVOKESKILL_WITH_DIRECTION: TellSkill(type, request); break;
                 case PacketType.PACKET_TYPE_ACHIEVE_STATUS_LIST: AchieveStatusList(); break;
                 case PacketType.PACKET_TYPE_ACHIEVE_GAIN_ALL: AchieveGainAll(request); break;
                 default: handled = false; break;
@@ -398,6 +402,41 @@ namespace GameServer
             else if (mob.WvWObject == 0)
             {
                 StrikeBack(c, mob, row);
+            }
+        }
+
+        // CastSpellRequestPacket, InvokeSkillRequestPacket and their forms aboard a weapon (skill, target, where, target chosen;
+        // the invoke with direction: its direction): the same packet, with this character's seat, to the other characters of the
+        // field in its room, whose clients show the cast or the skill (CastSpellResponsePacket, InvokeSkillResponsePacket, ...);
+        // nothing to the caster (an INVOKESKILL of its own seat adds an interrupt skill)
+        void TellSkill(PacketType type, BinaryInputStream request)
+        {
+            int skill = request.ReadInt();
+            float[] at = new float[9];
+            for (int i = 0; i < 6; i++) at[i] = request.ReadJavaFloat();
+            bool chosen = request.ReadBool();
+            bool direction = type == PacketType.PACKET_TYPE_INVOKESKILL_WITH_DIRECTION;
+            for (int i = 6; direction && i < 9; i++) at[i] = request.ReadJavaFloat();
+            bool invoke = type == PacketType.PACKET_TYPE_INVOKESKILL || type == PacketType.PACKET_TYPE_INVOKESKILL_WITH_DIRECTION;
+            Character c = Character;
+            int seat = Seat;
+            if (c == null || seat == 0)
+            {
+                return;
+            }
+            foreach (GameSession s in m_Listener.InField(c.FieldNo, this))
+            {
+                if (s.MobRoom() != MobRoom()) continue;
+                s.Send(type, so =>
+                {
+                    so.WriteByte(seat & 0xFF);
+                    so.WriteInt(skill);
+                    for (int i = 0; i < 6; i++) so.WriteJavaFloat(at[i]);
+                    if (invoke) so.WriteBool(false);   // no adjusted speed or range
+                    so.WriteByte(seat >> 8);
+                    so.WriteBool(chosen);
+                    for (int i = 6; direction && i < 9; i++) so.WriteJavaFloat(at[i]);
+                });
             }
         }
 

@@ -1,4 +1,3 @@
-using System.Collections.Concurrent;
 using System.Linq;
 using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
@@ -11,24 +10,14 @@ namespace Game.Tests.Jobs.FieldBattle
     public class BattleJobTests
     {
         // the attack key (Z, the palette's attack button; away from any NPC, which the same key talks to) swings the
-        // bare-hand attack (skill item 1: skill 101 ATTACK01): the server is told of its casting, then of its strike,
-        // where the player stands
+        // bare-hand attack (skill item 1: skill 101 ATTACK01): another player in the field is shown its casting and its strike
+        // by the player's seat, where the player stands
         [Fact]
         public void AttackKeyCastsThenStrikesTheDefaultAttack()
         {
             FieldWorld.Enter();
             Assert.True(FieldPalette.Fill(), "the palette was not filled");
-            var sent = new ConcurrentQueue<(PacketType type, int skill, Vector3 at)>();
-            foreach (PacketType type in new[] { PacketType.PACKET_TYPE_CASTSPELL, PacketType.PACKET_TYPE_INVOKESKILL })
-            {
-                PacketType t = type;
-                FieldWorld.Server.Answer(t, PacketType.PACKET_TYPE_PING, (rq, so) =>
-                {
-                    int skill = rq.ReadInt();
-                    rq.ReadJavaFloat(); rq.ReadJavaFloat(); rq.ReadJavaFloat();   // target
-                    sent.Enqueue((t, skill, new Vector3(rq.ReadJavaFloat(), rq.ReadJavaFloat(), rq.ReadJavaFloat())));
-                });
-            }
+            using var wren = new OtherPlayer("Wren", 10);
             PlayerController player = PlayerController.inst;
             player.transform.position = new Vector3(-50f, 1f, -50f);
             FieldWorld.Run(() => false, 0.3f);
@@ -36,15 +25,20 @@ namespace Game.Tests.Jobs.FieldBattle
             try
             {
                 Input.SetKey(KeyCode.Z, true);
-                Assert.True(FieldWorld.Run(() => sent.Count >= 2, 3f), "the attack was not reported");
+                Assert.True(FieldWorld.Run(() => wren.Received(PacketType.PACKET_TYPE_INVOKESKILL) != null, 3f), "the attack was not shown");
             }
             finally
             {
                 Input.SetKey(KeyCode.Z, false);
             }
             Assert.True(FieldWorld.Run(() => !player.IsAttacking(), 3f), "the attack did not end");
-            Assert.Equal(new[] { (PacketType.PACKET_TYPE_CASTSPELL, 101, at), (PacketType.PACKET_TYPE_INVOKESKILL, 101, at) },
-                sent.ToArray()[0..2]);
+            var cast = new CastSpellResponsePacket();
+            var invoke = new InvokeSkillResponsePacket();
+            cast.ReadResponse(wren.Received(PacketType.PACKET_TYPE_CASTSPELL));
+            invoke.ReadResponse(wren.Received(PacketType.PACKET_TYPE_INVOKESKILL));
+            int seat = player.fieldPlayer.SeatId;
+            Assert.Equal((seat, 101, at), ((int)cast.inSeatNumber, cast.inSkillID, new Vector3(cast.inX, cast.inY, cast.inZ)));
+            Assert.Equal((seat, 101, at), ((int)invoke.inSeatNumber, invoke.inSkillID, invoke.inPos));
         }
 
         // on the eastern meadow (field 2) the server has placed its slimes (FieldMonsters): one comes up before the player;
@@ -134,14 +128,13 @@ namespace Game.Tests.Jobs.FieldBattle
             return text;
         }
 
-        // the same key before an NPC talks to it and does not attack
+        // the same key before an NPC talks to it and does not attack (another player in the field is shown no casting)
         [Fact]
         public void AttackKeyBeforeAnNpcTalksInsteadOfAttacking()
         {
             FieldWorld.Enter();
             Assert.True(FieldPalette.Fill(), "the palette was not filled");
-            int casts = 0;
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_CASTSPELL, PacketType.PACKET_TYPE_PING, (rq, so) => casts++);
+            using var wynn = new OtherPlayer("Wynn", 10);
             try
             {
                 FieldNpc.Talk(2);
@@ -149,7 +142,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.False(PlayerController.inst.IsAttacking());
                 FieldNpc.ReadToTheEnd();
                 Assert.True(FieldWorld.Run(() => UIManager.MainUIVisible && !SceneManager.invalidGamePlay, 5f), "the talk did not end");
-                Assert.Equal(0, casts);
+                Assert.Null(wynn.Received(PacketType.PACKET_TYPE_CASTSPELL));
             }
             finally
             {
