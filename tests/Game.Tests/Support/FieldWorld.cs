@@ -77,6 +77,9 @@ namespace Game.Tests.Support
                 GameObject button = hud.GetComponentsInChildren<UGUI.MainMenuButton>(true).First(b => b.type == UGUI.MainMenuButton.Type.Menu && b.menuType == kind).gameObject;
                 UGUI.MainMenuCategory menu = hud.Find("MainMenuPanel").GetComponent<UGUI.MainMenuCategory>();
                 UGUI.MainMenuCategory.Categoty category = menu.menuCategories.FirstOrDefault(c => button.transform.IsChildOf(c.contentPanel.transform));
+                // the menu's page is read once the HUD is back on the screen (a window just closed may still hide it): an open
+                // menu may show its chat page (a boarded weapon turns it there), whose button leads to the categories
+                if (category.mainMenuButton != null) Run(() => menu.gameObject.activeInHierarchy, 5f);
                 if (category.mainMenuButton != null && !button.activeInHierarchy)
                 {
                     if (!menu.isOpen) Tap(hud.Find("MainMenuPanel/MainMenuOpenButton").gameObject);

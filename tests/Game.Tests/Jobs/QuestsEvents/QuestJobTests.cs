@@ -83,8 +83,12 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.Equal(new[] { 1001, 1002 }, alice.ClearedQuests);
                 Assert.Equal(money + 1500, alice.Money);
                 Assert.Equal(3, alice.Level);              // 3 x 5 exp and the quests' 100 and 200: level 2 at 100, 3 at 200 more
+
+                // the quest menu of the main menu then counts the cleared quests
                 if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
                 Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance == null, 5f));
+                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.QUEST);
+                Assert.True(FieldWorld.Run(() => window.transform.Find("Buttons/ClearOrderButton/Label").GetComponent<UILabel>().text.EndsWith("(2)"), 15f));
             }
             finally
             {
