@@ -89,6 +89,7 @@ namespace GameServer
                 angle = float.Parse(a[4], CultureInfo.InvariantCulture);
             }
             int room = command == "mapchange" && a.Length >= 6 ? int.Parse(a[5]) : 0;
+            if (room == 0) Character.RoomUid = 0;      // a field of no room: the character has left the room it was in
             ChangeField((int)fieldNo, position, angle, room);
         }
 

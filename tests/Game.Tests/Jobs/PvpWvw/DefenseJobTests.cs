@@ -84,6 +84,17 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.True(FieldWorld.Run(() => DefenseController.instance != null && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
                     && UIManager.MainUIVisible, 30f), "the room was not entered");
                 Assert.True(FieldWorld.Run(() => UIManager.existExitButton, 10f));
+
+                // the exit button's yes leaves the room for the town: the HUD is the town's again, not the room's PvP layout
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(Object.FindObjectOfType<UGUI.MainUI>().transform.Find("ExitButton").gameObject);
+                YesNoExec question = null;
+                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no question");
+                Player.Click(question.transform.Find("Yes").gameObject);
+                FieldWorld.Run(() => !NetManager.inst.isLogin, 10f);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && UIManager.MainUIVisible, 30f), "the room was not left");
+                Assert.True(DefenseController.instance == null, "still in the room");
+                Assert.False(UIManager.pvpPanelActive);
             }
             finally
             {
