@@ -9,19 +9,28 @@ namespace Game.Tests.Jobs.Items
     [Collection("Field")]
     public class ItemBagJobTests
     {
-        // the bag from the main menu: the potion's bar, its detail's use button, yes: the server uses one up and heals; the
+        // the bag from the main menu: its sort pull-down's カテゴリー順 lists the potion before the jelly got first, 入手順 the
+        // jelly first again; the potion's bar, its detail's use button, yes: the server uses one up and heals; the
         // consumables' category lists the potion
         [Fact]
         public void UsingAPotionFromTheBagHealsAndTheBagListsOneLess()
         {
             FieldWorld.Enter();
-            BagItem[] held = ItemServer.Hold((1001, 3), (4001, 7));
+            BagItem[] held = ItemServer.Hold((4001, 7), (1001, 3));
             ItemServer.Alice.Hp = 40;
             try
             {
                 ItemBagWindow bag = OpenBag(2);
                 Assert.Equal("2/100", bag.transform.Find("m_FrameLabel").GetComponent<UILabel>().text);
-                ItemDetailWindow detail = ClickBar(bag, held[0].Uid);
+                foreach (var (sort, listed) in new[] { ("カテゴリー順", new[] { 1001, 4001 }), ("入手順", new[] { 4001, 1001 }) })
+                {
+                    Player.Click(bag.transform.Find("SortButton").gameObject);
+                    CategoryBar bar = null;
+                    Assert.True(FieldWorld.Run(() => (bar = bag.GetComponentsInChildren<CategoryBar>().FirstOrDefault(c => c.CategoryName == sort)) != null, 5f));
+                    Player.Click(bar.gameObject);
+                    Assert.True(FieldWorld.Run(() => !Object.FindObjectOfType<ItemDetailWindow>().IsUseClick && Listed(bag).SequenceEqual(listed), 5f), sort);
+                }
+                ItemDetailWindow detail = ClickBar(bag, held[1].Uid);
                 Player.Click(detail.transform.Find("UseButton").gameObject);
                 YesNoExec yesNo = null;
                 Assert.True(FieldWorld.Run(() => (yesNo = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
@@ -30,7 +39,7 @@ namespace Game.Tests.Jobs.Items
                 // the potion (30 HP) was used: 2 left, HP 70
                 OkWindowExec done = null;
                 Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
-                Assert.Equal(2, held[0].Count);
+                Assert.Equal(2, held[1].Count);
                 Assert.Equal(70, ItemServer.Alice.Hp);
                 Player.Click(done.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => !bag.IsUseClick && bag.GetItemBagInfos().Any(b => b.itemNo == 1001 && b.itemCount == 2), 10f));

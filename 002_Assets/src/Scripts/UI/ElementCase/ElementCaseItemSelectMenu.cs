@@ -122,9 +122,9 @@ public class ElementCaseItemSelectMenu : UiPanelControl
         }
 
         m_SortName = new List<string>();
-        m_SortName.Insert((int)SortFilterUtil.SortKind.OLDER, StringTable.GetStringTable(StringTable.TableData.GAMEDATA_4691));
-        m_SortName.Insert((int)SortFilterUtil.SortKind.CATEGORY, StringTable.GetStringTable(StringTable.TableData.GAMEDATA_4692));
-        m_SortName.Insert((int)SortFilterUtil.SortKind.ALPHABET_ASC, StringTable.GetStringTable(StringTable.TableData.GAMEDATA_4690));
+        m_SortName.Insert((int)SortFilterUtil.SortKind.OLDER, StringTable.GetStringTable(StringTable.TableData.GAMEDATA_4690));
+        m_SortName.Insert((int)SortFilterUtil.SortKind.CATEGORY, StringTable.GetStringTable(StringTable.TableData.GAMEDATA_4691));
+        m_SortName.Insert((int)SortFilterUtil.SortKind.ALPHABET_ASC, StringTable.GetStringTable(StringTable.TableData.GAMEDATA_4692));
 
         if (m_SortPullDownButton != null)
         {
