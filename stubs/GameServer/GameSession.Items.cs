@@ -936,14 +936,14 @@ namespace GameServer
 
         // EquipPutOnRequestPacket (unique number, point, skip notify): EquipPutOnResponsePacket; the part follows from the
         // item's kind as the bag reads it (ItemBagUIManager.EquipPartsCheck), an accessory takes the point asked or the first free;
-        // FAILED for no equipment or equipment above the character's level (its equip_lv)
+        // FAILED for no equipment, equipment above the character's level (its equip_lv) or of other jobs
         void EquipPutOn(BinaryInputStream request)
         {
             long uid = request.ReadLongLong();
             int point = request.ReadInt();
             BagItem item = Character.FindItem(uid);
             ItemRow row = item != null ? ItemRows.Find(item.No) : null;
-            int part = row != null && row.EquipLv <= Character.Level ? EquipPart(row, point) : -1;
+            int part = row != null && row.EquipLv <= Character.Level && row.Jobs.Contains(Character.Job) ? EquipPart(row, point) : -1;
             if (part < 0)
             {
                 Send(PacketType.PACKET_TYPE_EQUIPPUTON, so =>

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -25,6 +26,7 @@ namespace GameServer
         public bool IsAstra;               // an astra equipment (the element case takes it)
         public int PaymentValue;           // the guild points a delivery of one gives (0: not taken)
         public int EquipLv;                // the level a character needs to put it on
+        public int[] Jobs;                 // the jobs that may put it on (en_description, as ItemElement.GetEquipJobID reads it)
     }
 
     // a recipe of Recipes.json: the materials (item, count; the first is the equipment an evolution starts from), the
@@ -85,6 +87,7 @@ namespace GameServer
                             RecyclePoint = get("recycle_point"), IsRune = (bool)row[columns.IndexOf("is_rune")],
                             IsAstra = (bool)row[columns.IndexOf("is_astra")],
                             PaymentValue = get("payment_value"), EquipLv = get("equip_lv"),
+                            Jobs = ((string)row[columns.IndexOf("en_description")]).Split(',').Where(j => j.Length > 0).Select(int.Parse).ToArray(),
                         };
                         rows[item.No] = item;
                     }

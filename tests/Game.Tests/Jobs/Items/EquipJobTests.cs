@@ -48,21 +48,25 @@ namespace Game.Tests.Jobs.Items
             finally { ItemServer.Leave(); }
         }
 
-        // a level-1 character chooses the mithril helm (equip level 50) for its head: the server refuses it (EQUIPPUTON FAILED),
-        // the failure window says the level is too low, and the head stays empty
-        [Fact]
-        public void AHelmAboveTheCharactersLevelIsRefused()
+        // a level-1 novice chooses the mithril helm (equip level 50, for all jobs) for its head, a mage the bronze sword (for the
+        // novice and the swordsman's line): the server refuses it (EQUIPPUTON FAILED), the failure window says the level is too
+        // low (row 1373) or the job may not wear it (row 1374), that alone, and the part stays empty
+        [Theory]
+        [InlineData(3011, EquipListResponsePacket.EquipParts.HEAD, 1, 1373)]
+        [InlineData(2001, EquipListResponsePacket.EquipParts.RIGHT, 3, 1374)]
+        public void EquipmentAboveTheLevelOrOfAnotherJobIsRefused(int itemNo, EquipListResponsePacket.EquipParts part, byte job, int reason)
         {
             FieldWorld.Enter();
-            BagItem[] held = ItemServer.Hold((3011, 1));
+            BagItem[] held = ItemServer.Hold((itemNo, 1));
+            ItemServer.Alice.Job = job;
             EquipFailureWindow failure = null;
             try
             {
                 GameObject manager = FieldWorld.Open(MainMenuExec.UIManagerKind.EQUIP);
                 EquipSetPartsController parts = null;
                 Assert.True(FieldWorld.Run(() => (parts = manager.GetComponent<EquipSetPartsController>()) != null
-                    && parts.EquipItemDic[EquipListResponsePacket.EquipParts.HEAD].Count == 1 && parts.AllowClick, 10f));
-                Player.Click(Object.FindObjectsOfType<EquipPartsBar>().First(b => b.m_PartsName == EquipListResponsePacket.EquipParts.HEAD).gameObject);
+                    && parts.EquipItemDic[part].Count == 1 && parts.AllowClick, 10f));
+                Player.Click(Object.FindObjectsOfType<EquipPartsBar>().First(b => b.m_PartsName == part).gameObject);
                 ItemBarBase helm = null;
                 Assert.True(FieldWorld.Run(() => (helm = Object.FindObjectOfType<EquipSelectListWindow>().GetComponentsInChildren<ItemBarBase>()
                     .FirstOrDefault(b => !b.IsNoneBar && b.ItemInfo.itemUniqueNo == held[0].Uid)) != null, 5f));
@@ -76,10 +80,10 @@ namespace Game.Tests.Jobs.Items
 
                 Assert.True(FieldWorld.Run(() => (failure = Object.FindObjectOfType<EquipFailureWindow>()) != null, 5f), "no failure window");
                 Player.RunFrames(2);
-                string level = StringTable.GetStringTable((StringTable.TableData)1373);
-                Assert.NotEmpty(level);
-                Assert.StartsWith(level + "\n", failure.transform.Find("message2Label").GetComponent<UILabel>().text);
-                Assert.Equal(0L, ItemServer.Alice.Equip[(int)EquipListResponsePacket.EquipParts.HEAD]);
+                string said = StringTable.GetStringTable((StringTable.TableData)reason);
+                Assert.NotEmpty(said);
+                Assert.Equal(said + "\n", failure.transform.Find("message2Label").GetComponent<UILabel>().text);
+                Assert.Equal(0L, ItemServer.Alice.Equip[(int)part]);
                 Assert.Equal(StringTable.GetStringTable((StringTable.TableData)11), failure.transform.Find("OKButton/Label").GetComponent<UILabel>().text);
                 Player.Click(failure.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => failure == null, 5f));
@@ -87,6 +91,7 @@ namespace Game.Tests.Jobs.Items
             finally
             {
                 if (failure != null) Object.Destroy(failure.gameObject);
+                ItemServer.Alice.Job = 1;
                 ItemServer.Leave();
             }
         }
