@@ -151,6 +151,7 @@ namespace Game.Tests.Jobs.Items
                 OkWindowExec notice = null;
                 if (FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null, 3f))
                 {
+                    Assert.Contains("属性ケースが使えるようになりました。", notice.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                     Player.Click(notice.transform.Find("Button").gameObject);
                 }
                 ElementCaseSelectMenu menu = null;
@@ -167,8 +168,7 @@ namespace Game.Tests.Jobs.Items
                 Assert.Equal("アステラソード", sword.CostItemInfo.ItemElement.jpName);
                 FieldWorld.Run(() => false, 0.3f);
                 Player.Click(items.transform.Find("OKButton").gameObject);
-                string kept = StringTable.GetStringTable(StringTable.TableData.GAMEDATA_5517);
-                Assert.NotEmpty(kept);
+                string kept = "属性ケースに入れました。";
                 Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<UnityEngine.UI.Text>()
                     .Any(t => t.text == kept && t.GetComponentInParent<UGUI.InformTextWindow>() != null), 10f));
                 Assert.Equal(2020, Assert.Single(alice.ElementCase).No);
@@ -188,9 +188,9 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => (restore = Object.FindObjectOfType<ElementCaseItemRestoreMenu>()) != null && restore.gameObject.activeInHierarchy
                     && restore.transform.Find("OKButton").gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f));
                 Assert.Contains(restore.GetComponentsInChildren<ItemBarBase>(), b => b.NameLabel.text.StartsWith("アステラソード"));
+                Assert.Equal("取り出す", restore.transform.Find("OKButton/Label").GetComponent<UILabel>().text);
                 Player.Click(restore.transform.Find("OKButton").gameObject);
-                string restored = StringTable.GetStringTable(StringTable.TableData.STR_TABLE_SELECTED_RESTORE_ITEM_MSG);
-                Assert.NotEmpty(restored);
+                string restored = "アイテムを取り出しました。";
                 Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<UnityEngine.UI.Text>()
                     .Any(t => t.text == restored && t.GetComponentInParent<UGUI.InformTextWindow>() != null), 10f));
                 Assert.Empty(alice.ElementCase);
@@ -249,6 +249,7 @@ namespace Game.Tests.Jobs.Items
                 OkWindowExec notice = null;
                 if (FieldWorld.Run(() => (notice = Object.FindObjectOfType<OkWindowExec>()) != null, 3f))
                 {
+                    Assert.Contains("属性ケースが使えるようになりました。", notice.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                     Player.Click(notice.transform.Find("Button").gameObject);
                 }
                 ElementCaseSelectMenu menu = null;

@@ -118,9 +118,7 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<PetSynthesisResultWindow>()) != null, 10f));
                 Assert.Equal((2, 10), (slime.Level, slime.Exp));
                 Assert.Empty(alice.Bag);
-                string title = StringTable.GetStringTable((StringTable.TableData)4065);
-                Assert.NotEmpty(title);
-                Assert.Equal(title, result.transform.Find("m_TitleLabel").GetComponent<UILabel>().text);
+                Assert.Equal("結果", result.transform.Find("m_TitleLabel").GetComponent<UILabel>().text);
                 Assert.True(FieldWorld.Run(() => result.transform.Find("m_ResultPetBar").GetComponentInChildren<ItemDescPanel>().DescText.Contains("Lv[FFFF00]2[FFFFFF]([FFFF00]14[FFFFFF]%)"), 5f));
                 Player.Click(result.transform.Find("OkButton").gameObject);
 
@@ -276,6 +274,7 @@ namespace Game.Tests.Jobs.Items
                 Player.Click(synEvo.GetComponentsInChildren<PetBar>().Single(b => b.PetData.pet_uid == 1).gameObject);
                 PetStatusWindow status = null;
                 Assert.True(FieldWorld.Run(() => (status = Object.FindObjectOfType<PetStatusWindow>()) != null, 5f));
+                Assert.Equal("このペットを配合しますか？", status.transform.Find("Text").GetComponent<UILabel>().text);
                 FieldWorld.Run(() => false, 0.3f);
                 Player.Click(status.transform.Find("OkButton").gameObject);
 
@@ -299,6 +298,7 @@ namespace Game.Tests.Jobs.Items
                 Assert.Equal(new long[] { 1 }, alice.Pets.Select(p => p.Uid).ToArray());
                 Assert.Equal((1, 20), (slime.Level, slime.Exp));
                 Assert.Equal(800, alice.Money);
+                Assert.Equal("結果", result.transform.Find("m_TitleLabel").GetComponent<UILabel>().text);
                 FieldWorld.Run(() => false, 0.5f);
                 Player.Click(result.transform.Find("OkButton").gameObject);
                 Assert.True(FieldWorld.Run(() => result == null && menu != null && menu.gameObject.activeSelf, 10f), "the synthesis menu did not come back");

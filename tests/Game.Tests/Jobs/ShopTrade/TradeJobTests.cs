@@ -169,6 +169,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.Click(established.transform.Find("EnterButton").gameObject);
                 YesNoExec sure = null;
                 Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Assert.Equal("この内容でトレードしますか？", sure.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.Click(sure.transform.Find("Yes").gameObject);
 
                 OkWindowExec result = null;

@@ -137,6 +137,8 @@ namespace Game.Tests.Jobs.Social
                 FriendPromptExec prompt = null;
                 Assert.True(FieldWorld.Run(() => (prompt = Object.FindObjectOfType<FriendPromptExec>()) != null, 5f));
                 Assert.Equal("hi from quin", prompt.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal(("フレンド申請", "Quinさんからフレンド申請が届いています。\nフレンドになりますか？"),
+                    (prompt.transform.Find("TitleLabel").GetComponent<UILabel>().text, prompt.transform.Find("Label").GetComponent<UILabel>().text));
                 Player.RunFrames(2);
                 Player.Click(prompt.transform.Find("Yes").gameObject);
                 Assert.True(FieldWorld.Run(() => prompt == null && window.activeSelf && bar("Quin") == null && ConnectingDialogBase.Inst == null, 10f));

@@ -289,6 +289,7 @@ namespace Game.Tests.Jobs.Social
                 Player.Click(mail.transform.Find("ReceiptButton").gameObject);
                 YesNoExec sure = null;
                 Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Assert.Equal("アイテムを受け取りますか？", sure.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.Click(sure.transform.Find("Yes").gameObject);
                 OkWindowExec received = null;
                 Assert.True(FieldWorld.Run(() => (received = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
