@@ -313,12 +313,11 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_CHRSTAT, so => WriteChrStat(so, c, new short[5]));
         }
 
-        // QuestClearCheck <quest>: 16 when the quest is cleared; this server hands out no quests, so only "no quest" (0)
-        // counts as cleared
+        // QuestClearCheck <quest>: 16 when the quest is cleared by the character ("no quest" (0) counts as cleared)
         void QuestClearCheck(string args)
         {
             int quest = int.Parse(args.Split(' ')[0]);
-            SendCommand("QuestClearCheck", (quest == 0 ? (int)ServerApiResult.GAMEAPIRESULT_OK : (int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE).ToString());
+            SendCommand("QuestClearCheck", (quest == 0 || Character.ClearedQuests.Contains(quest) ? (int)ServerApiResult.GAMEAPIRESULT_OK : (int)ServerApiResult.GAMEAPIRESULT_INVAILD_STATE).ToString());
         }
 
         // ChrGenderChangeRequestPacket (the item of the bag, used up): the character takes the other gender and the first hair

@@ -1,3 +1,4 @@
+using System.Linq;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -57,7 +58,7 @@ namespace Game.Tests.Jobs.PvpWvw
                 Player.Click(window.transform.Find("Buttons/RuleDescButton").gameObject);
                 OkWindowExec rules = null;
                 Assert.True(FieldWorld.Run(() => (rules = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "no rules");
-                Assert.Equal("\n" + StringTable.GetStringTable(5034) + "\n", rules.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.StartsWith("\nランクマッチの結果に応じてポイントが変わります。", rules.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.Click(rules.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => rules == null, 5f), "the rules did not close");
 
@@ -66,6 +67,9 @@ namespace Game.Tests.Jobs.PvpWvw
                 LeagueRewardWindow rewards = null;
                 Assert.True(FieldWorld.Run(() => (rewards = Object.FindObjectOfType<LeagueRewardWindow>()) != null && !window.gameObject.activeSelf, 5f), "no rewards");
                 Assert.True(FieldWorld.Run(() => rewards.transform.Find("RewardDetailLabel").GetComponent<UILabel>().text == StringTable.GetStringTable(StringTable.TableData.League5050), 5f));
+                // the total ranking's rewards (LeagueRankingReward.json)
+                Assert.Equal(new[] { "1位: 覚醒石,強化石x5", "2位～3位: 強化石x5", "4位～10位: 強化石x2" }, rewards.GetComponentsInChildren<LeagueRewardBar>()
+                    .Select(b => b.transform.Find("PointLabel").GetComponent<UILabel>().text + ": " + b.transform.Find("ItemLabel").GetComponent<UILabel>().text).ToArray());
                 Player.Click(rewards.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => rewards == null && window.gameObject.activeSelf, 5f), "the menu did not come back");
 

@@ -166,6 +166,7 @@ namespace Game.Tests.Jobs.PvpWvw
                 string got = string.Format(StringTable.GetStringTable(StringTable.TableData.FORT_ITEM_BOX_TEXT_720), GlobalResources.instance.itemData.find(1001).jpName);
                 Assert.True(FieldWorld.Run(() => (box = Object.FindObjectOfType<OccupiedTowerItemBox>()) != null
                     && box.transform.Find("StateMessageLabel").GetComponent<UILabel>().text == got + "\n", 10f), "the box was not handed over");
+                Assert.Equal("防衛ランク1の報酬", box.transform.Find("TitleLabel").GetComponent<UILabel>().text);
                 Assert.Equal(potions + 3, Items.ItemServer.Alice.Bag.Where(b => b.No == 1001).Sum(b => b.Count));
                 Player.Click(box.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => box == null && !SceneManager.invalidGamePlay, 5f));

@@ -80,6 +80,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.Equal(money + 100, alice.Money);
                 Assert.Equal(exp + 10, alice.Exp);
                 Assert.Equal(new KeyValuePair<int, bool>(2, true), alice.Achievements.Single());
+                Assert.Equal("報酬はすべて受け取りました。", result.MsgText);
                 Player.Click(result.transform.Find("OKButton").gameObject);
                 // the list is read again: nothing waits, so the categories stand in master-data order and the button is off
                 Assert.True(FieldWorld.Run(() => window.activeSelf && !window.transform.Find("GetButton").GetComponent<BoxCollider>().enabled, 10f));

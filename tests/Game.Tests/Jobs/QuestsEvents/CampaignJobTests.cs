@@ -52,7 +52,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 UnitCampaignWindow window = null;
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<UnitCampaignWindow>()) != null
                     && window.transform.Find("RightTitleLabel").GetComponent<UILabel>().text != "", 10f));
-                Assert.Equal("コイン回収イベント", window.transform.Find("RightTitleLabel").GetComponent<UILabel>().text);
+                Assert.Equal(("キャンペーン一覧", "コイン回収イベント"), (window.transform.Find("LeftTitleLabel").GetComponent<UILabel>().text, window.transform.Find("RightTitleLabel").GetComponent<UILabel>().text));
                 Assert.Contains("コインを集めて景品と交換しましょう。", window.transform.Find("DetailPanel/DetailLabel").GetComponent<UILabel>().text);
                 Assert.True(window.transform.Find("ApplyButton").GetComponent<BoxCollider>().enabled);
 

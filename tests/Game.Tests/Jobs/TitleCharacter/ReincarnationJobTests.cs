@@ -66,12 +66,15 @@ namespace Game.Tests.Jobs.TitleCharacter
                 string unmet = StringTable.GetStringTable(5366UL);
                 Assert.NotEqual(string.Empty, unmet);
                 Assert.Equal(unmet, confirm.transform.Find("Conditions/LevelResult").GetComponent<UILabel>().text);
+                Assert.Equal(("クエスト「スライム退治」をクリア", unmet), (confirm.transform.Find("Conditions/Quest").GetComponent<UILabel>().text,
+                    confirm.transform.Find("Conditions/QuestResult").GetComponent<UILabel>().text));
                 Assert.False(confirm.transform.Find("OKButton").GetComponent<BoxCollider>().enabled);
                 Player.Click(confirm.transform.Find("BackButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window.gameObject.activeSelf, 5f));
 
-                alice.Level = 100;                     // what a new character has not reached: the level, the money, a medal
-                alice.Money = 100000;
+                alice.Level = 100;                     // what a new character has not reached: the level, the money, a medal,
+                alice.Money = 100000;                  // the quest the reincarnation names (ReincarnationTrigger.json) cleared
+                alice.ClearedQuests.Add(1001);
                 ItemServer.Hold((5090, 1));
                 Player.RunFrames(1);
                 Player.Click(window.transform.Find("OKButton").gameObject);
@@ -95,6 +98,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 alice.Level = 1;
                 alice.Money = 0;
                 alice.ReincarnationCount = 0;
+                alice.ClearedQuests.Remove(1001);
                 ReincarnationManager manager = Object.FindObjectOfType<ReincarnationManager>();
                 if (manager != null) manager.Close();
                 CommonApi.GetCharaStatusStart(res => { });
