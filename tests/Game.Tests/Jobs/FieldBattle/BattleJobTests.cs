@@ -42,11 +42,11 @@ namespace Game.Tests.Jobs.FieldBattle
         }
 
         // on the eastern meadow (field 2) the server has placed its slimes (FieldMonsters): one comes up before the player;
-        // the attack key at it hits it (the server takes its HP) until it falls: its exp shows over it ("5Exp", Monsters
+        // a tap on the HUD's attack button (SkillButton4, the attack key's) at it hits it (the server takes its HP) until it falls: its exp shows over it ("5Exp", Monsters
         // status_exp), the server keeps the exp (the profile's status shows it) and puts its drop (スライムゼリー, MonsterDrops)
         // into the bag
         [Fact]
-        public void AttackKeyAtASlimeDefeatsItForItsExp()
+        public void AttackButtonAtASlimeDefeatsItForItsExp()
         {
             FieldWorld.Enter();
             GameServer.Character alice = ItemServer.Alice;
@@ -54,7 +54,7 @@ namespace Game.Tests.Jobs.FieldBattle
             try
             {
                 EnterTheMeadow();
-                Assert.StartsWith("<color=#FFA040>5Exp</color>", Defeat("スライム"));
+                Assert.StartsWith("<color=#FFA040>5Exp</color>", Defeat("スライム", true));
                 Assert.Equal(exp + 5, alice.Exp);
                 Assert.Contains(alice.Bag, b => b.No == 4001);
 
@@ -91,8 +91,9 @@ namespace Game.Tests.Jobs.FieldBattle
             return mob;
         }
 
-        // the player walks up to the monster (it stands before the player) and swings the attack key once
-        internal static void Strike(FieldPlayerController mob)
+        // the player walks up to the monster (it stands before the player) and swings the attack key once (or taps the
+        // HUD's attack button)
+        internal static void Strike(FieldPlayerController mob, bool tap = false)
         {
             PlayerController player = PlayerController.inst;
             Vector3 at = mob.transform.position;
@@ -101,7 +102,8 @@ namespace Game.Tests.Jobs.FieldBattle
             FieldWorld.Run(() => false, 0.3f);
             try
             {
-                Input.SetKey(KeyCode.Z, true);
+                if (tap) FieldWorld.Tap(((UGUI.MainUI)UIManager.inst.mainUI).transform.Find("ControlPad/SkillButton4").gameObject);
+                else Input.SetKey(KeyCode.Z, true);
                 FieldWorld.Run(() => player.IsAttacking(), 1f);
             }
             finally
@@ -112,13 +114,13 @@ namespace Game.Tests.Jobs.FieldBattle
         }
 
         // the player strikes a monster of that name that came up until it falls: the exp shown over it
-        internal static string Defeat(string name)
+        internal static string Defeat(string name, bool tap = false)
         {
             FieldPlayerController mob = CameUp(name);
             UnityEngine.UI.Text shown = null;
             for (int i = 0; i < 10 && shown == null; i++)
             {
-                Strike(mob);
+                Strike(mob, tap);
                 FieldWorld.Run(() => (shown = UGUI.ExpView.Instance.GetComponentsInChildren<UnityEngine.UI.Text>(true).FirstOrDefault(t => t.text.Contains("Exp"))) != null, 0.5f);
             }
             Assert.True(shown != null, "no exp shown");

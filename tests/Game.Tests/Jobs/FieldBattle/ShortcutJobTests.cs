@@ -8,7 +8,8 @@ namespace Game.Tests.Jobs.FieldBattle
     public class ShortcutJobTests
     {
         // a new character's palette holds the default attack, jump and step (DefaultShortcut) on buttons 4-6 of its
-        // first page; the page key (E) turns to the next, empty page and, past the last page, back to the first
+        // first page; the page key (E) turns to the next, empty page and, past the last page, back to the first; so does a
+        // tap on the HUD's page button, whose label reads the page shown
         [Fact]
         public void PaletteHoldsTheDefaultSkillsAndThePageKeyTurnsItsPages()
         {
@@ -27,6 +28,14 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => palette.ShortCutIndex == page % pages, 3f), "the page did not turn to " + page);
                 ShortcutKind expected = page % pages == 0 ? ShortcutKind.Attack : ShortcutKind.Non;
                 Assert.True(FieldWorld.Run(() => buttons[3].kind == expected, 3f), "page " + page + " shows " + buttons[3].kind);
+            }
+
+            GameObject pageButton = ((UGUI.MainUI)UIManager.inst.mainUI).transform.Find("ControlPad/_pageChangeButton").gameObject;
+            for (int page = 1; page <= pages; page++)
+            {
+                FieldWorld.Tap(pageButton);
+                Assert.True(FieldWorld.Run(() => palette.ShortCutIndex == page % pages, 3f), "the tap did not turn the page to " + page);
+                Assert.Equal((page % pages + 1).ToString(), pageButton.GetComponentInChildren<UnityEngine.UI.Text>().text);
             }
         }
 
