@@ -146,7 +146,7 @@ namespace Host
 				}
 			}
 			if (debugPage != null) DrawDebugPage();
-			if (clicks.Count > 0 && clicks.Peek() is DebugPage && PlayerController.inst != null && TakesInput())
+			if (clicks.Count > 0 && clicks.Peek() is DebugPage && InField())
 			{
 				string page = ((DebugPage)clicks.Dequeue()).name;
 				Log("debug menu, page " + page);
@@ -253,7 +253,7 @@ namespace Host
 				talkNpc = null;
 				foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>())
 					if (npc.NpcElement != null && npc.NpcElement.npcNo == npcNo && npc.IsForceDisp) talkNpc = npc;
-				if (talkNpc == null || PlayerController.inst == null || !TakesInput()) return false;
+				if (talkNpc == null || !InField()) return false;
 				Log("talk to NPC " + npcNo);
 				Input.SetAxis("Vertical", 1f);
 				break;
@@ -294,7 +294,7 @@ namespace Host
 		// the stick held towards the point until the player stands within half a step of it
 		bool Walking(Walk walk)
 		{
-			if (PlayerController.inst == null || !TakesInput()) return false;
+			if (!InField()) return false;
 			Vector3 way = new Vector3(walk.x, 0f, walk.z) - PlayerController.inst.transform.position;
 			way.y = 0f;
 			bool there = way.magnitude < 0.5f;
@@ -312,6 +312,13 @@ namespace Host
 			foreach (Collider c in go.GetComponents<Collider>())
 				if (!c.enabled) return false;
 			return TakesInput() || go.GetComponentInParent<Canvas>() != null && UGUI.FadeView.instance.isIdle && ConnectingDialogBase.Inst == null;
+		}
+
+		// the field's steps (a talk, a walk, a debug page) wait for the field's login: the character logged in to the field and
+		// its login done, the screen taking input
+		static bool InField()
+		{
+			return PlayerController.inst != null && NetManager.inst != null && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && TakesInput();
 		}
 
 		static bool TakesInput()

@@ -33,12 +33,15 @@ namespace Game.Tests.Jobs.Debug
         }
 
         // the item search's second page: a name typed into its field (--type-gui), its search lists the items of that name,
-        // and a found item's "１コ獲得" gives one into the bag, which lists it
+        // and a found item's "１コ獲得" gives one into the bag, which lists it; the steps, given while the player goes into
+        // another field (the meadow, field 2), wait for that field's login
         [Fact]
         public void ItemSearchDebugPageFindsAnItemByItsNameAndGivesOne()
         {
             FieldWorld.Enter();
             Items.ItemServer.Hold();
+            CommonApi.MapChange(2);
+            Assert.True(FieldWorld.Run(() => !NetManager.inst.isLogin, 10f), "the field change did not start");
             var runner = new Runner();
             runner.clicks.Enqueue(new Runner.DebugPage { name = "ItemSearchDebug" });
             runner.clicks.Enqueue(new Runner.GuiClick { text = ">>" });
@@ -47,7 +50,7 @@ namespace Game.Tests.Jobs.Debug
             runner.clicks.Enqueue(new Runner.GuiClick { text = "１コ獲得" });
             try
             {
-                Assert.True(runner.Run(() => runner.clicks.Count == 0, 10f), "the page did not find the item");
+                Assert.True(runner.Run(() => runner.clicks.Count == 0, 40f), "the page did not find the item");
                 ItemBagWindow bag = Items.ItemBagJobTests.OpenBag(1);
                 Assert.Contains(bag.GetItemBagInfos(), b => b.itemNo == 4001 && b.itemCount == 1);
             }
@@ -56,6 +59,7 @@ namespace Game.Tests.Jobs.Debug
                 Object.Destroy(GameObject.Find("ItemSearchDebug"));
                 Object.Destroy(Object.FindObjectOfType<SimpleDebugControl>().gameObject);
                 Items.ItemServer.Leave();
+                FieldWorld.ReturnHome();
             }
         }
     }
