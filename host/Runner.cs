@@ -157,8 +157,12 @@ namespace Host
 			}
 			if (clicks.Count > 0 && WebViewPlugin.Shown != null)
 			{
-				if (OnWebView(WebViewPlugin.Shown, clicks.Peek())) clicks.Dequeue();
-				return;
+				if (OnWebView(WebViewPlugin.Shown, clicks.Peek()))
+				{
+					clicks.Dequeue();
+					return;
+				}
+				if (!(clicks.Peek() is string || clicks.Peek() is Typing)) return;
 			}
 			if (clicks.Count > 0 && !(clicks.Peek() is DebugPage || clicks.Peek() is GuiClick || clicks.Peek() is GuiTyping) && (clicks.Peek() is Talk ? Talking(((Talk)clicks.Peek()).npcNo) : clicks.Peek() is Walk ? Walking((Walk)clicks.Peek()) : clicks.Peek() is Key ? Pressing((Key)clicks.Peek()) : Hit(clicks.Peek()))) clicks.Dequeue();
 		}
@@ -179,7 +183,8 @@ namespace Host
 
 		// while the web view covers the game, the user's steps go to its page: a click presses the page's link or button of
 		// that text, a typing types into its text field of that name, the Escape key is the device's back key (the page
-		// before, or the web view closed); a step waits for a page that has what it names
+		// before, or the web view closed, once the page has loaded); a click or typing the page has nothing for goes to the
+		// game's objects around the web view (a window's close button)
 		bool OnWebView(WebViewPlugin view, object step)
 		{
 			Typing typing = step as Typing;

@@ -18,7 +18,8 @@ namespace GameServer
     //   /gacha/detail/                      [{daily free gacha}]            only the daily free gacha, today's spin used
     //   /product/number/                    {"page_number":0}               no product on sale
     //   /utility/serial_code/               {"result_code":"10001"}         this server issued no serial code: invalid
-    public class WebApi
+    // and the web shop's pages (WebApi.Pages.cs).
+    public partial class WebApi
     {
         // the gacha every account is offered: one free spin a day (category 2), none left today
         const string FreeGacha = "[{\"gacha_id\":1,\"name\":\"Daily free gacha\",\"category_id\":2,\"free_remaining\":0,"
@@ -48,7 +49,7 @@ namespace GameServer
                 case "/gacha/detail": answer = FreeGacha; break;
                 case "/product/number": answer = "{\"page_number\":0}"; break;
                 case "/utility/serial_code": answer = "{\"result_code\":\"10001\"}"; break;
-                default: return null;
+                default: return Page(request);
             }
             Dictionary<string, string> fields = request.Fields();
             string id, token;

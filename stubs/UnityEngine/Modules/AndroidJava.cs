@@ -10,6 +10,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Type> s_StandIns = new Dictionary<string, Type>
         {
             { "com.garnorex.plugin.webview.WebViewPlugin", typeof(Garnorex.Plugin.WebView.WebViewPlugin) },
+            { "com.garnorex.avabel.WebViewPlugin", typeof(Garnorex.Plugin.WebView.WebViewPlugin) },
         };
 
         readonly object m_StandIn;

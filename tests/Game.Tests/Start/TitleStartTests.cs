@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Game.Tests.Support;
 using Host;
 using UnityEngine;
@@ -117,18 +116,22 @@ namespace Game.Tests.Start
         }
 
         // the title's web pages: the menu's web shop, notices, inquiry and user registration buttons each open the web shop's
-        // login, sent on to its page; its close button gives the title back
+        // login (the server stand-in's), which leads on to its page, shown in the web view; its close button gives the title back
         [Fact]
         public void TheTitlesMenuOpensTheWebShopPagesAndClosesBackToTheTitle()
         {
             AtTheTitle(() =>
             {
-                foreach (var page in new[] { ("WebButton", "/shop/"), ("InformationButton", "/shop_information/"), ("InquiryButton", "/shop_contact/"), ("AffiliateButton", "/user_affiliate/") })
+                foreach (var page in new[] { ("WebButton", "/shop/", "ショップ 所持ジェム: 0 このサーバーではジェムも商品も販売していません。"),
+                    ("InformationButton", "/shop_information/", "お知らせ 現在お知らせはありません。"),
+                    ("InquiryButton", "/shop_contact/", "お問い合わせ このサーバーにはお問い合わせの窓口がありません。"),
+                    ("AffiliateButton", "/user_affiliate/", "ユーザー登録 登録できる提携サービスはありません。") })
                 {
                     PaidShop.PaidShopWebViewWindow view = Opened<PaidShop.PaidShopWebViewWindow>("MenuButton", page.Item1);
-                    WebViewObject web = view.GetWebViewWindow().WebViewObject;
-                    string data = (string)typeof(WebViewObject).GetField("lastPostData", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(web);
-                    Assert.EndsWith("&redirect_page=" + page.Item2, data);
+                    Garnorex.Plugin.WebView.WebViewPlugin shown = null;
+                    Assert.True(new Runner().Run(() => (shown = Garnorex.Plugin.WebView.WebViewPlugin.Shown) != null, 5f), page.Item1 + ": no page shown");
+                    Assert.Equal("http://" + GameConstants.WebAPIHttpHost + page.Item2, shown.Url);
+                    Assert.Equal(page.Item3, shown.Text);
                     Player.Click(view.transform.Find("DispRoot/CloseButton").gameObject);
                     Assert.True(new Runner().Run(() => view == null && StartButtonHittable(), 10f), page.Item1 + ": the title did not come back");
                 }

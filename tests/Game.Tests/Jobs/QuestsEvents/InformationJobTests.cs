@@ -1,5 +1,5 @@
-using System.Reflection;
 using Game.Tests.Support;
+using Garnorex.Plugin.WebView;
 using UnityEngine;
 using Xunit;
 
@@ -19,13 +19,11 @@ namespace Game.Tests.Jobs.QuestsEvents
                 var view = window.GetComponent<PaidShop.PaidShopWebViewWindow>();
                 Assert.True(view.IsOpenWebView);
                 Assert.False(UIManager.MainUIVisible);
-                // what the web view was given to post: the shop login, sent on to the notices page
-                WebViewObject web = view.GetWebViewWindow().WebViewObject;
-                var flags = BindingFlags.NonPublic | BindingFlags.Instance;
-                string url = (string)typeof(WebViewObject).GetField("lastPostUrl", flags).GetValue(web);
-                string data = (string)typeof(WebViewObject).GetField("lastPostData", flags).GetValue(web);
-                Assert.EndsWith(GameConstants.WebAPIHttpHost + "/shop/login/", url);
-                Assert.EndsWith("&redirect_page=/shop_information/", data);
+                // the web view shows the notices page, where the shop login led it: none published
+                WebViewPlugin page = null;
+                Assert.True(FieldWorld.Run(() => (page = WebViewPlugin.Shown) != null, 5f), "no page shown");
+                Assert.Equal("http://" + GameConstants.WebAPIHttpHost + "/shop_information/", page.Url);
+                Assert.Equal("お知らせ 現在お知らせはありません。", page.Text);
                 // its close button closes it and gives the main UI back
                 Player.Click(window.transform.Find("DispRoot/CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null, 5f));

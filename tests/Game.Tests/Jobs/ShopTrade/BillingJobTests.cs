@@ -8,8 +8,9 @@ namespace Game.Tests.Jobs.ShopTrade
     [Collection("Field")]
     public class BillingJobTests
     {
-        // buying gems: the web shop's add-gem button opens the gem page; its store purchase reaches the store billing, which
-        // this platform does not have: nothing is bought, and the gems read again after the page closes are still none
+        // buying gems: the web shop's add-gem button opens the gem page (the server stand-in's, after the web shop's login:
+        // it takes no payment); its store purchase reaches the store billing, which this platform does not have: nothing is
+        // bought, and the gems read again after the page closes are still none
         [Fact]
         public void GemPurchaseFromTheWebShopIsRefusedAndGrantsNoGems()
         {
@@ -27,6 +28,9 @@ namespace Game.Tests.Jobs.ShopTrade
                 GameObject webView = null;
                 Assert.True(FieldWorld.Run(() => (page = Object.FindObjectOfType<PaidShop.PaidShopWebViewWindow>()) != null
                     && (webView = GameObject.Find("WebViewObject")) != null, 5f));
+                Garnorex.Plugin.WebView.WebViewPlugin shown = null;
+                Assert.True(FieldWorld.Run(() => (shown = Garnorex.Plugin.WebView.WebViewPlugin.Shown) != null, 5f), "no page shown");
+                Assert.Equal("ジェム購入 このサーバーでは決済できません。ジェムは購入されていません（未課金）。", shown.Text);
                 // the gem page asks for a store purchase, as the web view reports a payment link
                 webView.SendMessage("UrlLoading_GooglePayment", "googlepayment://avabel.gem.500:order");
                 FieldWorld.Run(() => false, 1f);

@@ -1,12 +1,13 @@
-using System.Reflection;
 using Game.Tests.Support;
+using Garnorex.Plugin.WebView;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs.TitleCharacter
 {
-    // HELP_BOOK of the main menu: the help book opens in the web view, signed in to the web shop and redirected to the
-    // help book index of the master data (const HelpBookIndexURL); its close button brings the main UI back.
+    // HELP_BOOK of the main menu: the help book opens in the web view, signed in to the web shop (the server stand-in's
+    // /shop/login/) and led on to the help book index of the master data (const HelpBookIndexURL), whose page it shows;
+    // its close button brings the main UI back.
     [Collection("Field")]
     public class HelpJobTests
     {
@@ -21,15 +22,14 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<PaidShop.PaidShopWebViewWindow>()) != null && window.IsOpenWebView, 5f));
                 Assert.False(UIManager.MainUIVisible);
 
-                WebViewObject web = window.GetWebViewWindow().WebViewObject;
-                string url = (string)typeof(WebViewObject).GetField("lastPostUrl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(web);
-                string data = (string)typeof(WebViewObject).GetField("lastPostData", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(web);
-                Assert.EndsWith("://" + GameConstants.WebAPIHttpHost + "/shop/login/", url);
-                Assert.EndsWith("&redirect_page=/help_book/", data);
+                WebViewPlugin page = null;
+                Assert.True(FieldWorld.Run(() => (page = WebViewPlugin.Shown) != null, 5f), "no page shown");
+                Assert.Equal("http://" + GameConstants.WebAPIHttpHost + "/help_book/", page.Url);
+                Assert.Equal("ヘルプ ヘルプの項目はまだありません。", page.Text);
 
                 FieldWorld.Run(() => false, 1f);
                 Player.Click(window.transform.Find("DispRoot/CloseButton").gameObject);
-                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible && WebViewPlugin.Shown == null, 5f));
             }
             finally
             {
