@@ -169,8 +169,9 @@ namespace Game.Tests.Jobs.TitleCharacter
                     offered |= Object.FindObjectOfType<YesNoWindowWithFrame>() != null || Object.FindObjectOfType<JobChangeMode>() != null;
                     Text message = GameObject.Find("messageText")?.GetComponent<Text>();
                     if (message != null && message.text != string.Empty && !said.Contains(message.text)) said.Add(message.text);
+                    // the words read, a tap goes on (a tap while the next words are still coming would pass them unread)
                     GameObject back = GameObject.Find("backGroundButton");
-                    if (back != null && said.Count > 0) Player.Click(back);
+                    if (back != null && message != null && message.text != string.Empty) Player.Click(back);
                     return opened && JobWindowManager.instance == null && UIManager.MainUIVisible;
                 }, 15f), "the window did not close");
                 Assert.False(offered);
