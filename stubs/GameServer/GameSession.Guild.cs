@@ -42,13 +42,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GUILD_LERNING_KBN: GuildSkillLearn(request); break;
                 case PacketType.PACKET_TYPE_GUILD_PAYMENT_LIST_KBN: GuildPaymentList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_LEVEL_UP_CHECK: GuildLevelUpCheck(); break;
-                case PacketType.PACKET_TYPE_GUILD_STYLE_LIST: GuildStyleList(); break;
                 case PacketType.PACKET_TYPE_MYROOM_CHANGE_TYPE: MyRoomChangeType(request); break;
-                case PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_INFO: GuildGuardianInfo(); break;
-                case PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_FACILITY_INFO:
-                    // GuildGuardianGetFacilityInfoResponse: no guardian facility built
-                    Send(type, so => so.WriteInt(0));
-                    break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_RENTAL_INFO: GuildRoomRentalInfo(); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_ENABLE_RENTAL: GuildRoomEnableRental(); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_RENTAL: GuildRoomRental(request); break;
@@ -148,7 +142,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_SCORE: GuildBattleScore(); break;
                 case PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_RESULT: GuildBattleResult(); break;
                 case PacketType.PACKET_TYPE_SIEGE_INFO_DETAIL: FortDetail(); break;
-                default: handled = MyRoomWorkshop(type, request); break;
+                default: handled = GuildMembers(type, request) || GuildGuardians(type, request) || MyRoomWorkshop(type, request); break;
             }
         }
 
@@ -237,6 +231,7 @@ namespace GameServer
         {
             if (command == "GuildLevelUp") { GuildLevelUp(command); handled = true; }
             if (command == "GainFortRewardList") { GainFortReward(command); handled = true; }
+            if (command == "GuildStyleCancel") { GuildStyleCancel(command, args); handled = true; }
         }
 
         // ---- a held fort (the siege) ----
@@ -380,9 +375,9 @@ namespace GameServer
                     {
                         foreach (GuildMember m in members)
                         {
-                            bool online = Character != null && m.No == Character.No;     // the others' sessions are not looked up
-                            so.WriteBool(online);
-                            so.WriteByte(online ? m_Channel : 0);
+                            GameSession s = m_Server.SessionOf(m.No);      // online while its session lasts
+                            so.WriteBool(s != null);
+                            so.WriteByte(s != null ? s.m_Channel : 0);
                         }
                     }
                     so.WriteBool(withAbilities);
@@ -441,11 +436,12 @@ namespace GameServer
         {
             request.ReadInt();                         // character (0: the session's)
             int guildNo = Character != null ? Guilds.ApplicationOf(Character.No) : 0;
+            bool? answer = Character != null ? Guilds.AnswerOf(Character.No) : null;
             Send(PacketType.PACKET_TYPE_GUILD_APPLICATION_GET_KBN, so =>
             {
-                so.WriteBool(guildNo != 0);
+                so.WriteBool(guildNo != 0 && answer == null);
                 so.WriteInt(guildNo);
-                so.WriteByte(-1);                      // no answer from the guild
+                so.WriteByte(answer == null ? -1 : answer.Value ? 1 : 0);   // the guild's answer (-1: none yet)
             });
         }
 
@@ -469,6 +465,7 @@ namespace GameServer
             else
             {
                 Guilds.Apply(Character.No, apply ? guildNo : 0);
+                if (apply) NotifyGuild(Guilds.Find(guildNo), "notify_guild_application " + Character.Name, m => m.MayScout);
             }
             Send(PacketType.PACKET_TYPE_GUILD_APPLICATION_SET_KBN, so => so.WriteInt((int)result));
         }
@@ -759,33 +756,6 @@ namespace GameServer
                 if (next != 0)
                 {
                     so.WriteInt(next);
-                }
-            });
-        }
-    
-        // GuildGuardianGetInfoRequest: GuildGuardianGetInfoResponse, the guardians the own guild employed (status values not kept: 0)
-        void GuildGuardianInfo()
-        {
-            Guild guild = OwnGuild;
-            GuildGuardian[] guardians;
-            lock (Guilds.Lock)
-            {
-                guardians = guild != null ? guild.Guardians.ToArray() : new GuildGuardian[0];
-            }
-            Send(PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_INFO, so =>
-            {
-                so.WriteInt(guardians.Length);
-                foreach (GuildGuardian g in guardians)
-                {
-                    so.WriteLongLong(g.Uid);
-                    so.WriteInt(g.MobNo);
-                    so.WriteStdString(g.Name, false);
-                    so.WriteInt(0);                    // not locked
-                    so.WriteInt(g.Taken ? 1 : 0);
-                    for (int i = 0; i < 7; i++)
-                    {
-                        so.WriteInt(0);                // hp, atk, matk, def, mdef, cri, exp
-                    }
                 }
             });
         }
@@ -1379,18 +1349,6 @@ namespace GameServer
         static bool GuildRankUpMet(Guild guild, JToken row)
         {
             return guild.Members.Count >= (int)row[1] && GuildRankUpSkills(row).All(guild.Skills.Contains) && guild.Points >= long.Parse((string)row[3]);
-        }
-
-        // GuildStyleListRequest: GuildStyleListResponse, the styles of the own guild (this server keeps none: none in use, none
-        // raised)
-        void GuildStyleList()
-        {
-            Send(PacketType.PACKET_TYPE_GUILD_STYLE_LIST, so =>
-            {
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteShort(0);
-                so.WriteShort(0);
-            });
         }
 
         // GuildLevelUpCheckRequest: GuildLevelUpCheckResponse, the conditions of the own guild's next level (its GuildRankUp

@@ -51,6 +51,8 @@ namespace GameServer
         public int MobNo;
         public string Name;
         public bool Taken;                     // appointed to guard (taking state)
+        public int Exp;                        // the guild points raised into it (its GuardianLevels row)
+        public int[] Points = new int[6];      // the status points placed: hp, atk, matk, def, mdef, cri
     }
 
     public class GuildRoomFrame
@@ -93,6 +95,11 @@ namespace GameServer
         public readonly Dictionary<int, int> Materials = new Dictionary<int, int>();     // the guild room's materials: item -> count
         public readonly List<BagItem> Furniture = new List<BagItem>();                   // the guild's furniture garage (GUILD_ROOM_HOUSE_GARAGE_GET)
         public readonly List<MyRoomPiece> RoomLayout = new List<MyRoomPiece>();          // the furniture placed in the guild room (GUILD_ROOM_HOUSE_LAYOUT_CHANGE)
+        public int MasterAskedNo;                                                        // the member the leader asked to take the lead (0: none)
+        public readonly Dictionary<int, long> Styles = new Dictionary<int, long>();      // the styles in use: GuildStyle no -> until (unix time, s)
+        public readonly List<int[]> GuardianDeliveries = new List<int[]>();             // the items delivered to employ a guardian: GuildGuardian id, item, count
+        public readonly Dictionary<int, long> GuardianFacilities = new Dictionary<int, long>();   // a guardian facility's type -> the exp delivered to it
+        public long NextGuardianUid = 1;
 
         // recruiting: how many, the level range, the words, the policy (Amount 0: not recruiting)
         public byte RecruitAmount;
@@ -114,6 +121,7 @@ namespace GameServer
         readonly object m_Lock = new object();
         readonly List<Guild> m_Guilds = new List<Guild>();
         readonly Dictionary<int, int> m_Applications = new Dictionary<int, int>();    // character -> guild applied to
+        readonly Dictionary<int, bool> m_Answers = new Dictionary<int, bool>();       // character -> the guild's answer to its application
         int m_NextNo = 1;
 
         public static GuildBook Of(Server server)
@@ -210,6 +218,34 @@ namespace GameServer
             {
                 if (guildNo == 0) m_Applications.Remove(characterNo);
                 else m_Applications[characterNo] = guildNo;
+                m_Answers.Remove(characterNo);
+            }
+        }
+
+        // the characters waiting for the guild's answer to their application
+        public int[] ApplicantsOf(int guildNo)
+        {
+            lock (m_Lock)
+            {
+                return m_Applications.Where(a => a.Value == guildNo && !m_Answers.ContainsKey(a.Key)).Select(a => a.Key).ToArray();
+            }
+        }
+
+        // the guild's answer to the character's application, kept until the character asks for it; null: none yet
+        public bool? AnswerOf(int characterNo)
+        {
+            lock (m_Lock)
+            {
+                bool accepted;
+                return m_Answers.TryGetValue(characterNo, out accepted) ? accepted : (bool?)null;
+            }
+        }
+
+        public void Answer(int characterNo, bool accepted)
+        {
+            lock (m_Lock)
+            {
+                m_Answers[characterNo] = accepted;
             }
         }
     }

@@ -156,5 +156,54 @@ namespace Game.Tests.Jobs.GuildRoom
                 FieldWorld.Leave();
             }
         }
+
+        // the guild NPC's ギルドの装飾 (a leader of a guild of level 2) guides, then lists the styles of GuildStyle with the guild's
+        // points; the first's 使用申請 asks, is paid from the points and shows the style in use; the close gives the NPC's menu back
+        [Fact]
+        public void GuildNpcStylesAreUsedForThePointsAndGoBack()
+        {
+            FieldWorld.Enter();
+            Guild guild = GuildWorld.Belong(true);
+            guild.Level = 2;                // raised and earned earlier, which a new guild cannot have been
+            guild.Points = 5000;
+            try
+            {
+                GuildWorld.Talk(104);
+                GuildNpcMenu menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<GuildNpcMenu>()) != null && ConnectingDialogBase.Inst == null
+                    && menu.transform.Find("StyleSelectButton").gameObject.activeInHierarchy, 10f), "the guild NPC's menu did not open");
+                FieldWorld.Tap(menu.transform.Find("StyleSelectButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Player.Click("OkWindow/Button"), 5f), "no guide");
+                GuildStyleMenuExec styles = null;
+                GuildStyleBar[] bars = null;
+                Assert.True(FieldWorld.Run(() => (styles = Object.FindObjectOfType<GuildStyleMenuExec>()) != null && ConnectingDialogBase.Inst == null
+                    && (bars = Object.FindObjectsOfType<GuildStyleBar>()).Length == 2, 10f), "the styles were not listed");
+                Assert.Equal("5000", styles.transform.Find("PointLabel").GetComponent<UILabel>().text);
+                Transform detail = GuildStyleDetailExec.instance.transform;
+                Assert.Equal("傭兵の装飾", detail.Find("TitleLabel").GetComponent<UILabel>().text);
+                Assert.Equal("ギルドメンバーの攻撃力が10%上がる。", detail.Find("Disp/StyleDetailFrame/DetailLabel").GetComponent<UILabel>().text);
+                Assert.True(FieldWorld.Run(() => detail.Find("UseDisp/CostLabel").GetComponent<UILabel>().text == "1000", 5f), "the cost of a day was not shown");
+                Player.Click(detail.Find("UseDisp/OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "the use was not asked");
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the use was not told");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.GUILD_STYLE_LABEL15), "傭兵の装飾"), told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal(4000, guild.Points);
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => styles.transform.Find("PointLabel").gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null
+                    && detail.Find("CancelDisp/CancelButton").gameObject.activeInHierarchy, 10f), "the style is not shown in use");
+                Assert.Equal("4000", styles.transform.Find("PointLabel").GetComponent<UILabel>().text);
+                Player.Click(styles.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildStyleMenuExec>() == null && Object.FindObjectOfType<GuildStyleDetailExec>() == null
+                    && menu.transform.Find("CloseButton").gameObject.activeInHierarchy, 10f), "the NPC's menu did not come back");
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+            }
+            finally
+            {
+                GuildWorld.Close("GuildNpcMenu", "GuildStyleMenuWindow", "GuildStyleDetailWindow", "YesNoWindow", "OkWindow");
+                GuildWorld.Forget(guild);
+                FieldWorld.Leave();
+            }
+        }
     }
 }

@@ -90,6 +90,57 @@ namespace Game.Tests.Jobs.GuildRoom
             }
         }
 
+        // the master (Alice) taps a member who plays now (Cora, another player: online on her channel) in the member list; her
+        // profile's マスター委任 asks, and the entrust is sent and told; Cora's client is asked and her yes makes her the master
+        [Fact]
+        public void GuildMasterEntrustsAnOnlineMemberFromTheMembersProfile()
+        {
+            FieldWorld.Enter();
+            using var cora = new OtherPlayer("Cora", 12);
+            GameServer.Guild guild = GuildWorld.Belong(true);
+            guild.Members.Add(new GameServer.GuildMember { No = cora.Character.No, Name = "Cora", Level = 12 });
+            try
+            {
+                GuildMenuExec menu = FieldWorld.Open(MainMenuExec.UIManagerKind.GUILD).GetComponent<GuildMenuExec>();
+                Assert.True(FieldWorld.Run(() => menu.guildInfo != null && ConnectingDialogBase.Inst == null, 10f), "the guild info window did not open");
+                Player.Click(menu.guildInfo.transform.Find("MemberButton").gameObject);
+                GuildMemberBar bar = null;
+                Assert.True(FieldWorld.Run(() => (bar = System.Array.Find(Object.FindObjectsOfType<GuildMemberBar>(), b => b.GetMemberInfo().name == "Cora")) != null
+                    && ConnectingDialogBase.Inst == null, 10f), "Cora was not listed");
+                Assert.Equal("1ch", bar.transform.Find("onlineLabel").GetComponent<UILabel>().text);
+                FieldWorld.Tap(bar.gameObject);
+                GuildProfileExec profile = null;
+                Assert.True(FieldWorld.Run(() => (profile = Object.FindObjectOfType<GuildProfileExec>()) != null && ConnectingDialogBase.Inst == null
+                    && profile.transform.Find("TrustButton").gameObject.activeInHierarchy, 10f), "the member's profile did not open");
+                Assert.Equal("Cora", profile.transform.Find("LeftTitleLabel").GetComponent<UILabel>().text);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.WORD_GUILD_TRUST_BUTTON), profile.transform.Find("TrustButton/Label").GetComponent<UILabel>().text);
+                Player.Click(profile.transform.Find("TrustButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "the entrust was not asked");
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the entrust was not told");
+                Assert.StartsWith(string.Format(StringTable.GetStringTable(StringTable.TableData.ERROR_GUILD_TRUST), "Cora"), told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal(guild.LeaderNo, PlayerController.inst.fieldPlayer.playerNo);
+
+                // Cora's client is asked, and she says yes there
+                Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+                {
+                    BinaryInputStream command = cora.Received(PacketType.PACKET_TYPE_COMMAND);
+                    return command != null && command.ReadStdString(false) == "syschatlog" && command.ReadStdString(true) == "notify_new_guild_master_ask Alice";
+                }, 5000), "Cora was not asked");
+                cora.Send(new GuildChangeMasterAnsRequest(1));
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => guild.LeaderNo == cora.Character.No, 5000), "Cora did not take the lead");
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildProfileExec>() == null && Object.FindObjectOfType<OkWindowExec>() == null, 5f), "the profile did not close");
+            }
+            finally
+            {
+                GuildWorld.Close("GuildProfileWindow", "GuildMemberInfoWindow", "YesNoWindow", "OkWindow");
+                GuildWorld.Close(GuildWorld.GuildMenuWindows);
+                GuildWorld.Forget(guild);
+                FieldWorld.Leave();
+            }
+        }
+
         // the main menu's guild button tells a character in no guild that it has none (the menu's notice) and gives the main UI back
         [Fact]
         public void GuildMenuTellsACharacterInNoGuildItHasNone()

@@ -26,7 +26,7 @@ namespace Game.Tests.Jobs.GuildRoom
         {
             GuildBook book = GuildBook.Of(FieldWorld.Server);
             Guild guild = book.Found("Lions", 900, "Bob");
-            guild.Members.Add(new GuildMember { No = PlayerController.inst.fieldPlayer.playerNo, Name = "Alice" });
+            guild.Members.Add(new GuildMember { No = PlayerController.inst.fieldPlayer.playerNo, Name = "Alice", MayScout = lead, MayUseGarage = lead });
             if (lead) guild.LeaderNo = PlayerController.inst.fieldPlayer.playerNo;
             return guild;
         }

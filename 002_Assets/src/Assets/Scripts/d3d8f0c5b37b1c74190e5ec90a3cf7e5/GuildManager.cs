@@ -273,7 +273,7 @@ public class GuildManager : MonoBehaviour
 	{
 		YesNoWindowWithButton yesNoWindowWithButton = YesNoWindowWithButton.CreateWithButton2(res);
 		yesNoWindowWithButton.SetMsgLabel(title, text);
-		yesNoWindowWithButton.SetButtonLabel(StringTable.GetStringTable(StringTable.TableData.YES), StringTable.GetStringTable(StringTable.TableData.NO), StringTable.GetStringTable(StringTable.TableData.GUILD_NOT_ENTRY));
+		yesNoWindowWithButton.SetButtonLabel(StringTable.GetStringTable(StringTable.TableData.GUILD_NOT_ENTRY), StringTable.GetStringTable(StringTable.TableData.YES), StringTable.GetStringTable(StringTable.TableData.NO));
 		return yesNoWindowWithButton.gameObject;
 	}
 
