@@ -58,21 +58,21 @@ namespace GameServer
             });
         }
 
-        // GuildGuardianGetFacilityInfoResponse: each facility kind the own guild delivered to, as its highest GuildGuardianFacility
-        // row reached (the kind's first while none is), with the exp delivered
+        // GuildGuardianGetFacilityInfoResponse: each facility kind of GuildGuardianFacility as the own guild built it, its highest
+        // row whose exp the guild delivered (a kind's level-0 row at first) and the exp delivered
         void GuardianFacilityInfo()
         {
             Guild guild = OwnGuild;
-            KeyValuePair<int, long>[] kinds;
-            lock (Guilds.Lock) kinds = guild != null ? guild.GuardianFacilities.ToArray() : new KeyValuePair<int, long>[0];
-            var rows = m_Server.Table("GuildGuardianFacility");
             var facilities = new List<long[]>();
-            foreach (var kind in kinds)
+            if (guild != null)
             {
-                var ofKind = rows.Where(r => (int)r["type"] == kind.Key).OrderBy(r => (long)r["exp_long"]).ToList();
-                if (ofKind.Count == 0) continue;
-                var reached = ofKind.LastOrDefault(r => (long)r["exp_long"] <= kind.Value) ?? ofKind[0];
-                facilities.Add(new[] { (long)reached["no"], kind.Value });
+                foreach (var kind in m_Server.Table("GuildGuardianFacility").GroupBy(r => (int)r["type"]))
+                {
+                    long exp;
+                    lock (Guilds.Lock) guild.GuardianFacilities.TryGetValue(kind.Key, out exp);
+                    var reached = kind.Where(r => (long)r["exp_long"] <= exp).OrderBy(r => (long)r["exp_long"]).LastOrDefault();
+                    if (reached != null) facilities.Add(new[] { (long)reached["no"], exp });
+                }
             }
             Send(PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_FACILITY_INFO, so =>
             {

@@ -116,5 +116,41 @@ namespace Game.Tests.Jobs.GuildRoom
                 FieldWorld.Leave();
             }
         }
+
+        // the farm's HUD exit button asks whether to go back; no stays in the farm, yes goes back to the guild room it was
+        // entered from
+        [Fact]
+        public void FarmsExitAsksAndGoesBackToTheGuildRoom()
+        {
+            FieldWorld.Enter();
+            Guild guild = GuildWorld.Belong(true);
+            try
+            {
+                GuildWorld.EnterFarm(guild);
+                GameObject exit = ((UGUI.MainUI)UIManager.inst.mainUI).transform.Find("ExitButton").gameObject;
+                Assert.True(FieldWorld.Run(() => exit.activeInHierarchy, 10f), "the farm has no exit button");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.UI_Exit), exit.GetComponentInChildren<UnityEngine.UI.Text>().text);
+                FieldWorld.Tap(exit);
+                YesNoExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "leaving was not asked");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.ReturnConfirm), ask.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Player.Click(ask.transform.Find("No").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<YesNoExec>() == null && UIManager.MainUIVisible, 5f), "no did not give the farm back");
+                Assert.Equal(25, NetManager.inst.channelFieldNo);
+                FieldWorld.Tap(exit);
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "leaving was not asked");
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 20 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && GuildWorld.Npc(144) != null, 30f), "the guild room was not entered");
+                Assert.False(exit.activeInHierarchy);
+            }
+            finally
+            {
+                GuildWorld.Close("YesNoWindow");
+                GuildWorld.Forget(guild);
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
     }
 }

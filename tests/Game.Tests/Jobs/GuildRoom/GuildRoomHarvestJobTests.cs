@@ -20,6 +20,7 @@ namespace Game.Tests.Jobs.GuildRoom
             FieldWorld.Enter();
             Guild guild = GuildWorld.Belong(true);
             Character alice = FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo);
+            int potions = alice.Bag.Where(b => b.No == 1001).Sum(b => b.Count);     // the day's login bonus may have given one
             try
             {
                 // the farm rented for ten days, its field's seed planted an hour ago has grown (the planting: GuildRoomFarmJobTests)
@@ -44,7 +45,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<GuildRoomField.HarvestResultWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the items taken were not told");
                 string taken = result.transform.Find("ResultLabel").GetComponent<UILabel>().text;
                 Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.StringTable_0x103d), "ポーション", 3) + "\n", taken);
-                Assert.Equal(3, alice.Bag.Where(b => b.No == 1001).Sum(b => b.Count));
+                Assert.Equal(potions + 3, alice.Bag.Where(b => b.No == 1001).Sum(b => b.Count));
                 Player.Click(result.transform.Find("OKButton").gameObject);
                 OKWindowWithMultiMessage told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null, 10f), "the harvest's end was not told");

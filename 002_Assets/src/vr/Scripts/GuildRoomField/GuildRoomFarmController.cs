@@ -159,6 +159,9 @@ public class GuildRoomFarmController : MonoBehaviour {
 			}
 			UpdateNPC( npc, (int)GuildRoomFarmKind.kTree, situation.state, situation.bonus_value, (int)situation.rest_time.TotalSeconds );
 		}
+
+		// the farm's exit: asks, then goes back to the field the farm was entered from (GoFarmManager's LastEnteredFieldNo)
+		UIManager.CreateExitButton();
 	}
 
 	public GuildRoomField.FrameSituation[] GetSituations( int kind ) {
