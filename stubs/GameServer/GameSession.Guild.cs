@@ -39,6 +39,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GUILD_RECRUITMENT_GET_KBN: GuildRecruitGet(request); break;
                 case PacketType.PACKET_TYPE_GUILD_RECRUITMENT_SET_KBN: GuildRecruitSet(request); break;
                 case PacketType.PACKET_TYPE_GUILD_SKILL_LIST: GuildSkillList(); break;
+                case PacketType.PACKET_TYPE_GUILD_SKILL_USE: GuildSkillUse(request); break;
                 case PacketType.PACKET_TYPE_GUILD_LERNING_KBN: GuildSkillLearn(request); break;
                 case PacketType.PACKET_TYPE_GUILD_PAYMENT_LIST_KBN: GuildPaymentList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_LEVEL_UP_CHECK: GuildLevelUpCheck(); break;
@@ -605,14 +606,19 @@ namespace GameServer
             return guild.Abilities.TryGetValue(kind, out level) ? level : (byte)0;
         }
 
-        // GuildSkillListRequest: GuildSkillListResponse, the skills the own guild learnt (none in use)
+        // GuildSkillListRequest: GuildSkillListResponse, the skills the own guild learnt, then those in use (the index of each in
+        // the list and its time left, ms)
         void GuildSkillList()
         {
             Guild guild = OwnGuild;
             int[] skills;
+            long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            int[][] inUse;
             lock (Guilds.Lock)
             {
                 skills = guild != null ? guild.Skills.ToArray() : new int[0];
+                inUse = guild != null ? guild.SkillsInUse.Where(u => u.Value > now && Array.IndexOf(skills, u.Key) >= 0)
+                    .Select(u => new[] { Array.IndexOf(skills, u.Key), (int)(u.Value - now) }).ToArray() : new int[0][];
             }
             Send(PacketType.PACKET_TYPE_GUILD_SKILL_LIST, so =>
             {
@@ -621,8 +627,49 @@ namespace GameServer
                 {
                     so.WriteInt(no);
                 }
-                so.WriteShort(0);                      // skills in use
+                so.WriteShort(inUse.Length);
+                foreach (int[] u in inUse)
+                {
+                    so.WriteShort(u[0]);
+                    so.WriteInt(u[1]);
+                }
             });
+        }
+
+        // GuildSkillUseRequest (skill): the leader or a sub-leader uses an active skill (type 1) the own guild learnt and does
+        // not use now, with at least its row's members playing, for its use cost in contribution points; it works for its
+        // effect time. GuildSkillUseResponse
+        void GuildSkillUse(BinaryInputStream request)
+        {
+            int skillNo = request.ReadInt();
+            Guild guild = OwnGuild;
+            JToken row = GuildSkillRow(skillNo);
+            long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            lock (Guilds.Lock)
+            {
+                long until;
+                int online = guild != null ? guild.Members.Count(m => m_Server.SessionOf(m.No) != null) : 0;
+                if (guild == null || row == null || (int)row[8] != 1 || !guild.Skills.Contains(skillNo) || (guild.SkillsInUse.TryGetValue(skillNo, out until) && until > now))
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+                }
+                else if (!LeadsGuild(guild) || online < (int)row[10])
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+                }
+                else if (guild.Points < (int)row[9])
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY;
+                }
+                else
+                {
+                    guild.Points -= (int)row[9];
+                    guild.SkillsInUse[skillNo] = now + (int)row[11] * 1000L;
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " GUILD_SKILL_USE " + skillNo + ": " + result);
+            Send(PacketType.PACKET_TYPE_GUILD_SKILL_USE, so => so.WriteInt((int)result));
         }
 
         // GuildPaymentListRequest (0, count, count x (unique no, count)): GuildPaymentListRespons. The items leave the bag and
