@@ -39,16 +39,11 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GUILD_RECRUITMENT_GET_KBN: GuildRecruitGet(request); break;
                 case PacketType.PACKET_TYPE_GUILD_RECRUITMENT_SET_KBN: GuildRecruitSet(request); break;
                 case PacketType.PACKET_TYPE_GUILD_SKILL_LIST: GuildSkillList(); break;
+                case PacketType.PACKET_TYPE_GUILD_SKILL_USE: GuildSkillUse(request); break;
                 case PacketType.PACKET_TYPE_GUILD_LERNING_KBN: GuildSkillLearn(request); break;
                 case PacketType.PACKET_TYPE_GUILD_PAYMENT_LIST_KBN: GuildPaymentList(request); break;
                 case PacketType.PACKET_TYPE_GUILD_LEVEL_UP_CHECK: GuildLevelUpCheck(); break;
-                case PacketType.PACKET_TYPE_GUILD_STYLE_LIST: GuildStyleList(); break;
                 case PacketType.PACKET_TYPE_MYROOM_CHANGE_TYPE: MyRoomChangeType(request); break;
-                case PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_INFO: GuildGuardianInfo(); break;
-                case PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_FACILITY_INFO:
-                    // GuildGuardianGetFacilityInfoResponse: no guardian facility built
-                    Send(type, so => so.WriteInt(0));
-                    break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FARM_RENTAL_INFO: GuildRoomRentalInfo(); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_ENABLE_RENTAL: GuildRoomEnableRental(); break;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_FACILITY_RENTAL: GuildRoomRental(request); break;
@@ -148,7 +143,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_SCORE: GuildBattleScore(); break;
                 case PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_RESULT: GuildBattleResult(); break;
                 case PacketType.PACKET_TYPE_SIEGE_INFO_DETAIL: FortDetail(); break;
-                default: handled = MyRoomWorkshop(type, request); break;
+                default: handled = GuildMembers(type, request) || GuildGuardians(type, request) || MyRoomWorkshop(type, request); break;
             }
         }
 
@@ -237,6 +232,7 @@ namespace GameServer
         {
             if (command == "GuildLevelUp") { GuildLevelUp(command); handled = true; }
             if (command == "GainFortRewardList") { GainFortReward(command); handled = true; }
+            if (command == "GuildStyleCancel") { GuildStyleCancel(command, args); handled = true; }
         }
 
         // ---- a held fort (the siege) ----
@@ -380,9 +376,9 @@ namespace GameServer
                     {
                         foreach (GuildMember m in members)
                         {
-                            bool online = Character != null && m.No == Character.No;     // the others' sessions are not looked up
-                            so.WriteBool(online);
-                            so.WriteByte(online ? m_Channel : 0);
+                            GameSession s = m_Server.SessionOf(m.No);      // online while its session lasts
+                            so.WriteBool(s != null);
+                            so.WriteByte(s != null ? s.m_Channel : 0);
                         }
                     }
                     so.WriteBool(withAbilities);
@@ -441,11 +437,12 @@ namespace GameServer
         {
             request.ReadInt();                         // character (0: the session's)
             int guildNo = Character != null ? Guilds.ApplicationOf(Character.No) : 0;
+            bool? answer = Character != null ? Guilds.AnswerOf(Character.No) : null;
             Send(PacketType.PACKET_TYPE_GUILD_APPLICATION_GET_KBN, so =>
             {
-                so.WriteBool(guildNo != 0);
+                so.WriteBool(guildNo != 0 && answer == null);
                 so.WriteInt(guildNo);
-                so.WriteByte(-1);                      // no answer from the guild
+                so.WriteByte(answer == null ? -1 : answer.Value ? 1 : 0);   // the guild's answer (-1: none yet)
             });
         }
 
@@ -469,6 +466,7 @@ namespace GameServer
             else
             {
                 Guilds.Apply(Character.No, apply ? guildNo : 0);
+                if (apply) NotifyGuild(Guilds.Find(guildNo), "notify_guild_application " + Character.Name, m => m.MayScout);
             }
             Send(PacketType.PACKET_TYPE_GUILD_APPLICATION_SET_KBN, so => so.WriteInt((int)result));
         }
@@ -608,14 +606,19 @@ namespace GameServer
             return guild.Abilities.TryGetValue(kind, out level) ? level : (byte)0;
         }
 
-        // GuildSkillListRequest: GuildSkillListResponse, the skills the own guild learnt (none in use)
+        // GuildSkillListRequest: GuildSkillListResponse, the skills the own guild learnt, then those in use (the index of each in
+        // the list and its time left, ms)
         void GuildSkillList()
         {
             Guild guild = OwnGuild;
             int[] skills;
+            long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            int[][] inUse;
             lock (Guilds.Lock)
             {
                 skills = guild != null ? guild.Skills.ToArray() : new int[0];
+                inUse = guild != null ? guild.SkillsInUse.Where(u => u.Value > now && Array.IndexOf(skills, u.Key) >= 0)
+                    .Select(u => new[] { Array.IndexOf(skills, u.Key), (int)(u.Value - now) }).ToArray() : new int[0][];
             }
             Send(PacketType.PACKET_TYPE_GUILD_SKILL_LIST, so =>
             {
@@ -624,8 +627,49 @@ namespace GameServer
                 {
                     so.WriteInt(no);
                 }
-                so.WriteShort(0);                      // skills in use
+                so.WriteShort(inUse.Length);
+                foreach (int[] u in inUse)
+                {
+                    so.WriteShort(u[0]);
+                    so.WriteInt(u[1]);
+                }
             });
+        }
+
+        // GuildSkillUseRequest (skill): the leader or a sub-leader uses an active skill (type 1) the own guild learnt and does
+        // not use now, with at least its row's members playing, for its use cost in contribution points; it works for its
+        // effect time. GuildSkillUseResponse
+        void GuildSkillUse(BinaryInputStream request)
+        {
+            int skillNo = request.ReadInt();
+            Guild guild = OwnGuild;
+            JToken row = GuildSkillRow(skillNo);
+            long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            lock (Guilds.Lock)
+            {
+                long until;
+                int online = guild != null ? guild.Members.Count(m => m_Server.SessionOf(m.No) != null) : 0;
+                if (guild == null || row == null || (int)row[8] != 1 || !guild.Skills.Contains(skillNo) || (guild.SkillsInUse.TryGetValue(skillNo, out until) && until > now))
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+                }
+                else if (!LeadsGuild(guild) || online < (int)row[10])
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+                }
+                else if (guild.Points < (int)row[9])
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY;
+                }
+                else
+                {
+                    guild.Points -= (int)row[9];
+                    guild.SkillsInUse[skillNo] = now + (int)row[11] * 1000L;
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " GUILD_SKILL_USE " + skillNo + ": " + result);
+            Send(PacketType.PACKET_TYPE_GUILD_SKILL_USE, so => so.WriteInt((int)result));
         }
 
         // GuildPaymentListRequest (0, count, count x (unique no, count)): GuildPaymentListRespons. The items leave the bag and
@@ -759,33 +803,6 @@ namespace GameServer
                 if (next != 0)
                 {
                     so.WriteInt(next);
-                }
-            });
-        }
-    
-        // GuildGuardianGetInfoRequest: GuildGuardianGetInfoResponse, the guardians the own guild employed (status values not kept: 0)
-        void GuildGuardianInfo()
-        {
-            Guild guild = OwnGuild;
-            GuildGuardian[] guardians;
-            lock (Guilds.Lock)
-            {
-                guardians = guild != null ? guild.Guardians.ToArray() : new GuildGuardian[0];
-            }
-            Send(PacketType.PACKET_TYPE_GUILD_GUARDIAN_GET_INFO, so =>
-            {
-                so.WriteInt(guardians.Length);
-                foreach (GuildGuardian g in guardians)
-                {
-                    so.WriteLongLong(g.Uid);
-                    so.WriteInt(g.MobNo);
-                    so.WriteStdString(g.Name, false);
-                    so.WriteInt(0);                    // not locked
-                    so.WriteInt(g.Taken ? 1 : 0);
-                    for (int i = 0; i < 7; i++)
-                    {
-                        so.WriteInt(0);                // hp, atk, matk, def, mdef, cri, exp
-                    }
                 }
             });
         }
@@ -1379,18 +1396,6 @@ namespace GameServer
         static bool GuildRankUpMet(Guild guild, JToken row)
         {
             return guild.Members.Count >= (int)row[1] && GuildRankUpSkills(row).All(guild.Skills.Contains) && guild.Points >= long.Parse((string)row[3]);
-        }
-
-        // GuildStyleListRequest: GuildStyleListResponse, the styles of the own guild (this server keeps none: none in use, none
-        // raised)
-        void GuildStyleList()
-        {
-            Send(PacketType.PACKET_TYPE_GUILD_STYLE_LIST, so =>
-            {
-                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                so.WriteShort(0);
-                so.WriteShort(0);
-            });
         }
 
         // GuildLevelUpCheckRequest: GuildLevelUpCheckResponse, the conditions of the own guild's next level (its GuildRankUp
