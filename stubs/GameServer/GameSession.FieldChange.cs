@@ -16,6 +16,7 @@ namespace GameServer
         {
             Character c = Character;
             int from = c.FieldNo;
+            TellLeft();
             c.FieldNo = fieldNo;
             Array.Copy(position, c.Position, 3);
             c.Rotation[0] = 0f;

@@ -196,6 +196,7 @@ namespace GameServer
                 {
                     s.TellMove(mob);
                 }
+                s.TellMoved();
             }
         }
     }

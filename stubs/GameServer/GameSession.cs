@@ -94,6 +94,7 @@ namespace GameServer
             }
             m_Closed = true;
             m_Client.Close();
+            TellLeft();
             m_Listener.Remove(this);
             Seat = 0;
             m_Server.Log("[game] " + m_Name + " closed");
@@ -647,6 +648,7 @@ namespace GameServer
                 return;
             }
             Character c = owner.Character;
+            SendAvatar(seat, c);
             Send(PacketType.PACKET_TYPE_CHRINFO_LIGHT, so =>
             {
                 so.WriteByte(seat & 0xFF);
@@ -793,6 +795,7 @@ namespace GameServer
         // the seat it left
         void MobfieldOut()
         {
+            TellLeft();
             int seat = Seat;
             Seat = 0;
             m_Server.Log("[game] " + m_Name + " MOBFIELDOUT seat " + seat);
@@ -1196,6 +1199,7 @@ namespace GameServer
             }
             Array.Copy(place, 0, c.Position, 0, 3);
             Array.Copy(place, 3, c.Rotation, 0, 3);
+            TellMoved();
         }
 
         // MailLoadRequest (mail group): MailLoadResponse; the shop group holds the shop mails kept for the character

@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Linq;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -8,31 +9,41 @@ namespace Game.Tests.Jobs.FieldBattle
     [Collection("Field")]
     public class FieldMoveJobTests
     {
-        // the stick (keyboard axis through the HUD's ControlPad) walks the player over the field's ground, and the
-        // positions it reports to the server follow it
+        // the stick (keyboard axis through the HUD's ControlPad) walks the player over the field's ground; another player in the
+        // field (Rook) is told where it walks and stops, and the player sees Rook come up and walk where Rook's client goes, and
+        // go when Rook logs out
         [Fact]
-        public void StickWalksThePlayerAndTheServerSeesItsPositions()
+        public void StickWalksThePlayerAndAnotherPlayerSeesItWalk()
         {
             FieldWorld.Enter();
-            var sent = new ConcurrentQueue<Vector3>();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_MOVE_DETAIL, PacketType.PACKET_TYPE_PING, (rq, so) =>
-                sent.Enqueue(new Vector3(rq.ReadJavaFloat(), rq.ReadJavaFloat(), rq.ReadJavaFloat())));
             Transform player = PlayerController.inst.transform;
             Vector3 start = player.position;
+            var rook = new OtherPlayer("Rook", 10);
+            System.Func<FieldPlayerController> shown = () => Object.FindObjectsOfType<FieldPlayerController>().FirstOrDefault(f => f.fieldPlayer != null && f.fieldPlayer.playerName == "Rook");
             try
             {
+                rook.Send(new MoveDetailRequestPacket(start.x - 3f, start.y, start.z + 3f, 0f, 0f, 0f));
+                Assert.True(FieldWorld.Run(() => shown() != null, 10f), "Rook did not come up");
+                rook.Send(new MoveDetailRequestPacket(start.x - 3f, start.y, start.z + 6f, 0f, 0f, 0f));
+                Assert.True(FieldWorld.Run(() => shown().transform.position.z > start.z + 5f, 5f), "Rook was not seen to walk");
+
                 Input.SetAxis("Horizontal", 1f);
                 Assert.True(FieldWorld.Run(() => player.position.x > start.x + 3f, 5f), "the player did not walk");
+                Input.SetAxis("Horizontal", 0f);
+                Vector3 stop = player.position;
+                Assert.InRange(stop.x - start.x, 3f, 5f);
+                Assert.Equal(start.z, stop.z, 2);
+                var seen = new MoveDetailResponsePacket();
+                Assert.True(FieldWorld.Run(() => rook.Received(PacketType.PACKET_TYPE_MOVE_DETAIL) != null && seen.ReadResponse(rook.Received(PacketType.PACKET_TYPE_MOVE_DETAIL))
+                    && seen.inSeatNumber == PlayerController.inst.fieldPlayer.SeatId && seen.inPos == player.position, 3f), "Rook was not told where the player stopped");
+                rook.Dispose();
+                Assert.True(FieldWorld.Run(() => shown() == null, 5f), "Rook did not go");
             }
             finally
             {
                 Input.SetAxis("Horizontal", 0f);
+                rook.Dispose();
             }
-            Vector3 stop = player.position;
-            Assert.True(FieldWorld.Run(() => { Vector3 last = Vector3.zero; foreach (Vector3 v in sent) last = v; return last == player.position; }, 3f),
-                "the server was not told where the player stopped");
-            Assert.InRange(stop.x - start.x, 3f, 5f);
-            Assert.Equal(start.z, stop.z, 2);
         }
 
         // the jump key (Space, the palette's jump button) lifts the player off the ground and tells the server where
