@@ -559,7 +559,7 @@ namespace GameServer
 
         // AuctionDisplayListRequest (limit, own only, start, recent, item range, items, categories, order, start index, premium,
         // password, money range): AuctionDisplayListRespons. The own list holds the character's displays; a search the other
-        // characters' displays this server keeps, of the items asked for (any without) at a unit price in the range, the newest
+        // characters' displays this server keeps, of the items asked for (any without) at a lot's price in the range, the newest
         // first, up to the limit
         void AuctionDisplayList(BinaryInputStream request)
         {
@@ -612,8 +612,10 @@ namespace GameServer
 
         // AuctionDownloadRequest (display, amount, to the garage, password, premium ticket): AuctionDownloadRespons. Amount -1
         // takes the character's own display back: its items return to the bag, which the code takes as 1030. Else the amount of
-        // another character's display is bought: the buyer pays the unit price each to the seller and the items go into its bag
-        // (BuySuccess); BuyNotExist for a display gone or holding fewer, BuySeller for the own one, BuyMoney without the money
+        // another character's display is bought (the client buys the whole lot): the buyer pays the display's price, the price
+        // of its lot (StStallBuyDetailWindow shows it), the seller gets it less the stall's commission (StStallSellCompleteWindow)
+        // and the items go into the buyer's bag (BuySuccess); BuyNotExist for a display gone or holding fewer, BuySeller for the
+        // own one, BuyMoney without the money
         void AuctionDownload(BinaryInputStream request)
         {
             long no = request.ReadLongLong();
@@ -642,16 +644,17 @@ namespace GameServer
             }
             else if (seller == Character) result = ServerApiResult.BuySeller;
             else if (amount <= 0 || amount > display.Count) result = ServerApiResult.BuyNotExist;
-            else if (Character.Money < (long)display.Price * amount) result = ServerApiResult.BuyMoney;
+            else if (Character.Money < (long)display.Price * amount / display.Count) result = ServerApiResult.BuyMoney;
             else
             {
+                int paid = (int)((long)display.Price * amount / display.Count);
                 lock (seller.Displays)
                 {
                     display.Count -= amount;
                     if (display.Count == 0) seller.Displays.Remove(display);
                 }
-                Character.Money -= display.Price * amount;
-                seller.Money += display.Price * amount;
+                Character.Money -= paid;
+                seller.Money += paid - AuctionCommission(paid);
                 Character.Give(display.ItemNo, amount);
                 result = ServerApiResult.BuySuccess;
             }
@@ -661,6 +664,16 @@ namespace GameServer
                 so.WriteInt((int)result);
                 so.WriteInt(0);                        // money gained (a buy pays the seller at once)
             });
+        }
+
+        // the commission of a street stall's sale at that price, as the client reckons it (StreetStallManager.GetCommissionPer:
+        // the percent of the first Consts AuctionCommission row whose price reaches it, the row of -1 above them all)
+        int AuctionCommission(int price)
+        {
+            var rows = m_Server.Table("Consts").FindAll(r => (string)r["const_name"] == "AuctionCommission")
+                .Select(r => (int.Parse((string)r["value1"]), int.Parse((string)r["value2"]))).OrderBy(r => r.Item1).ToList();
+            var row = rows.Where(r => r.Item1 != -1 && price <= r.Item1).Concat(rows.Where(r => r.Item1 == -1)).FirstOrDefault();
+            return (int)(price * Math.Round(row.Item2 / 100.0, 2, MidpointRounding.AwayFromZero));
         }
 
         // AuctionItemDetailRequest (item, display): the values of an item of a street stall's display, of a trade or of the bag,
@@ -694,7 +707,7 @@ namespace GameServer
         }
 
         // AuctionUploadRequest (from the garage, item, amount, unit price, ...): AuctionUploadRespons. The amount leaves the bag
-        // for a display of the character's street stall at that price; the code takes 1092 for the display made
+        // for a display of the character's street stall at that price (the lot's); the code takes 1092 for the display made
         // (StStallSellConfirmWindow.PushOK)
         void AuctionUpload(BinaryInputStream request)
         {

@@ -11,8 +11,8 @@ namespace Game.Tests.Jobs.ShopTrade
     public class StreetStallJobTests
     {
         // the street stall NPC (106): buy, newest goods lists the displays other characters keep on the server, Nina's potions
-        // and Omar's sword with its name and price; buying the sword pays Omar its 400 G and puts it into the bag, which the
-        // stall says
+        // and Omar's sword with their names and prices; Nina's lot of 5 potions is bought for the price shown, 60 G, with 100 G
+        // held: Nina gets it less the stall's 5 % (Consts AuctionCommission) and the potions go into the bag, which the stall says
         [Fact]
         public void StreetStallNpcListsOtherCharactersDisplaysAndBuysOne()
         {
@@ -20,17 +20,17 @@ namespace Game.Tests.Jobs.ShopTrade
             GameServer.Character alice = ItemServer.Alice;
             (short level, int money) before = (alice.Level, alice.Money);
             alice.Level = 10;                          // the level the stall asks for, which a new character does not have
-            alice.Money = 1000;
+            alice.Money = 100;
             ItemServer.Hold();
             // what other players did: Nina put up 5 potions at 60 G, Omar a sword at 400 G
             GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_stall"));
             int nina, omar;
             FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Nina", Level = 20 }, 4, out nina);
             FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Omar", Level = 20 }, 4, out omar);
-            GameServer.Character seller = FieldWorld.Server.Accounts.FindCharacter(omar);
-            GameServer.Character[] sellers = { FieldWorld.Server.Accounts.FindCharacter(nina), seller };
-            sellers[0].Displays.Add(new GameServer.StallDisplay { No = 31, ItemNo = 1001, Uid = 9001, FirstCount = 5, Count = 5, Price = 60 });
-            seller.Displays.Add(new GameServer.StallDisplay { No = 32, ItemNo = 2001, Uid = 9002, FirstCount = 1, Count = 1, Price = 400 });
+            GameServer.Character seller = FieldWorld.Server.Accounts.FindCharacter(nina);
+            GameServer.Character[] sellers = { seller, FieldWorld.Server.Accounts.FindCharacter(omar) };
+            seller.Displays.Add(new GameServer.StallDisplay { No = 31, ItemNo = 1001, Uid = 9001, FirstCount = 5, Count = 5, Price = 60 });
+            sellers[1].Displays.Add(new GameServer.StallDisplay { No = 32, ItemNo = 2001, Uid = 9002, FirstCount = 1, Count = 1, Price = 400 });
             try
             {
                 FieldNpc.Talk(106);
@@ -48,12 +48,15 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameInput").text.StartsWith("ブロンズソード"), 5f));
                 Assert.Equal("[FFFFFF]400G", sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_PriceLabelObj").text);
 
-                Player.Click(sword.gameObject);
+                // the detail shows the newest display (the sword) first, then the potions' tapped
                 StStallBuyDetailWindow detail = Object.FindObjectOfType<StStallBuyDetailWindow>();
                 UILabel sellerName = detail.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_SellerLabel");
-                Assert.True(FieldWorld.Run(() => sellerName.text == "Omar", 5f));
+                UILabel itemName = detail.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameLabel");
+                Assert.True(FieldWorld.Run(() => sellerName.text == "Omar" && itemName.text.StartsWith("ブロンズソード"), 5f));
+                Player.Click(bars().Single(b => b.GetItem().item_no == 1001).gameObject);
+                Assert.True(FieldWorld.Run(() => sellerName.text == "Nina" && itemName.text.StartsWith("ポーション"), 5f));
                 Player.RunFrames(2);
-                Assert.Equal("[FFFFFF]400G", detail.transform.Find("TotalPriceLabel").GetComponent<UILabel>().text);
+                Assert.Equal("[FFFFFF]60G", detail.transform.Find("TotalPriceLabel").GetComponent<UILabel>().text);
                 Player.Click(detail.transform.Find("OKButton").gameObject);
                 StStallBuyConfirmWindow confirm = null;
                 Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<StStallBuyConfirmWindow>()) != null, 5f));
@@ -61,12 +64,12 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.Click(confirm.transform.Find("YesButton").gameObject);
                 OKWindow bought = null;
                 Assert.True(FieldWorld.Run(() => (bought = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => System.Array.IndexOf(shown, w) < 0)) != null, 5f));
-                Assert.Equal((600, 400), (alice.Money, seller.Money));
-                Assert.Equal((2001, 1), (alice.Bag.Single().No, alice.Bag.Single().Count));
+                Assert.Equal((40, 57), (alice.Money, seller.Money));
+                Assert.Equal((1001, 5), (alice.Bag.Single().No, alice.Bag.Single().Count));
                 Assert.Empty(seller.Displays);
                 Player.RunFrames(2);
                 string answer = bought.transform.Find("Message").GetComponent<UILabel>().text;
-                Assert.Matches("^ブロンズソード.*を1個購入しました。\n$", answer);
+                Assert.Matches("^ポーション.*を5個購入しました。\n$", answer);
                 Player.Click(bought.transform.Find("OKButton").gameObject);
             }
             finally
