@@ -102,7 +102,8 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_PVP_MAKE_ROOM, so => so.WriteInt((int)MapApiResult.PACKET_RES_OK));
         }
 
-        // PvpListRequest (organize, mode, ...): PvpListRoomResponsePacket, the rooms of that mode and the one this character made
+        // PvpListRequest (organize, mode, ...): PvpListRoomResponsePacket, the rooms of that mode and the one this character made,
+        // each with its mission, whether it may be watched, its team type, name and campaign
         void PvpListRoom(BinaryInputStream request)
         {
             request.ReadByte();                        // organize type
@@ -131,6 +132,28 @@ namespace GameServer
                 foreach (Room r in rooms)
                 {
                     so.WriteInt(r.MissionNo);
+                }
+                foreach (Room r in rooms)
+                {
+                    so.WriteByte(0);                   // teams: capacity, how many (this server keeps no teams)
+                    so.WriteByte(0);
+                }
+                foreach (Room r in rooms)
+                {
+                    so.WriteBool(r.InspectionOk);
+                }
+                foreach (Room r in rooms)
+                {
+                    so.WriteByte(r.TeamType);
+                    so.WriteBool(false);               // seeks allies
+                }
+                foreach (Room r in rooms)
+                {
+                    so.WriteStdString(r.Name, true);
+                }
+                foreach (Room r in rooms)
+                {
+                    so.WriteInt(r.CampaignId);
                 }
             });
         }

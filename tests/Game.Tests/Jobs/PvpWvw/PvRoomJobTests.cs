@@ -64,8 +64,9 @@ namespace Game.Tests.Jobs.PvpWvw
             }
         }
 
-        // another player's room, which the server keeps (Gus's free battle, Gus in it), is listed with its details; joining it
-        // takes the player's place in it on the server, and the player enters the room at once: its map, as one of its members
+        // another player's room, which the server keeps (Gus's free battle, Gus in it), is listed with its rule and name and shown
+        // with its details; joining it takes the player's place in it on the server, and the player enters the room at once: its
+        // map, as one of its members
         [Fact]
         public void PvPNpcListsAnotherPlayersRoomAndTheJoinEntersIt()
         {
@@ -74,8 +75,8 @@ namespace Game.Tests.Jobs.PvpWvw
             GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_pvroom"));
             int gusNo;
             FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Gus", Level = 30 }, 4, out gusNo);
-            var room = new GameServer.Room { MapNo = 1, MaxJoin = 4, DurationSec = 600, WaitSec = 60, Comment = "", Password = "", Name = "",
-                Rule = (int)FieldVsRule.PvM, Mode = (int)PvpRoomMode.Pvp, MissionNo = 1, OwnerNo = gusNo, LvMin = 1, LvMax = 100 };
+            var room = new GameServer.Room { MapNo = 10006, MaxJoin = 4, DurationSec = 600, WaitSec = 60, Comment = "", Password = "", Name = "ガスの部屋",
+                Rule = (int)FieldVsRule.FREE_SSM, Mode = (int)PvpRoomMode.Pvp, MissionNo = 1, OwnerNo = gusNo, LvMin = 1, LvMax = 100 };
             room.Members.Add(FieldWorld.Server.Accounts.FindCharacter(gusNo));
             FieldWorld.Server.AddRoom(room);
             try
@@ -84,6 +85,7 @@ namespace Game.Tests.Jobs.PvpWvw
                 PvRoomSearchWindow search = Window<PvRoomSearchWindow>();
                 PvRoomBar bar = Assert.Single(search.GetComponentsInChildren<PvRoomBar>(), b => b.RoomID != 0);
                 Assert.Equal(room.Uid, bar.RoomID);
+                Assert.Equal(room.Uid + " フリー\n部屋名：ガスの部屋\n" + PvRoomWindowManager.inst.m_TextDict[12] + " 1/4", bar.Label.text);
                 Player.Click(bar.gameObject);
                 PvRoomDetailWindow detail = Window<PvRoomDetailWindow>();
                 manager = PvRoomWindowManager.inst;
