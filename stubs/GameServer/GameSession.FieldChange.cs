@@ -17,6 +17,7 @@ namespace GameServer
             Character c = Character;
             int from = c.FieldNo;
             TellLeft();
+            if (room == 0) LeaveRoom();                // a field of no room: the character has left the room it was in
             c.FieldNo = fieldNo;
             Array.Copy(position, c.Position, 3);
             c.Rotation[0] = 0f;
@@ -90,7 +91,6 @@ namespace GameServer
                 angle = float.Parse(a[4], CultureInfo.InvariantCulture);
             }
             int room = command == "mapchange" && a.Length >= 6 ? int.Parse(a[5]) : 0;
-            if (room == 0) Character.RoomUid = 0;      // a field of no room: the character has left the room it was in
             ChangeField((int)fieldNo, position, angle, room);
         }
 

@@ -178,6 +178,28 @@ namespace GameServer
             ChangeField(room.MapNo, position, angle, (int)uid);
         }
 
+        // the character leaves the room it was in: it is no longer among the room's members, and a room its last member left goes
+        void LeaveRoom()
+        {
+            Room room = m_Server.FindRoom(Character.RoomUid);
+            Character.RoomUid = 0;
+            if (room == null)
+            {
+                return;
+            }
+            bool empty;
+            lock (room.Members)
+            {
+                if (!room.Members.Remove(Character)) return;
+                empty = room.Members.Count == 0;
+            }
+            if (empty)
+            {
+                m_Server.Log("[game] " + m_Name + " room " + room.Uid + " goes: its last member left");
+                m_Server.RemoveRoom(room.Uid);
+            }
+        }
+
         // PvpForceStartRequest (room uid, 0 = the room the character is in): the room's waiting ends, it starts now;
         // PvpForceStartResponsePacket OK, INVAILD_PARAMETER when there is no such room
         void PvpForceStart(BinaryInputStream request)

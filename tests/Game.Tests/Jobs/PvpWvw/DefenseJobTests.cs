@@ -84,8 +84,10 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.True(FieldWorld.Run(() => DefenseController.instance != null && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
                     && UIManager.MainUIVisible, 30f), "the room was not entered");
                 Assert.True(FieldWorld.Run(() => UIManager.existExitButton, 10f));
+                long made = Items.ItemServer.Alice.RoomUid;
 
-                // the exit button's yes leaves the room for the town: the HUD is the town's again, not the room's PvP layout
+                // the exit button's yes leaves the room for the town: the HUD is the town's again, not the room's PvP layout, and
+                // the room its only member left is no longer listed
                 FieldWorld.Run(() => false, 0.2f);
                 Player.Click(Object.FindObjectOfType<UGUI.MainUI>().transform.Find("ExitButton").gameObject);
                 YesNoExec question = null;
@@ -95,6 +97,13 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && UIManager.MainUIVisible, 30f), "the room was not left");
                 Assert.True(DefenseController.instance == null, "still in the room");
                 Assert.False(UIManager.pvpPanelActive);
+                Object.Destroy(mode.gameObject);
+                NpcTalk.To(171);
+                Assert.True(FieldWorld.Run(() => (top = Object.FindObjectOfType<DefenseTopWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                FieldWorld.Run(() => false, 0.5f);
+                Assert.DoesNotContain(top.GetComponentsInChildren<DefenseRoomBar>(), b => b.element != null && b.element.Value.room_uid == made);
+                mode = Object.FindObjectOfType<DefenseAcceptanceMode>();
+                top.OnBackKey();
             }
             finally
             {
