@@ -703,6 +703,14 @@ namespace GameServer
                 so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER));
                 so.WriteInt(price);
             });
+            if (ok) Send(PacketType.PACKET_TYPE_CHRSTAT, so => WriteChrStat(so, Character, new short[5]));   // the money it holds now
+        }
+
+        // the exp a pet gathered up to its level (PetLevels.json total_exp of its exp table)
+        int PetLevelExp(Pet pet)
+        {
+            JArray row = DatRow("Pets", pet.No);
+            return DatRows("PetLevels").Cast<JArray>().Where(r => (int)r[0] == pet.Level && (int)r[3] == (int)row[7]).Select(r => (int)r[1]).FirstOrDefault();
         }
 
         // a pet's exp rises by exp: the levels of its exp table (PetLevels.json total_exp, up to its max_lv of Pets.json) it
@@ -720,9 +728,10 @@ namespace GameServer
         }
 
         // PetMixRequest (pet, material pets, calculation only): the materials (the box's, not locked, not walking) give the pet
-        // their Pets.json material_exp times their level, for their sell prices in gold; PetMixResponse: the calculation
-        // (OK, the level after, the exp, the cost), or the synthesis (PET_MIX_SUCCEEDED: the materials gone, the pet raised,
-        // the gold paid; TOO_LOW_MONEY short of it); INVAILD_PARAMETER for pets not the character's
+        // their Pets.json material_exp and a third of the exp they gathered (their level's total_exp and their exp), as the
+        // material bar shows it (MaterialPetBar), for their sell prices in gold; PetMixResponse: the calculation (OK, the level
+        // after, the exp, the cost), or the synthesis (PET_MIX_SUCCEEDED: the materials gone, the pet raised, the gold paid, the
+        // status with the money left; TOO_LOW_MONEY short of it); INVAILD_PARAMETER for pets not the character's
         void PetMix(BinaryInputStream request)
         {
             Pet pet = Character.FindPet(request.ReadLongLong());
@@ -731,7 +740,7 @@ namespace GameServer
             for (int i = 0; i < count; i++) materials.Add(Character.FindPet(request.ReadLongLong()));
             bool calc = request.ReadBool();
             bool ok = pet != null && materials.All(m => m != null && m != pet && !m.Locked && !m.Taken) && materials.Distinct().Count() == count;
-            int exp = ok ? materials.Sum(m => (int)DatRow("Pets", m.No)[8] * m.Level) : 0;
+            int exp = ok ? materials.Sum(m => (int)DatRow("Pets", m.No)[8] + (PetLevelExp(m) + m.Exp) / 3) : 0;
             int cost = ok ? materials.Sum(m => (int)DatRow("Pets", m.No)[9]) : 0;
             ServerApiResult result = !ok || (!calc && count == 0) ? ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER
                 : calc ? ServerApiResult.GAMEAPIRESULT_OK
@@ -756,6 +765,7 @@ namespace GameServer
                 so.WriteInt(exp);
                 so.WriteInt(cost);
             });
+            if (result == ServerApiResult.PET_MIX_SUCCEEDED) Send(PacketType.PACKET_TYPE_CHRSTAT, so => WriteChrStat(so, Character, new short[5]));
         }
 
         // PetGetStatusEffectRequest (pet, pet number, level): PetGetStatusEffectResponse, the status the pet adds by its

@@ -197,8 +197,9 @@ namespace Game.Tests.Jobs.Items
         }
 
         // selling a pet from the pet box: Alice keeps the slime and a wolf (which a new character has not); the wolf chosen,
-        // its sell button asks with its price (Pets.json sell_price 200); sold: the server takes the wolf and pays 200 G, the
-        // OK window says so, and the box gives the manage window back, which lists the slime alone
+        // its sell button asks with its price (Pets.json sell_price 200); sold: the server takes the wolf and pays 200 G, which
+        // the client's money holds too (the status it is told), the OK window says so, and the box gives the manage window
+        // back, which lists the slime alone
         [Fact]
         public void PetBoxSellsTheWolfForItsPrice()
         {
@@ -234,6 +235,7 @@ namespace Game.Tests.Jobs.Items
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.PET_SELL_RESULT_MSG), told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Assert.Equal(new long[] { 1 }, alice.Pets.Select(p => p.Uid).ToArray());
                 Assert.Equal(200, alice.Money);
+                Assert.True(FieldWorld.Run(() => PlayerController.inst.playerStatus.money == 200, 5f), "the client's money did not change");
                 Player.Click(told.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => box == null && sell == null && manage.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the manage window did not come back");
                 FieldWorld.Run(() => false, 0.5f);
@@ -248,9 +250,10 @@ namespace Game.Tests.Jobs.Items
             }
         }
 
-        // synthesis of two pets: Alice keeps the slime and a wolf (which a new character has not) and 1000 G; the synthesis menu
-        // lists both, the slime chosen and confirmed is the pet raised, the wolf the material: the server's calculation shows
-        // the wolf's 20 exp (Pets.json material_exp, level 1) for its price, 200 G; synthesized, the server takes the wolf and the
+        // synthesis of two pets: Alice keeps the slime and a wolf of level 2 with 16 exp (which a new character has not) and
+        // 1000 G; the synthesis menu lists both, the slime chosen and confirmed is the pet raised, the wolf the material: its bar
+        // shows the exp it gives, its material_exp (Pets.json 20) and a third of the 66 exp it gathered (PetLevels 50 to level
+        // 2), 42, and the server's calculation the same for its price, 200 G; synthesized, the server takes the wolf and the
         // gold and gives the slime the exp, which the result window shows; cancel and close go back to the field
         [Fact]
         public void PetSynthesisFeedsTheWolfToTheSlime()
@@ -261,7 +264,7 @@ namespace Game.Tests.Jobs.Items
             alice.FirstPet = 1;
             alice.Money = 1000;
             Pet slime = new Pet { Uid = 1, No = 1 };
-            lock (alice.Pets) { alice.Pets.Add(slime); alice.Pets.Add(new Pet { Uid = 2, No = 2 }); }
+            lock (alice.Pets) { alice.Pets.Add(slime); alice.Pets.Add(new Pet { Uid = 2, No = 2, Level = 2, Exp = 16 }); }
             try
             {
                 FieldNpc.Talk(131);
@@ -283,9 +286,10 @@ namespace Game.Tests.Jobs.Items
                 MaterialPetBar wolf = null;
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<PetSynthesisMenu>()) != null && ConnectingDialogBase.Inst == null
                     && (wolf = menu.transform.Find("HavingPets").GetComponentsInChildren<MaterialPetBar>().FirstOrDefault(b => b.PetData.pet_uid == 2)) != null, 10f), "the wolf is not offered as material");
+                Assert.Equal("42 Exp", wolf.transform.Find("ExpLabel").GetComponent<UILabel>().text);
                 Player.Click(wolf.gameObject);
                 Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && menu.transform.Find("CostLabel").GetComponent<UILabel>().text == "200G", 10f), "no calculation");
-                Assert.Equal("20Exp", menu.transform.Find("ExpLabel").GetComponent<UILabel>().text);
+                Assert.Equal("42Exp", menu.transform.Find("ExpLabel").GetComponent<UILabel>().text);
                 Assert.Equal(2, alice.Pets.Count);
                 Player.Click(menu.transform.Find("OKButton").gameObject);
                 PetSynthesisConfirmWindow confirm = null;
@@ -297,7 +301,7 @@ namespace Game.Tests.Jobs.Items
                 PetSynthesisResultWindow result = null;
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<PetSynthesisResultWindow>()) != null, 10f), "no result");
                 Assert.Equal(new long[] { 1 }, alice.Pets.Select(p => p.Uid).ToArray());
-                Assert.Equal((1, 20), (slime.Level, slime.Exp));
+                Assert.Equal((1, 42), (slime.Level, slime.Exp));
                 Assert.Equal(800, alice.Money);
                 FieldWorld.Run(() => false, 0.5f);
                 Player.Click(result.transform.Find("OkButton").gameObject);
