@@ -262,6 +262,16 @@ namespace GameServer
             return true;
         }
 
+        // the character takes up its job: it holds the first level of each skill of the job's tree (SkillTreeNodes), which the skill
+        // menu lists as learnt and levels up (the detail window offers no learning of a first level)
+        void GiveJobSkills(Character c)
+        {
+            foreach (JArray node in DatRows("SkillTreeNodes"))
+            {
+                if ((int)node[0] == c.Job && !c.LearntSkills.Contains((int)node[1])) c.LearntSkills.Add((int)node[1]);
+            }
+        }
+
         // whether the character mastered a job (0: none asked): the job is its own or one it holds (ReleasedJobs), it has a tree
         // (SkillTreeNodes) and every skill of it is learnt
         bool Mastered(Character c, int job)

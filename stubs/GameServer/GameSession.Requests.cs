@@ -447,8 +447,9 @@ namespace GameServer
 
         // JobChangeRequest (job): the character takes the job of Features.json that follows its own (formerJobId or
         // formerJobId2) at the level the job's rank needs (consts FirstJobChangeLevel, SecondJobChangeLevel,
-        // ThirdJobChangeLevel; without a row 5 and 50, as the job window); JobChangeRespons OK with nothing taken off
-        // (INVAILD_PARAMETER: no such job after the own one; INVAILD_STATE: the level is too low)
+        // ThirdJobChangeLevel; without a row 5 and 50, as the job window) and the first level of its tree's skills;
+        // JobChangeRespons OK with nothing taken off, then its status with the new job (INVAILD_PARAMETER: no such job after
+        // the own one; INVAILD_STATE: the level is too low)
         void JobChange(BinaryInputStream request)
         {
             int job = request.ReadInt();
@@ -470,6 +471,7 @@ namespace GameServer
                 else
                 {
                     c.Job = (byte)job;
+                    GiveJobSkills(c);
                 }
             }
             m_Server.Log("[game] " + m_Name + " job change to " + job + ": " + result);
@@ -478,6 +480,7 @@ namespace GameServer
                 so.WriteInt((int)result);
                 so.WriteInt(0);                        // equipment taken off
             });
+            if (result == ServerApiResult.GAMEAPIRESULT_OK) PushChrStat(c);
         }
 
         // the first value of a row of Consts.json as a number (fallback without the row)

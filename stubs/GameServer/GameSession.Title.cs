@@ -46,8 +46,9 @@ namespace GameServer
             return row != null && (int)row["jobRank"] == 1 && c.Level <= ConstNumber(GameConstants.RECHANGE_JOB_MAX_LV, 30);
         }
 
-        // the job menu's change again (BeginnerJobChange job): a first job up to that level takes another first job; "result
-        // takeOff" (nothing taken off; INVAILD_PARAMETER: not another first job; INVAILD_STATE: not a first job of that level)
+        // the job menu's change again (BeginnerJobChange job): a first job up to that level takes another first job and the first
+        // level of its tree's skills; "result takeOff" (nothing taken off; INVAILD_PARAMETER: not another first job; INVAILD_STATE:
+        // not a first job of that level), then its status with the new job
         void BeginnerJobChange(string args)
         {
             Character c = Character;
@@ -56,9 +57,14 @@ namespace GameServer
             ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
             if (row == null || (int)row["jobRank"] != 1 || job == c.Job) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
             else if (!MayChangeFirstJobAgain(c)) result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
-            else c.Job = (byte)job;
+            else
+            {
+                c.Job = (byte)job;
+                GiveJobSkills(c);
+            }
             m_Server.Log("[game] " + m_Name + " BeginnerJobChange " + job + ": " + result);
             SendCommand("BeginnerJobChange", (int)result + " 0");
+            if (result == ServerApiResult.GAMEAPIRESULT_OK) PushChrStat(c);
         }
 
         // the job menu's status reset (BeginnerStatusReset): a first job up to that level gets the points it placed back to

@@ -71,14 +71,28 @@ namespace Game.Tests.Jobs.TitleCharacter
                 string changed = string.Format(JobWindowManager.instance.textDictionary[(int)JobWindowManager.TEXT_KEY.JC_CHANGE_MSG], "ソードマン");
                 Assert.True(FieldWorld.Run(() => (message = GameObject.Find("messageText")?.GetComponent<Text>()) != null && message.text == changed, 15f), "the change was not told");
                 Assert.Equal(2, alice.Job);
+                Assert.Equal(2, PlayerController.inst.playerStatus.featureNo);   // the client's job, from the status the server sent
                 FieldNpc.ReadToTheEnd();
                 Assert.True(FieldWorld.Run(() => JobWindowManager.instance == null && UIManager.MainUIVisible, 10f), "the window did not close");
+
+                // the swordsman holds the first level of his tree's skills, which the skill menu lists as learnt (no job exp cost)
+                Assert.Equal(new[] { 201, 211 }, alice.LearntSkills.OrderBy(n => n));
+                FieldWorld.Open(MainMenuExec.UIManagerKind.SKILL);
+                SkillItemBar slash = null;
+                Assert.True(FieldWorld.Run(() => (slash = Object.FindObjectsOfType<SkillItemBar>().FirstOrDefault(b => b.gameObject.activeSelf && b.Element.skill_item_no == 201)) != null, 10f), "no slash");
+                Assert.Equal("スラッシュLv1", slash.transform.Find("m_SkillNameLabel").GetComponent<UILabel>().text);
+                Player.Click(Object.FindObjectOfType<SkillMenuWindow>().transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<SkillMenuWindow>() == null && UIManager.MainUIVisible, 5f));
             }
             finally
             {
                 alice.Job = 1;
                 alice.Level = 1;
+                alice.LearntSkills.Clear();
+                SkillMenuWindow menu = Object.FindObjectOfType<SkillMenuWindow>();
+                if (menu != null) Player.Click(menu.transform.Find("CloseButton").gameObject);
                 Leave();
+                FieldWorld.Run(() => PlayerController.inst.playerStatus.featureNo == 1, 3f);
             }
         }
 
@@ -126,6 +140,7 @@ namespace Game.Tests.Jobs.TitleCharacter
             {
                 alice.Job = 1;
                 alice.Level = 1;
+                alice.LearntSkills.Clear();            // the mage's skills the change gave
                 Leave();
             }
         }
