@@ -246,7 +246,8 @@ namespace GameServer
         // DebugCommandRequestPacket (command, arguments): the developer's commands the client sends (CommonApi.CheatChangeMoney,
         // CheatGetItem) change the character and are answered as a command of that name with the result: cheatMoney (money):
         // the character's money becomes it; cheatItem (item, count): the items go into the bag, the count held is told.
-        // Others (summonghost: this server has no monsters) and bad arguments are refused.
+        // summonghost (the debug menu's, which waits for no answer) calls up a ghost (Monsters.json "ghost") at random within
+        // GhostReach m of the character, in its field. Others and bad arguments are refused.
         void DebugCommand(BinaryInputStream request)
         {
             string command = request.ReadStdString(false);
@@ -258,6 +259,14 @@ namespace GameServer
                 Character.Money = first;
                 SendCommand(command, Character.Money.ToString());
             }
+            else if (command == "summonghost" && Seat != 0 && m_Server.Table("Monsters").Exists(r => (string)r["monster_name"] == "ghost"))
+            {
+                var random = new Random();
+                float[] at = (float[])Character.Position.Clone();
+                at[0] += (float)(random.NextDouble() * 2 - 1) * GhostReach;
+                at[2] += (float)(random.NextDouble() * 2 - 1) * GhostReach;
+                Mobs.Add(Character.FieldNo, MobRoom(), (int)m_Server.Table("Monsters").Find(r => (string)r["monster_name"] == "ghost")["monster_no"], 0, at, 0);
+            }
             else if (command == "cheatItem" && valid && args.Length > 1 && int.TryParse(args[1], out second) && second > 0 && ItemRows.Find(first) != null)
             {
                 SendCommand(command, Character.Give(first, second).Count.ToString());
@@ -267,6 +276,9 @@ namespace GameServer
                 SendError(PacketType.PACKET_TYPE_DEBUGCOMMAND, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
             }
         }
+
+        // how far from the character summonghost calls up its ghost (m, along x and z)
+        const float GhostReach = 5f;
 
         // a row's period (dates "yyyy/MM/dd") holds today
         static bool Held(Dictionary<string, Newtonsoft.Json.Linq.JToken> row, string start, string end)

@@ -10,7 +10,8 @@ namespace Game.Tests.Jobs.Debug
     public class DebugMenuJobTests
     {
         // the host's --debug-page opens the developer's debug menu in the field; it lists its commands (not its own click
-        // handler) and runs the one clicked: the game master's shout asks for the words, confirms and says them
+        // handler) and runs the one clicked: the game master's shout asks for the words, confirms and says them; summonghost
+        // calls up a ghost near the player (Monsters.json ゴースト, no exp)
         [Fact]
         public void DebugMenuListsItsCommandsAndRunsTheOneClicked()
         {
@@ -36,6 +37,15 @@ namespace Game.Tests.Jobs.Debug
                 Assert.True(FieldWorld.Run(() => (really = Object.FindObjectOfType<UGUI.YesNoDialog>()) != null, 5f));
                 Player.Click(really.transform.Find("_yesButton").gameObject);
                 Assert.True(FieldWorld.Run(() => GameSystem.inst.chatDatas.allLogDatas.Any(l => l.message == "まもなくメンテナンスです"), 10f));
+
+                // summonghost asks, and yes has the server call up a ghost near the player, who strikes it down
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<UGUI.YesNoDialog>() == null, 5f));
+                Player.Click(menu.transform.Find("summonghost").gameObject);
+                Assert.True(FieldWorld.Run(() => (really = Object.FindObjectOfType<UGUI.YesNoDialog>()) != null, 5f));
+                Player.Click(really.transform.Find("_yesButton").gameObject);
+                FieldPlayerController ghost = FieldBattle.BattleJobTests.CameUp("ゴースト");
+                Assert.InRange(Vector3.Distance(ghost.transform.position, PlayerController.inst.transform.position), 0f, 8f);
+                FieldBattle.BattleJobTests.Defeat("ゴースト");
             }
             finally
             {
