@@ -4,8 +4,8 @@ using System;
 namespace GameServer
 {
     // Each player is told of the others who stand with it (the same field, room and channel) as of the field's monsters: where
-    // they stand (MOVE_DETAIL, at each move and every few seconds, which the client also takes as a sign of life), who sits on
-    // a seat it does not know (CHRINFO: CHRAVATAR, then CHRINFO_LIGHT) and who left (MOBFIELDOUT).
+    // they stand (MOVE_DETAIL, at each move and every few seconds, which the client also takes as a sign of life), their jumps
+    // and rolls, who sits on a seat it does not know (CHRINFO: CHRAVATAR, then CHRINFO_LIGHT) and who left (MOBFIELDOUT).
     public partial class GameSession
     {
         // the sessions whose characters stand with this one, but this one
@@ -41,6 +41,37 @@ namespace GameServer
                     for (int i = 0; i < 6; i++)
                     {
                         so.WriteJavaFloat(place[i]);
+                    }
+                    so.WriteByte(seat >> 8);
+                });
+            }
+        }
+
+        // JumpRequestPacket (stick, where it jumps from) and RollingRequestPacket (direction, where it rolls from): the same, with
+        // this character's seat, to those beside it, whose clients show the jump or the roll (JumpResponsePacket,
+        // RollingResponsePacket); the character stands where it starts
+        void TellLeap(PacketType type, BinaryInputStream request)
+        {
+            float[] values = new float[type == PacketType.PACKET_TYPE_JUMP ? 5 : 6];
+            for (int i = 0; i < values.Length; i++)
+            {
+                values[i] = request.ReadJavaFloat();
+            }
+            Character c = Character;
+            int seat = Seat;
+            if (c == null || seat == 0)
+            {
+                return;
+            }
+            Array.Copy(values, values.Length - 3, c.Position, 0, 3);
+            foreach (GameSession s in Beside())
+            {
+                s.Send(type, so =>
+                {
+                    so.WriteByte(seat & 0xFF);
+                    foreach (float v in values)
+                    {
+                        so.WriteJavaFloat(v);
                     }
                     so.WriteByte(seat >> 8);
                 });

@@ -17,6 +17,15 @@ namespace GameServer
             switch (type)
             {
                 case PacketType.PACKET_TYPE_PVP_RESERVE_ROOM: PvpReserveRoom(request); break;
+                case PacketType.PACKET_TYPE_EXTRA_LOGIN_BONUS_GET:
+                    // ExtraLoginBonusResponsePacket (message, result) at a login from the title: no extra login bonus is held (its
+                    // message would come with NotZero), so none is told
+                    Send(type, so =>
+                    {
+                        so.WriteStdString(string.Empty);
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                    });
+                    break;
                 case PacketType.PACKET_TYPE_PVP_CANCEL_ROOM: PvpCancelRoom(request); break;
                 case PacketType.PACKET_TYPE_PVP_TOTAL_RANKING:
                     // PvpTotalRankingRequest (course, tournament, job, last week): PvpTotalRankingResponsePacket; this server
@@ -259,6 +268,10 @@ namespace GameServer
                 Character.Money = first;
                 SendCommand(command, Character.Money.ToString());
             }
+            else if ((command == "evalSkillScript" || command == "evalDamagedSkillScript") && valid && args.Length > 4 && Seat != 0)
+            {
+                EvalSkillScript(args);
+            }
             else if (command == "summonghost" && Seat != 0 && m_Server.Table("Monsters").Exists(r => (string)r["monster_name"] == "ghost"))
             {
                 var random = new Random();
@@ -274,6 +287,26 @@ namespace GameServer
             else
             {
                 SendError(PacketType.PACKET_TYPE_DEBUGCOMMAND, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
+            }
+        }
+
+        // evalSkillScript / evalDamagedSkillScript (seat, x y z, script: statements split by ';'), as the client sends it after a
+        // craft (NetManager: the recipe's effect): a "forceeffect <effect>" statement plays that Effects.json effect at the place
+        // for the character and those beside it (the command forceeffect the client runs); no other statement is run here
+        void EvalSkillScript(string[] args)
+        {
+            string[] place = { args[1], args[2], args[3] };
+            foreach (string statement in string.Join(" ", args.Skip(4)).Split(';'))
+            {
+                string[] words = statement.Trim().Split(' ');
+                if (words[0] != "forceeffect" || words.Length < 2 || words[1] == string.Empty)
+                {
+                    m_Server.Log("[game] " + m_Name + " skill script not run: " + statement);
+                    continue;
+                }
+                string effect = words[1] + " " + string.Join(" ", place);
+                SendCommand("forceeffect", effect);
+                foreach (GameSession s in Beside()) s.SendCommand("forceeffect", effect);
             }
         }
 

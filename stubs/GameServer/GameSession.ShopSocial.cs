@@ -243,6 +243,21 @@ namespace GameServer
                         Send(type, so => so.WriteInt((int)(given ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult._DATA_NOT_FOUND)));
                     }
                     break;
+                case PacketType.PACKET_TYPE_MAIL_MODIFY:
+                    {
+                        // MailModifyRequest (group, mail, protected, read; -1 keeps it): MailModifyResponse; a friend's mail
+                        // (numbered as the inbox lists it) is protected and read as asked, which the inbox lists then
+                        int group = request.ReadByte();
+                        long no = request.ReadLongLong();
+                        int protect = (sbyte)request.ReadByte();
+                        int read = (sbyte)request.ReadByte();
+                        FriendMail mail = null;
+                        if (group == (int)MailGroup.Friend && Character != null) lock (Character.Mails) mail = no >= 1 && no <= Character.Mails.Count ? Character.Mails[(int)no - 1] : null;
+                        if (mail != null && protect >= 0) mail.Protected = protect == 1;
+                        if (mail != null && read >= 0) mail.Read = read == 1;
+                        Send(type, so => so.WriteInt((int)(mail != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult._DATA_NOT_FOUND)));
+                    }
+                    break;
                 default: handled = false; break;
             }
         }
@@ -1071,5 +1086,6 @@ namespace GameServer
         public string Subject;
         public string Text;
         public DateTime Sent = DateTime.UtcNow;
+        public bool Protected, Read;       // kept from deletion, opened (MAIL_MODIFY)
     }
 }

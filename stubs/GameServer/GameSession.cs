@@ -181,6 +181,8 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_LOGIN_BONUS_GET: LoginBonusGet(); break;
                 case PacketType.PACKET_TYPE_PET_LISTING: PetListing(); break;
                 case PacketType.PACKET_TYPE_MOVE_DETAIL: MoveDetail(request); break;
+                case PacketType.PACKET_TYPE_JUMP:
+                case PacketType.PACKET_TYPE_ROLLING: TellLeap(type, request); break;
                 case PacketType.PACKET_TYPE_MAIL_LOAD: MailLoad(request); break;
                 case PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN: LerningSkillLoad(request); break;
                 case PacketType.PACKET_TYPE_ACHIEVE_EVENT: AchieveEventTaken(request); break;
@@ -1021,11 +1023,11 @@ namespace GameServer
                     so.WriteInt(mails[i].From);
                     so.WriteStdString(sender != null ? sender.Name : string.Empty, false);
                     so.WriteStdString(mails[i].Text, true);
-                    so.WriteBool(false);               // received
+                    so.WriteBool(mails[i].Protected);  // protected
                     so.WriteInt(mails[i].ItemNo);      // the item attached, and its count
                     so.WriteShort(mails[i].ItemCount);
                     so.WriteStdString(mails[i].Subject, false);
-                    so.WriteBool(false);               // opened
+                    so.WriteBool(mails[i].Read);       // opened
                     so.WriteLongLong(new DateTimeOffset(mails[i].Sent).ToUnixTimeMilliseconds());
                 }
             });

@@ -1,4 +1,3 @@
-using System.Collections.Concurrent;
 using System.Linq;
 using Game.Tests.Support;
 using UnityEngine;
@@ -46,20 +45,14 @@ namespace Game.Tests.Jobs.FieldBattle
             }
         }
 
-        // the jump key (Space, the palette's jump button) lifts the player off the ground and tells the server where
-        // the jump starts
+        // the jump key (Space, the palette's jump button) lifts the player off the ground, and another player in the field (Roe) is
+        // told where the jump starts
         [Fact]
-        public void JumpKeyLiftsThePlayerAndTellsTheServer()
+        public void JumpKeyLiftsThePlayerAndAnotherPlayerSeesTheJump()
         {
             FieldWorld.Enter();
             Assert.True(FieldPalette.Fill(), "the palette was not filled");
-            var jumps = new ConcurrentQueue<Vector3>();
-            FieldWorld.Server.Answer(PacketType.PACKET_TYPE_JUMP, PacketType.PACKET_TYPE_PING, (rq, so) =>
-            {
-                rq.ReadJavaFloat();
-                rq.ReadJavaFloat();                    // stick
-                jumps.Enqueue(new Vector3(rq.ReadJavaFloat(), rq.ReadJavaFloat(), rq.ReadJavaFloat()));
-            });
+            using var roe = new OtherPlayer("Roe", 10);
             Transform player = PlayerController.inst.transform;
             Vector3 start = player.position;
             float top = start.y;
@@ -69,8 +62,10 @@ namespace Game.Tests.Jobs.FieldBattle
                 FieldWorld.Run(() => false, 0.1f);
                 Input.SetKey(KeyCode.Space, false);
                 Assert.True(FieldWorld.Run(() => (top = Mathf.Max(top, player.position.y)) > start.y + 0.5f, 2f), "the player did not leave the ground");
-                Assert.True(FieldWorld.Run(() => jumps.Count > 0, 2f), "the server was not told of the jump");
-                Assert.Equal(start, jumps.ToArray()[0]);
+                Assert.True(FieldWorld.Run(() => roe.Received(PacketType.PACKET_TYPE_JUMP) != null, 2f), "the jump was not shown");
+                var jump = new JumpResponsePacket();
+                jump.ReadResponse(roe.Received(PacketType.PACKET_TYPE_JUMP));
+                Assert.Equal(((int)PlayerController.inst.fieldPlayer.SeatId, start), ((int)jump.inSeatNumber, new Vector3(jump.inX, jump.inY, jump.inZ)));
                 Assert.True(FieldWorld.Run(() => !PlayerController.inst.isJumping, 5f), "the player did not land");
             }
             finally
