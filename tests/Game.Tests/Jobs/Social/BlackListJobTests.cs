@@ -9,6 +9,39 @@ namespace Game.Tests.Jobs.Social
     [Collection("Field")]
     public class BlackListJobTests
     {
+        // the black list's search lists the players standing in the field (another player, Rook2, not on the list) with their
+        // level; tapping one opens the detail the player is put on the black list from
+        [Fact]
+        public void BlackListSearchFindsAPlayerInTheField()
+        {
+            FieldWorld.Enter();
+            Vector3 at = PlayerController.inst.transform.position;
+            using var rook = new OtherPlayer("Rook2", 10);
+            rook.Send(new MoveDetailRequestPacket(at.x + 2f, at.y, at.z + 2f, 0f, 0f, 0f));
+            try
+            {
+                Assert.True(FieldWorld.Run(() => SceneManager.opcManager.GetOPCByPlayerName("Rook2") != null, 10f), "Rook2 did not come up");
+                FieldWorld.Open(MainMenuExec.UIManagerKind.BLACK_LIST);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<BlackListMainWindow>() != null && ConnectingDialogBase.Inst == null, 10f));
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(Object.FindObjectOfType<BlackListMainWindow>().transform.Find("SearchButton").gameObject);
+                BlackListBar found = null;
+                Assert.True(FieldWorld.Run(() => (found = Object.FindObjectsOfType<BlackListBar>().FirstOrDefault(b => b.gameObject.activeInHierarchy && b.PlayerName == "Rook2")) != null, 10f), "the search did not find Rook2");
+                Assert.Contains(found.GetComponentsInChildren<UILabel>(), l => l.text.StartsWith("Rook2 10 "));
+                Assert.Equal(rook.Character.No, found.PlayerNo);
+                Player.Click(found.gameObject);
+                BlackListDetailWindow detail = null;
+                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<BlackListDetailWindow>()) != null && detail.gameObject.activeInHierarchy, 5f), "no detail");
+                Assert.Equal("Rook2", detail.Player.name);
+            }
+            finally
+            {
+                foreach (BlackListManager manager in Object.FindObjectsOfType<BlackListManager>()) Object.Destroy(manager.gameObject);
+                UIManager.MainUIVisible = true;
+                FieldWorld.Leave();
+            }
+        }
+
         // the black list (main menu) lists the players on it; tapping one asks whether to take them off, and yes takes
         // them off the list the server keeps
         [Fact]
