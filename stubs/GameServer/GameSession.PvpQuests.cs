@@ -17,6 +17,15 @@ namespace GameServer
             switch (type)
             {
                 case PacketType.PACKET_TYPE_PVP_RESERVE_ROOM: PvpReserveRoom(request); break;
+                case PacketType.PACKET_TYPE_EXTRA_LOGIN_BONUS_GET:
+                    // ExtraLoginBonusResponsePacket (message, result) at a login from the title: no extra login bonus is held (its
+                    // message would come with NotZero), so none is told
+                    Send(type, so =>
+                    {
+                        so.WriteStdString(string.Empty);
+                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                    });
+                    break;
                 case PacketType.PACKET_TYPE_PVP_CANCEL_ROOM: PvpCancelRoom(request); break;
                 case PacketType.PACKET_TYPE_PVP_TOTAL_RANKING:
                     // PvpTotalRankingRequest (course, tournament, job, last week): PvpTotalRankingResponsePacket; this server
@@ -246,7 +255,8 @@ namespace GameServer
         // DebugCommandRequestPacket (command, arguments): the developer's commands the client sends (CommonApi.CheatChangeMoney,
         // CheatGetItem) change the character and are answered as a command of that name with the result: cheatMoney (money):
         // the character's money becomes it; cheatItem (item, count): the items go into the bag, the count held is told.
-        // Others (summonghost: this server has no monsters) and bad arguments are refused.
+        // summonghost (the debug menu's, which waits for no answer) calls up a ghost (Monsters.json "ghost") at random within
+        // GhostReach m of the character, in its field. Others and bad arguments are refused.
         void DebugCommand(BinaryInputStream request)
         {
             string command = request.ReadStdString(false);
@@ -258,6 +268,18 @@ namespace GameServer
                 Character.Money = first;
                 SendCommand(command, Character.Money.ToString());
             }
+            else if ((command == "evalSkillScript" || command == "evalDamagedSkillScript") && valid && args.Length > 4 && Seat != 0)
+            {
+                EvalSkillScript(args);
+            }
+            else if (command == "summonghost" && Seat != 0 && m_Server.Table("Monsters").Exists(r => (string)r["monster_name"] == "ghost"))
+            {
+                var random = new Random();
+                float[] at = (float[])Character.Position.Clone();
+                at[0] += (float)(random.NextDouble() * 2 - 1) * GhostReach;
+                at[2] += (float)(random.NextDouble() * 2 - 1) * GhostReach;
+                Mobs.Add(Character.FieldNo, MobRoom(), (int)m_Server.Table("Monsters").Find(r => (string)r["monster_name"] == "ghost")["monster_no"], 0, at, 0);
+            }
             else if (command == "cheatItem" && valid && args.Length > 1 && int.TryParse(args[1], out second) && second > 0 && ItemRows.Find(first) != null)
             {
                 SendCommand(command, Character.Give(first, second).Count.ToString());
@@ -267,6 +289,29 @@ namespace GameServer
                 SendError(PacketType.PACKET_TYPE_DEBUGCOMMAND, ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
             }
         }
+
+        // evalSkillScript / evalDamagedSkillScript (seat, x y z, script: statements split by ';'), as the client sends it after a
+        // craft (NetManager: the recipe's effect): a "forceeffect <effect>" statement plays that Effects.json effect at the place
+        // for the character and those beside it (the command forceeffect the client runs); no other statement is run here
+        void EvalSkillScript(string[] args)
+        {
+            string[] place = { args[1], args[2], args[3] };
+            foreach (string statement in string.Join(" ", args.Skip(4)).Split(';'))
+            {
+                string[] words = statement.Trim().Split(' ');
+                if (words[0] != "forceeffect" || words.Length < 2 || words[1] == string.Empty)
+                {
+                    m_Server.Log("[game] " + m_Name + " skill script not run: " + statement);
+                    continue;
+                }
+                string effect = words[1] + " " + string.Join(" ", place);
+                SendCommand("forceeffect", effect);
+                foreach (GameSession s in Beside()) s.SendCommand("forceeffect", effect);
+            }
+        }
+
+        // how far from the character summonghost calls up its ghost (m, along x and z)
+        const float GhostReach = 5f;
 
         // a row's period (dates "yyyy/MM/dd") holds today
         static bool Held(Dictionary<string, Newtonsoft.Json.Linq.JToken> row, string start, string end)

@@ -102,7 +102,8 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_PVP_MAKE_ROOM, so => so.WriteInt((int)MapApiResult.PACKET_RES_OK));
         }
 
-        // PvpListRequest (organize, mode, ...): PvpListRoomResponsePacket, the rooms of that mode and the one this character made
+        // PvpListRequest (organize, mode, ...): PvpListRoomResponsePacket, the rooms of that mode and the one this character made,
+        // each with its mission, whether it may be watched, its team type, name and campaign
         void PvpListRoom(BinaryInputStream request)
         {
             request.ReadByte();                        // organize type
@@ -132,6 +133,28 @@ namespace GameServer
                 {
                     so.WriteInt(r.MissionNo);
                 }
+                foreach (Room r in rooms)
+                {
+                    so.WriteByte(0);                   // teams: capacity, how many (this server keeps no teams)
+                    so.WriteByte(0);
+                }
+                foreach (Room r in rooms)
+                {
+                    so.WriteBool(r.InspectionOk);
+                }
+                foreach (Room r in rooms)
+                {
+                    so.WriteByte(r.TeamType);
+                    so.WriteBool(false);               // seeks allies
+                }
+                foreach (Room r in rooms)
+                {
+                    so.WriteStdString(r.Name, true);
+                }
+                foreach (Room r in rooms)
+                {
+                    so.WriteInt(r.CampaignId);
+                }
             });
         }
 
@@ -153,6 +176,28 @@ namespace GameServer
             float angle;
             float[] position = Entrance(room.MapNo, 0, out angle);
             ChangeField(room.MapNo, position, angle, (int)uid);
+        }
+
+        // the character leaves the room it was in: it is no longer among the room's members, and a room its last member left goes
+        void LeaveRoom()
+        {
+            Room room = m_Server.FindRoom(Character.RoomUid);
+            Character.RoomUid = 0;
+            if (room == null)
+            {
+                return;
+            }
+            bool empty;
+            lock (room.Members)
+            {
+                if (!room.Members.Remove(Character)) return;
+                empty = room.Members.Count == 0;
+            }
+            if (empty)
+            {
+                m_Server.Log("[game] " + m_Name + " room " + room.Uid + " goes: its last member left");
+                m_Server.RemoveRoom(room.Uid);
+            }
         }
 
         // PvpForceStartRequest (room uid, 0 = the room the character is in): the room's waiting ends, it starts now;

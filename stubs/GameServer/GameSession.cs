@@ -94,6 +94,7 @@ namespace GameServer
             }
             m_Closed = true;
             m_Client.Close();
+            TellLeft();
             m_Listener.Remove(this);
             Seat = 0;
             m_Server.Log("[game] " + m_Name + " closed");
@@ -180,6 +181,8 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_LOGIN_BONUS_GET: LoginBonusGet(); break;
                 case PacketType.PACKET_TYPE_PET_LISTING: PetListing(); break;
                 case PacketType.PACKET_TYPE_MOVE_DETAIL: MoveDetail(request); break;
+                case PacketType.PACKET_TYPE_JUMP:
+                case PacketType.PACKET_TYPE_ROLLING: TellLeap(type, request); break;
                 case PacketType.PACKET_TYPE_MAIL_LOAD: MailLoad(request); break;
                 case PacketType.PACKET_TYPE_LERNING_SKILL_LOAD_KBN: LerningSkillLoad(request); break;
                 case PacketType.PACKET_TYPE_ACHIEVE_EVENT: AchieveEventTaken(request); break;
@@ -647,6 +650,7 @@ namespace GameServer
                 return;
             }
             Character c = owner.Character;
+            SendAvatar(seat, c);
             Send(PacketType.PACKET_TYPE_CHRINFO_LIGHT, so =>
             {
                 so.WriteByte(seat & 0xFF);
@@ -793,6 +797,7 @@ namespace GameServer
         // the seat it left
         void MobfieldOut()
         {
+            TellLeft();
             int seat = Seat;
             Seat = 0;
             m_Server.Log("[game] " + m_Name + " MOBFIELDOUT seat " + seat);
@@ -1018,11 +1023,11 @@ namespace GameServer
                     so.WriteInt(mails[i].From);
                     so.WriteStdString(sender != null ? sender.Name : string.Empty, false);
                     so.WriteStdString(mails[i].Text, true);
-                    so.WriteBool(false);               // received
+                    so.WriteBool(mails[i].Protected);  // protected
                     so.WriteInt(mails[i].ItemNo);      // the item attached, and its count
                     so.WriteShort(mails[i].ItemCount);
                     so.WriteStdString(mails[i].Subject, false);
-                    so.WriteBool(false);               // opened
+                    so.WriteBool(mails[i].Read);       // opened
                     so.WriteLongLong(new DateTimeOffset(mails[i].Sent).ToUnixTimeMilliseconds());
                 }
             });
@@ -1196,6 +1201,7 @@ namespace GameServer
             }
             Array.Copy(place, 0, c.Position, 0, 3);
             Array.Copy(place, 3, c.Rotation, 0, 3);
+            TellMoved();
         }
 
         // MailLoadRequest (mail group): MailLoadResponse; the shop group holds the shop mails kept for the character
