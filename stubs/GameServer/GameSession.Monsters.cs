@@ -23,6 +23,7 @@ namespace GameServer
         public int CalledBy;               // the character that called it up (the tutorial's PopMob; 0: the field's own)
         public int WvWObject;              // a WvW weapon: its WvWObjects row (0: none)
         public int Crew;                   // a WvW weapon: the character aboard (0: none)
+        public int FortObject;             // a fort's object of the siege: its SiegeObjects row (0: none)
     }
 
     // The monsters of a world (the home world, the WvW world): those of each field and room, placed when the first character
@@ -289,6 +290,7 @@ namespace GameServer
                 };
             }
             if (InWvWWorld) extra = PlaceWvWWeapons;
+            if (extra == null) extra = PlaceFortObjects;
             var rows = m_Server.Table("FieldMonsters").FindAll(r => fields.Contains((int)r["field_no"]));
             Mobs.Enter(c.FieldNo, roomUid, rows, extra);
             Achieve(c, AchieveType.MapArrival, c.FieldNo);
@@ -385,6 +387,7 @@ namespace GameServer
                 return;
             }
             var row = m_Server.Table("Monsters").Find(r => (int)r["monster_no"] == mob.MonsterNo);
+            if (mob.FortObject != 0) { HitFortObject(c, mob, row); return; }
             int damage = Math.Max(1, c.Str * 2 + c.Level - (int)row["protector_phydef"]);
             int hp;
             lock (mob)

@@ -12,13 +12,13 @@ namespace Game.Tests.Jobs.PvpWvw
         // the siege reception NPC offers a guild leader without an alliance to make one; with it, the siege menu lists the
         // alliance's guilds (the player's guild: the test puts Alice in one, as no other player can accept her here); during a
         // session it leads through the reception field and its preparation NPC, whose list names the fort's holder, into a fort's
-        // field. The fort is held by the alliance of the guild "Ravens", which won it in an earlier siege (other players': set on
-        // the server stand-in)
+        // field, where the attacker breaks the fort's core and wins the fort. The fort is held by the alliance of the guild
+        // "Ravens", which won it in an earlier siege (other players': set on the server stand-in)
         [Fact]
         public void SiegeNpcMakesTheLeadersAllianceAndLeadsItIntoAFortDuringASession()
         {
             FieldWorld.Enter();
-            GuildWorld.Belong(lead: true);
+            GameServer.Guild lions = GuildWorld.Belong(lead: true);
             GameServer.Guild ravens = GameServer.GuildBook.Of(FieldWorld.Server).Found("Ravens", 901, "Dan");
             lock (FieldWorld.Server.FortHolders) FieldWorld.Server.FortHolders[1] = ravens.No;
             SiegeMenuWindow menu = null;
@@ -85,6 +85,17 @@ namespace Game.Tests.Jobs.PvpWvw
                 FieldWorld.Run(() => false, 0.5f);
                 string left = count.transform.Find("CountLabel").GetComponent<UnityEngine.UI.Text>().text;
                 Assert.Matches("^(89|90):[0-5][0-9]$", left);
+
+                // the fort's first field is won by breaking its core (SiegeObjects.json: the core stands there, a guard beside
+                // it): the attacker's blows take its HP until it breaks; the fort goes to Alice's alliance, the screen tells who
+                // broke the core, and a moment later the player is put out to the reception
+                Assert.True(FieldBattle.FieldPalette.Fill(), "the palette was not filled");
+                string broken = string.Format(StringTable.GetStringTable(StringTable.TableData.SIEGE_TEXT43), "Lions");
+                FieldPlayerController core = FieldBattle.BattleJobTests.CameUp("城コア");
+                for (int i = 0; i < 15 && !Told(broken); i++) FieldBattle.BattleJobTests.Strike(core);
+                Assert.True(FieldWorld.Run(() => Told(broken), 5f), "the core's fall was not told");
+                lock (FieldWorld.Server.FortHolders) Assert.Equal(lions.No, FieldWorld.Server.FortHolders[1]);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == reception && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the player was not put out to the reception");
             }
             finally
             {
@@ -92,7 +103,7 @@ namespace Game.Tests.Jobs.PvpWvw
                 FieldWorld.Server.ClockAhead = System.TimeSpan.Zero;
                 lock (FieldWorld.Server.FortHolders) FieldWorld.Server.FortHolders.Clear();
                 FieldWorld.ReturnHome();
-                GuildWorld.Forget(GameServer.GuildBook.Of(FieldWorld.Server).FindByName("Lions"), ravens);
+                GuildWorld.Forget(lions, ravens);
                 FieldWorld.Leave();
             }
         }
@@ -100,7 +111,7 @@ namespace Game.Tests.Jobs.PvpWvw
         // a fort's holder: Alice's guild made the alliance that won the east fort (set on the server stand-in, as an earlier
         // siege); during a session the preparation NPC of the reception field offers her the fort's fields to choose from, the
         // field chosen and confirmed takes her in, and there the arms merchant (121) hands her the fort's box (three potions)
-        // once: a second visit finds it taken
+        // once: a second visit finds it taken. At the session's end the fort stays hers: the screen says so and puts her out
         [Fact]
         public void AFortsHolderChoosesItsFieldAndTakesTheFortsBox()
         {
@@ -177,6 +188,12 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.Equal(potions + 3, Items.ItemServer.Alice.Bag.Where(b => b.No == 1001).Sum(b => b.Count));
                 Player.Click(box.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => box == null, 5f));
+
+                // the session's end (the server's clock put at two seconds before 22:00): the fort stays with its holder
+                FieldWorld.Server.ClockAhead = new System.DateTimeOffset(2026, 12, 13, 21, 59, 58, System.TimeSpan.FromHours(9)) - System.DateTimeOffset.UtcNow;
+                string kept = string.Format(StringTable.GetStringTable(StringTable.TableData.SIEGE_TEXT46), "Lions", east.fort_name);
+                Assert.True(FieldWorld.Run(() => Told(kept), 10f), "the session's end was not told");
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == reception && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the player was not put out to the reception");
             }
             finally
             {
@@ -188,6 +205,12 @@ namespace Game.Tests.Jobs.PvpWvw
                 GuildWorld.Forget(lions);
                 Items.ItemServer.Leave();
             }
+        }
+
+        // a text the screen's inform window shows
+        static bool Told(string text)
+        {
+            return Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.text == text && t.GetComponentInParent<UGUI.InformTextWindow>() != null);
         }
 
         static SiegeMenuWindow OpenedMenu()
