@@ -520,7 +520,7 @@ namespace GameServer
                 }
                 for (int i = 0; i < 3; i++)
                 {
-                    if ((int)q["mob" + (i + 1) + "_id"] == mob.MonsterNo && counts[i] < (int)q["mob" + (i + 1) + "_num"]) counts[i]++;
+                    if ((int)q["mob" + (i + 1) + "_id"] == mob.MonsterNo && counts[i] < (int)q["mob" + (i + 1) + "_num"]) { counts[i]++; SendCommand("syschatlog", "notify_que_def " + quest + " " + string.Join(" ", counts)); }
                 }
             }
             Achieve(c, AchieveType.OverallSubjugate, mob.MonsterNo);

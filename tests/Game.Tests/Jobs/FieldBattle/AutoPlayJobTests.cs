@@ -48,5 +48,46 @@ namespace Game.Tests.Jobs.FieldBattle
                 FieldWorld.Leave();
             }
         }
+
+        // with quest 1001 (defeat three slimes of the eastern meadow) taken at the quest NPC (117), the HUD's auto-guide button
+        // starts the auto guide (the AutoGuideAndQuest preset: to the meadow and its slimes while the quest is short of
+        // defeats, then back to the NPC to report): the player walks off on its own through the town's portal into the meadow
+        [Fact]
+        public void AutoGuideButtonWalksToTheTakenQuestsMeadow()
+        {
+            FieldWorld.Enter();
+            AutoGuidePlayerController auto = PlayerController.inst.autoGuideController;
+            GameServer.Character alice = Items.ItemServer.Alice;
+            PlayerPrefs.SetInt("QuestNPCFirstTalk", 1);
+            try
+            {
+                PvpWvw.NpcTalk.To(117);
+                QuestOrderCategoryMenu menu = QuestsEvents.QuestJobTests.Window<QuestOrderCategoryMenu>();
+                Player.Click(menu.transform.Find("Buttons/NoOrderButton").gameObject);
+                Player.Click(QuestsEvents.QuestJobTests.Bar("はじまりの町").gameObject);
+                Player.Click(QuestsEvents.QuestJobTests.Bar(GlobalResources.instance.questData.find(1001).quest_name).gameObject);
+                Player.Click(QuestsEvents.QuestJobTests.Window<QuestDetailMenu>().transform.Find("NoOrder/OKButton").gameObject);
+                Player.Click(QuestsEvents.QuestJobTests.Window<QuestConfirmMenu>().transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance != null && QuestOrderCategoryMenu.instance.AcceptQuestNum == 1, 10f));
+                QuestOrderCategoryMenu.instance.WindowClose();
+                Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance == null && UIManager.MainUIVisible, 5f));
+                auto = PlayerController.inst.autoGuideController;
+                Vector3 start = PlayerController.inst.transform.position;
+
+                Player.Click(Object.FindObjectOfType<AutoGuideButton>().gameObject);
+                Assert.True(auto.CheckIsRunning(AutoGuidePlayerController.AutoType.GuideAndQuest));
+                Assert.True(FieldWorld.Run(() => (PlayerController.inst.transform.position - start).magnitude > 3f, 10f), "the player did not walk on its own");
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 2 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 60f), "the meadow was not reached");
+            }
+            finally
+            {
+                if (auto.IsRunning) auto.StopNode();
+                alice.AcceptedQuests.Remove(1001);
+                alice.QuestDefeats.Remove(1001);
+                FieldWorld.ReturnHome();
+                if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
+                FieldWorld.Leave();
+            }
+        }
     }
 }

@@ -9,7 +9,7 @@ namespace Game.Tests.Jobs.QuestsEvents
     [Collection("Field")]
     public class QuestJobTests
     {
-        static T Window<T>() where T : Component
+        internal static T Window<T>() where T : Component
         {
             T window = null;
             Assert.True(FieldWorld.Run(() => (window = Object.FindObjectsOfType<T>().FirstOrDefault(w => w.gameObject.activeInHierarchy)) != null, 10f), typeof(T).Name + " did not show");
@@ -17,7 +17,7 @@ namespace Game.Tests.Jobs.QuestsEvents
             return window;
         }
 
-        static QuestBar Bar(string title)
+        internal static QuestBar Bar(string title)
         {
             QuestBar bar = null;
             Assert.True(FieldWorld.Run(() => (bar = QuestListMenu.instance.GetComponentsInChildren<QuestBar>().FirstOrDefault(b => b.ListMenuItem.Title != null && b.ListMenuItem.Title.StartsWith(title))) != null, 10f), title + " not listed");
