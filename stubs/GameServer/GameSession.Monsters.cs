@@ -23,6 +23,7 @@ namespace GameServer
         public int CalledBy;               // the character that called it up (the tutorial's PopMob; 0: the field's own)
         public int WvWObject;              // a WvW weapon: its WvWObjects row (0: none)
         public int Crew;                   // a WvW weapon: the character aboard (0: none)
+        public int FortObject;             // a fort's object of the siege: its SiegeObjects row (0: none)
     }
 
     // The monsters of a world (the home world, the WvW world): those of each field and room, placed when the first character
@@ -290,6 +291,7 @@ namespace GameServer
                 };
             }
             if (InWvWWorld) extra = PlaceWvWWeapons;
+            if (extra == null) extra = PlaceFortObjects;
             var rows = m_Server.Table("FieldMonsters").FindAll(r => fields.Contains((int)r["field_no"]));
             Mobs.Enter(c.FieldNo, roomUid, rows, extra);
             Achieve(c, AchieveType.MapArrival, c.FieldNo);
@@ -386,6 +388,7 @@ namespace GameServer
                 return;
             }
             var row = m_Server.Table("Monsters").Find(r => (int)r["monster_no"] == mob.MonsterNo);
+            if (mob.FortObject != 0) { HitFortObject(c, mob, row); return; }
             int damage = Math.Max(1, c.Str * 2 + c.Level - (int)row["protector_phydef"]);
             int hp;
             lock (mob)
@@ -518,7 +521,7 @@ namespace GameServer
                 }
                 for (int i = 0; i < 3; i++)
                 {
-                    if ((int)q["mob" + (i + 1) + "_id"] == mob.MonsterNo && counts[i] < (int)q["mob" + (i + 1) + "_num"]) counts[i]++;
+                    if ((int)q["mob" + (i + 1) + "_id"] == mob.MonsterNo && counts[i] < (int)q["mob" + (i + 1) + "_num"]) { counts[i]++; SendCommand("syschatlog", "notify_que_def " + quest + " " + string.Join(" ", counts)); }
                 }
             }
             Achieve(c, AchieveType.OverallSubjugate, mob.MonsterNo);
