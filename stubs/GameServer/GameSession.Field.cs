@@ -66,26 +66,14 @@ namespace GameServer
                         so.WriteInt(openRaid);
                     });
                     break;
-                case PacketType.PACKET_TYPE_CHALLENG_CLEARINFO:
-                    // ChallengeDungeonClearListRequest: ChallengeDungeonClearListResponsePacket, the challenge dungeons the
-                    // character cleared (mission, best time); no dungeon is cleared on this server
-                    Send(type, so => so.WriteShort(0));
-                    break;
-                case PacketType.PACKET_TYPE_TECHNICAL_BATTLE_CLEAR_LIST:
-                    // TechnicalBattleClearListRequestPacket: TechnicalBattleClearListResponsePacket, the technical battles the
-                    // character cleared (id, best score); none is cleared on this server
-                    Send(type, so => so.WriteShort(0));
-                    break;
-                case PacketType.PACKET_TYPE_TECHNICAL_BATTLE_BEST_RANKING_LIST:
-                    // TechnicalBattleBestRankingListRequest (course, last week?): TechnicalBattleBestRankingListResponsePacket,
-                    // the best scores of the course's battles (id, lowest, highest); nobody has played one on this server
-                    Send(type, so => so.WriteShort(0));
-                    break;
-                case PacketType.PACKET_TYPE_DUNGEON_CLEAR_LIST:
-                    // DungeonClearListRequest: DungeonClearListResponsePacket, the evolution dungeons the character cleared
-                    // (mission, best time); none is cleared on this server
-                    Send(type, so => so.WriteShort(0));
-                    break;
+                case PacketType.PACKET_TYPE_CHALLENG_CLEARINFO: ClearList(type, PvpRoomMode.Challenge); break;
+                case PacketType.PACKET_TYPE_TECHNICAL_BATTLE_CLEAR_LIST: ClearList(type, PvpRoomMode.TechnicalBattle); break;
+                case PacketType.PACKET_TYPE_TECHNICAL_BATTLE_BEST_RANKING_LIST: TechBattleBests(request); break;
+                case PacketType.PACKET_TYPE_DUNGEON_CLEAR_LIST: ClearList(type, PvpRoomMode.EvolutionDungeon); break;
+                case PacketType.PACKET_TYPE_USER_RAID_REWARD: UserRaidReward(request); break;
+                case PacketType.PACKET_TYPE_TECHNICAL_BATTLE_RESULT: TechBattleResult(); break;
+                case PacketType.PACKET_TYPE_CHALLENGEITEM_LIST_v2: ChallengeBoxList(request); break;
+                case PacketType.PACKET_TYPE_CHALLENGEITEM_PAY: ChallengeBoxOpen(request); break;
                 case PacketType.PACKET_TYPE_RELIEF_SETTING: ReliefSetting(request); break;
                 case PacketType.PACKET_TYPE_RELIFE_LIST: ReliefList(); break;
                 case PacketType.PACKET_TYPE_PUSH_NOTIFICATION_MODE:
@@ -105,6 +93,7 @@ namespace GameServer
         // to its members (after the answer that ended the waiting, which the client takes first)
         void RoomStarts(Room room)
         {
+            RoomPlays(room);
             System.Threading.Tasks.Task.Delay(1000).ContinueWith(t =>
             {
                 foreach (GameSession s in m_Listener.InWorld())

@@ -104,6 +104,7 @@ namespace GameServer
             float z = request.ReadJavaFloat();
             int password = request.ReadInt();
             int entry = request.ReadInt();
+            if (FloorPortalTouch(x, z)) return;
             Dictionary<string, JToken> portal = null;
             if (Character != null && Seat != 0)
             {

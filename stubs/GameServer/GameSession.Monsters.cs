@@ -394,6 +394,7 @@ namespace GameServer
                 hp = mob.Hp;
             }
             m_Server.Log("[game] " + m_Name + " " + c.Name + " hits monster " + mob.MonsterNo + " on seat " + seat + ": " + damage + " damage, HP " + hp + "/" + mob.MaxHp);
+            RoomBlow(c, mob, damage);
             TellHit(c.FieldNo, mob.Room, Seat, seat, damage, HpPercent(hp, mob.MaxHp));
             if (hp == 0)
             {
@@ -493,12 +494,12 @@ namespace GameServer
             {
                 if (new Random().Next(100) >= (int)drop["rate"]) continue;
                 int item = (int)drop["item_no"];
-                c.Give(item, 1);
+                InventoryType into = RoomDrop(c, mob, item);
                 m_Server.Log("[game] " + m_Name + " " + c.Name + " gets item " + item + " dropped by monster " + mob.MonsterNo);
                 Send(PacketType.PACKET_TYPE_MOBDROP_ITEM, so =>
                 {
                     so.WriteInt(item);
-                    so.WriteByte((int)InventoryType.BAG);
+                    so.WriteByte((int)into);
                 });
             }
             foreach (int quest in c.AcceptedQuests.ToArray())
@@ -526,6 +527,7 @@ namespace GameServer
                 var title = m_Server.Table("Consts").Find(r => (string)r["const_name"] == "TutorialClearAchieveNo");
                 Clear(c, title != null ? int.Parse((string)title["value0"]) : 1015);
             }
+            RoomMobFalls(c, mob);
         }
 
         // the character gains exp (and job exp): a level for each ExpToNextLevel reached; EXP tells the client (over the monster

@@ -240,6 +240,7 @@ namespace GameServer
         // a copy of the items of a garage of the character
         BagItem[] GarageOf(InventoryType type)
         {
+            if (Character != null && type == InventoryType.REWARD_GARAGE) lock (Character.Bag) return Character.RewardGarage.ToArray();
             if (Character == null || type != InventoryType.GARAGE)
             {
                 return new BagItem[0];
@@ -259,6 +260,11 @@ namespace GameServer
             long uid = request.ReadLongLong();
             int amount = request.ReadInt();
             var type = (InventoryType)request.ReadByte();
+            if (type == InventoryType.REWARD_GARAGE)
+            {
+                RewardGarageMove(uid, amount);
+                return;
+            }
             Character c = Character;
             ServerApiResult result = ServerApiResult.SERVERAPIRESULT_WAREHOUSE_EXCHANGE_FAIL;
             if (c != null && type == InventoryType.GARAGE && amount != 0)

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace GameServer
 {
     // A room as PVP_MAKE_ROOM made it: a map of its own that its members enter with "mapchange <RoomMapBase + uid>".
-    public class Room
+    public partial class Room
     {
         public long Uid;
         public int MapNo;
@@ -98,6 +98,7 @@ namespace GameServer
             room.OwnerNo = Character.No;
             Character.Dp -= dp;
             m_Server.AddRoom(room);
+            RoomWaits(room);
             m_Server.Log("[game] " + m_Name + " room " + room.Uid + " (mode " + room.Mode + ", " + room.MissionNo + ") on field " + room.MapNo);
             Send(PacketType.PACKET_TYPE_PVP_MAKE_ROOM, so => so.WriteInt((int)MapApiResult.PACKET_RES_OK));
         }
@@ -202,12 +203,12 @@ namespace GameServer
                 so.WriteInt(room.MapNo);
                 so.WriteInt(room.MaxJoin);
                 so.WriteInt(room.DurationSec);
-                so.WriteInt(room.WaitSec);
+                so.WriteInt(WaitLeft(room));
                 so.WriteStdString(room.Comment, false);
                 so.WriteStdString(room.Password, false);
                 so.WriteInt(room.Rule);
                 so.WriteInt(room.RuleOption);
-                so.WriteBool(false);                   // finished
+                so.WriteBool(room.Finished);
                 so.WriteInt(-1);                       // winning team (none yet)
                 so.WriteByte(0);                       // teams
                 so.WriteByte(members.Length);
@@ -221,6 +222,7 @@ namespace GameServer
                 }
                 so.WriteBool(true);                    // a mission's room
                 so.WriteInt(room.MissionNo);
+                if (room.Finished) so.WriteInt(room.PlayedMs);   // its time when it finished
                 so.WriteShort(room.LvMin);
                 so.WriteShort(room.LvMax);
                 so.WriteInt(room.MissionNo);           // the mode's master row (defense, ...)
@@ -233,7 +235,7 @@ namespace GameServer
                 so.WriteInt(room.FloorNo);             // floor
                 so.WriteInt(room.Mode == (int)PvpRoomMode.UserRaid ? room.MissionNo : 0);
                 so.WriteInt(0);                        // field it was provided from
-                so.WriteInt(-1);                       // finished at (not finished)
+                so.WriteInt(room.Finished ? room.FinishedLeft : -1);   // the seconds left when it finished
                 so.WriteBool(false);                   // league: next game
                 so.WriteBool(false);                   // league: leaving
                 so.WriteInt(0);                        // reincarnations min

@@ -1,3 +1,4 @@
+using System.Linq;
 using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using GameServer;
@@ -36,13 +37,17 @@ namespace Game.Tests.Jobs.FieldBattle
         // opens raid 7 and is used up; the reception then offers the challenge, and on "yes" the server makes a raid room on
         // the raid's field (UserRaids: 30004) and takes the player in, where the raid's controller runs with the HUD back and
         // the raid's boss (UserRaids mob_no: 巨大スライム) stands, which the attack key hits (the server takes its HP); its play
-        // begins and its exit button leaves
+        // begins, and when the boss falls the server ends the raid: the reward box (Consts UserRaidRewardNPCNo, NPC 136) comes
+        // up where the boss stood, its talk key shows the reward of the player's share of the boss (all of it: rank S, the
+        // raid's 100 exp and 500 G, rank 1's 3 スライムゼリー), and the portal back (UserRaids portal_x/y/z) takes the player home
         [Fact]
         public void RaidReceptionTakesThePlayerIntoTheOpenRaid()
         {
             FieldWorld.Enter();
             // a new character holds no starting item: the test puts one in the bag on the server
             BagItem[] held = ItemServer.Hold((5300, 1));
+            GameServer.Character alice = ItemServer.Alice;
+            (int exp, short level, int money) = (alice.Exp, alice.Level, alice.Money);
             try
             {
                 ItemBagWindow bag = ItemBagJobTests.OpenBag(1);
@@ -78,23 +83,53 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(kept.Hp < kept.MaxHp, "the boss was not hit");
 
                 // entering ends the room's waiting (the controller's start request); the server starts the raid: its play
-                // begins and the HUD's exit button (its text the string table's) comes back; yes on its question leaves
+                // begins and the HUD's exit button (its text the string table's) comes back
                 GameObject exit = null;
                 Assert.True(FieldWorld.Run(() => UserRaidMapController.instance.GetState() == UGUI.DungeonController.PvController.PvState.Playing
                     && (exit = Object.FindObjectOfType<UGUI.MainUI>().transform.Find("ExitButton").gameObject).activeInHierarchy, 10f), "the raid's play did not begin");
                 string label = StringTable.GetStringTable(StringTable.TableData.System_UI_2957);
                 Assert.NotEqual(string.Empty, label);
                 Assert.Equal(label, exit.GetComponentInChildren<UnityEngine.UI.Text>().text);
-                FieldWorld.Run(() => false, 0.2f);
-                Player.Click(exit);
-                YesNoExec question = null;
-                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no question");
-                Player.Click(question.transform.Find("Yes").gameObject);
-                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo != 30004 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+
+                for (int i = 0; i < 10 && boss != null && !boss.IsDead; i++) BattleJobTests.Strike(boss);
+                Assert.Equal(0, kept.Hp);
+                Assert.True(FieldWorld.Run(() => UserRaidMapController.instance.GetState() == UGUI.DungeonController.PvController.PvState.ExitWait
+                    && Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.text == "10分後にレイドマップから出ます。" && t.GetComponentInParent<UGUI.InformTextWindow>() != null), 10f),
+                    "the raid did not end");
+                FieldNpc.Talk(136);
+                UserRaidRewardWindow reward = null;
+                Assert.True(FieldWorld.Run(() => (reward = Object.FindObjectOfType<UserRaidRewardWindow>()) != null
+                    && reward.transform.Find("OKButton").gameObject.activeInHierarchy, 10f), "the reward was not shown");
+                Assert.Equal("S", reward.transform.Find("RankLabel").GetComponent<UILabel>().text);
+                Assert.Equal("\n100EXP\n500G\nスライムゼリーx3\n", reward.transform.Find("RewardPanel/RewardLabel").GetComponent<UILabel>().text);
+                Assert.Equal(money + 500, alice.Money);
+                Player.Click(reward.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => reward == null && UIManager.MainUIVisible, 5f), "the reward did not close");
+
+                // the stick walks the player into the portal back (UserRaids portal 10, 20)
+                Transform player = PlayerController.inst.transform;
+                try
+                {
+                    Assert.True(FieldWorld.Run(() =>
+                    {
+                        if (player == null) return true;
+                        Vector3 way = new Vector3(10f, 0f, 20f) - player.position;
+                        Input.SetAxis("Horizontal", way.normalized.x);
+                        Input.SetAxis("Vertical", way.normalized.z);
+                        return NetManager.inst.channelFieldNo != 30004;
+                    }, 20f), "the portal was not reached");
+                }
+                finally
+                {
+                    Input.SetAxis("Horizontal", 0f);
+                    Input.SetAxis("Vertical", 0f);
+                }
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
                     && UIManager.MainUIVisible, 30f), "the raid was not left");
             }
             finally
             {
+                (alice.Exp, alice.Level, alice.Money) = (exp, level, money);
                 FieldWorld.Server.OpenRaid = 0;
                 ItemServer.Hold();
                 FieldWorld.ReturnHome();
