@@ -11,11 +11,15 @@ namespace GameServer
     // new one and enters with MOBFIELDIN of character 0, which answers the field the character is now in.
     public partial class GameSession
     {
+        // the character was sent to another field: this connection's last position reports are of the field left (MoveDetail)
+        bool m_FieldLeft;
+
         // the character goes to a field (its place there: position and facing) and the client is told to follow
         void ChangeField(int fieldNo, float[] position, float angle, int room)
         {
             Character c = Character;
             int from = c.FieldNo;
+            m_FieldLeft = true;
             c.FieldNo = fieldNo;
             Array.Copy(position, c.Position, 3);
             c.Rotation[0] = 0f;

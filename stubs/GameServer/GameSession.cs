@@ -1190,7 +1190,7 @@ namespace GameServer
             {
                 place[i] = request.ReadJavaFloat();
             }
-            if (c == null || Seat == 0)
+            if (c == null || Seat == 0 || m_FieldLeft)
             {
                 return;
             }
