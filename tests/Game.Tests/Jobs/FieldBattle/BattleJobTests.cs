@@ -91,6 +91,37 @@ namespace Game.Tests.Jobs.FieldBattle
             return mob;
         }
 
+        // the stick held towards a point of the field (its axes are the field's x and z) until the condition holds
+        internal static bool Walk(Vector3 to, System.Func<bool> until, float seconds)
+        {
+            try
+            {
+                return FieldWorld.Run(() =>
+                {
+                    if (until()) return true;
+                    Vector3 way = to - PlayerController.inst.transform.position;
+                    way.y = 0f;
+                    Input.SetAxis("Horizontal", way.normalized.x);
+                    Input.SetAxis("Vertical", way.normalized.z);
+                    return false;
+                }, seconds);
+            }
+            finally
+            {
+                Input.SetAxis("Horizontal", 0f);
+                Input.SetAxis("Vertical", 0f);
+            }
+        }
+
+        // the stick walks the player up to the monster until it stands within 2.5 m of it or of another of its name (one may
+        // stand in the way)
+        internal static bool WalkUpTo(FieldPlayerController mob)
+        {
+            string name = mob.monster.monster_jname;
+            return Walk(mob.transform.position, () => Object.FindObjectsOfType<FieldPlayerController>().Any(f => f.isMob && f.monster != null
+                && f.monster.monster_jname == name && Vector3.ProjectOnPlane(f.transform.position - PlayerController.inst.transform.position, Vector3.up).magnitude < 2.5f), 10f);
+        }
+
         // the player walks up to the monster (it stands before the player) and swings the attack key once
         internal static void Strike(FieldPlayerController mob)
         {
@@ -126,6 +157,15 @@ namespace Game.Tests.Jobs.FieldBattle
             string text = shown.text;
             FieldWorld.Run(() => shown == null, 3f);
             return text;
+        }
+
+        // the player strikes the monsters of that name that came up until none is left
+        internal static void DefeatAll(string name)
+        {
+            for (int i = 0; i < 5 && Object.FindObjectsOfType<FieldPlayerController>().Any(f => f.isMob && f.monster != null && !f.IsDead && f.monster.monster_jname == name); i++)
+            {
+                Defeat(name);
+            }
         }
 
         // the same key before an NPC talks to it and does not attack (another player in the field is shown no casting)

@@ -12,11 +12,16 @@ namespace Game.Tests.Jobs.FieldBattle
         // the dungeon reception of field 1 (NPC 30) offers the evolution dungeon: its menu lists the dungeons to try
         // (EvolutionDungeon: one, 10 DP); the dungeon chosen, its detail shows its DP, OK has the server make its room
         // (told), then takes the player into the dungeon's field (30002), where its controller runs with the HUD back, 10 of
-        // the 100 DP spent, and its slimes (FieldMonsters of 30002) stand there
+        // the 100 DP spent, and its slimes (FieldMonsters of 30002) stand there. Its start button starts the dungeon; the stick
+        // walks the player up to the slimes, whose drops go into the dungeon's reward box, and when the last one falls the server
+        // ends the dungeon: the material bag keeper (EvolutionDungeon pop_npc_no) comes up, and its talk key shows the reward
+        // window with the 2 スライムゼリー gathered; the portal back (portal_pop_x/y/z) takes the player home
         [Fact]
         public void TryingAnEvolutionDungeonTakesThePlayerIn()
         {
             FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            (int exp, short level) = (alice.Exp, alice.Level);
             try
             {
                 EvolutionDungeonDetailMenu detail = Detail();
@@ -30,11 +35,47 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 30002 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
                     && UIManager.MainUIVisible, 30f), "the dungeon was not entered");
                 Assert.NotNull(Object.FindObjectOfType<EvolutionDungeonController>());
-                BattleJobTests.CameUp("スライム");
+                FieldPlayerController slime = BattleJobTests.CameUp("スライム");
                 Assert.Equal(90, FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp);
+
+                GameObject start = null;
+                Assert.True(FieldWorld.Run(() => (start = Object.FindObjectsOfType<UnityEngine.UI.Button>().Select(b => b.gameObject)
+                    .FirstOrDefault(b => b.name.StartsWith("GameStartButton") && b.activeInHierarchy)) != null, 15f), "no start button");
+                Player.Click(start);
+                YesNoExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no start question");
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => EvolutionDungeonController.m_inst.GetState() == UGUI.DungeonController.PvController.PvState.Playing
+                    && UIManager.MainUIVisible, 10f), "the dungeon did not begin");
+                Vector3 from = PlayerController.inst.transform.position;
+                Assert.True(BattleJobTests.WalkUpTo(slime), "the player did not walk up to the slime");
+                Assert.True(Vector3.Distance(from, PlayerController.inst.transform.position) > 3f);
+                Assert.True(FieldPalette.Fill(), "the palette was not filled");
+                BattleJobTests.DefeatAll("スライム");
+
+                Assert.True(FieldWorld.Run(() => EvolutionDungeonController.m_inst.GetState() == UGUI.DungeonController.PvController.PvState.ExitWait
+                    && Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.text == "クリア！5分後にダンジョンから出ます。" && t.GetComponentInParent<UGUI.InformTextWindow>() != null), 10f),
+                    "the dungeon did not end");
+                FieldNpc.Talk(281);
+                EvolutionRewardWindow reward = null;
+                ItemInfoBar bar = null;
+                Assert.True(FieldWorld.Run(() => (reward = Object.FindObjectOfType<EvolutionRewardWindow>()) != null
+                    && (bar = reward.GetComponentsInChildren<ItemInfoBar>().FirstOrDefault()) != null, 10f), "the reward was not shown");
+                Assert.Equal("スライムゼリー", bar.transform.Find("NameLabel").GetComponent<UILabel>().text);
+                Assert.Equal("2", bar.transform.Find("NumLabel").GetComponent<UILabel>().text);
+                EvolutionBagWindow bag = Object.FindObjectOfType<EvolutionBagWindow>();
+                Player.Click(bag.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => bag == null && reward == null && UIManager.MainUIVisible, 5f), "the reward did not close");
+
+                // the stick walks the player into the portal back (EvolutionDungeon portal 0, -8)
+                Assert.True(BattleJobTests.Walk(new Vector3(0f, 0f, -8f), () => !NetManager.inst.isLogin, 20f), "the portal was not reached");
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && UIManager.MainUIVisible, 30f), "the dungeon was not left");
             }
             finally
             {
+                (alice.Exp, alice.Level) = (exp, level);
+                lock (alice.Bag) alice.RewardGarage.Clear();
                 FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp = 100;
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();

@@ -121,11 +121,15 @@ namespace Game.Tests.Jobs.FieldBattle
         // the room list's "make a room" lists the battles of the first course (TechnicalBattle: one); the battle chosen, its
         // settings shown (10 DP), "make" has the server make the room and take the player into the battle's field (30003), where
         // the battle's controller runs with the HUD back, 10 of the 100 DP spent, and its slimes (FieldMonsters of 30003)
-        // stand there
+        // stand there. Its start button starts the battle; the stick walks the player up to the slimes, and when the last one
+        // falls the server ends the battle: its result shows the time played, the same as the player's best (its first clear),
+        // and the battle's reward (TechnicalBattle exp 20, money 100); its close takes the player back to the town
         [Fact]
         public void MakingARoomTakesThePlayerIntoTheBattle()
         {
             FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            (int exp, short level, int money) = (alice.Exp, alice.Level, alice.Money);
             try
             {
                 TechBattleRoomSelectMenu menu = RoomList();
@@ -144,11 +148,41 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 30003 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
                     && UIManager.MainUIVisible, 30f), "the battle was not entered");
                 Assert.NotNull(Object.FindObjectOfType<TechBattleRoomController>());
-                BattleJobTests.CameUp("スライム");
+                FieldPlayerController slime = BattleJobTests.CameUp("スライム");
                 Assert.Equal(90, FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp);
+
+                GameObject start = null;
+                Assert.True(FieldWorld.Run(() => (start = Object.FindObjectsOfType<UnityEngine.UI.Button>().Select(b => b.gameObject)
+                    .FirstOrDefault(b => b.name.StartsWith("GameStartButton") && b.activeInHierarchy)) != null, 15f), "no start button");
+                Player.Click(start);
+                YesNoExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no start question");
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => TechBattleRoomController.instance.GetState() == UGUI.DungeonController.PvController.PvState.Playing
+                    && UIManager.MainUIVisible, 10f), "the battle did not begin");
+                Vector3 from = PlayerController.inst.transform.position;
+                Assert.True(BattleJobTests.WalkUpTo(slime), "the player did not walk up to the slime");
+                Assert.True(Vector3.Distance(from, PlayerController.inst.transform.position) > 3f);
+                Assert.True(FieldPalette.Fill(), "the palette was not filled");
+                BattleJobTests.DefeatAll("スライム");
+
+                TechBattleResultWindow result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<TechBattleResultWindow>()) != null
+                    && result.transform.Find("Left/RewardListLabel").GetComponent<UILabel>().text != string.Empty, 15f), "no result");
+                string time = result.transform.Find("Left/ClearValueLabel").GetComponent<UILabel>().text;
+                Assert.Matches("^00:[0-5][0-9]:[0-9][0-9]$", time);
+                Assert.Equal(time, result.transform.Find("Left/BestValueLabel").GetComponent<UILabel>().text);
+                Assert.Equal("20Exp\n100G\n", result.transform.Find("Left/RewardListLabel").GetComponent<UILabel>().text);
+                Assert.Equal(money + 100, alice.Money);
+                Player.Click(result.transform.Find("OkButton").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && UIManager.MainUIVisible, 30f), "the battle was not left");
             }
             finally
             {
+                (alice.Exp, alice.Level, alice.Money) = (exp, level, money);
+                lock (alice.Bag) alice.Bag.RemoveAll(b => b.No == 4001);
+                lock (alice.RoomClears) alice.RoomClears.Clear();
                 FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp = 100;
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();

@@ -107,23 +107,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => reward == null && UIManager.MainUIVisible, 5f), "the reward did not close");
 
                 // the stick walks the player into the portal back (UserRaids portal 10, 20)
-                Transform player = PlayerController.inst.transform;
-                try
-                {
-                    Assert.True(FieldWorld.Run(() =>
-                    {
-                        if (player == null) return true;
-                        Vector3 way = new Vector3(10f, 0f, 20f) - player.position;
-                        Input.SetAxis("Horizontal", way.normalized.x);
-                        Input.SetAxis("Vertical", way.normalized.z);
-                        return NetManager.inst.channelFieldNo != 30004;
-                    }, 20f), "the portal was not reached");
-                }
-                finally
-                {
-                    Input.SetAxis("Horizontal", 0f);
-                    Input.SetAxis("Vertical", 0f);
-                }
+                Assert.True(BattleJobTests.Walk(new Vector3(10f, 0f, 20f), () => !NetManager.inst.isLogin, 20f), "the portal was not reached");
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
                     && UIManager.MainUIVisible, 30f), "the raid was not left");
             }

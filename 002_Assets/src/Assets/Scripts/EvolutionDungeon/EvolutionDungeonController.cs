@@ -263,7 +263,7 @@ public class EvolutionDungeonController : DungeonControllerSuperClass {
     }
 
     int time = GetCountTime();
-    if(countLabel != null && isWarningDisped == true) {
+    if(isWarningDisped == true && countLabel != null) {
       countLabel.text = GetCountTimeMinutesText(time, false);
     }
     
