@@ -23,7 +23,6 @@ namespace GameServer
         public readonly Dictionary<int, int> Kills = new Dictionary<int, int>();    // character -> the room's monsters it defeated
         public readonly HashSet<int> Rewarded = new HashSet<int>();                 // the characters given the room's reward
         public readonly List<int> ClearedFloors = new List<int>();                  // a challenge dungeon's floors cleared
-        public readonly HashSet<int> OpenedBoxes = new HashSet<int>();              // ... whose reward boxes were opened
         public readonly List<float[]> FloorPortals = new List<float[]>();           // the portals on to the next floors: x, y, z, floor
     }
 
@@ -259,7 +258,7 @@ namespace GameServer
         }
 
         // ChallengeItemListRequest (floor, 0: all): ChallengeItemListResponse, the reward boxes of the floors the character's
-        // challenge room cleared (floor, state: 0 closed, 2 opened; its items)
+        // challenge room cleared (floor, state: closed, its items)
         void ChallengeBoxList(BinaryInputStream request)
         {
             int floorNo = request.ReadInt();
@@ -275,7 +274,7 @@ namespace GameServer
                     List<(int, int)> items = FloorBox(room, f);
                     so.WriteInt(f);
                     so.WriteShort(0);                  // unknown stack count
-                    lock (room) so.WriteByte(room.OpenedBoxes.Contains(f) ? 2 : 0);
+                    so.WriteByte(0);                   // closed
                     so.WriteShort(items.Count);
                     foreach (var (item, count) in items)
                     {
@@ -288,40 +287,6 @@ namespace GameServer
                     }
                 }
             });
-        }
-
-        // ChallengeItemPayRequest (floor): the reward box of a floor the character's room cleared opens (the first box for free,
-        // each further one for ChallengeDungeon open_fee, scaled by open_fee_scale for each opened before) and its items go into
-        // the bag; ChallengeItemPayResponse OK, INVAILD_PARAMETER for no such box or one opened, API_ERROR_LACK_MONEY when the money is short
-        void ChallengeBoxOpen(BinaryInputStream request)
-        {
-            int floorNo = request.ReadInt();
-            Character c = Character;
-            Room room = c != null ? m_Server.FindRoom(c.RoomUid) : null;
-            var dungeon = room != null ? m_Server.Table("ChallengeDungeon").Find(r => (int)r["dungeon_id"] == room.MissionNo) : null;
-            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
-            if (dungeon != null && room.Mode == (int)PvpRoomMode.Challenge)
-            {
-                lock (room)
-                {
-                    int fee = 0;
-                    for (int i = 0; i < room.OpenedBoxes.Count; i++) fee = i == 0 ? (int)dungeon["open_fee"] : (int)Math.Floor(fee * (float)dungeon["open_fee_scale"]);
-                    if (!room.ClearedFloors.Contains(floorNo) || room.OpenedBoxes.Contains(floorNo)) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
-                    else if (c.Money < fee) result = ServerApiResult.API_ERROR_LACK_MONEY;
-                    else
-                    {
-                        c.Money -= fee;
-                        room.OpenedBoxes.Add(floorNo);
-                        result = ServerApiResult.GAMEAPIRESULT_OK;
-                    }
-                }
-                if (result == ServerApiResult.GAMEAPIRESULT_OK)
-                {
-                    foreach (var (item, count) in FloorBox(room, floorNo)) c.Give(item, count);
-                }
-            }
-            m_Server.Log("[game] " + m_Name + " opens the reward box of floor " + floorNo + ": " + result);
-            Send(PacketType.PACKET_TYPE_CHALLENGEITEM_PAY, so => so.WriteInt((int)result));
         }
 
         // ---- the results ----

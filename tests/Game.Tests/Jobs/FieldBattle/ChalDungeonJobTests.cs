@@ -35,13 +35,17 @@ namespace Game.Tests.Jobs.FieldBattle
         // first dungeon of ChallengeDungeon (10 DP), its room made; the server takes the player into the dungeon's first floor
         // (ChallengeDungeonFloor: field 30001), where the dungeon's controller runs with the HUD back, 10 of the 100 DP spent;
         // its start button has the server start the room, whose start notice begins the floor's play; the floor's slimes
-        // (FieldMonsters of its mob_field_no1) stand there, one falls to the attack key; the HUD's exit button leaves it
+        // (FieldMonsters of its mob_field_no1) stand there and fall to the attack key. The floor cleared, the portal to the next
+        // floor (ChallengeDungeonFloor dest_floor1: 2) comes up at the dungeon's portal place; the stick walks the player into it,
+        // onto floor 2 (field 30005), whose slime falls too: the dungeon is cleared, and the portal to the final floor (999, the
+        // rewards' floor 30006) takes the player to the reward boxes of the two floors; a box's talk key shows its rewards, not
+        // judged yet ("???"), and the portal back takes the player home
         [Fact]
         public void MakingAChallengeDungeonRoomTakesThePlayerToItsFirstFloor()
         {
             FieldWorld.Enter();
             GameServer.Character alice = Items.ItemServer.Alice;
-            int exp = alice.Exp;
+            (int exp, short level) = (alice.Exp, alice.Level);
             try
             {
                 Player.Click(Reception().transform.Find("ChallengeDungeonButton").gameObject);
@@ -93,20 +97,54 @@ namespace Game.Tests.Jobs.FieldBattle
                     && Object.FindObjectOfType<UGUI.DungeonController.CountPanel>() != null, 10f), "the floor's play did not begin");   // its time counts
                 Assert.True(FieldPalette.Fill(), "the palette was not filled");
                 Assert.StartsWith("<color=#FFA040>5Exp</color>", BattleJobTests.Defeat("スライム"));
-                Player.Click(exit);
-                YesNoExec question = null;
-                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no question");
-                Player.Click(question.transform.Find("Yes").gameObject);
+                BattleJobTests.DefeatAll("スライム");
+
+                Assert.Equal(2, NextFloor());
+                Assert.True(FieldWorld.Run(() => CDgnController.m_inst.NowFloorElement.floor_id == 2
+                    && CDgnController.m_inst.State == UGUI.DungeonController.PvController.PvState.Playing, 10f), "floor 2's play did not begin");
+                Assert.Equal(30005, NetManager.inst.channelFieldNo);
+                Assert.True(FieldPalette.Fill(), "the palette was not filled");
+                BattleJobTests.CameUp("スライム");
+                BattleJobTests.DefeatAll("スライム");
+                Assert.True(FieldWorld.Run(() => CDgnController.m_inst.State == UGUI.DungeonController.PvController.PvState.End, 10f), "the dungeon was not cleared");
+
+                Assert.Equal(999, NextFloor());
+                Assert.Equal(30006, NetManager.inst.channelFieldNo);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<NPCController>().Count(n => n.NpcElement.npcNo == 637) == 2, 15f), "no reward boxes");
+                FieldNpc.Talk(637);
+                ChallengeDungeonRewardWindow reward = null;
+                Assert.True(FieldWorld.Run(() => (reward = Object.FindObjectOfType<ChallengeDungeonRewardWindow>()) != null
+                    && reward.GetComponentsInChildren<ChallengeDungeonRewardItemBar>().Length > 0, 10f), "the rewards were not shown");
+                Assert.Equal("報酬", reward.transform.Find("LeftTitleLabel").GetComponent<UILabel>().text);
+                Assert.All(reward.GetComponentsInChildren<ChallengeDungeonRewardItemBar>(), b => Assert.Equal("???", b.transform.Find("NameLabel").GetComponent<UILabel>().text));
+                Player.Click(reward.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => reward == null && UIManager.MainUIVisible, 5f), "the rewards did not close");
+
+                // the portal back (ChallengeDungeon portal 0, 12)
+                Assert.True(BattleJobTests.Walk(new Vector3(0f, 0f, 12f), () => !NetManager.inst.isLogin, 20f), "the portal was not reached");
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
                     && UIManager.MainUIVisible, 30f), "the dungeon was not left");
             }
             finally
             {
-                alice.Exp = exp;
+                (alice.Exp, alice.Level) = (exp, level);
+                lock (alice.RoomClears) alice.RoomClears.Clear();
                 lock (alice.Bag) alice.Bag.RemoveAll(b => b.No == 4001);
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
+        }
+
+        // the portal a cleared floor put up: the stick walks the player into it, onto its floor; the floor it led to
+        static int NextFloor()
+        {
+            ChallengeDungeonPortalController portal = null;
+            Assert.True(FieldWorld.Run(() => (portal = Object.FindObjectsOfType<ChallengeDungeonPortalController>().FirstOrDefault(p => p.ToFloorId > 0)) != null, 10f),
+                "no portal to the next floor");
+            int floor = portal.ToFloorId;
+            Assert.True(BattleJobTests.Walk(portal.transform.position, () => !NetManager.inst.isLogin, 20f), "the portal was not reached");
+            Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && UIManager.MainUIVisible, 30f), "the floor was not entered");
+            return floor;
         }
 
         // talks to the dungeon reception: its choice of dungeons
