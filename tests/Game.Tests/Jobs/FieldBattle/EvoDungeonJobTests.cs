@@ -76,6 +76,7 @@ namespace Game.Tests.Jobs.FieldBattle
             {
                 (alice.Exp, alice.Level) = (exp, level);
                 lock (alice.Bag) alice.RewardGarage.Clear();
+                lock (alice.RoomClears) alice.RoomClears.Clear();
                 FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp = 100;
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();

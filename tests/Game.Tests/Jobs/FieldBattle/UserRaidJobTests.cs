@@ -114,6 +114,7 @@ namespace Game.Tests.Jobs.FieldBattle
             finally
             {
                 (alice.Exp, alice.Level, alice.Money) = (exp, level, money);
+                lock (alice.RoomClears) alice.RoomClears.Clear();
                 FieldWorld.Server.OpenRaid = 0;
                 ItemServer.Hold();
                 FieldWorld.ReturnHome();
