@@ -82,7 +82,7 @@ namespace GameServer
             return room.PlayFrom == DateTime.MaxValue ? room.WaitSec : (int)Math.Ceiling((room.PlayFrom - DateTime.UtcNow).TotalSeconds);
         }
 
-        // the sessions of the room's members that stand in its map
+        // the connections of the room's members that stand in its map
         GameSession[] RoomMembers(Room room)
         {
             return Array.FindAll(m_Listener.InWorld(), s => s.Character.RoomUid == room.Uid && s.MobRoom() == room.Uid);
