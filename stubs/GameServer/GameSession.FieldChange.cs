@@ -11,6 +11,9 @@ namespace GameServer
     // new one and enters with MOBFIELDIN of character 0, which answers the field the character is now in.
     public partial class GameSession
     {
+        // the character was sent to another field: this connection's last position reports are of the field left (MoveDetail)
+        bool m_FieldLeft;
+
         // the character goes to a field (its place there: position and facing) and the client is told to follow
         void ChangeField(int fieldNo, float[] position, float angle, int room)
         {
@@ -18,6 +21,7 @@ namespace GameServer
             int from = c.FieldNo;
             TellLeft();
             if (room == 0) LeaveRoom();                // a field of no room: the character has left the room it was in
+            m_FieldLeft = true;
             c.FieldNo = fieldNo;
             Array.Copy(position, c.Position, 3);
             c.Rotation[0] = 0f;
@@ -105,6 +109,7 @@ namespace GameServer
             float z = request.ReadJavaFloat();
             int password = request.ReadInt();
             int entry = request.ReadInt();
+            if (FloorPortalTouch(x, z)) return;
             Dictionary<string, JToken> portal = null;
             if (Character != null && Seat != 0)
             {
