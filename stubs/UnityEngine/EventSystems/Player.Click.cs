@@ -12,13 +12,18 @@ namespace UnityEngine
         // fires onClick, Toggle flips isOn). Any other object is tapped as NGUI's UICamera does: the message "OnPress" (true),
         // a frame with the finger down, "OnPress" (false), then "OnClick" while it can still be hit (uGUI sends no
         // message, so a script's own OnClick is not called twice). An object that is null, destroyed, not active in the
-        // hierarchy or has a collider switched off is not clicked (as in Unity, it cannot be hit).
+        // hierarchy or has a collider switched off is not clicked (as in Unity, it cannot be hit). A press on anything
+        // but the selected uGUI object's own selectable ends that selection first, as the EventSystem's input module does.
         public static void Click(GameObject go)
         {
             if (go == null || !go.activeInHierarchy) return;
             foreach (Collider c in go.GetComponents<Collider>())
                 if (!c.enabled) return;
-            var data = new PointerEventData(EventSystem.current);
+            var system = EventSystem.current;
+            var selectable = go.GetComponentInParent<UI.Selectable>();
+            if (system != null && (selectable == null || selectable.gameObject != system.currentSelectedGameObject))
+                system.SetSelectedGameObject(null);
+            var data = new PointerEventData(system);
             if (Send<IPointerDownHandler>(go, h => h.OnPointerDown(data)) | Handles<IPointerUpHandler>(go) | Handles<IPointerClickHandler>(go))
             {
                 if (!s_InStep) { Step(); Step(); }
