@@ -69,8 +69,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Player.Click(QuestsEvents.QuestJobTests.Window<QuestDetailMenu>().transform.Find("NoOrder/OKButton").gameObject);
                 Player.Click(QuestsEvents.QuestJobTests.Window<QuestConfirmMenu>().transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance != null && QuestOrderCategoryMenu.instance.AcceptQuestNum == 1, 10f));
-                QuestOrderCategoryMenu.instance.WindowClose();
-                Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance == null && UIManager.MainUIVisible, 5f));
+                QuestsEvents.QuestJobTests.CloseAfterAccept();
                 auto = PlayerController.inst.autoGuideController;
                 Vector3 start = PlayerController.inst.transform.position;
 
@@ -85,7 +84,6 @@ namespace Game.Tests.Jobs.FieldBattle
                 alice.AcceptedQuests.Remove(1001);
                 alice.QuestDefeats.Remove(1001);
                 FieldWorld.ReturnHome();
-                if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
                 FieldWorld.Leave();
             }
         }

@@ -17,6 +17,25 @@ namespace Game.Tests.Jobs.QuestsEvents
             return window;
         }
 
+        // after an accept the list shows the genre's other quest: its detail's cancel leads back to the categories, which count
+        // the quest taken, and their close button closes the menu
+        internal static void CloseAfterAccept()
+        {
+            FieldWorld.Tap(QuestDetailMenu.instance.transform.Find("NoOrder/CancelButton").gameObject);
+            UILabel inOrder = QuestOrderCategoryMenu.instance.transform.Find("Buttons/NPCInOrderButton/Label").GetComponent<UILabel>();
+            Assert.True(FieldWorld.Run(() => inOrder.gameObject.activeInHierarchy && inOrder.text.EndsWith("(1)"), 10f), "the categories did not count the quest taken");
+            Close();
+        }
+
+        // the quest menu's close button: the menu goes, the HUD is back and the player takes input again
+        internal static void Close()
+        {
+            GameObject close = QuestOrderCategoryMenu.instance.transform.Find("Buttons/CloseButton").gameObject;
+            Assert.True(FieldWorld.Run(() => close.activeInHierarchy, 15f), "the quest menu's close button did not show");
+            FieldWorld.Tap(close);
+            Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance == null && UIManager.MainUIVisible && !SceneManager.invalidGamePlay, 10f), "the HUD did not come back");
+        }
+
         internal static QuestBar Bar(string title)
         {
             QuestBar bar = null;
@@ -48,8 +67,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance != null && QuestOrderCategoryMenu.instance.AcceptQuestNum == 1, 10f));
 
                 // the menu closed, the player defeats three slimes on the meadow and comes back to the NPC
-                QuestOrderCategoryMenu.instance.WindowClose();
-                Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance == null, 5f));
+                CloseAfterAccept();
                 FieldBattle.BattleJobTests.EnterTheMeadow();
                 for (int i = 0; i < 3; i++) FieldBattle.BattleJobTests.Defeat("スライム");
                 Assert.Equal(new[] { 3, 0, 0 }, alice.QuestDefeats[1001]);
@@ -78,17 +96,17 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.Contains("報酬\n\n 200EXP\n 20JEXP\n 1,000G", detail.transform.Find("m_questDetailLabel").GetComponent<UILabel>().text);
                 Player.Click(detail.transform.Find("AcceptOrder/FinishButton").gameObject);
                 QuestFinishMenu next = Window<QuestFinishMenu>();
-                Player.Click(next.transform.Find("OKButton").gameObject);
-                FieldWorld.Run(() => false, 2f);
+                FieldWorld.Tap(next.transform.Find("OKButton").gameObject);
+                // the menu is back at its categories, whose close button gives the HUD back
+                Close();
                 Assert.Equal(new[] { 1001, 1002 }, alice.ClearedQuests);
                 Assert.Equal(money + 1500, alice.Money);
                 Assert.Equal(3, alice.Level);              // 3 x 5 exp and the quests' 100 and 200: level 2 at 100, 3 at 200 more
 
-                // the quest menu of the main menu then counts the cleared quests
-                if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
-                Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance == null, 5f));
+                // the quest menu of the main menu then counts the cleared quests, and closes with its button
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.QUEST);
                 Assert.True(FieldWorld.Run(() => window.transform.Find("Buttons/ClearOrderButton/Label").GetComponent<UILabel>().text.EndsWith("(2)"), 15f));
+                Close();
             }
             finally
             {
@@ -101,8 +119,6 @@ namespace Game.Tests.Jobs.QuestsEvents
                 alice.Exp = 0;
                 Items.ItemServer.Hold();
                 FieldWorld.ReturnHome();
-                // closed as its close button does (the menu's own destroy leaves the quest list and the hidden HUD)
-                if (QuestOrderCategoryMenu.instance != null) QuestOrderCategoryMenu.instance.WindowClose();
                 FieldWorld.Leave();
             }
         }
