@@ -120,16 +120,7 @@ namespace GameServer
                     Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
                     break;
                 case PacketType.PACKET_TYPE_WORLDOVER_COPY: WorldOverCopy(request); break;
-                case PacketType.PACKET_TYPE_WORLDOVER_INFO_SET:
-                    // WorldOverInfoSetRequest (force, field; 0: unchanged): OK for the character's copy
-                    int force = request.ReadInt();
-                    if (force != 0 && Character.WvWForce != 0)
-                    {
-                        Character.WvWForce = force;
-                        if (Character.WvWCopy != null) Character.WvWCopy.WvWForce = force;
-                    }
-                    Send(type, so => so.WriteInt((int)(Character.WvWForce != 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_FAIL)));
-                    break;
+                case PacketType.PACKET_TYPE_WORLDOVER_INFO_SET: WorldOverInfoSet(request); break;
                 case PacketType.PACKET_TYPE_WVW_GET_RANK_INFO: WvWRankInfo(); break;
                 case PacketType.PACKET_TYPE_WVW_REGISTER_RANK_INFO: WvWRegisterRank(request); break;
                 case PacketType.PACKET_TYPE_WVW_GET_AREA_INFO:

@@ -41,6 +41,27 @@ namespace GameServer
             }
         }
 
+        // WorldOverInfoSetRequest (force, field; 0: unchanged): OK for the character's copy, which takes the force and enters
+        // the WvW world at the field asked for (a field of WvWfield.json: its force's lobby, or the field it left), at the
+        // field's entrance; FAIL without a copy
+        void WorldOverInfoSet(BinaryInputStream request)
+        {
+            int force = request.ReadInt();
+            int fieldNo = request.ReadInt();
+            Character c = Character;
+            if (force != 0 && c.WvWForce != 0)
+            {
+                c.WvWForce = force;
+                if (c.WvWCopy != null) c.WvWCopy.WvWForce = force;
+            }
+            if (c.WvWCopy != null && m_Server.Table("WvWfield").Exists(r => (int)r["field_no"] == fieldNo))
+            {
+                c.WvWCopy.FieldNo = fieldNo;
+                Array.Copy(Entrance(fieldNo, 0, out c.WvWCopy.Rotation[1]), c.WvWCopy.Position, 3);
+            }
+            Send(PacketType.PACKET_TYPE_WORLDOVER_INFO_SET, so => so.WriteInt((int)(c.WvWForce != 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_FAIL)));
+        }
+
         // WvWReturnLobbyRequest (the HUD's return icon on the WvW world): the copy goes back to its force's lobby (WvWfield.json
         // lobby_enter_team; without a lobby row the WvW field's entrance, where it came in) for the WvWTransport cost of that way
         // from its field, paid from its money (the crystals it brought); WvWReturnLobbyResponsePacket OK, then the field change

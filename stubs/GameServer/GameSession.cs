@@ -650,6 +650,7 @@ namespace GameServer
                 return;
             }
             Character c = owner.Character;
+            int team = InWvWWorld ? c.WvWForce : (int)GameConstants.TeamType.Pc;   // on the WvW world: the copy's force
             SendAvatar(seat, c);
             Send(PacketType.PACKET_TYPE_CHRINFO_LIGHT, so =>
             {
@@ -664,7 +665,7 @@ namespace GameServer
                 so.WriteShort(c.Level);
                 so.WriteInt(0);                        // guild no (none)
                 so.WriteStdString(string.Empty, false); // guild name
-                so.WriteByte((int)GameConstants.TeamType.Pc);
+                so.WriteByte(team);
                 so.WriteJavaFloat(c.ChargeSpeed);
                 so.WriteByte(c.MaxHp > 0 ? c.Hp * 100 / c.MaxHp : 0);
                 so.WriteByte(0);                       // event staff role (none)
@@ -672,7 +673,7 @@ namespace GameServer
                 so.WriteByte(seat >> 8);
                 so.WriteInt(0);                        // reincarnations
                 so.WriteJavaFloat(c.MoveSpeedRate);
-                so.WriteInt((int)GameConstants.TeamType.Pc);
+                so.WriteInt(team);
                 so.WriteShort(c.HairStyle);
             });
         }

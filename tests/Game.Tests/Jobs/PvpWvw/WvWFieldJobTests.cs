@@ -45,10 +45,11 @@ namespace Game.Tests.Jobs.PvpWvw
         }
 
         // on the WvW world the HUD's return icon asks whether to go back to the lobby (ui/WvW/WvWReturnLobbyWindow, its cost
-        // and the crystals held); no closes it; yes takes the copy back where it came in (the server's field change, no
-        // lobby field of its force in WvWfield) and the world logs in there again, the question gone
+        // and the crystals held); no closes it; yes takes the copy to its force's lobby (WvWfield: field 32 of the red force,
+        // the first) and the world logs in there again, the question and the icon gone; the WvW NPC standing there (233)
+        // asks whether to go back to the home world, and yes logs in on the home world's field
         [Fact]
-        public void WvWReturnIconAsksAndTakesTheCopyBackToItsEntrance()
+        public void WvWReturnIconTakesTheCopyToItsLobbyWhoseNpcTakesItHome()
         {
             FieldWorld.Enter();
             try
@@ -58,16 +59,22 @@ namespace Game.Tests.Jobs.PvpWvw
                 Player.Click(window.transform.Find("NoButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f), "the question did not close");
 
-                GameServer.Character copy = Items.ItemServer.Alice.WvWCopy;
-                copy.Position[0] += 20f;               // walked away from the entrance
-                float[] entrance = (float[])copy.Position.Clone();
-                entrance[0] -= 20f;
                 window = Ask();
                 Player.Click(window.transform.Find("YesButton").gameObject);
                 Assert.True(FieldWorld.Run(() => NetManager.inst.isLoginWorking, 10f), "no field change");
-                Assert.True(FieldWorld.Run(WvWWorld.InWvWWorld, 30f), "not back on the WvW world's field");
-                Assert.Equal(entrance, copy.Position);
+                Assert.True(FieldWorld.Run(() => GameConstants.IsWvWServer(ServerInfo.currentServerInfo.worldNo) && NetManager.inst.isLogin
+                    && !NetManager.inst.isLoginWorking && PlayerController.inst != null && NetManager.inst.channelFieldNo == 32, 30f), "not in the lobby");
                 Assert.True(window == null);
+                Assert.True(FieldWorld.Run(() => MenuIconExec.IsExistsIcon(MenuIconDatas.IconKind.WvWCircumstances), 10f));
+                Assert.False(MenuIconExec.IsExistsIcon(MenuIconDatas.IconKind.WvWReturn));
+
+                NpcTalk.To(233);
+                YesNoExec home = null;
+                Assert.True(FieldWorld.Run(() => (home = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "not asked to go home");
+                Assert.Equal(StringTable.GetStringTable((StringTable.TableData)4186), home.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(home.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => !GameConstants.IsWvWServer(ServerInfo.currentServerInfo.worldNo) && NetManager.inst.isLogin
+                    && !NetManager.inst.isLoginWorking && PlayerController.inst != null && NetManager.inst.channelFieldNo == 1, 30f), "not back on the home world");
             }
             finally
             {
