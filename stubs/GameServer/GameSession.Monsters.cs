@@ -257,6 +257,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_INVOKESKILL_WITH_DIRECTION: TellSkill(type, request); break;
                 case PacketType.PACKET_TYPE_ACHIEVE_STATUS_LIST: AchieveStatusList(); break;
                 case PacketType.PACKET_TYPE_ACHIEVE_GAIN_ALL: AchieveGainAll(request); break;
+                case PacketType.PACKET_TYPE_ACHIEVE_GAIN: AchieveGain(request); break;
                 default: handled = false; break;
             }
         }

@@ -355,7 +355,7 @@ public class AchievementCategory : UiPanelControl {
             {
                 ShortcutCheck(m_SelectInfo.element.rewardItems);
                 AchievementManager.m_inst.isGetItrem = true;
-                Close(GameConstants.WindowResult.YES);
+                Close(GameConstants.WindowResult.Update);
             }, StringTable.GetStringTable(StringTable.TableData.ST_1082), text);
 
             yield break;
@@ -470,21 +470,21 @@ public class AchievementCategory : UiPanelControl {
                 yield return GetRewardTask();
                 break;
             case "BackButton":
-                Close(GameConstants.WindowResult.NEUTRAL);
+                Close(GameConstants.WindowResult.WINDOW_BACK);
                 break;
         }
     }
 
     public override void OnBackKey()
     {
-        Close(GameConstants.WindowResult.NEUTRAL);
+        Close(GameConstants.WindowResult.WINDOW_BACK);
     }
 
     void Close(GameConstants.WindowResult windowResult)
     {
         if (WillCloseAll)
         {
-            windowResult = GameConstants.WindowResult.NONE;
+            windowResult = GameConstants.WindowResult.Back;
         }
         m_Result(windowResult);
         DestroyImmediate(this.gameObject);

@@ -89,6 +89,54 @@ namespace Game.Tests.Jobs.QuestsEvents
             finally { alice.Money = money; alice.Exp = exp; Cleared((2, false)); FieldWorld.Leave(); }
         }
 
+        // a category tapped lists its achievements (はじめの一歩 cleared, its reward waiting, first); the achievement tapped shows
+        // its detail, whose reward button gains the reward (100 G from the server) and tells it; the list comes back with the
+        // reward gained, its back button gives the categories back and their close button the field
+        [Fact]
+        public void ACategorysAchievementGainsItsRewardFromItsDetailAndTheWindowsCloseBackToTheField()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            int money = alice.Money, exp = alice.Exp;
+            Cleared((2, false));
+            try
+            {
+                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.ACHIEVE);
+                AchievementCategoryBar[] bars = null;
+                Assert.True(FieldWorld.Run(() => (bars = window.GetComponentsInChildren<AchievementCategoryBar>()).Length == 2, 10f));
+                Player.Click(bars.Single(b => b.CategoryName == "冒険").gameObject);
+                AchievementResult list = null;
+                AchievementBar[] shown = null;
+                Assert.True(FieldWorld.Run(() => (list = Object.FindObjectOfType<AchievementResult>()) != null && ConnectingDialogBase.Inst == null
+                    && (shown = list.GetComponentsInChildren<AchievementBar>()).Length == 2, 10f), "the category's list did not show");
+                Assert.Equal("冒険", list.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Assert.Equal(new[] { "はじめの一歩", "草原の見回り" }, shown.Select(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text));
+
+                Player.Click(shown[0].gameObject);
+                AchievementCategory detail = null;
+                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<AchievementCategory>()) != null, 5f), "no detail");
+                Assert.Equal("はじめの一歩", detail.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                FieldWorld.Tap(detail.transform.Find("RewardButton").gameObject);
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the reward was not told");
+                Assert.Equal(money + 100, alice.Money);
+                Assert.Equal(new KeyValuePair<int, bool>(2, true), alice.Achievements.Single());
+                FieldWorld.Tap(told.transform.Find("Button").gameObject);
+                // read again: the gained one comes last, marked as gained
+                string gained = StringTable.GetStringTable(StringTable.TableData.ST_1062);
+                Assert.NotEmpty(gained);
+                Assert.True(FieldWorld.Run(() => detail == null && list.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null
+                    && list.GetComponentsInChildren<AchievementBar>().Last().transform.Find("ClearLabel").GetComponent<UILabel>().text == gained, 10f), "the list did not come back");
+                Assert.Equal("はじめの一歩", list.GetComponentsInChildren<AchievementBar>().Last().transform.Find("NameLabel").GetComponent<UILabel>().text);
+
+                FieldWorld.Tap(list.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => list == null && window.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f), "the categories did not come back");
+                FieldWorld.Tap(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f), "the field did not come back");
+            }
+            finally { alice.Money = money; alice.Exp = exp; Cleared((2, false)); FieldWorld.Leave(); }
+        }
+
         // another player's achievements (the friend profile's button; Mika, a character of another account the server keeps,
         // with what she cleared): a hidden one shows only if we cleared it too, staff-only and ended ones never
         [Fact]

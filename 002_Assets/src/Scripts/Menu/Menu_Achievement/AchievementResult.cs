@@ -364,7 +364,7 @@ public class AchievementResult : UiPanelControl
                 break;
             case "BackButton":
                 // ペット画面に戻る
-                Close(GameConstants.WindowResult.WINDOW_BACK);
+                Close(GameConstants.WindowResult.BACK_NOT_EFF);
                 break;
             default:
                 break;
@@ -379,7 +379,7 @@ public class AchievementResult : UiPanelControl
         }
 
         // ペット画面に戻る
-        Close(GameConstants.WindowResult.WINDOW_BACK);
+        Close(GameConstants.WindowResult.BACK_NOT_EFF);
     }
 
     private void Close(GameConstants.WindowResult windowResult)
