@@ -118,6 +118,12 @@ namespace Game.Tests.Jobs.ShopTrade
                 FieldWorld.Run(() => false, 0.3f);
                 Player.Click(input.transform.Find("CountInput/DownButton").gameObject);
                 Assert.Equal("3", input.transform.Find("CountInput/Input/Label").GetComponent<UILabel>().text);
+                // no price typed yet: the OK button is off, a tap on it confirms nothing
+                Assert.False(input.transform.Find("OKButton").GetComponent<BoxCollider>().enabled);
+                Player.Click(input.transform.Find("OKButton").gameObject);
+                FieldWorld.Run(() => false, 0.2f);
+                Assert.True(input.gameObject.activeInHierarchy);
+                Assert.DoesNotContain(Object.FindObjectsOfType<StStallSellConfirmWindow>(), w => w.gameObject.activeInHierarchy);
                 UIInput price = input.transform.Find("PriceKeyInput").GetComponent<UIInput>();
                 price.selected = true;
                 price.text = "70";

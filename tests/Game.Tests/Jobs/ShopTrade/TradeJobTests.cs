@@ -75,6 +75,14 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => made == null && make == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null
                     && sent.Find("NameLabel").GetComponent<UILabel>().text == "Ben", 10f));
                 Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.ES_TRADE_STATE), 1), sent.Find("StateLabel").GetComponent<UILabel>().text);
+                // the offer at step 1 shows what was offered to whom; its back gives the menu back
+                Player.RunFrames(2);
+                Player.Click(sent.gameObject);
+                TradeApplyingCheckWindow offered = null;
+                Assert.True(FieldWorld.Run(() => (offered = Object.FindObjectOfType<TradeApplyingCheckWindow>()) != null, 5f), "the offer was not shown");
+                Assert.True(FieldWorld.Run(() => offered.transform.Find("AddressLabel").GetComponent<UILabel>().text == "Ben", 5f));
+                FieldWorld.Tap(offered.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => offered == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 5f), "the menu did not come back");
 
                 Player.Click(window.transform.Find("ReceiveButton").gameObject);
                 TradeStateBar received = null;
@@ -113,6 +121,13 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => made == null && answer == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null
                     && (received = window.transform.Find("ReceiveWindow").GetComponentInChildren<TradeStateBar>()) != null
                     && received.transform.Find("StateLabel").GetComponent<UILabel>().text == step3, 10f));
+                // the answered trade at step 3 shows Ben's offer while it waits for him; its back gives the menu back
+                Player.RunFrames(2);
+                Player.Click(received.gameObject);
+                TradeReadinessWindow waiting = null;
+                Assert.True(FieldWorld.Run(() => (waiting = Object.FindObjectOfType<TradeReadinessWindow>()) != null, 5f), "the answered trade was not shown");
+                FieldWorld.Tap(waiting.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => waiting == null && Object.FindObjectOfType<TradePartnerContentWindow>() == null && window.gameObject.activeSelf, 5f), "the menu did not come back");
                 CloseTradeMenu(window, select);
             }
             finally
@@ -165,8 +180,18 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.Click(sent.gameObject);
                 TradeEstablishedWindow established = null;
                 Assert.True(FieldWorld.Run(() => (established = Object.FindObjectOfType<TradeEstablishedWindow>()) != null, 5f));
-                Player.RunFrames(2);
-                Player.Click(established.transform.Find("EnterButton").gameObject);
+                // both sides' items: Alice's two potions, and beside them Ken's sword, whose bar opens its detail; back from it
+                TradePartnerContentWindow partner = Object.FindObjectOfType<TradePartnerContentWindow>();
+                Assert.True(FieldWorld.Run(() => partner.transform.Find("ItemBar/NameLabel").GetComponent<UILabel>().text.StartsWith("ブロンズソード"), 5f), "Ken's sword was not shown");
+                Assert.Equal(("ポーション", "2"), (established.transform.Find("ItemBar/NameLabel").GetComponent<UILabel>().text, established.transform.Find("ItemBar/NumLabel").GetComponent<UILabel>().text));
+                FieldWorld.Tap(partner.transform.Find("ItemBar").gameObject);
+                TradeItemDetailWindow detail = null;
+                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<TradeItemDetailWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "no item detail");
+                Assert.False(established.gameObject.activeSelf);
+                Assert.StartsWith("ブロンズソード", detail.transform.Find("DetailMode/DispItemBar").GetComponent<DispItemBarBase>().NameLabel.text);
+                FieldWorld.Tap(detail.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => detail == null && established.gameObject.activeSelf && partner.gameObject.activeSelf, 5f), "the trade did not come back");
+                FieldWorld.Tap(established.transform.Find("EnterButton").gameObject);
                 YesNoExec sure = null;
                 Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
                 Player.Click(sure.transform.Find("Yes").gameObject);
