@@ -31,12 +31,17 @@ namespace Game.Tests.Jobs.Social
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<InspectionRankingWindow>()) != null, 5f));
                 InspectionRankingBar mine = window.transform.Find("MyRankingBar").GetComponent<InspectionRankingBar>();
                 Assert.True(FieldWorld.Run(() => mine.MetaData != null, 10f));
-                Assert.Equal(("2", "Alice", "Lv1", "8500"), (Label(mine, "m_ranking_label"), Label(mine, "m_name_label"), Label(mine, "m_level_label"),
-                    Label(mine, "m_inspection_label")));
-                Assert.True(FieldWorld.Run(() => window.GetComponentsInChildren<InspectionRankingBar>(true).Any(b => b != mine && b.MetaData != null), 5f));
-                var board = window.GetComponentsInChildren<InspectionRankingBar>(true).Where(b => b != mine && b.MetaData != null)
-                    .Select(b => Label(b, "m_name_label"));
-                Assert.Equal(new[] { "Inez", "Alice", "Ivo" }, board);
+                Assert.Equal(("2", "Alice", "Lv1", "8500"), (Label(mine, "RankingLabel"), Label(mine, "NameLabel"), Label(mine, "LevelLabel"),
+                    Label(mine, "InspectionLabel")));
+                // the board's rows, as shown
+                System.Func<InspectionRankingBar[]> rows = () => window.transform.Find("RankingList").GetComponentsInChildren<InspectionRankingBar>()
+                    .Where(b => b.gameObject.activeInHierarchy).ToArray();
+                Assert.True(FieldWorld.Run(() => rows().Length == 3, 5f), "the board shows no rows");
+                Assert.Equal(new[] { "Inez", "Alice", "Ivo" }, rows().Select(b => Label(b, "NameLabel")));
+                Assert.Equal(new[] { "1", "2", "3" }, rows().Select(b => Label(b, "RankingLabel")));
+                // its close button gives the field back
+                FieldWorld.Tap(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null, 5f), "the board did not close");
             }
             finally
             {
