@@ -31,8 +31,22 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.Equal(tree, bars.Select(b => b.Element.skill_item_no).OrderBy(n => n));
                 SkillItemBar slash = bars.Single(b => b.Element.skill_item_no == 201);
                 // the new swordsman holds no job exp: name and cost grey
-                Assert.Equal("[808080]スラッシュ", slash.transform.Find("m_SkillNameLabel").GetComponent<UILabel>().text);
-                Assert.Equal("[808080]" + slash.Element.costPoint + "Jexp", slash.transform.Find("m_LevelUpNeedJexplabel").GetComponent<UILabel>().text);
+                Assert.Equal("[808080]スラッシュ", slash.transform.Find("SkillNameLabel").GetComponent<UILabel>().text);
+                Assert.Equal("[808080]" + slash.Element.costPoint + "Jexp", slash.transform.Find("LevelUpNeedJexpLabel").GetComponent<UILabel>().text);
+                // the job button turns the list to the job before (the novice's skills) and back
+                Transform job = Object.FindObjectOfType<SkillMenuWindow>().transform.Find("JobButton");
+                Assert.Equal(GlobalResources.instance.featuresData.GetShortName(2), job.Find("Label").GetComponent<UILabel>().text);
+                FieldWorld.Tap(job.gameObject);
+                Assert.Equal(GlobalResources.instance.featuresData.GetShortName(1), job.Find("Label").GetComponent<UILabel>().text);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<SkillItemBar>().Where(b => b.gameObject.activeSelf).Select(b => b.Element.skill_item_no)
+                    .OrderBy(n => n).SequenceEqual(defaults), 5f), "the novice's skills were not listed");
+                // the save/load button opens the shortcut sets' menu, whose back gives the skill menu back
+                FieldWorld.Tap(Object.FindObjectOfType<SkillMenuWindow>().transform.Find("SaveLoadButton").gameObject);
+                SkillShortcutSaveLoadMenu sets = null;
+                Assert.True(FieldWorld.Run(() => (sets = Object.FindObjectOfType<SkillShortcutSaveLoadMenu>()) != null, 5f), "no save/load menu");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.テキスト_セーブ), sets.transform.Find("Slot1").GetChild(1).Find("Label").GetComponent<UILabel>().text);
+                FieldWorld.Tap(sets.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => sets == null && Object.FindObjectOfType<SkillMenuWindow>().gameObject.activeSelf, 5f), "the skill menu did not come back");
                 CloseMenu();
             }
             finally
