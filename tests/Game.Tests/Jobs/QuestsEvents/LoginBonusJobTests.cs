@@ -21,14 +21,25 @@ namespace Game.Tests.Jobs.QuestsEvents
             {
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.BORNUS);
                 Assert.NotNull(window);
-                LoginBonusTotalChip[] chips = null;
-                Assert.True(FieldWorld.Run(() => (chips = window.GetComponentsInChildren<LoginBonusTotalChip>(true)).Length == 30 && chips[0].Day != 0, 10f));
+                // it opens on the continued-login page; the total button turns to the total list
+                Transform continued = window.transform.Find("LoginContinueRoot"), total = window.transform.Find("LoginTotalRoot");
+                Assert.True(FieldWorld.Run(() => continued.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f));
+                Assert.False(total.gameObject.activeSelf);
+                FieldWorld.Tap(window.transform.Find("LoginTotalButton").gameObject);
+                Assert.True(total.gameObject.activeSelf);
+                Assert.False(continued.gameObject.activeSelf);
                 // 33 bonuses gained: the total list shows its 2nd page of 30 days, 31..60
+                LoginBonusTotalChip[] chips = window.GetComponentsInChildren<LoginBonusTotalChip>();
+                Assert.Equal(30, chips.Length);
                 Assert.Equal(31, chips[0].Day);
                 Assert.Equal(60, chips.Last().Day);
-                // it opens on the continued-login page
-                Assert.True(FieldWorld.Run(() => window.transform.Find("m_LoginContinueRootObj").gameObject.activeSelf, 2f));
-                Assert.False(window.transform.Find("m_LoginTotalRootObj").gameObject.activeSelf);
+                Assert.Equal("31", chips[0].transform.Find("DayLabel").GetComponent<UILabel>().text);
+                // the continued-login button turns back, the OK button closes and gives the field back
+                FieldWorld.Tap(window.transform.Find("LoginContinueButton").gameObject);
+                Assert.True(continued.gameObject.activeSelf);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.OKBUTTON), window.transform.Find("CloseButton/Label").GetComponent<UILabel>().text);
+                FieldWorld.Tap(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
             }
             finally { alice.TotalBonuses = gained; alice.LoginDays = logins; FieldWorld.Leave(); }
         }
@@ -96,7 +107,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 LoginBonusTotalChip[] chips = null;
                 Assert.True(FieldWorld.Run(() => (chips = window.GetComponentsInChildren<LoginBonusTotalChip>(true)).Length == 30 && chips[0].Day != 0, 10f));
                 Assert.Equal(41, chips[0].Day);
-                Assert.Equal("800", chips[2].transform.Find("m_CountLabel").GetComponent<UILabel>().text);
+                Assert.Equal("800", chips[2].transform.Find("CountLabel").GetComponent<UILabel>().text);
             }
             finally { alice.TotalBonuses = gained; alice.LoginDays = logins; FieldWorld.Leave(); }
         }
