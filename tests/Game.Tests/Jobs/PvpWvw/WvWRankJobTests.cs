@@ -36,6 +36,10 @@ namespace Game.Tests.Jobs.PvpWvw
                 // 4 of the 5 cores the rank asks for: it cannot be taken yet; with the fifth it can
                 UITextButton getButton = window.transform.Find("GetButton").GetComponent<UITextButton>();
                 Assert.False(getButton.is_enabled);
+                // (off, a tap on it asks nothing)
+                Player.Click(getButton.gameObject);
+                FieldWorld.Run(() => false, 0.3f);
+                Assert.Null(Object.FindObjectOfType<YesNoWindowWithMultiMessage>());
                 alice.WvWCores = 5;
                 Player.Click(bars[0].gameObject);
                 Assert.True(FieldWorld.Run(() => getButton.is_enabled, 5f));
@@ -51,6 +55,10 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.Equal(registered, done.transform.Find("Message").GetComponent<UILabel>().text);
                 Assert.NotEqual("冒険者", registered);
                 Assert.Equal(2, alice.WvWRank);
+                Player.Click(done.transform.Find("OKButton").gameObject);
+                // the close button ends the talk
+                FieldWorld.Tap(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null, 5f), "the window did not close");
             }
             finally
             {

@@ -31,6 +31,9 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.True(FieldWorld.Run(() => (ok = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
                 Player.Click(ok.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => window.gameObject.activeSelf && !window.transform.Find("ApplyButton").GetComponent<BoxCollider>().enabled, 5f));
+                // its close button ends the talk
+                FieldWorld.Tap(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && Object.FindObjectOfType<global::UI.CampaignApplyControl>() == null, 5f), "the window did not close");
             }
             finally
             {

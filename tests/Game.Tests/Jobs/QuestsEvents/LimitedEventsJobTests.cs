@@ -51,6 +51,10 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.Equal(new[] { "Wolves" }, result.transform.Find("GuildList").GetComponentsInChildren<AsfGuildBattle.ResultBar>()
                     .Select(b => ((AsfGuildBattle.ResultBar.BarMetaData)b.MetaData).name).ToArray());
                 Assert.False(UIManager.MainUIVisible);
+                // its close button gives the field back
+                Assert.Equal(StringTable.GetStringTable((StringTable.TableData)0), result.transform.Find("CloseButton/Label").GetComponent<UILabel>().text);
+                FieldWorld.Tap(result.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => result == null && UIManager.MainUIVisible, 5f), "the result did not close");
             }
             finally { Leave(lions, wolves); }
         }
