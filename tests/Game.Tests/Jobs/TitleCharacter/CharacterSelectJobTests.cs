@@ -111,11 +111,14 @@ namespace Game.Tests.Jobs.TitleCharacter
             Assert.Equal(StringTable.GetStringTable(StringTable.TableData.LogoutConfirmMessage) + "\n" + StringTable.GetStringTable(StringTable.TableData.LogoutConfirmNote),
                 question.transform.Find("MessageLabel").GetComponent<UILabel>().text);
             Player.Click(question.transform.Find("Yes").gameObject);
-            // the title without the field's HUD (its status, channel, party and guide buttons)
+            // the title without the field's HUD (its status, channel, party and guide buttons, its fixed chat and palette)
             Assert.True(FieldWorld.Run(() => TitleWindowExec.m_instance != null, 30f), "no title");
             Transform hud = ((UGUI.MainUI)UIManager.inst.mainUI).transform;
             Assert.False(hud.Find("TopUiRoot/StatusBar").gameObject.activeInHierarchy);
             Assert.False(hud.Find("TopUiRoot/SystemIcon").gameObject.activeInHierarchy);
+            Assert.Empty(hud.GetComponentsInChildren<UGUI.FixedChatCell>());
+            Assert.Empty(hud.GetComponentsInChildren<UGUI.SkillTouchButton>());
+            Assert.Empty(hud.GetComponentsInChildren<UGUI.ChangeTouchButton>());
             Runner title = new Runner();
             title.clicks.Enqueue("GameStartButton");
             CharacterSelectBar[] found = null;
