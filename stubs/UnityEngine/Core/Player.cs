@@ -110,8 +110,10 @@ namespace UnityEngine
         public static void Reset()
         {
             if (s_InStep) throw new InvalidOperationException("Player.Reset was called from inside a frame.");
-            foreach (GameObject go in s_GameObjects.ToArray())
-                if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
+            // (again for the objects an OnDisable/OnDestroy made meanwhile, e.g. a singleton asked for while its users go)
+            for (int pass = 0; pass < 10 && s_GameObjects.Exists(go => !go.m_Destroyed && go.m_Transform.m_Parent == null); pass++)
+                foreach (GameObject go in s_GameObjects.ToArray())
+                    if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
             s_GameObjects.Clear();
             s_Behaviours.Clear();
             s_DestroyQueue.Clear();

@@ -76,6 +76,7 @@ namespace UnityEngine
             }
             Type t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || v is string || v is decimal) return v;
+            if (v is AnimationCurve) return v;              // serialized by Unity (its keys); unchanged once made here
             if (v is Delegate) return Skip;
             if (v is Events.UnityEventBase)
             {
