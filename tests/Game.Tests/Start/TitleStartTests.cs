@@ -329,9 +329,43 @@ namespace Game.Tests.Start
             });
         }
 
+        // the SDK's sign-in shows its entry (its buttons labelled) over the dark background, the start panel and the user
+        // protocol hidden; the phone entry opens the login, whose register leads to the register, whose back gives the entry; the
+        // login's close gives the start panel, whose start gives the entry again (the random entry then signs in)
+        [Fact]
+        public void TheSdksEntryOpensTheLoginAndTheRegisterWhichLeadBack()
+        {
+            Booted(server => { }, () =>
+            {
+                Transform sdk = UnityEngine.Object.FindObjectOfType<NorvelinAccount>().transform;
+                Func<string, bool> shown = path => sdk.Find(path).gameObject.activeInHierarchy;
+                Action<string> tap = path =>
+                {
+                    Player.Click(sdk.Find(path).gameObject);
+                    Player.RunFrames(1);
+                };
+                Assert.True(shown("entry") && shown("dark_background"));
+                Assert.False(shown("main_login") || shown("user_protocol") || shown("login"));
+                Assert.Equal("手机号登录", Text(sdk, "entry/norvelinEntry/Text"));
+                tap("entry/norvelinEntry");
+                Assert.True(shown("login/mobilePhone") && shown("login/passwd") && shown("login/logon"));
+                Assert.False(shown("entry"));
+                tap("login/registButton");
+                Assert.True(shown("regist/verification") && !shown("login"));
+                tap("regist/backButton");
+                Assert.True(shown("entry") && !shown("regist"));
+                tap("entry/norvelinEntry");
+                tap("login/close");
+                Assert.True(shown("main_login") && !shown("login") && !shown("dark_background"));
+                Assert.Equal("开始游戏", Text(sdk, "main_login/start_game/Text"));
+                tap("main_login/start_game");
+                Assert.True(shown("entry") && !shown("main_login"));
+            });
+        }
+
         // boots a new account (signed in through the SDK's random entry) against a server of its own, to its character
-        // creation, and runs the check there
-        static void Booted(Action<GameServer.Server> check)
+        // creation, and runs the check there (and what is given at the SDK's sign-in before the random entry is pressed)
+        static void Booted(Action<GameServer.Server> check, Action atTheSignIn = null)
         {
             Player.Reset();
             FieldWorld.ForgetDestroyed();
@@ -345,6 +379,11 @@ namespace Game.Tests.Start
             try
             {
                 Boot.Start(settings);
+                if (atTheSignIn != null)
+                {
+                    Assert.True(new Runner().Run(() => UnityEngine.Object.FindObjectOfType<Norvelin_Entry>()?.gameObject.activeInHierarchy == true, 150f), "no sign-in");
+                    atTheSignIn();
+                }
                 Assert.True(new Runner { signInRandom = true }.Run(() => UnityEngine.Object.FindObjectOfType<CharacterCreateWindowManager>() != null, 150f));
                 check(server);
             }
