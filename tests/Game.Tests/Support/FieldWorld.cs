@@ -166,6 +166,10 @@ namespace Game.Tests.Support
             // where a path is in it: destroyed with the engine, they are loaded again
             ((CompactDictionary<string, UnityEngine.Object>)typeof(EffectManager).GetField("sysEffectPrehabTable", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
             NorvelinAccount.data = new NorvelinAccount.Account();
+            // the NGUI input flags the uGUI dialogs restore are cached once a process, from the first UI camera (none when a
+            // dialog opened with no boot): read again from the next boot's camera
+            typeof(UGUI.UIUtil).GetField("inputCache", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            typeof(UGUI.UIUtil).GetField("inputBlockCount", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
             typeof(GameSystemBase).GetField("init_state", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, GameSystemBase.sceneInitState.Begin);
         }
     }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -6,7 +7,7 @@ using Xunit;
 namespace Game.Tests.UiFramework
 {
     // The generic uGUI dialogs the game opens through CommonApiBase (MessageBox_UGUI / YesNoDialog_UGUI): built from
-    // the engine's placeholder prefab, their button is clicked and the answer reaches the caller's callback.
+    // their views (Resources/UGUI/Dialog), their button is clicked and the answer reaches the caller's callback.
     [Collection("Engine")]
     public class DialogTests
     {
@@ -19,7 +20,7 @@ namespace Game.Tests.UiFramework
 
         static Text TextOf(Component dialog, string child)
         {
-            return dialog.transform.Find(child).GetComponent<Text>();
+            return dialog.GetComponentsInChildren<Text>(true).Single(t => t.name == child);
         }
 
         [Fact]

@@ -27,7 +27,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => (dialog = Object.FindObjectOfType<ReturnHomePointDialog>()) != null, 5f), "no return dialog");
                 Assert.Equal((0, 0), (PlayerController.inst.playerStatus.hp, alice.Hp));
 
-                Player.Click(dialog.transform.Find("m_ReturnButton").gameObject);
+                Player.Click(dialog.transform.Find("m_ButtonsRoot/m_ReturnButton").gameObject);
                 YesNoExec confirm = null;
                 Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "the return was not confirmed");
                 Player.Click(confirm.transform.Find("Yes").gameObject);
