@@ -138,6 +138,27 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.Equal(new[] { (1001, 1) }, alice.Bag.Select(b => (b.No, b.Count)));
                 Assert.Equal(System.DateTime.Today, alice.LastBonusDay);
                 Assert.Equal(gained + 1, alice.TotalBonuses);
+                // the icon tapped shows the continued login's seven days and tells the day's bonus; OK, then the window's OK (and the
+                // total login's, for a total bonus) give the field back without the icon
+                UGUI.MenuIcon icon = Object.FindObjectsOfType<UGUI.MenuIcon>().First(i => i.gameObject.activeInHierarchy && i.type == MenuIconDatas.IconKind.LoginBonus);
+                Player.Click(icon.gameObject);
+                NotifyLoginContinueWindow week = null;
+                Assert.True(FieldWorld.Run(() => (week = Object.FindObjectOfType<NotifyLoginContinueWindow>()) != null, 5f), "the continued login was not shown");
+                Assert.True(FieldWorld.Run(() => week.GetComponentsInChildren<LoginRewardBar>().Length == 7, 5f));
+                OkWindowLoginBonusNotify told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowLoginBonusNotify>()) != null, 10f), "the bonus was not told");
+                Assert.Equal(StringTable.GetStringTable((StringTable.TableData)382), told.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                FieldWorld.Tap(told.transform.Find("Button").gameObject);
+                FieldWorld.Tap(week.transform.Find("OKButton").gameObject);
+                NotifyLoginTotalWindow total = null;
+                if (FieldWorld.Run(() => (total = Object.FindObjectOfType<NotifyLoginTotalWindow>()) != null, 2f))
+                {
+                    Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowLoginBonusNotify>()) != null, 10f), "the total bonus was not told");
+                    FieldWorld.Tap(told.transform.Find("Button").gameObject);
+                    FieldWorld.Tap(total.transform.Find("OKButton").gameObject);
+                }
+                Assert.True(FieldWorld.Run(() => !MenuIconExec.IsExistsIcon(MenuIconDatas.IconKind.LoginBonus) && UIManager.MainUIVisible
+                    && Object.FindObjectOfType<NotifyLoginTotalWindow>() == null, 5f), "the field did not come back");
                 GameSystem.inst.loginBonusReceive.ClearLoginBonusInfo();
                 GameSystem.inst.loginBonusReceive.StartLoginBonusRequest(false);
                 FieldWorld.Run(() => false, 1f);
