@@ -63,7 +63,7 @@ namespace Game.Tests.Jobs.Social
             }
         }
 
-        // a mail's sender (Boris, a character of another account the server keeps, his mail kept in Alice's inbox) tapped opens
+        // a mail's sender (Morris, a character of another account the server keeps, his mail kept in Alice's inbox) tapped opens
         // his detail window (name, level), whose black list button asks and, yes, puts him on the list the server keeps; its
         // back button gives the mail back
         [Fact]
@@ -71,29 +71,30 @@ namespace Game.Tests.Jobs.Social
         {
             FieldWorld.Enter();
             GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_blackbob"));
-            int boris;
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Boris", Level = 8, Job = 1 }, 4, out boris);
+            int morris;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Morris", Level = 8, Job = 1 }, 4, out morris);
+            Assert.NotEqual(0, morris);
             GameServer.Character alice = ItemServer.Alice;
-            lock (alice.Mails) alice.Mails.Add(new GameServer.FriendMail { From = boris, Subject = "spam", Text = "buy gold" });
+            lock (alice.Mails) alice.Mails.Add(new GameServer.FriendMail { From = morris, Subject = "spam", Text = "buy gold" });
             try
             {
                 GameObject menu = FieldWorld.Open(MainMenuExec.UIManagerKind.MAIL);
-                Assert.True(FieldWorld.Run(() => menu.GetComponentsInChildren<MailListBar>().Any(b => b.MailInfo.player_no == boris), 10f));
-                Player.Click(menu.GetComponentsInChildren<MailListBar>().Single(b => b.MailInfo.player_no == boris).gameObject);
+                Assert.True(FieldWorld.Run(() => menu.GetComponentsInChildren<MailListBar>().Any(b => b.MailInfo.player_no == morris), 10f));
+                Player.Click(menu.GetComponentsInChildren<MailListBar>().Single(b => b.MailInfo.player_no == morris).gameObject);
                 FriendMailWindow mail = null;
                 Assert.True(FieldWorld.Run(() => (mail = Object.FindObjectsOfType<FriendMailWindow>().FirstOrDefault(w => w.gameObject.activeInHierarchy
-                    && w.transform.Find("AddressButton/Label")?.GetComponent<UILabel>().text == "Boris")) != null && ConnectingDialogBase.Inst == null, 5f));
+                    && w.transform.Find("AddressButton/Label")?.GetComponent<UILabel>().text == "Morris")) != null && ConnectingDialogBase.Inst == null, 5f));
                 FieldWorld.Tap(mail.transform.Find("AddressButton").gameObject);
                 BlackListDetailWindow detail = null;
                 Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<BlackListDetailWindow>()) != null && detail.gameObject.activeInHierarchy
                     && detail.transform.Find("LevelLabel").GetComponent<UILabel>().text == "Lv: 8", 5f), "no detail window");
-                Assert.Equal("Boris", detail.transform.Find("LeftTitleLabel").GetComponent<UILabel>().text);
+                Assert.Equal("Morris", detail.transform.Find("LeftTitleLabel").GetComponent<UILabel>().text);
 
                 FieldWorld.Tap(detail.transform.Find("RegistButton").gameObject);
                 YesNoWindow question = null;
                 Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoWindow>()) != null, 5f), "not asked");
                 FieldWorld.Tap(question.transform.Find("YesButton").gameObject);
-                Assert.True(FieldWorld.Run(() => alice.BlackList.Contains(boris), 10f), "not put on the list");
+                Assert.True(FieldWorld.Run(() => alice.BlackList.Contains(morris), 10f), "not put on the list");
                 // (the OK window that tells it comes after the guild's application list, asked on the way for a guild leader's
                 // sake, which the server stand-in does not answer yet: issue "server stand-in")
                 FieldWorld.Tap(detail.transform.Find("BackButton").gameObject);
