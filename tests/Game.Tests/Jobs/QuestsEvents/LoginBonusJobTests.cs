@@ -21,14 +21,25 @@ namespace Game.Tests.Jobs.QuestsEvents
             {
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.BORNUS);
                 Assert.NotNull(window);
-                LoginBonusTotalChip[] chips = null;
-                Assert.True(FieldWorld.Run(() => (chips = window.GetComponentsInChildren<LoginBonusTotalChip>(true)).Length == 30 && chips[0].Day != 0, 10f));
+                // it opens on the continued-login page; the total button turns to the total list
+                Transform continued = window.transform.Find("LoginContinueRoot"), total = window.transform.Find("LoginTotalRoot");
+                Assert.True(FieldWorld.Run(() => continued.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f));
+                Assert.False(total.gameObject.activeSelf);
+                FieldWorld.Tap(window.transform.Find("LoginTotalButton").gameObject);
+                Assert.True(total.gameObject.activeSelf);
+                Assert.False(continued.gameObject.activeSelf);
                 // 33 bonuses gained: the total list shows its 2nd page of 30 days, 31..60
+                LoginBonusTotalChip[] chips = window.GetComponentsInChildren<LoginBonusTotalChip>();
+                Assert.Equal(30, chips.Length);
                 Assert.Equal(31, chips[0].Day);
                 Assert.Equal(60, chips.Last().Day);
-                // it opens on the continued-login page
-                Assert.True(FieldWorld.Run(() => window.transform.Find("m_LoginContinueRootObj").gameObject.activeSelf, 2f));
-                Assert.False(window.transform.Find("m_LoginTotalRootObj").gameObject.activeSelf);
+                Assert.Equal("31", chips[0].transform.Find("DayLabel").GetComponent<UILabel>().text);
+                // the continued-login button turns back, the OK button closes and gives the field back
+                FieldWorld.Tap(window.transform.Find("LoginContinueButton").gameObject);
+                Assert.True(continued.gameObject.activeSelf);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.OKBUTTON), window.transform.Find("CloseButton/Label").GetComponent<UILabel>().text);
+                FieldWorld.Tap(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
             }
             finally { alice.TotalBonuses = gained; alice.LoginDays = logins; FieldWorld.Leave(); }
         }
@@ -96,7 +107,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 LoginBonusTotalChip[] chips = null;
                 Assert.True(FieldWorld.Run(() => (chips = window.GetComponentsInChildren<LoginBonusTotalChip>(true)).Length == 30 && chips[0].Day != 0, 10f));
                 Assert.Equal(41, chips[0].Day);
-                Assert.Equal("800", chips[2].transform.Find("m_CountLabel").GetComponent<UILabel>().text);
+                Assert.Equal("800", chips[2].transform.Find("CountLabel").GetComponent<UILabel>().text);
             }
             finally { alice.TotalBonuses = gained; alice.LoginDays = logins; FieldWorld.Leave(); }
         }
@@ -127,6 +138,27 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.Equal(new[] { (1001, 1) }, alice.Bag.Select(b => (b.No, b.Count)));
                 Assert.Equal(System.DateTime.Today, alice.LastBonusDay);
                 Assert.Equal(gained + 1, alice.TotalBonuses);
+                // the icon tapped shows the continued login's seven days and tells the day's bonus; OK, then the window's OK (and the
+                // total login's, for a total bonus) give the field back without the icon
+                UGUI.MenuIcon icon = Object.FindObjectsOfType<UGUI.MenuIcon>().First(i => i.gameObject.activeInHierarchy && i.type == MenuIconDatas.IconKind.LoginBonus);
+                Player.Click(icon.gameObject);
+                NotifyLoginContinueWindow week = null;
+                Assert.True(FieldWorld.Run(() => (week = Object.FindObjectOfType<NotifyLoginContinueWindow>()) != null, 5f), "the continued login was not shown");
+                Assert.True(FieldWorld.Run(() => week.GetComponentsInChildren<LoginRewardBar>().Length == 7, 5f));
+                OkWindowLoginBonusNotify told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowLoginBonusNotify>()) != null, 10f), "the bonus was not told");
+                Assert.Equal(StringTable.GetStringTable((StringTable.TableData)382), told.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                FieldWorld.Tap(told.transform.Find("Button").gameObject);
+                FieldWorld.Tap(week.transform.Find("OKButton").gameObject);
+                NotifyLoginTotalWindow total = null;
+                if (FieldWorld.Run(() => (total = Object.FindObjectOfType<NotifyLoginTotalWindow>()) != null, 2f))
+                {
+                    Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowLoginBonusNotify>()) != null, 10f), "the total bonus was not told");
+                    FieldWorld.Tap(told.transform.Find("Button").gameObject);
+                    FieldWorld.Tap(total.transform.Find("OKButton").gameObject);
+                }
+                Assert.True(FieldWorld.Run(() => !MenuIconExec.IsExistsIcon(MenuIconDatas.IconKind.LoginBonus) && UIManager.MainUIVisible
+                    && Object.FindObjectOfType<NotifyLoginTotalWindow>() == null, 5f), "the field did not come back");
                 GameSystem.inst.loginBonusReceive.ClearLoginBonusInfo();
                 GameSystem.inst.loginBonusReceive.StartLoginBonusRequest(false);
                 FieldWorld.Run(() => false, 1f);
