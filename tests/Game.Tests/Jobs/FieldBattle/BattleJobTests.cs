@@ -133,7 +133,7 @@ namespace Game.Tests.Jobs.FieldBattle
             FieldWorld.Run(() => false, 0.3f);
             try
             {
-                if (tap) FieldWorld.Tap(((UGUI.MainUI)UIManager.inst.mainUI).transform.Find("ControlPad/SkillButton4").gameObject);
+                if (tap) FieldWorld.Tap(((UGUI.MainUI)UIManager.inst.mainUI).transform.Find("ControlPad/SkillRoot/SkillButton4").gameObject);
                 else Input.SetKey(KeyCode.Z, true);
                 FieldWorld.Run(() => player.IsAttacking(), 1f);
             }
