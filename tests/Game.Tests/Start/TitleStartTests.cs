@@ -338,8 +338,10 @@ namespace Game.Tests.Start
         {
             Player.Reset();
             FieldWorld.ForgetDestroyed();
-            // as in a new process: no server mappings read yet (the dat's list adds to what is there)
+            // as in a new process: no server mappings read yet (the dat's list adds to what is there), no motions loaded yet
+            // (the loading adds each motion's clips once)
             GlobalResources.instance.serverMappingInfoList.Clear();
+            GlobalResources.instance.motionAnimClip.Clear();
             string data = Path.Combine(Path.GetTempPath(), "avabel-start-test-" + Guid.NewGuid().ToString("N"));
             string oldData = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);

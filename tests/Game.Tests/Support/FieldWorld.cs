@@ -31,6 +31,7 @@ namespace Game.Tests.Support
             Player.Reset();
             ForgetDestroyed();
             GlobalResources.instance.serverMappingInfoList.Clear();
+            GlobalResources.instance.motionAnimClip.Clear();
             if (Server == null)
             {
                 dataDir = Path.Combine(Path.GetTempPath(), "avabel-field-test-" + Guid.NewGuid().ToString("N"));
