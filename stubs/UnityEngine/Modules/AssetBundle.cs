@@ -32,7 +32,7 @@ namespace UnityEngine
 
         // A monster's model (a bundle of the folder "monster/") with no art, a blank placeholder, holds what a model holds and
         // the field's code looks up in it: an Animation (of blank clips) and its skeleton's root bone "Hips" with a skinned
-        // mesh, as the base avatar's view does.
+        // mesh, as the base avatar's view does; the mesh's renderer has a blank material (a model's renderer always has one).
         static Object Model(string path, Object asset)
         {
             GameObject go = asset as GameObject;
@@ -42,7 +42,7 @@ namespace UnityEngine
             hips.m_IsPlaceholder = true;
             hips.m_Scene = go.EffectiveScene;
             Player.Reparent(hips.transform, go.transform);
-            hips.GetComponent<SkinnedMeshRenderer>();
+            hips.GetComponent<SkinnedMeshRenderer>().sharedMaterial = new Material(Shader.Find(string.Empty)) { name = go.name };
             return asset;
         }
 
