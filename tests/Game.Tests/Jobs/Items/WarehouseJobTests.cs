@@ -144,6 +144,7 @@ namespace Game.Tests.Jobs.Items
                 WarehouseDrawerCountWindow draw = null;
                 Assert.True(FieldWorld.Run(() => (draw = Object.FindObjectOfType<WarehouseDrawerCountWindow>()) != null, 5f));
                 Assert.Equal("5", draw.transform.Find("CountInput/Input/Label").GetComponent<UILabel>().text);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.ITEM_LOCK), draw.transform.Find("LockButton/Label").GetComponent<UILabel>().text);
                 FieldWorld.Run(() => false, 0.3f);
                 Player.Click(draw.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindow>()) != null, 10f));
