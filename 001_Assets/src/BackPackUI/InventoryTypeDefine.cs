@@ -13,10 +13,6 @@ public enum EquipSite
     Jewel,//アクセサリ
     Accessory3,//アクセサリ3
     Accessory4,//アクセサリ4
-    BODY,
-    GLOVE,
-    FOOT,
-    ORNAMENT,
     cloak,
     accessory,
     guard,

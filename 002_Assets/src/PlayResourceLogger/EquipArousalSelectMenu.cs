@@ -82,10 +82,10 @@ public class EquipArousalSelectMenu : UiPanelControl {
 		m_ScrollBarPanel.AllBarDestroy();
 		m_EquipSiteBarTable.Clear();
 		CreateBar(EquipSite.Head, StringTable.GetStringTable((StringTable.TableData)1377));
-		CreateBar(EquipSite.BODY, StringTable.GetStringTable((StringTable.TableData)1378));
-		CreateBar(EquipSite.GLOVE, StringTable.GetStringTable((StringTable.TableData)1635));
-		CreateBar(EquipSite.FOOT, StringTable.GetStringTable((StringTable.TableData)1636));
-		CreateBar(EquipSite.ORNAMENT, StringTable.GetStringTable((StringTable.TableData)1637));
+		CreateBar(EquipSite.Tops, StringTable.GetStringTable((StringTable.TableData)1378));
+		CreateBar(EquipSite.LeftHand, StringTable.GetStringTable((StringTable.TableData)1635));
+		CreateBar(EquipSite.Bottoms, StringTable.GetStringTable((StringTable.TableData)1636));
+		CreateBar(EquipSite.Accessory1, StringTable.GetStringTable((StringTable.TableData)1637));
 		
 		m_ScrollBarPanel.BarRoot.sorted = true;
 		m_ScrollBarPanel.ScrollReset();
