@@ -29,6 +29,10 @@ namespace Game.Tests.Jobs.Items
                 Assert.Equal(1, bars[0].Element.pet_no);
                 Assert.Null(bars[1].Element);
                 Assert.Contains(":120\n", desc.DescText);
+
+                // closed by its close button: the main UI is back
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible, 5f));
             }
             finally { ItemServer.Leave(); }
         }
