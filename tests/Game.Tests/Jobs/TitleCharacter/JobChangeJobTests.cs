@@ -80,7 +80,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 FieldWorld.Open(MainMenuExec.UIManagerKind.SKILL);
                 SkillItemBar slash = null;
                 Assert.True(FieldWorld.Run(() => (slash = Object.FindObjectsOfType<SkillItemBar>().FirstOrDefault(b => b.gameObject.activeSelf && b.Element.skill_item_no == 201)) != null, 10f), "no slash");
-                Assert.Equal("スラッシュLv1", slash.transform.Find("m_SkillNameLabel").GetComponent<UILabel>().text);
+                Assert.Equal("スラッシュLv1", slash.transform.Find("SkillNameLabel").GetComponent<UILabel>().text);
                 Player.Click(Object.FindObjectOfType<SkillMenuWindow>().transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<SkillMenuWindow>() == null && UIManager.MainUIVisible, 5f));
             }
