@@ -38,8 +38,11 @@ namespace Game.Tests.Jobs.Debug
                 Player.Click(really.transform.Find("_yesButton").gameObject);
                 Assert.True(FieldWorld.Run(() => GameSystem.inst.chatDatas.allLogDatas.Any(l => l.message == "まもなくメンテナンスです"), 10f));
 
-                // summonghost asks, and yes has the server call up a ghost near the player, who strikes it down
+                // summonghost asks, and yes has the server call up a ghost near the player, who strikes it down (away from
+                // the NPCs first: the attack key before an NPC talks to it instead)
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<UGUI.YesNoDialog>() == null, 5f));
+                Vector3 open = new Vector3(0f, 0f, -12f);
+                Assert.True(FieldBattle.BattleJobTests.Walk(open, () => Vector3.Distance(PlayerController.inst.transform.position, open) < 1f, 10f));
                 Player.Click(menu.transform.Find("summonghost").gameObject);
                 Assert.True(FieldWorld.Run(() => (really = Object.FindObjectOfType<UGUI.YesNoDialog>()) != null, 5f));
                 Player.Click(really.transform.Find("_yesButton").gameObject);
