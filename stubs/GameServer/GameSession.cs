@@ -198,7 +198,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_PVP_LIST_ROOM: PvpListRoom(request); break;
                 case PacketType.PACKET_TYPE_PVP_FORCE_START: PvpForceStart(request); break;
                 default:
-                    if (HandleState(type, request)) break;
+                    if (HandleState(type, request) || HandleShortcuts(type, request)) break;
                     bool handled = false;
                     HandleTitle(type, request, ref handled);
                     HandleGrowth(type, request, ref handled);

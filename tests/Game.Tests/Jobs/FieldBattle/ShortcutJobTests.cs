@@ -30,7 +30,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => buttons[3].kind == expected, 3f), "page " + page + " shows " + buttons[3].kind);
             }
 
-            GameObject pageButton = ((UGUI.MainUI)UIManager.inst.mainUI).transform.Find("ControlPad/_pageChangeButton").gameObject;
+            GameObject pageButton = ((UGUI.MainUI)UIManager.inst.mainUI).transform.Find("ControlPad/SkillRoot/PageChangeButton").gameObject;
             for (int page = 1; page <= pages; page++)
             {
                 FieldWorld.Tap(pageButton);

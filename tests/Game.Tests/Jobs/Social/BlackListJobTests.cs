@@ -33,10 +33,23 @@ namespace Game.Tests.Jobs.Social
                 BlackListDetailWindow detail = null;
                 Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<BlackListDetailWindow>()) != null && detail.gameObject.activeInHierarchy, 5f), "no detail");
                 Assert.Equal("Rook2", detail.Player.name);
+                // its regist button asks, yes puts Rook2 on the list the server keeps and the OK window tells it
+                FieldWorld.Tap(detail.transform.Find("RegistButton").gameObject);
+                YesNoWindow question = null;
+                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoWindow>()) != null, 5f), "not asked");
+                FieldWorld.Tap(question.transform.Find("YesButton").gameObject);
+                OKWindow done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OKWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "not told");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.FRIEND_ERRMESSAGE2), "Rook2"), done.transform.Find("Message").GetComponent<UILabel>().text);
+                Assert.Contains(rook.Character.No, ItemServer.Alice.BlackList);
+                FieldWorld.Tap(done.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => done == null, 5f), "the OK window stays");
             }
             finally
             {
                 foreach (BlackListManager manager in Object.FindObjectsOfType<BlackListManager>()) Object.Destroy(manager.gameObject);
+                lock (ItemServer.Alice.BlackList) ItemServer.Alice.BlackList.Clear();
+                CommonUtilBase.StartCoroutine(BlackListManager.GetBlackListInfo());
                 UIManager.MainUIVisible = true;
                 FieldWorld.Leave();
             }
@@ -128,8 +141,10 @@ namespace Game.Tests.Jobs.Social
                 Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoWindow>()) != null, 5f), "not asked");
                 FieldWorld.Tap(question.transform.Find("YesButton").gameObject);
                 Assert.True(FieldWorld.Run(() => alice.BlackList.Contains(morris), 10f), "not put on the list");
-                // (the OK window that tells it comes after the guild's application list, asked on the way for a guild leader's
-                // sake, which the server stand-in does not answer yet: issue "server stand-in")
+                OKWindow done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OKWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "not told");
+                FieldWorld.Tap(done.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => done == null, 5f), "the OK window stays");
                 FieldWorld.Tap(detail.transform.Find("BackButton").gameObject);
                 Assert.True(FieldWorld.Run(() => detail == null && mail.gameObject.activeInHierarchy, 5f), "the mail did not come back");
             }

@@ -45,6 +45,16 @@ namespace Game.Tests.Jobs.TitleCharacter
                 SkillShortcutSaveLoadMenu sets = null;
                 Assert.True(FieldWorld.Run(() => (sets = Object.FindObjectOfType<SkillShortcutSaveLoadMenu>()) != null, 5f), "no save/load menu");
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.テキスト_セーブ), sets.transform.Find("Slot1").GetChild(1).Find("Label").GetComponent<UILabel>().text);
+                // the first set's save keeps the palette on the server (its attack on the 4th button); the attack taken off the
+                // palette, the set's load puts it back
+                FieldWorld.Tap(sets.transform.Find("Slot1").GetChild(1).gameObject);
+                Told("ショートカットをセーブしました。");
+                Assert.Equal((short)ShortcutKind.Attack, alice.ShortcutSets[(0, 0, 3)].Item1);
+                ShortCutManager.m_inst.ShortcutReset(3);
+                FieldWorld.Tap(sets.transform.Find("Slot1").GetChild(2).gameObject);
+                Told("ショートカットをロードしました。");
+                Assert.Equal(ShortcutKind.Attack, ShortCutManager.m_inst.myCharaShortcut.shortcutData[3].kind);
+                Assert.True(FieldWorld.Run(() => sets.gameObject.activeSelf, 5f), "the sets' menu did not come back");
                 FieldWorld.Tap(sets.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => sets == null && Object.FindObjectOfType<SkillMenuWindow>().gameObject.activeSelf, 5f), "the skill menu did not come back");
                 CloseMenu();
@@ -52,10 +62,21 @@ namespace Game.Tests.Jobs.TitleCharacter
             finally
             {
                 alice.Job = 1;
+                lock (alice.ShortcutSets) alice.ShortcutSets.Clear();
                 SkillMenuWindow menu = Object.FindObjectOfType<SkillMenuWindow>();
                 if (menu != null) Player.Click(menu.transform.Find("CloseButton").gameObject);
                 FieldWorld.Leave();
             }
+        }
+
+        // the save/load's OK window: its message, then its OK
+        static void Told(string message)
+        {
+            OkWindowExec told = null;
+            Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "not told: " + message);
+            Assert.Equal(message, told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+            FieldWorld.Tap(told.transform.Find("Button").gameObject);
+            Assert.True(FieldWorld.Run(() => told == null, 5f));
         }
 
         // a swordsman who learnt the slash (Lv1) and holds the job exp of its next level: the detail window's level-up
