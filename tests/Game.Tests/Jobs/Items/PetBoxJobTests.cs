@@ -197,7 +197,8 @@ namespace Game.Tests.Jobs.Items
         // selling a pet from the pet box: Alice keeps the slime and a wolf (which a new character has not); the wolf chosen,
         // its sell button asks with its price (Pets.json sell_price 200); sold: the server takes the wolf and pays 200 G, which
         // the client's money holds too (the status it is told), the OK window says so, and the box gives the manage window
-        // back, which lists the slime alone
+        // back; its sell button lists the pets for sale (the slime and a second wolf) with the money held, the wolf tapped goes
+        // to the sale list with its price, sold the same way the list closes and shows the new money when opened again
         [Fact]
         public void PetBoxSellsTheWolfForItsPrice()
         {
@@ -206,7 +207,7 @@ namespace Game.Tests.Jobs.Items
             Character alice = ItemServer.Alice;
             alice.FirstPet = 1;
             alice.Money = 0;
-            lock (alice.Pets) { alice.Pets.Add(new Pet { Uid = 1, No = 1 }); alice.Pets.Add(new Pet { Uid = 2, No = 2 }); }
+            lock (alice.Pets) { alice.Pets.Add(new Pet { Uid = 1, No = 1 }); alice.Pets.Add(new Pet { Uid = 2, No = 2 }); alice.Pets.Add(new Pet { Uid = 3, No = 2 }); }
             try
             {
                 FieldNpc.Talk(131);
@@ -217,7 +218,7 @@ namespace Game.Tests.Jobs.Items
                 Player.Click(manage.transform.Find("BoxButton").gameObject);
                 PetBoxWindow box = null;
                 Assert.True(FieldWorld.Run(() => (box = Object.FindObjectOfType<PetBoxWindow>()) != null && ConnectingDialogBase.Inst == null
-                    && box.GetComponentsInChildren<PetBar>().Length == 2, 10f), "no pet box");
+                    && box.GetComponentsInChildren<PetBar>().Length == 3, 10f), "no pet box");
                 Player.Click(box.GetComponentsInChildren<PetBar>().Single(b => b.PetData.pet_uid == 2).gameObject);
                 Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && box.transform.Find("Right/SellButton").GetComponent<Collider>().enabled, 10f));
                 FieldWorld.Run(() => false, 0.3f);
@@ -231,11 +232,25 @@ namespace Game.Tests.Jobs.Items
                 OkWindowExec told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the sale was not told");
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.PET_SELL_RESULT_MSG), told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
-                Assert.Equal(new long[] { 1 }, alice.Pets.Select(p => p.Uid).ToArray());
+                Assert.Equal(new long[] { 1, 3 }, alice.Pets.Select(p => p.Uid).ToArray());
                 Assert.Equal(200, alice.Money);
                 Assert.True(FieldWorld.Run(() => PlayerController.inst.playerStatus.money == 200, 5f), "the client's money did not change");
                 Player.Click(told.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => box == null && sell == null && manage.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the manage window did not come back");
+
+                PetChooseMenu list = SellList(manage, "200G");
+                Player.Click(list.GetComponentsInChildren<PetBar>().Single(b => b.PetData.pet_uid == 3).gameObject);
+                Assert.Equal("200G", list.transform.Find("RightParamValLabel1").GetComponent<UILabel>().text);
+                FieldWorld.Tap(list.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (sell = Object.FindObjectOfType<PetSellConfirmMenu>()) != null, 5f), "no sale question");
+                FieldWorld.Tap(sell.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the sale was not told");
+                FieldWorld.Tap(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => list == null && manage.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the list did not close");
+                Assert.Equal(new long[] { 1 }, alice.Pets.Select(p => p.Uid).ToArray());
+                list = SellList(manage, "400G");
+                FieldWorld.Tap(list.transform.Find("CancelButton").gameObject);
+                Assert.True(FieldWorld.Run(() => list == null && manage.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the list did not close");
                 FieldWorld.Run(() => false, 0.5f);
                 Player.Click(manage.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => manage == null && !SceneManager.invalidGamePlay, 5f));
@@ -246,6 +261,18 @@ namespace Game.Tests.Jobs.Items
                 lock (alice.Pets) alice.Pets.Clear();
                 ItemServer.Leave();
             }
+        }
+
+        // the manage window's sell button: the pets for sale, the money held shown
+        static PetChooseMenu SellList(PetManageWindow manage, string money)
+        {
+            FieldWorld.Run(() => false, 0.5f);
+            Player.Click(manage.transform.Find("SellButton").gameObject);
+            PetChooseMenu list = null;
+            Assert.True(FieldWorld.Run(() => (list = Object.FindObjectOfType<PetChooseMenu>()) != null && ConnectingDialogBase.Inst == null, 10f), "no sale list");
+            Assert.Equal(money, list.transform.Find("RightParamValLabel2").GetComponent<UILabel>().text);
+            FieldWorld.Run(() => false, 0.3f);
+            return list;
         }
 
         // synthesis of two pets: Alice keeps the slime and a wolf of level 2 with 16 exp (which a new character has not) and

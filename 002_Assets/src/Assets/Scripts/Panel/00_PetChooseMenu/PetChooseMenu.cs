@@ -335,7 +335,7 @@ public class PetChooseMenu : UiPanelControl
 			PetSellConfirmMenu sellMenu = null;
 			sellMenu = PetSellConfirmMenu.Create(
 				(GameConstants.WindowResult res) => {
-					if(res == GameConstants.WindowResult.OK) {
+					if(res == GameConstants.WindowResult.Back) {
 						m_CallBack(GameConstants.WindowResult.OK, null);	// OK
 						Destroy(this.gameObject);
 					}
