@@ -23,8 +23,20 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<PaidShop.PaidShopWindow>()) != null && window.currentPage != null, 15f));
                 Assert.Equal(PaidShop.PaidShopCategory.Pickup, window.currentCategory);
                 PaidShop.PaidShopIconBase icon = Assert.Single(window.currentPage.iconCells);
-                Assert.Equal("Daily free gacha", icon.GetComponentsInChildren<Text>(true).Single(t => t.name == "_titleText").text);
+                Assert.Equal("Daily free gacha", icon.GetComponentsInChildren<Text>().Single(t => t.name == "_titleText").text);
                 Assert.Equal("0", window.transform.Find("Frame/Gem/Value").GetComponent<Text>().text);
+                // the gacha tapped opens its detail, whose free spin is used up today: its button cannot be pressed; the back
+                // button closes the detail
+                Player.Click(icon.gameObject);
+                PaidShop.PaidShopDetailWindow detail = null;
+                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<PaidShop.PaidShopDetailWindow>()) != null && detail.gameObject.activeInHierarchy, 5f), "no detail");
+                Assert.Equal("Daily free gacha", detail.GetComponentsInChildren<Text>().First(t => t.name == "_titleText").text);
+                PaidShop.PaidShopGachaButton spin = Assert.Single(detail.GetComponentsInChildren<PaidShop.PaidShopGachaButton>());
+                Assert.Equal(StringTable.GetStringTable(5939), spin.spinText.text);
+                Assert.False(spin.button.interactable);
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(window.transform.Find("Frame/_closeButton").gameObject);
+                Assert.True(FieldWorld.Run(() => !detail.gameObject.activeSelf && window.interactable, 5f), "the detail did not close");
                 // its close button gives the field back
                 Player.Click(window.transform.Find("Frame/_closeButton").gameObject);
                 UGUI.YesNoDialog really = null;
