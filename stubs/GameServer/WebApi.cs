@@ -15,7 +15,8 @@ namespace GameServer
     //   /utility/getcoin/                   {"coin":0,...}                  nothing paid: no coins, no gacha points
     //   /gacha/ (category)                  [{daily free gacha}]            the gachas of that category: "free" (the login's
     //                                                                       check for a free spin) and none gives the daily free one
-    //   /gacha/detail/                      [{daily free gacha}]            only the daily free gacha, today's spin used
+    //   /gacha/detail/                      [{daily free gacha},{equipment}] the daily free gacha, today's spin used, and the
+    //                                                                       equipment gacha, a spin for gems (the account has none)
     //   /product/number/                    {"page_number":0}               no product on sale
     //   /utility/serial_code/               {"result_code":"10001"}         this server issued no serial code: invalid
     // and the web shop's pages (WebApi.Pages.cs).
@@ -24,6 +25,10 @@ namespace GameServer
         // the gacha every account is offered: one free spin a day (category 2), none left today
         const string FreeGacha = "[{\"gacha_id\":1,\"name\":\"Daily free gacha\",\"category_id\":2,\"free_remaining\":0,"
             + "\"gacha_set\":[{\"set_id\":1,\"price\":0,\"stack\":1,\"is_purchase_available\":false,\"coin_expense_type_id\":0}]}]";
+
+        // the gacha paid with gems (category 9, equipment): 30 gems a spin
+        const string EquipGacha = "{\"gacha_id\":2,\"name\":\"Equipment gacha\",\"category_id\":9,\"sub_category\":\"Equipment\",\"gacha_prize\":[],"
+            + "\"gacha_set\":[{\"set_id\":2,\"price\":30,\"stack\":1,\"is_purchase_available\":true,\"is_coin_available\":true,\"coin_expense_type_id\":0}]}";
 
         readonly Server m_Server;
 
@@ -46,7 +51,7 @@ namespace GameServer
                 case "/ignition/shopmaintenance": answer = "{\"is_shop_maintenance\":false}"; break;
                 case "/utility/getcoin": answer = "{\"coin\":0,\"paid_coin\":0,\"free_coin\":0,\"gacha_point\":0}"; break;
                 case "/gacha": answer = Gachas(request.Fields()); break;
-                case "/gacha/detail": answer = FreeGacha; break;
+                case "/gacha/detail": answer = FreeGacha.TrimEnd(']') + "," + EquipGacha + "]"; break;
                 case "/product/number": answer = "{\"page_number\":0}"; break;
                 case "/utility/serial_code": answer = "{\"result_code\":\"10001\"}"; break;
                 default: return Page(request);

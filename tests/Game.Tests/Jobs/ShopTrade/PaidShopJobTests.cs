@@ -37,6 +37,29 @@ namespace Game.Tests.Jobs.ShopTrade
                 FieldWorld.Run(() => false, 0.5f);
                 Player.Click(window.transform.Find("Frame/_closeButton").gameObject);
                 Assert.True(FieldWorld.Run(() => !detail.gameObject.activeSelf && window.interactable, 5f), "the detail did not close");
+                // the equipment category's gacha page lists the gem gacha with its price; its detail's spin asks for the 30 gems
+                // the account lacks (nothing is spun), and no goes back to the detail
+                Player.Click(window.transform.Find("Category/EquipGacha").gameObject);
+                Assert.True(FieldWorld.Run(() => window.currentCategory == PaidShop.PaidShopCategory.EquipGacha, 5f), "no gacha page");
+                FieldWorld.Run(() => false, 0.5f);
+                PaidShop.PaidShopIconBase equip = Assert.Single(window.currentPage.iconCells);
+                Assert.Equal("Equipment", window.currentPage.GetComponentsInChildren<Text>().First(t => t.name == "_titleText").text);
+                Assert.Equal("Equipment gacha", equip.GetComponentsInChildren<Text>().Single(t => t.name == "_titleText").text);
+                Assert.Equal("30", equip.GetComponentsInChildren<Text>().Single(t => t.name == "_priceText").text);
+                Player.Click(equip.gameObject);
+                Assert.True(FieldWorld.Run(() => detail.gameObject.activeInHierarchy, 5f), "no gacha detail");
+                FieldWorld.Run(() => false, 0.5f);
+                spin = Assert.Single(detail.GetComponentsInChildren<PaidShop.PaidShopGachaButton>());
+                Assert.Equal("30", spin.priceText.text);
+                Player.Click(spin.gameObject);
+                UGUI.YesNoDialog shortage = null;
+                Assert.True(FieldWorld.Run(() => (shortage = Object.FindObjectOfType<UGUI.YesNoDialog>()) != null, 5f), "no gem shortage");
+                Assert.StartsWith("追加で30ジェムが必要です。", shortage.transform.Find("_messageText").GetComponent<Text>().text);
+                Player.Click(shortage.transform.Find("_noButton").gameObject);
+                Assert.True(FieldWorld.Run(() => shortage == null, 5f));
+                Assert.Equal("0", window.transform.Find("Frame/Gem/Value").GetComponent<Text>().text);
+                Player.Click(window.transform.Find("Frame/_closeButton").gameObject);
+                Assert.True(FieldWorld.Run(() => !detail.gameObject.activeSelf && window.interactable, 5f), "the gacha detail did not close");
                 // its close button gives the field back
                 Player.Click(window.transform.Find("Frame/_closeButton").gameObject);
                 UGUI.YesNoDialog really = null;
