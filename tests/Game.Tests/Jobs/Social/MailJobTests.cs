@@ -48,6 +48,25 @@ namespace Game.Tests.Jobs.Social
             finally { lock (alice.Mails) alice.Mails.Clear(); FieldWorld.Leave(); }
         }
 
+        // the management mail (the HUD's community menu) reads the GM's mails from the server, which holds none for Alice: its
+        // one bar says there is no data; its close button gives the field back
+        [Fact]
+        public void ManagementMailListsNoNoticeMailAndClosesBackToTheField()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                GameObject menu = FieldWorld.Open(MainMenuExec.UIManagerKind.MANAGEMENT_MAIL);
+                MailListBar bar = null;
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && (bar = menu.GetComponentsInChildren<MailListBar>().SingleOrDefault()) != null, 10f));
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.MAIL_M20_TITLE), menu.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.NotFindData), bar.transform.Find("m_NameLabel").GetComponent<UILabel>().text);
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible, 5f));
+            }
+            finally { FieldWorld.Leave(); }
+        }
+
         // writing a mail to no one: the mail window's send with no address chosen says to choose one
         [Fact]
         public void SendingANewMailWithNoAddressAsksForOne()
