@@ -963,7 +963,7 @@ namespace GameServer
                 });
                 return;
             }
-            bool avatar = row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_ARMOR;
+            bool avatar = row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_ARMOR || IsLook(row);
             (avatar ? Character.AvatarEquip : Character.Equip)[part] = uid;
             Send(PacketType.PACKET_TYPE_EQUIPPUTON, so =>
             {
@@ -977,7 +977,8 @@ namespace GameServer
         int EquipPart(ItemRow row, int point)
         {
             var p = (EquipPutOnRequestPacket.EquipPoint)point;
-            bool avatar = row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_ARMOR;
+            bool avatar = row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_ARMOR || IsLook(row);
+            if (IsLook(row) && LookPart(row) >= 0) return LookPart(row);
             if (row.Kind == (int)ItemElementBase.NewItemKind.WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON)
             {
                 if (avatar) return (int)(p == EquipPutOnRequestPacket.EquipPoint.WEAPON_SUB ? EquipListResponsePacket.AvatarParts.LEFT : EquipListResponsePacket.AvatarParts.RIGHT);

@@ -48,6 +48,41 @@ namespace Game.Tests.Jobs.Items
             finally { ItemServer.Leave(); }
         }
 
+        // the avatar menu: the tops part lists the traveller's shirt of the bag (an armour of the avatar tops kind), which is put
+        // on as a look after its preview's OK; the part then names it, and the window closes back to the HUD
+        [Fact]
+        public void TheAvatarMenuPutsTheShirtOnAsTheTopsLook()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((6002, 1));
+            try
+            {
+                GameObject manager = FieldWorld.Open(MainMenuExec.UIManagerKind.AVATAR);
+                EquipSetWindow window = null;
+                AvatarChangePartsBar tops = null;
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<EquipSetWindow>()) != null
+                    && (tops = Object.FindObjectsOfType<AvatarChangePartsBar>().FirstOrDefault(b => b.parts == EquipListResponsePacket.AvatarParts.TOP)) != null
+                    && window.AllowClick && ConnectingDialogBase.Inst == null, 10f), "the avatar window takes no tap");
+                Player.Click(tops.gameObject);
+                AvatarChangeBar shirt = null;
+                Assert.True(FieldWorld.Run(() => (shirt = Object.FindObjectsOfType<AvatarChangeBar>().FirstOrDefault(b => b.Label.text == "旅人のシャツ")) != null, 5f));
+                Player.Click(shirt.gameObject);
+                AvatarChangeEquipWindow preview = null;
+                Assert.True(FieldWorld.Run(() => (preview = Object.FindObjectOfType<AvatarChangeEquipWindow>()) != null, 5f));
+                Player.Click(preview.transform.Find("OKButton").gameObject);
+
+                OkWindowExec done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
+                Assert.Equal(held[0].Uid, ItemServer.Alice.AvatarEquip[(int)EquipListResponsePacket.AvatarParts.TOP]);
+                Assert.Equal(0L, ItemServer.Alice.Equip[(int)EquipListResponsePacket.EquipParts.TOP]);
+                Player.Click(done.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => tops != null && tops.Text.text == "旅人のシャツ" && window.AllowClick, 10f));
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => manager == null && GameSystem.inst.nowWindowManager == null, 10f), "the avatar window did not close");
+            }
+            finally { ItemServer.Leave(); }
+        }
+
         // a level-1 novice chooses the mithril helm (equip level 50, for all jobs) for its head, a mage the bronze sword (for the
         // novice and the swordsman's line): the server refuses it (EQUIPPUTON FAILED), the failure window says the level is too
         // low (row 1373) or the job may not wear it (row 1374), that alone, and the part stays empty
