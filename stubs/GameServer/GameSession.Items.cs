@@ -59,6 +59,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_EQUIPTAKEOFF: EquipTakeOff(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_SAVE: EquipSetSave(request); break;
+                case PacketType.PACKET_TYPE_EQUIP_SET_EQUIP: EquipSetEquip(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_BUFF_LIST: Send(type, so => so.WriteByte(0)); break;   // no equipment buffs
                 case PacketType.PACKET_TYPE_GET_ENABLE_ITEM_SPECIAL_BUFF_INFO: ItemSpecialBuffInfo(); break;
                 case PacketType.PACKET_TYPE_ITEM_STATUSUP_INFO_LIST: Send(type, so => so.WriteShort(0)); break;   // no item status-ups

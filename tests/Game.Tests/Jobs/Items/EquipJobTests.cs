@@ -48,6 +48,44 @@ namespace Game.Tests.Jobs.Items
             finally { ItemServer.Leave(); }
         }
 
+        // the equipment window's set button: set 1 holds the sword worn, set 2 (never saved) nothing: the button's next set
+        // takes the sword off (EQUIP_SET_EQUIP), and round the three sets back to the first it is worn again
+        [Fact]
+        public void TheSetButtonWearsWhatEachEquipmentSetHolds()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((2001, 1));
+            Character alice = ItemServer.Alice;
+            alice.Equip[(int)EquipListResponsePacket.EquipParts.RIGHT] = held[0].Uid;
+            long[] set1 = new long[18];
+            set1[3] = held[0].Uid;                     // the first weapon's place in a set
+            lock (alice.EquipSets) alice.EquipSets[1] = set1;
+            try
+            {
+                GameObject manager = FieldWorld.Open(MainMenuExec.UIManagerKind.EQUIP);
+                EquipSetPartsController parts = null;
+                Assert.True(FieldWorld.Run(() => (parts = manager.GetComponent<EquipSetPartsController>()) != null && parts.AllowClick && Weapon().Contains("ブロンズソード"), 10f));
+                EquipSetWindow window = Object.FindObjectOfType<EquipSetWindow>();
+                string set = StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_CHANGE);
+                string[] buttons = { set + 2, set + 3, set + 1 };
+                foreach (string next in buttons)
+                {
+                    Player.Click(window.transform.Find("ArmorAvatarSetButton").gameObject);
+                    Assert.True(FieldWorld.Run(() => window.transform.Find("ArmorAvatarSetButton/Label").GetComponent<UILabel>().text == next
+                        && ConnectingDialogBase.Inst == null && parts.AllowClick, 10f), "the set did not change to " + next);
+                    Assert.Equal(next == buttons[2], Weapon().Contains("ブロンズソード"));
+                    Assert.Equal(next == buttons[2] ? held[0].Uid : 0L, alice.Equip[(int)EquipListResponsePacket.EquipParts.RIGHT]);
+                }
+            }
+            finally { ItemServer.Leave(); }
+        }
+
+        static string Weapon()
+        {
+            EquipPartsBar bar = Object.FindObjectsOfType<EquipPartsBar>().FirstOrDefault(b => b.m_PartsName == EquipListResponsePacket.EquipParts.RIGHT);
+            return bar != null ? bar.transform.Find("NameLabel").GetComponent<UILabel>().text : "";
+        }
+
         // the avatar menu: the tops part lists the traveller's shirt of the bag (an armour of the avatar tops kind), which is put
         // on as a look after its preview's OK; the part then names it, and the window closes back to the HUD
         [Fact]
