@@ -174,6 +174,8 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GET_FRIEND_MAIL: FriendMail(request); break;
                 case PacketType.PACKET_TYPE_EV201509_GET_REWARD_ICON: Event201509RewardIcon(request); break;
                 case PacketType.PARTY_INFO: PartyInfo(); break;
+                case PacketType.PACKET_TYPE_PARTY_GET_BONUS_INFO: PartyBonusInfo(); break;
+                case PacketType.PACKET_TYPE_BUFFEX_LIST: BuffExList(); break;
                 case PacketType.PACKET_TYPE_COMEBACK_CHECK: ComeBackCheck(); break;
                 case PacketType.PACKET_TYPE_RADAR_SHORT: MapRadar(request); break;
                 case PacketType.PACKET_TYPE_EMOTION_KBN: Emotion(request); break;

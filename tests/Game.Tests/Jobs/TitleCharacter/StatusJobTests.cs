@@ -1,3 +1,4 @@
+using System.Linq;
 using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using UnityEngine;
@@ -68,6 +69,27 @@ namespace Game.Tests.Jobs.TitleCharacter
                 (alice.Str, alice.Vit, alice.StatusPoints, alice.Hp, alice.MaxHp) = before;
                 FieldWorld.Leave();
             }
+        }
+
+        // STATUS_EFFECT of the main menu: the window asks the party bonus and the effect items running (none for Alice), lists
+        // their total first and chooses it (its frame lit); its close button gives the HUD back
+        [Fact]
+        public void StatusEffectsWindowChoosesTheTotalOfTheEffectsAndClosesBackToTheHud()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.STATUS_EFFECT);
+                MyPageStatusEffectBar total = null;
+                Assert.True(FieldWorld.Run(() => (total = window.GetComponentsInChildren<MyPageStatusEffectBar>().FirstOrDefault(b => b.isTotal)) != null
+                    && total.GetComponent<UISlicedSprite>().spriteName == "windowFrameWhite", 10f), "the effects were not listed");
+                Assert.Single(window.GetComponentsInChildren<MyPageStatusEffectBar>());
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.MYPAGE_STATUS_EFFECT), Label(window.transform, "StatusEffectTitleLabel"));
+                Assert.False(UIManager.MainUIVisible);
+                Player.Click(window.transform.Find("ButtonClose").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
+            }
+            finally { FieldWorld.Leave(); }
         }
 
         static string Label(Component window, string name)
