@@ -77,7 +77,11 @@ namespace Game.Tests.Jobs.Items
                     Assert.Equal(next == buttons[2] ? held[0].Uid : 0L, alice.Equip[(int)EquipListResponsePacket.EquipParts.RIGHT]);
                 }
             }
-            finally { ItemServer.Leave(); }
+            finally
+            {
+                ItemServer.Leave();
+                ItemServer.Hold();                     // nothing worn, no set kept
+            }
         }
 
         static string Weapon()
@@ -118,7 +122,11 @@ namespace Game.Tests.Jobs.Items
                 Player.Click(window.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => manager == null && GameSystem.inst.nowWindowManager == null, 10f), "the avatar window did not close");
             }
-            finally { ItemServer.Leave(); }
+            finally
+            {
+                ItemServer.Leave();
+                ItemServer.Hold();                     // nothing worn, no set kept
+            }
         }
 
         // a level-1 novice chooses the mithril helm (equip level 50, for all jobs) for its head, a mage the bronze sword (for the
