@@ -59,6 +59,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_EQUIPTAKEOFF: EquipTakeOff(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_SAVE: EquipSetSave(request); break;
+                case PacketType.PACKET_TYPE_EQUIP_SET_EQUIP: EquipSetEquip(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_BUFF_LIST: Send(type, so => so.WriteByte(0)); break;   // no equipment buffs
                 case PacketType.PACKET_TYPE_GET_ENABLE_ITEM_SPECIAL_BUFF_INFO: ItemSpecialBuffInfo(); break;
                 case PacketType.PACKET_TYPE_ITEM_STATUSUP_INFO_LIST: Send(type, so => so.WriteShort(0)); break;   // no item status-ups
@@ -963,7 +964,7 @@ namespace GameServer
                 });
                 return;
             }
-            bool avatar = row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_ARMOR;
+            bool avatar = row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_ARMOR || IsLook(row);
             (avatar ? Character.AvatarEquip : Character.Equip)[part] = uid;
             Send(PacketType.PACKET_TYPE_EQUIPPUTON, so =>
             {
@@ -977,7 +978,8 @@ namespace GameServer
         int EquipPart(ItemRow row, int point)
         {
             var p = (EquipPutOnRequestPacket.EquipPoint)point;
-            bool avatar = row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_ARMOR;
+            bool avatar = row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_ARMOR || IsLook(row);
+            if (IsLook(row) && LookPart(row) >= 0) return LookPart(row);
             if (row.Kind == (int)ItemElementBase.NewItemKind.WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON)
             {
                 if (avatar) return (int)(p == EquipPutOnRequestPacket.EquipPoint.WEAPON_SUB ? EquipListResponsePacket.AvatarParts.LEFT : EquipListResponsePacket.AvatarParts.RIGHT);

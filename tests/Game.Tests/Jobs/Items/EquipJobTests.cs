@@ -48,6 +48,87 @@ namespace Game.Tests.Jobs.Items
             finally { ItemServer.Leave(); }
         }
 
+        // the equipment window's set button: set 1 holds the sword worn, set 2 (never saved) nothing: the button's next set
+        // takes the sword off (EQUIP_SET_EQUIP), and round the three sets back to the first it is worn again
+        [Fact]
+        public void TheSetButtonWearsWhatEachEquipmentSetHolds()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((2001, 1));
+            Character alice = ItemServer.Alice;
+            alice.Equip[(int)EquipListResponsePacket.EquipParts.RIGHT] = held[0].Uid;
+            long[] set1 = new long[18];
+            set1[3] = held[0].Uid;                     // the first weapon's place in a set
+            lock (alice.EquipSets) alice.EquipSets[1] = set1;
+            try
+            {
+                GameObject manager = FieldWorld.Open(MainMenuExec.UIManagerKind.EQUIP);
+                EquipSetPartsController parts = null;
+                Assert.True(FieldWorld.Run(() => (parts = manager.GetComponent<EquipSetPartsController>()) != null && parts.AllowClick && Weapon().Contains("ブロンズソード"), 10f));
+                EquipSetWindow window = Object.FindObjectOfType<EquipSetWindow>();
+                string set = StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_CHANGE);
+                string[] buttons = { set + 2, set + 3, set + 1 };
+                foreach (string next in buttons)
+                {
+                    Player.Click(window.transform.Find("ArmorAvatarSetButton").gameObject);
+                    Assert.True(FieldWorld.Run(() => window.transform.Find("ArmorAvatarSetButton/Label").GetComponent<UILabel>().text == next
+                        && ConnectingDialogBase.Inst == null && parts.AllowClick, 10f), "the set did not change to " + next);
+                    Assert.Equal(next == buttons[2], Weapon().Contains("ブロンズソード"));
+                    Assert.Equal(next == buttons[2] ? held[0].Uid : 0L, alice.Equip[(int)EquipListResponsePacket.EquipParts.RIGHT]);
+                }
+            }
+            finally
+            {
+                ItemServer.Leave();
+                ItemServer.Hold();                     // nothing worn, no set kept
+            }
+        }
+
+        static string Weapon()
+        {
+            EquipPartsBar bar = Object.FindObjectsOfType<EquipPartsBar>().FirstOrDefault(b => b.m_PartsName == EquipListResponsePacket.EquipParts.RIGHT);
+            return bar != null ? bar.transform.Find("NameLabel").GetComponent<UILabel>().text : "";
+        }
+
+        // the avatar menu: the tops part lists the traveller's shirt of the bag (an armour of the avatar tops kind), which is put
+        // on as a look after its preview's OK; the part then names it, and the window closes back to the HUD
+        [Fact]
+        public void TheAvatarMenuPutsTheShirtOnAsTheTopsLook()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((6002, 1));
+            try
+            {
+                GameObject manager = FieldWorld.Open(MainMenuExec.UIManagerKind.AVATAR);
+                EquipSetWindow window = null;
+                AvatarChangePartsBar tops = null;
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<EquipSetWindow>()) != null
+                    && (tops = Object.FindObjectsOfType<AvatarChangePartsBar>().FirstOrDefault(b => b.parts == EquipListResponsePacket.AvatarParts.TOP)) != null
+                    && window.AllowClick && ConnectingDialogBase.Inst == null, 10f), "the avatar window takes no tap");
+                Player.Click(tops.gameObject);
+                AvatarChangeBar shirt = null;
+                Assert.True(FieldWorld.Run(() => (shirt = Object.FindObjectsOfType<AvatarChangeBar>().FirstOrDefault(b => b.Label.text == "旅人のシャツ")) != null, 5f));
+                Player.Click(shirt.gameObject);
+                AvatarChangeEquipWindow preview = null;
+                Assert.True(FieldWorld.Run(() => (preview = Object.FindObjectOfType<AvatarChangeEquipWindow>()) != null, 5f));
+                Player.Click(preview.transform.Find("OKButton").gameObject);
+
+                OkWindowExec done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
+                Assert.Equal(held[0].Uid, ItemServer.Alice.AvatarEquip[(int)EquipListResponsePacket.AvatarParts.TOP]);
+                Assert.Equal(0L, ItemServer.Alice.Equip[(int)EquipListResponsePacket.EquipParts.TOP]);
+                Player.Click(done.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => tops != null && tops.Text.text == "旅人のシャツ" && window.AllowClick, 10f));
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => manager == null && GameSystem.inst.nowWindowManager == null, 10f), "the avatar window did not close");
+            }
+            finally
+            {
+                ItemServer.Leave();
+                ItemServer.Hold();                     // nothing worn, no set kept
+            }
+        }
+
         // a level-1 novice chooses the mithril helm (equip level 50, for all jobs) for its head, a mage the bronze sword (for the
         // novice and the swordsman's line): the server refuses it (EQUIPPUTON FAILED), the failure window says the level is too
         // low (row 1373) or the job may not wear it (row 1374), that alone, and the part stays empty
