@@ -83,5 +83,48 @@ namespace Game.Tests.Jobs.ShopTrade
                 ItemServer.Leave();
             }
         }
+
+        // the collaboration gacha NPC 153 opens its shop's gacha (the copper coin gacha) with the server's lineup and the coins
+        // held; run and yes draw one of the lineup for a coin, OK closes the result and close gives the field back
+        [Fact]
+        public void CollaboGachaNpcDrawsOneOfTheLineupForACoin()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold((4003, 1));
+            EventCollaboGachaWindow window = null;
+            try
+            {
+                FieldNpc.Talk(153);
+                FieldNpc.ReadToTheEnd();
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<EventCollaboGachaWindow>()) != null, 10f));
+                System.Func<string[]> lineup = () => window.GetComponentsInChildren<CopperCoinGashaLineupBar>().Where(b => b.gameObject.activeInHierarchy && b.element != null).Select(b => b.name_label.text).ToArray();
+                Assert.True(FieldWorld.Run(() => lineup().Length == 2 && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Equal(new[] { "ポーション", "ブロンズソード" }, lineup());
+                UILabel coins = window.transform.Find("m_CostItem_Num_Label").GetComponent<UILabel>();
+                Assert.True(FieldWorld.Run(() => coins.text == "1", 5f));
+
+                Player.Click(window.transform.Find("RunButton").gameObject);
+                CopperCoinGashaYesNoWindow question = null;
+                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<CopperCoinGashaYesNoWindow>()) != null, 5f));
+                Player.Click(question.transform.Find("YesButton").gameObject);
+                EventCollaboGachaResultWindow drawn = null;
+                Assert.True(FieldWorld.Run(() => (drawn = Object.FindObjectOfType<EventCollaboGachaResultWindow>()) != null, 10f));
+                CopperCoinGashaLineupBar gained = Assert.Single(drawn.GetComponentsInChildren<CopperCoinGashaLineupBar>());
+                Assert.Contains(gained.name_label.text, new[] { "ポーション", "ブロンズソード" });
+                Assert.DoesNotContain(ItemServer.Alice.Bag, b => b.No == 4003);
+
+                Player.Click(drawn.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => drawn == null && coins.text == "0" && window.gameObject.activeInHierarchy, 10f));
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && !SceneManager.invalidGamePlay, 5f));
+            }
+            finally
+            {
+                if (window != null) Object.Destroy(window.gameObject);
+                foreach (EventCollaboGachaManager m in Object.FindObjectsOfType<EventCollaboGachaManager>()) Object.Destroy(m.gameObject);
+                ItemServer.Hold();
+                ItemServer.Leave();
+            }
+        }
     }
 }
