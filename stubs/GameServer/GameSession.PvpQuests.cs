@@ -398,7 +398,9 @@ namespace GameServer
                     SendCommand(command, ((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)).ToString());
                     break;
                 case "GetPvpScore":
-                    // the character's PvP points (its own row of the ranking); this server keeps no battle results: none
+                case "GetGuildPvpScore":
+                    // the character's (or its guild's GvG) points, its own row of the ranking; this server keeps no battle
+                    // results: none
                     SendCommand(command, "0");
                     break;
                 default:
