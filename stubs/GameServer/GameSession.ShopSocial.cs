@@ -243,6 +243,7 @@ namespace GameServer
                         Send(type, so => so.WriteInt((int)(given ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult._DATA_NOT_FOUND)));
                     }
                     break;
+                case PacketType.PACKET_TYPE_MAIL_DELETE: MailDelete(request); break;
                 case PacketType.PACKET_TYPE_MAIL_MODIFY:
                     {
                         // MailModifyRequest (group, mail, protected, read; -1 keeps it): MailModifyResponse; a friend's mail

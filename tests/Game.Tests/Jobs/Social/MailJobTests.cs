@@ -9,7 +9,8 @@ namespace Game.Tests.Jobs.Social
     public class MailJobTests
     {
         // the mail menu lists the friend inbox the server keeps and opens a mail in the reading window (sender, subject,
-        // text); its close gives the list back, and the menu's close the field
+        // text); its close gives the list back; opened again, its delete takes it off the inbox; the menu's close gives the
+        // field back
         [Fact]
         public void MailMenuOpensTheMailAFriendSentInTheReadingWindow()
         {
@@ -42,6 +43,22 @@ namespace Game.Tests.Jobs.Social
 
                 Player.Click(mail.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => mail == null && menu.activeSelf, 5f));
+
+                // opened again and deleted: asked, told, and the mail is gone from the server's inbox and the list
+                Player.Click(menu.GetComponentsInChildren<MailListBar>().Single(b => b.MailInfo.mail_no == 1).gameObject);
+                Assert.True(FieldWorld.Run(() => (mail = Object.FindObjectOfType<FriendMailWindow>()) != null && ConnectingDialogBase.Inst == null, 5f));
+                Player.Click(mail.transform.Find("DeleteButton").gameObject);
+                YesNoExec sure = null;
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(sure.transform.Find("Yes").gameObject);
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
+                Assert.Equal(StringTable.GetStringTable((StringTable.TableData)2600), told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                lock (alice.Mails) Assert.Empty(alice.Mails);
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => mail == null && menu.activeSelf && ConnectingDialogBase.Inst == null, 5f));
+                MailListBar left = menu.GetComponentsInChildren<MailListBar>().Single(b => b.gameObject.activeInHierarchy);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.NotFindData), left.transform.Find("m_NameLabel").GetComponent<UILabel>().text);
                 Player.Click(menu.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible, 5f));
             }
