@@ -166,6 +166,7 @@ namespace GameServer
                     }
                     break;
                 case PacketType.PACKET_TYPE_MAP_NEAR_SESSION: NearCharacters(); break;
+                case PacketType.PACKET_TYPE_BLACKREPORT: BlackReport(request); break;
                 case PacketType.PACKET_TYPE_FRIEND_ASK_KBN:
                     {
                         // FrinedAskRequest (character, message): the request is kept for that character (Server.AskFriend), and

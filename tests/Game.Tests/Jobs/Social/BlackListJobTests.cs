@@ -10,7 +10,7 @@ namespace Game.Tests.Jobs.Social
     public class BlackListJobTests
     {
         // the black list's search lists the players standing in the field (another player, Rook2, not on the list) with their
-        // level; tapping one opens the detail the player is put on the black list from
+        // level; tapping one opens the detail the player is put on the black list from, whose report sends the reason typed
         [Fact]
         public void BlackListSearchFindsAPlayerInTheField()
         {
@@ -33,6 +33,27 @@ namespace Game.Tests.Jobs.Social
                 BlackListDetailWindow detail = null;
                 Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<BlackListDetailWindow>()) != null && detail.gameObject.activeInHierarchy, 5f), "no detail");
                 Assert.Equal("Rook2", detail.Player.name);
+
+                // the detail's report: a reason typed, reported and confirmed; the server keeps the report of Rook2
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(detail.transform.Find("ReportButton").gameObject);
+                System.Func<bool, BlackListReportWindow> shown = confirming => Object.FindObjectsOfType<BlackListReportWindow>()
+                    .FirstOrDefault(w => w.gameObject.activeInHierarchy && (w.transform.Find("MsgLabel") != null) == confirming);
+                BlackListReportWindow report = null;
+                Assert.True(FieldWorld.Run(() => (report = shown(false)) != null, 5f), "no report window");
+                report.transform.Find("Input").GetComponent<UIInput>().text = "spam";
+                report.gameObject.SendMessage("OnSubmit");
+                Player.Click(report.transform.Find("ReportButton").gameObject);
+                BlackListReportWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = shown(true)) != null, 5f), "the report was not confirmed");
+                Player.Click(confirm.transform.Find("ReportButton").gameObject);
+                OKWindow told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the report was not told");
+                Player.RunFrames(2);
+                Assert.Contains(StringTable.GetStringTable(StringTable.TableData.BlackList_2_Report_ok), told.GetComponentsInChildren<UILabel>().Select(l => l.text));
+                lock (rook.Character.Reports) Assert.Contains(rook.Character.Reports, r => r.From == ItemServer.Alice.No && r.Comment == "spam");
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => told == null, 5f));
             }
             finally
             {
