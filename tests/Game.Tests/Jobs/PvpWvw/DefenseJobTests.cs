@@ -43,11 +43,29 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.Equal("2/4", bar.transform.Find("_memberLabel").GetComponent<UILabel>().text);
                 Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.COM_TEXT_DEFENSE_JOIN_TICKET_TIME), 3),
                     window.transform.Find("_joinTicketTimeLabel").GetComponent<UILabel>().text);
+
+                // Rex's room tapped: its details and join; yes takes the player into the room, one of its members
+                Player.Click(bar.gameObject);
+                DefenseJoinWindow join = null;
+                Assert.True(FieldWorld.Run(() => (join = Object.FindObjectOfType<DefenseJoinWindow>()) != null && join.gameObject.activeInHierarchy
+                    && ConnectingDialogBase.Inst == null, 10f), "no room details");
+                Assert.Equal("砦の防衛", join.transform.Find("_leftTitleLabel").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.3f);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.Defense_Window_JoinButton), join.transform.Find("_joinButton/Label").GetComponent<UILabel>().text);
+                Player.Click(join.transform.Find("_joinButton").gameObject);
+                YesNoExec sure = null;
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 10f), "the join was not asked");
+                Player.Click(sure.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => DefenseController.instance != null && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && SceneManager.roomDetailInfo.HasValue && SceneManager.roomDetailInfo.Value.room_uid == rooms[0].Uid, 30f), "the room was not entered");
+                lock (rooms[0].Members) Assert.Contains(Items.ItemServer.Alice, rooms[0].Members);
             }
             finally
             {
                 foreach (GameServer.Room room in rooms) FieldWorld.Server.RemoveRoom(room.Uid);   // their makers give them up
                 if (window != null) window.OnBackKey();
+                foreach (DefenseAcceptanceMode mode in Object.FindObjectsOfType<DefenseAcceptanceMode>()) Object.Destroy(mode.gameObject);
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }
