@@ -44,6 +44,16 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.COM_TEXT_DEFENSE_JOIN_TICKET_TIME), 3),
                     window.transform.Find("_joinTicketTimeLabel").GetComponent<UILabel>().text);
 
+                // the ranking: this week's, and its close gives the list back
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.COM_TEXT_DEFENSE_RANKING), window.transform.Find("_rankingButton/Label").GetComponent<UILabel>().text);
+                Player.Click(window.transform.Find("_rankingButton").gameObject);
+                DefenseRankingTopWindow ranking = null;
+                Assert.True(FieldWorld.Run(() => (ranking = Object.FindObjectOfType<DefenseRankingTopWindow>()) != null && ranking.gameObject.activeInHierarchy, 10f), "no ranking");
+                Assert.Equal(StringTable.GetStringTable((StringTable.TableData)5758), ranking.transform.Find("_spanButton/Label").GetComponent<UILabel>().text);
+                Player.Click(ranking.transform.Find("_closeButton").gameObject);
+                Assert.True(FieldWorld.Run(() => ranking == null && (window = Object.FindObjectOfType<DefenseTopWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && (bar = window.GetComponentsInChildren<DefenseRoomBar>().FirstOrDefault(b => b.element != null && b.element.Value.room_uid == rooms[0].Uid)) != null, 10f), "the list did not come back");
+
                 // Rex's room tapped: its details and join; yes takes the player into the room, one of its members
                 Player.Click(bar.gameObject);
                 DefenseJoinWindow join = null;
