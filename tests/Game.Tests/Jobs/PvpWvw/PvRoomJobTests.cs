@@ -64,7 +64,8 @@ namespace Game.Tests.Jobs.PvpWvw
             }
         }
 
-        // another player's room, which the server keeps (Gus's free battle, Gus in it), is listed with its rule and name and shown
+        // another player's room, which the server keeps (Gus's free battle, Gus in it, made while the list is open), is listed by
+        // the list's update with its rule and name and shown
         // with its details; joining it takes the player's place in it on the server, and the player enters the room at once: its
         // map, as one of its members
         [Fact]
@@ -78,11 +79,16 @@ namespace Game.Tests.Jobs.PvpWvw
             var room = new GameServer.Room { MapNo = 10006, MaxJoin = 4, DurationSec = 600, WaitSec = 60, Comment = "", Password = "", Name = "ガスの部屋",
                 Rule = (int)FieldVsRule.FREE_SSM, Mode = (int)PvpRoomMode.Pvp, MissionNo = 1, OwnerNo = gusNo, LvMin = 1, LvMax = 100 };
             room.Members.Add(FieldWorld.Server.Accounts.FindCharacter(gusNo));
-            FieldWorld.Server.AddRoom(room);
             try
             {
                 NpcTalk.To(107);
                 PvRoomSearchWindow search = Window<PvRoomSearchWindow>();
+                Assert.DoesNotContain(search.GetComponentsInChildren<PvRoomBar>(), b => b.RoomID != 0);
+                // Gus makes his room while the list is open; the list's update shows it
+                FieldWorld.Server.AddRoom(room);
+                Assert.Equal(PvRoomWindowManager.inst.m_TextDict[5], search.transform.Find("UpdateButton/Label").GetComponent<UILabel>().text);
+                Player.Click(search.transform.Find("UpdateButton").gameObject);
+                Assert.True(FieldWorld.Run(() => search.GetComponentsInChildren<PvRoomBar>().Any(b => b.RoomID != 0) && ConnectingDialogBase.Inst == null, 10f), "the update did not list the room");
                 PvRoomBar bar = Assert.Single(search.GetComponentsInChildren<PvRoomBar>(), b => b.RoomID != 0);
                 Assert.Equal(room.Uid, bar.RoomID);
                 Assert.Equal(room.Uid + " フリー\n部屋名：ガスの部屋\n" + PvRoomWindowManager.inst.m_TextDict[12] + " 1/4", bar.Label.text);
