@@ -29,6 +29,8 @@ namespace Game.Tests.Jobs.PvpWvw
                 FieldWorld.Run(() => false, 1f);
                 // the 3 minutes the entry waits, counting down
                 Assert.StartsWith("02:5", dialog.transform.Find("WaitTimeValLabel").GetComponent<UILabel>().text);
+                // while it looks, its one button cancels the entry; the retry and close of a time-up are not shown
+                Assert.DoesNotContain(dialog.GetComponentsInChildren<UILabel>(), l => l.text == StringTable.GetStringTable(StringTable.TableData.LEAGUE_MATCH_RETRY));
                 Player.Click(dialog.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<LeagueMatchDialog>() == null, 10f));
                 FieldWorld.Run(() => false, 0.5f);
