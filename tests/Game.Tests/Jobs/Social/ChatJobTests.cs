@@ -94,6 +94,18 @@ namespace Game.Tests.Jobs.Social
                 int before = GameSystem.inst.chatDatas.allLogDatas.Count(l => l.message == "need a healer");
                 Player.Click(cell.button.gameObject);
                 Assert.True(FieldWorld.Run(() => GameSystem.inst.chatDatas.allLogDatas.Count(l => l.message == "need a healer") > before, 5f));
+
+                // opened again, its default button asks and puts the first preset back as it came, which the HUD then says
+                window = FieldWorld.Open(MainMenuExec.UIManagerKind.PRESET_CHAT_EDIT);
+                Assert.True(FieldWorld.Run(() => window.GetComponentsInChildren<OptionChatSettingInputBar>().Length > 1, 5f));
+                string preset = GameSystem.inst.fixedChatMessageList.GetDefaultFixedStrings()[0].message;
+                Player.Click(window.transform.Find("DefaultButton").gameObject);
+                YesNoExec sure = null;
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(sure.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => window.activeInHierarchy && window.GetComponentsInChildren<OptionChatSettingInputBar>().First(b => b.CountLabel == "1").GetComponent<UIInput>().text == preset, 5f));
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => cell.message == preset, 5f));
             }
             finally { FieldWorld.Server.ClearAnswers(); FieldWorld.Leave(); }
         }
