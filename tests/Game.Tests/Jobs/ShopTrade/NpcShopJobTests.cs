@@ -59,12 +59,14 @@ namespace Game.Tests.Jobs.ShopTrade
 
         // selling at the item shop NPC (101): the bag's 3 potions chosen (all of the stack at a tap, as the shop's option of
         // no count asked is on at first), sold: SEL_ITEM pays their sell
-        // price (10 G each), the money shown after it is the server's, and the potions are gone from the server's bag
+        // price (10 G each), the money shown after it is the server's, and the potions are gone from the server's bag; the bag
+        // button turns the list to the warehouse's items
         [Fact]
         public void ItemShopNpcBuysTheBagsPotionsForTheirSellPrice()
         {
             FieldWorld.Enter();
             ItemServer.Hold((1001, 3));
+            lock (ItemServer.Alice.Garage) ItemServer.Alice.Garage.Add(new GameServer.BagItem { Uid = ItemServer.Alice.NewItemUid(), No = 1001, Count = 2 });
             ItemServer.Alice.Money = 0;
             ShopWindowManager shop = null;
             try
@@ -89,10 +91,20 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => money.text == "30G ", 10f), money.text);
                 Assert.Equal(30, ItemServer.Alice.Money);
                 Assert.Empty(ItemServer.Alice.Bag);
+
+                // the bag button turns the list to the warehouse's items (2 potions kept there), and back
+                Transform bagButton = sell.transform.Find("BagButton");
+                Assert.Equal(shop.m_TextDict[73], bagButton.Find("Label").GetComponent<UILabel>().text);
+                Player.Click(bagButton.gameObject);
+                Assert.True(FieldWorld.Run(() => bagButton.Find("Label").GetComponent<UILabel>().text == shop.m_TextDict[74]
+                    && Object.FindObjectsOfType<ShopItemBar>().Any(b => b.name == "BagItemBar:0" && b.gameObject.activeInHierarchy && b.m_ItemNo == 1001 && b.m_Count == 2), 10f), "the warehouse was not listed");
+                Player.Click(bagButton.gameObject);
+                Assert.True(FieldWorld.Run(() => bagButton.Find("Label").GetComponent<UILabel>().text == shop.m_TextDict[73], 5f));
             }
             finally
             {
                 if (shop != null) shop.CloseAll();
+                lock (ItemServer.Alice.Garage) ItemServer.Alice.Garage.Clear();
                 ItemServer.Alice.Money = 0;
                 FieldWorld.Leave();
             }
