@@ -19,6 +19,7 @@ namespace Game.Tests.Jobs.ShopTrade
         {
             FieldWorld.Enter();
             GameServer.BagItem jelly = ItemServer.Hold((4001, 3))[0];
+            lock (ItemServer.Alice.Garage) ItemServer.Alice.Garage.Add(new GameServer.BagItem { Uid = ItemServer.Alice.NewItemUid(), No = 1001, Count = 1 });
             SyvoDexDepositWindow window = null;
             try
             {
@@ -67,6 +68,11 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<SyvoDexDepositWindow>()) != null && ConnectingDialogBase.Inst == null
                     && window.GetComponentsInChildren<ItemInfoBar>().Any(b => b.Bag.itemNo == 4001), 10f));
                 Assert.Equal(1, SyvoDexUIManager.inst.GetItemBagInfosCount(SyvoDexUIManager.ItemKind.ALL));
+                // its inventory button turns the list to the warehouse's items (a potion kept there)
+                Transform change = window.transform.Find("InventoryChangeButton");
+                Player.Click(change.gameObject);
+                Assert.True(FieldWorld.Run(() => change.Find("Label").GetComponent<UILabel>().text == StringTable.GetStringTable(1674) && ConnectingDialogBase.Inst == null
+                    && window.GetComponentsInChildren<ItemInfoBar>().Any(b => b.Bag.itemNo == 1001) && !window.GetComponentsInChildren<ItemInfoBar>().Any(b => b.Bag.itemNo == 4001), 10f), "the warehouse was not listed");
                 Player.Click(window.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null && (menu = Object.FindObjectOfType<SyvoDexSelectWindow>()) != null, 5f));
                 Player.Click(menu.transform.Find("CloseButton").gameObject);
@@ -77,6 +83,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 if (SyvoDexUIManager.inst != null) SyvoDexUIManager.inst.AllDelete();
                 if (window != null) Object.Destroy(window.gameObject);
                 ItemServer.Alice.SyvoDex.Clear();
+                lock (ItemServer.Alice.Garage) ItemServer.Alice.Garage.Clear();
                 ItemServer.Hold();
                 FieldWorld.Leave();
             }
