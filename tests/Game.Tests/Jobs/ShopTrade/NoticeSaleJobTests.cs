@@ -8,7 +8,8 @@ namespace Game.Tests.Jobs.ShopTrade
     [Collection("Field")]
     public class NoticeSaleJobTests
     {
-        // the pickup-event notice (made after a login in a town) lists the running events for the player's language and level
+        // the pickup-event notice (made after a login in a town) lists the running events for the player's language and level;
+        // its close button closes it
         [Fact]
         public void PickupEventNoticeListsTheEventsForThePlayersLanguageAndLevel()
         {
@@ -23,6 +24,9 @@ namespace Game.Tests.Jobs.ShopTrade
                 PickupEventListBanner banner = Assert.Single(window.GetComponentsInChildren<PickupEventListBanner>(), b => b.element != null);
                 Assert.Equal(1, banner.element.eventNo);
                 Assert.Equal("春の収穫祭", banner.transform.Find("textLabel").GetComponent<UILabel>().text);
+                // its close button closes it
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null, 5f), "the notice did not close");
             }
             finally
             {
