@@ -27,6 +27,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 FieldNpc.ReadToTheEnd();
                 SyvoDexSelectWindow menu = null;
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<SyvoDexSelectWindow>()) != null, 5f));
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.SyvoDexUi6026), menu.transform.Find("DepositButton/Label").GetComponent<UILabel>().text);
                 Player.Click(menu.transform.Find("DepositButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<SyvoDexDepositWindow>()) != null
                     && window.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "m_LimitLabel" && l.text == "20"), 10f));
