@@ -9,8 +9,8 @@ namespace Game.Tests.Jobs.Social
     public class MailJobTests
     {
         // the mail menu lists the friend inbox the server keeps and opens a mail in the reading window (sender, subject,
-        // text); its close gives the list back; opened again, its delete takes it off the inbox; the menu's close gives the
-        // field back
+        // text); its close gives the list back, and the menu's close the field; opened again, the mail's delete takes it off
+        // the inbox
         [Fact]
         public void MailMenuOpensTheMailAFriendSentInTheReadingWindow()
         {
@@ -43,8 +43,13 @@ namespace Game.Tests.Jobs.Social
 
                 Player.Click(mail.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => mail == null && menu.activeSelf, 5f));
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible, 5f));
 
-                // opened again and deleted: asked, told, and the mail is gone from the server's inbox and the list
+                // the menu opened again, the mail opened and deleted: asked, told, and the mail is gone from the server's inbox
+                // and the list
+                menu = FieldWorld.Open(MainMenuExec.UIManagerKind.MAIL);
+                Assert.True(FieldWorld.Run(() => menu.GetComponentsInChildren<MailListBar>().Any(b => b.MailInfo.mail_no == 1) && ConnectingDialogBase.Inst == null, 10f));
                 Player.Click(menu.GetComponentsInChildren<MailListBar>().Single(b => b.MailInfo.mail_no == 1).gameObject);
                 Assert.True(FieldWorld.Run(() => (mail = Object.FindObjectOfType<FriendMailWindow>()) != null && ConnectingDialogBase.Inst == null, 5f));
                 Player.Click(mail.transform.Find("DeleteButton").gameObject);
