@@ -166,6 +166,7 @@ namespace GameServer
                     }
                     break;
                 case PacketType.PACKET_TYPE_MAP_NEAR_SESSION: NearCharacters(); break;
+                case PacketType.PACKET_TYPE_BLACKREPORT: BlackReport(request); break;
                 case PacketType.PACKET_TYPE_FRIEND_ASK_KBN:
                     {
                         // FrinedAskRequest (character, message): the request is kept for that character (Server.AskFriend), and
@@ -243,6 +244,7 @@ namespace GameServer
                         Send(type, so => so.WriteInt((int)(given ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult._DATA_NOT_FOUND)));
                     }
                     break;
+                case PacketType.PACKET_TYPE_MAIL_DELETE: MailDelete(request); break;
                 case PacketType.PACKET_TYPE_MAIL_MODIFY:
                     {
                         // MailModifyRequest (group, mail, protected, read; -1 keeps it): MailModifyResponse; a friend's mail

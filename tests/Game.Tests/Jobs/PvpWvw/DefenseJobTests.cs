@@ -43,11 +43,39 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.Equal("2/4", bar.transform.Find("_memberLabel").GetComponent<UILabel>().text);
                 Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.COM_TEXT_DEFENSE_JOIN_TICKET_TIME), 3),
                     window.transform.Find("_joinTicketTimeLabel").GetComponent<UILabel>().text);
+
+                // the ranking: this week's, and its close gives the list back
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.COM_TEXT_DEFENSE_RANKING), window.transform.Find("_rankingButton/Label").GetComponent<UILabel>().text);
+                Player.Click(window.transform.Find("_rankingButton").gameObject);
+                DefenseRankingTopWindow ranking = null;
+                Assert.True(FieldWorld.Run(() => (ranking = Object.FindObjectOfType<DefenseRankingTopWindow>()) != null && ranking.gameObject.activeInHierarchy, 10f), "no ranking");
+                Assert.Equal(StringTable.GetStringTable((StringTable.TableData)5758), ranking.transform.Find("_spanButton/Label").GetComponent<UILabel>().text);
+                Player.Click(ranking.transform.Find("_closeButton").gameObject);
+                Assert.True(FieldWorld.Run(() => ranking == null && (window = Object.FindObjectOfType<DefenseTopWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && (bar = window.GetComponentsInChildren<DefenseRoomBar>().FirstOrDefault(b => b.element != null && b.element.Value.room_uid == rooms[0].Uid)) != null, 10f), "the list did not come back");
+
+                // Rex's room tapped: its details and join; yes takes the player into the room, one of its members
+                Player.Click(bar.gameObject);
+                DefenseJoinWindow join = null;
+                Assert.True(FieldWorld.Run(() => (join = Object.FindObjectOfType<DefenseJoinWindow>()) != null && join.gameObject.activeInHierarchy
+                    && ConnectingDialogBase.Inst == null, 10f), "no room details");
+                Assert.Equal("砦の防衛", join.transform.Find("_leftTitleLabel").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.3f);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.Defense_Window_JoinButton), join.transform.Find("_joinButton/Label").GetComponent<UILabel>().text);
+                Player.Click(join.transform.Find("_joinButton").gameObject);
+                YesNoExec sure = null;
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 10f), "the join was not asked");
+                Player.Click(sure.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => DefenseController.instance != null && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && SceneManager.roomDetailInfo.HasValue && SceneManager.roomDetailInfo.Value.room_uid == rooms[0].Uid, 30f), "the room was not entered");
+                lock (rooms[0].Members) Assert.Contains(Items.ItemServer.Alice, rooms[0].Members);
             }
             finally
             {
                 foreach (GameServer.Room room in rooms) FieldWorld.Server.RemoveRoom(room.Uid);   // their makers give them up
                 if (window != null) window.OnBackKey();
+                foreach (DefenseAcceptanceMode mode in Object.FindObjectsOfType<DefenseAcceptanceMode>()) Object.Destroy(mode.gameObject);
+                FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
         }

@@ -10,7 +10,7 @@ namespace Game.Tests.Jobs.Social
     public class BlackListJobTests
     {
         // the black list's search lists the players standing in the field (another player, Rook2, not on the list) with their
-        // level; tapping one opens the detail the player is put on the black list from
+        // level; tapping one opens the detail the player is put on the black list from, whose report sends the reason typed
         [Fact]
         public void BlackListSearchFindsAPlayerInTheField()
         {
@@ -33,7 +33,35 @@ namespace Game.Tests.Jobs.Social
                 BlackListDetailWindow detail = null;
                 Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<BlackListDetailWindow>()) != null && detail.gameObject.activeInHierarchy, 5f), "no detail");
                 Assert.Equal("Rook2", detail.Player.name);
-                // its regist button asks, yes puts Rook2 on the list the server keeps and the OK window tells it
+                // the detail's report: a reason typed, reported and confirmed; the server keeps the report of Rook2
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(detail.transform.Find("ReportButton").gameObject);
+                System.Func<bool, BlackListReportWindow> shown = confirming => Object.FindObjectsOfType<BlackListReportWindow>()
+                    .FirstOrDefault(w => w.gameObject.activeInHierarchy && (w.transform.Find("MsgLabel") != null) == confirming);
+                BlackListReportWindow report = null;
+                Assert.True(FieldWorld.Run(() => (report = shown(false)) != null, 5f), "no report window");
+                report.transform.Find("Input").GetComponent<UIInput>().text = "spam";
+                report.gameObject.SendMessage("OnSubmit");
+                Player.Click(report.transform.Find("ReportButton").gameObject);
+                BlackListReportWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = shown(true)) != null, 5f), "the report was not confirmed");
+                Player.Click(confirm.transform.Find("ReportButton").gameObject);
+                OKWindow told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the report was not told");
+                Player.RunFrames(2);
+                Assert.Contains(StringTable.GetStringTable(StringTable.TableData.BlackList_2_Report_ok), told.GetComponentsInChildren<UILabel>().Select(l => l.text));
+                lock (rook.Character.Reports) Assert.Contains(rook.Character.Reports, r => r.From == ItemServer.Alice.No && r.Comment == "spam");
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => told == null, 5f));
+
+                // back on the list, the detail opened again from the search: its regist button asks, yes puts Rook2 on the list the server keeps and the OK window tells it
+                BlackListMainWindow main = null;
+                Assert.True(FieldWorld.Run(() => (main = Object.FindObjectOfType<BlackListMainWindow>()) != null && main.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f), "not back on the list");
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(main.transform.Find("SearchButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (found = Object.FindObjectsOfType<BlackListBar>().FirstOrDefault(b => b.gameObject.activeInHierarchy && b.PlayerName == "Rook2")) != null, 10f), "the search did not find Rook2 again");
+                Player.Click(found.gameObject);
+                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<BlackListDetailWindow>()) != null && detail.gameObject.activeInHierarchy, 5f), "no detail again");
                 FieldWorld.Tap(detail.transform.Find("RegistButton").gameObject);
                 YesNoWindow question = null;
                 Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoWindow>()) != null, 5f), "not asked");
