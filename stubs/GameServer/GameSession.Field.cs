@@ -73,6 +73,9 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_USER_RAID_REWARD: UserRaidReward(request); break;
                 case PacketType.PACKET_TYPE_TECHNICAL_BATTLE_RESULT: TechBattleResult(); break;
                 case PacketType.PACKET_TYPE_CHALLENGEITEM_LIST_v2: ChallengeBoxList(request); break;
+                case PacketType.PACKET_TYPE_CHALLENGEITEM_PAY: ChallengeBoxPay(request); break;
+                case PacketType.PACKET_TYPE_CHALLENGEITEM_GAIN: ChallengeBoxGain(request); break;
+                case PacketType.PACKET_TYPE_CHALLENGEITEM_EXPERT: ChallengeBoxJudge(request); break;
                 case PacketType.PACKET_TYPE_RELIEF_SETTING: ReliefSetting(request); break;
                 case PacketType.PACKET_TYPE_RELIFE_LIST: ReliefList(); break;
                 case PacketType.PACKET_TYPE_PUSH_NOTIFICATION_MODE:

@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: the play and end of the rooms of a raid, a challenge dungeon, an evolution dungeon and a
 // technical battle (their waiting runs out, their time runs, the fall of their last monster clears them, a challenge
-// dungeon's floors lead on to the next) and each room's result: the raid's reward, the challenge dungeon's reward boxes,
-// the evolution dungeon's reward garage, the technical battle's result and records.
+// dungeon's floors lead on to the next, an evolution dungeon tells its coming end) and each room's result: the raid's
+// reward, the challenge dungeon's reward boxes, the evolution dungeon's reward garage, the technical battle's result and
+// records.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -73,6 +74,26 @@ namespace GameServer
             }
             m_Server.Log("[game] room " + room.Uid + " plays for " + room.DurationSec + " s");
             Task.Delay((room.DurationSec + 1) * 1000).ContinueWith(t => RoomEnds(room, false));
+            if (room.Mode == (int)PvpRoomMode.EvolutionDungeon)
+            {
+                Task.Delay((Math.Max(0, room.DurationSec - EvolutionWarnSec) + 1) * 1000).ContinueWith(t => RoomNearsItsEnd(room));
+            }
+        }
+
+        // the seconds of an evolution dungeon's time left when its end is told (EvolutionDungeonController
+        // EXIT_WARNING_MESSAGE_DISP_TIME: the client warns of the time left from then on)
+        const int EvolutionWarnSec = 300;
+
+        // an evolution dungeon's room that still plays tells its members its coming end (PvpNotifyType_CountDownStart: the
+        // client's closing event)
+        void RoomNearsItsEnd(Room room)
+        {
+            if (room.Finished) return;
+            m_Server.Log("[game] room " + room.Uid + " ends in " + Math.Min(room.DurationSec, EvolutionWarnSec) + " s");
+            foreach (GameSession s in RoomMembers(room))
+            {
+                s.Push(PacketType.PACKET_TYPE_PVP_NOTIFY, so => so.WriteShort((int)PvpNotifyType.PvpNotifyType_CountDownStart));
+            }
         }
 
         // the seconds until the room's play begins, below 0 since it began (PvpRoomDetailInfo.waitTime_sec: the members count
@@ -97,10 +118,15 @@ namespace GameServer
         }
 
         // a monster's drop: in an evolution dungeon's room into the character's reward garage (the client shakes its reward
-        // box), elsewhere into the bag
+        // box), in a challenge dungeon's into the character's reward box of the floor, elsewhere into the bag
         InventoryType RoomDrop(Character c, FieldMob mob, int item)
         {
             Room room = mob.Room != 0 ? m_Server.FindRoom(mob.Room) : null;
+            if (room != null && room.Mode == (int)PvpRoomMode.Challenge)
+            {
+                BoxDrop(c, room, item);
+                return InventoryType.REWARD_GARAGE;
+            }
             if (room == null || room.Mode != (int)PvpRoomMode.EvolutionDungeon)
             {
                 c.Give(item, 1);
@@ -238,27 +264,8 @@ namespace GameServer
             return true;
         }
 
-        // the reward box of a cleared floor: one of each drop (MonsterDrops) of each monster of the floor (its FieldMonsters rows)
-        List<(int, int)> FloorBox(Room room, int floorNo)
-        {
-            var floor = FloorRow(room.MissionNo, floorNo);
-            var items = new List<(int, int)>();
-            if (floor == null) return items;
-            int[] fields = new[] { "mob_field_no1", "mob_field_no2", "mob_field_no3", "mob_field_no4" }.Select(k => (int)floor[k]).Where(f => f != 0).ToArray();
-            foreach (var mob in m_Server.Table("FieldMonsters").FindAll(r => fields.Contains((int)r["field_no"])))
-            {
-                foreach (var drop in m_Server.Table("MonsterDrops").FindAll(r => (int)r["monster_no"] == (int)mob["monster_no"]))
-                {
-                    int i = items.FindIndex(it => it.Item1 == (int)drop["item_no"]);
-                    if (i < 0) items.Add(((int)drop["item_no"], 1));
-                    else items[i] = (items[i].Item1, items[i].Item2 + 1);
-                }
-            }
-            return items;
-        }
-
-        // ChallengeItemListRequest (floor, 0: all): ChallengeItemListResponse, the reward boxes of the floors the character's
-        // challenge room cleared (floor, state: closed, its items)
+        // ChallengeItemListRequest (floor, 0: all): ChallengeItemListResponse, the character's reward boxes of the floors its
+        // challenge room cleared (floor, state, its items)
         void ChallengeBoxList(BinaryInputStream request)
         {
             int floorNo = request.ReadInt();
@@ -271,11 +278,13 @@ namespace GameServer
                 so.WriteShort(floors.Length);
                 foreach (int f in floors)
                 {
-                    List<(int, int)> items = FloorBox(room, f);
+                    ChallengeBox box = Box(room, Character.No, f);
+                    (int, int)[] items;
+                    lock (room) items = box.Items.ToArray();
                     so.WriteInt(f);
                     so.WriteShort(0);                  // unknown stack count
-                    so.WriteByte(0);                   // closed
-                    so.WriteShort(items.Count);
+                    so.WriteByte(box.State);
+                    so.WriteShort(items.Length);
                     foreach (var (item, count) in items)
                     {
                         so.WriteInt(item);

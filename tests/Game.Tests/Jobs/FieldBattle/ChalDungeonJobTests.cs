@@ -38,8 +38,9 @@ namespace Game.Tests.Jobs.FieldBattle
         // (FieldMonsters of its mob_field_no1) stand there and fall to the attack key. The floor cleared, the portal to the next
         // floor (ChallengeDungeonFloor dest_floor1: 2) comes up at the dungeon's portal place; the stick walks the player into it,
         // onto floor 2 (field 30005), whose slime falls too: the dungeon is cleared, and the portal to the final floor (999, the
-        // rewards' floor 30006) takes the player to the reward boxes of the two floors; a box's talk key shows its rewards, not
-        // judged yet ("???"), and the portal back takes the player home
+        // rewards' floor 30006) takes the player to the reward boxes of the two floors, 5 m apart; a box's talk key shows its
+        // rewards, not judged yet ("???"); opened, it shows the drops of its floor's slimes, which its accept button puts into
+        // the bag (the gain told, the bag beside the box shows them); the portal back takes the player home
         [Fact]
         public void MakingAChallengeDungeonRoomTakesThePlayerToItsFirstFloor()
         {
@@ -110,15 +111,45 @@ namespace Game.Tests.Jobs.FieldBattle
 
                 Assert.Equal(999, NextFloor());
                 Assert.Equal(30006, NetManager.inst.channelFieldNo);
-                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<NPCController>().Count(n => n.NpcElement.npcNo == 637) == 2, 15f), "no reward boxes");
+                NPCController[] boxes = null;
+                Assert.True(FieldWorld.Run(() => (boxes = Object.FindObjectsOfType<NPCController>().Where(n => n.NpcElement.npcNo == 637).ToArray()).Length == 2, 15f), "no reward boxes");
+                Assert.True(Vector3.Distance(boxes[0].transform.position, boxes[1].transform.position) >= 5f, "the boxes stand on one spot");   // Consts CalleDunRewardSpace
                 FieldNpc.Talk(637);
                 ChallengeDungeonRewardWindow reward = null;
                 Assert.True(FieldWorld.Run(() => (reward = Object.FindObjectOfType<ChallengeDungeonRewardWindow>()) != null
                     && reward.GetComponentsInChildren<ChallengeDungeonRewardItemBar>().Length > 0, 10f), "the rewards were not shown");
                 Assert.Equal("報酬", reward.transform.Find("LeftTitleLabel").GetComponent<UILabel>().text);
                 Assert.All(reward.GetComponentsInChildren<ChallengeDungeonRewardItemBar>(), b => Assert.Equal("???", b.transform.Find("NameLabel").GetComponent<UILabel>().text));
-                Player.Click(reward.transform.Find("CloseButton").gameObject);
-                Assert.True(FieldWorld.Run(() => reward == null && UIManager.MainUIVisible, 5f), "the rewards did not close");
+
+                // the box opened (the room's first: no fee) shows the floor's drops; all of them go into the bag
+                Player.Click(reward.transform.Find("OpenButton").gameObject);
+                ChallengeDungeonRewardOpenWindow open = null;
+                Assert.True(FieldWorld.Run(() => (open = Object.FindObjectOfType<ChallengeDungeonRewardOpenWindow>()) != null
+                    && open.transform.Find("OpenFeeLabel").GetComponent<UILabel>().text == "0G", 10f), "the box's fee was not shown");
+                Player.Click(open.transform.Find("OpenButton").gameObject);
+                OkWindowExec opened = null;
+                Assert.True(FieldWorld.Run(() => (opened = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the opening was not told");
+                Assert.Equal("報酬を開けました。", opened.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(opened.transform.Find("Button").gameObject);
+                ChallengeDungeonRewardBoxWindow box = null;
+                ChallengeDungeonRewardBoxItemBar drop = null;
+                Assert.True(FieldWorld.Run(() => (box = Object.FindObjectOfType<ChallengeDungeonRewardBoxWindow>()) != null
+                    && (drop = box.GetComponentsInChildren<ChallengeDungeonRewardBoxItemBar>().FirstOrDefault()) != null, 10f), "the box's items were not shown");
+                Assert.Equal("スライムゼリー", drop.transform.Find("NameLabel").GetComponent<UILabel>().text);
+                string count = drop.transform.Find("NumLabel").GetComponent<UILabel>().text;
+                Player.Click(box.transform.Find("AcceptButton").gameObject);
+                ChallengeDungeonRewardAllAcceptWindow gained = null;
+                Assert.True(FieldWorld.Run(() => (gained = Object.FindObjectOfType<ChallengeDungeonRewardAllAcceptWindow>()) != null, 10f), "the gain was not told");
+                Assert.Equal("報酬をすべて受け取りました。", gained.transform.Find("TextLabel").GetComponent<UILabel>().text);
+                Assert.Equal("・スライムゼリー x" + count + "\n", gained.transform.Find("Disp/BarWindow/AcceptTextLabel").GetComponent<UILabel>().text);
+                Player.Click(gained.transform.Find("OkButton").gameObject);
+                ChallengeDungeonRewardBagWindow bag = null;
+                Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<ChallengeDungeonRewardBagWindow>()) != null && bag.gameObject.activeInHierarchy
+                    && bag.GetComponentsInChildren<ItemInfoBar>().Any(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text == "スライムゼリー")
+                    && box.GetComponentsInChildren<ChallengeDungeonRewardBoxItemBar>().All(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text != "スライムゼリー"), 10f),
+                    "the gain did not go from the box into the bag");
+                Player.Click(bag.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => bag == null && box == null && reward == null && UIManager.MainUIVisible, 5f), "the rewards did not close");
 
                 // the portal back (ChallengeDungeon portal 0, 12)
                 Assert.True(BattleJobTests.Walk(new Vector3(0f, 0f, 12f), () => !NetManager.inst.isLogin, 20f), "the portal was not reached");
