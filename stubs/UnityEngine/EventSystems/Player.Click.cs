@@ -12,8 +12,17 @@ namespace UnityEngine
         // fires onClick, Toggle flips isOn). Any other object is tapped as NGUI's UICamera does: the message "OnPress" (true),
         // a frame with the finger down, "OnPress" (false), then "OnClick" while it can still be hit (uGUI sends no
         // message, so a script's own OnClick is not called twice). An object that is null, destroyed, not active in the
-        // hierarchy or has a collider switched off is not clicked (as in Unity, it cannot be hit).
+        // hierarchy or has a collider switched off is not clicked (as in Unity, it cannot be hit). A tap given between frames
+        // lands in the Update of a frame, as UICamera and the EventSystem take it: that frame ends with it, so what the tap
+        // destroyed is gone before the next frame's updates.
         public static void Click(GameObject go)
+        {
+            bool between = !s_InStep;
+            Tap(go);
+            if (between) RunDestroys();
+        }
+
+        static void Tap(GameObject go)
         {
             if (go == null || !go.activeInHierarchy) return;
             foreach (Collider c in go.GetComponents<Collider>())
