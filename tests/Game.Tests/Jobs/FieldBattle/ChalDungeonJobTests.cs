@@ -40,13 +40,14 @@ namespace Game.Tests.Jobs.FieldBattle
         // onto floor 2 (field 30005), whose slime falls too: the dungeon is cleared, and the portal to the final floor (999, the
         // rewards' floor 30006) takes the player to the reward boxes of the two floors, 5 m apart; a box's talk key shows its
         // rewards, not judged yet ("???"); opened, it shows the drops of its floor's slimes, which its accept button puts into
-        // the bag (the gain told, the bag beside the box shows them); the portal back takes the player home
+        // the bag (the gain told, the bag beside the box shows them); the other box is opened for the dungeon's fee and its drop
+        // sent to the warehouse; the portal back takes the player home
         [Fact]
         public void MakingAChallengeDungeonRoomTakesThePlayerToItsFirstFloor()
         {
             FieldWorld.Enter();
             GameServer.Character alice = Items.ItemServer.Alice;
-            (int exp, short level) = (alice.Exp, alice.Level);
+            (int exp, short level, int money) = (alice.Exp, alice.Level, alice.Money);
             try
             {
                 Player.Click(Reception().transform.Find("ChallengeDungeonButton").gameObject);
@@ -151,6 +152,35 @@ namespace Game.Tests.Jobs.FieldBattle
                 Player.Click(bag.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => bag == null && box == null && reward == null && UIManager.MainUIVisible, 5f), "the rewards did not close");
 
+                // the other box costs the dungeon's fee (ChallengeDungeon open_fee), taken from the money; its drop goes to the warehouse
+                alice.Money = 1000;
+                FieldNpc.Talk(boxes[1]);
+                Assert.True(FieldWorld.Run(() => (reward = Object.FindObjectOfType<ChallengeDungeonRewardWindow>()) != null
+                    && reward.GetComponentsInChildren<ChallengeDungeonRewardItemBar>().Length > 0, 10f), "the other box's rewards were not shown");
+                Player.Click(reward.transform.Find("OpenButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (open = Object.FindObjectOfType<ChallengeDungeonRewardOpenWindow>()) != null
+                    && open.transform.Find("OpenFeeLabel").GetComponent<UILabel>().text == "100G", 10f), "the other box's fee was not shown");
+                Player.Click(open.transform.Find("OpenButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (opened = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the opening was not told");
+                Assert.Equal(900, alice.Money);
+                Player.Click(opened.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => (box = Object.FindObjectOfType<ChallengeDungeonRewardBoxWindow>()) != null
+                    && (drop = box.GetComponentsInChildren<ChallengeDungeonRewardBoxItemBar>().FirstOrDefault()) != null, 10f), "the other box's items were not shown");
+                count = drop.transform.Find("NumLabel").GetComponent<UILabel>().text;
+                Player.Click(drop.gameObject);
+                ChallengeDungeonRewardAcceptWindow accept = null;
+                Assert.True(FieldWorld.Run(() => (accept = Object.FindObjectOfType<ChallengeDungeonRewardAcceptWindow>()) != null, 10f), "the drop's taking did not open");
+                Player.Click(accept.transform.Find("WarehouseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (opened = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the taking was not told");
+                Assert.Equal("「スライムゼリー」を" + count + "個受け取りました。", opened.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Contains(alice.Garage, g => g.No == 4001);
+                Player.Click(opened.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<ChallengeDungeonRewardBagWindow>()) != null && bag.gameObject.activeInHierarchy
+                    && box.GetComponentsInChildren<ChallengeDungeonRewardBoxItemBar>().All(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text != "スライムゼリー"), 10f),
+                    "the drop did not leave the box");
+                Player.Click(bag.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => bag == null && box == null && reward == null && UIManager.MainUIVisible, 5f), "the rewards did not close");
+
                 // the portal back (ChallengeDungeon portal 0, 12)
                 Assert.True(BattleJobTests.Walk(new Vector3(0f, 0f, 12f), () => !NetManager.inst.isLogin, 20f), "the portal was not reached");
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
@@ -158,9 +188,10 @@ namespace Game.Tests.Jobs.FieldBattle
             }
             finally
             {
-                (alice.Exp, alice.Level) = (exp, level);
+                (alice.Exp, alice.Level, alice.Money) = (exp, level, money);
                 lock (alice.RoomClears) alice.RoomClears.Clear();
                 lock (alice.Bag) alice.Bag.RemoveAll(b => b.No == 4001);
+                lock (alice.Bag) alice.Garage.RemoveAll(b => b.No == 4001);
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }

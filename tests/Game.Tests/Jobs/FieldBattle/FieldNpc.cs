@@ -12,6 +12,12 @@ namespace Game.Tests.Jobs.FieldBattle
         {
             NPCController npc = null;
             FieldWorld.Run(() => (npc = Find(npcNo)) != null && npc.IsForceDisp, 10f);
+            Talk(npc);
+        }
+
+        // talking to that NPC of several of one number (a reward box of a floor)
+        public static void Talk(NPCController npc)
+        {
             // a step first, as the player walks up to it: it ends the weapon's sheathing that an idle spell starts (which takes the
             // talk button while it plays; without its motion in this world it plays on until the next action)
             Input.SetAxis("Vertical", 1f);

@@ -353,7 +353,7 @@ public class ChallengeDungeonRewardAcceptWindow : UiPanelControl
                 OkWindowExec.Create((res) =>
 				{
 					this.isExecuting = false;
-					m_Result.Invoke(GameConstants.WindowResult.Disp);
+					m_Result.Invoke(GameConstants.WindowResult.OK);
 					Destroy(this.gameObject);
 				}, StringTable.GetStringTable( StringTable.TableData.OTHER_FAILED), text );
 			}
