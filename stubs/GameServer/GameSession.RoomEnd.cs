@@ -25,6 +25,7 @@ namespace GameServer
         public readonly HashSet<int> Rewarded = new HashSet<int>();                 // the characters given the room's reward
         public readonly List<int> ClearedFloors = new List<int>();                  // a challenge dungeon's floors cleared
         public readonly List<float[]> FloorPortals = new List<float[]>();           // the portals on to the next floors: x, y, z, floor
+        public System.Threading.Timer Clock;                                        // looks at the room's time every second while it plays
     }
 
     public partial class Character
@@ -56,28 +57,48 @@ namespace GameServer
         void RoomWaits(Room room)
         {
             if (!Ends(room)) return;
-            room.PlayFrom = DateTime.UtcNow.AddSeconds(room.WaitSec);
+            room.PlayFrom = RoomNow().AddSeconds(room.WaitSec);
             Task.Delay(room.WaitSec * 1000).ContinueWith(t =>
             {
                 if (!room.Playing && RoomMembers(room).Length > 0) RoomStarts(room);
             });
         }
 
-        // the room's play begins a second from now (when RoomStarts tells its members): its time runs DurationSec, then it ends
+        // the server's clock (set ahead by ClockAhead) that the rooms' time runs on
+        DateTime RoomNow()
+        {
+            return DateTime.UtcNow + m_Server.ClockAhead;
+        }
+
+        // the room's play begins a second from now (when RoomStarts tells its members): its time runs DurationSec on the server's
+        // clock, looked at every second; an evolution dungeon tells its coming end EvolutionWarnSec before, then the room ends
         void RoomPlays(Room room)
         {
             lock (room)
             {
                 if (room.Playing || !Ends(room)) return;
                 room.Playing = true;
-                room.PlayFrom = DateTime.UtcNow.AddSeconds(1);
+                room.PlayFrom = RoomNow().AddSeconds(1);
             }
             m_Server.Log("[game] room " + room.Uid + " plays for " + room.DurationSec + " s");
-            Task.Delay((room.DurationSec + 1) * 1000).ContinueWith(t => RoomEnds(room, false));
-            if (room.Mode == (int)PvpRoomMode.EvolutionDungeon)
+            bool warned = room.Mode != (int)PvpRoomMode.EvolutionDungeon;
+            room.Clock = new System.Threading.Timer(t =>
             {
-                Task.Delay((Math.Max(0, room.DurationSec - EvolutionWarnSec) + 1) * 1000).ContinueWith(t => RoomNearsItsEnd(room));
-            }
+                double left = (room.PlayFrom.AddSeconds(room.DurationSec) - RoomNow()).TotalSeconds;
+                System.Threading.Timer over = null;
+                lock (room)
+                {
+                    if (room.Clock == null || !room.Finished && (left > EvolutionWarnSec || warned) && left > 0) return;
+                    warned = true;
+                    if (room.Finished || left <= 0) (over, room.Clock) = (room.Clock, null);
+                }
+                if (over == null) RoomNearsItsEnd(room);
+                else
+                {
+                    over.Dispose();
+                    RoomEnds(room, false);
+                }
+            }, null, 1000, 1000);
         }
 
         // the seconds of an evolution dungeon's time left when its end is told (EvolutionDungeonController
@@ -100,7 +121,7 @@ namespace GameServer
         // the play's time from it); a room of no end: its waiting as made
         int WaitLeft(Room room)
         {
-            return room.PlayFrom == DateTime.MaxValue ? room.WaitSec : (int)Math.Ceiling((room.PlayFrom - DateTime.UtcNow).TotalSeconds);
+            return room.PlayFrom == DateTime.MaxValue ? room.WaitSec : (int)Math.Ceiling((room.PlayFrom - RoomNow()).TotalSeconds);
         }
 
         // the connections of the room's members that stand in its map
@@ -167,7 +188,7 @@ namespace GameServer
                 if (room.Finished || (!cleared && !room.Playing)) return;
                 room.Finished = true;
                 room.Cleared = cleared;
-                played = room.PlayedMs = room.Playing ? Math.Max(0, (int)(DateTime.UtcNow - room.PlayFrom).TotalMilliseconds) : 0;
+                played = room.PlayedMs = room.Playing ? Math.Max(0, (int)(RoomNow() - room.PlayFrom).TotalMilliseconds) : 0;
                 room.FinishedLeft = Math.Max(0, room.DurationSec - played / 1000);
             }
             m_Server.Log("[game] room " + room.Uid + (cleared ? " cleared in " + played + " ms" : " ends: its time is up"));

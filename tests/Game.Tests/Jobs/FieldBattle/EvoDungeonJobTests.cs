@@ -12,8 +12,9 @@ namespace Game.Tests.Jobs.FieldBattle
         // the dungeon reception of field 1 (NPC 30) offers the evolution dungeon: its menu lists the dungeons to try
         // (EvolutionDungeon: one, 10 DP); the dungeon chosen, its detail shows its DP, OK has the server make its room
         // (told), then takes the player into the dungeon's field (30002), where its controller runs with the HUD back, 10 of
-        // the 100 DP spent, and its slimes (FieldMonsters of 30002) stand there. Its start button starts the dungeon; the stick
-        // walks the player up to the slimes, whose drops go into the dungeon's reward box, and when the last one falls the server
+        // the 100 DP spent, and its slimes (FieldMonsters of 30002) stand there. Its start button starts the dungeon (5 minutes
+        // before its end the server tells it: the closing event plays and ends); the stick walks the player up to the slimes,
+        // whose drops go into the dungeon's reward box, and when the last one falls the server
         // ends the dungeon: the material bag keeper (EvolutionDungeon pop_npc_no) comes up, and its talk key shows the reward
         // window with the 2 スライムゼリー gathered; the portal back (portal_pop_x/y/z) takes the player home
         [Fact]
@@ -47,6 +48,16 @@ namespace Game.Tests.Jobs.FieldBattle
                 Player.Click(ask.transform.Find("Yes").gameObject);
                 Assert.True(FieldWorld.Run(() => EvolutionDungeonController.m_inst.GetState() == UGUI.DungeonController.PvController.PvState.Playing
                     && UIManager.MainUIVisible, 10f), "the dungeon did not begin");
+
+                // the server's clock 5 minutes before the room's end: the server tells it, the closing event hides the HUD, then
+                // ends with its notice and the HUD back
+                FieldWorld.Server.ClockAhead = System.TimeSpan.FromSeconds(1800 - 300 + 5);
+                Assert.True(FieldWorld.Run(() => !UIManager.MainUIVisible && NetManager.inst.isEventing, 10f), "the closing event did not play");
+                FieldWorld.Server.ClockAhead = System.TimeSpan.Zero;
+                string closing = StringTable.GetStringTable(StringTable.TableData.S_EVO_INFO_MESSAGE);
+                Assert.True(FieldWorld.Run(() => UIManager.MainUIVisible && !NetManager.inst.isEventing
+                    && Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.text == closing && t.GetComponentInParent<UGUI.InformTextWindow>() != null), 15f),
+                    "the closing event did not end");
                 Vector3 from = PlayerController.inst.transform.position;
                 Assert.True(BattleJobTests.WalkUpTo(slime), "the player did not walk up to the slime");
                 Assert.True(Vector3.Distance(from, PlayerController.inst.transform.position) > 3f);
@@ -75,6 +86,7 @@ namespace Game.Tests.Jobs.FieldBattle
             finally
             {
                 (alice.Exp, alice.Level) = (exp, level);
+                FieldWorld.Server.ClockAhead = System.TimeSpan.Zero;
                 lock (alice.Bag) alice.RewardGarage.Clear();
                 lock (alice.RoomClears) alice.RoomClears.Clear();
                 FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp = 100;
