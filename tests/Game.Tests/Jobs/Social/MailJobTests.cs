@@ -41,7 +41,7 @@ namespace Game.Tests.Jobs.Social
                 Assert.StartsWith("see you at the gate", mail.GetComponentInChildren<ItemDescPanel>().DescText);
 
                 Player.Click(mail.transform.Find("CloseButton").gameObject);
-                Assert.True(FieldWorld.Run(() => mail == null && menu.activeSelf, 5f));
+                Assert.True(FieldWorld.Run(() => mail == null && menu.activeSelf && ConnectingDialogBase.Inst == null, 5f));
                 Player.Click(menu.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible, 5f));
             }
@@ -73,7 +73,7 @@ namespace Game.Tests.Jobs.Social
                 Player.Click(noAddress.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => noAddress == null, 5f));
                 Player.Click(make.transform.Find("CloseButton").gameObject);
-                Assert.True(FieldWorld.Run(() => make == null && menu.activeSelf, 5f));
+                Assert.True(FieldWorld.Run(() => make == null && menu.activeSelf && ConnectingDialogBase.Inst == null, 5f));
                 Player.Click(menu.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible, 5f));
             }
@@ -298,7 +298,7 @@ namespace Game.Tests.Jobs.Social
                 Assert.Equal(3, alice.Bag.Single(b => b.No == 1001).Count);
                 Assert.Equal(0, alice.Mails.Single().ItemCount);
                 Player.Click(received.transform.Find("Button").gameObject);
-                Assert.True(FieldWorld.Run(() => received == null && mail == null && menu.activeSelf, 10f));
+                Assert.True(FieldWorld.Run(() => received == null && mail == null && menu.activeSelf && ConnectingDialogBase.Inst == null, 10f));
                 Player.Click(menu.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible, 5f));
             }
