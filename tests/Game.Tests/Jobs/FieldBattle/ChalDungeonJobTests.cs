@@ -50,31 +50,7 @@ namespace Game.Tests.Jobs.FieldBattle
             (int exp, short level, int money) = (alice.Exp, alice.Level, alice.Money);
             try
             {
-                Player.Click(Reception().transform.Find("ChallengeDungeonButton").gameObject);
-                ChallengeDungeonMainMenuWindow window = null;
-                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<ChallengeDungeonMainMenuWindow>()) != null
-                    && Bars(window).Length == 1, 10f), "the challenge dungeon menu did not open");
-                Assert.Equal("募集中の部屋がありません。", Bars(window)[0].NameLabel.text);
-
-                Player.Click(window.transform.Find("CreateButton").gameObject);
-                Assert.True(FieldWorld.Run(() => Bars(window).Length == 1 && Bars(window)[0].NameLabel.text == "通常ダンジョン", 5f), "no dungeon kinds");
-                FieldWorld.Run(() => false, 0.1f);
-                Player.Click(Bars(window)[0].gameObject);
-                Assert.True(FieldWorld.Run(() => Bars(window).Length == 1 && Bars(window)[0].DungeonInfo != null, 5f), "no dungeons");
-                Assert.Equal("\nはじまりの迷宮", Bars(window)[0].NameLabel.text);     // under its kind's tag
-                FieldWorld.Run(() => false, 0.1f);
-                Player.Click(Bars(window)[0].gameObject);
-
-                ChallengeDungeonCreateMenu create = null;
-                Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<ChallengeDungeonCreateMenu>()) != null, 5f), "the room making did not open");
-                Assert.Equal("10DP", create.transform.Find("UseDPValLabel").GetComponent<UILabel>().text);
-                Player.Click(create.transform.Find("CreateButton").gameObject);
-
-                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 30001 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
-                    && UIManager.MainUIVisible, 30f), "the dungeon was not entered");
-                Assert.Equal("はじまりの迷宮", SceneManager.currentField.field_jname);
-                Assert.NotNull(CDgnController.m_inst);
-                Assert.Equal(90, FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp);
+                MakeRoom();
 
                 // the HUD's exit button (its text the string table's) asks; yes takes the player back to the town
                 GameObject exit = null;
@@ -84,19 +60,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.Equal(label, exit.GetComponentInChildren<UnityEngine.UI.Text>().text);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<UGUI.DungeonController.CountPanel>() != null, 5f), "the room does not wait for its members");
 
-                // the start button (its maker's) asks; yes has the server start the room now: the floor's play begins
-                GameObject start = null;
-                Assert.True(FieldWorld.Run(() => (start = Object.FindObjectsOfType<UnityEngine.UI.Button>().Select(b => b.gameObject)
-                    .FirstOrDefault(b => b.name.StartsWith("GameStartButton") && b.activeInHierarchy)) != null, 5f), "no start button");
-                label = StringTable.GetStringTable(StringTable.TableData.RAID_BOSS_START_BUTTON);
-                Assert.NotEqual(string.Empty, label);
-                Assert.Equal(label, start.GetComponentInChildren<UnityEngine.UI.Text>().text);
-                Player.Click(start);
-                YesNoExec ask = null;
-                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no start question");
-                Player.Click(ask.transform.Find("Yes").gameObject);
-                Assert.True(FieldWorld.Run(() => CDgnController.m_inst.State == UGUI.DungeonController.PvController.PvState.Playing && UIManager.MainUIVisible
-                    && Object.FindObjectOfType<UGUI.DungeonController.CountPanel>() != null, 10f), "the floor's play did not begin");   // its time counts
+                StartRoom();
                 Assert.True(FieldPalette.Fill(), "the palette was not filled");
                 Assert.StartsWith("<color=#FFA040>5Exp</color>", BattleJobTests.Defeat("スライム"));
                 BattleJobTests.DefeatAll("スライム");
@@ -189,9 +153,97 @@ namespace Game.Tests.Jobs.FieldBattle
             finally
             {
                 (alice.Exp, alice.Level, alice.Money) = (exp, level, money);
+                alice.Dp = 100;
                 lock (alice.RoomClears) alice.RoomClears.Clear();
                 lock (alice.Bag) alice.Bag.RemoveAll(b => b.No == 4001);
                 lock (alice.Bag) alice.Garage.RemoveAll(b => b.No == 4001);
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
+
+        // the reception's challenge dungeon, no open room, a room made of the normal dungeons' first (10 DP): the player is
+        // taken into its first floor (ChallengeDungeonFloor: field 30001), where the controller runs with the HUD back
+        static void MakeRoom()
+        {
+            Player.Click(Reception().transform.Find("ChallengeDungeonButton").gameObject);
+            ChallengeDungeonMainMenuWindow window = null;
+            Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<ChallengeDungeonMainMenuWindow>()) != null
+                && Bars(window).Length == 1, 10f), "the challenge dungeon menu did not open");
+            Assert.Equal("募集中の部屋がありません。", Bars(window)[0].NameLabel.text);
+
+            Player.Click(window.transform.Find("CreateButton").gameObject);
+            Assert.True(FieldWorld.Run(() => Bars(window).Length == 1 && Bars(window)[0].NameLabel.text == "通常ダンジョン", 5f), "no dungeon kinds");
+            FieldWorld.Run(() => false, 0.1f);
+            Player.Click(Bars(window)[0].gameObject);
+            Assert.True(FieldWorld.Run(() => Bars(window).Length == 1 && Bars(window)[0].DungeonInfo != null, 5f), "no dungeons");
+            Assert.Equal("\nはじまりの迷宮", Bars(window)[0].NameLabel.text);     // under its kind's tag
+            FieldWorld.Run(() => false, 0.1f);
+            Player.Click(Bars(window)[0].gameObject);
+
+            ChallengeDungeonCreateMenu create = null;
+            Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<ChallengeDungeonCreateMenu>()) != null, 5f), "the room making did not open");
+            Assert.Equal("10DP", create.transform.Find("UseDPValLabel").GetComponent<UILabel>().text);
+            Player.Click(create.transform.Find("CreateButton").gameObject);
+
+            Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 30001 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                && UIManager.MainUIVisible, 30f), "the dungeon was not entered");
+            Assert.Equal("はじまりの迷宮", SceneManager.currentField.field_jname);
+            Assert.NotNull(CDgnController.m_inst);
+            Assert.Equal(90, FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp);
+        }
+
+        // the start button (the room maker's) asks; yes has the server start the room now: the floor's play begins
+        static void StartRoom()
+        {
+            GameObject start = null;
+            Assert.True(FieldWorld.Run(() => (start = Object.FindObjectsOfType<UnityEngine.UI.Button>().Select(b => b.gameObject)
+                .FirstOrDefault(b => b.name.StartsWith("GameStartButton") && b.activeInHierarchy)) != null, 5f), "no start button");
+            string label = StringTable.GetStringTable(StringTable.TableData.RAID_BOSS_START_BUTTON);
+            Assert.NotEqual(string.Empty, label);
+            Assert.Equal(label, start.GetComponentInChildren<UnityEngine.UI.Text>().text);
+            Player.Click(start);
+            YesNoExec ask = null;
+            Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no start question");
+            Player.Click(ask.transform.Find("Yes").gameObject);
+            Assert.True(FieldWorld.Run(() => CDgnController.m_inst.State == UGUI.DungeonController.PvController.PvState.Playing && UIManager.MainUIVisible
+                && Object.FindObjectOfType<UGUI.DungeonController.CountPanel>() != null, 10f), "the floor's play did not begin");   // its time counts
+        }
+
+        // a floor whose time ran out (the server's clock past the room's 1800 s) ends without its clear: the server tells it, the
+        // floor's play is over, its last slimes' fall puts up no portal and counts no clear; the HUD's exit button, asked, takes
+        // the player home
+        [Fact]
+        public void AFloorWhoseTimeRanOutEndsUncleared()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            (int exp, short level) = (alice.Exp, alice.Level);
+            try
+            {
+                MakeRoom();
+                StartRoom();
+                FieldWorld.Server.ClockAhead = System.TimeSpan.FromSeconds(1800 + 5);
+                Assert.True(FieldWorld.Run(() => CDgnController.m_inst.State == UGUI.DungeonController.PvController.PvState.End, 10f), "the room's time did not run out");
+                FieldWorld.Server.ClockAhead = System.TimeSpan.Zero;
+                Assert.True(FieldPalette.Fill(), "the palette was not filled");
+                BattleJobTests.DefeatAll("スライム");
+                Assert.False(FieldWorld.Run(() => Object.FindObjectsOfType<ChallengeDungeonPortalController>().Any(p => p.ToFloorId > 0), 3f), "a portal came up");
+                Assert.Empty(alice.RoomClears);
+
+                Player.Click(Object.FindObjectOfType<UGUI.MainUI>().transform.Find("ExitButton").gameObject);
+                YesNoExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no exit question");
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && UIManager.MainUIVisible, 30f), "the dungeon was not left");
+            }
+            finally
+            {
+                FieldWorld.Server.ClockAhead = System.TimeSpan.Zero;
+                (alice.Exp, alice.Level) = (exp, level);
+                alice.Dp = 100;
+                lock (alice.RoomClears) alice.RoomClears.Clear();
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
