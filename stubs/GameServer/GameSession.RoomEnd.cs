@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: the play and end of the rooms of a raid, a challenge dungeon, an evolution dungeon and a
 // technical battle (their waiting runs out, their time runs, the fall of their last monster clears them, a challenge
-// dungeon's floors lead on to the next) and each room's result: the raid's reward, the challenge dungeon's reward boxes,
-// the evolution dungeon's reward garage, the technical battle's result and records.
+// dungeon's floors lead on to the next, an evolution dungeon tells its coming end) and each room's result: the raid's
+// reward, the challenge dungeon's reward boxes, the evolution dungeon's reward garage, the technical battle's result and
+// records.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -24,6 +25,7 @@ namespace GameServer
         public readonly HashSet<int> Rewarded = new HashSet<int>();                 // the characters given the room's reward
         public readonly List<int> ClearedFloors = new List<int>();                  // a challenge dungeon's floors cleared
         public readonly List<float[]> FloorPortals = new List<float[]>();           // the portals on to the next floors: x, y, z, floor
+        public System.Threading.Timer Clock;                                        // looks at the room's time every second while it plays
     }
 
     public partial class Character
@@ -55,31 +57,71 @@ namespace GameServer
         void RoomWaits(Room room)
         {
             if (!Ends(room)) return;
-            room.PlayFrom = DateTime.UtcNow.AddSeconds(room.WaitSec);
+            room.PlayFrom = RoomNow().AddSeconds(room.WaitSec);
             Task.Delay(room.WaitSec * 1000).ContinueWith(t =>
             {
                 if (!room.Playing && RoomMembers(room).Length > 0) RoomStarts(room);
             });
         }
 
-        // the room's play begins a second from now (when RoomStarts tells its members): its time runs DurationSec, then it ends
+        // the server's clock (set ahead by ClockAhead) that the rooms' time runs on
+        DateTime RoomNow()
+        {
+            return DateTime.UtcNow + m_Server.ClockAhead;
+        }
+
+        // the room's play begins a second from now (when RoomStarts tells its members): its time runs DurationSec on the server's
+        // clock, looked at every second; an evolution dungeon tells its coming end EvolutionWarnSec before, then the room ends
         void RoomPlays(Room room)
         {
             lock (room)
             {
                 if (room.Playing || !Ends(room)) return;
                 room.Playing = true;
-                room.PlayFrom = DateTime.UtcNow.AddSeconds(1);
+                room.PlayFrom = RoomNow().AddSeconds(1);
             }
             m_Server.Log("[game] room " + room.Uid + " plays for " + room.DurationSec + " s");
-            Task.Delay((room.DurationSec + 1) * 1000).ContinueWith(t => RoomEnds(room, false));
+            bool warned = room.Mode != (int)PvpRoomMode.EvolutionDungeon;
+            room.Clock = new System.Threading.Timer(t =>
+            {
+                double left = (room.PlayFrom.AddSeconds(room.DurationSec) - RoomNow()).TotalSeconds;
+                System.Threading.Timer over = null;
+                lock (room)
+                {
+                    if (room.Clock == null || !room.Finished && (left > EvolutionWarnSec || warned) && left > 0) return;
+                    warned = true;
+                    if (room.Finished || left <= 0) (over, room.Clock) = (room.Clock, null);
+                }
+                if (over == null) RoomNearsItsEnd(room);
+                else
+                {
+                    over.Dispose();
+                    RoomEnds(room, false);
+                }
+            }, null, 1000, 1000);
+        }
+
+        // the seconds of an evolution dungeon's time left when its end is told (EvolutionDungeonController
+        // EXIT_WARNING_MESSAGE_DISP_TIME: the client warns of the time left from then on)
+        const int EvolutionWarnSec = 300;
+
+        // an evolution dungeon's room that still plays tells its members its coming end (PvpNotifyType_CountDownStart: the
+        // client's closing event)
+        void RoomNearsItsEnd(Room room)
+        {
+            if (room.Finished) return;
+            m_Server.Log("[game] room " + room.Uid + " ends in " + Math.Min(room.DurationSec, EvolutionWarnSec) + " s");
+            foreach (GameSession s in RoomMembers(room))
+            {
+                s.Push(PacketType.PACKET_TYPE_PVP_NOTIFY, so => so.WriteShort((int)PvpNotifyType.PvpNotifyType_CountDownStart));
+            }
         }
 
         // the seconds until the room's play begins, below 0 since it began (PvpRoomDetailInfo.waitTime_sec: the members count
         // the play's time from it); a room of no end: its waiting as made
         int WaitLeft(Room room)
         {
-            return room.PlayFrom == DateTime.MaxValue ? room.WaitSec : (int)Math.Ceiling((room.PlayFrom - DateTime.UtcNow).TotalSeconds);
+            return room.PlayFrom == DateTime.MaxValue ? room.WaitSec : (int)Math.Ceiling((room.PlayFrom - RoomNow()).TotalSeconds);
         }
 
         // the connections of the room's members that stand in its map
@@ -97,10 +139,15 @@ namespace GameServer
         }
 
         // a monster's drop: in an evolution dungeon's room into the character's reward garage (the client shakes its reward
-        // box), elsewhere into the bag
+        // box), in a challenge dungeon's into the character's reward box of the floor, elsewhere into the bag
         InventoryType RoomDrop(Character c, FieldMob mob, int item)
         {
             Room room = mob.Room != 0 ? m_Server.FindRoom(mob.Room) : null;
+            if (room != null && room.Mode == (int)PvpRoomMode.Challenge)
+            {
+                BoxDrop(c, room, item);
+                return InventoryType.REWARD_GARAGE;
+            }
             if (room == null || room.Mode != (int)PvpRoomMode.EvolutionDungeon)
             {
                 c.Give(item, 1);
@@ -141,7 +188,7 @@ namespace GameServer
                 if (room.Finished || (!cleared && !room.Playing)) return;
                 room.Finished = true;
                 room.Cleared = cleared;
-                played = room.PlayedMs = room.Playing ? Math.Max(0, (int)(DateTime.UtcNow - room.PlayFrom).TotalMilliseconds) : 0;
+                played = room.PlayedMs = room.Playing ? Math.Max(0, (int)(RoomNow() - room.PlayFrom).TotalMilliseconds) : 0;
                 room.FinishedLeft = Math.Max(0, room.DurationSec - played / 1000);
             }
             m_Server.Log("[game] room " + room.Uid + (cleared ? " cleared in " + played + " ms" : " ends: its time is up"));
@@ -238,27 +285,8 @@ namespace GameServer
             return true;
         }
 
-        // the reward box of a cleared floor: one of each drop (MonsterDrops) of each monster of the floor (its FieldMonsters rows)
-        List<(int, int)> FloorBox(Room room, int floorNo)
-        {
-            var floor = FloorRow(room.MissionNo, floorNo);
-            var items = new List<(int, int)>();
-            if (floor == null) return items;
-            int[] fields = new[] { "mob_field_no1", "mob_field_no2", "mob_field_no3", "mob_field_no4" }.Select(k => (int)floor[k]).Where(f => f != 0).ToArray();
-            foreach (var mob in m_Server.Table("FieldMonsters").FindAll(r => fields.Contains((int)r["field_no"])))
-            {
-                foreach (var drop in m_Server.Table("MonsterDrops").FindAll(r => (int)r["monster_no"] == (int)mob["monster_no"]))
-                {
-                    int i = items.FindIndex(it => it.Item1 == (int)drop["item_no"]);
-                    if (i < 0) items.Add(((int)drop["item_no"], 1));
-                    else items[i] = (items[i].Item1, items[i].Item2 + 1);
-                }
-            }
-            return items;
-        }
-
-        // ChallengeItemListRequest (floor, 0: all): ChallengeItemListResponse, the reward boxes of the floors the character's
-        // challenge room cleared (floor, state: closed, its items)
+        // ChallengeItemListRequest (floor, 0: all): ChallengeItemListResponse, the character's reward boxes of the floors its
+        // challenge room cleared (floor, state, its items)
         void ChallengeBoxList(BinaryInputStream request)
         {
             int floorNo = request.ReadInt();
@@ -271,11 +299,13 @@ namespace GameServer
                 so.WriteShort(floors.Length);
                 foreach (int f in floors)
                 {
-                    List<(int, int)> items = FloorBox(room, f);
+                    ChallengeBox box = Box(room, Character.No, f);
+                    (int, int)[] items;
+                    lock (room) items = box.Items.ToArray();
                     so.WriteInt(f);
                     so.WriteShort(0);                  // unknown stack count
-                    so.WriteByte(0);                   // closed
-                    so.WriteShort(items.Count);
+                    so.WriteByte(box.State);
+                    so.WriteShort(items.Length);
                     foreach (var (item, count) in items)
                     {
                         so.WriteInt(item);

@@ -38,41 +38,19 @@ namespace Game.Tests.Jobs.FieldBattle
         // (FieldMonsters of its mob_field_no1) stand there and fall to the attack key. The floor cleared, the portal to the next
         // floor (ChallengeDungeonFloor dest_floor1: 2) comes up at the dungeon's portal place; the stick walks the player into it,
         // onto floor 2 (field 30005), whose slime falls too: the dungeon is cleared, and the portal to the final floor (999, the
-        // rewards' floor 30006) takes the player to the reward boxes of the two floors; a box's talk key shows its rewards, not
-        // judged yet ("???"), and the portal back takes the player home
+        // rewards' floor 30006) takes the player to the reward boxes of the two floors, 5 m apart; a box's talk key shows its
+        // rewards, not judged yet ("???"); opened, it shows the drops of its floor's slimes, which its accept button puts into
+        // the bag (the gain told, the bag beside the box shows them); the other box is opened for the dungeon's fee and its drop
+        // sent to the warehouse; the portal back takes the player home
         [Fact]
         public void MakingAChallengeDungeonRoomTakesThePlayerToItsFirstFloor()
         {
             FieldWorld.Enter();
             GameServer.Character alice = Items.ItemServer.Alice;
-            (int exp, short level) = (alice.Exp, alice.Level);
+            (int exp, short level, int money) = (alice.Exp, alice.Level, alice.Money);
             try
             {
-                Player.Click(Reception().transform.Find("ChallengeDungeonButton").gameObject);
-                ChallengeDungeonMainMenuWindow window = null;
-                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<ChallengeDungeonMainMenuWindow>()) != null
-                    && Bars(window).Length == 1, 10f), "the challenge dungeon menu did not open");
-                Assert.Equal("募集中の部屋がありません。", Bars(window)[0].NameLabel.text);
-
-                Player.Click(window.transform.Find("CreateButton").gameObject);
-                Assert.True(FieldWorld.Run(() => Bars(window).Length == 1 && Bars(window)[0].NameLabel.text == "通常ダンジョン", 5f), "no dungeon kinds");
-                FieldWorld.Run(() => false, 0.1f);
-                Player.Click(Bars(window)[0].gameObject);
-                Assert.True(FieldWorld.Run(() => Bars(window).Length == 1 && Bars(window)[0].DungeonInfo != null, 5f), "no dungeons");
-                Assert.Equal("\nはじまりの迷宮", Bars(window)[0].NameLabel.text);     // under its kind's tag
-                FieldWorld.Run(() => false, 0.1f);
-                Player.Click(Bars(window)[0].gameObject);
-
-                ChallengeDungeonCreateMenu create = null;
-                Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<ChallengeDungeonCreateMenu>()) != null, 5f), "the room making did not open");
-                Assert.Equal("10DP", create.transform.Find("UseDPValLabel").GetComponent<UILabel>().text);
-                Player.Click(create.transform.Find("CreateButton").gameObject);
-
-                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 30001 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
-                    && UIManager.MainUIVisible, 30f), "the dungeon was not entered");
-                Assert.Equal("はじまりの迷宮", SceneManager.currentField.field_jname);
-                Assert.NotNull(CDgnController.m_inst);
-                Assert.Equal(90, FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp);
+                MakeRoom();
 
                 // the HUD's exit button (its text the string table's) asks; yes takes the player back to the town
                 GameObject exit = null;
@@ -82,19 +60,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.Equal(label, exit.GetComponentInChildren<UnityEngine.UI.Text>().text);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<UGUI.DungeonController.CountPanel>() != null, 5f), "the room does not wait for its members");
 
-                // the start button (its maker's) asks; yes has the server start the room now: the floor's play begins
-                GameObject start = null;
-                Assert.True(FieldWorld.Run(() => (start = Object.FindObjectsOfType<UnityEngine.UI.Button>().Select(b => b.gameObject)
-                    .FirstOrDefault(b => b.name.StartsWith("GameStartButton") && b.activeInHierarchy)) != null, 5f), "no start button");
-                label = StringTable.GetStringTable(StringTable.TableData.RAID_BOSS_START_BUTTON);
-                Assert.NotEqual(string.Empty, label);
-                Assert.Equal(label, start.GetComponentInChildren<UnityEngine.UI.Text>().text);
-                Player.Click(start);
-                YesNoExec ask = null;
-                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no start question");
-                Player.Click(ask.transform.Find("Yes").gameObject);
-                Assert.True(FieldWorld.Run(() => CDgnController.m_inst.State == UGUI.DungeonController.PvController.PvState.Playing && UIManager.MainUIVisible
-                    && Object.FindObjectOfType<UGUI.DungeonController.CountPanel>() != null, 10f), "the floor's play did not begin");   // its time counts
+                StartRoom();
                 Assert.True(FieldPalette.Fill(), "the palette was not filled");
                 Assert.StartsWith("<color=#FFA040>5Exp</color>", BattleJobTests.Defeat("スライム"));
                 BattleJobTests.DefeatAll("スライム");
@@ -110,15 +76,74 @@ namespace Game.Tests.Jobs.FieldBattle
 
                 Assert.Equal(999, NextFloor());
                 Assert.Equal(30006, NetManager.inst.channelFieldNo);
-                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<NPCController>().Count(n => n.NpcElement.npcNo == 637) == 2, 15f), "no reward boxes");
+                NPCController[] boxes = null;
+                Assert.True(FieldWorld.Run(() => (boxes = Object.FindObjectsOfType<NPCController>().Where(n => n.NpcElement.npcNo == 637).ToArray()).Length == 2, 15f), "no reward boxes");
+                Assert.True(Vector3.Distance(boxes[0].transform.position, boxes[1].transform.position) >= 5f, "the boxes stand on one spot");   // Consts CalleDunRewardSpace
                 FieldNpc.Talk(637);
                 ChallengeDungeonRewardWindow reward = null;
                 Assert.True(FieldWorld.Run(() => (reward = Object.FindObjectOfType<ChallengeDungeonRewardWindow>()) != null
                     && reward.GetComponentsInChildren<ChallengeDungeonRewardItemBar>().Length > 0, 10f), "the rewards were not shown");
                 Assert.Equal("報酬", reward.transform.Find("LeftTitleLabel").GetComponent<UILabel>().text);
                 Assert.All(reward.GetComponentsInChildren<ChallengeDungeonRewardItemBar>(), b => Assert.Equal("???", b.transform.Find("NameLabel").GetComponent<UILabel>().text));
-                Player.Click(reward.transform.Find("CloseButton").gameObject);
-                Assert.True(FieldWorld.Run(() => reward == null && UIManager.MainUIVisible, 5f), "the rewards did not close");
+
+                // the box opened (the room's first: no fee) shows the floor's drops; all of them go into the bag
+                Player.Click(reward.transform.Find("OpenButton").gameObject);
+                ChallengeDungeonRewardOpenWindow open = null;
+                Assert.True(FieldWorld.Run(() => (open = Object.FindObjectOfType<ChallengeDungeonRewardOpenWindow>()) != null
+                    && open.transform.Find("OpenFeeLabel").GetComponent<UILabel>().text == "0G", 10f), "the box's fee was not shown");
+                Player.Click(open.transform.Find("OpenButton").gameObject);
+                OkWindowExec opened = null;
+                Assert.True(FieldWorld.Run(() => (opened = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the opening was not told");
+                Assert.Equal("報酬を開けました。", opened.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(opened.transform.Find("Button").gameObject);
+                ChallengeDungeonRewardBoxWindow box = null;
+                ChallengeDungeonRewardBoxItemBar drop = null;
+                Assert.True(FieldWorld.Run(() => (box = Object.FindObjectOfType<ChallengeDungeonRewardBoxWindow>()) != null
+                    && (drop = box.GetComponentsInChildren<ChallengeDungeonRewardBoxItemBar>().FirstOrDefault()) != null, 10f), "the box's items were not shown");
+                Assert.Equal("スライムゼリー", drop.transform.Find("NameLabel").GetComponent<UILabel>().text);
+                string count = drop.transform.Find("NumLabel").GetComponent<UILabel>().text;
+                Player.Click(box.transform.Find("AcceptButton").gameObject);
+                ChallengeDungeonRewardAllAcceptWindow gained = null;
+                Assert.True(FieldWorld.Run(() => (gained = Object.FindObjectOfType<ChallengeDungeonRewardAllAcceptWindow>()) != null, 10f), "the gain was not told");
+                Assert.Equal("報酬をすべて受け取りました。", gained.transform.Find("TextLabel").GetComponent<UILabel>().text);
+                Assert.Equal("・スライムゼリー x" + count + "\n", gained.transform.Find("Disp/BarWindow/AcceptTextLabel").GetComponent<UILabel>().text);
+                Player.Click(gained.transform.Find("OkButton").gameObject);
+                ChallengeDungeonRewardBagWindow bag = null;
+                Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<ChallengeDungeonRewardBagWindow>()) != null && bag.gameObject.activeInHierarchy
+                    && bag.GetComponentsInChildren<ItemInfoBar>().Any(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text == "スライムゼリー")
+                    && box.GetComponentsInChildren<ChallengeDungeonRewardBoxItemBar>().All(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text != "スライムゼリー"), 10f),
+                    "the gain did not go from the box into the bag");
+                Player.Click(bag.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => bag == null && box == null && reward == null && UIManager.MainUIVisible, 5f), "the rewards did not close");
+
+                // the other box costs the dungeon's fee (ChallengeDungeon open_fee), taken from the money; its drop goes to the warehouse
+                alice.Money = 1000;
+                FieldNpc.Talk(boxes[1]);
+                Assert.True(FieldWorld.Run(() => (reward = Object.FindObjectOfType<ChallengeDungeonRewardWindow>()) != null
+                    && reward.GetComponentsInChildren<ChallengeDungeonRewardItemBar>().Length > 0, 10f), "the other box's rewards were not shown");
+                Player.Click(reward.transform.Find("OpenButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (open = Object.FindObjectOfType<ChallengeDungeonRewardOpenWindow>()) != null
+                    && open.transform.Find("OpenFeeLabel").GetComponent<UILabel>().text == "100G", 10f), "the other box's fee was not shown");
+                Player.Click(open.transform.Find("OpenButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (opened = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the opening was not told");
+                Assert.Equal(900, alice.Money);
+                Player.Click(opened.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => (box = Object.FindObjectOfType<ChallengeDungeonRewardBoxWindow>()) != null
+                    && (drop = box.GetComponentsInChildren<ChallengeDungeonRewardBoxItemBar>().FirstOrDefault()) != null, 10f), "the other box's items were not shown");
+                count = drop.transform.Find("NumLabel").GetComponent<UILabel>().text;
+                Player.Click(drop.gameObject);
+                ChallengeDungeonRewardAcceptWindow accept = null;
+                Assert.True(FieldWorld.Run(() => (accept = Object.FindObjectOfType<ChallengeDungeonRewardAcceptWindow>()) != null, 10f), "the drop's taking did not open");
+                Player.Click(accept.transform.Find("WarehouseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (opened = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the taking was not told");
+                Assert.Equal("「スライムゼリー」を" + count + "個受け取りました。", opened.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Contains(alice.Garage, g => g.No == 4001);
+                Player.Click(opened.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<ChallengeDungeonRewardBagWindow>()) != null && bag.gameObject.activeInHierarchy
+                    && box.GetComponentsInChildren<ChallengeDungeonRewardBoxItemBar>().All(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text != "スライムゼリー"), 10f),
+                    "the drop did not leave the box");
+                Player.Click(bag.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => bag == null && box == null && reward == null && UIManager.MainUIVisible, 5f), "the rewards did not close");
 
                 // the portal back (ChallengeDungeon portal 0, 12)
                 Assert.True(BattleJobTests.Walk(new Vector3(0f, 0f, 12f), () => !NetManager.inst.isLogin, 20f), "the portal was not reached");
@@ -127,9 +152,98 @@ namespace Game.Tests.Jobs.FieldBattle
             }
             finally
             {
-                (alice.Exp, alice.Level) = (exp, level);
+                (alice.Exp, alice.Level, alice.Money) = (exp, level, money);
+                alice.Dp = 100;
                 lock (alice.RoomClears) alice.RoomClears.Clear();
                 lock (alice.Bag) alice.Bag.RemoveAll(b => b.No == 4001);
+                lock (alice.Bag) alice.Garage.RemoveAll(b => b.No == 4001);
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
+
+        // the reception's challenge dungeon, no open room, a room made of the normal dungeons' first (10 DP): the player is
+        // taken into its first floor (ChallengeDungeonFloor: field 30001), where the controller runs with the HUD back
+        static void MakeRoom()
+        {
+            Player.Click(Reception().transform.Find("ChallengeDungeonButton").gameObject);
+            ChallengeDungeonMainMenuWindow window = null;
+            Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<ChallengeDungeonMainMenuWindow>()) != null
+                && Bars(window).Length == 1, 10f), "the challenge dungeon menu did not open");
+            Assert.Equal("募集中の部屋がありません。", Bars(window)[0].NameLabel.text);
+
+            Player.Click(window.transform.Find("CreateButton").gameObject);
+            Assert.True(FieldWorld.Run(() => Bars(window).Length == 1 && Bars(window)[0].NameLabel.text == "通常ダンジョン", 5f), "no dungeon kinds");
+            FieldWorld.Run(() => false, 0.1f);
+            Player.Click(Bars(window)[0].gameObject);
+            Assert.True(FieldWorld.Run(() => Bars(window).Length == 1 && Bars(window)[0].DungeonInfo != null, 5f), "no dungeons");
+            Assert.Equal("\nはじまりの迷宮", Bars(window)[0].NameLabel.text);     // under its kind's tag
+            FieldWorld.Run(() => false, 0.1f);
+            Player.Click(Bars(window)[0].gameObject);
+
+            ChallengeDungeonCreateMenu create = null;
+            Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<ChallengeDungeonCreateMenu>()) != null, 5f), "the room making did not open");
+            Assert.Equal("10DP", create.transform.Find("UseDPValLabel").GetComponent<UILabel>().text);
+            Player.Click(create.transform.Find("CreateButton").gameObject);
+
+            Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 30001 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                && UIManager.MainUIVisible, 30f), "the dungeon was not entered");
+            Assert.Equal("はじまりの迷宮", SceneManager.currentField.field_jname);
+            Assert.NotNull(CDgnController.m_inst);
+            Assert.Equal(90, FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp);
+        }
+
+        // the start button (the room maker's) asks; yes has the server start the room now: the floor's play begins
+        static void StartRoom()
+        {
+            GameObject start = null;
+            Assert.True(FieldWorld.Run(() => (start = Object.FindObjectsOfType<UnityEngine.UI.Button>().Select(b => b.gameObject)
+                .FirstOrDefault(b => b.name.StartsWith("GameStartButton") && b.activeInHierarchy)) != null, 5f), "no start button");
+            string label = StringTable.GetStringTable(StringTable.TableData.RAID_BOSS_START_BUTTON);
+            Assert.NotEqual(string.Empty, label);
+            Assert.Equal(label, start.GetComponentInChildren<UnityEngine.UI.Text>().text);
+            Player.Click(start);
+            YesNoExec ask = null;
+            Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no start question");
+            Player.Click(ask.transform.Find("Yes").gameObject);
+            Assert.True(FieldWorld.Run(() => CDgnController.m_inst.State == UGUI.DungeonController.PvController.PvState.Playing && UIManager.MainUIVisible
+                && Object.FindObjectOfType<UGUI.DungeonController.CountPanel>() != null, 10f), "the floor's play did not begin");   // its time counts
+        }
+
+        // a floor whose time ran out (the server's clock past the room's 1800 s) ends without its clear: the server tells it, the
+        // floor's play is over, its last slimes' fall puts up no portal and counts no clear; the HUD's exit button, asked, takes
+        // the player home
+        [Fact]
+        public void AFloorWhoseTimeRanOutEndsUncleared()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            (int exp, short level) = (alice.Exp, alice.Level);
+            try
+            {
+                MakeRoom();
+                StartRoom();
+                FieldWorld.Server.ClockAhead = System.TimeSpan.FromSeconds(1800 + 5);
+                Assert.True(FieldWorld.Run(() => CDgnController.m_inst.State == UGUI.DungeonController.PvController.PvState.End, 10f), "the room's time did not run out");
+                FieldWorld.Server.ClockAhead = System.TimeSpan.Zero;
+                Assert.True(FieldPalette.Fill(), "the palette was not filled");
+                BattleJobTests.DefeatAll("スライム");
+                Assert.False(FieldWorld.Run(() => Object.FindObjectsOfType<ChallengeDungeonPortalController>().Any(p => p.ToFloorId > 0), 3f), "a portal came up");
+                Assert.Empty(alice.RoomClears);
+
+                Player.Click(Object.FindObjectOfType<UGUI.MainUI>().transform.Find("ExitButton").gameObject);
+                YesNoExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no exit question");
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && UIManager.MainUIVisible, 30f), "the dungeon was not left");
+            }
+            finally
+            {
+                FieldWorld.Server.ClockAhead = System.TimeSpan.Zero;
+                (alice.Exp, alice.Level) = (exp, level);
+                alice.Dp = 100;
+                lock (alice.RoomClears) alice.RoomClears.Clear();
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
