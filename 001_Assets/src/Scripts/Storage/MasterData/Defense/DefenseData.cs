@@ -43,11 +43,11 @@ public class DefenseElement{
 		SCALE_SMALL,
 		SCALE_MIDDLE,
 		SCALE_LARGE,
-		Default,
-		Very,
-		HellFire,
-		BlackFire,
-		FieryFire,
+		Default = SCALE_SMALL,
+		Very = SCALE_LARGE,
+		HellFire = SCALE_SMALL,
+		BlackFire = SCALE_MIDDLE,
+		FieryFire = SCALE_LARGE,
 	};
 	
 	public DefenseElement(){
