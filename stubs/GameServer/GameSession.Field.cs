@@ -99,7 +99,7 @@ namespace GameServer
                 {
                     bool member;
                     lock (room.Members) member = room.Members.Contains(s.Character);
-                    if (member) s.Push(PacketType.PACKET_TYPE_PVP_NOTIFY, so => so.WriteShort((int)PvpNotifyType.PvpNotifyType_Start));
+                    if (member) s.Push(PacketType.PACKET_TYPE_PVP_NOTIFY, so => so.WriteShort((int)PvpStartNotify(room)));
                 }
             });
         }

@@ -384,6 +384,7 @@ namespace GameServer
             seat |= request.ReadByteAsInt() << 8;
             Character c = Character;
             FieldMob mob = Mobs.Find(seat);
+            if (mob == null && PvpHit(seat)) return;
             if (c == null || Seat == 0 || mob == null || mob.FieldNo != c.FieldNo || mob.Room != MobRoom())
             {
                 return;

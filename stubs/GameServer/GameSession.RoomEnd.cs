@@ -47,7 +47,7 @@ namespace GameServer
         static bool Ends(Room room)
         {
             return room.Mode == (int)PvpRoomMode.UserRaid || room.Mode == (int)PvpRoomMode.Challenge
-                || room.Mode == (int)PvpRoomMode.EvolutionDungeon || room.Mode == (int)PvpRoomMode.TechnicalBattle;
+                || room.Mode == (int)PvpRoomMode.EvolutionDungeon || room.Mode == (int)PvpRoomMode.TechnicalBattle || PvpEnds(room);
         }
 
         // a room made waits WaitSec for its members, then starts by itself unless its maker started it before (PVP_FORCE_START)

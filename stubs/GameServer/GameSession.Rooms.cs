@@ -254,13 +254,13 @@ namespace GameServer
                 so.WriteInt(room.Rule);
                 so.WriteInt(room.RuleOption);
                 so.WriteBool(room.Finished);
-                so.WriteInt(-1);                       // winning team (none yet)
-                so.WriteByte(0);                       // teams
+                so.WriteInt(PvpWinner(room));          // winning team (-1: none yet, or a draw)
+                WritePvpTeams(room, so);               // teams
                 so.WriteByte(members.Length);
                 foreach (Character m in members)
                 {
                     so.WriteInt(m.No);
-                    so.WriteShort((int)GameConstants.TeamType.Pc);
+                    so.WriteShort(PvpTeamIn(room, m));
                     so.WriteInt(m.Level);
                     so.WriteInt(m.Job);
                     so.WriteStdString(m.Name, false);
@@ -271,6 +271,7 @@ namespace GameServer
                 so.WriteShort(room.LvMin);
                 so.WriteShort(room.LvMax);
                 so.WriteInt(room.MissionNo);           // the mode's master row (defense, ...)
+                WritePvpTeamInts(room, so, true);      // the teams' scores
                 so.WriteBool(room.InspectionOk);
                 so.WriteByte(room.Mode);
                 so.WriteByte(room.TeamType);
@@ -283,6 +284,7 @@ namespace GameServer
                 so.WriteInt(room.Finished ? room.FinishedLeft : -1);   // the seconds left when it finished
                 so.WriteBool(false);                   // league: next game
                 so.WriteBool(false);                   // league: leaving
+                WritePvpTeamInts(room, so, false);     // the teams' ranking scores
                 so.WriteInt(0);                        // reincarnations min
                 so.WriteInt(8);                        // reincarnations max
                 so.WriteStdString(room.Name, false);

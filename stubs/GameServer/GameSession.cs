@@ -160,6 +160,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_CHRINFO: ChrInfo(request); break;
                 case PacketType.PACKET_TYPE_SHOP_COURSE_AFFECT: ShopCourseAffect(); break;
                 case PacketType.PACKET_TYPE_PVP_GET_ROOM_DETAIL: PvpRoomDetail(request); break;
+                case PacketType.PACKET_TYPE_PVP_GET_ROOM_PLAYER_DETAIL: PvpRoomPlayerDetail(request); break;
                 case PacketType.PACKET_TYPE_QUEST_ACCEPT_LIST: QuestAcceptList(); break;
                 case PacketType.PACKET_SKILL_STATUS_INFO: SkillStatusInfo(); break;
                 case PacketType.PACKET_TYPE_ACHIEVE_CLEAR_LIST: AchieveClearList(request); break;
@@ -650,7 +651,7 @@ namespace GameServer
                 return;
             }
             Character c = owner.Character;
-            int team = InWvWWorld ? c.WvWForce : (int)GameConstants.TeamType.Pc;   // on the WvW world: the copy's force
+            int team = InWvWWorld ? c.WvWForce : PvpTeam(c);   // on the WvW world: the copy's force; in a PvP room: its side's
             SendAvatar(seat, c);
             Send(PacketType.PACKET_TYPE_CHRINFO_LIGHT, so =>
             {

@@ -64,21 +64,31 @@ namespace Game.Tests.Jobs.PvpWvw
             }
         }
 
-        // another player's room, which the server keeps (Gus's free battle, Gus in it), is listed with its rule and name and shown
-        // with its details; joining it takes the player's place in it on the server, and the player enters the room at once: its
-        // map, as one of its members
+        // another player's room (Gus, on his own client, makes a free battle of one kill and stands in it) is listed with its
+        // rule and name and shown with its details; joining it takes the player's place in it on the server, and the player
+        // enters the room at once: its map, as one of its members. Gus starts it; the two are on the two sides, and Gus's
+        // blows defeat the player: his side reached the room's kills, the room ends, and its result shows the player's side
+        // lost; its close goes on
         [Fact]
         public void PvPNpcListsAnotherPlayersRoomAndTheJoinEntersIt()
         {
             FieldWorld.Enter();
             GameServer.Character alice = Items.ItemServer.Alice;
-            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_pvroom"));
-            int gusNo;
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Gus", Level = 30 }, 4, out gusNo);
-            var room = new GameServer.Room { MapNo = 10006, MaxJoin = 4, DurationSec = 600, WaitSec = 60, Comment = "", Password = "", Name = "ガスの部屋",
-                Rule = (int)FieldVsRule.FREE_SSM, Mode = (int)PvpRoomMode.Pvp, MissionNo = 1, OwnerNo = gusNo, LvMin = 1, LvMax = 100 };
-            room.Members.Add(FieldWorld.Server.Accounts.FindCharacter(gusNo));
-            FieldWorld.Server.AddRoom(room);
+            int aliceHp = alice.Hp;
+            using var gus = new OtherPlayer("Gus", 30);
+            gus.Character.Hp = gus.Character.MaxHp = alice.MaxHp;   // the HP a character is made with
+            gus.Send(new PvpMakeRoomRequest(10006, 4, 600, 60, "", "", FieldVsRule.FREE_SSM, 1, PvpRoomMode.Pvp, 1, 1, 100, false,
+                PvRuleElement.TeamType.FREE, false, 0, 8, "ガスの部屋", false, 0));
+            Assert.True(FieldWorld.Run(() => gus.Received(PacketType.PACKET_TYPE_PVP_MAKE_ROOM) != null, 10f), "no room made");
+            gus.Send(new PvpListRequest(false, 0, PvpRoomMode.Pvp, PvRuleElement.TeamType.SEACH_ALL, false));
+            Assert.True(FieldWorld.Run(() => gus.Received(PacketType.PACKET_TYPE_PVP_LIST_ROOM) != null, 10f), "no room list");
+            var made = new PvpListRoomResponsePacket();
+            made.ReadResponse(gus.Received(PacketType.PACKET_TYPE_PVP_LIST_ROOM));
+            var room = new { Uid = made.reserve_map_uid };
+            gus.Send(new CommandRequestPacket("mapchange", (2100000000L + room.Uid).ToString()));
+            Assert.True(FieldWorld.Run(() => gus.Received(PacketType.PACKET_TYPE_MOBFIELDCHANGE) != null, 10f), "Gus did not change field");
+            gus.Send(new MobfieldInRequest(false, false, 1, gus.Character.No, (int)room.Uid));
+            Assert.True(FieldWorld.Run(() => gus.Character.FieldNo == 10006, 10f));
             try
             {
                 NpcTalk.To(107);
@@ -98,11 +108,44 @@ namespace Game.Tests.Jobs.PvpWvw
                 Player.Click(enter.transform.Find("YesButton").gameObject);
                 Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && SceneManager.roomDetailInfo.HasValue
                     && SceneManager.roomDetailInfo.Value.room_uid == room.Uid, 30f), "the room was not entered");
-                Assert.Contains(alice, room.Members);
+                Assert.Equal(room.Uid, alice.RoomUid);
+
+                // Gus starts the room: the player plays on the blue side
+                Assert.True(FieldWorld.Run(() => UGUI.DungeonController.PvController.m_inst != null, 10f), "no PvP controller");
+                gus.Send(new PvpForceStartRequest(0));
+                Assert.True(FieldWorld.Run(() => UGUI.DungeonController.PvController.m_inst.GetPvState() == UGUI.DungeonController.PvController.PvState.Playing, 15f), "the room was not played");
+                Assert.Equal(GameConstants.TeamType.BLUE, PlayerController.inst.fieldPlayer.teamType);
+                SeatNo seat = PlayerController.inst.fieldPlayer.SeatId;
+                int gusHp = gus.Character.Hp;
+                try
+                {
+                    Input.SetKey(KeyCode.Z, true);
+                    Assert.True(FieldWorld.Run(() => gus.Character.Hp < gusHp, 5f), "the player's attack did not strike Gus");
+                }
+                finally
+                {
+                    Input.SetKey(KeyCode.Z, false);
+                }
+                for (int i = 0; i < 100 && alice.Hp > 0; i++)
+                {
+                    gus.Send(new BattleMode.HitAttackRequestPacket(101, 0, seat, 0f, Vector3.zero, Vector3.zero, 0));
+                    FieldWorld.Run(() => false, 0.05f);
+                }
+                Assert.Equal(0, alice.Hp);
+                PvResult result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<PvResult>()) != null && result.gameObject.activeInHierarchy
+                    && ConnectingDialogBase.Inst == null, 20f), "no result");
+                UILabel text = result.transform.Find("ResultTextLabel").GetComponent<UILabel>();
+                Assert.True(text.gameObject.activeInHierarchy);
+                Assert.Equal("青チームの敗北…", text.text);
+                Assert.Equal("pvp_f_lose", result.transform.Find("ResultSprite").GetComponent<UISprite>().spriteName);
+                Player.Click(result.transform.Find("ExitButton").gameObject);
+                Assert.True(FieldWorld.Run(() => result == null && UGUI.DungeonController.PvController.m_inst == null, 20f), "the result did not go on");
             }
             finally
             {
                 if (PvRoomWindowManager.inst != null) PvRoomWindowManager.inst.Close();
+                alice.Hp = aliceHp;
                 FieldWorld.ReturnHome();
                 FieldWorld.Server.RemoveRoom(room.Uid);   // Gus gives it up
                 FieldWorld.Leave();
