@@ -139,6 +139,16 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.True(text.gameObject.activeInHierarchy);
                 Assert.Equal("青チームの敗北…", text.text);
                 Assert.Equal("pvp_f_lose", result.transform.Find("ResultSprite").GetComponent<UISprite>().spriteName);
+                // its detail: the sides' defeats and each one's record (defeats made/suffered)
+                Player.Click(result.transform.Find("DetailButton").gameObject);
+                PvResultDetail detailResult = null;
+                Assert.True(FieldWorld.Run(() => (detailResult = Object.FindObjectOfType<PvResultDetail>()) != null && ConnectingDialogBase.Inst == null
+                    && detailResult.GetComponentsInChildren<PvResultPlayerBar>().Length == 2, 10f), "no result detail");
+                Assert.Equal(("1", "0"), (detailResult.transform.Find("RedKillCountLabel").GetComponent<UILabel>().text, detailResult.transform.Find("BlueKillCountLabel").GetComponent<UILabel>().text));
+                Assert.Equal("Gus 1/0", string.Join("", detailResult.transform.Find("RedPanel/Bars").GetComponentsInChildren<UILabel>().Where(l => l.name == "NameLabel" || l.name == "RecordLabel").Select(l => l.name == "NameLabel" ? l.text + " " : l.text)));
+                Assert.Equal("Alice 0/1", string.Join("", detailResult.transform.Find("BluePanel/Bars").GetComponentsInChildren<UILabel>().Where(l => l.name == "NameLabel" || l.name == "RecordLabel").Select(l => l.name == "NameLabel" ? l.text + " " : l.text)));
+                Player.Click(detailResult.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => detailResult == null && result.gameObject.activeInHierarchy, 10f), "the result did not come back");
                 Player.Click(result.transform.Find("ExitButton").gameObject);
                 Assert.True(FieldWorld.Run(() => result == null && UGUI.DungeonController.PvController.m_inst == null, 20f), "the result did not go on");
             }
