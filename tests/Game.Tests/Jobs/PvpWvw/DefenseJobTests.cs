@@ -44,12 +44,15 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.COM_TEXT_DEFENSE_JOIN_TICKET_TIME), 3),
                     window.transform.Find("_joinTicketTimeLabel").GetComponent<UILabel>().text);
 
-                // the ranking: this week's, and its close gives the list back
+                // the ranking: this week's, of the missions' first scale, and its close gives the list back
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.COM_TEXT_DEFENSE_RANKING), window.transform.Find("_rankingButton/Label").GetComponent<UILabel>().text);
                 Player.Click(window.transform.Find("_rankingButton").gameObject);
                 DefenseRankingTopWindow ranking = null;
                 Assert.True(FieldWorld.Run(() => (ranking = Object.FindObjectOfType<DefenseRankingTopWindow>()) != null && ranking.gameObject.activeInHierarchy, 10f), "no ranking");
                 Assert.Equal(StringTable.GetStringTable((StringTable.TableData)5758), ranking.transform.Find("_spanButton/Label").GetComponent<UILabel>().text);
+                Assert.Equal("ヘルファイア", ranking.transform.Find("_courseButton/Label").GetComponent<UILabel>().text);
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && ranking.GetComponentsInChildren<DefenseRankingKindBar>().Length > 0, 10f), "no bars");
+                Assert.Equal(new[] { "砦の防衛" }, ranking.GetComponentsInChildren<DefenseRankingKindBar>().Where(b => b.gameObject.activeInHierarchy).Select(b => b.GetComponentInChildren<UILabel>().text).ToArray());
                 Player.Click(ranking.transform.Find("_closeButton").gameObject);
                 Assert.True(FieldWorld.Run(() => ranking == null && (window = Object.FindObjectOfType<DefenseTopWindow>()) != null && ConnectingDialogBase.Inst == null
                     && (bar = window.GetComponentsInChildren<DefenseRoomBar>().FirstOrDefault(b => b.element != null && b.element.Value.room_uid == rooms[0].Uid)) != null, 10f), "the list did not come back");
