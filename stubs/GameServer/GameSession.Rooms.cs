@@ -60,6 +60,8 @@ namespace GameServer
             {
                 var raid = m_Server.Table("UserRaids").Find(r => (int)r["raid_id"] == room.MissionNo);
                 room.MapNo = raid != null ? (int)raid["field_no"] : 0;
+                // the raid's room lasts the raid's time (UserRaids limit_time), not the day the reception asks for
+                if (raid != null) room.DurationSec = (int)raid["limit_time"];
             }
             int dp = 0;
             if (room.MapNo == 0 && room.Mode == (int)PvpRoomMode.Challenge)

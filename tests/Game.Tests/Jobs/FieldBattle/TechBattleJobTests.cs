@@ -123,7 +123,8 @@ namespace Game.Tests.Jobs.FieldBattle
         // the battle's controller runs with the HUD back, 10 of the 100 DP spent, and its slimes (FieldMonsters of 30003)
         // stand there. Its start button starts the battle; the stick walks the player up to the slimes, and when the last one
         // falls the server ends the battle: its result shows the time played, the same as the player's best (its first clear),
-        // and the battle's reward (TechnicalBattle exp 20, money 100); its close takes the player back to the town
+        // and the battle's reward (TechnicalBattle exp 20, money 100); its close takes the player back to the town, where the
+        // battle's ranking shows that time as the player's best
         [Fact]
         public void MakingARoomTakesThePlayerIntoTheBattle()
         {
@@ -177,6 +178,22 @@ namespace Game.Tests.Jobs.FieldBattle
                 Player.Click(result.transform.Find("OkButton").gameObject);
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
                     && UIManager.MainUIVisible, 30f), "the battle was not left");
+
+                // back at the reception, the battle's ranking shows the player's record the server keeps: the best time
+                menu = RoomList();
+                Player.Click(menu.transform.Find("RankingButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectsOfType<TechBattleRoomCreateBar>().FirstOrDefault(b => b.Idx == 0)) != null, 10f), "no battle ranked");
+                Player.Click(bar.gameObject);
+                TechBattleRanking ranking = null;
+                Assert.True(FieldWorld.Run(() => (ranking = Object.FindObjectOfType<TechBattleRanking>()) != null
+                    && ranking.transform.Find("BestTimeLabel").GetComponent<UILabel>().text == time, 10f), "the ranking did not show the best time");
+                Player.Click(ranking.transform.Find("CloseButton").gameObject);
+                TechBattleRoomCreateMenu list = Object.FindObjectOfType<TechBattleRoomCreateMenu>();
+                Assert.True(FieldWorld.Run(() => ranking == null && list.gameObject.activeSelf, 5f), "the ranking did not close");
+                Player.Click(list.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu.gameObject.activeSelf, 5f), "the room list did not come back");
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible, 5f), "the field was not given back");
             }
             finally
             {

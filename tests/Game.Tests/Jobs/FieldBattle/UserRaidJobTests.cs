@@ -90,6 +90,11 @@ namespace Game.Tests.Jobs.FieldBattle
                 string label = StringTable.GetStringTable(StringTable.TableData.System_UI_2957);
                 Assert.NotEqual(string.Empty, label);
                 Assert.Equal(label, exit.GetComponentInChildren<UnityEngine.UI.Text>().text);
+                // the raid's count runs the raid's time (UserRaids limit_time: 30 minutes), after which the server ends it
+                UGUI.DungeonController.CountPanel count = null;
+                Assert.True(FieldWorld.Run(() => (count = Object.FindObjectsOfType<UGUI.DungeonController.CountPanel>().FirstOrDefault(p => p.gameObject.activeInHierarchy)) != null
+                    && count.countLabel.text != string.Empty, 5f), "no count shown");
+                Assert.Matches("^00:(29:[0-5][0-9]|30:00)$", count.countLabel.text);
 
                 for (int i = 0; i < 10 && boss != null && !boss.IsDead; i++) BattleJobTests.Strike(boss);
                 Assert.Equal(0, kept.Hp);
