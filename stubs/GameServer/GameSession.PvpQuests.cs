@@ -97,10 +97,8 @@ namespace GameServer
                     // recovery item used of the one allowed
                     Send(type, so => { so.WriteInt(DefenseStaminaMax); so.WriteInt(DefenseStaminaMax); so.WriteInt(0); so.WriteInt(1); });
                     break;
-                case PacketType.PACKET_TYPE_DEFENSE_RANKING:
-                    // DefenseRankingResponsePacket: nobody has fought a defense battle here
-                    Send(type, so => so.WriteShort(0));
-                    break;
+                case PacketType.PACKET_TYPE_DEFENSE_RANKING: DefenseRanking(request); break;
+                case PacketType.PACKET_TYPE_DEFENSE_RESULT: DefenseResult(); break;
                 case PacketType.PACKET_TYPE_WORLDOVER_INFO_GET:
                     // WorldOverInfoGetResponse: OK, and the character's copy on the WvW world when it has one (its number,
                     // force, field, force changes left)

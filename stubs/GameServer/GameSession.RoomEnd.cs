@@ -43,11 +43,12 @@ namespace GameServer
         // how far apart the portals to a cleared floor's next floors stand (m, along x)
         const float FloorPortalSpan = 5f;
 
-        // the rooms that end: those of a raid, a challenge or evolution dungeon and a technical battle
+        // the rooms that end: those of a raid, a challenge or evolution dungeon, a technical battle and a defense battle
         static bool Ends(Room room)
         {
             return room.Mode == (int)PvpRoomMode.UserRaid || room.Mode == (int)PvpRoomMode.Challenge
-                || room.Mode == (int)PvpRoomMode.EvolutionDungeon || room.Mode == (int)PvpRoomMode.TechnicalBattle;
+                || room.Mode == (int)PvpRoomMode.EvolutionDungeon || room.Mode == (int)PvpRoomMode.TechnicalBattle
+                || room.Mode == (int)PvpRoomMode.Defense;
         }
 
         // a room made waits WaitSec for its members, then starts by itself unless its maker started it before (PVP_FORCE_START)

@@ -60,30 +60,11 @@ namespace Game.Tests.Jobs.PvpWvw
         {
             FieldWorld.Enter();
             DefenseAcceptanceMode mode = null;
+            GameServer.Character alice = Items.ItemServer.Alice;
+            (int exp, short level, int money) = (alice.Exp, alice.Level, alice.Money);
             try
             {
-                NpcTalk.To(171);
-                DefenseTopWindow top = null;
-                Assert.True(FieldWorld.Run(() => (top = Object.FindObjectOfType<DefenseTopWindow>()) != null, 10f));
-                mode = Object.FindObjectOfType<DefenseAcceptanceMode>();
-                FieldWorld.Run(() => false, 0.3f);
-                Player.Click(top.transform.Find("_createButton").gameObject);
-                DefenseCreateWindow create = null;
-                Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<DefenseCreateWindow>()) != null && create.gameObject.activeSelf, 10f));
-                DefenseKindBar bar = Assert.Single(create.GetComponentsInChildren<DefenseKindBar>());
-                Assert.Equal("砦の防衛", bar.transform.Find("_nameLabel").GetComponent<UILabel>().text);
-                Player.Click(create.transform.Find("_createButton").gameObject);
-                DefenseCreateDetailWindow detail = null;
-                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<DefenseCreateDetailWindow>()) != null && detail.gameObject.activeSelf, 10f));
-                Assert.Equal("砦の防衛", detail.transform.Find("_leftTitleLabel").GetComponent<UILabel>().text);
-                Player.Click(detail.transform.Find("_createButton").gameObject);
-                YesNoExec confirm = null;
-                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<YesNoExec>()) != null, 10f));
-                Assert.Contains("募集人数 3人", confirm.transform.Find("MessageLabel").GetComponent<UILabel>().text);
-                Player.Click(confirm.transform.Find("Yes").gameObject);
-                Assert.True(FieldWorld.Run(() => DefenseController.instance != null && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
-                    && UIManager.MainUIVisible, 30f), "the room was not entered");
-                Assert.True(FieldWorld.Run(() => UIManager.existExitButton, 10f));
+                mode = MakeARoom();
                 long made = Items.ItemServer.Alice.RoomUid;
 
                 // the exit button's yes leaves the room for the town: the HUD is the town's again, not the room's PvP layout, and
@@ -99,18 +80,93 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.False(UIManager.pvpPanelActive);
                 Object.Destroy(mode.gameObject);
                 NpcTalk.To(171);
+                DefenseTopWindow top = null;
                 Assert.True(FieldWorld.Run(() => (top = Object.FindObjectOfType<DefenseTopWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
                 FieldWorld.Run(() => false, 0.5f);
                 Assert.DoesNotContain(top.GetComponentsInChildren<DefenseRoomBar>(), b => b.element != null && b.element.Value.room_uid == made);
                 mode = Object.FindObjectOfType<DefenseAcceptanceMode>();
                 top.OnBackKey();
+                Object.Destroy(mode.gameObject);
+
+                // a room made again is played to its end: in the defense's field (30007) its attackers, two slimes, come up; the
+                // leader's start button starts the battle, and when the player has defeated both the server ends it. The result
+                // shows the defense, the team's score (2 defeats x 100 and the cleared mission's 500), its rank S and that rank's
+                // reward (DefenseReward: 100 exp, 10 job exp, a slime jelly into the bag); switched, the ranking shows the
+                // player's team on top; its close takes the player back to the town
+                mode = MakeARoom();
+                Assert.Equal(30007, NetManager.inst.channelFieldNo);
+                FieldPlayerController slime = FieldBattle.BattleJobTests.CameUp("スライム");
+                GameObject start = null;
+                Assert.True(FieldWorld.Run(() => (start = Object.FindObjectsOfType<UnityEngine.UI.Button>().Select(b => b.gameObject)
+                    .FirstOrDefault(b => b.name.StartsWith("GameStartButton") && b.activeInHierarchy)) != null, 15f), "no start button");
+                Player.Click(start);
+                YesNoExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no start question");
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => DefenseController.instance.GetState() == UGUI.DungeonController.PvController.PvState.Playing
+                    && UIManager.MainUIVisible, 10f), "the battle did not begin");
+                Assert.True(FieldBattle.BattleJobTests.WalkUpTo(slime), "the player did not walk up to the slime");
+                Assert.True(FieldBattle.FieldPalette.Fill(), "the palette was not filled");
+                FieldBattle.BattleJobTests.DefeatAll("スライム");
+
+                DefenseRewardWindow result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<DefenseRewardWindow>()) != null, 15f), "no result");
+                FieldWorld.Run(() => false, 0.2f);
+                Assert.Equal("砦の防衛", result.transform.Find("_defenseNameLabel").GetComponent<UILabel>().text);
+                Assert.Equal("700", result.transform.Find("_scoreValueLabel").GetComponent<UILabel>().text);
+                Assert.Equal("pvp_s", result.transform.Find("_rankSprite").GetComponent<UISprite>().spriteName);
+                Assert.Equal("100Exp\n10Jexp\n\nスライムゼリー ×1\n", result.transform.Find("_rewardValueLabel").GetComponent<UILabel>().text.Replace("\r", ""));
+                Assert.Equal(new[] { "ベーススコア 200", "侵攻軍の撃退 500" }, result.GetComponentsInChildren<DefenseRewardScoreBar>().Select(b =>
+                    b.transform.Find("_nameLabel").GetComponent<UILabel>().text + " " + b.transform.Find("_valueLabel").GetComponent<UILabel>().text));
+                lock (alice.Bag) Assert.Contains(alice.Bag, b => b.No == 4001);
+                Player.Click(result.transform.Find("_switchButton").gameObject);
+                Assert.True(FieldWorld.Run(() => result.transform.Find("RankingPage").gameObject.activeInHierarchy, 5f), "the ranking was not shown");
+                Assert.Equal("Alice 700", result.transform.Find("RankingPage/_topTeamRankBar/_leaderNameLabel").GetComponent<UILabel>().text
+                    + " " + result.transform.Find("RankingPage/_topTeamRankBar/_scoreLabel").GetComponent<UILabel>().text);
+                Player.Click(result.transform.Find("_closeButton").gameObject);
+                Assert.True(FieldWorld.Run(() => result == null && NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && UIManager.MainUIVisible, 30f), "the battle was not left");
+                Assert.True(DefenseController.instance == null, "still in the room");
             }
             finally
             {
-                if (mode != null) Object.Destroy(mode.gameObject);
+                (alice.Exp, alice.Level, alice.Money) = (exp, level, money);
+                lock (alice.Bag) alice.Bag.RemoveAll(b => b.No == 4001);
+                lock (alice.RoomClears) alice.RoomClears.Clear();
+                lock (FieldWorld.Server.DefensePlays) FieldWorld.Server.DefensePlays.Clear();
+                foreach (DefenseAcceptanceMode left in Object.FindObjectsOfType<DefenseAcceptanceMode>()) Object.Destroy(left.gameObject);
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
+        }
+
+        // the defense NPC's room creation: its mission, its settings confirmed with the room's summary (3 more members); the
+        // server makes the room and takes the player into it, with the HUD's exit button
+        static DefenseAcceptanceMode MakeARoom()
+        {
+            NpcTalk.To(171);
+            DefenseTopWindow top = null;
+            Assert.True(FieldWorld.Run(() => (top = Object.FindObjectOfType<DefenseTopWindow>()) != null, 10f));
+            DefenseAcceptanceMode mode = Object.FindObjectOfType<DefenseAcceptanceMode>();
+            FieldWorld.Run(() => false, 0.3f);
+            Player.Click(top.transform.Find("_createButton").gameObject);
+            DefenseCreateWindow create = null;
+            Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<DefenseCreateWindow>()) != null && create.gameObject.activeSelf, 10f));
+            DefenseKindBar bar = Assert.Single(create.GetComponentsInChildren<DefenseKindBar>());
+            Assert.Equal("砦の防衛", bar.transform.Find("_nameLabel").GetComponent<UILabel>().text);
+            Player.Click(create.transform.Find("_createButton").gameObject);
+            DefenseCreateDetailWindow detail = null;
+            Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<DefenseCreateDetailWindow>()) != null && detail.gameObject.activeSelf, 10f));
+            Assert.Equal("砦の防衛", detail.transform.Find("_leftTitleLabel").GetComponent<UILabel>().text);
+            Player.Click(detail.transform.Find("_createButton").gameObject);
+            YesNoExec confirm = null;
+            Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<YesNoExec>()) != null, 10f));
+            Assert.Contains("募集人数 3人", confirm.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+            Player.Click(confirm.transform.Find("Yes").gameObject);
+            Assert.True(FieldWorld.Run(() => DefenseController.instance != null && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                && UIManager.MainUIVisible, 30f), "the room was not entered");
+            Assert.True(FieldWorld.Run(() => UIManager.existExitButton, 10f));
+            return mode;
         }
     }
 }
