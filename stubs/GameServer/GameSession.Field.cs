@@ -101,6 +101,7 @@ namespace GameServer
                     lock (room.Members) member = room.Members.Contains(s.Character);
                     if (member) s.Push(PacketType.PACKET_TYPE_PVP_NOTIFY, so => so.WriteShort((int)PvpNotifyType.PvpNotifyType_Start));
                 }
+                QuestMapEnemyCount(room, true);
             });
         }
 

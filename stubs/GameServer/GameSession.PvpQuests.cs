@@ -140,6 +140,7 @@ namespace GameServer
                     Send(type, so => { so.WriteInt(1); so.WriteInt(WvWFieldNo); so.WriteInt(0); so.WriteInt(0); so.WriteInt(0); });
                     break;
                 case PacketType.PACKET_TYPE_QUEST_FINISH: QuestFinish(request); break;
+                case PacketType.PACKET_TYPE_QUEST_CLEAR_RESERVE: QuestClearReserve(request); break;
                 case PacketType.PACKET_TYPE_QUEST_RANDOM_AUTO_ACCEPT: QuestRandomAutoAccept(request); break;
                 case PacketType.PACKET_TYPE_MISSION_TOTAL_RANKING: MissionTotalRanking(request); break;
                 case PacketType.PACKET_TYPE_EVERYDAYLOGIN_INFO: EverydayLoginInfo(); break;
@@ -488,7 +489,7 @@ namespace GameServer
         }
 
         // a quest's task is done: the monsters of a defeat quest (mob1..mob3 x num) defeated, the achievements of an
-        // achievement quest (its mob1..mob3 ids) cleared
+        // achievement quest (its mob1..mob3 ids) cleared, the quest map of a special defeat quest cleared
         bool QuestDone(System.Collections.Generic.Dictionary<string, Newtonsoft.Json.Linq.JToken> row)
         {
             int kind = (int)row["quest_kind"];
@@ -501,7 +502,7 @@ namespace GameServer
                 if ((kind == (int)QuestElement.QUEST_KIND.DEFEAT || kind == (int)QuestElement.QUEST_KIND.DEF_COL) && defeats[i] < (int)row["mob" + (i + 1) + "_num"]) return false;
                 if (kind == (int)QuestElement.QUEST_KIND.ACHIEVE && !Character.HasAchieved(target)) return false;
             }
-            return true;
+            return QuestMapDone(Character, kind, (int)row["quest_id"]);
         }
 
         // the field of the WvW world (Fields.json) the copy enters

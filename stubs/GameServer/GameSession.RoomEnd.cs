@@ -47,7 +47,8 @@ namespace GameServer
         static bool Ends(Room room)
         {
             return room.Mode == (int)PvpRoomMode.UserRaid || room.Mode == (int)PvpRoomMode.Challenge
-                || room.Mode == (int)PvpRoomMode.EvolutionDungeon || room.Mode == (int)PvpRoomMode.TechnicalBattle;
+                || room.Mode == (int)PvpRoomMode.EvolutionDungeon || room.Mode == (int)PvpRoomMode.TechnicalBattle
+                || room.Mode == (int)PvpRoomMode.MapQuest;
         }
 
         // a room made waits WaitSec for its members, then starts by itself unless its maker started it before (PVP_FORCE_START)
@@ -121,6 +122,7 @@ namespace GameServer
             Room room = mob.Room != 0 ? m_Server.FindRoom(mob.Room) : null;
             if (room == null || !Ends(room)) return;
             lock (room) room.Kills[c.No] = (room.Kills.TryGetValue(c.No, out int kills) ? kills : 0) + 1;
+            QuestMapEnemyCount(room, false);
             if (room.Finished || Mobs.In(mob.FieldNo, mob.Room).Length > 0) return;
             if (room.Mode == (int)PvpRoomMode.Challenge)
             {

@@ -43,7 +43,7 @@ namespace GameServer
             room.Password = request.ReadStdString(false);
             room.Rule = request.ReadInt();
             room.RuleOption = request.ReadInt();
-            room.Mode = request.ReadByte();
+            room.Mode = RoomModeOf(request.ReadByte());
             room.MissionNo = request.ReadInt();
             room.LvMin = request.ReadShort();
             room.LvMax = request.ReadShort();
@@ -108,7 +108,7 @@ namespace GameServer
         void PvpListRoom(BinaryInputStream request)
         {
             request.ReadByte();                        // organize type
-            int mode = request.ReadByte();
+            int mode = RoomModeOf(request.ReadByte());
             Room[] rooms = m_Server.Rooms(r => r.Mode == mode);
             Room mine = Character != null ? Array.Find(rooms, r => r.OwnerNo == Character.No) : null;
             Send(PacketType.PACKET_TYPE_PVP_LIST_ROOM, so =>

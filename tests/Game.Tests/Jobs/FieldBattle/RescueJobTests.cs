@@ -1,4 +1,6 @@
 using System.Linq;
+using Game.Tests.Jobs.PvpWvw;
+using Game.Tests.Jobs.QuestsEvents;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -63,6 +65,58 @@ namespace Game.Tests.Jobs.FieldBattle
             {
                 alice.AcceptedQuests.Remove(1001);
                 foreach (GameServer.Room room in rooms) room.Relief = false;   // no longer asking
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
+
+        // the quest NPC's special defeat quest (1003, offered once 1002 is cleared: Alice cleared it on the server stand-in
+        // meanwhile) taken, the server makes its quest map (the eastern meadow of the player's own) and the player enters it:
+        // the map's start button and its question start the play, the player defeats the map's three slimes (the enemy count
+        // reads 0/3), the server ends the map and the client shows its result (the way back) and reserves the quest's clear,
+        // which the server keeps for its report
+        [Fact]
+        public void QuestMapOfATakenQuestEndsWithItsResult()
+        {
+            FieldWorld.Enter();
+            PlayerPrefs.SetInt("QuestNPCFirstTalk", 1);
+            QuestElement quest = GlobalResources.instance.questData.find(1003);
+            GameServer.Character alice = Items.ItemServer.Alice;
+            int exp = alice.Exp;
+            bool cleared = alice.ClearedQuests.Contains(1002);
+            if (!cleared) alice.ClearedQuests.Add(1002);
+            try
+            {
+                NpcTalk.To(117);
+                Player.Click(QuestJobTests.Window<QuestOrderCategoryMenu>().transform.Find("Buttons/NoOrderButton").gameObject);
+                Player.Click(QuestJobTests.Bar("はじまりの町").gameObject);
+                Player.Click(QuestJobTests.Bar(quest.quest_name).gameObject);
+                Player.Click(QuestJobTests.Window<QuestDetailMenu>().transform.Find("NoOrder/OKButton").gameObject);
+                Player.Click(QuestJobTests.Window<QuestConfirmMenu>().transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 2 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && QuestMapController.instance != null && UIManager.MainUIVisible, 30f), "the quest map was not entered");
+                Assert.Equal(1003, SceneManager.roomDetailInfo.Value.any_master_id);
+
+                GameObject start = null;
+                Assert.True(FieldWorld.Run(() => (start = GameObject.Find("GameStartButton(Clone)")) != null, 10f), "no start button");
+                FieldWorld.Tap(start);
+                Player.Click(QuestJobTests.Window<YesNoExec>().transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => start == null && !NetManager.inst.isDamageAnnul, 10f), "the quest map did not start");
+                Assert.True(FieldPalette.Fill(), "the palette was not filled");
+                BattleJobTests.DefeatAll("スライム");
+
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.text == "5分後に入口に戻ります。"
+                    && t.GetComponentInParent<UGUI.InformTextWindow>() != null), 10f), "the quest map's result was not shown");
+                Assert.Contains(Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.text == "残りの敵 0/3" && t.gameObject.activeInHierarchy);
+                Assert.Contains(1003, alice.QuestMapClears);
+            }
+            finally
+            {
+                alice.AcceptedQuests.Remove(1003);
+                alice.QuestMapClears.Remove(1003);
+                if (!cleared) alice.ClearedQuests.Remove(1002);
+                alice.Exp = exp;
+                Items.ItemServer.Hold();
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
