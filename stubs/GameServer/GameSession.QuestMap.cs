@@ -54,11 +54,17 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_QUEST_CLEAR_RESERVE, so => so.WriteInt((int)(ok ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
         }
 
+        // the quest's clear was reserved in its cleared quest map (QuestAcceptInfo.clear_reserve: the client counts the quest
+        // done)
+        static bool QuestMapReserved(Character c, int quest)
+        {
+            lock (c.QuestMapClears) return c.QuestMapClears.Contains(quest);
+        }
+
         // a special defeat quest is done once its quest map was cleared (QuestClearReserve)
         bool QuestMapDone(Character c, int kind, int quest)
         {
-            if (kind != (int)QuestElement.QUEST_KIND.SPL_DEF) return true;
-            lock (c.QuestMapClears) return c.QuestMapClears.Contains(quest);
+            return kind != (int)QuestElement.QUEST_KIND.SPL_DEF || QuestMapReserved(c, quest);
         }
     }
 }

@@ -701,7 +701,7 @@ namespace GameServer
                     so.WriteInt(quest);
                     so.WriteInt(defeats[0]); so.WriteInt(defeats[1]); so.WriteInt(defeats[2]);     // monsters defeated
                     so.WriteLongLong(0);                                // enabled from (always)
-                    so.WriteBool(false);                                // clear reserved
+                    so.WriteBool(QuestMapReserved(c, quest));           // clear reserved (a quest map cleared)
                     so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);     // world items collected
                     so.WriteBool(false);                                // world cleared
                     so.WriteBool(false);                                // accept reserved

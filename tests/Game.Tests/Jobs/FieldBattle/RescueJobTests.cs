@@ -73,8 +73,8 @@ namespace Game.Tests.Jobs.FieldBattle
         // the quest NPC's special defeat quest (1003, offered once 1002 is cleared: Alice cleared it on the server stand-in
         // meanwhile) taken, the server makes its quest map (the eastern meadow of the player's own) and the player enters it:
         // the map's start button and its question start the play, the player defeats the map's three slimes (the enemy count
-        // reads 0/3), the server ends the map and the client shows its result (the way back) and reserves the quest's clear,
-        // which the server keeps for its report
+        // reads 0/3), the server ends the map and the client shows its result (the way back) and reserves the quest's clear:
+        // back in town the quest NPC takes its report
         [Fact]
         public void QuestMapOfATakenQuestEndsWithItsResult()
         {
@@ -82,7 +82,8 @@ namespace Game.Tests.Jobs.FieldBattle
             PlayerPrefs.SetInt("QuestNPCFirstTalk", 1);
             QuestElement quest = GlobalResources.instance.questData.find(1003);
             GameServer.Character alice = Items.ItemServer.Alice;
-            int exp = alice.Exp;
+            int exp = alice.Exp, jobExp = alice.JobExp, money = alice.Money;
+            short level = alice.Level;
             bool cleared = alice.ClearedQuests.Contains(1002);
             if (!cleared) alice.ClearedQuests.Add(1002);
             try
@@ -108,14 +109,29 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.text == "5分後に入口に戻ります。"
                     && t.GetComponentInParent<UGUI.InformTextWindow>() != null), 10f), "the quest map's result was not shown");
                 Assert.Contains(Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.text == "残りの敵 0/3" && t.gameObject.activeInHierarchy);
-                Assert.Contains(1003, alice.QuestMapClears);
+
+                // back in town the quest is ready to report: the NPC's report gives its rewards
+                FieldWorld.ReturnHome();
+                NpcTalk.To(117);
+                Player.Click(QuestJobTests.Window<QuestOrderCategoryMenu>().transform.Find("Buttons/NPCReportButton").gameObject);
+                Player.Click(QuestJobTests.Bar(quest.quest_name).gameObject);
+                Player.Click(QuestJobTests.Window<QuestDetailMenu>().transform.Find("AcceptOrder/FinishButton").gameObject);
+                QuestFinishMenu finish = QuestJobTests.Window<QuestFinishMenu>();
+                Assert.True(FieldWorld.Run(() => finish.transform.Find("RewardLabel").GetComponent<UILabel>().text.Contains("1,500"), 10f), "the quest's rewards were not shown");
+                FieldWorld.Tap(finish.transform.Find("OKButton").gameObject);
+                QuestJobTests.Close();
+                Assert.Contains(1003, alice.ClearedQuests);
             }
             finally
             {
                 alice.AcceptedQuests.Remove(1003);
+                alice.ClearedQuests.Remove(1003);
                 alice.QuestMapClears.Remove(1003);
                 if (!cleared) alice.ClearedQuests.Remove(1002);
                 alice.Exp = exp;
+                alice.JobExp = jobExp;
+                alice.Level = level;
+                alice.Money = money;
                 Items.ItemServer.Hold();
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
