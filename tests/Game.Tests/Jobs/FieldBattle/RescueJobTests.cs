@@ -110,8 +110,11 @@ namespace Game.Tests.Jobs.FieldBattle
                     && t.GetComponentInParent<UGUI.InformTextWindow>() != null), 10f), "the quest map's result was not shown");
                 Assert.Contains(Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.text == "残りの敵 0/3" && t.gameObject.activeInHierarchy);
 
-                // back in town the quest is ready to report: the NPC's report gives its rewards
-                FieldWorld.ReturnHome();
+                // the way back (the quest's portal) takes the player to town, where the quest is ready to report: the NPC's
+                // report gives its rewards
+                Assert.True(BattleJobTests.Walk(new Vector3(quest.portalPos.x, 0f, quest.portalPos.z), () => NetManager.inst.channelFieldNo == 1
+                    && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && UIManager.MainUIVisible, 40f), "the quest map's portal did not take the player back");
+                Assert.True(QuestMapController.instance == null, "the quest map stayed on");
                 NpcTalk.To(117);
                 Player.Click(QuestJobTests.Window<QuestOrderCategoryMenu>().transform.Find("Buttons/NPCReportButton").gameObject);
                 Player.Click(QuestJobTests.Bar(quest.quest_name).gameObject);
