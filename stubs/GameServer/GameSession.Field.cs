@@ -104,6 +104,7 @@ namespace GameServer
                     lock (room.Members) member = room.Members.Contains(s.Character);
                     if (member) s.Push(PacketType.PACKET_TYPE_PVP_NOTIFY, so => so.WriteShort((int)PvpStartNotify(room)));
                 }
+                QuestMapEnemyCount(room, true);
             });
         }
 

@@ -45,12 +45,13 @@ namespace GameServer
         // how far apart the portals to a cleared floor's next floors stand (m, along x)
         const float FloorPortalSpan = 5f;
 
-        // the rooms that end: those of a raid, a challenge or evolution dungeon, a technical battle, a defense battle and a PvP room
+        // the rooms that end: those of a raid, a challenge or evolution dungeon, a technical battle, a defense battle, a quest
+        // map and a PvP room
         static bool Ends(Room room)
         {
             return room.Mode == (int)PvpRoomMode.UserRaid || room.Mode == (int)PvpRoomMode.Challenge
                 || room.Mode == (int)PvpRoomMode.EvolutionDungeon || room.Mode == (int)PvpRoomMode.TechnicalBattle
-                || room.Mode == (int)PvpRoomMode.Defense || PvpEnds(room);
+                || room.Mode == (int)PvpRoomMode.Defense || room.Mode == (int)PvpRoomMode.MapQuest || PvpEnds(room);
         }
 
         // a room made waits WaitSec for its members, then starts by itself unless its maker started it before (PVP_FORCE_START)
@@ -169,6 +170,7 @@ namespace GameServer
             Room room = mob.Room != 0 ? m_Server.FindRoom(mob.Room) : null;
             if (room == null || !Ends(room)) return;
             lock (room) room.Kills[c.No] = (room.Kills.TryGetValue(c.No, out int kills) ? kills : 0) + 1;
+            QuestMapEnemyCount(room, false);
             if (room.Finished || Mobs.In(mob.FieldNo, mob.Room).Length > 0) return;
             if (room.Mode == (int)PvpRoomMode.Challenge)
             {
