@@ -143,7 +143,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_SCORE: GuildBattleScore(); break;
                 case PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_RESULT: GuildBattleResult(); break;
                 case PacketType.PACKET_TYPE_SIEGE_INFO_DETAIL: FortDetail(); break;
-                default: handled = GuildMembers(type, request) || GuildGuardians(type, request) || MyRoomWorkshop(type, request) || GuildFarm(type, request); break;
+                default: handled = GuildMembers(type, request) || GuildGuardians(type, request) || MyRoomWorkshop(type, request) || GuildFarm(type, request) || GuildRoomFacility(type, request); break;
             }
         }
 

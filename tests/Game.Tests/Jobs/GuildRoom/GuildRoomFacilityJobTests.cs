@@ -81,5 +81,55 @@ namespace Game.Tests.Jobs.GuildRoom
                 FieldWorld.Leave();
             }
         }
+
+        // in the guild room, its NPC's facility window leads to the housing, whose sale lists the furniture the server keeps in
+        // the guild's garage; the leader chooses the oak table (its preview, yes), which the sale list shows for its 10 GP, and
+        // sells it (the confirmation names it, yes): told, the table has left the garage and the guild holds its GP; the
+        // result's OK gives the housing back
+        [Fact]
+        public void GuildRoomHousingSellsAStoredPiece()
+        {
+            FieldWorld.Enter();
+            Guild guild = GuildWorld.Belong(true);
+            // a new guild holds no furniture: the table (item 7001) is put in its garage on the server
+            guild.Furniture.Add(new BagItem { Uid = 88101, No = 7001, Count = 1 });
+            try
+            {
+                GuildWorld.EnterGuildRoom();
+                GuildWorld.Talk(144);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<global::GuildRoom.FacilityRentalFrameBar>() != null && ConnectingDialogBase.Inst == null, 10f), "the facility window did not open");
+                Player.Click("FacilityWindow/Menu/HousingButton");
+                Assert.True(FieldWorld.Run(() => Player.Click("HousingWindow/Menu/SaleButton"), 10f), "the housing did not open");
+                global::GuildRoom.FurnitureBar bar = null;
+                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::GuildRoom.FurnitureBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "the stored table was not listed");
+                Assert.Equal("オークのテーブル", bar.name_label_text);
+                Player.Click(bar.gameObject);
+                Assert.True(FieldWorld.Run(() => Player.Click("StatusPreviewWindow/Yes"), 5f), "the preview did not open");
+                GameObject sale = null;
+                Assert.True(FieldWorld.Run(() => (sale = GameObject.Find("FilterSortFurnitureSaleWindow/Menu/SaleButton")) != null && sale.GetComponent<UIButton>().isEnabled, 5f), "the table was not put on the sale list");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.GuildGPValue), 10), GameObject.Find("FilterSortFurnitureSaleWindow/TotalValueLabel").GetComponent<UILabel>().text);
+                Player.Click(sale);
+                global::GuildRoom.FurnitureSaleConfirmationWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<global::GuildRoom.FurnitureSaleConfirmationWindow>()) != null, 5f), "the sale was not asked");
+                Assert.Equal("オークのテーブル\n", confirm.transform.Find("FurnituresLabel").GetComponent<UILabel>().text);
+                Player.Click(confirm.transform.Find("Menu/Yes").gameObject);
+                OKWindowWithMultiMessage told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the sale was not told");
+                string message = told.transform.Find("Message").GetComponent<UILabel>().text;
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.GuildFurnitureSaleResultMessage), message);
+                Assert.NotEmpty(message);
+                Assert.Empty(guild.Furniture);
+                Assert.Equal(10, guild.Points);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<global::GuildRoom.FilterSortFurnitureSaleWindow>() == null && Object.FindObjectOfType<global::GuildRoom.HousingWindow>() != null, 5f), "the housing did not come back");
+            }
+            finally
+            {
+                GuildWorld.Close("UIClient", "FacilityWindow", "HousingWindow", "FilterSortFurnitureSaleWindow", "StatusPreviewWindow", "FurnitureSaleConfirmationWindow", "OKWindow2");
+                GuildWorld.Forget(guild);
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
     }
 }
