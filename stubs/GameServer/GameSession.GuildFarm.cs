@@ -2,7 +2,6 @@
 // GuildRoomFarmShorteningItem, held in the bag or the warehouse, brings a growing section's harvest its general_value1
 // minutes closer).
 using System;
-using System.Linq;
 
 namespace GameServer
 {
@@ -40,14 +39,11 @@ namespace GameServer
             {
                 GuildRoomFrame frame;
                 GuildRoomPlot plot = Plot(facility, kind, index, out frame);
-                if (plot == null || plot.Seed == 0 || minutes <= 0)
-                {
-                }
-                else if (plot.Ready <= DateTimeOffset.UtcNow.ToUnixTimeSeconds())
+                if (plot != null && plot.Seed != 0 && plot.Ready <= DateTimeOffset.UtcNow.ToUnixTimeSeconds())
                 {
                     result = ServerApiResult.ALREADY_ENDED;
                 }
-                else if (TakeItems(item.No, 1))
+                else if (plot != null && plot.Seed != 0 && minutes > 0 && TakeItems(item.No, 1))
                 {
                     plot.Ready -= minutes * 60;
                     result = ServerApiResult.GAMEAPIRESULT_OK;
