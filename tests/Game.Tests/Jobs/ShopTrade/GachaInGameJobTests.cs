@@ -11,7 +11,7 @@ namespace Game.Tests.Jobs.ShopTrade
     public class GachaInGameJobTests
     {
         // the copper coin gacha (the gacha button of the pet box the pet keeper 131 opens) shows the server's lineup of the gacha (a potion and a
-        // weapon) and the coins the player holds; run and yes draw one: the server takes a coin and gives one of the lineup;
+        // weapon) and the coins the player holds; a bar of it shows the item's status; run and yes draw one: the server takes a coin and gives one of the lineup;
         // with no coin left, run is refused by the code: the coins are short
         [Fact]
         public void CopperCoinGachaShowsTheLineupAndItsDrawGivesOneOfItForACoin()
@@ -42,6 +42,17 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.Equal(new[] { "ポーション", "ブロンズソード" }, lineup().Select(b => b.name_label.text));
                 UILabel coins = manager.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_copper_coin_num_label");
                 Assert.True(FieldWorld.Run(() => coins.text == "1", 5f));
+
+                // a bar of the lineup shows its item's status in a window of its own; close gives the gacha back
+                Player.Click(lineup()[0].gameObject);
+                CopperCoinGashaStatusWindow status = null;
+                Assert.True(FieldWorld.Run(() => (status = Object.FindObjectOfType<CopperCoinGashaStatusWindow>()) != null && ConnectingDialogBase.Inst == null, 5f));
+                Assert.Equal("ポーション", status.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Assert.True(status.transform.Find("StatusRoot").gameObject.activeInHierarchy);
+                Assert.StartsWith("HPを回復する", status.transform.Find("StatusRoot/ItemDescPanel/DescLabel").GetComponent<UILabel>().text);
+                Assert.Equal("閉じる", status.transform.Find("CloseButton/Label").GetComponent<UILabel>().text);
+                Player.Click(status.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => status == null && manager.transform.Find("GashaWindow").gameObject.activeInHierarchy, 5f));
 
                 Player.Click(manager.transform.Find("GashaWindow/RunButton").gameObject);
                 CopperCoinGashaYesNoWindow question = null;
