@@ -26,8 +26,10 @@ namespace GameServer
         const string FreeGacha = "[{\"gacha_id\":1,\"name\":\"Daily free gacha\",\"category_id\":2,\"free_remaining\":0,"
             + "\"gacha_set\":[{\"set_id\":1,\"price\":0,\"stack\":1,\"is_purchase_available\":false,\"coin_expense_type_id\":0}]}]";
 
-        // the gacha paid with gems (category 9, equipment): 30 gems a spin
-        const string EquipGacha = "{\"gacha_id\":2,\"name\":\"Equipment gacha\",\"category_id\":9,\"sub_category\":\"Equipment\",\"gacha_prize\":[],"
+        // the gacha paid with gems (category 9, equipment): 30 gems a spin; its lineup, a bronze sword and a potion
+        const string EquipGacha = "{\"gacha_id\":2,\"name\":\"Equipment gacha\",\"category_id\":9,\"sub_category\":\"Equipment\","
+            + "\"gacha_prize\":[{\"product_id\":21,\"product_name\":\"ブロンズソード\",\"game_id\":2001,\"rare\":1},"
+            + "{\"product_id\":22,\"product_name\":\"ポーション\",\"game_id\":1001,\"rare\":0}],\"gacha_prize_count\":2,"
             + "\"gacha_set\":[{\"set_id\":2,\"price\":30,\"stack\":1,\"is_purchase_available\":true,\"is_coin_available\":true,\"coin_expense_type_id\":0}]}";
 
         readonly Server m_Server;

@@ -58,6 +58,16 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.Click(shortage.transform.Find("_noButton").gameObject);
                 Assert.True(FieldWorld.Run(() => shortage == null, 5f));
                 Assert.Equal("0", window.transform.Find("Frame/Gem/Value").GetComponent<Text>().text);
+                // its lineup lists the gacha's prizes and shows the first one's name and description; close gives the detail back
+                Player.Click(detail.GetComponentsInChildren<Button>().Single(b => b.name == "_lineupButton").gameObject);
+                ShopLineup.ShopLineupWindow lineup = null;
+                Assert.True(FieldWorld.Run(() => (lineup = Object.FindObjectOfType<ShopLineup.ShopLineupWindow>()) != null && lineup.transform.Find("Base/Detail/ItemBar/NameText").GetComponent<Text>().text != "", 5f), "no lineup");
+                Assert.Equal("Equipment gacha" + StringTable.GetStringTable(StringTable.TableData.ACGOP_SET_35), lineup.transform.Find("Base/TitleText").GetComponent<Text>().text);
+                Assert.Equal(new[] { "ブロンズソード", "ポーション" }, lineup.transform.Find("Base/Bars/Content").GetComponentsInChildren<ShopLineup.ShopLineupItemBar>().Select(b => b.ItemNameText.text));
+                Assert.Equal("ブロンズソード", lineup.transform.Find("Base/Detail/ItemBar/NameText").GetComponent<Text>().text);
+                Assert.StartsWith("青銅の剣", lineup.transform.Find("Base/Detail/DescPanel/DescText").GetComponent<Text>().text);
+                Player.Click(lineup.transform.Find("Base/CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => lineup == null && detail.gameObject.activeInHierarchy, 5f), "the lineup did not close");
                 Player.Click(window.transform.Find("Frame/_closeButton").gameObject);
                 Assert.True(FieldWorld.Run(() => !detail.gameObject.activeSelf && window.interactable, 5f), "the gacha detail did not close");
                 // its close button gives the field back
