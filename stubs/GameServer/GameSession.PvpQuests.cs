@@ -580,7 +580,7 @@ namespace GameServer
                     so.WriteInt(0);                    // score
                     so.WriteInt(0);                    // final score
                     so.WriteInt(now ? 1 : 0);          // members
-                    so.WriteInt(0);                    // recruiting
+                    so.WriteInt(now && Character.OfficialPvRecruiting.Contains(tournament) ? 1 : 0);    // recruiting
                 }
             });
         }

@@ -209,6 +209,7 @@ namespace GameServer
                     HandleGuild(type, request, ref handled);
                     HandleShopSocial(type, request, ref handled);
                     HandlePvpQuests(type, request, ref handled);
+                    HandleOfficialPvp(type, request, ref handled);
                     HandleMonsters(type, request, ref handled);
                     if (!handled) SendError(type, ServerApiResult.GAMEAPIRESULT_FAIL);
                     break;
@@ -223,6 +224,7 @@ namespace GameServer
         partial void HandleGuild(PacketType type, BinaryInputStream request, ref bool handled);
         partial void HandleShopSocial(PacketType type, BinaryInputStream request, ref bool handled);
         partial void HandlePvpQuests(PacketType type, BinaryInputStream request, ref bool handled);
+        partial void HandleOfficialPvp(PacketType type, BinaryInputStream request, ref bool handled);
         partial void HandleMonsters(PacketType type, BinaryInputStream request, ref bool handled);
 
         // the commands of one area's jobs, answered in GameSession.<area>.cs in the same way

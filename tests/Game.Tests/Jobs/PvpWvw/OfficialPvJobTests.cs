@@ -1,3 +1,4 @@
+using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -8,12 +9,14 @@ namespace Game.Tests.Jobs.PvpWvw
     public class OfficialPvJobTests
     {
         // the official PvP NPC names the tournament held for its shop (OfficialPv.json) and opens its menu for a player
-        // without a team; the entry makes the player's team, and the NPC then knows it
+        // without a team; the entry makes the player's team, and the NPC then knows it: its team window reads the team's
+        // status and members from the server, and its leader starts and stops recruiting
         [Fact]
         public void OfficialPvNpcEntersThePlayerInTheHeldTournament()
         {
             FieldWorld.Enter();
             OfficialPvMenu menu = null;
+            OfficialPvTeamInfoWindow team = null;
             try
             {
                 NpcTalk.To(119);
@@ -36,12 +39,59 @@ namespace Game.Tests.Jobs.PvpWvw
                 NpcTalk.To(119);
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<OfficialPvMenu>()) != null, 10f));
                 Assert.Equal(StringTable.GetStringTable(3319), menu.transform.Find("EntryButton/Label").GetComponent<UILabel>().text);
+
+                // its button shows the team as the server keeps it: the player leads it alone, no points, not ranked
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(menu.transform.Find("EntryButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (team = Object.FindObjectOfType<OfficialPvTeamInfoWindow>()) != null
+                    && Text(team, "StatusWindow/MemberLabel") == "1/3", 10f));
+                string me = PlayerController.inst.fieldPlayer.playerName;
+                Assert.Equal("チームステータス", Text(team, "RightTitleLabel"));
+                Assert.Equal(me, Text(team, "StatusWindow/LeaderLabel"));
+                Assert.Equal("0BP", Text(team, "StatusWindow/PointLabel"));
+                Assert.Equal("-", Text(team, "StatusWindow/RankLabel"));
+                Assert.Equal("チームを探す", Text(team, "TeamSearchButton/Label"));
+
+                // its members: the player's own bar
+                Player.Click(team.transform.Find("MemberButton").gameObject);
+                Assert.True(FieldWorld.Run(() => team.transform.Find("MemberWindow/MemberGrid").childCount == 1, 5f));
+                Assert.Equal("メンバー情報", Text(team, "RightTitleLabel"));
+                Transform bar = team.transform.Find("MemberWindow/MemberGrid").GetChild(0);
+                Assert.Equal(me, bar.Find("NameLabel").GetComponent<UILabel>().text);
+                Assert.Equal(PlayerController.inst.playerStatus.level.ToString(), bar.Find("LevelLabel").GetComponent<UILabel>().text);
+
+                // the leader recruits members, and stops again
+                Player.Click(team.transform.Find("RecruitButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Text(team, "TeamSearchButton/Label") == "メンバー募集", 5f));
+                Player.Click(team.transform.Find("TeamSearchButton").gameObject);
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
+                Assert.Equal("メンバーの募集を開始しました。", told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => Text(team, "TeamSearchButton/Label") == "募集終了", 5f));
+                Player.Click(team.transform.Find("TeamSearchButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
+                Assert.Equal("メンバーの募集を終了しました。", told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => Text(team, "TeamSearchButton/Label") == "メンバー募集", 5f));
+
+                // its close gives the menu back
+                Player.Click(team.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => team == null && menu.gameObject.activeSelf, 5f));
             }
             finally
             {
+                if (team != null) team.OnBackKey();
                 if (menu != null) menu.OnBackKey();
+                ItemServer.Alice.OfficialPvTeams.Clear();
+                ItemServer.Alice.OfficialPvRecruiting.Clear();
                 FieldWorld.Leave();
             }
+        }
+
+        static string Text(Component window, string path)
+        {
+            return window.transform.Find(path).GetComponent<UILabel>().text;
         }
 
         // 観戦 outside the tournament's battles tells when they can be watched: the qualifying days with the times of its rule
