@@ -1,4 +1,5 @@
 // Stand-in for the game's servers: the official PvP teams past the entry (members, recruiting, applications).
+using System;
 using System.Collections.Generic;
 
 namespace GameServer
@@ -16,6 +17,8 @@ namespace GameServer
             {
                 case PacketType.PACKET_TYPE_OFFICIAL_PVP_TEAM_MEMBER: OfficialPvTeamMembers(request); break;
                 case PacketType.PACKET_TYPE_OFFICIAL_PVP_RECRUIT_ON_OFF: OfficialPvRecruitOnOff(request); break;
+                case PacketType.PACKET_TYPE_OFFICIAL_GET_CALL_FOR_JOB_LIST: OfficialPvRecruitingTeams(request); break;
+                case PacketType.PACKET_TYPE_OFFICIAL_PVP_GET_FRIEND_TEAM_INFO: OfficialPvFriendTeams(request); break;
                 case PacketType.PACKET_TYPE_OFFICIAL_PVP_APPLICATION: OfficialPvApply(request); break;
                 case PacketType.PACKET_TYPE_OFFICIAL_PVP_GET_APP_LIST: OfficialPvApplicants(request); break;
                 default: handled = false; break;
@@ -23,20 +26,72 @@ namespace GameServer
         }
 
         // OPvPTeamMemberRequest (tournament, team; -1: the character's): OPvPTeamMemberInfoResponse, the team's members (number,
-        // name, job, level); a team the character made holds the character, its leader, alone
+        // name, job, level); a team is its leader's number, and holds its leader alone
         void OfficialPvTeamMembers(BinaryInputStream request)
         {
             int tournament = request.ReadInt();
             int teamNo = request.ReadInt();
-            bool has = (teamNo == -1 || teamNo == Character.No) && Character.OfficialPvTeams.ContainsKey(tournament);
+            Character leader = teamNo == -1 ? Character : m_Server.Accounts.FindCharacter(teamNo);
+            bool has = leader != null && leader.OfficialPvTeams.ContainsKey(tournament);
             Send(PacketType.PACKET_TYPE_OFFICIAL_PVP_TEAM_MEMBER, so =>
             {
                 so.WriteByte(has ? 1 : 0);
                 if (!has) return;
-                so.WriteInt(Character.No);
-                so.WriteStdString(Character.Name);
-                so.WriteInt(Character.Job);
-                so.WriteInt(Character.Level);
+                so.WriteInt(leader.No);
+                so.WriteStdString(leader.Name);
+                so.WriteInt(leader.Job);
+                so.WriteInt(leader.Level);
+            });
+        }
+
+        // OPvPGetCallForJobRequest (tournament): OPvPGetCallForJobListResponse, the other characters' teams of the tournament
+        // that recruit members (team = the leader's number, its name, the leader's name, its members)
+        void OfficialPvRecruitingTeams(BinaryInputStream request)
+        {
+            int tournament = request.ReadInt();
+            Character[] leaders = Array.FindAll(m_Server.Accounts.AllCharacters(),
+                c => c != Character && c.OfficialPvRecruiting.Contains(tournament) && c.OfficialPvTeams.ContainsKey(tournament));
+            Send(PacketType.PACKET_TYPE_OFFICIAL_GET_CALL_FOR_JOB_LIST, so =>
+            {
+                so.WriteByte((byte)leaders.Length);
+                foreach (Character leader in leaders)
+                {
+                    so.WriteInt(leader.No);
+                    so.WriteStdString(leader.OfficialPvTeams[tournament]);
+                    so.WriteStdString(leader.Name);
+                    so.WriteInt(1);
+                }
+            });
+        }
+
+        // OPvPFriendTeamInfoRequest (tournament): OPvPFriendTeamInfoResponse, the teams the character's friends made in the
+        // tournament, as OPvPGetTeamInfo tells a team
+        void OfficialPvFriendTeams(BinaryInputStream request)
+        {
+            int tournament = request.ReadInt();
+            List<Character> leaders = new List<Character>();
+            lock (Character.Friends)
+            {
+                foreach (int no in Character.Friends)
+                {
+                    Character friend = m_Server.Accounts.FindCharacter(no);
+                    if (friend != null && friend.OfficialPvTeams.ContainsKey(tournament)) leaders.Add(friend);
+                }
+            }
+            Send(PacketType.PACKET_TYPE_OFFICIAL_PVP_GET_FRIEND_TEAM_INFO, so =>
+            {
+                so.WriteByte((byte)leaders.Count);
+                foreach (Character leader in leaders)
+                {
+                    so.WriteInt(leader.No);
+                    so.WriteStdString(leader.OfficialPvTeams[tournament]);
+                    so.WriteInt(leader.No);
+                    so.WriteStdString(leader.Name);
+                    so.WriteInt(0);
+                    so.WriteInt(0);
+                    so.WriteInt(1);
+                    so.WriteInt(leader.OfficialPvRecruiting.Contains(tournament) ? 1 : 0);
+                }
             });
         }
 

@@ -75,6 +75,56 @@ namespace Game.Tests.Jobs.PvpWvw
                 Player.Click(told.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => Text(team, "TeamSearchButton/Label") == "メンバー募集", 5f));
 
+                // the player alone looks for another team: Opal's team recruits (another player), and the player applies to it
+                using (var opal = new OtherPlayer("Opal", 12))
+                {
+                    try
+                    {
+                        opal.Send(new OfficialPvPTeamEntryRequestPacket("Opal", 1));
+                        opal.Send(new OfficialPvPRecruitOnOffRequestPacket(1));
+                        Assert.True(FieldWorld.Run(() => opal.Received(PacketType.PACKET_TYPE_OFFICIAL_PVP_RECRUIT_ON_OFF) != null, 5f));
+                        Player.Click(team.transform.Find("StatusButton").gameObject);
+                        Assert.True(FieldWorld.Run(() => Text(team, "TeamSearchButton/Label") == "チームを探す", 5f));
+                        Player.Click(team.transform.Find("TeamSearchButton").gameObject);
+                        OfficialPvTeamSearchWindow search = null;
+                        Assert.True(FieldWorld.Run(() => (search = Object.FindObjectOfType<OfficialPvTeamSearchWindow>()) != null
+                            && search.transform.Find("ParentDraggablePanel/Grid").childCount == 1, 10f));
+                        Assert.Equal("募集中のチーム", Text(search, "RightTitleLabel"));
+                        Transform opalBar = search.transform.Find("ParentDraggablePanel/Grid").GetChild(0);
+                        Assert.Equal("Opal", opalBar.Find("NameLabel").GetComponent<UILabel>().text);
+                        Assert.Equal("1/3", opalBar.Find("NumberLabel").GetComponent<UILabel>().text);
+                        Player.Click(opalBar.gameObject);
+                        OfficialPvJoinFormalitiesWindow join = null;
+                        Assert.True(FieldWorld.Run(() => (join = Object.FindObjectOfType<OfficialPvJoinFormalitiesWindow>()) != null
+                            && join.transform.Find("DraggablePanel/MemberGrid").childCount == 1, 10f));
+                        Assert.Equal("Opal", Text(join, "LeaderLabel"));
+                        Assert.Equal("1/3", Text(join, "MemberLabel"));
+                        Assert.Equal("Opal", join.transform.Find("DraggablePanel/MemberGrid").GetChild(0).Find("NameLabel").GetComponent<UILabel>().text);
+                        Player.Click(join.transform.Find("Buttons/ApplyButton").gameObject);
+                        Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                        Player.Click(ask.transform.Find("Yes").gameObject);
+                        Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                        Assert.Equal("参加申請しました。", told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                        Player.Click(told.transform.Find("Button").gameObject);
+                        Assert.True(FieldWorld.Run(() => join == null && search.gameObject.activeSelf, 5f));
+
+                        // Opal's team now lists the player's application
+                        opal.Send(new OPvPGetAppListRequest(1));
+                        BinaryInputStream applicants = null;
+                        Assert.True(FieldWorld.Run(() => (applicants = opal.Received(PacketType.PACKET_TYPE_OFFICIAL_PVP_GET_APP_LIST)) != null, 5f));
+                        Assert.Equal(1, applicants.ReadByte());
+                        Assert.Equal(PlayerController.inst.fieldPlayer.playerNo, applicants.ReadInt());
+                        Player.Click(search.transform.Find("CloseButton").gameObject);
+                        Assert.True(FieldWorld.Run(() => search == null && team.gameObject.activeSelf, 5f));
+                    }
+                    finally
+                    {
+                        opal.Character.OfficialPvTeams.Clear();
+                        opal.Character.OfficialPvRecruiting.Clear();
+                        opal.Character.OfficialPvApplicants.Clear();
+                    }
+                }
+
                 // its close gives the menu back
                 Player.Click(team.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => team == null && menu.gameObject.activeSelf, 5f));
