@@ -21,26 +21,47 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_OFFICIAL_PVP_GET_FRIEND_TEAM_INFO: OfficialPvFriendTeams(request); break;
                 case PacketType.PACKET_TYPE_OFFICIAL_PVP_APPLICATION: OfficialPvApply(request); break;
                 case PacketType.PACKET_TYPE_OFFICIAL_PVP_GET_APP_LIST: OfficialPvApplicants(request); break;
+                case PacketType.PACKET_TYPE_OFFICIAL_PVP_ANS_APP_RES: OfficialPvAnswerApplicant(request); break;
+                case PacketType.PACKET_TYPE_OFFICIAL_PVP_SECESSION: OfficialPvLeave(request); break;
                 default: handled = false; break;
             }
         }
 
+        // the leader of the character's team of the tournament: itself when it made one, the leader of the team it joined, or null
+        Character OfficialPvLeader(Character c, int tournament)
+        {
+            int leaderNo;
+            if (c.OfficialPvTeams.ContainsKey(tournament)) return c;
+            return c.OfficialPvTeamOf.TryGetValue(tournament, out leaderNo) ? m_Server.Accounts.FindCharacter(leaderNo) : null;
+        }
+
+        // the members of a leader's team of the tournament: the leader, then those who joined it
+        Character[] OfficialPvMembers(Character leader, int tournament)
+        {
+            Character[] members = Array.FindAll(m_Server.Accounts.AllCharacters(),
+                c => c == leader || c.OfficialPvTeamOf.TryGetValue(tournament, out int leaderNo) && leaderNo == leader.No);
+            Array.Sort(members, (a, b) => (a != leader).CompareTo(b != leader));
+            return members;
+        }
+
         // OPvPTeamMemberRequest (tournament, team; -1: the character's): OPvPTeamMemberInfoResponse, the team's members (number,
-        // name, job, level); a team is its leader's number, and holds its leader alone
+        // name, job, level); a team is its leader's number
         void OfficialPvTeamMembers(BinaryInputStream request)
         {
             int tournament = request.ReadInt();
             int teamNo = request.ReadInt();
-            Character leader = teamNo == -1 ? Character : m_Server.Accounts.FindCharacter(teamNo);
-            bool has = leader != null && leader.OfficialPvTeams.ContainsKey(tournament);
+            Character leader = teamNo == -1 ? OfficialPvLeader(Character, tournament) : m_Server.Accounts.FindCharacter(teamNo);
+            Character[] members = leader != null && leader.OfficialPvTeams.ContainsKey(tournament) ? OfficialPvMembers(leader, tournament) : new Character[0];
             Send(PacketType.PACKET_TYPE_OFFICIAL_PVP_TEAM_MEMBER, so =>
             {
-                so.WriteByte(has ? 1 : 0);
-                if (!has) return;
-                so.WriteInt(leader.No);
-                so.WriteStdString(leader.Name);
-                so.WriteInt(leader.Job);
-                so.WriteInt(leader.Level);
+                so.WriteByte((byte)members.Length);
+                foreach (Character c in members)
+                {
+                    so.WriteInt(c.No);
+                    so.WriteStdString(c.Name);
+                    so.WriteInt(c.Job);
+                    so.WriteInt(c.Level);
+                }
             });
         }
 
@@ -59,7 +80,7 @@ namespace GameServer
                     so.WriteInt(leader.No);
                     so.WriteStdString(leader.OfficialPvTeams[tournament]);
                     so.WriteStdString(leader.Name);
-                    so.WriteInt(1);
+                    so.WriteInt(OfficialPvMembers(leader, tournament).Length);
                 }
             });
         }
@@ -89,7 +110,7 @@ namespace GameServer
                     so.WriteStdString(leader.Name);
                     so.WriteInt(0);
                     so.WriteInt(0);
-                    so.WriteInt(1);
+                    so.WriteInt(OfficialPvMembers(leader, tournament).Length);
                     so.WriteInt(leader.OfficialPvRecruiting.Contains(tournament) ? 1 : 0);
                 }
             });
@@ -107,22 +128,26 @@ namespace GameServer
         }
 
         // OPvPAppRequest (team, tournament): OPvPAppResponse; the character applies to the team (its leader's number) of the
-        // tournament, OK while that team recruits, else it fails
+        // tournament: OK while that team recruits, OPvP_over_member when it holds the rule's team_max_num (OfficialPvRules.json)
+        // already, else it fails
         void OfficialPvApply(BinaryInputStream request)
         {
             int teamNo = request.ReadInt();
             int tournament = request.ReadInt();
             Character leader = m_Server.Accounts.FindCharacter(teamNo);
             bool open = leader != null && leader != Character && leader.OfficialPvRecruiting.Contains(tournament);
-            if (open)
+            var held = m_Server.Table("OfficialPv").Find(r => (int)r["tournament_no"] == tournament);
+            var rule = held != null ? m_Server.Table("OfficialPvRules").Find(r => (int)r["rule_no"] == (int)held["qualifying_rule_no"]) : null;
+            bool full = open && rule != null && OfficialPvMembers(leader, tournament).Length >= (int)rule["team_max_num"];
+            if (open && !full)
             {
                 lock (leader.OfficialPvApplicants)
                 {
                     leader.OfficialPvApplicants.Add(new KeyValuePair<int, int>(tournament, Character.No));
                 }
             }
-            Send(PacketType.PACKET_TYPE_OFFICIAL_PVP_APPLICATION, so =>
-                so.WriteInt((int)(open ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_FAIL)));
+            Send(PacketType.PACKET_TYPE_OFFICIAL_PVP_APPLICATION, so => so.WriteInt((int)(full ? ServerApiResult.OPvP_over_member
+                : open ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_FAIL)));
         }
 
         // OPvPGetAppListRequest (tournament): OPvPappListResponse, the characters who applied to the character's team
@@ -140,12 +165,50 @@ namespace GameServer
                 foreach (int no in applicants) so.WriteInt(no);
             });
         }
+
+        // OPvPAnsAppResultSendRequest (applicant, answer 1 yes / -1 no, tournament): OPvPAppResSendResponse; the leader answers an
+        // application to its team: taken, the applicant leaves its own team (a leader alone) and joins; OK, or a failure when
+        // no such application is held
+        void OfficialPvAnswerApplicant(BinaryInputStream request)
+        {
+            int applicantNo = request.ReadInt();
+            int answer = request.ReadInt();
+            int tournament = request.ReadInt();
+            int removed;
+            lock (Character.OfficialPvApplicants)
+            {
+                removed = Character.OfficialPvApplicants.RemoveAll(a => a.Key == tournament && a.Value == applicantNo);
+            }
+            Character applicant = m_Server.Accounts.FindCharacter(applicantNo);
+            bool taken = removed > 0 && applicant != null && answer == 1 && Character.OfficialPvTeams.ContainsKey(tournament);
+            if (taken)
+            {
+                applicant.OfficialPvTeams.Remove(tournament);
+                applicant.OfficialPvRecruiting.Remove(tournament);
+                applicant.OfficialPvTeamOf[tournament] = Character.No;
+            }
+            Send(PacketType.PACKET_TYPE_OFFICIAL_PVP_ANS_APP_RES, so =>
+                so.WriteInt((int)(removed > 0 ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_FAIL)));
+        }
+
+        // OPvPSecessionRequest (team name, tournament): OPvPSecessionResponse; a member leaves the team it joined (OK), a
+        // character that joined none fails
+        void OfficialPvLeave(BinaryInputStream request)
+        {
+            request.ReadStdString();
+            bool left = Character.OfficialPvTeamOf.Remove(request.ReadInt());
+            Send(PacketType.PACKET_TYPE_OFFICIAL_PVP_SECESSION, so =>
+                so.WriteInt((int)(left ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_FAIL)));
+        }
     }
 
     public partial class Character
     {
         // the tournaments whose team (OfficialPvTeams) the character recruits members for
         public readonly HashSet<int> OfficialPvRecruiting = new HashSet<int>();
+
+        // the teams the character joined: tournament -> the team's leader
+        public readonly Dictionary<int, int> OfficialPvTeamOf = new Dictionary<int, int>();
 
         // the applications to the character's teams: (tournament, applying character)
         public readonly List<KeyValuePair<int, int>> OfficialPvApplicants = new List<KeyValuePair<int, int>>();

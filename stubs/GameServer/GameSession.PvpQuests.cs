@@ -561,26 +561,27 @@ namespace GameServer
         }
 
         // OPvPGetTeamInfoRequest (tournament, team; 0: the character's): OffisialPvPGetTeaminfoResponse, the last season's
-        // team and this season's (team 0: none); only teams the character made are held here
+        // team and this season's (team 0: none); a team is its leader's number (OfficialPvLeader, OfficialPvMembers)
         void OfficialPvTeamInfo(BinaryInputStream request)
         {
             int tournament = request.ReadInt();
             int teamNo = request.ReadInt();
+            Character leader = teamNo == 0 ? OfficialPvLeader(Character, tournament) : m_Server.Accounts.FindCharacter(teamNo);
             string name = null;
-            bool has = (teamNo == 0 || teamNo == Character.No) && Character.OfficialPvTeams.TryGetValue(tournament, out name);
+            bool has = leader != null && leader.OfficialPvTeams.TryGetValue(tournament, out name);
             Send(PacketType.PACKET_TYPE_OFFICIAL_PVP_GET_TEAM_INFO, so =>
             {
                 for (int season = 0; season < 2; season++)
                 {
                     bool now = has && season == 1;
-                    so.WriteInt(now ? Character.No : 0);
+                    so.WriteInt(now ? leader.No : 0);
                     so.WriteStdString(now ? name : "");
-                    so.WriteInt(now ? Character.No : 0);    // leader
-                    so.WriteStdString(now ? Character.Name : "");
+                    so.WriteInt(now ? leader.No : 0);    // leader
+                    so.WriteStdString(now ? leader.Name : "");
                     so.WriteInt(0);                    // score
                     so.WriteInt(0);                    // final score
-                    so.WriteInt(now ? 1 : 0);          // members
-                    so.WriteInt(now && Character.OfficialPvRecruiting.Contains(tournament) ? 1 : 0);    // recruiting
+                    so.WriteInt(now ? OfficialPvMembers(leader, tournament).Length : 0);          // members
+                    so.WriteInt(now && leader.OfficialPvRecruiting.Contains(tournament) ? 1 : 0);    // recruiting
                 }
             });
         }

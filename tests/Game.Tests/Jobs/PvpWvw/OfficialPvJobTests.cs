@@ -1,3 +1,4 @@
+using System.Linq;
 using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using UnityEngine;
@@ -10,7 +11,8 @@ namespace Game.Tests.Jobs.PvpWvw
     {
         // the official PvP NPC names the tournament held for its shop (OfficialPv.json) and opens its menu for a player
         // without a team; the entry makes the player's team, and the NPC then knows it: its team window reads the team's
-        // status and members from the server, and its leader starts and stops recruiting
+        // status and members from the server; its leader alone finds another team recruiting and applies to it, and recruits
+        // for its own, taking in a player who applied
         [Fact]
         public void OfficialPvNpcEntersThePlayerInTheHeldTournament()
         {
@@ -60,26 +62,11 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.Equal(me, bar.Find("NameLabel").GetComponent<UILabel>().text);
                 Assert.Equal(PlayerController.inst.playerStatus.level.ToString(), bar.Find("LevelLabel").GetComponent<UILabel>().text);
 
-                // the leader recruits members, and stops again
-                Player.Click(team.transform.Find("RecruitButton").gameObject);
-                Assert.True(FieldWorld.Run(() => Text(team, "TeamSearchButton/Label") == "メンバー募集", 5f));
-                Player.Click(team.transform.Find("TeamSearchButton").gameObject);
-                OkWindowExec told = null;
-                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
-                Assert.Equal("メンバーの募集を開始しました。", told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
-                Player.Click(told.transform.Find("Button").gameObject);
-                Assert.True(FieldWorld.Run(() => Text(team, "TeamSearchButton/Label") == "募集終了", 5f));
-                Player.Click(team.transform.Find("TeamSearchButton").gameObject);
-                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
-                Assert.Equal("メンバーの募集を終了しました。", told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
-                Player.Click(told.transform.Find("Button").gameObject);
-                Assert.True(FieldWorld.Run(() => Text(team, "TeamSearchButton/Label") == "メンバー募集", 5f));
-
-                // the player alone looks for another team: Opal's team recruits (another player), and the player applies to it
                 using (var opal = new OtherPlayer("Opal", 12))
                 {
                     try
                     {
+                        // the player alone looks for another team: Opal's team recruits (another player), the player applies to it
                         opal.Send(new OfficialPvPTeamEntryRequestPacket("Opal", 1));
                         opal.Send(new OfficialPvPRecruitOnOffRequestPacket(1));
                         Assert.True(FieldWorld.Run(() => opal.Received(PacketType.PACKET_TYPE_OFFICIAL_PVP_RECRUIT_ON_OFF) != null, 5f));
@@ -103,12 +90,11 @@ namespace Game.Tests.Jobs.PvpWvw
                         Player.Click(join.transform.Find("Buttons/ApplyButton").gameObject);
                         Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
                         Player.Click(ask.transform.Find("Yes").gameObject);
+                        OkWindowExec told = null;
                         Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
                         Assert.Equal("参加申請しました。", told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                         Player.Click(told.transform.Find("Button").gameObject);
                         Assert.True(FieldWorld.Run(() => join == null && search.gameObject.activeSelf, 5f));
-
-                        // Opal's team now lists the player's application
                         opal.Send(new OPvPGetAppListRequest(1));
                         BinaryInputStream applicants = null;
                         Assert.True(FieldWorld.Run(() => (applicants = opal.Received(PacketType.PACKET_TYPE_OFFICIAL_PVP_GET_APP_LIST)) != null, 5f));
@@ -116,12 +102,39 @@ namespace Game.Tests.Jobs.PvpWvw
                         Assert.Equal(PlayerController.inst.fieldPlayer.playerNo, applicants.ReadInt());
                         Player.Click(search.transform.Find("CloseButton").gameObject);
                         Assert.True(FieldWorld.Run(() => search == null && team.gameObject.activeSelf, 5f));
+
+                        // the leader recruits members; Opal applies, and the leader takes her into the team
+                        Player.Click(team.transform.Find("RecruitButton").gameObject);
+                        Assert.True(FieldWorld.Run(() => Text(team, "TeamSearchButton/Label") == "メンバー募集", 5f));
+                        Player.Click(team.transform.Find("TeamSearchButton").gameObject);
+                        Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 5f));
+                        Assert.Equal("メンバーの募集を開始しました。", told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                        opal.Send(new OPvPAppRequest(PlayerController.inst.fieldPlayer.playerNo, 1));
+                        Assert.True(FieldWorld.Run(() => opal.Received(PacketType.PACKET_TYPE_OFFICIAL_PVP_APPLICATION) != null, 5f));
+                        Player.Click(told.transform.Find("Button").gameObject);
+                        Transform grid = team.transform.Find("RecruitWindow/ReqruitDraggablePanel/ReqruitGrid");
+                        Assert.True(FieldWorld.Run(() => Text(team, "TeamSearchButton/Label") == "募集終了" && grid.childCount == 1
+                            && grid.GetChild(0).Find("NameLabel").GetComponent<UILabel>().text == "Opal", 10f));
+                        Player.Click(grid.GetChild(0).gameObject);
+                        Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                        Assert.Equal("Opalさんから参加申請が届いています。", ask.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                        Player.Click(ask.transform.Find("Yes").gameObject);
+                        Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                        Player.Click(told.transform.Find("Button").gameObject);
+                        Assert.True(FieldWorld.Run(() => told == null && grid.childCount == 0, 5f));
+                        Player.Click(team.transform.Find("MemberButton").gameObject);
+                        Transform members = team.transform.Find("MemberWindow/MemberGrid");
+                        Assert.True(FieldWorld.Run(() => members.childCount == 2, 5f));
+                        Assert.Equal(new[] { me, "Opal" }, new[] { 0, 1 }.Select(i => members.GetChild(i).Find("NameLabel").GetComponent<UILabel>().text));
+                        Player.Click(team.transform.Find("StatusButton").gameObject);
+                        Assert.True(FieldWorld.Run(() => Text(team, "StatusWindow/MemberLabel") == "2/3", 5f));
                     }
                     finally
                     {
                         opal.Character.OfficialPvTeams.Clear();
                         opal.Character.OfficialPvRecruiting.Clear();
                         opal.Character.OfficialPvApplicants.Clear();
+                        opal.Character.OfficialPvTeamOf.Clear();
                     }
                 }
 
