@@ -23,6 +23,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_OFFICIAL_PVP_GET_APP_LIST: OfficialPvApplicants(request); break;
                 case PacketType.PACKET_TYPE_OFFICIAL_PVP_ANS_APP_RES: OfficialPvAnswerApplicant(request); break;
                 case PacketType.PACKET_TYPE_OFFICIAL_PVP_SECESSION: OfficialPvLeave(request); break;
+                case PacketType.PACKET_TYPE_OFFICIAL_PVP_FORCED_SECESSION: OfficialPvDismiss(request); break;
                 default: handled = false; break;
             }
         }
@@ -199,6 +200,21 @@ namespace GameServer
             bool left = Character.OfficialPvTeamOf.Remove(request.ReadInt());
             Send(PacketType.PACKET_TYPE_OFFICIAL_PVP_SECESSION, so =>
                 so.WriteInt((int)(left ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_FAIL)));
+        }
+
+        // OPvPForcedSecessionRequest (team name, member, its name, tournament): OPvPForcedSecessionResponse; the leader takes a
+        // member out of its team (OK); one not in the team fails
+        void OfficialPvDismiss(BinaryInputStream request)
+        {
+            request.ReadStdString();
+            Character member = m_Server.Accounts.FindCharacter(request.ReadInt());
+            request.ReadStdString();
+            int tournament = request.ReadInt();
+            int leaderNo;
+            bool dismissed = member != null && member.OfficialPvTeamOf.TryGetValue(tournament, out leaderNo) && leaderNo == Character.No
+                && member.OfficialPvTeamOf.Remove(tournament);
+            Send(PacketType.PACKET_TYPE_OFFICIAL_PVP_FORCED_SECESSION, so =>
+                so.WriteInt((int)(dismissed ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_FAIL)));
         }
     }
 

@@ -12,7 +12,7 @@ namespace Game.Tests.Jobs.PvpWvw
         // the official PvP NPC names the tournament held for its shop (OfficialPv.json) and opens its menu for a player
         // without a team; the entry makes the player's team, and the NPC then knows it: its team window reads the team's
         // status and members from the server; its leader alone finds another team recruiting and applies to it, and recruits
-        // for its own, taking in a player who applied
+        // for its own, taking in a player who applied, and takes her out again from her profile
         [Fact]
         public void OfficialPvNpcEntersThePlayerInTheHeldTournament()
         {
@@ -128,6 +128,26 @@ namespace Game.Tests.Jobs.PvpWvw
                         Assert.Equal(new[] { me, "Opal" }, new[] { 0, 1 }.Select(i => members.GetChild(i).Find("NameLabel").GetComponent<UILabel>().text));
                         Player.Click(team.transform.Find("StatusButton").gameObject);
                         Assert.True(FieldWorld.Run(() => Text(team, "StatusWindow/MemberLabel") == "2/3", 5f));
+
+                        // Opal's profile from the members: the leader takes her out of the team again
+                        Player.Click(team.transform.Find("MemberButton").gameObject);
+                        Assert.True(FieldWorld.Run(() => members.childCount == 2 && ConnectingDialogBase.Inst == null, 5f));
+                        Player.Click(members.GetChild(1).gameObject);
+                        OfficialPvProfileWindow profile = null;
+                        Assert.True(FieldWorld.Run(() => (profile = Object.FindObjectOfType<OfficialPvProfileWindow>()) != null
+                            && Text(profile, "LeftTitleLabel") == "Opal", 10f));
+                        Assert.Equal("12", Text(profile, "LevelLabel"));
+                        Assert.Equal("強制脱退", Text(profile, "ForcedLeaveButton/Label"));
+                        Player.Click(profile.transform.Find("ForcedLeaveButton").gameObject);
+                        Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                        Assert.Equal("Opalさんをチームから脱退させますか？", ask.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                        Player.Click(ask.transform.Find("Yes").gameObject);
+                        Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                        Assert.Equal("Opalさんをチームから脱退させました。", told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                        Player.Click(told.transform.Find("Button").gameObject);
+                        Assert.True(FieldWorld.Run(() => profile == null && team.gameObject.activeSelf, 5f));
+                        Player.Click(team.transform.Find("StatusButton").gameObject);
+                        Assert.True(FieldWorld.Run(() => Text(team, "StatusWindow/MemberLabel") == "1/3", 5f));
                     }
                     finally
                     {
