@@ -233,6 +233,7 @@ namespace GameServer
             if (command == "GuildLevelUp") { GuildLevelUp(command); handled = true; }
             if (command == "GainFortRewardList") { GainFortReward(command); handled = true; }
             if (command == "GuildStyleCancel") { GuildStyleCancel(command, args); handled = true; }
+            if (command == "GuildRoomTakeFurniture") { GuildRoomTakeFurniture(args); handled = true; }
         }
 
         // ---- a held fort (the siege) ----

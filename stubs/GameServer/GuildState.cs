@@ -95,6 +95,7 @@ namespace GameServer
         public readonly Dictionary<int, int> Materials = new Dictionary<int, int>();     // the guild room's materials: item -> count
         public readonly List<BagItem> Furniture = new List<BagItem>();                   // the guild's furniture garage (GUILD_ROOM_HOUSE_GARAGE_GET)
         public readonly List<MyRoomPiece> RoomLayout = new List<MyRoomPiece>();          // the furniture placed in the guild room (GUILD_ROOM_HOUSE_LAYOUT_CHANGE)
+        public readonly Dictionary<int, GuildHouseSlot> HouseSlots = new Dictionary<int, GuildHouseSlot>();  // the housing's production slots by index (GUILD_ROOM_HOUSE_SLOT_INFO)
         public readonly Dictionary<int, long> SkillsInUse = new Dictionary<int, long>();  // an active skill used -> until (unix time, ms)
         public int MasterAskedNo;                                                        // the member the leader asked to take the lead (0: none)
         public readonly Dictionary<int, long> Styles = new Dictionary<int, long>();      // the styles in use: GuildStyle no -> until (unix time, s)

@@ -131,5 +131,63 @@ namespace Game.Tests.Jobs.GuildRoom
                 FieldWorld.Leave();
             }
         }
+
+        // the housing's 製作 lists the guild's slot, empty; the leader holds it and chooses the category (テーブル), whose GP the
+        // counter sets (10 GP), confirms (the category and GP named, yes): the crafting has started, told with its time; the
+        // guild paid the GP and the slot counts down; once done, the slot gives the oak table into the guild's furniture store
+        [Fact]
+        public void GuildRoomHousingCraftsAPiece()
+        {
+            FieldWorld.Enter();
+            Guild guild = GuildWorld.Belong(true);
+            guild.Points = 20;                     // the GP the guild's members gathered (a new guild has none)
+            try
+            {
+                GuildWorld.EnterGuildRoom();
+                GuildWorld.Talk(144);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<global::GuildRoom.FacilityRentalFrameBar>() != null && ConnectingDialogBase.Inst == null, 10f), "the facility window did not open");
+                Player.Click("FacilityWindow/Menu/HousingButton");
+                Assert.True(FieldWorld.Run(() => Player.Click("HousingWindow/Menu/CreateButton"), 10f), "the housing did not open");
+                global::GuildRoom.FurnitureCreateBar bar = null;
+                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::GuildRoom.FurnitureCreateBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "the slot was not listed");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.SFGR_BAR_FARM_NOT_PLANTED), bar.transform.Find("CreateBar/NameLabel").GetComponent<UILabel>().text);
+                Player.Click(bar.gameObject);
+
+                Assert.True(FieldWorld.Run(() => GameObject.Find("LockReleaseMaterialSelectWindow") != null && ConnectingDialogBase.Inst == null, 10f), "the slot was not held");
+                Player.RunFrames(2);
+                Player.Click("LockReleaseMaterialSelectWindow/CategoryButton");
+                global::GuildRoom.CategoryBar category = null;
+                Assert.True(FieldWorld.Run(() => (category = Object.FindObjectOfType<global::GuildRoom.CategoryBar>()) != null, 5f), "no category");
+                Assert.Equal("テーブル", category.transform.Find("NameLabel").GetComponent<UILabel>().text);
+                Player.Click(category.gameObject);
+                GameObject create = null;
+                Assert.True(FieldWorld.Run(() => (create = GameObject.Find("LockReleaseMaterialSelectWindow/Menu/CreateButton")) != null && create.GetComponent<UIButton>().isEnabled, 5f), "the crafting could not be chosen");
+                Assert.Equal("テーブル", GameObject.Find("LockReleaseMaterialSelectWindow/CategoryButton/Label").GetComponent<UILabel>().text);
+                Assert.Equal("10", GameObject.Find("LockReleaseMaterialSelectWindow/GPValueLabel").GetComponent<UILabel>().text);
+                Player.Click(create);
+
+                YesNoWindowWithMultiMessage confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = GameObject.Find("CreateConfirmationWindow")?.GetComponent<YesNoWindowWithMultiMessage>()) != null, 5f), "the crafting was not asked");
+                Assert.Equal(StringTable.GetStringTable(4745) + "テーブル", confirm.transform.Find("MessageLabel1").GetComponent<UILabel>().text);
+                Assert.Equal(string.Format(StringTable.GetStringTable(4753), 10), confirm.transform.Find("MessageLabel2").GetComponent<UILabel>().text);
+                Player.Click(confirm.transform.Find("Yes").gameObject);
+                OKWindowWithMultiMessage told = null;
+                Assert.True(FieldWorld.Run(() => (told = GameObject.Find("CreateStartWindow")?.GetComponent<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the start was not told");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.housing_material_btn_tool), told.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Assert.NotEmpty(told.transform.Find("Message").GetComponent<UILabel>().text);
+                Assert.Equal(10, guild.Points);
+                Assert.Equal(1, guild.HouseSlots[1].Recipe);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::GuildRoom.FurnitureCreateBar>()) != null && ConnectingDialogBase.Inst == null
+                    && Enumerable.Range(45, 15).Any(s => bar.transform.Find("CreateBar/NameLabel").GetComponent<UILabel>().text == string.Format(StringTable.GetStringTable(StringTable.TableData.SFGR_BAR_FARM_GROWTH_TIME_LABEL), 0, 0, s)), 10f), "the slot does not count down");
+            }
+            finally
+            {
+                GuildWorld.Close("UIClient", "FacilityWindow", "HousingWindow", "FurnitureCreateWindow", "LockReleaseMaterialSelectWindow", "CategorySelectWindow", "CreateConfirmationWindow", "CreateStartWindow", "OKWindow2");
+                GuildWorld.Forget(guild);
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
     }
 }
