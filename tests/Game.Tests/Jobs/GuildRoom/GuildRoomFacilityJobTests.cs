@@ -134,7 +134,8 @@ namespace Game.Tests.Jobs.GuildRoom
 
         // the housing's 製作 lists the guild's slot, empty; the leader holds it and chooses the category (テーブル), whose GP the
         // counter sets (10 GP), confirms (the category and GP named, yes): the crafting has started, told with its time; the
-        // guild paid the GP and the slot counts down; once done, the slot gives the oak table into the guild's furniture store
+        // guild paid the GP and the slot counts down; once done, the slot gives the oak table into the guild's furniture store,
+        // named as made
         [Fact]
         public void GuildRoomHousingCraftsAPiece()
         {
@@ -180,10 +181,23 @@ namespace Game.Tests.Jobs.GuildRoom
                 Player.Click(told.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::GuildRoom.FurnitureCreateBar>()) != null && ConnectingDialogBase.Inst == null
                     && Enumerable.Range(45, 15).Any(s => bar.transform.Find("CreateBar/NameLabel").GetComponent<UILabel>().text == string.Format(StringTable.GetStringTable(StringTable.TableData.SFGR_BAR_FARM_GROWTH_TIME_LABEL), 0, 0, s)), 10f), "the slot does not count down");
+
+                // the crafting's time gone by: back to the housing and its 製作 again, the slot is done and gives the table
+                guild.HouseSlots[1].FinishAt -= 60;
+                Player.Click("FurnitureCreateWindow/FurnitureCreate/Menu/BackButton");
+                Assert.True(FieldWorld.Run(() => Player.Click("HousingWindow/Menu/CreateButton"), 10f), "the housing did not come back");
+                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::GuildRoom.FurnitureCreateBar>()) != null && ConnectingDialogBase.Inst == null
+                    && bar.transform.Find("CreateBar/NameLabel").GetComponent<UILabel>().text == StringTable.GetStringTable(StringTable.TableData.SFGR_BAR_FARM_PLANT_COMPLETE), 10f), "the slot is not done");
+                Player.Click(bar.gameObject);
+                global::GuildRoom.CreateCompliteWindow done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<global::GuildRoom.CreateCompliteWindow>()) != null && guild.Furniture.Count == 1, 10f), "the table was not taken");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.GR_FURNITURE_CREATE_COMPLETE_MASSEAGE1), "オークのテーブル"), done.transform.Find("MessageLabel1").GetComponent<UILabel>().text);
+                Assert.Equal(7001, guild.Furniture[0].No);
+                Assert.Equal(0, guild.HouseSlots[1].Recipe);
             }
             finally
             {
-                GuildWorld.Close("UIClient", "FacilityWindow", "HousingWindow", "FurnitureCreateWindow", "LockReleaseMaterialSelectWindow", "CategorySelectWindow", "CreateConfirmationWindow", "CreateStartWindow", "OKWindow2");
+                GuildWorld.Close("UIClient", "FacilityWindow", "HousingWindow", "FurnitureCreateWindow", "LockReleaseMaterialSelectWindow", "CategorySelectWindow", "CreateConfirmationWindow", "CreateStartWindow", "CreateCompliteWindow", "OKWindow2");
                 GuildWorld.Forget(guild);
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
