@@ -112,7 +112,7 @@ namespace GameServer
         }
 
         // GuildRoomHouseCreateCategoryGetRequestPacket: GuildRoomHouseCreateCategoryGetResponsePacket, the categories of
-        // GuildRoomHouseCategory the guild's housing level reaches
+        // GuildRoomHouseCategory the guild's housing level reaches (the first, as GUILD_ROOM_HOUSE_LEVEL_GET answers)
         void GuildRoomHouseCategories()
         {
             int[] categories = GuildTable("GuildRoomHouseCategory").Where(r => (int)r[2] <= 1).Select(r => (int)r[0]).ToArray();
@@ -125,7 +125,7 @@ namespace GameServer
 
         // GuildRoomHouseCreateRequestPacket (slot, category, GP, key item, key from the bag?): the leader or a sub-leader starts
         // crafting in the slot held: the recipe of the category whose GP range takes the GP given; the guild pays the GP and the
-        // category's materials, the slot is busy for the recipe's create_time (minutes). GuildRoomHouseCreateResponsePacket
+        // category's stone and wood (Consts StoneItemID / WoodItemID), the slot is busy for the recipe's create_time (minutes). GuildRoomHouseCreateResponsePacket
         void GuildRoomHouseCreate(BinaryInputStream request)
         {
             int index = request.ReadInt();
@@ -140,9 +140,16 @@ namespace GameServer
                 GuildHouseSlot slot = HousingAuthority(guild) ? HouseSlot(guild, index) : null;
                 Newtonsoft.Json.Linq.JToken kind = Array.Find(GuildTable("GuildRoomHouseCategory"), r => (int)r[0] == category);
                 Newtonsoft.Json.Linq.JToken recipe = Array.Find(GuildTable("GuildRoomHouseRecipe"), r => (int)r[1] == category && (int)r[3] <= gp && gp <= (int)r[4]);
-                if (slot != null && slot.Recipe == 0 && kind != null && recipe != null && guild.Points >= gp)
+                int stone = ConstItem("StoneItemID"), wood = ConstItem("WoodItemID");
+                int stoneHeld, woodHeld;
+                guild.Materials.TryGetValue(stone, out stoneHeld);
+                guild.Materials.TryGetValue(wood, out woodHeld);
+                if (slot != null && slot.Recipe == 0 && kind != null && recipe != null && guild.Points >= gp
+                    && stoneHeld >= (int)kind[6] && woodHeld >= (int)kind[5])
                 {
                     guild.Points -= gp;
+                    guild.Materials[stone] = stoneHeld - (int)kind[6];
+                    guild.Materials[wood] = woodHeld - (int)kind[5];
                     slot.Recipe = (int)recipe[0];
                     slot.FinishAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + (long)((float)recipe[6] * 60);
                     slot.LockedBy = 0;

@@ -132,16 +132,18 @@ namespace Game.Tests.Jobs.GuildRoom
             }
         }
 
-        // the housing's 製作 lists the guild's slot, empty; the leader holds it and chooses the category (テーブル), whose GP the
-        // counter sets (10 GP), confirms (the category and GP named, yes): the crafting has started, told with its time; the
-        // guild paid the GP and the slot counts down; once done, the slot gives the oak table into the guild's furniture store,
-        // named as made
+        // the housing's 製作 lists the guild's slot, empty; the leader holds it and chooses the category (テーブル: 5 stone, 5
+        // wood), whose GP the counter sets (10 GP), confirms (the category, GP and stone named, yes): the crafting has started,
+        // told with its time; the guild paid the GP and materials and the slot counts down; once done, the slot gives the oak
+        // table into the guild's furniture store, named as made
         [Fact]
         public void GuildRoomHousingCraftsAPiece()
         {
             FieldWorld.Enter();
             Guild guild = GuildWorld.Belong(true);
             guild.Points = 20;                     // the GP the guild's members gathered (a new guild has none)
+            guild.Materials[5201] = 6;              // and the stone and wood they mined and cut
+            guild.Materials[5202] = 5;
             try
             {
                 GuildWorld.EnterGuildRoom();
@@ -165,18 +167,22 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(FieldWorld.Run(() => (create = GameObject.Find("LockReleaseMaterialSelectWindow/Menu/CreateButton")) != null && create.GetComponent<UIButton>().isEnabled, 5f), "the crafting could not be chosen");
                 Assert.Equal("テーブル", GameObject.Find("LockReleaseMaterialSelectWindow/CategoryButton/Label").GetComponent<UILabel>().text);
                 Assert.Equal("10", GameObject.Find("LockReleaseMaterialSelectWindow/GPValueLabel").GetComponent<UILabel>().text);
+                Assert.Equal("5", GameObject.Find("LockReleaseMaterialSelectWindow/StoneValueLabel").GetComponent<UILabel>().text);
                 Player.Click(create);
 
                 YesNoWindowWithMultiMessage confirm = null;
                 Assert.True(FieldWorld.Run(() => (confirm = GameObject.Find("CreateConfirmationWindow")?.GetComponent<YesNoWindowWithMultiMessage>()) != null, 5f), "the crafting was not asked");
                 Assert.Equal(StringTable.GetStringTable(4745) + "テーブル", confirm.transform.Find("MessageLabel1").GetComponent<UILabel>().text);
                 Assert.Equal(string.Format(StringTable.GetStringTable(4753), 10), confirm.transform.Find("MessageLabel2").GetComponent<UILabel>().text);
+                Assert.Equal(StringTable.GetStringTable(4747) + "5", confirm.transform.Find("MessageLabel3").GetComponent<UILabel>().text);
                 Player.Click(confirm.transform.Find("Yes").gameObject);
                 OKWindowWithMultiMessage told = null;
                 Assert.True(FieldWorld.Run(() => (told = GameObject.Find("CreateStartWindow")?.GetComponent<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the start was not told");
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.housing_material_btn_tool), told.transform.Find("TitleLabel").GetComponent<UILabel>().text);
                 Assert.NotEmpty(told.transform.Find("Message").GetComponent<UILabel>().text);
                 Assert.Equal(10, guild.Points);
+                Assert.Equal(1, guild.Materials[5201]);
+                Assert.Equal(0, guild.Materials[5202]);
                 Assert.Equal(1, guild.HouseSlots[1].Recipe);
                 Player.Click(told.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::GuildRoom.FurnitureCreateBar>()) != null && ConnectingDialogBase.Inst == null
