@@ -30,8 +30,7 @@ namespace GameServer
             ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
             lock (Guilds.Lock)
             {
-                bool authority = guild != null && (guild.LeaderNo == Character.No || guild.Members.Any(m => m.No == Character.No && m.SubLeader));
-                BagItem piece = authority ? guild.Furniture.Find(f => f.Uid == uid) : null;
+                BagItem piece = LeadsGuild(guild) ? guild.Furniture.Find(f => f.Uid == uid) : null;
                 Newtonsoft.Json.Linq.JToken row = piece != null ? Array.Find(GuildTable("Furnitures"), r => (int)r[0] == piece.No) : null;
                 if (row != null)
                 {
@@ -44,12 +43,6 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_GUILD_ROOM_FURNITURE_SEL, so => so.WriteInt((int)result));
         }
     
-        // the leader or a sub-leader of the own guild; called under Guilds.Lock
-        bool HousingAuthority(Guild guild)
-        {
-            return guild != null && (guild.LeaderNo == Character.No || guild.Members.Any(m => m.No == Character.No && m.SubLeader));
-        }
-
         // the own guild's production slot of the index, made from its GuildRoomHouseSlot row (open by default) when first asked;
         // null when there is no such row or it is not open; called under Guilds.Lock
         GuildHouseSlot HouseSlot(Guild guild, int index)
@@ -101,7 +94,7 @@ namespace GameServer
             ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
             lock (Guilds.Lock)
             {
-                GuildHouseSlot slot = HousingAuthority(guild) ? HouseSlot(guild, index) : null;
+                GuildHouseSlot slot = LeadsGuild(guild) ? HouseSlot(guild, index) : null;
                 if (slot != null && slot.Recipe == 0 && (slot.LockedBy == 0 || slot.LockedBy == Character.No))
                 {
                     slot.LockedBy = start ? Character.No : 0;
@@ -137,7 +130,7 @@ namespace GameServer
             ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
             lock (Guilds.Lock)
             {
-                GuildHouseSlot slot = HousingAuthority(guild) ? HouseSlot(guild, index) : null;
+                GuildHouseSlot slot = LeadsGuild(guild) ? HouseSlot(guild, index) : null;
                 Newtonsoft.Json.Linq.JToken kind = Array.Find(GuildTable("GuildRoomHouseCategory"), r => (int)r[0] == category);
                 Newtonsoft.Json.Linq.JToken recipe = Array.Find(GuildTable("GuildRoomHouseRecipe"), r => (int)r[1] == category && (int)r[3] <= gp && gp <= (int)r[4]);
                 int stone = ConstItem("StoneItemID"), wood = ConstItem("WoodItemID");
@@ -169,7 +162,7 @@ namespace GameServer
             Guild guild = OwnGuild;
             lock (Guilds.Lock)
             {
-                GuildHouseSlot slot = HousingAuthority(guild) ? HouseSlot(guild, index) : null;
+                GuildHouseSlot slot = LeadsGuild(guild) ? HouseSlot(guild, index) : null;
                 Newtonsoft.Json.Linq.JToken recipe = slot != null ? Array.Find(GuildTable("GuildRoomHouseRecipe"), r => (int)r[0] == slot.Recipe) : null;
                 if (recipe == null || slot.FinishAt > DateTimeOffset.UtcNow.ToUnixTimeSeconds()) return;
                 guild.Furniture.Add(new BagItem { Uid = Character.NewItemUid(), No = (int)recipe[5], Count = 1 });
