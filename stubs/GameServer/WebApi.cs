@@ -17,7 +17,8 @@ namespace GameServer
     //                                                                       check for a free spin) and none gives the daily free one
     //   /gacha/detail/                      [{daily free gacha},{equipment}] the daily free gacha, today's spin used, and the
     //                                                                       equipment gacha, a spin for gems (the account has none)
-    //   /product/number/                    {"page_number":0}               no product on sale
+    //   /product/number/                    {"page_number":0}               no product on the shop's pages
+    //   /product/situation/ (situation_code) [{product},...]                 the products sold at that place (WebApi.Products.cs)
     //   /utility/serial_code/               {"result_code":"10001"}         this server issued no serial code: invalid
     // and the web shop's pages (WebApi.Pages.cs).
     public partial class WebApi
@@ -55,6 +56,7 @@ namespace GameServer
                 case "/gacha": answer = Gachas(request.Fields()); break;
                 case "/gacha/detail": answer = FreeGacha.TrimEnd(']') + "," + EquipGacha + "]"; break;
                 case "/product/number": answer = "{\"page_number\":0}"; break;
+                case "/product/situation": answer = SituationProducts(request.Fields()); break;
                 case "/utility/serial_code": answer = "{\"result_code\":\"10001\"}"; break;
                 default: return Page(request);
             }
