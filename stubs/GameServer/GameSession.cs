@@ -1279,8 +1279,16 @@ namespace GameServer
                 {
                     return;
                 }
-                m_Stream.Write(buf, 0, buf.Length);
-                m_Stream.Flush();
+                try
+                {
+                    m_Stream.Write(buf, 0, buf.Length);
+                    m_Stream.Flush();
+                }
+                catch (Exception e) when (e is System.IO.IOException || e is ObjectDisposedException)
+                {
+                    // the peer's connection broke: its own receive loop ends it; the sender (often another session) goes on
+                    m_Server.Log("[game] " + m_Name + " " + type + " not sent: " + e.Message);
+                }
             }
         }
     }
