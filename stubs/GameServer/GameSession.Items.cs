@@ -239,7 +239,7 @@ namespace GameServer
             BagItem[] bag = BagOf(Character);
             Send(PacketType.PACKET_TYPE_INVENTORYLIST_FULL, so =>
             {
-                so.WriteShort(m_Server.Settings.NewCharacter.BagFrames);
+                so.WriteShort(BagFramesOf(Character));
                 so.WriteShort(bag.Length);
                 foreach (BagItem item in bag)
                 {
@@ -277,6 +277,10 @@ namespace GameServer
             else if (row.SubKind == (int)ItemElementBase.NewItemSubKind.USER_RAID_START)
             {
                 result = UserRaidStart(item);
+            }
+            else if (row.SubKind == (int)ItemElementBase.NewItemSubKind.BAG_LIMIT_EXPAND || row.SubKind == (int)ItemElementBase.NewItemSubKind.WEIGHT_LIMIT_EXPAND)
+            {
+                result = BagExpand(item, row);
             }
             else
             {

@@ -897,7 +897,7 @@ namespace GameServer
             {
                 if (c != null)
                 {
-                    WriteInventoryList(so, c, m_Server.Settings.NewCharacter.BagFrames);
+                    WriteInventoryList(so, c, BagFramesOf(c));
                     return;
                 }
                 so.WriteInt(m_Server.Settings.NewCharacter.BagFrames);
@@ -1158,7 +1158,7 @@ namespace GameServer
             {
                 if (c != null)
                 {
-                    WriteBagPage(so, c, m_Server.Settings.NewCharacter.BagFrames, version, page);
+                    WriteBagPage(so, c, BagFramesOf(c), version, page);
                     return;
                 }
                 so.WriteShort(version);

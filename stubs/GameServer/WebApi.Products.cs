@@ -15,6 +15,8 @@ namespace GameServer
         {
             new object[] { "dp_repair", 31, "DP回復薬", 5100, "item", 100, 1 },
             new object[] { "farm", 32, "時の砂時計", 5210, "item", 50, 1 },
+            new object[] { "inventory_expand", 41, "所持枠拡張チケット", 5110, "item", 300, 1 },
+            new object[] { "inventory_expand", 42, "重量拡張チケット", 5111, "item", 300, 1 },
         };
 
         static string SituationProducts(Dictionary<string, string> fields)

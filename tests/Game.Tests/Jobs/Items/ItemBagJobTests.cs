@@ -80,6 +80,89 @@ namespace Game.Tests.Jobs.Items
             finally { ItemServer.Leave(); }
         }
 
+        // the bag's shop button: the choice of the AC shop's expansion items (the settings' ACShopItemIdBagFrame 5110 and
+        // ACShopItemIdBagWeight 5111); the frame item, not held: the shop's dialog shows the product of inventory_expand with its
+        // price and the account's 0 coins; buy: the client's own coin question; no, back: the bag again, usable
+        [Fact]
+        public void TheBagsShopButtonOffersTheFrameItemForCoinsTheAccountLacks()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold((1001, 3));
+            try
+            {
+                ItemBagWindow bag = OpenBag(1);
+                Player.Click(bag.transform.Find("ShopButton").gameObject);
+                BagItemBuySelectWindow choice = null;
+                Assert.True(FieldWorld.Run(() => (choice = Object.FindObjectOfType<BagItemBuySelectWindow>()) != null, 5f));
+                Assert.False(bag.gameObject.activeSelf);
+                Assert.Equal("所持枠を増やす", choice.transform.Find("titleLabel").GetComponent<UILabel>().text);
+                Assert.Equal("[ffff00]所持枠拡張チケット", choice.transform.Find("BagExpandItemButton/Label").GetComponent<UILabel>().text);
+                Assert.Equal("[ffff00]重量拡張チケット", choice.transform.Find("WeightExpandItemButton/Label").GetComponent<UILabel>().text);
+                Player.Click(choice.transform.Find("BagExpandItemButton").gameObject);
+
+                AcShopItemBuyDialog dialog = null;
+                Assert.True(FieldWorld.Run(() => (dialog = Object.FindObjectOfType<AcShopItemBuyDialog>()) != null && ConnectingDialogBase.Inst == null
+                    && dialog.transform.Find("m_BuyItemNameLabel").GetComponent<UILabel>().text != string.Empty, 10f));
+                Assert.Equal("所持枠拡張チケット", dialog.transform.Find("m_BuyItemNameLabel").GetComponent<UILabel>().text);
+                Assert.Equal("バッグの所持枠を広げる。所持枠が150になります。\n", dialog.transform.Find("m_BuyItemDetailLabel").GetComponent<UILabel>().text);
+                Assert.Equal("300", dialog.transform.Find("m_ItemCostLabel").GetComponent<UILabel>().text);
+                Assert.Equal("0", dialog.transform.Find("m_CoinLabel").GetComponent<UILabel>().text);
+                Player.Click(dialog.transform.Find("BuyButton").gameObject);
+
+                YesNoExec coins = null;
+                Assert.True(FieldWorld.Run(() => (coins = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.BUY_COIN_ALERT_2), coins.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(coins.transform.Find("No").gameObject);
+                Assert.True(FieldWorld.Run(() => coins == null, 5f));
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(dialog.transform.Find("BackButton").gameObject);
+
+                Assert.True(FieldWorld.Run(() => dialog == null && Object.FindObjectOfType<AcShopItemBuyMenu>() == null && bag.gameObject.activeSelf
+                    && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Equal("1/100", bag.transform.Find("m_FrameLabel").GetComponent<UILabel>().text);
+                Player.Click(bag.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => bag == null && ItemBagUIManager.m_inst == null, 5f));
+            }
+            finally { ItemServer.Leave(); }
+        }
+
+        // the shop button with the frame item held: the shop asks to use it; yes: the server uses it up, told, and the bag's
+        // frames come to Consts BagLimitBase + BagLimitExtendMax (150)
+        [Fact]
+        public void TheBagsShopButtonUsesAHeldFrameItem()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold((1001, 3), (5110, 1));
+            try
+            {
+                ItemBagWindow bag = OpenBag(2);
+                Player.Click(bag.transform.Find("ShopButton").gameObject);
+                BagItemBuySelectWindow choice = null;
+                Assert.True(FieldWorld.Run(() => (choice = Object.FindObjectOfType<BagItemBuySelectWindow>()) != null, 5f));
+                Player.Click(choice.transform.Find("BagExpandItemButton").gameObject);
+
+                YesNoExec use = null;
+                Assert.True(FieldWorld.Run(() => (use = Object.FindObjectOfType<YesNoExec>()) != null, 10f));
+                Assert.Equal("所持枠を増やす", use.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Assert.EndsWith("\n\n所持枠拡張チケット", use.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(use.transform.Find("Yes").gameObject);
+
+                OkWindowExec done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                Assert.Equal("「所持枠拡張チケット」を使いました。", done.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(done.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => bag.gameObject.activeSelf && !bag.IsUseClick && bag.GetItemBagInfos().Length == 1, 10f));
+                Assert.Equal("1/150", bag.transform.Find("m_FrameLabel").GetComponent<UILabel>().text);
+                Player.Click(bag.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => bag == null && ItemBagUIManager.m_inst == null, 5f));
+            }
+            finally
+            {
+                ItemServer.Alice.BagFrames = 0;
+                ItemServer.Leave();
+            }
+        }
+
         // the items of the bars shown
         static int[] Listed(ItemBagWindow bag)
         {
