@@ -166,7 +166,7 @@ namespace GuildRoomField
 				{
 					ACShopDirectPurchaseWindow window = null;
 					window = ACShopDirectPurchaseWindow.Create((result) => { 
-						if(result == GameConstants.WindowResult.OK)
+						if(result == GameConstants.WindowResult.YES)
 						{
 							CreateShorteningItemBuyResultWindow(window.product_name, window.product_stack, window.product_buy_amount, m_client.select_shortening_item_manager.item_id, m_client.select_shortening_item_manager.shortage_amount);
 						}
