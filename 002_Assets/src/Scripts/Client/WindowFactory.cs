@@ -475,7 +475,7 @@ namespace GuildRoom {
 						GuildRoomField.ACShopDirectPurchaseWindow window = null;
 						window = GuildRoomField.ACShopDirectPurchaseWindow.Create(
 							(result) => {
-								if (result == GameConstants.WindowResult.OK) {
+								if (result == GameConstants.WindowResult.YES) {
 									// 購入結果のウィンドウを表示
 									CreateShorteningItemBuyResultWindow(window.product_name, window.product_stack, window.product_buy_amount, m_client.shorten_manager.select_shortening_item, m_client.shorten_manager.shortage_amount );
 								} else {

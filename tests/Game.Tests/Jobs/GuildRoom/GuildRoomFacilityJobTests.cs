@@ -134,8 +134,9 @@ namespace Game.Tests.Jobs.GuildRoom
 
         // the housing's 製作 lists the guild's slot, empty; the leader holds it and chooses the category (テーブル: 5 stone, 5
         // wood), whose GP the counter sets (10 GP), confirms (the category, GP and stone named, yes): the crafting has started,
-        // told with its time; the guild paid the GP and materials and the slot counts down; once done, the slot gives the oak
-        // table into the guild's furniture store, named as made
+        // told with its time; the guild paid the GP and materials and the slot counts down; its shortening, with no 家具の砂時計
+        // held, offers the AC shop's one (50 coins), whose back leads to the shortening again and its cancel to the slots; once
+        // done, the slot gives the oak table into the guild's furniture store, named as made
         [Fact]
         public void GuildRoomHousingCraftsAPiece()
         {
@@ -188,6 +189,21 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::GuildRoom.FurnitureCreateBar>()) != null && ConnectingDialogBase.Inst == null
                     && Enumerable.Range(45, 15).Any(s => bar.transform.Find("CreateBar/NameLabel").GetComponent<UILabel>().text == string.Format(StringTable.GetStringTable(StringTable.TableData.SFGR_BAR_FARM_GROWTH_TIME_LABEL), 0, 0, s)), 10f), "the slot does not count down");
 
+                Player.Click(bar.gameObject);
+                GuildRoomField.ShorteningItemWindow shorten = null;
+                Assert.True(FieldWorld.Run(() => (shorten = Object.FindObjectOfType<GuildRoomField.ShorteningItemWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && shorten.transform.Find("PossessionValueLabel").GetComponent<UILabel>().text == "0", 10f), "the slot's shortening was not shown");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.UI_GUILD_FARM_USE_USE_COUNT), "家具の砂時計"), shorten.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(shorten.transform.Find("UseButton").gameObject);
+                GuildRoomField.ACShopDirectPurchaseWindow offer = null;
+                Assert.True(FieldWorld.Run(() => (offer = Object.FindObjectOfType<GuildRoomField.ACShopDirectPurchaseWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && offer.transform.Find("m_BuyItemNameLabel").GetComponent<UILabel>().text == "家具の砂時計", 10f), "the shop's hourglass was not offered");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.ACSHOP_PRICE_FORMAT), 50), offer.transform.Find("m_ItemCostLabel").GetComponent<UILabel>().text);
+                Player.Click(offer.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => offer == null && (shorten = Object.FindObjectOfType<GuildRoomField.ShorteningItemWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the back did not lead to the shortening");
+                Player.Click(shorten.transform.Find("CancelButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::GuildRoom.FurnitureCreateBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "the cancel did not lead to the slots");
+
                 // the crafting's time gone by: back to the housing and its 製作 again, the slot is done and gives the table
                 guild.HouseSlots[1].FinishAt -= 60;
                 Player.Click("FurnitureCreateWindow/FurnitureCreate/Menu/BackButton");
@@ -203,7 +219,7 @@ namespace Game.Tests.Jobs.GuildRoom
             }
             finally
             {
-                GuildWorld.Close("UIClient", "FacilityWindow", "HousingWindow", "FurnitureCreateWindow", "LockReleaseMaterialSelectWindow", "CategorySelectWindow", "CreateConfirmationWindow", "CreateStartWindow", "CreateCompliteWindow", "OKWindow2");
+                GuildWorld.Close("UIClient", "FacilityWindow", "HousingWindow", "FurnitureCreateWindow", "LockReleaseMaterialSelectWindow", "CategorySelectWindow", "CreateConfirmationWindow", "CreateStartWindow", "CreateCompliteWindow", "OKWindow2", "ShorteningItemWindow");
                 GuildWorld.Forget(guild);
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
