@@ -13,8 +13,9 @@ namespace Game.Tests.Jobs.MyRoom
         // in the own room, the housing menu's furniture creation shows the workshop's slots the server reports: a new
         // character makes nothing yet in its one slot (0 of 1, no bar). Made from materials: the category テーブル lists the
         // oak table, its recipe wants 1 木材, delivered from the bag; then it is made (the server takes the materials and
-        // 100 G), a second one finds the slot busy, and the first, its time over, is received into the furniture garage,
-        // which the result tells
+        // 100 G), a second one finds the slot busy; the first's shortening, with no hourglass held, offers the AC shop's, whose
+        // back leads to the shortening again; and the first, its time over, is received into the furniture garage, which the
+        // result tells
         [Fact]
         public void FurnitureCreationMakesATableOfDeliveredWoodAndReceivesIt()
         {
@@ -75,12 +76,32 @@ namespace Game.Tests.Jobs.MyRoom
                 Assert.Equal(900, alice.Money);
                 Player.Click(busy.transform.Find("Yes").gameObject);
 
-                // the table takes an hour to make: its start is put two hours back on the server
-                alice.Workshop[0].Started -= 7200;
                 Assert.True(FieldWorld.Run(() => Player.Click("RecipeSelectWindow/CloseButton"), 10f), "the recipe window did not close");
                 Assert.True(FieldWorld.Run(() => Player.Click("CreateCategorySelectWindow/CancelButton"), 10f), "the category window did not close");
                 global::MyRoom.FurnitureCreatingBar bar = null;
                 Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::MyRoom.FurnitureCreatingBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "the piece being made was not listed");
+
+                // the table takes an hour to make: its shortening wants 2 家具の砂時計 of 30 minutes, none held, and offers the AC
+                // shop's (2 for 100 coins); the offer's back shows the shortening again
+                Player.Click(bar.gameObject);
+                global::MyRoom.FurnitureBuildShorteningMenu shorten = null;
+                Assert.True(FieldWorld.Run(() => (shorten = Object.FindObjectOfType<global::MyRoom.FurnitureBuildShorteningMenu>()) != null && ConnectingDialogBase.Inst == null, 10f), "the shortening was not shown");
+                Assert.Equal(("0", "2"), (shorten.transform.Find("PossessionValueLabel").GetComponent<UILabel>().text, shorten.transform.Find("UseValueLabel").GetComponent<UILabel>().text));
+                Player.Click(shorten.transform.Find("UseButton").gameObject);
+                GuildRoomField.ACShopDirectPurchaseWindow offer = null;
+                Assert.True(FieldWorld.Run(() => (offer = Object.FindObjectOfType<GuildRoomField.ACShopDirectPurchaseWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && offer.transform.Find("m_BuyItemNameLabel").GetComponent<UILabel>().text == "家具の砂時計", 10f), "the shop's hourglass was not offered");
+                Assert.Equal((string.Format(StringTable.GetStringTable(StringTable.TableData.GUILD_ROOM_SHORTENING_BUY_UNIT_LABEL), 2), string.Format(StringTable.GetStringTable(StringTable.TableData.ACSHOP_PRICE_FORMAT), 100)),
+                    (offer.transform.Find("m_ItemCountLabel").GetComponent<UILabel>().text, offer.transform.Find("m_ItemCostLabel").GetComponent<UILabel>().text));
+                Assert.False(shorten.gameObject.activeSelf);
+                Player.Click(offer.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => offer == null && shorten.gameObject.activeInHierarchy, 10f), "the back did not show the shortening again");
+
+                // its start is put two hours back on the server; the shortening cancelled, the slots are listed again, the table made
+                alice.Workshop[0].Started -= 7200;
+                Player.Click(shorten.transform.Find("CancelButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::MyRoom.FurnitureCreatingBar>()) != null && ConnectingDialogBase.Inst == null
+                    && ((global::MyRoom.FurnitureCreatingBar.BarMetaData)bar.MetaData).is_finished, 10f), "the made piece was not listed");
                 Player.Click(bar.gameObject);
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the receipt was not told");
                 string message = told.transform.Find("Message").GetComponent<UILabel>().text;

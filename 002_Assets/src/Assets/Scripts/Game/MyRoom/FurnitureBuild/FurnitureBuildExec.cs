@@ -148,7 +148,7 @@ namespace MyRoom {
 			}
 			//　所持数を超えたら足りない分を買いに行く
 			manager.buyUseShorteningAmount = shorteningMenu.countNowValue - possessionItemNum;
-			shorteningItemBuyMenu = GuildRoomField.ACShopDirectPurchaseWindow.Create( ( res ) => { ACShopShorteningExec( res == GameConstants.WindowResult.Buy ); }
+			shorteningItemBuyMenu = GuildRoomField.ACShopDirectPurchaseWindow.Create( ( res ) => { ACShopShorteningExec( res == GameConstants.WindowResult.YES ); }
 																					, IndividualWebItemBuyDialog.ProductSituationCodeType.furniture_create
 																					, manager.shorteningItemInfo.itemNo
 																					, shorteningMenu.countNowValue - possessionItemNum
