@@ -162,6 +162,83 @@ namespace Game.Tests.Jobs.FieldBattle
             }
         }
 
+        // the challenge dungeon menu's DP repair with DP spent (40 left) and no repair item: the menu says so, and its OK opens the
+        // AC shop's dialog of the DP recovery potion (the web API's dp_repair product: 100 coins; the account holds none); buy
+        // asks whether to buy coins (no), back gives the menu back. The potion waiting in the shop mail box (bought before): the
+        // same repair takes it into the bag and asks to use it; yes opens the repair window with it, whose OK has the server
+        // fill the DP with it; the menu comes back, its close gives the field back (input on, the HUD shown)
+        [Fact]
+        public void DpRepairOffersTheAcShopsPotionAndUsesTheOneBought()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            alice.Dp = 40;
+            try
+            {
+                Player.Click(Reception().transform.Find("ChallengeDungeonButton").gameObject);
+                ChallengeDungeonMainMenuWindow window = null;
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<ChallengeDungeonMainMenuWindow>()) != null
+                    && Bars(window).Length == 1 && window.transform.Find("DPRepairButton").GetComponent<Collider>().enabled, 10f), "no DP repair");
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(window.transform.Find("DPRepairButton").gameObject);
+                OkWindowExec lack = null;
+                Assert.True(FieldWorld.Run(() => (lack = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the lack was not told");
+                Assert.Equal("DPを回復するアイテムを持っていません。", lack.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(lack.transform.Find("Button").gameObject);
+
+                AcShopItemBuyDialog shop = null;
+                Assert.True(FieldWorld.Run(() => (shop = Object.FindObjectOfType<AcShopItemBuyDialog>()) != null && shop.gameObject.activeInHierarchy
+                    && shop.transform.Find("m_BuyItemNameLabel").GetComponent<UILabel>().text != "" && ConnectingDialogBase.Inst == null, 10f), "the AC shop did not open");
+                Assert.False(window.gameObject.activeSelf);
+                Assert.Equal("DP回復薬", shop.transform.Find("m_BuyItemNameLabel").GetComponent<UILabel>().text);
+                Assert.Equal("商会専用マップのDPを回復する", shop.transform.Find("m_BuyItemDetailLabel").GetComponent<UILabel>().text);
+                Assert.Equal("100", shop.transform.Find("m_ItemCostLabel").GetComponent<UILabel>().text);
+                Assert.Equal("0", shop.transform.Find("m_CoinLabel").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(shop.transform.Find("BuyButton").gameObject);
+                YesNoExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null && ConnectingDialogBase.Inst == null, 5f), "no coin question");
+                Assert.Equal("コインの購入", ask.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Player.Click(ask.transform.Find("No").gameObject);
+                Assert.True(FieldWorld.Run(() => ask == null && shop.gameObject.activeInHierarchy, 5f), "the AC shop did not come back");
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(shop.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => shop == null && Object.FindObjectOfType<AcShopItemBuyMenu>() == null && window.gameObject.activeInHierarchy
+                    && ConnectingDialogBase.Inst == null, 5f), "the menu did not come back");
+                Assert.Equal(40, alice.Dp);
+
+                lock (alice.ShopMails) alice.ShopMails.Add(new GameServer.ShopMail { No = 78, ItemNo = 5100, Count = 1 });
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(window.transform.Find("DPRepairButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (lack = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the lack was not told");
+                Player.Click(lack.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the potion was not offered");
+                Assert.Equal("すでに持っています。購入しますか？\n\nDP回復薬", ask.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Contains(alice.Bag, b => b.No == 5100);
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                ChallengeDungeonTryFailMenu repair = null;
+                Assert.True(FieldWorld.Run(() => (repair = Object.FindObjectOfType<ChallengeDungeonTryFailMenu>()) != null && repair.gameObject.activeInHierarchy, 5f), "the repair window did not open");
+                FieldWorld.Run(() => false, 0.2f);
+                Assert.Equal("DP回復薬", repair.transform.Find("ItemBar/ItemNameLabel").GetComponent<UILabel>().text);
+                Assert.Equal("挑戦回数:40", repair.transform.Find("TryNumLabel").GetComponent<UILabel>().text);
+                Player.Click(repair.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => repair == null && window.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f), "the menu did not come back");
+                Assert.Equal(100, alice.Dp);
+                Assert.DoesNotContain(alice.Bag, b => b.No == 5100);
+
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible && !SceneManager.invalidGamePlay, 5f), "the field was not given back");
+            }
+            finally
+            {
+                alice.Dp = 100;
+                lock (alice.ShopMails) alice.ShopMails.Clear();
+                lock (alice.Bag) alice.Bag.RemoveAll(b => b.No == 5100);
+                FieldWorld.Leave();
+            }
+        }
+
         // the reception's challenge dungeon, no open room, a room made of the normal dungeons' first (10 DP): the player is
         // taken into its first floor (ChallengeDungeonFloor: field 30001), where the controller runs with the HUD back
         static void MakeRoom()

@@ -93,15 +93,13 @@ public abstract class FailInDungeonPointWindow : UiPanelControl
 			yield break;
 		}
 
-		InventoryUseResponsePacket.Result result = InventoryUseResponsePacket.Result.NG;
+		// the game's DP repair (as DPRepairItemMenu uses it): the server takes the item and fills the DP
+		ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
 		CommonUtilBase.CreateConnectDialog();
-		yield return NetManager.inst.ExchangePacket<InventoryUseResponsePacket>((InventoryUseResponsePacket obj) =>
-		{
-			result = obj.inResult;
-		}, new InventoryUseRequestPacket(m_Item.itemUniqueNo, true));
+		yield return CommonApi.HealAdventurePoint((arg1) => { result = arg1; }, m_Item.itemNo, 1, true);
 		CommonUtilBase.DeleteConnectDialog();
 
-		if (result != InventoryUseResponsePacket.Result.OK)
+		if (result != ServerApiResult.DP_RECOVERT)
 		{
 			yield break;
 		}
