@@ -65,6 +65,7 @@ namespace GameServer
             if (first)
             {
                 foreach (var (item, count) in items) c.Give(item, count);
+                c.DefenseStaminaSpent = Math.Min(DefenseStaminaMax, c.DefenseStaminaSpent + 1);   // the battle's join ticket
                 DefenseRecord(room, score);
                 m_Server.Log("[game] " + m_Name + " " + c.Name + " gets the result of defense " + room.MissionNo + ": score " + score + ", rank " + (reward != null ? (int)reward["rank"] : 0));
             }

@@ -92,11 +92,8 @@ namespace GameServer
                     // DefenseDataInitRequest: DefenseDataInitResponse, the character takes part in the defense battles
                     Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
                     break;
-                case PacketType.PACKET_TYPE_DEFENSE_GET_STATUS:
-                    // DefenseStatusGetResponse of a character that has fought no defense battle: all its join tickets left, no
-                    // recovery item used of the one allowed
-                    Send(type, so => { so.WriteInt(DefenseStaminaMax); so.WriteInt(DefenseStaminaMax); so.WriteInt(0); so.WriteInt(1); });
-                    break;
+                case PacketType.PACKET_TYPE_DEFENSE_GET_STATUS: DefenseStatus(); break;
+                case PacketType.PACKET_TYPE_DEFENSE_STAMINA_RECOVER_ITEM_USE: DefenseStaminaRecover(request); break;
                 case PacketType.PACKET_TYPE_DEFENSE_RANKING: DefenseRanking(request); break;
                 case PacketType.PACKET_TYPE_DEFENSE_RESULT: DefenseResult(); break;
                 case PacketType.PACKET_TYPE_WORLDOVER_INFO_GET:

@@ -15,6 +15,7 @@ namespace GameServer
         {
             new object[] { "dp_repair", 31, "DP回復薬", 5100, "item", 100, 1 },
             new object[] { "farm", 32, "時の砂時計", 5210, "item", 50, 1 },
+            new object[] { "dp_repair", 33, "参戦証回復薬", 5110, "item", 100, 1 },
         };
 
         static string SituationProducts(Dictionary<string, string> fields)

@@ -158,9 +158,43 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.True(FieldWorld.Run(() => result == null && NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
                     && UIManager.MainUIVisible, 30f), "the battle was not left");
                 Assert.True(DefenseController.instance == null, "still in the room");
+
+                // the battle took one of the 3 join tickets; with none left (the other two spent on the server), the room making
+                // tells it (the ticket recovery) and offers the AC shop's ticket recovery (the web API's dp_repair product 5110: 100 coins; the account
+                // holds none): buy asks whether to buy coins (no), back gives the room's settings back, whose close the list
+                Assert.Equal(1, alice.DefenseStaminaSpent);
+                alice.DefenseStaminaSpent = 3;
+                foreach (DefenseAcceptanceMode left in Object.FindObjectsOfType<DefenseAcceptanceMode>()) Object.Destroy(left.gameObject);
+                FieldWorld.Run(() => false, 0.2f);
+                DefenseCreateDetailWindow detail = AskForARoom(out mode);
+                OkWindowExec lack = null;
+                Assert.True(FieldWorld.Run(() => (lack = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the lack was not told");
+                Assert.Equal("参戦証回復", lack.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Player.Click(lack.transform.Find("Button").gameObject);
+                AcShopItemBuyDialog shop = null;
+                Assert.True(FieldWorld.Run(() => (shop = Object.FindObjectOfType<AcShopItemBuyDialog>()) != null && shop.gameObject.activeInHierarchy
+                    && shop.transform.Find("m_BuyItemNameLabel").GetComponent<UILabel>().text != "" && ConnectingDialogBase.Inst == null, 10f), "the AC shop did not open");
+                Assert.Equal("参戦証回復薬", shop.transform.Find("m_BuyItemNameLabel").GetComponent<UILabel>().text);
+                Assert.Equal("防衛戦の参戦証を全回復する", shop.transform.Find("m_BuyItemDetailLabel").GetComponent<UILabel>().text);
+                Assert.Equal("100", shop.transform.Find("m_ItemCostLabel").GetComponent<UILabel>().text);
+                Assert.Equal("0", shop.transform.Find("m_CoinLabel").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(shop.transform.Find("BuyButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null && ConnectingDialogBase.Inst == null, 5f), "no coin question");
+                Assert.Equal("コインの購入", ask.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Player.Click(ask.transform.Find("No").gameObject);
+                Assert.True(FieldWorld.Run(() => ask == null && shop.gameObject.activeInHierarchy, 5f), "the AC shop did not come back");
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(shop.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => shop == null && detail.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 5f), "the settings did not come back");
+                Player.Click(detail.transform.Find("_closeButton").gameObject);
+                DefenseCreateWindow create = null;
+                Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<DefenseCreateWindow>()) != null && create.gameObject.activeInHierarchy, 5f), "the missions did not come back");
+                Assert.Equal(3, alice.DefenseStaminaSpent);
             }
             finally
             {
+                alice.DefenseStaminaSpent = 0;
                 (alice.Exp, alice.Level, alice.Money) = (exp, level, money);
                 lock (alice.Bag) alice.Bag.RemoveAll(b => b.No == 4001);
                 lock (alice.RoomClears) alice.RoomClears.Clear();
@@ -175,10 +209,21 @@ namespace Game.Tests.Jobs.PvpWvw
         // server makes the room and takes the player into it, with the HUD's exit button
         static DefenseAcceptanceMode MakeARoom()
         {
+            DefenseAcceptanceMode mode;
+            AskForARoom(out mode);
+            Assert.True(FieldWorld.Run(() => DefenseController.instance != null && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                && UIManager.MainUIVisible, 30f), "the room was not entered");
+            Assert.True(FieldWorld.Run(() => UIManager.existExitButton, 10f));
+            return mode;
+        }
+
+        // the NPC's room creation up to the confirmation's yes; the room's settings
+        static DefenseCreateDetailWindow AskForARoom(out DefenseAcceptanceMode mode)
+        {
             NpcTalk.To(171);
             DefenseTopWindow top = null;
             Assert.True(FieldWorld.Run(() => (top = Object.FindObjectOfType<DefenseTopWindow>()) != null, 10f));
-            DefenseAcceptanceMode mode = Object.FindObjectOfType<DefenseAcceptanceMode>();
+            mode = Object.FindObjectOfType<DefenseAcceptanceMode>();
             FieldWorld.Run(() => false, 0.3f);
             Player.Click(top.transform.Find("_createButton").gameObject);
             DefenseCreateWindow create = null;
@@ -194,10 +239,7 @@ namespace Game.Tests.Jobs.PvpWvw
             Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<YesNoExec>()) != null, 10f));
             Assert.Contains("募集人数 3人", confirm.transform.Find("MessageLabel").GetComponent<UILabel>().text);
             Player.Click(confirm.transform.Find("Yes").gameObject);
-            Assert.True(FieldWorld.Run(() => DefenseController.instance != null && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
-                && UIManager.MainUIVisible, 30f), "the room was not entered");
-            Assert.True(FieldWorld.Run(() => UIManager.existExitButton, 10f));
-            return mode;
+            return detail;
         }
     }
 }
