@@ -191,10 +191,50 @@ namespace Game.Tests.Jobs.PvpWvw
                 DefenseCreateWindow create = null;
                 Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<DefenseCreateWindow>()) != null && create.gameObject.activeInHierarchy, 5f), "the missions did not come back");
                 Assert.Equal(3, alice.DefenseStaminaSpent);
+                Player.Click(create.transform.Find("_closeButton").gameObject);
+                top = null;
+                Assert.True(FieldWorld.Run(() => (top = Object.FindObjectOfType<DefenseTopWindow>()) != null && top.gameObject.activeInHierarchy, 10f), "the list did not come back");
+                top.OnBackKey();
+                Object.Destroy(mode.gameObject);
+
+                // with the recovery item in the bag (the test gives it), the list's ticket button opens the tickets' recovery (none
+                // left); the item chosen and used, the server fills the tickets and takes the item; the list shows them full
+                alice.Give(5110, 1);
+                FieldWorld.Run(() => false, 0.2f);
+                NpcTalk.To(171);
+                Assert.True(FieldWorld.Run(() => (top = Object.FindObjectOfType<DefenseTopWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "no list");
+                mode = Object.FindObjectOfType<DefenseAcceptanceMode>();
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(top.transform.Find("_ticketButton").gameObject);
+                DefenseStaminaChargeWindow charge = null;
+                Assert.True(FieldWorld.Run(() => (charge = Object.FindObjectOfType<DefenseStaminaChargeWindow>()) != null && charge.gameObject.activeInHierarchy, 10f), "no recovery");
+                Assert.Equal("参戦証 残り0", charge.transform.Find("_staminaRemainLabel").GetComponent<UILabel>().text);
+                Player.Click(charge.transform.Find("_selectButton").gameObject);
+                DefenseStaminaItemSelectWindow select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<DefenseStaminaItemSelectWindow>()) != null, 5f), "no item choice");
+                Assert.Equal("参戦証回復薬", select.transform.Find("Deteil/ItemNameLabel").GetComponent<UILabel>().text);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(select.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => select == null && charge.gameObject.activeInHierarchy, 5f), "the recovery did not come back");
+                Assert.Equal("参戦証回復薬", charge.transform.Find("_selectButton/_selectRoot/_itemNameLabel").GetComponent<UILabel>().text);
+                Player.Click(charge.transform.Find("_chargeButton").gameObject);
+                OkWindowExec done = null;
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OkWindowExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the recovery was not told");
+                Assert.Equal("参戦証が回復しました。", done.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal(0, alice.DefenseStaminaSpent);
+                lock (alice.Bag) Assert.DoesNotContain(alice.Bag, b => b.No == 5110);
+                Player.Click(done.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => (top = Object.FindObjectOfType<DefenseTopWindow>()) != null && top.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null
+                    && top.transform.Find("_joinTicketTimeLabel").GetComponent<UILabel>().text == string.Format(StringTable.GetStringTable(StringTable.TableData.COM_TEXT_DEFENSE_JOIN_TICKET_TIME), 3), 10f),
+                    "the list did not come back with the tickets");
+                top.OnBackKey();
+                Object.Destroy(mode.gameObject);
             }
             finally
             {
                 alice.DefenseStaminaSpent = 0;
+                alice.DefenseStaminaItemUses = 0;
+                lock (alice.Bag) alice.Bag.RemoveAll(b => b.No == 5110);
                 (alice.Exp, alice.Level, alice.Money) = (exp, level, money);
                 lock (alice.Bag) alice.Bag.RemoveAll(b => b.No == 4001);
                 lock (alice.RoomClears) alice.RoomClears.Clear();
