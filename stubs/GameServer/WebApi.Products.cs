@@ -18,6 +18,7 @@ namespace GameServer
             new object[] { "inventory_expand", 41, "所持枠拡張チケット", 5110, "item", 300, 1 },
             new object[] { "inventory_expand", 42, "重量拡張チケット", 5111, "item", 300, 1 },
             new object[] { "furniture_create", 33, "家具の砂時計", 5211, "item", 50, 1 },
+            new object[] { "dp_repair", 35, "参戦証回復薬", 5120, "item", 100, 1 },
         };
 
         static string SituationProducts(Dictionary<string, string> fields)
