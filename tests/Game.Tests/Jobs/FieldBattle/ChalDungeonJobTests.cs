@@ -213,7 +213,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => (lack = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the lack was not told");
                 Player.Click(lack.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the potion was not offered");
-                Assert.Equal("すでに持っています。購入しますか？\n\nDP回復薬", ask.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal("すでに持っています。使用しますか？\n\nDP回復薬", ask.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Assert.Contains(alice.Bag, b => b.No == 5100);
                 Player.Click(ask.transform.Find("Yes").gameObject);
                 ChallengeDungeonTryFailMenu repair = null;
