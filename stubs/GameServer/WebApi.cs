@@ -17,8 +17,9 @@ namespace GameServer
     //                                                                       check for a free spin) and none gives the daily free one
     //   /gacha/detail/                      [{daily free gacha},{equipment}] the daily free gacha, today's spin used, and the
     //                                                                       equipment gacha, a spin for gems (the account has none)
-    //   /product/number/                    {"page_number":0}               no product on the shop's pages
+    //   /product/number/, /product/ (page)  {"page_number":1}, [{product},...] the products of the shop's pages (WebApi.Products.cs)
     //   /product/situation/ (situation_code) [{product},...]                 the products sold at that place (WebApi.Products.cs)
+    //   /product/purchase/ (product_id)     {"product_obtain_code":"20003"} coins short (WebApi.Products.cs)
     //   /utility/serial_code/               {"result_code":"10001"}         this server issued no serial code: invalid
     // and the web shop's pages (WebApi.Pages.cs).
     public partial class WebApi
@@ -55,7 +56,9 @@ namespace GameServer
                 case "/utility/getcoin": answer = "{\"coin\":0,\"paid_coin\":0,\"free_coin\":0,\"gacha_point\":0}"; break;
                 case "/gacha": answer = Gachas(request.Fields()); break;
                 case "/gacha/detail": answer = FreeGacha.TrimEnd(']') + "," + EquipGacha + "]"; break;
-                case "/product/number": answer = "{\"page_number\":0}"; break;
+                case "/product/number": answer = ProductPageNumber(); break;
+                case "/product": answer = PageProducts(request.Fields()); break;
+                case "/product/purchase": answer = Purchase(request.Fields()); break;
                 case "/product/situation": answer = SituationProducts(request.Fields()); break;
                 case "/utility/serial_code": answer = "{\"result_code\":\"10001\"}"; break;
                 default: return Page(request);

@@ -1,4 +1,5 @@
 using Game.Tests.Jobs.Items;
+using Game.Tests.Jobs.ShopTrade;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -11,7 +12,9 @@ namespace Game.Tests.Jobs.FieldBattle
         // on the eastern meadow a slime the player strikes strikes back (the server takes its blow from the character's HP):
         // with 1 HP left its blow kills the player; the game offers the return to the home point, and choosing it (and
         // confirming) asks the server for the dead return, which revives the player at the home point (the lobby, 10001,
-        // which the game saves as home at the first login)
+        // which the game saves as home at the first login). Before that its revival item's button offers the AC shop's revival
+        // item (Consts RevivalItemNo, a product of the shop's pages) for 100 coins the account lacks; back leads to the offer
+        // again
         [Fact]
         public void KilledPlayerReturnsToTheHomePointRevived()
         {
@@ -26,6 +29,11 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => PlayerController.inst.IsDead, 5f), "the slime's blow did not kill the player");
                 Assert.True(FieldWorld.Run(() => (dialog = Object.FindObjectOfType<ReturnHomePointDialog>()) != null, 5f), "no return dialog");
                 Assert.Equal((0, 0), (PlayerController.inst.playerStatus.hp, alice.Hp));
+
+                Player.Click(dialog.transform.Find("m_ButtonsRoot/m_ItemBuyButton").gameObject);
+                Assert.True(FieldWorld.Run(() => !dialog.gameObject.activeSelf, 5f));
+                AcShopBuy.AsksForCoinsAndGoesBack(AcShopBuy.Shows<RevivalItemBuyDialog>("復活の羽", 100));
+                Assert.True(FieldWorld.Run(() => dialog.gameObject.activeSelf && UIManager.MainUIVisible, 5f), "the return dialog did not come back");
 
                 Player.Click(dialog.transform.Find("m_ButtonsRoot/m_ReturnButton").gameObject);
                 YesNoExec confirm = null;

@@ -57,7 +57,7 @@ public class AcShopItemBuyMenu : MonoBehaviour
                 AcShopItemBuyDialog.Create(
                     (GameConstants.WindowResult res) => 
 					{
-                        if (res == GameConstants.WindowResult.YES)
+                        if (res == GameConstants.WindowResult.YES || res == GameConstants.WindowResult.OK)
 						{
                             StartCoroutine(CheckHaveOpenItem(
                                 (bool have_item, InventoryListResponsePacket.Bag bag) =>
