@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Jobs.Items;
+using Game.Tests.Jobs.ShopTrade;
 using Game.Tests.Support;
 using GameServer;
 using Host;
@@ -26,6 +27,20 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.Contains("Lv1", Info(bars[0]));
                 Assert.Equal(CharacterSelectWindow.ChrSelectBarType.NewCreate, bars[1].BarType);
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.CHR_SELECT_NEW_CREATE_BAR_NAME), Info(bars[1]));
+
+                // the last bar extends the character frames: its AC shop dialog offers the frame extension ticket (Consts
+                // ChrFrameExtensionItemNo, a product of the shop's pages) for 500 coins; buy asks the server at once (this
+                // dialog skips the coin question), which finds the coins short; OK leads back to the list
+                Assert.Equal(CharacterSelectWindow.ChrSelectBarType.Extension, bars.Last().BarType);
+                Player.Click(bars.Last().gameObject);
+                ChrFrameExtensionItemBuyDialog extension = AcShopBuy.Shows<ChrFrameExtensionItemBuyDialog>("キャラクター枠拡張チケット", 500);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(extension.transform.Find("BuyButton").gameObject);
+                OkWindowExec refused = null;
+                Assert.True(FieldWorld.Run(() => (refused = Object.FindObjectOfType<OkWindowExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the purchase was not answered");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.BUY_MARKET_2), refused.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Player.Click(refused.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => extension == null && refused == null, 5f), "the dialog did not close");
 
                 // the new-character bar: the creation of Carol leads back to the list
                 Player.Click(bars[1].gameObject);
