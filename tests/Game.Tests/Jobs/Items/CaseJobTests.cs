@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Jobs.FieldBattle;
+using Game.Tests.Jobs.ShopTrade;
 using Game.Tests.Support;
 using GameServer;
 using UnityEngine;
@@ -228,7 +229,9 @@ namespace Game.Tests.Jobs.Items
 
         // the element case from the main menu at its release level (20 without a Consts row; the server's character is raised
         // to it): the case menu's element case button opens the case; with no element item held the first opening says so,
-        // and the case then shows what it adds (ELEMENTCASE_GET_STATUS: nothing is kept in it, so +0% each)
+        // and the case then shows what it adds (ELEMENTCASE_GET_STATUS: nothing is kept in it, so +0% each); its expansion
+        // bar offers the AC shop's expansion ticket (Consts ElementCaseLimitExtendItem, inventory_expand) for 200 coins,
+        // and back leads to the case again
         [Fact]
         public void ElementCaseFromTheMainMenuShowsWhatItAdds()
         {
@@ -259,6 +262,9 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => menu.transform.Find("SynthesisMode/ItemDescPanel").GetComponent<ItemDescPanel>().DescText == added, 5f));
                 // the item detail's and the addition's pages, then the close button ends the case
                 Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null, 5f));
+                Player.Click(menu.GetComponentsInChildren<ElementItemInfoBar>().Single(b => b.Type == ElementItemInfoBar.BarType.Expand).gameObject);
+                AcShopBuy.AsksForCoinsAndGoesBack(AcShopBuy.Shows<AcShopItemBuyDialog>("属性の石保管枠拡張チケット", 200));
+                Assert.True(FieldWorld.Run(() => menu.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 5f), "the case did not come back");
                 Player.Click(menu.transform.Find("ButtonMode2/DetailButton").gameObject);
                 Assert.True(FieldWorld.Run(() => menu.transform.Find("DetailMode").gameObject.activeSelf && !menu.transform.Find("SynthesisMode").gameObject.activeSelf, 5f));
                 Player.Click(menu.transform.Find("ButtonMode2/SynthesisButton").gameObject);
