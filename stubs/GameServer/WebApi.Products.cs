@@ -20,10 +20,10 @@ namespace GameServer
         {
             new object[] { "dp_repair", 31, "DP回復薬", 5100, "item", 100, 1 },
             new object[] { "farm", 32, "時の砂時計", 5210, "item", 50, 1 },
-            new object[] { "", 33, "復活の羽", 5110, "item", 100, 1 },
-            new object[] { "", 34, "キャラクター枠拡張チケット", 5111, "item", 500, 1 },
-            new object[] { "inventory_expand", 35, "属性の石保管枠拡張チケット", 5112, "item", 200, 1 },
-            new object[] { "inventory_expand", 36, "クリスタル保管枠拡張チケット", 5113, "item", 200, 1 },
+            new object[] { "", 51, "復活の羽", 5130, "item", 100, 1 },
+            new object[] { "", 52, "キャラクター枠拡張チケット", 5131, "item", 500, 1 },
+            new object[] { "inventory_expand", 53, "属性の石保管枠拡張チケット", 5132, "item", 200, 1 },
+            new object[] { "inventory_expand", 54, "クリスタル保管枠拡張チケット", 5133, "item", 200, 1 },
         };
 
         static string ProductPageNumber()
