@@ -24,6 +24,7 @@ namespace GameServer
             new object[] { "", 52, "キャラクター枠拡張チケット", 5131, "item", 500, 1 },
             new object[] { "inventory_expand", 53, "属性の石保管枠拡張チケット", 5132, "item", 200, 1 },
             new object[] { "inventory_expand", 54, "クリスタル保管枠拡張チケット", 5133, "item", 200, 1 },
+            new object[] { "hair_salon", 55, "化粧石", 5134, "item", 100, 1 },
         };
 
         static string ProductPageNumber()

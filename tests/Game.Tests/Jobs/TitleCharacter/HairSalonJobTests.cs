@@ -1,6 +1,7 @@
 using System.Linq;
 using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Jobs.Items;
+using Game.Tests.Jobs.ShopTrade;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -9,7 +10,8 @@ namespace Game.Tests.Jobs.TitleCharacter
 {
     // The hair salon NPC (127): the first visit explains the salon, then the salon menu lists the hair styles of the
     // character's gender (HairSalonTypeList); choosing another one sums its price, OK asks and changes it on the server
-    // (HAIR_SALON_MODIFY) for that money, and "finish" closes the salon.
+    // (HAIR_SALON_MODIFY) for that money, and "finish" closes the salon. Its makeup stone button offers the AC shop's stone
+    // (Consts HairSalonMakeupStoneNo, hair_salon) for 100 coins; back leads to the salon, the looks unchanged.
     [Collection("Field")]
     public class HairSalonJobTests
     {
@@ -43,6 +45,12 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Player.Click(other.gameObject);
                 Assert.True(FieldWorld.Run(() => menu.transform.Find("SumMoney").GetComponent<UILabel>().text == "1,000G"
                     && menu.transform.Find("OKButton").GetComponent<BoxCollider>().enabled && ConnectingDialogBase.Inst == null, 10f), "the price was not summed");
+                Player.RunFrames(1);
+
+                Player.Click(menu.transform.Find("StoneBuyButton").gameObject);
+                AcShopBuy.AsksForCoinsAndGoesBack(AcShopBuy.Shows<HairSalonMakeupStoneBuyDialog>("化粧石", 100));
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null, 5f));
+                Assert.Equal((hair, 5000), ((int)alice.HairStyle, alice.Money));
                 Player.RunFrames(1);
 
                 Player.Click(menu.transform.Find("OKButton").gameObject);

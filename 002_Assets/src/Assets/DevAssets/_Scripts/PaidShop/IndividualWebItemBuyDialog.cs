@@ -612,7 +612,7 @@ public class IndividualWebItemBuyDialog : UiPanelControl
 	{
 		if (m_canClose == true)
 		{
-			m_Result(GameConstants.WindowResult.OK);
+			m_Result(GameConstants.WindowResult.Back);
 			GameObject.Destroy(this.gameObject);
 		}
 	}
