@@ -1,4 +1,5 @@
 using Game.Tests.Jobs.GuildRoom;
+using Game.Tests.Jobs.ShopTrade;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -9,7 +10,9 @@ namespace Game.Tests.Jobs.MyRoom
     public class ModelRoomJobTests
     {
         // in the own room, the housing menu's model room button lists the model rooms of MyRoomModelRoom; entering one
-        // changes the field to it (24), where its guide (NPC 161) offers the room's furniture
+        // changes the field to it (24), where its guide (NPC 161) offers the room's furniture: its bulk purchase shows the AC
+        // shop's product of the room (MyRoomModelRoom acshop_product_id, sold at the model room) for 300 coins; back leads to
+        // the guide's dialog again
         [Fact]
         public void ModelRoomListLeadsIntoTheModelRoomAndItsGuide()
         {
@@ -29,7 +32,14 @@ namespace Game.Tests.Jobs.MyRoom
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 24 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && GuildWorld.Npc(161) != null, 30f), "the model room was not entered");
 
                 GuildWorld.Talk(161);
-                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<ModelRoom.BulkPurchaseDialog>() != null, 10f), "the guide's dialog did not open");
+                ModelRoom.BulkPurchaseDialog guide = null;
+                Assert.True(FieldWorld.Run(() => (guide = Object.FindObjectOfType<ModelRoom.BulkPurchaseDialog>()) != null, 10f), "the guide's dialog did not open");
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(guide.transform.Find("m_bulk_purchase_button").gameObject);
+                AcShopBuy.AsksForCoinsAndGoesBack(AcShopBuy.Shows<ModelRoom.IndividualWebItemBuyWindow>("モデルルームの家具セット",
+                    string.Format(StringTable.GetStringTable(StringTable.TableData.WEB_ITEM_BUY_WINDOW_PRICE), 300),
+                    string.Format(StringTable.GetStringTable(StringTable.TableData.ITEM_PURCHASE_WINDOW_HAVE_ROCK_NUM), 0)));
+                Assert.True(FieldWorld.Run(() => guide.gameObject.activeInHierarchy, 5f), "the guide's dialog did not come back");
             }
             finally
             {

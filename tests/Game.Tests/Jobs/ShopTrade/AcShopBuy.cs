@@ -11,12 +11,18 @@ namespace Game.Tests.Jobs.ShopTrade
         // the dialog of that kind once it shows the product of that item name and price, and 0 coins
         public static T Shows<T>(string name, int price) where T : IndividualWebItemBuyDialog
         {
+            return Shows<T>(name, price.ToString(), "0");
+        }
+
+        // the same, with the price and the coins as the dialog words them
+        public static T Shows<T>(string name, string price, string coins) where T : IndividualWebItemBuyDialog
+        {
             T dialog = null;
             Assert.True(FieldWorld.Run(() => (dialog = Object.FindObjectOfType<T>()) != null && ConnectingDialogBase.Inst == null
                 && dialog.transform.Find("m_BuyItemNameLabel").GetComponent<UILabel>().text != "", 10f), "no product shown");
             Assert.Equal(name, dialog.transform.Find("m_BuyItemNameLabel").GetComponent<UILabel>().text);
-            Assert.Equal(price.ToString(), dialog.transform.Find("m_ItemCostLabel").GetComponent<UILabel>().text);
-            Assert.Equal("0", dialog.transform.Find("m_CoinLabel").GetComponent<UILabel>().text);
+            Assert.Equal(price, dialog.transform.Find("m_ItemCostLabel").GetComponent<UILabel>().text);
+            Assert.Equal(coins, dialog.transform.Find("m_CoinLabel").GetComponent<UILabel>().text);
             return dialog;
         }
 
