@@ -1,6 +1,7 @@
 using System.Linq;
 using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Jobs.Items;
+using Game.Tests.Jobs.ShopTrade;
 using Game.Tests.Support;
 using UnityEngine;
 using UnityEngine.UI;
@@ -275,7 +276,9 @@ namespace Game.Tests.Jobs.TitleCharacter
 
         // job2: 解放 on a second job not yet unlocked opens the unlock menu (ui/SecondJobChangeMenu/SecondJobChangeUnlockMenu)
         // with the materials it needs (SecondFeatureSettings) and those held; its cancel goes back to the second jobs; its OK
-        // gives the materials for the job (LiberationJob of the knight), changes to it (JOB_CHANGE), tells it and closes
+        // gives the materials for the job (LiberationJob of the knight), changes to it (JOB_CHANGE), tells it and closes. Its
+        // unlock item button (the knight's SecondFeatureSettings stoneUnlockOk) offers the AC shop's unlock item (Consts
+        // SecondJobChangeUnlockItemNo, second_job_change) for 300 coins; back leads to the menu, nothing unlocked
         [Fact]
         public void SecondJobUnlockGivesTheMaterialsAndChangesToTheJob()
         {
@@ -288,6 +291,11 @@ namespace Game.Tests.Jobs.TitleCharacter
             try
             {
                 SecondJobChangeUnlockMenu menu = UnlockMenu();
+                Player.Click(menu.transform.Find("UnlockItemButton").gameObject);
+                AcShopBuy.AsksForCoinsAndGoesBack(AcShopBuy.Shows<SecondJobChangeUnlockItemBuyDialog>("転職の証", 300));
+                Assert.True(FieldWorld.Run(() => menu.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 5f), "the unlock menu did not come back");
+                Assert.Equal(2, alice.Job);
+                FieldWorld.Run(() => false, 0.2f);
                 Player.Click(menu.transform.Find("CancelButton").gameObject);
                 Assert.True(FieldWorld.Run(() => menu == null && Object.FindObjectOfType<JobChangeMode>() != null, 10f), "not back to the second jobs");
 
