@@ -1,4 +1,5 @@
 using System.Linq;
+using Game.Tests.Jobs.ShopTrade;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -85,6 +86,20 @@ namespace Game.Tests.Jobs.FieldBattle
                     && reward.GetComponentsInChildren<ChallengeDungeonRewardItemBar>().Length > 0, 10f), "the rewards were not shown");
                 Assert.Equal("報酬", reward.transform.Find("LeftTitleLabel").GetComponent<UILabel>().text);
                 Assert.All(reward.GetComponentsInChildren<ChallengeDungeonRewardItemBar>(), b => Assert.Equal("???", b.transform.Find("NameLabel").GetComponent<UILabel>().text));
+
+                // the judge button, with no judge item held (Consts RewardJudgeItemNo), offers to buy one: the AC shop's 鑑定の
+                // 書 (a product of the shop's pages) for 100 coins; back ends the judge and the rewards, the box's talk key
+                // shows them again
+                Player.Click(reward.transform.Find("JudgeButton").gameObject);
+                ChallengeDungeonJudgeWindow judge = null;
+                Assert.True(FieldWorld.Run(() => (judge = Object.FindObjectOfType<ChallengeDungeonJudgeWindow>()) != null, 5f), "no judge window");
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(judge.transform.Find("JudgeButton").gameObject);
+                AcShopBuy.AsksForCoinsAndGoesBack(AcShopBuy.Shows<ChallengeDungeonJudgeItemBuyDialog>("鑑定の書", 100));
+                Assert.True(FieldWorld.Run(() => judge == null && reward == null, 5f), "the judge did not end");
+                FieldNpc.Talk(637);
+                Assert.True(FieldWorld.Run(() => (reward = Object.FindObjectOfType<ChallengeDungeonRewardWindow>()) != null
+                    && reward.GetComponentsInChildren<ChallengeDungeonRewardItemBar>().Length > 0 && ConnectingDialogBase.Inst == null, 10f), "the rewards were not shown again");
 
                 // the box opened (the room's first: no fee) shows the floor's drops; all of them go into the bag
                 Player.Click(reward.transform.Find("OpenButton").gameObject);
