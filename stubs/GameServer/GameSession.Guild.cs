@@ -1339,6 +1339,7 @@ namespace GameServer
                     }
                     Send(type, so => so.WriteInt((int)result));
                     return true;
+                case PacketType.PACKET_TYPE_MYROOM_REDUCE_TIME: MyRoomReduceTime(request); return true;
                 case PacketType.PACKET_TYPE_MYROOM_PURCHASE_FURNITURE:
                     // MyRoomPurchaseFurniureRequestPacket (product, count): a MyRoomShopItem product bought for its
                     // purchase_price in gold goes into the furniture garage

@@ -17,6 +17,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_SLOT_LOCK: GuildRoomHouseSlotLock(request); return true;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_CREATE_CATEGORY_GET: GuildRoomHouseCategories(); return true;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_CREATE: GuildRoomHouseCreate(request); return true;
+                case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_TIME_ITEM: GuildRoomHouseTimeItem(request); return true;
             }
             return false;
         }

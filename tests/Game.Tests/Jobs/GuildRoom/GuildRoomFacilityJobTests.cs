@@ -1,4 +1,5 @@
 using System.Linq;
+using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using GameServer;
 using UnityEngine;
@@ -135,8 +136,8 @@ namespace Game.Tests.Jobs.GuildRoom
         // the housing's 製作 lists the guild's slot, empty; the leader holds it and chooses the category (テーブル: 5 stone, 5
         // wood), whose GP the counter sets (10 GP), confirms (the category, GP and stone named, yes): the crafting has started,
         // told with its time; the guild paid the GP and materials and the slot counts down; its shortening, with no 家具の砂時計
-        // held, offers the AC shop's one (50 coins), whose back leads to the shortening again and its cancel to the slots; once
-        // done, the slot gives the oak table into the guild's furniture store, named as made
+        // held, offers the AC shop's one (50 coins), whose back leads to the shortening again and its cancel to the slots; with
+        // one held, the shortening ends the crafting and the slot gives the oak table into the guild's furniture store, named as made
         [Fact]
         public void GuildRoomHousingCraftsAPiece()
         {
@@ -204,12 +205,16 @@ namespace Game.Tests.Jobs.GuildRoom
                 Player.Click(shorten.transform.Find("CancelButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::GuildRoom.FurnitureCreateBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "the cancel did not lead to the slots");
 
-                // the crafting's time gone by: back to the housing and its 製作 again, the slot is done and gives the table
-                guild.HouseSlots[1].FinishAt -= 60;
-                Player.Click("FurnitureCreateWindow/FurnitureCreate/Menu/BackButton");
-                Assert.True(FieldWorld.Run(() => Player.Click("HousingWindow/Menu/CreateButton"), 10f), "the housing did not come back");
+                // a 家具の砂時計 held (put on the server), the shortening uses it: the server takes it, its 30 minutes end the
+                // crafting, the slots list it done, and it gives the table
+                ItemServer.Hold((5211, 1));
+                Player.Click(bar.gameObject);
+                Assert.True(FieldWorld.Run(() => (shorten = Object.FindObjectOfType<GuildRoomField.ShorteningItemWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && shorten.transform.Find("PossessionValueLabel").GetComponent<UILabel>().text == "1", 10f), "the held hourglass was not shown");
+                Player.Click(shorten.transform.Find("UseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::GuildRoom.FurnitureCreateBar>()) != null && ConnectingDialogBase.Inst == null
-                    && bar.transform.Find("CreateBar/NameLabel").GetComponent<UILabel>().text == StringTable.GetStringTable(StringTable.TableData.SFGR_BAR_FARM_PLANT_COMPLETE), 10f), "the slot is not done");
+                    && bar.transform.Find("CreateBar/NameLabel").GetComponent<UILabel>().text == StringTable.GetStringTable(StringTable.TableData.SFGR_BAR_FARM_PLANT_COMPLETE), 10f), "the shortened slot is not done");
+                Assert.Empty(ItemServer.Alice.Bag);
                 Player.Click(bar.gameObject);
                 global::GuildRoom.CreateCompliteWindow done = null;
                 Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<global::GuildRoom.CreateCompliteWindow>()) != null && guild.Furniture.Count == 1, 10f), "the table was not taken");
@@ -221,6 +226,7 @@ namespace Game.Tests.Jobs.GuildRoom
             {
                 GuildWorld.Close("UIClient", "FacilityWindow", "HousingWindow", "FurnitureCreateWindow", "LockReleaseMaterialSelectWindow", "CategorySelectWindow", "CreateConfirmationWindow", "CreateStartWindow", "CreateCompliteWindow", "OKWindow2", "ShorteningItemWindow");
                 GuildWorld.Forget(guild);
+                ItemServer.Hold();
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }

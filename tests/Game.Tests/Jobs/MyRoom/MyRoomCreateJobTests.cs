@@ -14,8 +14,8 @@ namespace Game.Tests.Jobs.MyRoom
         // character makes nothing yet in its one slot (0 of 1, no bar). Made from materials: the category テーブル lists the
         // oak table, its recipe wants 1 木材, delivered from the bag; then it is made (the server takes the materials and
         // 100 G), a second one finds the slot busy; the first's shortening, with no hourglass held, offers the AC shop's, whose
-        // back leads to the shortening again; and the first, its time over, is received into the furniture garage, which the
-        // result tells
+        // back leads to the shortening again; 2 held, the shortening uses them and the table is made; it is received into the
+        // furniture garage, which the result tells
         [Fact]
         public void FurnitureCreationMakesATableOfDeliveredWoodAndReceivesIt()
         {
@@ -97,11 +97,19 @@ namespace Game.Tests.Jobs.MyRoom
                 Player.Click(offer.transform.Find("BackButton").gameObject);
                 Assert.True(FieldWorld.Run(() => offer == null && shorten.gameObject.activeInHierarchy, 10f), "the back did not show the shortening again");
 
-                // its start is put two hours back on the server; the shortening cancelled, the slots are listed again, the table made
-                alice.Workshop[0].Started -= 7200;
+                // the shortening cancelled, the slots are listed again; with 2 hourglasses held (put on the server) the shortening
+                // uses both: the server takes them and the table is made
                 Player.Click(shorten.transform.Find("CancelButton").gameObject);
-                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::MyRoom.FurnitureCreatingBar>()) != null && ConnectingDialogBase.Inst == null
-                    && ((global::MyRoom.FurnitureCreatingBar.BarMetaData)bar.MetaData).is_finished, 10f), "the made piece was not listed");
+                Assert.True(FieldWorld.Run(() => shorten == null && (bar = Object.FindObjectOfType<global::MyRoom.FurnitureCreatingBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "the cancel did not list the slots");
+                ItemServer.Hold((5211, 2));
+                Player.Click(bar.gameObject);
+                Assert.True(FieldWorld.Run(() => (shorten = Object.FindObjectOfType<global::MyRoom.FurnitureBuildShorteningMenu>()) != null && ConnectingDialogBase.Inst == null
+                    && shorten.transform.Find("PossessionValueLabel").GetComponent<UILabel>().text == "2", 10f), "the held hourglasses were not shown");
+                Assert.Equal("2", shorten.transform.Find("UseValueLabel").GetComponent<UILabel>().text);
+                Player.Click(shorten.transform.Find("UseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => shorten == null && (bar = Object.FindObjectOfType<global::MyRoom.FurnitureCreatingBar>()) != null && ConnectingDialogBase.Inst == null
+                    && bar.transform.Find("m_state_label").GetComponent<UILabel>().text == "完成", 10f), "the shortened piece was not listed as made");
+                Assert.Empty(alice.Bag);
                 Player.Click(bar.gameObject);
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the receipt was not told");
                 string message = told.transform.Find("Message").GetComponent<UILabel>().text;
