@@ -201,24 +201,12 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.Equal("DPを回復するアイテムを持っていません。", lack.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.Click(lack.transform.Find("Button").gameObject);
 
-                AcShopItemBuyDialog shop = null;
-                Assert.True(FieldWorld.Run(() => (shop = Object.FindObjectOfType<AcShopItemBuyDialog>()) != null && shop.gameObject.activeInHierarchy
-                    && shop.transform.Find("m_BuyItemNameLabel").GetComponent<UILabel>().text != "" && ConnectingDialogBase.Inst == null, 10f), "the AC shop did not open");
+                AcShopItemBuyDialog shop = AcShopBuy.Shows<AcShopItemBuyDialog>("DP回復薬", 100);
                 Assert.False(window.gameObject.activeSelf);
-                Assert.Equal("DP回復薬", shop.transform.Find("m_BuyItemNameLabel").GetComponent<UILabel>().text);
                 Assert.Equal("商会専用マップのDPを回復する", shop.transform.Find("m_BuyItemDetailLabel").GetComponent<UILabel>().text);
-                Assert.Equal("100", shop.transform.Find("m_ItemCostLabel").GetComponent<UILabel>().text);
-                Assert.Equal("0", shop.transform.Find("m_CoinLabel").GetComponent<UILabel>().text);
-                FieldWorld.Run(() => false, 0.2f);
-                Player.Click(shop.transform.Find("BuyButton").gameObject);
+                AcShopBuy.AsksForCoinsAndGoesBack(shop);
                 YesNoExec ask = null;
-                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null && ConnectingDialogBase.Inst == null, 5f), "no coin question");
-                Assert.Equal("コインの購入", ask.transform.Find("TitleLabel").GetComponent<UILabel>().text);
-                Player.Click(ask.transform.Find("No").gameObject);
-                Assert.True(FieldWorld.Run(() => ask == null && shop.gameObject.activeInHierarchy, 5f), "the AC shop did not come back");
-                FieldWorld.Run(() => false, 0.2f);
-                Player.Click(shop.transform.Find("BackButton").gameObject);
-                Assert.True(FieldWorld.Run(() => shop == null && Object.FindObjectOfType<AcShopItemBuyMenu>() == null && window.gameObject.activeInHierarchy
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<AcShopItemBuyMenu>() == null && window.gameObject.activeInHierarchy
                     && ConnectingDialogBase.Inst == null, 5f), "the menu did not come back");
                 Assert.Equal(40, alice.Dp);
 

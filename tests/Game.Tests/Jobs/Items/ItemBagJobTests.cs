@@ -1,4 +1,5 @@
 using System.Linq;
+using Game.Tests.Jobs.ShopTrade;
 using Game.Tests.Support;
 using GameServer;
 using UnityEngine;
@@ -100,22 +101,9 @@ namespace Game.Tests.Jobs.Items
                 Assert.Equal("[ffff00]重量拡張チケット", choice.transform.Find("WeightExpandItemButton/Label").GetComponent<UILabel>().text);
                 Player.Click(choice.transform.Find("BagExpandItemButton").gameObject);
 
-                AcShopItemBuyDialog dialog = null;
-                Assert.True(FieldWorld.Run(() => (dialog = Object.FindObjectOfType<AcShopItemBuyDialog>()) != null && ConnectingDialogBase.Inst == null
-                    && dialog.transform.Find("m_BuyItemNameLabel").GetComponent<UILabel>().text != string.Empty, 10f));
-                Assert.Equal("所持枠拡張チケット", dialog.transform.Find("m_BuyItemNameLabel").GetComponent<UILabel>().text);
+                AcShopItemBuyDialog dialog = AcShopBuy.Shows<AcShopItemBuyDialog>("所持枠拡張チケット", 300);
                 Assert.Equal("バッグの所持枠を広げる。所持枠が150になります。\n", dialog.transform.Find("m_BuyItemDetailLabel").GetComponent<UILabel>().text);
-                Assert.Equal("300", dialog.transform.Find("m_ItemCostLabel").GetComponent<UILabel>().text);
-                Assert.Equal("0", dialog.transform.Find("m_CoinLabel").GetComponent<UILabel>().text);
-                Player.Click(dialog.transform.Find("BuyButton").gameObject);
-
-                YesNoExec coins = null;
-                Assert.True(FieldWorld.Run(() => (coins = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.BUY_COIN_ALERT_2), coins.transform.Find("MessageLabel").GetComponent<UILabel>().text);
-                Player.Click(coins.transform.Find("No").gameObject);
-                Assert.True(FieldWorld.Run(() => coins == null, 5f));
-                FieldWorld.Run(() => false, 0.2f);
-                Player.Click(dialog.transform.Find("BackButton").gameObject);
+                AcShopBuy.AsksForCoinsAndGoesBack(dialog);
 
                 Assert.True(FieldWorld.Run(() => dialog == null && Object.FindObjectOfType<AcShopItemBuyMenu>() == null && bag.gameObject.activeSelf
                     && ConnectingDialogBase.Inst == null, 10f));

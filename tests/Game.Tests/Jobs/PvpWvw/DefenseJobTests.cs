@@ -1,4 +1,5 @@
 using System.Linq;
+using Game.Tests.Jobs.ShopTrade;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -171,22 +172,10 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.True(FieldWorld.Run(() => (lack = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the lack was not told");
                 Assert.Equal("参戦証回復", lack.transform.Find("TitleLabel").GetComponent<UILabel>().text);
                 Player.Click(lack.transform.Find("Button").gameObject);
-                AcShopItemBuyDialog shop = null;
-                Assert.True(FieldWorld.Run(() => (shop = Object.FindObjectOfType<AcShopItemBuyDialog>()) != null && shop.gameObject.activeInHierarchy
-                    && shop.transform.Find("m_BuyItemNameLabel").GetComponent<UILabel>().text != "" && ConnectingDialogBase.Inst == null, 10f), "the AC shop did not open");
-                Assert.Equal("参戦証回復薬", shop.transform.Find("m_BuyItemNameLabel").GetComponent<UILabel>().text);
+                AcShopItemBuyDialog shop = AcShopBuy.Shows<AcShopItemBuyDialog>("参戦証回復薬", 100);
                 Assert.Equal("防衛戦の参戦証を全回復する", shop.transform.Find("m_BuyItemDetailLabel").GetComponent<UILabel>().text);
-                Assert.Equal("100", shop.transform.Find("m_ItemCostLabel").GetComponent<UILabel>().text);
-                Assert.Equal("0", shop.transform.Find("m_CoinLabel").GetComponent<UILabel>().text);
-                FieldWorld.Run(() => false, 0.2f);
-                Player.Click(shop.transform.Find("BuyButton").gameObject);
-                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null && ConnectingDialogBase.Inst == null, 5f), "no coin question");
-                Assert.Equal("コインの購入", ask.transform.Find("TitleLabel").GetComponent<UILabel>().text);
-                Player.Click(ask.transform.Find("No").gameObject);
-                Assert.True(FieldWorld.Run(() => ask == null && shop.gameObject.activeInHierarchy, 5f), "the AC shop did not come back");
-                FieldWorld.Run(() => false, 0.2f);
-                Player.Click(shop.transform.Find("BackButton").gameObject);
-                Assert.True(FieldWorld.Run(() => shop == null && detail.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 5f), "the settings did not come back");
+                AcShopBuy.AsksForCoinsAndGoesBack(shop);
+                Assert.True(FieldWorld.Run(() => detail.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 5f), "the settings did not come back");
                 Player.Click(detail.transform.Find("_closeButton").gameObject);
                 DefenseCreateWindow create = null;
                 Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<DefenseCreateWindow>()) != null && create.gameObject.activeInHierarchy, 5f), "the missions did not come back");
