@@ -28,13 +28,7 @@ namespace GameServer
             long uid = request.ReadLongLong();
             ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
             int hourglass = ConstItem("GuildRoomFarmShorteningItem");
-            BagItem item = Character != null ? Character.FindItem(uid) : null;
-            if (item == null && Character != null)
-            {
-                lock (Character.Garage) item = Character.Garage.Find(b => b.Uid == uid);
-            }
-            Newtonsoft.Json.Linq.JToken row = item != null && item.No == hourglass ? Array.Find(GuildTable("Items"), r => (int)r[0] == item.No) : null;
-            int minutes = row != null ? (int)row[41] : 0;      // general_value1
+            int minutes = HeldHourglassMinutes(uid, hourglass);
             lock (Guilds.Lock)
             {
                 GuildRoomFrame frame;
@@ -43,7 +37,7 @@ namespace GameServer
                 {
                     result = ServerApiResult.ALREADY_ENDED;
                 }
-                else if (plot != null && plot.Seed != 0 && minutes > 0 && TakeItems(item.No, 1))
+                else if (plot != null && plot.Seed != 0 && minutes > 0 && TakeItems(hourglass, 1))
                 {
                     plot.Ready -= minutes * 60;
                     result = ServerApiResult.GAMEAPIRESULT_OK;

@@ -14,6 +14,17 @@ namespace GameServer
             return row != null ? (int)row[41] : 0;
         }
 
+        // the minutes of the hourglass of that item number when the item (uid) held in the bag or the warehouse is one, else 0
+        int HeldHourglassMinutes(long uid, int hourglass)
+        {
+            BagItem item = Character != null ? Character.FindItem(uid) : null;
+            if (item == null && Character != null)
+            {
+                lock (Character.Garage) item = Character.Garage.Find(b => b.Uid == uid);
+            }
+            return item != null && item.No == hourglass ? ShorteningMinutes(hourglass) : 0;
+        }
+
         // GuildRoomHouseTimeItemRequestPacket (slot, the hourglass's item): a member of the guild uses one hourglass on a slot of
         // its housing crafting a piece (ALREADY_ENDED when it is done; SHORTENING_NOT_ENOUGH when the item is not an hourglass
         // held). GuildRoomHouseTimeItemResponsePacket
@@ -22,13 +33,8 @@ namespace GameServer
             int index = request.ReadInt();
             long uid = request.ReadLongLong();
             ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
-            BagItem item = Character != null ? Character.FindItem(uid) : null;
-            if (item == null && Character != null)
-            {
-                lock (Character.Garage) item = Character.Garage.Find(b => b.Uid == uid);
-            }
             int hourglass = ConstItem("GuildRoomHouseShorteningItem");
-            int minutes = item != null && item.No == hourglass ? ShorteningMinutes(hourglass) : 0;
+            int minutes = HeldHourglassMinutes(uid, hourglass);
             Guild guild = OwnGuild;
             lock (Guilds.Lock)
             {
@@ -62,6 +68,7 @@ namespace GameServer
             int amount = request.ReadInt();
             ServerApiResult result = ServerApiResult.IllegalRequest;
             int hourglass = ConstItem("MyRoomShorteningItem");
+            int minutes = ShorteningMinutes(hourglass);
             WorkshopSlot made = Character.Workshop.Find(w => w.Slot == index);
             Newtonsoft.Json.Linq.JToken recipe = made != null ? RecipeRow(made.Recipe) : null;
             if (recipe == null || itemNo != hourglass || amount < 1) { }
@@ -69,13 +76,13 @@ namespace GameServer
             {
                 result = ServerApiResult.ALREADY_ENDED;
             }
-            else if (ShorteningMinutes(hourglass) <= 0 || !TakeItems(hourglass, amount))
+            else if (minutes <= 0 || !TakeItems(hourglass, amount))
             {
                 result = ServerApiResult.SHORTENING_NOT_ENOUGH;
             }
             else
             {
-                made.Started -= amount * ShorteningMinutes(hourglass) * 60;
+                made.Started -= amount * minutes * 60;
                 result = ServerApiResult.GAMEAPIRESULT_OK;
             }
             m_Server.Log("[game] " + m_Name + " MYROOM_REDUCE_TIME " + index + " " + itemNo + " x" + amount + ": " + result);
