@@ -2,7 +2,8 @@
 // and blue (joined in turn to the side with fewer); a blow of a member on a member of the other side while the room is
 // played takes the struck character's HP, and the one who brings it to 0 defeats it. The room ends when a side's defeats
 // reach the room's kills (its rule option) or when its time (its duration) runs out: the side with more defeats wins.
-// The room's detail tells the sides, their defeats and the winner; the players' detail each member's defeats.
+// The room's detail tells the sides, their defeats and the winner; the players' detail each member's defeats. The HP the
+// room's blows took is the room's: a member who leaves it has its full HP again.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -141,6 +142,12 @@ namespace GameServer
                 RoomEnds(room, true);                  // the room's kills reached: it ends before its time
             }
             return true;
+        }
+
+        // a member leaves the PvP room: its HP is full again, defeated or not
+        static void PvpLeaves(Room room, Character c)
+        {
+            if (PvpEnds(room)) c.Hp = c.MaxHp;
         }
 
         // PvpRoomPlayerDetailRequest (room uid, 0 = the character's room): PvpRoomPlayerDetailResponsePacket, the room's

@@ -196,6 +196,7 @@ namespace GameServer
                 if (!room.Members.Remove(Character)) return;
                 empty = room.Members.Count == 0;
             }
+            PvpLeaves(room, Character);
             if (empty)
             {
                 m_Server.Log("[game] " + m_Name + " room " + room.Uid + " goes: its last member left");

@@ -68,7 +68,7 @@ namespace Game.Tests.Jobs.PvpWvw
         // open) is listed by the list's update with its rule and name and shown with its details; joining it takes the
         // player's place in it on the server, and the player enters the room at once: its map, as one of its members. Gus
         // starts it; the two are on the two sides, and Gus's blows defeat the player: his side reached the room's kills, the
-        // room ends, and its result shows the player's side lost; its close goes on
+        // room ends, and its result shows the player's side lost; its close takes the player back to town, alive and whole
         [Fact]
         public void PvPNpcListsAnotherPlayersRoomAndTheJoinEntersIt()
         {
@@ -157,6 +157,12 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.True(FieldWorld.Run(() => detailResult == null && result.gameObject.activeInHierarchy, 10f), "the result did not come back");
                 Player.Click(result.transform.Find("ExitButton").gameObject);
                 Assert.True(FieldWorld.Run(() => result == null && UGUI.DungeonController.PvController.m_inst == null, 20f), "the result did not go on");
+                Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && !SceneManager.roomDetailInfo.HasValue, 30f), "not back in town");
+                FieldWorld.Run(() => false, 1f);
+                Assert.Equal(alice.MaxHp, alice.Hp);
+                Assert.False(PlayerController.inst.IsDead);
+                Transform statusBar = ((UGUI.MainUI)UIManager.inst.mainUI).transform.Find("TopUiRoot/StatusBar");
+                Assert.Equal(alice.MaxHp.ToString(), statusBar.Find("_hpText").GetComponent<UnityEngine.UI.Text>().text);
             }
             finally
             {
