@@ -36,35 +36,14 @@ namespace GameServer
                     // LeagueDataInitRequest: LeagueDataInitResponse, the character takes part in the league
                     Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
                     break;
-                case PacketType.PACKET_TYPE_LEAGUE_GET_STATUS: LeagueStatus(); break;
-                case PacketType.PACKET_TYPE_LEAGUE_GET_RESULT:
-                    // LeagueResultGetRequest: LeagueResultGetResponse; this server holds no league battles, so the character
-                    // has played none: free and team death matches, then the rank matches in all and this season
-                    Send(type, so =>
-                    {
-                        so.WriteInt(0); so.WriteShort(0); so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);
-                        for (int i = 0; i < 8; i++) so.WriteInt(0);
-                    });
-                    break;
+                case PacketType.PACKET_TYPE_LEAGUE_GET_STATUS: LeagueStatus(request); break;
+                case PacketType.PACKET_TYPE_LEAGUE_GET_RESULT: LeagueResult(request); break;
                 case PacketType.PACKET_TYPE_LEAGUE_PVP_RANKING:
-                    // LeaguePvRankingRequest: LeaguePvRankingResponse; nobody has league points here
+                    // LeaguePvRankingRequest: LeaguePvRankingResponse; this server keeps no league ranking
                     Send(type, so => so.WriteShort(0));
                     break;
-                case PacketType.PACKET_TYPE_LEAGUE_ENTRY_START:
-                    // LeagueEntryRequest (entry rule): LeagueEntryResponse OK and the seconds a match is looked for
-                    Character.LeagueEntryRule = request.ReadInt();
-                    Character.LeagueEntryUntil = DateTime.UtcNow.AddSeconds(LeagueMatchSeconds);
-                    Send(type, so => { so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK); so.WriteInt(LeagueMatchSeconds); });
-                    break;
-                case PacketType.PACKET_TYPE_LEAGUE_MATCHING_INFO:
-                    // LeagueMatchingInfoResponse: still looking (no other player entered), the seconds left; then the time is up
-                    Send(type, so =>
-                    {
-                        int left = (int)(Character.LeagueEntryUntil - DateTime.UtcNow).TotalSeconds;
-                        so.WriteInt((int)(left > 0 ? ServerApiResult.NORMAL : ServerApiResult.LEAGUE_MATCH_TIMELIMIT_OVER_ERROR));
-                        so.WriteInt(Math.Max(left, 0));
-                    });
-                    break;
+                case PacketType.PACKET_TYPE_LEAGUE_ENTRY_START: LeagueEntry(request); break;
+                case PacketType.PACKET_TYPE_LEAGUE_MATCHING_INFO: LeagueMatchingInfo(); break;
                 case PacketType.PACKET_TYPE_LEAGUE_ENTRY_CANCEL:
                     // LeagueEntryCancelResponse: the entry is taken back
                     Character.LeagueEntryRule = -1;
@@ -585,25 +564,6 @@ namespace GameServer
         // the seconds a league entry waits for a match; the stamina of LeagueUtil.GetStaminaMax without a Consts row
         const int LeagueMatchSeconds = 180;
         const int LeagueStaminaMax = 5;
-
-        // LeagueStatusGetRequest: LeagueStatusGetResponse of a character that has played no league battle: full stamina,
-        // the first rank, no points, no rewards received, not ranked
-        void LeagueStatus()
-        {
-            Send(PacketType.PACKET_TYPE_LEAGUE_GET_STATUS, so =>
-            {
-                so.WriteInt(LeagueStaminaMax);
-                so.WriteInt(0);                        // seconds to the next stamina
-                so.WriteInt(0);                        // month point
-                so.WriteInt(1);                        // rank
-                so.WriteInt(0);                        // week point
-                so.WriteShort(0);                      // point rewards received
-                so.WriteInt(0);                        // rank point
-                so.WriteInt(0);                        // total ranking
-                so.WriteInt(0);                        // job ranking
-                so.WriteInt(0);                        // exchange tickets used
-            });
-        }
 
         // PvpReserveRequest (room uid): PvpReserveResponsePacket, OK when the room is there with a free place (the
         // character enters it with "mapchange"), else the room is gone or full

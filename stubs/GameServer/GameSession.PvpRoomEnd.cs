@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the play of a PvP room (PvpRoomMode.Pvp) and its end. Its members are on two sides, red
+// Stand-in for the game's servers: the play of a PvP room (PvpRoomMode.Pvp, League) and its end. Its members are on two sides, red
 // and blue (joined in turn to the side with fewer); a blow of a member on a member of the other side while the room is
 // played takes the struck character's HP, and the one who brings it to 0 defeats it. The room ends when a side's defeats
 // reach the room's kills (its rule option) or when its time (its duration) runs out: the side with more defeats wins.
@@ -26,7 +26,7 @@ namespace GameServer
 
         static bool PvpEnds(Room room)
         {
-            return room.Mode == (int)PvpRoomMode.Pvp;
+            return room.Mode == (int)PvpRoomMode.Pvp || room.Mode == (int)PvpRoomMode.League;
         }
 
         // how the members are told that the room's play begins: a PvP room's as the start of a round (Stop: PvController
@@ -182,6 +182,7 @@ namespace GameServer
                     so.WriteInt(kills);
                     so.WriteInt(0);
                 }
+                if (room != null && room.Mode == (int)PvpRoomMode.League) WriteLeagueGains(room, members, so);
             });
         }
     }

@@ -195,6 +195,7 @@ namespace GameServer
                 room.FinishedLeft = Math.Max(0, room.DurationSec - played / 1000);
             }
             m_Server.Log("[game] room " + room.Uid + (cleared ? " cleared in " + played + " ms" : " ends: its time is up"));
+            if (room.Mode == (int)PvpRoomMode.League) LeagueRoomEnds(room);
             var battle = room.Mode == (int)PvpRoomMode.TechnicalBattle ? m_Server.Table("TechnicalBattle").Find(r => (int)r["id"] == room.MissionNo) : null;
             GameSession[] members = RoomMembers(room);
             foreach (GameSession s in members)

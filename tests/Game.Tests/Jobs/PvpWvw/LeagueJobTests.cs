@@ -86,5 +86,113 @@ namespace Game.Tests.Jobs.PvpWvw
                 FieldWorld.Leave();
             }
         }
+
+        // a rank match entered at the league NPC meets another player's entry of the same rule (Hana, on her own client, enters
+        // while the player's matching looks): the next look takes the player into the league room with her, where each is one
+        // side; the room starts after its waiting, Hana's blows defeat the player and the room ends. The player's league result
+        // shows the lost match and the points it took, Hana reads her won one; back in town the player stands alive, the menu
+        // shows the stamina the match used and the record, and the profile's league result the points and the record
+        [Fact]
+        public void RankMatchMeetsAnotherPlayersEntryAndEachReadsItsResult()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            using var hana = new OtherPlayer("Hana", 30);
+            LeagueMenuWindow window = null;
+            long room = 0;
+            try
+            {
+                NpcTalk.To(163);
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<LeagueMenuWindow>()) != null
+                    && window.transform.Find("TotalRankingRankLabel").GetComponent<UILabel>().text == "－" && ConnectingDialogBase.Inst == null, 10f));
+                Player.Click(window.transform.Find("Buttons/RankMatchButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<LeagueMatchDialog>() != null, 10f));
+                FieldWorld.Run(() => false, 1f);
+
+                // Hana enters the rank match on her client and looks at her matching: she is taken into the league room
+                hana.Send(new LeagueEntryRequest((int)LeagueUtil.EntryRule.RankMatch));
+                Assert.True(FieldWorld.Run(() => hana.Received(PacketType.PACKET_TYPE_LEAGUE_ENTRY_START) != null, 10f), "Hana's entry was not answered");
+                hana.Send(new LeagueMatchingInfoRequest());
+                Assert.True(FieldWorld.Run(() => hana.Received(PacketType.PACKET_TYPE_MOBFIELDCHANGE) != null, 10f), "Hana was not taken to the match");
+                var change = new MobfieldChangeResponsePacket();
+                change.ReadResponse(hana.Received(PacketType.PACKET_TYPE_MOBFIELDCHANGE));
+                room = change.charactor_room_no;
+                hana.Send(new MobfieldInRequest(false, false, 1, hana.Character.No, (int)room));
+
+                // the player's matching finds the match and takes her into the same league room
+                Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && UGUI.DungeonController.PvController.m_inst != null, 30f), "the player was not taken to the match");
+                Assert.Equal(room, SceneManager.roomDetailInfo.Value.room_uid);
+                Assert.True(UGUI.DungeonController.PvController.m_inst.isLeagueMode);
+                Assert.True(FieldWorld.Run(() => UGUI.DungeonController.PvController.m_inst.GetPvState() == UGUI.DungeonController.PvController.PvState.Playing, 30f), "the match was not played");
+                SeatNo seat = PlayerController.inst.fieldPlayer.SeatId;
+                for (int i = 0; i < 100 && alice.Hp > 0; i++)
+                {
+                    hana.Send(new BattleMode.HitAttackRequestPacket(101, 0, seat, 0f, Vector3.zero, Vector3.zero, 0));
+                    FieldWorld.Run(() => false, 0.05f);
+                }
+                Assert.Equal(0, alice.Hp);
+
+                // the player's league result: lost, the points it took
+                LeagueBattleResultDetail result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<LeagueBattleResultDetail>()) != null && ConnectingDialogBase.Inst == null
+                    && result.GetComponentsInChildren<PvResultPlayerBar>().Length == 1, 20f), "no league result");
+                Assert.Equal("pvp_f_lose", result.transform.Find("ResultSprite").GetComponent<UISprite>().spriteName);
+                Assert.Equal(string.Format(StringTable.GetStringTable(5026), "-5"), result.transform.Find("ResultValueLabel").GetComponent<UILabel>().text.Split('\n')[0]);
+                Assert.Equal(string.Format(StringTable.GetStringTable(5026), -5), result.transform.Find("TotalValueLabel").GetComponent<UILabel>().text);
+                Assert.Equal("Alice 0/1", string.Join(" ", result.GetComponentInChildren<PvResultPlayerBar>().GetComponentsInChildren<UILabel>()
+                    .Where(l => l.name == "NameLabel" || l.name == "RecordLabel").Select(l => l.text)));
+
+                // Hana reads hers on her client: won, the points she gained
+                hana.Send(new PvpRoomPlayerDetailRequest(0));
+                Assert.True(FieldWorld.Run(() => hana.Received(PacketType.PACKET_TYPE_PVP_GET_ROOM_PLAYER_DETAIL) != null, 10f));
+                var players = new PvpRoomPlayerDetailResponsePacket();
+                players.ReadResponse(hana.Received(PacketType.PACKET_TYPE_PVP_GET_ROOM_PLAYER_DETAIL));
+                Assert.Equal(10, players.infoS.Single(p => p.character_no == hana.Character.No).leagueExtention.getTotalLP);
+                hana.Send(new LeagueResultGetRequest(-1));
+                Assert.True(FieldWorld.Run(() => hana.Received(PacketType.PACKET_TYPE_LEAGUE_GET_RESULT) != null, 10f));
+                var record = new LeagueResultGetResponse();
+                record.ReadResponse(hana.Received(PacketType.PACKET_TYPE_LEAGUE_GET_RESULT));
+                Assert.Equal((1, 1, 0), (record.rankMatchTotalTotalPlay, record.rankMatchTotalWin, record.rankMatchTotalLose));
+
+                // its exit leads back to town, alive
+                Player.Click(result.transform.Find("Buttons/ExitButton").gameObject);
+                Assert.True(FieldWorld.Run(() => UGUI.DungeonController.PvController.m_inst == null && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && !SceneManager.roomDetailInfo.HasValue, 30f), "not back in town");
+                FieldWorld.Run(() => false, 1f);
+                Assert.False(PlayerController.inst.IsDead);
+
+                // the menu: one stamina used, one match lost
+                NpcTalk.To(163);
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<LeagueMenuWindow>()) != null
+                    && window.transform.Find("TotalRankingRankLabel").GetComponent<UILabel>().text == "－" && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Equal(string.Format(StringTable.GetStringTable(5027), 4, 5), window.transform.Find("StaminaInfoLabel").GetComponent<UILabel>().text);
+                Assert.Contains(string.Format(StringTable.GetStringTable(5031), 0, 1, 0), window.transform.Find("ResultInfoLabel").GetComponent<UILabel>().text);
+                Player.Click(window.transform.Find("Buttons/CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null, 5f), "the menu did not close");
+
+                // the profile's league result: the points and the record
+                FieldWorld.Open(MainMenuExec.UIManagerKind.PROFILE);
+                ProfileWindow profile = null;
+                Assert.True(FieldWorld.Run(() => (profile = Object.FindObjectOfType<ProfileWindow>()) != null, 10f), "no profile");
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(profile.transform.Find("LeagueResultButton").gameObject);
+                LeagueResultWindow leagueResult = null;
+                Assert.True(FieldWorld.Run(() => (leagueResult = Object.FindObjectOfType<LeagueResultWindow>()) != null && leagueResult.gameObject.activeSelf
+                    && leagueResult.transform.Find("PointLabel").GetComponent<UILabel>().text != "", 10f), "no league result in the profile");
+                Assert.Equal(string.Format(StringTable.GetStringTable(5026), -5), leagueResult.transform.Find("PointLabel").GetComponent<UILabel>().text);
+                Assert.Equal(string.Format(StringTable.GetStringTable(5031), 0, 1, 0) + " (0%)", leagueResult.transform.Find("TotalResultLabel").GetComponent<UILabel>().text);
+                Player.Click(leagueResult.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => leagueResult == null && profile.gameObject.activeSelf, 5f), "the profile did not come back");
+            }
+            finally
+            {
+                if (window != null) Object.Destroy(window.gameObject);
+                alice.LeagueStaminaUsed = alice.LeaguePoints = alice.LeagueLosses = 0;
+                alice.Hp = alice.MaxHp;
+                FieldWorld.ReturnHome();
+                if (room != 0) FieldWorld.Server.RemoveRoom(room);
+                FieldWorld.Leave();
+            }
+        }
     }
 }

@@ -541,6 +541,7 @@ public partial class NetManager : MonoBehaviour {
                         // ルームデータの生成
                         if (roomDetailInfo != null) {
 							switch(roomDetailInfo.Value.roomMode) {
+							case PvpRoomMode.League:
 							case PvpRoomMode.Pvp: 			
 								yield return PvController.CreatePvController (roomDetailInfo.Value);
 								break;
