@@ -1,8 +1,9 @@
-// Stand-in for the game's servers: the play of a PvP room (PvpRoomMode.Pvp) and its end. Its members are on two sides, red
+// Stand-in for the game's servers: the play of a PvP room (PvpRoomMode.Pvp, League) and its end. Its members are on two sides, red
 // and blue (joined in turn to the side with fewer); a blow of a member on a member of the other side while the room is
 // played takes the struck character's HP, and the one who brings it to 0 defeats it. The room ends when a side's defeats
 // reach the room's kills (its rule option) or when its time (its duration) runs out: the side with more defeats wins.
-// The room's detail tells the sides, their defeats and the winner; the players' detail each member's defeats.
+// The room's detail tells the sides, their defeats and the winner; the players' detail each member's defeats. The HP the
+// room's blows took is the room's: a member who leaves it has its full HP again.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +26,7 @@ namespace GameServer
 
         static bool PvpEnds(Room room)
         {
-            return room.Mode == (int)PvpRoomMode.Pvp;
+            return room.Mode == (int)PvpRoomMode.Pvp || room.Mode == (int)PvpRoomMode.League;
         }
 
         // how the members are told that the room's play begins: a PvP room's as the start of a round (Stop: PvController
@@ -143,6 +144,12 @@ namespace GameServer
             return true;
         }
 
+        // a member leaves the PvP room: its HP is full again, defeated or not
+        static void PvpLeaves(Room room, Character c)
+        {
+            if (PvpEnds(room)) c.Hp = c.MaxHp;
+        }
+
         // PvpRoomPlayerDetailRequest (room uid, 0 = the character's room): PvpRoomPlayerDetailResponsePacket, the room's
         // members: character, team type, level, job, name, the defeats made and suffered, score (the defeats made)
         void PvpRoomPlayerDetail(BinaryInputStream request)
@@ -175,6 +182,7 @@ namespace GameServer
                     so.WriteInt(kills);
                     so.WriteInt(0);
                 }
+                if (room != null && room.Mode == (int)PvpRoomMode.League) WriteLeagueGains(room, members, so);
             });
         }
     }
