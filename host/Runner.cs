@@ -248,7 +248,9 @@ namespace Host
 		}
 
 		// as the player does: a step first (it ends the weapon's sheathing that an idle spell starts, which takes the talk key
-		// while it plays), then standing before the NPC, then the talk key (Z) held for a moment
+		// while it plays), then standing before the NPC, then the talk key (Z) held for a moment; the step goes north, the way
+		// the player then faces the NPC: the stick goes with the camera, which a weapon left turned, and the step's walk goes on
+		// for a moment after the stick is let go, turning the player the way it walks
 		bool Talking(int npcNo)
 		{
 			if (Time.time - talkTime < (talkPhase == 2 ? 0.2f : 0.1f)) return false;
@@ -260,9 +262,13 @@ namespace Host
 					if (npc.NpcElement != null && npc.NpcElement.npcNo == npcNo && npc.IsForceDisp) talkNpc = npc;
 				if (talkNpc == null || !InField()) return false;
 				Log("talk to NPC " + npcNo);
-				Input.SetAxis("Vertical", 1f);
+				Vector3 ahead = Camera.main.transform.forward, right = Camera.main.transform.right;
+				ahead.y = right.y = 0f;
+				Input.SetAxis("Horizontal", Vector3.Dot(Vector3.forward, right.normalized));
+				Input.SetAxis("Vertical", Vector3.Dot(Vector3.forward, ahead.normalized));
 				break;
 			case 1:
+				Input.SetAxis("Horizontal", 0f);
 				Input.SetAxis("Vertical", 0f);
 				PlayerController.inst.transform.position = talkNpc.transform.position + new Vector3(0f, 0f, -3f);
 				PlayerController.inst.transform.rotation = Quaternion.identity;

@@ -19,9 +19,15 @@ namespace Game.Tests.Jobs.FieldBattle
         public static void Talk(NPCController npc)
         {
             // a step first, as the player walks up to it: it ends the weapon's sheathing that an idle spell starts (which takes the
-            // talk button while it plays; without its motion in this world it plays on until the next action)
-            Input.SetAxis("Vertical", 1f);
+            // talk button while it plays; without its motion in this world it plays on until the next action); north, the way the
+            // player then faces it: the stick goes with the camera (which a weapon leaves turned), and the step's walk goes on for
+            // a moment, turning the player the way it walks
+            Vector3 ahead = Camera.main.transform.forward, right = Camera.main.transform.right;
+            ahead.y = right.y = 0f;
+            Input.SetAxis("Horizontal", Vector3.Dot(Vector3.forward, right.normalized));
+            Input.SetAxis("Vertical", Vector3.Dot(Vector3.forward, ahead.normalized));
             FieldWorld.Run(() => false, 0.1f);
+            Input.SetAxis("Horizontal", 0f);
             Input.SetAxis("Vertical", 0f);
             Transform player = PlayerController.inst.transform;
             player.position = npc.transform.position + new Vector3(0f, 1f, -3f);

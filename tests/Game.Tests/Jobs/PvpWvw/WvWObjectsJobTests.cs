@@ -58,7 +58,15 @@ namespace Game.Tests.Jobs.PvpWvw
                 AssertTimeLeftShows();
                 Assert.Equal(crystals + 50, ItemServer.Alice.WvWCopy.Money);
 
+                // off the weapon, facing where it pointed, the talk key in front of the console opens it again
                 GetOff();
+                FieldNpc.Talk(132);
+                FieldNpc.ReadToTheEnd();
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<WvWConsole.MainWindow2>()) != null, 10f), "the console did not open after the weapon");
+                Player.RunFrames(2);
+                Player.Click(window.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
+                FaceNorth();
             }
             finally
             {
@@ -89,7 +97,14 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.True(FieldWorld.Run(() => PlayerController.inst.boardingWeapon != null, 10f), "not aboard the installed weapon");
                 Assert.Equal(4, PlayerController.inst.boardingWeapon.WvWObjectInfo.id);
                 AssertTimeLeftShows();
+                // off the weapon, facing where it pointed, the talk key in front of the seat asks again
                 GetOff();
+                FieldNpc.Talk(167);
+                FieldNpc.ReadToTheEnd();
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 10f), "the seat asked nothing after the weapon");
+                Player.Click(ask.transform.Find("No").gameObject);
+                Assert.True(FieldWorld.Run(() => ask == null && UIManager.MainUIVisible, 5f));
+                FaceNorth();
             }
             finally
             {
@@ -107,13 +122,17 @@ namespace Game.Tests.Jobs.PvpWvw
             Assert.False(UIManager.mainMenuActive);
         }
 
-        // the back key leaves the weapon
+        // the back key leaves the weapon; the player faces where the weapon pointed, the camera behind it
         static void GetOff()
         {
             Input.SetKey(KeyCode.Escape, true);
             Player.RunFrames(1);
             Input.SetKey(KeyCode.Escape, false);
             Assert.True(FieldWorld.Run(() => PlayerController.inst.boardingWeapon == null && UIManager.mainMenuActive, 10f), "still aboard");
+        }
+
+        static void FaceNorth()
+        {
             // the camera, turned with the weapon, back behind the player facing north (a double tap on the field resets it), as
             // the field's tests find it
             PlayerController.inst.transform.rotation = Quaternion.identity;
