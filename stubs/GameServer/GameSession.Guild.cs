@@ -143,7 +143,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_SCORE: GuildBattleScore(); break;
                 case PacketType.PACKET_TYPE_ASF_GUILD_BATTLE_GET_RESULT: GuildBattleResult(); break;
                 case PacketType.PACKET_TYPE_SIEGE_INFO_DETAIL: FortDetail(); break;
-                default: handled = GuildMembers(type, request) || GuildGuardians(type, request) || MyRoomWorkshop(type, request) || GuildFarm(type, request) || GuildRoomFacility(type, request); break;
+                default: handled = GuildMembers(type, request) || GuildGuardians(type, request) || MyRoomWorkshop(type, request) || GuildFarm(type, request) || GuildRoomFacility(type, request) || LimitedEvents(type, request); break;
             }
         }
 
@@ -166,10 +166,11 @@ namespace GameServer
             return null;
         }
 
-        // MOBFIELDIN's etcAttrFlags: 0x4 (an ASF guild battle) while a session runs on the field
+        // MOBFIELDIN's etcAttrFlags: 0x4 (an ASF guild battle) while a session runs on the field, with the flags of the other
+        // limited events (GameSession.Events.cs)
         int FieldEventFlags(int fieldNo)
         {
-            return GuildBattleLeft(fieldNo) != null ? 0x4 : 0;
+            return (GuildBattleLeft(fieldNo) != null ? 0x4 : 0) | LimitedEventFlags(fieldNo);
         }
 
         // the teams of the guild battle, best first: each guild of the server leads its own (an alliance is its making guild
