@@ -119,12 +119,21 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_WVW_GET_RANK_INFO: WvWRankInfo(); break;
                 case PacketType.PACKET_TYPE_WVW_REGISTER_RANK_INFO: WvWRegisterRank(request); break;
                 case PacketType.PACKET_TYPE_WVW_GET_AREA_INFO:
-                    // WvWGetAreaInfoResponse: the WvW fields and the force holding each; no force holds the field yet
-                    Send(type, so => { so.WriteShort(1); so.WriteInt(WvWFieldNo); so.WriteInt(0); so.WriteInt(0); });
+                    // WvWGetAreaInfoResponse: the WvW world's fields (WvWfield.json) and the force holding each (WvWHolder)
+                    var areas = m_Server.Table("WvWfield");
+                    Send(type, so =>
+                    {
+                        so.WriteShort(areas.Count);
+                        foreach (var area in areas) { so.WriteInt((int)area["field_no"]); so.WriteInt(WvWHolder((int)area["field_no"])); so.WriteInt(0); }
+                    });
                     ShowWvWObjects();
                     break;
                 case PacketType.PACKET_TYPE_WVW_OBJECT_MENU_INFO_GET: WvWObjectMenuInfo(); break;
                 case PacketType.PACKET_TYPE_WVW_CHARGE: WvWCharge(request); break;
+                case PacketType.PACKET_TYPE_WVW_OBJECT_HEAL: WvWObjectHeal(request); break;
+                case PacketType.PACKET_TYPE_WVW_OBJECT_ADD_STATUS: WvWObjectAddMhp(request); break;
+                case PacketType.PACKET_TYPE_WVW_OBJECT_ADD_STATUS2: WvWObjectAddDefMdef(request); break;
+                case PacketType.PACKET_TYPE_WVW_TRANSPORT_FIELD: WvWTransportField(request); break;
                 case PacketType.PACKET_TYPE_WVW_GET_INTO_WEAPON: WvWGetIntoWeapon(request); break;
                 case PacketType.PACKET_TYPE_WVW_RETURN_LOBBY: WvWReturnLobby(); break;
                 case PacketType.PACKET_TYPE_WVW_CREATE_WEAPON: WvWCreateWeapon(request); break;

@@ -83,22 +83,179 @@ namespace GameServer
             ChangeField(to, position, angle, 0);
         }
 
-        // WvWObjectMenuInfoGetResponsePacket: the console's state; no force has scored or holds the field, its gauges are
-        // empty; the crystals of its charge menu were last taken at Character.WvWChargeTime
+        // WvWObjectMenuInfoGetResponsePacket: the state of the console of the character's field (Server.WvWConsoles); no force has
+        // scored or holds the field; its object's HP and max HP (raised by the max HP menu), the defence and magic defence added
+        // and the crystals stocked towards each level of that addition; the crystals of its charge menu were last taken at
+        // Character.WvWChargeTime
         void WvWObjectMenuInfo()
         {
+            WvWConsole console = WvWConsoleHere();
             Send(PacketType.PACKET_TYPE_WVW_OBJECT_MENU_INFO_GET, so =>
             {
                 so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
                 so.WriteShort(3);
                 for (int f = 1; f <= 3; f++) { so.WriteInt(f); so.WriteInt(0); so.WriteInt(0); }
                 so.WriteLongLong(0);                                        // held since
-                so.WriteBool(false);                                        // dead
-                so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);             // max hp, hp, hp added
-                so.WriteInt(0); so.WriteInt(0);                             // def, mdef added
-                so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);             // summon stocks
-                so.WriteLongLong(Character.WvWChargeTime);                  // last charge (msec)
+                lock (m_Server.WvWConsoles)
+                {
+                    so.WriteBool(console != null && console.Hp <= 0);       // dead
+                    so.WriteInt(console != null ? console.MaxHp + console.AddMhp : 0);
+                    so.WriteInt(console != null ? console.Hp : 0);
+                    so.WriteInt(console != null ? console.AddMhp : 0);
+                    so.WriteInt(console != null ? console.AddDef : 0);
+                    so.WriteInt(console != null ? console.AddMdef : 0);
+                    so.WriteInt(0); so.WriteInt(0); so.WriteInt(0);         // summon stocks
+                    so.WriteLongLong(Character.WvWChargeTime);              // last charge (msec)
+                    so.WriteInt(console != null ? console.DefLevel : 0);
+                    for (int lv = 0; lv < 3; lv++) so.WriteInt(console != null ? console.DefStock[lv] : 0);
+                }
             });
+        }
+
+        // the console of the character's field (the WvWObjects row of ObjectControl there; its object's max HP is its addAttr1),
+        // kept from its first use at full HP; null off the WvW world's fields
+        WvWConsole WvWConsoleHere()
+        {
+            var row = Character == null ? null : m_Server.Table("WvWObjects").Find(r => (string)r["varName"] == "ObjectControl" && (int)r["field_no"] == Character.FieldNo);
+            if (row == null) return null;
+            lock (m_Server.WvWConsoles)
+            {
+                if (!m_Server.WvWConsoles.TryGetValue((int)row["id"], out WvWConsole console))
+                {
+                    int.TryParse((string)row["addAttr1"], out int maxHp);
+                    m_Server.WvWConsoles[(int)row["id"]] = console = new WvWConsole { MaxHp = maxHp, Hp = maxHp };
+                }
+                return console;
+            }
+        }
+
+        // the console's menu of that type (WvWControlObjectMenu.json) for the console of the character's field, or null
+        Dictionary<string, JToken> WvWConsoleMenu(int objectId, WvWControlObjectMenuElement.CONTROL_MENU_TYPE type)
+        {
+            var obj = m_Server.Table("WvWObjects").Find(r => (int)r["id"] == objectId);
+            return obj == null || Character == null || (int)obj["field_no"] != Character.FieldNo ? null
+                : m_Server.Table("WvWControlObjectMenu").Find(r => (int)r["object_control_id"] == objectId && (int)r["type"] == (int)type);
+        }
+
+        // WvWObjectHealRequest (object, crystals): the console's heal menu (type CLEANING) gives its object an HP a crystal, up to
+        // its max HP, for the crystals taken from the character's money; WvWObjectHealResponsePacket OK, _LIMITED_MAX at full HP,
+        // TOO_LOW_MONEY, INVAILD_PARAMETER for a console or menu not of the character's field
+        void WvWObjectHeal(BinaryInputStream request)
+        {
+            int objectId = request.ReadInt();
+            int crystals = request.ReadInt();
+            WvWConsole console = WvWConsoleMenu(objectId, WvWControlObjectMenuElement.CONTROL_MENU_TYPE.CLEANING) != null ? WvWConsoleHere() : null;
+            ServerApiResult result;
+            lock (m_Server.WvWConsoles)
+            {
+                int missing = console != null ? console.MaxHp + console.AddMhp - console.Hp : 0;
+                result = console == null || crystals <= 0 ? ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER
+                    : missing <= 0 ? ServerApiResult._LIMITED_MAX
+                    : Character.Money < Math.Min(crystals, missing) ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY : ServerApiResult.GAMEAPIRESULT_OK;
+                if (result == ServerApiResult.GAMEAPIRESULT_OK)
+                {
+                    Character.Money -= Math.Min(crystals, missing);
+                    console.Hp += Math.Min(crystals, missing);
+                }
+            }
+            Send(PacketType.PACKET_TYPE_WVW_OBJECT_HEAL, so => so.WriteInt((int)result));
+        }
+
+        // WvWObjectAddStatusRequest (object, crystals, false): the console's max HP menu (type ADD_MHP: up to 3 pairs of value1..6,
+        // the max HP that may be added and the minutes the field must be held; the field counts as held since ever, so the last
+        // pair set) adds a max HP a crystal, up to that; WvWObjectAddStatusResponsePacket OK, _LIMITED_MAX when all is added,
+        // TOO_LOW_MONEY, INVAILD_PARAMETER for a console or menu not of the character's field
+        void WvWObjectAddMhp(BinaryInputStream request)
+        {
+            int objectId = request.ReadInt();
+            int crystals = request.ReadInt();
+            request.ReadBool();
+            var menu = WvWConsoleMenu(objectId, WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_MHP);
+            WvWConsole console = menu != null ? WvWConsoleHere() : null;
+            int max = 0;
+            for (int i = 1; menu != null && i <= 5; i += 2)
+            {
+                if (int.TryParse((string)menu["value" + i], out int add) && add > 0) max = add;
+            }
+            ServerApiResult result;
+            lock (m_Server.WvWConsoles)
+            {
+                int room = console != null ? max - console.AddMhp : 0;
+                result = console == null || crystals <= 0 ? ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER
+                    : room <= 0 ? ServerApiResult._LIMITED_MAX
+                    : Character.Money < Math.Min(crystals, room) ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY : ServerApiResult.GAMEAPIRESULT_OK;
+                if (result == ServerApiResult.GAMEAPIRESULT_OK)
+                {
+                    Character.Money -= Math.Min(crystals, room);
+                    console.AddMhp += Math.Min(crystals, room);
+                }
+            }
+            Send(PacketType.PACKET_TYPE_WVW_OBJECT_ADD_STATUS, so => so.WriteInt((int)result));
+        }
+
+        // WvWObjectAddStatus2Request (object, crystals, level, true): the console's defence menu of that level (type
+        // ADD_DEF_MDEF_LV1..3: value1 the crystals it needs, value3 the defence and magic defence it adds) stocks the crystals,
+        // taken from the character's money, up to those it needs; once they are all there the object's defence and magic defence
+        // rise by its value and that level is reached; WvWObjectAddStatus2ResponsePacket OK, _LIMITED_MAX when the stock is full,
+        // TOO_LOW_MONEY, INVAILD_PARAMETER for a console, menu or level not of the character's field
+        void WvWObjectAddDefMdef(BinaryInputStream request)
+        {
+            int objectId = request.ReadInt();
+            int crystals = request.ReadInt();
+            int level = request.ReadInt();
+            request.ReadBool();
+            var type = level == 1 ? WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEF_MDEF_LV1
+                : level == 2 ? WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEF_MDEF_LV2 : WvWControlObjectMenuElement.CONTROL_MENU_TYPE.ADD_DEF_MDEF_LV3;
+            var menu = level >= 1 && level <= 3 ? WvWConsoleMenu(objectId, type) : null;
+            WvWConsole console = menu != null ? WvWConsoleHere() : null;
+            ServerApiResult result;
+            lock (m_Server.WvWConsoles)
+            {
+                int need = menu != null ? int.Parse((string)menu["value1"]) : 0;
+                int room = console != null ? need - console.DefStock[level - 1] : 0;
+                result = console == null || crystals <= 0 ? ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER
+                    : room <= 0 ? ServerApiResult._LIMITED_MAX
+                    : Character.Money < Math.Min(crystals, room) ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY : ServerApiResult.GAMEAPIRESULT_OK;
+                if (result == ServerApiResult.GAMEAPIRESULT_OK)
+                {
+                    Character.Money -= Math.Min(crystals, room);
+                    console.DefStock[level - 1] += Math.Min(crystals, room);
+                    if (console.DefStock[level - 1] == need)
+                    {
+                        console.AddDef += int.Parse((string)menu["value3"]);
+                        console.AddMdef += int.Parse((string)menu["value3"]);
+                        console.DefLevel = Math.Max(console.DefLevel, level);
+                    }
+                }
+            }
+            Send(PacketType.PACKET_TYPE_WVW_OBJECT_ADD_STATUS2, so => so.WriteInt((int)result));
+        }
+
+        // WvWTransportFieldRequest (field): the console's transport takes the copy from its field to a field of its own force (a
+        // WvWTransport row of the transport menu from the field to there, to its entrance, for its cost in crystals);
+        // WvWTransportFieldResponsePacket OK, then the field change; TOO_LOW_MONEY, INVAILD_PARAMETER for a way there is not
+        void WvWTransportField(BinaryInputStream request)
+        {
+            int to = request.ReadInt();
+            Character c = Character;
+            var way = c == null ? null : m_Server.Table("WvWTransport").Find(r => (int)r["field_no"] == c.FieldNo && (int)r["trans_field"] == to
+                && (bool)r["transport_menu_enable"] && WvWHolder(to) == c.WvWForce);
+            ServerApiResult result = way == null ? ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER
+                : c.Money < (int)way["cost"] ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY : ServerApiResult.GAMEAPIRESULT_OK;
+            Send(PacketType.PACKET_TYPE_WVW_TRANSPORT_FIELD, so => so.WriteInt((int)result));
+            if (result != ServerApiResult.GAMEAPIRESULT_OK) return;
+            c.Money -= (int)way["cost"];
+            float angle;
+            float[] position = Entrance(to, (int)way["trans_entrance"], out angle);
+            ChangeField(to, position, angle, 0);
+        }
+
+        // the force holding a field of the WvW world (WvWfield.json): a force's lobby is its own (lobby_enter_team); no force
+        // holds the WvW field yet
+        int WvWHolder(int fieldNo)
+        {
+            var row = m_Server.Table("WvWfield").Find(r => (int)r["field_no"] == fieldNo);
+            return row != null ? (int)row["lobby_enter_team"] : 0;
         }
 
         // WvWChargeRequest (object): WvWChargeResponsePacket; the console's charge menu (WvWControlObjectMenu.json, type
@@ -322,6 +479,17 @@ namespace GameServer
     {
         // the points each force's battles scored on the WvW world: [force 1 red, 2 blue, 3 green; 0 in all, 1 today]
         public readonly int[,] WvWForcePoints = new int[4, 2];
+
+        // the WvW consoles' objects used so far: WvWObjects row of ObjectControl -> its state
+        public readonly Dictionary<int, WvWConsole> WvWConsoles = new Dictionary<int, WvWConsole>();
+    }
+
+    // the object a WvW console guards: its HP (the other forces' blows take it) and max HP, the max HP added, the defence and
+    // magic defence added, the highest level of that addition reached and the crystals stocked towards each level
+    public sealed class WvWConsole
+    {
+        public int Hp, MaxHp, AddMhp, AddDef, AddMdef, DefLevel;
+        public readonly int[] DefStock = new int[3];
     }
 
     public partial class Character

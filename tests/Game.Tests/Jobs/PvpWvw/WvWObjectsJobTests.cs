@@ -77,6 +77,90 @@ namespace Game.Tests.Jobs.PvpWvw
             }
         }
 
+        // the console's object (WvWObjects row 1, 1000 HP), 300 HP of which the other forces' blows took (set on the server
+        // stand-in): its heal menu mends an HP a crystal (3 chosen), confirmed; its defence menu stocks the 3 crystals it needs and
+        // adds its 10; its transport lists the lobby of the character's own force and takes the copy there (WvWTransport: free,
+        // as the HUD's return there)
+        [Fact]
+        public void ConsoleHealsAddsDefenceAndTransportsToTheForcesLobby()
+        {
+            FieldWorld.Enter();
+            var consoles = FieldWorld.Server.WvWConsoles;
+            try
+            {
+                WvWWorld.Enter();
+                lock (consoles) consoles[1] = new GameServer.WvWConsole { MaxHp = 1000, Hp = 700 };
+                ItemServer.Alice.WvWCopy.Money = 100;
+                WvWConsole.MainWindow2 window = OpenConsole();
+                Use(window, "拠点修復", 3);
+                Assert.Equal(new[] { "拠点修復", "3C" }, new[] { "TitleLabel", "CristalNumLabel" }.Select(n => Label(Object.FindObjectOfType<WvWObjectConsoleConfirmWindow>(), n)).ToArray());
+                Confirm(window, "拠点修復");
+                Assert.Equal(703, consoles[1].Hp);
+
+                Use(window, "防御強化", 3);
+                Confirm(window, "防御強化");
+                Assert.Equal(new[] { 10, 10, 1 }, new[] { consoles[1].AddDef, consoles[1].AddMdef, consoles[1].DefLevel });
+                Assert.Equal(94, ItemServer.Alice.WvWCopy.Money);
+
+                Use(window, "転送", 1);
+                WvWObjectConsoleTransportWindow transport = null;
+                Assert.True(FieldWorld.Run(() => (transport = Object.FindObjectOfType<WvWObjectConsoleTransportWindow>()) != null
+                    && transport.GetComponentsInChildren<WvWObjectConsoleTransportBar>().Length > 0, 10f), "no transport's list");
+                Assert.Equal(new[] { "赤軍の陣地" }, transport.GetComponentsInChildren<WvWObjectConsoleTransportBar>().Select(b => b.NameLabel.text).ToArray());
+                Player.Click(transport.transform.Find("UseButton").gameObject);
+                YesNoWindowWithFrame ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoWindowWithFrame>()) != null, 5f), "no transport's question");
+                Player.RunFrames(2);
+                Player.Click(ask.transform.Find("YesButton").gameObject);
+                Assert.True(FieldWorld.Run(() => GameConstants.IsWvWServer(ServerInfo.currentServerInfo.worldNo) && NetManager.inst.isLogin
+                    && !NetManager.inst.isLoginWorking && PlayerController.inst != null && NetManager.inst.channelFieldNo == 32, 30f), "not in the lobby");
+                Assert.Equal(94, ItemServer.Alice.WvWCopy.Money);
+            }
+            finally
+            {
+                lock (consoles) consoles.Clear();
+                WvWWorld.Leave();
+                FieldWorld.Leave();
+            }
+        }
+
+        // the talk key in front of the console (NPC 132): its window, its menus listed
+        static WvWConsole.MainWindow2 OpenConsole()
+        {
+            WvWConsole.MainWindow2 window = null;
+            FieldNpc.Talk(132);
+            FieldNpc.ReadToTheEnd();
+            Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<WvWConsole.MainWindow2>()) != null
+                && window.GetComponentsInChildren<WvWObjectConsoleBar>().Length == 5, 10f), "the console did not open");
+            return window;
+        }
+
+        // the console's menu of that name chosen, so many crystals counted up, its button
+        static void Use(WvWConsole.MainWindow2 window, string menu, int crystals)
+        {
+            FieldWorld.Run(() => false, 0.3f);
+            Player.Click(window.GetComponentsInChildren<WvWObjectConsoleBar>().First(b => b.NameLabel.text == menu).gameObject);
+            Assert.True(FieldWorld.Run(() => Label(window, "BarNameLabel") == menu, 5f));
+            for (int i = 1; i < crystals; i++) Player.Click(window.transform.Find("CountInput/UpButton").gameObject);
+            Player.Click(window.transform.Find("OKButton").gameObject);
+            if (menu == "転送") return;
+            Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<WvWObjectConsoleConfirmWindow>() != null, 5f), "no confirmation");
+        }
+
+        // the confirmation's yes: the console tells the menu done, and its OK gives the menu, read again
+        static void Confirm(WvWConsole.MainWindow2 window, string menu)
+        {
+            Player.RunFrames(2);
+            Player.Click(Object.FindObjectOfType<WvWObjectConsoleConfirmWindow>().transform.Find("YesButton").gameObject);
+            string told = string.Format(StringTable.GetStringTable(StringTable.TableData.WVW_OBJECTCONSOLEWINDOW_MSG_04), menu);
+            UGUI.OkDialog dialog = null;
+            Assert.True(FieldWorld.Run(() => (dialog = Object.FindObjectOfType<UGUI.OkDialog>()) != null
+                && dialog.GetComponentsInChildren<UnityEngine.UI.Text>(true).Any(t => t.text == told), 10f), "not told " + told);
+            FieldWorld.Run(() => false, 0.3f);
+            Player.Click(dialog.transform.Find("_button").gameObject);
+            Assert.True(FieldWorld.Run(() => dialog == null && Label(window, "BarNameLabel") == "クリスタル充填", 10f));
+        }
+
         // the installed weapon's seat (WvWObjects row 3, shown by the server as NPC 167) asks whether to board its weapon (row
         // 4), which the server placed with the field's monsters; yes boards it
         [Fact]
