@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: what a character keeps of its growth (job exp, released jobs, skill boost, reincarnation,
-// the waiting time of its name).
+// the waiting time of its name and its name changes).
 using System;
 using System.Collections.Generic;
 
@@ -15,5 +15,14 @@ namespace GameServer
         public DateTime SkillBoostCoolUntil;
         public int SkillBoostTable;        // the SkillBoostTable row of the running boost
         public DateTime NextNameChange;    // the name may change again from then (CHANGE_NAME_BY_ITEM)
+        public readonly List<NameChange> NameChanges = new List<NameChange>();   // its name changes, oldest first (CHANGE_NAME_GET_HISTORY)
+    }
+
+    // a name change: when (unix time, s), the name before and the name after
+    public class NameChange
+    {
+        public long Time;
+        public string OldName;
+        public string NewName;
     }
 }

@@ -83,14 +83,6 @@ namespace GameServer
                     }
                     Send(type, so => so.WriteInt((int)bought));
                     break;
-                case PacketType.PACKET_TYPE_MYROOM_GET_FRIEND:
-                    // MyRoomGetFriendResponsePacket: the friends the room lets in (this server keeps no friends)
-                    Send(type, so =>
-                    {
-                        so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
-                        so.WriteInt(0);
-                    });
-                    break;
                 case PacketType.PACKET_TYPE_MYROOM_CHANGE_FRIEND_OPEN:
                     // MyRoomChangeOpenStatusRequestPacket (open): whether others may enter the room while its owner is away
                     bool open = request.ReadBool();

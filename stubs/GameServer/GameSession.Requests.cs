@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: requests on the jobs' paths answered from the account's and character's state.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -16,6 +17,12 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_MYROOM_CHECK_ENTER: MyRoomCheckEnter(request); return true;
                 case PacketType.PACKET_TYPE_MYROOM_GET_RAYOUT_INFO: MyRoomLayoutInfo(request); return true;
                 case PacketType.PACKET_TYPE_MYROOM_HOUSE_GARAGE_GET: MyRoomHouseGarage(); return true;
+                case PacketType.PACKET_TYPE_MYROOM_GET_FRIEND: MyRoomFriends(); return true;
+                case PacketType.PACKET_TYPE_MYROOM_ADD_FRIEND: MyRoomAllow(type, new[] { request.ReadInt() }, true); return true;
+                case PacketType.PACKET_TYPE_MYROOM_ADD_FRIENDS: MyRoomAllow(type, ReadNumbers(request), true); return true;
+                case PacketType.PACKET_TYPE_MYROOM_REMOVE_FRIEND: MyRoomAllow(type, new[] { request.ReadInt() }, false); return true;
+                case PacketType.PACKET_TYPE_MYROOM_REMOVE_FRIENDS: MyRoomAllow(type, ReadNumbers(request), false); return true;
+                case PacketType.PACKET_TYPE_MYROOM_GET_ENABLE_ROOMS: MyRoomEnableRooms(); return true;
                 case PacketType.PACKET_TYPE_GUILD_RECRUITMENT_LIST_ORDER: GuildRecruitList(request); return true;
                 case PacketType.PACKET_TYPE_GUILD_ROOM_HOUSE_LAYOUT_GET: GuildRoomHouseLayout(); return true;
                 case PacketType.PACKET_TYPE_SIEGE_GET_ALLIANCE_INFO: SiegeAllianceInfo(request); return true;
@@ -30,6 +37,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_JOB_CHANGE_KBN: JobChange(request); return true;
                 case PacketType.PACKET_TYPE_CAN_CHANGE_NAME: CanChangeName(); return true;
                 case PacketType.PACKET_TYPE_CHANGE_NAME_BY_ITEM: ChangeNameByItem(request); return true;
+                case PacketType.PACKET_TYPE_CHANGE_NAME_GET_HISTORY: ChangeNameHistory(request); return true;
             }
             return false;
         }
@@ -58,14 +66,145 @@ namespace GameServer
         }
 
         // MyRoomCheckEnterRequestPacket (the room's character): MyRoomCheckEnterResponsePacket, OK for the character's own room
-        // and a room its owner opened to others; the entry itself is the map change that follows
+        // and a room open to it (MyRoomOpenTo); the entry itself is the map change that follows
         void MyRoomCheckEnter(BinaryInputStream request)
         {
             Character owner = m_Server.Accounts.FindCharacter(request.ReadInt());
             ServerApiResult result = owner == null ? ServerApiResult.NotExistCharacter
-                : owner == Character || owner.MyRoomFriendsMayEnter ? ServerApiResult.GAMEAPIRESULT_OK
+                : owner == Character || MyRoomOpenTo(owner, Character) ? ServerApiResult.GAMEAPIRESULT_OK
                 : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
             Send(PacketType.PACKET_TYPE_MYROOM_CHECK_ENTER, so => so.WriteInt((int)result));
+        }
+
+        // a room open to a visitor: its owner let the visitor in (a friend on the room's allow-list) or opened it to others
+        // (the publish setting)
+        static bool MyRoomOpenTo(Character owner, Character visitor)
+        {
+            if (owner.MyRoomFriendsMayEnter)
+            {
+                return true;
+            }
+            lock (owner.MyRoomAllowed)
+            {
+                return visitor != null && owner.MyRoomAllowed.Contains(visitor.No);
+            }
+        }
+
+        // MyRoomGetFriendRequestPacket: MyRoomGetFriendResponsePacket, the character's friends, each marked whether the room lets
+        // it in, with its level, job and where it plays
+        void MyRoomFriends()
+        {
+            Character[] friends = Character != null ? Character.FriendList(m_Server) : new Character[0];
+            Send(PacketType.PACKET_TYPE_MYROOM_GET_FRIEND, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteInt(friends.Length);
+                foreach (Character c in friends)
+                {
+                    bool allowed;
+                    lock (Character.MyRoomAllowed) allowed = Character.MyRoomAllowed.Contains(c.No);
+                    WriteMyRoomFriend(so, c, allowed);
+                }
+            });
+        }
+
+        // MyRoomAddFriend(s)RequestPacket / MyRoomRemoveFriend(s)RequestPacket (characters): the friends go on (or off) the
+        // room's allow-list; one who is no friend is refused (IllegalRequest), and more than the housing level lets in
+        // (MyRoomLevelUpTable friend_count) PERMISSION_LIMIT_OVER, the list kept as it was
+        void MyRoomAllow(PacketType type, int[] nos, bool allow)
+        {
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (Character == null)
+            {
+                result = ServerApiResult.GAMEAPIRESULT_INVAILD_STATE;
+            }
+            else
+            {
+                lock (Character.MyRoomAllowed)
+                {
+                    var list = new List<int>(Character.MyRoomAllowed);
+                    foreach (int no in nos)
+                    {
+                        bool friend;
+                        lock (Character.Friends) friend = Character.Friends.Contains(no);
+                        if (allow && !friend)
+                        {
+                            result = ServerApiResult.IllegalRequest;
+                        }
+                        else if (allow && !list.Contains(no))
+                        {
+                            list.Add(no);
+                        }
+                        else if (!allow)
+                        {
+                            list.Remove(no);
+                        }
+                    }
+                    JToken level = Array.Find(GuildTable("MyRoomLevelUpTable"), r => (int)r[0] == Character.HousingLevel);
+                    if (result == ServerApiResult.GAMEAPIRESULT_OK && allow && list.Count > (level != null ? (int)level[3] : 0))
+                    {
+                        result = ServerApiResult.PERMISSION_LIMIT_OVER;
+                    }
+                    if (result == ServerApiResult.GAMEAPIRESULT_OK)
+                    {
+                        Character.MyRoomAllowed.Clear();
+                        Character.MyRoomAllowed.AddRange(list);
+                    }
+                }
+            }
+            m_Server.Log("[game] " + m_Name + " " + type + " " + string.Join(",", nos) + ": " + result);
+            Send(type, so => so.WriteInt((int)result));
+        }
+
+        // MyRoomGetEnableRoomsRequestPacket: MyRoomGetEnableRoomsResponsePacket, the rooms the character may visit: those of its
+        // friends and guild members open to it (MyRoomOpenTo)
+        void MyRoomEnableRooms()
+        {
+            var owners = new List<Character>();
+            if (Character != null)
+            {
+                owners.AddRange(Character.FriendList(m_Server));
+                Guild guild = OwnGuild;
+                if (guild != null)
+                {
+                    lock (guild.Members)
+                    {
+                        foreach (GuildMember member in guild.Members)
+                        {
+                            Character c = m_Server.Accounts.FindCharacter(member.No);
+                            if (c != null && c != Character && !owners.Contains(c)) owners.Add(c);
+                        }
+                    }
+                }
+            }
+            Character[] open = owners.Where(c => MyRoomOpenTo(c, Character)).ToArray();
+            Send(PacketType.PACKET_TYPE_MYROOM_GET_ENABLE_ROOMS, so =>
+            {
+                so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK);
+                so.WriteInt(open.Length);
+                foreach (Character c in open) WriteMyRoomFriend(so, c, true);
+            });
+        }
+
+        // a character as MyRoomFriendInfo reads it: number, name, level, job, the flag, whether it plays and on which channel
+        void WriteMyRoomFriend(BinaryOutputStream so, Character c, bool flag)
+        {
+            GameSession session = m_Server.SessionOf(c.No);
+            so.WriteInt(c.No);
+            so.WriteStdString(c.Name);
+            so.WriteInt(c.Level);
+            so.WriteInt(c.Job);
+            so.WriteBool(flag);
+            so.WriteBool(session != null);
+            so.WriteInt(session != null ? session.m_Channel : 0);
+        }
+
+        // a count, then that many numbers
+        static int[] ReadNumbers(BinaryInputStream request)
+        {
+            int[] nos = new int[request.ReadInt()];
+            for (int i = 0; i < nos.Length; i++) nos[i] = request.ReadInt();
+            return nos;
         }
 
         // MyRoomGetLayoutInfoRequestPacket (the room's character): MyRoomGetLayoutInfoResponsePacket, the furniture placed in
@@ -522,6 +661,7 @@ namespace GameServer
             BagItem ticket = c != null ? c.FindItem(request.ReadLongLong()) : null;
             string name = request.ReadStdString(true);
             int rest = c != null ? NameChangeRest(c) : 0;
+            string old = c != null ? c.Name : null;
             ServerApiResult result = ticket == null || string.IsNullOrWhiteSpace(name) ? ServerApiResult.NAME_CHANGE_NOT_CHANGED_ITEM
                 : rest > 0 ? ServerApiResult.NAME_CHANGE_REST_COOL_TIME
                 : name == c.Name ? ServerApiResult.OLD_AND_NEW_NAMES_ARE_SAME
@@ -534,10 +674,36 @@ namespace GameServer
                 rest = NameChangeRest(c);
             }
             m_Server.Log("[game] " + m_Name + " name change to \"" + name + "\": " + result);
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                lock (c.NameChanges) c.NameChanges.Add(new NameChange { Time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), OldName = old, NewName = name });
+            }
             Send(PacketType.PACKET_TYPE_CHANGE_NAME_BY_ITEM, so =>
             {
                 so.WriteInt((int)result);
                 so.WriteInt(rest);                     // seconds to wait before the next change
+            });
+        }
+
+        // ChangeNameGetHistoryRequest (character): ChangeNameGetHistoryResponse, that character's name changes (when, the old and
+        // the new name); none for a character this server does not keep
+        void ChangeNameHistory(BinaryInputStream request)
+        {
+            Character c = m_Server.Accounts.FindCharacter(request.ReadInt());
+            NameChange[] changes = new NameChange[0];
+            if (c != null)
+            {
+                lock (c.NameChanges) changes = c.NameChanges.ToArray();
+            }
+            Send(PacketType.PACKET_TYPE_CHANGE_NAME_GET_HISTORY, so =>
+            {
+                so.WriteInt(changes.Length);
+                foreach (NameChange change in changes)
+                {
+                    so.WriteInt((int)change.Time);
+                    so.WriteStdString(change.OldName, true);
+                    so.WriteStdString(change.NewName, true);
+                }
             });
         }
 

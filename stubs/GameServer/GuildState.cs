@@ -12,6 +12,7 @@ namespace GameServer
         public readonly List<BagItem> Furniture = new List<BagItem>();   // the furniture garage (MYROOM_HOUSE_GARAGE_GET)
         public readonly List<int> MyRoomsBought = new List<int>();       // the MyRoomType rooms bought (MYROOM_OPEN)
         public readonly List<MyRoomPiece> MyRoomLayout = new List<MyRoomPiece>();   // the furniture placed in the room (MYROOM_CHANGE_LAYOUT)
+        public readonly List<int> MyRoomAllowed = new List<int>();       // the friends the room lets in (MYROOM_ADD_FRIENDS)
         public readonly HashSet<int> FortBoxesTaken = new HashSet<int>();   // the held forts whose box the character emptied (GainFortRewardList)
     }
 
