@@ -138,26 +138,52 @@ namespace Game.Tests.Jobs.QuestsEvents
             finally { alice.Money = money; alice.Exp = exp; Cleared((2, false)); FieldWorld.Leave(); }
         }
 
-        // another player's achievements (the friend profile's button; Mika, a character of another account the server keeps,
-        // with what she cleared): a hidden one shows only if we cleared it too, staff-only and ended ones never
+        // another player's achievements: Mika, a friend (made before: the server's state) playing on her own client, with what
+        // she cleared (はじめの一歩 at her login, and those set here); the friend menu's bar of hers opens her profile, whose 実績
+        // lists her categories: a hidden one shows only if we cleared it too, staff-only and ended ones never; a category tapped
+        // lists her achievements in it
         [Fact]
-        public void AnotherPlayersAchievementsListOnlyWhatWeMaySee()
+        public void AFriendsAchievementsOpenFromHerProfileListingOnlyWhatWeMaySee()
         {
             FieldWorld.Enter();
-            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_achieve"));
-            int mikaNo;
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Mika", Level = 20 }, 4, out mikaNo);
-            GameServer.Character mika = FieldWorld.Server.Accounts.FindCharacter(mikaNo);
-            mika.Achievements.AddRange(new[] { 1, 3, 4, 6 }.Select(no => new KeyValuePair<int, bool>(no, true)));
+            GameServer.Character alice = ItemServer.Alice;
+            using var mika = new OtherPlayer("Mika", 20);
+            mika.Character.Achievements.AddRange(new[] { 1, 3, 4, 6 }.Select(no => new KeyValuePair<int, bool>(no, true)));
+            alice.Friends.Add(mika.Character.No);
+            mika.Character.Friends.Add(alice.No);
             Cleared((3, true));
-            AchievementOpcCategoryMenu menu = AchievementOpcCategoryMenu.Create(res => { }, mikaNo);
             try
             {
+                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.FRIEND);
+                Assert.True(FieldWorld.Run(() => window.GetComponentsInChildren<FriendBar>().Any(b => b.gameObject.activeInHierarchy) && ConnectingDialogBase.Inst == null, 10f), "Mika is not listed");
+                Player.RunFrames(2);
+                Player.Click(window.GetComponentsInChildren<FriendBar>().Single(b => b.gameObject.activeInHierarchy).gameObject);
+                FriendProfileExec profile = null;
+                Assert.True(FieldWorld.Run(() => (profile = Object.FindObjectOfType<FriendProfileExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "no profile");
+                Assert.Equal("実績", profile.transform.Find("AchieveButton/Label").GetComponent<UILabel>().text);
+                FieldWorld.Tap(profile.transform.Find("AchieveButton").gameObject);
+
+                AchievementOpcCategoryMenu menu = null;
                 AchievementCategoryBar[] bars = null;
-                Assert.True(FieldWorld.Run(() => (bars = menu.GetComponentsInChildren<AchievementCategoryBar>(true)).Length > 0, 10f));
-                Assert.Equal(new[] { "戦闘", "秘密" }, bars.Select(b => b.CategoryName).OrderBy(n => n).ToArray());
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<AchievementOpcCategoryMenu>()) != null && ConnectingDialogBase.Inst == null
+                    && (bars = menu.GetComponentsInChildren<AchievementCategoryBar>(true)).Length > 0, 10f), "her achievements did not open");
+                Assert.Equal(new[] { "冒険", "戦闘", "秘密" }, bars.Select(b => b.CategoryName).OrderBy(n => n).ToArray());
+                FieldWorld.Tap(bars.Single(b => b.CategoryName == "冒険").gameObject);
+                AchievementOpcResult list = null;
+                Assert.True(FieldWorld.Run(() => (list = Object.FindObjectOfType<AchievementOpcResult>()) != null && list.GetComponentInChildren<AchievementBar>() != null, 10f), "the category's list did not show");
+                Assert.Equal(new[] { "はじめの一歩" }, list.GetComponentsInChildren<AchievementBar>().Select(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text));
             }
-            finally { Cleared((2, false)); Object.Destroy(menu.gameObject); UIManager.MainUIVisible = true; FieldWorld.Leave(); }
+            finally
+            {
+                Cleared((2, false));
+                alice.Friends.Clear();
+                GameSystem.inst.friendDatas.DeleteFriend(mika.Character.No);
+                FriendManager.m_inst.AllDelete();
+                foreach (var w in Object.FindObjectsOfType<AchievementOpcResult>()) Object.Destroy(w.gameObject);
+                foreach (var w in Object.FindObjectsOfType<AchievementOpcCategoryMenu>()) Object.Destroy(w.gameObject);
+                foreach (var w in Object.FindObjectsOfType<FriendProfileExec>()) Object.Destroy(w.gameObject);
+                FieldWorld.Leave();
+            }
         }
     }
 }

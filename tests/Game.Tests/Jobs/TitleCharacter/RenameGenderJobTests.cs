@@ -9,8 +9,9 @@ namespace Game.Tests.Jobs.TitleCharacter
 {
     // The name-change item used from the item bag's detail window: the server lets the character change its name
     // (CAN_CHANGE_NAME), the name input refuses an empty name with the job's own message, the confirmation shows the old
-    // and the new name, and Apply changes it (CHANGE_NAME_BY_ITEM), told in an OK window. The gender-change item changes
-    // the gender after a question, then the game logs in again.
+    // and the new name, and Apply changes it (CHANGE_NAME_BY_ITEM), told in an OK window; the profile's name history then lists
+    // the change (CHANGE_NAME_GET_HISTORY). The gender-change item changes the gender after a question, then the game logs in
+    // again.
     [Collection("Field")]
     public class RenameGenderJobTests
     {
@@ -53,10 +54,24 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.InRange(alice.NextNameChange, System.DateTime.UtcNow.AddDays(29.9), System.DateTime.UtcNow.AddDays(30));
                 Player.Click(told.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => told == null && bag.gameObject.activeSelf, 5f));
+
+                // the profile's name history lists the change (CHANGE_NAME_GET_HISTORY)
+                FieldWorld.Leave();
+                ProfileWindow profile = FieldWorld.Open(MainMenuExec.UIManagerKind.PROFILE).GetComponent<ProfileWindow>();
+                FieldWorld.Tap(profile.transform.Find("NameChangeHistoryButton").gameObject);
+                NameChangeHistoryWindow history = null;
+                Assert.True(FieldWorld.Run(() => (history = Object.FindObjectOfType<NameChangeHistoryWindow>()) != null && history.GetComponentInChildren<NameChangeHistoryBar>() != null, 10f), "no name history");
+                Assert.Equal(("名前の変更履歴", "Alice様の変更履歴"), (history.transform.Find("TitleLabel").GetComponent<UILabel>().text, history.transform.Find("BaseNameLabel").GetComponent<UILabel>().text));
+                NameChangeHistoryBar change = Assert.Single(history.GetComponentsInChildren<NameChangeHistoryBar>());
+                Assert.Equal(("「Dora」に変更", System.DateTime.Now.ToString("yyyy/MM/dd")), (change.nameText, change.dateText));
+                FieldWorld.Tap(history.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => history == null && profile.gameObject.activeSelf, 5f), "the profile did not come back");
             }
             finally
             {
                 foreach (CharacterNameChange task in Object.FindObjectsOfType<CharacterNameChange>()) Object.Destroy(task.gameObject);
+                foreach (NameChangeHistoryWindow window in Object.FindObjectsOfType<NameChangeHistoryWindow>()) Object.Destroy(window.gameObject);
+                alice.NameChanges.Clear();
                 FieldWorld.Server.Accounts.Rename(alice, "Alice");
                 PlayerController.inst.fieldPlayer.playerName = "Alice";
                 alice.NextNameChange = default(System.DateTime);
