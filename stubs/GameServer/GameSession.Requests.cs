@@ -76,18 +76,18 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_MYROOM_CHECK_ENTER, so => so.WriteInt((int)result));
         }
 
-        // a room open to a visitor: its owner let the visitor in (a friend on the room's allow-list) or opened it to others
-        // (the publish setting)
+        // a room open to a visitor: its owner let the visitor in (a friend still, on the room's allow-list) or opened it to
+        // others (the publish setting)
         static bool MyRoomOpenTo(Character owner, Character visitor)
         {
             if (owner.MyRoomFriendsMayEnter)
             {
                 return true;
             }
-            lock (owner.MyRoomAllowed)
-            {
-                return visitor != null && owner.MyRoomAllowed.Contains(visitor.No);
-            }
+            bool allowed, friend;
+            lock (owner.MyRoomAllowed) allowed = visitor != null && owner.MyRoomAllowed.Contains(visitor.No);
+            lock (owner.Friends) friend = visitor != null && owner.Friends.Contains(visitor.No);
+            return allowed && friend;
         }
 
         // MyRoomGetFriendRequestPacket: MyRoomGetFriendResponsePacket, the character's friends, each marked whether the room lets
