@@ -87,12 +87,17 @@ namespace GameServer
             SendCommand("BeginnerStatusReset", ((int)result).ToString());
         }
 
-        // LerningSkillResetRequest (the job menu's skill reset): the character forgets the skills it learnt;
+        // LerningSkillResetRequest (the job menu's skill reset): the character forgets the skills it learnt and holds again the
+        // first level of its job's tree, as the job change gave it (the skill menu levels those up; it learns no first level);
         // LerningSkillResetResponsePacket (result)
         void LearntSkillReset()
         {
             Character c = Character;
-            if (c != null) c.LearntSkills.Clear();
+            if (c != null)
+            {
+                c.LearntSkills.Clear();
+                GiveJobSkills(c);
+            }
             Send(PacketType.PACKET_TYPE_LERNING_SKILL_RESET_KBN, so => so.WriteInt((int)(c != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
         }
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using UnityEngine;
@@ -81,7 +82,8 @@ namespace Game.Tests.Jobs.TitleCharacter
 
         // a swordsman who learnt the slash (Lv1) and holds the job exp of its next level: the detail window's level-up
         // button opens the level-up window, its learn button asks first, yes learns Lv2 (LERNING_SKILL_LERN_KBN), the job
-        // tells it and the menu lists the slash at Lv2
+        // tells it and the menu lists the slash at Lv2. The job change NPC's (20) skill reset then gives back the first level
+        // of his tree (LERNING_SKILL_RESET_KBN): the menu lists the slash at Lv1, whose level-up is offered again
         [Fact]
         public void LevelUpLearnsTheNextLevelOfALearntSkill()
         {
@@ -120,12 +122,38 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Player.Click(learnt.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<SkillItemBar>().Any(b => b.gameObject.activeSelf && b.Element.skill_item_no == 202), 10f), "the menu does not list Lv2");
                 CloseMenu();
+
+                FieldNpc.Talk(20);
+                JobMenuWindow jobMenu = null;
+                Assert.True(FieldWorld.Run(() =>
+                {
+                    if (UGUI.PagedMessageWindow.IsCreated()) FieldNpc.ReadToTheEnd();
+                    return (jobMenu = Object.FindObjectOfType<JobMenuWindow>()) != null && jobMenu.transform.Find("CloseButton/Label").GetComponent<UILabel>().text != string.Empty;
+                }, 15f), "no job menu");
+                Player.Click(jobMenu.transform.Find("SkillResetButton").gameObject);
+                YesNoWindow sure = null;
+                Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoWindow>()) != null, 5f), "the reset was not asked");
+                Player.Click(sure.transform.Find("YesButton").gameObject);
+                OKWindow reset = null;
+                Assert.True(FieldWorld.Run(() => (reset = Object.FindObjectOfType<OKWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the reset was not told");
+                Assert.Equal(new[] { 201, 211 }, alice.LearntSkills.OrderBy(n => n));
+                Player.Click(reset.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => JobWindowManager.instance == null && UIManager.MainUIVisible, 10f), "the job menu did not close");
+                slash = OpenMenu(2).Single(b => b.Element.skill_item_no == 201);
+                Assert.Equal("スラッシュLv1", slash.transform.Find("SkillNameLabel").GetComponent<UILabel>().text);
+                Player.Click(slash.gameObject);
+                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<SkillDetailWindow>()) != null && detail.SelectSkill == slash.Element
+                    && detail.transform.Find("LevelUpButton").gameObject.activeSelf, 5f), "no level-up after the reset");
+                CloseMenu();
             }
             finally
             {
                 alice.Job = 1;
                 alice.LearntSkills.Clear();
                 alice.JobExp = 0;
+                UGUI.PagedMessageWindow.DestroyWindow();
+                if (JobWindowManager.instance != null) JobWindowManager.instance.AllClose();
+                UIManager.MainUIVisible = true;
                 SkillMenuWindow menu = Object.FindObjectOfType<SkillMenuWindow>();
                 if (menu != null) Player.Click(menu.transform.Find("CloseButton").gameObject);
                 CommonApi.GetCharaStatusStart(res => { });
