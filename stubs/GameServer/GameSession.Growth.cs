@@ -35,6 +35,7 @@ namespace GameServer
             switch (command)
             {
                 case "LiberationJob": LiberationJob(args); handled = true; break;
+                case "LiberationJob_stone": LiberationJobStone(args); handled = true; break;
                 case "QuestClearCheck": QuestClearCheck(args); handled = true; break;
             }
         }
@@ -215,6 +216,34 @@ namespace GameServer
                 c.ReleasedJobs.Add(job);
             }
             SendCommand("LiberationJob", ((int)result).ToString());
+        }
+
+        // LiberationJob_stone <job>: a job after the character's own whose SecondFeatureSettings row lets the unlock item
+        // release it (stoneUnlockOk) is released for one unlock item of the bag (Consts SecondJobChangeUnlockItemNo: its first
+        // value while no such job is released, its second after, as the unlock menu looks for it); "result" (INVAILD_PARAMETER:
+        // no such job, or released already; TOO_LOW_AMOUNT: no unlock item held)
+        void LiberationJobStone(string args)
+        {
+            Character c = Character;
+            int job = int.Parse(args.Trim());
+            var unlock = m_Server.Table("SecondFeatureSettings").Find(r => (int)r["jobId"] == job);
+            var row = m_Server.Table("Features").Find(r => (int)r["id"] == job);
+            int unlocked = c.ReleasedJobs.Count(j => m_Server.Table("SecondFeatureSettings").Exists(r => (int)r["jobId"] == j));
+            var consts = m_Server.Table("Consts").Find(r => (string)r["const_name"] == GameConstants.SECOND_JOBCHANGE_UNLOCK_ITEM_NO);
+            int no;
+            int.TryParse(consts != null ? (string)consts[unlocked == 0 ? "value0" : "value1"] : null, out no);
+            BagItem stone = c.Bag.Find(b => b.No == no && !c.IsWorn(b.Uid) && !b.Locked);
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (unlock == null || row == null || (int)unlock["stoneUnlockOk"] == 0 || ((int)row["formerJobId"] != c.Job && (int)row["formerJobId2"] != c.Job)
+                || c.ReleasedJobs.Contains(job)) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            else if (stone == null) result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_AMOUNT;
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                c.Take(stone, 1);
+                c.ReleasedJobs.Add(job);
+            }
+            m_Server.Log("[game] " + m_Name + " LiberationJob_stone " + job + " of " + c.Name + " (item " + no + "): " + result);
+            SendCommand("LiberationJob_stone", ((int)result).ToString());
         }
 
         // a job after the character's own (Features formerJobId / formerJobId2) with a SecondFeatureSettings row, unlocked

@@ -320,6 +320,46 @@ namespace Game.Tests.Jobs.TitleCharacter
             }
         }
 
+        // job2: with the unlock item (転職の証, Consts SecondJobChangeUnlockItemNo) held, the unlock menu's item button asks
+        // whether to use it; yes releases the knight for it (LiberationJob_stone: the server takes the item, not the jellies)
+        // and changes to it, told in an OK window
+        [Fact]
+        public void SecondJobUnlockItemHeldReleasesTheJobForIt()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            alice.Job = 2;                             // a swordsman of level 50, released, holding the jellies and the unlock item
+            alice.Level = 50;
+            alice.ReleasedJobs.Add(2);
+            ItemServer.Hold((4001, 5), (5135, 1));
+            try
+            {
+                SecondJobChangeUnlockMenu menu = UnlockMenu();
+                Player.Click(menu.transform.Find("UnlockItemButton").gameObject);
+                YesNoExec use = null;
+                Assert.True(FieldWorld.Run(() => (use = Object.FindObjectOfType<YesNoExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the item's use was not asked");
+                Assert.EndsWith("転職の証", use.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(use.transform.Find("Yes").gameObject);
+                OKWindow told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindow>()) != null && told.gameObject.activeSelf, 10f), "the unlock was not told");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.JOB_9_CONFIRM), "ナイト"), told.transform.Find("Message").GetComponent<UILabel>().text);
+                Assert.Equal(4, alice.Job);
+                Assert.Contains(4, alice.ReleasedJobs);
+                Assert.Equal((4001, 5), (Assert.Single(alice.Bag).No, alice.Bag[0].Count));
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => JobWindowManager.instance == null && UIManager.MainUIVisible, 15f), "the window did not close");
+            }
+            finally
+            {
+                alice.Job = 1;
+                alice.Level = 1;
+                alice.ReleasedJobs.Clear();
+                alice.LearntSkills.Clear();            // the knight's skills the change gave
+                ItemServer.Hold();
+                Leave();
+            }
+        }
+
         // the unlock menu of the knight, from NPC 21's second jobs: the five slime jellies needed and held, OK on
         static SecondJobChangeUnlockMenu UnlockMenu()
         {
