@@ -389,8 +389,9 @@ namespace GameServer
 
         // HairSalonModifyRequest (u8 1, hair colour, skin colour, i16 face, bool makeup stone, i16 hair style; 0, for the face
         // -1, keeps that look): the character takes the new looks when it holds the money of the changed ones (the prices of
-        // HairSalonTypeList, HairSalonColorList, HairSalonFaceList, HairSalonSkinColorList); HairSalonModifyResponse: `found`
-        // on success (what the salon tests), GAMEAPIRESULT_TOO_LOW_MONEY, or INVAILD_PARAMETER (a look the salon does not offer)
+        // HairSalonTypeList, HairSalonColorList, HairSalonFaceList, HairSalonSkinColorList), or with the makeup stone for one
+        // stone of its bag (Consts HairSalonMakeupStoneNo) instead; HairSalonModifyResponse: `found` on success (what the salon
+        // tests), GAMEAPIRESULT_TOO_LOW_MONEY, TOO_LOW_AMOUNT (no stone), or INVAILD_PARAMETER (a look the salon does not offer)
         void HairSalonModify(BinaryInputStream request)
         {
             Character c = Character;
@@ -398,22 +399,26 @@ namespace GameServer
             int hairColor = request.ReadByte();
             int skinColor = request.ReadByte();
             int face = request.ReadShort();
-            request.ReadBool();                        // a makeup stone is used (none can be bought here)
+            bool useStone = request.ReadBool();        // the makeup stone is used instead of the money
             int hairStyle = request.ReadShort();
             int price = 0;
             bool offered = SalonPrice("HairSalonTypeList", hairStyle, 0, ref price) & SalonPrice("HairSalonColorList", hairColor, 0, ref price)
                 & SalonPrice("HairSalonFaceList", face, -1, ref price) & SalonPrice("HairSalonSkinColorList", skinColor, 0, ref price);
+            int stoneNo = ConstInt(GameConstants.HAIR_SALON_MAKEUP_STONE_NO, 0);
+            BagItem stone = useStone ? c.Bag.Find(b => b.No == stoneNo && !c.IsWorn(b.Uid) && !b.Locked) : null;
             ServerApiResult result = !offered ? ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER
+                : useStone ? (stone == null ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_AMOUNT : ServerApiResult.found)
                 : c.Money < price ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY : ServerApiResult.found;
             if (result == ServerApiResult.found)
             {
-                c.Money -= price;
+                if (useStone) c.Take(stone, 1);
+                else c.Money -= price;
                 if (hairStyle != 0) c.HairStyle = (byte)hairStyle;
                 if (hairColor != 0) c.HairColor = (byte)hairColor;
                 if (face != -1) c.Face = (byte)face;
                 if (skinColor != 0) c.SkinColor = (byte)skinColor;
             }
-            m_Server.Log("[game] " + m_Name + " HAIR_SALON_MODIFY " + c.Name + " hair " + hairStyle + " colour " + hairColor + " face " + face + " skin " + skinColor + ": " + (int)result + " (" + price + " money)");
+            m_Server.Log("[game] " + m_Name + " HAIR_SALON_MODIFY " + c.Name + " hair " + hairStyle + " colour " + hairColor + " face " + face + " skin " + skinColor + ": " + (int)result + (useStone ? " (makeup stone " + stoneNo + ")" : " (" + price + " money)"));
             Send(PacketType.PACKET_TYPE_HAIR_SALON_MODIFY, so => so.WriteInt((int)result));
         }
 

@@ -3,6 +3,7 @@ using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Jobs.Items;
 using Game.Tests.Jobs.ShopTrade;
 using Game.Tests.Support;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +12,8 @@ namespace Game.Tests.Jobs.TitleCharacter
     // The hair salon NPC (127): the first visit explains the salon, then the salon menu lists the hair styles of the
     // character's gender (HairSalonTypeList); choosing another one sums its price, OK asks and changes it on the server
     // (HAIR_SALON_MODIFY) for that money, and "finish" closes the salon. Its makeup stone button offers the AC shop's stone
-    // (Consts HairSalonMakeupStoneNo, hair_salon) for 100 coins; back leads to the salon, the looks unchanged.
+    // (Consts HairSalonMakeupStoneNo, hair_salon) for 100 coins; back leads to the salon, the looks unchanged. With the stone
+    // held, the button asks whether to use it, and yes changes the looks for the stone instead of the money.
     [Collection("Field")]
     public class HairSalonJobTests
     {
@@ -62,6 +64,29 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.Equal(other.SalonElement.ID, alice.HairStyle);
                 Assert.Equal(4000, alice.Money);
                 Assert.Equal("4,000G", menu.transform.Find("HaveMoney").GetComponent<UILabel>().text);
+
+                // the stone held (bought before), the salon goes on: the first style back for the stone
+                BagItem stone = ItemServer.Hold((5134, 1))[0];
+                Player.Click(more.transform.Find("YesButton").gameObject);
+                HairSalonBar first = null;
+                Assert.True(FieldWorld.Run(() => more == null && ConnectingDialogBase.Inst == null && UGUI.FadeView.instance.isIdle
+                    && (first = Object.FindObjectsOfType<HairSalonBar>().FirstOrDefault(b => b.gameObject.activeSelf && b.SalonElement != null && b.SalonElement.ID == hair)) != null, 20f), "the salon did not go on");
+                // the model is dressed again after the salon went on: the bar takes the tap once it is
+                Assert.True(FieldWorld.Run(() =>
+                {
+                    if (menu.transform.Find("SumMoney").GetComponent<UILabel>().text == "1,000G") return ConnectingDialogBase.Inst == null;
+                    Player.Click(first.gameObject);
+                    return false;
+                }, 10f), "the price was not summed");
+                Player.RunFrames(1);
+                Player.Click(menu.transform.Find("StoneBuyButton").gameObject);
+                YesNoExec use = null;
+                Assert.True(FieldWorld.Run(() => (use = Object.FindObjectOfType<YesNoExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the stone's use was not asked");
+                Assert.EndsWith("化粧石", use.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(use.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => (more = Object.FindObjectsOfType<YesNoWindow>().FirstOrDefault(w => w.gameObject.activeSelf)) != null, 15f), "the change was not done");
+                Assert.Equal((hair, 4000), ((int)alice.HairStyle, alice.Money));
+                Assert.Null(alice.FindItem(stone.Uid));
 
                 Player.Click(more.transform.Find("NoButton").gameObject);
                 Assert.True(FieldWorld.Run(() => HairSalonManager.Instance == null && UIManager.MainUIVisible, 15f), "the salon did not close");
