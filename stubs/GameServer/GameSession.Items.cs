@@ -282,6 +282,10 @@ namespace GameServer
             {
                 result = BagExpand(item, row);
             }
+            else if (IsCaseTicket(item))
+            {
+                result = CaseExpand(item);
+            }
             else
             {
                 Character.Hp = Math.Min(Character.MaxHp, Character.Hp + row.HpRepair);
@@ -1072,7 +1076,7 @@ namespace GameServer
             List<BagItem> kept = type == PacketType.PACKET_TYPE_CRYSTALCASE_LIST ? Character.CrystalCase : Character.ElementCase;
             BagItem[] items;
             lock (kept) items = kept.ToArray();
-            Send(type, so => WriteGarage(so, 10, items));
+            Send(type, so => WriteGarage(so, CasePlacesOf(Character, type == PacketType.PACKET_TYPE_CRYSTALCASE_LIST), items));
         }
 
         // BuildArosalRequest (the equipment, the material equipment, then the orbs, stones and special items: unique number and
@@ -1160,7 +1164,7 @@ namespace GameServer
             ServerApiResult result = ServerApiResult.SERVER_API_RESULT_CRYSTALCASE_ERROR_ITEM;
             lock (Character.CrystalCase)
             {
-                if (Character.CrystalCase.Count >= 10)
+                if (Character.CrystalCase.Count >= CasePlacesOf(Character, true))
                 {
                     result = ServerApiResult.SERVER_API_RESULT_CRYSTALCASE_ITEM_OVER;
                 }
@@ -1188,7 +1192,7 @@ namespace GameServer
                 ItemRow row = item != null ? ItemRows.Find(item.No) : null;
                 lock (Character.ElementCase)
                 {
-                    if (Character.ElementCase.Count >= 10)
+                    if (Character.ElementCase.Count >= CasePlacesOf(Character, false))
                     {
                         result = ServerApiResult.ElementCaseMax;
                     }

@@ -231,7 +231,8 @@ namespace Game.Tests.Jobs.Items
         // to it): the case menu's element case button opens the case; with no element item held the first opening says so,
         // and the case then shows what it adds (ELEMENTCASE_GET_STATUS: nothing is kept in it, so +0% each); its expansion
         // bar offers the AC shop's expansion ticket (Consts ElementCaseLimitExtendItem, inventory_expand) for 200 coins,
-        // and back leads to the case again
+        // and back leads to the case again; with the ticket held, the bar asks whether to use it, and yes uses it: the case
+        // then holds its limit of places (Consts ElementCaseLimitExtendMax) and offers no more expansion
         [Fact]
         public void ElementCaseFromTheMainMenuShowsWhatItAdds()
         {
@@ -265,6 +266,16 @@ namespace Game.Tests.Jobs.Items
                 Player.Click(menu.GetComponentsInChildren<ElementItemInfoBar>().Single(b => b.Type == ElementItemInfoBar.BarType.Expand).gameObject);
                 AcShopBuy.AsksForCoinsAndGoesBack(AcShopBuy.Shows<AcShopItemBuyDialog>("属性の石保管枠拡張チケット", 200));
                 Assert.True(FieldWorld.Run(() => menu.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 5f), "the case did not come back");
+                Assert.EndsWith(" 0/10", menu.transform.Find("AmountLabel").GetComponent<UILabel>().text);
+                BagItem ticket = ItemServer.Hold((5132, 1))[0];    // bought before
+                Player.Click(menu.GetComponentsInChildren<ElementItemInfoBar>().Single(b => b.Type == ElementItemInfoBar.BarType.Expand).gameObject);
+                YesNoExec use = null;
+                Assert.True(FieldWorld.Run(() => (use = Object.FindObjectOfType<YesNoExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the ticket's use was not asked");
+                Player.Click(use.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => menu.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null
+                    && menu.transform.Find("AmountLabel").GetComponent<UILabel>().text.EndsWith(" 0/15"), 10f), "the case was not expanded");
+                Assert.Null(alice.FindItem(ticket.Uid));
+                Assert.DoesNotContain(menu.GetComponentsInChildren<ElementItemInfoBar>(), b => b.Type == ElementItemInfoBar.BarType.Expand);
                 Player.Click(menu.transform.Find("ButtonMode2/DetailButton").gameObject);
                 Assert.True(FieldWorld.Run(() => menu.transform.Find("DetailMode").gameObject.activeSelf && !menu.transform.Find("SynthesisMode").gameObject.activeSelf, 5f));
                 Player.Click(menu.transform.Find("ButtonMode2/SynthesisButton").gameObject);
@@ -276,6 +287,7 @@ namespace Game.Tests.Jobs.Items
             {
                 if (ElementCaseManager.inst != null) Object.Destroy(ElementCaseManager.inst.gameObject);
                 alice.Level = 1;
+                alice.ElementCasePlaces = 0;
                 CommonApi.GetCharaStatusStart(res => { });
                 FieldWorld.Run(() => PlayerController.inst.playerStatus.level == 1, 3f);
                 ItemServer.Leave();
