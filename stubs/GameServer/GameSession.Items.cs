@@ -499,7 +499,8 @@ namespace GameServer
         }
 
         // WeaponElementStrRequest (equipment, the stone's item number): WeaponElementStrResponse; one stone is used up and the
-        // equipment's element rises a level (ElementType: +10, up to the third)
+        // equipment's element becomes the stone's (its element item number, element_no, is the stone's) when the stone's element
+        // is of a level above the equipment's (INVAILD_PARAMETER otherwise)
         void WeaponElementStrengthen(BinaryInputStream request)
         {
             BagItem item = Character.FindItem(request.ReadLongLong());
@@ -514,16 +515,25 @@ namespace GameServer
             {
                 result = ServerApiResult.RESULT_NON_MATERIALS;
             }
-            else if (item.Element >= (int)ElementType.Unattributed3)
+            else if ((int)ElementOf(stoneNo) / 10 <= (int)ElementOf(item.Element) / 10)
             {
                 result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
             }
             else
             {
                 Character.Take(stone, 1);
-                item.Element += 10;
+                item.Element = stoneNo;
             }
             Send(PacketType.PACKET_TYPE_WEAPON_ELEMENT_STR, so => so.WriteInt((int)result));
+        }
+
+        // the element an element item gives (the first BuffEx row of its general_value1: the effect value, as
+        // CommonUtil.GetElemntType reads an equipment's element_no); no item (0) or no row: Unattributed1
+        ElementType ElementOf(int itemNo)
+        {
+            var item = itemNo != 0 ? m_Server.Table("Items").Find(r => (int)r["item_no"] == itemNo) : null;
+            var buff = item != null ? m_Server.Table("BuffEx").Find(r => (int)r["id"] == (int)item["general_value1"]) : null;
+            return buff != null ? (ElementType)(byte)(int)buff["effect_value"] : ElementType.Unattributed1;
         }
 
         // RecycleExchageItemForPointRequestPacket (how many, each: unique number, count): RecycleExchageItemForPointResponsePacket;

@@ -12,7 +12,8 @@ namespace Game.Tests.Jobs.Items
     [Collection("Field")]
     public class WeaponCustomJobTests
     {
-        // the stone (no element) strengthens the element of the sword worn (no element): Unattributed1 -> Unattributed2
+        // the stone (BuffEx: Unattributed2) strengthens the element of the sword worn (no element): the sword's element item
+        // (element_no) becomes the stone, and the sword's description, read again from the bag, tells its element
         [Fact]
         public void UsingAnElementStoneStrengthensTheWornSword()
         {
@@ -40,10 +41,12 @@ namespace Game.Tests.Jobs.Items
                 // the server used the stone up and raised the sword's element
                 OkWindowExec done = null;
                 Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
-                Assert.Equal((int)ElementType.Unattributed2, held[1].Element);
+                Assert.Equal(5040, held[1].Element);
                 Assert.DoesNotContain(ItemServer.Alice.Bag, b => b.No == 5040);
                 Player.Click(done.transform.Find("Button").gameObject);
-                Assert.True(FieldWorld.Run(() => window == null && bag.gameObject.activeSelf, 5f));
+                Assert.True(FieldWorld.Run(() => window == null && bag.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 5f));
+                detail = ItemBagJobTests.ClickBar(bag, held[1].Uid);
+                Assert.True(FieldWorld.Run(() => detail.transform.Find("ItemDescPanel").GetComponent<ItemDescPanel>().DescText.Contains("属性:無2\n"), 5f), "the sword's element was not described");
             }
             finally { ItemServer.Leave(); }
         }
