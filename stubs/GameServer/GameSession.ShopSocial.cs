@@ -278,8 +278,11 @@ namespace GameServer
                     SendCommand(command, (int)ServerApiResult.GUILD_NOT_BELONGING + " 0 0 0");
                     break;
                 case "GetTradeDailyUpCnt":
-                    // trades offered and requests made today (none: this server keeps no trades)
-                    SendCommand(command, "0 0");
+                    // the trades the character offered and the answers it made today (the trades this server keeps)
+                    int me = Character != null ? Character.No : 0;
+                    Trade[] today;
+                    lock (m_Server.Trades) today = m_Server.Trades.Where(t => t.Owner == me && t.Created.ToLocalTime().Date == DateTime.Today).ToArray();
+                    SendCommand(command, today.Count(t => t.RequestNo == 0) + " " + today.Count(t => t.RequestNo != 0));
                     break;
                 default:
                     handled = false;
@@ -777,7 +780,7 @@ namespace GameServer
                 }
                 foreach (Trade t in trades) so.WriteBool(false);                    // finished
                 foreach (Trade t in trades) foreach (BagItem item in t.Items) so.WriteBool(false);   // premium tickets used
-                foreach (Trade t in trades) so.WriteInt(0);                         // commission
+                foreach (Trade t in trades) so.WriteInt(TradeCommission(t.Money));  // commission
             });
         }
 
@@ -839,8 +842,8 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_TRADE_EXCHANGE, so => so.WriteInt((int)(done ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
         }
 
-        // TradeDownloadRequest (own trade, the one it was exchanged for, to the garage): TradeDownloadResponse; the money and items
-        // of the other go to the character (into the bag) and its own trade is closed
+        // TradeDownloadRequest (own trade, the one it was exchanged for, to the garage): TradeDownloadResponse; the money (less its
+        // commission) and items of the other go to the character (into the bag) and its own trade is closed
         void TradeDownload(BinaryInputStream request)
         {
             long no = request.ReadLongLong();
@@ -857,11 +860,24 @@ namespace GameServer
             }
             if (own != null && other != null)
             {
-                Character.Money += other.Money;
+                Character.Money += other.Money - TradeCommission(other.Money);
                 foreach (BagItem item in other.Items) Character.Give(item.No, item.Count);
             }
             m_Server.Log("[game] " + m_Name + " TRADE_DOWNLOAD " + no + " for " + otherNo + ": " + (own != null && other != null));
             Send(PacketType.PACKET_TYPE_TRADE_DOWNLOAD, so => so.WriteInt((int)(own != null && other != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
+        }
+
+        // the commission a trade's money pays (Consts TradeCommission rows: up to value1 of money value2 percent, -1 for any
+        // other money, as TradeMenuWindow.GetCommissionPer reads them): the receiver gets the money less it
+        int TradeCommission(int money)
+        {
+            var rates = new SortedDictionary<int, int>();
+            foreach (var row in m_Server.Table("Consts").Where(r => (string)r["const_name"] == "TradeCommission"))
+            {
+                rates[int.Parse((string)row["value1"])] = int.Parse((string)row["value2"]);
+            }
+            int per = rates.Any(r => money <= r.Key) ? rates.First(r => money <= r.Key).Value : rates.ContainsKey(-1) ? rates[-1] : 0;
+            return (int)(money * Math.Round(per / 100.0f, 2, MidpointRounding.AwayFromZero));
         }
 
         // FriendMailMultiPostRequestPacket (addressees, subject, text): FriendMailMultiPostResponsePacket; each addressee,

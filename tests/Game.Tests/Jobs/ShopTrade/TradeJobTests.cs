@@ -11,9 +11,10 @@ namespace Game.Tests.Jobs.ShopTrade
     public class TradeJobTests
     {
         // the street stall NPC's trade button opens the trade menu: nothing offered by the player yet; the offer made to Ben,
-        // a friend, of 300 G is kept by the server and the menu then lists it as the player's own at step 1; "received" lists
-        // the trade Ben offered the player, with his name, and the player's answer to it (200 G), kept by the server, brings
-        // it to step 3
+        // a friend, of 300 G (its commission, Consts TradeCommission 5%, shown) is kept by the server and the menu then lists it
+        // as the player's own at step 1, one offer of the day less left (GetTradeDailyUpCnt); "received" lists the trade Ben
+        // offered the player, with his name and his 500 G less its commission, and the player's answer to it (200 G), kept by
+        // the server, brings it to step 3
         [Fact]
         public void TradeMenuFromTheStallMakesAnOfferToAFriendAndAnswersTheTradeAnotherPlayerOffered()
         {
@@ -37,6 +38,8 @@ namespace Game.Tests.Jobs.ShopTrade
                 (select, window) = OpenTradeMenu();
                 Transform sent = window.transform.Find("SendWindow/TradeStateBar");
                 Assert.True(FieldWorld.Run(() => sent.Find("NameLabel").GetComponent<UILabel>().text == StringTable.GetStringTable(StringTable.TableData.FRIEND_SEND_NON) && ConnectingDialogBase.Inst == null, 10f));
+                UILabel left = window.transform.Find("SendWindow/ApplyNumLabel").GetComponent<UILabel>();
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.FRIEND_SEND_COUNT), 5), left.text);
 
                 Player.Click(sent.gameObject);
                 TradeContentSelectWindow make = null;
@@ -57,6 +60,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 FieldWorld.Run(() => false, 0.1f);
                 Input.SetKey((KeyCode)13, false);
                 sum.selected = false;
+                Assert.Equal("手数料 15", make.transform.Find("CommissionLabel").GetComponent<UILabel>().text);
                 Player.Click(make.transform.Find("ApplyButton").gameObject);
                 YesNoExec sure = null;
                 Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
@@ -75,6 +79,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => made == null && make == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null
                     && sent.Find("NameLabel").GetComponent<UILabel>().text == "Ben", 10f));
                 Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.ES_TRADE_STATE), 1), sent.Find("StateLabel").GetComponent<UILabel>().text);
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.FRIEND_SEND_COUNT), 4), left.text);
                 // the offer at step 1 shows what was offered to whom; its back gives the menu back
                 Player.RunFrames(2);
                 Player.Click(sent.gameObject);
@@ -96,6 +101,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 TradeReplyWindow reply = null;
                 Assert.True(FieldWorld.Run(() => (reply = Object.FindObjectOfType<TradeReplyWindow>()) != null, 5f));
                 Assert.Equal("Ben", Object.FindObjectOfType<TradePartnerContentWindow>().transform.Find("AddressLabel").GetComponent<UILabel>().text);
+                Assert.Equal("[FFFFFF]475G", Object.FindObjectOfType<TradePartnerContentWindow>().transform.Find("SumLabel").GetComponent<UILabel>().text);
                 Player.Click(reply.transform.Find("ReplyButton").gameObject);
                 TradePreparationWindow answer = null;
                 Assert.True(FieldWorld.Run(() => (answer = Object.FindObjectOfType<TradePreparationWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
@@ -144,8 +150,8 @@ namespace Game.Tests.Jobs.ShopTrade
 
         // the street stall NPC's trade button: the sent trade (two potions Alice offered Ken, a character of another account)
         // is at step 2, as Ken answered it with 500 G and a bronze sword; it shows the answer, and its execution takes it: the
-        // server exchanges the two trades, describes Ken's sword and hands the 500 G and the sword to Alice, which the result
-        // lists
+        // server exchanges the two trades, describes Ken's sword and hands the 500 G less its commission (Consts
+        // TradeCommission 5%) and the sword to Alice, which the result lists
         [Fact]
         public void SentTradeAnsweredByThePartnerIsTakenAndItsMoneyHandedOver()
         {
@@ -199,7 +205,7 @@ namespace Game.Tests.Jobs.ShopTrade
 
                 OkWindowExec result = null;
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
-                Assert.Equal(500, alice.Money);
+                Assert.Equal(475, alice.Money);
                 Assert.Equal(1, alice.Bag.Single(b => b.No == 2001).Count);          // Ken's sword
                 Assert.True(offer.Closed);
                 Player.RunFrames(2);
@@ -207,7 +213,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.StartsWith(StringTable.GetStringTable(StringTable.TableData.TRADE_WINDOW_COMPLETE_MESSAGE), shown);
                 Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.TRADE_WINDOW_COMPLETE_MESSAGE));
                 Assert.Contains("ブロンズソード", shown);
-                Assert.EndsWith("500G", shown);
+                Assert.EndsWith("475G", shown);
 
                 Player.Click(result.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => result == null && established == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f));
