@@ -1047,7 +1047,8 @@ namespace GameServer
         }
 
         // PartyInfoResponse: the character's party (GameSession.Field.cs: a leader and those who joined its recruitment), its
-        // leader and members (the seat of those who play now); in none: no leader, no members
+        // leader and members (the seat of those who play now), then whether each plays now and on which channel (as the guild's
+        // member list); in none: no leader, no members
         void PartyInfo()
         {
             Character leader = Character != null ? Character.PartyLeader : null;
@@ -1068,6 +1069,10 @@ namespace GameServer
                     so.WriteByte(m.MaxHp > 0 ? m.Hp * 100 / m.MaxHp : 0);
                     so.WriteByte(m.MaxSp > 0 ? m.Sp * 100 / m.MaxSp : 0);
                 }
+                so.WriteBool(true);                    // the members' logins follow
+                GameSession[] sessions = members.Select(m => m_Server.SessionOf(m.No)).ToArray();      // online while its session lasts
+                foreach (GameSession s in sessions) so.WriteBool(s != null);
+                foreach (GameSession s in sessions) so.WriteByte(s != null ? s.m_Channel : 0);
             });
         }
 

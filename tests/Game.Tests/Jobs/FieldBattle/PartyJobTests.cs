@@ -47,7 +47,8 @@ namespace Game.Tests.Jobs.FieldBattle
         // the window searches every channel's recruiting parties and lists the open one of another player (Boris, on channel 2:
         // its comment marked with its channel, its leader; Dana's, locked by a password, stays out); choosing it shows its
         // members as the server keeps them (Boris and Cleo), and joining it makes the character a member on the server: the
-        // code says so and reads the party back, three members
+        // code says so and reads the party back, three members, with who plays now and where (Alice and Boris on their
+        // channels; Cleo, whom no client plays, logged out)
         [Fact]
         public void JoiningAListedPartyMakesTheCharacterAMember()
         {
@@ -87,6 +88,8 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.PO_PARTY_JOIN_WHETHOR), "Boris"), joined.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.PO_PARTY_JOIN_WHETHOR));
                 Assert.True(FieldWorld.Run(() => PartyManager.inst.memberInfoS.Length == 3, 5f), "the party was not read back");
+                Assert.Equal(new[] { ("Alice", true, 1), ("Boris", true, 2), ("Cleo", false, 0) },
+                    PartyManager.inst.memberInfoS.Select(m => (m.name, m.logined, m.login_channel)).OrderBy(m => m.name));
                 Player.Click(joined.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<PartyMenuWindow>() == null && UIManager.MainUIVisible, 5f), "the field was not given back");
             }
