@@ -163,7 +163,8 @@ namespace GameServer
         }
 
         // GuildGuardianGetRequest (GuildGuardian id): the leader or a sub-leader employs the guardian whose items were all
-        // delivered, into a free cage; the items are used. GuildGuardianGetResponse: its monster and whether it is the
+        // delivered, into a free cage, not appointed (the cage's appointing, GUILD_GUARDIAN_CHANGE, does that); the items are
+        // used. GuildGuardianGetResponse: its monster and whether it is the
         // guild's first (monster 0: not employed)
         void GuardianEmploy(BinaryInputStream request)
         {
@@ -180,7 +181,7 @@ namespace GameServer
                 {
                     first = guild.Guardians.Count == 0;
                     mobNo = (int)row["mob_no"];
-                    guild.Guardians.Add(new GuildGuardian { Uid = guild.NextGuardianUid++, MobNo = mobNo, Name = (string)row["name"], Taken = first });
+                    guild.Guardians.Add(new GuildGuardian { Uid = guild.NextGuardianUid++, MobNo = mobNo, Name = (string)row["name"] });
                     guild.GuardianDeliveries.RemoveAll(d => d[0] == guardianId);
                 }
             }

@@ -42,8 +42,9 @@ namespace Game.Tests.Jobs.GuildRoom
         }
 
         // the guardian NPC's 雇用 lists the guardian of GuildGuardian (a slime for 3 スライムゼリー) against the items delivered;
-        // 納品 opens the delivery, which takes the jelly held from the bag; then 雇用 employs the slime into the cage. The cage's
-        // 育成 raises it a level for the guild's points. Each window is closed by its close button, back to the field
+        // 納品 opens the delivery, which takes the jelly held from the bag; then 雇用 employs the slime into the cage, not
+        // appointed. The cage's 育成 raises it a level for the guild's points, and its 任命 appoints it. Each window is closed by
+        // its close button, back to the field
         [Fact]
         public void GuardianIsDeliveredToEmployedAndRaisedFromTheGuardianNpc()
         {
@@ -78,6 +79,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 Player.Click(employ.transform.Find("Menu/OKButton").gameObject);
                 Told(string.Format(StringTable.GetStringTable(StringTable.TableData.GUARDIAN_EMPLOY_RESULT), "スライム"), true);
                 Assert.Equal(101, Assert.Single(guild.Guardians).MobNo);
+                Assert.False(guild.Guardians[0].Taken);                          // the cage appoints
                 Assert.True(FieldWorld.Run(() => employ.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f));
                 Player.Click(employ.transform.Find("Menu/CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => npc.gameObject.activeInHierarchy && Label(npc, "Menu/CageButton/Label") == "守護者一覧(1)" && ConnectingDialogBase.Inst == null, 10f), "the guardian window did not come back");
@@ -102,6 +104,14 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(FieldWorld.Run(() => raise.gameObject.activeInHierarchy && Label(raise, "GPLabel") == "900 GP" && ConnectingDialogBase.Inst == null, 10f), "the raise window did not come back");
                 Assert.Equal("6", Label(raise, "StatusPointNumLabel"));
                 Player.Click(raise.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => cage.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f), "the cage did not come back");
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(cage.transform.Find("Menu/AppointButton").gameObject);
+                YesNoExec appoint = null;
+                Assert.True(FieldWorld.Run(() => (appoint = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "the appointing was not asked");
+                Player.Click(appoint.transform.Find("Yes").gameObject);
+                Told(string.Format(StringTable.GetStringTable(StringTable.TableData.GuardianMenuSendMsgOk), "スライム"));
+                Assert.True(guild.Guardians[0].Taken);
                 Assert.True(FieldWorld.Run(() => cage.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f), "the cage did not come back");
                 Player.Click(cage.transform.Find("Menu/CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => npc.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f), "the guardian window did not come back");
