@@ -35,6 +35,7 @@ namespace GameServer
             switch (command)
             {
                 case "LiberationJob": LiberationJob(args); handled = true; break;
+                case "LiberationJob_stone": LiberationJobStone(args); handled = true; break;
                 case "QuestClearCheck": QuestClearCheck(args); handled = true; break;
             }
         }
@@ -217,6 +218,34 @@ namespace GameServer
             SendCommand("LiberationJob", ((int)result).ToString());
         }
 
+        // LiberationJob_stone <job>: a job after the character's own whose SecondFeatureSettings row lets the unlock item
+        // release it (stoneUnlockOk) is released for one unlock item of the bag (Consts SecondJobChangeUnlockItemNo: its first
+        // value while no such job is released, its second after, as the unlock menu looks for it); "result" (INVAILD_PARAMETER:
+        // no such job, or released already; TOO_LOW_AMOUNT: no unlock item held)
+        void LiberationJobStone(string args)
+        {
+            Character c = Character;
+            int job = int.Parse(args.Trim());
+            var unlock = m_Server.Table("SecondFeatureSettings").Find(r => (int)r["jobId"] == job);
+            var row = m_Server.Table("Features").Find(r => (int)r["id"] == job);
+            int unlocked = c.ReleasedJobs.Count(j => m_Server.Table("SecondFeatureSettings").Exists(r => (int)r["jobId"] == j));
+            var consts = m_Server.Table("Consts").Find(r => (string)r["const_name"] == GameConstants.SECOND_JOBCHANGE_UNLOCK_ITEM_NO);
+            int no;
+            int.TryParse(consts != null ? (string)consts[unlocked == 0 ? "value0" : "value1"] : null, out no);
+            BagItem stone = c.Bag.Find(b => b.No == no && !c.IsWorn(b.Uid) && !b.Locked);
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
+            if (unlock == null || row == null || (int)unlock["stoneUnlockOk"] == 0 || ((int)row["formerJobId"] != c.Job && (int)row["formerJobId2"] != c.Job)
+                || c.ReleasedJobs.Contains(job)) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            else if (stone == null) result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_AMOUNT;
+            if (result == ServerApiResult.GAMEAPIRESULT_OK)
+            {
+                c.Take(stone, 1);
+                c.ReleasedJobs.Add(job);
+            }
+            m_Server.Log("[game] " + m_Name + " LiberationJob_stone " + job + " of " + c.Name + " (item " + no + "): " + result);
+            SendCommand("LiberationJob_stone", ((int)result).ToString());
+        }
+
         // a job after the character's own (Features formerJobId / formerJobId2) with a SecondFeatureSettings row, unlocked
         // (LiberationJob): at the row's unlock level, with the jobs it names mastered (needMasterJob1/2), the character gives its
         // unlock items (bag, then warehouse) and may take that job; "result" (OK; TOO_LOW_LV; INVAILD_STATE: a job to master
@@ -360,8 +389,9 @@ namespace GameServer
 
         // HairSalonModifyRequest (u8 1, hair colour, skin colour, i16 face, bool makeup stone, i16 hair style; 0, for the face
         // -1, keeps that look): the character takes the new looks when it holds the money of the changed ones (the prices of
-        // HairSalonTypeList, HairSalonColorList, HairSalonFaceList, HairSalonSkinColorList); HairSalonModifyResponse: `found`
-        // on success (what the salon tests), GAMEAPIRESULT_TOO_LOW_MONEY, or INVAILD_PARAMETER (a look the salon does not offer)
+        // HairSalonTypeList, HairSalonColorList, HairSalonFaceList, HairSalonSkinColorList), or with the makeup stone for one
+        // stone of its bag (Consts HairSalonMakeupStoneNo) instead; HairSalonModifyResponse: `found` on success (what the salon
+        // tests), GAMEAPIRESULT_TOO_LOW_MONEY, TOO_LOW_AMOUNT (no stone), or INVAILD_PARAMETER (a look the salon does not offer)
         void HairSalonModify(BinaryInputStream request)
         {
             Character c = Character;
@@ -369,22 +399,26 @@ namespace GameServer
             int hairColor = request.ReadByte();
             int skinColor = request.ReadByte();
             int face = request.ReadShort();
-            request.ReadBool();                        // a makeup stone is used (none can be bought here)
+            bool useStone = request.ReadBool();        // the makeup stone is used instead of the money
             int hairStyle = request.ReadShort();
             int price = 0;
             bool offered = SalonPrice("HairSalonTypeList", hairStyle, 0, ref price) & SalonPrice("HairSalonColorList", hairColor, 0, ref price)
                 & SalonPrice("HairSalonFaceList", face, -1, ref price) & SalonPrice("HairSalonSkinColorList", skinColor, 0, ref price);
+            int stoneNo = ConstInt(GameConstants.HAIR_SALON_MAKEUP_STONE_NO, 0);
+            BagItem stone = useStone ? c.Bag.Find(b => b.No == stoneNo && !c.IsWorn(b.Uid) && !b.Locked) : null;
             ServerApiResult result = !offered ? ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER
+                : useStone ? (stone == null ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_AMOUNT : ServerApiResult.found)
                 : c.Money < price ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY : ServerApiResult.found;
             if (result == ServerApiResult.found)
             {
-                c.Money -= price;
+                if (useStone) c.Take(stone, 1);
+                else c.Money -= price;
                 if (hairStyle != 0) c.HairStyle = (byte)hairStyle;
                 if (hairColor != 0) c.HairColor = (byte)hairColor;
                 if (face != -1) c.Face = (byte)face;
                 if (skinColor != 0) c.SkinColor = (byte)skinColor;
             }
-            m_Server.Log("[game] " + m_Name + " HAIR_SALON_MODIFY " + c.Name + " hair " + hairStyle + " colour " + hairColor + " face " + face + " skin " + skinColor + ": " + (int)result + " (" + price + " money)");
+            m_Server.Log("[game] " + m_Name + " HAIR_SALON_MODIFY " + c.Name + " hair " + hairStyle + " colour " + hairColor + " face " + face + " skin " + skinColor + ": " + (int)result + (useStone ? " (makeup stone " + stoneNo + ")" : " (" + price + " money)"));
             Send(PacketType.PACKET_TYPE_HAIR_SALON_MODIFY, so => so.WriteInt((int)result));
         }
 

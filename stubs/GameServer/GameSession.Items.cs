@@ -282,6 +282,10 @@ namespace GameServer
             {
                 result = BagExpand(item, row);
             }
+            else if (IsCaseTicket(item))
+            {
+                result = CaseExpand(item);
+            }
             else
             {
                 Character.Hp = Math.Min(Character.MaxHp, Character.Hp + row.HpRepair);
@@ -495,7 +499,8 @@ namespace GameServer
         }
 
         // WeaponElementStrRequest (equipment, the stone's item number): WeaponElementStrResponse; one stone is used up and the
-        // equipment's element rises a level (ElementType: +10, up to the third)
+        // equipment's element becomes the stone's (its element item number, element_no, is the stone's) when the stone's element
+        // is of a level above the equipment's (INVAILD_PARAMETER otherwise)
         void WeaponElementStrengthen(BinaryInputStream request)
         {
             BagItem item = Character.FindItem(request.ReadLongLong());
@@ -510,16 +515,25 @@ namespace GameServer
             {
                 result = ServerApiResult.RESULT_NON_MATERIALS;
             }
-            else if (item.Element >= (int)ElementType.Unattributed3)
+            else if ((int)ElementOf(stoneNo) / 10 <= (int)ElementOf(item.Element) / 10)
             {
                 result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
             }
             else
             {
                 Character.Take(stone, 1);
-                item.Element += 10;
+                item.Element = stoneNo;
             }
             Send(PacketType.PACKET_TYPE_WEAPON_ELEMENT_STR, so => so.WriteInt((int)result));
+        }
+
+        // the element an element item gives (the first BuffEx row of its general_value1: the effect value, as
+        // CommonUtil.GetElemntType reads an equipment's element_no); no item (0) or no row: Unattributed1
+        ElementType ElementOf(int itemNo)
+        {
+            var item = itemNo != 0 ? m_Server.Table("Items").Find(r => (int)r["item_no"] == itemNo) : null;
+            var buff = item != null ? m_Server.Table("BuffEx").Find(r => (int)r["id"] == (int)item["general_value1"]) : null;
+            return buff != null ? (ElementType)(byte)(int)buff["effect_value"] : ElementType.Unattributed1;
         }
 
         // RecycleExchageItemForPointRequestPacket (how many, each: unique number, count): RecycleExchageItemForPointResponsePacket;
@@ -1072,7 +1086,7 @@ namespace GameServer
             List<BagItem> kept = type == PacketType.PACKET_TYPE_CRYSTALCASE_LIST ? Character.CrystalCase : Character.ElementCase;
             BagItem[] items;
             lock (kept) items = kept.ToArray();
-            Send(type, so => WriteGarage(so, 10, items));
+            Send(type, so => WriteGarage(so, CasePlacesOf(Character, type == PacketType.PACKET_TYPE_CRYSTALCASE_LIST), items));
         }
 
         // BuildArosalRequest (the equipment, the material equipment, then the orbs, stones and special items: unique number and
@@ -1160,7 +1174,7 @@ namespace GameServer
             ServerApiResult result = ServerApiResult.SERVER_API_RESULT_CRYSTALCASE_ERROR_ITEM;
             lock (Character.CrystalCase)
             {
-                if (Character.CrystalCase.Count >= 10)
+                if (Character.CrystalCase.Count >= CasePlacesOf(Character, true))
                 {
                     result = ServerApiResult.SERVER_API_RESULT_CRYSTALCASE_ITEM_OVER;
                 }
@@ -1188,7 +1202,7 @@ namespace GameServer
                 ItemRow row = item != null ? ItemRows.Find(item.No) : null;
                 lock (Character.ElementCase)
                 {
-                    if (Character.ElementCase.Count >= 10)
+                    if (Character.ElementCase.Count >= CasePlacesOf(Character, false))
                     {
                         result = ServerApiResult.ElementCaseMax;
                     }
