@@ -43,6 +43,7 @@ namespace UGUI
                 { MenuIconDatas.IconKind.Quest,new IconSetting("QueCheck", 10, InformMarkType.Normal)},
                 { MenuIconDatas.IconKind.EmotionShortCutOn,new IconSetting("emo_mode", 0, InformMarkType.Normal)},
                 { MenuIconDatas.IconKind.EmotionShortCutOff,new IconSetting("emo_mode_2", 0)},
+                { MenuIconDatas.IconKind.TutorialVideo,new IconSetting("TutorialMovie", 14)},
                 { MenuIconDatas.IconKind.HomeReturn,new IconSetting("TutorialMovie", 14)},
                 { MenuIconDatas.IconKind.MyRoomEdit,new IconSetting("windowFrameBlack", 15)},
                 { MenuIconDatas.IconKind.Return,new IconSetting("Return", 2)},
