@@ -14,7 +14,10 @@ namespace GameServer
     //   /shop_contact/                                      the inquiry desk: none here
     //   /user_affiliate/                                    the partner services' registration: none
     //   /invite/                                            the friend invitation: no campaign
-    //   /help_book/                                         the help book's index (const HelpBookIndexURL; HelpBook rows)
+    //   /help_book/                                         the help book's index (const HelpBookIndexURL): the HelpBook rows,
+    //                                                       each a link to its page
+    //   a HelpBook row's url                                that help item: its name and text
+    //   a Campaign row's url (its path)                     that campaign: its name, text and period (the campaign NPC's 詳しく見る)
     //   /payment/coin/, /payment/course/, /payment/direct/  gems, courses, a direct purchase: not paid, nothing bought
     public partial class WebApi
     {
@@ -25,7 +28,6 @@ namespace GameServer
             { "/shop_contact/", new[] { "お問い合わせ", "このサーバーにはお問い合わせの窓口がありません。" } },
             { "/user_affiliate/", new[] { "ユーザー登録", "登録できる提携サービスはありません。" } },
             { "/invite/", new[] { "友達招待", "招待キャンペーンは行っていません。" } },
-            { "/help_book/", new[] { "ヘルプ", "ヘルプの項目はまだありません。" } },
             { "/payment/coin/", new[] { "ジェム購入", "このサーバーでは決済できません。ジェムは購入されていません（未課金）。" } },
             { "/payment/course/", new[] { "コース", "このサーバーでは決済できません。コースには加入していません（未課金）。" } },
             { "/payment/direct/", new[] { "購入", "このサーバーでは決済できません。商品は購入されていません（未課金）。" } },
@@ -50,16 +52,53 @@ namespace GameServer
                 return HttpResponseData.Redirect(string.IsNullOrEmpty(page) ? "/shop/" : page);
             }
             string[] text;
-            if (!s_Pages.TryGetValue(path, out text))
+            if (!s_Pages.TryGetValue(path, out text) && (text = TablePage(path)) == null)
             {
                 return null;
             }
             string html = "<html><body>\n<h1>" + WebUtility.HtmlEncode(text[0]) + "</h1>\n";
             for (int i = 1; i < text.Length; i++)
             {
-                html += "<p>" + WebUtility.HtmlEncode(text[i]) + "</p>\n";
+                html += text[i].StartsWith("<a ", StringComparison.Ordinal) ? "<p>" + text[i] + "</p>\n" : "<p>" + WebUtility.HtmlEncode(text[i]) + "</p>\n";
             }
             return HttpResponseData.Html(html + "</body></html>\n");
+        }
+
+        // the pages the master data names: the help book's index and items (HelpBook), the campaigns (Campaign); null for none
+        string[] TablePage(string path)
+        {
+            var help = m_Server.Table("HelpBook");
+            if (path == "/help_book/")
+            {
+                var index = new List<string> { "ヘルプ" };
+                foreach (var row in help)
+                {
+                    index.Add("<a href=\"" + WebUtility.HtmlEncode((string)row["url"]) + "\">" + WebUtility.HtmlEncode((string)row["helpItemName"]) + "</a>");
+                }
+                if (index.Count == 1) index.Add("ヘルプの項目はまだありません。");
+                return index.ToArray();
+            }
+            foreach (var row in help)
+            {
+                if (PagePath((string)row["url"]) == path) return new[] { (string)row["helpItemName"], (string)row["contentText"] };
+            }
+            foreach (var row in m_Server.Table("Campaign"))
+            {
+                if (PagePath((string)row["url"]) == path)
+                {
+                    return new[] { (string)row["name"], (string)row["description"], "期間: " + (string)row["startDate"] + "～" + (string)row["endDate"] };
+                }
+            }
+            return null;
+        }
+
+        // the path of a page's address (a path or an absolute URL), ending in "/"; null for none
+        static string PagePath(string url)
+        {
+            if (string.IsNullOrEmpty(url)) return null;
+            Uri absolute;
+            string path = Uri.TryCreate(url, UriKind.Absolute, out absolute) ? absolute.AbsolutePath : url;
+            return path.EndsWith("/", StringComparison.Ordinal) ? path : path + "/";
         }
     }
 }
