@@ -60,6 +60,7 @@ namespace Host
 		int talkPhase;
 		float talkTime;
 		NPCController talkNpc;
+		int urlsLogged;
 
 		public static void Log(string text)
 		{
@@ -112,6 +113,7 @@ namespace Host
 				if (maxSeconds > 0f && elapsed >= maxSeconds - 1E-6) return false;
 				Player.Step();
 				bootLog.Check();
+				while (urlsLogged < Player.OpenedUrls.Count) Log("open in the browser: " + Player.OpenedUrls[urlsLogged++]);
 				Script();
 				if (paced)
 				{

@@ -8,7 +8,8 @@ namespace Game.Tests.Jobs.QuestsEvents
     [Collection("Field")]
     public class CampaignJobTests
     {
-        // the campaign NPC (shop 30) lists the campaigns of its shop held now (Campaign.json) with the first in detail; its
+        // the campaign NPC (shop 30) lists the campaigns of its shop held now (Campaign.json) with the first in detail, who may
+        // apply (対象) too; its 詳しく見る opens the campaign's page (its url, a page of the server stand-in) in the browser; its
         // apply, after the yes, applies it, and the refreshed list shows it applied
         [Fact]
         public void CampaignNpcAppliesTheHeldCampaignOfItsShop()
@@ -22,6 +23,13 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Player.RunFrames(2);
                 Assert.Equal("冬のキャンペーン", window.transform.Find("_rightTitleLabel").GetComponent<UILabel>().text);
                 Assert.Contains("すべての冒険者に贈り物をお届けします。", window.transform.Find("_detailLabel").GetComponent<UILabel>().text);
+                Assert.Contains("対象\n[FFFF00]2027/02/28までにチュートリアルを終えた方[-]", window.transform.Find("_detailLabel").GetComponent<UILabel>().text);
+                int opened = Player.OpenedUrls.Count;
+                Player.Click(window.transform.Find("UrlButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Player.OpenedUrls.Count == opened + 1, 5f), "詳しく見る opened nothing");
+                Assert.Equal("http://www.game-info.example/campaign/7/", Player.OpenedUrls[opened]);
+                var browser = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { Proxy = new System.Net.WebProxy("http://127.0.0.1:" + FieldWorld.Server.HttpPort), UseProxy = true });
+                Assert.Contains("<h1>冬のキャンペーン</h1>", browser.GetStringAsync(Player.OpenedUrls[opened]).Result);
                 Assert.True(window.transform.Find("ApplyButton").GetComponent<BoxCollider>().enabled);
                 Player.Click(window.transform.Find("ApplyButton").gameObject);
                 YesNoExec yesNo = null;
