@@ -11,6 +11,7 @@ namespace Game.Tests.Jobs.ShopTrade
     {
         // the shop mail box (main menu) lists the items of the shop mails the server keeps and describes the chosen one;
         // receiving it asks the server, which hands the item over into the bag, and the receipt is shown; the close closes it
+        // (after the account's emotions are asked again) and gives the HUD back, on which the player walks
         [Fact]
         public void ShopMailBoxDescribesTheWeaponOfAShopMailAndHandsItOverIntoTheBag()
         {
@@ -42,7 +43,10 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.Click(received.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => received == null && !window.GetComponentsInChildren<ShopBoxItemBar>().Any(b => !b.IsOffMode), 5f));
                 Player.Click(window.transform.Find("CloseButton").gameObject);
-                Assert.True(FieldWorld.Run(() => window == null, 5f));
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f), "the HUD did not come back");
+                Vector3 from = PlayerController.inst.transform.position;
+                Assert.True(FieldBattle.BattleJobTests.Walk(from + new Vector3(2f, 0f, 0f),
+                    () => Vector3.Distance(PlayerController.inst.transform.position, from) > 1f, 5f), "the player does not walk");
             }
             finally
             {

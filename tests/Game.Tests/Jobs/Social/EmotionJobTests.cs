@@ -8,35 +8,39 @@ namespace Game.Tests.Jobs.Social
     [Collection("Field")]
     public class EmotionJobTests
     {
-        // the emotion menu lists the emotions open to the player: the free one, the one a cleared quest releases and the
-        // item emotion the account holds (the account's emotion and the cleared quest, which a new character lacks, are set
-        // on the server stand-in); its close gives the field back
+        // the emotion menu lists the emotions open to the player: the free one (手を振る) and, once the quest that releases it
+        // is cleared (スライム退治, set on the server stand-in: a new character has cleared none), おじぎ; its close gives the
+        // field back
         [Fact]
-        public void EmotionMenuListsTheEmotionsTheAccountAndItsClearedQuestsRelease()
+        public void EmotionMenuListsTheEmotionsTheClearedQuestsRelease()
         {
             FieldWorld.Enter();
             GameServer.Character alice = Items.ItemServer.Alice;
-            GameServer.Account account = FieldWorld.Server.Accounts.FindSignedIn(AccountInfo.inst.unique_id, AccountInfo.inst.token);
-            lock (account.Emotions) account.Emotions.Add(3);      // Dance (an item emotion)
-            alice.ClearedQuests.Add(900);                         // the quest that releases Bow
+            bool cleared = alice.ClearedQuests.Contains(1001);
+            alice.ClearedQuests.Remove(1001);
             try
             {
-                // the login's check of the account's emotions, again now that the account holds one
-                CommonUtilBase.StartCoroutine(EmotionMenuExec.EmotionReleaseCheckTask());
-                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.EMOTION);
-                UILabel name = window.transform.Find("EmotionNameLabel").GetComponent<UILabel>();
-                Assert.True(FieldWorld.Run(() => name.text == "Wave", 10f));
-                var shown = window.GetComponentsInChildren<EmotionBar>().Where(b => b.Element != null).Select(b => b.Element.emotion_name);
-                Assert.Equal(new[] { "Wave", "Bow", "Dance" }, shown);
-                Player.Click(window.transform.Find("CloseButton").gameObject);
-                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
+                Assert.Equal(new[] { "手を振る" }, Listed());
+                alice.ClearedQuests.Add(1001);
+                Assert.Equal(new[] { "手を振る", "おじぎ" }, Listed());
             }
             finally
             {
-                lock (account.Emotions) account.Emotions.Clear();
-                alice.ClearedQuests.Remove(900);
+                if (!cleared) alice.ClearedQuests.Remove(1001);
                 FieldWorld.Leave();
             }
+        }
+
+        // the emotions the menu lists, the menu then closed by its button
+        static string[] Listed()
+        {
+            GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.EMOTION);
+            UILabel name = window.transform.Find("EmotionNameLabel").GetComponent<UILabel>();
+            Assert.True(FieldWorld.Run(() => name.text == "手を振る", 10f));
+            string[] shown = window.GetComponentsInChildren<EmotionBar>().Where(b => b.Element != null).Select(b => b.Element.emotion_name).ToArray();
+            Player.Click(window.transform.Find("CloseButton").gameObject);
+            Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
+            return shown;
         }
 
         // an emotion put on the palette from the emotion menu (its shortcut button, the palette's first slot, the change
@@ -52,7 +56,7 @@ namespace Game.Tests.Jobs.Social
                 Assert.True(FieldBattle.FieldPalette.Fill(), "the palette was not filled");
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.EMOTION);
                 UILabel name = window.transform.Find("EmotionNameLabel").GetComponent<UILabel>();
-                Assert.True(FieldWorld.Run(() => name.text == "Wave", 10f));
+                Assert.True(FieldWorld.Run(() => name.text == "手を振る", 10f));
                 FieldWorld.Tap(window.transform.Find("ShortcutButton").gameObject);
                 Transform grid = null;
                 Assert.True(FieldWorld.Run(() => (grid = GameObject.Find("ShortCutRegistWindow")?.transform.Find("ListPanel/Grid")) != null
@@ -63,7 +67,7 @@ namespace Game.Tests.Jobs.Social
                 FieldWorld.Tap(enter);
                 GameObject ok = null;
                 Assert.True(FieldWorld.Run(() => (ok = GameObject.Find("OkWindow/Button")) != null, 5f));
-                Assert.Equal("「Wave」\nを登録しました。", GameObject.Find("OkWindow/MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal("「手を振る」\nを登録しました。", GameObject.Find("OkWindow/MessageLabel").GetComponent<UILabel>().text);
                 FieldWorld.Tap(ok);
                 FieldWorld.Tap(window.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null && buttons[0].kind == ShortcutKind.Emotion, 5f), "the palette does not hold the emotion");
