@@ -418,7 +418,8 @@ namespace Game.Tests.Jobs.TitleCharacter
         }
 
         // job3: a knight of the third job change's level who mastered the swordsman's and the mage's trees (SecondFeatureSettings
-        // needMasterJob) and holds the 10 slime jellies of the paladin's unlock: the locked paladin's OK opens the unlock, whose
+        // needMasterJob) and holds the 10 slime jellies of the paladin's unlock: the locked paladin's conditions name the jobs
+        // to master and the items; its OK opens the unlock, whose
         // conditions are all met; its OK unlocks it (LiberationJob: the server takes the jellies and releases the paladin) and
         // changes the knight to it, told in an OK window
         [Fact]
@@ -443,6 +444,8 @@ namespace Game.Tests.Jobs.TitleCharacter
                 }, 20f), "no third job menu");
                 ThirdJobChangeMenuBar paladin = Object.FindObjectsOfType<ThirdJobChangeMenuBar>().Single(b => b.JobInfo.id == 6);
                 Assert.Equal(ThirdJobChangeMenuBar.ThirdJobState.Lock, paladin.JobState);
+                Assert.Equal("Lv70以上\n必要なアイテム\nソードマンをマスター\nメイジをマスター\nスライムゼリーx10\n",
+                    menu.transform.Find("LockRoot/Condition").GetComponent<ItemDescPanel>().DescText);
                 Player.RunFrames(1);
                 Player.Click(menu.transform.Find("OKButton").gameObject);
                 ThirdJobChangeUnlockMenu unlock = null;

@@ -79,9 +79,9 @@ namespace Game.Tests.Jobs.TitleCharacter
             Assert.True(FieldWorld.Run(() => told == null, 5f));
         }
 
-        // a swordsman who learnt the slash (Lv1) and holds the job exp of its next level: the detail window's level-up
-        // button opens the level-up window, its learn button asks first, yes learns Lv2 (LERNING_SKILL_LERN_KBN), the job
-        // tells it and the menu lists the slash at Lv2
+        // a swordsman who learnt the slash (Lv1) and holds the job exp of its next level: the detail window describes it as an
+        // active skill (it costs SP and goes on the palette); its level-up button opens the level-up window, its learn button
+        // asks first, yes learns Lv2 (LERNING_SKILL_LERN_KBN), the job tells it and the menu lists the slash at Lv2
         [Fact]
         public void LevelUpLearnsTheNextLevelOfALearntSkill()
         {
@@ -98,6 +98,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Player.Click(slash.gameObject);
                 SkillDetailWindow detail = Object.FindObjectOfType<SkillDetailWindow>();
                 Assert.True(FieldWorld.Run(() => detail.SelectSkill == slash.Element, 5f));
+                Assert.Contains("説明:アクティブスキル\n\n剣で斬りつける", detail.transform.Find("m_SkillDetailLabel").GetComponent<UILabel>().text);
                 GameObject levelUp = detail.transform.Find("LevelUpButton").gameObject;
                 Assert.True(levelUp.activeSelf);
                 Player.Click(levelUp);

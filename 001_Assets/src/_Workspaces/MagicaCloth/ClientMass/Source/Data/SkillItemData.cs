@@ -437,6 +437,8 @@ public class SkillItemElement
 				case SkillTrigger.STEP:
 				case SkillTrigger.AVATAR_SET:
 				case SkillTrigger.ACTIVE:
+				case SkillTrigger.NORMAL:
+				case SkillTrigger.D_NORMAL:
 					return true;
 				default:
 					return false;
