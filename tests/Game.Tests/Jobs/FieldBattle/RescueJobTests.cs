@@ -72,9 +72,10 @@ namespace Game.Tests.Jobs.FieldBattle
 
         // the quest NPC's special defeat quest (1003, offered once 1002 is cleared: Alice cleared it on the server stand-in
         // meanwhile) taken, the server makes its quest map (the eastern meadow of the player's own) and the player enters it:
-        // the map's start button and its question start the play, the player defeats the map's three slimes (the enemy count
-        // reads 0/3), the server ends the map and the client shows its result (the way back) and reserves the quest's clear:
-        // back in town the quest NPC takes its report
+        // the map waits for its members the Consts SpecialDefeatStartWaitTime (60 s) before it starts by itself (the room's
+        // detail: the seconds to its start); the map's start button and its question start the play at once, the player
+        // defeats the map's three slimes (the enemy count reads 0/3), the server ends the map and the client shows its result
+        // (the way back) and reserves the quest's clear: back in town the quest NPC takes its report
         [Fact]
         public void QuestMapOfATakenQuestEndsWithItsResult()
         {
@@ -97,6 +98,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 2 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
                     && QuestMapController.instance != null && UIManager.MainUIVisible, 30f), "the quest map was not entered");
                 Assert.Equal(1003, SceneManager.roomDetailInfo.Value.any_master_id);
+                Assert.InRange(SceneManager.roomDetailInfo.Value.waitTime_sec, 30, 60);
 
                 GameObject start = null;
                 Assert.True(FieldWorld.Run(() => (start = GameObject.Find("GameStartButton(Clone)")) != null, 10f), "no start button");

@@ -25,6 +25,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 GuildCreateExec create = null;
                 Assert.True(FieldWorld.Run(() => (create = Object.FindObjectOfType<GuildCreateExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "no create window");
                 FieldWorld.Run(() => false, 0.2f);
+                Assert.Equal("使えない言葉を含むギルド名は作成できません。", create.transform.Find("Wording6").GetComponent<UILabel>().text);
                 Assert.StartsWith("[FF0000]", create.transform.Find("Conditions2").GetComponent<UILabel>().text);
                 Assert.StartsWith("[FF0000]", create.transform.Find("Conditions3").GetComponent<UILabel>().text);
                 Assert.False(create.transform.Find("CreateButton").gameObject.activeSelf);

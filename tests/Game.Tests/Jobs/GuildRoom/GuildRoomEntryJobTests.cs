@@ -22,6 +22,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 Player.Click(menu.guildInfo.transform.Find("GuildRoomButton").gameObject);
                 OkWindowExec opened = null;
                 Assert.True(FieldWorld.Run(() => (opened = Object.FindObjectOfType<OkWindowExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the room was not opened");
+                Assert.EndsWith("のギルドルームが開放されました。", opened.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.Click(opened.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => NetManager.inst.isGuildRoomOpen, 5f));
 

@@ -148,6 +148,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 OkWindowLoginBonusNotify told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowLoginBonusNotify>()) != null, 10f), "the bonus was not told");
                 Assert.Equal(StringTable.GetStringTable((StringTable.TableData)382), told.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Assert.Equal("次回のボーナス", told.transform.Find("NextBonusMessage").GetComponent<UILabel>().text);
                 FieldWorld.Tap(told.transform.Find("Button").gameObject);
                 FieldWorld.Tap(week.transform.Find("OKButton").gameObject);
                 NotifyLoginTotalWindow total = null;
