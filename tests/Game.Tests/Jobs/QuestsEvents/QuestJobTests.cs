@@ -122,5 +122,47 @@ namespace Game.Tests.Jobs.QuestsEvents
                 FieldWorld.Leave();
             }
         }
+
+        // the quest taken goes on the HUD's progress panel; a second one taken while the first stands there asks whether to
+        // show it instead (進行の表示), and yes puts it there
+        [Fact]
+        public void ASecondQuestTakenAsksToShowItsProgressInsteadOfTheFirst()
+        {
+            FieldWorld.Enter();
+            PlayerPrefs.SetInt("QuestNPCFirstTalk", 1);
+            GameServer.Character alice = Items.ItemServer.Alice;
+            try
+            {
+                NpcTalk.To(117);
+                Player.Click(Window<QuestOrderCategoryMenu>().transform.Find("Buttons/NoOrderButton").gameObject);
+                Player.Click(Bar("はじまりの町").gameObject);
+                Player.Click(Bar("スライム退治").gameObject);
+                Player.Click(Window<QuestDetailMenu>().transform.Find("NoOrder/OKButton").gameObject);
+                Player.Click(Window<QuestConfirmMenu>().transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => SceneManager.questProgressManager.progressQuestId == 1001, 10f), "the quest is not on the panel");
+
+                // the list's other quest, taken too
+                QuestDetailMenu next = Window<QuestDetailMenu>();
+                Assert.True(FieldWorld.Run(() => next.transform.Find("m_questDetailLabel").GetComponent<UILabel>().text.Contains("草原の見回り"), 10f));
+                Player.Click(next.transform.Find("NoOrder/OKButton").gameObject);
+                Player.Click(Window<QuestConfirmMenu>().transform.Find("OKButton").gameObject);
+                UGUI.YesNoDialog asked = null;
+                Assert.True(FieldWorld.Run(() => (asked = Object.FindObjectOfType<UGUI.YesNoDialog>()) != null, 10f), "the panel's change was not asked");
+                Assert.Equal("進行の表示", asked.transform.Find("_titleText").GetComponent<UnityEngine.UI.Text>().text);
+                string question = asked.transform.Find("_messageText").GetComponent<UnityEngine.UI.Text>().text;
+                Assert.StartsWith("次のクエストの進行を表示しますか？", question);
+                Assert.Contains("草原の見回り", question);
+                Player.Click(asked.transform.Find("_yesButton").gameObject);
+                Assert.True(FieldWorld.Run(() => SceneManager.questProgressManager.progressQuestId == 1002, 10f), "the panel does not show the second quest");
+                Assert.Equal(new[] { 1001, 1002 }, alice.AcceptedQuests.OrderBy(q => q));
+                Close();
+            }
+            finally
+            {
+                alice.AcceptedQuests.Clear();
+                SceneManager.questProgressManager.SetQuestData(null, null);
+                FieldWorld.Leave();
+            }
+        }
     }
 }
