@@ -46,7 +46,8 @@ namespace Game.Tests.Jobs.TitleCharacter
 
         // a help item opened for the first time tells it on the HUD (the status window's, help 4); the message's tap opens the
         // in-game help book (HelpBookExec), which lists the items opened, the new one marked NEW; its bar opens the item's page
-        // in the web view, whose close gives the book back, and the book's close the HUD. The status window's help button
+        // in the web view, whose close gives the book back; its movie icon opens the tutorial movie library, and the book's
+        // close gives the HUD back. The status window's help button
         // (ContentInvite: the status window, help 4) opens that page too.
         [Fact]
         public void HelpReleaseMessageOpensTheHelpBookAndTheStatusWindowsHelpButtonItsPage()
@@ -79,6 +80,12 @@ namespace Game.Tests.Jobs.TitleCharacter
                 CloseWebView();
                 Assert.True(FieldWorld.Run(() => book.gameObject.activeSelf, 5f), "the book did not come back");
                 Assert.False(bars[0].transform.Find("NewLabel").GetComponent<UILabel>().enabled);
+                // its movie icon opens the tutorial movie library, whose close gives the book back
+                FieldWorld.Tap(book.transform.Find("DescIcon").gameObject);
+                TutorialMovieMenu movies = null;
+                Assert.True(FieldWorld.Run(() => (movies = Object.FindObjectOfType<TutorialMovieMenu>()) != null && !book.gameObject.activeSelf, 5f), "no movie library");
+                FieldWorld.Tap(movies.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => movies == null && book.gameObject.activeSelf, 5f), "the book did not come back");
                 FieldWorld.Tap(book.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => book == null && UIManager.MainUIVisible, 5f), "the book did not close");
 
