@@ -275,11 +275,12 @@ namespace Game.Tests.Jobs.Items
             return list;
         }
 
-        // synthesis of two pets: Alice keeps the slime and a wolf of level 2 with 16 exp (which a new character has not) and
-        // 1000 G; the synthesis menu lists both, the slime chosen and confirmed is the pet raised, the wolf the material: its bar
-        // shows the exp it gives, its material_exp (Pets.json 20) and a third of the 66 exp it gathered (PetLevels 50 to level
-        // 2), 42, and the server's calculation the same for its price, 200 G; synthesized, the server takes the wolf and the
-        // gold and gives the slime the exp, which the result window shows; cancel and close go back to the field
+        // synthesis of two pets: Alice keeps the slime, a wolf of level 2 with 16 exp and a second wolf (which a new character
+        // has not) and 1000 G; the synthesis menu lists them, the slime chosen and confirmed is the pet raised, the wolf the
+        // material: its bar shows the exp it gives, its material_exp (Pets.json 20) and a third of the 66 exp it gathered
+        // (PetLevels 50 to level 2), 42, and the server's calculation the same for its price, 200 G; the second wolf chosen too
+        // and taken back out goes back to the list; synthesized, the server takes the wolf and the gold and gives the slime the
+        // exp, which the result window shows; its OK ends in the pet box (the manage window), which closes
         [Fact]
         public void PetSynthesisFeedsTheWolfToTheSlime()
         {
@@ -289,7 +290,7 @@ namespace Game.Tests.Jobs.Items
             alice.FirstPet = 1;
             alice.Money = 1000;
             Pet slime = new Pet { Uid = 1, No = 1 };
-            lock (alice.Pets) { alice.Pets.Add(slime); alice.Pets.Add(new Pet { Uid = 2, No = 2, Level = 2, Exp = 16 }); }
+            lock (alice.Pets) { alice.Pets.Add(slime); alice.Pets.Add(new Pet { Uid = 2, No = 2, Level = 2, Exp = 16 }); alice.Pets.Add(new Pet { Uid = 3, No = 2 }); }
             try
             {
                 FieldNpc.Talk(131);
@@ -300,7 +301,7 @@ namespace Game.Tests.Jobs.Items
                 Player.Click(manage.transform.Find("CreEvoButton").gameObject);
                 PetSynEvoMenuWindow synEvo = null;
                 Assert.True(FieldWorld.Run(() => (synEvo = Object.FindObjectOfType<PetSynEvoMenuWindow>()) != null
-                    && synEvo.GetComponentsInChildren<PetBar>().Length == 2, 10f), "the synthesis menu did not list both pets");
+                    && synEvo.GetComponentsInChildren<PetBar>().Length == 3, 10f), "the synthesis menu did not list the pets");
                 Player.Click(synEvo.GetComponentsInChildren<PetBar>().Single(b => b.PetData.pet_uid == 1).gameObject);
                 PetStatusWindow status = null;
                 Assert.True(FieldWorld.Run(() => (status = Object.FindObjectOfType<PetStatusWindow>()) != null, 5f));
@@ -316,7 +317,13 @@ namespace Game.Tests.Jobs.Items
                 Player.Click(wolf.gameObject);
                 Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && menu.transform.Find("CostLabel").GetComponent<UILabel>().text == "200G", 10f), "no calculation");
                 Assert.Equal("42Exp", menu.transform.Find("ExpLabel").GetComponent<UILabel>().text);
-                Assert.Equal(2, alice.Pets.Count);
+                Player.Click(menu.transform.Find("HavingPets").GetComponentsInChildren<MaterialPetBar>().Single(b => b.PetData.pet_uid == 3).gameObject);
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && menu.transform.Find("CostLabel").GetComponent<UILabel>().text == "400G", 10f), "the second wolf was not chosen");
+                Player.Click(menu.transform.Find("SelectedPets").GetComponentsInChildren<MaterialPetBar>().Single(b => b.PetData.pet_uid == 3).gameObject);
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && menu.transform.Find("CostLabel").GetComponent<UILabel>().text == "200G", 10f), "the second wolf was not taken out");
+                Assert.Equal(new long[] { 2 }, menu.transform.Find("SelectedPets").GetComponentsInChildren<MaterialPetBar>().Select(b => b.PetData.pet_uid).ToArray());
+                Assert.Equal(new long[] { 3 }, menu.transform.Find("HavingPets").GetComponentsInChildren<MaterialPetBar>().Select(b => b.PetData.pet_uid).ToArray());
+                Assert.Equal(3, alice.Pets.Count);
                 Player.Click(menu.transform.Find("OKButton").gameObject);
                 PetSynthesisConfirmWindow confirm = null;
                 Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<PetSynthesisConfirmWindow>()) != null, 5f), "no confirmation");
@@ -326,16 +333,13 @@ namespace Game.Tests.Jobs.Items
 
                 PetSynthesisResultWindow result = null;
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<PetSynthesisResultWindow>()) != null, 10f), "no result");
-                Assert.Equal(new long[] { 1 }, alice.Pets.Select(p => p.Uid).ToArray());
+                Assert.Equal(new long[] { 1, 3 }, alice.Pets.Select(p => p.Uid).ToArray());
                 Assert.Equal((1, 42), (slime.Level, slime.Exp));
                 Assert.Equal(800, alice.Money);
                 Assert.Equal("結果", result.transform.Find("m_TitleLabel").GetComponent<UILabel>().text);
                 FieldWorld.Run(() => false, 0.5f);
                 Player.Click(result.transform.Find("OkButton").gameObject);
-                Assert.True(FieldWorld.Run(() => result == null && menu != null && menu.gameObject.activeSelf, 10f), "the synthesis menu did not come back");
-                FieldWorld.Run(() => false, 0.3f);
-                Player.Click(menu.transform.Find("CancelButton").gameObject);
-                Assert.True(FieldWorld.Run(() => menu == null && synEvo == null && manage.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the manage window did not come back");
+                Assert.True(FieldWorld.Run(() => result == null && menu == null && synEvo == null && manage.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the manage window did not come back");
                 FieldWorld.Run(() => false, 0.5f);
                 Player.Click(manage.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => manage == null && !SceneManager.invalidGamePlay, 5f));

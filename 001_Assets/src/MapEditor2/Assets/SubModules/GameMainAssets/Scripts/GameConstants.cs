@@ -1369,7 +1369,6 @@ public class GameConstants
 		Buy,
 		OK_CLICK,
 		EVOLUTION_DUNGEON,
-		Success,
 		TO_QUEST,
 		RETURN,
 		SPEND_ITEM_YES,

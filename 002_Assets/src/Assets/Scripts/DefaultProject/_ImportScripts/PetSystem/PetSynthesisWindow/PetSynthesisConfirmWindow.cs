@@ -178,7 +178,7 @@ public class PetSynthesisConfirmWindow : UiPanelControl
                     PetSynthesisResultWindow.Create(
                             (GameConstants.WindowResult res) =>
                             {
-                                m_Result(GameConstants.WindowResult.Success);
+                                m_Result(GameConstants.WindowResult.OK);
                                 UnityEngine.Object.Destroy(this.gameObject);
                             },
                             m_BasePetData,
