@@ -126,9 +126,11 @@ namespace Game.Tests.Jobs.TitleCharacter
             Assert.Equal(StringTable.GetStringTable(StringTable.TableData.LogoutConfirmMessage) + "\n" + StringTable.GetStringTable(StringTable.TableData.LogoutConfirmNote),
                 question.transform.Find("MessageLabel").GetComponent<UILabel>().text);
             Player.Click(question.transform.Find("Yes").gameObject);
-            // the title without the field's HUD (its status, channel, party and guide buttons, its fixed chat and palette)
+            // the title without the field's HUD (its status, channel, party and guide buttons, its fixed chat and palette; nothing
+            // of it drawn: its minimap, chat log, status effects and web view hide with it)
             Assert.True(FieldWorld.Run(() => TitleWindowExec.m_instance != null, 30f), "no title");
             Transform hud = ((UGUI.MainUI)UIManager.inst.mainUI).transform;
+            Assert.Empty(hud.GetComponentsInChildren<UnityEngine.UI.Graphic>());
             Assert.False(hud.Find("TopUiRoot/StatusBar").gameObject.activeInHierarchy);
             Assert.False(hud.Find("TopUiRoot/SystemIcon").gameObject.activeInHierarchy);
             Assert.Empty(hud.GetComponentsInChildren<UGUI.FixedChatCell>());
@@ -138,6 +140,7 @@ namespace Game.Tests.Jobs.TitleCharacter
             title.clicks.Enqueue("GameStartButton");
             CharacterSelectBar[] found = null;
             Assert.True(title.Run(() => Window() != null && (found = Bars()).Length > 0 && UGUI.FadeView.instance.isIdle, 60f), "the list did not show");
+            Assert.Empty(hud.GetComponentsInChildren<UnityEngine.UI.Graphic>());
             return found;
         }
 
