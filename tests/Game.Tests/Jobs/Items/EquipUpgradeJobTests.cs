@@ -18,27 +18,8 @@ namespace Game.Tests.Jobs.Items
             ItemServer.Alice.Money = 1000;
             try
             {
-                UpgradeUISelectMenu menu = EquipArousalJobTests.TalkToTheBlacksmith();
-                Assert.True(FieldWorld.Run(() => menu.transform.Find("UpgradeButton").gameObject.activeInHierarchy, 5f));
-                Player.Click(menu.transform.Find("UpgradeButton").gameObject);
-
-                // the sword can be upgraded, the stones and the potion not; it is chosen
-                EQUpgradeSelectWindow select = null;
-                EQUpgradeItemBar[] bars = null;
-                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<EQUpgradeSelectWindow>()) != null
-                    && (bars = select.GetComponentsInChildren<EQUpgradeItemBar>().Where(b => b.isEnableSelect).ToArray()).Length > 0, 10f));
-                Assert.Equal(new[] { held[0].Uid }, bars.Select(b => b.Item.itemUniqueNo).ToArray());
-                Player.Click(select.transform.Find("Buttons/OKButton").gameObject);
-
-                // the material window offers the stones; a click takes all 3 of them (the item detail option, on by default)
-                EQUpgradeItemSelectWindow materials = null;
-                EQUpgradeItemBar stone = null;
-                Assert.True(FieldWorld.Run(() => (materials = Object.FindObjectOfType<EQUpgradeItemSelectWindow>()) != null
-                    && (stone = materials.GetComponentsInChildren<EQUpgradeItemBar>().FirstOrDefault(b => b.Item.itemUniqueNo == held[1].Uid)) != null, 10f));
-                FieldWorld.Run(() => false, 0.5f);     // as a user looks before clicking (the window takes clicks from its first frame on)
-                Player.Click(stone.gameObject);
-                Assert.True(FieldWorld.Run(() => materials.MaterialList.Count == 1, 5f));
-                Assert.Equal(3, materials.MaterialList[0].itemCount);
+                EQUpgradeSelectWindow select;
+                EQUpgradeItemSelectWindow materials = TheStonesForTheSword(held, out select);
                 Player.Click(materials.transform.Find("Buttons/OKButton").gameObject);
 
                 // the check window's yes: the server upgrades the sword to +3 and takes the stones and 300 G
@@ -61,6 +42,70 @@ namespace Game.Tests.Jobs.Items
                 EquipArousalJobTests.CloseTheBlacksmith(blacksmith);
             }
             finally { ItemServer.Leave(); }
+        }
+
+        // the same upgrade with 40 G, short of its 300 G: refused (所持金が足りません。); its OK gives the material choice back, as
+        // it was (the stones chosen), whose back leads to the upgrade choice, whose close to the blacksmith, whose close to the HUD;
+        // the server kept the sword, the stones and the money
+        [Fact]
+        public void BlacksmithRefusesTheUpgradeForTooLittleMoney()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((2001, 1), (4101, 3), (1001, 3));
+            ItemServer.Alice.Money = 40;
+            try
+            {
+                EQUpgradeSelectWindow select;
+                EQUpgradeItemSelectWindow materials = TheStonesForTheSword(held, out select);
+                Player.Click(materials.transform.Find("Buttons/OKButton").gameObject);
+                OkWindowExec refused = null;
+                Assert.True(FieldWorld.Run(() => (refused = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the upgrade was not refused");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.UPG_FAIL_MONEY_LOW), refused.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.False(materials.gameObject.activeSelf);
+                FieldWorld.Tap(refused.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => refused == null && materials.gameObject.activeInHierarchy, 5f), "the material choice did not come back");
+                Assert.Equal(3, materials.MaterialList.Single().itemCount);
+                Assert.Null(Object.FindObjectOfType<EQUpgradeCheckWindow>());
+                Assert.Equal((0, 40), (held[0].Upgrade, ItemServer.Alice.Money));
+                Assert.Contains(ItemServer.Alice.Bag, b => b.No == 4101 && b.Count == 3);
+
+                FieldWorld.Tap(materials.transform.Find("Buttons/BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => select.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f), "the upgrade choice did not come back");
+                FieldWorld.Tap(select.transform.Find("Buttons/CloseButton").gameObject);
+                UpgradeUISelectMenu blacksmith = null;
+                Assert.True(FieldWorld.Run(() => EQUpgradeWindowManager.inst == null && (blacksmith = Object.FindObjectOfType<UpgradeUISelectMenu>()) != null, 5f), "the blacksmith did not come back");
+                Assert.False(UIManager.MainUIVisible);
+                EquipArousalJobTests.CloseTheBlacksmith(blacksmith);
+                Assert.True(FieldWorld.Run(() => UIManager.MainUIVisible && !SceneManager.invalidGamePlay, 5f), "the HUD did not come back");
+            }
+            finally { ItemServer.Leave(); }
+        }
+
+        // the blacksmith's upgrade: the sword can be upgraded, the stones and the potion not; it is chosen, and the material window
+        // offers the stones, of which a click takes all 3 (the item detail option, on by default)
+        static EQUpgradeItemSelectWindow TheStonesForTheSword(BagItem[] held, out EQUpgradeSelectWindow select)
+        {
+            UpgradeUISelectMenu menu = EquipArousalJobTests.TalkToTheBlacksmith();
+            Assert.True(FieldWorld.Run(() => menu.transform.Find("UpgradeButton").gameObject.activeInHierarchy, 5f));
+            Player.Click(menu.transform.Find("UpgradeButton").gameObject);
+
+            EQUpgradeSelectWindow choice = null;
+            EQUpgradeItemBar[] bars = null;
+            Assert.True(FieldWorld.Run(() => (choice = Object.FindObjectOfType<EQUpgradeSelectWindow>()) != null
+                && (bars = choice.GetComponentsInChildren<EQUpgradeItemBar>().Where(b => b.isEnableSelect).ToArray()).Length > 0, 10f));
+            Assert.Equal(new[] { held[0].Uid }, bars.Select(b => b.Item.itemUniqueNo).ToArray());
+            Player.Click(choice.transform.Find("Buttons/OKButton").gameObject);
+            select = choice;
+
+            EQUpgradeItemSelectWindow materials = null;
+            EQUpgradeItemBar stone = null;
+            Assert.True(FieldWorld.Run(() => (materials = Object.FindObjectOfType<EQUpgradeItemSelectWindow>()) != null
+                && (stone = materials.GetComponentsInChildren<EQUpgradeItemBar>().FirstOrDefault(b => b.Item.itemUniqueNo == held[1].Uid)) != null, 10f));
+            FieldWorld.Run(() => false, 0.5f);     // as a user looks before clicking (the window takes clicks from its first frame on)
+            Player.Click(stone.gameObject);
+            Assert.True(FieldWorld.Run(() => materials.MaterialList.Count == 1, 5f));
+            Assert.Equal(3, materials.MaterialList[0].itemCount);
+            return materials;
         }
     }
 }
