@@ -252,7 +252,8 @@ namespace GameServer
         }
 
         // GarageMovetoBagRequest (item, amount: taken out to the bag if above 0, put in from the bag if below, garage, bag):
-        // the items move between the character's bag and its warehouse; GarageMovetoBagRespons OK,
+        // the items move between the character's bag and its warehouse (the reward garage's: RewardGarageMove, and with the
+        // bag named as the garage, RewardGarageTake); GarageMovetoBagRespons OK,
         // SERVERAPIRESULT_WAREHOUSE_EXCHANGE_FAIL (no such item, too many, worn, or not the warehouse),
         // SERVERAPIRESULT_UNIQUE_RESPONSE (the warehouse is full)
         void GarageMove(BinaryInputStream request)
@@ -260,9 +261,15 @@ namespace GameServer
             long uid = request.ReadLongLong();
             int amount = request.ReadInt();
             var type = (InventoryType)request.ReadByte();
+            var toType = (InventoryType)request.ReadByte();
             if (type == InventoryType.REWARD_GARAGE)
             {
                 RewardGarageMove(uid, amount);
+                return;
+            }
+            if (type == InventoryType.BAG)
+            {
+                RewardGarageTake(uid, amount, toType);
                 return;
             }
             Character c = Character;

@@ -487,5 +487,42 @@ namespace GameServer
             if (result == ServerApiResult.INVENTORY_MOVE) c.Give(item.No, amount);
             Send(PacketType.PACKET_TYPE_GARAGE_MOVE_TOBAG_KBN, so => so.WriteInt((int)result));
         }
+
+        // GarageMovetoBagRequest of one reward of the reward garage (its count window: item, amount, the bag, into the bag or the
+        // warehouse): that many of the item go there; the answer is OK, ITEM_COUNTOVER when the warehouse has no frame for it,
+        // INVAILD_PARAMETER for an item not kept
+        void RewardGarageTake(long uid, int amount, InventoryType to)
+        {
+            Character c = Character;
+            ServerApiResult result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            BagItem item;
+            lock (c.Bag)
+            {
+                item = c.RewardGarage.Find(b => b.Uid == uid);
+                BagItem kept = item != null ? c.Garage.Find(b => b.No == item.No) : null;
+                if (item == null || amount <= 0 || amount > item.Count || (to != InventoryType.BAG && to != InventoryType.GARAGE))
+                {
+                    result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+                }
+                else if (to == InventoryType.GARAGE && kept == null && c.Garage.Count >= m_Server.Settings.NewCharacter.GarageFrames)
+                {
+                    result = ServerApiResult.ITEM_COUNTOVER;
+                }
+                else
+                {
+                    item.Count -= amount;
+                    if (item.Count == 0) c.RewardGarage.Remove(item);
+                    if (to == InventoryType.GARAGE)
+                    {
+                        if (kept == null) c.Garage.Add(kept = new BagItem { Uid = c.NewItemUid(), No = item.No });
+                        kept.Count += amount;
+                    }
+                    result = ServerApiResult.GAMEAPIRESULT_OK;
+                }
+            }
+            if (result == ServerApiResult.GAMEAPIRESULT_OK && to == InventoryType.BAG) c.Give(item.No, amount);
+            m_Server.Log("[game] " + m_Name + " reward garage move of item " + uid + " x" + amount + " to " + to + ": " + Told(result));
+            Send(PacketType.PACKET_TYPE_GARAGE_MOVE_TOBAG_KBN, so => so.WriteInt((int)result));
+        }
     }
 }

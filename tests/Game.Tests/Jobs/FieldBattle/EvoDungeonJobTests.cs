@@ -16,7 +16,9 @@ namespace Game.Tests.Jobs.FieldBattle
         // before its end the server tells it: the closing event plays and ends); the stick walks the player up to the slimes,
         // whose drops go into the dungeon's reward box, and when the last one falls the server
         // ends the dungeon: the material bag keeper (EvolutionDungeon pop_npc_no) comes up, and its talk key shows the reward
-        // window with the 2 スライムゼリー gathered; the portal back (portal_pop_x/y/z) takes the player home
+        // window with the 2 スライムゼリー gathered; a tap on the reward opens its count window: one of them is taken into the
+        // bag, the other sent to the warehouse (each told, the list then shows what is left); the portal back
+        // (portal_pop_x/y/z) takes the player home
         [Fact]
         public void TryingAnEvolutionDungeonTakesThePlayerIn()
         {
@@ -74,6 +76,29 @@ namespace Game.Tests.Jobs.FieldBattle
                     && (bar = reward.GetComponentsInChildren<ItemInfoBar>().FirstOrDefault()) != null, 10f), "the reward was not shown");
                 Assert.Equal("スライムゼリー", bar.transform.Find("NameLabel").GetComponent<UILabel>().text);
                 Assert.Equal("2", bar.transform.Find("NumLabel").GetComponent<UILabel>().text);
+
+                // one of the two taken alone: the count one fewer, then 受け取る; the list shows the one left
+                EvolutionRewardItemCountWindow count = Count(reward, bar);
+                Assert.Equal("2", count.transform.Find("CountInput").GetComponent<InputCheck>().text);
+                Player.Click(count.transform.Find("DownButton").gameObject);
+                Assert.Equal("1", count.transform.Find("CountInput").GetComponent<InputCheck>().text);
+                Player.Click(count.transform.Find("AcceptButton").gameObject);
+                Told(count, "スライムゼリー");
+                Assert.True(FieldWorld.Run(() => reward.gameObject.activeSelf && (bar = reward.GetComponentsInChildren<ItemInfoBar>().FirstOrDefault()) != null
+                    && bar.transform.Find("NumLabel").GetComponent<UILabel>().text == "1", 10f), "the reward left was not listed");
+                lock (alice.Bag) Assert.Equal(1, alice.Bag.Where(b => b.No == 4001).Sum(b => b.Count));
+
+                // the other sent to the warehouse: the reward garage is empty
+                count = Count(reward, bar);
+                Player.Click(count.transform.Find("SendStorageButton").gameObject);
+                Told(count, "スライムゼリー");
+                Assert.True(FieldWorld.Run(() => reward.gameObject.activeSelf && !reward.GetComponentsInChildren<ItemInfoBar>().Any(b => b.Bag.itemNo == 4001), 10f),
+                    "the reward sent was still listed");
+                lock (alice.Bag)
+                {
+                    Assert.Empty(alice.RewardGarage);
+                    Assert.Equal(1, alice.Garage.Where(b => b.No == 4001).Sum(b => b.Count));
+                }
                 EvolutionBagWindow bag = Object.FindObjectOfType<EvolutionBagWindow>();
                 Player.Click(bag.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => bag == null && reward == null && UIManager.MainUIVisible, 5f), "the reward did not close");
@@ -87,7 +112,12 @@ namespace Game.Tests.Jobs.FieldBattle
             {
                 (alice.Exp, alice.Level) = (exp, level);
                 FieldWorld.Server.ClockAhead = System.TimeSpan.Zero;
-                lock (alice.Bag) alice.RewardGarage.Clear();
+                lock (alice.Bag)
+                {
+                    alice.RewardGarage.Clear();
+                    alice.Bag.RemoveAll(b => b.No == 4001);
+                    alice.Garage.RemoveAll(b => b.No == 4001);
+                }
                 lock (alice.RoomClears) alice.RoomClears.Clear();
                 FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo).Dp = 100;
                 FieldWorld.ReturnHome();
@@ -155,6 +185,27 @@ namespace Game.Tests.Jobs.FieldBattle
             EvolutionDungeonDetailMenu detail = null;
             Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<EvolutionDungeonDetailMenu>()) != null, 5f), "the detail did not open");
             return detail;
+        }
+
+        // a reward's bar tapped: its count window in place of the reward window
+        static EvolutionRewardItemCountWindow Count(EvolutionRewardWindow reward, ItemInfoBar bar)
+        {
+            Player.Click(bar.gameObject);
+            EvolutionRewardItemCountWindow count = null;
+            Assert.True(FieldWorld.Run(() => (count = Object.FindObjectOfType<EvolutionRewardItemCountWindow>()) != null && !reward.gameObject.activeSelf
+                && ConnectingDialogBase.Inst == null, 10f), "the count window did not open");
+            Assert.Equal("スライムゼリー", count.transform.Find("ItemNameLabel").GetComponent<UILabel>().text);
+            return count;
+        }
+
+        // the count window's result told (the item named), its OK closing it
+        static void Told(EvolutionRewardItemCountWindow count, string item)
+        {
+            OkWindowExec told = null;
+            Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the result was not told");
+            Assert.Contains(item, told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+            Player.Click(told.transform.Find("Button").gameObject);
+            Assert.True(FieldWorld.Run(() => count == null && told == null, 5f), "the count window did not close");
         }
 
         static EvolutionDungeonMenuBar[] Bars(EvolutionDungeonMainMenu menu)

@@ -210,7 +210,7 @@ public class EvolutionRewardWindow : UiPanelControl
 				CommonUtilBase.SetActiveRecursively(gameObject, true);
 
 				// 取得に成功したら再度情報を一覧を取得する
-				if (res == GameConstants.WindowResult.RES1)
+				if (res == GameConstants.WindowResult.OK)
 				{
 					StartCoroutine(InfoUpdate());
 					StartCoroutine(m_EvolutionBag.Init());
