@@ -44,7 +44,8 @@ namespace Game.Tests.Jobs.QuestsEvents
         }
 
         // the quest NPC offers the quests of its shop; the first (defeat 3 slimes of the eastern meadow) is accepted (its OK,
-        // then the confirmation); the player defeats three slimes on the meadow (the server counts them) and reports it at the
+        // then the confirmation), stopped from its detail among the quests in order (中止する, then the confirmation: the server
+        // drops it) and accepted again; the player defeats three slimes on the meadow (the server counts them) and reports it at the
         // NPC: the finish window shows the quest's rewards, the server gives them (500 G, 100 exp); the next quest (seeing the
         // meadow: an achievement), taken on its own, follows with its rewards, and the menu then counts both as cleared
         [Fact]
@@ -59,12 +60,32 @@ namespace Game.Tests.Jobs.QuestsEvents
             {
                 NpcTalk.To(117);
                 QuestOrderCategoryMenu menu = Window<QuestOrderCategoryMenu>();
-                Player.Click(menu.transform.Find("Buttons/NoOrderButton").gameObject);
+                System.Action accept = () =>
+                {
+                    Player.Click(menu.transform.Find("Buttons/NoOrderButton").gameObject);
+                    Player.Click(Bar("はじまりの町").gameObject);
+                    Player.Click(Bar(quest.quest_name).gameObject);
+                    Player.Click(Window<QuestDetailMenu>().transform.Find("NoOrder/OKButton").gameObject);
+                    Player.Click(Window<QuestConfirmMenu>().transform.Find("OKButton").gameObject);
+                    Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance != null && QuestOrderCategoryMenu.instance.AcceptQuestNum == 1, 10f));
+                    Assert.Contains(1001, alice.AcceptedQuests);
+                };
+                accept();
+
+                // the quest in order, its detail's 中止する and the confirmation: the server drops it, the categories count none;
+                // it is taken again
+                FieldWorld.Tap(QuestDetailMenu.instance.transform.Find("NoOrder/CancelButton").gameObject);
+                Player.Click(Window<QuestOrderCategoryMenu>().transform.Find("Buttons/NPCInOrderButton").gameObject);
                 Player.Click(Bar("はじまりの町").gameObject);
                 Player.Click(Bar(quest.quest_name).gameObject);
-                Player.Click(Window<QuestDetailMenu>().transform.Find("NoOrder/OKButton").gameObject);
-                Player.Click(Window<QuestConfirmMenu>().transform.Find("OKButton").gameObject);
-                Assert.True(FieldWorld.Run(() => QuestOrderCategoryMenu.instance != null && QuestOrderCategoryMenu.instance.AcceptQuestNum == 1, 10f));
+                Player.Click(Window<QuestDetailMenu>().transform.Find("AcceptOrder/SuspendButton").gameObject);
+                QuestConfirmMenu stop = Window<QuestConfirmMenu>();
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.KUESU_66), stop.transform.Find("OKButton/Label").GetComponent<UILabel>().text);
+                Player.Click(stop.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => !alice.AcceptedQuests.Contains(1001) && QuestOrderCategoryMenu.instance != null
+                    && QuestOrderCategoryMenu.instance.AcceptQuestNum == 0 && menu.transform.Find("Buttons/NoOrderButton").gameObject.activeInHierarchy, 10f), "the quest was not stopped");
+                FieldWorld.Run(() => false, 0.5f);
+                accept();
 
                 // the menu closed, the player defeats three slimes on the meadow and comes back to the NPC
                 CloseAfterAccept();
