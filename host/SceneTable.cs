@@ -47,6 +47,9 @@ namespace Host
 			capsule.height = 2.2f;
 			capsule.slopeLimit = 89f;
 			capsule.center = new Vector3(0f, 1.1f, 0f);
+			// the player's camera work is off until a field's login turns it on (NetManager.cs:367), as the return to the title
+			// turns it off (NetManagerCore.cs:285): the title, the character select and the creation keep their own cameras
+			myPlayer.GetComponent<PlayerCamera>().enabled = false;
 			Parts.Linked(Child(system.transform, "ShortCutManager").AddComponent<ShortCutManager>());
 			Root("VoiceSoundManager");
 			GameObject mainCamera = Root("Main Camera", typeof(Camera), typeof(AudioListener));

@@ -269,9 +269,10 @@ namespace Game.Tests.Start
         }
 
         // char_create: the new account's creation refuses an empty name with the code's message, and a name another
-        // account's character has (CHRADD answered NAME_EXIST by the server) with its own
+        // account's character has (CHRADD answered NAME_EXIST by the server) with its own; 女性 chosen (the woman's hair and
+        // face), the zoom's buttons move the camera in and out, and the character made logs in as a woman
         [Fact]
-        public void CharacterCreationRefusesAnEmptyNameAndATakenOne()
+        public void CharacterCreationRefusesAnEmptyNameAndATakenOneAndMakesAWoman()
         {
             Booted(server =>
             {
@@ -295,6 +296,27 @@ namespace Game.Tests.Start
                 Assert.True(yes.Run(() => yes.clicks.Count == 0, 10f), "no confirmation");
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.UI_UNABLENAME), Told());
                 Assert.Single(server.Accounts.CharactersOf(other));
+
+                CharacterCreateWindowManager manager = UnityEngine.Object.FindObjectOfType<CharacterCreateWindowManager>();
+                Transform window = UnityEngine.Object.FindObjectOfType<CharacterCreateMainWindow>().transform;
+                Assert.True(new Runner().Run(() => window.gameObject.activeInHierarchy && !manager.IsAvatarUpdating, 10f));
+                Player.Click(window.Find("Gender/FemaleButton").gameObject);
+                Assert.True(new Runner().Run(() => manager.m_CharaSetting.curGender == 1 && !manager.IsAvatarUpdating, 30f), "女性 was not chosen");
+                Transform camera = GameObject.Find("CharaSelectMap(Clone)/CS0001_Main_Camera").transform;
+                Vector3 far = camera.localPosition;
+                Player.Click(window.Find("Zoom/ZoomInButton").gameObject);
+                Assert.True(new Runner().Run(() => !manager.IsCameraMoving && camera.localPosition.z < far.z - 1f, 5f), "the camera did not come near");
+                Player.Click(window.Find("Zoom/ZoomOutButton").gameObject);
+                Assert.True(new Runner().Run(() => !manager.IsCameraMoving && camera.localPosition == far, 5f), "the camera did not go back");
+
+                Runner carol = new Runner { characterName = "Carol" };
+                carol.clicks.Enqueue("CompleteButton");
+                carol.clicks.Enqueue("OKButton");
+                carol.clicks.Enqueue("YesButton");
+                Assert.True(carol.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && PlayerController.inst != null, 60f), "Carol did not log in");
+                Assert.Equal("Carol", PlayerController.inst.fieldPlayer.playerName);
+                Assert.Equal(1, PlayerController.inst.GetAvatar.sex_no);
+                Assert.Equal(1, server.Accounts.AllCharacters().Single(c => c.Name == "Carol").Gender);
             });
         }
 
