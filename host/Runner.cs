@@ -24,8 +24,9 @@ namespace Host
 		// walk up to NPC npcNo of the field (ServerResources/dat/NPCs.json) and press the talk key
 		public class Talk { public int npcNo; }
 
-		// type text into the input (uGUI InputField or NGUI UIInput) of that name or path
-		public class Typing { public string name; public string text; }
+		// type text into the input (uGUI InputField or NGUI UIInput) of that name or path; an NGUI input is tapped first and
+		// ends with the keyboard's done (Enter, held for one frame: down tells the key is to be let go)
+		public class Typing { public string name; public string text; public bool down; }
 
 		// in the field, walk with the stick (its axes are the field's x and z) to the point x, z
 		public class Walk { public float x; public float z; }
@@ -212,6 +213,11 @@ namespace Host
 		bool Hit(object step)
 		{
 			Typing typing = step as Typing;
+			if (typing != null && typing.down)
+			{
+				Input.SetKey(Enter, false);
+				return true;
+			}
 			GameObject go = Find(typing != null ? typing.name : (string)step);
 			hittableFrames = CanBeHit(go) ? hittableFrames + 1 : 0;
 			if (hittableFrames < 15) return false;
@@ -225,9 +231,18 @@ namespace Host
 			Log("type " + typing.text + " into " + typing.name);
 			// the input's own component (GetComponents: GetComponent would give a placeholder the kind it lacks)
 			foreach (InputField field in go.GetComponents<InputField>()) field.text = typing.text;
-			foreach (UIInput input in go.GetComponents<UIInput>()) input.text = typing.text;
-			return true;
+			UIInput[] inputs = go.GetComponents<UIInput>();
+			if (inputs.Length == 0) return true;
+			// an NGUI input: the tap selects it, the text typed, then the keyboard's done submits it
+			Player.Click(go);
+			foreach (UIInput input in inputs) input.text = typing.text;
+			Input.SetKey(Enter, true);
+			typing.down = true;
+			return false;
 		}
+
+		// the Enter key (Unity's KeyCode.Return)
+		const KeyCode Enter = (KeyCode)13;
 
 		// the active object of that name or path (GameObject.Find's rules); "NAME[N]": the Nth of them (from 1, in the order
 		// they were made), e.g. the second bar of a list

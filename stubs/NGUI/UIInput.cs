@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIInput (an input field: its text shown on its label, submitted with Enter while selected).
+// Stand-in for NGUI's UIInput (an input field: selected by a tap, its text shown on its label, submitted with Enter while selected).
 using UnityEngine;
 
 public class UIInput : MonoBehaviour
@@ -12,7 +12,7 @@ public class UIInput : MonoBehaviour
 	public int maxChars = 0;
 	// Label colour while there is text or the field is selected.
 	public Color activeColor = Color.white;
-	// Sent the message functionName (with the text) on submit.
+	// Sent the message functionName (with the text) on submit; none set: the input's own object.
 	public GameObject eventReceiver;
 	public string functionName = "OnSubmit";
 	public OnSubmit onSubmit;
@@ -25,6 +25,9 @@ public class UIInput : MonoBehaviour
 	Color mDefaultColor = Color.white;
 	bool mSelected;
 	bool mInit;
+
+	// The input a tap selected (one at a time).
+	static UIInput mSelection;
 
 	// The label's own text and colour are shown while the field is empty and not selected.
 	void Init()
@@ -62,6 +65,21 @@ public class UIInput : MonoBehaviour
 		set { Init(); mSelected = value; UpdateLabel(); }
 	}
 
+	// A tap selects the input, as UICamera selects the object pressed (the stand-in's UICamera takes no input): the one
+	// selected before is no longer.
+	void OnPress(bool isPressed)
+	{
+		if (!isPressed) return;
+		if (mSelection != null && mSelection != this) mSelection.selected = false;
+		mSelection = this;
+		selected = true;
+	}
+
+	void OnDisable()
+	{
+		if (mSelection == this) mSelection = null;
+	}
+
 	void UpdateLabel()
 	{
 		if (label == null) return;
@@ -75,10 +93,13 @@ public class UIInput : MonoBehaviour
 		if (mSelected && (Input.GetKeyDown(Return) || Input.GetKeyDown(KeypadEnter))) Submit();
 	}
 
+	// Enter (a keyboard's done): the delegate and the receiver (none set: the input's own object, where the window's
+	// UiComponentControl hands it to OnChildSubmit) are given the text; the input is then no longer selected.
 	void Submit()
 	{
 		string value = text;
 		if (onSubmit != null) onSubmit(value);
-		NGUITools.Send(eventReceiver, functionName, value);
+		NGUITools.Send(eventReceiver != null ? eventReceiver : gameObject, functionName, value);
+		selected = false;
 	}
 }

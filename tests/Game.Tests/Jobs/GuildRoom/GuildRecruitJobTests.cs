@@ -9,20 +9,37 @@ namespace Game.Tests.Jobs.GuildRoom
     [Collection("Field")]
     public class GuildRecruitJobTests
     {
-        // the guild board NPC lists the recruiting guild of another player; its details show its master, and apply sends the
-        // application, which the server keeps
+        // the guild board NPC lists the recruiting guilds of other players (Lions, Wolves); its search lists both, and the
+        // name typed (「Wo」, tapped, typed and submitted) and the search keep Wolves only; back on the board, the details of
+        // Lions show its master, and apply sends the application, which the server keeps
         [Fact]
         public void GuildBoardListsARecruitingGuildAndSendsTheApplication()
         {
             FieldWorld.Enter();
             Guild lions = GuildWorld.Recruiting(1, 99);
+            Guild wolves = GuildBook.Of(FieldWorld.Server).Found("Wolves", 902, "Eve");
+            (wolves.RecruitAmount, wolves.RecruitMinLevel, wolves.RecruitMaxLevel, wolves.RecruitMessage) = (10, 1, 99, "hunt with us");
             try
             {
                 GuildWorld.Talk(110);
-                GuildBar bar = null;
-                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<GuildBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "the board listed no guild");
-                Assert.Equal("Lions", bar.transform.Find("NameLabel").GetComponent<UILabel>().text);
-                Player.Click(bar.gameObject);
+                GuildBoardMenu board = null;
+                Assert.True(FieldWorld.Run(() => (board = Object.FindObjectOfType<GuildBoardMenu>()) != null && ConnectingDialogBase.Inst == null, 10f), "the board did not open");
+                FieldWorld.Tap(board.transform.Find("SearchButton").gameObject);
+                GuildListExec list = null;
+                System.Func<string[]> listed = () => list.GetComponentsInChildren<GuildBar>().Select(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text).OrderBy(n => n).ToArray();
+                Assert.True(FieldWorld.Run(() => (list = Object.FindObjectOfType<GuildListExec>()) != null && ConnectingDialogBase.Inst == null && listed().Length == 2, 10f), "the search did not list both guilds");
+                UIInput keyword = list.transform.Find("KeywordInput").GetComponent<UIInput>();
+                Player.Click(keyword.gameObject);
+                keyword.text = "Wo";
+                Input.SetKey((KeyCode)13, true);
+                FieldWorld.Run(() => false, 0.1f);
+                Input.SetKey((KeyCode)13, false);
+                FieldWorld.Tap(list.transform.Find("SearchButton").gameObject);
+                Assert.True(FieldWorld.Run(() => listed().SequenceEqual(new[] { "Wolves" }), 5f), "the search for Wo listed " + string.Join(", ", listed()));
+                FieldWorld.Tap(list.transform.Find("CloseButton").gameObject);
+                System.Func<GuildBar> bar = () => board.GetComponentsInChildren<GuildBar>().FirstOrDefault(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text == "Lions");
+                Assert.True(FieldWorld.Run(() => list == null && bar() != null && ConnectingDialogBase.Inst == null, 10f), "the board did not list Lions");
+                Player.Click(bar().gameObject);
                 GuildDetailExec detail = null;
                 Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<GuildDetailExec>()) != null && ConnectingDialogBase.Inst == null
                     && detail.transform.Find("GuildMasterLabel").GetComponent<UILabel>().text == "Bob", 10f), "the guild's details did not show its master");
@@ -34,14 +51,14 @@ namespace Game.Tests.Jobs.GuildRoom
             }
             finally
             {
-                GuildWorld.Close("GuildBoardMenu", "GuildDetailWindow", "YesNoWindow", "OkWindow");
-                GuildWorld.Forget(lions);
+                GuildWorld.Close("GuildBoardMenu", "GuildListWindow", "GuildDetailWindow", "YesNoWindow", "OkWindow");
+                GuildWorld.Forget(lions, wolves);
                 FieldWorld.Leave();
             }
         }
 
         // the leader's guild board (NPC 110) 募集する opens the recruit setting; its 募集開始 sends it (the free places, the level
-        // range, the words typed) and says so. Two players (Dan, Eve: another's clients) apply; the leader is told, and the HUD's
+        // range typed, 20 to 40, each submitted, the words typed) and says so. Two players (Dan, Eve: another's clients) apply; the leader is told, and the HUD's
         // 申請 → ギルド lists them: はい takes Dan into the guild, 参加しない refuses Eve
         [Fact]
         public void GuildLeaderRecruitsAndTakesAndRefusesTheApplications()
@@ -60,12 +77,21 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(FieldWorld.Run(() => (recruit = Object.FindObjectOfType<GuildAsyncRecruitExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the recruit setting did not open");
                 FieldWorld.Run(() => false, 0.2f);
                 Assert.Equal("2/10", recruit.transform.Find("MemberNumLabel").GetComponent<UILabel>().text);
+                foreach (var (input, level) in new[] { ("LimitMinLvInput", "20"), ("LimitMaxLvInput", "40") })
+                {
+                    UIInput typed = recruit.transform.Find(input).GetComponent<UIInput>();
+                    Player.Click(typed.gameObject);
+                    typed.text = level;
+                    Input.SetKey((KeyCode)13, true);
+                    FieldWorld.Run(() => false, 0.1f);
+                    Input.SetKey((KeyCode)13, false);
+                }
                 recruit.transform.Find("MessageInput").GetComponent<InputCheck>().text = "come along";
                 Player.Click(recruit.transform.Find("EnterButton").gameObject);
                 OkWindowExec told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the recruiting was not told");
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.GUILD_RECRUIT_SUCCESS_TITLE), told.transform.Find("TitleLabel").GetComponent<UILabel>().text);
-                Assert.Equal((8, 1, "come along"), (guild.RecruitAmount, (int)guild.RecruitMinLevel, guild.RecruitMessage));
+                Assert.Equal((8, 20, 40, "come along"), (guild.RecruitAmount, (int)guild.RecruitMinLevel, (int)guild.RecruitMaxLevel, guild.RecruitMessage));
                 Player.Click(told.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildBoardMenu>() == null && UIManager.MainUIVisible, 5f), "the board did not close");
 

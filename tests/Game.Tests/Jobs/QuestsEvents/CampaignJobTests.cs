@@ -81,9 +81,9 @@ namespace Game.Tests.Jobs.QuestsEvents
         }
 
         // the unit campaign's address and application: Alice holds 25 of the campaign's coins (5001, 10 a lot; which a new
-        // character has not); the campaign menu's address button takes the address typed, which the server keeps; its apply
-        // offers the lots the coins make (2), and applying them the server takes 20 coins and counts the 2 lots, as the OK
-        // window says; the menu and the list then close
+        // character has not); the campaign menu's address button takes the address typed (the input tapped, typed into and
+        // submitted: its register button wakes), which the server keeps; its apply offers the lots the coins make (2), and
+        // applying them the server takes 20 coins and counts the 2 lots, as the OK window says; the menu and the list then close
         [Fact]
         public void UnitCampaignRegistersTheAddressAndAppliesTwoLotsOfCoins()
         {
@@ -107,7 +107,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 UnitCampaignRegistCode regist = null;
                 Assert.True(FieldWorld.Run(() => (regist = Object.FindObjectOfType<UnitCampaignRegistCode>()) != null, 5f), "no address window");
                 UIInput code = regist.transform.Find("CodeInput").GetComponent<UIInput>();
-                code.selected = true;
+                Player.Click(code.gameObject);
                 code.text = "alice-wallet-01";
                 Input.SetKey((KeyCode)13, true);
                 FieldWorld.Run(() => false, 0.1f);
