@@ -183,9 +183,10 @@ namespace Host
 		}
 
 		// while the web view covers the game, the user's steps go to its page: a click presses the page's link or button of
-		// that text, a typing types into its text field of that name, the Escape key is the device's back key (the page
-		// before, or the web view closed, once the page has loaded); a click or typing the page has nothing for goes to the
-		// game's objects around the web view (a window's close button)
+		// that text, a typing types into its text field of that name, the Escape key is the device's back key once the page
+		// has loaded (the page before, or the sign-in's web view closed; the game's own web view with no page before leaves
+		// the key to the game: Escape held for one frame); a click or typing the page has nothing for goes to the game's
+		// objects around the web view (a window's close button)
 		bool OnWebView(WebViewPlugin view, object step)
 		{
 			Typing typing = step as Typing;
@@ -200,11 +201,18 @@ namespace Host
 				Log("click the web view's " + step);
 				return true;
 			}
+			if (key != null && key.key == KeyCode.Escape && key.down)
+			{
+				Input.SetKey(KeyCode.Escape, false);
+				return true;
+			}
 			if (key != null && key.key == KeyCode.Escape && !view.IsLoading)
 			{
 				Log("press Escape (back) on the web view");
-				view.GoBackPage();
-				return true;
+				if (view.BackKey()) return true;
+				Log("no page before: the back key goes to the game");
+				Input.SetKey(KeyCode.Escape, true);
+				key.down = true;
 			}
 			return false;
 		}

@@ -116,7 +116,8 @@ namespace Game.Tests.Start
         }
 
         // the title's web pages: the menu's web shop, notices, inquiry and user registration buttons each open the web shop's
-        // login (the server stand-in's), which leads on to its page, shown in the web view; its close button gives the title back
+        // login (the server stand-in's), which leads on to its page, shown in the web view; its close button gives the title
+        // back, and so does the back key (Escape, a device's back key: no page before in the web view, the game takes it)
         [Fact]
         public void TheTitlesMenuOpensTheWebShopPagesAndClosesBackToTheTitle()
         {
@@ -132,8 +133,10 @@ namespace Game.Tests.Start
                     Assert.True(new Runner().Run(() => (shown = Garnorex.Plugin.WebView.WebViewPlugin.Shown) != null, 5f), page.Item1 + ": no page shown");
                     Assert.Equal("http://" + GameConstants.WebAPIHttpHost + page.Item2, shown.Url);
                     Assert.Equal(page.Item3, shown.Text);
-                    Player.Click(view.transform.Find("DispRoot/CloseButton").gameObject);
-                    Assert.True(new Runner().Run(() => view == null && StartButtonHittable(), 10f), page.Item1 + ": the title did not come back");
+                    Runner back = new Runner();
+                    if (page.Item1 == "WebButton") Player.Click(view.transform.Find("DispRoot/CloseButton").gameObject);
+                    else back.clicks.Enqueue(new Runner.Key { key = KeyCode.Escape });
+                    Assert.True(back.Run(() => view == null && StartButtonHittable(), 10f), page.Item1 + ": the title did not come back");
                 }
             });
         }

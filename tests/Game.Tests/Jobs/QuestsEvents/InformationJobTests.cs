@@ -1,5 +1,6 @@
 using Game.Tests.Support;
 using Garnorex.Plugin.WebView;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -24,9 +25,11 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.True(FieldWorld.Run(() => (page = WebViewPlugin.Shown) != null, 5f), "no page shown");
                 Assert.Equal("http://" + GameConstants.WebAPIHttpHost + "/shop_information/", page.Url);
                 Assert.Equal("お知らせ 現在お知らせはありません。", page.Text);
-                // its close button closes it and gives the main UI back
-                Player.Click(window.transform.Find("DispRoot/CloseButton").gameObject);
-                Assert.True(FieldWorld.Run(() => window == null, 5f));
+                // the back key (Escape, a device's back key: no page before in the web view, the game takes it) closes it and
+                // gives the main UI back
+                Runner back = new Runner();
+                back.clicks.Enqueue(new Runner.Key { key = KeyCode.Escape });
+                Assert.True(back.Run(() => window == null && WebViewPlugin.Shown == null, 5f), "the back key did not close the notices");
                 Assert.True(UIManager.MainUIVisible);
             }
             finally { FieldWorld.Leave(); UIManager.MainUIVisible = true; }
