@@ -337,11 +337,20 @@ namespace Game.Tests.Start
 
         // the SDK's sign-in shows its entry (its buttons labelled) over the dark background, the start panel and the user
         // protocol hidden; the phone entry opens the login, whose register leads to the register, whose back gives the entry; the
-        // login's close gives the start panel, whose start gives the entry again (the random entry then signs in)
+        // login's close gives the start panel, whose start gives the entry again; its guest entry (游客登录) signs in with the
+        // device's id (a new account, its character creation), whose back leads to the title
         [Fact]
         public void TheSdksEntryOpensTheLoginAndTheRegisterWhichLeadBack()
         {
-            Booted(server => { }, () =>
+            Booted(server =>
+            {
+                Assert.Equal(16, NorvelinSDK.getInstance().DeviceID.Length);
+                Assert.Equal(GameConstants.WebAPIDistributionCode + "_" + NorvelinSDK.getInstance().DeviceID, Avabel.Services.asbAuthService.AuthKey);
+                Runner runner = new Runner();
+                runner.clicks.Enqueue("BackButton");
+                runner.clicks.Enqueue("YesButton");
+                Assert.True(runner.Run(() => TitleWindowExec.m_instance != null && StartButtonHittable(), 60f), "the title did not come");
+            }, () =>
             {
                 Transform sdk = UnityEngine.Object.FindObjectOfType<NorvelinAccount>().transform;
                 Func<string, bool> shown = path => sdk.Find(path).gameObject.activeInHierarchy;
@@ -366,11 +375,14 @@ namespace Game.Tests.Start
                 Assert.Equal("开始游戏", Text(sdk, "main_login/start_game/Text"));
                 tap("main_login/start_game");
                 Assert.True(shown("entry") && !shown("main_login"));
+                Assert.Equal("游客登录", Text(sdk, "entry/guestEntry/Text"));
+                tap("entry/guestEntry");
+                Assert.True(sdk == null, "the SDK's window did not close");
             });
         }
 
-        // boots a new account (signed in through the SDK's random entry) against a server of its own, to its character
-        // creation, and runs the check there (and what is given at the SDK's sign-in before the random entry is pressed)
+        // boots a new account (signed in through the SDK's random entry, unless what is given at the SDK's sign-in left its
+        // entry) against a server of its own, to its character creation, and runs the check there
         static void Booted(Action<GameServer.Server> check, Action atTheSignIn = null)
         {
             Player.Reset();
@@ -392,7 +404,8 @@ namespace Game.Tests.Start
                     Assert.True(new Runner().Run(() => UnityEngine.Object.FindObjectOfType<Norvelin_Entry>()?.gameObject.activeInHierarchy == true, 150f), "no sign-in");
                     atTheSignIn();
                 }
-                Assert.True(new Runner { signInRandom = true }.Run(() => UnityEngine.Object.FindObjectOfType<CharacterCreateWindowManager>() != null, 150f));
+                bool entry = UnityEngine.Object.FindObjectOfType<Norvelin_Entry>()?.gameObject.activeInHierarchy == true;
+                Assert.True(new Runner { signInRandom = atTheSignIn == null || entry }.Run(() => UnityEngine.Object.FindObjectOfType<CharacterCreateWindowManager>() != null, 150f));
                 check(server);
             }
             finally
