@@ -48,7 +48,8 @@ namespace Game.Tests.Jobs.FieldBattle
         // its comment marked with its channel, its leader; Dana's, locked by a password, stays out); choosing it shows its
         // members as the server keeps them (Boris and Cleo), and joining it makes the character a member on the server: the
         // code says so and reads the party back, three members, with who plays now and where (Alice and Boris on their
-        // channels; Cleo, whom no client plays, logged out)
+        // channels; Cleo, whom no client plays, logged out); the party button then opens the party's window, which lists them so
+        // (and a bar to invite another), and its close gives the field back
         [Fact]
         public void JoiningAListedPartyMakesTheCharacterAMember()
         {
@@ -92,6 +93,18 @@ namespace Game.Tests.Jobs.FieldBattle
                     PartyManager.inst.memberInfoS.Select(m => (m.name, m.logined, m.login_channel)).OrderBy(m => m.name));
                 Player.Click(joined.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<PartyMenuWindow>() == null && UIManager.MainUIVisible, 5f), "the field was not given back");
+
+                // the party button now opens the party's window: its members, who plays now on which channel, who is logged out
+                FieldWorld.Open(MainMenuExec.UIManagerKind.PARTY);
+                PartyInfoWindow info = null;
+                PartyMemberInfoBar[] members = null;
+                Assert.True(FieldWorld.Run(() => (info = Object.FindObjectOfType<PartyInfoWindow>()) != null
+                    && (members = info.GetComponentsInChildren<PartyMemberInfoBar>()).Length == 4, 5f), "the party's members were not shown");
+                System.Func<PartyMemberInfoBar, string, UILabel> label = (b, name) => b.transform.Find(name).GetComponent<UILabel>();
+                Assert.Equal(new[] { ("Alice", "ch1"), ("Boris", "ch2"), ("Cleo", "ログアウト中"), ("招待する", null) },
+                    members.Select(b => (label(b, "NameLabel").text, label(b, "LoginLabel").enabled ? label(b, "LoginLabel").text : null)));
+                FieldWorld.Tap(info.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => info == null && UIManager.MainUIVisible, 5f), "the party's window did not give the field back");
             }
             finally
             {
