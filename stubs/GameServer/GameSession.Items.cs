@@ -913,7 +913,9 @@ namespace GameServer
         // ---- equipment ----
 
         // ItemBuildup2Request (item, materials and their counts): ItemBuildup2Respons; the materials' upgrade exp is added to
-        // the item (its level rises by the levels of ItemLevels.json, up to its maximum) and costs as much money (1 G a point)
+        // the item (its level rises by the levels of ItemLevels.json, up to its maximum) and costs as much money (1 G a point);
+        // the item gains it as the client counts it (EQUpgradeItemSelectWindow.CalculateExpAndCost): half as much again from
+        // one of the same item, a quarter from one of its kind, and a piece of equipment adds a third of the exp it gathered
         void ItemBuildup2(BinaryInputStream request)
         {
             long uid = request.ReadLongLong();
@@ -926,7 +928,7 @@ namespace GameServer
             BagItem item = Character.FindItem(uid);
             ItemRow row = item != null ? ItemRows.Find(item.No) : null;
             var materials = new List<BagItem>();
-            int exp = 0;
+            int exp = 0, gain = 0;
             ServerApiResult result = row != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_NO_SUCH_ITEMSTACK;
             for (int i = 0; i < n && result == ServerApiResult.GAMEAPIRESULT_OK; i++)
             {
@@ -939,6 +941,14 @@ namespace GameServer
                 }
                 materials.Add(material);
                 exp += materialRow.UpgradeExp * counts[i];
+                int plus = materialRow.UpgradeExp * counts[i];
+                if (material.No == item.No) plus = (int)Math.Floor(plus * 1.5f);
+                else if (materialRow.Kind == row.Kind && materialRow.SubKind == row.SubKind) plus = (int)Math.Floor(plus * 1.25f);
+                if (materialRow.Kind == (int)ItemElementBase.NewItemKind.WEAPON || materialRow.Kind == (int)ItemElementBase.NewItemKind.ARMOR)
+                {
+                    plus += (int)Math.Floor((material.Exp + (ItemRows.LevelExp(material.Upgrade) ?? 0)) / 3f);
+                }
+                gain += plus;
             }
             if (result == ServerApiResult.GAMEAPIRESULT_OK && Character.Money < exp)
             {
@@ -948,7 +958,7 @@ namespace GameServer
             {
                 Character.Money -= exp;
                 for (int i = 0; i < materials.Count; i++) Character.Take(materials[i], counts[i]);
-                int gathered = (ItemRows.LevelExp(item.Upgrade) ?? 0) + item.Exp + exp;
+                int gathered = (ItemRows.LevelExp(item.Upgrade) ?? 0) + item.Exp + gain;
                 while (item.Upgrade < row.UpgradeMaxLevel && ItemRows.LevelExp(item.Upgrade + 1) <= gathered)
                 {
                     item.Upgrade++;
