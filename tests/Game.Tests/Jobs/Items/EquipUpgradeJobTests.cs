@@ -81,6 +81,50 @@ namespace Game.Tests.Jobs.Items
             finally { ItemServer.Leave(); }
         }
 
+        // the blacksmith's まとめて強化 (bulk upgrade) of the sword: the material window is not shown, the code takes the caps no
+        // longer wanted (+1, no exp gathered: a third of their 100 exp each, no upg_exp of their own), warns that all of them go
+        // and asks; the server upgrades the sword to +1 (132 exp: 32 over) and takes the caps, and the result says so
+        [Fact]
+        public void BlacksmithBulkUpgradesTheSwordWithTheCapsNoLongerWanted()
+        {
+            FieldWorld.Enter();
+            BagItem[] held = ItemServer.Hold((2001, 1), (3001, 1), (3001, 1), (3001, 1), (3001, 1));
+            foreach (BagItem cap in held.Skip(1)) cap.Upgrade = 1;
+            ItemServer.Alice.Money = 1000;
+            try
+            {
+                UpgradeUISelectMenu menu = EquipArousalJobTests.TalkToTheBlacksmith();
+                Assert.True(FieldWorld.Run(() => menu.transform.Find("UpgradeButton").gameObject.activeInHierarchy, 5f));
+                Player.Click(menu.transform.Find("UpgradeButton").gameObject);
+                EQUpgradeSelectWindow select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<EQUpgradeSelectWindow>()) != null
+                    && select.GetComponentsInChildren<EQUpgradeItemBar>().Any(b => b.isEnableSelect && b.Item.itemUniqueNo == held[0].Uid), 10f), "the sword was not offered");
+                FieldWorld.Tap(select.transform.Find("Buttons/BulkOKButton").gameObject);
+
+                OKWindowWithFrame warning = null;
+                Assert.True(FieldWorld.Run(() => (warning = Object.FindObjectOfType<OKWindowWithFrame>()) != null, 5f), "the bulk upgrade was not announced");
+                Assert.Equal(4, EQUpgradeWindowManager.inst.ItemSelectWindow.MaterialList.Count);
+                FieldWorld.Tap(warning.transform.Find("OKButton").gameObject);
+                EQUpgradeCheckWindow check = null;
+                Assert.True(FieldWorld.Run(() => (check = Object.FindObjectOfType<EQUpgradeCheckWindow>()) != null && check.gameObject.activeInHierarchy, 5f), "the upgrade was not asked");
+                FieldWorld.Tap(check.transform.Find("YesButton").gameObject);
+
+                EQUpgradeResultWindow result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<EQUpgradeResultWindow>()) != null
+                    && result.transform.Find("AfterParamLabel").GetComponent<UILabel>().text.StartsWith("Lv[FFFF00]1[-]([FFFF00]32[-]%)"), 10f), "the result was not shown");
+                Assert.Equal((1, 32), (held[0].Upgrade, held[0].Exp));
+                Assert.Equal(new[] { held[0].Uid }, ItemServer.Alice.Bag.Select(b => b.Uid).ToArray());
+
+                FieldWorld.Tap(result.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => select.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f), "the upgrade choice did not come back");
+                FieldWorld.Tap(select.transform.Find("Buttons/CloseButton").gameObject);
+                UpgradeUISelectMenu blacksmith = null;
+                Assert.True(FieldWorld.Run(() => EQUpgradeWindowManager.inst == null && (blacksmith = Object.FindObjectOfType<UpgradeUISelectMenu>()) != null, 5f), "the blacksmith did not come back");
+                EquipArousalJobTests.CloseTheBlacksmith(blacksmith);
+            }
+            finally { ItemServer.Leave(); }
+        }
+
         // the blacksmith's upgrade: the sword can be upgraded, the stones and the potion not; it is chosen, and the material window
         // offers the stones, of which a click takes all 3 (the item detail option, on by default)
         static EQUpgradeItemSelectWindow TheStonesForTheSword(BagItem[] held, out EQUpgradeSelectWindow select)
