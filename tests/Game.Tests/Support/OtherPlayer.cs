@@ -28,6 +28,7 @@ namespace Game.Tests.Support
             int no;
             server.Accounts.AddCharacter(account, new GameServer.Character { Name = name, Level = level }, 4, out no);
             Character = server.Accounts.FindCharacter(no);
+            Assert.True(Character != null, name + " is the name of a character the server already keeps: another player needs a name no test took");
             client = new TcpClient("127.0.0.1", server.GamePort);
             stream = client.GetStream();
             new Thread(Receive) { IsBackground = true }.Start();

@@ -33,21 +33,21 @@ namespace Game.Tests.Jobs.MyRoom
             }
         }
 
-        // Hana, a friend (made before: the server's state) playing on her own client, lets Alice into her room there (her
+        // Mei, a friend (made before: the server's state) playing on her own client, lets Alice into her room there (her
         // allow-list, MYROOM_ADD_FRIENDS); the door's other rooms list hers (MYROOM_GET_ENABLE_ROOMS), and the room chosen,
-        // 入室する and yes take Alice into Hana's room (MYROOM_CHECK_ENTER, the map change to field 22 with Hana's number)
+        // 入室する and yes take Alice into Mei's room (MYROOM_CHECK_ENTER, the map change to field 22 with Mei's number)
         [Fact]
         public void MyRoomDoorListsAFriendsOpenRoomAndEntersIt()
         {
             FieldWorld.Enter();
             GameServer.Character alice = FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo);
-            using var hana = new OtherPlayer("Hana", 20);
-            alice.Friends.Add(hana.Character.No);
-            hana.Character.Friends.Add(alice.No);
+            using var mei = new OtherPlayer("Mei", 20);
+            alice.Friends.Add(mei.Character.No);
+            mei.Character.Friends.Add(alice.No);
             try
             {
-                hana.Send(new MyRoomAddFriendsRequestPacket(alice.No));
-                Assert.True(FieldWorld.Run(() => hana.Received(PacketType.PACKET_TYPE_MYROOM_ADD_FRIENDS) != null, 5f), "Hana's allow-list was not answered");
+                mei.Send(new MyRoomAddFriendsRequestPacket(alice.No));
+                Assert.True(FieldWorld.Run(() => mei.Received(PacketType.PACKET_TYPE_MYROOM_ADD_FRIENDS) != null, 5f), "Mei's allow-list was not answered");
                 GuildWorld.Talk(155);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<MyRoomEnter.MenuWindow>() != null && ConnectingDialogBase.Inst == null, 10f), "the room menu did not open");
                 Player.Click("m_go_other_room_button");
@@ -56,21 +56,21 @@ namespace Game.Tests.Jobs.MyRoom
                 Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<MyRoomEnter.RoomSelectWindow>()) != null && ConnectingDialogBase.Inst == null
                     && (room = select.GetComponentInChildren<global::MyRoom.PermissionBar>()) != null, 10f), "no room listed");
                 Assert.Equal("訪問する部屋を選んでください。", select.transform.Find("MessageLabel").GetComponent<UILabel>().text);
-                Assert.Equal("Hana", room.transform.Find("m_character_bar/m_character_name_label").GetComponent<UILabel>().text);
+                Assert.Equal("Mei", room.transform.Find("m_character_bar/m_character_name_label").GetComponent<UILabel>().text);
                 Player.Click(room.gameObject);
                 Player.Click(select.transform.Find("EnterButton").gameObject);
                 YesNoWindowWithMultiMessage ask = null;
                 Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoWindowWithMultiMessage>()) != null, 5f), "no confirmation");
-                Assert.Equal(("この部屋に入りますか？", "Hana"), (ask.transform.Find("MessageLabel").GetComponent<UILabel>().text,
+                Assert.Equal(("この部屋に入りますか？", "Mei"), (ask.transform.Find("MessageLabel").GetComponent<UILabel>().text,
                     ask.transform.Find("m_character_name_label").GetComponent<UILabel>().text));
                 Player.RunFrames(1);
                 Player.Click(ask.transform.Find("Yes").gameObject);
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 22 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the room was not entered");
-                Assert.Equal(hana.Character.No, MyRoomEdit.MyRoomEditManager.GetInstance().owner);
+                Assert.Equal(mei.Character.No, MyRoomEdit.MyRoomEditManager.GetInstance().owner);
             }
             finally
             {
-                hana.Character.MyRoomAllowed.Clear();
+                mei.Character.MyRoomAllowed.Clear();
                 alice.Friends.Clear();
                 GuildWorld.Close("MenuWindow", "RoomSelectWindow", "PermissionDialog1", "RoomEnterDialog");
                 FieldWorld.ReturnHome();

@@ -92,19 +92,19 @@ namespace Game.Tests.Jobs.QuestsEvents
         }
 
         // the 2015-09 event runs on field 1 during its session of Event201509TimeTable.json (2026/12/22 20:00-22:00, Japan time);
-        // Bob, another player, takes part and defeated 3 players, Alice 1 (set on the server stand-in): the timer shows Alice's
+        // Bart, another player, takes part and defeated 3 players, Alice 1 (set on the server stand-in): the timer shows Alice's
         // defeats and rank and the players in the field, its button the result of those who took part
         [Fact]
         public void Event201509TimersButtonShowsTheResultOfThoseWhoTookPart()
         {
             FieldWorld.Enter();
             FieldWorld.Server.ClockAhead = new System.DateTimeOffset(2026, 12, 22, 20, 30, 0, System.TimeSpan.FromHours(9)) - System.DateTimeOffset.UtcNow;
-            OtherPlayer bob = new OtherPlayer("Bob", 12);
+            OtherPlayer bart = new OtherPlayer("Bart", 12);
             try
             {
-                bob.Send(new Event201509GetScoreRequest());
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => bob.Received(PacketType.PACKET_TYPE_EV201509_GET_DETAIL) != null, 10000));
-                bob.Character.Event201509Kills = 3;
+                bart.Send(new Event201509GetScoreRequest());
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => bart.Received(PacketType.PACKET_TYPE_EV201509_GET_DETAIL) != null, 10000));
+                bart.Character.Event201509Kills = 3;
                 ItemServer.Alice.Event201509Kills = 1;
                 EnterDuring(new System.DateTimeOffset(2026, 12, 22, 20, 30, 0, System.TimeSpan.FromHours(9)), () => GameSystem.inst.battleRoyaleEventController != null);
                 Event201509.TimerUI timer = null;
@@ -118,7 +118,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<Event201509.ResultWindow>()) != null, 10f));
                 Player.RunFrames(2);
                 Assert.Equal(new[] { "2", "Alice", "1体撃破" }, new[] { "RankLabel", "NameLabel", "KillLabel" }.Select(n => result.transform.Find(n).GetComponent<UILabel>().text).ToArray());
-                Assert.Equal(new[] { "1 Bob 3", "2 Alice 1" }, result.transform.Find("RankingList").GetComponentsInChildren<Event201509.ResultBar>()
+                Assert.Equal(new[] { "1 Bart 3", "2 Alice 1" }, result.transform.Find("RankingList").GetComponentsInChildren<Event201509.ResultBar>()
                     .Select(b => (Event201509.ResultBar.BarMetaData)b.MetaData).Select(m => m.rank + " " + m.name + " " + m.kill).ToArray());
                 Assert.False(UIManager.MainUIVisible);
                 FieldWorld.Tap(result.transform.Find("CloseButton").gameObject);
@@ -126,7 +126,7 @@ namespace Game.Tests.Jobs.QuestsEvents
             }
             finally
             {
-                bob.Dispose();
+                bart.Dispose();
                 ItemServer.Alice.Event201509Kills = 0;
                 ItemServer.Alice.Event201509Entered = false;
                 foreach (var timer in Object.FindObjectsOfType<Event201509.TimerUI>()) Object.Destroy(timer.gameObject);

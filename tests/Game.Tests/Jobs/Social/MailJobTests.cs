@@ -20,6 +20,7 @@ namespace Game.Tests.Jobs.Social
             GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_mailbob"));
             int bobNo;
             FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Bob", Level = 8 }, 4, out bobNo);
+            Assert.NotEqual(0, bobNo);
             GameServer.Character alice = Items.ItemServer.Alice;
             lock (alice.Mails) alice.Mails.Add(new GameServer.FriendMail { From = bobNo, Subject = "Party time", Text = "see you at the gate" });
             try
