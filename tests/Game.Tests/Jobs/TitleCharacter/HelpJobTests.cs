@@ -98,9 +98,13 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.False(main.gameObject.activeSelf);
                 CloseWebView();
                 Assert.True(FieldWorld.Run(() => main.gameObject.activeSelf, 5f), "the status window did not come back");
+                // its close gives the HUD back (left open, its focus took the talk key from the tests after)
+                Player.Click(main.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => StatusWindowManager.Inst == null && main == null && UIManager.MainUIVisible, 5f), "the status window did not close");
             }
             finally
             {
+                if (StatusWindowManager.Inst != null) StatusWindowManager.Inst.CloseAll();
                 if (book != null) Object.Destroy(book.gameObject);
                 SceneManager.inst.NotifyEnable = notify;
                 FieldWorld.Leave();
