@@ -206,13 +206,17 @@ namespace Game.Tests.Jobs.PvpWvw
             Assert.False(UIManager.mainMenuActive);
         }
 
-        // the back key leaves the weapon; the player faces where the weapon pointed, the camera behind it
+        // the back key leaves the weapon; the player faces where the weapon pointed, the camera behind it. Boarding hid the
+        // main menu and turned the HUD to its chat page, which, when the menu page was open (as a job of the menu leaves it),
+        // selects that page's menu button (MainMenuCategory.ChangeToChat); shown again, the selected button takes the talk key
+        // (no talk while a uGUI object is selected): a tap on the field lets it go, as FieldWorld.Leave does between tests
         static void GetOff()
         {
             Input.SetKey(KeyCode.Escape, true);
             Player.RunFrames(1);
             Input.SetKey(KeyCode.Escape, false);
             Assert.True(FieldWorld.Run(() => PlayerController.inst.boardingWeapon == null && UIManager.mainMenuActive, 10f), "still aboard");
+            UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
         }
 
         static void FaceNorth()
