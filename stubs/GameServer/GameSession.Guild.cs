@@ -145,17 +145,7 @@ namespace GameServer
         // the time left, or null when none runs
         TimeSpan? GuildBattleLeft(int fieldNo)
         {
-            DateTime now = (DateTimeOffset.UtcNow + m_Server.ClockAhead).UtcDateTime.AddHours(9);
-            foreach (var row in m_Server.Table("AsfGuildBattleTimeTable"))
-            {
-                DateTime day = DateTime.ParseExact((string)row["game_period"], "yyyyMMdd", null);
-                TimeSpan start = TimeSpan.Parse((string)row["game_start_time"]), end = TimeSpan.Parse((string)row["game_end_time"]);
-                if ((int)row["field_no"] == fieldNo && day == now.Date && start <= now.TimeOfDay && now.TimeOfDay < end)
-                {
-                    return end - now.TimeOfDay;
-                }
-            }
-            return null;
+            return EventLeft(m_Server, "AsfGuildBattleTimeTable", fieldNo);
         }
 
         // MOBFIELDIN's etcAttrFlags: 0x4 (an ASF guild battle) while a session runs on the field, with the flags of the other
