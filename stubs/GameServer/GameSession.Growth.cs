@@ -226,16 +226,14 @@ namespace GameServer
         {
             Character c = Character;
             int job = int.Parse(args.Trim());
-            var unlock = m_Server.Table("SecondFeatureSettings").Find(r => (int)r["jobId"] == job);
-            var row = m_Server.Table("Features").Find(r => (int)r["id"] == job);
+            var unlock = UnlockRow(c, job);
             int unlocked = c.ReleasedJobs.Count(j => m_Server.Table("SecondFeatureSettings").Exists(r => (int)r["jobId"] == j));
             var consts = m_Server.Table("Consts").Find(r => (string)r["const_name"] == GameConstants.SECOND_JOBCHANGE_UNLOCK_ITEM_NO);
             int no;
             int.TryParse(consts != null ? (string)consts[unlocked == 0 ? "value0" : "value1"] : null, out no);
             BagItem stone = c.Bag.Find(b => b.No == no && !c.IsWorn(b.Uid) && !b.Locked);
             ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
-            if (unlock == null || row == null || (int)unlock["stoneUnlockOk"] == 0 || ((int)row["formerJobId"] != c.Job && (int)row["formerJobId2"] != c.Job)
-                || c.ReleasedJobs.Contains(job)) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
+            if (unlock == null || (int)unlock["stoneUnlockOk"] == 0 || c.ReleasedJobs.Contains(job)) result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
             else if (stone == null) result = ServerApiResult.GAMEAPIRESULT_TOO_LOW_AMOUNT;
             if (result == ServerApiResult.GAMEAPIRESULT_OK)
             {
@@ -252,9 +250,8 @@ namespace GameServer
         // first is not; TOO_LOW_AMOUNT: too few items; INVAILD_PARAMETER: released already). False for a job of no such row.
         bool UnlockJob(Character c, int job)
         {
-            var unlock = m_Server.Table("SecondFeatureSettings").Find(r => (int)r["jobId"] == job);
-            var row = m_Server.Table("Features").Find(r => (int)r["id"] == job);
-            if (unlock == null || row == null || ((int)row["formerJobId"] != c.Job && (int)row["formerJobId2"] != c.Job))
+            var unlock = UnlockRow(c, job);
+            if (unlock == null)
             {
                 return false;
             }
@@ -289,6 +286,14 @@ namespace GameServer
             m_Server.Log("[game] " + m_Name + " LiberationJob " + job + " of " + c.Name + " (unlock): " + result);
             SendCommand("LiberationJob", ((int)result).ToString());
             return true;
+        }
+
+        // the SecondFeatureSettings row of a job after the character's own (Features formerJobId / formerJobId2); null for another
+        System.Collections.Generic.Dictionary<string, JToken> UnlockRow(Character c, int job)
+        {
+            var unlock = m_Server.Table("SecondFeatureSettings").Find(r => (int)r["jobId"] == job);
+            var row = m_Server.Table("Features").Find(r => (int)r["id"] == job);
+            return unlock != null && row != null && ((int)row["formerJobId"] == c.Job || (int)row["formerJobId2"] == c.Job) ? unlock : null;
         }
 
         // the character takes up its job: it holds the first level of each skill of the job's tree (SkillTreeNodes), which the skill

@@ -940,8 +940,8 @@ namespace GameServer
                     break;
                 }
                 materials.Add(material);
-                exp += materialRow.UpgradeExp * counts[i];
                 int plus = materialRow.UpgradeExp * counts[i];
+                exp += plus;
                 if (material.No == item.No) plus = (int)Math.Floor(plus * 1.5f);
                 else if (materialRow.Kind == row.Kind && materialRow.SubKind == row.SubKind) plus = (int)Math.Floor(plus * 1.25f);
                 if (materialRow.Kind == (int)ItemElementBase.NewItemKind.WEAPON || materialRow.Kind == (int)ItemElementBase.NewItemKind.ARMOR)
