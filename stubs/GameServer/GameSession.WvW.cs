@@ -149,14 +149,8 @@ namespace GameServer
             lock (m_Server.WvWConsoles)
             {
                 int missing = console != null ? console.MaxHp + console.AddMhp - console.Hp : 0;
-                result = console == null || crystals <= 0 ? ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER
-                    : missing <= 0 ? ServerApiResult._LIMITED_MAX
-                    : Character.Money < Math.Min(crystals, missing) ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY : ServerApiResult.GAMEAPIRESULT_OK;
-                if (result == ServerApiResult.GAMEAPIRESULT_OK)
-                {
-                    Character.Money -= Math.Min(crystals, missing);
-                    console.Hp += Math.Min(crystals, missing);
-                }
+                result = SpendCrystals(console, crystals, missing, out int spent);
+                if (spent > 0) console.Hp += spent;
             }
             Send(PacketType.PACKET_TYPE_WVW_OBJECT_HEAL, so => so.WriteInt((int)result));
         }
@@ -181,14 +175,8 @@ namespace GameServer
             lock (m_Server.WvWConsoles)
             {
                 int room = console != null ? max - console.AddMhp : 0;
-                result = console == null || crystals <= 0 ? ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER
-                    : room <= 0 ? ServerApiResult._LIMITED_MAX
-                    : Character.Money < Math.Min(crystals, room) ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY : ServerApiResult.GAMEAPIRESULT_OK;
-                if (result == ServerApiResult.GAMEAPIRESULT_OK)
-                {
-                    Character.Money -= Math.Min(crystals, room);
-                    console.AddMhp += Math.Min(crystals, room);
-                }
+                result = SpendCrystals(console, crystals, room, out int spent);
+                if (spent > 0) console.AddMhp += spent;
             }
             Send(PacketType.PACKET_TYPE_WVW_OBJECT_ADD_STATUS, so => so.WriteInt((int)result));
         }
@@ -213,13 +201,10 @@ namespace GameServer
             {
                 int need = menu != null ? int.Parse((string)menu["value1"]) : 0;
                 int room = console != null ? need - console.DefStock[level - 1] : 0;
-                result = console == null || crystals <= 0 ? ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER
-                    : room <= 0 ? ServerApiResult._LIMITED_MAX
-                    : Character.Money < Math.Min(crystals, room) ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY : ServerApiResult.GAMEAPIRESULT_OK;
-                if (result == ServerApiResult.GAMEAPIRESULT_OK)
+                result = SpendCrystals(console, crystals, room, out int spent);
+                if (spent > 0)
                 {
-                    Character.Money -= Math.Min(crystals, room);
-                    console.DefStock[level - 1] += Math.Min(crystals, room);
+                    console.DefStock[level - 1] += spent;
                     if (console.DefStock[level - 1] == need)
                     {
                         console.AddDef += int.Parse((string)menu["value3"]);
@@ -229,6 +214,18 @@ namespace GameServer
                 }
             }
             Send(PacketType.PACKET_TYPE_WVW_OBJECT_ADD_STATUS2, so => so.WriteInt((int)result));
+        }
+
+        // crystals of the character's money go to the console's object, as many as it has room for: OK and the crystals spent;
+        // INVAILD_PARAMETER (no console of the field, no crystals), _LIMITED_MAX (no room), TOO_LOW_MONEY, none spent
+        ServerApiResult SpendCrystals(WvWConsole console, int crystals, int room, out int spent)
+        {
+            ServerApiResult result = console == null || crystals <= 0 ? ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER
+                : room <= 0 ? ServerApiResult._LIMITED_MAX
+                : Character.Money < Math.Min(crystals, room) ? ServerApiResult.GAMEAPIRESULT_TOO_LOW_MONEY : ServerApiResult.GAMEAPIRESULT_OK;
+            spent = result == ServerApiResult.GAMEAPIRESULT_OK ? Math.Min(crystals, room) : 0;
+            Character.Money -= spent;
+            return result;
         }
 
         // WvWTransportFieldRequest (field): the console's transport takes the copy from its field to a field of its own force (a
