@@ -109,8 +109,9 @@ namespace GameServer
         }
 
         // MyRoomAddFriend(s)RequestPacket / MyRoomRemoveFriend(s)RequestPacket (characters): the friends go on (or off) the
-        // room's allow-list; one who is no friend is refused (IllegalRequest), and more than the housing level lets in
-        // (MyRoomLevelUpTable friend_count) PERMISSION_LIMIT_OVER, the list kept as it was
+        // room's allow-list, which holds those still friends (as MyRoomFriends marks them: one who ended the friendship leaves
+        // it); one who is no friend is refused (IllegalRequest), and more than the housing level lets in (MyRoomLevelUpTable
+        // friend_count) PERMISSION_LIMIT_OVER, the list kept as it was
         void MyRoomAllow(PacketType type, int[] nos, bool allow)
         {
             ServerApiResult result = ServerApiResult.GAMEAPIRESULT_OK;
@@ -123,6 +124,7 @@ namespace GameServer
                 lock (Character.MyRoomAllowed)
                 {
                     var list = new List<int>(Character.MyRoomAllowed);
+                    lock (Character.Friends) list.RemoveAll(no => !Character.Friends.Contains(no));
                     foreach (int no in nos)
                     {
                         bool friend;

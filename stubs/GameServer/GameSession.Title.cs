@@ -46,9 +46,9 @@ namespace GameServer
             return row != null && (int)row["jobRank"] == 1 && c.Level <= ConstNumber(GameConstants.RECHANGE_JOB_MAX_LV, 30);
         }
 
-        // the job menu's change again (BeginnerJobChange job): a first job up to that level takes another first job and the first
-        // level of its tree's skills; "result takeOff" (nothing taken off; INVAILD_PARAMETER: not another first job; INVAILD_STATE:
-        // not a first job of that level), then its status with the new job
+        // the job menu's change again (BeginnerJobChange job): a first job up to that level takes another first job, its skills
+        // reset to the first level of the new job's tree (ResetSkills); "result takeOff" (nothing taken off; INVAILD_PARAMETER:
+        // not another first job; INVAILD_STATE: not a first job of that level), then its status with the new job
         void BeginnerJobChange(string args)
         {
             Character c = Character;
@@ -60,7 +60,7 @@ namespace GameServer
             else
             {
                 c.Job = (byte)job;
-                GiveJobSkills(c);
+                ResetSkills(c);
             }
             m_Server.Log("[game] " + m_Name + " BeginnerJobChange " + job + ": " + result);
             SendCommand("BeginnerJobChange", (int)result + " 0");
@@ -87,18 +87,23 @@ namespace GameServer
             SendCommand("BeginnerStatusReset", ((int)result).ToString());
         }
 
-        // LerningSkillResetRequest (the job menu's skill reset): the character forgets the skills it learnt and holds again the
-        // first level of its job's tree, as the job change gave it (the skill menu levels those up; it learns no first level);
-        // LerningSkillResetResponsePacket (result)
+        // LerningSkillResetRequest (the job menu's skill reset): ResetSkills; LerningSkillResetResponsePacket (result)
         void LearntSkillReset()
         {
             Character c = Character;
             if (c != null)
             {
-                c.LearntSkills.Clear();
-                GiveJobSkills(c);
+                ResetSkills(c);
             }
             Send(PacketType.PACKET_TYPE_LERNING_SKILL_RESET_KBN, so => so.WriteInt((int)(c != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_STATE)));
+        }
+
+        // the character forgets the skills it learnt and holds again the first level of its job's tree, as the job change gave it
+        // (the skill menu levels those up; it learns no first level)
+        void ResetSkills(Character c)
+        {
+            c.LearntSkills.Clear();
+            GiveJobSkills(c);
         }
 
         // CharaDelRequest (character number): the account's character leaves the list; CharaDelResponse (PacketResult)

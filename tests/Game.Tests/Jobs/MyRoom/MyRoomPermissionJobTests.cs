@@ -1,3 +1,4 @@
+using System.Linq;
 using Game.Tests.Jobs.GuildRoom;
 using Game.Tests.Support;
 using UnityEngine;
@@ -87,6 +88,62 @@ namespace Game.Tests.Jobs.MyRoom
                 Assert.True(FieldWorld.Run(() => (permission = Object.FindObjectOfType<global::MyRoom.PermissionMenuWindow>()) != null && ConnectingDialogBase.Inst == null
                     && permission.GetComponentInChildren<global::MyRoom.PermissionBar>() != null, 10f), "the permission menu did not come back with Dina");
                 Assert.Equal("Dina", permission.GetComponentInChildren<global::MyRoom.PermissionBar>().transform.Find("m_character_bar/m_character_name_label").GetComponent<UILabel>().text);
+            }
+            finally
+            {
+                alice.MyRoomAllowed.Clear();
+                alice.Friends.Clear();
+                GuildWorld.Close("HousingMenuWindow", "PermissionMenuWindow", "PermissionEditWindow", "OKWindow2");
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
+
+        // a friend who ends the friendship (Jade, on her own client: FRIEND_DEL) no longer counts on the allow-list: of the five
+        // the room let in, the edit lists four allowed, and a fifth friend (Lou) tapped over is let in at the limit of 5
+        [Fact]
+        public void AFriendWhoEndsTheFriendshipLeavesHerPlaceOnTheAllowList()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo);
+            using var jade = new OtherPlayer("Jade", 15);
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_permission"));
+            int[] friends = new[] { "Fen", "Gil", "Hal", "Ian", "Lou" }.Select(name =>
+            {
+                int no;
+                FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = name, Level = 20 }, 5, out no);
+                return no;
+            }).ToArray();
+            alice.Friends.AddRange(friends.Append(jade.Character.No));      // friends made before, Jade and four others allowed
+            jade.Character.Friends.Add(alice.No);
+            alice.MyRoomAllowed.AddRange(friends.Take(4).Append(jade.Character.No));
+            try
+            {
+                jade.Send(new FrinedDelRequest(alice.No));
+                Assert.True(FieldWorld.Run(() => jade.Received(PacketType.PACKET_TYPE_FRIEND_DEL_KBN) != null, 5f), "Jade's friendship did not end");
+
+                GuildWorld.EnterMyRoom();
+                GuildWorld.Talk(154);
+                global::MyRoom.HousingMenuWindow menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the housing menu did not open");
+                Player.Click(menu.transform.Find("m_permission_button").gameObject);
+                global::MyRoom.PermissionMenuWindow permission = null;
+                Assert.True(FieldWorld.Run(() => (permission = Object.FindObjectOfType<global::MyRoom.PermissionMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the permission menu did not open");
+                Player.Click(permission.transform.Find("EditButton").gameObject);
+                global::MyRoom.PermissionEditWindow edit = null;
+                Assert.True(FieldWorld.Run(() => (edit = Object.FindObjectOfType<global::MyRoom.PermissionEditWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && edit.transform.Find("CandidateList").GetComponentInChildren<global::MyRoom.PermissionBar>() != null, 10f), "the friends were not listed");
+                Assert.Equal(4, edit.transform.Find("ApprovedList").GetComponentsInChildren<global::MyRoom.PermissionBar>().Length);
+                global::MyRoom.PermissionBar lou = edit.transform.Find("CandidateList").GetComponentInChildren<global::MyRoom.PermissionBar>();
+                Assert.Equal("Lou", lou.transform.Find("m_character_bar/m_character_name_label").GetComponent<UILabel>().text);
+                Player.Click(lou.gameObject);
+                Assert.True(FieldWorld.Run(() => edit.transform.Find("ApprovedList").GetComponentsInChildren<global::MyRoom.PermissionBar>().Length == 5, 5f), "Lou was not put on the allowed side");
+                Player.Click(edit.transform.Find("DecisionButton").gameObject);
+                OKWindowWithMultiMessage told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the setting was not told");
+                Assert.Equal("入室許可を設定しました。", told.transform.Find("Message").GetComponent<UILabel>().text);
+                Assert.Equal(friends, alice.MyRoomAllowed.OrderBy(n => n));
+                Player.Click(told.transform.Find("OKButton").gameObject);
             }
             finally
             {

@@ -99,14 +99,16 @@ namespace Game.Tests.Jobs.TitleCharacter
 
         // a first job up to the change-again level (30 without a const row) hears that the skills are reset past it and gets the
         // job menu (ui/JobWindow/JObMenuWindow): its change again asks, then offers the first jobs; yes on another sends the
-        // change (BeginnerJobChange), the NPC tells it and the menu closes. Its close button closes it.
+        // change (BeginnerJobChange), the NPC tells it and the menu closes, the skills reset to the new job's first level, which
+        // the skill menu reads. Its close button closes it.
         [Fact]
         public void JobChangeNpcOffersAFirstJobTheJobMenuToChangeAgain()
         {
             FieldWorld.Enter();
             GameServer.Character alice = ItemServer.Alice;
-            alice.Job = 2;                             // a swordsman of level 10, which a new character is not
+            alice.Job = 2;                             // a swordsman of level 10 with his first skills, which a new character is not
             alice.Level = 10;
+            alice.LearntSkills.AddRange(new[] { 201, 211 });
             try
             {
                 JobMenuWindow menu = JobMenu();
@@ -136,12 +138,23 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.Equal(3, alice.Job);
                 FieldNpc.ReadToTheEnd();
                 Assert.True(FieldWorld.Run(() => JobWindowManager.instance == null && UIManager.MainUIVisible, 10f), "the menu did not close");
+
+                // the swordsman's skills are gone: the mage holds the first level of his own tree, as the skill menu reads it
+                Assert.Equal(new[] { 301, 311 }, alice.LearntSkills.OrderBy(n => n));
+                FieldWorld.Open(MainMenuExec.UIManagerKind.SKILL);
+                SkillItemBar fire = null;
+                Assert.True(FieldWorld.Run(() => (fire = Object.FindObjectsOfType<SkillItemBar>().FirstOrDefault(b => b.gameObject.activeSelf && b.Element.skill_item_no == 301)) != null
+                    && ConnectingDialogBase.Inst == null, 10f), "no fireball");
+                Assert.Equal("ファイアボールLv1", fire.transform.Find("SkillNameLabel").GetComponent<UILabel>().text);
+                Assert.Equal(new[] { 301, 311 }, SkillWindowManager.m_inst.LearnSkills.Select(s => s.skillitem_no).OrderBy(n => n));
             }
             finally
             {
                 alice.Job = 1;
                 alice.Level = 1;
                 alice.LearntSkills.Clear();            // the mage's skills the change gave
+                SkillMenuWindow skills = Object.FindObjectOfType<SkillMenuWindow>();
+                if (skills != null) Player.Click(skills.transform.Find("CloseButton").gameObject);
                 Leave();
             }
         }
