@@ -16,8 +16,9 @@ namespace Game.Tests.Jobs.FieldBattle
         // before its end the server tells it: the closing event plays and ends); the stick walks the player up to the slimes,
         // whose drops go into the dungeon's reward box, and when the last one falls the server
         // ends the dungeon: the material bag keeper (EvolutionDungeon pop_npc_no) comes up, and its talk key shows the reward
-        // window with the 2 スライムゼリー gathered; a tap on the reward opens its count window: one of them is taken into the
-        // bag, the other sent to the warehouse (each told, the list then shows what is left); the portal back
+        // window with the 2 スライムゼリー gathered; a tap on the reward opens its count window: a count typed is held to the 2
+        // there, and one of them typed is taken into the bag, the other sent to the warehouse (each told, the list then shows
+        // what is left); the portal back
         // (portal_pop_x/y/z) takes the player home
         [Fact]
         public void TryingAnEvolutionDungeonTakesThePlayerIn()
@@ -77,13 +78,14 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.Equal("スライムゼリー", bar.transform.Find("NameLabel").GetComponent<UILabel>().text);
                 Assert.Equal("2", bar.transform.Find("NumLabel").GetComponent<UILabel>().text);
 
-                // one of the two taken alone: the count one fewer, then 受け取る; the list shows the one left
+                // one of the two taken alone: 9 typed reads 2, 1 typed is what 受け取る takes; the list shows the one left
                 EvolutionRewardItemCountWindow count = Count(reward, bar);
-                Assert.Equal("2", count.transform.Find("CountInput").GetComponent<InputCheck>().text);
-                Player.Click(count.transform.Find("DownButton").gameObject);
-                Assert.Equal("1", count.transform.Find("CountInput").GetComponent<InputCheck>().text);
+                InputCheck typed = count.transform.Find("CountInput").GetComponent<InputCheck>();
+                Assert.Equal("2", typed.text);
+                Assert.Equal("2", Type(typed, "9"));
+                Assert.Equal("1", Type(typed, "1"));
                 Player.Click(count.transform.Find("AcceptButton").gameObject);
-                Told(count, "スライムゼリー");
+                Told(count, "受け取り", "「スライムゼリー」を1個受け取りました。");
                 Assert.True(FieldWorld.Run(() => reward.gameObject.activeSelf && (bar = reward.GetComponentsInChildren<ItemInfoBar>().FirstOrDefault()) != null
                     && bar.transform.Find("NumLabel").GetComponent<UILabel>().text == "1", 10f), "the reward left was not listed");
                 lock (alice.Bag) Assert.Equal(1, alice.Bag.Where(b => b.No == 4001).Sum(b => b.Count));
@@ -91,7 +93,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 // the other sent to the warehouse: the reward garage is empty
                 count = Count(reward, bar);
                 Player.Click(count.transform.Find("SendStorageButton").gameObject);
-                Told(count, "スライムゼリー");
+                Told(count, "倉庫に送る", "「スライムゼリー」を1個倉庫に送りました。");
                 Assert.True(FieldWorld.Run(() => reward.gameObject.activeSelf && !reward.GetComponentsInChildren<ItemInfoBar>().Any(b => b.Bag.itemNo == 4001), 10f),
                     "the reward sent was still listed");
                 lock (alice.Bag)
@@ -198,12 +200,23 @@ namespace Game.Tests.Jobs.FieldBattle
             return count;
         }
 
-        // the count window's result told (the item named), its OK closing it
-        static void Told(EvolutionRewardItemCountWindow count, string item)
+        // a count typed into the count window (a tap, the count, Enter): what the input then reads
+        static string Type(InputCheck input, string typed)
+        {
+            Player.Click(input.gameObject);
+            input.text = typed;
+            Input.SetKey((KeyCode)13, true);
+            FieldWorld.Run(() => false, 0.1f);
+            Input.SetKey((KeyCode)13, false);
+            return input.text;
+        }
+
+        // the count window's result told (its title and message), its OK closing it
+        static void Told(EvolutionRewardItemCountWindow count, string title, string message)
         {
             OkWindowExec told = null;
             Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the result was not told");
-            Assert.Contains(item, told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+            Assert.Equal((title, message), (told.transform.Find("TitleLabel").GetComponent<UILabel>().text, told.transform.Find("MessageLabel").GetComponent<UILabel>().text));
             Player.Click(told.transform.Find("Button").gameObject);
             Assert.True(FieldWorld.Run(() => count == null && told == null, 5f), "the count window did not close");
         }
