@@ -132,12 +132,14 @@ namespace Game.Tests.Jobs.PvpWvw
                 }
                 Assert.Equal(0, alice.Hp);
 
-                // the player's league result: lost, the points it took
+                // the player's league result: lost, the points it took, their total labelled 合計LP
                 LeagueBattleResultDetail result = null;
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<LeagueBattleResultDetail>()) != null && ConnectingDialogBase.Inst == null
                     && result.GetComponentsInChildren<PvResultPlayerBar>().Length == 1, 20f), "no league result");
                 Assert.Equal("pvp_f_lose", result.transform.Find("ResultSprite").GetComponent<UISprite>().spriteName);
                 Assert.Equal(string.Format(StringTable.GetStringTable(5026), "-5"), result.transform.Find("ResultValueLabel").GetComponent<UILabel>().text.Split('\n')[0]);
+                Assert.Equal(("合計LP", "-5ポイント"), (result.transform.Find("ResultTitleLabel").GetComponent<UILabel>().text.Split('\n').Last(),
+                    result.transform.Find("ResultValueLabel").GetComponent<UILabel>().text.Split('\n').Last()));
                 Assert.Equal(string.Format(StringTable.GetStringTable(5026), -5), result.transform.Find("TotalValueLabel").GetComponent<UILabel>().text);
                 Assert.Equal("Alice 0/1", string.Join(" ", result.GetComponentInChildren<PvResultPlayerBar>().GetComponentsInChildren<UILabel>()
                     .Where(l => l.name == "NameLabel" || l.name == "RecordLabel").Select(l => l.text)));

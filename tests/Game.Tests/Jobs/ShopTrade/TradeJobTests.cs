@@ -12,7 +12,8 @@ namespace Game.Tests.Jobs.ShopTrade
     {
         // the street stall NPC's trade button opens the trade menu: nothing offered by the player yet; the offer made to Ben,
         // a friend, of 300 G (its commission, Consts TradeCommission 5%, shown) is kept by the server and the menu then lists it
-        // as the player's own at step 1, one offer of the day less left (GetTradeDailyUpCnt); "received" lists the trade Ben
+        // as the player's own at step 1, one offer of the day less left (GetTradeDailyUpCnt); applied for before an address,
+        // then before an item or a sum, the offer is refused with what is missing; "received" lists the trade Ben
         // offered the player, with his name and his 500 G less its commission, and the player's answer to it (200 G), kept by
         // the server, brings it to step 3
         [Fact]
@@ -39,12 +40,13 @@ namespace Game.Tests.Jobs.ShopTrade
                 Transform sent = window.transform.Find("SendWindow/TradeStateBar");
                 Assert.True(FieldWorld.Run(() => sent.Find("NameLabel").GetComponent<UILabel>().text == StringTable.GetStringTable(StringTable.TableData.FRIEND_SEND_NON) && ConnectingDialogBase.Inst == null, 10f));
                 UILabel left = window.transform.Find("SendWindow/ApplyNumLabel").GetComponent<UILabel>();
-                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.FRIEND_SEND_COUNT), 5), left.text);
+                Assert.Equal("残り申請回数 5", left.text);
 
                 Player.Click(sent.gameObject);
                 TradeContentSelectWindow make = null;
                 Assert.True(FieldWorld.Run(() => (make = Object.FindObjectOfType<TradeContentSelectWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
                 Player.RunFrames(2);
+                Refused(make, "宛先を選んでください。");
                 Player.Click(make.transform.Find("AddressInput").gameObject);
                 MailAddressSelectWindow address = null;
                 FriendAddressBar friend = null;
@@ -53,6 +55,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.Click(friend.gameObject);
                 Assert.True(FieldWorld.Run(() => address == null && make.gameObject.activeSelf, 5f));
                 Assert.Equal("Ben", make.transform.Find("AddressInput/Label").GetComponent<UILabel>().text);
+                Refused(make, "アイテムか金額を入れてください。");
                 UIInput sum = make.transform.Find("SumInput").GetComponent<UIInput>();
                 sum.selected = true;
                 sum.text = "300";
@@ -79,7 +82,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => made == null && make == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null
                     && sent.Find("NameLabel").GetComponent<UILabel>().text == "Ben", 10f));
                 Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.ES_TRADE_STATE), 1), sent.Find("StateLabel").GetComponent<UILabel>().text);
-                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.FRIEND_SEND_COUNT), 4), left.text);
+                Assert.Equal("残り申請回数 4", left.text);
                 // the offer at step 1 shows what was offered to whom; its back gives the menu back
                 Player.RunFrames(2);
                 Player.Click(sent.gameObject);
@@ -229,6 +232,18 @@ namespace Game.Tests.Jobs.ShopTrade
                 ItemServer.Hold();
                 FieldWorld.Leave();
             }
+        }
+
+        // the offer's apply button refused: the error told (what is missing), its OK giving the offer back
+        static void Refused(TradeContentSelectWindow make, string missing)
+        {
+            Player.Click(make.transform.Find("ApplyButton").gameObject);
+            OkWindowExec refused = null;
+            Assert.True(FieldWorld.Run(() => (refused = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the refusal was not told");
+            Assert.Equal(missing, refused.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+            Player.Click(refused.transform.Find("Button").gameObject);
+            Assert.True(FieldWorld.Run(() => refused == null && make.gameObject.activeSelf, 5f), "the offer did not come back");
+            Player.RunFrames(2);
         }
 
         // the talk key before the street stall NPC (106), then its trade button: the stall's menu and the trade menu

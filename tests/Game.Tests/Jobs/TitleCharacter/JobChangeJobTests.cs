@@ -338,7 +338,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Player.Click(menu.transform.Find("UnlockItemButton").gameObject);
                 YesNoExec use = null;
                 Assert.True(FieldWorld.Run(() => (use = Object.FindObjectOfType<YesNoExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the item's use was not asked");
-                Assert.EndsWith("転職の証", use.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal("次のアイテムを使用しますか？\n\n転職の証", use.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.Click(use.transform.Find("Yes").gameObject);
                 OKWindow told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindow>()) != null && told.gameObject.activeSelf, 10f), "the unlock was not told");
