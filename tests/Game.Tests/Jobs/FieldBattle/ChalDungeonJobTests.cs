@@ -149,6 +149,8 @@ namespace Game.Tests.Jobs.FieldBattle
                 Player.Click(drop.gameObject);
                 ChallengeDungeonRewardAcceptWindow accept = null;
                 Assert.True(FieldWorld.Run(() => (accept = Object.FindObjectOfType<ChallengeDungeonRewardAcceptWindow>()) != null, 10f), "the drop's taking did not open");
+                // more typed than the box holds reads what it holds
+                Assert.Equal(count, EvoDungeonJobTests.Type(accept.transform.Find("CountInput").GetComponent<InputCheck>(), "99"));
                 Player.Click(accept.transform.Find("WarehouseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (opened = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the taking was not told");
                 Assert.Equal("「スライムゼリー」を" + count + "個受け取りました。", opened.transform.Find("MessageLabel").GetComponent<UILabel>().text);

@@ -201,7 +201,7 @@ namespace Game.Tests.Jobs.FieldBattle
         }
 
         // a count typed into the count window (a tap, the count, Enter): what the input then reads
-        static string Type(InputCheck input, string typed)
+        internal static string Type(InputCheck input, string typed)
         {
             Player.Click(input.gameObject);
             input.text = typed;
