@@ -78,7 +78,10 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Player.Click(Window<QuestOrderCategoryMenu>().transform.Find("Buttons/NPCInOrderButton").gameObject);
                 Player.Click(Bar("はじまりの町").gameObject);
                 Player.Click(Bar(quest.quest_name).gameObject);
-                Player.Click(Window<QuestDetailMenu>().transform.Find("AcceptOrder/SuspendButton").gameObject);
+                // a defeat quest of no map and no items: its detail shows only its own buttons (戻る, 中止する, 進行の表示)
+                Transform inOrder = Window<QuestDetailMenu>().transform.Find("AcceptOrder");
+                Assert.Equal(new[] { "CancelButton", "SuspendButton", "ViewProgressButton" }, inOrder.Cast<Transform>().Where(b => b.gameObject.activeInHierarchy).Select(b => b.name));
+                Player.Click(inOrder.Find("SuspendButton").gameObject);
                 QuestConfirmMenu stop = Window<QuestConfirmMenu>();
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.KUESU_66), stop.transform.Find("OKButton/Label").GetComponent<UILabel>().text);
                 Player.Click(stop.transform.Find("OKButton").gameObject);
