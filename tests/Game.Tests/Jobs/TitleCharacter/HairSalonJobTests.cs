@@ -43,6 +43,14 @@ namespace Game.Tests.Jobs.TitleCharacter
                 HairSalonBar other = bars.Single(b => b.SalonElement.ID != hair);
                 // the salon is ready once its model is dressed (no connecting dialog, no fade over it)
                 Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && UGUI.FadeView.instance.isIdle, 10f), "the salon did not settle");
+                // its category list is shown by its button only, and closed by it again
+                System.Func<string[]> categories = () => menu.GetComponentsInChildren<CategoryBar>(true).Where(b => b.gameObject.activeInHierarchy).Select(b => b.CategoryName).ToArray();
+                Assert.Empty(categories());
+                Player.Click(menu.transform.Find("SalonCategoryButton").gameObject);
+                Assert.True(FieldWorld.Run(() => categories().SequenceEqual(new[] { "髪型", "髪の色", "顔", "肌の色" }), 5f), "the category list did not open");
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(menu.transform.Find("SalonCategoryButton").gameObject);
+                Assert.True(FieldWorld.Run(() => categories().Length == 0, 5f), "the category list did not close");
                 Player.RunFrames(1);
                 Player.Click(other.gameObject);
                 Assert.True(FieldWorld.Run(() => menu.transform.Find("SumMoney").GetComponent<UILabel>().text == "1,000G"
