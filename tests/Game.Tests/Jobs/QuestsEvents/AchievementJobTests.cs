@@ -161,6 +161,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 FriendProfileExec profile = null;
                 Assert.True(FieldWorld.Run(() => (profile = Object.FindObjectOfType<FriendProfileExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "no profile");
                 Assert.Equal("実績", profile.transform.Find("AchieveButton/Label").GetComponent<UILabel>().text);
+                Assert.Equal("名前の変更履歴", profile.transform.Find("NameChangeHistoryButton/Label").GetComponent<UILabel>().text);
                 FieldWorld.Tap(profile.transform.Find("AchieveButton").gameObject);
 
                 AchievementOpcCategoryMenu menu = null;

@@ -58,6 +58,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 // the profile's name history lists the change (CHANGE_NAME_GET_HISTORY)
                 FieldWorld.Leave();
                 ProfileWindow profile = FieldWorld.Open(MainMenuExec.UIManagerKind.PROFILE).GetComponent<ProfileWindow>();
+                Assert.Equal("名前の変更履歴", profile.transform.Find("NameChangeHistoryButton/Label").GetComponent<UILabel>().text);
                 FieldWorld.Tap(profile.transform.Find("NameChangeHistoryButton").gameObject);
                 NameChangeHistoryWindow history = null;
                 Assert.True(FieldWorld.Run(() => (history = Object.FindObjectOfType<NameChangeHistoryWindow>()) != null && history.GetComponentInChildren<NameChangeHistoryBar>() != null, 10f), "no name history");
