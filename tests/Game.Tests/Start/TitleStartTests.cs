@@ -305,6 +305,8 @@ namespace Game.Tests.Start
                 Assert.True(new Runner().Run(() => window.gameObject.activeInHierarchy && !manager.IsAvatarUpdating, 10f));
                 Player.Click(window.Find("Gender/FemaleButton").gameObject);
                 Assert.True(new Runner().Run(() => manager.m_CharaSetting.curGender == 1 && !manager.IsAvatarUpdating, 30f), "女性 was not chosen");
+                Vector3 marker = window.Find("Gender/SelectGenderSprite").localPosition;   // the marker on 女性, off 男性
+                Assert.Equal((true, false), (marker == window.Find("Gender/FemaleButton").localPosition, marker == window.Find("Gender/MaleButton").localPosition));
                 Transform camera = GameObject.Find("CharaSelectMap(Clone)/CS0001_Main_Camera").transform;
                 Vector3 far = camera.localPosition;
                 Player.Click(window.Find("Zoom/ZoomInButton").gameObject);
