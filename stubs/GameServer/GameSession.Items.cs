@@ -259,7 +259,7 @@ namespace GameServer
         // ---- the bag's own requests ----
 
         // InventoryUseRequestPacket (unique number, forced): InventoryUseResponsePacket; a use item is used up one at a time,
-        // a recovery item heals the character by its amounts
+        // a recovery item heals the character by its amounts, the league's recovery item fills its stamina
         void InventoryUse(BinaryInputStream request)
         {
             long uid = request.ReadLongLong();
@@ -285,6 +285,11 @@ namespace GameServer
             else if (IsCaseTicket(item))
             {
                 result = CaseExpand(item);
+            }
+            else if (row.SubKind == (int)ItemElementBase.NewItemSubKind.LEAGUE_STAMINA_RECOVER)
+            {
+                result = StaminaRecover(item, ref Character.LeagueStaminaUsed, ref Character.LeagueStaminaItemUses, LeagueStaminaItemUsesMax,
+                    InventoryUseResponsePacket.Result.NG_MAX_LEAGUE_ITEM_USE, InventoryUseResponsePacket.Result.NG_MAX_LEAGUE_STAMINA);
             }
             else
             {

@@ -23,6 +23,9 @@ namespace GameServer
         // the league: the stamina used (LEAGUE_GET_STATUS tells what is left of LeagueStaminaMax), the rank points, and the rank
         // matches won, lost and drawn (this server holds one season: its record is the record in all)
         public int LeagueStaminaUsed, LeaguePoints, LeagueWins, LeagueLosses, LeagueDraws;
+
+        // the league's stamina recovery items used (of GameSession.LeagueStaminaItemUsesMax)
+        public int LeagueStaminaItemUses;
     }
 
     public partial class GameSession
@@ -167,7 +170,7 @@ namespace GameServer
                 so.WriteInt(c.LeaguePoints);           // rank point
                 so.WriteInt(0);                        // total ranking
                 so.WriteInt(0);                        // job ranking
-                so.WriteInt(0);                        // exchange tickets used
+                so.WriteInt(c.LeagueStaminaItemUses);  // exchange tickets used: the recovery items
             });
         }
 

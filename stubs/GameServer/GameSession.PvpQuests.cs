@@ -570,9 +570,11 @@ namespace GameServer
             });
         }
 
-        // the seconds a league entry waits for a match; the stamina of LeagueUtil.GetStaminaMax without a Consts row
+        // the seconds a league entry waits for a match; the stamina of LeagueUtil.GetStaminaMax and the recovery items of
+        // LeagueUtil.GetUseTicketMax without a Consts row
         const int LeagueMatchSeconds = 180;
         const int LeagueStaminaMax = 5;
+        const int LeagueStaminaItemUsesMax = 5;
 
         // PvpReserveRequest (room uid): PvpReserveResponsePacket, OK when the room is there with a free place (the
         // character enters it with "mapchange"), else the room is gone or full

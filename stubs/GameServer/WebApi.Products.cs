@@ -32,6 +32,7 @@ namespace GameServer
             new object[] { "skill", 56, "モデルルームの家具セット", 7001, "item", 300, 1 },
             new object[] { "second_job_change", 57, "転職の証", 5135, "item", 300, 1 },
             new object[] { "", 58, "鑑定の書", 5136, "item", 100, 1 },
+            new object[] { "dp_repair", 59, "スタミナ回復薬", 5121, "item", 100, 1 },
         };
 
         static string ProductPageNumber()

@@ -194,5 +194,52 @@ namespace Game.Tests.Jobs.PvpWvw
                 FieldWorld.Leave();
             }
         }
+
+        // with the league's stamina used up (on the server: a new player has played no match), the menu's stamina recovery offers
+        // the AC shop's recovery item (the web API's dp_repair product 5121: 100 coins; the account holds none), whose back gives
+        // the menu back; with the item in the bag (the test gives it) it asks to use it, and its yes: the server fills the stamina
+        // and takes the item, the menu shows the stamina full, and its close gives the HUD back
+        [Fact]
+        public void StaminaRecoveryOffersItsItemAndFillsTheStaminaWithIt()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            alice.LeagueStaminaUsed = 5;
+            LeagueMenuWindow window = null;
+            try
+            {
+                NpcTalk.To(163);
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<LeagueMenuWindow>()) != null
+                    && window.transform.Find("TotalRankingRankLabel").GetComponent<UILabel>().text == "－" && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Equal(string.Format(StringTable.GetStringTable(5027), "[ff0000]0[ffffff]", 5), window.transform.Find("StaminaInfoLabel").GetComponent<UILabel>().text);
+                FieldWorld.Tap(window.transform.Find("Buttons/StaminaRecoverButton").gameObject);
+                AcShopItemBuyDialog shop = ShopTrade.AcShopBuy.Shows<AcShopItemBuyDialog>("スタミナ回復薬", 100);
+                Assert.Equal("リーグ戦のスタミナを全回復する", shop.transform.Find("m_BuyItemDetailLabel").GetComponent<UILabel>().text);
+                ShopTrade.AcShopBuy.AsksForCoinsAndGoesBack(shop);
+                Assert.True(FieldWorld.Run(() => window.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 5f), "the menu did not come back");
+
+                alice.Give(5121, 1);
+                FieldWorld.Tap(window.transform.Find("Buttons/StaminaRecoverButton").gameObject);
+                YesNoExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the item held was not offered");
+                Assert.Equal(StringTable.GetStringTable(4995), ask.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.ShopBuyMsg_24) + "\n\nスタミナ回復薬", ask.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => window.gameObject.activeSelf && ConnectingDialogBase.Inst == null
+                    && window.transform.Find("StaminaInfoLabel").GetComponent<UILabel>().text == string.Format(StringTable.GetStringTable(5027), 5, 5), 10f), "the stamina was not filled");
+                Assert.Equal((0, 1), (alice.LeagueStaminaUsed, alice.LeagueStaminaItemUses));
+                lock (alice.Bag) Assert.DoesNotContain(alice.Bag, b => b.No == 5121);
+                FieldWorld.Tap(window.transform.Find("Buttons/CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f), "the HUD did not come back");
+            }
+            finally
+            {
+                if (window != null) Object.Destroy(window.gameObject);
+                alice.LeagueStaminaUsed = alice.LeagueStaminaItemUses = 0;
+                lock (alice.Bag) alice.Bag.RemoveAll(b => b.No == 5121);
+                FieldWorld.Run(() => window == null, 2f);
+                FieldWorld.Leave();
+            }
+        }
     }
 }
