@@ -8,6 +8,10 @@ namespace GameServer
 {
     public partial class GameSession
     {
+        // the weapon type (uneven reduce) of every item: a plain weapon's, as the client makes one (UnevenType.Weak,
+        // ItemDescription.WEP_TYPE_WEAK; any other type the upgrade's bulk choice leaves out as rare)
+        const int PlainWeaponType = (int)UnevenType.Weak;
+
         partial void HandleItems(PacketType type, BinaryInputStream request, ref bool handled)
         {
             if (handled || Character == null)
@@ -162,7 +166,7 @@ namespace GameServer
                 so.WriteInt(item.Count);
                 so.WriteShort(item.Locked ? 1 : 0);
                 so.WriteInt(0);                        // released character
-                so.WriteByte(0);                       // uneven reduce
+                so.WriteByte(PlainWeaponType);         // uneven reduce (weapon type)
                 so.WriteByte(item.Arousal);            // arousal count
                 so.WriteInt(item.MonsterType);
                 so.WriteInt(0);                        // type release character
@@ -179,7 +183,7 @@ namespace GameServer
                     so.WriteInt(row.Mdef);
                     so.WriteInt(0);                    // adjusted exp
                     so.WriteInt(item.Element);
-                    so.WriteByte(0);                   // weapon type
+                    so.WriteByte(PlainWeaponType);     // weapon type
                     so.WriteInt(item.Exp);
                     so.WriteInt(0);                    // slot capacity (no slots)
                     so.WriteInt(0);                    // slots used
@@ -248,7 +252,7 @@ namespace GameServer
                     so.WriteShort(item.Count);
                     so.WriteByte(item.Upgrade);        // build level
                     so.WriteBool(item.Locked);
-                    so.WriteByte(0);                   // uneven reduce
+                    so.WriteByte(PlainWeaponType);     // uneven reduce (weapon type)
                 }
                 so.WriteByte(inventoryType);
                 so.WriteInt(Character.No);             // owner
@@ -375,7 +379,7 @@ namespace GameServer
                     so.WriteByte(0);                   // slot items
                     so.WriteInt(0);                    // slot capacity
                     so.WriteInt(0);                    // slots used
-                    so.WriteByte(0);                   // weapon type
+                    so.WriteByte(PlainWeaponType);     // weapon type
                     so.WriteInt(item.Exp);
                 });
                 return;

@@ -315,7 +315,7 @@ namespace GameServer
                         so.WriteInt(item);
                         so.WriteShort(count);
                         so.WriteInt(0);                // build level
-                        so.WriteByte(0);               // uneven reduce
+                        so.WriteByte(PlainWeaponType);  // uneven reduce (weapon type)
                         so.WriteByte(0);               // slot capacity
                         so.WriteByte(0);               // slots
                     }

@@ -81,15 +81,16 @@ namespace Game.Tests.Jobs.Items
             finally { ItemServer.Leave(); }
         }
 
-        // the blacksmith's まとめて強化 (bulk upgrade) of the sword: the material window is not shown, the code takes the caps no
-        // longer wanted (+1, no exp gathered: a third of their 100 exp each, no upg_exp of their own), warns that all of them go
-        // and asks; the server upgrades the sword to +1 (132 exp: 32 over) and takes the caps, and the result says so
+        // the blacksmith's まとめて強化 (bulk upgrade) of the sword: the material window is not shown, the code takes the caps and the
+        // plain sword no longer wanted (+1, no exp gathered: a third of their 100 exp each, no upg_exp of their own; a weapon of
+        // another type would be kept as rare), warns that all of them go and asks; the server upgrades the sword to +1 (165 exp:
+        // 65 over) and takes the caps and the other sword, and the result says so
         [Fact]
         public void BlacksmithBulkUpgradesTheSwordWithTheCapsNoLongerWanted()
         {
             FieldWorld.Enter();
-            BagItem[] held = ItemServer.Hold((2001, 1), (3001, 1), (3001, 1), (3001, 1), (3001, 1));
-            foreach (BagItem cap in held.Skip(1)) cap.Upgrade = 1;
+            BagItem[] held = ItemServer.Hold((2001, 1), (3001, 1), (3001, 1), (3001, 1), (3001, 1), (2001, 1));
+            foreach (BagItem material in held.Skip(1)) material.Upgrade = 1;
             ItemServer.Alice.Money = 1000;
             try
             {
@@ -103,7 +104,7 @@ namespace Game.Tests.Jobs.Items
 
                 OKWindowWithFrame warning = null;
                 Assert.True(FieldWorld.Run(() => (warning = Object.FindObjectOfType<OKWindowWithFrame>()) != null, 5f), "the bulk upgrade was not announced");
-                Assert.Equal(4, EQUpgradeWindowManager.inst.ItemSelectWindow.MaterialList.Count);
+                Assert.Equal(held.Skip(1).Select(b => b.Uid).OrderBy(u => u), EQUpgradeWindowManager.inst.ItemSelectWindow.MaterialList.Select(b => b.itemUniqueNo).OrderBy(u => u));
                 FieldWorld.Tap(warning.transform.Find("OKButton").gameObject);
                 EQUpgradeCheckWindow check = null;
                 Assert.True(FieldWorld.Run(() => (check = Object.FindObjectOfType<EQUpgradeCheckWindow>()) != null && check.gameObject.activeInHierarchy, 5f), "the upgrade was not asked");
@@ -111,8 +112,8 @@ namespace Game.Tests.Jobs.Items
 
                 EQUpgradeResultWindow result = null;
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<EQUpgradeResultWindow>()) != null
-                    && result.transform.Find("AfterParamLabel").GetComponent<UILabel>().text.StartsWith("Lv[FFFF00]1[-]([FFFF00]32[-]%)"), 10f), "the result was not shown");
-                Assert.Equal((1, 32), (held[0].Upgrade, held[0].Exp));
+                    && result.transform.Find("AfterParamLabel").GetComponent<UILabel>().text.StartsWith("Lv[FFFF00]1[-]([FFFF00]65[-]%)"), 10f), "the result was not shown");
+                Assert.Equal((1, 65), (held[0].Upgrade, held[0].Exp));
                 Assert.Equal(new[] { held[0].Uid }, ItemServer.Alice.Bag.Select(b => b.Uid).ToArray());
 
                 FieldWorld.Tap(result.transform.Find("OKButton").gameObject);
