@@ -401,7 +401,10 @@ namespace GameServer
                     string[] home = args.Split(' ');
                     Character.HomeFieldNo = int.Parse(home[0]);
                     Character.HomeEntrance = int.Parse(home[1]);
-                    SendCommand(command, ((int)ServerApiResult.GAMEAPIRESULT_OK).ToString());
+                    // saved from a tutorial field (Consts TutorialFieldNo_*): the tutorial is not yet left, on which its exit
+                    // door (TutorialExitTransfer) takes the character to the home
+                    bool tutorial = Character.FieldNo == (int)ConstNumber("TutorialFieldNo_Grassland", 0) || Character.FieldNo == (int)ConstNumber("TutorialFieldNo_Mine", 0);
+                    SendCommand(command, ((int)(tutorial ? ServerApiResult.TutorialNotYet : ServerApiResult.GAMEAPIRESULT_OK)).ToString());
                     break;
                 case "mapchange":
                 case "mapchange_rpos":

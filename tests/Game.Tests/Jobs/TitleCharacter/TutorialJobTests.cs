@@ -135,6 +135,44 @@ namespace Game.Tests.Jobs.TitleCharacter
             }
         }
 
+        // the tutorial field's exit door (NPC 150 of field 40, where a new character starts when the server's start point is
+        // there; here the player is taken there by the map change): after its words, its question to set out (旅立ち), whose yes saves the town
+        // (Consts TutorialAfterHome) as home on the server, which answers that the tutorial is not yet done; the door then
+        // takes the player to the town
+        [Fact]
+        public void TheExitDoorLeadsToTheTown()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            (int, int) home = (alice.HomeFieldNo, alice.HomeEntrance);
+            (int, bool) client = (NetManager.inst.homeFieldNo, NetManager.inst.isCompleteTutorial);
+            try
+            {
+                CommonApi.MapChange(40);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && NetManager.inst.channelFieldNo == 40 && !NetManager.inst.isLoginWorking
+                    && PlayerController.inst != null, 30f), "not in the tutorial field");
+                // the tutorial field hides the main menu, which turns the HUD to its chat page and selects that page's menu button
+                // (MainMenuCategory.ChangeToChat): a tap on the field lets it go (no talk while a uGUI object is selected)
+                UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
+                PvpWvw.NpcTalk.To(150);
+                YesNoExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 10f), "no question to set out");
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.TUTORIAL_DEPARTURE_TITLE), ask.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && PlayerController.inst != null, 30f), "the door did not lead to the town");
+                Assert.Equal((1, 1), (alice.HomeFieldNo, alice.HomeEntrance));
+                Assert.Null(Object.FindObjectOfType<OkWindowExec>());
+            }
+            finally
+            {
+                (alice.HomeFieldNo, alice.HomeEntrance) = home;
+                (NetManager.inst.homeFieldNo, NetManager.inst.isCompleteTutorial) = client;
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
+
         static GameObject Retry(string button)
         {
             GameObject found = null;
