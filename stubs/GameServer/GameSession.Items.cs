@@ -8,6 +8,10 @@ namespace GameServer
 {
     public partial class GameSession
     {
+        // the weapon type (uneven reduce) of every item: a plain weapon's, as the client makes one (UnevenType.Weak,
+        // ItemDescription.WEP_TYPE_WEAK; any other type the upgrade's bulk choice leaves out as rare)
+        const int PlainWeaponType = (int)UnevenType.Weak;
+
         partial void HandleItems(PacketType type, BinaryInputStream request, ref bool handled)
         {
             if (handled || Character == null)
@@ -162,7 +166,7 @@ namespace GameServer
                 so.WriteInt(item.Count);
                 so.WriteShort(item.Locked ? 1 : 0);
                 so.WriteInt(0);                        // released character
-                so.WriteByte(0);                       // uneven reduce
+                so.WriteByte(PlainWeaponType);         // uneven reduce (weapon type)
                 so.WriteByte(item.Arousal);            // arousal count
                 so.WriteInt(item.MonsterType);
                 so.WriteInt(0);                        // type release character
@@ -179,7 +183,7 @@ namespace GameServer
                     so.WriteInt(row.Mdef);
                     so.WriteInt(0);                    // adjusted exp
                     so.WriteInt(item.Element);
-                    so.WriteByte(0);                   // weapon type
+                    so.WriteByte(PlainWeaponType);     // weapon type
                     so.WriteInt(item.Exp);
                     so.WriteInt(0);                    // slot capacity (no slots)
                     so.WriteInt(0);                    // slots used
@@ -248,7 +252,7 @@ namespace GameServer
                     so.WriteShort(item.Count);
                     so.WriteByte(item.Upgrade);        // build level
                     so.WriteBool(item.Locked);
-                    so.WriteByte(0);                   // uneven reduce
+                    so.WriteByte(PlainWeaponType);     // uneven reduce (weapon type)
                 }
                 so.WriteByte(inventoryType);
                 so.WriteInt(Character.No);             // owner
@@ -259,7 +263,7 @@ namespace GameServer
         // ---- the bag's own requests ----
 
         // InventoryUseRequestPacket (unique number, forced): InventoryUseResponsePacket; a use item is used up one at a time,
-        // a recovery item heals the character by its amounts
+        // a recovery item heals the character by its amounts, the league's recovery item fills its stamina
         void InventoryUse(BinaryInputStream request)
         {
             long uid = request.ReadLongLong();
@@ -285,6 +289,11 @@ namespace GameServer
             else if (IsCaseTicket(item))
             {
                 result = CaseExpand(item);
+            }
+            else if (row.SubKind == (int)ItemElementBase.NewItemSubKind.LEAGUE_STAMINA_RECOVER)
+            {
+                result = StaminaRecover(item, ref Character.LeagueStaminaUsed, ref Character.LeagueStaminaItemUses, LeagueStaminaItemUsesMax,
+                    InventoryUseResponsePacket.Result.NG_MAX_LEAGUE_ITEM_USE, InventoryUseResponsePacket.Result.NG_MAX_LEAGUE_STAMINA);
             }
             else
             {
@@ -370,7 +379,7 @@ namespace GameServer
                     so.WriteByte(0);                   // slot items
                     so.WriteInt(0);                    // slot capacity
                     so.WriteInt(0);                    // slots used
-                    so.WriteByte(0);                   // weapon type
+                    so.WriteByte(PlainWeaponType);     // weapon type
                     so.WriteInt(item.Exp);
                 });
                 return;
