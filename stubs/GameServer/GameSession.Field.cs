@@ -69,6 +69,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_CHALLENG_CLEARINFO: ClearList(type, PvpRoomMode.Challenge); break;
                 case PacketType.PACKET_TYPE_TECHNICAL_BATTLE_CLEAR_LIST: ClearList(type, PvpRoomMode.TechnicalBattle); break;
                 case PacketType.PACKET_TYPE_TECHNICAL_BATTLE_BEST_RANKING_LIST: TechBattleBests(request); break;
+                case PacketType.PACKET_TYPE_TECHNICAL_BATTLE_RANKING: TechBattleRanking(request); break;
                 case PacketType.PACKET_TYPE_DUNGEON_CLEAR_LIST: ClearList(type, PvpRoomMode.EvolutionDungeon); break;
                 case PacketType.PACKET_TYPE_USER_RAID_REWARD: UserRaidReward(request); break;
                 case PacketType.PACKET_TYPE_TECHNICAL_BATTLE_RESULT: TechBattleResult(); break;

@@ -436,6 +436,42 @@ namespace GameServer
             });
         }
 
+        // TechnicalBattleRankingRequestPacket (battle, last week?): TechnicalBattleRankingResponsePacket of the battle's course
+        // (TechnicalBattle course); a solo battle's lists every character with its best kept, best first (the most defeats, else
+        // the shortest time: ScoresDefeats); the other courses' and last week's: none kept
+        void TechBattleRanking(BinaryInputStream request)
+        {
+            int id = request.ReadInt();
+            bool lastWeek = request.ReadBool();
+            var battle = m_Server.Table("TechnicalBattle").Find(r => (int)r["id"] == id);
+            int course = battle != null ? (int)battle["course"] : (int)TechnicalBattleElement.Course.Single;
+            var ranks = new List<(int Score, Character Character)>();
+            if (battle != null && course == (int)TechnicalBattleElement.Course.Single && !lastWeek)
+            {
+                foreach (Character c in m_Server.Accounts.AllCharacters())
+                {
+                    lock (c.RoomClears)
+                    {
+                        if (c.RoomClears.TryGetValue(((int)PvpRoomMode.TechnicalBattle, id), out int best)) ranks.Add((best, c));
+                    }
+                }
+                ranks.Sort((x, y) => ScoresDefeats(battle) ? y.Score.CompareTo(x.Score) : x.Score.CompareTo(y.Score));
+            }
+            Send(PacketType.PACKET_TYPE_TECHNICAL_BATTLE_RANKING, so =>
+            {
+                so.WriteByte(course);
+                so.WriteShort(ranks.Count);
+                foreach (var (score, c) in ranks)
+                {
+                    so.WriteInt(score);
+                    so.WriteInt(c.No);
+                    so.WriteByte(c.Job);
+                    so.WriteShort(c.Level);
+                    so.WriteStdString(c.Name, false);
+                }
+            });
+        }
+
         // TechnicalBattleBestRankingListRequest (course, last week?): TechnicalBattleBestRankingListResponsePacket, the course's
         // battles someone cleared with the lowest and highest best score of all characters (last week's: none kept)
         void TechBattleBests(BinaryInputStream request)

@@ -124,7 +124,7 @@ namespace Game.Tests.Jobs.FieldBattle
         // stand there. Its start button starts the battle; the stick walks the player up to the slimes, and when the last one
         // falls the server ends the battle: its result shows the time played, the same as the player's best (its first clear),
         // and the battle's reward (TechnicalBattle exp 20, money 100); its close takes the player back to the town, where the
-        // battle's ranking shows that time as the player's best
+        // battle's ranking list shows that time as the best of all, and its ranking the player first, as its top ranker
         [Fact]
         public void MakingARoomTakesThePlayerIntoTheBattle()
         {
@@ -179,14 +179,18 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
                     && UIManager.MainUIVisible, 30f), "the battle was not left");
 
-                // back at the reception, the battle's ranking shows the player's record the server keeps: the best time
+                // back at the reception, the battle's ranking shows the player's record the server keeps: the best time, first
                 menu = RoomList();
                 Player.Click(menu.transform.Find("RankingButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectsOfType<TechBattleRoomCreateBar>().FirstOrDefault(b => b.Idx == 0)) != null, 10f), "no battle ranked");
+                Assert.Equal(time, bar.RightText);
                 Player.Click(bar.gameObject);
                 TechBattleRanking ranking = null;
                 Assert.True(FieldWorld.Run(() => (ranking = Object.FindObjectOfType<TechBattleRanking>()) != null
                     && ranking.transform.Find("BestTimeLabel").GetComponent<UILabel>().text == time, 10f), "the ranking did not show the best time");
+                Assert.Equal("1", ranking.transform.Find("BestRankLabel").GetComponent<UILabel>().text);
+                Assert.Equal("Alice", ranking.transform.Find("TopRankerBar/NameLabel").GetComponent<UILabel>().text);
+                Assert.Equal(time, ranking.transform.Find("TopRankerBar/TimeLabel").GetComponent<UILabel>().text);
                 Player.Click(ranking.transform.Find("CloseButton").gameObject);
                 TechBattleRoomCreateMenu list = Object.FindObjectOfType<TechBattleRoomCreateMenu>();
                 Assert.True(FieldWorld.Run(() => ranking == null && list.gameObject.activeSelf, 5f), "the ranking did not close");
