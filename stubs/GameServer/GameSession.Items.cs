@@ -394,13 +394,22 @@ namespace GameServer
 
         // CreatinRequest (recipe, the items to use, mode, bonus items, ignore lock, rewrite items): CreationResponsePacket; the
         // recipe's materials (Recipes.json) come out of the bag, the items named first (an evolution names its equipment
-        // first), with its cost, and its product goes in
+        // first), with its cost, and its product goes in; an evolved item starts at level 1 and one more for each level save
+        // item (Consts EvolutionLevelSaveItemNo) among the bonus items, which are used up, as the result window counts it
         void Creation(BinaryInputStream request)
         {
             int recipeNo = request.ReadInt();
             int n = request.ReadByte();
             var uids = new List<long>();
             for (int i = 0; i < n; i++) uids.Add(request.ReadLongLong());
+            bool evolution = request.ReadByte() == (int)CreatinRequest.CreationMode.Evolution;
+            var saves = new List<KeyValuePair<BagItem, int>>();
+            for (int i = request.ReadByte(); i > 0; i--)
+            {
+                BagItem bonus = Character.FindItem(request.ReadLongLong());
+                int amount = request.ReadShort();
+                if (evolution && bonus != null && bonus.No == ConstInt(GameConstants.EVOLUTIONLEVEL_SAVE_ITEM, 0)) saves.Add(new KeyValuePair<BagItem, int>(bonus, amount));
+            }
 
             RecipeRow recipe = ItemRows.Recipe(recipeNo);
             ServerApiResult result = recipe != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
@@ -432,8 +441,9 @@ namespace GameServer
             if (result == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 Character.Money -= recipe.Cost;
-                foreach (var t in taken) Character.Take(t.Key, t.Value);
+                foreach (var t in taken.Concat(saves)) Character.Take(t.Key, t.Value);
                 product = Character.Give(recipe.ProductNo, recipe.ProductCount);
+                if (evolution) product.Upgrade = 1 + saves.Sum(t => t.Value);
             }
             Send(PacketType.PACKET_TYPE_CREATION_KBN, so =>
             {
