@@ -807,7 +807,7 @@ public class ItemDetailWindow : UiPanelControl
 				gameObject.SetActive(true);
 				m_ItemBagWindow.gameObject.SetActive(true);
 				ChangeWindowMode(m_WindowMode);
-				if (res == GameConstants.WindowResult.YES) {
+				if (res == GameConstants.WindowResult.OK) {
 					StartCoroutine(m_ItemBagWindow.Init());
 				}
 			}, m_Bag, bags, weapons, cloths, m_ItemBagWindow.EQListPacket);

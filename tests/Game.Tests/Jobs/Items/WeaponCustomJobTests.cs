@@ -13,7 +13,8 @@ namespace Game.Tests.Jobs.Items
     public class WeaponCustomJobTests
     {
         // the stone (BuffEx: Unattributed2) strengthens the element of the sword worn (no element): the sword's element item
-        // (element_no) becomes the stone, and the sword's description, read again from the bag, tells its element
+        // (element_no) becomes the stone; the bag, read again, no longer lists the stone, and the sword's description tells its
+        // element
         [Fact]
         public void UsingAnElementStoneStrengthensTheWornSword()
         {
@@ -44,7 +45,8 @@ namespace Game.Tests.Jobs.Items
                 Assert.Equal(5040, held[1].Element);
                 Assert.DoesNotContain(ItemServer.Alice.Bag, b => b.No == 5040);
                 Player.Click(done.transform.Find("Button").gameObject);
-                Assert.True(FieldWorld.Run(() => window == null && bag.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 5f));
+                Assert.True(FieldWorld.Run(() => window == null && bag.gameObject.activeSelf && ConnectingDialogBase.Inst == null
+                    && bag.GetItemBagInfos().Length == 1 && !bag.IsUseClick, 5f), "the bag still lists the stone");
                 detail = ItemBagJobTests.ClickBar(bag, held[1].Uid);
                 Assert.True(FieldWorld.Run(() => detail.transform.Find("ItemDescPanel").GetComponent<ItemDescPanel>().DescText.Contains("属性:無2\n"), 5f), "the sword's element was not described");
             }
