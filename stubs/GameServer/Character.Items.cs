@@ -1,4 +1,5 @@
 // Stand-in for the game's servers: what a character holds (the bag, the equipment worn), kept in memory with the character.
+using System;
 using System.Collections.Generic;
 
 namespace GameServer
@@ -14,6 +15,7 @@ namespace GameServer
         public int Upgrade;
         public int Exp;                    // the upgrade exp gathered since the item reached its upgrade level
         public int Element;
+        public DateTime ElementFrom;       // when a stone gave the element (WEAPON_ELEMENT_STR)
         public int MonsterType;            // the monster race a type enhance gave the equipment (0: none)
         public byte Arousal;               // how often the equipment was awakened (AROSAL)
     }

@@ -60,7 +60,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_SAVE: EquipSetSave(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_EQUIP: EquipSetEquip(request); break;
-                case PacketType.PACKET_TYPE_EQUIP_BUFF_LIST: Send(type, so => so.WriteByte(0)); break;   // no equipment buffs
+                case PacketType.PACKET_TYPE_EQUIP_BUFF_LIST: EquipBuffList(); break;
                 case PacketType.PACKET_TYPE_GET_ENABLE_ITEM_SPECIAL_BUFF_INFO: ItemSpecialBuffInfo(); break;
                 case PacketType.PACKET_TYPE_ITEM_STATUSUP_INFO_LIST: Send(type, so => so.WriteShort(0)); break;   // no item status-ups
                 case PacketType.PACKET_TYPE_CRYSTALCASE_LIST: CaseList(type, request); break;
@@ -509,8 +509,8 @@ namespace GameServer
         }
 
         // WeaponElementStrRequest (equipment, the stone's item number): WeaponElementStrResponse; one stone is used up and the
-        // equipment's element becomes the stone's (its element item number, element_no, is the stone's) when the stone's element
-        // is of a level above the equipment's (INVAILD_PARAMETER otherwise)
+        // equipment's element becomes the stone's (its element item number, element_no, is the stone's) from now on, when the
+        // stone's element is of a level above the equipment's (INVAILD_PARAMETER otherwise)
         void WeaponElementStrengthen(BinaryInputStream request)
         {
             BagItem item = Character.FindItem(request.ReadLongLong());
@@ -533,8 +533,45 @@ namespace GameServer
             {
                 Character.Take(stone, 1);
                 item.Element = stoneNo;
+                item.ElementFrom = RoomNow();
             }
             Send(PacketType.PACKET_TYPE_WEAPON_ELEMENT_STR, so => so.WriteInt((int)result));
+        }
+
+        // EquipBuffListResponsePacket: the bag's equipment whose element a stone raised above level 1, a timed upgrade
+        // (ItemDescription.CheckAttUpgrade), while its BuffEx row's effect_time runs: the stone's BuffEx row (Items general_value1),
+        // the seconds it lasts and those gone, the stone, its end and now (unix seconds: their difference is the time left) and the
+        // equipment
+        void EquipBuffList()
+        {
+            DateTime now = RoomNow();
+            var buffs = new List<(Dictionary<string, JToken> Buff, BagItem Item, int Used)>();
+            lock (Character.Bag)
+            {
+                foreach (BagItem item in Character.Bag)
+                {
+                    var stone = item.Element != 0 ? m_Server.Table("Items").Find(r => (int)r["item_no"] == item.Element) : null;
+                    var buff = stone != null ? m_Server.Table("BuffEx").Find(r => (int)r["id"] == (int)stone["general_value1"]) : null;
+                    int used = (int)(now - item.ElementFrom).TotalSeconds;
+                    if (buff != null && (int)buff["effect_value"] / 10 > 0 && used < (int)buff["effect_time"]) buffs.Add((buff, item, used));
+                }
+            }
+            long unixNow = new DateTimeOffset(now).ToUnixTimeSeconds();
+            Send(PacketType.PACKET_TYPE_EQUIP_BUFF_LIST, so =>
+            {
+                so.WriteByte(buffs.Count);
+                foreach (var b in buffs)
+                {
+                    so.WriteInt((int)b.Buff["id"]);
+                    so.WriteInt((int)b.Buff["effect_time"]);
+                    so.WriteInt(b.Used);
+                    so.WriteInt(b.Item.Element);
+                    so.WriteInt((int)(unixNow + (int)b.Buff["effect_time"] - b.Used));
+                    so.WriteInt((int)unixNow);
+                    so.WriteInt(b.Item.No);
+                    so.WriteLongLong(b.Item.Uid);
+                }
+            });
         }
 
         // the element an element item gives (the first BuffEx row of its general_value1: the effect value, as

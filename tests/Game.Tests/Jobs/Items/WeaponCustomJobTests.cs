@@ -12,9 +12,9 @@ namespace Game.Tests.Jobs.Items
     [Collection("Field")]
     public class WeaponCustomJobTests
     {
-        // the stone (BuffEx: Unattributed2) strengthens the element of the sword worn (no element): the sword's element item
-        // (element_no) becomes the stone; the bag, read again, no longer lists the stone, and the sword's description tells its
-        // element
+        // the stone (BuffEx: Unattributed2 for an hour) strengthens the element of the sword worn (no element): the sword's element
+        // item (element_no) becomes the stone; the bag, read again, no longer lists the stone, and the sword's description tells
+        // its element and the time left (the server's equipment buff), frame after frame
         [Fact]
         public void UsingAnElementStoneStrengthensTheWornSword()
         {
@@ -48,7 +48,9 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => window == null && bag.gameObject.activeSelf && ConnectingDialogBase.Inst == null
                     && bag.GetItemBagInfos().Length == 1 && !bag.IsUseClick, 5f), "the bag still lists the stone");
                 detail = ItemBagJobTests.ClickBar(bag, held[1].Uid);
-                Assert.True(FieldWorld.Run(() => detail.transform.Find("ItemDescPanel").GetComponent<ItemDescPanel>().DescText.Contains("属性:無2\n"), 5f), "the sword's element was not described");
+                ItemDescPanel desc = detail.transform.Find("ItemDescPanel").GetComponent<ItemDescPanel>();
+                Assert.True(FieldWorld.Run(() => desc.DescText.Contains("属性:無2[FF0000]残り 0:59:"), 5f), "the sword's element was not described");
+                Assert.False(FieldWorld.Run(() => !desc.DescText.Contains("属性:無2[FF0000]残り 0:59:"), 0.5f), "the sword's element went back");
             }
             finally { ItemServer.Leave(); }
         }
