@@ -64,7 +64,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_EQUIP_SET_LOAD: EquipSetLoad(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_SAVE: EquipSetSave(request); break;
                 case PacketType.PACKET_TYPE_EQUIP_SET_EQUIP: EquipSetEquip(request); break;
-                case PacketType.PACKET_TYPE_EQUIP_BUFF_LIST: Send(type, so => so.WriteByte(0)); break;   // no equipment buffs
+                case PacketType.PACKET_TYPE_EQUIP_BUFF_LIST: EquipBuffList(); break;
                 case PacketType.PACKET_TYPE_GET_ENABLE_ITEM_SPECIAL_BUFF_INFO: ItemSpecialBuffInfo(); break;
                 case PacketType.PACKET_TYPE_ITEM_STATUSUP_INFO_LIST: Send(type, so => so.WriteShort(0)); break;   // no item status-ups
                 case PacketType.PACKET_TYPE_CRYSTALCASE_LIST: CaseList(type, request); break;
@@ -403,13 +403,22 @@ namespace GameServer
 
         // CreatinRequest (recipe, the items to use, mode, bonus items, ignore lock, rewrite items): CreationResponsePacket; the
         // recipe's materials (Recipes.json) come out of the bag, the items named first (an evolution names its equipment
-        // first), with its cost, and its product goes in
+        // first), with its cost, and its product goes in; an evolved item starts at level 1 and one more for each level save
+        // item (Consts EvolutionLevelSaveItemNo) among the bonus items, which are used up, as the result window counts it
         void Creation(BinaryInputStream request)
         {
             int recipeNo = request.ReadInt();
             int n = request.ReadByte();
             var uids = new List<long>();
             for (int i = 0; i < n; i++) uids.Add(request.ReadLongLong());
+            bool evolution = request.ReadByte() == (int)CreatinRequest.CreationMode.Evolution;
+            var saves = new List<KeyValuePair<BagItem, int>>();
+            for (int i = request.ReadByte(); i > 0; i--)
+            {
+                BagItem bonus = Character.FindItem(request.ReadLongLong());
+                int amount = request.ReadShort();
+                if (evolution && bonus != null && bonus.No == ConstInt(GameConstants.EVOLUTIONLEVEL_SAVE_ITEM, 0)) saves.Add(new KeyValuePair<BagItem, int>(bonus, amount));
+            }
 
             RecipeRow recipe = ItemRows.Recipe(recipeNo);
             ServerApiResult result = recipe != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
@@ -441,8 +450,9 @@ namespace GameServer
             if (result == ServerApiResult.GAMEAPIRESULT_OK)
             {
                 Character.Money -= recipe.Cost;
-                foreach (var t in taken) Character.Take(t.Key, t.Value);
+                foreach (var t in taken.Concat(saves)) Character.Take(t.Key, t.Value);
                 product = Character.Give(recipe.ProductNo, recipe.ProductCount);
+                if (evolution) product.Upgrade = 1 + saves.Sum(t => t.Value);
             }
             Send(PacketType.PACKET_TYPE_CREATION_KBN, so =>
             {
@@ -508,8 +518,8 @@ namespace GameServer
         }
 
         // WeaponElementStrRequest (equipment, the stone's item number): WeaponElementStrResponse; one stone is used up and the
-        // equipment's element becomes the stone's (its element item number, element_no, is the stone's) when the stone's element
-        // is of a level above the equipment's (INVAILD_PARAMETER otherwise)
+        // equipment's element becomes the stone's (its element item number, element_no, is the stone's) from now on, when the
+        // stone's element is of a level above the equipment's (INVAILD_PARAMETER otherwise)
         void WeaponElementStrengthen(BinaryInputStream request)
         {
             BagItem item = Character.FindItem(request.ReadLongLong());
@@ -532,8 +542,45 @@ namespace GameServer
             {
                 Character.Take(stone, 1);
                 item.Element = stoneNo;
+                item.ElementFrom = RoomNow();
             }
             Send(PacketType.PACKET_TYPE_WEAPON_ELEMENT_STR, so => so.WriteInt((int)result));
+        }
+
+        // EquipBuffListResponsePacket: the bag's equipment whose element a stone raised above level 1, a timed upgrade
+        // (ItemDescription.CheckAttUpgrade), while its BuffEx row's effect_time runs: the stone's BuffEx row (Items general_value1),
+        // the seconds it lasts and those gone, the stone, its end and now (unix seconds: their difference is the time left) and the
+        // equipment
+        void EquipBuffList()
+        {
+            DateTime now = RoomNow();
+            var buffs = new List<(Dictionary<string, JToken> Buff, BagItem Item, int Used)>();
+            lock (Character.Bag)
+            {
+                foreach (BagItem item in Character.Bag)
+                {
+                    var stone = item.Element != 0 ? m_Server.Table("Items").Find(r => (int)r["item_no"] == item.Element) : null;
+                    var buff = stone != null ? m_Server.Table("BuffEx").Find(r => (int)r["id"] == (int)stone["general_value1"]) : null;
+                    int used = (int)(now - item.ElementFrom).TotalSeconds;
+                    if (buff != null && (int)buff["effect_value"] / 10 > 0 && used < (int)buff["effect_time"]) buffs.Add((buff, item, used));
+                }
+            }
+            long unixNow = new DateTimeOffset(now).ToUnixTimeSeconds();
+            Send(PacketType.PACKET_TYPE_EQUIP_BUFF_LIST, so =>
+            {
+                so.WriteByte(buffs.Count);
+                foreach (var b in buffs)
+                {
+                    so.WriteInt((int)b.Buff["id"]);
+                    so.WriteInt((int)b.Buff["effect_time"]);
+                    so.WriteInt(b.Used);
+                    so.WriteInt(b.Item.Element);
+                    so.WriteInt((int)(unixNow + (int)b.Buff["effect_time"] - b.Used));
+                    so.WriteInt((int)unixNow);
+                    so.WriteInt(b.Item.No);
+                    so.WriteLongLong(b.Item.Uid);
+                }
+            });
         }
 
         // the element an element item gives (the first BuffEx row of its general_value1: the effect value, as
