@@ -48,7 +48,7 @@ namespace Game.Tests.Jobs.Items
                 // the server made the silver sword of the sword and 2 jellies for 100 G, at the level its result shows
                 EquipEvolutionResultSuccessMenu success = null;
                 Assert.True(FieldWorld.Run(() => (success = Object.FindObjectOfType<EquipEvolutionResultSuccessMenu>()) != null, 10f));
-                Assert.Equal("シルバーソード標準Lv 1", success.GetComponentInChildren<EquipEvolutionDispBar>(true).NameLabel.text);
+                Assert.Equal("シルバーソードLv 1", success.GetComponentInChildren<EquipEvolutionDispBar>(true).NameLabel.text);
                 Assert.Equal(new[] { 4001, 1001, 2002 }, ItemServer.Alice.Bag.Select(b => b.No).ToArray());
                 Assert.Equal(1, ItemServer.Alice.Bag[2].Upgrade);
                 Assert.Equal(1, held[1].Count);
