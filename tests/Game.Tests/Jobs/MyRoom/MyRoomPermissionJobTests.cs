@@ -18,13 +18,7 @@ namespace Game.Tests.Jobs.MyRoom
             GameServer.Character alice = FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo);
             try
             {
-                GuildWorld.EnterMyRoom();
-                GuildWorld.Talk(154);
-                global::MyRoom.HousingMenuWindow menu = null;
-                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the housing menu did not open");
-                Player.Click(menu.transform.Find("m_permission_button").gameObject);
-                global::MyRoom.PermissionMenuWindow permission = null;
-                Assert.True(FieldWorld.Run(() => (permission = Object.FindObjectOfType<global::MyRoom.PermissionMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the permission menu did not open");
+                global::MyRoom.PermissionMenuWindow permission = OpenPermissions();
                 Assert.Empty(Object.FindObjectsOfType<global::MyRoom.PermissionBar>());
 
                 Assert.False(alice.MyRoomFriendsMayEnter);
@@ -59,13 +53,7 @@ namespace Game.Tests.Jobs.MyRoom
             dina.Character.Friends.Add(alice.No);
             try
             {
-                GuildWorld.EnterMyRoom();
-                GuildWorld.Talk(154);
-                global::MyRoom.HousingMenuWindow menu = null;
-                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the housing menu did not open");
-                Player.Click(menu.transform.Find("m_permission_button").gameObject);
-                global::MyRoom.PermissionMenuWindow permission = null;
-                Assert.True(FieldWorld.Run(() => (permission = Object.FindObjectOfType<global::MyRoom.PermissionMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the permission menu did not open");
+                global::MyRoom.PermissionMenuWindow permission = OpenPermissions();
                 Assert.Empty(permission.GetComponentsInChildren<global::MyRoom.PermissionBar>());
                 Player.Click(permission.transform.Find("EditButton").gameObject);
 
@@ -122,13 +110,7 @@ namespace Game.Tests.Jobs.MyRoom
                 jade.Send(new FrinedDelRequest(alice.No));
                 Assert.True(FieldWorld.Run(() => jade.Received(PacketType.PACKET_TYPE_FRIEND_DEL_KBN) != null, 5f), "Jade's friendship did not end");
 
-                GuildWorld.EnterMyRoom();
-                GuildWorld.Talk(154);
-                global::MyRoom.HousingMenuWindow menu = null;
-                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the housing menu did not open");
-                Player.Click(menu.transform.Find("m_permission_button").gameObject);
-                global::MyRoom.PermissionMenuWindow permission = null;
-                Assert.True(FieldWorld.Run(() => (permission = Object.FindObjectOfType<global::MyRoom.PermissionMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the permission menu did not open");
+                global::MyRoom.PermissionMenuWindow permission = OpenPermissions();
                 Player.Click(permission.transform.Find("EditButton").gameObject);
                 global::MyRoom.PermissionEditWindow edit = null;
                 Assert.True(FieldWorld.Run(() => (edit = Object.FindObjectOfType<global::MyRoom.PermissionEditWindow>()) != null && ConnectingDialogBase.Inst == null
@@ -153,6 +135,19 @@ namespace Game.Tests.Jobs.MyRoom
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
+        }
+
+        // in the own room, NPC 154's housing menu → its permission button: the permission menu
+        static global::MyRoom.PermissionMenuWindow OpenPermissions()
+        {
+            GuildWorld.EnterMyRoom();
+            GuildWorld.Talk(154);
+            global::MyRoom.HousingMenuWindow menu = null;
+            Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the housing menu did not open");
+            Player.Click(menu.transform.Find("m_permission_button").gameObject);
+            global::MyRoom.PermissionMenuWindow permission = null;
+            Assert.True(FieldWorld.Run(() => (permission = Object.FindObjectOfType<global::MyRoom.PermissionMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the permission menu did not open");
+            return permission;
         }
     }
 }
