@@ -559,8 +559,7 @@ namespace GameServer
             {
                 foreach (BagItem item in Character.Bag)
                 {
-                    var stone = item.Element != 0 ? m_Server.Table("Items").Find(r => (int)r["item_no"] == item.Element) : null;
-                    var buff = stone != null ? m_Server.Table("BuffEx").Find(r => (int)r["id"] == (int)stone["general_value1"]) : null;
+                    var buff = ElementBuff(item.Element);
                     int used = (int)(now - item.ElementFrom).TotalSeconds;
                     if (buff != null && (int)buff["effect_value"] / 10 > 0 && used < (int)buff["effect_time"]) buffs.Add((buff, item, used));
                 }
@@ -583,13 +582,19 @@ namespace GameServer
             });
         }
 
-        // the element an element item gives (the first BuffEx row of its general_value1: the effect value, as
-        // CommonUtil.GetElemntType reads an equipment's element_no); no item (0) or no row: Unattributed1
+        // the element an element item gives (the effect value of its ElementBuff, as CommonUtil.GetElemntType reads an
+        // equipment's element_no); no item (0) or no row: Unattributed1
         ElementType ElementOf(int itemNo)
         {
-            var item = itemNo != 0 ? m_Server.Table("Items").Find(r => (int)r["item_no"] == itemNo) : null;
-            var buff = item != null ? m_Server.Table("BuffEx").Find(r => (int)r["id"] == (int)item["general_value1"]) : null;
+            var buff = ElementBuff(itemNo);
             return buff != null ? (ElementType)(byte)(int)buff["effect_value"] : ElementType.Unattributed1;
+        }
+
+        // an element item's BuffEx row (the first of its general_value1); none for no item (0) or no row
+        Dictionary<string, JToken> ElementBuff(int itemNo)
+        {
+            var item = itemNo != 0 ? m_Server.Table("Items").Find(r => (int)r["item_no"] == itemNo) : null;
+            return item != null ? m_Server.Table("BuffEx").Find(r => (int)r["id"] == (int)item["general_value1"]) : null;
         }
 
         // RecycleExchageItemForPointRequestPacket (how many, each: unique number, count): RecycleExchageItemForPointResponsePacket;
