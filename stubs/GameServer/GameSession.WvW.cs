@@ -519,7 +519,7 @@ namespace GameServer
             {
                 BagItem item = FindItem(uid);
                 if (item == null) continue;
-                copy.Bag.Add(new BagItem { Uid = item.Uid, No = item.No, Count = item.Count, Upgrade = item.Upgrade, Exp = item.Exp, Element = item.Element, MonsterType = item.MonsterType });
+                copy.Bag.Add(new BagItem { Uid = item.Uid, No = item.No, Count = item.Count, Upgrade = item.Upgrade, Exp = item.Exp, Element = item.Element, ElementFrom = item.ElementFrom, MonsterType = item.MonsterType });
             }
             return copy;
         }
