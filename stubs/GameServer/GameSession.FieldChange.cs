@@ -43,6 +43,15 @@ namespace GameServer
             return m_Server.Table("Fields").Find(row => (int)row["field_no"] == fieldNo);
         }
 
+        // whether the HUD's return icon may take the character home from the field (MOBFIELDIN): the open fields, towns and
+        // rooms of this world (Fields field_rule PvM, field_type Mob, Lobby or MyRoom); not the tutorial, left by its exit door,
+        // nor the maps of a battle or a dungeon, nor the WvW world, whose own icon goes back to the force's lobby
+        bool HomeReturnAllowed(int fieldNo)
+        {
+            var field = FieldRow(fieldNo);
+            return !InWvWWorld && field != null && (int)field["field_rule"] == (int)FieldVsRule.PvM && (int)field["field_type"] <= (int)FieldType.MyRoom;
+        }
+
         // where an entrance of a field puts the character: its row in FieldEntrances.json; without one the start point in
         // the start field, else the field's origin
         float[] Entrance(int fieldNo, int entrance, out float angle)

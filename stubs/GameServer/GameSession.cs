@@ -562,6 +562,7 @@ namespace GameServer
                 so.WriteShort(GameListener.FirstMobSeat);
                 so.WriteByte(seat >> 8);               // seat (high byte)
                 so.WriteByte(FieldEventFlags(c.FieldNo));   // the field's events (GameSession.Guild.cs)
+                so.WriteBool(HomeReturnAllowed(c.FieldNo));  // the HUD's return icon (GameSession.FieldChange.cs)
             });
             if (isLogin) EverydayLoginNotify(c);
             EnterField(c, room);

@@ -1,3 +1,4 @@
+using System.Linq;
 using Game.Tests.Jobs.GuildRoom;
 using Game.Tests.Support;
 using UnityEngine;
@@ -10,7 +11,7 @@ namespace Game.Tests.Jobs.MyRoom
     {
         // the my-room door (NPC 155) asks the character's room (MYROOM_BASE_INFO); going to the own room asks to enter
         // (MYROOM_CHECK_ENTER) and changes the field to the my-room map (TransferMyRoomId 22, the map of the character's room
-        // type in MyRoomType), where the room is laid out and the room's NPC stands
+        // type in MyRoomType), where the room is laid out and the room's NPC stands; the HUD's return icon takes the character home
         [Fact]
         public void MyRoomDoorTakesTheCharacterIntoItsOwnRoom()
         {
@@ -24,6 +25,7 @@ namespace Game.Tests.Jobs.MyRoom
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 22 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the room was not entered");
                 Assert.True(FieldWorld.Run(() => GuildWorld.Npc(154) != null, 10f), "the room's NPC is not there");
                 Assert.True(MyRoomEdit.MyRoomEditManager.GetInstance().IsMyRoom(22));
+                GoHome();
             }
             finally
             {
@@ -35,7 +37,8 @@ namespace Game.Tests.Jobs.MyRoom
 
         // Mei, a friend (made before: the server's state) playing on her own client, lets Alice into her room there (her
         // allow-list, MYROOM_ADD_FRIENDS); the door's other rooms list hers (MYROOM_GET_ENABLE_ROOMS), and the room chosen,
-        // 入室する and yes take Alice into Mei's room (MYROOM_CHECK_ENTER, the map change to field 22 with Mei's number)
+        // 入室する and yes take Alice into Mei's room (MYROOM_CHECK_ENTER, the map change to field 22 with Mei's number), and the
+        // HUD's return icon takes her home
         [Fact]
         public void MyRoomDoorListsAFriendsOpenRoomAndEntersIt()
         {
@@ -67,6 +70,7 @@ namespace Game.Tests.Jobs.MyRoom
                 Player.Click(ask.transform.Find("Yes").gameObject);
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 22 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the room was not entered");
                 Assert.Equal(mei.Character.No, MyRoomEdit.MyRoomEditManager.GetInstance().owner);
+                GoHome();
             }
             finally
             {
@@ -76,6 +80,20 @@ namespace Game.Tests.Jobs.MyRoom
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
+        }
+
+        // the HUD's 帰還 icon asks to go to the home (the town, はじまりの野原) and its yes, after the count, takes the character there
+        static void GoHome()
+        {
+            UGUI.MenuIcon icon = null;
+            Assert.True(FieldWorld.Run(() => (icon = Object.FindObjectsOfType<UGUI.MenuIcon>().FirstOrDefault(i => i.gameObject.activeInHierarchy
+                && i.transform.Find("Label").GetComponent<UnityEngine.UI.Text>().text == "帰還")) != null, 10f), "no return icon");
+            Player.Click(icon.gameObject);
+            YesNoExec ask = null;
+            Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "not asked");
+            Assert.Equal("はじまりの野原へ移動しますか？", ask.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+            Player.Click(ask.transform.Find("Yes").gameObject);
+            Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "not taken home");
         }
     }
 }
