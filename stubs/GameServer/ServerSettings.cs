@@ -51,7 +51,7 @@ namespace GameServer
 
         public class StartPoint
         {
-            public int FieldNo = 1;
+            public int FieldNo = 40;           // the tutorial's grassland, left by its exit door for the town
             public float[] Position = new float[] { 0f, 0f, 0f };
             public float[] Rotation = new float[] { 0f, 0f, 0f };
         }

@@ -15,7 +15,8 @@ using Xunit.Abstractions;
 namespace Game.Tests.Support
 {
     // The world the jobs run in, as the host starts it against the server stand-in in this process: a new account signs in
-    // through the SDK's random entry, creates the character "Alice" and logs in to field 1. Booted once and shared by the
+    // through the SDK's random entry, creates the character "Alice", logs in to the tutorial's grassland (field 40) and goes
+    // through its exit door to the town (field 1). Booted once and shared by the
     // tests of collection "Field" (again when a test of another collection reset the engine in between).
     public static class FieldWorld
     {
@@ -23,6 +24,9 @@ namespace Game.Tests.Support
         static string dataDir;
 
         public static GameServer.Server Server { get; private set; }
+
+        // the field the new character logged in to, the welcome it was shown there, the exit door's words and its question's title
+        public static (int field, string welcome, string door, string question) Start { get; private set; }
 
         // enters the field (once) and waits until the main menu takes a choice
         public static void Enter()
@@ -47,9 +51,33 @@ namespace Game.Tests.Support
             runner.clicks.Enqueue("OKButton");
             runner.clicks.Enqueue("YesButton");
             Assert.True(runner.Run(InField, 120f), "the start did not reach the field");
+            // a new character starts in the tutorial's grassland (field 40), where the guide (NPC 1) welcomes it at its first
+            // login; the exit door (NPC 150) then takes it to the town (field 1), its home from then on
+            int field = NetManager.inst.channelFieldNo;
+            string welcome = Read("no welcome");
+            // the tutorial field hides the main menu, which selects the HUD's chat page's menu button: a tap on the field lets it go
+            UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
+            Jobs.FieldBattle.FieldNpc.Talk(150);
+            string door = Read("the door said nothing");
+            YesNoExec ask = null;
+            Assert.True(Run(() => (ask = UnityEngine.Object.FindObjectOfType<YesNoExec>()) != null, 10f), "the door did not ask to set out");
+            Start = (field, welcome, door, ask.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+            Player.Click(ask.transform.Find("Yes").gameObject);
+            Assert.True(Run(() => NetManager.inst.channelFieldNo == 1 && InField() && !NetManager.inst.isLoginWorking, 30f), "the door did not lead to the town");
             Assert.True(Run(() => !NetManager.inst.isLoginWorking && UIManager.mainMenuActive && GameSystem.inst.nowWindowManager == null, 30f), "the main menu did not open");
             // the day's first login brings the login bonus into the bag: the tests set the bag after it
             Assert.True(Run(() => Jobs.Items.ItemServer.Alice.LastBonusDay == DateTime.Today && ConnectingDialogBase.Inst == null, 10f), "the day's login bonus was not given");
+        }
+
+        // the words of the paged message window once it shows them, read to the end
+        static string Read(string none)
+        {
+            UnityEngine.UI.Text message = null;
+            Assert.True(Run(() => UGUI.PagedMessageWindow.IsCreated() && (message = GameObject.Find("messageText")?.GetComponent<UnityEngine.UI.Text>()) != null
+                && message.text != string.Empty, 30f), none);
+            string text = message.text;
+            Jobs.FieldBattle.FieldNpc.ReadToTheEnd();
+            return text;
         }
 
         static bool InField()

@@ -8,8 +8,8 @@ using Xunit;
 namespace Game.Tests.Support
 {
     // Another player's client: a new character of an account of its own, logged in to the field world's server over a
-    // connection of its own as the game logs in (AUTH, CHRCHANGE, MOBFIELDIN: it stands in the start field, on channel 1 unless
-    // told), sending
+    // connection of its own as the game logs in (AUTH, CHRCHANGE, MOBFIELDIN: past the tutorial, it stands in the town, field 1,
+    // on channel 1 unless told), sending
     // the requests its player makes (the game's request classes); what the server sends it is kept. Disposed, it logs out.
     public sealed class OtherPlayer : IDisposable
     {
@@ -26,7 +26,7 @@ namespace Game.Tests.Support
             string token = server.Accounts.IssueToken("norvelinpf_" + name);
             GameServer.Account account = server.Accounts.FindByToken(token);
             int no;
-            server.Accounts.AddCharacter(account, new GameServer.Character { Name = name, Level = level }, 4, out no);
+            server.Accounts.AddCharacter(account, new GameServer.Character { Name = name, Level = level, FieldNo = 1 }, 4, out no);
             Character = server.Accounts.FindCharacter(no);
             Assert.True(Character != null, name + " is the name of a character the server already keeps: another player needs a name no test took");
             client = new TcpClient("127.0.0.1", server.GamePort);

@@ -11,8 +11,8 @@ namespace Game.Tests.Jobs.FieldBattle
     {
         // on the eastern meadow a slime the player strikes strikes back (the server takes its blow from the character's HP):
         // with 1 HP left its blow kills the player; the game offers the return to the home point, and choosing it (and
-        // confirming) asks the server for the dead return, which revives the player at the home point (the lobby, 10001,
-        // which the game saves as home at the first login). Before that its revival item's button offers the AC shop's revival
+        // confirming) asks the server for the dead return, which revives the player at the home point (the town, field 1, saved
+        // as home at the tutorial's exit door). Before that its revival item's button offers the AC shop's revival
         // item (Consts RevivalItemNo, a product of the shop's pages) for 100 coins the account lacks; back leads to the offer
         // again
         [Fact]
@@ -45,7 +45,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.False(PlayerController.inst.IsDead);
                 Assert.Equal(PlayerController.inst.playerStatus.maxHp, PlayerController.inst.playerStatus.hp);
                 Assert.Equal(alice.MaxHp, alice.Hp);
-                Assert.Equal(10001, NetManager.inst.channelFieldNo);
+                Assert.Equal(1, NetManager.inst.channelFieldNo);
             }
             finally
             {

@@ -9,7 +9,7 @@ namespace Game.Tests.Jobs.FieldBattle
     public class TransportJobTests
     {
         // the transporter of field 1 (NPC 3) lists the destinations of its table open to the player (transport 11 to field 2
-        // for 500 G, 13 to the lobby, the home point the game saved at the first login, for nothing; 12 waits for quest 900, which the player has not cleared); the player
+        // for 500 G, 13 to the lobby for nothing; 12 waits for quest 900, which the player has not cleared); the player
         // chooses the lobby and agrees, and the server takes the player there
         [Fact]
         public void TransporterTakesThePlayerToTheChosenDestination()
@@ -18,7 +18,7 @@ namespace Game.Tests.Jobs.FieldBattle
             try
             {
                 MainTowerTransporterLevelBar[] bars = Destinations();
-                Assert.Equal(new[] { ("東の草原", "500 G"), ("[拠点] クエストダンジョン受付", "0 G") },
+                Assert.Equal(new[] { ("東の草原", "500 G"), ("クエストダンジョン受付", "0 G") },
                     bars.Select(b => (b.transform.Find("NameLabel").GetComponent<UILabel>().text, b.transform.Find("PriceLabel").GetComponent<UILabel>().text)));
                 Player.Click(bars[1].gameObject);
                 MainTowerTransporterSubmitDialog dialog = null;

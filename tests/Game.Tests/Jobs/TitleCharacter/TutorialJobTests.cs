@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Jobs.Items;
@@ -135,39 +136,32 @@ namespace Game.Tests.Jobs.TitleCharacter
             }
         }
 
-        // the tutorial field's exit door (NPC 150 of field 40, where a new character starts when the server's start point is
-        // there; here the player is taken there by the map change): after its words, its question to set out (旅立ち), whose yes saves the town
-        // (Consts TutorialAfterHome) as home on the server, which answers that the tutorial is not yet done; the door then
-        // takes the player to the town
+        // a new character (Alice, as the field world started her) logs in to the tutorial's grassland (field 40, the server's
+        // start), where the guide (NPC 1) welcomes her at her first login; the exit door (NPC 150) says its words, asks to set
+        // out (旅立ち) and on yes takes her to the town, her home on the server (Consts TutorialAfterHome); the door has turned
+        // the game's notices on: her first victory over a slime on the meadow shows its achievement's notice (初めての勝利)
         [Fact]
-        public void TheExitDoorLeadsToTheTown()
+        public void ANewCharacterIsWelcomedInTheGrasslandAndLeavesByTheDoorWithTheNoticesOn()
         {
             FieldWorld.Enter();
             GameServer.Character alice = ItemServer.Alice;
-            (int, int) home = (alice.HomeFieldNo, alice.HomeEntrance);
-            (int, bool) client = (NetManager.inst.homeFieldNo, NetManager.inst.isCompleteTutorial);
+            Assert.Equal((40, StringTable.GetStringTable(StringTable.TableData.TUTORIAL_VILLAGE_WELCOME), "町へ続く扉が開いている。", "旅立ち"), FieldWorld.Start);
+            Assert.Equal((1, 1), (alice.HomeFieldNo, alice.HomeEntrance));
+            int exp = alice.Exp;
+            KeyValuePair<int, bool>[] achieved;
+            lock (alice.Achievements) { achieved = alice.Achievements.ToArray(); alice.Achievements.RemoveAll(a => a.Key == 1); }
             try
             {
-                CommonApi.MapChange(40);
-                Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && NetManager.inst.channelFieldNo == 40 && !NetManager.inst.isLoginWorking
-                    && PlayerController.inst != null, 30f), "not in the tutorial field");
-                // the tutorial field hides the main menu, which turns the HUD to its chat page and selects that page's menu button
-                // (MainMenuCategory.ChangeToChat): a tap on the field lets it go (no talk while a uGUI object is selected)
-                UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
-                PvpWvw.NpcTalk.To(150);
-                YesNoExec ask = null;
-                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 10f), "no question to set out");
-                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.TUTORIAL_DEPARTURE_TITLE), ask.transform.Find("TitleLabel").GetComponent<UILabel>().text);
-                Player.Click(ask.transform.Find("Yes").gameObject);
-                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
-                    && PlayerController.inst != null, 30f), "the door did not lead to the town");
-                Assert.Equal((1, 1), (alice.HomeFieldNo, alice.HomeEntrance));
-                Assert.Null(Object.FindObjectOfType<OkWindowExec>());
+                BattleJobTests.EnterTheMeadow();
+                BattleJobTests.Defeat("スライム");
+                string told = "実績「初めての勝利」を達成しました！";
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<AchieveMessage>().Any(m => m.GetComponentInChildren<UnityEngine.UI.Text>().text == told), 20f), "no notice of the achievement");
             }
             finally
             {
-                (alice.HomeFieldNo, alice.HomeEntrance) = home;
-                (NetManager.inst.homeFieldNo, NetManager.inst.isCompleteTutorial) = client;
+                lock (alice.Achievements) { alice.Achievements.Clear(); alice.Achievements.AddRange(achieved); }
+                alice.Exp = exp;
+                ItemServer.Hold();
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
