@@ -15,6 +15,9 @@ namespace Game.Tests.Jobs.FieldBattle
             FieldWorld.Enter();
             try
             {
+                // the HUD's status bar titles the character's battle power
+                Transform bar = ((UGUI.MainUI)UIManager.inst.mainUI).transform.Find("TopUiRoot/StatusBar");
+                Assert.Equal("戦闘力", bar.Find("_inspectionTitleText").GetComponent<UnityEngine.UI.Text>().text);
                 GameObject manager = FieldWorld.Open(MainMenuExec.UIManagerKind.STATUS);
                 Assert.NotNull(manager.GetComponent<StatusWindowManager>());
                 StatusMainWindow window = null;

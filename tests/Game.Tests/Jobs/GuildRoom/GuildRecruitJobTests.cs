@@ -28,6 +28,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 GuildListExec list = null;
                 System.Func<string[]> listed = () => list.GetComponentsInChildren<GuildBar>().Select(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text).OrderBy(n => n).ToArray();
                 Assert.True(FieldWorld.Run(() => (list = Object.FindObjectOfType<GuildListExec>()) != null && ConnectingDialogBase.Inst == null && listed().Length == 2, 10f), "the search did not list both guilds");
+                Assert.Equal("レベルが合うギルドのみ表示", list.transform.Find("LevelCheckbox/Label").GetComponent<UILabel>().text);
                 UIInput keyword = list.transform.Find("KeywordInput").GetComponent<UIInput>();
                 Player.Click(keyword.gameObject);
                 keyword.text = "Wo";

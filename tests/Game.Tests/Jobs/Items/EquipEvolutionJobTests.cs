@@ -10,13 +10,14 @@ namespace Game.Tests.Jobs.Items
     public class EquipEvolutionJobTests
     {
         // the blacksmith's evolution: the sword is the first material of recipe 2 (Recipes.json: the sword and 2 slime
-        // jellies, 100 G, into a silver sword); the potion is the material of no evolution
+        // jellies, 100 G, into a silver sword); the potion is the material of no evolution. Short of the 100 G, the recipe
+        // menu says so, its evolution button off; with the money, the sword chosen again, it evolves
         [Fact]
         public void BlacksmithEvolvesTheSwordIntoASilverSword()
         {
             FieldWorld.Enter();
             BagItem[] held = ItemServer.Hold((2001, 1), (4001, 3), (1001, 3));
-            ItemServer.Alice.Money = 1000;
+            ItemServer.Alice.Money = 50;
             try
             {
                 UpgradeUISelectMenu menu = EquipArousalJobTests.TalkToTheBlacksmith();
@@ -27,19 +28,16 @@ namespace Game.Tests.Jobs.Items
                 EquipEvolutionEquipSelectBar[] bars = null;
                 Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<EquipEvolutionEquipSelectBar>().Where(b => b.gameObject.activeInHierarchy && b.MetaData != null).ToArray()).Length > 0, 10f));
                 Assert.Equal(new[] { held[0].Uid }, bars.Select(b => ((EquipEvolutionEquipSelectBar.BarMetaData)b.MetaData).item_info.itemUniqueNo).ToArray());
-                FieldWorld.Run(() => false, 0.5f);
-                Player.Click(bars[0].gameObject);
-                EquipEvolutionItemDetailWindow detail = null;
-                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<EquipEvolutionItemDetailWindow>()) != null, 5f));
-                Player.Click(detail.transform.Find("DecideButton").gameObject);
+                EquipEvolutionMenu recipes = ChooseTheSword(bars[0]);
+                Assert.Equal("素材か所持金が足りません", recipes.transform.Find("m_EvolutionStateLabel").GetComponent<UILabel>().text);
+                Assert.False(recipes.transform.Find("Buttons/EvolutionButton").GetComponent<Collider>().enabled);
+                ItemServer.Alice.Money = 1000;
+                Player.Click(recipes.transform.Find("Buttons/CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => !recipes.gameObject.activeSelf, 5f));
 
-                // the recipe menu lists recipe 2 and finds its materials held; its evolution button, then the confirmation's
-                EquipEvolutionMenu recipes = null;
-                ClientRecipeContainer recipe = null;
-                Assert.True(FieldWorld.Run(() => (recipes = Object.FindObjectOfType<EquipEvolutionMenu>()) != null && ConnectingDialogBase.Inst == null
-                    && (recipe = Object.FindObjectsOfType<ClientRecipeContainer>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.recipe_element != null)) != null, 10f));
-                Assert.Equal(2, recipe.recipe_element.recipe_no);
-                Assert.True(recipes.transform.Find("Buttons/EvolutionButton").GetComponent<Collider>().enabled);
+                // with the money, the recipe menu finds the materials and money held; its evolution button, then the confirmation's
+                recipes = ChooseTheSword(bars[0]);
+                Assert.True(FieldWorld.Run(() => recipes.transform.Find("Buttons/EvolutionButton").GetComponent<Collider>().enabled, 5f), "the evolution was not offered");
                 Player.Click(recipes.transform.Find("Buttons/EvolutionButton").gameObject);
                 EquipEvolutionConfirmMenu confirm = null;
                 Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<EquipEvolutionConfirmMenu>()) != null, 5f));
@@ -64,6 +62,22 @@ namespace Game.Tests.Jobs.Items
                 if (EquipEvolutionMenuManager.Inst != null) Object.Destroy(EquipEvolutionMenuManager.Inst.gameObject);
                 ItemServer.Leave();
             }
+        }
+
+        // the sword's bar, then the detail's decide button: the recipe menu lists recipe 2
+        static EquipEvolutionMenu ChooseTheSword(EquipEvolutionEquipSelectBar bar)
+        {
+            FieldWorld.Run(() => false, 0.5f);
+            Player.Click(bar.gameObject);
+            EquipEvolutionItemDetailWindow detail = null;
+            Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<EquipEvolutionItemDetailWindow>()) != null, 5f));
+            Player.Click(detail.transform.Find("DecideButton").gameObject);
+            EquipEvolutionMenu recipes = null;
+            ClientRecipeContainer recipe = null;
+            Assert.True(FieldWorld.Run(() => (recipes = Object.FindObjectOfType<EquipEvolutionMenu>()) != null && recipes.gameObject.activeSelf && ConnectingDialogBase.Inst == null
+                && (recipe = Object.FindObjectsOfType<ClientRecipeContainer>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.recipe_element != null)) != null, 10f));
+            Assert.Equal(2, recipe.recipe_element.recipe_no);
+            return recipes;
         }
     }
 }

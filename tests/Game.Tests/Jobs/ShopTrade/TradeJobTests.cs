@@ -14,8 +14,8 @@ namespace Game.Tests.Jobs.ShopTrade
         // a friend, of 300 G (its commission, Consts TradeCommission 5%, shown) is kept by the server and the menu then lists it
         // as the player's own at step 1, one offer of the day less left (GetTradeDailyUpCnt); applied for before an address,
         // then before an item or a sum, the offer is refused with what is missing; "received" lists the trade Ben
-        // offered the player, with his name and his 500 G less its commission, and the player's answer to it (200 G), kept by
-        // the server, brings it to step 3
+        // offered the player, with his name and his 500 G less its commission, and the player's answer to it (200 G; its 準備完了
+        // with nothing set is told so), kept by the server, brings it to step 3
         [Fact]
         public void TradeMenuFromTheStallMakesAnOfferToAFriendAndAnswersTheTradeAnotherPlayerOffered()
         {
@@ -108,6 +108,12 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.Click(reply.transform.Find("ReplyButton").gameObject);
                 TradePreparationWindow answer = null;
                 Assert.True(FieldWorld.Run(() => (answer = Object.FindObjectOfType<TradePreparationWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Equal("トレードの返事", answer.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+                Player.Click(answer.transform.Find("ReadinessButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (made = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "nothing set was not told");
+                Assert.Equal(("返事を送れませんでした", "アイテムか金額を入れてください。"), (made.transform.Find("TitleLabel").GetComponent<UILabel>().text, made.transform.Find("MessageLabel").GetComponent<UILabel>().text));
+                Player.Click(made.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => made == null, 5f));
                 sum = answer.transform.Find("SumInput").GetComponent<UIInput>();
                 sum.selected = true;
                 sum.text = "200";
@@ -117,6 +123,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 sum.selected = false;
                 Player.Click(answer.transform.Find("ReadinessButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Assert.Equal(("トレード", "この内容で返事を送りますか？"), (sure.transform.Find("TitleLabel").GetComponent<UILabel>().text, sure.transform.Find("MessageLabel").GetComponent<UILabel>().text));
                 Player.Click(sure.transform.Find("Yes").gameObject);
                 Assert.True(FieldWorld.Run(() => (made = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
                 GameServer.Trade answered = FieldWorld.Server.Trades.Single(t => t.Owner == alice.No && t.RequestNo == 88);

@@ -76,6 +76,7 @@ namespace Game.Tests.Jobs.Social
                 Player.Click(profile.transform.Find("ApplyButton").gameObject);
                 FriendInputExec input = null;
                 Assert.True(FieldWorld.Run(() => (input = Object.FindObjectOfType<FriendInputExec>()) != null, 5f));
+                Assert.Equal("メッセージを入力", input.transform.Find("Input/Label").GetComponent<UILabel>().text);
                 input.transform.Find("Input").GetComponent<UIInput>().text = "hello";
                 Player.Click(input.transform.Find("OkButton").gameObject);
                 OkWindowExec sent = null;

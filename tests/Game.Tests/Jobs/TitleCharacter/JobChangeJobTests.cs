@@ -119,7 +119,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Player.Click(menu.transform.Find("JobChangeButton").gameObject);
                 YesNoWindow question = null;
                 Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoWindow>()) != null, 5f), "not asked");
-                Assert.Equal(JobWindowManager.instance.textDictionary[(int)JobWindowManager.TEXT_KEY.JD_REJOB_MSG], question.MessageLabel.text);
+                Assert.Equal("別の職業に再転職しますか？", question.MessageLabel.text);
                 Player.Click(question.transform.Find("YesButton").gameObject);
                 JobChangeMode mode = null;
                 Assert.True(FieldWorld.Run(() => (mode = Object.FindObjectOfType<JobChangeMode>()) != null && mode.selectedJobElement != null, 10f), "no job change window");

@@ -101,7 +101,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Player.Click(slash.gameObject);
                 SkillDetailWindow detail = Object.FindObjectOfType<SkillDetailWindow>();
                 Assert.True(FieldWorld.Run(() => detail.SelectSkill == slash.Element, 5f));
-                Assert.Contains("説明:アクティブスキル\n\n剣で斬りつける", detail.transform.Find("m_SkillDetailLabel").GetComponent<UILabel>().text);
+                Assert.Contains("使える武器:剣\n説明:アクティブスキル\n\n剣で斬りつける", detail.transform.Find("m_SkillDetailLabel").GetComponent<UILabel>().text);
                 GameObject levelUp = detail.transform.Find("LevelUpButton").gameObject;
                 Assert.True(levelUp.activeSelf);
                 Player.Click(levelUp);
