@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.Tests.Jobs.Items;
+using Game.Tests.Jobs.ShopTrade;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -118,6 +119,84 @@ namespace Game.Tests.Jobs.FieldBattle
             return menu;
         }
 
+        // the room list's "make a room", the first battle listed chosen: its settings (10 DP)
+        static TechBattleRoomCreateSettingMenu Settings(TechBattleRoomSelectMenu menu)
+        {
+            Player.Click(menu.transform.Find("CreateButton").gameObject);
+            TechBattleRoomCreateBar bar = null;
+            Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectsOfType<TechBattleRoomCreateBar>().FirstOrDefault(b => b.Idx == 0)) != null, 10f), "no battle listed");
+            Assert.Equal("はじまりのバトルステージ", bar.LeftText);
+            Player.Click(bar.gameObject);
+            TechBattleRoomCreateSettingMenu settings = null;
+            Assert.True(FieldWorld.Run(() => (settings = Object.FindObjectOfType<TechBattleRoomCreateSettingMenu>()) != null, 5f), "the settings did not open");
+            Assert.Equal("10DP", settings.transform.Find("CostLabel").GetComponent<UILabel>().text);
+            return settings;
+        }
+
+        // with 5 DP, the settings' "make" asks to recover DP (DPを回復しますか？). Nothing held to recover it with, its OK opens
+        // the AC shop's dialog of the DP recovery potion, whose back gives the settings back, working: the back key closes
+        // them, and the lists' back and close give the field back. With the potion (5100) held, "make" opens the repair
+        // window; the potion chosen, its OK has the server fill the DP and the settings come back: "make" makes the room and
+        // takes the player into the battle's field. The potion and the 5 DP are put on the server by the test.
+        [Fact]
+        public void TooLittleDpGivesTheSettingsBackAfterTheRecovery()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold();
+            ItemServer.Alice.Dp = 5;
+            try
+            {
+                TechBattleRoomSelectMenu menu = RoomList();
+                TechBattleRoomCreateSettingMenu settings = Settings(menu);
+                Player.Click(settings.transform.Find("CreateButton").gameObject);
+                OkWindowExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "no DP question");
+                Assert.Equal("DPを回復しますか？", ask.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(ask.transform.Find("Button").gameObject);
+                AcShopItemBuyDialog shop = AcShopBuy.Shows<AcShopItemBuyDialog>("DP回復薬", 100);
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(shop.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => shop == null && settings.gameObject.activeSelf, 5f), "the settings did not come back");
+
+                Input.SetKey(KeyCode.Escape, true);
+                Player.RunFrames(1);
+                Input.SetKey(KeyCode.Escape, false);
+                TechBattleRoomCreateMenu list = null;
+                Assert.True(FieldWorld.Run(() => settings == null && (list = Object.FindObjectOfType<TechBattleRoomCreateMenu>()) != null, 5f), "the back key did not close the settings");
+                Player.Click(list.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu.gameObject.activeSelf, 5f), "the room list did not come back");
+                Player.Click(menu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible, 5f), "the field was not given back");
+
+                ItemServer.Hold((5100, 1));
+                settings = Settings(menu = RoomList());
+                Player.Click(settings.transform.Find("CreateButton").gameObject);
+                TechBattleTryFailMenu repair = null;
+                Assert.True(FieldWorld.Run(() => (repair = Object.FindObjectOfType<TechBattleTryFailMenu>()) != null, 10f), "the repair window did not open");
+                Player.Click(repair.transform.Find("ItemBar").gameObject);
+                EvolutionDungeonItemSelectMenu select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<EvolutionDungeonItemSelectMenu>()) != null && select.gameObject.activeSelf
+                    && select.GetComponentsInChildren<EvolutionDungeonItemBar>().Length == 1, 5f), "the potion was not listed");
+                Player.Click(select.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => repair.gameObject.activeSelf, 5f));
+                Assert.Equal("DP回復薬", repair.transform.Find("ItemBar/ItemNameLabel").GetComponent<UILabel>().text);
+                Player.Click(repair.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => repair == null && settings.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the settings did not come back");
+                Assert.Equal(100, ItemServer.Alice.Dp);
+
+                Player.Click(settings.transform.Find("CreateButton").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 30003 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && UIManager.MainUIVisible, 30f), "the battle was not entered");
+            }
+            finally
+            {
+                ItemServer.Alice.Dp = 100;
+                ItemServer.Hold();
+                FieldWorld.ReturnHome();
+                ItemServer.Leave();
+            }
+        }
+
         // the room list's "make a room" lists the battles of the first course (TechnicalBattle: one); the battle chosen, its
         // settings shown (10 DP), "make" has the server make the room and take the player into the battle's field (30003), where
         // the battle's controller runs with the HUD back, 10 of the 100 DP spent, and its slimes (FieldMonsters of 30003)
@@ -134,16 +213,7 @@ namespace Game.Tests.Jobs.FieldBattle
             try
             {
                 TechBattleRoomSelectMenu menu = RoomList();
-                Player.Click(menu.transform.Find("CreateButton").gameObject);
-
-                TechBattleRoomCreateBar bar = null;
-                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectsOfType<TechBattleRoomCreateBar>().FirstOrDefault(b => b.Idx == 0)) != null, 10f), "no battle listed");
-                Assert.Equal("はじまりのバトルステージ", bar.LeftText);
-                Player.Click(bar.gameObject);
-
-                TechBattleRoomCreateSettingMenu settings = null;
-                Assert.True(FieldWorld.Run(() => (settings = Object.FindObjectOfType<TechBattleRoomCreateSettingMenu>()) != null, 5f), "the settings did not open");
-                Assert.Equal("10DP", settings.transform.Find("CostLabel").GetComponent<UILabel>().text);
+                TechBattleRoomCreateSettingMenu settings = Settings(menu);
                 Player.Click(settings.transform.Find("CreateButton").gameObject);
 
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 30003 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
@@ -182,6 +252,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 // back at the reception, the battle's ranking shows the player's record the server keeps: the best time, first
                 menu = RoomList();
                 Player.Click(menu.transform.Find("RankingButton").gameObject);
+                TechBattleRoomCreateBar bar = null;
                 Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectsOfType<TechBattleRoomCreateBar>().FirstOrDefault(b => b.Idx == 0)) != null, 10f), "no battle ranked");
                 Assert.Equal(time, bar.RightText);
                 Player.Click(bar.gameObject);

@@ -312,7 +312,7 @@ public class TechBattleRoomCreateSettingMenu : UiPanelControl
         gameObject.SetActive(false);
 
         TechBattleManager.Inst.StartCoroutine(TechBattleManager.CheckCreateRoom((GameConstants.WindowResult res) => {
-            if(res == GameConstants.WindowResult.Back)
+            if(res == GameConstants.WindowResult.CANCEL)
             {
                 gameObject.SetActive(true);
                 RegistClickButtonFnc();
