@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UISlider (a value 0..1, optionally in steps, told to its listeners when it changes).
+// Stand-in for NGUI's UISlider (a value 0..1, optionally in steps, told to its listeners when it starts and when it changes).
 using UnityEngine;
 
 public class UISlider : MonoBehaviour
@@ -32,5 +32,12 @@ public class UISlider : MonoBehaviour
 			NGUITools.Send(eventReceiver, functionName, after);
 			if (onValueChange != null) onValueChange(after);
 		}
+	}
+
+	// When it starts, the slider tells its listeners its value once (a listener added after the value was set learns it).
+	void Start()
+	{
+		NGUITools.Send(eventReceiver, functionName, sliderValue);
+		if (onValueChange != null) onValueChange(sliderValue);
 	}
 }

@@ -6,7 +6,8 @@ using Xunit;
 
 namespace Game.Tests.Jobs.TitleCharacter
 {
-    // The skill menu's boost button: the confirmation shows the boost of the chosen setting (SkillBoostTable); using it
+    // The skill menu's detail shows the boost of the saved setting (SkillBoostTable: its time, cool time and job exp) as soon
+    // as the menu opens. Its boost button: the confirmation shows the boost of the chosen setting; using it
     // asks the server to boost all skills (BOOST_ALL_SKILL) for that setting's job exp, the success is told and the boost
     // the server then reports (SKILLBOOST_INFO) becomes the character's; a setting costing more job exp than held leaves
     // the use button off.
@@ -23,7 +24,7 @@ namespace Game.Tests.Jobs.TitleCharacter
             try
             {
                 SkillDetailWindow detail;
-                SkillBoost.SkillBoostConfirmUseMenu confirm = OpenConfirmation(out detail);
+                SkillBoost.SkillBoostConfirmUseMenu confirm = OpenConfirmation(out detail, "600秒", "1800秒", "0");
                 Assert.True(confirm.transform.Find("UseButton").GetComponent<BoxCollider>().enabled);
                 Player.Click(confirm.transform.Find("UseButton").gameObject);
 
@@ -59,7 +60,7 @@ namespace Game.Tests.Jobs.TitleCharacter
             try
             {
                 SkillDetailWindow detail;
-                SkillBoost.SkillBoostConfirmUseMenu confirm = OpenConfirmation(out detail);
+                SkillBoost.SkillBoostConfirmUseMenu confirm = OpenConfirmation(out detail, "1200秒", "3600秒", "500");
                 Assert.False(confirm.transform.Find("UseButton").GetComponent<BoxCollider>().enabled);
                 Player.Click(confirm.transform.Find("UseButton").gameObject);    // the switched-off button cannot be hit
                 Player.Click(confirm.transform.Find("CancelButton").gameObject);
@@ -73,13 +74,16 @@ namespace Game.Tests.Jobs.TitleCharacter
             }
         }
 
-        // the skill menu from the main menu, then its detail window's boost button
-        static SkillBoost.SkillBoostConfirmUseMenu OpenConfirmation(out SkillDetailWindow detail)
+        // the skill menu from the main menu, its detail window showing the saved setting's boost at once, then its boost button
+        static SkillBoost.SkillBoostConfirmUseMenu OpenConfirmation(out SkillDetailWindow detail, string effectTime, string coolTime, string jobExp)
         {
             FieldWorld.Open(MainMenuExec.UIManagerKind.SKILL);
             SkillDetailWindow found = null;
             Assert.True(FieldWorld.Run(() => (found = UnityEngine.Object.FindObjectOfType<SkillDetailWindow>()) != null && UnityEngine.Object.FindObjectOfType<SkillItemBar>() != null, 10f));
             detail = found;
+            Assert.Equal(effectTime, detail.transform.Find("m_SkillBoostEffectTimeLabel").GetComponent<UILabel>().text);
+            Assert.Equal(coolTime, detail.transform.Find("m_SkillBoostCoolTimeLabel").GetComponent<UILabel>().text);
+            Assert.Equal(jobExp, detail.transform.Find("m_SkillBoostNeedJexpLabel").GetComponent<UILabel>().text);
             Player.Click(detail.transform.Find("SkillBoostButton").gameObject);
             SkillBoost.SkillBoostConfirmUseMenu confirm = null;
             Assert.True(FieldWorld.Run(() => (confirm = UnityEngine.Object.FindObjectOfType<SkillBoost.SkillBoostConfirmUseMenu>()) != null, 5f));
