@@ -173,6 +173,10 @@ namespace Game.Tests.Jobs.FieldBattle
                 Player.Click(settings.transform.Find("CreateButton").gameObject);
                 TechBattleTryFailMenu repair = null;
                 Assert.True(FieldWorld.Run(() => (repair = Object.FindObjectOfType<TechBattleTryFailMenu>()) != null, 10f), "the repair window did not open");
+                Player.Click(repair.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => repair == null && settings.gameObject.activeSelf, 5f), "the settings did not come back");
+                Player.Click(settings.transform.Find("CreateButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (repair = Object.FindObjectOfType<TechBattleTryFailMenu>()) != null, 10f), "the settings' make button was dead after the repair window's back");
                 Player.Click(repair.transform.Find("ItemBar").gameObject);
                 EvolutionDungeonItemSelectMenu select = null;
                 Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<EvolutionDungeonItemSelectMenu>()) != null && select.gameObject.activeSelf

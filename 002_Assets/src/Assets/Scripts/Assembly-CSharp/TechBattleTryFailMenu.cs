@@ -16,6 +16,11 @@ public class TechBattleTryFailMenu : FailInDungeonPointWindow
 		{
 			TechBattleManager.Inst.DeleteDPRepairWindow();
 		}
+		// the window that asked for the recovery takes its buttons back
+		if (dstFnc != null)
+		{
+			dstFnc();
+		}
 	}
 
 	protected override void ClickBar()
