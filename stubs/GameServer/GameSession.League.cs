@@ -155,7 +155,8 @@ namespace GameServer
         }
 
         // LeagueStatusGetRequest (character): LeagueStatusGetResponse, the character's stamina left, its rank (the first: this server
-        // moves no ranks) and rank points; no monthly or weekly points, no rewards received, not ranked
+        // moves no ranks) and rank points, its places in the league ranking and its job's (0: not ranked); no monthly or weekly
+        // points, no rewards received
         void LeagueStatus(BinaryInputStream request)
         {
             Character c = LeagueCharacter(request);
@@ -168,9 +169,38 @@ namespace GameServer
                 so.WriteInt(0);                        // week point
                 so.WriteShort(0);                      // point rewards received
                 so.WriteInt(c.LeaguePoints);           // rank point
-                so.WriteInt(0);                        // total ranking
-                so.WriteInt(0);                        // job ranking
+                so.WriteInt(Array.IndexOf(LeagueRanked(0), c) + 1);        // total ranking
+                so.WriteInt(Array.IndexOf(LeagueRanked(c.Job), c) + 1);    // job ranking
                 so.WriteInt(c.LeagueStaminaItemUses);  // exchange tickets used: the recovery items
+            });
+        }
+
+        // the characters of the league ranking: those that played a rank match, the most rank points first (of one job; 0: of all)
+        Character[] LeagueRanked(int job)
+        {
+            return Ranked(c => c.LeagueWins + c.LeagueLosses + c.LeagueDraws > 0, c => c.LeaguePoints, job);
+        }
+
+        // LeaguePvRankingRequest (type, last season, job): LeaguePvRankingResponse, the league ranking (LeagueUtil.RankingType.Job:
+        // of the job), each one's rank points and rank (the first); last season's ranks nobody (this server holds one season)
+        void LeagueRanking(BinaryInputStream request)
+        {
+            int type = request.ReadInt();
+            bool last = request.ReadBool();
+            int job = request.ReadInt();
+            Character[] ranked = last ? new Character[0] : LeagueRanked(type == (int)LeagueUtil.RankingType.Job ? job : 0);
+            Send(PacketType.PACKET_TYPE_LEAGUE_PVP_RANKING, so =>
+            {
+                so.WriteShort(ranked.Length);
+                foreach (Character c in ranked)
+                {
+                    so.WriteInt(c.LeaguePoints);
+                    so.WriteInt(c.No);
+                    so.WriteByte(c.Job);
+                    so.WriteShort(c.Level);
+                    so.WriteStdString(c.Name, false);
+                    so.WriteInt(1);                    // rank
+                }
             });
         }
 

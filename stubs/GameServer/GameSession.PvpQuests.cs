@@ -27,21 +27,14 @@ namespace GameServer
                     });
                     break;
                 case PacketType.PACKET_TYPE_PVP_CANCEL_ROOM: PvpCancelRoom(request); break;
-                case PacketType.PACKET_TYPE_PVP_TOTAL_RANKING:
-                    // PvpTotalRankingRequest (course, tournament, job, last week): PvpTotalRankingResponsePacket; this server
-                    // keeps no battle results, so nobody is ranked
-                    Send(type, so => so.WriteShort(0));
-                    break;
+                case PacketType.PACKET_TYPE_PVP_TOTAL_RANKING: PvpTotalRanking(request); break;
                 case PacketType.PACKET_TYPE_LEAGUE_INIT:
                     // LeagueDataInitRequest: LeagueDataInitResponse, the character takes part in the league
                     Send(type, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
                     break;
                 case PacketType.PACKET_TYPE_LEAGUE_GET_STATUS: LeagueStatus(request); break;
                 case PacketType.PACKET_TYPE_LEAGUE_GET_RESULT: LeagueResult(request); break;
-                case PacketType.PACKET_TYPE_LEAGUE_PVP_RANKING:
-                    // LeaguePvRankingRequest: LeaguePvRankingResponse; this server keeps no league ranking
-                    Send(type, so => so.WriteShort(0));
-                    break;
+                case PacketType.PACKET_TYPE_LEAGUE_PVP_RANKING: LeagueRanking(request); break;
                 case PacketType.PACKET_TYPE_LEAGUE_ENTRY_START: LeagueEntry(request); break;
                 case PacketType.PACKET_TYPE_LEAGUE_MATCHING_INFO: LeagueMatchingInfo(); break;
                 case PacketType.PACKET_TYPE_LEAGUE_ENTRY_CANCEL:
@@ -383,14 +376,45 @@ namespace GameServer
                     break;
                 case "GetPvpScore":
                 case "GetGuildPvpScore":
-                    // the character's (or its guild's GvG) points, its own row of the ranking; this server keeps no battle
-                    // results: none
-                    SendCommand(command, "0");
+                    // the character's PvP points (or its guild's GvG points, which this server does not keep: none), its own
+                    // row of the ranking
+                    SendCommand(command, (command == "GetPvpScore" ? Character.PvpPoints : 0).ToString());
                     break;
                 default:
                     handled = false;
                     break;
             }
+        }
+
+        // PvpTotalRankingRequest (course, tournament, job, last week): PvpTotalRankingResponsePacket, this week's PvP ranking
+        // (PvpTotalRankingCorse.Person; Feature: of the job) of the characters that have PvP points, the most first; the other
+        // courses (guilds, official PvP) and last week's rank nobody (this server keeps this week's points alone)
+        void PvpTotalRanking(BinaryInputStream request)
+        {
+            var course = (PvpTotalRankingCorse)request.ReadByte();
+            request.ReadInt();                         // tournament
+            int job = request.ReadInt();
+            bool last = request.ReadBool();
+            Character[] ranked = last || (course != PvpTotalRankingCorse.Person && course != PvpTotalRankingCorse.Feature) ? new Character[0]
+                : Ranked(c => c.PvpPoints > 0, c => c.PvpPoints, course == PvpTotalRankingCorse.Feature ? job : 0);
+            Send(PacketType.PACKET_TYPE_PVP_TOTAL_RANKING, so =>
+            {
+                so.WriteShort(ranked.Length);
+                foreach (Character c in ranked)
+                {
+                    so.WriteInt(c.No);
+                    so.WriteInt(c.PvpPoints);
+                    so.WriteByte(c.Job);
+                    so.WriteShort(c.Level);
+                    so.WriteStdString(c.Name, false);
+                }
+            });
+        }
+
+        // the characters of a ranking: those taking part, the most points first (of one job; 0: of all jobs)
+        Character[] Ranked(Func<Character, bool> part, Func<Character, int> points, int job)
+        {
+            return m_Server.Accounts.AllCharacters().Where(c => part(c) && (job == 0 || c.Job == job)).OrderByDescending(points).ToArray();
         }
 
         // MissionTotalRankingRequest (mission): MissionTotalRankingResponsePacket, the solo ranking of the characters that
@@ -662,6 +686,9 @@ namespace GameServer
         // the league entry waiting for a match (-1: none) and until when it waits
         public int LeagueEntryRule = -1;
         public DateTime LeagueEntryUntil;
+
+        // the character's PvP points (the PvP ranking debug page sets them: /setPvPScore)
+        public int PvpPoints;
 
         // the official PvP teams the character made: tournament number -> team name
         public readonly Dictionary<int, string> OfficialPvTeams = new Dictionary<int, string>();

@@ -445,6 +445,13 @@ namespace GameServer
                 m_Server.Log("[game] " + m_Name + " " + message);
                 return;
             }
+            if (chatType == (int)ChatType.SYSTEM && message.StartsWith("/setPvPScore ", StringComparison.Ordinal))
+            {
+                // "/setPvPScore <points>": the PvP ranking debug page's setting of the character's PvP points (PvRankingDebug)
+                speaker.PvpPoints = int.Parse(message.Substring(13));
+                m_Server.Log("[game] " + m_Name + " " + message);
+                return;
+            }
             var hearers = new List<GameSession> { this };
             foreach (GameSession other in m_Listener.InField(speaker.FieldNo, this))
             {

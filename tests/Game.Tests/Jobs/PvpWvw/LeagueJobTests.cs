@@ -91,7 +91,8 @@ namespace Game.Tests.Jobs.PvpWvw
         // while the player's matching looks): the next look takes the player into the league room with her, where each is one
         // side; the room starts after its waiting, Hana's blows defeat the player and the room ends. The player's league result
         // shows the lost match and the points it took, Hana reads her won one; back in town the player stands alive, the menu
-        // shows the stamina the match used and the record, and the profile's league result the points and the record
+        // shows the stamina the match used, the record and the place in the league ranking, whose list ranks the two by their
+        // points, and the profile's league result the points and the record
         [Fact]
         public void RankMatchMeetsAnotherPlayersEntryAndEachReadsItsResult()
         {
@@ -163,12 +164,24 @@ namespace Game.Tests.Jobs.PvpWvw
                 FieldWorld.Run(() => false, 1f);
                 Assert.False(PlayerController.inst.IsDead);
 
-                // the menu: one stamina used, one match lost
+                // the menu: one stamina used, one match lost, second in the league ranking; its ranking lists Hana with the points
+                // she won first, then the player, whose own row below the list is her place and points
                 NpcTalk.To(163);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<LeagueMenuWindow>()) != null
-                    && window.transform.Find("TotalRankingRankLabel").GetComponent<UILabel>().text == "－" && ConnectingDialogBase.Inst == null, 10f));
+                    && window.transform.Find("TotalRankingRankLabel").GetComponent<UILabel>().text == "2" && ConnectingDialogBase.Inst == null, 10f));
                 Assert.Equal(string.Format(StringTable.GetStringTable(5027), 4, 5), window.transform.Find("StaminaInfoLabel").GetComponent<UILabel>().text);
                 Assert.Contains(string.Format(StringTable.GetStringTable(5031), 0, 1, 0), window.transform.Find("ResultInfoLabel").GetComponent<UILabel>().text);
+                Player.Click(window.transform.Find("Buttons/RankingButton").gameObject);
+                PvPRanking.RankingWindow ranking = null;
+                Assert.True(FieldWorld.Run(() => (ranking = Object.FindObjectOfType<PvPRanking.RankingWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && ranking.transform.Find("MyRankingBar/m_name_label").GetComponent<UILabel>().text == "Alice", 10f), "no league ranking");
+                string lp = StringTable.GetStringTable(StringTable.TableData.RANKING_LEAGUE_SCORE);
+                System.Func<Component, string> row = b => string.Join(" ", new[] { "m_ranking_label", "m_name_label", "m_score_label" }.Select(l => b.transform.Find(l).GetComponent<UILabel>().text));
+                Assert.Equal(new[] { "1 Hana " + string.Format(lp, 10), "2 Alice " + string.Format(lp, -5) },
+                    ranking.transform.Find("RankingList").GetComponentsInChildren<PvPRanking.RankingBar>().Select(row).ToArray());
+                Assert.Equal("2 Alice " + string.Format(lp, -5), row(ranking.transform.Find("MyRankingBar")));
+                ranking.OnBackKey();
+                Assert.True(FieldWorld.Run(() => ranking == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 5f), "the menu did not come back");
                 Player.Click(window.transform.Find("Buttons/CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null, 5f), "the menu did not close");
 

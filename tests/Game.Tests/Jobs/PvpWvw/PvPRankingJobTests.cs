@@ -1,4 +1,6 @@
+using System.Linq;
 using Game.Tests.Support;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -7,27 +9,37 @@ namespace Game.Tests.Jobs.PvpWvw
     [Collection("Field")]
     public class PvPRankingJobTests
     {
-        // the ranking board NPC opens the ranking menu; the PvP ranking lists this week's total ranking from the server,
-        // which ranks nobody (it keeps no battle results); the player's own row below the list is its own PvP points (none);
-        // the GvG ranking likewise, with the guild's points
+        // the PvP ranking debug page sets the player's PvP points to 3 (its +1 three times, then its setting), Rex of another
+        // account has 5 (what another player did); the ranking board NPC opens the ranking menu, whose PvP ranking lists this
+        // week's total ranking from the server, the most points first: Rex, then the player, whose own row below the list is
+        // its place and points; the GvG ranking likewise, with the guild's points (none)
         [Fact]
         public void RankingBoardNpcListsThisWeeksPvPRankingWithThePlayersOwnRow()
         {
             FieldWorld.Enter();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_pvp"));
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Rex", Level = 20, PvpPoints = 5 }, 4, out int rex);
+            var page = new Runner();
+            page.clicks.Enqueue(new Runner.DebugPage { name = "PvRankingDebug" });
+            for (int i = 0; i < 3; i++) page.clicks.Enqueue(new Runner.GuiClick { text = "PvPポイント\n+1" });
+            page.clicks.Enqueue(new Runner.GuiClick { text = "PvPポイント\n設定(3)" });
             PvPRanking.RankingWindow window = null;
             try
             {
+                Assert.True(page.Run(() => page.clicks.Count == 0 && alice.PvpPoints == 3, 20f), "the debug page did not set the points");
+                Object.Destroy(GameObject.Find("PvRankingDebug"));
+                Object.Destroy(Object.FindObjectOfType<SimpleDebugControl>().gameObject);
                 NpcTalk.To(111);
                 PvPRanking.RankingMenuWindow menu = null;
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<PvPRanking.RankingMenuWindow>()) != null, 5f));
                 Player.Click(menu.transform.Find("PvPRankingButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<PvPRanking.RankingWindow>()) != null
                     && Label(window, "MyRankingBar/m_name_label") == "Alice", 10f));
-                Assert.Empty(window.transform.Find("RankingList").GetComponentsInChildren<PvPRanking.RankingBar>());
-                string none = StringTable.GetStringTable(StringTable.TableData.RANKING_NONE);
-                Assert.False(string.IsNullOrEmpty(none));
-                Assert.Equal(none, Label(window, "MyRankingBar/m_ranking_label"));
-                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.RANKING_SCORE), 0), Label(window, "MyRankingBar/m_score_label"));
+                string score = StringTable.GetStringTable(StringTable.TableData.RANKING_SCORE);
+                Assert.Equal(new[] { "1 Rex " + string.Format(score, 5), "2 Alice " + string.Format(score, 3) }, window.transform.Find("RankingList")
+                    .GetComponentsInChildren<PvPRanking.RankingBar>().Select(b => Label(b, "m_ranking_label") + " " + Label(b, "m_name_label") + " " + Label(b, "m_score_label")).ToArray());
+                Assert.Equal(("2", string.Format(score, 3)), (Label(window, "MyRankingBar/m_ranking_label"), Label(window, "MyRankingBar/m_score_label")));
 
                 // back in the menu, the GvG ranking: the guild's own row is its GvG points the server tells (none)
                 Player.Click(window.transform.Find("m_back_button").gameObject);
@@ -41,6 +53,7 @@ namespace Game.Tests.Jobs.PvpWvw
             {
                 if (window != null) window.OnBackKey();
                 foreach (var m in Object.FindObjectsOfType<PvPRanking.RankingMenuWindow>()) m.OnBackKey();
+                alice.PvpPoints = FieldWorld.Server.Accounts.FindCharacter(rex).PvpPoints = 0;
                 FieldWorld.Leave();
             }
         }
