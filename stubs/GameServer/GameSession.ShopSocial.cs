@@ -634,6 +634,13 @@ namespace GameServer
                     so.WriteInt(d.FirstCount); so.WriteInt(d.Count); so.WriteInt(d.Price);
                     so.WriteByte(0); so.WriteShort(24); so.WriteInt(0); so.WriteInt(0);   // builds, hours left, limits
                 }
+                foreach (var p in page) so.WriteBool(false);                       // no password
+                so.WriteBool(false);                                              // no password options
+                foreach (var p in page) so.WriteByte(PlainWeaponType);             // uneven reduce (weapon type)
+                foreach (var p in page) so.WriteBool(false);                       // not put up with a premium ticket
+                foreach (var p in page) so.WriteInt((int)(DateTime.UtcNow - p.Value.Created).TotalMinutes);   // minutes since it was put up
+                foreach (var p in page) so.WriteBool(false);                       // not for premium buyers alone
+                foreach (var p in page) so.WriteInt(0);                            // builds
             });
         }
 
@@ -1088,8 +1095,8 @@ namespace GameServer
         public int Count;
     }
 
-    // A display of a street stall: its number, the item (number, uid), how many were put up, how many are left and the unit
-    // price.
+    // A display of a street stall: its number, the item (number, uid), how many were put up, how many are left, the unit
+    // price and when it was put up.
     public class StallDisplay
     {
         public long No;
@@ -1098,6 +1105,7 @@ namespace GameServer
         public int FirstCount;
         public int Count;
         public int Price;
+        public DateTime Created = DateTime.UtcNow;
     }
 
     // A mail another character sent: the sender's and addressee's character numbers, the item attached (number, count; 0:

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Game.Tests.Support;
 using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Jobs.Items;
@@ -11,8 +12,9 @@ namespace Game.Tests.Jobs.ShopTrade
     public class StreetStallJobTests
     {
         // the street stall NPC (106): buy, newest goods lists the displays other characters keep on the server, Nina's potions
-        // and Omar's sword with their names and prices; Nina's lot of 5 potions is bought for the price shown, 60 G, with 100 G
-        // held: Nina gets it less the stall's 5 % (Consts AuctionCommission) and the potions go into the bag, which the stall says
+        // and Omar's sword with their names (the plain sword's as the bag names it) and prices; Nina's lot of 5 potions is bought
+        // for the price shown, 60 G, with 100 G held: Nina gets it less the stall's 5 % (Consts AuctionCommission) and the potions
+        // go into the bag, which the stall says
         [Fact]
         public void StreetStallNpcListsOtherCharactersDisplaysAndBuysOne()
         {
@@ -45,14 +47,15 @@ namespace Game.Tests.Jobs.ShopTrade
                 System.Func<StStallBuyItemBar[]> bars = () => Object.FindObjectsOfType<StStallBuyItemBar>().Where(b => b.gameObject.activeInHierarchy && !b.IsItemNone).ToArray();
                 Assert.True(FieldWorld.Run(() => bars().Length == 2 && !StreetStallManager.inst.IsUpdateSearchTask, 10f));
                 StStallBuyItemBar sword = bars().Single(b => b.GetItem().item_no == 2001);
-                Assert.True(FieldWorld.Run(() => sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameInput").text.StartsWith("ブロンズソード"), 5f));
+                // a plain sword, named as the bag names it: no weapon type, its level
+                Assert.True(FieldWorld.Run(() => Regex.IsMatch(sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameInput").text, "^ブロンズソード Lv[0-9]+$"), 5f));
                 Assert.Equal("[FFFFFF]400G", sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_PriceLabelObj").text);
 
                 // the detail shows the newest display (the sword) first, then the potions' tapped
                 StStallBuyDetailWindow detail = Object.FindObjectOfType<StStallBuyDetailWindow>();
                 UILabel sellerName = detail.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_SellerLabel");
                 UILabel itemName = detail.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameLabel");
-                Assert.True(FieldWorld.Run(() => sellerName.text == "Omar" && itemName.text.StartsWith("ブロンズソード"), 5f));
+                Assert.True(FieldWorld.Run(() => sellerName.text == "Omar" && Regex.IsMatch(itemName.text, "^ブロンズソード Lv[0-9]+$"), 5f));
                 Player.Click(bars().Single(b => b.GetItem().item_no == 1001).gameObject);
                 Assert.True(FieldWorld.Run(() => sellerName.text == "Nina" && itemName.text.StartsWith("ポーション"), 5f));
                 Player.RunFrames(2);
