@@ -44,8 +44,28 @@ namespace Game.Tests.Jobs.Items
                 Player.Click(done.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<EquipPartsBar>().Any(b => b.m_PartsName == EquipListResponsePacket.EquipParts.RIGHT
                     && b.transform.Find("NameLabel").GetComponent<UILabel>().text.Contains("ブロンズソード")), 10f));
+
+                // closed, into the meadow (field 2), whose entry reads the player's look with the sword in hand: standing still, the
+                // player puts the sword away (after 3 s) without an error
+                Player.Click(Object.FindObjectOfType<EquipSetWindow>().transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => manager == null, 10f));
+                CommonApi.MapChange(2);
+                Assert.True(FieldWorld.Run(() => !NetManager.inst.isLogin, 10f), "the field change did not start");
+                Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && NetManager.inst.channelFieldNo == 2 && !NetManager.inst.isLoginWorking, 30f));
+                var errors = new System.Collections.Generic.List<string>();
+                Player.ErrorLogged += errors.Add;
+                bool put = FieldWorld.Run(() => (bool)typeof(FieldPlayerController).GetField("isSheathe", System.Reflection.BindingFlags.Instance
+                    | System.Reflection.BindingFlags.NonPublic).GetValue(PlayerController.inst), 10f);
+                Player.ErrorLogged -= errors.Add;
+                Assert.True(put, "the sword was not put away");
+                Assert.Empty(errors);
             }
-            finally { ItemServer.Leave(); }
+            finally
+            {
+                ItemServer.Leave();
+                ItemServer.Alice.Equip[(int)EquipListResponsePacket.EquipParts.RIGHT] = 0;   // back in town with bare hands
+                FieldWorld.ReturnHome();
+            }
         }
 
         // the equipment window's set button: set 1 holds the sword worn, set 2 (never saved) nothing: the button's next set
