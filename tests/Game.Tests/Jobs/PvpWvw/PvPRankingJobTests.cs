@@ -9,9 +9,9 @@ namespace Game.Tests.Jobs.PvpWvw
     [Collection("Field")]
     public class PvPRankingJobTests
     {
-        // the PvP ranking debug page sets the player's PvP points to 3 (its +1 three times, then its setting), Rex of another
+        // the PvP ranking debug page sets the player's PvP points to 3 (its +1 three times, then its setting), Pax of another
         // account has 5 (what another player did); the ranking board NPC opens the ranking menu, whose PvP ranking lists this
-        // week's total ranking from the server, the most points first: Rex, then the player, whose own row below the list is
+        // week's total ranking from the server, the most points first: Pax, then the player, whose own row below the list is
         // its place and points; the GvG ranking likewise, with the guild's points (none)
         [Fact]
         public void RankingBoardNpcListsThisWeeksPvPRankingWithThePlayersOwnRow()
@@ -19,7 +19,7 @@ namespace Game.Tests.Jobs.PvpWvw
             FieldWorld.Enter();
             GameServer.Character alice = Items.ItemServer.Alice;
             GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_pvp"));
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Rex", Level = 20, PvpPoints = 5 }, 4, out int rex);
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Pax", Level = 20, PvpPoints = 5 }, 4, out int pax);
             var page = new Runner();
             page.clicks.Enqueue(new Runner.DebugPage { name = "PvRankingDebug" });
             for (int i = 0; i < 3; i++) page.clicks.Enqueue(new Runner.GuiClick { text = "PvPポイント\n+1" });
@@ -37,7 +37,7 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<PvPRanking.RankingWindow>()) != null
                     && Label(window, "MyRankingBar/m_name_label") == "Alice", 10f));
                 string score = StringTable.GetStringTable(StringTable.TableData.RANKING_SCORE);
-                Assert.Equal(new[] { "1 Rex " + string.Format(score, 5), "2 Alice " + string.Format(score, 3) }, window.transform.Find("RankingList")
+                Assert.Equal(new[] { "1 Pax " + string.Format(score, 5), "2 Alice " + string.Format(score, 3) }, window.transform.Find("RankingList")
                     .GetComponentsInChildren<PvPRanking.RankingBar>().Select(b => Label(b, "m_ranking_label") + " " + Label(b, "m_name_label") + " " + Label(b, "m_score_label")).ToArray());
                 Assert.Equal(("2", string.Format(score, 3)), (Label(window, "MyRankingBar/m_ranking_label"), Label(window, "MyRankingBar/m_score_label")));
 
@@ -53,7 +53,7 @@ namespace Game.Tests.Jobs.PvpWvw
             {
                 if (window != null) window.OnBackKey();
                 foreach (var m in Object.FindObjectsOfType<PvPRanking.RankingMenuWindow>()) m.OnBackKey();
-                alice.PvpPoints = FieldWorld.Server.Accounts.FindCharacter(rex).PvpPoints = 0;
+                alice.PvpPoints = FieldWorld.Server.Accounts.FindCharacter(pax).PvpPoints = 0;
                 FieldWorld.Leave();
             }
         }
