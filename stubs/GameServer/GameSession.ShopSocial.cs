@@ -452,6 +452,17 @@ namespace GameServer
                 m_Server.Log("[game] " + m_Name + " " + message);
                 return;
             }
+            if (chatType == (int)ChatType.WVWFIXED || chatType == (int)ChatType.WVWFIXED_AREA)
+            {
+                // a WvW simple command (its number; the rescue call's with its field): the system's line of the fixed chat
+                // (NetManager.DoSystemNotifyChatLog) to the speaker's force on the WvW world, an area command in the field alone
+                string notice = (chatType == (int)ChatType.WVWFIXED ? "wvw_fixed_chat " : "wvw_fixed_chat_area ") + speaker.Name + " " + message;
+                foreach (GameSession s in chatType == (int)ChatType.WVWFIXED ? m_Listener.InWorld() : m_Listener.InField(speaker.FieldNo, null))
+                {
+                    if (s.Character.WvWForce == speaker.WvWForce) s.SendCommand("syschatlog", notice);
+                }
+                return;
+            }
             var hearers = new List<GameSession> { this };
             foreach (GameSession other in m_Listener.InField(speaker.FieldNo, this))
             {

@@ -10,7 +10,7 @@ namespace Game.Tests.Jobs.PvpWvw
     {
         // on the WvW world, the circumstances window's simple-command button lists the fixed area chats (WvWAreaFixedChat1..3);
         // the one chosen, 発言する asks with its text whether to say it in the area; yes says it: the player's line of the area's
-        // fixed chat comes into the chat log and the window is back. The range button switches to the fixed world chats
+        // fixed chat, with the command's text, comes into the chat log and the window is back. The range button switches to the fixed world chats
         // (WvWFixedChat1..3)
         [Fact]
         public void SimpleCommandsListTheFixedChatsAndSayTheOneChosen()
@@ -41,7 +41,7 @@ namespace Game.Tests.Jobs.PvpWvw
                 FieldWorld.Run(() => false, 0.2f);
                 Player.Click(ask.transform.Find("Yes").gameObject);
                 Assert.True(FieldWorld.Run(() => ask == null && window.gameObject.activeSelf && GameSystem.inst.chatDatas.allLogDatas
-                    .Any(l => l.chat_type.type == ChatType.WVWFIXED_AREA && l.name == "Alice"), 10f), "nothing was said");
+                    .Any(l => l.chat_type.type == ChatType.WVWFIXED_AREA && l.name == "Alice" && l.message == Texts("WvWAreaFixedChat")[1]), 10f), "nothing was said");
                 Player.Click(window.transform.Find("m_range_button").gameObject);
                 Assert.Equal(Texts("WvWFixedChat"), Shown(window));
             }
