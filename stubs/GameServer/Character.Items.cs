@@ -93,7 +93,8 @@ namespace GameServer
 
         long m_NextItemUid = 1001;
 
-        // puts count of an item into the bag: on its stack when it stacks and one is held, else as a new item
+        // puts count of an item into the bag: on its stack when it stacks and one is held, else as a new item (a piece of
+        // equipment at level 1)
         public BagItem Give(int itemNo, int count)
         {
             lock (Bag)
@@ -102,7 +103,7 @@ namespace GameServer
                 BagItem item = row != null && row.MaxStack > 1 ? Bag.Find(b => b.No == itemNo) : null;
                 if (item == null)
                 {
-                    item = new BagItem { Uid = m_NextItemUid++, No = itemNo };
+                    item = new BagItem { Uid = m_NextItemUid++, No = itemNo, Upgrade = ItemRows.FreshLevel(itemNo) };
                     Bag.Add(item);
                 }
                 item.Count += count;

@@ -128,7 +128,7 @@ namespace GameServer
                 lock (c.Bag)
                 {
                     BagItem kept = c.Garage.Find(b => b.No == item);
-                    if (kept == null) c.Garage.Add(kept = new BagItem { Uid = c.NewItemUid(), No = item });
+                    if (kept == null) c.Garage.Add(kept = new BagItem { Uid = c.NewItemUid(), No = item, Upgrade = ItemRows.FreshLevel(item) });
                     kept.Count += amount;
                 }
             }

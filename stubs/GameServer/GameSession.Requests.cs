@@ -446,7 +446,7 @@ namespace GameServer
                             if (item.Count == 0) from.Remove(item);
                             if (stack == null)
                             {
-                                stack = new BagItem { Uid = c.NewItemUid(), No = item.No };
+                                stack = new BagItem { Uid = c.NewItemUid(), No = item.No, Upgrade = item.Upgrade };
                                 to.Add(stack);
                             }
                             stack.Count += count;

@@ -158,7 +158,7 @@ namespace GameServer
             lock (c.Bag)
             {
                 BagItem kept = c.RewardGarage.Find(b => b.No == item);
-                if (kept == null) c.RewardGarage.Add(kept = new BagItem { Uid = c.NewItemUid(), No = item });
+                if (kept == null) c.RewardGarage.Add(kept = new BagItem { Uid = c.NewItemUid(), No = item, Upgrade = ItemRows.FreshLevel(item) });
                 kept.Count++;
             }
             return InventoryType.REWARD_GARAGE;
@@ -551,7 +551,7 @@ namespace GameServer
                     if (item.Count == 0) c.RewardGarage.Remove(item);
                     if (to == InventoryType.GARAGE)
                     {
-                        if (kept == null) c.Garage.Add(kept = new BagItem { Uid = c.NewItemUid(), No = item.No });
+                        if (kept == null) c.Garage.Add(kept = new BagItem { Uid = c.NewItemUid(), No = item.No, Upgrade = item.Upgrade });
                         kept.Count += amount;
                     }
                     result = ServerApiResult.GAMEAPIRESULT_OK;

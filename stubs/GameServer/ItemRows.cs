@@ -257,6 +257,15 @@ namespace GameServer
             }
         }
 
+        // the upgrade level a fresh item starts at: 1 for equipment (a weapon, an armour but an accessory or a jewel, the items
+        // the client reads a level of: ItemElementBase.isEquipUniqueInfo), 0 for any other item
+        public static int FreshLevel(int itemNo)
+        {
+            ItemRow row = Find(itemNo);
+            return row != null && (row.Kind == (int)ItemElementBase.NewItemKind.WEAPON || row.Kind == (int)ItemElementBase.NewItemKind.ARMOR
+                && row.SubKind != (int)ItemElementBase.NewItemSubKind.ACCESSORY && row.SubKind != (int)ItemElementBase.NewItemSubKind.JEWEL) ? 1 : 0;
+        }
+
         // (before a session loaded the rows of its server: those of the project's ServerResources)
         public static ItemRow Find(int itemNo)
         {

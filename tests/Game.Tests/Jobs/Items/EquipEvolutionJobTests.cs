@@ -23,10 +23,12 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => menu.transform.Find("EvolutionButton").gameObject.activeInHierarchy, 5f));
                 Player.Click(menu.transform.Find("EvolutionButton").gameObject);
 
-                // the equipment select window offers the sword only; its bar, then the detail's decide button
+                // the equipment select window offers the sword only, by its name at its level (a fresh one's, 1); its bar, then the
+                // detail's decide button
                 EquipEvolutionEquipSelectBar[] bars = null;
                 Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<EquipEvolutionEquipSelectBar>().Where(b => b.gameObject.activeInHierarchy && b.MetaData != null).ToArray()).Length > 0, 10f));
                 Assert.Equal(new[] { held[0].Uid }, bars.Select(b => ((EquipEvolutionEquipSelectBar.BarMetaData)b.MetaData).item_info.itemUniqueNo).ToArray());
+                Assert.Equal("ブロンズソード Lv1", bars[0].GetComponentInChildren<ItemBarBase>(true).NameLabel.text);
                 FieldWorld.Run(() => false, 0.5f);
                 Player.Click(bars[0].gameObject);
                 EquipEvolutionItemDetailWindow detail = null;

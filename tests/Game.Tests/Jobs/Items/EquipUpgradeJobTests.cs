@@ -9,7 +9,8 @@ namespace Game.Tests.Jobs.Items
     [Collection("Field")]
     public class EquipUpgradeJobTests
     {
-        // the blacksmith's upgrade: the sword, 3 upgrade stones (100 exp each, ItemLevels.json: 100 a level) for 300 G
+        // the blacksmith's upgrade: the sword (+1, as every fresh one), 3 upgrade stones (100 exp each, ItemLevels.json: 100 a
+        // level) for 300 G
         [Fact]
         public void BlacksmithUpgradesTheSwordWithTheStonesChosen()
         {
@@ -22,13 +23,13 @@ namespace Game.Tests.Jobs.Items
                 EQUpgradeItemSelectWindow materials = TheStonesForTheSword(held, out select);
                 Player.Click(materials.transform.Find("Buttons/OKButton").gameObject);
 
-                // the check window's yes: the server upgrades the sword to +3 and takes the stones and 300 G
+                // the check window's yes: the server upgrades the sword to +4 and takes the stones and 300 G
                 EQUpgradeCheckWindow check = null;
                 Assert.True(FieldWorld.Run(() => (check = Object.FindObjectOfType<EQUpgradeCheckWindow>()) != null, 5f));
                 Player.Click(check.transform.Find("YesButton").gameObject);
                 EQUpgradeResultWindow result = null;
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<EQUpgradeResultWindow>()) != null, 10f));
-                Assert.Equal(3, held[0].Upgrade);
+                Assert.Equal(4, held[0].Upgrade);
                 Assert.Equal(700, ItemServer.Alice.Money);
                 Assert.DoesNotContain(ItemServer.Alice.Bag, b => b.No == 4101);
 
@@ -66,7 +67,7 @@ namespace Game.Tests.Jobs.Items
                 Assert.True(FieldWorld.Run(() => refused == null && materials.gameObject.activeInHierarchy, 5f), "the material choice did not come back");
                 Assert.Equal(3, materials.MaterialList.Single().itemCount);
                 Assert.Null(Object.FindObjectOfType<EQUpgradeCheckWindow>());
-                Assert.Equal((0, 40), (held[0].Upgrade, ItemServer.Alice.Money));
+                Assert.Equal((1, 40), (held[0].Upgrade, ItemServer.Alice.Money));
                 Assert.Contains(ItemServer.Alice.Bag, b => b.No == 4101 && b.Count == 3);
 
                 FieldWorld.Tap(materials.transform.Find("Buttons/BackButton").gameObject);
@@ -82,15 +83,14 @@ namespace Game.Tests.Jobs.Items
         }
 
         // the blacksmith's まとめて強化 (bulk upgrade) of the sword: the material window is not shown, the code takes the caps and the
-        // plain sword no longer wanted (+1, no exp gathered: a third of their 100 exp each, no upg_exp of their own; a weapon of
-        // another type would be kept as rare), warns that all of them go and asks; the server upgrades the sword to +1 (165 exp:
-        // 65 over) and takes the caps and the other sword, and the result says so
+        // plain sword no longer wanted (fresh: +1, no exp gathered; a weapon of another type would be kept as rare), warns that all
+        // of them go and asks; they give their upg_exp (20 a cap, 30 half as much again for a sword of its own: 125 exp for 110 G),
+        // the server upgrades the sword to +2 (25 over) and takes the caps and the other sword, and the result says so
         [Fact]
         public void BlacksmithBulkUpgradesTheSwordWithTheCapsNoLongerWanted()
         {
             FieldWorld.Enter();
             BagItem[] held = ItemServer.Hold((2001, 1), (3001, 1), (3001, 1), (3001, 1), (3001, 1), (2001, 1));
-            foreach (BagItem material in held.Skip(1)) material.Upgrade = 1;
             ItemServer.Alice.Money = 1000;
             try
             {
@@ -112,8 +112,8 @@ namespace Game.Tests.Jobs.Items
 
                 EQUpgradeResultWindow result = null;
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<EQUpgradeResultWindow>()) != null
-                    && result.transform.Find("AfterParamLabel").GetComponent<UILabel>().text.StartsWith("Lv[FFFF00]1[-]([FFFF00]65[-]%)"), 10f), "the result was not shown");
-                Assert.Equal((1, 65), (held[0].Upgrade, held[0].Exp));
+                    && result.transform.Find("AfterParamLabel").GetComponent<UILabel>().text.StartsWith("Lv[FFFF00]2[-]([FFFF00]25[-]%)"), 10f), "the result was not shown");
+                Assert.Equal((2, 25, 890), (held[0].Upgrade, held[0].Exp, ItemServer.Alice.Money));
                 Assert.Equal(new[] { held[0].Uid }, ItemServer.Alice.Bag.Select(b => b.Uid).ToArray());
 
                 FieldWorld.Tap(result.transform.Find("OKButton").gameObject);

@@ -57,6 +57,58 @@ namespace Game.Tests.Jobs.ShopTrade
             }
         }
 
+        // the weapon shop NPC (125, shop 1001) sells its first goods, the sword, for 300 G; the sword comes fresh (+1), so the sell
+        // list, with the options as they are at first (強化済みを非表示 on: only equipment never upgraded), lists it for sale
+        [Fact]
+        public void WeaponShopNpcSellsTheSwordWhichTheSellListThenOffers()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold();
+            ItemServer.Alice.Money = 300;
+            ShopWindowManager shop = null;
+            try
+            {
+                FieldNpc.Talk(125);
+                FieldNpc.ReadToTheEnd();
+                ShopBuySellSelectWindow select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<ShopBuySellSelectWindow>()) != null, 5f));
+                shop = Object.FindObjectOfType<ShopWindowManager>();
+                FieldWorld.Tap(select.transform.Find("ButtonBuy").gameObject);
+                ShopCategorySelectWindow category = null;
+                Assert.True(FieldWorld.Run(() => (category = Object.FindObjectOfType<ShopCategorySelectWindow>()) != null && category.gameObject.activeInHierarchy, 5f));
+                FieldWorld.Tap(category.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => shop.IsLoadComplete && Object.FindObjectsOfType<ShopItemBar>().Length > 0, 10f));
+                UILabel price = shop.BuyDetailMenu.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_PriceLabel");
+                Assert.True(FieldWorld.Run(() => price.text == "300G", 5f));
+                Player.Click(shop.BuyDetailMenu.transform.Find("OKButton").gameObject);
+                StStallBuyConfirmWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<StStallBuyConfirmWindow>()) != null, 5f));
+                OKWindow[] before = Object.FindObjectsOfType<OKWindow>();
+                Player.Click(confirm.transform.Find("YesButton").gameObject);
+                OKWindow bought = null;
+                Assert.True(FieldWorld.Run(() => (bought = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => System.Array.IndexOf(before, w) < 0)) != null, 5f));
+                Assert.Equal((2001, 1, 0), (ItemServer.Alice.Bag.Single().No, ItemServer.Alice.Bag.Single().Upgrade, ItemServer.Alice.Money));
+                Player.RunFrames(2);
+                Player.Click(bought.transform.Find("OKButton").gameObject);
+
+                // the buy list's close, the categories' close, then sell: the sword is offered
+                Assert.True(FieldWorld.Run(() => bought == null && !shop.IsBuyWait(), 5f));
+                FieldWorld.Tap(shop.MainBuyMenu.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => category.gameObject.activeInHierarchy, 5f));
+                FieldWorld.Tap(category.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => select.gameObject.activeInHierarchy, 5f));
+                FieldWorld.Tap(select.transform.Find("ButtonSell").gameObject);
+                Assert.True(shop.IsNoUpgradeItemCheck);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<ShopItemBar>().Any(b => b.name == "BagItemBar:0" && b.gameObject.activeInHierarchy && b.m_ItemNo == 2001), 10f), "the sword was not offered");
+            }
+            finally
+            {
+                if (shop != null) shop.CloseAll();
+                ItemServer.Alice.Money = 0;
+                FieldWorld.Leave();
+            }
+        }
+
         // selling at the item shop NPC (101): the bag's 3 potions chosen (all of the stack at a tap, as the shop's option of
         // no count asked is on at first), sold: SEL_ITEM pays their sell
         // price (10 G each), the money shown after it is the server's, and the potions are gone from the server's bag; the bag
