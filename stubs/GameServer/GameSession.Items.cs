@@ -127,7 +127,7 @@ namespace GameServer
         // ---- the lists of the bag and the equipment (written for the bag's own requests and the login's) ----
 
         // InventoryListResponsePacket.Read: frames, then each item's unique number, item number, count; the locked ones
-        public static void WriteInventoryList(BinaryOutputStream so, Character c, int frames)
+        public void WriteInventoryList(BinaryOutputStream so, Character c, int frames)
         {
             BagItem[] bag = BagOf(c);
             WriteGarage(so, frames, bag);
@@ -144,7 +144,7 @@ namespace GameServer
         }
 
         // InventoryListResponsePacket.ReadV2 in the asked version (up to 5): the whole bag on one page
-        public static void WriteBagPage(BinaryOutputStream so, Character c, int frames, int version, int page)
+        public void WriteBagPage(BinaryOutputStream so, Character c, int frames, int version, int page)
         {
             WriteItemPage(so, BagOf(c), frames, version, page);
         }
@@ -228,11 +228,11 @@ namespace GameServer
             so.WriteLongLong(a[(int)EquipListResponsePacket.AvatarParts.ACCESSARY4]);
         }
 
-        static BagItem[] BagOf(Character c)
+        BagItem[] BagOf(Character c)
         {
             lock (c.Bag)
             {
-                return c.Bag.ConvertAll(b => new BagItem { Uid = b.Uid, No = b.No, Count = b.Count, Locked = b.Locked, Upgrade = b.Upgrade, Exp = b.Exp, Element = b.Element, MonsterType = b.MonsterType }).ToArray();
+                return c.Bag.ConvertAll(b => new BagItem { Uid = b.Uid, No = b.No, Count = b.Count, Locked = b.Locked, Upgrade = b.Upgrade, Exp = b.Exp, Element = ElementHeld(b), MonsterType = b.MonsterType }).ToArray();
             }
         }
 
@@ -375,7 +375,7 @@ namespace GameServer
                     so.WriteInt(row.MinMatk);
                     so.WriteInt(row.MaxMatk);
                     so.WriteInt(0);                    // adjusted exp
-                    so.WriteInt(item.Element);
+                    so.WriteInt(ElementHeld(item));
                     so.WriteByte(0);                   // slot items
                     so.WriteInt(0);                    // slot capacity
                     so.WriteInt(0);                    // slots used
@@ -391,7 +391,7 @@ namespace GameServer
                 so.WriteInt(row.Def);
                 so.WriteInt(row.Mdef);
                 so.WriteInt(0);                        // adjusted exp
-                so.WriteInt(item.Element);
+                so.WriteInt(ElementHeld(item));
                 so.WriteByte(0);                       // slot items
                 so.WriteInt(0);                        // slot capacity
                 so.WriteInt(0);                        // slots used
@@ -518,8 +518,8 @@ namespace GameServer
         }
 
         // WeaponElementStrRequest (equipment, the stone's item number): WeaponElementStrResponse; one stone is used up and the
-        // equipment's element becomes the stone's (its element item number, element_no, is the stone's) from now on, when the
-        // stone's element is of a level above the equipment's (INVAILD_PARAMETER otherwise)
+        // equipment's element becomes the stone's (its element item number, element_no, is the stone's) for the stone's time from
+        // now on, when the stone's element is of a level above the element the equipment holds (INVAILD_PARAMETER otherwise)
         void WeaponElementStrengthen(BinaryInputStream request)
         {
             BagItem item = Character.FindItem(request.ReadLongLong());
@@ -534,7 +534,7 @@ namespace GameServer
             {
                 result = ServerApiResult.RESULT_NON_MATERIALS;
             }
-            else if ((int)ElementOf(stoneNo) / 10 <= (int)ElementOf(item.Element) / 10)
+            else if ((int)ElementOf(stoneNo) / 10 <= (int)ElementOf(ElementHeld(item)) / 10)
             {
                 result = ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER;
             }
@@ -580,6 +580,14 @@ namespace GameServer
                     so.WriteLongLong(b.Item.Uid);
                 }
             });
+        }
+
+        // the element item an item holds now: a stone's while its BuffEx row's effect_time runs from ElementFrom, then its own
+        // again (none), as the client reads the element after the time
+        int ElementHeld(BagItem item)
+        {
+            var buff = ElementBuff(item.Element);
+            return buff != null && (RoomNow() - item.ElementFrom).TotalSeconds >= (int)buff["effect_time"] ? 0 : item.Element;
         }
 
         // the element an element item gives (the effect value of its ElementBuff, as CommonUtil.GetElemntType reads an

@@ -14,7 +14,9 @@ namespace Game.Tests.Jobs.Items
     {
         // the stone (BuffEx: Unattributed2 for an hour) strengthens the element of the sword worn (no element): the sword's element
         // item (element_no) becomes the stone; the bag, read again, no longer lists the stone, and the sword's description tells
-        // its element and the time left (the server's equipment buff), frame after frame
+        // its element and the time left (the server's equipment buff), frame after frame; an hour later (the server's clock set
+        // ahead) the bag, opened again, describes the sword with its own element again (無1, which goes unnamed), and a new stone
+        // strengthens it again
         [Fact]
         public void UsingAnElementStoneStrengthensTheWornSword()
         {
@@ -51,8 +53,36 @@ namespace Game.Tests.Jobs.Items
                 ItemDescPanel desc = detail.transform.Find("ItemDescPanel").GetComponent<ItemDescPanel>();
                 Assert.True(FieldWorld.Run(() => desc.DescText.Contains("属性:無2[FF0000]残り 0:59:"), 5f), "the sword's element was not described");
                 Assert.False(FieldWorld.Run(() => !desc.DescText.Contains("属性:無2[FF0000]残り 0:59:"), 0.5f), "the sword's element went back");
+
+                Player.Click(bag.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => bag == null && ItemBagUIManager.m_inst == null, 5f));
+                FieldWorld.Server.ClockAhead = System.TimeSpan.FromHours(1);
+                BagItem stone = ItemServer.Alice.Give(5040, 1);
+                bag = ItemBagJobTests.OpenBag(2);
+                detail = ItemBagJobTests.ClickBar(bag, held[1].Uid);
+                desc = detail.transform.Find("ItemDescPanel").GetComponent<ItemDescPanel>();
+                Assert.True(FieldWorld.Run(() => desc.DescText.Contains("攻撃力:"), 5f));
+                Assert.DoesNotContain("属性:", desc.DescText);
+                detail = ItemBagJobTests.ClickBar(bag, stone.Uid);
+                Player.Click(detail.transform.Find("UseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<ElementUpgradeWindow>()) != null
+                    && window.GetComponentsInChildren<ItemInfoBar>().Any(b => b.gameObject.activeInHierarchy && !b.IsOffMode && b.Bag.itemUniqueNo == held[1].Uid), 5f), "the sword was not offered again");
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(window.transform.Find("UpgradeButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (yesNo = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(yesNo.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                Player.Click(done.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => window == null && ConnectingDialogBase.Inst == null && bag.GetItemBagInfos().Length == 1 && !bag.IsUseClick, 5f));
+                detail = ItemBagJobTests.ClickBar(bag, held[1].Uid);
+                desc = detail.transform.Find("ItemDescPanel").GetComponent<ItemDescPanel>();
+                Assert.True(FieldWorld.Run(() => desc.DescText.Contains("属性:無2[FF0000]残り 0:59:"), 5f), "the sword's element was not strengthened again");
             }
-            finally { ItemServer.Leave(); }
+            finally
+            {
+                FieldWorld.Server.ClockAhead = System.TimeSpan.Zero;
+                ItemServer.Leave();
+            }
         }
 
         [Fact]
