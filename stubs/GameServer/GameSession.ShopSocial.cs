@@ -700,7 +700,7 @@ namespace GameServer
                 }
                 Character.Money -= paid;
                 seller.Money += paid - AuctionCommission(paid);
-                Character.Give(display.ItemNo, amount);
+                Character.Give(display.ItemNo, amount).Upgrade = display.Upgrade;
                 result = ServerApiResult.BuySuccess;
             }
             m_Server.Log("[game] " + m_Name + " AUCTION_DOWNLOAD " + no + " x" + amount + ": " + result);
@@ -733,7 +733,7 @@ namespace GameServer
                 lock (c.Displays)
                 {
                     StallDisplay d = c.Displays.Find(x => displayNo != 0 ? x.No == displayNo : x.Uid == uid);
-                    if (d != null) item = new BagItem { Uid = uid, No = d.ItemNo, Count = d.Count };
+                    if (d != null) item = new BagItem { Uid = uid, No = d.ItemNo, Count = d.Count, Upgrade = d.Upgrade };
                 }
                 if (item != null) break;
             }
@@ -764,7 +764,7 @@ namespace GameServer
             if (kept)
             {
                 Character.Take(item, amount);
-                lock (Character.Displays) Character.Displays.Add(new StallDisplay { No = Character.NewItemUid(), ItemNo = item.No, Uid = item.Uid, FirstCount = amount, Count = amount, Price = price });
+                lock (Character.Displays) Character.Displays.Add(new StallDisplay { No = Character.NewItemUid(), ItemNo = item.No, Uid = item.Uid, Upgrade = item.Upgrade, FirstCount = amount, Count = amount, Price = price });
             }
             m_Server.Log("[game] " + m_Name + " AUCTION_UPLOAD " + (item != null ? item.No : 0) + " x" + amount + " at " + price + ": " + kept);
             Send(PacketType.PACKET_TYPE_AUCTION_UPLOAD_KBN, so => so.WriteInt((int)(kept ? ServerApiResult._16_CANNOT_NEW_EQUIP_ITEM_AHEAD_EXCEEDED : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
@@ -1113,6 +1113,7 @@ namespace GameServer
         public long No;
         public int ItemNo;
         public long Uid;
+        public int Upgrade;                            // the item's level
         public int FirstCount;
         public int Count;
         public int Price;

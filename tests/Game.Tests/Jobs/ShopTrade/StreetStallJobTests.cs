@@ -24,7 +24,7 @@ namespace Game.Tests.Jobs.ShopTrade
             alice.Level = 10;                          // the level the stall asks for, which a new character does not have
             alice.Money = 100;
             ItemServer.Hold();
-            // what other players did: Nina put up 5 potions at 60 G, Omar a sword at 400 G
+            // what other players did: Nina put up 5 potions at 60 G, Omar a fresh sword (level 1) at 400 G
             GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_stall"));
             int nina, omar;
             FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Nina", Level = 20 }, 4, out nina);
@@ -32,7 +32,7 @@ namespace Game.Tests.Jobs.ShopTrade
             GameServer.Character seller = FieldWorld.Server.Accounts.FindCharacter(nina);
             GameServer.Character[] sellers = { seller, FieldWorld.Server.Accounts.FindCharacter(omar) };
             seller.Displays.Add(new GameServer.StallDisplay { No = 31, ItemNo = 1001, Uid = 9001, FirstCount = 5, Count = 5, Price = 60 });
-            sellers[1].Displays.Add(new GameServer.StallDisplay { No = 32, ItemNo = 2001, Uid = 9002, FirstCount = 1, Count = 1, Price = 400 });
+            sellers[1].Displays.Add(new GameServer.StallDisplay { No = 32, ItemNo = 2001, Uid = 9002, Upgrade = 1, FirstCount = 1, Count = 1, Price = 400 });
             try
             {
                 FieldNpc.Talk(106);
@@ -47,15 +47,15 @@ namespace Game.Tests.Jobs.ShopTrade
                 System.Func<StStallBuyItemBar[]> bars = () => Object.FindObjectsOfType<StStallBuyItemBar>().Where(b => b.gameObject.activeInHierarchy && !b.IsItemNone).ToArray();
                 Assert.True(FieldWorld.Run(() => bars().Length == 2 && !StreetStallManager.inst.IsUpdateSearchTask, 10f));
                 StStallBuyItemBar sword = bars().Single(b => b.GetItem().item_no == 2001);
-                // a plain sword, named as the bag names it: no weapon type, its level
-                Assert.True(FieldWorld.Run(() => Regex.IsMatch(sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameInput").text, "^ブロンズソード Lv[0-9]+$"), 5f));
+                // a plain sword, named as the bag names it: no weapon type, its level (a fresh one's, 1)
+                Assert.True(FieldWorld.Run(() => Regex.IsMatch(sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameInput").text, "^ブロンズソード Lv1$"), 5f));
                 Assert.Equal("[FFFFFF]400G", sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_PriceLabelObj").text);
 
                 // the detail shows the newest display (the sword) first, then the potions' tapped
                 StStallBuyDetailWindow detail = Object.FindObjectOfType<StStallBuyDetailWindow>();
                 UILabel sellerName = detail.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_SellerLabel");
                 UILabel itemName = detail.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameLabel");
-                Assert.True(FieldWorld.Run(() => sellerName.text == "Omar" && Regex.IsMatch(itemName.text, "^ブロンズソード Lv[0-9]+$"), 5f));
+                Assert.True(FieldWorld.Run(() => sellerName.text == "Omar" && Regex.IsMatch(itemName.text, "^ブロンズソード Lv1$"), 5f));
                 Player.Click(bars().Single(b => b.GetItem().item_no == 1001).gameObject);
                 Assert.True(FieldWorld.Run(() => sellerName.text == "Nina" && itemName.text.StartsWith("ポーション"), 5f));
                 Player.RunFrames(2);
