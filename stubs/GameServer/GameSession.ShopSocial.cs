@@ -445,6 +445,24 @@ namespace GameServer
                 m_Server.Log("[game] " + m_Name + " " + message);
                 return;
             }
+            if (chatType == (int)ChatType.SYSTEM && message.StartsWith("/setPvPScore ", StringComparison.Ordinal))
+            {
+                // "/setPvPScore <points>": the PvP ranking debug page's setting of the character's PvP points (PvRankingDebug)
+                speaker.PvpPoints = int.Parse(message.Substring(13));
+                m_Server.Log("[game] " + m_Name + " " + message);
+                return;
+            }
+            if (chatType == (int)ChatType.WVWFIXED || chatType == (int)ChatType.WVWFIXED_AREA)
+            {
+                // a WvW simple command (its number; the rescue call's with its field): the system's line of the fixed chat
+                // (NetManager.DoSystemNotifyChatLog) to the speaker's force on the WvW world, an area command in the field alone
+                string notice = (chatType == (int)ChatType.WVWFIXED ? "wvw_fixed_chat " : "wvw_fixed_chat_area ") + speaker.Name + " " + message;
+                foreach (GameSession s in chatType == (int)ChatType.WVWFIXED ? m_Listener.InWorld() : m_Listener.InField(speaker.FieldNo, null))
+                {
+                    if (s.Character.WvWForce == speaker.WvWForce) s.SendCommand("syschatlog", notice);
+                }
+                return;
+            }
             var hearers = new List<GameSession> { this };
             foreach (GameSession other in m_Listener.InField(speaker.FieldNo, this))
             {
@@ -627,6 +645,13 @@ namespace GameServer
                     so.WriteInt(d.FirstCount); so.WriteInt(d.Count); so.WriteInt(d.Price);
                     so.WriteByte(0); so.WriteShort(24); so.WriteInt(0); so.WriteInt(0);   // builds, hours left, limits
                 }
+                foreach (var p in page) so.WriteBool(false);                       // no password
+                so.WriteBool(false);                                              // no password options
+                foreach (var p in page) so.WriteByte(PlainWeaponType);             // uneven reduce (weapon type)
+                foreach (var p in page) so.WriteBool(false);                       // not put up with a premium ticket
+                foreach (var p in page) so.WriteInt((int)(DateTime.UtcNow - p.Value.Created).TotalMinutes);   // minutes since it was put up
+                foreach (var p in page) so.WriteBool(false);                       // not for premium buyers alone
+                foreach (var p in page) so.WriteInt(0);                            // builds
             });
         }
 
@@ -675,7 +700,7 @@ namespace GameServer
                 }
                 Character.Money -= paid;
                 seller.Money += paid - AuctionCommission(paid);
-                Character.Give(display.ItemNo, amount);
+                Character.Give(display.ItemNo, amount).Upgrade = display.Upgrade;
                 result = ServerApiResult.BuySuccess;
             }
             m_Server.Log("[game] " + m_Name + " AUCTION_DOWNLOAD " + no + " x" + amount + ": " + result);
@@ -708,7 +733,7 @@ namespace GameServer
                 lock (c.Displays)
                 {
                     StallDisplay d = c.Displays.Find(x => displayNo != 0 ? x.No == displayNo : x.Uid == uid);
-                    if (d != null) item = new BagItem { Uid = uid, No = d.ItemNo, Count = d.Count };
+                    if (d != null) item = new BagItem { Uid = uid, No = d.ItemNo, Count = d.Count, Upgrade = d.Upgrade };
                 }
                 if (item != null) break;
             }
@@ -739,7 +764,7 @@ namespace GameServer
             if (kept)
             {
                 Character.Take(item, amount);
-                lock (Character.Displays) Character.Displays.Add(new StallDisplay { No = Character.NewItemUid(), ItemNo = item.No, Uid = item.Uid, FirstCount = amount, Count = amount, Price = price });
+                lock (Character.Displays) Character.Displays.Add(new StallDisplay { No = Character.NewItemUid(), ItemNo = item.No, Uid = item.Uid, Upgrade = item.Upgrade, FirstCount = amount, Count = amount, Price = price });
             }
             m_Server.Log("[game] " + m_Name + " AUCTION_UPLOAD " + (item != null ? item.No : 0) + " x" + amount + " at " + price + ": " + kept);
             Send(PacketType.PACKET_TYPE_AUCTION_UPLOAD_KBN, so => so.WriteInt((int)(kept ? ServerApiResult._16_CANNOT_NEW_EQUIP_ITEM_AHEAD_EXCEEDED : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
@@ -1081,16 +1106,18 @@ namespace GameServer
         public int Count;
     }
 
-    // A display of a street stall: its number, the item (number, uid), how many were put up, how many are left and the unit
-    // price.
+    // A display of a street stall: its number, the item (number, uid), how many were put up, how many are left, the unit
+    // price and when it was put up.
     public class StallDisplay
     {
         public long No;
         public int ItemNo;
         public long Uid;
+        public int Upgrade;                            // the item's level
         public int FirstCount;
         public int Count;
         public int Price;
+        public DateTime Created = DateTime.UtcNow;
     }
 
     // A mail another character sent: the sender's and addressee's character numbers, the item attached (number, count; 0:

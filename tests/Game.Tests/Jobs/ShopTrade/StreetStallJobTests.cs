@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Game.Tests.Support;
 using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Jobs.Items;
@@ -11,8 +12,9 @@ namespace Game.Tests.Jobs.ShopTrade
     public class StreetStallJobTests
     {
         // the street stall NPC (106): buy, newest goods lists the displays other characters keep on the server, Nina's potions
-        // and Omar's sword with their names and prices; Nina's lot of 5 potions is bought for the price shown, 60 G, with 100 G
-        // held: Nina gets it less the stall's 5 % (Consts AuctionCommission) and the potions go into the bag, which the stall says
+        // and Omar's sword with their names (the plain sword's as the bag names it) and prices; Nina's lot of 5 potions is bought
+        // for the price shown, 60 G, with 100 G held: Nina gets it less the stall's 5 % (Consts AuctionCommission) and the potions
+        // go into the bag, which the stall says
         [Fact]
         public void StreetStallNpcListsOtherCharactersDisplaysAndBuysOne()
         {
@@ -22,7 +24,7 @@ namespace Game.Tests.Jobs.ShopTrade
             alice.Level = 10;                          // the level the stall asks for, which a new character does not have
             alice.Money = 100;
             ItemServer.Hold();
-            // what other players did: Nina put up 5 potions at 60 G, Omar a sword at 400 G
+            // what other players did: Nina put up 5 potions at 60 G, Omar a fresh sword (level 1) at 400 G
             GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_stall"));
             int nina, omar;
             FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Nina", Level = 20 }, 4, out nina);
@@ -30,7 +32,7 @@ namespace Game.Tests.Jobs.ShopTrade
             GameServer.Character seller = FieldWorld.Server.Accounts.FindCharacter(nina);
             GameServer.Character[] sellers = { seller, FieldWorld.Server.Accounts.FindCharacter(omar) };
             seller.Displays.Add(new GameServer.StallDisplay { No = 31, ItemNo = 1001, Uid = 9001, FirstCount = 5, Count = 5, Price = 60 });
-            sellers[1].Displays.Add(new GameServer.StallDisplay { No = 32, ItemNo = 2001, Uid = 9002, FirstCount = 1, Count = 1, Price = 400 });
+            sellers[1].Displays.Add(new GameServer.StallDisplay { No = 32, ItemNo = 2001, Uid = 9002, Upgrade = 1, FirstCount = 1, Count = 1, Price = 400 });
             try
             {
                 FieldNpc.Talk(106);
@@ -45,14 +47,15 @@ namespace Game.Tests.Jobs.ShopTrade
                 System.Func<StStallBuyItemBar[]> bars = () => Object.FindObjectsOfType<StStallBuyItemBar>().Where(b => b.gameObject.activeInHierarchy && !b.IsItemNone).ToArray();
                 Assert.True(FieldWorld.Run(() => bars().Length == 2 && !StreetStallManager.inst.IsUpdateSearchTask, 10f));
                 StStallBuyItemBar sword = bars().Single(b => b.GetItem().item_no == 2001);
-                Assert.True(FieldWorld.Run(() => sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameInput").text.StartsWith("ブロンズソード"), 5f));
+                // a plain sword, named as the bag names it: no weapon type, its level (a fresh one's, 1)
+                Assert.True(FieldWorld.Run(() => Regex.IsMatch(sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameInput").text, "^ブロンズソード Lv1$"), 5f));
                 Assert.Equal("[FFFFFF]400G", sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_PriceLabelObj").text);
 
                 // the detail shows the newest display (the sword) first, then the potions' tapped
                 StStallBuyDetailWindow detail = Object.FindObjectOfType<StStallBuyDetailWindow>();
                 UILabel sellerName = detail.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_SellerLabel");
                 UILabel itemName = detail.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameLabel");
-                Assert.True(FieldWorld.Run(() => sellerName.text == "Omar" && itemName.text.StartsWith("ブロンズソード"), 5f));
+                Assert.True(FieldWorld.Run(() => sellerName.text == "Omar" && Regex.IsMatch(itemName.text, "^ブロンズソード Lv1$"), 5f));
                 Player.Click(bars().Single(b => b.GetItem().item_no == 1001).gameObject);
                 Assert.True(FieldWorld.Run(() => sellerName.text == "Nina" && itemName.text.StartsWith("ポーション"), 5f));
                 Player.RunFrames(2);
