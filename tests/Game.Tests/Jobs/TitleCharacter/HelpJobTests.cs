@@ -54,9 +54,6 @@ namespace Game.Tests.Jobs.TitleCharacter
         {
             FieldWorld.Enter();
             HelpBookManager.m_inst.HelpBookAllOff();                // the help items not yet opened, as on a new device
-            bool notify = SceneManager.inst.NotifyEnable;
-            SceneManager.inst.NotifyEnable = true;                  // the HUD's notices, off for a new character until it leaves
-                                                                    // the tutorial (TutorialExitTransfer) or logs in again
             HelpBookExec book = null;
             try
             {
@@ -106,7 +103,6 @@ namespace Game.Tests.Jobs.TitleCharacter
             {
                 if (StatusWindowManager.Inst != null) StatusWindowManager.Inst.CloseAll();
                 if (book != null) Object.Destroy(book.gameObject);
-                SceneManager.inst.NotifyEnable = notify;
                 FieldWorld.Leave();
             }
         }
