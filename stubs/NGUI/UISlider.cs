@@ -29,15 +29,20 @@ public class UISlider : MonoBehaviour
 			rawValue = Mathf.Clamp01(value);
 			float after = sliderValue;
 			if (before == after) return;
-			NGUITools.Send(eventReceiver, functionName, after);
-			if (onValueChange != null) onValueChange(after);
+			Tell(after);
 		}
 	}
 
 	// When it starts, the slider tells its listeners its value once (a listener added after the value was set learns it).
 	void Start()
 	{
-		NGUITools.Send(eventReceiver, functionName, sliderValue);
-		if (onValueChange != null) onValueChange(sliderValue);
+		Tell(sliderValue);
+	}
+
+	// tells the listeners (the receiver's message and onValueChange) the value
+	void Tell(float value)
+	{
+		NGUITools.Send(eventReceiver, functionName, value);
+		if (onValueChange != null) onValueChange(value);
 	}
 }
