@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using Game.Tests.Support;
 using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Jobs.Items;
@@ -48,14 +47,14 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => bars().Length == 2 && !StreetStallManager.inst.IsUpdateSearchTask, 10f));
                 StStallBuyItemBar sword = bars().Single(b => b.GetItem().item_no == 2001);
                 // a plain sword, named as the bag names it: no weapon type, its level (a fresh one's, 1)
-                Assert.True(FieldWorld.Run(() => Regex.IsMatch(sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameInput").text, "^ブロンズソード Lv1$"), 5f));
+                Assert.True(FieldWorld.Run(() => sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameInput").text == "ブロンズソード Lv1", 5f));
                 Assert.Equal("[FFFFFF]400G", sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_PriceLabelObj").text);
 
                 // the detail shows the newest display (the sword) first, then the potions' tapped
                 StStallBuyDetailWindow detail = Object.FindObjectOfType<StStallBuyDetailWindow>();
                 UILabel sellerName = detail.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_SellerLabel");
                 UILabel itemName = detail.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameLabel");
-                Assert.True(FieldWorld.Run(() => sellerName.text == "Omar" && Regex.IsMatch(itemName.text, "^ブロンズソード Lv1$"), 5f));
+                Assert.True(FieldWorld.Run(() => sellerName.text == "Omar" && itemName.text == "ブロンズソード Lv1", 5f));
                 Player.Click(bars().Single(b => b.GetItem().item_no == 1001).gameObject);
                 Assert.True(FieldWorld.Run(() => sellerName.text == "Nina" && itemName.text.StartsWith("ポーション"), 5f));
                 Player.RunFrames(2);
