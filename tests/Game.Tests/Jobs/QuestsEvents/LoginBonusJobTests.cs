@@ -45,11 +45,15 @@ namespace Game.Tests.Jobs.QuestsEvents
         }
 
         // the continued-login page lists the seven days of Consts EverydayLoginBonusItem1..7 under their day names
-        // (LoginBonusUI3..9); the server stand-in counts one login: the first day's bonus is gained, the others not yet
+        // (LoginBonusUI3..9); one daily bonus gained in a row (set on the server stand-in, whatever day the run crossed into):
+        // the first day's bonus is gained, the others not yet
         [Fact]
         public void TheContinuedLoginPageListsTheSevenDaysWithTheirBonuses()
         {
             FieldWorld.Enter();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            int inRow = alice.DailyBonusesInRow;
+            alice.DailyBonusesInRow = 1;
             try
             {
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.BORNUS);
@@ -62,18 +66,21 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.True(bars[0].Icon.enabled);
                 Assert.False(bars[1].Icon.enabled);
             }
-            finally { FieldWorld.Leave(); }
+            finally { alice.DailyBonusesInRow = inRow; FieldWorld.Leave(); }
         }
 
         // a login (NetManager's, as the channel change does it) on the day's first login is told the day's bonus by the
         // server (EVERYDAYLOGIN_NOTIFY, one login in a row: the first day's potion); Alice's last login is put on the day
-        // before on the server, since the field world logged her in today already
+        // before on the server, since the field world logged her in today already, and her last daily bonus long before
+        // (a new row), whatever day the run crossed into
         [Fact]
         public void TheDaysFirstLoginTellsTheBonusOfTheDay()
         {
             FieldWorld.Enter();
             GameServer.Character alice = Items.ItemServer.Alice;
+            System.DateTime lastBonus = alice.LastBonusDay;
             alice.LastLoginDay = System.DateTime.Today.AddDays(-1);
+            alice.LastBonusDay = default(System.DateTime);
             string told = StringTable.StringTableGetValue("LoginBonusUI3") + StringTable.GetStringTable(StringTable.TableData.HINT_MESSAGE5) + "\nポーション ×1\n";
             System.Func<bool> shown = () => Object.FindObjectsOfType<UnityEngine.UI.Text>()
                 .Any(t => t.text.StartsWith(told) && t.GetComponentInParent<UGUI.InformTextWindow>() != null);
@@ -87,6 +94,7 @@ namespace Game.Tests.Jobs.QuestsEvents
             }
             finally
             {
+                alice.LastBonusDay = lastBonus;
                 FieldWorld.Run(() => !NetManager.inst.isLoginWorking && NetManager.inst.isLogin, 30f);
                 FieldWorld.Leave();
             }
