@@ -132,9 +132,18 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(System.Threading.SpinWait.SpinUntil(() => guild.LeaderNo == cora.Character.No, 5000), "Cora did not take the lead");
                 Player.Click(told.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildProfileExec>() == null && Object.FindObjectOfType<OkWindowExec>() == null, 5f), "the profile did not close");
+
+                // Cora, the master now, entrusts the lead to the player on her client: the player is told
+                Social.FriendJobTests.NoticesEnded();
+                cora.Send(new GuildChangeMasterAskRequest(PlayerController.inst.fieldPlayer.playerNo));
+                ApplyMessage entrusted = null;
+                Assert.True(FieldWorld.Run(() => (entrusted = Object.FindObjectOfType<ApplyMessage>()) != null, 10f), "the entrust was not told");
+                Assert.Equal("ギルドマスターの委任が届きました。\nフレンドメニューから確認してください。", entrusted.GetComponentInChildren<UnityEngine.UI.Text>().text);
+                Object.Destroy(entrusted.gameObject);      // not left on the HUD of the next test
             }
             finally
             {
+                FriendManager.m_inst.ApplyListRemoveGuildMaster();
                 GuildWorld.Close("GuildProfileWindow", "GuildMemberInfoWindow", "YesNoWindow", "OkWindow");
                 GuildWorld.Close(GuildWorld.GuildMenuWindows);
                 GuildWorld.Forget(guild);

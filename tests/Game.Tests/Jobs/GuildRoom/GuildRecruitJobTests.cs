@@ -97,9 +97,13 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildBoardMenu>() == null && UIManager.MainUIVisible, 5f), "the board did not close");
 
                 // their applications, on their clients
+                Social.FriendJobTests.NoticesEnded();
                 dan.Send(new GuildApplicationSetRequest(null, true, guild.No, null));
                 eve.Send(new GuildApplicationSetRequest(null, true, guild.No, null));
                 Assert.True(FieldWorld.Run(() => FriendManager.m_inst.GetApplyList(FriendManager.ApplyKind.Guild).Count == 2, 10f), "the leader was not told");
+                ApplyMessage notice = null;
+                Assert.True(FieldWorld.Run(() => (notice = Object.FindObjectOfType<ApplyMessage>()) != null, 10f), "the applications were not told");
+                Assert.Equal("ギルド申請が届きました。\nフレンドメニューから確認してください。", notice.GetComponentInChildren<UnityEngine.UI.Text>().text);
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.APPLY);
                 Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null, 10f));
                 FieldWorld.Tap(window.transform.Find("GuildApplyButton").gameObject);

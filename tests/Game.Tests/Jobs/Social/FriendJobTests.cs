@@ -126,9 +126,13 @@ namespace Game.Tests.Jobs.Social
             try
             {
                 // their asks, on their clients
+                NoticesEnded();
                 gus.Send(new FrinedAskRequest(alice.No, "hi from quin"));
                 hal.Send(new FrinedAskRequest(alice.No, "hi from rory"));
                 Assert.True(FieldWorld.Run(() => FriendManager.m_inst.GetApplyList(FriendManager.ApplyKind.Friend).Count == 2, 10f));
+                ApplyMessage told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<ApplyMessage>()) != null, 10f), "the asks were not told");
+                Assert.Equal("フレンド申請が届いています。\nフレンドメニューから確認してください。", told.GetComponentInChildren<UnityEngine.UI.Text>().text);
                 GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.APPLY);
                 System.Func<string, FriendApplyPlayerBar> bar = name => window.GetComponentsInChildren<FriendApplyPlayerBar>().FirstOrDefault(b => b.gameObject.activeInHierarchy && b.transform.Find("NameLabel").GetComponent<UILabel>().text == name);
                 Assert.True(FieldWorld.Run(() => bar("Quin") != null && bar("Rory") != null && ConnectingDialogBase.Inst == null, 10f));
@@ -212,6 +216,17 @@ namespace Game.Tests.Jobs.Social
                 FriendManager.m_inst.AllDelete();
                 FieldWorld.Leave();
             }
+        }
+
+        // the HUD's notices of the steps before have ended: a notice is not told while one of its kind shows
+        internal static void NoticesEnded()
+        {
+            float quiet = Time.time;
+            Assert.True(FieldWorld.Run(() =>
+            {
+                if (Object.FindObjectOfType<ApplyMessage>() != null) quiet = Time.time;
+                return Time.time - quiet > 1f;
+            }, 30f), "the notices did not end");
         }
     }
 }
