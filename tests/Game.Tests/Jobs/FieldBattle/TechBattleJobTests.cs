@@ -22,7 +22,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.Equal("テクニカルバトル", menu.transform.Find("TitleLabel").GetComponent<UILabel>().text);
                 TechBattleRoomBar bar = Assert.Single(menu.GetComponentsInChildren<TechBattleRoomBar>(), b => b.gameObject.activeSelf);
                 Assert.Equal("ミッションなし", bar.transform.Find("CourseLabel").GetComponent<UILabel>().text);
-                Assert.Equal("DP\n\n上限 100P", menu.transform.Find("DungeonPointLabel").GetComponent<UILabel>().text);
+                Assert.Equal("DP\n\n所持 100P", menu.transform.Find("DungeonPointLabel").GetComponent<UILabel>().text);
 
                 Player.Click(menu.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible && !SceneManager.invalidGamePlay, 5f), "the field was not given back");
