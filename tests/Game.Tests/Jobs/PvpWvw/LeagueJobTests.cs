@@ -138,6 +138,7 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<LeagueBattleResultDetail>()) != null && ConnectingDialogBase.Inst == null
                     && result.GetComponentsInChildren<PvResultPlayerBar>().Length == 1, 20f), "no league result");
                 Assert.Equal("pvp_f_lose", result.transform.Find("ResultSprite").GetComponent<UISprite>().spriteName);
+                Assert.Contains(result.GetComponentsInChildren<UILabel>(), l => l.text == "対戦結果");
                 Assert.Equal(string.Format(StringTable.GetStringTable(5026), "-5"), result.transform.Find("ResultValueLabel").GetComponent<UILabel>().text.Split('\n')[0]);
                 Assert.Equal(("合計LP", "-5ポイント"), (result.transform.Find("ResultTitleLabel").GetComponent<UILabel>().text.Split('\n').Last(),
                     result.transform.Find("ResultValueLabel").GetComponent<UILabel>().text.Split('\n').Last()));
