@@ -79,6 +79,8 @@ namespace Game.Tests.Jobs.Items
                 Player.Click(choices[0].gameObject);
                 Assert.True(FieldWorld.Run(() => menu.transform.Find("OKButton").GetComponent<Collider>().enabled, 5f));
                 Assert.Equal("[FFFFFF]15", menu.transform.Find("SelectPoint").GetComponent<UILabel>().text);
+                RecyclePoint.RecyclePointBar none = menu.transform.Find("ChoiceList").GetComponentsInChildren<RecyclePoint.RecyclePointBar>().Single(b => b.gameObject.activeInHierarchy);
+                Assert.Equal("選べるアイテムがありません", none.transform.Find("Reason").GetComponent<UILabel>().text);
                 FieldWorld.Run(() => false, 0.2f);
                 Player.Click(menu.transform.Find("OKButton").gameObject);
 
