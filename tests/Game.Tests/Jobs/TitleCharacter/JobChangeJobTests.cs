@@ -439,6 +439,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                     if (UGUI.PagedMessageWindow.IsCreated()) FieldNpc.ReadToTheEnd();
                     return (release = Object.FindObjectOfType<OKWindowWithFrame>()) != null;
                 }, 20f), "the third jobs were not released");
+                Assert.Equal("第三職に転職できるようになりました。", release.FrameMsg.text);
                 Player.Click(release.transform.Find("OKButton").gameObject);
                 ThirdJobChangeMenu menu = null;
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<ThirdJobChangeMenu>()) != null && Object.FindObjectsOfType<ThirdJobChangeMenuBar>().Length == 2, 20f), "no third job menu");
