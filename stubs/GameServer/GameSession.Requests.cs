@@ -459,16 +459,37 @@ namespace GameServer
             Send(PacketType.PACKET_TYPE_GARAGE_MOVE_TOBAG_KBN, so => so.WriteInt((int)result));
         }
 
-        // InspectionNotifyRequestPacket: InspectionNotifyResponsePacket, the character's inspection before and now (the result
-        // the server keeps, unchanged here)
+        // InspectionNotifyRequestPacket: InspectionNotifyResponsePacket, the character's 戦闘力 last told this way and the one it
+        // has now, which is told from then on
         void InspectionNotify()
         {
-            int inspection = Character != null ? Character.Inspection : 0;
+            Character c = Character;
+            int told = 0, now = 0;
+            if (c != null)
+            {
+                now = Inspection(c, new short[5]);
+                told = c.InspectionTold;
+                c.InspectionTold = now;
+            }
             Send(PacketType.PACKET_TYPE_INSPECTION_NOTIFY, so =>
             {
-                so.WriteInt(inspection);
-                so.WriteInt(inspection);
+                so.WriteInt(told);
+                so.WriteInt(now);
             });
+        }
+
+        // the character's 戦闘力 with points added to DEX, STR, INT, MEN, VIT: the sum of the values it fights with (BattleValues,
+        // its worn equipment's with them). The one of its status as it is is kept (Character.Inspection), which ranks it on the
+        // inspection board; the first kept is the one told (INSPECTION_NOTIFY)
+        int Inspection(Character c, short[] add)
+        {
+            int inspection = BattleValues(c, add).Sum(v => v);
+            if (add.All(a => a == 0))
+            {
+                if (c.Inspection == 0) c.InspectionTold = inspection;
+                c.Inspection = inspection;
+            }
+            return inspection;
         }
 
         // ---- status ----

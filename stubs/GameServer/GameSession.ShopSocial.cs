@@ -1002,6 +1002,7 @@ namespace GameServer
         public readonly List<ShopMail> ShopMails = new List<ShopMail>();   // the items bought for it, waiting in its shop mail box
         public readonly List<StallDisplay> Displays = new List<StallDisplay>();   // its street stall's displays (AUCTION_UPLOAD_KBN)
         public int Inspection;   // its inspection result (0: none), which ranks it on the inspection board
+        public int InspectionTold;   // the 戦闘力 INSPECTION_NOTIFY last told its client
     }
 
     public partial class Character

@@ -624,6 +624,19 @@ namespace GameServer
                 so.WriteBool(false);                   // HP, SP, attacks and defences changed by the field (none)
             }
             so.WriteInt(c.ReincarnationCount);
+            for (int i = 0; i < 5; i++)
+            {
+                so.WriteBool(false);                   // ATK, MATK, DEF, MDEF, HIT synced to a level (none)
+            }
+            so.WriteLongLong(c.ExpToNextLevel);
+            so.WriteLongLong(c.Exp);
+            so.WriteInt(c.WvWRank);
+            so.WriteInt(Inspection(c, add));           // 戦闘力 (GameSession.Requests.cs)
+            Character[] board = InspectionBoard();
+            int rank = Array.IndexOf(board, c) + 1;
+            so.WriteBool(true);                        // its 戦闘力 shown to others (the board ranks it)
+            so.WriteInt(rank);                         // its place on the inspection board
+            so.WriteInt(rank > 0 ? (rank * 100 + board.Length - 1) / board.Length : 100);   // the top percent of the board it is in
         }
 
         // the weight of the items in the character's bag (Items.json weight x count)

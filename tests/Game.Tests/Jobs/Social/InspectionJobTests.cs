@@ -3,6 +3,7 @@ using Game.Tests.Support;
 using Game.Tests.Jobs.FieldBattle;
 using InspectionRanking;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Jobs.Social
@@ -11,27 +12,45 @@ namespace Game.Tests.Jobs.Social
     public class InspectionJobTests
     {
         // the inspection board NPC (174) shows the board the server ranks from its characters' inspection results, and the
-        // player's own place on it, with the player's level
+        // player's own place on it, with the player's level: Alice's 戦闘力 is kept from her status, and the bronze sword worn
+        // from the bag raises it on the HUD by its attack (10~14) above Ivo's, who stood just above her bare hands
         [Fact]
         public void InspectionBoardNpcShowsTheTopRanksAndThePlayersOwnRank()
         {
             FieldWorld.Enter();
-            // the inspection results the server keeps: two other players' and Alice's
+            // the inspection results the server keeps: two other players'
             GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_inspection"));
             int inezNo, ivoNo;
             FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Inez", Level = 40, Inspection = 9000 }, 4, out inezNo);
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Ivo", Level = 35, Inspection = 8000 }, 4, out ivoNo);
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Ivo", Level = 35 }, 4, out ivoNo);
+            GameServer.BagItem[] held = Items.ItemServer.Hold((2001, 1));
             GameServer.Character alice = Items.ItemServer.Alice;
-            alice.Inspection = 8500;
+            alice.Inspection = 0;                      // her 戦闘力 kept anew at the next report (CHRSTAT) of her status as it is now
             InspectionRankingWindow window = null;
             try
             {
+                ItemBagWindow bag = Items.ItemBagJobTests.OpenBag(1);
+                Text hud = ((UGUI.MainUI)UIManager.inst.mainUI).transform.Find("TopUiRoot/StatusBar/_inspectionIndexText").GetComponent<Text>();
+                int bare = int.Parse(hud.text);
+                FieldWorld.Server.Accounts.FindCharacter(ivoNo).Inspection = bare + 1;
+                Player.Click(Items.ItemBagJobTests.ClickBar(bag, held[0].Uid).transform.Find("UseButton").gameObject);
+                YesNoExec yesNo = null;
+                Assert.True(FieldWorld.Run(() => (yesNo = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(yesNo.transform.Find("Yes").gameObject);
+                EquipFailureWindow worn = null;
+                Assert.True(FieldWorld.Run(() => (worn = Object.FindObjectOfType<EquipFailureWindow>()) != null, 5f), "the sword was not worn");
+                Player.Click(worn.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => bag.gameObject.activeInHierarchy && bag.IsWeaponEquip(held[0].Uid), 10f), "the bag did not come back");
+                Assert.Equal((bare + 24).ToString(), hud.text);
+                Player.Click(bag.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => bag == null, 5f));
+
                 FieldNpc.Talk(174);
                 FieldNpc.ReadToTheEnd();
                 Assert.True(FieldWorld.Run(() => (window = Object.FindObjectOfType<InspectionRankingWindow>()) != null, 5f));
                 InspectionRankingBar mine = window.transform.Find("MyRankingBar").GetComponent<InspectionRankingBar>();
                 Assert.True(FieldWorld.Run(() => mine.MetaData != null, 10f));
-                Assert.Equal(("2", "Alice", "Lv1", "8500"), (Label(mine, "RankingLabel"), Label(mine, "NameLabel"), Label(mine, "LevelLabel"),
+                Assert.Equal(("2", "Alice", "Lv1", (bare + 24).ToString()), (Label(mine, "RankingLabel"), Label(mine, "NameLabel"), Label(mine, "LevelLabel"),
                     Label(mine, "InspectionLabel")));
                 // the board's rows, as shown
                 System.Func<InspectionRankingBar[]> rows = () => window.transform.Find("RankingList").GetComponentsInChildren<InspectionRankingBar>()
@@ -46,10 +65,11 @@ namespace Game.Tests.Jobs.Social
             finally
             {
                 if (window != null) Object.Destroy(window.gameObject);
+                Items.ItemServer.Hold();               // bare hands again
                 alice.Inspection = 0;
                 FieldWorld.Server.Accounts.FindCharacter(inezNo).Inspection = 0;
                 FieldWorld.Server.Accounts.FindCharacter(ivoNo).Inspection = 0;
-                FieldWorld.Leave();
+                Items.ItemServer.Leave();
             }
         }
 
