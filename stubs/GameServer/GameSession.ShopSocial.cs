@@ -764,7 +764,7 @@ namespace GameServer
             if (kept)
             {
                 Character.Take(item, amount);
-                lock (Character.Displays) Character.Displays.Add(new StallDisplay { No = Character.NewItemUid(), ItemNo = item.No, Uid = item.Uid, Upgrade = item.Upgrade, FirstCount = amount, Count = amount, Price = price });
+                lock (Character.Displays) Character.Displays.Add(new StallDisplay { No = m_Server.NewTradeNo(), ItemNo = item.No, Uid = m_Server.NewTradeNo(), Upgrade = item.Upgrade, FirstCount = amount, Count = amount, Price = price });
             }
             m_Server.Log("[game] " + m_Name + " AUCTION_UPLOAD " + (item != null ? item.No : 0) + " x" + amount + " at " + price + ": " + kept);
             Send(PacketType.PACKET_TYPE_AUCTION_UPLOAD_KBN, so => so.WriteInt((int)(kept ? ServerApiResult._16_CANNOT_NEW_EQUIP_ITEM_AHEAD_EXCEEDED : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
@@ -832,12 +832,12 @@ namespace GameServer
                 && (answered == 0 ? m_Server.Accounts.FindCharacter(partner) != null : offer != null && offer.Partner == Character.No);
             if (kept)
             {
-                var trade = new Trade { No = Character.NewItemUid(), RequestNo = answered, Owner = Character.No, Partner = answered == 0 ? partner : offer.Owner, Money = money };
+                var trade = new Trade { No = m_Server.NewTradeNo(), RequestNo = answered, Owner = Character.No, Partner = answered == 0 ? partner : offer.Owner, Money = money };
                 Character.Money -= money;
                 foreach (var p in items)
                 {
                     Character.Take(p.item, p.amount);
-                    trade.Items.Add(new BagItem { Uid = p.item.Uid, No = p.item.No, Count = p.amount });
+                    trade.Items.Add(new BagItem { Uid = m_Server.NewTradeNo(), No = p.item.No, Count = p.amount });
                 }
                 lock (m_Server.Trades) m_Server.Trades.Add(trade);
             }
@@ -1019,6 +1019,14 @@ namespace GameServer
     public sealed partial class Server
     {
         public readonly List<Trade> Trades = new List<Trade>();   // the trades characters offered one another and their answers
+        long m_NextTradeNo = 1001;   // the number the next street stall display, trade or their lot takes, one count for all characters
+
+        // a number for a street stall's display, a trade or the lot of items either holds that no other character's display,
+        // trade or lot holds (the client asks for a lot's item by its number alone)
+        internal long NewTradeNo()
+        {
+            lock (Trades) return m_NextTradeNo++;
+        }
 
         // the session of a world in which this character plays now, or null
         internal GameSession SessionOf(int characterNo)

@@ -10,42 +10,35 @@ namespace Game.Tests.Jobs.ShopTrade
     [Collection("Field")]
     public class StreetStallJobTests
     {
-        // the street stall NPC (106): buy, newest goods lists the displays other characters keep on the server, Nina's potions
-        // and Omar's sword with their names (the plain sword's as the bag names it) and prices; Nina's lot of 5 potions is bought
-        // for the price shown, 60 G, with 100 G held: Nina gets it less the stall's 5 % (Consts AuctionCommission) and the potions
-        // go into the bag, which the stall says
+        // the street stall NPC (106): buy, newest goods lists the displays two other players put up on the server, each at its
+        // own stall, Nina's potions and Omar's sword, with their names (the plain sword's as the bag names it) and prices; Nina's
+        // lot of 5 potions is bought for the price shown, 60 G, with 500 G held: Nina gets it less the stall's 5 % (Consts
+        // AuctionCommission) and the potions go into the bag, which the stall says; then Omar's sword, for 400 G, paid to Omar
         [Fact]
-        public void StreetStallNpcListsOtherCharactersDisplaysAndBuysOne()
+        public void StreetStallNpcListsTwoSellersDisplaysAndBuysEachFromItsSeller()
         {
             FieldWorld.Enter();
             GameServer.Character alice = ItemServer.Alice;
             (short level, int money) before = (alice.Level, alice.Money);
             alice.Level = 10;                          // the level the stall asks for, which a new character does not have
-            alice.Money = 100;
+            alice.Money = 500;
             ItemServer.Hold();
-            // what other players did: Nina put up 5 potions at 60 G, Omar a fresh sword (level 1) at 400 G
-            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_stall"));
-            int nina, omar;
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Nina", Level = 20 }, 4, out nina);
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Omar", Level = 20 }, 4, out omar);
-            GameServer.Character seller = FieldWorld.Server.Accounts.FindCharacter(nina);
-            GameServer.Character[] sellers = { seller, FieldWorld.Server.Accounts.FindCharacter(omar) };
-            seller.Displays.Add(new GameServer.StallDisplay { No = 31, ItemNo = 1001, Uid = 9001, FirstCount = 5, Count = 5, Price = 60 });
-            sellers[1].Displays.Add(new GameServer.StallDisplay { No = 32, ItemNo = 2001, Uid = 9002, Upgrade = 1, FirstCount = 1, Count = 1, Price = 400 });
+            // what other players do: Nina puts up 5 potions at 60 G, then Omar a fresh sword (level 1) at 400 G
+            using var nina = new OtherPlayer("Nina", 20);
+            using var omar = new OtherPlayer("Omar", 20);
+            GameServer.Character seller = nina.Character;
+            GameServer.Character[] sellers = { seller, omar.Character };
+            nina.Send(new AuctionUploadRequest(false, seller.Give(1001, 5).Uid, 5, 60, null, null, "", null));
+            Assert.True(FieldWorld.Run(() => seller.Displays.Count == 1, 10f), "Nina's display was not made");
+            omar.Send(new AuctionUploadRequest(false, sellers[1].Give(2001, 1).Uid, 1, 400, null, null, "", null));
+            Assert.True(FieldWorld.Run(() => sellers[1].Displays.Count == 1, 10f), "Omar's display was not made");
             try
             {
                 FieldNpc.Talk(106);
                 FieldNpc.ReadToTheEnd();
                 StStallSelectWindow select = null;
                 Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<StStallSelectWindow>()) != null, 10f));
-                Player.Click(select.transform.Find("BuyButton").gameObject);
-                StStallBuySearchSelectWindow search = null;
-                Assert.True(FieldWorld.Run(() => (search = Object.FindObjectOfType<StStallBuySearchSelectWindow>()) != null, 5f));
-                Player.Click(search.transform.Find("NewButton").gameObject);
-
-                System.Func<StStallBuyItemBar[]> bars = () => Object.FindObjectsOfType<StStallBuyItemBar>().Where(b => b.gameObject.activeInHierarchy && !b.IsItemNone).ToArray();
-                Assert.True(FieldWorld.Run(() => bars().Length == 2 && !StreetStallManager.inst.IsUpdateSearchTask, 10f));
-                StStallBuyItemBar sword = bars().Single(b => b.GetItem().item_no == 2001);
+                StStallBuyItemBar sword = NewGoods(select, 2).Single(b => b.GetItem().item_no == 2001);
                 // a plain sword, named as the bag names it: no weapon type, its level (a fresh one's, 1)
                 Assert.True(FieldWorld.Run(() => sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameInput").text == "ブロンズソード Lv1", 5f));
                 Assert.Equal("[FFFFFF]400G", sword.transform.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_PriceLabelObj").text);
@@ -55,24 +48,24 @@ namespace Game.Tests.Jobs.ShopTrade
                 UILabel sellerName = detail.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_SellerLabel");
                 UILabel itemName = detail.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_NameLabel");
                 Assert.True(FieldWorld.Run(() => sellerName.text == "Omar" && itemName.text == "ブロンズソード Lv1", 5f));
-                Player.Click(bars().Single(b => b.GetItem().item_no == 1001).gameObject);
+                Player.Click(Bars().Single(b => b.GetItem().item_no == 1001).gameObject);
                 Assert.True(FieldWorld.Run(() => sellerName.text == "Nina" && itemName.text.StartsWith("ポーション"), 5f));
                 Player.RunFrames(2);
                 Assert.Equal("[FFFFFF]60G", detail.transform.Find("TotalPriceLabel").GetComponent<UILabel>().text);
-                Player.Click(detail.transform.Find("OKButton").gameObject);
-                StStallBuyConfirmWindow confirm = null;
-                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<StStallBuyConfirmWindow>()) != null, 5f));
-                OKWindow[] shown = Object.FindObjectsOfType<OKWindow>();
-                Player.Click(confirm.transform.Find("YesButton").gameObject);
-                OKWindow bought = null;
-                Assert.True(FieldWorld.Run(() => (bought = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => System.Array.IndexOf(shown, w) < 0)) != null, 5f));
-                Assert.Equal((40, 57), (alice.Money, seller.Money));
+                Assert.Matches("^ポーション.*を5個購入しました。\n$", Buy(detail));
+                Assert.Equal((440, 57, 0), (alice.Money, seller.Money, sellers[1].Money));
                 Assert.Equal((1001, 5), (alice.Bag.Single().No, alice.Bag.Single().Count));
                 Assert.Empty(seller.Displays);
+
+                // the stall's menu again: the newest goods list the sword alone, which is bought from Omar
+                Assert.Equal(2001, NewGoods(select, 1).Single().GetItem().item_no);
+                detail = Object.FindObjectOfType<StStallBuyDetailWindow>();
+                Assert.True(FieldWorld.Run(() => detail.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "m_SellerLabel").text == "Omar", 5f));
                 Player.RunFrames(2);
-                string answer = bought.transform.Find("Message").GetComponent<UILabel>().text;
-                Assert.Matches("^ポーション.*を5個購入しました。\n$", answer);
-                Player.Click(bought.transform.Find("OKButton").gameObject);
+                Assert.Matches("^ブロンズソード Lv1を1個購入しました。\n$", Buy(detail));
+                Assert.Equal((40, 57, 380), (alice.Money, seller.Money, sellers[1].Money));
+                Assert.Equal(1, alice.Bag.Single(b => b.No == 2001).Count);
+                Assert.Empty(sellers[1].Displays);
             }
             finally
             {
@@ -82,6 +75,39 @@ namespace Game.Tests.Jobs.ShopTrade
                 ItemServer.Hold();
                 FieldWorld.Leave();
             }
+        }
+
+        // the stall menu's buy, then its newest goods: the list's bars, once it shows that many
+        static StStallBuyItemBar[] NewGoods(StStallSelectWindow select, int count)
+        {
+            Assert.True(FieldWorld.Run(() => select.gameObject.activeInHierarchy, 5f));
+            Player.Click(select.transform.Find("BuyButton").gameObject);
+            StStallBuySearchSelectWindow search = null;
+            Assert.True(FieldWorld.Run(() => (search = Object.FindObjectOfType<StStallBuySearchSelectWindow>()) != null && search.gameObject.activeInHierarchy, 5f));
+            Player.Click(search.transform.Find("NewButton").gameObject);
+            Assert.True(FieldWorld.Run(() => Bars().Length == count && !StreetStallManager.inst.IsUpdateSearchTask, 10f), "the newest goods did not list " + count);
+            return Bars();
+        }
+
+        static StStallBuyItemBar[] Bars()
+        {
+            return Object.FindObjectsOfType<StStallBuyItemBar>().Where(b => b.gameObject.activeInHierarchy && !b.IsItemNone).ToArray();
+        }
+
+        // the detail's display bought: its OK, the confirmation's yes; the stall's answer told, and its OK; the answer's text
+        static string Buy(StStallBuyDetailWindow detail)
+        {
+            Player.Click(detail.transform.Find("OKButton").gameObject);
+            StStallBuyConfirmWindow confirm = null;
+            Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<StStallBuyConfirmWindow>()) != null, 5f));
+            OKWindow[] shown = Object.FindObjectsOfType<OKWindow>();
+            Player.Click(confirm.transform.Find("YesButton").gameObject);
+            OKWindow bought = null;
+            Assert.True(FieldWorld.Run(() => (bought = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => System.Array.IndexOf(shown, w) < 0)) != null, 5f));
+            Player.RunFrames(2);
+            string answer = bought.transform.Find("Message").GetComponent<UILabel>().text;
+            Player.Click(bought.transform.Find("OKButton").gameObject);
+            return answer;
         }
 
         // the street stall NPC (106): sell, a free place of the own stall, a normal sale, the bag's 5 potions (the test's), the

@@ -15,7 +15,8 @@ namespace Game.Tests.Jobs.ShopTrade
         // as the player's own at step 1, one offer of the day less left (GetTradeDailyUpCnt); applied for before an address,
         // then before an item or a sum, the offer is refused with what is missing; "received" lists the trade Ben
         // offered the player, with his name and his 500 G less its commission, and the player's answer to it (200 G; its 準備完了
-        // with nothing set is told so), kept by the server, brings it to step 3
+        // with nothing set is told so), kept by the server, brings it to step 3, while the trade Cai offered the player too
+        // stays at step 1
         [Fact]
         public void TradeMenuFromTheStallMakesAnOfferToAFriendAndAnswersTheTradeAnotherPlayerOffered()
         {
@@ -24,11 +25,16 @@ namespace Game.Tests.Jobs.ShopTrade
             (short level, int money) before = (alice.Level, alice.Money);
             alice.Level = 10;                          // the level the stall asks for, which a new character does not have
             alice.Money = 1000;
-            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_trade_ben"));
-            int ben;
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Ben", Level = 40 }, 4, out ben);
-            // what another player did: Ben offered the player a trade (500 G)
-            lock (FieldWorld.Server.Trades) FieldWorld.Server.Trades.Add(new GameServer.Trade { No = 88, Owner = ben, Partner = alice.No, Money = 500 });
+            // what other players do: Ben offers the player a trade (500 G), then Cai (100 G)
+            using var benPlayer = new OtherPlayer("Ben", 40);
+            using var cai = new OtherPlayer("Cai", 40);
+            int ben = benPlayer.Character.No;
+            (benPlayer.Character.Money, cai.Character.Money) = (500, 100);
+            benPlayer.Send(new TradeUploadRequest(0, alice.No, false, 500, new MinimumItemInfo[0], new long[0]));
+            Assert.True(FieldWorld.Run(() => benPlayer.Character.Money == 0, 10f), "Ben's offer was not made");
+            cai.Send(new TradeUploadRequest(0, alice.No, false, 100, new MinimumItemInfo[0], new long[0]));
+            Assert.True(FieldWorld.Run(() => cai.Character.Money == 0, 10f), "Cai's offer was not made");
+            long bens = FieldWorld.Server.Trades.Single(t => t.Owner == ben).No;
             // Ben and the player are friends (made before, Ben's yes on no client here: the server's state)
             alice.Friends.Add(ben);
             FieldWorld.Server.Accounts.FindCharacter(ben).Friends.Add(alice.No);
@@ -94,8 +100,7 @@ namespace Game.Tests.Jobs.ShopTrade
 
                 Player.Click(window.transform.Find("ReceiveButton").gameObject);
                 TradeStateBar received = null;
-                Assert.True(FieldWorld.Run(() => (received = window.transform.Find("ReceiveWindow").GetComponentInChildren<TradeStateBar>()) != null
-                    && received.transform.Find("NameLabel").GetComponent<UILabel>().text == "Ben" && ConnectingDialogBase.Inst == null, 10f));
+                Assert.True(FieldWorld.Run(() => (received = Received(window, "Ben")) != null && Received(window, "Cai") != null && ConnectingDialogBase.Inst == null, 10f));
                 Assert.EndsWith(ben.ToString("#,0"), received.transform.Find("PlayerNoLabel").GetComponent<UILabel>().text);
 
                 // Ben's offer answered with 200 G: the server keeps the answer, and the offer moves on to step 3
@@ -126,7 +131,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.Equal(("トレード", "この内容で返事を送りますか？"), (sure.transform.Find("TitleLabel").GetComponent<UILabel>().text, sure.transform.Find("MessageLabel").GetComponent<UILabel>().text));
                 Player.Click(sure.transform.Find("Yes").gameObject);
                 Assert.True(FieldWorld.Run(() => (made = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
-                GameServer.Trade answered = FieldWorld.Server.Trades.Single(t => t.Owner == alice.No && t.RequestNo == 88);
+                GameServer.Trade answered = FieldWorld.Server.Trades.Single(t => t.Owner == alice.No && t.RequestNo == bens);
                 Assert.Equal((ben, 200), (answered.Partner, answered.Money));
                 Assert.Equal(500, alice.Money);
                 Player.RunFrames(2);
@@ -135,8 +140,8 @@ namespace Game.Tests.Jobs.ShopTrade
                 Player.Click(made.transform.Find("Button").gameObject);
                 string step3 = string.Format(StringTable.GetStringTable(StringTable.TableData.ES_TRADE_STATE), 3);
                 Assert.True(FieldWorld.Run(() => made == null && answer == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null
-                    && (received = window.transform.Find("ReceiveWindow").GetComponentInChildren<TradeStateBar>()) != null
-                    && received.transform.Find("StateLabel").GetComponent<UILabel>().text == step3, 10f));
+                    && (received = Received(window, "Ben")) != null && received.transform.Find("StateLabel").GetComponent<UILabel>().text == step3, 10f));
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.ES_TRADE_STATE), 1), Received(window, "Cai").transform.Find("StateLabel").GetComponent<UILabel>().text);
                 // the answered trade at step 3 shows Ben's offer while it waits for him; its back gives the menu back
                 Player.RunFrames(2);
                 Player.Click(received.gameObject);
@@ -239,6 +244,12 @@ namespace Game.Tests.Jobs.ShopTrade
                 ItemServer.Hold();
                 FieldWorld.Leave();
             }
+        }
+
+        // the bar of the received trade the player of that name offered, or null
+        static TradeStateBar Received(TradeMenuWindow window, string name)
+        {
+            return window.transform.Find("ReceiveWindow").GetComponentsInChildren<TradeStateBar>().FirstOrDefault(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text == name);
         }
 
         // the offer's apply button refused: the error told (what is missing), its OK giving the offer back
