@@ -144,6 +144,18 @@ namespace GameServer
             return true;
         }
 
+        // a member of an ended room of a ranking rule (FieldVsRule DeathmatchRanking, GvGRanking) gains the points its result
+        // shows (PvResult.GetScore: 10 a defeat, 30, 40 or 50 more for 10, 20 or 30 defeats and more, twice that on the winning
+        // side) in its PvP points, which the PvP ranking lists
+        static void PvpRankingPoints(Room room, Character c)
+        {
+            if (!PvpEnds(room) || !((FieldVsRule)room.Rule).IsRankingRule()) return;
+            int kills, tens;
+            lock (room) tens = (kills = room.Kills.GetValueOrDefault(c.No)) / 10;
+            int points = (tens == 0 ? 0 : tens == 1 ? 30 : tens == 2 ? 40 : 50) + kills * 10;
+            c.PvpPoints += PvpWinner(room) == PvpSide(room, c) ? points * 2 : points;
+        }
+
         // a member leaves the PvP room: its HP is full again, defeated or not
         static void PvpLeaves(Room room, Character c)
         {

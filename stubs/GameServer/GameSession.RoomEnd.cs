@@ -182,7 +182,8 @@ namespace GameServer
 
         // the room ends, cleared or by its time: its members are told (PvpNotifyResponsePacket Finish; a raid's time running out
         // is its failure: Stop); a room cleared counts for its members' clears with its time (a technical battle of defeats
-        // with their count; its exp, job exp and money of TechnicalBattle are given), and the raid is over
+        // with their count; its exp, job exp and money of TechnicalBattle are given), a room of a ranking rule
+        // gives its members their PvP points, and the raid is over
         void RoomEnds(Room room, bool cleared)
         {
             int played;
@@ -215,6 +216,7 @@ namespace GameServer
                         if ((int)battle["exp"] != 0 || (int)battle["job_exp"] != 0) s.GainExp(c, (int)battle["exp"], 0, (int)battle["job_exp"]);
                     }
                 }
+                PvpRankingPoints(room, c);
                 s.Push(PacketType.PACKET_TYPE_PVP_NOTIFY, so => so.WriteShort((int)(room.Mode == (int)PvpRoomMode.UserRaid && !cleared
                     ? PvpNotifyType.PvpNotifyType_Stop : PvpNotifyType.PvpNotifyType_Finish)));
             }

@@ -35,7 +35,7 @@ namespace Game.Tests.Jobs.PvpWvw
                 Player.Click(Window<PvRoomSearchWindow>().transform.Find("RoomCreateButton").gameObject);
                 PvRoomCreateWindow create = Window<PvRoomCreateWindow>();
                 PvRoomBar[] rules = create.GetComponentsInChildren<PvRoomBar>();
-                Assert.Equal(new[] { "フリーバトル", "チームバトル" }, rules.Select(b => b.Label.text).ToArray());
+                Assert.Equal(new[] { "フリーバトル", "チームバトル", "ランキングバトル" }, rules.Select(b => b.Label.text).ToArray());
                 Player.Click(rules[1].gameObject);
                 FieldWorld.Run(() => false, 0.5f);
                 Player.Click(create.transform.Find("CreateButton").gameObject);
@@ -170,6 +170,87 @@ namespace Game.Tests.Jobs.PvpWvw
                 alice.Hp = aliceHp;
                 FieldWorld.ReturnHome();
                 if (room.Uid != 0) FieldWorld.Server.RemoveRoom(room.Uid);   // Gus gives it up
+                FieldWorld.Leave();
+            }
+        }
+
+        // the PvP NPC's room creation, the ranking battle (its map's rule a ranking rule, DeathmatchRanking): the player makes a
+        // room of two and enters it; Ivo, on his own client, joins it, and the player, its maker, starts it with its start
+        // button; the player's blows defeat Ivo, which ends the room of one kill: its result shows the player's side won and
+        // the points the ranking rule gives, 20P (10 a defeat, twice for the win), which the server adds to the player's PvP
+        // points; back in town, the ranking board NPC's PvP ranking lists them in the player's own row
+        [Fact]
+        public void PvPNpcMakesARankingRoomWhoseWinCountsOnThePvPRanking()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            (int hp, int points) before = (alice.Hp, alice.PvpPoints);
+            using var ivo = new OtherPlayer("Ivo", 30);
+            ivo.Character.Hp = ivo.Character.MaxHp = alice.MaxHp;   // the HP a character is made with
+            long uid = 0;
+            PvPRanking.RankingWindow ranking = null;
+            try
+            {
+                NpcTalk.To(107);
+                Player.Click(Window<PvRoomSearchWindow>().transform.Find("RoomCreateButton").gameObject);
+                PvRoomCreateWindow create = Window<PvRoomCreateWindow>();
+                Player.Click(create.GetComponentsInChildren<PvRoomBar>().Single(b => b.Label.text == "ランキングバトル").gameObject);
+                FieldWorld.Run(() => false, 0.5f);
+                Player.Click(create.transform.Find("CreateButton").gameObject);
+                Player.Click(Window<YesNoWindow>().transform.Find("YesButton").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && SceneManager.roomDetailInfo.HasValue
+                    && UGUI.DungeonController.PvController.m_inst != null, 30f), "the room was not entered");
+                uid = alice.RoomUid;
+                Assert.Equal((10008, FieldVsRule.DeathmatchRanking), (NetManager.inst.channelFieldNo, SceneManager.roomDetailInfo.Value.rule));
+
+                // Ivo joins; the room is full, and its maker's start button starts it
+                ivo.Send(new CommandRequestPacket("mapchange", (2100000000L + uid).ToString()));
+                Assert.True(FieldWorld.Run(() => ivo.Received(PacketType.PACKET_TYPE_MOBFIELDCHANGE) != null, 10f), "Ivo did not change field");
+                ivo.Send(new MobfieldInRequest(false, false, 1, ivo.Character.No, (int)uid));
+                GameObject start = null;
+                Assert.True(FieldWorld.Run(() => (start = Object.FindObjectsOfType<UnityEngine.UI.Button>().Select(b => b.gameObject)
+                    .FirstOrDefault(b => b.name.StartsWith("GameStartButton") && b.activeInHierarchy)) != null, 20f), "no start button");
+                Player.Click(start);
+                YesNoExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no start question");
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => UGUI.DungeonController.PvController.m_inst.GetPvState() == UGUI.DungeonController.PvController.PvState.Playing, 15f), "the room was not played");
+                try
+                {
+                    Input.SetKey(KeyCode.Z, true);
+                    Assert.True(FieldWorld.Run(() => ivo.Character.Hp == 0, 30f), "the player's blows did not defeat Ivo");
+                }
+                finally
+                {
+                    Input.SetKey(KeyCode.Z, false);
+                }
+                PvResult result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<PvResult>()) != null && result.gameObject.activeInHierarchy
+                    && ConnectingDialogBase.Inst == null, 20f), "no result");
+                Assert.Equal("pvp_f_win", result.transform.Find("ResultSprite").GetComponent<UISprite>().spriteName);
+                UILabel points = result.transform.Find("GetPointLabel").GetComponent<UILabel>();
+                Assert.Equal((true, "20P"), (points.gameObject.activeInHierarchy, points.text));
+                Player.Click(result.transform.Find("ExitButton").gameObject);
+                Assert.True(FieldWorld.Run(() => result == null && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
+                    && !SceneManager.roomDetailInfo.HasValue, 30f), "not back in town");
+
+                NpcTalk.To(111);
+                PvPRanking.RankingMenuWindow menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<PvPRanking.RankingMenuWindow>()) != null, 5f));
+                Player.Click(menu.transform.Find("PvPRankingButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (ranking = Object.FindObjectOfType<PvPRanking.RankingWindow>()) != null
+                    && ranking.transform.Find("MyRankingBar/m_name_label").GetComponent<UILabel>().text == "Alice", 10f), "no PvP ranking");
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.RANKING_SCORE), before.points + 20),
+                    ranking.transform.Find("MyRankingBar/m_score_label").GetComponent<UILabel>().text);
+            }
+            finally
+            {
+                if (ranking != null) ranking.OnBackKey();
+                foreach (var m in Object.FindObjectsOfType<PvPRanking.RankingMenuWindow>()) m.OnBackKey();
+                if (PvRoomWindowManager.inst != null) PvRoomWindowManager.inst.Close();
+                (alice.Hp, alice.PvpPoints) = before;
+                FieldWorld.ReturnHome();
+                if (uid != 0) FieldWorld.Server.RemoveRoom(uid);
                 FieldWorld.Leave();
             }
         }
