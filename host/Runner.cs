@@ -351,10 +351,12 @@ namespace Host
 		}
 
 		// the field's steps (a talk, a walk, a debug page) wait for the field's login: the character logged in to the field and
-		// its login done, the screen taking input
+		// its login done, the screen taking input, the player's play not held (SceneManager.invalidGamePlay: by a talk, a window, a
+		// field change asked for, whose first frames are still logged in)
 		static bool InField()
 		{
-			return PlayerController.inst != null && NetManager.inst != null && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && TakesInput();
+			return PlayerController.inst != null && NetManager.inst != null && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && TakesInput()
+				&& !SceneManager.invalidGamePlay;
 		}
 
 		static bool TakesInput()
