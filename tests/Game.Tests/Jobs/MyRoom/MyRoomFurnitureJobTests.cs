@@ -60,6 +60,40 @@ namespace Game.Tests.Jobs.MyRoom
             }
         }
 
+        // the housing menu's furniture list lists the garage's table under its category 床, none under 天井; its sort drop-down
+        // orders the list by name
+        [Fact]
+        public void FurnitureListFiltersAndSorts()
+        {
+            FieldWorld.Enter();
+            Character alice = ItemServer.Alice;
+            try
+            {
+                alice.Furniture.Add(new BagItem { Uid = 88001, No = 7001, Count = 1 });
+                GuildWorld.EnterMyRoom();
+                GuildWorld.Talk(154);
+                global::MyRoom.HousingMenuWindow menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the housing menu did not open");
+                Player.Click(menu.transform.Find("m_furniture_list_button").gameObject);
+                global::MyRoom.FurnitureListWindow list = null;
+                Assert.True(FieldWorld.Run(() => (list = Object.FindObjectOfType<global::MyRoom.FurnitureListWindow>()) != null
+                    && list.GetComponentInChildren<global::GuildRoom.FurnitureBar>() != null, 10f), "the table was not listed");
+                PvpWvw.PvPRankingJobTests.Choose(list, "m_pull_down", "天井");
+                Assert.True(FieldWorld.Run(() => list.GetComponentInChildren<global::GuildRoom.FurnitureBar>() == null, 5f), "the table was listed under 天井");
+                PvpWvw.PvPRankingJobTests.Choose(list, "m_pull_down", "床");
+                PvpWvw.PvPRankingJobTests.Choose(list, "m_sort_list_button", "名前順");
+                Assert.Equal("名前順", list.transform.Find("m_sort_list_button/Button/Label").GetComponent<UILabel>().text);
+                Assert.Equal("オークのテーブル", list.GetComponentInChildren<global::GuildRoom.FurnitureBar>().name_label_text);
+            }
+            finally
+            {
+                alice.Furniture.Clear();
+                GuildWorld.Close("HousingMenuWindow", "FurnitureListWindow", "StatusPreviewWindow");
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
+
         // the housing menu's furniture purchase: the category テーブル lists the oak table at 500 G; bought (yes), the
         // server takes the gold and puts the table into the furniture garage, and the result is told
         [Fact]

@@ -180,6 +180,11 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.Equal(new[] { "1 Hana " + string.Format(lp, 10), "2 Alice " + string.Format(lp, -5) },
                     ranking.transform.Find("RankingList").GetComponentsInChildren<PvPRanking.RankingBar>().Select(row).ToArray());
                 Assert.Equal("2 Alice " + string.Format(lp, -5), row(ranking.transform.Find("MyRankingBar")));
+                // last week's, chosen from the period's drop-down: nobody ranked, the own row says so
+                PvPRankingJobTests.Choose(ranking, "PeriodType", "先週");
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null
+                    && ranking.transform.Find("RankingList").GetComponentsInChildren<PvPRanking.RankingBar>().Length == 0, 10f), "last week listed rows");
+                Assert.Equal("ランク外 ランク外 ランク外", row(ranking.transform.Find("MyRankingBar")));
                 ranking.OnBackKey();
                 Assert.True(FieldWorld.Run(() => ranking == null && window.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 5f), "the menu did not come back");
                 Player.Click(window.transform.Find("Buttons/CloseButton").gameObject);

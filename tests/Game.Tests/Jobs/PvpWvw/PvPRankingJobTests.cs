@@ -19,7 +19,7 @@ namespace Game.Tests.Jobs.PvpWvw
             FieldWorld.Enter();
             GameServer.Character alice = Items.ItemServer.Alice;
             GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_pvp"));
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Pax", Level = 20, PvpPoints = 5 }, 4, out int pax);
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Pax", Level = 20, PvpPoints = 5, Job = 3 }, 4, out int pax);
             var page = new Runner();
             page.clicks.Enqueue(new Runner.DebugPage { name = "PvRankingDebug" });
             for (int i = 0; i < 3; i++) page.clicks.Enqueue(new Runner.GuiClick { text = "PvPポイント\n+1" });
@@ -41,6 +41,19 @@ namespace Game.Tests.Jobs.PvpWvw
                     .GetComponentsInChildren<PvPRanking.RankingBar>().Select(b => Label(b, "m_ranking_label") + " " + Label(b, "m_name_label") + " " + Label(b, "m_score_label")).ToArray());
                 Assert.Equal(("2", string.Format(score, 3)), (Label(window, "MyRankingBar/m_ranking_label"), Label(window, "MyRankingBar/m_score_label")));
 
+                // the drop-downs: ジョブ別, メイジ系 list Pax (a mage) alone, the player's own row unranked; 先週 lists nobody (the
+                // server keeps this week's points alone), and リーグ last week's league ranking of the job, nobody, the own row saying so
+                Choose(window, "SearchType", "ジョブ別");
+                Choose(window, "JobType", "メイジ系");
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && Rows(window).SequenceEqual(new[] { "1 Pax " + string.Format(score, 5) }), 10f), "no job ranking");
+                Assert.Equal("ランク外 Alice", Label(window, "MyRankingBar/m_ranking_label") + " " + Label(window, "MyRankingBar/m_name_label"));
+                Choose(window, "PeriodType", "先週");
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && Rows(window).Length == 0, 10f), "last week listed rows");
+                Choose(window, "RankingType", "リーグ");
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && Label(window, "m_right_title_label") == "リーグメイジ系ランキング", 10f), "no league ranking");
+                Assert.Equal(new string[0], Rows(window));
+                Assert.Equal("ランク外", Label(window, "MyRankingBar/m_name_label"));
+
                 // back in the menu, the GvG ranking: the guild's own row is its GvG points the server tells (none)
                 Player.Click(window.transform.Find("m_back_button").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null && (menu = Object.FindObjectOfType<PvPRanking.RankingMenuWindow>()) != null && menu.gameObject.activeInHierarchy, 5f));
@@ -61,6 +74,23 @@ namespace Game.Tests.Jobs.PvpWvw
         static string Label(Component window, string path)
         {
             return window.transform.Find(path).GetComponent<UILabel>().text;
+        }
+
+        static string[] Rows(Component window)
+        {
+            return window.transform.Find("RankingList").GetComponentsInChildren<PvPRanking.RankingBar>()
+                .Select(b => Label(b, "m_ranking_label") + " " + Label(b, "m_name_label") + " " + Label(b, "m_score_label")).ToArray();
+        }
+
+        // a drop-down of the window (its list come): its button opens it, its option of that label is chosen
+        internal static void Choose(Component window, string pullDown, string option)
+        {
+            Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null, 10f), "the list did not come");
+            Player.Click(window.transform.Find(pullDown + "/Button").gameObject);
+            UILabel label = null;
+            Assert.True(FieldWorld.Run(() => (label = window.transform.Find(pullDown + "/List/Grid").GetComponentsInChildren<UILabel>().FirstOrDefault(l => l.text == option)) != null
+                && label.transform.parent.GetComponent<Collider>().enabled, 2f), pullDown + " did not open");
+            Player.Click(label.transform.parent.gameObject);
         }
     }
 }
