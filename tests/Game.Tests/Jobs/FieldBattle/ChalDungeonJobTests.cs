@@ -226,7 +226,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 FieldWorld.Run(() => false, 0.2f);
                 Assert.Equal("DP回復薬", repair.transform.Find("ItemBar/ItemNameLabel").GetComponent<UILabel>().text);
                 Assert.Equal("挑戦回数:40", repair.transform.Find("TryNumLabel").GetComponent<UILabel>().text);
-                Player.Click(repair.transform.Find("OKButton").gameObject);
+                Player.Click(TechBattleJobTests.Labelled(repair, "回復する"));
                 Assert.True(FieldWorld.Run(() => repair == null && window.gameObject.activeInHierarchy && ConnectingDialogBase.Inst == null, 10f), "the menu did not come back");
                 Assert.Equal(100, alice.Dp);
                 Assert.DoesNotContain(alice.Bag, b => b.No == 5100);

@@ -149,7 +149,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 FieldWorld.Run(() => false, 0.1f);
                 Assert.Equal("挑戦回数:5", fail.transform.Find("TryNumLabel").GetComponent<UILabel>().text);
 
-                Player.Click(fail.transform.Find("BackButton").gameObject);
+                Player.Click(TechBattleJobTests.Labelled(fail, "戻る"));
                 Assert.True(FieldWorld.Run(() => detail.gameObject.activeSelf && !fail.gameObject.activeSelf, 5f), "the detail did not come back");
                 Player.Click(detail.transform.Find("CancelButton").gameObject);
                 EvolutionDungeonMainMenu menu = Object.FindObjectOfType<EvolutionDungeonMainMenu>();

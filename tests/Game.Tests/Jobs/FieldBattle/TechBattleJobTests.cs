@@ -96,7 +96,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => (repair = Object.FindObjectOfType<TechBattleTryFailMenu>()) != null, 5f), "the repair window did not open");
                 FieldWorld.Run(() => false, 0.1f);
                 Assert.Equal("挑戦回数:5", repair.transform.Find("TryNumLabel").GetComponent<UILabel>().text);
-                Player.Click(repair.transform.Find("BackButton").gameObject);
+                Player.Click(Labelled(repair, "戻る"));
                 Assert.True(FieldWorld.Run(() => repair == null && menu.gameObject.activeSelf, 5f), "the room list did not come back");
                 Player.Click(menu.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => menu == null && UIManager.MainUIVisible, 5f), "the field was not given back");
@@ -117,6 +117,14 @@ namespace Game.Tests.Jobs.FieldBattle
             Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<TechBattleRoomSelectMenu>()) != null
                 && menu.GetComponentsInChildren<TechBattleRoomBar>().Any(b => b.gameObject.activeSelf), 10f), "the room list did not open");
             return menu;
+        }
+
+        // a DP repair window reads its title, its question and its buttons' labels: the button of that label
+        internal static GameObject Labelled(FailInDungeonPointWindow repair, string button)
+        {
+            Assert.Equal(new[] { "DP回復", "DPを回復しますか？", "回復する", "戻る" }, new[] { "TitleLabel", "MessageLabel", "OKButton/Label", "BackButton/Label" }
+                .Select(l => repair.transform.Find(l).GetComponent<UILabel>().text));
+            return repair.GetComponentsInChildren<UILabel>().Single(l => l.text == button).transform.parent.gameObject;
         }
 
         // the room list's "make a room", the first battle listed chosen: its settings (10 DP)
