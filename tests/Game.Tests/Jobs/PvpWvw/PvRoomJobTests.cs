@@ -175,8 +175,8 @@ namespace Game.Tests.Jobs.PvpWvw
         }
 
         // the PvP NPC's room creation, the ranking battle (its map's rule a ranking rule, DeathmatchRanking): the player makes a
-        // room of two and enters it; Ivo, on his own client, joins it, and the player, its maker, starts it with its start
-        // button; the player's blows defeat Ivo, which ends the room of one kill: its result shows the player's side won and
+        // room of two and enters it; Vik, on his own client, joins it, and the player, its maker, starts it with its start
+        // button; the player's blows defeat Vik, which ends the room of one kill: its result shows the player's side won and
         // the points the ranking rule gives, 20P (10 a defeat, twice for the win), which the server adds to the player's PvP
         // points; back in town, the ranking board NPC's PvP ranking lists them in the player's own row
         [Fact]
@@ -185,8 +185,8 @@ namespace Game.Tests.Jobs.PvpWvw
             FieldWorld.Enter();
             GameServer.Character alice = Items.ItemServer.Alice;
             (int hp, int points) before = (alice.Hp, alice.PvpPoints);
-            using var ivo = new OtherPlayer("Ivo", 30);
-            ivo.Character.Hp = ivo.Character.MaxHp = alice.MaxHp;   // the HP a character is made with
+            using var vik = new OtherPlayer("Vik", 30);
+            vik.Character.Hp = vik.Character.MaxHp = alice.MaxHp;   // the HP a character is made with
             long uid = 0;
             PvPRanking.RankingWindow ranking = null;
             try
@@ -203,10 +203,10 @@ namespace Game.Tests.Jobs.PvpWvw
                 uid = alice.RoomUid;
                 Assert.Equal((10008, FieldVsRule.DeathmatchRanking), (NetManager.inst.channelFieldNo, SceneManager.roomDetailInfo.Value.rule));
 
-                // Ivo joins; the room is full, and its maker's start button starts it
-                ivo.Send(new CommandRequestPacket("mapchange", (2100000000L + uid).ToString()));
-                Assert.True(FieldWorld.Run(() => ivo.Received(PacketType.PACKET_TYPE_MOBFIELDCHANGE) != null, 10f), "Ivo did not change field");
-                ivo.Send(new MobfieldInRequest(false, false, 1, ivo.Character.No, (int)uid));
+                // Vik joins; the room is full, and its maker's start button starts it
+                vik.Send(new CommandRequestPacket("mapchange", (2100000000L + uid).ToString()));
+                Assert.True(FieldWorld.Run(() => vik.Received(PacketType.PACKET_TYPE_MOBFIELDCHANGE) != null, 10f), "Vik did not change field");
+                vik.Send(new MobfieldInRequest(false, false, 1, vik.Character.No, (int)uid));
                 GameObject start = null;
                 Assert.True(FieldWorld.Run(() => (start = Object.FindObjectsOfType<UnityEngine.UI.Button>().Select(b => b.gameObject)
                     .FirstOrDefault(b => b.name.StartsWith("GameStartButton") && b.activeInHierarchy)) != null, 20f), "no start button");
@@ -218,7 +218,7 @@ namespace Game.Tests.Jobs.PvpWvw
                 try
                 {
                     Input.SetKey(KeyCode.Z, true);
-                    Assert.True(FieldWorld.Run(() => ivo.Character.Hp == 0, 30f), "the player's blows did not defeat Ivo");
+                    Assert.True(FieldWorld.Run(() => vik.Character.Hp == 0, 30f), "the player's blows did not defeat Vik");
                 }
                 finally
                 {
