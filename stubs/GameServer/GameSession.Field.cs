@@ -17,6 +17,7 @@ namespace GameServer
     {
         public PartyRecruit PartyRecruit;  // the recruitment the character posts (null: none)
         public Character PartyLeader;      // the leader of the character's party (null: in none)
+        public readonly List<int> PartyInvites = new List<int>();   // the characters that invited it into their parties (PARTY_INVITE_ASK_KBN)
     }
 
     public sealed partial class Server
@@ -56,6 +57,8 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_PARTY_LIST_ACCEPT_ALL_CHANNEL: PartyListAccept(true); break;
                 case PacketType.PACKET_TYPE_PARTY_TAKEUP_ALL_CHANNEL: PartyTakeup(request); break;
                 case PacketType.PACKET_TYPE_PARTY_INFO_FROM_PARTY_NO_KBN: PartyInfoFromPartyNo(request); break;
+                case PacketType.PACKET_TYPE_PARTY_INVITE_ASK_KBN: PartyInviteAsk(request); break;
+                case PacketType.PACKET_TYPE_PARTY_INVITE_ANSWER_KBN: PartyInviteAnswer(request); break;
                 case PacketType.PACKET_TYPE_USER_RAID_START_UID:
                     // UserRaidStartUIDRequestPacket: UserRaidStartUIDResponsePacket, the raid a player started (with a raid's
                     // starting item) that the character may join: RAID_UID_NONE while none is open
@@ -248,11 +251,13 @@ namespace GameServer
         }
 
         // PartyGetInfoFromPartyNoRequest (party: its leader's number): PartyInfoFromPartyNoResponse, the members of the party
-        // that leader recruits for or leads (number, name, exp, job), then their levels; _DATA_NOT_FOUND for no such party
+        // that leader recruits for, leads or, in none, invites to (number, name, exp, job), then their levels; _DATA_NOT_FOUND for
+        // no such party
         void PartyInfoFromPartyNo(BinaryInputStream request)
         {
             Character leader = m_Server.Accounts.FindCharacter((int)request.ReadLongLong());
-            Character[] members = leader != null && (leader.PartyRecruit != null || leader.PartyLeader == leader) ? PartyMembers(leader) : null;
+            Character[] members = leader != null && (leader.PartyRecruit != null || leader.PartyLeader == leader
+                || leader.PartyLeader == null && Array.Exists(m_Server.Accounts.AllCharacters(), c => c.PartyInvites.Contains(leader.No))) ? PartyMembers(leader) : null;
             Send(PacketType.PACKET_TYPE_PARTY_INFO_FROM_PARTY_NO_KBN, so =>
             {
                 so.WriteInt((int)(members != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult._DATA_NOT_FOUND));
@@ -270,6 +275,79 @@ namespace GameServer
                     so.WriteInt(m.Level);
                 }
             });
+        }
+
+        // PartyInviteAskRequest (character, message): the invitation is kept for that character, whose client, when it plays, is
+        // told (PartyInvitePromptRespons: the inviter, the message, the party's number: its leader's, the inviter's own when in
+        // none); the answer is the inviter's PartyInviteAskRespons (PartyInviteAnswer); no such character is answered at once
+        void PartyInviteAsk(BinaryInputStream request)
+        {
+            int target = request.ReadInt();
+            string message = request.ReadStdString(false);
+            Character asked = m_Server.Accounts.FindCharacter(target);
+            if (asked == null || Character == null)
+            {
+                Send(PacketType.PACKET_TYPE_PARTY_INVITE_ASK_KBN, so =>
+                {
+                    so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER);
+                    so.WriteInt(0);                    // not accepted
+                    so.WriteInt(target);
+                });
+                return;
+            }
+            lock (asked.PartyInvites)
+            {
+                if (!asked.PartyInvites.Contains(Character.No)) asked.PartyInvites.Add(Character.No);
+            }
+            Character inviter = Character, leader = Character.PartyLeader ?? Character;
+            GameSession session = m_Server.SessionOf(asked.No);
+            if (session != null)
+            {
+                session.Push(PacketType.PACKET_TYPE_PARTY_INVITE_PROMPT_KBN, so =>
+                {
+                    so.WriteInt(inviter.No);
+                    so.WriteStdString(inviter.Name, false);
+                    so.WriteStdString(message, false);
+                    so.WriteLongLong(leader.No);       // party number
+                });
+            }
+            m_Server.Log("[game] " + inviter.Name + " invites " + asked.Name + " into the party of " + leader.Name);
+        }
+
+        // PartyInviteAnswerRequest (the character that invited, yes?): the invitation goes, a yes makes the character a member of
+        // the inviter's party (the inviter its leader when in none), and the inviter's client, when it plays, is told
+        // (PartyInviteAskRespons: FREIND_LIST_ADD_SUCCESS, the answer, the one who answered); PartyInviteAnswerRespons OK,
+        // INVAILD_PARAMETER for no such invitation
+        void PartyInviteAnswer(BinaryInputStream request)
+        {
+            int inviterNo = request.ReadInt();
+            bool yes = request.ReadBool();
+            Character answering = Character, inviter = null;
+            if (answering != null)
+            {
+                lock (answering.PartyInvites) if (answering.PartyInvites.Remove(inviterNo)) inviter = m_Server.Accounts.FindCharacter(inviterNo);
+            }
+            if (inviter != null)
+            {
+                if (yes)
+                {
+                    Character leader = inviter.PartyLeader ?? inviter;
+                    leader.PartyLeader = leader;
+                    answering.PartyLeader = leader;
+                }
+                GameSession session = m_Server.SessionOf(inviter.No);
+                if (session != null)
+                {
+                    session.Push(PacketType.PACKET_TYPE_PARTY_INVITE_ASK_KBN, so =>
+                    {
+                        so.WriteInt((int)ServerApiResult.FREIND_LIST_ADD_SUCCESS);
+                        so.WriteInt(yes ? 1 : 0);
+                        so.WriteInt(answering.No);
+                    });
+                }
+                m_Server.Log("[game] " + answering.Name + (yes ? " joins " : " declines ") + "the party " + inviter.Name + " invited it into");
+            }
+            Send(PacketType.PACKET_TYPE_PARTY_INVITE_ANSWER_KBN, so => so.WriteInt((int)(inviter != null ? ServerApiResult.GAMEAPIRESULT_OK : ServerApiResult.GAMEAPIRESULT_INVAILD_PARAMETER)));
         }
     }
 }
