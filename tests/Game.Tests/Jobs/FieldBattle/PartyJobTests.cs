@@ -156,24 +156,24 @@ namespace Game.Tests.Jobs.FieldBattle
             }
         }
 
-        // another player (Pia, on her own client, in no party) invites the character into her party: the HUD tells of it, the
-        // apply window lists it and its bar shows the party (Pia, its leader to be); the character's yes makes it a member on the
-        // server, the code says so, and Pia's client is told the yes; then the character invites her friend Quo (online) from his
-        // profile: Quo's client is told (the party: Pia's), his yes makes him a member, and the party window lists the three
+        // another player (Pim, on her own client, in no party) invites the character into her party: the HUD tells of it, the
+        // apply window lists it and its bar shows the party (Pim, its leader to be); the character's yes makes it a member on the
+        // server, the code says so, and Pim's client is told the yes; then the character invites her friend Quo (online) from his
+        // profile: Quo's client is told (the party: Pim's), his yes makes him a member, and the party window lists the three
         [Fact]
         public void PartyInvitationsAnsweredYesMakeMembers()
         {
             FieldWorld.Enter();
             GameServer.Character alice = Items.ItemServer.Alice;
-            using var pia = new OtherPlayer("Pia", 22);
+            using var pim = new OtherPlayer("Pim", 22);
             using var quo = new OtherPlayer("Quo", 24);
-            pia.Character.Job = 1;                     // made by the game's creation, she has her first job
+            pim.Character.Job = 1;                     // made by the game's creation, she has her first job
             alice.Friends.Add(quo.Character.No);       // friends made before (the server's state)
             quo.Character.Friends.Add(alice.No);
             try
             {
                 Social.FriendJobTests.NoticesEnded();
-                pia.Send(new PartyInviteAskRequest(alice.No, "join us"));
+                pim.Send(new PartyInviteAskRequest(alice.No, "join us"));
                 ApplyMessage told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<ApplyMessage>()) != null, 10f), "the invitation was not told");
                 Assert.Equal("パーティへの招待が届いています。\nフレンドメニューから確認してください。", told.GetComponentInChildren<UnityEngine.UI.Text>().text);
@@ -181,20 +181,20 @@ namespace Game.Tests.Jobs.FieldBattle
                 FriendApplyPlayerBar bar = null;
                 Assert.True(FieldWorld.Run(() => (bar = window.GetComponentsInChildren<FriendApplyPlayerBar>().FirstOrDefault(b => b.gameObject.activeInHierarchy)) != null
                     && ConnectingDialogBase.Inst == null, 10f), "the invitation was not listed");
-                Assert.Equal("Pia", bar.transform.Find("NameLabel").GetComponent<UILabel>().text);
+                Assert.Equal("Pim", bar.transform.Find("NameLabel").GetComponent<UILabel>().text);
 
                 Player.Click(bar.gameObject);
                 PartyPromptWithMemberWindow prompt = null;
                 Assert.True(FieldWorld.Run(() => (prompt = Object.FindObjectOfType<PartyPromptWithMemberWindow>()) != null && ConnectingDialogBase.Inst == null, 5f), "the invitation was not shown");
                 System.Func<string, string> text = name => prompt.transform.Find(name).GetComponent<UILabel>().text;
-                Assert.Equal(("Piaさんからパーティに招待されました。\n参加しますか？", "join us", "メンバー 1/6"), (text("Label"), text("MessageLabel"), text("RightTitleLabel")));
+                Assert.Equal(("Pimさんからパーティに招待されました。\n参加しますか？", "join us", "メンバー 1/6"), (text("Label"), text("MessageLabel"), text("RightTitleLabel")));
                 Player.RunFrames(2);
                 Player.Click(prompt.transform.Find("Yes").gameObject);
                 OkWindowExec joined = null;
                 Assert.True(FieldWorld.Run(() => (joined = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the answer was not shown");
                 Assert.Equal("パーティに参加しました。", joined.transform.Find("MessageLabel").GetComponent<UILabel>().text);
-                Assert.Equal(pia.Character, alice.PartyLeader);
-                BinaryInputStream answer = pia.Received(PacketType.PACKET_TYPE_PARTY_INVITE_ASK_KBN);
+                Assert.Equal(pim.Character, alice.PartyLeader);
+                BinaryInputStream answer = pim.Received(PacketType.PACKET_TYPE_PARTY_INVITE_ASK_KBN);
                 Assert.Equal(((int)ServerApiResult.FREIND_LIST_ADD_SUCCESS, 1, alice.No), (answer.ReadInt(), answer.ReadInt(), answer.ReadInt()));
                 Player.Click(joined.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => joined == null && window.activeSelf, 5f), "the apply window was not given back");
@@ -215,9 +215,9 @@ namespace Game.Tests.Jobs.FieldBattle
                 Player.Click(input.transform.Find("OkButton").gameObject);
                 Assert.True(FieldWorld.Run(() => quo.Received(PacketType.PACKET_TYPE_PARTY_INVITE_PROMPT_KBN) != null, 5f), "Quo was not invited");
                 BinaryInputStream invited = quo.Received(PacketType.PACKET_TYPE_PARTY_INVITE_PROMPT_KBN);
-                Assert.Equal((alice.No, "Alice", "come along", (long)pia.Character.No), (invited.ReadInt(), invited.ReadStdString(false), invited.ReadStdString(false), invited.ReadLongLong()));
+                Assert.Equal((alice.No, "Alice", "come along", (long)pim.Character.No), (invited.ReadInt(), invited.ReadStdString(false), invited.ReadStdString(false), invited.ReadLongLong()));
                 quo.Send(new PartyInviteAnswerRequest(alice.No, true));
-                Assert.True(FieldWorld.Run(() => quo.Character.PartyLeader == pia.Character, 5f), "Quo did not join");
+                Assert.True(FieldWorld.Run(() => quo.Character.PartyLeader == pim.Character, 5f), "Quo did not join");
                 OkWindowExec sent = Object.FindObjectOfType<OkWindowExec>();
                 Assert.Equal("申請を送りました。\n承認されるまでお待ちください。", sent.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.Click(sent.transform.Find("Button").gameObject);
@@ -225,7 +225,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 FieldWorld.Open(MainMenuExec.UIManagerKind.PARTY);
                 PartyInfoWindow info = null;
                 Assert.True(FieldWorld.Run(() => (info = Object.FindObjectOfType<PartyInfoWindow>()) != null && info.GetComponentsInChildren<PartyMemberInfoBar>().Length == 4, 5f), "the party was not shown");
-                Assert.Equal(new[] { "Alice", "Pia", "Quo", "招待する" }, info.GetComponentsInChildren<PartyMemberInfoBar>().Select(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text));
+                Assert.Equal(new[] { "Alice", "Pim", "Quo", "招待する" }, info.GetComponentsInChildren<PartyMemberInfoBar>().Select(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text));
             }
             finally
             {
