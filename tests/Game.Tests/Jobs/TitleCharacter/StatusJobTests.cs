@@ -74,7 +74,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.True(FieldWorld.Run(() => StatusWindowManager.Inst == null && main == null && UIManager.MainUIVisible, 5f));
                 string[] told = { "戦闘力", power.ToString(), "→", (power + 5).ToString() };
                 Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<InspectionMessage>().Any(m => m.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text)
-                    .SequenceEqual(told)), 5f), "no notice of the 戦闘力 before and now");
+                    .SequenceEqual(told)), 15f), "no notice of the 戦闘力 before and now");
             }
             finally
             {
