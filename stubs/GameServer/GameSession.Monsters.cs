@@ -574,7 +574,7 @@ namespace GameServer
                 if (c.HasAchieved(no) || (target != 0 && target != what)) continue;
                 if (kind == AchieveType.MapArrival)
                 {
-                    Clear(c, no);
+                    Clear(c, no, true);
                     continue;
                 }
                 long count;
@@ -587,8 +587,9 @@ namespace GameServer
             }
         }
 
-        // the achievement is cleared (its reward waits) and the client told (ACHIEVE_NOTIFY)
-        void Clear(Character c, int no)
+        // the achievement is cleared (its reward waits) and the client told (ACHIEVE_NOTIFY); one reached on entering the field
+        // (held) is told once the client is logged in to the field (TellArrivals)
+        void Clear(Character c, int no, bool held = false)
         {
             lock (c.Achievements)
             {
@@ -596,7 +597,23 @@ namespace GameServer
                 c.Achievements.Add(new KeyValuePair<int, bool>(no, false));
             }
             m_Server.Log("[game] " + m_Name + " " + c.Name + " clears achievement " + no);
-            Send(PacketType.PACKET_TYPE_ACHIEVE_NOTIFY, so => so.WriteInt(no));
+            if (held) m_Arrivals.Add(no);
+            else Send(PacketType.PACKET_TYPE_ACHIEVE_NOTIFY, so => so.WriteInt(no));
+        }
+
+        // the achievements cleared on entering the field, not told yet: MOBFIELDIN comes before the client loads the field's
+        // scene, whose load drops a notice told before it, as does the notice's window while the login is not done
+        readonly List<int> m_Arrivals = new List<int>();
+
+        // the client is logged in to the field it loaded (its first request after: CHR_SPECIAL_BONUS, NetManager
+        // StartLoginInternal): the achievements reached on entering it are told
+        void TellArrivals()
+        {
+            foreach (int no in m_Arrivals)
+            {
+                Send(PacketType.PACKET_TYPE_ACHIEVE_NOTIFY, so => so.WriteInt(no));
+            }
+            m_Arrivals.Clear();
         }
 
         // AchieveStatusListResponsePacket: the counts towards the achievements that count and are not cleared yet (count, how

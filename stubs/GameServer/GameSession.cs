@@ -919,7 +919,8 @@ namespace GameServer
             });
         }
 
-        // CharSpecialBonusInfoResponsePacket: this seat's paid bonuses; nothing bought, so all are 0
+        // CharSpecialBonusInfoResponsePacket: this seat's paid bonuses; nothing bought, so all are 0 (asked once the login is
+        // done: the achievements reached on entering the field follow)
         void CharSpecialBonus()
         {
             Send(PacketType.PACKET_TYPE_CHR_SPECIAL_BONUS, so =>
@@ -931,6 +932,7 @@ namespace GameServer
                 }
                 so.WriteByte(Seat >> 8);
             });
+            TellArrivals();
         }
 
         // QuestClearListResponse: no quest cleared yet

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
 using UnityEngine;
@@ -7,8 +8,8 @@ using Xunit;
 
 namespace Game.Tests.Jobs.QuestsEvents
 {
-    // The achievements the server keeps for Alice (Acheivements.json): walking the town clears はじめの一歩 at the login, a
-    // defeated monster counts for 初めての勝利. A test sets those a new character cannot have cleared (ended ones, staff ones)
+    // The achievements the server keeps for Alice (Acheivements.json): reaching the town clears はじめの一歩, the meadow 草原の見回り,
+    // a defeated monster counts for 初めての勝利. A test sets those a new character cannot have cleared (ended ones, staff ones)
     // on the server and puts Alice's back.
     [Collection("Field")]
     public class AchievementJobTests
@@ -136,6 +137,29 @@ namespace Game.Tests.Jobs.QuestsEvents
                 Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f), "the field did not come back");
             }
             finally { alice.Money = money; alice.Exp = exp; Cleared((2, false)); FieldWorld.Leave(); }
+        }
+
+        // reaching a field clears its achievement (kind MapArrival), whose notice shows once the field is on the screen: the
+        // meadow (field 2) tells 草原の見回り, the town (field 1) はじめの一歩
+        [Fact]
+        public void ReachingAFieldShowsItsAchievementsNotice()
+        {
+            FieldWorld.Enter();
+            Cleared();
+            try
+            {
+                BattleJobTests.EnterTheMeadow();
+                Assert.True(FieldWorld.Run(() => Told("実績「草原の見回り」を達成しました！"), 20f), "no notice of the meadow's achievement");
+                FieldWorld.ReturnHome();
+                Assert.True(FieldWorld.Run(() => Told("実績「はじめの一歩」を達成しました！"), 20f), "no notice of the town's achievement");
+            }
+            finally { Cleared((2, false)); FieldWorld.ReturnHome(); FieldWorld.Leave(); }
+        }
+
+        // an achievement's notice on the screen
+        static bool Told(string text)
+        {
+            return Object.FindObjectsOfType<AchieveMessage>().Any(m => m.GetComponentInChildren<UnityEngine.UI.Text>().text == text);
         }
 
         // another player's achievements: Mika, a friend (made before: the server's state) playing on her own client, with what
