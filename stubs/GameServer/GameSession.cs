@@ -316,7 +316,10 @@ namespace GameServer
                 so.WriteInt(m_Account.LastLoginCharacterNo);
                 foreach (var c in list)
                 {
-                    so.WriteInt(c.FieldNo);            // last field (0: never entered one)
+                    // last field (0: never entered one); a tutorial field (Fields field_type Tutorial) is told as none: the select
+                    // then logs in straight into it, as the creation does, not through the channel choice, which offers the lobby
+                    var field = FieldRow(c.FieldNo);
+                    so.WriteInt(field != null && (int)field["field_type"] == (int)FieldType.Tutorial ? 0 : c.FieldNo);
                 }
                 foreach (var c in list)
                 {

@@ -3,6 +3,7 @@ using System.Linq;
 using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -162,6 +163,68 @@ namespace Game.Tests.Jobs.TitleCharacter
                 lock (alice.Achievements) { alice.Achievements.Clear(); alice.Achievements.AddRange(achieved); }
                 alice.Exp = exp;
                 ItemServer.Hold();
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
+
+        // a new character that logs out in the grassland before the door (the back key, yes: the title) logs in there again:
+        // the select logs her in straight, as the creation did (no channel choice, whose channels are the lobby's), into field
+        // 40 with the notices still off; the door then takes her to the town, her home, with the notices on: reaching the town
+        // shows its achievement's notice (はじめの一歩)
+        [Fact]
+        public void ANewCharacterLoggedOutInTheGrasslandLogsInThereAndLeavesByTheDoor()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            string notices = GameConstants.LOGIN_NOTIFY_DISABLE + alice.No;
+            KeyValuePair<int, bool>[] achieved;
+            lock (alice.Achievements) { achieved = alice.Achievements.ToArray(); alice.Achievements.RemoveAll(a => a.Key == 2); }
+            // where a new character stands before the door: in the grassland, no home saved, the notices off (as its creation left them)
+            (alice.HomeFieldNo, alice.HomeEntrance) = (0, 0);
+            PlayerPrefs.SetInt(notices, 1);
+            try
+            {
+                CommonApi.MapChange(40);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 40 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the grassland was not entered");
+                GameObject question = null;
+                for (int i = 0; i < 5 && question == null; i++)
+                {
+                    Input.SetKey(KeyCode.Escape, true);
+                    Player.RunFrames(1);
+                    Input.SetKey(KeyCode.Escape, false);
+                    FieldWorld.Run(() => (question = GameObject.Find("YesNoWindow")) != null, 2f);
+                }
+                Assert.NotNull(question);
+                Player.Click(question.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => TitleWindowExec.m_instance != null, 30f), "no title");
+                Runner title = new Runner();
+                title.clicks.Enqueue("GameStartButton");
+                title.clicks.Enqueue("LoginButton");
+                Assert.True(title.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && PlayerController.inst != null
+                    || Object.FindObjectOfType<ChannelSelectWindow>() != null, 60f), "Alice did not log in");
+                Assert.Null(Object.FindObjectOfType<ChannelSelectWindow>());
+                Assert.Equal((40, 40), (NetManager.inst.channelFieldNo, alice.FieldNo));
+                Assert.False(SceneManager.inst.NotifyEnable);
+
+                UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
+                FieldNpc.Talk(150);
+                Assert.True(FieldWorld.Run(() => UGUI.PagedMessageWindow.IsCreated(), 10f), "the door said nothing");
+                FieldNpc.ReadToTheEnd();
+                YesNoExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 10f), "the door did not ask to set out");
+                Player.Click(ask.transform.Find("Yes").gameObject);
+                Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 1 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the door did not lead to the town");
+                Assert.Equal((1, 1), (alice.HomeFieldNo, alice.HomeEntrance));
+                Assert.True(SceneManager.inst.NotifyEnable);
+                string told = "実績「はじめの一歩」を達成しました！";
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<AchieveMessage>().Any(m => m.GetComponentInChildren<UnityEngine.UI.Text>().text == told), 20f), "no notice of the achievement");
+            }
+            finally
+            {
+                lock (alice.Achievements) { alice.Achievements.Clear(); alice.Achievements.AddRange(achieved); }
+                (alice.HomeFieldNo, alice.HomeEntrance) = (1, 1);
+                PlayerPrefs.DeleteKey(notices);
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
