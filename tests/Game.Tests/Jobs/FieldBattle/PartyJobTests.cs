@@ -158,8 +158,8 @@ namespace Game.Tests.Jobs.FieldBattle
 
         // another player (Pim, on her own client, in no party) invites the character into her party: the HUD tells of it, the
         // apply window lists it and its bar shows the party (Pim, its leader to be); the character's yes makes it a member on the
-        // server, the code says so, and Pim's client is told the yes; then the character invites her friend Quo (online) from his
-        // profile: Quo's client is told (the party: Pim's), his yes makes him a member, and the party window lists the three
+        // server, the code says so, and Pim's client is told the yes; then the character invites her friend Quo (online) from the
+        // party window: Quo's client is told (the party: Pim's), his yes makes him a member, and the party window lists the three
         [Fact]
         public void PartyInvitationsAnsweredYesMakeMembers()
         {
@@ -201,14 +201,26 @@ namespace Game.Tests.Jobs.FieldBattle
                 Player.Click(window.transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f), "the field was not given back");
 
-                window = FieldWorld.Open(MainMenuExec.UIManagerKind.FRIEND);
-                Assert.True(FieldWorld.Run(() => window.GetComponentsInChildren<FriendBar>().Any(b => b.gameObject.activeInHierarchy) && ConnectingDialogBase.Inst == null, 10f), "no friend listed");
-                Player.RunFrames(2);
-                Player.Click(window.GetComponentsInChildren<FriendBar>().Single(b => b.gameObject.activeInHierarchy).gameObject);
-                FriendProfileExec profile = null;
-                Assert.True(FieldWorld.Run(() => (profile = Object.FindObjectOfType<FriendProfileExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "no profile");
-                Player.RunFrames(2);
-                Player.Click(profile.transform.Find("ApplyButton").gameObject);
+                // the party window's bar to invite opens the list of the online friends not in the party (Quo); its close gives
+                // the party window back, and a second tap invites Quo
+                FieldWorld.Open(MainMenuExec.UIManagerKind.PARTY);
+                PartyInfoWindow info = null;
+                System.Func<Component, string, string> label = (o, name) => o.transform.Find(name).GetComponent<UILabel>().text;
+                System.Func<GameObject> inviteBar = () => info.GetComponentsInChildren<PartyMemberInfoBar>().Single(b => label(b, "NameLabel") == "招待する").gameObject;
+                Assert.True(FieldWorld.Run(() => (info = Object.FindObjectOfType<PartyInfoWindow>()) != null && info.GetComponentsInChildren<PartyMemberInfoBar>().Length == 3, 5f), "the party was not shown");
+                PartyInviteWindow invite = null;
+                PartyInviteBar friend = null;
+                System.Func<bool> listed = () => (invite = Object.FindObjectOfType<PartyInviteWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && (friend = invite.GetComponentInChildren<PartyInviteBar>()) != null;
+                FieldWorld.Tap(inviteBar());
+                Assert.True(FieldWorld.Run(listed, 10f), "no friend to invite listed");
+                Assert.Equal(("パーティに招待", "招待するフレンドを選んでください。", "フレンド数:1/" + FriendManager.FRIEND_MEMBER_MAX, "閉じる", "Quo", "24"),
+                    (label(invite, "TitleLabel"), label(invite, "MessageLabel"), label(invite, "FriendCountLabel"), label(invite, "CloseButton/Label"), label(friend, "NameLabel"), label(friend, "LevelLabel")));
+                FieldWorld.Tap(invite.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => invite == null && info.gameObject.activeSelf, 5f), "the party window was not given back");
+                FieldWorld.Tap(inviteBar());
+                Assert.True(FieldWorld.Run(listed, 10f), "no friend to invite listed");
+                FieldWorld.Tap(friend.gameObject);
                 FriendInputExec input = null;
                 Assert.True(FieldWorld.Run(() => (input = Object.FindObjectOfType<FriendInputExec>()) != null, 5f), "no invitation's message");
                 input.transform.Find("Input").GetComponent<UIInput>().text = "come along";
@@ -221,9 +233,8 @@ namespace Game.Tests.Jobs.FieldBattle
                 OkWindowExec sent = Object.FindObjectOfType<OkWindowExec>();
                 Assert.Equal("申請を送りました。\n承認されるまでお待ちください。", sent.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.Click(sent.transform.Find("Button").gameObject);
-                Assert.True(FieldWorld.Run(() => sent == null && window == null && UIManager.MainUIVisible, 5f), "the field was not given back");
+                Assert.True(FieldWorld.Run(() => sent == null && invite == null && info == null && UIManager.MainUIVisible, 5f), "the field was not given back");
                 FieldWorld.Open(MainMenuExec.UIManagerKind.PARTY);
-                PartyInfoWindow info = null;
                 Assert.True(FieldWorld.Run(() => (info = Object.FindObjectOfType<PartyInfoWindow>()) != null && info.GetComponentsInChildren<PartyMemberInfoBar>().Length == 4, 5f), "the party was not shown");
                 Assert.Equal(new[] { "Alice", "Pim", "Quo", "招待する" }, info.GetComponentsInChildren<PartyMemberInfoBar>().Select(b => b.transform.Find("NameLabel").GetComponent<UILabel>().text));
             }
