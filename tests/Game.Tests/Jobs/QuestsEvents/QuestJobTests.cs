@@ -45,8 +45,8 @@ namespace Game.Tests.Jobs.QuestsEvents
 
         // the quest NPC offers the quests of its shop; the first (defeat 3 slimes of the eastern meadow) is accepted (its OK,
         // then the confirmation), stopped from its detail among the quests in order (中止する, then the confirmation: the server
-        // drops it) and accepted again; the player defeats three slimes on the meadow (the server counts them) and reports it at the
-        // NPC: the finish window shows the quest's rewards, the server gives them (500 G, 100 exp); the next quest (seeing the
+        // drops it) and accepted again; the player defeats three slimes on the meadow (the server counts them), reads the quest's
+        // 達成 notice, taps it (the quest's detail) and reports it at the NPC: the finish window shows the quest's rewards, the server gives them (500 G, 100 exp); the next quest (seeing the
         // meadow: an achievement), taken on its own, follows with its rewards, and the menu then counts both as cleared
         [Fact]
         public void QuestNpcAcceptsAQuestAndFinishesItWithItsRewards()
@@ -95,6 +95,19 @@ namespace Game.Tests.Jobs.QuestsEvents
                 FieldBattle.BattleJobTests.EnterTheMeadow();
                 for (int i = 0; i < 3; i++) FieldBattle.BattleJobTests.Defeat("スライム");
                 Assert.Equal(new[] { 3, 0, 0 }, alice.QuestDefeats[1001]);
+
+                // the quest's 達成 notice tells to report it to its NPC; tapped, it opens the quest's detail among the quests
+                // taken, with its report button; the detail's cancel gives the HUD back
+                QuestReportableMessage notice = null;
+                Assert.True(FieldWorld.Run(() => (notice = Object.FindObjectOfType<QuestReportableMessage>()) != null, 10f), "the quest's 達成 was not told");
+                Transform noticeButton = notice.transform.Find("BackGroundButton");
+                Assert.Equal("クエスト「スライム退治」を達成しました\n報告しましょう", noticeButton.Find("MessageText").GetComponent<UnityEngine.UI.Text>().text);
+                Player.Click(noticeButton.gameObject);
+                AcceptQuestDetailMenu reportable = Window<AcceptQuestDetailMenu>();
+                Assert.True(FieldWorld.Run(() => reportable.transform.Find("TitleLabel").GetComponent<UILabel>().text == quest.quest_name, 10f), "the quest's detail did not open");
+                Assert.True(reportable.transform.Find("AcceptOrder/ReportButton").gameObject.activeInHierarchy);
+                FieldWorld.Tap(reportable.transform.Find("AcceptOrder/CancelButton").gameObject);
+                Assert.True(FieldWorld.Run(() => reportable == null && UIManager.MainUIVisible, 10f), "the quest's detail did not close");
                 FieldWorld.ReturnHome();
                 NpcTalk.To(117);
                 menu = Window<QuestOrderCategoryMenu>();
