@@ -1,3 +1,4 @@
+using Game.Tests.Jobs.QuestsEvents;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -29,6 +30,44 @@ namespace Game.Tests.Jobs.FieldBattle
             finally
             {
                 if (StatusWindowManager.Inst != null) StatusWindowManager.Inst.CloseAll();
+                FieldWorld.Leave();
+            }
+        }
+
+        // the quest taken at the quest NPC (117) stands on the HUD's progress panel; a finger held on the panel (its long
+        // press; a tap starts the auto guide) opens the quest's detail among the quests taken, whose cancel gives the HUD back
+        [Fact]
+        public void QuestPanelHeldOpensTheQuestsDetail()
+        {
+            FieldWorld.Enter();
+            PlayerPrefs.SetInt("QuestNPCFirstTalk", 1);
+            GameServer.Character alice = Items.ItemServer.Alice;
+            try
+            {
+                PvpWvw.NpcTalk.To(117);
+                Player.Click(QuestJobTests.Window<QuestOrderCategoryMenu>().transform.Find("Buttons/NoOrderButton").gameObject);
+                Player.Click(QuestJobTests.Bar("はじまりの町").gameObject);
+                Player.Click(QuestJobTests.Bar("スライム退治").gameObject);
+                Player.Click(QuestJobTests.Window<QuestDetailMenu>().transform.Find("NoOrder/OKButton").gameObject);
+                Player.Click(QuestJobTests.Window<QuestConfirmMenu>().transform.Find("OKButton").gameObject);
+                QuestJobTests.CloseAfterAccept();
+
+                UGUI.LongPressButton panel = null;
+                Assert.True(FieldWorld.Run(() => (panel = Object.FindObjectOfType<UGUI.ProgressPanel>()?.GetComponentInChildren<UGUI.LongPressButton>()) != null
+                    && panel.gameObject.activeInHierarchy, 10f), "the quest is not on the HUD's panel");
+                var finger = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+                panel.OnPointerDown(finger);
+                FieldWorld.Run(() => false, 1f);
+                panel.OnPointerUp(finger);
+                AcceptQuestDetailMenu detail = QuestJobTests.Window<AcceptQuestDetailMenu>();
+                Assert.True(FieldWorld.Run(() => detail.transform.Find("TitleLabel").GetComponent<UILabel>().text == "スライム退治", 10f), "the quest's detail did not open");
+                FieldWorld.Tap(detail.transform.Find("AcceptOrder/CancelButton").gameObject);
+                Assert.True(FieldWorld.Run(() => detail == null && UIManager.MainUIVisible, 10f), "the quest's detail did not close");
+            }
+            finally
+            {
+                alice.AcceptedQuests.Clear();
+                SceneManager.questProgressManager.SetQuestData(null, null);
                 FieldWorld.Leave();
             }
         }
