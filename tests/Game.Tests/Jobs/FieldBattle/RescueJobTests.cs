@@ -10,10 +10,11 @@ namespace Game.Tests.Jobs.FieldBattle
     [Collection("Field")]
     public class RescueJobTests
     {
-        // Kai (another player) asks for rescue from his quest maps of quest 1001 (on the eastern meadow) and of quest 1002;
-        // the player has taken quest 1001 only, so the rescue board of field 1 (NPC 6) lists that request alone; its bar
-        // asks (Kai's name and the quest's), and "yes" takes the player into Kai's quest map, where the quest map's controller
-        // runs with the HUD back
+        // Kai (another player) asks for rescue from his quest maps of quest 1003 (on the eastern meadow, a rescueable quest of
+        // RescueableQuest) and of quest 1002; the player has taken quest 1003 only, so the rescue board of field 1 (NPC 6) lists
+        // that request alone; its bar asks (Kai's name and the quest's), and "yes" takes the player into Kai's quest map, where
+        // the quest map's controller runs with the HUD back and keeps the rescuer there (its check after 2 s sends back only
+        // those who came in neither by a rescue nor with a party) until the room ends, cleared by the rescuer
         [Fact]
         public void RescueBoardTakesThePlayerIntoTheQuestMapAskingForRescue()
         {
@@ -23,7 +24,7 @@ namespace Game.Tests.Jobs.FieldBattle
             int kaiNo;
             FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Kai", Level = 5 }, 4, out kaiNo);
             GameServer.Character kai = FieldWorld.Server.Accounts.FindCharacter(kaiNo);
-            GameServer.Room[] rooms = new[] { 1001, 1002 }.Select(quest => new GameServer.Room
+            GameServer.Room[] rooms = new[] { 1003, 1002 }.Select(quest => new GameServer.Room
             {
                 MapNo = 2, MaxJoin = 4, DurationSec = 1800, Comment = "", Password = "", Name = "", Mode = (int)PvpRoomMode.MapQuest,
                 MissionNo = quest, OwnerNo = kaiNo, Relief = true,
@@ -35,9 +36,9 @@ namespace Game.Tests.Jobs.FieldBattle
                     room.Members.Add(kai);
                     FieldWorld.Server.AddRoom(room);
                 }
-                alice.AcceptedQuests.Add(1001);
+                alice.AcceptedQuests.Add(1003);
                 GameSystem.inst.questManager.BeginFullUpdate();
-                Assert.True(FieldWorld.Run(() => GameSystem.inst.questManager.ContainsAcceptedQuest(1001), 5f));
+                Assert.True(FieldWorld.Run(() => GameSystem.inst.questManager.ContainsAcceptedQuest(1003), 5f));
 
                 FieldNpc.Talk(6);
                 FieldNpc.ReadToTheEnd();
@@ -45,25 +46,35 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.True(FieldWorld.Run(() => (board = Object.FindObjectOfType<RescueBoard.UI.RescueBoardWindow>()) != null
                     && Bars(board).Length > 0, 10f), "no rescue request listed");
                 RescueBoard.UI.RescueInfoBar bar = Assert.Single(Bars(board));
-                Assert.Equal("スライム退治", bar.RoomNameLabel.text);
+                Assert.Equal("草原の奥のスライム", bar.RoomNameLabel.text);
                 Assert.Equal("1/4", bar.NumLabel.text);
 
                 Player.Click(bar.gameObject);
                 YesNoWindowWithButton ask = null;
                 Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoWindowWithButton>()) != null, 5f), "the rescue was not asked");
-                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.SosRescueBoardConfirmSecondLabel), "Kai", "スライム退治"),
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.SosRescueBoardConfirmSecondLabel), "Kai", "草原の奥のスライム"),
                     ask.Msg.text);
                 Player.Click(ask.transform.Find("YesButton").gameObject);
 
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 2 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking
                     && UIManager.MainUIVisible, 30f), "the quest map was not entered");
                 Assert.NotNull(QuestMapController.instance);
-                Assert.Equal(1001, SceneManager.roomDetailInfo.Value.any_master_id);
+                Assert.Equal(1003, SceneManager.roomDetailInfo.Value.any_master_id);
                 Assert.Contains(alice, rooms[0].Members);
+                FieldWorld.Run(() => false, 5f);
+                Assert.True(NetManager.inst.channelFieldNo == 2 && QuestMapController.instance != null && Object.FindObjectOfType<OkWindowExec>() == null,
+                    "the rescuer was sent back");
+
+                // the rescuer defeats the map's slimes: the room ends cleared and its result shows in the map
+                Assert.True(FieldPalette.Fill(), "the palette was not filled");
+                BattleJobTests.DefeatAll("スライム");
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.text == "5分後に入口に戻ります。"
+                    && t.GetComponentInParent<UGUI.InformTextWindow>() != null), 10f), "the quest map's result was not shown");
+                Assert.Equal(2, NetManager.inst.channelFieldNo);
             }
             finally
             {
-                alice.AcceptedQuests.Remove(1001);
+                alice.AcceptedQuests.Remove(1003);
                 foreach (GameServer.Room room in rooms) room.Relief = false;   // no longer asking
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
@@ -73,9 +84,10 @@ namespace Game.Tests.Jobs.FieldBattle
         // the quest NPC's special defeat quest (1003, offered once 1002 is cleared: Alice cleared it on the server stand-in
         // meanwhile) taken, the server makes its quest map (the eastern meadow of the player's own) and the player enters it:
         // the map waits for its members the Consts SpecialDefeatStartWaitTime (60 s) before it starts by itself (the room's
-        // detail: the seconds to its start); the map's start button and its question start the play at once, the player
-        // defeats the map's three slimes (the enemy count reads 0/3), the server ends the map and the client shows its result
-        // (the way back) and reserves the quest's clear: back in town the quest NPC takes its report
+        // detail: the seconds to its start) and offers its maker the rescue request (1003 is rescueable); the map's start
+        // button and its question start the play at once, the player defeats the map's three slimes (the enemy count reads
+        // 0/3), the server ends the map and the client shows its result (the way back) and reserves the quest's clear: back in
+        // town the quest NPC takes its report
         [Fact]
         public void QuestMapOfATakenQuestEndsWithItsResult()
         {
@@ -102,6 +114,11 @@ namespace Game.Tests.Jobs.FieldBattle
 
                 GameObject start = null;
                 Assert.True(FieldWorld.Run(() => (start = GameObject.Find("GameStartButton(Clone)")) != null, 10f), "no start button");
+
+                // the rescue request's button is made over the player's head (in the player's own overhead panel, which the engine
+                // stand-in's canvas does not place on the screen: the button waits there unwoken)
+                Assert.True(FieldWorld.Run(() => PlayerController.inst.overheadPanel.GetComponentInChildren<RescueBoard.Ctrl.RescueRequestController>(true) != null, 5f),
+                    "no rescue request offered");
                 FieldWorld.Tap(start);
                 Player.Click(QuestJobTests.Window<YesNoExec>().transform.Find("Yes").gameObject);
                 Assert.True(FieldWorld.Run(() => start == null && !NetManager.inst.isDamageAnnul, 10f), "the quest map did not start");
