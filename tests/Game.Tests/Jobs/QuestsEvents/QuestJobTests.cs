@@ -131,6 +131,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 QuestDetailMenu detail = Window<QuestDetailMenu>();
                 Assert.True(FieldWorld.Run(() => detail.transform.Find("m_questDetailLabel").GetComponent<UILabel>().text.Contains("草原の見回り"), 5f));
                 Assert.Contains("報酬\n\n 200EXP\n 20JEXP\n 1,000G", detail.transform.Find("m_questDetailLabel").GetComponent<UILabel>().text);
+                Assert.Contains("指定のNPC：はじまりの野原の依頼受付", detail.transform.Find("m_questDetailLabel").GetComponent<UILabel>().text);
                 Player.Click(detail.transform.Find("AcceptOrder/FinishButton").gameObject);
                 QuestFinishMenu next = Window<QuestFinishMenu>();
                 FieldWorld.Tap(next.transform.Find("OKButton").gameObject);
