@@ -81,6 +81,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 // a defeat quest of no map and no items: its detail shows only its own buttons (戻る, 中止する, 進行の表示)
                 Transform inOrder = Window<QuestDetailMenu>().transform.Find("AcceptOrder");
                 Assert.Equal(new[] { "CancelButton", "SuspendButton", "ViewProgressButton" }, inOrder.Cast<Transform>().Where(b => b.gameObject.activeInHierarchy).Select(b => b.name));
+                Assert.Contains("指定のNPC：はじまりの野原の依頼受付", QuestDetailMenu.instance.transform.Find("m_questDetailLabel").GetComponent<UILabel>().text);
                 Player.Click(inOrder.Find("SuspendButton").gameObject);
                 QuestConfirmMenu stop = Window<QuestConfirmMenu>();
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.KUESU_66), stop.transform.Find("OKButton/Label").GetComponent<UILabel>().text);
@@ -131,7 +132,6 @@ namespace Game.Tests.Jobs.QuestsEvents
                 QuestDetailMenu detail = Window<QuestDetailMenu>();
                 Assert.True(FieldWorld.Run(() => detail.transform.Find("m_questDetailLabel").GetComponent<UILabel>().text.Contains("草原の見回り"), 5f));
                 Assert.Contains("報酬\n\n 200EXP\n 20JEXP\n 1,000G", detail.transform.Find("m_questDetailLabel").GetComponent<UILabel>().text);
-                Assert.Contains("指定のNPC：はじまりの野原の依頼受付", detail.transform.Find("m_questDetailLabel").GetComponent<UILabel>().text);
                 Player.Click(detail.transform.Find("AcceptOrder/FinishButton").gameObject);
                 QuestFinishMenu next = Window<QuestFinishMenu>();
                 FieldWorld.Tap(next.transform.Find("OKButton").gameObject);
