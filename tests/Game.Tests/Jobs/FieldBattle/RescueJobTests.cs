@@ -84,10 +84,10 @@ namespace Game.Tests.Jobs.FieldBattle
         // the quest NPC's special defeat quest (1003, offered once 1002 is cleared: Alice cleared it on the server stand-in
         // meanwhile) taken, the server makes its quest map (the eastern meadow of the player's own) and the player enters it:
         // the map waits for its members the Consts SpecialDefeatStartWaitTime (60 s) before it starts by itself (the room's
-        // detail: the seconds to its start) and offers its maker the rescue request (1003 is rescueable); the map's start
-        // button and its question start the play at once, the player defeats the map's three slimes (the enemy count reads
-        // 0/3), the server ends the map and the client shows its result (the way back) and reserves the quest's clear: back in
-        // town the quest NPC takes its report
+        // detail: the seconds to its start) and offers its maker the rescue request (1003 is rescueable: its button over the
+        // player's head sends it); the map's start button and its question start the play at once, the player defeats the
+        // map's three slimes (the enemy count reads 0/3), the server ends the map and the client shows its result (the way
+        // back) and reserves the quest's clear: back in town the quest NPC takes its report
         [Fact]
         public void QuestMapOfATakenQuestEndsWithItsResult()
         {
@@ -115,10 +115,23 @@ namespace Game.Tests.Jobs.FieldBattle
                 GameObject start = null;
                 Assert.True(FieldWorld.Run(() => (start = GameObject.Find("GameStartButton(Clone)")) != null, 10f), "no start button");
 
-                // the rescue request's button is made over the player's head (in the player's own overhead panel, which the engine
-                // stand-in's canvas does not place on the screen: the button waits there unwoken)
-                Assert.True(FieldWorld.Run(() => PlayerController.inst.overheadPanel.GetComponentInChildren<RescueBoard.Ctrl.RescueRequestController>(true) != null, 5f),
+                // the rescue request's button stands over the player's head (in the player's own overhead panel) with its label;
+                // its tap asks the server for rescue and says so, and the button greys
+                RescueBoard.Ctrl.RescueRequestController rescue = null;
+                Assert.True(FieldWorld.Run(() => (rescue = PlayerController.inst.overheadPanel.GetComponentInChildren<RescueBoard.Ctrl.RescueRequestController>()) != null, 5f),
                     "no rescue request offered");
+                UnityEngine.UI.Text label = rescue.GetComponentInChildren<UnityEngine.UI.Text>();
+                Assert.Equal("救援依頼", label.text);
+                Vector3 head = Camera.main.WorldToScreenPoint(PlayerController.inst.overheadPanel.position3D);
+                Assert.True(FieldWorld.Run(() => Vector2.Distance(RectTransformUtility.WorldToScreenPoint(UGUI.CanvasManager.instance.uiCamera,
+                    rescue.transform.position), head) < 2f, 5f), "the rescue request is not over the player");
+                FieldWorld.Tap(rescue.GetComponentInChildren<UnityEngine.UI.Button>().gameObject);
+                OkWindowExec sent = null;
+                Assert.True(FieldWorld.Run(() => (sent = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the rescue request was not sent");
+                Player.RunFrames(2);
+                Assert.Equal("救援依頼を出しました。", sent.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(sent.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => sent == null && label.color == Color.gray, 5f), "the rescue request did not grey");
                 FieldWorld.Tap(start);
                 Player.Click(QuestJobTests.Window<YesNoExec>().transform.Find("Yes").gameObject);
                 Assert.True(FieldWorld.Run(() => start == null && !NetManager.inst.isDamageAnnul, 10f), "the quest map did not start");
