@@ -57,6 +57,7 @@ namespace Game.Tests.Jobs.TitleCharacter
             HelpBookExec book = null;
             try
             {
+                Social.FriendJobTests.NoticesEnded();
                 GameObject status = FieldWorld.Open(MainMenuExec.UIManagerKind.STATUS);
                 ApplyMessage told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<ApplyMessage>()) != null, 10f), "the help's opening was not told");
