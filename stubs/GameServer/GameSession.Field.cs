@@ -59,6 +59,7 @@ namespace GameServer
                 case PacketType.PACKET_TYPE_PARTY_INFO_FROM_PARTY_NO_KBN: PartyInfoFromPartyNo(request); break;
                 case PacketType.PACKET_TYPE_PARTY_INVITE_ASK_KBN: PartyInviteAsk(request); break;
                 case PacketType.PACKET_TYPE_PARTY_INVITE_ANSWER_KBN: PartyInviteAnswer(request); break;
+                case PacketType.PARTY_LEAVE: PartyLeave(); break;
                 case PacketType.PACKET_TYPE_USER_RAID_START_UID:
                     // UserRaidStartUIDRequestPacket: UserRaidStartUIDResponsePacket, the raid a player started (with a raid's
                     // starting item) that the character may join: RAID_UID_NONE while none is open
@@ -240,6 +241,7 @@ namespace GameServer
             }
             leader.PartyLeader = leader;
             Character.PartyLeader = leader;
+            NotifyParty(leader, Character, "notify_party_join " + Character.Name);
             m_Server.Log("[game] " + m_Name + " " + Character.Name + " joins the party of " + leader.Name);
             Send(PacketType.PACKET_TYPE_PARTY_TAKEUP_ALL_CHANNEL, so => so.WriteInt(0));
         }
@@ -248,6 +250,37 @@ namespace GameServer
         Character[] PartyMembers(Character leader)
         {
             return Array.FindAll(m_Server.Accounts.AllCharacters(), c => c == leader || c.PartyLeader == leader);
+        }
+
+        // a system chat line (NetManager.DoSystemNotifyChatLog: notify_party_join / notify_party_leave and the member's name) to
+        // the members of the party that leader leads who play now, the one who joins or leaves left out
+        void NotifyParty(Character leader, Character except, string line)
+        {
+            foreach (Character c in PartyMembers(leader))
+            {
+                if (c != except) NotifyCharacter(c.No, line);
+            }
+        }
+
+        // PartyLeaveRequest (no body): the character leaves its party and its recruitment goes (PartyManager.PartySecede forgets
+        // both, then reads its party again, PARTY_INFO); the others stay a party, the next of them leading when the leader left,
+        // and are told (notify_party_leave); a lone member's leave ends the party. Nothing is answered: the client sends it and
+        // waits for no answer
+        void PartyLeave()
+        {
+            Character leaving = Character;
+            if (leaving == null) return;
+            Character leader = leaving.PartyLeader;
+            leaving.PartyRecruit = null;
+            leaving.PartyLeader = null;
+            if (leader == null) return;
+            Character[] others = Array.FindAll(PartyMembers(leader), c => c != leaving);
+            if (leader == leaving)
+            {
+                foreach (Character c in others) c.PartyLeader = others[0];
+            }
+            if (others.Length > 0) NotifyParty(others[0].PartyLeader, null, "notify_party_leave " + leaving.Name);
+            m_Server.Log("[game] " + m_Name + " " + leaving.Name + " leaves the party of " + leader.Name + (others.Length > 0 ? "" : ": the party ends"));
         }
 
         // PartyGetInfoFromPartyNoRequest (party: its leader's number): PartyInfoFromPartyNoResponse, the members of the party
@@ -334,6 +367,7 @@ namespace GameServer
                     Character leader = inviter.PartyLeader ?? inviter;
                     leader.PartyLeader = leader;
                     answering.PartyLeader = leader;
+                    NotifyParty(leader, answering, "notify_party_join " + answering.Name);
                 }
                 GameSession session = m_Server.SessionOf(inviter.No);
                 if (session != null)

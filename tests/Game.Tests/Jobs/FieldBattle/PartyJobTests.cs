@@ -48,8 +48,8 @@ namespace Game.Tests.Jobs.FieldBattle
         // its comment marked with its channel, its leader; Dana's, locked by a password, stays out); choosing it shows its
         // members as the server keeps them (Boris and Cleo), and joining it makes the character a member on the server: the
         // code says so and reads the party back, three members, with who plays now and where (Alice and Boris on their
-        // channels; Cleo, whom no client plays, logged out); the party button then opens the party's window, which lists them so
-        // (and a bar to invite another), and its close gives the field back
+        // channels; Cleo, whom no client plays, logged out), and Boris's client is told she joined; the party button then opens the
+        // party's window, which lists them so (and a bar to invite another), and its close gives the field back
         [Fact]
         public void JoiningAListedPartyMakesTheCharacterAMember()
         {
@@ -86,6 +86,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 OkWindowExec joined = null;
                 Assert.True(FieldWorld.Run(() => (joined = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the server's answer was not shown");
                 Assert.Equal(bob.Character, alice.PartyLeader);
+                Assert.True(FieldWorld.Run(() => Told(bob) == "notify_party_join Alice", 5f), "Boris was not told");
                 Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.PO_PARTY_JOIN_WHETHOR), "Boris"), joined.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Assert.NotEmpty(StringTable.GetStringTable(StringTable.TableData.PO_PARTY_JOIN_WHETHOR));
                 Assert.True(FieldWorld.Run(() => PartyManager.inst.memberInfoS.Length == 3, 5f), "the party was not read back");
@@ -158,8 +159,9 @@ namespace Game.Tests.Jobs.FieldBattle
 
         // another player (Pim, on her own client, in no party) invites the character into her party: the HUD tells of it, the
         // apply window lists it and its bar shows the party (Pim, its leader to be); the character's yes makes it a member on the
-        // server, the code says so, and Pim's client is told the yes; then the character invites her friend Quo (online) from the
-        // party window: Quo's client is told (the party: Pim's), his yes makes him a member, and the party window lists the three
+        // server, the code says so, and Pim's client is told the yes and that the character joined; then the character invites her
+        // friend Quo (online) from the party window: Quo's client is told (the party: Pim's), his yes makes him a member, which the
+        // character is told (Quoがパーティに加入しました。), and the party window lists the three
         [Fact]
         public void PartyInvitationsAnsweredYesMakeMembers()
         {
@@ -196,6 +198,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.Equal(pim.Character, alice.PartyLeader);
                 BinaryInputStream answer = pim.Received(PacketType.PACKET_TYPE_PARTY_INVITE_ASK_KBN);
                 Assert.Equal(((int)ServerApiResult.FREIND_LIST_ADD_SUCCESS, 1, alice.No), (answer.ReadInt(), answer.ReadInt(), answer.ReadInt()));
+                Assert.True(FieldWorld.Run(() => Told(pim) == "notify_party_join Alice", 5f), "Pim was not told who joined");
                 Player.Click(joined.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => joined == null && window.activeSelf, 5f), "the apply window was not given back");
                 Player.Click(window.transform.Find("CloseButton").gameObject);
@@ -230,6 +233,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Assert.Equal((alice.No, "Alice", "come along", (long)pim.Character.No), (invited.ReadInt(), invited.ReadStdString(false), invited.ReadStdString(false), invited.ReadLongLong()));
                 quo.Send(new PartyInviteAnswerRequest(alice.No, true));
                 Assert.True(FieldWorld.Run(() => quo.Character.PartyLeader == pim.Character, 5f), "Quo did not join");
+                Assert.True(FieldWorld.Run(() => Told("Quoがパーティに加入しました。"), 5f), "the character was not told who joined");
                 OkWindowExec sent = Object.FindObjectOfType<OkWindowExec>();
                 Assert.Equal("申請を送りました。\n承認されるまでお待ちください。", sent.transform.Find("MessageLabel").GetComponent<UILabel>().text);
                 Player.Click(sent.transform.Find("Button").gameObject);
@@ -249,6 +253,131 @@ namespace Game.Tests.Jobs.FieldBattle
                 PartyManager.inst.MyPartyInfoReset();
                 FieldWorld.Leave();
             }
+        }
+
+        // a member of a party of three (Rin's, with Sol) leaves it from the party window: 抜ける asks パーティから抜けますか？, the yes
+        // tells パーティから抜けました。 and the server keeps the character in none; Rin and Sol stay a party and are told on their
+        // clients, Sol's party reads the two; the party button then opens the search
+        [Fact]
+        public void AMemberWhoLeavesLeavesTheOthersAParty()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            using var rin = new OtherPlayer("Rin", 20);
+            using var sol = new OtherPlayer("Sol", 21);
+            rin.Character.PartyLeader = sol.Character.PartyLeader = alice.PartyLeader = rin.Character;   // made before (the server's state)
+            try
+            {
+                PartyInfoWindow info = OpenParty(3);
+                YesNoExec question = Leave(info, "抜ける");
+                Assert.Equal(("パーティから抜ける", "パーティから抜けますか？\nほかのメンバーはパーティに残ります。"), (Label(question, "TitleLabel"), Label(question, "MessageLabel")));
+                Player.Click(question.transform.Find("Yes").gameObject);
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the leave was not told");
+                Assert.Equal(("パーティから抜ける", "パーティから抜けました。"), (Label(told, "TitleLabel"), Label(told, "MessageLabel")));
+                Assert.Null(alice.PartyLeader);
+                Assert.True(FieldWorld.Run(() => Told(rin) == "notify_party_leave Alice" && Told(sol) == "notify_party_leave Alice", 5f), "Rin and Sol were not told");
+                sol.Send(new PartyInfoRequest(true));
+                Assert.True(FieldWorld.Run(() => sol.Received(PacketType.PARTY_INFO) != null, 5f), "Sol's party was not read");
+                var party = new PartyInfoResponse();
+                party.ReadResponse(sol.Received(PacketType.PARTY_INFO));
+                Assert.Equal(new[] { "Rin", "Sol" }, party.memberInfoS.Select(m => m.name));
+                Assert.Equal("Rin", party.leaderInfo.name);
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => info == null && UIManager.MainUIVisible, 5f), "the field was not given back");
+                Open();
+            }
+            finally
+            {
+                alice.PartyLeader = rin.Character.PartyLeader = sol.Character.PartyLeader = null;
+                if (PartyWindowManager.m_inst != null) PartyWindowManager.m_inst.PartyMenuAllDelete();
+                PartyManager.inst.MyPartyInfoReset();
+                FieldWorld.Leave();
+            }
+        }
+
+        // the leader of a party of two (Tam, the character its member) leaves it on his client: the character is told
+        // (Tamがパーティから抜けました。) and is left alone in the party, leading it, which its window lists with 解散; its leave asks
+        // パーティを解散しますか？, tells パーティを解散しました。 and ends the party
+        [Fact]
+        public void ALoneMembersLeaveEndsTheParty()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            using var tam = new OtherPlayer("Tam", 20);
+            tam.Character.PartyLeader = alice.PartyLeader = tam.Character;   // made before (the server's state)
+            try
+            {
+                PartyManager.inst.GetPartyInfoExec();  // the party as the character's client read it at its field's login
+                Assert.True(FieldWorld.Run(() => PartyManager.inst.memberInfoS.Length == 2, 5f), "the party was not read");
+                tam.Send(new PartyLeaveRequest());
+                Assert.True(FieldWorld.Run(() => Told("Tamがパーティから抜けました。"), 5f), "the leave was not told");
+                Assert.Equal(alice, alice.PartyLeader);
+                Assert.Null(tam.Character.PartyLeader);
+                PartyInfoWindow info = OpenParty(1);
+                YesNoExec question = Leave(info, "解散");
+                Assert.Equal(("パーティの解散", "パーティを解散しますか？"), (Label(question, "TitleLabel"), Label(question, "MessageLabel")));
+                Player.Click(question.transform.Find("Yes").gameObject);
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the end was not told");
+                Assert.Equal(("パーティの解散", "パーティを解散しました。"), (Label(told, "TitleLabel"), Label(told, "MessageLabel")));
+                Assert.Null(alice.PartyLeader);
+                Assert.Empty(PartyManager.inst.memberInfoS);
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => info == null && UIManager.MainUIVisible, 5f), "the field was not given back");
+            }
+            finally
+            {
+                alice.PartyLeader = tam.Character.PartyLeader = null;
+                if (PartyWindowManager.m_inst != null) PartyWindowManager.m_inst.PartyInfoAllDelete();
+                PartyManager.inst.MyPartyInfoReset();
+                FieldWorld.Leave();
+            }
+        }
+
+        // the party window of a character whose client knows its party (read now as at a field's login), once it lists the
+        // members (and the bar to invite another)
+        static PartyInfoWindow OpenParty(int members)
+        {
+            if (!PartyManager.inst.leaderInfo.HasValue)
+            {
+                PartyManager.inst.GetPartyInfoExec();
+                Assert.True(FieldWorld.Run(() => PartyManager.inst.memberInfoS.Length == members, 5f), "the party was not read");
+            }
+            FieldWorld.Open(MainMenuExec.UIManagerKind.PARTY);
+            PartyInfoWindow info = null;
+            Assert.True(FieldWorld.Run(() => (info = Object.FindObjectOfType<PartyInfoWindow>()) != null
+                && info.GetComponentsInChildren<PartyMemberInfoBar>().Length == members + 1 && ConnectingDialogBase.Inst == null, 5f), "the party was not shown");
+            return info;
+        }
+
+        // the party window's leave button (its label read), tapped: the question it asks
+        static YesNoExec Leave(PartyInfoWindow info, string button)
+        {
+            Assert.Equal(button, Label(info, "MemberList/SecedeButton/Label"));
+            FieldWorld.Tap(info.transform.Find("MemberList/SecedeButton").gameObject);
+            YesNoExec question = null;
+            Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoExec>()) != null, 5f), "no question");
+            Player.RunFrames(2);
+            return question;
+        }
+
+        static string Label(Component window, string name)
+        {
+            return window.transform.Find(name).GetComponent<UILabel>().text;
+        }
+
+        // a text the screen's inform window shows
+        static bool Told(string text)
+        {
+            return Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.text == text && t.GetComponentInParent<UGUI.InformTextWindow>() != null);
+        }
+
+        // the last system chat line (its kind and name) the server sent another player's client
+        static string Told(OtherPlayer player)
+        {
+            BinaryInputStream command = player.Received(PacketType.PACKET_TYPE_COMMAND);
+            return command != null && command.ReadStdString(false) == "syschatlog" ? command.ReadStdString(true) : null;
         }
 
         static PartyMenuWindow Open()
