@@ -175,14 +175,14 @@ namespace GameServer
             });
         }
 
-        // the characters of the league ranking: those that played a rank match, the most rank points first (of one job; 0: of all)
+        // the characters of the league ranking: those that played a rank match, the most rank points first (of one job's line; 0: of all)
         Character[] LeagueRanked(int job)
         {
             return Ranked(c => c.LeagueWins + c.LeagueLosses + c.LeagueDraws > 0, c => c.LeaguePoints, job);
         }
 
         // LeaguePvRankingRequest (type, last season, job): LeaguePvRankingResponse, the league ranking (LeagueUtil.RankingType.Job:
-        // of the job), each one's rank points and rank (the first); last season's ranks nobody (this server holds one season)
+        // of the job's line), each one's rank points and rank (the first); last season's ranks nobody (this server holds one season)
         void LeagueRanking(BinaryInputStream request)
         {
             int type = request.ReadInt();

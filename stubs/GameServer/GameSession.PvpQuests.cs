@@ -387,7 +387,7 @@ namespace GameServer
         }
 
         // PvpTotalRankingRequest (course, tournament, job, last week): PvpTotalRankingResponsePacket, this week's PvP ranking
-        // (PvpTotalRankingCorse.Person; Feature: of the job) of the characters that have PvP points, the most first; the other
+        // (PvpTotalRankingCorse.Person; Feature: of the job's line) of the characters that have PvP points, the most first; the other
         // courses (guilds, official PvP) and last week's rank nobody (this server keeps this week's points alone)
         void PvpTotalRanking(BinaryInputStream request)
         {
@@ -411,10 +411,24 @@ namespace GameServer
             });
         }
 
-        // the characters of a ranking: those taking part, the most points first (of one job; 0: of all jobs)
+        // the characters of a ranking: those taking part, the most points first (of one job's line; 0: of all jobs)
         Character[] Ranked(Func<Character, bool> part, Func<Character, int> points, int job)
         {
-            return m_Server.Accounts.AllCharacters().Where(c => part(c) && (job == 0 || c.Job == job)).OrderByDescending(points).ToArray();
+            var features = m_Server.Table("Features");
+            return m_Server.Accounts.AllCharacters().Where(c => part(c) && (job == 0 || FirstJob(features, c.Job) == FirstJob(features, job))).OrderByDescending(points).ToArray();
+        }
+
+        // the first job of a job's line, which the ranking's 「{0}系」 names: its Features row's formerJobId up to the job of
+        // jobRank 1, as the client's GetBaseJob (the novice, jobRank 0, is its own)
+        static int FirstJob(List<Dictionary<string, Newtonsoft.Json.Linq.JToken>> features, int job)
+        {
+            var row = features.Find(r => (int)r["id"] == job);
+            while (row != null && (int)row["jobRank"] > 1)
+            {
+                int former = (int)row["formerJobId"];
+                row = features.Find(r => (int)r["id"] == former);
+            }
+            return row != null ? (int)row["id"] : job;
         }
 
         // MissionTotalRankingRequest (mission): MissionTotalRankingResponsePacket, the solo ranking of the characters that

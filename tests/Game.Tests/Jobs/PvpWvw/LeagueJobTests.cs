@@ -92,13 +92,14 @@ namespace Game.Tests.Jobs.PvpWvw
         // side; the room starts after its waiting, Hana's blows defeat the player and the room ends. The player's league result
         // shows the lost match and the points it took, Hana reads her won one; back in town the player stands alive, the menu
         // shows the stamina the match used, the record and the place in the league ranking, whose list ranks the two by their
-        // points, and the profile's league result the points and the record
+        // points (ジョブ別, ソードマン系: Hana, a knight, alone), and the profile's league result the points and the record
         [Fact]
         public void RankMatchMeetsAnotherPlayersEntryAndEachReadsItsResult()
         {
             FieldWorld.Enter();
             GameServer.Character alice = Items.ItemServer.Alice;
             using var hana = new OtherPlayer("Hana", 30);
+            hana.Character.Job = 4;                    // a knight (ナイト), of the swordsman's line
             LeagueMenuWindow window = null;
             long room = 0;
             try
@@ -181,6 +182,10 @@ namespace Game.Tests.Jobs.PvpWvw
                 Assert.Equal(new[] { "1 Hana " + string.Format(lp, 10), "2 Alice " + string.Format(lp, -5) },
                     ranking.transform.Find("RankingList").GetComponentsInChildren<PvPRanking.RankingBar>().Select(row).ToArray());
                 Assert.Equal("2 Alice " + string.Format(lp, -5), row(ranking.transform.Find("MyRankingBar")));
+                // ジョブ別, its first line ソードマン系: Hana alone
+                PvPRankingJobTests.Choose(ranking, "SearchType", "ジョブ別");
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && ranking.transform.Find("m_right_title_label").GetComponent<UILabel>().text == "リーグソードマン系ランキング"
+                    && ranking.transform.Find("RankingList").GetComponentsInChildren<PvPRanking.RankingBar>().Select(row).SequenceEqual(new[] { "1 Hana " + string.Format(lp, 10) }), 10f), "no job ranking");
                 // last week's, chosen from the period's drop-down: nobody ranked, the own row says so
                 PvPRankingJobTests.Choose(ranking, "PeriodType", "先週");
                 Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null

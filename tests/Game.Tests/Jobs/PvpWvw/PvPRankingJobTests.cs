@@ -19,7 +19,7 @@ namespace Game.Tests.Jobs.PvpWvw
             FieldWorld.Enter();
             GameServer.Character alice = Items.ItemServer.Alice;
             GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_pvp"));
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Pax", Level = 20, PvpPoints = 5, Job = 3 }, 4, out int pax);
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Pax", Level = 20, PvpPoints = 5, Job = 4 }, 4, out int pax);
             var page = new Runner();
             page.clicks.Enqueue(new Runner.DebugPage { name = "PvRankingDebug" });
             for (int i = 0; i < 3; i++) page.clicks.Enqueue(new Runner.GuiClick { text = "PvPポイント\n+1" });
@@ -41,16 +41,17 @@ namespace Game.Tests.Jobs.PvpWvw
                     .GetComponentsInChildren<PvPRanking.RankingBar>().Select(b => Label(b, "m_ranking_label") + " " + Label(b, "m_name_label") + " " + Label(b, "m_score_label")).ToArray());
                 Assert.Equal(("2", string.Format(score, 3)), (Label(window, "MyRankingBar/m_ranking_label"), Label(window, "MyRankingBar/m_score_label")));
 
-                // the drop-downs: ジョブ別, メイジ系 list Pax (a mage) alone, the player's own row unranked; 先週 lists nobody (the
-                // server keeps this week's points alone), and リーグ last week's league ranking of the job, nobody, the own row saying so
+                // the drop-downs: ジョブ別, ソードマン系 list Pax (a knight, of the swordsman's line) alone, the player's own row
+                // unranked; 先週 lists nobody (the server keeps this week's points alone), and リーグ last week's league ranking of
+                // the job, nobody, the own row saying so
                 Choose(window, "SearchType", "ジョブ別");
-                Choose(window, "JobType", "メイジ系");
+                Choose(window, "JobType", "ソードマン系");
                 Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && Rows(window).SequenceEqual(new[] { "1 Pax " + string.Format(score, 5) }), 10f), "no job ranking");
                 Assert.Equal("ランク外 Alice", Label(window, "MyRankingBar/m_ranking_label") + " " + Label(window, "MyRankingBar/m_name_label"));
                 Choose(window, "PeriodType", "先週");
                 Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && Rows(window).Length == 0, 10f), "last week listed rows");
                 Choose(window, "RankingType", "リーグ");
-                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && Label(window, "m_right_title_label") == "リーグメイジ系ランキング", 10f), "no league ranking");
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && Label(window, "m_right_title_label") == "リーグソードマン系ランキング", 10f), "no league ranking");
                 Assert.Equal(new string[0], Rows(window));
                 Assert.Equal("ランク外", Label(window, "MyRankingBar/m_name_label"));
 
