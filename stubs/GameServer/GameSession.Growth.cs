@@ -324,7 +324,7 @@ namespace GameServer
 
         // ReinCarnationExecRequestPacket (cost items used): the character reincarnates when it meets the trigger of its
         // reincarnation count (ReincarnationTrigger: lowest level) and holds the money and the medals (Consts
-        // ReincarnationCostItemNo) of its level's cost (ReincarnationLevelCost); it starts again at level 1 of its job.
+        // ReincarnationCostItemNo) of its level's cost (ReincarnationLevelCost); it starts again at level 1 of its job, no exp held.
         // ReinCarnationExecResponsePacket (result), then its new status (CHRSTAT)
         void ReincarnationExec(BinaryInputStream request)
         {
@@ -344,10 +344,19 @@ namespace GameServer
                 c.Money -= (int)cost[1];
                 c.ReincarnationCount++;
                 c.Level = m_Server.Settings.NewCharacter.Level;
+                c.Exp = 0;
             }
             m_Server.Log("[game] " + m_Name + " REINCARNATION_EXEC " + c.Name + ": " + result);
             Send(PacketType.PACKET_TYPE_REINCARNATION_EXEC, so => so.WriteInt((int)result));
             if (result == ServerApiResult.SUCCESS_REINCARNATION) PushChrStat(c);
+        }
+
+        // the highest level of a character of its reincarnation count: the level_limit of its ReincarnationBonus row (180 without
+        // the row), as the client's ReincarnationUtilBase reads it
+        int LevelLimit(Character c)
+        {
+            var row = m_Server.Table("ReincarnationBonus").Find(r => (int)r["reincarnation_count"] == c.ReincarnationCount);
+            return row != null ? (int)row["level_limit"] : 180;
         }
 
         // the character's status told unasked (ChrStatResponsePacket, which the client takes as its own status at once), as after

@@ -536,17 +536,20 @@ namespace GameServer
             RoomMobFalls(c, mob);
         }
 
-        // the character gains exp (and job exp): a level for each ExpToNextLevel reached; EXP tells the client (over the monster
+        // the character gains exp (and job exp): a level for each ExpToNextLevel reached up to the level limit of its reincarnation
+        // count (LevelLimit), where the exp fills what the next level takes and no more; EXP tells the client (over the monster
         // that gave it, if any), then its status (CHRSTAT)
         void GainExp(Character c, int exp, int mobSeat = 0, int jobExp = 0)
         {
             c.Exp += exp;
             c.JobExp += jobExp;
-            while (c.Exp >= c.ExpToNextLevel)
+            int limit = LevelLimit(c);
+            while (c.Exp >= c.ExpToNextLevel && c.Level < limit)
             {
                 c.Exp -= c.ExpToNextLevel;
                 c.Level++;
             }
+            if (c.Level >= limit) c.Exp = Math.Min(c.Exp, c.ExpToNextLevel);
             Send(PacketType.PACKET_TYPE_EXP, so =>
             {
                 so.WriteInt(exp);

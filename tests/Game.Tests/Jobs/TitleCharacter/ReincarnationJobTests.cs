@@ -44,9 +44,9 @@ namespace Game.Tests.Jobs.TitleCharacter
         }
 
         // the window's OK checks the conditions of the first reincarnation (ReincarnationTrigger, ReincarnationLevelCost): a
-        // new character is below the level, so the confirmation marks it unmet and its OK stays off; at level 100 with the
-        // money and the medal OK reincarnates (REINCARNATION_EXEC): told, the server's character starts again at level 1, which
-        // the game shows at once
+        // new character is below the level, so the confirmation marks it unmet and its OK stays off; at level 100, the limit,
+        // with the money and the medal OK reincarnates (REINCARNATION_EXEC): told, the server's character starts again at level
+        // 1 with no exp, which the game shows at once
         [Fact]
         public void ReincarnationNeedsTheLevelThenReincarnatesForTheMoneyAndTheMedal()
         {
@@ -72,8 +72,9 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Player.Click(confirm.transform.Find("BackButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window.gameObject.activeSelf, 5f));
 
-                alice.Level = 100;                     // what a new character has not reached: the level, the money, a medal,
-                alice.Money = 100000;                  // the quest the reincarnation names (ReincarnationTrigger.json) cleared
+                alice.Level = 100;                     // what a new character has not reached: the level (the limit, its exp
+                alice.Exp = 10000;                     // full), the money, a medal, the quest the reincarnation names
+                alice.Money = 100000;                  // (ReincarnationTrigger.json) cleared
                 alice.ClearedQuests.Add(1001);
                 ItemServer.Hold((5090, 1));
                 Player.RunFrames(1);
@@ -89,13 +90,14 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.Equal(0, alice.Money);
                 Assert.Empty(alice.Bag);
                 // the game has the new status at once (the server tells it with the answer)
-                Assert.Equal((1, 1), (PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount));
+                Assert.Equal((1, 1, 0L), (PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount, PlayerController.inst.playerStatus.experience));
                 Player.Click(done.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<ReincarnationManager>() == null && UIManager.MainUIVisible, 10f));
             }
             finally
             {
                 alice.Level = 1;
+                alice.Exp = 0;
                 alice.Money = 0;
                 alice.ReincarnationCount = 0;
                 alice.ClearedQuests.Remove(1001);
@@ -104,6 +106,35 @@ namespace Game.Tests.Jobs.TitleCharacter
                 CommonApi.GetCharaStatusStart(res => { });
                 FieldWorld.Run(() => PlayerController.inst.playerStatus.reincarnationCount == 0, 3f);
                 ItemServer.Leave();
+            }
+        }
+
+        // the level limit of the reincarnation count (ReincarnationBonus level_limit, 100 before the first reincarnation): at
+        // level 100 a slime of the eastern meadow gives its exp and no level; the HUD shows level 100 and the exp bar full (the
+        // exp held is what the next level takes, no more)
+        [Fact]
+        public void ExperienceAtTheLevelLimitRaisesNoLevel()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            (alice.Level, alice.Exp) = (100, 9998);     // 2 exp short of what the next level takes
+            try
+            {
+                BattleJobTests.EnterTheMeadow();
+                BattleJobTests.Defeat("スライム");
+                Transform bar = ((UGUI.MainUI)UIManager.inst.mainUI).transform.Find("TopUiRoot/StatusBar");
+                Assert.True(FieldWorld.Run(() => bar.Find("_lvText").GetComponent<UnityEngine.UI.Text>().text == "100"
+                    && bar.Find("_expImage").GetComponent<UnityEngine.UI.Image>().fillAmount == 1f, 10f), "not level 100 with the exp full");
+                Assert.Equal((100, 10000), ((int)alice.Level, alice.Exp));
+            }
+            finally
+            {
+                (alice.Level, alice.Exp) = (1, 0);
+                ItemServer.Hold();
+                FieldWorld.ReturnHome();
+                CommonApi.GetCharaStatusStart(res => { });
+                FieldWorld.Run(() => PlayerController.inst.playerStatus.level == 1, 3f);
+                FieldWorld.Leave();
             }
         }
 
