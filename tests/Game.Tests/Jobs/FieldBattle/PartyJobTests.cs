@@ -255,6 +255,53 @@ namespace Game.Tests.Jobs.FieldBattle
             }
         }
 
+        // the character, in no party, invites its online friend Vex from his profile (the friend list's bar, 申請, a message, OK);
+        // Vex's yes on his client makes the two a party, the character its leader: the screen tells Vexがパーティに加入しました。
+        // and the party button then opens the party's window, which lists the two (no field change in between)
+        [Fact]
+        public void AnInviterInNoPartyIsAPartyOnceTheInvitationIsTaken()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            using var vex = new OtherPlayer("Vex", 23);
+            alice.Friends.Add(vex.Character.No);       // friends made before (the server's state)
+            vex.Character.Friends.Add(alice.No);
+            try
+            {
+                GameObject window = FieldWorld.Open(MainMenuExec.UIManagerKind.FRIEND);
+                Assert.True(FieldWorld.Run(() => window.GetComponentsInChildren<FriendBar>().Any(b => b.gameObject.activeInHierarchy) && ConnectingDialogBase.Inst == null, 10f), "the friend was not listed");
+                Player.RunFrames(2);
+                Player.Click(window.GetComponentsInChildren<FriendBar>().Single(b => b.gameObject.activeInHierarchy).gameObject);
+                FriendProfileExec profile = null;
+                Assert.True(FieldWorld.Run(() => (profile = Object.FindObjectOfType<FriendProfileExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "no profile");
+                Player.RunFrames(2);
+                Player.Click(profile.transform.Find("ApplyButton").gameObject);
+                FriendInputExec input = null;
+                Assert.True(FieldWorld.Run(() => (input = Object.FindObjectOfType<FriendInputExec>()) != null, 5f), "no invitation's message");
+                input.transform.Find("Input").GetComponent<UIInput>().text = "come along";
+                Player.Click(input.transform.Find("OkButton").gameObject);
+                Assert.True(FieldWorld.Run(() => vex.Received(PacketType.PACKET_TYPE_PARTY_INVITE_PROMPT_KBN) != null, 5f), "Vex was not invited");
+                vex.Send(new PartyInviteAnswerRequest(alice.No, true));
+                Assert.True(FieldWorld.Run(() => Told("Vexがパーティに加入しました。"), 5f), "the character was not told who joined");
+                OkWindowExec sent = Object.FindObjectOfType<OkWindowExec>();
+                Player.Click(sent.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => sent == null && profile == null && UIManager.MainUIVisible, 5f), "the field was not given back");
+                FieldWorld.Open(MainMenuExec.UIManagerKind.PARTY);
+                PartyInfoWindow info = null;
+                Assert.True(FieldWorld.Run(() => (info = Object.FindObjectOfType<PartyInfoWindow>()) != null && info.GetComponentsInChildren<PartyMemberInfoBar>().Length == 3, 5f), "the party was not shown");
+                Assert.Equal(new[] { "Alice", "Vex", "招待する" }, info.GetComponentsInChildren<PartyMemberInfoBar>().Select(b => Label(b, "NameLabel")));
+            }
+            finally
+            {
+                alice.PartyLeader = vex.Character.PartyLeader = null;
+                alice.Friends.Clear();
+                FriendManager.m_inst.AllDelete();
+                if (PartyWindowManager.m_inst != null) PartyWindowManager.m_inst.PartyInfoAllDelete();
+                PartyManager.inst.MyPartyInfoReset();
+                FieldWorld.Leave();
+            }
+        }
+
         // a member of a party of three (Rin's, with Sol) leaves it from the party window: 抜ける asks パーティから抜けますか？, the yes
         // tells パーティから抜けました。 and the server keeps the character in none; Rin and Sol stay a party and are told on their
         // clients, Sol's party reads the two; the party button then opens the search

@@ -104,6 +104,7 @@ public partial class NetManager : MonoBehaviour {
             case "notify_party_join":
                 Chat.AddSystemMessage(string.Format(StringTable.GetStringTable(StringTable.TableData.C_490), argS[0]));
                 InformTextWindow.ShowText(string.Format(StringTable.GetStringTable(StringTable.TableData.C_490), argS[0]), false);
+                if (PartyManager.inst != null) { PartyManager.inst.notifyPartyInfoUpdate(); }
 
                 break;
             case "notify_party_leave":
