@@ -278,6 +278,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Player.Click(profile.transform.Find("ApplyButton").gameObject);
                 FriendInputExec input = null;
                 Assert.True(FieldWorld.Run(() => (input = Object.FindObjectOfType<FriendInputExec>()) != null, 5f), "no invitation's message");
+                Assert.Subset(input.GetComponentsInChildren<UILabel>().Select(l => l.text).ToHashSet(), new System.Collections.Generic.HashSet<string> { "パーティに招待", "Vexさんをパーティに招待しますか？" });
                 input.transform.Find("Input").GetComponent<UIInput>().text = "come along";
                 Player.Click(input.transform.Find("OkButton").gameObject);
                 Assert.True(FieldWorld.Run(() => vex.Received(PacketType.PACKET_TYPE_PARTY_INVITE_PROMPT_KBN) != null, 5f), "Vex was not invited");
