@@ -1,3 +1,4 @@
+using System.Linq;
 using Game.Tests.Jobs.GuildRoom;
 using Game.Tests.Jobs.Items;
 using Game.Tests.Support;
@@ -11,8 +12,8 @@ namespace Game.Tests.Jobs.MyRoom
     public class MyRoomFurnitureJobTests
     {
         // in the own room, the housing menu's furniture sale lists the furniture the server keeps in the character's garage;
-        // a piece chosen (its preview, yes) and sold (the confirmation, yes) leaves the garage for its sell price, and the
-        // result is told
+        // the pieces chosen (each its preview, yes) are named and totalled by the confirmation and, sold (yes), leave the
+        // garage for their sell prices, and the result is told
         [Fact]
         public void FurnitureSaleSellsAStoredPiece()
         {
@@ -21,24 +22,31 @@ namespace Game.Tests.Jobs.MyRoom
             int money = alice.Money;
             try
             {
-                // a new character holds no furniture: the table (item 7001) is put in its garage on the server
+                // a new character holds no furniture: the table and the chair (items 7001, 7002) are put in its garage on the server
                 alice.Furniture.Add(new BagItem { Uid = 88001, No = 7001, Count = 1 });
+                alice.Furniture.Add(new BagItem { Uid = 88002, No = 7002, Count = 1 });
                 GuildWorld.EnterMyRoom();
                 GuildWorld.Talk(154);
                 global::MyRoom.HousingMenuWindow menu = null;
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the housing menu did not open");
                 Player.Click(menu.transform.Find("m_furniture_sale_button").gameObject);
-                global::GuildRoom.FurnitureBar bar = null;
-                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<global::GuildRoom.FurnitureBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "the stored table was not listed");
-                Assert.Equal("オークのテーブル", bar.name_label_text);
-                Player.Click(bar.gameObject);
-                Assert.True(FieldWorld.Run(() => Player.Click("StatusPreviewWindow/Yes"), 5f), "the preview did not open");
-                GameObject sale = null;
-                Assert.True(FieldWorld.Run(() => (sale = GameObject.Find("FurnitureSaleWindow/SaleButton")) != null && sale.GetComponent<UIButton>().isEnabled, 5f), "the table was not put on the sale list");
+                GameObject stored = null;
+                Assert.True(FieldWorld.Run(() => (stored = GameObject.Find("FurnitureSaleWindow/m_possession_list")) != null
+                    && stored.GetComponentsInChildren<global::GuildRoom.FurnitureBar>().Length == 2 && ConnectingDialogBase.Inst == null, 10f), "the stored pieces were not listed");
+                Assert.Equal(new[] { "オークのテーブル", "オークの椅子" }, stored.GetComponentsInChildren<global::GuildRoom.FurnitureBar>().Select(b => b.name_label_text));
+                for (int left = 1; left >= 0; left--)
+                {
+                    Player.Click(stored.GetComponentInChildren<global::GuildRoom.FurnitureBar>().gameObject);
+                    Assert.True(FieldWorld.Run(() => Player.Click("StatusPreviewWindow/Yes"), 5f), "the preview did not open");
+                    Assert.True(FieldWorld.Run(() => stored.GetComponentsInChildren<global::GuildRoom.FurnitureBar>().Length == left, 5f), "the piece was not put on the sale list");
+                }
+                GameObject sale = GameObject.Find("FurnitureSaleWindow/SaleButton");
+                Assert.True(sale.GetComponent<UIButton>().isEnabled);
                 Player.Click(sale);
                 global::MyRoom.FurnitureSaleConfirmationWindow confirm = null;
                 Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<global::MyRoom.FurnitureSaleConfirmationWindow>()) != null, 5f), "the sale was not asked");
-                Assert.Equal("オークのテーブル\n", confirm.transform.Find("m_furnitures_label").GetComponent<UILabel>().text);
+                Assert.Equal("オークのテーブル\nオークの椅子\n", confirm.transform.Find("m_furnitures_label").GetComponent<UILabel>().text);
+                Assert.Equal("15G", confirm.transform.Find("m_total_value_label").GetComponent<UILabel>().text);
                 Player.Click(confirm.transform.Find("Yes").gameObject);
                 OKWindowWithMultiMessage told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && ConnectingDialogBase.Inst == null, 10f), "the sale was not told");
@@ -46,7 +54,7 @@ namespace Game.Tests.Jobs.MyRoom
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.GuildFurnitureSaleResultMessage), message);
                 Assert.NotEmpty(message);
                 Assert.Empty(alice.Furniture);
-                Assert.Equal(money + 10, alice.Money);
+                Assert.Equal(money + 15, alice.Money);
                 Player.Click(told.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<global::MyRoom.FurnitureSaleWindow>() == null && Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>() != null, 5f), "the housing menu did not come back");
             }
@@ -60,8 +68,8 @@ namespace Game.Tests.Jobs.MyRoom
             }
         }
 
-        // the housing menu's furniture list lists the garage's table under its category 床, none under 天井; its sort drop-down
-        // orders the list by name
+        // the housing menu's furniture list lists the garage's table and chair under their category 床, none under 天井; its
+        // sort drop-down orders the list by name (the items' readings), the chair before the table that was stored first
         [Fact]
         public void FurnitureListFiltersAndSorts()
         {
@@ -70,6 +78,7 @@ namespace Game.Tests.Jobs.MyRoom
             try
             {
                 alice.Furniture.Add(new BagItem { Uid = 88001, No = 7001, Count = 1 });
+                alice.Furniture.Add(new BagItem { Uid = 88002, No = 7002, Count = 1 });
                 GuildWorld.EnterMyRoom();
                 GuildWorld.Talk(154);
                 global::MyRoom.HousingMenuWindow menu = null;
@@ -81,9 +90,10 @@ namespace Game.Tests.Jobs.MyRoom
                 PvpWvw.PvPRankingJobTests.Choose(list, "m_pull_down", "天井");
                 Assert.True(FieldWorld.Run(() => list.GetComponentInChildren<global::GuildRoom.FurnitureBar>() == null, 5f), "the table was listed under 天井");
                 PvpWvw.PvPRankingJobTests.Choose(list, "m_pull_down", "床");
+                Assert.Equal(new[] { "オークのテーブル", "オークの椅子" }, list.GetComponentsInChildren<global::GuildRoom.FurnitureBar>().Select(b => b.name_label_text));
                 PvpWvw.PvPRankingJobTests.Choose(list, "m_sort_list_button", "名前順");
                 Assert.Equal("名前順", list.transform.Find("m_sort_list_button/Button/Label").GetComponent<UILabel>().text);
-                Assert.Equal("オークのテーブル", list.GetComponentInChildren<global::GuildRoom.FurnitureBar>().name_label_text);
+                Assert.Equal(new[] { "オークの椅子", "オークのテーブル" }, list.GetComponentsInChildren<global::GuildRoom.FurnitureBar>().Select(b => b.name_label_text));
             }
             finally
             {
