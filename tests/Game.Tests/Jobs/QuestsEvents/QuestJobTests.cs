@@ -107,6 +107,12 @@ namespace Game.Tests.Jobs.QuestsEvents
                 AcceptQuestDetailMenu reportable = Window<AcceptQuestDetailMenu>();
                 Assert.True(FieldWorld.Run(() => reportable.transform.Find("TitleLabel").GetComponent<UILabel>().text == quest.quest_name, 10f), "the quest's detail did not open");
                 Assert.True(reportable.transform.Find("AcceptOrder/ReportButton").gameObject.activeInHierarchy);
+                // the list's progress button says the quest is on the HUD's progress panel; pressed, it takes it off
+                UILabel progress = reportable.transform.parent.Find("QuestListWindow/ProgressButton/Label").GetComponent<UILabel>();
+                Assert.Equal("進捗表示中", progress.text);
+                Player.Click(progress.transform.parent.gameObject);
+                Assert.True(FieldWorld.Run(() => SceneManager.questProgressManager.progressQuestId == -1, 5f), "the quest stayed on the panel");
+                Assert.Equal("進捗を表示", progress.text);
                 FieldWorld.Tap(reportable.transform.Find("AcceptOrder/CancelButton").gameObject);
                 Assert.True(FieldWorld.Run(() => reportable == null && UIManager.MainUIVisible, 10f), "the quest's detail did not close");
                 FieldWorld.ReturnHome();
