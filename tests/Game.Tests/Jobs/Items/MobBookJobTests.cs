@@ -96,5 +96,48 @@ namespace Game.Tests.Jobs.Items
                 FieldWorld.Leave();
             }
         }
+
+        // the element menu lists the seven elements of ElementListAcquisition, five a page; 無属性, on the second, lists the
+        // slime, whose defence element (Monsters.json) is 0 (ElementType.Unattributed1)
+        [Fact]
+        public void MobBookElementMenuListsTheElementsAndUnattributedListsTheSlime()
+        {
+            FieldWorld.Enter();
+            try
+            {
+                FieldWorld.Open(MainMenuExec.UIManagerKind.MONSTER_COLLECTS);
+                MobBook.MenuWindow menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<MobBook.MenuWindow>()) != null, 10f));
+                Player.Click(menu.transform.Find("m_element_button").gameObject);
+                MobBook.ElementSelectWindow select = null;
+                System.Func<string[]> names = () => System.Array.ConvertAll(select.GetComponentsInChildren<MobBook.ElementBar>(),
+                    b => b.transform.Find("m_name_label").GetComponent<UILabel>().text);
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<MobBook.ElementSelectWindow>()) != null && names().Length > 0, 5f));
+                Assert.Equal(new[] { "火属性", "水属性", "風属性", "地属性", "光属性" }, names());
+                Player.Click(select.transform.Find("BarPage/RightButton").gameObject);
+                Assert.Equal(new[] { "闇属性", "無属性" }, names());
+
+                Player.Click(select.GetComponentsInChildren<MobBook.ElementBar>()[1].gameObject);
+                MobBook.MobListWindow list = null;
+                MobBook.MobBar[] mobs = null;
+                Assert.True(FieldWorld.Run(() => (list = Object.FindObjectOfType<MobBook.MobListWindow>()) != null
+                    && (mobs = list.GetComponentsInChildren<MobBook.MobBar>()).Length > 0, 5f));
+                Assert.Equal(101, ((MobBook.MobBar.BarMetaData)mobs.Single().MetaData).monster_id);
+                Assert.Equal("無属性のモンスター", list.transform.Find("m_left_title_label").GetComponent<UILabel>().text);
+
+                // back: the element menu, the mob book's menu, closed
+                list.OnBackKey();
+                Assert.True(FieldWorld.Run(() => select.gameObject.activeInHierarchy && list == null, 5f));
+                select.OnBackKey();
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<MobBook.MenuWindow>()) != null, 5f));
+                menu.OnBackKey();
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<MobBook.MenuWindow>() == null && UIManager.MainUIVisible, 5f));
+            }
+            finally
+            {
+                UIManager.MainUIVisible = true;
+                FieldWorld.Leave();
+            }
+        }
     }
 }
