@@ -271,9 +271,10 @@ namespace Game.Tests.Start
             return window;
         }
 
-        // char_create: the new account's creation refuses an empty name with the code's message, and a name another
-        // account's character has (CHRADD answered NAME_EXIST by the server) with its own; 女性 chosen (the woman's hair and
-        // face), the zoom's buttons move the camera in and out, and the character made logs in as a woman
+        // char_create: the new account's creation refuses an empty name with the code's message, a name of symbols only
+        // (stripped by the keyboard's done) with the same, and a name another account's character has (CHRADD answered
+        // NAME_EXIST by the server) with its own; 女性 chosen (the woman's hair and face), the zoom's buttons move the camera
+        // in and out, and the character made, typed "Car ol", logs in as a woman named Carol
         [Fact]
         public void CharacterCreationRefusesAnEmptyNameAndATakenOneAndMakesAWoman()
         {
@@ -288,6 +289,13 @@ namespace Game.Tests.Start
                 NameInputWindow input = null;
                 Assert.True(create.Run(() => (input = UnityEngine.Object.FindObjectsOfType<NameInputWindow>().FirstOrDefault(w => w.gameObject.activeInHierarchy)) != null, 60f), "no name input");
 
+                Player.Click(input.transform.Find("OKButton").gameObject);
+                Assert.Equal(StringTable.GetStringTable(StringTable.TableData.UI_INPUTCHARANAME), Told());
+
+                Assert.True(new Runner().Run(() => input.gameObject.activeInHierarchy, 5f));
+                Runner symbols = new Runner();
+                symbols.clicks.Enqueue(new Runner.Typing { name = "NameInputWindow/NameInput", text = "[ff0000][-]" });
+                Assert.True(symbols.Run(() => symbols.clicks.Count == 0, 10f), "not typed");
                 Player.Click(input.transform.Find("OKButton").gameObject);
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.UI_INPUTCHARANAME), Told());
 
@@ -314,8 +322,9 @@ namespace Game.Tests.Start
                 Player.Click(window.Find("Zoom/ZoomOutButton").gameObject);
                 Assert.True(new Runner().Run(() => !manager.IsCameraMoving && camera.localPosition == far, 5f), "the camera did not go back");
 
-                Runner carol = new Runner { characterName = "Carol" };
+                Runner carol = new Runner();
                 carol.clicks.Enqueue("CompleteButton");
+                carol.clicks.Enqueue(new Runner.Typing { name = "NameInputWindow/NameInput", text = "Car ol" });
                 carol.clicks.Enqueue("OKButton");
                 carol.clicks.Enqueue("YesButton");
                 Assert.True(carol.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && PlayerController.inst != null, 60f), "Carol did not log in");
