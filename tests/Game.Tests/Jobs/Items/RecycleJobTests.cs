@@ -106,6 +106,37 @@ namespace Game.Tests.Jobs.Items
             finally { ItemServer.Leave(); }
         }
 
+        // the trade list's check box (交換できない商品を表示しない) hides what the points held cannot buy: with 5 points the
+        // potion (10 P) is listed until the box is checked
+        [Fact]
+        public void RecyclerTradeListsCheckBoxHidesWhatThePointsCannotBuy()
+        {
+            FieldWorld.Enter();
+            ItemServer.Alice.RecyclePoint = 5;
+            try
+            {
+                RecyclePoint.RecyclePointTopMenu top = TalkToTheRecycler();
+                Player.Click(top.transform.Find("TradeButton").gameObject);
+                RecyclePoint.RecyclePointTradeMenu trade = null;
+                System.Func<int[]> listed = () => trade.GetComponentsInChildren<RecyclePoint.RecyclePointBar>()
+                    .Where(b => b.gameObject.activeInHierarchy && !b.IsNoneBar).Select(b => b.itemID).ToArray();
+                Assert.True(FieldWorld.Run(() => (trade = Object.FindObjectOfType<RecyclePoint.RecyclePointTradeMenu>()) != null
+                    && trade.transform.Find("UsePoint").GetComponent<UILabel>().text == "10", 10f));
+                Assert.Equal(new[] { 1001 }, listed());
+                Transform box = trade.transform.Find("NotTradeUnDispCheckBox");
+                Assert.Equal("交換できない商品を表示しない", box.Find("Label").GetComponent<UILabel>().text);
+
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(box.gameObject);
+                Assert.True(FieldWorld.Run(() => listed().Length == 0, 5f));
+
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(trade.transform.Find("CloseButton").gameObject);
+                CloseTheRecycler(top);
+            }
+            finally { ItemServer.Leave(); }
+        }
+
         internal static RecyclePoint.RecyclePointTopMenu TalkToTheRecycler()
         {
             FieldNpc.Talk(5005);
