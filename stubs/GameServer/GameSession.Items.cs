@@ -1068,6 +1068,7 @@ namespace GameServer
                 so.WriteByte((int)EquipPutOnResponsePacket.Result.SUCCESS);
                 so.WriteLongLong(uid);
             });
+            PushChrStat(Character);                    // its status with it (CHRSTAT): the 戦闘力 it gives
         }
 
         // the part as the equipment window sorts the item (EquipSetPartsController.GetEquipParts), the points of the request
@@ -1103,7 +1104,7 @@ namespace GameServer
             }
         }
 
-        // EquipTakeOffRequestPacket (unique number): EquipTakeOffResponsePacket
+        // EquipTakeOffRequestPacket (unique number): EquipTakeOffResponsePacket, then the status without it (CHRSTAT)
         void EquipTakeOff(BinaryInputStream request)
         {
             long uid = request.ReadLongLong();
@@ -1118,6 +1119,7 @@ namespace GameServer
                 so.WriteByte((int)(worn ? EquipTakeOffResponsePacket.Result.SUCCESS : EquipTakeOffResponsePacket.Result.FAILED));
                 so.WriteLongLong(uid);
             });
+            if (worn) PushChrStat(Character);          // the 戦闘力 without it
         }
 
         // EquipSetLoadRequest (set): EquipSetLoadResponse, the set as it was saved (every part empty before)

@@ -9,11 +9,14 @@ namespace Game.Tests.Jobs.Items
     [Collection("Field")]
     public class EquipJobTests
     {
+        // the leather cap (DEF 3) worn before; the sword (ATK 10~14) put on raises the HUD's 戦闘力 at once by 24 (the server
+        // tells the status, CHRSTAT), the cap taken off lowers it by 3, and the window's close tells the 戦闘力 the HUD shows
         [Fact]
         public void EquippingASwordFromTheWeaponListPutsItOn()
         {
             FieldWorld.Enter();
-            BagItem[] held = ItemServer.Hold((2001, 1), (2001, 1), (1001, 3));
+            BagItem[] held = ItemServer.Hold((2001, 1), (2001, 1), (1001, 3), (3001, 1));
+            ItemServer.Alice.Equip[(int)EquipListResponsePacket.EquipParts.HEAD] = held[3].Uid;
             try
             {
                 GameObject manager = FieldWorld.Open(MainMenuExec.UIManagerKind.EQUIP);
@@ -22,33 +25,32 @@ namespace Game.Tests.Jobs.Items
                     && parts.EquipItemDic[EquipListResponsePacket.EquipParts.RIGHT].Count == 2 && parts.AllowClick, 10f));
                 // both swords are weapons of the right hand, the potion is no equipment
                 Assert.Equal(new long[] { held[0].Uid, held[1].Uid }, parts.EquipItemDic[EquipListResponsePacket.EquipParts.RIGHT].Select(b => b.itemUniqueNo).ToArray());
+                UnityEngine.UI.Text hud = ((UGUI.MainUI)UIManager.inst.mainUI).transform.Find("TopUiRoot/StatusBar/_inspectionIndexText").GetComponent<UnityEngine.UI.Text>();
+                int power = int.Parse(hud.text);
 
-                // the weapon part, the second sword in its list, OK, yes
-                Player.Click(Object.FindObjectsOfType<EquipPartsBar>().First(b => b.m_PartsName == EquipListResponsePacket.EquipParts.RIGHT).gameObject);
-                ItemBarBase sword = null;
-                Assert.True(FieldWorld.Run(() => (sword = Object.FindObjectOfType<EquipSelectListWindow>().GetComponentsInChildren<ItemBarBase>()
-                    .FirstOrDefault(b => !b.IsNoneBar && b.ItemInfo.itemUniqueNo == held[1].Uid)) != null, 5f));
-                Player.Click(sword.gameObject);
-                EquipChangeConformWindow confirm = null;
-                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<EquipChangeConformWindow>()) != null && parts.AllowClick, 5f));
-                Player.Click(confirm.transform.Find("OKButton").gameObject);
-                YesNoExec yesNo = null;
-                Assert.True(FieldWorld.Run(() => (yesNo = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
-                OKWindow[] before = Object.FindObjectsOfType<OKWindow>();
-                Player.Click(yesNo.transform.Find("Yes").gameObject);
-
-                // the server put it on in the right hand and the window says so; after its OK the weapon part shows it
-                OKWindow done = null;
-                Assert.True(FieldWorld.Run(() => (done = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => w.gameObject.activeSelf && !before.Contains(w))) != null, 5f));
+                // the weapon part, the second sword in its list, OK, yes: the server put it on in the right hand and the window
+                // says so; after its OK the weapon part shows it
+                OKWindow done = Change(parts, EquipListResponsePacket.EquipParts.RIGHT, held[1].Uid);
                 Assert.Equal(held[1].Uid, ItemServer.Alice.Equip[(int)EquipListResponsePacket.EquipParts.RIGHT]);
+                Assert.True(FieldWorld.Run(() => hud.text == (power + 24).ToString(), 5f), "the HUD's 戦闘力 reads " + hud.text);
                 Player.Click(done.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<EquipPartsBar>().Any(b => b.m_PartsName == EquipListResponsePacket.EquipParts.RIGHT
                     && b.transform.Find("NameLabel").GetComponent<UILabel>().text.Contains("ブロンズソード")), 10f));
+
+                // the head part, the cap worn: taken off
+                done = Change(parts, EquipListResponsePacket.EquipParts.HEAD, held[3].Uid);
+                Assert.Equal(0L, ItemServer.Alice.Equip[(int)EquipListResponsePacket.EquipParts.HEAD]);
+                Assert.True(FieldWorld.Run(() => hud.text == (power + 21).ToString(), 5f), "the HUD's 戦闘力 reads " + hud.text);
+                Player.Click(done.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<EquipSetWindow>() != null && Object.FindObjectsOfType<EquipPartsBar>().Any(b => b.m_PartsName
+                    == EquipListResponsePacket.EquipParts.HEAD && !b.transform.Find("NameLabel").GetComponent<UILabel>().text.Contains("レザーキャップ")), 10f));
 
                 // closed, into the meadow (field 2), whose entry reads the player's look with the sword in hand: standing still, the
                 // player puts the sword away (after 3 s) without an error
                 Player.Click(Object.FindObjectOfType<EquipSetWindow>().transform.Find("CloseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => manager == null, 10f));
+                Assert.True(FieldWorld.Run(() => Object.FindObjectsOfType<InspectionMessage>().Any(m => m.GetComponentsInChildren<UnityEngine.UI.Text>()
+                    .Select(t => t.text).Where((t, i) => i != 1).SequenceEqual(new[] { "戦闘力", "→", (power + 21).ToString() })), 15f), "no notice of the 戦闘力 the HUD shows");
                 CommonApi.MapChange(2);
                 Assert.True(FieldWorld.Run(() => !NetManager.inst.isLogin, 10f), "the field change did not start");
                 Assert.True(FieldWorld.Run(() => NetManager.inst.isLogin && NetManager.inst.channelFieldNo == 2 && !NetManager.inst.isLoginWorking, 30f));
@@ -102,6 +104,26 @@ namespace Game.Tests.Jobs.Items
                 ItemServer.Leave();
                 ItemServer.Hold();                     // nothing worn, no set kept
             }
+        }
+
+        // the part's bar, the item's bar in its list (the item worn: taken off), OK, yes; the window that tells the change
+        static OKWindow Change(EquipSetPartsController parts, EquipListResponsePacket.EquipParts part, long uid)
+        {
+            Player.Click(Object.FindObjectsOfType<EquipPartsBar>().First(b => b.m_PartsName == part).gameObject);
+            ItemBarBase item = null;
+            Assert.True(FieldWorld.Run(() => (item = Object.FindObjectOfType<EquipSelectListWindow>().GetComponentsInChildren<ItemBarBase>()
+                .FirstOrDefault(b => !b.IsNoneBar && b.ItemInfo.itemUniqueNo == uid)) != null, 5f));
+            Player.Click(item.gameObject);
+            EquipChangeConformWindow confirm = null;
+            Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<EquipChangeConformWindow>()) != null && parts.AllowClick, 5f));
+            Player.Click(confirm.transform.Find("OKButton").gameObject);
+            YesNoExec yesNo = null;
+            Assert.True(FieldWorld.Run(() => (yesNo = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+            OKWindow[] before = Object.FindObjectsOfType<OKWindow>();
+            Player.Click(yesNo.transform.Find("Yes").gameObject);
+            OKWindow done = null;
+            Assert.True(FieldWorld.Run(() => (done = Object.FindObjectsOfType<OKWindow>().FirstOrDefault(w => w.gameObject.activeSelf && !before.Contains(w))) != null, 5f));
+            return done;
         }
 
         static string Weapon()
