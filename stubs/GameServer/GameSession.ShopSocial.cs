@@ -563,8 +563,8 @@ namespace GameServer
                 so.WriteStdString(c != null ? c.ProfileMessage : string.Empty, true);
                 so.WriteInt(0);                        // alliance
                 so.WriteInt(0);                        // reincarnations
-                so.WriteBool(false);                   // level limit released
-                so.WriteInt(0);                        // inspection index
+                so.WriteBool(c != null);               // its 戦闘力 shown to others, as its status tells (CHRSTAT); a member's record has none
+                so.WriteInt(c != null ? BattleValues(c, new short[5]).Sum(v => v) : 0);   // 戦闘力, as its status reckons it
                 so.WriteLongLong(c != null && account != null ? new DateTimeOffset(account.Created).ToUnixTimeSeconds() : 0L);
             });
         }

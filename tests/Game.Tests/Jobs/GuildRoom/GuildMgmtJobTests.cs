@@ -92,12 +92,14 @@ namespace Game.Tests.Jobs.GuildRoom
         }
 
         // the master (Alice) taps a member who plays now (Cora, another player: online on her channel) in the member list; her
-        // profile's マスター委任 asks, and the entrust is sent and told; Cora's client is asked and her yes makes her the master
+        // profile shows her 戦闘力 (ATK 8~8 of her STR); its マスター委任 asks, and the entrust is sent and told; Cora's client is
+        // asked and her yes makes her the master
         [Fact]
         public void GuildMasterEntrustsAnOnlineMemberFromTheMembersProfile()
         {
             FieldWorld.Enter();
             using var cora = new OtherPlayer("Cora", 12);
+            cora.Character.Str = 8;
             GameServer.Guild guild = GuildWorld.Belong(true);
             guild.Members.Add(new GameServer.GuildMember { No = cora.Character.No, Name = "Cora", Level = 12 });
             try
@@ -114,6 +116,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(FieldWorld.Run(() => (profile = Object.FindObjectOfType<GuildProfileExec>()) != null && ConnectingDialogBase.Inst == null
                     && profile.transform.Find("TrustButton").gameObject.activeInHierarchy, 10f), "the member's profile did not open");
                 Assert.Equal("Cora", profile.transform.Find("LeftTitleLabel").GetComponent<UILabel>().text);
+                Assert.Equal("16", profile.transform.Find("InspectionLabel").GetComponent<UILabel>().text);
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.WORD_GUILD_TRUST_BUTTON), profile.transform.Find("TrustButton/Label").GetComponent<UILabel>().text);
                 Player.Click(profile.transform.Find("TrustButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "the entrust was not asked");

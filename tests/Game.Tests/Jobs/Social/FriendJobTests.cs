@@ -172,8 +172,8 @@ namespace Game.Tests.Jobs.Social
             }
         }
 
-        // the friend menu's bar of a friend (Ivy, friends made before: the server's state) opens her profile; its remove and
-        // yes there end the friendship on the server for both, and the code says so
+        // the friend menu's bar of a friend (Ivy, friends made before: the server's state) opens her profile, with her 戦闘力 (ATK
+        // 12~12 of her STR, DEF 9 of her VIT); its remove and yes there end the friendship on the server for both, and the code says so
         [Fact]
         public void FriendRemovedFromTheProfileIsNoFriendOnTheServer()
         {
@@ -181,7 +181,7 @@ namespace Game.Tests.Jobs.Social
             GameServer.Character alice = Items.ItemServer.Alice;
             GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_friend_ivy"));
             int ivyNo;
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Ivy", Level = 18 }, 4, out ivyNo);
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Ivy", Level = 18, Str = 12, Vit = 9 }, 4, out ivyNo);
             GameServer.Character ivy = FieldWorld.Server.Accounts.FindCharacter(ivyNo);
             alice.Friends.Add(ivyNo);
             ivy.Friends.Add(alice.No);
@@ -194,6 +194,7 @@ namespace Game.Tests.Jobs.Social
                 FriendProfileExec profile = null;
                 Assert.True(FieldWorld.Run(() => (profile = Object.FindObjectOfType<FriendProfileExec>()) != null && ConnectingDialogBase.Inst == null, 10f));
                 Player.RunFrames(2);
+                Assert.Equal("33", profile.transform.Find("InspectionLabel").GetComponent<UILabel>().text);
                 Player.Click(profile.transform.Find("RemoveButton").gameObject);
                 YesNoExec sure = null;
                 Assert.True(FieldWorld.Run(() => (sure = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
