@@ -11,12 +11,19 @@ namespace Game.Tests.Jobs.GuildRoom
     {
         // the guild board NPC lists the recruiting guilds of other players (Lions, Wolves); its search lists both, and the
         // name typed (「Wo」, tapped, typed and submitted) and the search keep Wolves only; back on the board, the details of
-        // Lions show its master, and apply sends the application, which the server keeps
+        // Lions show its master and its 戦闘力, its members' added up (Lena's ATK 12~12 and DEF 9, Milo's ATK 5~5), and apply
+        // sends the application, which the server keeps
         [Fact]
         public void GuildBoardListsARecruitingGuildAndSendsTheApplication()
         {
             FieldWorld.Enter();
             Guild lions = GuildWorld.Recruiting(1, 99);
+            Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_guild_lions"));
+            foreach (Character member in new[] { new Character { Name = "Lena", Str = 12, Vit = 9 }, new Character { Name = "Milo", Str = 5 } })
+            {
+                FieldWorld.Server.Accounts.AddCharacter(other, member, 4, out int memberNo);
+                lions.Members.Add(new GuildMember { No = memberNo, Name = member.Name });
+            }
             Guild wolves = GuildBook.Of(FieldWorld.Server).Found("Wolves", 902, "Eve");
             (wolves.RecruitAmount, wolves.RecruitMinLevel, wolves.RecruitMaxLevel, wolves.RecruitMessage) = (10, 1, 99, "hunt with us");
             try
@@ -44,7 +51,8 @@ namespace Game.Tests.Jobs.GuildRoom
                 GuildDetailExec detail = null;
                 Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<GuildDetailExec>()) != null && ConnectingDialogBase.Inst == null
                     && detail.transform.Find("GuildMasterLabel").GetComponent<UILabel>().text == "Bob", 10f), "the guild's details did not show its master");
-                Assert.Equal("1/10", detail.transform.Find("MemberNumLabel").GetComponent<UILabel>().text);
+                Assert.Equal("3/10", detail.transform.Find("MemberNumLabel").GetComponent<UILabel>().text);
+                Assert.Equal("43", detail.transform.Find("GuildInspectionLabel").GetComponent<UILabel>().text);
                 Player.Click(detail.transform.Find("ApplyButton").gameObject);
                 Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "no confirmation");
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<OkWindowExec>() != null && ConnectingDialogBase.Inst == null, 10f), "no answer shown");
