@@ -13,7 +13,8 @@ namespace Game.Tests.Jobs.Social
     {
         // the inspection board NPC (174) shows the board the server ranks from its characters' inspection results, and the
         // player's own place on it, with the player's level: Alice's 戦闘力 is kept from her status, and the bronze sword worn
-        // from the bag raises it on the HUD by its attack (10~14) above Ivo's, who stood just above her bare hands
+        // from the bag (its window reads 装備 over 装備しました。) raises it on the HUD by its attack (10~14) above Ivo's, who stood
+        // just above her bare hands
         [Fact]
         public void InspectionBoardNpcShowsTheTopRanksAndThePlayersOwnRank()
         {
@@ -39,6 +40,8 @@ namespace Game.Tests.Jobs.Social
                 Player.Click(yesNo.transform.Find("Yes").gameObject);
                 EquipFailureWindow worn = null;
                 Assert.True(FieldWorld.Run(() => (worn = Object.FindObjectOfType<EquipFailureWindow>()) != null, 5f), "the sword was not worn");
+                Player.RunFrames(2);
+                Assert.Equal(("装備", "装備しました。"), (worn.transform.Find("TitleLabel").GetComponent<UILabel>().text, worn.transform.Find("message2Label").GetComponent<UILabel>().text));
                 Player.Click(worn.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => bag.gameObject.activeInHierarchy && bag.IsWeaponEquip(held[0].Uid), 10f), "the bag did not come back");
                 Assert.Equal((bare + 24).ToString(), hud.text);
