@@ -16,7 +16,7 @@ namespace GameServer
         };
 
         // EquipSetEquipRequest (set, equipment only, avatars only): EquipSetEquipResponse OK; the parts of the set's kind take
-        // its items (an item no longer in the bag leaves its part empty, a set never saved empties them all)
+        // its items (an item no longer in the bag leaves its part empty, a set never saved empties them all), then the status
         void EquipSetEquip(BinaryInputStream request)
         {
             int setNo = request.ReadInt();
@@ -37,6 +37,7 @@ namespace GameServer
                 for (int i = 0; i < (int)EquipListResponsePacket.AvatarParts.MAX; i++) Character.AvatarEquip[i] = held(set[SetEquipParts.Length + i]);
             }
             Send(PacketType.PACKET_TYPE_EQUIP_SET_EQUIP, so => so.WriteInt((int)ServerApiResult.GAMEAPIRESULT_OK));
+            if (!avatarOnly) PushChrStat(Character);   // its status with the set's equipment (CHRSTAT): the 戦闘力 it gives
         }
     }
 }

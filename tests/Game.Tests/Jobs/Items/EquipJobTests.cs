@@ -71,7 +71,7 @@ namespace Game.Tests.Jobs.Items
         }
 
         // the equipment window's set button: set 1 holds the sword worn, set 2 (never saved) nothing: the button's next set
-        // takes the sword off (EQUIP_SET_EQUIP), and round the three sets back to the first it is worn again
+        // takes the sword off (EQUIP_SET_EQUIP), and round the three sets back to the first it is worn again; the HUD's 戦闘力 follows
         [Fact]
         public void TheSetButtonWearsWhatEachEquipmentSetHolds()
         {
@@ -88,6 +88,8 @@ namespace Game.Tests.Jobs.Items
                 EquipSetPartsController parts = null;
                 Assert.True(FieldWorld.Run(() => (parts = manager.GetComponent<EquipSetPartsController>()) != null && parts.AllowClick && Weapon().Contains("ブロンズソード"), 10f));
                 EquipSetWindow window = Object.FindObjectOfType<EquipSetWindow>();
+                UnityEngine.UI.Text hud = ((UGUI.MainUI)UIManager.inst.mainUI).transform.Find("TopUiRoot/StatusBar/_inspectionIndexText").GetComponent<UnityEngine.UI.Text>();
+                int power = int.Parse(hud.text);
                 string set = StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_CHANGE);
                 string[] buttons = { set + 2, set + 3, set + 1 };
                 foreach (string next in buttons)
@@ -97,6 +99,7 @@ namespace Game.Tests.Jobs.Items
                         && ConnectingDialogBase.Inst == null && parts.AllowClick, 10f), "the set did not change to " + next);
                     Assert.Equal(next == buttons[2], Weapon().Contains("ブロンズソード"));
                     Assert.Equal(next == buttons[2] ? held[0].Uid : 0L, alice.Equip[(int)EquipListResponsePacket.EquipParts.RIGHT]);
+                    Assert.True(FieldWorld.Run(() => hud.text == (next == buttons[2] ? power : power - 24).ToString(), 5f), "the HUD's 戦闘力 reads " + hud.text);
                 }
             }
             finally
