@@ -51,10 +51,10 @@ namespace Game.Tests.Support
             runner.clicks.Enqueue("OKButton");
             runner.clicks.Enqueue("YesButton");
             Assert.True(runner.Run(InField, 120f), "the start did not reach the field");
-            // a new character starts in the tutorial's grassland (field 40), where the guide (NPC 1) welcomes it at its first
-            // login; the exit door (NPC 150) then takes it to the town (field 1), its home from then on
+            // a new character starts in the tutorial's grassland (field 40), where the guide (NPC 1) speaks at its first login
+            // and the tutorial's welcome follows; the exit door (NPC 150) then takes it to the town (field 1), its home from then on
             int field = NetManager.inst.channelFieldNo;
-            string welcome = Read("no welcome");
+            string welcome = Read("no welcome", GlobalResources.instance.npcData.find(1).message1);
             // the tutorial field hides the main menu, which selects the HUD's chat page's menu button: a tap on the field lets it go
             UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
             Jobs.FieldBattle.FieldNpc.Talk(150);
@@ -69,12 +69,18 @@ namespace Game.Tests.Support
             Assert.True(Run(() => Jobs.Items.ItemServer.Alice.LastBonusDay == DateTime.Today && ConnectingDialogBase.Inst == null, 10f), "the day's login bonus was not given");
         }
 
-        // the words of the paged message window once it shows them, read to the end
-        static string Read(string none)
+        // the words of the paged message window once it shows them, read to the end (a window of the words before is tapped away)
+        static string Read(string none, string before = null)
         {
             UnityEngine.UI.Text message = null;
-            Assert.True(Run(() => UGUI.PagedMessageWindow.IsCreated() && (message = GameObject.Find("messageText")?.GetComponent<UnityEngine.UI.Text>()) != null
-                && message.text != string.Empty, 30f), none);
+            Assert.True(Run(() =>
+            {
+                if (!UGUI.PagedMessageWindow.IsCreated() || (message = GameObject.Find("messageText")?.GetComponent<UnityEngine.UI.Text>()) == null
+                    || message.text == string.Empty) return false;
+                if (message.text != before) return true;
+                Player.Click("backGroundButton");
+                return false;
+            }, 30f), none);
             string text = message.text;
             Jobs.FieldBattle.FieldNpc.ReadToTheEnd();
             return text;

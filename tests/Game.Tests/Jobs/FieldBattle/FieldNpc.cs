@@ -38,6 +38,32 @@ namespace Game.Tests.Jobs.FieldBattle
             Input.SetKey(KeyCode.Z, false);
         }
 
+        // walking up to the NPC with the stick, as the player does on the field's ground: to a point 4 m south of it, then north
+        // until the player stands 2 m before it, facing it (false when it did not get there)
+        public static bool WalkUpTo(int npcNo)
+        {
+            NPCController npc = null;
+            FieldWorld.Run(() => (npc = Find(npcNo)) != null && npc.IsForceDisp, 10f);
+            Vector3 before = npc.transform.position + new Vector3(0f, 0f, -2f);
+            return Walk(before + new Vector3(0f, 0f, -2f)) && Walk(before);
+        }
+
+        // walking up to the NPC, then pressing the talk button
+        public static bool WalkUpAndTalk(int npcNo)
+        {
+            if (!WalkUpTo(npcNo)) return false;
+            FieldWorld.Run(() => false, 0.2f);
+            Input.SetKey(KeyCode.Z, true);
+            FieldWorld.Run(() => false, 0.1f);
+            Input.SetKey(KeyCode.Z, false);
+            return true;
+        }
+
+        static bool Walk(Vector3 to)
+        {
+            return BattleJobTests.Walk(to, () => Vector3.ProjectOnPlane(to - PlayerController.inst.transform.position, Vector3.up).magnitude < 0.5f, 10f);
+        }
+
         static NPCController Find(int npcNo)
         {
             foreach (NPCController npc in Object.FindObjectsOfType<NPCController>())

@@ -1,3 +1,4 @@
+using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Support;
 using GameServer;
 using UnityEngine;
@@ -9,7 +10,7 @@ namespace Game.Tests.Jobs.GuildRoom
     public class GuildRoomEntryJobTests
     {
         // the guild info's room button opens the guild's room (GuildRoomOpen) and, pressed again, enters it: the field changes
-        // to the guild room map (GuildRoomMapNo 20), where the room's NPCs stand
+        // to the guild room map (GuildRoomMapNo 20), where the room's NPCs stand, walked up to on the room's floor
         [Fact]
         public void GuildRoomButtonOpensTheRoomAndEntersIt()
         {
@@ -32,6 +33,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "no question to enter");
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 20 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the guild room was not entered");
                 Assert.True(FieldWorld.Run(() => GuildWorld.Npc(144) != null, 10f), "the guild room's NPC is not there");
+                Assert.True(FieldNpc.WalkUpTo(144), "the guild room's NPC was not reached");
                 Assert.NotNull(GuildRoomEdit.GuildRoomEditManager.GetInstance().edit_manager);
             }
             finally

@@ -1,3 +1,4 @@
+using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Jobs.GuildRoom;
 using Game.Tests.Jobs.ShopTrade;
 using Game.Tests.Support;
@@ -9,10 +10,10 @@ namespace Game.Tests.Jobs.MyRoom
     [Collection("Field")]
     public class ModelRoomJobTests
     {
-        // in the own room, the housing menu's model room button lists the model rooms of MyRoomModelRoom; entering one
-        // changes the field to it (24), where its guide (NPC 161) offers the room's furniture: its bulk purchase shows the AC
-        // shop's product of the room (MyRoomModelRoom acshop_product_id, sold at the model room) for 300 coins; back leads to
-        // the guide's dialog again
+        // in the own room, the room's NPC (154, walked up to) opens the housing menu, whose model room button lists the model
+        // rooms of MyRoomModelRoom; entering one changes the field to it (24), where its guide (NPC 161, walked up to) offers the
+        // room's furniture: its bulk purchase shows the AC shop's product of the room (MyRoomModelRoom acshop_product_id, sold at
+        // the model room) for 300 coins; back leads to the guide's dialog again
         [Fact]
         public void ModelRoomListLeadsIntoTheModelRoomAndItsGuide()
         {
@@ -20,7 +21,8 @@ namespace Game.Tests.Jobs.MyRoom
             try
             {
                 GuildWorld.EnterMyRoom();
-                GuildWorld.Talk(154);
+                Assert.True(FieldNpc.WalkUpAndTalk(154), "the room's NPC was not reached");
+                FieldNpc.ReadToTheEnd();
                 global::MyRoom.HousingMenuWindow menu = null;
                 Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<global::MyRoom.HousingMenuWindow>()) != null && ConnectingDialogBase.Inst == null, 10f), "the housing menu did not open");
                 Player.Click(menu.transform.Find("m_model_room_button").gameObject);
@@ -31,7 +33,8 @@ namespace Game.Tests.Jobs.MyRoom
                 Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "no question to go");
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 24 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && GuildWorld.Npc(161) != null, 30f), "the model room was not entered");
 
-                GuildWorld.Talk(161);
+                Assert.True(FieldNpc.WalkUpAndTalk(161), "the guide was not reached");
+                FieldNpc.ReadToTheEnd();
                 ModelRoom.BulkPurchaseDialog guide = null;
                 Assert.True(FieldWorld.Run(() => (guide = Object.FindObjectOfType<ModelRoom.BulkPurchaseDialog>()) != null, 10f), "the guide's dialog did not open");
                 FieldWorld.Run(() => false, 0.2f);

@@ -1,4 +1,5 @@
 using System.Linq;
+using Game.Tests.Jobs.FieldBattle;
 using Game.Tests.Jobs.GuildRoom;
 using Game.Tests.Support;
 using UnityEngine;
@@ -11,7 +12,8 @@ namespace Game.Tests.Jobs.MyRoom
     {
         // the my-room door (NPC 155) asks the character's room (MYROOM_BASE_INFO); going to the own room asks to enter
         // (MYROOM_CHECK_ENTER) and changes the field to the my-room map (TransferMyRoomId 22, the map of the character's room
-        // type in MyRoomType), where the room is laid out and the room's NPC stands; the HUD's return icon takes the character home
+        // type in MyRoomType), where the room is laid out and the room's NPC stands, walked up to on the room's floor; the HUD's
+        // return icon takes the character home
         [Fact]
         public void MyRoomDoorTakesTheCharacterIntoItsOwnRoom()
         {
@@ -24,6 +26,7 @@ namespace Game.Tests.Jobs.MyRoom
                 Assert.True(FieldWorld.Run(() => Player.Click("YesNoWindow/Yes"), 5f), "no confirmation");
                 Assert.True(FieldWorld.Run(() => NetManager.inst.channelFieldNo == 22 && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking, 30f), "the room was not entered");
                 Assert.True(FieldWorld.Run(() => GuildWorld.Npc(154) != null, 10f), "the room's NPC is not there");
+                Assert.True(FieldNpc.WalkUpTo(154), "the room's NPC was not reached");
                 Assert.True(MyRoomEdit.MyRoomEditManager.GetInstance().IsMyRoom(22));
                 GoHome();
             }

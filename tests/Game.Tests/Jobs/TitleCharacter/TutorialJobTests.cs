@@ -138,9 +138,10 @@ namespace Game.Tests.Jobs.TitleCharacter
         }
 
         // a new character (Alice, as the field world started her) logs in to the tutorial's grassland (field 40, the server's
-        // start), where the guide (NPC 1) welcomes her at her first login; the exit door (NPC 150) says its words, asks to set
-        // out (旅立ち) and on yes takes her to the town, her home on the server (Consts TutorialAfterHome); the door has turned
-        // the game's notices on: her first victory over a slime on the meadow shows its achievement's notice (初めての勝利)
+        // start), where the guide (NPC 1) speaks and the welcome follows at her first login; the exit door (NPC 150) says its
+        // words, asks to set out (旅立ち) and on yes takes her to the town, her home on the server (Consts TutorialAfterHome); the
+        // door has turned the game's notices on: her first victory over a slime on the meadow shows its achievement's notice
+        // (初めての勝利)
         [Fact]
         public void ANewCharacterIsWelcomedInTheGrasslandAndLeavesByTheDoorWithTheNoticesOn()
         {
@@ -170,8 +171,9 @@ namespace Game.Tests.Jobs.TitleCharacter
 
         // a new character that logs out in the grassland before the door (the back key, yes: the title) logs in there again:
         // the select logs her in straight, as the creation did (no channel choice, whose channels are the lobby's), into field
-        // 40 with the notices still off; the door then takes her to the town, her home, with the notices on: reaching the town
-        // shows its achievement's notice (はじめの一歩)
+        // 40 with the notices still off; she walks up to the guide (NPC 1), whose words point her to the exit door, and to the
+        // door, which then takes her to the town, her home, with the notices on: reaching the town shows its achievement's notice
+        // (はじめの一歩)
         [Fact]
         public void ANewCharacterLoggedOutInTheGrasslandLogsInThereAndLeavesByTheDoor()
         {
@@ -208,7 +210,10 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Assert.False(SceneManager.inst.NotifyEnable);
 
                 UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
-                FieldNpc.Talk(150);
+                Assert.True(FieldNpc.WalkUpAndTalk(1), "the guide was not reached");
+                Assert.True(FieldWorld.Run(() => GameObject.Find("messageText")?.GetComponent<UnityEngine.UI.Text>().text == "ここはグラスランド。町へは、となりの出口の扉から行けますよ。", 10f), "the guide said nothing");
+                FieldNpc.ReadToTheEnd();
+                Assert.True(FieldNpc.WalkUpAndTalk(150), "the door was not reached");
                 Assert.True(FieldWorld.Run(() => UGUI.PagedMessageWindow.IsCreated(), 10f), "the door said nothing");
                 FieldNpc.ReadToTheEnd();
                 YesNoExec ask = null;
