@@ -397,7 +397,7 @@ namespace GameServer
                         so.WriteLongLong(0);           // payment (new)
                     }
                     // 戦闘力: its members' added up (a long, as a character's is an int; a member's record alone has none)
-                    so.WriteLongLong(guild.Members.Select(m => m_Server.Accounts.FindCharacter(m.No)).Where(c => c != null).Sum(c => (long)BattleValues(c, new short[5]).Sum(v => v)));
+                    so.WriteLongLong(guild.Members.Select(m => m_Server.Accounts.FindCharacter(m.No)).Where(c => c != null).Sum(c => (long)Power(c, new short[5])));
                     so.WriteLongLong(guild.Created);
                 }
             });

@@ -415,7 +415,8 @@ namespace GameServer
         Character[] Ranked(Func<Character, bool> part, Func<Character, int> points, int job)
         {
             var features = m_Server.Table("Features");
-            return m_Server.Accounts.AllCharacters().Where(c => part(c) && (job == 0 || FirstJob(features, c.Job) == FirstJob(features, job))).OrderByDescending(points).ToArray();
+            int line = FirstJob(features, job);
+            return m_Server.Accounts.AllCharacters().Where(c => part(c) && (job == 0 || FirstJob(features, c.Job) == line)).OrderByDescending(points).ToArray();
         }
 
         // the first job of a job's line, which the ranking's 「{0}系」 names: its Features row's formerJobId up to the job of

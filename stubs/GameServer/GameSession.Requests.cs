@@ -483,7 +483,7 @@ namespace GameServer
         // inspection board; the first kept is the one told (INSPECTION_NOTIFY)
         int Inspection(Character c, short[] add)
         {
-            int inspection = BattleValues(c, add).Sum(v => v);
+            int inspection = Power(c, add);
             if (add.All(a => a == 0))
             {
                 if (c.Inspection == 0) c.InspectionTold = inspection;
@@ -541,6 +541,12 @@ namespace GameServer
         // the HP a point of VIT adds, the SP a point of MEN adds
         const int HpPerVit = 10;
         const int SpPerMen = 5;
+
+        // the character's 戦闘力 with points added to DEX, STR, INT, MEN, VIT: the sum of the values it fights with, nothing kept
+        static int Power(Character c, short[] add)
+        {
+            return BattleValues(c, add).Sum(v => v);
+        }
 
         // the values the character fights with, with points added to DEX, STR, INT, MEN, VIT: attack and magic attack (lowest,
         // highest), defence and magic defence (added, rate), hit, in the order of ChrStatResponsePacket. A point of STR, INT,

@@ -564,7 +564,7 @@ namespace GameServer
                 so.WriteInt(0);                        // alliance
                 so.WriteInt(0);                        // reincarnations
                 so.WriteBool(c != null);               // its 戦闘力 shown to others, as its status tells (CHRSTAT); a member's record has none
-                so.WriteInt(c != null ? BattleValues(c, new short[5]).Sum(v => v) : 0);   // 戦闘力, as its status reckons it
+                so.WriteInt(c != null ? Power(c, new short[5]) : 0);   // 戦闘力, as its status reckons it
                 so.WriteLongLong(c != null && account != null ? new DateTimeOffset(account.Created).ToUnixTimeSeconds() : 0L);
             });
         }

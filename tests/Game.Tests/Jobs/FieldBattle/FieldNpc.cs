@@ -32,6 +32,12 @@ namespace Game.Tests.Jobs.FieldBattle
             Transform player = PlayerController.inst.transform;
             player.position = npc.transform.position + new Vector3(0f, 1f, -3f);
             player.rotation = Quaternion.identity;
+            PressTalk();
+        }
+
+        // the talk button pressed for a moment, once the player stands still
+        static void PressTalk()
+        {
             FieldWorld.Run(() => false, 0.2f);
             Input.SetKey(KeyCode.Z, true);
             FieldWorld.Run(() => false, 0.1f);
@@ -52,10 +58,7 @@ namespace Game.Tests.Jobs.FieldBattle
         public static bool WalkUpAndTalk(int npcNo)
         {
             if (!WalkUpTo(npcNo)) return false;
-            FieldWorld.Run(() => false, 0.2f);
-            Input.SetKey(KeyCode.Z, true);
-            FieldWorld.Run(() => false, 0.1f);
-            Input.SetKey(KeyCode.Z, false);
+            PressTalk();
             return true;
         }
 
