@@ -112,6 +112,7 @@ public class PartyManager : MonoBehaviour
 			PartyButtonDelete(myPartyAcceptInfo.Value.seatNo);
 		}
 		myPartyAcceptInfo = null;
+		VoiceChatManager.Kill();	// パーティでなくなったのでボイスチャットを終える
 	}
 
 	/// <summary>

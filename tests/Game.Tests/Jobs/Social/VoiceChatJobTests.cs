@@ -10,14 +10,15 @@ namespace Game.Tests.Jobs.Social
     {
         // Alice leads a party: the party window posts her recruitment and reads the party back, whose saved receiving setting
         // (on) starts the voice chat: the voice button shows, grey while the Photon cloud is not reachable; its window
-        // turns receiving off, which ends the voice chat
+        // turns receiving off, which ends the voice chat, and on again; her leave (抜ける) ends it and the button goes
         [Fact]
         public void APartyShowsTheVoiceButtonAndItsWindowTurnsReceivingOff()
         {
             FieldWorld.Enter();
             GameServer.Character alice = Items.ItemServer.Alice;
-            // another player joined her party (the server's state: no second player plays here)
-            alice.PartyLeader = alice;
+            // Nell joined her party before (the server's state)
+            using var nell = new OtherPlayer("Nell", 20);
+            alice.PartyLeader = nell.Character.PartyLeader = alice;
             try
             {
                 FieldWorld.Open(MainMenuExec.UIManagerKind.PARTY);
@@ -30,7 +31,7 @@ namespace Game.Tests.Jobs.Social
                 FieldWorld.Tap(check.transform.Find("JoinButton").gameObject);
                 OkWindowExec posted = null;
                 Assert.True(FieldWorld.Run(() => (posted = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the recruitment was not posted");
-                Assert.True(FieldWorld.Run(() => PartyManager.inst.memberInfoS.Length == 1, 5f), "the party was not read back");
+                Assert.True(FieldWorld.Run(() => PartyManager.inst.memberInfoS.Length == 2, 5f), "the party was not read back");
                 FieldWorld.Tap(posted.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<PartyMenuWindow>() == null && UIManager.MainUIVisible, 5f), "the field was not given back");
                 Assert.NotNull(VoiceChatManager.Instance);
@@ -45,16 +46,34 @@ namespace Game.Tests.Jobs.Social
                 FieldWorld.Tap(window.transform.Find("ReceiveOnOffButton").gameObject);
                 Assert.True(SceneManager.inst.voiceChatConfig.isMuteVoiceChat);
                 Assert.Null(VoiceChatManager.Instance);
+                FieldWorld.Tap(window.transform.Find("ReceiveOnOffButton").gameObject);
+                Assert.NotNull(VoiceChatManager.Instance);
                 FieldWorld.Tap(window.transform.Find("OkButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
+
+                FieldWorld.Open(MainMenuExec.UIManagerKind.PARTY);
+                PartyInfoWindow info = null;
+                Assert.True(FieldWorld.Run(() => (info = Object.FindObjectOfType<PartyInfoWindow>()) != null && ConnectingDialogBase.Inst == null, 5f));
+                Assert.Equal("抜ける", info.transform.Find("MemberList/SecedeButton/Label").GetComponent<UILabel>().text);
+                FieldWorld.Tap(info.transform.Find("MemberList/SecedeButton").gameObject);
+                YesNoExec question = null;
+                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                Player.Click(question.transform.Find("Yes").gameObject);
+                OkWindowExec told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the leave was not told");
+                Assert.Equal("パーティから抜けました。", told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => info == null && UIManager.MainUIVisible, 5f));
+                Assert.Null(VoiceChatManager.Instance);
+                Assert.False(button.activeInHierarchy);
             }
             finally
             {
-                alice.PartyLeader = null;
+                alice.PartyLeader = nell.Character.PartyLeader = null;
                 SceneManager.inst.voiceChatConfig.isMuteVoiceChat = false;
                 SceneManager.inst.voiceChatConfig.Save();
                 VoiceChatManager.Kill();
-                if (PartyWindowManager.m_inst != null) PartyWindowManager.m_inst.PartyMenuAllDelete();
+                if (PartyWindowManager.m_inst != null) { PartyWindowManager.m_inst.PartyMenuAllDelete(); PartyWindowManager.m_inst.PartyInfoAllDelete(); }
                 PartyManager.inst.MyPartyInfoReset();
                 foreach (var w in Object.FindObjectsOfType<VoiceChatWindow>()) Object.Destroy(w.gameObject);
                 FieldWorld.Leave();
