@@ -129,8 +129,8 @@ namespace GameServer
         }
 
         // OPvPAppRequest (team, tournament): OPvPAppResponse; the character applies to the team (its leader's number) of the
-        // tournament: OK while that team recruits, OPvP_over_member when it holds the rule's team_max_num (OfficialPvRules.json)
-        // already, else it fails
+        // tournament: OK while that team recruits (an application made before stands once), OPvP_over_member when it holds the
+        // rule's team_max_num (OfficialPvRules.json) already, else it fails
         void OfficialPvApply(BinaryInputStream request)
         {
             int teamNo = request.ReadInt();
@@ -144,7 +144,8 @@ namespace GameServer
             {
                 lock (leader.OfficialPvApplicants)
                 {
-                    leader.OfficialPvApplicants.Add(new KeyValuePair<int, int>(tournament, Character.No));
+                    var application = new KeyValuePair<int, int>(tournament, Character.No);
+                    if (!leader.OfficialPvApplicants.Contains(application)) leader.OfficialPvApplicants.Add(application);
                 }
             }
             Send(PacketType.PACKET_TYPE_OFFICIAL_PVP_APPLICATION, so => so.WriteInt((int)(full ? ServerApiResult.OPvP_over_member

@@ -80,21 +80,25 @@ namespace Game.Tests.Jobs.PvpWvw
                         Transform opalBar = search.transform.Find("ParentDraggablePanel/Grid").GetChild(0);
                         Assert.Equal("Opal", opalBar.Find("NameLabel").GetComponent<UILabel>().text);
                         Assert.Equal("1/3", opalBar.Find("NumberLabel").GetComponent<UILabel>().text);
-                        Player.Click(opalBar.gameObject);
-                        OfficialPvJoinFormalitiesWindow join = null;
-                        Assert.True(FieldWorld.Run(() => (join = Object.FindObjectOfType<OfficialPvJoinFormalitiesWindow>()) != null
-                            && join.transform.Find("DraggablePanel/MemberGrid").childCount == 1, 10f));
-                        Assert.Equal("Opal", Text(join, "LeaderLabel"));
-                        Assert.Equal("1/3", Text(join, "MemberLabel"));
-                        Assert.Equal("Opal", join.transform.Find("DraggablePanel/MemberGrid").GetChild(0).Find("NameLabel").GetComponent<UILabel>().text);
-                        Player.Click(join.transform.Find("Buttons/ApplyButton").gameObject);
-                        Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
-                        Player.Click(ask.transform.Find("Yes").gameObject);
+                        // applied twice (the second time from the same bar): the team holds the one application
                         OkWindowExec told = null;
-                        Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
-                        Assert.Equal("参加申請しました。", told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
-                        Player.Click(told.transform.Find("Button").gameObject);
-                        Assert.True(FieldWorld.Run(() => join == null && search.gameObject.activeSelf, 5f));
+                        for (int applied = 0; applied < 2; applied++)
+                        {
+                            Player.Click(opalBar.gameObject);
+                            OfficialPvJoinFormalitiesWindow join = null;
+                            Assert.True(FieldWorld.Run(() => (join = Object.FindObjectOfType<OfficialPvJoinFormalitiesWindow>()) != null
+                                && join.transform.Find("DraggablePanel/MemberGrid").childCount == 1, 10f));
+                            Assert.Equal("Opal", Text(join, "LeaderLabel"));
+                            Assert.Equal("1/3", Text(join, "MemberLabel"));
+                            Assert.Equal("Opal", join.transform.Find("DraggablePanel/MemberGrid").GetChild(0).Find("NameLabel").GetComponent<UILabel>().text);
+                            Player.Click(join.transform.Find("Buttons/ApplyButton").gameObject);
+                            Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                            Player.Click(ask.transform.Find("Yes").gameObject);
+                            Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 10f));
+                            Assert.Equal("参加申請しました。", told.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                            Player.Click(told.transform.Find("Button").gameObject);
+                            Assert.True(FieldWorld.Run(() => join == null && search.gameObject.activeSelf, 5f));
+                        }
                         opal.Send(new OPvPGetAppListRequest(1));
                         BinaryInputStream applicants = null;
                         Assert.True(FieldWorld.Run(() => (applicants = opal.Received(PacketType.PACKET_TYPE_OFFICIAL_PVP_GET_APP_LIST)) != null, 5f));
