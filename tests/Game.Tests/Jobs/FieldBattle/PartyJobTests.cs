@@ -385,7 +385,7 @@ namespace Game.Tests.Jobs.FieldBattle
 
         // the party window of a character whose client knows its party (read now as at a field's login), once it lists the
         // members (and the bar to invite another)
-        static PartyInfoWindow OpenParty(int members)
+        internal static PartyInfoWindow OpenParty(int members)
         {
             if (!PartyManager.inst.leaderInfo.HasValue)
             {
@@ -400,7 +400,7 @@ namespace Game.Tests.Jobs.FieldBattle
         }
 
         // the party window's leave button (its label read), tapped: the question it asks
-        static YesNoExec Leave(PartyInfoWindow info, string button)
+        internal static YesNoExec Leave(PartyInfoWindow info, string button)
         {
             Assert.Equal(button, Label(info, "MemberList/SecedeButton/Label"));
             FieldWorld.Tap(info.transform.Find("MemberList/SecedeButton").gameObject);

@@ -51,13 +51,8 @@ namespace Game.Tests.Jobs.Social
                 FieldWorld.Tap(window.transform.Find("OkButton").gameObject);
                 Assert.True(FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f));
 
-                FieldWorld.Open(MainMenuExec.UIManagerKind.PARTY);
-                PartyInfoWindow info = null;
-                Assert.True(FieldWorld.Run(() => (info = Object.FindObjectOfType<PartyInfoWindow>()) != null && ConnectingDialogBase.Inst == null, 5f));
-                Assert.Equal("抜ける", info.transform.Find("MemberList/SecedeButton/Label").GetComponent<UILabel>().text);
-                FieldWorld.Tap(info.transform.Find("MemberList/SecedeButton").gameObject);
-                YesNoExec question = null;
-                Assert.True(FieldWorld.Run(() => (question = Object.FindObjectOfType<YesNoExec>()) != null, 5f));
+                PartyInfoWindow info = FieldBattle.PartyJobTests.OpenParty(2);
+                YesNoExec question = FieldBattle.PartyJobTests.Leave(info, "抜ける");
                 Player.Click(question.transform.Find("Yes").gameObject);
                 OkWindowExec told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null, 5f), "the leave was not told");
@@ -72,7 +67,6 @@ namespace Game.Tests.Jobs.Social
                 alice.PartyLeader = nell.Character.PartyLeader = null;
                 SceneManager.inst.voiceChatConfig.isMuteVoiceChat = false;
                 SceneManager.inst.voiceChatConfig.Save();
-                VoiceChatManager.Kill();
                 if (PartyWindowManager.m_inst != null) { PartyWindowManager.m_inst.PartyMenuAllDelete(); PartyWindowManager.m_inst.PartyInfoAllDelete(); }
                 PartyManager.inst.MyPartyInfoReset();
                 foreach (var w in Object.FindObjectsOfType<VoiceChatWindow>()) Object.Destroy(w.gameObject);
