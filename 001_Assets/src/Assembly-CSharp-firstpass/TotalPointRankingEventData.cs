@@ -66,7 +66,7 @@ public class TotalPointRankingEventData : MasterData<TotalPointRankingEventEleme
 
 
 
-				if (date_str != string.Empty && !DateTime.TryParseExact(date_str, "yyyy/MM/dd HH:mm:ss", null, System.Globalization.DateTimeStyles.None, out ele.startDate))
+				if (date_str != string.Empty && !DateTime.TryParseExact(date_str, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out ele.startDate))
 
 				{
 
@@ -86,7 +86,7 @@ public class TotalPointRankingEventData : MasterData<TotalPointRankingEventEleme
 
 
 
-				if (date_str != string.Empty && !DateTime.TryParseExact(date_str, "yyyy/MM/dd HH:mm:ss", null, System.Globalization.DateTimeStyles.None, out ele.endDate))
+				if (date_str != string.Empty && !DateTime.TryParseExact(date_str, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out ele.endDate))
 
 				{
 
@@ -154,7 +154,7 @@ public class TotalPointRankingEventData : MasterData<TotalPointRankingEventEleme
 
 							float bonusRate = 0f;
 
-							if (!float.TryParse(bonusItemParam[1], out bonusRate))
+							if (!float.TryParse(bonusItemParam[1], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out bonusRate))
 
 							{
 
