@@ -600,6 +600,12 @@ public class PadController : MonoBehaviour
 		mPadData[ id ].leftStickX = Input.GetAxis( str_id + "_X axis" );
 		mPadData[ id ].leftStickY = Input.GetAxis( str_id + "_Y axis" );
 
+		// 十字キー
+		mPadData[ id ].left = Input.GetButton( "joystick " + str_id + " button 7" );
+		mPadData[ id ].right = Input.GetButton( "joystick " + str_id + " button 5" );
+		mPadData[ id ].up = Input.GetButton( "joystick " + str_id + " button 4" );
+		mPadData[ id ].down = Input.GetButton( "joystick " + str_id + " button 6" );
+
 		mPadData[ id ].pause = Input.GetButton( "joystick " + str_id + " button 0" );
 	}
 
