@@ -724,7 +724,7 @@ public class NorvelinAccount : UGUI.UIPanel
                             authReturn.platform = 2;
 
 							this.onResponse(JsonConvert.SerializeObject(authReturn));
-							this.Close();
+							this.Close(true);
                         }
                         else
                         {
