@@ -200,7 +200,7 @@ public class QuestData : DataDicAbstract<int, QuestElement>
 
         element.total_reward_limit_exp = reader.ReadInt();          //76;報酬経験値 総限界値
         element.total_reward_limit_jexp = reader.ReadInt();         //77;報酬生活経験値 総限界値
-        element.total_reward_limit_jexp = reader.ReadInt();         //78;報酬金額 総限界値
+        element.total_reward_limit_money = reader.ReadInt();        //78;報酬金額 総限界値
 
         reader.ReadByte();                                          //79;参加ギルド数の上限
         reader.ReadInt();                                           //80;チャンピオン交易メダル数
