@@ -117,7 +117,7 @@ public class DefenseData : MasterData<DefenseElement>
 
 	private static bool TryParseDateTimeExact(string s, out DateTime result)
 	{
-		return DateTime.TryParseExact(s, "yyyy/MM/dd HH:mm:ss", null, System.Globalization.DateTimeStyles.None, out result);
+		return DateTime.TryParseExact(s, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out result);
 	}
 
 	public DefenseElement find(int id)
