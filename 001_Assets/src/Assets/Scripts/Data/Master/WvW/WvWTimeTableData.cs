@@ -75,17 +75,20 @@ public class WvWTimeTableData : Avabel.ICreate
 
     public WvWTimeTableElement Find( int id )
     {
+        if (elements == null) return null;
         return Array.Find(elements, ele => ele.id == id );
     }
     
     public WvWTimeTableElement FindPeriod( DateTime date )
     {
+        if (elements == null) return null;
         return Array.Find(elements, (WvWTimeTableElement ele) => ele.CheckPeriodNow(date));
     }
 
     /// <summary>現在の時刻以降で最も近いものを探す</summary>
     public WvWTimeTableElement FindPeriodNext(DateTime date)
     {
+        if (elements == null) return null;
         var elementList = new List<WvWTimeTableElement>(elements);
         elementList.Sort((ele, ele2) => DateTime.Compare(ele2.StartDate, ele.StartDate));
         return elementList.FindLast((ele) => ele.StartDate > date);
