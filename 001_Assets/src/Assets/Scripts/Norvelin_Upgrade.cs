@@ -56,7 +56,11 @@ public class Norvelin_Upgrade : MonoBehaviour {
         yield return new WaitForSeconds(0.1f);
         progress.value = www.progress * 100;
         percent.text = string.Format("{0}%", Math.Floor(www.progress * 100));
-        if (www.progress >= 1)
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            tips.text = "文件下载遇到问题了";
+        }
+        else if (www.progress >= 1)
         {
             string apkPath = NorvelinSDK.getInstance().SaveApkFile(www);
             if (!string.IsNullOrEmpty(apkPath))
