@@ -265,7 +265,7 @@ public class PadInput
 		if (axesMap.TryGetValue(_function, out old))
 		{
 			axesMap.Remove(_function); // キー割り当て状態を初期化しておく
-			var new_axis = new AxesInfo(_new_button, old.positiveKey);
+			var new_axis = new AxesInfo(old.axis, _new_button, _new_button, null, null, old.negativeStick, old.positiveStick, old.negativeKey, old.positiveKey);
 			if (_new_trig != (ControllerAnalogTriggers)(-1))
 				new_axis.positiveTrigger = new_axis.negativeTrigger = _new_trig;
 			axesMap.Add(_function, new_axis); // 追加しておく
