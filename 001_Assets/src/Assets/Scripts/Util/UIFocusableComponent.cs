@@ -440,7 +440,7 @@ public class UIFocusableComponent : MonoBehaviour
 	GameObject FindFirstActiveObject()
 	{
 		int	first_index = 0;
-		for (int i = 0; i < parts.Count - 1; ++i)
+		for (int i = 0; i < parts.Count; ++i)
 		{
 			if (parts[i] == null)
 				continue;
