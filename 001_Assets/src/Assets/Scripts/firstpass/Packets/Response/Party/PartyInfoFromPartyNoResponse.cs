@@ -125,9 +125,9 @@ public class PartyInfoFromPartyNoResponse : ResponsePacket
 
             for (int i = 0; i < size; i++)
             {
-                if (character_nos.Count <= i || names.Count <= i || exps.Count <= i || job_nos.Count <= i || levels.Count <= i) break;
+                if (character_nos.Count <= i || names.Count <= i || exps.Count <= i || job_nos.Count <= i) break;
 
-                this.member_infos.Add(new MemberInfo(character_nos[i], names[i], exps[i], job_nos[i], levels[i]));
+                this.member_infos.Add(new MemberInfo(character_nos[i], names[i], exps[i], job_nos[i], levels.Count > i ? levels[i] : default(int)));
             }
         }
 
