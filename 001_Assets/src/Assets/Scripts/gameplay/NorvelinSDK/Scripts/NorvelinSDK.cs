@@ -268,9 +268,14 @@ public class NorvelinSDK : MonoBehaviour
                 });
                 if (string.IsNullOrEmpty(respStr))
                 {
+                    if (null != onLoginCallback)
+                    {
+                        onLoginCallback(ErrorCode.WxUserIdNULL, string.Empty, string.Empty, string.Empty);
+                    }
                     yield break;
                 }
                 auth.userid = respStr;
+                UserId = auth.userid;
                 if (!string.IsNullOrEmpty(auth.userid))
                 {
                     retCode = ErrorCode.Success;
