@@ -368,6 +368,7 @@ public class BarListManager : MonoBehaviour
         {
             // 削除したもの削除
             m_meta_datas.RemoveAt(meta_list_index);
+            m_is_selected_flags = m_is_selected_flags.Where((flag, i) => i != meta_list_index).ToArray();
         }
     }
 
