@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
  
  
@@ -348,7 +349,7 @@ public class UIUtil
       linkS.RemoveAt(i);
       GameObject target_left = (allBarArray.Length > 0) ? allBarArray[0] : null;
       GameObject target_right = (allBarArray.Length > 0) ? allBarArray[allBarArray.Length - 1] : null;
-      foreach (UIFocusableItemLinkElem otherLink in linkS)
+      foreach (UIFocusableItemLinkElem otherLink in linkS.Concat(expanded))
       {
         if (otherLink.link_left == scrollLink.owner)
         {
