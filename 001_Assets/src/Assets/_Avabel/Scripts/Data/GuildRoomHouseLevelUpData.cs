@@ -95,10 +95,9 @@ public class GuildRoomHouseLevelUpData : Avabel.ICreate
             GuildRoomHouseLevelUpElement ret = new GuildRoomHouseLevelUpElement();
             foreach (GuildRoomHouseLevelUpElement element in m_elements)
             {
-                if (element.exp <= exp && exp >= ret.exp)
+                if (element.exp <= exp && element.exp >= ret.exp)
                 {
                     ret = element;
-                    break;
                 }
             }
             return ret;
