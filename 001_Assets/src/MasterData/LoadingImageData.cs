@@ -51,7 +51,10 @@ public class LoadingImageData
 				WWW web_request = new WWW(image_url_data.ImgUrl);
 				yield return web_request;
 
-				File.WriteAllBytes(m_elements[i].file_path, web_request.bytes);
+				if (string.IsNullOrEmpty(web_request.error))
+				{
+					File.WriteAllBytes(m_elements[i].file_path, web_request.bytes);
+				}
 			}
 			else
 			{
