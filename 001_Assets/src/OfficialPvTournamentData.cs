@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Avabel;
 
 public class OfficialPvTournamentData : MasterData<OfficialPvTournamentElement>
@@ -25,8 +26,8 @@ public class OfficialPvTournamentData : MasterData<OfficialPvTournamentElement>
 			ele.tournament_dates = new OfficialPvTournamentElement.TournamentDates[ele.games_num];
 			for (int g = 0; g < ele.games_num; g++ )
 			{
-				ele.tournament_dates[g].start_dates = DateTime.ParseExact(dis.readUtf8Len1(), "yyyy/MM/dd-HH:mm", null);
-				ele.tournament_dates[g].end_dates   = DateTime.ParseExact(dis.readUtf8Len1(), "yyyy/MM/dd-HH:mm", null);
+				ele.tournament_dates[g].start_dates = DateTime.ParseExact(dis.readUtf8Len1(), "yyyy/MM/dd-HH:mm", CultureInfo.InvariantCulture);
+				ele.tournament_dates[g].end_dates   = DateTime.ParseExact(dis.readUtf8Len1(), "yyyy/MM/dd-HH:mm", CultureInfo.InvariantCulture);
 			}
 		}
 	}
