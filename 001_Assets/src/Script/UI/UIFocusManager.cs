@@ -56,7 +56,7 @@ public class UIFocusManager : MonoBehaviour {
 
     void Awake() {
         if (inst != null) {
-            GameObject other = GameObject.Find("UIFocusManager");
+            GameObject other = inst.gameObject;
             Destroy(other);
         }
         DontDestroyOnLoad(this);
