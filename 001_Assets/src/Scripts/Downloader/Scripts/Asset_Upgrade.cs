@@ -83,7 +83,12 @@ public class Asset_Upgrade: MonoBehaviour
         {
             _www = www;
             yield return www;
-            SaveFile(www);
+            if (SaveFile(www) == null)
+            {
+                _www = null;
+                tips.text = www.error;
+                yield break;
+            }
 
             if(list.Count > 0)
             {
