@@ -80,8 +80,13 @@ public class HttpRequest : MonoBehaviour {
     {     
         while (eventList.Count > 0)
         {
-            eventList[0].Invoke();
-            eventList.RemoveAt(0);
+            HttpEvent evt;
+            lock (eventList)
+            {
+                evt = eventList[0];
+                eventList.RemoveAt(0);
+            }
+            evt.Invoke();
         }
     }
 
@@ -188,7 +193,7 @@ public class HttpRequest : MonoBehaviour {
                 result = ERROR_RESPONSE.ToCharArray()
             };
 
-            eventList.Add(hptEvent);
+            lock (eventList) eventList.Add(hptEvent);
         }
     }
 
@@ -216,7 +221,7 @@ public class HttpRequest : MonoBehaviour {
                 result = HttpResponsePack.FromJson<T>(ERROR_RESPONSE)
             };
 
-            eventList.Add(hptEvent);
+            lock (eventList) eventList.Add(hptEvent);
 
         }
     }
@@ -246,7 +251,7 @@ public class HttpRequest : MonoBehaviour {
                 result = SDKResponsePack.FromJson<T>(ERROR_RESPONSE)
             };
 
-            eventList.Add(hptEvent);
+            lock (eventList) eventList.Add(hptEvent);
 
         }
     }
@@ -276,6 +281,7 @@ public class HttpRequest : MonoBehaviour {
             Stream stream = request.GetRequestStream();
 
             stream.Write(byteData, 0, byteData.Length);
+            stream.Close();
 
            request.BeginGetResponse(ReceiveResponse, new object[] { request, callBack });
 
@@ -288,7 +294,7 @@ public class HttpRequest : MonoBehaviour {
                 result = ERROR_RESPONSE.ToCharArray()
             };
 
-            eventList.Add(hptEvent);
+            lock (eventList) eventList.Add(hptEvent);
 
         }
     }
@@ -313,6 +319,7 @@ public class HttpRequest : MonoBehaviour {
             Stream stream = request.GetRequestStream();
 
             stream.Write(byteData, 0, byteData.Length);
+            stream.Close();
 
             request.BeginGetResponse(iAR => {
                 ReceiveResponse<T>(iAR);
@@ -327,7 +334,7 @@ public class HttpRequest : MonoBehaviour {
                 result = HttpResponsePack.FromJson<T>(ERROR_RESPONSE)
             };
 
-            eventList.Add(hptEvent);
+            lock (eventList) eventList.Add(hptEvent);
         }
     }
 
@@ -352,6 +359,7 @@ public class HttpRequest : MonoBehaviour {
             Stream stream = request.GetRequestStream();
 
             stream.Write(byteData, 0, byteData.Length);
+            stream.Close();
 
             request.BeginGetResponse(iAR => {
                 SDKReceiveResponse<T>(iAR);
@@ -366,7 +374,7 @@ public class HttpRequest : MonoBehaviour {
                 result = SDKResponsePack.FromJson<T>(ERROR_RESPONSE)
             };
 
-            eventList.Add(hptEvent);
+            lock (eventList) eventList.Add(hptEvent);
         }
     }
 
@@ -405,7 +413,7 @@ public class HttpRequest : MonoBehaviour {
                 result = ERROR_RESPONSE.ToCharArray()
             };
 
-            eventList.Add(hptEvent);
+            lock (eventList) eventList.Add(hptEvent);
         }
     }
 
@@ -418,7 +426,25 @@ public class HttpRequest : MonoBehaviour {
 
         Action<char[]> callBack = objs[3] as Action<char[]>;
 
-        int size = stream.EndRead(ar);
+        int size;
+        try
+        {
+            size = stream.EndRead(ar);
+        }
+        catch (Exception)
+        {
+            stream.Close();
+            HttpEvent<char[]> errEvent = new HttpEvent<char[]>()
+            {
+                callBack = callBack,
+                result = ERROR_RESPONSE.ToCharArray()
+            };
+            lock (eventList)
+            {
+                eventList.Add(errEvent);
+            }
+            return;
+        }
 
         if (size > 0)
         {
@@ -442,8 +468,12 @@ public class HttpRequest : MonoBehaviour {
                     result = System.Text.Encoding.UTF8.GetChars(bytesList.ToArray())
                 };
 
-                eventList.Add(hptEvent);
+                lock (eventList)
+                {
+                    eventList.Add(hptEvent);
+                }
             }
+            stream.Close();
         }
 
     }
@@ -486,7 +516,7 @@ public class HttpRequest : MonoBehaviour {
                 result = HttpResponsePack.FromJson<T>(ERROR_RESPONSE)
             };
 
-            eventList.Add(hptEvent);
+            lock (eventList) eventList.Add(hptEvent);
         }
     }
 
@@ -499,7 +529,25 @@ public class HttpRequest : MonoBehaviour {
 
         Action<T> callBack = objs[3] as Action<T>;
 
-        int size = stream.EndRead(ar);
+        int size;
+        try
+        {
+            size = stream.EndRead(ar);
+        }
+        catch (Exception)
+        {
+            stream.Close();
+            HttpEvent<T> errEvent = new HttpEvent<T>()
+            {
+                callBack = callBack,
+                result = HttpResponsePack.FromJson<T>(ERROR_RESPONSE)
+            };
+            lock (eventList)
+            {
+                eventList.Add(errEvent);
+            }
+            return;
+        }
 
         if (size > 0)
         {
@@ -533,8 +581,9 @@ public class HttpRequest : MonoBehaviour {
                     result = HttpResponsePack.FromJson<T>(json)
                 };
 
-                eventList.Add(hptEvent);
+                lock (eventList) eventList.Add(hptEvent);
             }
+            stream.Close();
         }
 
     }
@@ -576,7 +625,7 @@ public class HttpRequest : MonoBehaviour {
                 result = SDKResponsePack.FromJson<T>(ERROR_RESPONSE)
             };
 
-            eventList.Add(hptEvent);
+            lock (eventList) eventList.Add(hptEvent);
         }
     }
 
@@ -589,7 +638,25 @@ public class HttpRequest : MonoBehaviour {
 
         Action<T> callBack = objs[3] as Action<T>;
 
-        int size = stream.EndRead(ar);
+        int size;
+        try
+        {
+            size = stream.EndRead(ar);
+        }
+        catch (Exception)
+        {
+            stream.Close();
+            HttpEvent<T> errEvent = new HttpEvent<T>()
+            {
+                callBack = callBack,
+                result = SDKResponsePack.FromJson<T>(ERROR_RESPONSE)
+            };
+            lock (eventList)
+            {
+                eventList.Add(errEvent);
+            }
+            return;
+        }
 
         if (size > 0)
         {
@@ -623,8 +690,9 @@ public class HttpRequest : MonoBehaviour {
                     result = SDKResponsePack.FromJson<T>(json)
                 };
 
-                eventList.Add(hptEvent);
+                lock (eventList) eventList.Add(hptEvent);
             }
+            stream.Close();
         }
 
     }
@@ -649,7 +717,7 @@ public class HttpRequest : MonoBehaviour {
 
         foreach(var item in param)
         {
-            data += sep + item.Key + "=" + item.Value;
+            data += sep + item.Key + "=" + Uri.EscapeDataString(item.Value ?? string.Empty);
             sep = "&";
         }
 
