@@ -66,6 +66,7 @@ public struct Cylinder
 			return false;
 		}
 		Vector3 diff = Center - pos;
+		diff.y = 0f;
 		return Radius + colisionRadius - diff.magnitude >= 0f;
 	}
 
