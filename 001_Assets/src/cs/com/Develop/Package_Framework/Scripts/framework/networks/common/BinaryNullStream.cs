@@ -136,7 +136,7 @@ namespace Torrelix
         {
             for (int arrayCount = 0; arrayCount < arraySize; arrayCount++)
             {
-                for (int pos = blockSize * arrayCount, size = (blockSize * arrayCount) + blockSize - 1; pos < size; pos++, size--)
+                for (int pos = offset + blockSize * arrayCount, size = offset + (blockSize * arrayCount) + blockSize - 1; pos < size; pos++, size--)
                 {
                     var swap = buffer[pos];
                     buffer[pos] = buffer[size];
