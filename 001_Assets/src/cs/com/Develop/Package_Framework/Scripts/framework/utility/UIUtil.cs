@@ -16,7 +16,7 @@ namespace UGUI
         static Regex nguiColorSymbol = new Regex(@"\[-\]");
 
         //Richtextから装飾タグを取り除くときのタグ
-        static Regex richTextRegex = new Regex(@"<((/{,1}(C|c)(O|o)(L|l)(O|o)(R|r)(|=#[A-Fa-f0-9]{6}|=#[A-Fa-f0-9]{8}|=[A-Za-z]+)|/{,1}(S|s)(I|i)(Z|z)(E|e)(|=[0-9]+)|/{,1}(B|b))|/{,1}(I|i))>");
+        static Regex richTextRegex = new Regex(@"<((/{0,1}(C|c)(O|o)(L|l)(O|o)(R|r)(|=#[A-Fa-f0-9]{6}|=#[A-Fa-f0-9]{8}|=[A-Za-z]+)|/{0,1}(S|s)(I|i)(Z|z)(E|e)(|=[0-9]+)|/{0,1}(B|b))|/{0,1}(I|i))>");
 
 
         public const float NGUIConvertScale = 1.35f;
@@ -316,6 +316,10 @@ namespace UGUI
                 }
 
                 int visibleCount = GetTextCountVisible(text, rest);
+                if (visibleCount <= 0)
+                {
+                    break;
+                }
                 string dividedText = rest.Substring(0, visibleCount);
                 if (!string.IsNullOrEmpty(currentColorCode))
                 {
@@ -547,17 +551,23 @@ namespace UGUI
             private set
             {
                 UICamera eventHandler = UICamera.eventHandler;
-                if (inputCache == null)
+                NGUIInputCache cache = inputCache;
+                if (cache == null)
                 {
-                    inputCache = new NGUIInputCache();
+                    cache = new NGUIInputCache();
                     if (eventHandler)
                     {
-                        inputCache.useMouse = eventHandler.useMouse;
-                        inputCache.useTouch = eventHandler.useTouch;
-                        inputCache.useKeyboard = eventHandler.useKeyboard;
-                        inputCache.useController = eventHandler.useController;
+                        cache.useMouse = eventHandler.useMouse;
+                        cache.useTouch = eventHandler.useTouch;
+                        cache.useKeyboard = eventHandler.useKeyboard;
+                        cache.useController = eventHandler.useController;
+                        inputCache = cache;
                     }
-                    inputCache.ignoreFocusMode = UIFocusManager.IgnoreFocusMode;
+                    else
+                    {
+                        cache.useMouse = cache.useTouch = cache.useKeyboard = cache.useController = true;
+                    }
+                    cache.ignoreFocusMode = UIFocusManager.IgnoreFocusMode;
                 }
 
                 var list = UICamera.list;
@@ -566,10 +576,10 @@ namespace UGUI
                     var camera = list[ii];
 
                     // 事前にキャッシュしていた状態に戻す
-                    camera.useMouse = value && inputCache.useMouse;
-                    camera.useTouch = value && inputCache.useTouch;
-                    camera.useKeyboard = value && inputCache.useKeyboard;
-                    camera.useController = value && inputCache.useController;
+                    camera.useMouse = value && cache.useMouse;
+                    camera.useTouch = value && cache.useTouch;
+                    camera.useKeyboard = value && cache.useKeyboard;
+                    camera.useController = value && cache.useController;
                 }
                 if (!value)
                 {
