@@ -22,11 +22,11 @@ public class RoutineCampaignData : MasterData<RoutineCampaignElement>
             ele.id = dis.readInt();
 
             strDate = dis.readUtf8Len1();
-            if (string.IsNullOrEmpty(strDate) || !DateTime.TryParseExact(strDate, DateTimeParseFormat, null, System.Globalization.DateTimeStyles.None, out ele.startDate))
+            if (string.IsNullOrEmpty(strDate) || !DateTime.TryParseExact(strDate, DateTimeParseFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out ele.startDate))
                 ele.startDate = new DateTime(1, 1, 1, 0, 0, 0);
 
             strDate = dis.readUtf8Len1();
-            if (string.IsNullOrEmpty(strDate) || !DateTime.TryParseExact(strDate, DateTimeParseFormat, null, System.Globalization.DateTimeStyles.None, out ele.endDate))
+            if (string.IsNullOrEmpty(strDate) || !DateTime.TryParseExact(strDate, DateTimeParseFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out ele.endDate))
                 ele.endDate = new DateTime(9999, 12, 31, 23, 59, 59);
 
             ele.expMagnification = dis.readFloat();
