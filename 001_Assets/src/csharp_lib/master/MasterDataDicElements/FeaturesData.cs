@@ -189,7 +189,7 @@ public class FeaturesData : MasterData<FeaturesElement> {
 		List<FeaturesElement> buffer = new List<FeaturesElement>();
 		
 		var jobChain = FindByJobID(id);
-		while (jobChain.jobRank != 1)
+		while (jobChain.jobRank != 1 && jobChain.jobRank != 0)
 		{
 			var former_job_id = jobChain.formerJobId;
 			jobChain = FindByJobID(former_job_id);
