@@ -66,7 +66,7 @@ public class SportProcessData
 			tmp.preliminary_waiting_map			= dis.readInt();	// 予選待機エントランスマップ(multi-line-limit)
 			tmp.inspe_map						= dis.readInt();	// 観戦エントランスマップ(multi-line-limit)
 			tmp.team_max_limit					= dis.readInt();	// エントリー可能最大参加数(multi-line)
-			tmp.battle_map						= dis.readInt();	// 対戦マップ(multi-line)
+			tmp.period_limit					= dis.readInt();	// 予選通過順位制限(multi-line)
 			tmp.battle_map						= dis.readInt();	// 対戦マップ(multi-line)
 			tmp.battle_time						= dis.readInt();	// 対戦時間
 			tmp.battle_team_count				= dis.readShortAsInt();	// 対戦チーム値(multi-line)
