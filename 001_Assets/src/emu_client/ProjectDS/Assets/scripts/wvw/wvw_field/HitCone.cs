@@ -49,9 +49,9 @@ public class HitCone : MonoBehaviour
         for (int i = 0; i < 24; i++)
         {
             Vector3[] c_pos = new Vector3[3];
-            c_pos[0] = centerPosition;
-            c_pos[1] = new Vector3(Mathf.Cos(step * i) * apothem, centerPosition.y + length, Mathf.Sin(step * i) * apothem);
-            c_pos[2] = new Vector3(Mathf.Cos(step * (i + 1)) * apothem, centerPosition.y + length, Mathf.Sin(step * (i + 1)) * apothem);
+            c_pos[0] = Vector3.zero;
+            c_pos[1] = new Vector3(Mathf.Cos(step * i) * apothem, length, Mathf.Sin(step * i) * apothem);
+            c_pos[2] = new Vector3(Mathf.Cos(step * (i + 1)) * apothem, length, Mathf.Sin(step * (i + 1)) * apothem);
 
             c_pos[0] = c_pos[0] + centerPosition;
             c_pos[1] = c_pos[1] + centerPosition;
