@@ -205,6 +205,8 @@ public class DefenseRankingControl : MonoBehaviour
         }
         window.SetWeek(currentWeek);
         dispElements = DefenseAcceptanceMode.FindDispDefenseData(currentCategory, currentWeek, npcElement);
+        window.currentPage = 1;
+        window.CalcMaxPage(dispElements.Length, window.MaxBarCount);
         StartCoroutine(UpdateKindBars(window.currentPage));
     }
 
