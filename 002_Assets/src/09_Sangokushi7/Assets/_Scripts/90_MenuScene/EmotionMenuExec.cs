@@ -216,6 +216,7 @@ public class EmotionMenuExec : UiPanelControl
         var constEle = GlobalResources.instance.constData.Find("IsUsedAccountEmotionList");
         if (constEle == null || int.Parse(constEle.value[0]) != 1)
         {
+            isCheckdEmotionRelease = true;
             yield break;
         }
 
