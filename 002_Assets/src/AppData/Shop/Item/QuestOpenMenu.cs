@@ -82,7 +82,7 @@ public class QuestOpenMenu : MonoBehaviour
 						WindowClose(false);
 					}
 					//決済画面で戻る
-					else if (GameConstants.WindowResult.Close == res)
+					else if (GameConstants.WindowResult.Back == res)
 					{
 						WindowClose(false);
 					}
