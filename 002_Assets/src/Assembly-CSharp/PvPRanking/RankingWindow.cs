@@ -195,9 +195,9 @@ namespace PvPRanking
             this.m_pvp_ranking_acquisition.job_id = job_id;
             this.m_league_ranking_acquisition.job_id = job_id;
             string ranking_type = string.Empty;
-            if (m_job_types.TryGetValue(job_id, out ranking_type) && (ranking_type != this.m_ranking_type_button.GetSelection()))
+            if (m_job_types.TryGetValue(job_id, out ranking_type) && (ranking_type != this.m_job_type_button.GetSelection()))
             {
-                m_ranking_type_button.SelectBar(ranking_type);
+                m_job_type_button.SelectBar(ranking_type);
             }
         }
 
@@ -207,9 +207,9 @@ namespace PvPRanking
             this.m_gvg_ranking_acquisition.period_type = period_type;
             this.m_league_ranking_acquisition.period_type = period_type;
             string ranking_type = string.Empty;
-            if (this.m_period_types.TryGetValue(period_type, out ranking_type) && (ranking_type != this.m_ranking_type_button.GetSelection()))
+            if (this.m_period_types.TryGetValue(period_type, out ranking_type) && (ranking_type != this.m_period_type_button.GetSelection()))
             {
-                this.m_ranking_type_button.SelectBar(ranking_type);
+                this.m_period_type_button.SelectBar(ranking_type);
             }
         }
 
@@ -251,9 +251,9 @@ namespace PvPRanking
             this.m_league_ranking_acquisition.search_type = search_type;
             this.m_job_type_button.gameObject.SetActive(search_type == SearchType.Feature);
             string selection = string.Empty;
-            if (this.m_search_types.TryGetValue(search_type, out selection) && (selection != this.m_ranking_type_button.GetSelection()))
+            if (this.m_search_types.TryGetValue(search_type, out selection) && (selection != this.m_search_type_button.GetSelection()))
             {
-                this.m_ranking_type_button.SelectBar(selection);
+                this.m_search_type_button.SelectBar(selection);
             }
         }
 
