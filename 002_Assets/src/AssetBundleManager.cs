@@ -363,7 +363,7 @@ public class AssetBundleManager : MonoBehaviour {
 					});
 					MemoryCacheAdd (path, unloadTiming, bundle);
 				}
-				dst.Invoke (null,bundle,streamedSceneName);
+				dst.Invoke (null,foundAsset,streamedSceneName);
 				curWWWS.Remove (path);
 				fgCurWWWS.Remove (path);
 				yield break;
@@ -469,18 +469,25 @@ public class AssetBundleManager : MonoBehaviour {
 					}
 					yield return null;
 				}
-				if ((wwwDATA != null) &&
+				if ((wwwDATA != null) && wwwDATA.isDone &&
 				    (wwwDATA.error == null)) {
 
+					WWW dataWWW = wwwDATA;
 					if (AvabelSetting .Instance .MyCacheSystem ) {
 						// CRC でダウンロード成否を判定
 						uint myCRC = CRC32.Calc (wwwDATA .bytes);
 						if (crc != 0 && crc != myCRC ) {
 							// RecoverAssetDownload and load
 							yield return loadCacheOrDownload (
-								( lambdaArg ) => {}	// void lambda no statement
+								( lambdaArg ) => { dataWWW = lambdaArg; }	// 再取得したリクエストを受け取る
 								, assetPath,
 								ver, crc);
+							if (dataWWW == null) {
+								dst.Invoke ("NotEqualCRC", null);
+								curWWWS.Remove (path);
+								fgCurWWWS.Remove (path);
+								yield break;
+							}
 						}
 						else {
 							CommonApi.WriteCacheInStorage (wwwDATA, assetPath, getVersion (assetPath));
@@ -489,10 +496,10 @@ public class AssetBundleManager : MonoBehaviour {
 
 					AssetBundle bundle = null;
 					if (AvabelSetting.Instance.isEncryption) {
-						bundle = AssetBundle.LoadFromMemory(CommonUtilBase.DecryptAssetBundle(wwwDATA.bytes));
+						bundle = AssetBundle.LoadFromMemory(CommonUtilBase.DecryptAssetBundle(dataWWW.bytes));
 					}
 					else {
-						bundle = wwwDATA.assetBundle;
+						bundle = dataWWW.assetBundle;
 					}
 
 					var asset = (UnityEngine.Object)null;
@@ -502,9 +509,12 @@ public class AssetBundleManager : MonoBehaviour {
 					});
 					MemoryCacheAdd(path, unloadTiming, bundle);
 					dst.Invoke(wwwDATA.error, asset);
+					if (dataWWW != wwwDATA) {
+						dataWWW.Dispose ();
+					}
 				}
 				else {
-					var description = (wwwDATA != null) ? wwwDATA.error : null;
+					var description = (wwwDATA != null) ? (wwwDATA.error ?? "TimeoutWWW") : null;
 					dst.Invoke(description, null);
 				}
 			}
@@ -594,7 +604,9 @@ public class AssetBundleManager : MonoBehaviour {
 		} else {
 			var asset = Resources.Load(path);
 			if (asset != null) {
-				Resources.UnloadAsset(asset);
+				if (!(asset is GameObject) && !(asset is Component)) {
+					Resources.UnloadAsset(asset);
+				}
 				dst (null);
 			} else {
 				// ローカルリソース読み込みの場合、bundle は正常に開放されている模様
@@ -865,6 +877,7 @@ public class AssetBundleManager : MonoBehaviour {
 								else if (limitTime < DateTime.Now) {
 									break;
 								}
+								yield return null;
 							}
 
 							var error_text = wwwDATA.error;
@@ -1077,7 +1090,7 @@ CommonTextureData.Clear();
 				assetPath, ver, crc, --retryCnt);
 		}
 
-		if (crc != 0) {
+		if (crc != 0 && www != null) {
 			uint wwwCRC = CRC32.Calc (www .bytes);
 			if (wwwCRC != crc) {
 				www.Dispose ();
