@@ -107,7 +107,7 @@ namespace RecyclePoint
             // 数量調整
             countInput.MinCnt = 1;
             countInput.MaxCnt = selectMax;
-            countInput.NowCnt = selectMax;
+            countInput.NowCnt = initNum;
 
             if (selectItem.itemElement.isEquipUniqueInfo)
             {
