@@ -281,6 +281,15 @@ public class ShopBoxDetailWindow : UiPanelControl
 			{
 				s_res = res;
 			}, MailGroup.Shop, itemInfo.mail_id, itemCount);
+			while (s_res == ServerApiResult.LOGIN_PARALLEL_PROCESSING && m_RetryCount < 3)
+			{
+				m_RetryCount++;
+				yield return new WaitForSeconds(5);
+				yield return CommonApi.MailGainItemStart(delegate(ServerApiResult res)
+				{
+					s_res = res;
+				}, MailGroup.Shop, itemInfo.mail_id, itemCount);
+			}
 			if (s_res == ServerApiResult.GAMEAPIRESULT_OK && itemInfo.element.itemKind == 1 && itemInfo.element.isShortCut == 1)
 			{
 				yield return ShortCutManager.m_inst.ItemShortCutUpdate(itemInfo.element.itemNo);
