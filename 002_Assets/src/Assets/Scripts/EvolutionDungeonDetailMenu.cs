@@ -219,6 +219,10 @@ public class EvolutionDungeonDetailMenu : UiPanelControl
 							}
 						}, AvabelSetting.Instance.GetDataOnPlatform().ACShopItemIdDungeonPoint, IndividualWebItemBuyDialog.ProductSituationCodeType.dp_repair, StringTable.GetStringTable(2996u));
 					}
+					else
+					{
+						gameObject.SetActive(value: true);
+					}
 				}, StringTable.GetStringTable(2996u), StringTable.GetStringTable(2998u));
 			}
 			m_isBackKey = true;

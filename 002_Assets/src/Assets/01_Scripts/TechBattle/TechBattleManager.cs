@@ -470,6 +470,11 @@ public class TechBattleManager : MonoBehaviour {
                         }
                     }, AvabelSetting.Instance.GetDataOnPlatform().ACShopItemIdDungeonPoint, IndividualWebItemBuyDialog.ProductSituationCodeType.dp_repair, StringTable.GetStringTable((StringTable.TableData)2996)); // DP回復
                 }
+                else
+                {
+                    preWindow.SetActive(true);
+                    dst();
+                }
             }, StringTable.GetStringTable(2996), StringTable.GetStringTable(2998));
         }
     }

@@ -216,6 +216,10 @@ public class EvolutionDungeonMainMenu : UiPanelControl
                         }
                     }, AvabelSetting.Instance.GetDataOnPlatform().ACShopItemIdDungeonPoint, IndividualWebItemBuyDialog.ProductSituationCodeType.dp_repair, StringTable.GetStringTable((StringTable.TableData)2996));
                 }
+                else
+                {
+                    this.gameObject.SetActive(true);
+                }
 
             }, StringTable.GetStringTable((StringTable.TableData)2996), StringTable.GetStringTable((StringTable.TableData)2998));
         }

@@ -1444,6 +1444,10 @@ public class QuestDetailMenu : UiPanelControl
                         }
                     }, AvabelSetting.Instance.GetDataOnPlatform().ACShopItemIdDungeonPoint, IndividualWebItemBuyDialog.ProductSituationCodeType.dp_repair, StringTable.GetStringTable(StringTable.TableData.QUEST_DP_RECOVER_TITLE));
                 }
+                else
+                {
+                    ReturnRecoverWindow();
+                }
             });
         }
     }
