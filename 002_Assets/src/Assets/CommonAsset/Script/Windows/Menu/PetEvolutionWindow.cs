@@ -190,7 +190,6 @@ public class PetEvolutionWindow : UiPanelControl
 			if (bag.itemNo == item_no && !bag.locked)
 			{
 				possessionNum	+= bag.itemCount;
-				break;
 			}
 		}
 
@@ -199,7 +198,6 @@ public class PetEvolutionWindow : UiPanelControl
 			if (bag.itemNo == item_no && !bag.locked)
 			{
 				possessionNum	+= bag.itemCount;
-				break;
 			}
 		}
 
