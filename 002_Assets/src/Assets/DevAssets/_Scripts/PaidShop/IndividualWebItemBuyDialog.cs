@@ -472,7 +472,7 @@ public class IndividualWebItemBuyDialog : UiPanelControl
 					allWeight = allWeight + (ele.weight * item.itemCount);
 				}
 			}
-			if( (id_counter < arg1.inBagFrameCount) && (allWeight + m_ItemWeight <= PlayerController.inst.playerStatus.maxWeight))
+			if( (id_counter < arg1.inBagFrameCount) && (allWeight + (m_ItemWeight * m_ProductItem.stack) <= PlayerController.inst.playerStatus.maxWeight))
 			{
 				isSafeInventory = true;
 			}
