@@ -38,7 +38,7 @@ public class NavMeshJumpArea : MonoBehaviour
 
         Vector3 middleStartPos = (middleWorldPos + startWorldPos) * 0.5f;
         _startBoundsMatrix = Matrix4x4.Translate(middleStartPos) * Matrix4x4.Rotate(transform.rotation);
-        Vector3 boundSize = directionDiff * 0.5f;
+        Vector3 boundSize = new Vector3(Mathf.Abs(directionDiff.x), Mathf.Abs(directionDiff.y), Mathf.Abs(directionDiff.z)) * 0.5f;
         boundSize.x = _navMeshLink.width;
         _boundsArea.size = boundSize + new Vector3(2.0f, 0.0f, 2.0f);
 
