@@ -1675,6 +1675,11 @@ public class ShortCutManager : MonoBehaviour
         InventoryUseResponsePacket m_inventoryUseResPacket = null;
         yield return NetManager.inst.ExchangePacket<InventoryUseResponsePacket>(
             (obj) => m_inventoryUseResPacket = obj, new InventoryUseRequestPacket(itemInfo.m_itemUniqueID));
+        if (m_inventoryUseResPacket == null)
+        {
+            AllItemUseFlag(false);
+            yield break;
+        }
         switch (m_inventoryUseResPacket.inResult)
         {
             case InventoryUseResponsePacket.Result.OK:
@@ -1775,7 +1780,7 @@ public class ShortCutManager : MonoBehaviour
         {
             for (int index = 0; index < this.shortcutControllers.Length; index++)
             {
-                var iData = myCharaShortcut.shortcutData[index] as SkillShortcutData;
+                var iData = myCharaShortcut.shortcutData[ShortCutGetIndex() + index] as SkillShortcutData;
                 if (iData != null)
                     this.shortcutControllers[index].SetForceNotUseSkill(forceNotUseSkillTime);
             }
