@@ -174,7 +174,11 @@ namespace Avabel.AutoGuide.ActionNode
         private void FindFieldPath(int fieldNo, Vector3? position)
         {
             moveFieldPath.Clear();
-            targetPortalObstacle = null;
+            if (targetPortalObstacle != null && SceneManager.currentField.field_no != fieldNo)
+            {
+                targetPortalObstacle.enabled = true;
+                targetPortalObstacle = null;
+            }
             GuidelineUtils.TargetFieldPosition target = new GuidelineUtils.TargetFieldPosition
             {
                 TargetFieldNo = fieldNo,
