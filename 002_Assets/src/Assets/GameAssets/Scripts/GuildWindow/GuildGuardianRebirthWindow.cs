@@ -37,6 +37,11 @@ public class GuildGuardianRebirthWindow : UiPanelControl
 		GuildGuardianRebirthWindow inst = CommonApiBase.CreateUi( GameConstants.UI_ROOT_PATH, "ui/GuildWindow/GuildGuardianRebirthWindow" ).GetComponent<GuildGuardianRebirthWindow>();
         inst.m_Result = result;
 		inst.m_YesDisable = yesDisable;
+		if( yesDisable ){
+			inst.m_YesButtonCol.enabled = false;
+			inst.m_YesButtonSprite.color = new Color32( (byte)121, (byte)121, (byte)121, (byte)255 );
+			inst.m_YesButtonLabel.color = new Color32( (byte)121, (byte)121, (byte)121, (byte)255 );
+		}
 		inst.m_TitleLabel.text = title;
         inst.m_Msg1Label.text = msg1;
         inst.m_Msg2Label.text = msg2;
