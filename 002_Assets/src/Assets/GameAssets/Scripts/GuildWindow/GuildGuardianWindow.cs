@@ -310,7 +310,7 @@ public class GuildGuardianWindow : UiPanelControl
 	{
 		string ret = string.Empty;
 		// 同値
-		ret = GetGuardianStatusString( null, mobNo, exp, hpPoint, atkPoint, matkPoint, defPoint, mdefPoint, criPoint, datas, hpPoint, atkPoint, matkPoint, defPoint, mdefPoint, criPoint );
+		ret = GetGuardianStatusString( proxy_text, mobNo, exp, hpPoint, atkPoint, matkPoint, defPoint, mdefPoint, criPoint, datas, hpPoint, atkPoint, matkPoint, defPoint, mdefPoint, criPoint );
 		return ret;
 	}
 
