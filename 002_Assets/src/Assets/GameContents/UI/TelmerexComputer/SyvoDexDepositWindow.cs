@@ -515,7 +515,14 @@ public class SyvoDexDepositWindow : UiPanelControl
     {
         m_dispInventoryIsBag = !m_dispInventoryIsBag;
         yield return manager.DepositInit(m_dispInventoryIsBag);
-        ChangeCategory(m_NowDispKind);
+        if (m_useNewFilterSort && m_NowDispKind == SyvoDexUIManager.ItemKind.SORT_FILTER)
+        {
+            ChangeSortFilter(m_sortFilterSettings);
+        }
+        else
+        {
+            ChangeCategory(m_NowDispKind);
+        }
         if (m_dispInventoryIsBag)
         {
             m_InventoryChageButtonLabel.text = StringTable.GetStringTable(1673);
@@ -812,7 +819,8 @@ public class SyvoDexDepositWindow : UiPanelControl
     private List<GameObject> GetDetailFocusObjList()
     {
         List<GameObject> list = new List<GameObject>();
-        item_detail_list = GetFocusObjList();
+        item_detail_list = new List<GameObject>(m_ItemDescPanel.GetFocusObjList());
+        item_detail_list.Add(m_SendButtonObj);
         list.AddRange(item_detail_list);
         return list;
     }
@@ -831,7 +839,20 @@ public class SyvoDexDepositWindow : UiPanelControl
                 {
                     StartCoroutine(manager.ItemDepositTask(m_SelectBag.Value, delegate
                     {
-                        m_SelectList = manager.GetItemBagInfos(m_NowDispKind);
+                        if (m_useNewFilterSort && m_NowDispKind == SyvoDexUIManager.ItemKind.SORT_FILTER)
+                        {
+                            CreateFilterList();
+                        }
+                        else
+                        {
+                            m_SelectList = manager.GetItemBagInfos(m_NowDispKind);
+                            SortFilterUtil.ExecSortItem(ref m_SelectList, m_NowSortKind);
+                        }
+                        m_BarPageCtrl.CalcMaxPage(m_SelectList.Count, MAX_BAR_COUNT);
+                        if (m_BarPageCtrl.NowPage > m_BarPageCtrl.MaxPage)
+                        {
+                            m_BarPageCtrl.NowPage = m_BarPageCtrl.MaxPage;
+                        }
                         m_UseSlotLabel.text = manager.DepositUseSlot.ToString();
                         UpdateBar();
                         CheckSendButtonActive();
