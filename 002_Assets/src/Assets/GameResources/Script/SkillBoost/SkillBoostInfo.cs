@@ -139,7 +139,7 @@ namespace SkillBoost
             });
             
             dst(result);
-            return result != null;
+            return result.Count > 0;
         }
         public void SetSkillBoostInfo(SkillBoostInfoResponsePacket info)
         {
