@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public sealed class LeagueUtil
@@ -136,7 +137,7 @@ public sealed class LeagueUtil
 			checkDateConst		= GlobalResources.instance.constData.Find(GameConstants.LEAGUE_RANKING_REWARD_NEED_COUNT_CHECK_DATE_DEBUG);
 			checkDateConstStr	= "2017/05/29 00:00:00";
 		}
-		DateTime				checkDateValue		= (checkDateConst != null) ? DateTime.ParseExact(checkDateConst.value[0], "yyyy/MM/dd HH:mm:ss", null) : DateTime.ParseExact(checkDateConstStr, "yyyy/MM/dd HH:mm:ss", null);
+		DateTime				checkDateValue		= (checkDateConst != null) ? DateTime.ParseExact(checkDateConst.value[0], "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) : DateTime.ParseExact(checkDateConstStr, "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture);
 		return checkDateValue;
 	}
 
@@ -152,7 +153,7 @@ public sealed class LeagueUtil
 			checkDateConst		= GlobalResources.instance.constData.Find(GameConstants.LEAGUE_MATCHING_V2_DATE_DEBUG);
 			checkDateConstStr	= "2017/11/06 00:00:00";
 		}
-		DateTime				checkDateValue		= (checkDateConst != null) ? DateTime.ParseExact(checkDateConst.value[0], "yyyy/MM/dd HH:mm:ss", null) : DateTime.ParseExact(checkDateConstStr, "yyyy/MM/dd HH:mm:ss", null);
+		DateTime				checkDateValue		= (checkDateConst != null) ? DateTime.ParseExact(checkDateConst.value[0], "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) : DateTime.ParseExact(checkDateConstStr, "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture);
 		return checkDateValue;
 	}
 
