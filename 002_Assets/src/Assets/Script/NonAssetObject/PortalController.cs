@@ -105,7 +105,7 @@ public class PortalController : MonoBehaviour
     }
     public void Init(PortalType type, int toFldNo, int toEntNo, PortalLooksType locksType)
     {
-        Init(0, type, toFieldNo, toEntNo, locksType);
+        Init(0, type, toFldNo, toEntNo, locksType);
     }
 	public void Init(int portalId, PortalType type, int toFldNo, int toEntNo, PortalLooksType locksType)
 	{
