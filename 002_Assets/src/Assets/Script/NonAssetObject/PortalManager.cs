@@ -575,7 +575,7 @@ public class PortalManager : MonoBehaviour
             PortalController portalObj = portalList[i];
             if (portalObj != null)
             {
-                UnityEngine.GameObject.Destroy(portalObj);
+                UnityEngine.GameObject.Destroy(portalObj.gameObject);
             }
             portalList.RemoveAt(i);
         }
