@@ -536,7 +536,7 @@ public class PetViewer : UiPanelControl
 		switch (component.name)
 		{
 		case "ResetButton":	// ペットの向きリセット
-			if (!m_Model.gameObject.activeInHierarchy)
+			if (m_Model == null || !m_Model.gameObject.activeInHierarchy)
 			{
 				// 表示されていない状態ではリセットされては困る( PetHomePageのPetSupport隠しと同時にペットモデル回転中の場合リセットされてしまう )
 				return;
