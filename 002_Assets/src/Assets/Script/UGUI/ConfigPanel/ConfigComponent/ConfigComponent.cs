@@ -33,6 +33,7 @@ namespace Config.Window
 			if (editableType == ConfigEditableType.Hide)
 			{
 				this.gameObject.SetActive(false);
+				this.editableType = editableType;
 				return;
 			}
 
