@@ -233,7 +233,7 @@ namespace UGUI
             icon.notifyMarkEnable = false;
             if (notifyMarkType == InformMarkType.Normal)
             {
-                if (iconList.TrueForAll(ico => !ico.notifyMarkEnable || ico.type != MenuIconDatas.IconKind.LoginBonus))
+                if (iconList.TrueForAll(ico => !ico.notifyMarkEnable || ico.type == MenuIconDatas.IconKind.LoginBonus))
                 {
                     notifyMarkType = InformMarkType.None;
                 }
