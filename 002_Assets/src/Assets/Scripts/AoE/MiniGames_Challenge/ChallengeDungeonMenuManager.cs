@@ -397,6 +397,10 @@ public class ChallengeDungeonMenuManager : MonoBehaviour
 
 					}, AvabelSetting.Instance.GetDataOnPlatform().ACShopItemIdDungeonPoint, IndividualWebItemBuyDialog.ProductSituationCodeType.dp_repair, StringTable.GetStringTable(StringTable.TableData.DUNGEON_POINT_REPAIR_TITLE));
 				 }
+				 else
+				 {
+					 preWindow.SetActive(true);
+				 }
 			 }, StringTable.GetStringTable(StringTable.TableData.DUNGEON_POINT_REPAIR_TITLE), StringTable.GetStringTable(StringTable.TableData.DUNGEON_POINT_REPAIR_MESSAGE));
 			yield return okw;
 		}
