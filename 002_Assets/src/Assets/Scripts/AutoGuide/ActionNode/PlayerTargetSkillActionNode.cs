@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using Avabel.AutoGuide.ActionNode;
 using Avabel.AutoGuide;
 
@@ -46,31 +47,31 @@ namespace Torrelix.AutoGuide.ActionNode {
 			{
 				var constMeleeTypeMinDist = GlobalResources.instance.constData.Find( "MeleeTypeMinDistance" );
 				if (constMeleeTypeMinDist != null) {
-					CONST_MELEE_TYPE_MIN_DISTANCE = float.Parse(constMeleeTypeMinDist.value[0]);
+					CONST_MELEE_TYPE_MIN_DISTANCE = float.Parse(constMeleeTypeMinDist.value[0], CultureInfo.InvariantCulture);
 				}
 			}
 			{
 				var constMeleeTypeMaxDist = GlobalResources.instance.constData.Find( "MeleeTypeMaxDistance" );
 				if( constMeleeTypeMaxDist != null ) {
-					CONST_MELEE_TYPE_MAX_DISTANCE = float.Parse( constMeleeTypeMaxDist.value[ 0 ] );
+					CONST_MELEE_TYPE_MAX_DISTANCE = float.Parse( constMeleeTypeMaxDist.value[ 0 ], CultureInfo.InvariantCulture );
 				}
 			}
 			{
 				var constRangedTypeMinDist = GlobalResources.instance.constData.Find( "RangedTypeMinDistance" );
 				if (constRangedTypeMinDist != null) {
-					CONST_RANGED_TYPE_MIN_DISTANCE = float.Parse(constRangedTypeMinDist.value[0]);
+					CONST_RANGED_TYPE_MIN_DISTANCE = float.Parse(constRangedTypeMinDist.value[0], CultureInfo.InvariantCulture);
 				}
 			}
 			{
 				var constRangedTypeMaxDist = GlobalResources.instance.constData.Find( "RangedTypeMaxDistance" );
 				if( constRangedTypeMaxDist != null ) {
-					CONST_RANGED_TYPE_MAX_DISTANCE = float.Parse( constRangedTypeMaxDist.value[ 0 ] );
+					CONST_RANGED_TYPE_MAX_DISTANCE = float.Parse( constRangedTypeMaxDist.value[ 0 ], CultureInfo.InvariantCulture );
 				}
 			}
 			{
 				var constConsumeSkillInterval = GlobalResources.instance.constData.Find("AutoGuideConsumeSkillInterval");
 				if (constConsumeSkillInterval != null) {
-					CONST_CONSUME_SKILL_INTERVAL = float.Parse(constConsumeSkillInterval.value[0]);
+					CONST_CONSUME_SKILL_INTERVAL = float.Parse(constConsumeSkillInterval.value[0], CultureInfo.InvariantCulture);
 				}
 			}
 
