@@ -11,6 +11,7 @@ namespace Torrelix.AutoGuide.ActionNode {
 		public IActionNode NextNode { get; set; }
 		
 		public void OnStart() {
+			IsFinish = false;
 			if (NetManager.inst.homeFieldNo != SceneManager.currentField.field_no) {
 				//ホームに帰還するアイテムを利用できる場合はそれを利用する
 				if (MenuIconExec.IsExistsIcon(MenuIconDatas.IconKind.HomeReturn))
