@@ -550,7 +550,7 @@ public class SkillControler {
 		float HIT_RANGE_HALF_HEIGHT = UsingSkillElement.skill_type == 3 ? 60 : 2;
 
 		float ANGLE = 90f;
-		float COS_ANGLE = (float)Math.Cos((double)(ANGLE/2f));
+		float COS_ANGLE = (float)Math.Cos((double)(ANGLE/2f * Mathf.Deg2Rad));
 
 		List<GameObject> fromList = null;
 
