@@ -429,14 +429,14 @@ public partial class CommonApi : CommonUtil
         if (result)
         {
             // 戦闘特別フィールドからの帰還ならランダム配置で戻る
-            if (field_element.field_rule == FieldVsRule.PV)
+            if (field_element != null && field_element.field_rule == FieldVsRule.PV)
             {
                 MapchangeRandomPos(FieldSpecialInfo.SystemFieldPvpReception.fieldId, PvController.PV_RETURN_CENTER_POS);
             }
             else
             {
                 // 番号指定がない場合は、周りのポータルを使って地上に戻る処理
-                byte entranceNo = (field_element.field_rule == FieldVsRule.PV
+                byte entranceNo = (field_element != null && field_element.field_rule == FieldVsRule.PV
                                  ? GameConstants.GetPvPEntranceNo()
                                  : GameConstants.GetDungeonEntranceNo());
 
