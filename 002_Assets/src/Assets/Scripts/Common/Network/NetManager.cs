@@ -629,7 +629,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.transform.rotation = Quaternion.FromToRotation( Vector3.zero, new Vector3( float.Parse( argS[ 1 ] ), float.Parse( argS[ 2 ] ), float.Parse( argS[ 3 ] ) ) );
+					fpc.transform.rotation = Quaternion.LookRotation( new Vector3( float.Parse( argS[ 1 ] ), float.Parse( argS[ 2 ] ), float.Parse( argS[ 3 ] ) ) );
 				}
 			}
 			break;
