@@ -208,9 +208,10 @@ public class OfficialPvRankingWindow : UiPanelControl
             {
                 myRankLabel.text = "-";
                 myNameLabel.text = string.Empty;
+                myPointLabel.text = string.Empty;
 
                 // クラスランキングじゃない時
-                if (myNameLabel.text != string.Empty && !m_IsTournament)
+                if ((m_PvInSessionEle.tournament_type == OfficialPvElement.TournamentType.GUILD_PVP || m_PvInSessionEle.tournament_type == OfficialPvElement.TournamentType.GUILD_TOURNAMENT_2BO) && !m_IsTournament)
                 {
                     yield return CommonApi.GetGuildPvpScoreStart(score =>
                     {
