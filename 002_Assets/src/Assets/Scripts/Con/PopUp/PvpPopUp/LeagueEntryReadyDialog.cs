@@ -282,7 +282,7 @@ public class LeagueEntryReadyDialog : UiPanelControl
 	{
 		ServerApiResult comm_result = ServerApiResult.Illigal;
 		LeagueEntryResponse resPacket = new LeagueEntryResponse();
-		LeagueUtil.EntryRule entryRule = LeagueUtil.EntryRule.GuildDeathMatch;
+		LeagueUtil.EntryRule entryRule = m_entryRule;
 		// エントリー
 		yield return CommonApi.LeagueEntryStart(res =>
 			{
