@@ -3257,6 +3257,7 @@ public class FieldPlayerController : MonoBehaviour
     public void StopSkill()
     {
         inputTypeQueueCnt = 0;
+        reserveSkills.Clear();
         if (skillContoroler.isAttacking())
         {
 	        this.skillContoroler.StopSkill();
@@ -5085,11 +5086,19 @@ public class FieldPlayerController : MonoBehaviour
 		var ele = this.gr.sysMotionData.findElem((byte)ava.sex_no, rightAvatarWeaponType, dualAvatarWeaponType, "close");
 		this.AnimCrossFadeWrapper(ele);
 		var mn = ele != null ? ele.motion_name : null;
-		this.sheatheMotionLength = this.charAnim.GetClip(mn).length;
+		var closeClip = this.charAnim.GetClip(mn);
+		if (closeClip != null)
+		{
+			this.sheatheMotionLength = closeClip.length;
+		}
 
 		// 武器を隠すタイミングは、武器の組み合わせで判定(武器データより)
 		var gr = GlobalResources.instance;
 		var sheathData = gr.sheatheSettingsData.Find(rightAvatarWeaponType, leftAvatarWeaponType, dualAvatarWeaponType);
+		if (sheathData == null)
+		{
+			return;
+		}
 		var sheathDatalist = sheathData.sheath_datas;
 		sheatheRightWeaponHideTime = sheathDatalist[0].set_start_time;
 		sheatheLeftWeaponHideTime = sheathDatalist[1].set_start_time;
