@@ -84,8 +84,15 @@ public class ScrollBarList<T> : UiPanelControl where T : MonoBehaviour
 			m_BarList.Add( bar );
 		}
 
-		m_BarSpace.Height = barNum * barSize;
-		m_BarSpace.gameObject.SetActive( m_BarSpace.Height/barSize > maxViewBarCount ); 
+		if( panel.isHorizontal )
+		{
+			m_BarSpace.Width = barNum * barSize;
+		}
+		else
+		{
+			m_BarSpace.Height = barNum * barSize;
+		}
+		m_BarSpace.gameObject.SetActive( barNum > maxViewBarCount ); 
 		ScrollReset();
 	}
 
@@ -213,6 +220,10 @@ public class ScrollBarList<T> : UiPanelControl where T : MonoBehaviour
 		m_BarList.Clear();
 
 		m_BarSpace.gameObject.SetActive( false );
+		if( panel.isHorizontal )
+		{
+			m_BarSpace.Width = 0;
+		}
 		m_BarSpace.Height = 0;
 		m_BarSpace.transform.SetLocalPosZ( 0 );
 	}
