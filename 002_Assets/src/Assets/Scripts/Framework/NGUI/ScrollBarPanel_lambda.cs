@@ -226,7 +226,7 @@ public class ScrollBarPanel_lambda : UiPanelControl
 		}
 
         moveBarIdx = 1;
-        if( BarList.Count - scrollThreshold < removeIdx )
+        if( BarList.Count - scrollThreshold < removeIdx || removeIdx + 1 >= BarList.Count )
         {
 			moveBarIdx= -1;
 
