@@ -129,13 +129,13 @@ public class AttackCollisionInstance
 
         inst.effObj = EffectManager.GetEffectObject(inst.dispEff, ref effPos, ref effQ, effDurationTime, effDelayTime, currentSpeed, null, effQualityType);
 
-		if (inst.effObj != null && inst.atkCol.dead_end_effect) {
+		if (inst.effObj != null && inst.atkCol.dead_end_effect && owner_opt != null) {
 			inst.effObj.SetTargetController(owner_opt.FieldPlayerCtrl);
 		}
 
 		if (owner_opt && owner_opt.FieldPlayerCtrl == PlayerController.inst) {
 			if (inst.dispEff != null && PlayerController.inst) {
-				if (inst.dispEff.camera_look_type != EffectElement.POSITION_TYPE_NONE) {
+				if (inst.dispEff.camera_look_type != EffectElement.POSITION_TYPE_NONE && inst.effObj != null) {
 					CameraEffectAttach attach = inst.effObj.gameObject.AddComponent<CameraEffectAttach>();
 					float zoomMin = GlobalResources.instance.constData.GetValue<float>("EffectCameraAttach_ZoomMin");
 					float zoomMax = GlobalResources.instance.constData.GetValue<float>("EffectCameraAttach_ZoomMax");
@@ -400,7 +400,7 @@ public class AttackCollisionInstance
 				if (checkHitTest(tgt, out hpPos, out partsID)) {
 					hitList.Add(new AttackHitResult(tgtPl.FieldPlayerCtrl, 
                         hpPos,
-                        System.Math.Min(1.0f, Vector3.Distance(position, hpPos) / atkCol.shape_radius  *  adjustColShape), partsID));
+                        System.Math.Min(1.0f, Vector3.Distance(position, hpPos) / (atkCol.shape_radius  *  adjustColShape)), partsID));
 				}
 				
 			}
@@ -495,7 +495,7 @@ public class AttackCollisionInstance
 			if (hitPartsIndex >= 0)
             {
 				// 円錐判定で相手から最も近い位置にあるダメージ判定用の球の当たり判定を返す
-				hitPos = Vector3.zero;
+				hitPos = player.damage_areaS[hitPartsIndex].Center;
 				partsID = player.damage_areaS[hitPartsIndex].PartsID;
 				return true;
 			}
