@@ -109,6 +109,11 @@ namespace UGUI
 			// すでに存在していればデストロイして再生成
 			if(PagedMessageWindow.instance)
 			{
+				if (GameSystem.inst && PagedMessageWindow.instance.fadeBGMCoroutine != null)
+				{
+					PagedMessageWindow.instance.StopCoroutine(PagedMessageWindow.instance.fadeBGMCoroutine);
+					SceneManager.inst.soundConfig.bgmVolume = PagedMessageWindow.instance.bgmInitVolume;
+				}
 				PagedMessageWindow.instance.CloseTask();
 			}
 
@@ -217,6 +222,10 @@ namespace UGUI
 							}
 							isImageFinish = true;
 						}, cell.imagePath);
+					}
+					else
+					{
+						isImageFinish = true;
 					}
 				}
 				else
