@@ -37,7 +37,7 @@ public class AvabelShaders
         previewShaderDictionary.Clear();
 
         mainColorId = Shader.PropertyToID("_Color");
-        tintColorId = Shader.PropertyToID("Tint Color");
+        tintColorId = Shader.PropertyToID("_TintColor");
         damageEffectColorId = Shader.PropertyToID("_DamageEffectColor");
         lightDirectionId = Shader.PropertyToID("_LightDirection");
 
