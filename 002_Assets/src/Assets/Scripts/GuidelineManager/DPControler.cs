@@ -83,7 +83,7 @@ public class DPControler
     public string GetRepairTimeString()
     {
         return string.Format(StringTable.GetStringTable((StringTable.TableData)3652) + "[FFFFFF]",
-            "[FF0000]" + m_RepairTime.Hours.ToString(), m_RepairTime.Minutes);
+            "[FF0000]" + ((int)m_RepairTime.TotalHours).ToString(), m_RepairTime.Minutes);
     }
 
     /// <summary>
