@@ -266,6 +266,10 @@ public class GuideLineObject : MonoBehaviour
 		
 		yield return EffectManager.inst.LoadResidentEffectPrehabStart(effEle);
 		
+		if (!this)
+		{
+			yield break;
+		}
 		arrowObject = EffectManager.inst.GetEffectObject(EffectManager.GetSystemEffectPath(effEle));
 		
 		if (arrowObject)
