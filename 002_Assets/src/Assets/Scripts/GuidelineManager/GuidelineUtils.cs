@@ -111,9 +111,29 @@ public static class GuidelineUtils
 
 		for (int i = 0; i < linkList.Count; i++)
 		{
+			float directCost = (linkList[i].position - fromPosition).magnitude;
+			if (linkList[i].to_field_no == toFieldNo && toPosition.HasValue)
+			{// 目的地のフィールドに到達した場合は目的地までの距離も計算に入れる
+				Vector3 arrivePos = linkList[i].to_position;
+				if (linkList[i].to_spwan_no >= 0)
+				{
+					FieldEntranceElement spwanEle = GlobalResources.instance.fieldEntranceData.find(linkList[i].to_field_no,
+					                                                                                (byte)linkList[i].to_spwan_no);
+					if (spwanEle != null)
+					{
+						arrivePos = new Vector3(spwanEle.position_x, spwanEle.position_y, spwanEle.position_z);
+					}
+				}
+				directCost += (toPosition.Value - arrivePos).magnitude;
+			}
+			if (costMap.ContainsKey(linkList[i].to_field_no) &&
+			    costMap[linkList[i].to_field_no].TotalCost <= directCost)
+			{// 他に安い経路が見つかっている場合
+				continue;
+			}
 			costMap[linkList[i].to_field_no] = new LinkedPortalCost
 			{
-				TotalCost = (linkList[i].position - fromPosition).magnitude,
+				TotalCost = directCost,
 				LinkedPortal = linkList[i],
 			};
 			
