@@ -26,6 +26,8 @@ public class GuildGarageBar : MonoBehaviour
 
     Collider m_collider;
 
+    bool m_clickable = true;
+
     public Color m_buttonColor;
 
     public ItemInfo m_itemInfo;
@@ -58,7 +60,7 @@ public class GuildGarageBar : MonoBehaviour
         }
         else
         {
-            m_collider.enabled = true;
+            m_collider.enabled = m_clickable;
         }
     }
 
@@ -75,8 +77,10 @@ public class GuildGarageBar : MonoBehaviour
             m_itemNumLabel.text = m_itemInfo.m_itemNum.ToString();
             m_itemEffectLabel.text = string.Empty;
             GetComponent<Collider>().enabled = false;
+            m_clickable = false;
             return;
         }
+        m_clickable = true;
         //アイテム情報を参照
         ItemElement element = GlobalResources.instance.itemData.find(m_itemInfo.m_itemNo);
 
