@@ -46,7 +46,7 @@ public class DPRepairItemMenu : UiPanelControl
     private UILabel m_TapMessageLabel;
 
     private DPControler m_DPCtrl;
-    private bool m_IsBackKey;
+    private bool m_IsBackKey = true;
     private int m_ItemNo;
     private string m_RepairItemName;
     private float m_SyncTimeInterval;
