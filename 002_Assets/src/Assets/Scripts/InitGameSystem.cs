@@ -307,7 +307,11 @@ public class InitGameSystem : MonoBehaviour
                 sdkToken = token;
             });
 
-            yield return new WaitWhile(() => sdkErrorCode != (NorvelinSDK.ErrorCode)0);
+            yield return new WaitWhile(() => sdkErrorCode == (NorvelinSDK.ErrorCode)byte.MaxValue);
+            if (sdkErrorCode != (NorvelinSDK.ErrorCode)0)
+            {
+                continue;
+            }
 
             Avabel.Services.asbAuthService.AuthKey = sdkPlatformName + "_" + sdkUserId;
             Avabel.Services.asbAuthService.AuthToken = sdkToken;
@@ -1325,6 +1329,7 @@ public class InitGameSystem : MonoBehaviour
                 {
                     break;
                 }
+                yield return ShowOfficialSiteDialog(StringTable.SystemUI1, ((int)InitErrorCode.androidTvUserReg).ToString(), result, true);
             }
         }
         else //スマフォ版はブラウザを起動
