@@ -1503,7 +1503,7 @@ public static class ItemDescription
 				compare_maxAtk = item_ele.maxATK;
 			}
 
-			str += StringTable.GetStringTable(StringTable.TableData.PARAM_ATK) + ":" + color_min + "+" + compare_minAtk + "[FFFFFF]～" + color_max + "+" + compare_maxAtk + "[FFFFFF]\n";
+			str += StringTable.GetStringTable(StringTable.TableData.PARAM_ATK) + ":" + color_min + "+" + item_ele.minATK + "[FFFFFF]～" + color_max + "+" + item_ele.maxATK + "[FFFFFF]\n";
 		}
 
 		if ((item_ele.minMATK != 0 ||
@@ -1526,7 +1526,7 @@ public static class ItemDescription
 				compare_maxMatk = item_ele.maxMATK;
 			}
 
-			str += StringTable.GetStringTable(StringTable.TableData.PARAM_MATK) + ":" + color_min + "+" + compare_minMatk + "[FFFFFF]～" + color_max + "+" + compare_maxMatk + "[FFFFFF]\n";
+			str += StringTable.GetStringTable(StringTable.TableData.PARAM_MATK) + ":" + color_min + "+" + item_ele.minMATK + "[FFFFFF]～" + color_max + "+" + item_ele.maxMATK + "[FFFFFF]\n";
 		}
 
 		int selectDef = selectItem != null ? selectItem.inDEF : item_ele.DEF;
