@@ -410,7 +410,7 @@ public class WarehouseDepositWindow : UiPanelControl
 		m_CategoryPullDownButton.ButtonLabel.text = SortFilterUtil.GetCategoryLabelText(m_sortFilterSettings);
 
 		CreateFilterList();
-		SortFilterUtil.ExecSortItem(ref m_SelectList, SortFilterUtil.SortKind.OLDER);
+		SortFilterUtil.ExecSortItem(ref m_SelectList, m_NowSortKind);
 		int maxPage = (m_SelectList.Count / BAR_MAX) + 1;
 		if (m_SelectList.Count != 0 && m_SelectList.Count % BAR_MAX == 0)
 		{
