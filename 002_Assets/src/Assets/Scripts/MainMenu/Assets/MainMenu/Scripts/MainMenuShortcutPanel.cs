@@ -172,7 +172,7 @@ namespace UGUI
                 if (buttonIndex.HasValue)
                 {
                     var buttons = page.menuButtons;
-                    if (buttonIndex.Value < buttons.Length)
+                    if (buttonIndex.Value >= 0 && buttonIndex.Value < buttons.Length)
                     {
                         MainMenuButton button = buttons[buttonIndex.Value];
 
@@ -200,7 +200,7 @@ namespace UGUI
         /// </summary>
         private void FingerArrivalTargetCallBack(MainMenuButton button)
         {
-            callBack();
+            callBack?.Invoke();
             button.onClick.RemoveListener(FingerArrivalTargetCallBack);
         }
         #endregion
