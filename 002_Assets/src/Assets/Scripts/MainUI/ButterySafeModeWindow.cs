@@ -137,6 +137,7 @@ public class ButterySafeModeWindow : UGUI.UIPanel ,
 
         saveAudioValume = AudioListener.volume; 
         saveFramerate = Application.targetFrameRate;
+        saveScreenBrightness = Valritor.PlatformUtil.Context.systemScreenBrightness;
 
         Camera.main.cullingMask = 0;
         AudioListener.volume = 0;
