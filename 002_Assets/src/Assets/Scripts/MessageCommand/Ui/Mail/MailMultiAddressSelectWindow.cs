@@ -104,13 +104,13 @@ public class MailMultiAddressSelectWindow : UiPanelControl {
 
 		// ページコントロールにバー生成の処理追加
 		m_bar_page_control.UpdateFunc = (page)=> {
-			CreateFriendListBar((page-1)*m_list_selecter.max_select_amount);
+			CreateFriendListBar((page-1)*m_max_bar_amount);
 		};
 
 		// フレンドリストをクリックしたら選択リストに表示する
 		m_left_list.BarClickFunc = (GameObject bar)=> {
 			m_list_selecter.AddSelect((MailMultiAddressSelectBar.BarMetaData)bar.GetComponent<BarBase>().MetaData);
-			CreateFriendListBar(m_bar_page_control.NowPageAsIdx*m_list_selecter.max_select_amount);
+			CreateFriendListBar(m_bar_page_control.NowPageAsIdx*m_max_bar_amount);
 			CreateSelectListBar();
 			UpdateFocus();
 		};
@@ -118,7 +118,7 @@ public class MailMultiAddressSelectWindow : UiPanelControl {
 		// 選択リストをクリックしたら選択リストから削除する
 		m_right_list.BarClickFunc = (GameObject bar)=> {
 			m_list_selecter.RemoveSelect((MailMultiAddressSelectBar.BarMetaData)bar.GetComponent<BarBase>().MetaData);
-			CreateFriendListBar(m_bar_page_control.NowPageAsIdx*m_list_selecter.max_select_amount);
+			CreateFriendListBar(m_bar_page_control.NowPageAsIdx*m_max_bar_amount);
 			CreateSelectListBar();
 			UpdateFocus();
 		};
@@ -136,7 +136,7 @@ public class MailMultiAddressSelectWindow : UiPanelControl {
 	/// </summary>
 	//-----------------------------------------------------------------------------------------------------------------
 	public void SetPlayerInfos(MailMultiAddressSelectBar.BarMetaData[] player_infos) {
-		m_bar_page_control.MaxPage = (player_infos.Length / m_list_selecter.max_select_amount) + ((player_infos.Length % m_list_selecter.max_select_amount) == 0 ? 0 : 1);
+		m_bar_page_control.MaxPage = (player_infos.Length / m_max_bar_amount) + ((player_infos.Length % m_max_bar_amount) == 0 ? 0 : 1);
 		if (m_bar_page_control.MaxPage <= 0) {
 			m_bar_page_control.MaxPage = 1;
 		}
