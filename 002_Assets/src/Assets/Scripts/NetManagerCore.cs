@@ -688,9 +688,10 @@ public partial class NetManager : MonoBehaviour
 					continue;
 				}
 				
-				while (wFrame > 0) {
+				if (wFrame > 0) {
 					yield return null;
 					wFrame -= Time.deltaTime;
+					continue;
 				}
 				break;
 			}
@@ -803,15 +804,16 @@ public partial class NetManager : MonoBehaviour
 			SendPacket(requestPaket);
 		}
 
-		while (isCancel == false) {
+		while (isCancel == false && isMatched == false) {
 			if (Input.GetMouseButtonUp(0) && connectingDlg) {
 				isCancel = true;
 				continue;
 			}
 
-			while (wFrame > 0) {
+			if (wFrame > 0) {
 				yield return null;
 				wFrame -= Time.deltaTime;
+				continue;
 			}
 			break;
 		}
