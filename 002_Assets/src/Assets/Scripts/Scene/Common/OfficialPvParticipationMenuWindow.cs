@@ -194,7 +194,13 @@ public class OfficialPvParticipationMenuWindow : UiPanelControl
 
 		yield return GetTime();
 
-		if (!RoomDeatilInfo.HasValue) yield break;
+		if (!RoomDeatilInfo.HasValue)
+		{
+			isInfoUpdateFailed = true;
+			isConnecting = false;
+			CommonUtilBase.DeleteConnectDialog();
+			yield break;
+		}
 
 		PvpRoomPalyerInfo[] myTeamMembers = new PvpRoomPalyerInfo[0];
 		PvpRoomDetailInfo detail = RoomDeatilInfo.Value;
