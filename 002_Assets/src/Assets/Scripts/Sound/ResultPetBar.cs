@@ -122,8 +122,13 @@ public class ResultPetBar : MonoBehaviour
             PetLevelsElement nowLevel = GlobalResources.instance.petLevelsData.find(element.exp_table_no, (short)petData.st_lv);
             PetLevelsElement nextLevel = GlobalResources.instance.petLevelsData.find(element.exp_table_no, (short)(petData.st_lv + 1));
 
-            int nextExp = nextLevel.total_exp - nowLevel.total_exp;
-            int per = (int)((float)petData.st_exp / (float)nextExp * 100.0f);
+            int per = 0;
+
+            if (nextLevel != null)
+            {
+                int nextExp = nextLevel.total_exp - nowLevel.total_exp;
+                per = (int)((float)petData.st_exp / (float)nextExp * 100.0f);
+            }
 
             sliderExp.sliderValue = per / 100.0f;
 
