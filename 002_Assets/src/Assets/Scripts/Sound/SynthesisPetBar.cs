@@ -124,8 +124,8 @@ public class SynthesisPetBar : MonoBehaviour
                 PetLevelsElement nowLevel = GlobalResources.instance.petLevelsData.find(element.exp_table_no, (short)m_PetData.st_lv);
                 PetLevelsElement nextLevel = GlobalResources.instance.petLevelsData.find(element.exp_table_no, (short)(m_PetData.st_lv + 1));
 
-                int nextExp = nextLevel.total_exp - nowLevel.total_exp;
-                int per = (int)((float)m_PetData.st_exp / (float)nextExp * 100.0f);
+                int nextExp = (nextLevel != null) ? nextLevel.total_exp - nowLevel.total_exp : 0;
+                int per = (nextLevel != null) ? (int)((float)m_PetData.st_exp / (float)nextExp * 100.0f) : 0;
 
                 m_ExpBar.sliderValue = per / 100.0f;
 
@@ -181,11 +181,11 @@ public class SynthesisPetBar : MonoBehaviour
             // 次のレベルまでに必要な経験値＝次の必要経験値 - 現在経験値
             PetLevelsElement nowLevel = GlobalResources.instance.petLevelsData.find(element.exp_table_no, (short)m_PetData.st_lv);
             PetLevelsElement nextLevel = GlobalResources.instance.petLevelsData.find(element.exp_table_no, (short)(m_PetData.st_lv + 1));
-            _restNextExp = nextLevel.total_exp - nowLevel.total_exp - m_PetData.st_exp;
+            _restNextExp = (nextLevel != null) ? nextLevel.total_exp - nowLevel.total_exp - m_PetData.st_exp : 0;
 
             // 現在経験値バー
-            int nextExp = nextLevel.total_exp - nowLevel.total_exp;
-            per = (int)((float)m_PetData.st_exp / (float)nextExp * 100.0f);
+            int nextExp = (nextLevel != null) ? nextLevel.total_exp - nowLevel.total_exp : 0;
+            per = (nextLevel != null) ? (int)((float)m_PetData.st_exp / (float)nextExp * 100.0f) : 0;
 
             // スライダーにパーセンテージを反映
             m_ExpBar.sliderValue = per / 100.0f;
