@@ -214,6 +214,7 @@ public class OfficialPvPreliminaryMenuWindow : UiPanelControl
         {
             TextLabel.enabled = false;
             TextFrame.enabled = false;
+            CommonUtilBase.DeleteConnectDialog();
         }
     }
 
