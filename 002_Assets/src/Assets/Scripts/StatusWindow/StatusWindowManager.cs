@@ -165,6 +165,8 @@ public class StatusWindowManager : MonoBehaviour
 	IEnumerator Initialize()
 	{
 		_isInitialize = false;
+		// Create側でのモード設定を待つ
+		yield return null;
 		if (!isNoWindowMode)
 		{
 			UIManager.MainUIVisible = false;
