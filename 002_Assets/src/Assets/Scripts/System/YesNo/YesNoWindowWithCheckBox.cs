@@ -54,7 +54,7 @@ public class YesNoWindowWithCheckBox : UiPanelControl
     }
     public UISprite TitleBack
     {
-        get { return m_BackSprite; }
+        get { return m_TitleBack; }
     }
 
     public static YesNoWindowWithCheckBox Create(Action<Boolean, Boolean> buttonAction)
