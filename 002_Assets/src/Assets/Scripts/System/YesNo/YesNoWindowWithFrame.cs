@@ -65,7 +65,7 @@ public class YesNoWindowWithFrame : UiPanelControl
 
     public UISprite TitleBack
     {
-        get { return m_BackSprite; }
+        get { return m_TitleBack; }
     }
 
     public static YesNoWindowWithFrame Create(Action<Boolean> buttonAction)
