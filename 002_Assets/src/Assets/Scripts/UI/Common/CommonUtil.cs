@@ -2518,7 +2518,7 @@ public class CommonUtil : CommonApiBase
 				//さらに、検索フラグが有効なら、アイテムロック中は含まれない
 				if (searchItem.itemNo == targetItem.itemNo)
 				{
-					if (isLockItem || !searchItem.locked)
+					if (isLockItem || !targetItem.locked)
 					{
 						//加算
 						var createItemPackage = new InventoryListResponsePacket.Bag();
