@@ -129,6 +129,7 @@ public class TweenStorageUI : UiPanelControl
 	{
 		if( m_is_forward != is_forward_animation ) return false;
 
+		m_tween.gameObject.SetActive( true );
 		m_tween.Play( is_forward_animation );
 		m_is_forward = !is_forward_animation;
 
