@@ -249,7 +249,7 @@ public class FriendMailWindow : UiPanelControl
 			}
 			MailMakeWindow2.Create(action, m_MailInfo.player_no, m_MailInfo.title, reply_txt);
 		}
-		else if (m_MailMode == MailMode.GuildTransmission && m_MailInfo.is_conserve)
+		else if (m_MailMode == MailMode.GuildTransmission && (m_MailInfo.is_conserve || m_MailInfo.is_failed))
 		{
 			MailMakeWindow2 makeWindow2 = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, MailMakeWindow2.kResourcePath).GetComponent<MailMakeWindow2>();
 			makeWindow2.call_back = delegate(MailMenuWindow.Result result)
