@@ -689,6 +689,7 @@ public class SkillDetailWindow : UiPanelControl
 		{
 			m_SkillMenuWindow.gameObject.SetActive( true );
 			transform.gameObject.SetActive( true );
+			SceneManager.invalidGamePlay = false;
 			yield break;
 		}
 
