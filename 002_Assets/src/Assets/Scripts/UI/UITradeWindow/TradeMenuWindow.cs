@@ -321,7 +321,7 @@ public class TradeMenuWindow : UiPanelControl
                 m_close = true;
                 GameObject.Destroy(gameObject);
             }
-			yield break;
+			break;
 		}
 
         this.m_isPushButton = false;
