@@ -757,7 +757,7 @@ public class EquipChangeConformWindow : UiPanelControl
         StartCoroutine(ItemDescription.SetDescription(in_Item, m_CompareItemNo, (arg1) => 
         {
             stringBuilder.Remove(0, stringBuilder.Length);
-            m_ItemDescPanel.DescText = stringBuilder.Append(GetElapsedTimeString()).AppendFormat(arg1.desc).ToString();
+            m_ItemDescPanel.DescText = stringBuilder.Append(GetElapsedTimeString()).Append(arg1.desc).ToString();
             stringBuilder.Remove(0, stringBuilder.Length);
 
             m_ItemDescInfo = arg1;
