@@ -330,10 +330,10 @@ namespace UGUI
 			//重複チェックする場合は過去の残留チェックをして、存在する場合は何も変化させないようにする。
 			if(isDuplicationCheck)
 			{
-				for(int i = 0 ; i < instance.contentList.Count ; i++)
+				for(int i = 0 ; i < instance.persistentContentList.Count ; i++)
 				{
-					if(instance.contentList[i].element.rawText == message)
-						return instance.contentList[i].keyNo;
+					if(instance.persistentContentList[i].element.rawText == message)
+						return instance.persistentContentList[i].keyNo;
 				}
 			}
 			
@@ -359,10 +359,10 @@ namespace UGUI
 		/// <summary>常時表示するテキストのキーを取得する</summary>
 		public static int GetPersistentTextKey(string message)
 		{
-			for(int i = 0 ; i < instance.contentList.Count ; i++)
+			for(int i = 0 ; i < instance.persistentContentList.Count ; i++)
 			{
-				if(instance.contentList[i].element.rawText == message)
-					return instance.contentList[i].keyNo;
+				if(instance.persistentContentList[i].element.rawText == message)
+					return instance.persistentContentList[i].keyNo;
 			}
 			
 			return -1;
