@@ -380,7 +380,7 @@ public class ElementCaseManager : MonoBehaviour {
 	/// <param name="npcNo">Npc no.</param>
 	public static ElementCaseManager CreateNPC(int npcNo){
 		if (inst != null) {
-			Destroy (inst);
+			Destroy (inst.gameObject);
 		}
 
 		GameObject obj = CommonApiBase.CreateUi (GameConstants.UI_ROOT_PATH, "ui/ElementCase/ElementCaseManager");
@@ -396,7 +396,7 @@ public class ElementCaseManager : MonoBehaviour {
 	/// </summary>
 	public static ElementCaseManager CreateMainMenu(){
 		if (inst != null) {
-			Destroy (inst);
+			Destroy (inst.gameObject);
 		}
 		
 		GameObject obj = CommonApiBase.CreateUi (GameConstants.UI_ROOT_PATH, "ui/ElementCase/ElementCaseManager");
@@ -437,7 +437,9 @@ public class ElementCaseManager : MonoBehaviour {
 
 	void OnDestroy(){
 
-		inst = null;
+		if (inst == this) {
+			inst = null;
+		}
 
 		if(m_ElementCaseSelectMenu != null){
 			Destroy(m_ElementCaseSelectMenu.gameObject);
