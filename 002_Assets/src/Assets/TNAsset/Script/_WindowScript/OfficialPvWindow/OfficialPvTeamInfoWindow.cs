@@ -348,7 +348,15 @@ public class OfficialPvTeamInfoWindow : UiPanelControl
 			if(myTeamData.member_num >= 6)
 			{
 				yield return CommonApi.OPvPRecruitFlgOnOff(
-					(ServerApiResult res) => { }
+					(ServerApiResult res) =>
+					{
+						if (res == ServerApiResult.GAMEAPIRESULT_OK)
+						{
+							isRecruiting = false;
+							TeamSearchButtonLabel.text = StringTable.GetStringTable(StringTable.TableData.OFFICIALPV_RECRUITING);
+							selectSearchMode = SearchButtonMode.Recruit;
+						}
+					}
 					, PvInSessionEle.tournament_no);
 			}
 		}
