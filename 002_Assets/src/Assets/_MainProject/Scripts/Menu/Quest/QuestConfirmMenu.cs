@@ -543,7 +543,7 @@ public class QuestConfirmMenu : UiPanelControl
     private bool CheckUnlockQuestClear( int transferMap )
     {
         var targetFields = GlobalResources.instance.mainTowerTransportData.elements.Where( m => m.mapId == transferMap );
-        if ( targetFields == null )
+        if ( !targetFields.Any() )
         {
             return true;
         }
