@@ -374,6 +374,8 @@ namespace ShopLineup
 
 				if (element.isPrev || element.isPet || element.isFurniture || element.isEmotion)
 				{
+					if (dispMode == DISP_MODE.SOUND)
+						dispMode = DISP_MODE.DETAIL;
 					isIconVisible = true;
 				}
 				else if (element.isVoice)
@@ -490,10 +492,10 @@ namespace ShopLineup
 
 				yield return new WaitUntil(() => preview.avatarViewer.ModelLoadEnd);
 
+				CommonUtilBase.DeleteConnectDialog();
+
 				if (IsPermitEnabledPreview(bar))
 				{
-					CommonUtilBase.DeleteConnectDialog();
-
 					preview.BootAvatarViewer();
 				}
 			}
@@ -531,10 +533,10 @@ namespace ShopLineup
 
 			yield return preview.petViewer.PreviewStartTask(ele);
 
+			CommonUtilBase.DeleteConnectDialog();
+
 			if (IsPermitEnabledPreview(bar))
 			{
-				CommonUtilBase.DeleteConnectDialog();
-
 				preview.BootPetViewer();
 			}
 
@@ -550,10 +552,10 @@ namespace ShopLineup
 			var starter = new MyRoomFurnitureStatusPreveiwInfo(bar.ItemElement.itemNo, myRoomSize).preview_starter;
 			preview.furnitureViewer.PreviewStart(starter);
 			
+			CommonUtilBase.DeleteConnectDialog();
+
 			if (IsPermitEnabledPreview(bar))
 			{
-				CommonUtilBase.DeleteConnectDialog();
-
 				preview.BootFurnitureViewer();
 			}
 		}
