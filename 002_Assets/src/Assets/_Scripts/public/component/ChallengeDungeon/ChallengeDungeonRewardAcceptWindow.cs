@@ -355,7 +355,7 @@ public class ChallengeDungeonRewardAcceptWindow : UiPanelControl
 					this.isExecuting = false;
 					m_Result.Invoke(GameConstants.WindowResult.OK);
 					Destroy(this.gameObject);
-				}, StringTable.GetStringTable( StringTable.TableData.OTHER_FAILED), text );
+				}, StringTable.GetStringTable( StringTable.TableData.WINDOW_CHALLENGE_REWARD_ACCEPT_TITLE ), text );
 			}
 			break;
 
