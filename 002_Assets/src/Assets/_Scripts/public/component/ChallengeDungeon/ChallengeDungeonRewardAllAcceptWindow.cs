@@ -87,7 +87,7 @@ public class ChallengeDungeonRewardAllAcceptWindow : UiPanelControl
 			return;
 		}
 
-		m_Result.Invoke(GameConstants.WindowResult.BuyOk);
+		m_Result.Invoke(m_IsSuccess ? GameConstants.WindowResult.BuyOk : GameConstants.WindowResult.Disp);
         Destroy(this.gameObject);
     }
 
