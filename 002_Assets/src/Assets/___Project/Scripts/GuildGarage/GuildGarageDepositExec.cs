@@ -123,6 +123,8 @@ public class GuildGarageDepositExec : MonoBehaviour {
 			pageMax++;
 		if (pageMax == 0)
 			pageMax++;
+		if (numPage > pageMax)
+			numPage = pageMax;
 
 		//アイテムが存在する場合
 		if (in_itemInfoList.Count > 0)
@@ -236,8 +238,10 @@ public class GuildGarageDepositExec : MonoBehaviour {
 		m_itemList[0].Add(in_itemInfo);
 		if (in_itemInfo.m_itemKind == 1)
 			m_itemList[1].Add(in_itemInfo);
+		else if (in_itemInfo.m_itemKind == 2 || in_itemInfo.m_itemKind == 3)
+			m_itemList[2].Add(in_itemInfo);
 		else if (in_itemInfo.m_itemKind == 4)
-			m_itemList[6].Add(in_itemInfo);
+			m_itemList[3].Add(in_itemInfo);
 	}
 
 
