@@ -121,6 +121,8 @@ public class GuildGarageDrawerExec : MonoBehaviour {
 			pageMax++;
 		if (pageMax == 0)
 			pageMax++;
+		if (numPage > pageMax)
+			numPage = pageMax;
 
 		//アイテムが存在する場合
 		if (in_itemInfoList.Count > 0)
@@ -143,6 +145,7 @@ public class GuildGarageDrawerExec : MonoBehaviour {
 
 	private void CreateExec ( List<ItemInfo> in_itemInfoList ) {
 		DeleteBar();
+		GenericDictionaryExtention.Clear(m_equipBarList);
 		int baseCount = (numPage-1) * maxBarCount;
 		
 		int currentNum = in_itemInfoList.Count - baseCount;
@@ -207,9 +210,12 @@ public class GuildGarageDrawerExec : MonoBehaviour {
 		//消費アイテム
 		if (in_itemInfo.m_itemKind == 1)
 			m_itemList[1].Add(in_itemInfo);
+		//武具アイテム
+		else if (in_itemInfo.m_itemKind == 2 || in_itemInfo.m_itemKind == 3)
+			m_itemList[2].Add(in_itemInfo);
 		//釣りアイテム
 		else if (in_itemInfo.m_itemKind == 4)
-			m_itemList[6].Add(in_itemInfo);
+			m_itemList[3].Add(in_itemInfo);
 	}
 
 
