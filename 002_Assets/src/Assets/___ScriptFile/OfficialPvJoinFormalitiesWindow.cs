@@ -429,7 +429,8 @@ public class OfficialPvJoinFormalitiesWindow : UiPanelControl
     {
         List<GameObject> objList = new List<GameObject>();
 
-        objList.Add(ApplyButtonLabel.transform.parent.gameObject);
+        if (ApplyButtonLabel != null)
+            objList.Add(ApplyButtonLabel.transform.parent.gameObject);
         objList.Add(BackButtonLabel.transform.parent.gameObject);
 
         foreach (var bar in barList)
