@@ -862,7 +862,7 @@ public class ApplyCheckExec : UiPanelControl
             GameObject left = (i <= 0) ?
                     m_BarPageCtrl.RightArrowObject : m_BarList[i - 1].gameObject;
             GameObject right = (i >= (m_BarList.Count - 1)) ?
-                    m_BarPageCtrl.LeftArrowObject : m_BarList[i].gameObject;
+                    m_BarPageCtrl.LeftArrowObject : m_BarList[i + 1].gameObject;
 
             m_ApplyFocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(m_BarList[i].gameObject,
                                                                left,
