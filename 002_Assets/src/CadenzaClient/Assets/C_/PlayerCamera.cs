@@ -182,6 +182,7 @@ public class PlayerCamera : MonoBehaviour
 		if (isBoading)
 		{
 			BoardingUpdate();
+			TouchButtonManager.AnalogRefresh(TouchButtonManager.AnalogType.CameraAnalogSave);
 			return;
 		}
 		
@@ -503,6 +504,7 @@ public class PlayerCamera : MonoBehaviour
 
 		Vector3 angles = Camera.main.transform.localEulerAngles;
 		angles.Set(0, Camera.main.transform.localEulerAngles.y, Camera.main.transform.localEulerAngles.z);
+		Camera.main.transform.localEulerAngles = angles;
 	}
 	
 	public void SetTarget(Transform t)
