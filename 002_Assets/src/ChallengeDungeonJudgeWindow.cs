@@ -141,7 +141,12 @@ public class ChallengeDungeonJudgeWindow : UiPanelControl
 
 
 					// アイテム数
-					if ( result == ServerApiResult.CHALLENGE_ITEM_NUM_ERR )
+					if ( result == ServerApiResult.GAMEAPIRESULT_OK )
+					{
+						m_Result.Invoke( GameConstants.WindowResult.OK );
+						Destroy(this.gameObject);
+					}
+					else if ( result == ServerApiResult.CHALLENGE_ITEM_NUM_ERR )
 					{
 						// 不足してるよダイアログ
 						OkWindowExec.Create( ( bool res ) =>
