@@ -394,10 +394,10 @@ public class CollectBookMainMenu : UiPanelControl
             {
                 if (bookMarkItemNo == list[i].itemNo)
                 {
-                    page = i / 10 + 1;
+                    page = (i + 1) / 10 + 1;
                     if (i != 0)
                     {
-                        if (i % 10 == 0)
+                        if ((i + 1) % 10 == 0)
                         {
                             page--;
                         }
