@@ -11,6 +11,7 @@ namespace MyRoomEdit
         IEditManager m_edit_manager = null;
         GridWorld m_grid_world = null;
         MyRoomLayoutInfo[] m_layout_infos = new MyRoomLayoutInfo[0];
+        ServerApiResult m_publish_result = ServerApiResult.GAMEAPIRESULT_OK;
 
         public PublishManager(IEditManager edit_manager, GridWorld grid_world)
         {
@@ -25,6 +26,7 @@ namespace MyRoomEdit
         public IEnumerator PublishTask(Action<ServerApiResult> dst)
         {
             ConnectCounter.GetInstance().PlusCount();
+            m_publish_result = ServerApiResult.GAMEAPIRESULT_OK;
             
             yield return CommonApi.GetMyRoomLayoutInfos
             (
@@ -91,7 +93,7 @@ namespace MyRoomEdit
             {
                 yield return CommonApi.ChangeMyRoomLayout
                 (
-                    ((result) => { }),
+                    ((result) => { if (result != ServerApiResult.GAMEAPIRESULT_OK && m_publish_result == ServerApiResult.GAMEAPIRESULT_OK) { m_publish_result = result; } }),
                     (int)MyRoomLayoutChangeType.MoveToGarage,
                     layout_info
                 );
@@ -170,7 +172,7 @@ namespace MyRoomEdit
             }
 
             ConnectCounter.GetInstance().MinusCount();
-            dst(ServerApiResult.GAMEAPIRESULT_OK);
+            dst(m_publish_result);
         }
 
         UnityEngine.Coroutine LayoutChangePlacementRoom(int item_no, long uid, int position1, int position2, int angle, long parent_uid, int attach_point)
@@ -185,7 +187,7 @@ namespace MyRoomEdit
             
             return CommonApi.ChangeMyRoomLayout
             (
-                ((result) => { }),
+                ((result) => { if (result != ServerApiResult.GAMEAPIRESULT_OK && m_publish_result == ServerApiResult.GAMEAPIRESULT_OK) { m_publish_result = result; } }),
                 (int)change_type,
                 layout_info
             );
