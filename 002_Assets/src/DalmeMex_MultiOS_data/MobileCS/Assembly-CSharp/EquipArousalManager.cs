@@ -778,6 +778,11 @@ public class EquipArousalManager : MonoBehaviour
 			{
 				base.gameObject.SetActive(false);
 				m_ArousalData.SpecialItem.Clear();
+				if (m_BoostItemSelectWindow != null)
+				{
+					UnityEngine.Object.Destroy(m_BoostItemSelectWindow.gameObject);
+					m_BoostItemSelectWindow = null;
+				}
 				if (m_BoostItemSelectWindow == null)
 				{
 					m_BoostItemSelectWindow = ItemSelectWindow.Create(delegate(bool res, InventoryListResponsePacket.Bag item)
