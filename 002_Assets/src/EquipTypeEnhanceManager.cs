@@ -85,7 +85,7 @@ public class EquipTypeEnhanceManager : MonoBehaviour
     {
         if (inst != null)
         {
-            Destroy(inst);
+            Destroy(inst.gameObject);
         }
 
         GameObject manager = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/EquipTypeEnhanceMenu/EquipTypeEnhanceManager");
@@ -103,7 +103,10 @@ public class EquipTypeEnhanceManager : MonoBehaviour
 
     void OnDestroy()
     {
-        inst = null;
+        if (inst == this)
+        {
+            inst = null;
+        }
         Destroy(m_EnhanceItemSelectMenu.gameObject);
         Destroy(m_EnhanceTypeSelectMenu.gameObject);
         Destroy(m_EquipTypeEnhanceConfirmMenu.gameObject);

@@ -189,7 +189,7 @@ public class EquipArousalManager : MonoBehaviour
 	{
 		if (m_Instance != null)
 		{
-			UnityEngine.Object.Destroy(m_Instance);
+			UnityEngine.Object.Destroy(m_Instance.gameObject);
 		}
 		GameObject gameObject = CommonApiBase.CreateUi("UI Root (2D)", "ui/EquipArousalMenu/EquipArousalManager");
 		m_Instance = gameObject.GetComponent<EquipArousalManager>();
