@@ -463,7 +463,7 @@ public class FriendMenuExec : UiPanelControl
         for( int i = 0; i < m_BarList.Count; ++i )
         {
             GameObject obj1 = ( i > 0 ) ? m_BarList[ i - 1 ].gameObject : m_SortPullDownButton.ButtonObj;
-            GameObject obj2 = ( i < m_BarList.Count - 1 ) ? m_BarList[ i ].gameObject : m_BarPageCtrl.LeftArrowObject;
+            GameObject obj2 = ( i < m_BarList.Count - 1 ) ? m_BarList[ i + 1 ].gameObject : m_BarPageCtrl.LeftArrowObject;
             m_FocusCom.AddItemLinkElem( new UIFocusableItemLinkElem( m_BarList[ i ].gameObject, obj1, obj2, null, null ) );
         }
 

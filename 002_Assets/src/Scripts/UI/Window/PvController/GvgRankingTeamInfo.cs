@@ -425,7 +425,7 @@ public class GvgRankingTeamInfo : UiPanelControl
 			for (int i = 0; i < this.m_BarList.Count; ++i)
 			{
 				GameObject right = (i > 0) ? m_BarList[i - 1].gameObject : this.m_BarPageCtrl.RightArrowObject;
-				GameObject left = (i < this.m_BarList.Count - 1) ? m_BarList[i].gameObject : this.m_BarPageCtrl.LeftArrowObject;
+				GameObject left = (i < this.m_BarList.Count - 1) ? m_BarList[i + 1].gameObject : this.m_BarPageCtrl.LeftArrowObject;
 				parentFocus.AddItemLinkElem(new UIFocusableItemLinkElem(m_BarList[i].gameObject, right, left, parentObj, parentObj));
 			}
 
@@ -453,7 +453,7 @@ public class GvgRankingTeamInfo : UiPanelControl
 			for (int i = 0; i < this.m_BarList.Count; ++i)
 			{
 				GameObject right = (i > 0)                        ? this.m_BarList[i - 1].gameObject : close;
-				GameObject left  = (i < this.m_BarList.Count - 1) ? this.m_BarList[i].gameObject     : this.m_BarPageCtrl.LeftArrowObject;
+				GameObject left  = (i < this.m_BarList.Count - 1) ? this.m_BarList[i + 1].gameObject : this.m_BarPageCtrl.LeftArrowObject;
 				this.m_FocusCom.AddItemLinkElem(new UIFocusableItemLinkElem(this.m_BarList[i].gameObject, right, left, null, null));
 			}
 
