@@ -105,6 +105,11 @@ public class AvatarChangeEquipWindow : UiPanelControl
     /// </summary>
     private bool m_isBackKey;
 
+    /// <summary>
+    /// アバター差し替え処理が失敗したかどうか
+    /// </summary>
+    private bool m_isUpdateFailed;
+
     public EquipListResponsePacket.AvatarParts currentSelectParts { private get; set; }
     public EquipSetAvatarPartsController ctrl { set; get; }
     public GameObject cancelObject { get { return m_CancelButtonLabel.transform.parent.gameObject; } }
@@ -249,11 +254,12 @@ public class AvatarChangeEquipWindow : UiPanelControl
 
         CommonUtilBase.CreateConnectDialog();
 
+        m_isUpdateFailed = true;
         yield return UpdateEquipAvatar();
 
         CommonUtilBase.DeleteConnectDialog();
 
-        if (!ctrl)
+        if (!ctrl || m_isUpdateFailed)
         {
             m_isBackKey = true;
             yield break;
@@ -349,6 +355,7 @@ public class AvatarChangeEquipWindow : UiPanelControl
 
         if (!isFailed)
         {
+            m_isUpdateFailed = false;
             if (m_Mode == WindowMode.Equip)
             {
                 UISoundManager.PlaySound( UISoundManager.SoundType.Equipment );
