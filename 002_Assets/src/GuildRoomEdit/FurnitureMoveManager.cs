@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using GuildRoom;
 using UnityEngine;
 
@@ -27,7 +28,7 @@ namespace GuildRoomEdit
 			{
 				int.TryParse(constElement.value[(0)], out grid_width);
 				int.TryParse(constElement.value[(1)], out grid_height);
-				float.TryParse(constElement.value[(2)], out grid_size);
+				float.TryParse(constElement.value[(2)], NumberStyles.Float, CultureInfo.InvariantCulture, out grid_size);
 			}
 			int left = (-grid_width / 2);
 			int right = (-left);
@@ -50,9 +51,9 @@ namespace GuildRoomEdit
 			var gridPosition = (new Vector3());
 			if (constElement != null)
 			{
-				float.TryParse(constElement.value[(0)], out gridPosition.x);
-				float.TryParse(constElement.value[(1)], out gridPosition.y);
-				float.TryParse(constElement.value[(2)], out gridPosition.z);
+				float.TryParse(constElement.value[(0)], NumberStyles.Float, CultureInfo.InvariantCulture, out gridPosition.x);
+				float.TryParse(constElement.value[(1)], NumberStyles.Float, CultureInfo.InvariantCulture, out gridPosition.y);
+				float.TryParse(constElement.value[(2)], NumberStyles.Float, CultureInfo.InvariantCulture, out gridPosition.z);
 			}
 			this.m_3d_converter.first_gird_position = (gridPosition);
 		}
