@@ -12,6 +12,7 @@ namespace GuildRoomEdit
 		private GridWorld m_grid_world;
 
 		private GuildRoomLayoutInfo[] m_layout_infos = new GuildRoomLayoutInfo[0];
+		private ServerApiResult m_publish_result = ServerApiResult.GAMEAPIRESULT_OK;
 
 		public PublishManager(UnityEngine.MonoBehaviour behaviour, IEditManager edit_manager, GridWorld grid_world)
 		{
@@ -28,6 +29,7 @@ namespace GuildRoomEdit
 		public IEnumerator PublishTask(Action<ServerApiResult> dst)
 		{
 			ConnectCounter.GetInstance().PlusCount();
+			m_publish_result = ServerApiResult.GAMEAPIRESULT_OK;
 
 			yield return CommonApi.GuildRoomHouseLayoutGet(delegate (GuildRoomHouseLayoutGetResponsePacket response)
 			{
@@ -69,6 +71,7 @@ namespace GuildRoomEdit
 			{
 				yield return CommonApi.GuildRoomHouseLayoutChange(delegate (ServerApiResult result)
 				{
+					if (result != ServerApiResult.GAMEAPIRESULT_OK) m_publish_result = result;
 				}, uid, 0, UnityEngine.Vector3.zero, 0, 0, 0, 0, 0);
 			}
 
@@ -117,7 +120,7 @@ namespace GuildRoomEdit
 				}
 			}
 			ConnectCounter.GetInstance().MinusCount();
-			dst(ServerApiResult.GAMEAPIRESULT_OK);
+			dst(m_publish_result);
 		}
 
 		private UnityEngine.Coroutine LayoutChangePlacementRoom(long uid, int position1, int position2, int angle, long parent_uid, int attach_point)
@@ -130,6 +133,7 @@ namespace GuildRoomEdit
 			}
 			return CommonApi.GuildRoomHouseLayoutChange(delegate (ServerApiResult result)
 			{
+				if (result != ServerApiResult.GAMEAPIRESULT_OK) m_publish_result = result;
 			}, uid, (GuildRoomLayoutChangeType)change_type, UnityEngine.Vector3.zero, angle, parent_uid, attach_point, position1, position2);
 		}
 	}
