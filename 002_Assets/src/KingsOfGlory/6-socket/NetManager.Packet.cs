@@ -526,8 +526,8 @@ public partial class NetManager : MonoBehaviour
         monsterCtrl.SetAttackSpeedBuf(response.attackSpeed - 1.0f, float.MaxValue);
         monsterCtrl.SetCastSpeedBuf(response.castSpeed - 1.0f, float.MaxValue);
 
-        monsterCtrl.stHpRate = response.hp_rate_100 ?? response.hp_rate_100.Value;
-        monsterCtrl.fieldPlayer.teamType = response.teamType ?? response.teamType.Value;
+        monsterCtrl.stHpRate = response.hp_rate_100 ?? monsterCtrl.stHpRate;
+        monsterCtrl.fieldPlayer.teamType = response.teamType ?? monsterCtrl.fieldPlayer.teamType;
         monsterCtrl.IgnoreRangeDisp = ignore_range;
 
         if (response.level != null && response.level > 0) monsterCtrl.stBaseLevel = response.level;
@@ -632,7 +632,7 @@ public partial class NetManager : MonoBehaviour
         opcCtrl.stBaseLevel = response.level;
         opcCtrl.jobNo = response.inProfession;
         opcCtrl.guildName = response.guild_name;
-        opcCtrl.stHpRate = response.hp_rate_100 ?? response.hp_rate_100.Value;
+        opcCtrl.stHpRate = response.hp_rate_100 ?? opcCtrl.stHpRate;
         opcCtrl.fieldPlayer.teamType = response.teamType ?? response.teamType.Value;
         opcCtrl.EventstaffType = response.eventstaff_type;
         opcCtrl.ReincarnationCount = response.reincarnationCount;
