@@ -114,7 +114,9 @@ public class EventComponent : MonoBehaviour {
 			}
 		}
 
-		isActioning = false;
-		eventMode = EventMode.Not;
+		if( isActioning ) {
+			isActioning = false;
+			eventMode = EventMode.Not;
+		}
 	}
 }
