@@ -50,6 +50,7 @@ public class EventComponentManager : MonoBehaviour {
 	IEnumerator Start () {
 		if( startEventType == EventType.Time ) {
 			
+			eventStartTime = float.MaxValue;
 			if(NetManager.inst != null)
 			{
 				while (NetManager.inst.isLogin == false)
