@@ -251,7 +251,7 @@ public class MainTowerTransporterLevelWindow : UiPanelControl, IAutoGuideFocusab
 		{
 			index = Array.FindIndex(m_questClearInfo, (info) => { return info.quest_id == element.unlock_quest_id1; });
 		}
-		if(element.unlock_quest_id2 > 0 && index >= 0)
+		if(element.unlock_quest_id2 > 0 && (element.unlock_quest_id1 <= 0 || index >= 0))
 		{
 			index = Array.FindIndex(m_questClearInfo, (info) => { return info.quest_id == element.unlock_quest_id2; });
 		}
