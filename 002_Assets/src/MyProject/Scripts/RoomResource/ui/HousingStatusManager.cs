@@ -37,6 +37,7 @@ namespace MyRoomEdit
 				m_status.exp = my_room_base_info.HousingExp;
 				m_status.level = my_room_base_info.HousingLevel;
 				m_status.floor_obj_max = my_room_base_info.MaxObjCount;
+				dst();
 			}, PlayerController.inst.fieldPlayer.playerNo);
 		}
 		#endregion
