@@ -401,13 +401,13 @@ public class QuestFinishMenu : UiPanelControl {
 		yield return CommonUtilBase.StartCoroutine(QuestOrderCategoryMenu.instance.AcceptOrderCount());
 		if (QuestOrderCategoryMenu.instance.AcceptQuestNum >= QUEST_ACCEPTMAX)
 		{
-			StartCoroutine(OKTask());
+			CommonUtilBase.StartCoroutine(OKTask());
 			yield break;
 		}
 		QuestElement nextQuestElement = GlobalResources.instance.questData.find(m_Quest.AutoAcceptQuestID);
 		if (nextQuestElement == null)
 		{
-			StartCoroutine(OKTask());
+			CommonUtilBase.StartCoroutine(OKTask());
 			yield break;
 		}
 		RoutineCampaignElement nextQuestCampaign = RoutineCampaignUtil.FindActiveCampaign(nextQuestElement);
