@@ -8,7 +8,7 @@ public class RankIconManager : MonoBehaviour
 		{
 			return;
 		}
-		UISprite[] componentsInChildren = base.transform.GetComponentsInChildren<UISprite>();
+		UISprite[] componentsInChildren = base.transform.GetComponentsInChildren<UISprite>(true);
 		int num = ItemData.CalcRankIconIndex(rank);
 		int num2 = 0;
 		if (rank > 0)
