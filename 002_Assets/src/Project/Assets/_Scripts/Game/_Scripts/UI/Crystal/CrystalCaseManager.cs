@@ -213,7 +213,7 @@ public class CrystalCaseManager : MonoBehaviour
 	{
 		if( inst != null )
 		{
-			GameObject.Destroy(inst);
+			GameObject.Destroy(inst.gameObject);
 		}
 
 		GameObject go = CommonApi.CreateUi(GameConstants.UI_ROOT_PATH, "ui/CrystalCase/CrystalCaseManager");
@@ -234,7 +234,7 @@ public class CrystalCaseManager : MonoBehaviour
 	{
 		if( inst != null )
 		{
-			GameObject.Destroy( inst );
+			GameObject.Destroy( inst.gameObject );
 		}
 
 		GameObject go = CommonApi.CreateUi(GameConstants.UI_ROOT_PATH, "ui/CrystalCase/CrystalCaseManager");
@@ -277,7 +277,10 @@ public class CrystalCaseManager : MonoBehaviour
 
 	void OnDestroy()
 	{
-		inst = null;
+		if( inst == this )
+		{
+			inst = null;
+		}
 
 		if( m_CrystalCaseSelectMenu != null )
 		{
