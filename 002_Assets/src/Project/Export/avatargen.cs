@@ -819,7 +819,7 @@ public class avatargen
 		for (int n = 0; n < sourceSmr.Count; n++)
 		{
 			SkinnedMeshRenderer sourceSMR = sourceSmr[n];
-			for (int m = 0; m < sourceSMR.sharedMesh.subMeshCount; m++)
+			for (int m = 0; m < 1; m++)
 			{
 				materials.Add(AvatarUtil.CreateNewMaterial(sourceSMR.sharedMaterials[m], ava.isPrevModel));
 			}
