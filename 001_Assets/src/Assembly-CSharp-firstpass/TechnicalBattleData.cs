@@ -139,7 +139,7 @@ public class TechnicalBattleData : DataDicAbstract<int, TechnicalBattleElement>
 
 		date_str = reader.ReadShortString();
 
-		if (date_str != string.Empty && !DateTime.TryParseExact(date_str, "yyyy/MM/dd HH:mm:ss", null, DateTimeStyles.None, out ele.start_date))
+		if (date_str != string.Empty && !DateTime.TryParseExact(date_str, "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out ele.start_date))
 
 		{
 
@@ -151,7 +151,7 @@ public class TechnicalBattleData : DataDicAbstract<int, TechnicalBattleElement>
 
 		date_str = reader.ReadShortString();
 
-		if (date_str != string.Empty && !DateTime.TryParseExact(date_str, "yyyy/MM/dd HH:mm:ss", null, DateTimeStyles.None, out ele.end_date))
+		if (date_str != string.Empty && !DateTime.TryParseExact(date_str, "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out ele.end_date))
 
 		{
 

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UI;
 
@@ -92,7 +93,7 @@ public class BossWarningController : MonoBehaviour
 		SceneManager.invalidGamePlay = true;
 		UIManager.MainUIVisible = false;
 		var fadeTimeConst = GlobalResources.instance.constData.Find (GameConstants.BOSS_WARNING_BGM_VOLUME_FADE_TIME);
-		bgmVolumeFadeTime = fadeTimeConst!=null ? float.Parse (fadeTimeConst.value [0]) : 0.5f;
+		bgmVolumeFadeTime = fadeTimeConst!=null ? float.Parse (fadeTimeConst.value [0], CultureInfo.InvariantCulture) : 0.5f;
 		UISoundManager.PlaySound(UISoundManager.SoundType.BossWarning);	//SE鳴らす
 		Init();
 	}

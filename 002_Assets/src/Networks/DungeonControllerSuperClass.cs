@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using UGUI.DungeonController;
@@ -175,9 +176,9 @@ public abstract class DungeonControllerSuperClass : MonoBehaviour
                 {
                     bgmInitVolumeRate = SoundManager.inst.volumeRate;
                     var volumeCutRate = GlobalResources.instance.constData.Find(GameConstants.BOSS_WARNING_BGM_VOLUME_CUT_RATE);
-                    var volumeCutParam = volumeCutRate != null ? float.Parse(volumeCutRate.value[0]) : 0.5f;
+                    var volumeCutParam = volumeCutRate != null ? float.Parse(volumeCutRate.value[0], CultureInfo.InvariantCulture) : 0.5f;
                     var fadeRate = GlobalResources.instance.constData.Find(GameConstants.BOSS_WARNING_BGM_VOLUME_FADE_TIME);
-                    var fadeRateParam = fadeRate != null ? float.Parse(fadeRate.value[0]) : 0.5f;
+                    var fadeRateParam = fadeRate != null ? float.Parse(fadeRate.value[0], CultureInfo.InvariantCulture) : 0.5f;
                     StartCoroutine(FadeBGMTask(false, bgmInitVolumeRate * volumeCutParam, fadeRateParam));
                 }
             }

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.Events;
 
 public class TutorialFlowManager : MonoBehaviour
@@ -164,10 +165,10 @@ public class TutorialFlowManager : MonoBehaviour
 		ce = GlobalResources.instance.constData.Find(TutorialArea_TrainerBenan);
 		if (ce != null) {
 			string[] strList = ce.value[0].Split(',');
-			TRAINER_BENAN_AREA_POS.x = float.Parse(strList[0]);
-			TRAINER_BENAN_AREA_POS.y = float.Parse(strList[1]);
-			TRAINER_BENAN_AREA_POS.z = float.Parse(strList[2]);
-			TRAINER_BENAN_AREA_DISTANCE = float.Parse(ce.value[1]);
+			TRAINER_BENAN_AREA_POS.x = float.Parse(strList[0], CultureInfo.InvariantCulture);
+			TRAINER_BENAN_AREA_POS.y = float.Parse(strList[1], CultureInfo.InvariantCulture);
+			TRAINER_BENAN_AREA_POS.z = float.Parse(strList[2], CultureInfo.InvariantCulture);
+			TRAINER_BENAN_AREA_DISTANCE = float.Parse(ce.value[1], CultureInfo.InvariantCulture);
 		} else {
 			TRAINER_BENAN_AREA_POS = new Vector3(10.5f, -2.65f, -14.98f);
 			TRAINER_BENAN_AREA_DISTANCE = 5.0f;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class EQUpgradeWindowManager : MonoBehaviour
@@ -319,7 +320,7 @@ public class EQUpgradeWindowManager : MonoBehaviour
 		constElement = GlobalResources.instance.constData.Find("BuildupCostAstraMagnification");
 		if (constElement != null)
 		{
-			float.TryParse(constElement.value[0], out this.m_astra_magnification);
+			float.TryParse(constElement.value[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.m_astra_magnification);
 		}
 		this.m_useNewFilterSort = SortFilterUtil.IsEnableUseNewFilterSort(GameConstants.USE_NEW_SORT_FILTER_EQ_UPG_ITEM_SELECT);
 		this.CreateSortNameDic();

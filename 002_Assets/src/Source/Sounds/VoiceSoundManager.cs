@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 using SystemExtension.Collections.Generic.Dictionary;
 
@@ -49,7 +50,7 @@ public class VoiceSoundManager
 
             var cd = GlobalResources.instance.constData.Find("DeleteTime");
 
-            _voiceCacheLifeTime = cd != null ? float.Parse(cd.value[0]) : 30f;
+            _voiceCacheLifeTime = cd != null ? float.Parse(cd.value[0], CultureInfo.InvariantCulture) : 30f;
             return _voiceCacheLifeTime.Value;
         }
     }
@@ -64,7 +65,7 @@ public class VoiceSoundManager
 
             var cd = GlobalResources.instance.constData.Find("DeleteIntervalTime");
 
-            _deleteInterval = cd != null ? float.Parse(cd.value[0]) : 15f;
+            _deleteInterval = cd != null ? float.Parse(cd.value[0], CultureInfo.InvariantCulture) : 15f;
             return _deleteInterval.Value;
         }
     }
@@ -115,7 +116,7 @@ public class VoiceSoundManager
 
             var cd = GlobalResources.instance.constData.Find("DownloadTimeOut");
 
-            _downloadTimeOut = cd != null ? float.Parse(cd.value[0]) : 3f;
+            _downloadTimeOut = cd != null ? float.Parse(cd.value[0], CultureInfo.InvariantCulture) : 3f;
             return _downloadTimeOut.Value;
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class EvolutionDungeonMenuManager :MonoBehaviour {
@@ -391,12 +392,12 @@ public class EvolutionDungeonMenuManager :MonoBehaviour {
         if (!string.IsNullOrEmpty(ele.start_time))
         {
             string hms = string.IsNullOrEmpty(ele.start_time_hm) ? "0:00" : ele.start_time_hm;
-            startDay = DateTime.ParseExact(ele.start_time + " " + hms, "yyyyMMdd H:mm", null);
+            startDay = DateTime.ParseExact(ele.start_time + " " + hms, "yyyyMMdd H:mm", CultureInfo.InvariantCulture);
         }
         else if (!string.IsNullOrEmpty(ele.start_time_hm))
         {
             string hmd = string.Format("{0:0000}/{1}/{2} {3}", m_NowTime.Year, m_NowTime.Month, m_NowTime.Day, ele.start_time_hm);
-            startDay = DateTime.ParseExact(hmd, "yyyy/M/d H:mm", null);
+            startDay = DateTime.ParseExact(hmd, "yyyy/M/d H:mm", CultureInfo.InvariantCulture);
         }
         else
         {
@@ -406,12 +407,12 @@ public class EvolutionDungeonMenuManager :MonoBehaviour {
         if (!string.IsNullOrEmpty(ele.end_time))
         {
             string hms = string.IsNullOrEmpty(ele.end_time_hm) ? "0:00" : ele.end_time_hm;
-            endDay = DateTime.ParseExact(ele.end_time + " " + hms, "yyyyMMdd H:mm", null);
+            endDay = DateTime.ParseExact(ele.end_time + " " + hms, "yyyyMMdd H:mm", CultureInfo.InvariantCulture);
         }
         else if (!string.IsNullOrEmpty(ele.end_time_hm))
         {
             string hmd = string.Format("{0:0000}/{1}/{2} {3}", m_NowTime.Year, m_NowTime.Month, m_NowTime.Day, ele.end_time_hm);
-            endDay = DateTime.ParseExact(hmd, "yyyy/M/d H:mm", null);
+            endDay = DateTime.ParseExact(hmd, "yyyy/M/d H:mm", CultureInfo.InvariantCulture);
         }
         else
         {

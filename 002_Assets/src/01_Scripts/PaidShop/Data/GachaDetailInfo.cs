@@ -141,7 +141,7 @@ namespace PaidShop{
 				//日時型に変換
 				string strDate = field.str;
 				DateTime outDateTime;
-				if (DateTime.TryParseExact(strDate, "yyyy-MM-dd HH:mm:ss", null, System.Globalization.DateTimeStyles.None, out outDateTime))
+				if (DateTime.TryParseExact(strDate, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out outDateTime))
 				{
 					sale_limit_date = PaidShopUtil.GetDispTime(outDateTime);
 				}

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 using Avabel.AutoGuide;
 using Condition;
@@ -661,7 +662,7 @@ public class PlayerController : FieldPlayerController
         var constElement = GlobalResources.instance.constData.Find("CoolTimeAdjustRate");
         if(constElement != null)
         {
-            COOLTIME_ADJUST_RATE = float.Parse(constElement.value[0]);
+            COOLTIME_ADJUST_RATE = float.Parse(constElement.value[0], CultureInfo.InvariantCulture);
         }
         autoGuideController = gameObject.AddComponent<AutoGuidePlayerController>();
     }

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class ChallengeDungeonRewardManager : MonoBehaviour
@@ -89,9 +90,9 @@ public class ChallengeDungeonRewardManager : MonoBehaviour
 
 		// 場所情報のデータを分割
 		string[] new_space = ele.value[0].Split( ',' );
-		m_BoxSpace.x = float.Parse( new_space[0] );
-		m_BoxSpace.y = float.Parse( new_space[1] );
-		m_BoxSpace.z = float.Parse( new_space[2] );
+		m_BoxSpace.x = float.Parse( new_space[0], CultureInfo.InvariantCulture );
+		m_BoxSpace.y = float.Parse( new_space[1], CultureInfo.InvariantCulture );
+		m_BoxSpace.z = float.Parse( new_space[2], CultureInfo.InvariantCulture );
 	}
 
 	private void Update( )
@@ -303,17 +304,17 @@ public class ChallengeDungeonRewardManager : MonoBehaviour
 		ConstElement cons = GlobalResources.instance.constData.Find( GameConstants.CHALLE_DUN_REWARD_SPACE_X );
 		if( cons != null )
 		{
-			m_BoxSpaceX = float.Parse( cons.value[0] );
+			m_BoxSpaceX = float.Parse( cons.value[0], CultureInfo.InvariantCulture );
 		}
 		cons = GlobalResources.instance.constData.Find( GameConstants.CHALLE_DUN_REWARD_SPACE_Z );
 		if( cons != null )
 		{
-			m_BoxSpaceZ = float.Parse( cons.value[0] );
+			m_BoxSpaceZ = float.Parse( cons.value[0], CultureInfo.InvariantCulture );
 		}
 		cons = GlobalResources.instance.constData.Find( GameConstants.CHALLE_DUN_REWARD_SPACE_Y );
 		if( cons != null )
 		{
-			m_RowSpaceY = float.Parse( cons.value[0] );
+			m_RowSpaceY = float.Parse( cons.value[0], CultureInfo.InvariantCulture );
 		}
 
 		NPCElement m_RewardBoxNpcEle = GlobalResources.instance.npcData.find( 637 );

@@ -483,7 +483,7 @@ namespace Event201509 {
                     if (c != null)
                     {
                         System.DateTime game_start_date;
-                        if (!System.DateTime.TryParseExact(c.value[0], date_format, null, System.Globalization.DateTimeStyles.None, out game_start_date))
+                        if (!System.DateTime.TryParseExact(c.value[0], date_format, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out game_start_date))
                         {
                         }
                         m_timer_not_enabled_time.SetRestTime(game_start_date, now_time);

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -139,7 +140,7 @@ public class PickupEventListBanner : MonoBehaviour
             return;
 
         float newSixe = 0;
-        if (float.TryParse(setSize, out newSixe))
+        if (float.TryParse(setSize, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out newSixe))
         {
             textLabel.transform.SetLocalScaleX(newSixe);
             textLabel.transform.SetLocalScaleY(newSixe);

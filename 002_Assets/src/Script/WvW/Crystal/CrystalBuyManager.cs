@@ -64,7 +64,7 @@ namespace WvW
 			ConstElement const_element = GlobalResources.instance.constData.Find ("WvWExchangeCrystalRate");
 
 			if (const_element != null) {
-				float.TryParse (const_element.value [0], out this.m_exchange_crystal_rate);
+				float.TryParse (const_element.value [0], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out this.m_exchange_crystal_rate);
 			}
 		}
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// 見習い冒険者転職イベントNPC生成リストクラス
@@ -158,26 +159,26 @@ public class JobNPCJampManager
 		if (fieldNo == FieldSpecialInfo.SystemFieldLoby.fieldId)
 		{
 			string[] str = GlobalResources.instance.constData.Find(JobNPCJampManager.JOB_NPC_JAMP_ENTRANCE_ONE).value[1].Split(',');
-			vec.x = float.Parse(str[0]);
-			vec.y = float.Parse(str[1]);
-			vec.z = float.Parse(str[2]);
-			vec.w = float.Parse(str[3]);
+			vec.x = float.Parse(str[0], CultureInfo.InvariantCulture);
+			vec.y = float.Parse(str[1], CultureInfo.InvariantCulture);
+			vec.z = float.Parse(str[2], CultureInfo.InvariantCulture);
+			vec.w = float.Parse(str[3], CultureInfo.InvariantCulture);
 		}
 		else if (fieldNo == FieldSpecialInfo.SystemFieldLobyB.fieldId)
 		{
 			string[] str = GlobalResources.instance.constData.Find(JobNPCJampManager.JOB_NPC_JAMP_ENTRANCE_TWO).value[1].Split(',');
-			vec.x = float.Parse(str[0]);
-			vec.y = float.Parse(str[1]);
-			vec.z = float.Parse(str[2]);
-			vec.w = float.Parse(str[3]);
+			vec.x = float.Parse(str[0], CultureInfo.InvariantCulture);
+			vec.y = float.Parse(str[1], CultureInfo.InvariantCulture);
+			vec.z = float.Parse(str[2], CultureInfo.InvariantCulture);
+			vec.w = float.Parse(str[3], CultureInfo.InvariantCulture);
 		}
 		else if (fieldNo == FieldSpecialInfo.SystemFieldLobyC.fieldId)
 		{
 			string[] str = GlobalResources.instance.constData.Find(JobNPCJampManager.JOB_NPC_JAMP_ENTRANCE_THREE).value[1].Split(',');
-			vec.x = float.Parse(str[0]);
-			vec.y = float.Parse(str[1]);
-			vec.z = float.Parse(str[2]);
-			vec.w = float.Parse(str[3]);
+			vec.x = float.Parse(str[0], CultureInfo.InvariantCulture);
+			vec.y = float.Parse(str[1], CultureInfo.InvariantCulture);
+			vec.z = float.Parse(str[2], CultureInfo.InvariantCulture);
+			vec.w = float.Parse(str[3], CultureInfo.InvariantCulture);
 		}
 
 		return vec;

@@ -2,6 +2,7 @@ using PaidShop;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class PickupEventWindow : UiPanelControl
@@ -175,7 +176,7 @@ public class PickupEventWindow : UiPanelControl
 		}
 		
 		float scale = 0f;
-		if (float.TryParse(setSize, out scale))
+		if (float.TryParse(setSize, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out scale))
 		{
 			float defScale = titleLabel.transform.localScale.y;
 			titleLabel.transform.SetLocalScaleX(scale);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 using Avabel;
@@ -53,14 +54,14 @@ public class SwitchActionData : ICreate
 				float actionY = 0f;
 				float actionZ = 0f;
 				float actionAngle = 0f;
-				float.TryParse(SPAction_position[0], out actionX);
-				float.TryParse(SPAction_position[1], out actionY);
-				float.TryParse(SPAction_position[2], out actionZ);
+				float.TryParse(SPAction_position[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out actionX);
+				float.TryParse(SPAction_position[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out actionY);
+				float.TryParse(SPAction_position[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out actionZ);
 				element.action_position = new Vector3(actionX, actionY, actionZ);
 				
 				if(SPAction_position.Length >= 4)
 				{
-					float.TryParse(SPAction_position[3], out actionAngle);
+					float.TryParse(SPAction_position[3], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out actionAngle);
 					element.angle = actionAngle;
 				}
 			}
@@ -211,16 +212,16 @@ public class SwitchActionElement
 		string[] LeftBottomPos = switch_value1.Split(new char[]{','});
 		if(LeftBottomPos.Length < 3) return;
 
-		left_bottom.x = float.Parse(LeftBottomPos[0]);
-		left_bottom.y = float.Parse(LeftBottomPos[1]);
-		left_bottom.z = float.Parse(LeftBottomPos[2]);
+		left_bottom.x = float.Parse(LeftBottomPos[0], CultureInfo.InvariantCulture);
+		left_bottom.y = float.Parse(LeftBottomPos[1], CultureInfo.InvariantCulture);
+		left_bottom.z = float.Parse(LeftBottomPos[2], CultureInfo.InvariantCulture);
 
 		string[] RightTopPos = switch_value2.Split(new char[]{','});
 		if(RightTopPos.Length < 3) return;
 
-		right_top.x = float.Parse(RightTopPos[0]);
-		right_top.y = float.Parse(RightTopPos[1]);
-		right_top.z = float.Parse(RightTopPos[2]);
+		right_top.x = float.Parse(RightTopPos[0], CultureInfo.InvariantCulture);
+		right_top.y = float.Parse(RightTopPos[1], CultureInfo.InvariantCulture);
+		right_top.z = float.Parse(RightTopPos[2], CultureInfo.InvariantCulture);
 		float temp = 0;
 		if(left_bottom.x > right_top.x)
 		{

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class ConstData : Avabel.ICreate
 {
@@ -139,9 +140,9 @@ public class ConstData : Avabel.ICreate
 			return defaultValue;
 		}
 		Vector3 value = defaultValue;
-		value.x = System.Convert.ToSingle( define.value[0] );
-		value.y = System.Convert.ToSingle( define.value[1] );
-		value.z = System.Convert.ToSingle( define.value[2] );
+		value.x = System.Convert.ToSingle( define.value[0], CultureInfo.InvariantCulture );
+		value.y = System.Convert.ToSingle( define.value[1], CultureInfo.InvariantCulture );
+		value.z = System.Convert.ToSingle( define.value[2], CultureInfo.InvariantCulture );
 		return value;
 	}
 

@@ -127,13 +127,13 @@ public class ClientRecipesData : MasterData<ClientRecipesElement>
 				element.endPeriod = new DateTime(9999, 12, 31, 23, 59, 59);
 
 				string s = dis.readUtf8Len1();
-				if (s != string.Empty && !DateTime.TryParseExact(s, "yyyy/MM/dd HH:mm:ss", null, System.Globalization.DateTimeStyles.None, out element.startPeriod))
+				if (s != string.Empty && !DateTime.TryParseExact(s, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out element.startPeriod))
 				{
 					element.startPeriod = new DateTime(1, 1, 1, 0, 0, 0);
 				}
 
 				s = dis.readUtf8Len1();
-				if (s != string.Empty && !DateTime.TryParseExact(s, "yyyy/MM/dd HH:mm:ss", null, System.Globalization.DateTimeStyles.None, out element.endPeriod))
+				if (s != string.Empty && !DateTime.TryParseExact(s, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out element.endPeriod))
 				{
 					element.endPeriod = new DateTime(1, 1, 1, 0, 0, 0);
 				}

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using UGUI;
@@ -563,8 +564,8 @@ namespace GachaResult
 					
 					float val1 = 0;
 					float val2 = 0;
-					if( vals.Length > 0 && float.TryParse( vals[0], out val1 ) ) {}
-					if( vals.Length > 1 && float.TryParse( vals[1], out val2 ) ) {}
+					if( vals.Length > 0 && float.TryParse( vals[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val1 ) ) {}
+					if( vals.Length > 1 && float.TryParse( vals[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val2 ) ) {}
 					return Mathf.FloorToInt(val1 + val2);
 				}
 				
@@ -575,8 +576,8 @@ namespace GachaResult
 					
 					float val1 = 0;
 					float val2 = 0;
-					if( vals.Length > 0 && float.TryParse( vals[0], out val1 ) ) {}
-					if( vals.Length > 1 && float.TryParse( vals[1], out val2 ) ) {}
+					if( vals.Length > 0 && float.TryParse( vals[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val1 ) ) {}
+					if( vals.Length > 1 && float.TryParse( vals[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val2 ) ) {}
 					return Mathf.FloorToInt(val1 - val2);
 				}
 				
@@ -588,8 +589,8 @@ namespace GachaResult
 					float val1 = 0;
 					float val2 = 0;
 
-					if( vals.Length > 0 && float.TryParse( vals[0], out val1 ) ) {}
-					if( vals.Length > 1 && float.TryParse( vals[1], out val2 ) ) {}
+					if( vals.Length > 0 && float.TryParse( vals[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val1 ) ) {}
+					if( vals.Length > 1 && float.TryParse( vals[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val2 ) ) {}
 					return Mathf.FloorToInt(val1 * val2);
 				}
 				
@@ -600,8 +601,8 @@ namespace GachaResult
 					
 					float val1 = 0;
 					float val2 = 0;
-					if( vals.Length > 0 && float.TryParse( vals[0], out val1 ) ) {}
-					if( vals.Length > 1 && float.TryParse( vals[1], out val2 ) ) {}
+					if( vals.Length > 0 && float.TryParse( vals[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val1 ) ) {}
+					if( vals.Length > 1 && float.TryParse( vals[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val2 ) ) {}
 					return Mathf.FloorToInt(val1 / val2);
 				}
 			}

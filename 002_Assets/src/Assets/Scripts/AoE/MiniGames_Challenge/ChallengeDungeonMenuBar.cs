@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class ChallengeDungeonMenuBar : ScrollBarBase
 {
@@ -127,12 +128,12 @@ public class ChallengeDungeonMenuBar : ScrollBarBase
 				end_time_hm = m_ChalleDunInfo.end_time_hm;
 			}
 
-			endDate = DateTime.ParseExact(m_ChalleDunInfo.end_time + " " + end_time_hm, "yyyyMMdd H:mm", null);
+			endDate = DateTime.ParseExact(m_ChalleDunInfo.end_time + " " + end_time_hm, "yyyyMMdd H:mm", CultureInfo.InvariantCulture);
 		}
 		else if (!string.IsNullOrEmpty(m_ChalleDunInfo.end_time_hm))
 		{
 			string endTime = String.Format("{0:0000}/{1}/{2} {3}", NowTime.Year, NowTime.Month, NowTime.Day, m_ChalleDunInfo.end_time_hm);
-			endDate = DateTime.ParseExact(endTime, "yyyy/M/d H:mm", null);
+			endDate = DateTime.ParseExact(endTime, "yyyy/M/d H:mm", CultureInfo.InvariantCulture);
 		}
 		else
 		{

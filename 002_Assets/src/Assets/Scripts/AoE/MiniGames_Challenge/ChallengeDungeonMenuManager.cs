@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class ChallengeDungeonMenuManager : MonoBehaviour
@@ -254,12 +255,12 @@ public class ChallengeDungeonMenuManager : MonoBehaviour
 				start_time_hm = ele.start_time_hm;
 			}
 
-			startDate = DateTime.ParseExact(ele.start_time + " " + start_time_hm, "yyyyMMdd H:mm", null);
+			startDate = DateTime.ParseExact(ele.start_time + " " + start_time_hm, "yyyyMMdd H:mm", CultureInfo.InvariantCulture);
 		}
 		else if (!string.IsNullOrEmpty(ele.start_time_hm))
 		{
 			string startTime = String.Format("{0:0000}/{1}/{2} {3}", m_NowTime.Year, m_NowTime.Month, m_NowTime.Day, ele.start_time_hm);
-			startDate = DateTime.ParseExact(startTime, "yyyy/M/d H:mm", null);
+			startDate = DateTime.ParseExact(startTime, "yyyy/M/d H:mm", CultureInfo.InvariantCulture);
 		}
 		else
 		{
@@ -278,13 +279,13 @@ public class ChallengeDungeonMenuManager : MonoBehaviour
 				end_time_hm = ele.end_time_hm;
 			}
 
-			endDate = DateTime.ParseExact(ele.end_time + " " + end_time_hm, "yyyyMMdd H:mm", null);
+			endDate = DateTime.ParseExact(ele.end_time + " " + end_time_hm, "yyyyMMdd H:mm", CultureInfo.InvariantCulture);
 
 		}
 		else if (!string.IsNullOrEmpty(ele.end_time_hm))
 		{
 			string endTime = String.Format("{0:0000}/{1}/{2} {3}", m_NowTime.Year, m_NowTime.Month, m_NowTime.Day, ele.end_time_hm);;
-			endDate = DateTime.ParseExact(endTime, "yyyy/M/d H:mm", null);
+			endDate = DateTime.ParseExact(endTime, "yyyy/M/d H:mm", CultureInfo.InvariantCulture);
 		}
 		else
 		{

@@ -2,6 +2,7 @@ using UnityEngine;
 
 using Avabel.AutoGuide.ActionNode;
 using Avabel.AutoGuide;
+using System.Globalization;
 
 namespace Torrelix.AutoGuide.ActionNode {
 	public class SelfTargetSkillActionNode : IActionNode, ISkillUsableAction {
@@ -27,7 +28,7 @@ namespace Torrelix.AutoGuide.ActionNode {
 
 			var constConsumeSkillInterval = GlobalResources.instance.constData.Find("AutoGuideConsumeSkillInterval");
 			if (constConsumeSkillInterval != null) {
-				CONST_CONSUME_SKILL_INTERVAL = float.Parse(constConsumeSkillInterval.value[0]);
+				CONST_CONSUME_SKILL_INTERVAL = float.Parse(constConsumeSkillInterval.value[0], CultureInfo.InvariantCulture);
 			}
 
 			IsLoadedConst = true;

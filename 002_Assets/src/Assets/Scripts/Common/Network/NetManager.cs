@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public partial class NetManager : MonoBehaviour
 {
@@ -44,9 +45,9 @@ public partial class NetManager : MonoBehaviour
 				// format:explode_land owner-team-type owner-seat-id この世界にあたる位置 skill-detail-id (行きたい向き) (ターゲットのいる位置) (optional)ターゲットの実際にダメージを判定する位置
 				GameConstants.TeamType type = (GameConstants.TeamType)int.Parse( argS[ 0 ] );
 				SeatNo seatNo = (SeatNo)int.Parse( argS[ 1 ] );
-				Vector3 hit			= new Vector3( float.Parse( argS[ 2 ] ), float.Parse( argS[ 3 ] ), float.Parse( argS[ 4 ] ) );
+				Vector3 hit			= new Vector3( float.Parse( argS[ 2 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 3 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 4 ], CultureInfo.InvariantCulture ) );
 				SkillElement detail = GlobalResources.instance.skillData.find( int.Parse( argS[ 5 ] ) );
-				Vector3 goDirection = argS.Length < 8 ? Vector3.forward : new Vector3( float.Parse( argS[ 7 ] ), float.Parse( argS[ 8 ] ), float.Parse( argS[ 9 ] ) );
+				Vector3 goDirection = argS.Length < 8 ? Vector3.forward : new Vector3( float.Parse( argS[ 7 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 8 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 9 ], CultureInfo.InvariantCulture ) );
 				FieldPlayerController fpc = null;
 				if( command == "projectile_test" || command == "projectile" )
 				{
@@ -71,13 +72,13 @@ public partial class NetManager : MonoBehaviour
 				// format:explode_tgt owner-team-type owner-seat-id この世界にあたる位置 target-seat-id skill-detail-id (ターゲットのいる位置) (optional)ターゲットの実際にダメージを判定する位置
 				GameConstants.TeamType type = (GameConstants.TeamType)int.Parse( argS[ 0 ] );
 				SeatNo seatNo = (SeatNo)int.Parse( argS[ 1 ] );
-				Vector3 hit			= new Vector3( float.Parse( argS[ 2 ] ), float.Parse( argS[ 3 ] ), float.Parse( argS[ 4 ] ) );
+				Vector3 hit			= new Vector3( float.Parse( argS[ 2 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 3 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 4 ], CultureInfo.InvariantCulture ) );
 				SeatNo targetSeatNo = (SeatNo)int.Parse( argS[ 5 ] );
 				SkillElement detail = GlobalResources.instance.skillData.find( int.Parse( argS[ 6 ] ) );
 				FieldPlayerController fpc = null;
 				FieldPlayerController target = FieldPlayerManager.inst.GetFieldPlayerBySeatId( targetSeatNo );
 				Vector3 forward = target != null ? target.transform.forward : Vector3.zero;
-				Vector3 direction = argS.Length < 9 ? forward : new Vector3( float.Parse( argS[ 8 ] ), float.Parse( argS[ 9 ] ), float.Parse( argS[ 10 ] ) );
+				Vector3 direction = argS.Length < 9 ? forward : new Vector3( float.Parse( argS[ 8 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 9 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 10 ], CultureInfo.InvariantCulture ) );
 				if( detail != null )
 				{
 					if( target != null )
@@ -115,18 +116,18 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					float hideRestTime = float.Parse( argS[ 1 ] );
-					float walkRate = float.Parse( argS[ 2 ] ) / displayPriorityOverThreshold;
+					float hideRestTime = float.Parse( argS[ 1 ], CultureInfo.InvariantCulture );
+					float walkRate = float.Parse( argS[ 2 ], CultureInfo.InvariantCulture ) / displayPriorityOverThreshold;
 					fpc.SetBuf_HideRestTimeWalkRate(hideRestTime, walkRate);
 				}	
 			}
 			break;
 		case "makePortal":
 			{
-				Vector3 pos = argS.Length > 2 ? new Vector3( float.Parse( argS[ 0 ] ), float.Parse( argS[ 1 ] ), float.Parse( argS[ 2 ] ) ) : Vector3.zero;
+				Vector3 pos = argS.Length > 2 ? new Vector3( float.Parse( argS[ 0 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 2 ], CultureInfo.InvariantCulture ) ) : Vector3.zero;
 				int fieldNo = argS.Length > 3 ? int.Parse( argS[ 3 ] ) : 0;
-				Vector3? toPos = argS.Length > 6 ? new Vector3( float.Parse( argS[ 4 ] ), float.Parse( argS[ 5 ] ), float.Parse( argS[ 6 ] ) ) : (Vector3?)null;
-				float toDir = argS.Length > 7 ? float.Parse( argS[7] ) : 0;
+				Vector3? toPos = argS.Length > 6 ? new Vector3( float.Parse( argS[ 4 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 5 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 6 ], CultureInfo.InvariantCulture ) ) : (Vector3?)null;
+				float toDir = argS.Length > 7 ? float.Parse( argS[7], CultureInfo.InvariantCulture ) : 0;
 				int actionFlow = argS.Length > 8 ? int.Parse( argS[8] ) : 0;
 
 				if (CDgnController.m_inst != null)
@@ -141,7 +142,7 @@ public partial class NetManager : MonoBehaviour
 			break;
 		case "makePortal_uraid":
 			{
-				Vector3 pos = new Vector3(float.Parse(argS[0]), float.Parse(argS[1]), float.Parse(argS[2]));
+				Vector3 pos = new Vector3(float.Parse(argS[0], CultureInfo.InvariantCulture), float.Parse(argS[1], CultureInfo.InvariantCulture), float.Parse(argS[2], CultureInfo.InvariantCulture));
 				int portalObjId = int.Parse(argS[3]);
 				int userRaidFieldId = int.Parse(argS[4]);
 				int UserRaidUid = int.Parse(argS[5]);
@@ -164,7 +165,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					float hpRate = float.Parse( argS[ 1 ] );
+					float hpRate = float.Parse( argS[ 1 ], CultureInfo.InvariantCulture );
 					fpc.live();
 					if( fpc is PlayerController )
 					{
@@ -189,7 +190,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.SetCastSpeedBuf( float.Parse( argS[ 1 ] ) / displayPriorityOverThreshold, float.Parse( argS[ 2 ] ) );
+					fpc.SetCastSpeedBuf( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ) / displayPriorityOverThreshold, float.Parse( argS[ 2 ], CultureInfo.InvariantCulture ) );
 				}	
 			}
 			break;
@@ -200,7 +201,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.SetAttackSpeedBuf( float.Parse( argS[ 1 ] ) / displayPriorityOverThreshold, float.Parse( argS[ 2 ] ) );
+					fpc.SetAttackSpeedBuf( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ) / displayPriorityOverThreshold, float.Parse( argS[ 2 ], CultureInfo.InvariantCulture ) );
 				}	
 			}
 			break;
@@ -211,7 +212,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.SetSpeedBuf( float.Parse( argS[ 1 ] ) / displayPriorityOverThreshold, float.Parse( argS[ 2 ] ) );
+					fpc.SetSpeedBuf( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ) / displayPriorityOverThreshold, float.Parse( argS[ 2 ], CultureInfo.InvariantCulture ) );
 				}	
 			}
 			break;
@@ -222,7 +223,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.SetScalseBuf( float.Parse( argS[ 1 ] ) / displayPriorityOverThreshold, float.Parse( argS[ 2 ] ) );
+					fpc.SetScalseBuf( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ) / displayPriorityOverThreshold, float.Parse( argS[ 2 ], CultureInfo.InvariantCulture ) );
 				}	
 			}
 			break;
@@ -233,7 +234,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.StartBlowed( new Vector3( float.Parse( argS[ 1 ] ), float.Parse( argS[ 2 ] ), float.Parse( argS[ 3 ] ) ), float.Parse( argS[ 4 ] ) );
+					fpc.StartBlowed( new Vector3( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 2 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 3 ], CultureInfo.InvariantCulture ) ), float.Parse( argS[ 4 ], CultureInfo.InvariantCulture ) );
 				}	
 			}
 			break;
@@ -244,7 +245,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.SetSpeedBuf( float.Parse( argS[ 1 ] ), float.MaxValue );
+					fpc.SetSpeedBuf( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ), float.MaxValue );
 				}	
 			}
 			break;
@@ -256,7 +257,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					Vector3 pos = new Vector3( float.Parse( argS[ 1 ] ), 1f + float.Parse( argS[ 2 ] ), float.Parse( argS[ 3 ] ) );
+					Vector3 pos = new Vector3( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ), 1f + float.Parse( argS[ 2 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 3 ], CultureInfo.InvariantCulture ) );
 					fpc.transform.position = pos;
 					if( fpc.seatId == PlayerController.inst.seatId && command == "syswarp" )
 					{
@@ -269,7 +270,7 @@ public partial class NetManager : MonoBehaviour
 			{
 				// 位置指定エフェクト生成
 				// format:forceeffect エフェクトパス名 座標X(Float) 座標Y(Float) 座標Z(Float)
-				EffectManager.inst.MakeEffect( argS[ 0 ], new Vector3( float.Parse( argS[ 1 ] ), float.Parse( argS[ 2 ] ), float.Parse( argS[ 3 ] ) ), Quaternion.identity );
+				EffectManager.inst.MakeEffect( argS[ 0 ], new Vector3( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 2 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 3 ], CultureInfo.InvariantCulture ) ), Quaternion.identity );
 			}
 			break;
 		case "forcekill":
@@ -290,7 +291,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.StartInvincible( float.Parse( argS[ 1 ] ) );
+					fpc.StartInvincible( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ) );
 				}
 			}
 			break;
@@ -308,7 +309,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.SetPassib_moveSpeed( float.Parse( argS[ 1 ] ) );
+					fpc.SetPassib_moveSpeed( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ) );
 				}
 			}
 			break;
@@ -338,7 +339,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId((SeatNo)int.Parse(argS[0]));
 				if (fpc != null)
 				{
-					float rate = float.Parse(argS[1]);
+					float rate = float.Parse(argS[1], CultureInfo.InvariantCulture);
 					fpc.SetFinalStatus_SpCostAddRate(rate);
 				}
 			}
@@ -348,7 +349,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.SetFinalStatus_RollingInvincibleTimeAdd( float.Parse( argS[ 1 ] ) );
+					fpc.SetFinalStatus_RollingInvincibleTimeAdd( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ) );
 				}
 			}
 			break;
@@ -357,7 +358,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.SetFinalStatus_RollingCoolTimeAdd( float.Parse( argS[ 1 ] ) );
+					fpc.SetFinalStatus_RollingCoolTimeAdd( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ) );
 				}
 			}
 			break;
@@ -376,15 +377,15 @@ public partial class NetManager : MonoBehaviour
 			break;
 		case "SetPortalDisableNear":
 			{
-				Vector3 pos = new Vector3( float.Parse( argS[ 0 ] ), float.Parse( argS[ 1 ] ), float.Parse( argS[ 2 ] ) );
-				float dist = float.Parse( argS[ 3 ] );
+				Vector3 pos = new Vector3( float.Parse( argS[ 0 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 2 ], CultureInfo.InvariantCulture ) );
+				float dist = float.Parse( argS[ 3 ], CultureInfo.InvariantCulture );
 				SceneManager.portalManager.SetPortalDisableNear( pos, dist, !( int.Parse( argS[ 4 ] ) == 0 ) );
 			}
 			break;
 		case "SetPortalFloorIdNear":
 			{
-				Vector3 pos = new Vector3( float.Parse( argS[ 0 ] ), float.Parse( argS[ 1 ] ), float.Parse( argS[ 2 ] ) );
-				float dist = float.Parse( argS[ 3 ] );
+				Vector3 pos = new Vector3( float.Parse( argS[ 0 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 2 ], CultureInfo.InvariantCulture ) );
+				float dist = float.Parse( argS[ 3 ], CultureInfo.InvariantCulture );
 				SceneManager.portalManager.SetPortalFloorIdNear( pos, dist, int.Parse( argS[ 4 ] ) );
 			}
 			break;
@@ -393,8 +394,8 @@ public partial class NetManager : MonoBehaviour
 			break;
 		case "HidePortalNear":
 			{
-				Vector3 pos = new Vector3( float.Parse( argS[ 0 ] ), float.Parse( argS[ 1 ] ), float.Parse( argS[ 2 ] ) );
-				float dist = float.Parse( argS[ 3 ] );
+				Vector3 pos = new Vector3( float.Parse( argS[ 0 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 2 ], CultureInfo.InvariantCulture ) );
+				float dist = float.Parse( argS[ 3 ], CultureInfo.InvariantCulture );
 				PortalController portal = SceneManager.portalManager.GetNear( pos, dist );
 				if( portal != null )
 				{
@@ -452,7 +453,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.SetServerStatus_attackSpeed( float.Parse( argS[ 1 ] ) );
+					fpc.SetServerStatus_attackSpeed( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ) );
 				}
 			}
 			break;
@@ -463,7 +464,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.SetServerStatus_castSpeed( float.Parse( argS[ 1 ] ) );
+					fpc.SetServerStatus_castSpeed( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ) );
 				}
 			}
 			break;
@@ -474,7 +475,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.SetServerStatus_chargeSpeed( float.Parse( argS[ 1 ] ) );
+					fpc.SetServerStatus_chargeSpeed( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ) );
 				}
 			}
 			break;
@@ -485,7 +486,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.SetServerStatus_coolSpeed( float.Parse( argS[ 1 ] ) );
+					fpc.SetServerStatus_coolSpeed( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ) );
 				}
 			}
 			break;
@@ -496,7 +497,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.SetServerStatus_collisionRate( float.Parse( argS[ 1 ] ) );
+					fpc.SetServerStatus_collisionRate( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ) );
 				}
 			}
 			break;
@@ -518,7 +519,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.SetServerStatus_moveSpeed( float.Parse( argS[ 1 ] ) );
+					fpc.SetServerStatus_moveSpeed( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ) );
 				}
 			}
 			break;
@@ -529,7 +530,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.SetServerStatus_rangeRate( float.Parse( argS[ 1 ] ) );
+					fpc.SetServerStatus_rangeRate( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ) );
 				}
 			}
 			break;
@@ -569,7 +570,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					float add = float.Parse( argS[ 1 ] );
+					float add = float.Parse( argS[ 1 ], CultureInfo.InvariantCulture );
 					fpc.SetFinalStatus_vipCharaScaleAdd(add);
 				}
 			}
@@ -580,7 +581,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId((SeatNo)int.Parse(argS[0]));
 				if (fpc != null)
 				{
-					fpc.SetServerStatus_avatarScale(float.Parse(argS[1]));					
+					fpc.SetServerStatus_avatarScale(float.Parse(argS[1], CultureInfo.InvariantCulture));					
 				}
 			}
 			break;
@@ -611,7 +612,7 @@ public partial class NetManager : MonoBehaviour
 			break;
 		case "ShowUraidReward":
 			{
-				Vector3 pos = new Vector3(float.Parse(argS[0]), float.Parse(argS[1]), float.Parse(argS[2]));
+				Vector3 pos = new Vector3(float.Parse(argS[0], CultureInfo.InvariantCulture), float.Parse(argS[1], CultureInfo.InvariantCulture), float.Parse(argS[2], CultureInfo.InvariantCulture));
 				int raid_uid = int.Parse(argS[3]);
 				int id = int.Parse( GlobalResources.instance.constData.Find( GameConstants.USER_RAID_REWARD_NPC_NO ).value[ 0 ] );
 				NPCElement ne = GlobalResources.instance.npcData.find( id );
@@ -629,7 +630,7 @@ public partial class NetManager : MonoBehaviour
 				FieldPlayerController fpc = FieldPlayerManager.inst.GetFieldPlayerBySeatId( (SeatNo)int.Parse( argS[ 0 ] ) );
 				if( fpc != null )
 				{
-					fpc.transform.rotation = Quaternion.LookRotation( new Vector3( float.Parse( argS[ 1 ] ), float.Parse( argS[ 2 ] ), float.Parse( argS[ 3 ] ) ) );
+					fpc.transform.rotation = Quaternion.LookRotation( new Vector3( float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 2 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 3 ], CultureInfo.InvariantCulture ) ) );
 				}
 			}
 			break;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Config;
 using uTools;
+using System.Globalization;
 
 /// <summary>
 /// カメラに対する演出エフェクトを管理するクラス
@@ -120,7 +121,7 @@ public class CameraEffectController : MonoBehaviour
 		{
 			for (int i = 0; i < shakeScaleValues.Length && i < const_element.value.Length; i++)
 			{
-				shakeScaleValues[i] = float.Parse(const_element.value[i]);
+				shakeScaleValues[i] = float.Parse(const_element.value[i], CultureInfo.InvariantCulture);
 			}
 		}
 		shakeParam.isShaking = false;
@@ -435,13 +436,13 @@ public class CameraEffectController : MonoBehaviour
 		InitZoom();
 
 		ConstElement zoom_element = GlobalResources.instance.constData.Find("SkillCamera_ZoomMin");
-		zoomMinDistance = (zoom_element != null) ? float.Parse(zoom_element.value[0]) : defaultZoomMinDistance;
+		zoomMinDistance = (zoom_element != null) ? float.Parse(zoom_element.value[0], CultureInfo.InvariantCulture) : defaultZoomMinDistance;
 			
 		zoom_element = GlobalResources.instance.constData.Find("SkillCamera_ZoomReturnTime");
-		zoomReturnTime = (zoom_element != null) ? float.Parse(zoom_element.value[0]) : defaultZoomReturnTime;
+		zoomReturnTime = (zoom_element != null) ? float.Parse(zoom_element.value[0], CultureInfo.InvariantCulture) : defaultZoomReturnTime;
 
 		ConstElement fade_element = GlobalResources.instance.constData.Find("SkillCamera_FadeTime");
-		fadeTime = (fade_element != null) ? float.Parse(fade_element.value[0]) : defaultFadeTime;
+		fadeTime = (fade_element != null) ? float.Parse(fade_element.value[0], CultureInfo.InvariantCulture) : defaultFadeTime;
 	}
 
 	/// <summary>

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// 多頭選択窓クラス
@@ -155,7 +156,7 @@ public class PetChooseMenu : UiPanelControl
 		{
 			tmpEle = GlobalResources.instance.constData.Find(GameConstants.PET_FUSION_CAMPAIGN_VALUE);
 			if(tmpEle != null) {
-				m_FusionCampaign = float.Parse(tmpEle.value[0]);
+				m_FusionCampaign = float.Parse(tmpEle.value[0], CultureInfo.InvariantCulture);
 			}
 		}
 	}

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -124,12 +125,12 @@ public class GuildStyleDetailExec: UiPanelControl
 		// 倍率変更
 		ConstElement gilld_style_const = GlobalResources.instance.constData.Find(GameConstants.GUILD_STYLE_SECOND_CHOICE_RATE);
 		if (gilld_style_const != null) {
-			m_secondChoiceRate = float.Parse(gilld_style_const.value[0]);
+			m_secondChoiceRate = float.Parse(gilld_style_const.value[0], CultureInfo.InvariantCulture);
 		}
 
 		gilld_style_const = GlobalResources.instance.constData.Find(GameConstants.GUILD_STYLE_THIRD_CHOICE_RATE);
 		if (gilld_style_const != null) {
-			m_thirdChoiceRate = float.Parse(gilld_style_const.value[0]);
+			m_thirdChoiceRate = float.Parse(gilld_style_const.value[0], CultureInfo.InvariantCulture);
 		}
     }
 

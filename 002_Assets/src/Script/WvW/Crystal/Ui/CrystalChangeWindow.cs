@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace WvW
@@ -116,7 +117,7 @@ namespace WvW
 			ConstElement const_element = GlobalResources.instance.constData.Find ("WvWExchangeCrystalRate");
 
 			if (const_element != null) {
-				float.TryParse (const_element.value [0], out this.m_exchange_crystal_rate);
+				float.TryParse (const_element.value [0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.m_exchange_crystal_rate);
 			}
 
 			// クリスタルカウントマネージャーを生成

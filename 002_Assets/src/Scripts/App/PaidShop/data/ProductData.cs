@@ -205,7 +205,7 @@ namespace PaidShop
 
 				DateTime saleLimitDate;
 				
-				if(DateTime.TryParseExact(dateTimeString, "yyyy-MM-dd HH:mm:ss", null, System.Globalization.DateTimeStyles.None, out saleLimitDate))
+				if(DateTime.TryParseExact(dateTimeString, "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out saleLimitDate))
 				{
 					this.sale_limit_date = PaidShopUtil.GetDispTime(saleLimitDate);
 				}

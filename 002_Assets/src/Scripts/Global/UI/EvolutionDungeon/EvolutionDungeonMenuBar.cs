@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using SerializeField = UnityEngine.SerializeField;
 
@@ -113,12 +114,12 @@ public class EvolutionDungeonMenuBar : ScrollBarBase
         {
             // end_timeのみ設定されている場合は0:00が挿入されている
             string end_time_hm = string.IsNullOrEmpty(m_EvoDunInfo.end_time_hm) ? "0:00" : m_EvoDunInfo.end_time_hm;
-            endTime = DateTime.ParseExact(m_EvoDunInfo.end_time + " " + end_time_hm, "yyyyMMdd H:mm", null);  // 日時型に変更
+            endTime = DateTime.ParseExact(m_EvoDunInfo.end_time + " " + end_time_hm, "yyyyMMdd H:mm", CultureInfo.InvariantCulture);  // 日時型に変更
 		}
         else if (!string.IsNullOrEmpty(m_EvoDunInfo.end_time_hm))
         {
             string strTime = string.Format("{0:0000}/{1}/{2} {3}", NowTime.Year, NowTime.Month, NowTime.Day, m_EvoDunInfo.end_time_hm);
-            endTime = DateTime.ParseExact(strTime, "yyyy/M/d H:mm", null);
+            endTime = DateTime.ParseExact(strTime, "yyyy/M/d H:mm", CultureInfo.InvariantCulture);
         }
         else
         {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.IO;
 using System;
+using System.Globalization;
 using UnityEngine;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -629,7 +630,7 @@ public partial class CommonApi : CommonUtil
         ConstElement const_elem = GlobalResources.instance.constData.Find( GameConstants.GUIlD_ROOM_RENTAL_COST_BASE_VALUE );
         if( const_elem != null && string.IsNullOrEmpty( const_elem.value[ 0 ] ) == false )
         {
-            if( float.TryParse( const_elem.value[ 0 ], out inval_limit_day ) == false )
+            if( float.TryParse( const_elem.value[ 0 ], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out inval_limit_day ) == false )
             {
                 inval_limit_day = 70.0f;
             }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 public class WvWControlObjectMenuData : Avabel.DataListAbstract<int, WvWControlObjectMenuElement>
 {
@@ -65,8 +66,8 @@ public class WvWControlObjectMenuData : Avabel.DataListAbstract<int, WvWControlO
                     double heal_rate = 0;
                     double heal_rank_rate = 0;
 
-                    double.TryParse( str_1, out heal_rate );
-                    double.TryParse( str_2, out heal_rank_rate );
+                    double.TryParse( str_1, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out heal_rate );
+                    double.TryParse( str_2, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out heal_rank_rate );
 
                     element.HealInfo = new WvWControlHealInfo( heal_rate, heal_rank_rate );
                 }

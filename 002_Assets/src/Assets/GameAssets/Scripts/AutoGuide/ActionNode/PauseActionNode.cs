@@ -23,7 +23,7 @@ namespace Avabel.AutoGuide.ActionNode
 
             if (ce != null)
             {
-                CONST_AUTOGUIDE_PAUSE_TIME = float.Parse(ce.value[0]);
+                CONST_AUTOGUIDE_PAUSE_TIME = float.Parse(ce.value[0], System.Globalization.CultureInfo.InvariantCulture);
             }
 
             IsLoadedConst = true;

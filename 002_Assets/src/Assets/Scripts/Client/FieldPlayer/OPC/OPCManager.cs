@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -104,7 +105,7 @@ public class OPCManager : MonoBehaviour, IEnumerable<FieldPlayerController>
 		constElement = GlobalResources.instance.constData.Find("MaxPvpDistance");
 		if (constElement != null)
 		{
-			MAX_PVP_DRAW_DISTANCE = float.Parse(constElement.value[0]);
+			MAX_PVP_DRAW_DISTANCE = float.Parse(constElement.value[0], CultureInfo.InvariantCulture);
 		}
 	}
 

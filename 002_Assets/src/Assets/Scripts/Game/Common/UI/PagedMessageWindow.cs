@@ -4,6 +4,7 @@ using UnityEngine.Events;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using System.Globalization;
 using UnityEngine.UI;
 
 namespace UGUI
@@ -161,9 +162,9 @@ namespace UGUI
 			{
 				bgmInitVolume = SceneManager.inst.soundConfig.bgmVolume;
 				var constData = GlobalResources.instance.constData.Find(CONST_BGM_VOLUME_CUT_RATE);
-				float cutRate = constData != null ? float.Parse(constData.value[0]) : 0.5f;
+				float cutRate = constData != null ? float.Parse(constData.value[0], CultureInfo.InvariantCulture) : 0.5f;
 				constData = GlobalResources.instance.constData.Find(CONST_BGM_VOLUME_FADE_TIME);
-				bgmVolumeFadeTime = constData != null ? float.Parse(constData.value[0]) : 0.5f;
+				bgmVolumeFadeTime = constData != null ? float.Parse(constData.value[0], CultureInfo.InvariantCulture) : 0.5f;
 				fadeBGMCoroutine = StartCoroutine(FadeBGMTask(false, bgmInitVolume * cutRate, bgmVolumeFadeTime));
 			}
 

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
@@ -115,7 +116,7 @@ namespace ShopLineup
 			var el = GlobalResources.instance.constData.Find(CONST_EMO_START_TIME);
 			if (el != null)
 			{
-				float.TryParse(el.value[0], out emotionStartTime);
+				float.TryParse(el.value[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out emotionStartTime);
 			}
 
 			el = GlobalResources.instance.constData.Find(CONST_MYROOM_SIZE);
@@ -1010,11 +1011,11 @@ namespace ShopLineup
 
 					if (args.Length > 0)
 					{
-						float.TryParse(args[0], out l);
+						float.TryParse(args[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out l);
 					}
 					if (args.Length > 1)
 					{
-						float.TryParse(args[1], out r);
+						float.TryParse(args[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r);
 					}
 
 					return Mathf.FloorToInt(l + r);
@@ -1027,11 +1028,11 @@ namespace ShopLineup
 
 					if (args.Length > 0)
 					{
-						float.TryParse(args[0], out l);
+						float.TryParse(args[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out l);
 					}
 					if (args.Length > 1)
 					{
-						float.TryParse(args[1], out r);
+						float.TryParse(args[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r);
 					}
 
 					return Mathf.FloorToInt(l - r);
@@ -1044,11 +1045,11 @@ namespace ShopLineup
 
 					if (args.Length > 0)
 					{
-						float.TryParse(args[0], out l);
+						float.TryParse(args[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out l);
 					}
 					if (args.Length > 1)
 					{
-						float.TryParse(args[1], out r);
+						float.TryParse(args[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r);
 					}
 
 					return Mathf.FloorToInt(l * r);
@@ -1061,11 +1062,11 @@ namespace ShopLineup
 
 					if (args.Length > 0)
 					{
-						float.TryParse(args[0], out l);
+						float.TryParse(args[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out l);
 					}
 					if (args.Length > 1)
 					{
-						float.TryParse(args[1], out r);
+						float.TryParse(args[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r);
 					}
 
 					return Mathf.FloorToInt(l / r);

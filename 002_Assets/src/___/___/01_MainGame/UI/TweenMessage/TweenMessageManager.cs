@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
+using System.Globalization;
 
 public class TweenMessageManager : MonoBehaviour
 {
@@ -65,6 +66,8 @@ public class TweenMessageManager : MonoBehaviour
 		{
 			if (!float.TryParse(
 				GlobalResources.instance.constData.Find(CONST_INSPECTION_MESSAGE_DISPTIME).value[0],
+				NumberStyles.Float | NumberStyles.AllowThousands,
+				CultureInfo.InvariantCulture,
 				out inspMessageDispTime))
 			{
 				inspMessageDispTime = 3f;

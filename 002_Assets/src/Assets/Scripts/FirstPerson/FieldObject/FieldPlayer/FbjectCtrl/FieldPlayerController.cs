@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using Avabel;
 using Effect;
@@ -1102,7 +1103,7 @@ public class FieldPlayerController : MonoBehaviour
 		get{
 			if(FieldPlayerController.scaleAddUpperLimit == null){
 				var temp		= GlobalResources.instance.constData.Find("AvatarScaleUpperLimit");
-				FieldPlayerController.scaleAddUpperLimit  = (temp == null) ? 0f : float.Parse( temp.value[0] ) / 100f;
+				FieldPlayerController.scaleAddUpperLimit  = (temp == null) ? 0f : float.Parse( temp.value[0], CultureInfo.InvariantCulture ) / 100f;
 			}
 			return FieldPlayerController.scaleAddUpperLimit.Value;
 		}
@@ -1113,7 +1114,7 @@ public class FieldPlayerController : MonoBehaviour
 		get{
 			if(FieldPlayerController.scaleAddLowerLimit == null){
 				var temp		= GlobalResources.instance.constData.Find("AvatarScaleLowerLimit");
-				FieldPlayerController.scaleAddLowerLimit  = (temp == null) ? 0f : float.Parse( temp.value[0] ) / 100f;
+				FieldPlayerController.scaleAddLowerLimit  = (temp == null) ? 0f : float.Parse( temp.value[0], CultureInfo.InvariantCulture ) / 100f;
 			}
 			return FieldPlayerController.scaleAddLowerLimit.Value;
 		}

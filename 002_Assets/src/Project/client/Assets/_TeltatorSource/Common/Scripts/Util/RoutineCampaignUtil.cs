@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Avabel;
 using UnityEngine;
 
@@ -289,11 +290,11 @@ public static class RoutineCampaignUtil
 					has_start_time = has_end_time = true;
 					if (!string.IsNullOrEmpty(dungeon.start_time)) {
 						String hm = (String.IsNullOrEmpty(dungeon.start_time_hm)) ? "0:00" : dungeon.start_time_hm;
-						start_time = DateTime.ParseExact(dungeon.start_time + " " + hm, "yyyyMMdd H:mm", null);
+						start_time = DateTime.ParseExact(dungeon.start_time + " " + hm, "yyyyMMdd H:mm", CultureInfo.InvariantCulture);
 					} else if (!string.IsNullOrEmpty(dungeon.start_time_hm)) {
 						string start_time_hm = string.Format("{0:0000}/{1}/{2} {3}"
 						                                     , now.Year, now.Month, now.Day, dungeon.start_time_hm);
-						start_time = DateTime.ParseExact(start_time_hm, "yyyy/M/d H:mm", null);
+						start_time = DateTime.ParseExact(start_time_hm, "yyyy/M/d H:mm", CultureInfo.InvariantCulture);
 					} else {
 						has_start_time = false;
 					}
@@ -304,11 +305,11 @@ public static class RoutineCampaignUtil
 
 					if (!string.IsNullOrEmpty(dungeon.end_time)) {
 						String hm = (String.IsNullOrEmpty(dungeon.end_time_hm)) ? "0:00" : dungeon.end_time_hm;
-						end_time = DateTime.ParseExact(dungeon.end_time + " " + hm, "yyyyMMdd H:mm", null);
+						end_time = DateTime.ParseExact(dungeon.end_time + " " + hm, "yyyyMMdd H:mm", CultureInfo.InvariantCulture);
 					} else if (!string.IsNullOrEmpty(dungeon.end_time_hm)) {
 						string end_time_hm = string.Format("{0:0000}/{1}/{2} {3}"
 						                                   ,now.Year, now.Month, now.Day, dungeon.end_time_hm);
-						end_time = DateTime.ParseExact(end_time_hm, "yyyy/M/d H:mm", null);
+						end_time = DateTime.ParseExact(end_time_hm, "yyyy/M/d H:mm", CultureInfo.InvariantCulture);
 					} else {
 						has_end_time = false;
 					}
