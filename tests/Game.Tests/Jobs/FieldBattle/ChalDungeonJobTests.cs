@@ -40,9 +40,10 @@ namespace Game.Tests.Jobs.FieldBattle
         // floor (ChallengeDungeonFloor dest_floor1: 2) comes up at the dungeon's portal place; the stick walks the player into it,
         // onto floor 2 (field 30005), whose slime falls too: the dungeon is cleared, and the portal to the final floor (999, the
         // rewards' floor 30006) takes the player to the reward boxes of the two floors, 5 m apart; a box's talk key shows its
-        // rewards, not judged yet ("???"); opened, it shows the drops of its floor's slimes, which its accept button puts into
-        // the bag (the gain told, the bag beside the box shows them); the other box is opened for the dungeon's fee and its drop
-        // sent to the warehouse; the portal back takes the player home
+        // rewards, not judged yet ("???"); the judge item judges them (no failure told, their names shown); opened, it shows the
+        // drops of its floor's slimes, which its accept button puts into the bag (the gain told, the bag beside the box shows
+        // them); the other box is opened for the dungeon's fee and its drop sent to the warehouse (told under the window's
+        // title); the portal back takes the player home
         [Fact]
         public void MakingAChallengeDungeonRoomTakesThePlayerToItsFirstFloor()
         {
@@ -97,9 +98,25 @@ namespace Game.Tests.Jobs.FieldBattle
                 Player.Click(judge.transform.Find("JudgeButton").gameObject);
                 AcShopBuy.AsksForCoinsAndGoesBack(AcShopBuy.Shows<ChallengeDungeonJudgeItemBuyDialog>("鑑定の書", 100));
                 Assert.True(FieldWorld.Run(() => judge == null && reward == null, 5f), "the judge did not end");
+
+                // the judge item held (given, as if bought), the judge button and the judge window's have the server judge the
+                // boxes (the item spent): the judge and the rewards close with no failure told; shown again, the rewards read
+                // their names
+                alice.Give(5136, 1);
                 FieldNpc.Talk(637);
                 Assert.True(FieldWorld.Run(() => (reward = Object.FindObjectOfType<ChallengeDungeonRewardWindow>()) != null
                     && reward.GetComponentsInChildren<ChallengeDungeonRewardItemBar>().Length > 0 && ConnectingDialogBase.Inst == null, 10f), "the rewards were not shown again");
+                Player.Click(reward.transform.Find("JudgeButton").gameObject);
+                Assert.True(FieldWorld.Run(() => (judge = Object.FindObjectOfType<ChallengeDungeonJudgeWindow>()) != null, 5f), "no judge window");
+                FieldWorld.Run(() => false, 0.2f);
+                Player.Click(judge.transform.Find("JudgeButton").gameObject);
+                Assert.True(FieldWorld.Run(() => judge == null && reward == null || Object.FindObjectOfType<OkWindowExec>() != null, 10f), "the judge did not end");
+                Assert.Null(Object.FindObjectOfType<OkWindowExec>()?.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.DoesNotContain(alice.Bag, b => b.No == 5136);
+                FieldNpc.Talk(637);
+                Assert.True(FieldWorld.Run(() => (reward = Object.FindObjectOfType<ChallengeDungeonRewardWindow>()) != null
+                    && reward.GetComponentsInChildren<ChallengeDungeonRewardItemBar>().Length > 0 && ConnectingDialogBase.Inst == null, 10f), "the judged rewards were not shown");
+                Assert.All(reward.GetComponentsInChildren<ChallengeDungeonRewardItemBar>(), b => Assert.StartsWith("スライムゼリー x ", b.transform.Find("NameLabel").GetComponent<UILabel>().text));
 
                 // the box opened (the room's first: no fee) shows the floor's drops; all of them go into the bag
                 Player.Click(reward.transform.Find("OpenButton").gameObject);
@@ -154,6 +171,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Player.Click(accept.transform.Find("WarehouseButton").gameObject);
                 Assert.True(FieldWorld.Run(() => (opened = Object.FindObjectOfType<OkWindowExec>()) != null, 10f), "the taking was not told");
                 Assert.Equal("「スライムゼリー」を" + count + "個受け取りました。", opened.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal("報酬の受け取り", opened.transform.Find("TitleLabel").GetComponent<UILabel>().text);     // the window's title, not 失敗
                 Assert.Contains(alice.Garage, g => g.No == 4001);
                 Player.Click(opened.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<ChallengeDungeonRewardBagWindow>()) != null && bag.gameObject.activeInHierarchy
@@ -172,7 +190,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 (alice.Exp, alice.Level, alice.Money) = (exp, level, money);
                 alice.Dp = 100;
                 lock (alice.RoomClears) alice.RoomClears.Clear();
-                lock (alice.Bag) alice.Bag.RemoveAll(b => b.No == 4001);
+                lock (alice.Bag) alice.Bag.RemoveAll(b => b.No == 4001 || b.No == 5136);
                 lock (alice.Bag) alice.Garage.RemoveAll(b => b.No == 4001);
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
