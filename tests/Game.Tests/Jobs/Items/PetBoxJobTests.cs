@@ -351,5 +351,63 @@ namespace Game.Tests.Jobs.Items
                 ItemServer.Leave();
             }
         }
+
+        // a slime at level 3, the last of its exp table (PetLevels.json, no level 4), fed the wolf: the synthesis menu shows it,
+        // the server gives it the 42 exp (it stays at level 3) and the result window shows the slime before, Lv3 (0 %), and after
+        [Fact]
+        public void PetSynthesisFeedsTheWolfToASlimeAtItsTablesLastLevel()
+        {
+            FieldWorld.Enter();
+            ItemServer.Hold();
+            Character alice = ItemServer.Alice;
+            alice.FirstPet = 1;
+            alice.Money = 1000;
+            Pet slime = new Pet { Uid = 1, No = 1, Level = 3 };
+            lock (alice.Pets) { alice.Pets.Add(slime); alice.Pets.Add(new Pet { Uid = 2, No = 2, Level = 2, Exp = 16 }); }
+            try
+            {
+                FieldNpc.Talk(131);
+                FieldNpc.ReadToTheEnd();
+                PetManageWindow manage = null;
+                Assert.True(FieldWorld.Run(() => (manage = Object.FindObjectOfType<PetManageWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                FieldWorld.Tap(manage.transform.Find("CreEvoButton").gameObject);
+                PetSynEvoMenuWindow synEvo = null;
+                Assert.True(FieldWorld.Run(() => (synEvo = Object.FindObjectOfType<PetSynEvoMenuWindow>()) != null
+                    && synEvo.GetComponentsInChildren<PetBar>().Length == 2, 10f), "the synthesis menu did not list the pets");
+                Player.Click(synEvo.GetComponentsInChildren<PetBar>().Single(b => b.PetData.pet_uid == 1).gameObject);
+                PetStatusWindow status = null;
+                Assert.True(FieldWorld.Run(() => (status = Object.FindObjectOfType<PetStatusWindow>()) != null, 5f));
+                FieldWorld.Tap(status.transform.Find("OkButton").gameObject);
+
+                PetSynthesisMenu menu = null;
+                MaterialPetBar wolf = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<PetSynthesisMenu>()) != null && ConnectingDialogBase.Inst == null
+                    && (wolf = menu.transform.Find("HavingPets").GetComponentsInChildren<MaterialPetBar>().FirstOrDefault(b => b.PetData.pet_uid == 2)) != null, 10f), "the wolf is not offered as material");
+                Player.Click(wolf.gameObject);
+                Assert.True(FieldWorld.Run(() => ConnectingDialogBase.Inst == null && menu.transform.Find("CostLabel").GetComponent<UILabel>().text == "200G", 10f), "no calculation");
+                Player.Click(menu.transform.Find("OKButton").gameObject);
+                PetSynthesisConfirmWindow confirm = null;
+                Assert.True(FieldWorld.Run(() => (confirm = Object.FindObjectOfType<PetSynthesisConfirmWindow>()) != null, 5f), "no confirmation");
+                FieldWorld.Tap(confirm.transform.Find("SynthesisButton").gameObject);
+
+                PetSynthesisResultWindow result = null;
+                Assert.True(FieldWorld.Run(() => (result = Object.FindObjectOfType<PetSynthesisResultWindow>()) != null, 10f), "no result");
+                Assert.Equal((3, 42), (slime.Level, slime.Exp));
+                ItemDescPanel before = result.transform.Find("m_BasePetBar").GetComponentInChildren<ItemDescPanel>();
+                ItemDescPanel after = result.transform.Find("m_ResultPetBar").GetComponentInChildren<ItemDescPanel>();
+                Assert.True(FieldWorld.Run(() => before.DescText.StartsWith("スライム\nLv3(0%)") && after.DescText.StartsWith("スライム\nLv[FFFFFF]3"), 5f),
+                    "the result window did not fill the slime's bars: '" + before.DescText + "' -> '" + after.DescText + "'");
+                FieldWorld.Tap(result.transform.Find("OkButton").gameObject);
+                Assert.True(FieldWorld.Run(() => result == null && manage.gameObject.activeSelf && ConnectingDialogBase.Inst == null, 10f), "the manage window did not come back");
+                FieldWorld.Tap(manage.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => manage == null && !SceneManager.invalidGamePlay, 5f));
+            }
+            finally
+            {
+                alice.FirstPet = 0;
+                lock (alice.Pets) alice.Pets.Clear();
+                ItemServer.Leave();
+            }
+        }
     }
 }
