@@ -46,7 +46,7 @@ public class OfficialPvWatchingBar : MonoBehaviour
 		if( this.isWaiting == true && this.m_Time <= 0f ) {
 			
 			this.isWaiting = false;
-			this.m_Time = this.roomInfo.duration_sec + this.roomInfo.waitTime_sec;
+			this.m_Time = this.roomInfo.duration_sec + this.m_Time;
 			this.StateLabel.text = "[FFFF00]" + StringTable.GetStringTable( (StringTable.TableData)3452 );
 		}
 		// 残り時間がない場合.
