@@ -458,6 +458,10 @@ public class QuestOrderCategoryMenu : UiPanelControl {
       }
       
       QuestElement questElement = GlobalResources.instance.questData.find(acceptInfo.quest_id);
+      if (questElement == null)
+      {
+        continue;
+      }
 
       if (questElement.isEventWeeklyType)
       {
