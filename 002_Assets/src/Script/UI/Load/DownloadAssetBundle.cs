@@ -157,6 +157,7 @@ public class DownloadAssetBundle : MonoBehaviour {
                 err = arg1;
                 doneDownloadCount ++;
                 if( err != null ) {
+                    pathDownloadFailed = motionPath;
                     return;
                 }
                 loadPrefab = prefabObj as GameObject;
