@@ -189,6 +189,10 @@ public class StStallBuySearchSelectWindow : UiPanelControl
             {
                 priceMax = StreetStallManager.inst.SearchMinMoney;
             }
+            else if (priceMax > int.MaxValue)
+            {
+                priceMax = int.MaxValue;
+            }
 
             m_PriceMaxKeyInput.text = priceMax.ToString();
 
