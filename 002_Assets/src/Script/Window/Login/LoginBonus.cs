@@ -185,7 +185,7 @@ public class LoginBonus : UiPanelControl
 		LoginBonussElement lastElem = GlobalResources.instance.loginBonussData.getFinalDay();
 		if (lastElem != null)
 		{
-			int dataMaxPage = lastElem.day / m_Chips.Length;
+			int dataMaxPage = Mathf.CeilToInt((float)lastElem.day / (float)m_Chips.Length);
 			if (m_BarPageCtrl.MaxPage < dataMaxPage)
 			{
 				m_BarPageCtrl.MaxPage = dataMaxPage;
