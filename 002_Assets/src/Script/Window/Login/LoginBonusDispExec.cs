@@ -27,7 +27,7 @@ public class LoginBonusDispExec : UnityEngine.MonoBehaviour
 
 	private IEnumerator Start()
 	{
-		if (!isComeBackChecked)
+		if (isComeBackChecked)
 		{
 			if (comebacks != null)
 			{
