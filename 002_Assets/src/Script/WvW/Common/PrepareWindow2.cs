@@ -397,7 +397,7 @@ namespace WvW
 				yield break;
 			}
 			// キャラクター情報設定
-			CommonApi.WorldOverCharacterInfoSetStart (
+			yield return CommonApi.WorldOverCharacterInfoSetStart (
 				(s_result) => {
 					result = s_result;
 				}, null, null);
