@@ -240,7 +240,7 @@ public class AttackCollisionGroupInstance
 					bool isCheckElementalEff = false;
 					if(atkInst.atkCol.damage_special_type == 0) isCheckElementalEff = true;
 
-					if(history.hitCount == 0 || (history.hitCount < multiDmgCount && Time.time - history.hitLastTime >= multiDmgInterval/currentSpeed)) {
+					if(history.hitCount == 0 || (history.hitCount < multiDmgCount && Time.time - history.hitLastTime >= multiDmgInterval)) {
 						
 						if(hitTgt.invincible) continue;
 						
