@@ -530,7 +530,7 @@ public class EquipEvolutionMenuManager : MonoBehaviour
     {
         MinimumItemInfo info = new MinimumItemInfo();
         info.item_amount = 1;
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < m_BagList.Count; i++)
         {
             for (int j = 0; j < m_BagList[i].Count; j++)
             {
