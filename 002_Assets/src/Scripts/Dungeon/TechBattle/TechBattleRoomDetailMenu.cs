@@ -319,7 +319,7 @@ public class TechBattleRoomDetailMenu : UiPanelControl {
                 Destroy(this.gameObject);
                 yield break;
             case ServerApiResult.GAMEAPIRESULT_OK:
-                break;
+                goto case ServerApiResult.PVP_ROOM_ENTRY_AGAIN;
         }
 
         //入場不可
