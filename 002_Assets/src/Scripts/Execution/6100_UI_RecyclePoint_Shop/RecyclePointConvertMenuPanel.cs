@@ -259,6 +259,11 @@ namespace RecyclePoint
 		{
 			selectedbarList.Clear();
 			rightScrollBarPanel.AllBarDestroy();
+
+			// 選択なし表示のBarも破棄されるので作り直す
+			nonSelectBar = CommonApiBase.CreateUi(rightScrollBarPanel.BarRoot.gameObject, null, BAR_PREFAB_PATH, true).GetComponent<RecyclePointBar>();
+			nonSelectBar.NoItemMode();
+			rightScrollBarPanel.AddBar(nonSelectBar.gameObject);
 		}
 		#endregion
 
