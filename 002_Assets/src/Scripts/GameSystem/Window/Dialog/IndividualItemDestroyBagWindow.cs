@@ -251,6 +251,12 @@ public class IndividualItemDestroyBagWindow : UiPanelControl
         {
             yield return null;
         }
+        if (m_SelectBag != null)
+        {
+            var selList = m_ItemInfoList[(int)m_CategoryIndex];
+            int selIndex = selList.FindIndex((b) => { return b.itemUniqueNo == m_SelectBag.Value.itemUniqueNo; });
+            m_SelectBag = (selIndex >= 0) ? (InventoryListResponsePacket.Bag?)selList[selIndex] : null;
+        }
         CreateExec(m_ItemInfoList[(int)m_CategoryIndex]);
 
         if (m_SelectBag != null)
