@@ -386,12 +386,12 @@ public class GuildGuardianRaiseStatusUpWindow : StatusUpWindowBase
 				currentStatusPt = ( short )amari;
 				m_DefaultStatusPoint = amari;
 			}
-			m_HpBar.SetValue(  m_DefaultHp, ( int )( mobEle.status_mhp + m_DefaultHp * infoEle.hp ) );
-			m_AtkBar.SetValue(  m_DefaultAtk, ( int )( mobEle.weapon_min_atk + m_DefaultAtk * infoEle.atk ) );
-			m_MatkBar.SetValue( m_DefaultMatk, ( int )( mobEle.weapon_min_magatk + m_DefaultMatk * infoEle.matk ) );
-			m_DefBar.SetValue( m_DefaultDef, ( int )( mobEle.protector_phydef + m_DefaultDef * infoEle.def ) );
-			m_MdefBar.SetValue( m_DefaultMdef, ( int )( mobEle.protector_magdef + m_DefaultMdef * infoEle.mdef ) );
-			m_CriBar.SetValue( m_DefaultCri, ( int )( mobEle.status_dex + m_DefaultCri * infoEle.cri ) );
+			m_HpBar.SetValue(  m_DefaultHp, ( int )( ( mobEle?.status_mhp ?? 0 ) + m_DefaultHp * infoEle.hp ) );
+			m_AtkBar.SetValue(  m_DefaultAtk, ( int )( ( mobEle?.weapon_min_atk ?? 0 ) + m_DefaultAtk * infoEle.atk ) );
+			m_MatkBar.SetValue( m_DefaultMatk, ( int )( ( mobEle?.weapon_min_magatk ?? 0 ) + m_DefaultMatk * infoEle.matk ) );
+			m_DefBar.SetValue( m_DefaultDef, ( int )( ( mobEle?.protector_phydef ?? 0 ) + m_DefaultDef * infoEle.def ) );
+			m_MdefBar.SetValue( m_DefaultMdef, ( int )( ( mobEle?.protector_magdef ?? 0 ) + m_DefaultMdef * infoEle.mdef ) );
+			m_CriBar.SetValue( m_DefaultCri, ( int )( ( mobEle?.status_dex ?? 0 ) + m_DefaultCri * infoEle.cri ) );
 
 			ChangeStatusPoint();
 		}
@@ -479,6 +479,7 @@ public class GuildGuardianRaiseStatusUpWindow : StatusUpWindowBase
 				yield return CommonApi.GuildGuardianStUpConfirm( ( ServerApiResult res, string text ) =>
 				{
 					result = res;
+					proxy_status_text = text;
 				}, m_UID, m_HpBar.m_NowValue, m_AtkBar.m_NowValue, m_MatkBar.m_NowValue, m_DefBar.m_NowValue, m_MdefBar.m_NowValue, m_CriBar.m_NowValue );
 			if( result != ServerApiResult.GAMEAPIRESULT_OK ) {
 					yield return CommonApiBase.MessageBoxStart( () =>{ }, StringTable.GetStringTable( StringTable.TableData.GUILD_GUARDIAN_RAISE_ST_UP_TITLE ), StringTable.SystemUI1, true );
