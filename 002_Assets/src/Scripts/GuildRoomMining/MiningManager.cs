@@ -181,7 +181,7 @@ namespace GuildRoomMining {
 					harvest_info.amount = m_harvest_manager.accept_request_amount;
 					harvest_info.harvest_index = m_harvest_manager.accept_request_item.build_lv;
 					m_success_guild_room_materials.Add(harvest_info);
-					yield return m_harvest_manager.behaviour.StartCoroutine(AcceptGuildRoomMaterialTask(item_no, now_amount, max_amount));
+					yield return m_harvest_manager.behaviour.StartCoroutine(AcceptGuildRoomMaterialTask(item_no, now_amount + harvest_info.amount, max_amount));
 				}
 
 				// 取りきれなかった素材は破棄
