@@ -94,7 +94,19 @@ public class UserRaidTransfer : MonoBehaviour
                     }, 0);
 
                 CommonUtilBase.DeleteConnectDialog();
-                CommonApi.PvpEnterMap(room_uid);
+                if (room_uid != 0)
+                {
+                    CommonApi.PvpEnterMap(room_uid);
+                }
+                else
+                {
+                    OkWindowExec.Create((bool _ret) =>
+                    {
+                        WindowClose();
+                    },
+                        StringTable.GetStringTable(StringTable.TableData.Raid_UI_002),
+                        StringTable.SystemUI1);
+                }
             }
             else
             {
