@@ -260,6 +260,7 @@ namespace RecyclePoint {
 					this.gameObject.SetActive(true);
 					this.dispComparTime = SceneManager.serverTimeManager.SeverTime;
 					this.UpdateBar();
+					if(this.selectedBar == null) return;
 					this.SetNumInputInfo(ref this.selectedBar);
 					if(this.isDetailMode == false){
 						this.SetViewer(this.selectedBar.item);
@@ -301,7 +302,7 @@ namespace RecyclePoint {
 			this.previewRootObj.SetActive(false);
 			this.avatarPreviewObject.SetActive(false);
 			this.petViewer.gameObject.SetActive(false);
-			this.furnitureViewer.is_enabled_preview = false;
+			if(this.furnitureViewer != null) this.furnitureViewer.is_enabled_preview = false;
 
 			this.detailRootObj.SetActive(true);
 
@@ -479,7 +480,7 @@ namespace RecyclePoint {
 			if(this.avatarPreviewObject.activeSelf == true || this.isDetailMode == false){
 				this.avatarPreview.PreviewEnd();
 				this.avatarPreviewObject.SetActive(false);
-				this.furnitureViewer.is_enabled_preview = false;
+				if(this.furnitureViewer != null) this.furnitureViewer.is_enabled_preview = false;
 				this.petViewer.gameObject.SetActive(false);
 			}
 
