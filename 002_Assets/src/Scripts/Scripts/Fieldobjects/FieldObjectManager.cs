@@ -138,7 +138,7 @@ public class FieldObjectManager
         {
             if (mightObjectList[i].SetNowTime(SceneManager.serverTimeManager.SeverTime))
             {
-                if (mightObjectList[i].is_clear_conditions)
+                if (mightObjectList[i].is_clear_conditions && mightObjectList[i].controller != null)
                 {
                     FieldObjectController controller = mightObjectList[i].controller;
                     controller.Appear();
@@ -149,7 +149,10 @@ public class FieldObjectManager
             }
             else
             {
-                mightObjectList[i].controller.Delete();
+                if (mightObjectList[i].controller != null)
+                {
+                    mightObjectList[i].controller.Delete();
+                }
                 mightObjectList.RemoveAt(i);
             }
         }
@@ -170,7 +173,10 @@ public class FieldObjectManager
         {
             if (!mightObjectList[i].SetQuestState(quest_id, is_cleard))
             {
-                mightObjectList[i].controller.Delete();
+                if (mightObjectList[i].controller != null)
+                {
+                    mightObjectList[i].controller.Delete();
+                }
                 mightObjectList.RemoveAt(i);
             }
         }
