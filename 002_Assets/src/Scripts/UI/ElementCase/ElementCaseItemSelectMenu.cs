@@ -115,7 +115,7 @@ public class ElementCaseItemSelectMenu : UiPanelControl
                     }
                 }
                 m_NowCategory = tmpEnum;
-                StartCoroutine(ReLoadItemList());
+                StartCoroutine(ReLoadItemListAndSort());
             });
 
             m_PullDownListButton.PermitSameSelect = true;
@@ -212,6 +212,12 @@ public class ElementCaseItemSelectMenu : UiPanelControl
         }
     }
 
+    private IEnumerator ReLoadItemListAndSort()
+    {
+        yield return ReLoadItemList();
+        this.Sort(this.m_CurrentSortKind, true);
+    }
+
     private IEnumerator ReLoadItemList()
     {
         ItemInfoUpdate();
@@ -301,7 +307,13 @@ public class ElementCaseItemSelectMenu : UiPanelControl
 
         foreach (ElementItemBar bar in barList.list)
         {
-            if (!(itemInfo[startIndex].WeaponInfo == null && itemInfo[startIndex].ClothInfo == null && itemInfo[startIndex] != null && itemInfo.Count > startIndex))
+            if (itemInfo.Count <= startIndex || itemInfo[startIndex] == null)
+            {
+                startIndex++;
+                continue;
+            }
+
+            if (!(itemInfo[startIndex].WeaponInfo == null && itemInfo[startIndex].ClothInfo == null))
             {
                 bar.SetItem(itemInfo[startIndex].Bag.Value);
                 SetUniqueInfo(bar, startIndex);
@@ -360,10 +372,7 @@ public class ElementCaseItemSelectMenu : UiPanelControl
         {
             if (itemInfo.Count <= startIndex)
             {
-                if (itemInfo[startIndex].Bag.Value.itemNo == 0)
-                {
-                    continue;
-                }
+                continue;
             }
 
             bar.SetItem(itemInfo[startIndex].Bag.Value);
