@@ -43,7 +43,7 @@ public class GridWorld {
 
   public int field_width {
     get {
-      return m_field_right - m_field_left;
+      return m_field_right - m_field_left + 1;
     }
   }
 
