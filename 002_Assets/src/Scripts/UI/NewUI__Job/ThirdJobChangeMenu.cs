@@ -208,7 +208,7 @@ public class ThirdJobChangeMenu : UiPanelControl
 		switch (state)
 		{
 			case ThirdJobChangeMenuBar.ThirdJobState.Lock:	  SetLockInfo(jobInfo);						break;
-			case ThirdJobChangeMenuBar.ThirdJobState.Master:
+			case ThirdJobChangeMenuBar.ThirdJobState.Master:  SetMasterInfo(jobInfo);					break;
 			case ThirdJobChangeMenuBar.ThirdJobState.Unlock:  SetUnlockInfo(jobInfo);					break;
 		}
 	}
