@@ -143,7 +143,7 @@ namespace UGUI
             var obj = new GameObject(objName);
             obj.layer = AvabelLayerMask.inst.UI;
             image = obj.AddComponent<AtlasImage>();
-            AtlasResources.inst.SetMainSpriteAtlas(this.arosalIcon, "RecoveryIcon");
+            AtlasResources.inst.SetMainSpriteAtlas(image, spriteName);
             image.gameObject.name = objName;
             image.enabled = false;
             image.transform.SetParent(parent.transform, false);
