@@ -60,7 +60,7 @@ namespace UGUI
             if (StringTable.languageType == LanguageType.Japanese) { return; }
 
             // 1 用意したスプライトとコンポーネントを持っている事
-            if (!image || string.IsNullOrEmpty(image.sprite.name) || !l10nAtlas) { return; }
+            if (!image || !image.sprite || string.IsNullOrEmpty(image.sprite.name) || !l10nAtlas) { return; }
 
             // 2 読み込んだ言語用アトラスの中に用意したスプライトが存在する事
             var localeSprite = l10nAtlas.GetSprite(image.sprite.name);
