@@ -446,7 +446,7 @@ public class TradeReceiveStateWindow : MonoBehaviour
             case ReceiveState.Complete:
                 {
                     TradeListResponse.TradeDisplayInfo info;
-                    if(RequestTradeInfos[tradeInfo.exchange_display_no].owner_player_no == PlayerController.inst.fieldPlayer.playerNo && RequestTradeInfos.ContainsKey(tradeInfo.display_no))
+                    if(RequestTradeInfos.ContainsKey(tradeInfo.exchange_display_no) && RequestTradeInfos[tradeInfo.exchange_display_no].owner_player_no == PlayerController.inst.fieldPlayer.playerNo && RequestTradeInfos.ContainsKey(tradeInfo.display_no))
                     {
                         info = RequestTradeInfos[tradeInfo.display_no];
                     }
