@@ -535,6 +535,27 @@ public class OfficialPvMatchingWindow : UiPanelControl
 		{
 			return;
 		}
+		if (matchingState == MatchingState.Matching)
+		{
+			// マッチング中は中断処理に任せる
+			InterruptionFlag = true;
+			return;
+		}
+		if (matchingState == MatchingState.Complete)
+		{
+			StartCoroutine(BackKeyCancelTask());
+			return;
+		}
+		result.Invoke(GameConstants.WindowResult.Close);
+		GameObject.Destroy(gameObject);
+	}
+
+	// 部屋を抜けてから閉じる
+	private System.Collections.IEnumerator BackKeyCancelTask()
+	{
+		CommonUtilBase.CreateConnectDialog();
+		yield return CommonApi.PvpCancelStart(res => { }, waitRoomUID);
+		CommonUtilBase.DeleteConnectDialog();
 		result.Invoke(GameConstants.WindowResult.Close);
 		GameObject.Destroy(gameObject);
 	}
