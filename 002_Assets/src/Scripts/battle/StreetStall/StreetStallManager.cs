@@ -721,7 +721,10 @@ public class StreetStallManager : MonoBehaviour
         Destroy(m_CategorySelectObj);
         Destroy(m_NameInputObj);
         Destroy(m_BuySearchWindowObj);
-        Destroy(m_BuyDetailWindow.gameObject);
+        if (m_BuyDetailWindow != null)
+        {
+            Destroy(m_BuyDetailWindow.gameObject);
+        }
         inst = null;
         Destroy(gameObject);
     }
