@@ -498,7 +498,7 @@ public class EQUpgradeWindowManager : MonoBehaviour
 	{
 		for (int i = 0; i < registInfoList.Count; i++)
 		{
-			if (registInfoList[i].itemElement.isEquipUniqueInfo && registInfoList[i].itemElement.upgMaxLv > 2)
+			if (registInfoList[i].itemElement != null && registInfoList[i].itemElement.isEquipUniqueInfo && registInfoList[i].itemElement.upgMaxLv > 2)
 			{
 				bool isRegist = true;
 				UpgradeItemContainer container = new UpgradeItemContainer();
