@@ -332,10 +332,10 @@ public class DetailChatExec : UiPanelControl
 	{
 		GameObject focus_first_bar = null;
 		GameObject focus_last_bar = null;
-		if (m_barList != null && 0 < m_barList.Count)
+		if (barFocusList != null && 0 < bar_list_count)
 		{
-			focus_first_bar = m_barList[0].gameObject;
-			focus_last_bar = m_barList[m_barList.Count - 1].gameObject;
+			focus_first_bar = barFocusList[0];
+			focus_last_bar = barFocusList[bar_list_count - 1];
 		}
 
 		m_FocusCom.ResetItemLinkElem();
