@@ -238,7 +238,7 @@ public partial class NetManager : UnityEngine.MonoBehaviour
 				GiveUp();
 				return false;
 			}
-			anul.isAddWait = false;
+			anul.isAddWait = null;
 			anub = YesNoExec.Create(anul.OnAddWaitSelected, StringTable.GetStringTable(StringTable.TableData.NetWaitTimeoutTitle), StringTable.GetStringTable(StringTable.TableData.NetWaitTimeoutMessage));
 			TransformExtend.SetLocalPosZ(anub.transform, -599f);
 			if (ConnectingDialogBase.Inst != null)
