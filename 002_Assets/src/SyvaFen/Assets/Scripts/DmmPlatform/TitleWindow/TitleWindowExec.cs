@@ -197,7 +197,7 @@ public class TitleWindowExec : UiPanelControl
 
             foreach (GameObject obj in m_Buttons)
             {
-                if (obj.name == "MenuButton")
+                if (obj != null && obj.name == "MenuButton")
                 {
                     tmp = obj;
                     break;
