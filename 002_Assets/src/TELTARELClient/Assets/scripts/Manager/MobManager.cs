@@ -402,7 +402,7 @@ public class MobManager : MonoBehaviour, IEnumerable<FieldPlayerController>
 // 表示判定
 float len = dx*dx + dz*dz;
 		
-		bool rendFlg = ( mobList[idx].IgnoreRangeDisp || len <= dist*dist ) && mobList[ idx ].isHiding == false;
+		bool rendFlg = visible && ( mobList[idx].IgnoreRangeDisp || len <= dist*dist ) && mobList[ idx ].isHiding == false;
 
 		// 設定変換ライフバー表示チェック		
 		if( mobList[idx].isRendering != rendFlg )
