@@ -373,6 +373,8 @@ public class ItemSortFilterWindow : UiPanelControl
 				m_searchType = (str == StringTable.GetStringTable(StringTable.TableData.SERCH_KEY_WORD)) ? SortFilterSettings.SearchType.KeyWord : SortFilterSettings.SearchType.Match;
 
 			});
+			m_searchType = initSettings.searchType;
+			searchTypePullDownButton.SelectBar(StringTable.GetStringTable(m_searchType == SortFilterSettings.SearchType.KeyWord ? StringTable.TableData.SERCH_KEY_WORD : StringTable.TableData.SERCH_MATCH));
 			nameInputCom.text = initSettings.searchWord;
 			keyWordMessageLabel.enabled = string.IsNullOrEmpty(initSettings.searchWord);
 		}
