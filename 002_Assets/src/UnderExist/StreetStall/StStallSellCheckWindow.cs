@@ -217,6 +217,7 @@ public class StStallSellCheckWindow : UiPanelControl
 				{
 					ItemElement itemEle = GlobalResources.instance.itemData.find(info.item_no);
 					bar.CommonParts.SetInfo(itemEle, false);
+					bar.NameLabel.text = itemEle.jpName;
 
 					// 武器
 					if (itemEle.itemKind == 2)
@@ -446,6 +447,7 @@ public class StStallSellCheckWindow : UiPanelControl
 
         if (result == ServerApiResult.ERROR)
         {
+            CommonUtilBase.DeleteConnectDialog();
             yield break;
         }
 
