@@ -892,6 +892,12 @@ public class PvRoomSearchWindow : UiPanelControl
 
 		for (int i = 0; i < _room_list.Count; ++i)
 		{
+			if (m_RoomInfoList[set_page].Count >= PAGE_MAX_BAR)
+			{
+				// ページ番号の設定
+				m_RoomInfoList.Add(new List<PvpRoomInfo>());
+				set_page++;
+			}
 			m_RoomInfoList[set_page].Add(_room_list[i]);
 
 			if (i + 1 >= _room_list.Count) continue;
