@@ -388,6 +388,8 @@ public class WisperChatExec : UiPanelControl
 			break;
 		}
 		friendInfo = friendList.ToArray();
+		LabelUpdate();
+		CreateExec();
 		UpdateBar();
 	}
 
