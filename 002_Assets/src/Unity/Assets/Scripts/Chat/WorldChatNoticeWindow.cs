@@ -76,6 +76,10 @@ public class WorldChatNoticeWindow : UiPanelControl
 				}
 			}, GlobalResources.instance.constData.GetValue<int>(GameConstants.WORLD_REGION_CHAT_MEGAPHONE_ITEM_ID), IndividualWebItemBuyDialog.ProductSituationCodeType.NOT_SITUATION, StringTable.GetStringTable(StringTable.TableData.ShopCategoryChatMegaphone));
 		}
+		else
+		{
+			this.Close();
+		}
 	}
 
 	void Close()
