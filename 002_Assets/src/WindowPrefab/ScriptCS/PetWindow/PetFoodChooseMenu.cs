@@ -754,6 +754,7 @@ public class PetFoodChooseMenu : UiPanelControl
 	{
 		m_NowDispKind = dispKind;
 		DestroyNotExistBar();
+		SwitchItemList();
 		UpdateInfo();
 	}
 
