@@ -184,10 +184,14 @@ public class SyvoDexRetrieveWindow : UiPanelControl
 
     void UpdateBar(bool scrollHold = false)
     {
+        barPageCtrl.CalcMaxPage(selectList.Count, MAX_BAR_COUNT);
+        if (barPageCtrl.NowPage > barPageCtrl.MaxPage)
+        {
+            barPageCtrl.NowPage = barPageCtrl.MaxPage;
+        }
+
         int startNum = (barPageCtrl.NowPage - 1) * MAX_BAR_COUNT;
         bool isLastDraggableBar = selectList.Count - startNum >= DRAGGABLE_BAR_COUNT;
-
-        barPageCtrl.CalcMaxPage(selectList.Count, MAX_BAR_COUNT);
 
         for (int i = 0; i < MAX_BAR_COUNT; i++)
         {
