@@ -549,9 +549,9 @@ public class AvatarUtil : AvatarUtilBase {
 				Transform parentBone = all_bones[parentBoneIndex];
 				
 				// ペアレント先のTransformのTransformにセットする
-				for (int i = 0; i < bone.childCount; ++i)
+				while (bone.childCount > 0)
 				{
-					Transform effectChildTransform = bone.GetChild(i);
+					Transform effectChildTransform = bone.GetChild(0);
 					effectChildTransform.SetParent(parentBone, false);
 				}
 			} else {
