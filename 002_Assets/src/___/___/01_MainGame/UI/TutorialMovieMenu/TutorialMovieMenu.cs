@@ -224,9 +224,6 @@ public class TutorialMovieMenu : UiPanelControl {
 		// WEBビュー作成
 		PaidShop.PaidShopWebViewWindow web = PaidShop.PaidShopWebViewWindow.MovieWeb( data.Path , -500f );
 		
-		// サーバータイムアウト設定を戻す
-		CommonApi.SetServerSessionTimeOut( 0 );
-
 		while( web != null )
 		{
 			// 自プレイヤーが死んだ
@@ -238,6 +235,9 @@ public class TutorialMovieMenu : UiPanelControl {
 			
 			yield return null;
 		}
+
+		// サーバータイムアウト設定を戻す
+		CommonApi.SetServerSessionTimeOut( 0 );
 
 		this.gameObject.SetActive( true );
 	}
@@ -328,7 +328,7 @@ public class TutorialMovieMenu : UiPanelControl {
 		if( File.Exists(fileName) )
 		{
 			// ムービー再生
-			yield return Handheld.PlayFullScreenMovie( ServerInfo.currentServerInfo.ResourceServerDataUrl + data.Path ,Color.black , playControlMode );
+			yield return Handheld.PlayFullScreenMovie( "file://" + fileName ,Color.black , playControlMode );
 		}
 
 		// サーバータイムアウト設定を戻す
