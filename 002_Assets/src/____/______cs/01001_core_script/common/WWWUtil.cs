@@ -85,9 +85,16 @@ public class WWWUtil {
 			error_text = null;
 
 			System.Random r = new System.Random(DateTime.Now.Millisecond);
-			url += "?time=" + r.Next(11111, 99999);
+			string reqUrl = url + (url.Contains("?") ? "&" : "?") + "time=" + r.Next(11111, 99999);
 
-			www = new WWW(url);
+			if (postData != null || headers != null)
+			{
+				www = new WWW(reqUrl, postData, headers);
+			}
+			else
+			{
+				www = new WWW(reqUrl);
+			}
 			
 			bool isTimeout = false;
 
