@@ -122,6 +122,7 @@ public class GameSystem : GameSystemBase
 		GameSystemBase.base_inst = (inst = this);
 		Application.lowMemory += LowMemoryWarning;
 		UIManager uiManagerComponent = new GameObject("UIManager").AddComponent<UIManager>();
+		uiManager = uiManagerComponent;
 		uiManagerComponent.transform.parent = base.transform;
 		questManager = new GameObject("QuestManager").AddComponent<QuestManager>();
 		questManager.transform.parent = base.transform;
