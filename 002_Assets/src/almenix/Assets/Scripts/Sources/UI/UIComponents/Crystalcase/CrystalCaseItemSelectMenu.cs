@@ -370,8 +370,7 @@ public class CrystalCaseItemSelectMenu : UiPanelControl
         {
             if (itemInfo.Count <= startIndex)
             {
-                if (itemInfo[startIndex].Bag.Value.itemNo == 0)
-                    continue;
+                continue;
             }
             bar.SetItem(itemInfo[startIndex].Bag.Value);
             bar.CostItemInfo = itemInfo[startIndex];
