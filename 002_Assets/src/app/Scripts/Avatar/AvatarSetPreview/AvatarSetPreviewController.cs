@@ -89,6 +89,7 @@ namespace AvatarSetPreview
                 Destroy(previewWindow.gameObject);
             }
 
+            resultAction();
 	        Destroy(gameObject);
         }
 
