@@ -103,7 +103,10 @@ namespace WvWBuildWeapon
 
         private void Start()
         {
-            ClickBar(barList[0].gameObject);
+            if (WvWBuildWeaponManager.inst.buildWeaponList.Count > 0)
+            {
+                ClickBar(barList[0].gameObject);
+            }
             SetFocus();
         }
 
@@ -376,7 +379,9 @@ namespace WvWBuildWeapon
 
             if(selectedBar != null)
             {
-                selectedBar.ChangeSelectColor();
+                selectedBar = null;
+                NoneSelectedWeaponBar();
+                SetBuildButtonEnable(false);
             }
         }
 
@@ -412,6 +417,11 @@ namespace WvWBuildWeapon
                 viewer.EnableModel = false;
 
                 detailRoot.SetActive(true);
+
+                if(selectedBar != null)
+                {
+                    UpdateDispSelectedWeaponInfo(selectedBar.Data);
+                }
             }
             else
             {
