@@ -310,6 +310,7 @@ public class PetBoxWindow : UiPanelControl
         yield return m_PetViewer.InitTask(ele);
 
         //委託アイコンを更新
+        bool isBusy = false;
         if (m_TakePetData.HasValue &&
             m_TakePetData.Value.pet_uid == data.pet_uid)
         {
@@ -323,6 +324,7 @@ public class PetBoxWindow : UiPanelControl
             m_StrollButtonLabel.text = StringTable.GetStringTable((StringTable.TableData)3996);
             StrollButtonEnable(false);
             //稼動中は配合と売却ともに不可
+            isBusy = true;
             CreateButtonEnable(false);
             SellButtonEnable(false);
         }
@@ -339,14 +341,14 @@ public class PetBoxWindow : UiPanelControl
         {
             //最大レベル未満なら配合
             m_CreateButtonLabel.text = StringTable.GetStringTable((StringTable.TableData)3997);
-            CreateButtonEnable(true);
+            CreateButtonEnable(!isBusy);
             m_SynEvoMode = SynEvoMode.Synthesis;
         }
         else
         {
             m_CreateButtonLabel.text = StringTable.GetStringTable((StringTable.TableData)4038);
             //進化できるかをみる
-            CreateButtonEnable(GlobalResources.instance.petsData.FindNextRankPet(ele) != null);
+            CreateButtonEnable(!isBusy && GlobalResources.instance.petsData.FindNextRankPet(ele) != null);
             m_SynEvoMode = SynEvoMode.Evolution;
         }
 
