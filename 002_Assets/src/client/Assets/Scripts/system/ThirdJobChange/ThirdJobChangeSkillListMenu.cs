@@ -236,7 +236,7 @@ public class ThirdJobChangeSkillListMenu : UiPanelControl
 
 		m_SkillFrameSprite.atlas = m_SkillIconSprite.atlas;
 		m_SkillFrameSprite.spriteName = "waku";
-		m_OKButton.SetActive(false);
+		m_OKButton.SetActive(this.GetSkillLearningMaxLevel(ele.skillItem.skill_item_no) != null);
 	}
 
 	private List<SkillTreeNodeElement> GetDispSkillList()
