@@ -133,6 +133,11 @@ public class ACShopProductData
             {
                 campaign_flg = CommonApiBase.GetWebAPIResponseText(dictionary["campaign_flg"]) == "true" ? true : false;
             }
+            //「おすすめ」ラベルの有無
+            if (dictionary.ContainsKey("recommend_flg"))
+            {
+                recommend_flg = CommonApiBase.GetWebAPIResponseText(dictionary["recommend_flg"]) == "true" ? true : false;
+            }
             //「人気」ラベルの有無
             if (dictionary.ContainsKey("popular_flg"))
             {
