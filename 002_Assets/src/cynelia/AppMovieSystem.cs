@@ -35,6 +35,7 @@ public class AppMovieSystem : MonoBehaviour
     private const string FileName = "_MovieListData.dat";
 
     private bool isAppSystemEnable;
+    private bool isMoviePlaying;
 
     /// <summary>
     /// 実行 キュー型
@@ -136,6 +137,11 @@ public class AppMovieSystem : MonoBehaviour
         if (System.IO.File.Exists(serializeDataPath))
         {
             appMovieData = CommonUtilBase.Deserialize<AppMovieData>(serializeDataPath);
+            for (int i = 0; i < data.element_count; i++)
+            {
+                if (!appMovieData.movieInfo.Any(arg => arg.id == data.elements[i].id))
+                    appMovieData.movieInfo.Add(new MovieInfo(data.elements[i].id, false, false));
+            }
             for (int i = 0; i < appMovieData.movieInfo.Count; i++)
             {
                 if (appMovieData.movieInfo[i].isPlay == false)
@@ -215,11 +221,11 @@ public class AppMovieSystem : MonoBehaviour
                     }
                 }
             }
-            if (isPlayed)
-            {
-                result(false, 0);
-                yield break;
-            }
+        }
+        if (isPlayed)
+        {
+            result(false, 0);
+            yield break;
         }
 
         int[] achieveList = null;
@@ -435,7 +441,7 @@ public class AppMovieSystem : MonoBehaviour
         if (SceneManager.invalidGamePlay == true)
             return;
 
-        if (MovieList.Count == 0)
+        if (MovieList.Count == 0 || isMoviePlaying)
             return;
 
         StartCoroutine(CompulsionMoviePlay());
@@ -443,6 +449,7 @@ public class AppMovieSystem : MonoBehaviour
 
     IEnumerator CompulsionMoviePlay()
     {
+        isMoviePlaying = true;
         AppTutorialMovieElement element = GlobalResources.instance.appTutorialMovieData.find(MovieList[0].id);
         if ((element.neglectLevel <= PlayerController.inst.playerStatus.level)
             || StringTable.languageType != LanguageType.Japanese)
@@ -459,6 +466,7 @@ public class AppMovieSystem : MonoBehaviour
             }
             CommonUtilBase.Seialize(serializeDataPath, appMovieData);
             MovieList.RemoveAt(0);
+            isMoviePlaying = false;
             yield break;
         }
 
@@ -515,6 +523,7 @@ public class AppMovieSystem : MonoBehaviour
 
         SceneManager.invalidGamePlay = false;
         UIManager.MainUIVisible = true;
+        isMoviePlaying = false;
     }
 
     bool isPlayMovie(int id)
@@ -612,7 +621,8 @@ public class AppMovieSystem : MonoBehaviour
                 if (!isMeetMovie(element.id))
                 {
                     AddMovieSetting(element);
-                    StartCoroutine(CompulsionMoviePlay());
+                    if (MovieList.Count > 0 && !isMoviePlaying)
+                        StartCoroutine(CompulsionMoviePlay());
                 }
             }
         },
