@@ -395,7 +395,7 @@ public class AvatarRecycleSelectWindow : UiPanelControl
         if (m_NotSelectedBar == null)
         {
             m_NotSelectedBar = CommonApiBase.CreateUi(
-                m_AvatarBarList.BarRoot.name,
+                m_SelectBarList.BarRoot.name,
                 barPath,
                 true).GetComponent<ItemInfoBar>();
             m_NotSelectedBar.name = "NonSelectBar";
