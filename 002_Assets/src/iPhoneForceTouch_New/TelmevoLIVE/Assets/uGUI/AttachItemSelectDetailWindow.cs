@@ -116,6 +116,7 @@ public class AttachItemSelectDetailWindow : UiPanelControl
                 break;
         }
 
+        m_isTask = false;
         yield break;
     }
 
