@@ -172,7 +172,7 @@ public class BlackListSearchWindow : UiPanelControl
 			m_ScrollBarPanel.ScrollReset();
 			return;
 		}
-		int num = m_PageCtrl.NowPageAsIdx * 10 - 1;
+		int num = m_PageCtrl.NowPageAsIdx * 10;
 		if (num == -1)
 		{
 			num = 0;
