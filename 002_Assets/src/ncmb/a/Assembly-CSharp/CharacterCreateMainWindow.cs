@@ -457,6 +457,7 @@ public class CharacterCreateMainWindow : UiPanelControl
 		NetManager netManager = NetManager.inst;
 		yield return netManager.StartAuth();
 		bool bAvatarLoad = false;
+		bool bListLoad = false;
 		PacketRecieveHandler chrAvatar2Handler = delegate(PacketType paketType, ResponsePacket packet)
 		{
 			if (paketType == PacketType.PACKET_TYPE_CHRAVATAR2)
@@ -472,14 +473,20 @@ public class CharacterCreateMainWindow : UiPanelControl
 			if (obj != null)
 			{
 				playerInfo.SetInfo(obj.inCharaInfo[0]);
+				bListLoad = true;
 			}
 		}, new ChrListRequestPacket(), 15f, 3);
-		while (!bAvatarLoad)
+		while (bListLoad && !bAvatarLoad)
 		{
 			yield return null;
 		}
 		netManager.packetRecieveEvent -= chrAvatar2Handler;
 		netManager.EndAuth();
+		if (!bListLoad)
+		{
+			yield return this.m_Mane.ChangeCharaSelect();
+			yield break;
+		}
 		yield return netManager.StartLogin(new PlayerInfo?(playerInfo), true, 0, 0);
 		yield break;
 	}
