@@ -131,6 +131,7 @@ public class HarvestManager : IHarvestManager {
                                                      m_status_manager.kind,
                                                      m_select_frame_manager.situation.id);
     GuildRoomFarmSingleGetResponsePacket packet = null;
+    ConnectCounter.GetInstance().PlusCount();
     yield return CommonApi.GuildRoomFarmSingleGet(response => { packet = response; },
                                                   m_status_manager.facility_id,
                                                   m_status_manager.kind,
