@@ -64,7 +64,7 @@ public class ShortenManager : IShortenManager {
       });
 
       if ( in_bag ) {
-        for ( int i = 0 ; i < item.itemCount ; i++ ) {
+        for ( int i = 0 ; i < item.itemCount && use_count < m_select_shortening_item_manager.use_amount ; i++ ) {
           yield return CommonApi.GuildRoomFarmTimeItem(shorten_result => { result = shorten_result ; },
                                                        m_status_manager.facility_id,
                                                        m_status_manager.kind,
