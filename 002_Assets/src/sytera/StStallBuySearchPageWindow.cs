@@ -643,7 +643,7 @@ public class StStallBuySearchPageWindow : UiPanelControl {
 		{
 			int packItemNOMin = itemPackCnt * ITEM_NAME_MAX_SEARCH_NUM;
 
-			var mNumList = new List<int>(mItemNoS);
+			var mNumList = new List<int>(mItemNoS.Skip(packItemNOMin).Take(ITEM_NAME_MAX_SEARCH_NUM));
 			if(mNumList.Count > 0)
 			{
 				int order_start_index = 0;
@@ -1300,7 +1300,10 @@ public class StStallBuySearchPageWindow : UiPanelControl {
 	/// </summary>
 	public void ChangeCheckMarketMode()
 	{
-		m_ShopButton.gameObject.SetActive(false);
+		if(m_ShopButton != null)
+		{
+			m_ShopButton.gameObject.SetActive(false);
+		}
 		m_BackButton.transform.SetLocalPosX(backButtonMarketModePosX);
 	}
 	
@@ -1310,7 +1313,10 @@ public class StStallBuySearchPageWindow : UiPanelControl {
 	/// </summary>
 	public void ChangeNormalMode()
 	{
-		m_ShopButton.gameObject.SetActive(true);
+		if(m_ShopButton != null)
+		{
+			m_ShopButton.gameObject.SetActive(true);
+		}
 		m_BackButton.transform.SetLocalPosX(backbuttonNormalModePosX);
 	}
 	private const float backbuttonNormalModePosX = 125f;
