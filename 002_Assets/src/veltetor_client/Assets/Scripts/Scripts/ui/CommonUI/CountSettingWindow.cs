@@ -303,6 +303,10 @@ public class CountSettingWindow : UiPanelControl
 			case "DownButton":
 				this.addCount = -1;
 				break;
+
+			default:
+				this.isHoldPress = false;
+				break;
 		}
 	}
 
