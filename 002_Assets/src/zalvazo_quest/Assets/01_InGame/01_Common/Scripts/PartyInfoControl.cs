@@ -16,8 +16,8 @@ public class PartyInfoControl : UiPanelControl
     {
         var uiroot = GameObject.Find("GameSystem/UI Root (2D)").GetComponent<UIRoot>();
         Vector3 pos = this.gameObject.transform.position;
-        pos.x = -UnityEngine.Camera.main.pixelWidth/2/(uiroot.manualHeight/2);
-        pos.y = UnityEngine.Camera.main.pixelHeight/2/(uiroot.manualHeight/2);
+        pos.x = -UnityEngine.Camera.main.pixelWidth/2f/(uiroot.manualHeight/2f);
+        pos.y = UnityEngine.Camera.main.pixelHeight/2f/(uiroot.manualHeight/2f);
         this.gameObject.transform.position = pos;
 
         partyMane = PartyManager.inst;
