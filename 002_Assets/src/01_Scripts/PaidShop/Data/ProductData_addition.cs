@@ -77,6 +77,8 @@ namespace PaidShop
             if (field != null) { new_flg = field.b; }
             field = json.GetField("campaign_flg");
             if (field != null) { campaign_flg = field.b; }
+            field = json.GetField("recommend_flg");
+            if (field != null) { recommend_flg = field.b; }
             field = json.GetField("popular_flg");
             if (field != null) { popular_flg = field.b; }
             field = json.GetField("price");
