@@ -55,7 +55,7 @@ namespace Game.Tests.Jobs.Items
         }
 
         // convert: the bag's items that give points are listed (the jelly, 5 P; the potion gives none), with the points held;
-        // the jelly chosen (all 3), OK, the confirmation's OK: 15 points more, the jelly gone
+        // the jelly chosen (all 3), OK, the confirmation's OK: 15 points more, the jelly gone, and the chosen list empty again
         [Fact]
         public void RecyclerConvertsTheJellyToPoints()
         {
@@ -99,7 +99,11 @@ namespace Game.Tests.Jobs.Items
                 FieldWorld.Run(() => false, 0.2f);
                 Player.Click(result.transform.Find("OKButton").gameObject);
                 Assert.True(FieldWorld.Run(() => menu.gameObject.activeInHierarchy, 5f));
+                // the chosen list is emptied and says so again
                 FieldWorld.Run(() => false, 0.2f);
+                RecyclePoint.RecyclePointBar chosen = menu.transform.Find("SelectedList").GetComponentsInChildren<RecyclePoint.RecyclePointBar>().SingleOrDefault(b => b.gameObject.activeInHierarchy);
+                Assert.NotNull(chosen);
+                Assert.Equal("素材にできるアイテムがありません", chosen.transform.Find("Reason").GetComponent<UILabel>().text);
                 Player.Click(menu.transform.Find("CloseButton").gameObject);
                 CloseTheRecycler(top);
             }
