@@ -110,6 +110,42 @@ namespace Game.Tests.Jobs.ShopTrade
             return answer;
         }
 
+        // the street stall NPC (106): sell lists the own stall's displays; a plain sword put up (no level built on it) is named
+        // as the bag names it
+        [Fact]
+        public void StreetStallNpcListsTheOwnDisplayedSwordByItsName()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            short level = alice.Level;
+            alice.Level = 10;                          // the level the stall asks for, which a new character does not have
+            ItemServer.Hold();
+            lock (alice.Displays) alice.Displays.Add(new GameServer.StallDisplay { No = 980001, ItemNo = 2001, Uid = 980002, FirstCount = 1, Count = 1, Price = 400 });
+            try
+            {
+                FieldNpc.Talk(106);
+                FieldNpc.ReadToTheEnd();
+                StStallSelectWindow select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<StStallSelectWindow>()) != null, 10f));
+                Player.Click(select.transform.Find("SellButton").gameObject);
+                StStallSellCheckWindow check = null;
+                Assert.True(FieldWorld.Run(() => (check = Object.FindObjectOfType<StStallSellCheckWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && check.GetComponentsInChildren<StStallBuyItemBar>().Length > 0, 10f));
+                Player.RunFrames(2);
+                StStallBuyItemBar sword = check.GetComponentsInChildren<StStallBuyItemBar>()[0];
+                Assert.Equal("ブロンズソード", sword.NameLabel.text);
+                Assert.Equal("1", sword.ItemCountLabel.text);
+            }
+            finally
+            {
+                if (StreetStallManager.inst != null) StreetStallManager.inst.AllClose();
+                alice.Level = level;
+                lock (alice.Displays) alice.Displays.Clear();
+                ItemServer.Hold();
+                FieldWorld.Leave();
+            }
+        }
+
         // the street stall NPC (106): sell, a free place of the own stall, a normal sale, the bag's 5 potions (the test's), the
         // count taken down to 3, 70 G typed and confirmed: the server keeps the display and the 3 potions leave the bag; the
         // sale is said with the item's name and count, and the own stall then lists the display; taken back, the potions
