@@ -83,6 +83,41 @@ namespace Game.Tests.Jobs.Social
             }
         }
 
+        // the black list's search lists the players in the field ten a page: with eleven players there, the second page lists
+        // the one the first page does not
+        [Fact]
+        public void BlackListSearchesSecondPageListsThePlayersAfterTheFirstTen()
+        {
+            FieldWorld.Enter();
+            Vector3 at = PlayerController.inst.transform.position;
+            OtherPlayer[] players = Enumerable.Range(1, 11).Select(i => new OtherPlayer("Pager" + i, 10)).ToArray();
+            try
+            {
+                foreach (OtherPlayer p in players) p.Send(new MoveDetailRequestPacket(at.x + 2f, at.y, at.z + 2f, 0f, 0f, 0f));
+                Assert.True(FieldWorld.Run(() => players.All(p => SceneManager.opcManager.GetOPCByPlayerName(p.Character.Name) != null), 10f), "the players did not come up");
+                FieldWorld.Open(MainMenuExec.UIManagerKind.BLACK_LIST);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<BlackListMainWindow>() != null && ConnectingDialogBase.Inst == null, 10f));
+                FieldWorld.Run(() => false, 0.3f);
+                Player.Click(Object.FindObjectOfType<BlackListMainWindow>().transform.Find("SearchButton").gameObject);
+                System.Func<string[]> listed = () => Object.FindObjectsOfType<BlackListBar>().Where(b => b.gameObject.activeInHierarchy && b.PlayerNo != 0).Select(b => b.PlayerName).ToArray();
+                Assert.True(FieldWorld.Run(() => listed().Length == 10, 10f), "the first page did not list ten");
+                string[] first = listed();
+                int all = SceneManager.opcManager.GetOPCList().Count;
+                Player.Click(Object.FindObjectOfType<BlackListSearchWindow>().transform.Find("PageControl/RightButton").gameObject);
+                Assert.True(FieldWorld.Run(() => !listed().SequenceEqual(first), 5f), "the second page was not shown");
+                string[] second = listed();
+                Assert.Equal(all - 10, second.Length);
+                Assert.Empty(second.Intersect(first));
+            }
+            finally
+            {
+                foreach (OtherPlayer p in players) p.Dispose();
+                foreach (BlackListManager manager in Object.FindObjectsOfType<BlackListManager>()) Object.Destroy(manager.gameObject);
+                UIManager.MainUIVisible = true;
+                FieldWorld.Leave();
+            }
+        }
+
         // the black list (main menu) lists the players on it; tapping one asks whether to take them off, and yes takes
         // them off the list the server keeps
         [Fact]
