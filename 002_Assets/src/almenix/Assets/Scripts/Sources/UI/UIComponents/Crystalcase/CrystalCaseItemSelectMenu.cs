@@ -320,7 +320,13 @@ public class CrystalCaseItemSelectMenu : UiPanelControl
 
         foreach (var bar in barList.list)
         {
-            if (itemInfo[startIndex].WeaponInfo == null && itemInfo[startIndex].ClothInfo == null && itemInfo[startIndex] != null && itemInfo.Count > startIndex)
+            if (itemInfo.Count <= startIndex || itemInfo[startIndex] == null)
+            {
+                startIndex++;
+                continue;
+            }
+
+            if (itemInfo[startIndex].WeaponInfo == null && itemInfo[startIndex].ClothInfo == null)
             {
                 if (itemInfo[startIndex].Bag.Value.itemNo != 0)
                 {
