@@ -129,7 +129,7 @@ namespace GuildRoom
 				});
 				if(in_bag)
 				{
-					for(int i = 0; i < item.itemCount; ++i)
+					for(int i = 0; i < item.itemCount && use_count + i < m_use_amount; ++i)
 					{
 						yield return CommonApi.GuildRoomHouseTimeItem((ServerApiResult shorten_result) => 
 						{
