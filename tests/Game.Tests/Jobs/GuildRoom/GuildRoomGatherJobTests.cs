@@ -45,6 +45,44 @@ namespace Game.Tests.Jobs.GuildRoom
             }
         }
 
+        // the guild holds 95 stone of the 100 its house keeps (GuildRoomHouseLevelUptable, level 1): the mine's 10 fill it, 5
+        // are taken and told, the other 5 are thrown away and told so
+        [Fact]
+        public void MineFillsTheGuildsStoneToItsMaxAndThrowsTheRestAway()
+        {
+            FieldWorld.Enter();
+            Guild guild = GuildWorld.Belong(true);
+            guild.Materials[5201] = 95;             // gathered earlier, which a new guild cannot have
+            try
+            {
+                GuildWorld.EnterFarm(guild);
+                GuildWorld.Talk(148);
+                GuildRoomMining.MiningBar bar = null;
+                Assert.True(FieldWorld.Run(() => (bar = Object.FindObjectOfType<GuildRoomMining.MiningBar>()) != null && ConnectingDialogBase.Inst == null, 10f), "the mine's section was not listed");
+                Player.RunFrames(1);
+                Player.Click(bar.gameObject);
+                OKWindowWithMultiMessage told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null, 10f), "the stone was not told");
+                string five = string.Format(StringTable.GetStringTable(StringTable.TableData.GuildRoomFarm_material_count), "石材", 5) + "\n";
+                Assert.Equal(five, told.transform.Find("Message1").GetComponent<UILabel>().text);
+                Assert.Equal(100, guild.Materials[5201]);
+                Player.Click(told.transform.Find("OKButton").gameObject);
+                OKWindowWithMultiMessage thrown = null;
+                Assert.True(FieldWorld.Run(() => (thrown = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null && thrown != told, 10f), "the stone thrown away was not told");
+                Assert.Equal(five, thrown.transform.Find("Message1").GetComponent<UILabel>().text);
+                Player.Click(thrown.transform.Find("OKButton").gameObject);
+                Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<OKWindowWithMultiMessage>() == null && ConnectingDialogBase.Inst == null, 10f));
+                Assert.Equal(100, guild.Materials[5201]);
+            }
+            finally
+            {
+                GuildWorld.Close("UIClient", "YesNoWindow2", "MiningWindow", "ItemListWindow");
+                GuildWorld.Forget(guild);
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
+
         // in the farm, the fishing spot (147) asks for bait: the bait held is set (asked, told; the server keeps it waiting for
         // its lottery's fish time, and the bait is used); when the fish bites, the spot's raise button catches it: the server's
         // lottery of the bait (GuildRoomItemTable) gives one ニジマス, taken into the bag and told
