@@ -89,5 +89,43 @@ namespace Game.Tests.Jobs.ShopTrade
                 FieldWorld.Leave();
             }
         }
+
+        // the box keeps 11 jellies: the take-back window lists them ten a page; the only one on page two taken back, the
+        // window turns back to page one (now the last page) and shows its ten jellies
+        [Fact]
+        public void TakingBackTheOnlyItemOfTheLastPageTurnsBackToThePageBefore()
+        {
+            FieldWorld.Enter();
+            lock (ItemServer.Alice.SyvoDex)
+                for (int i = 0; i < 11; i++) ItemServer.Alice.SyvoDex.Add(new GameServer.BagItem { Uid = ItemServer.Alice.NewItemUid(), No = 4001, Count = 1 });
+            SyvoDexRetrieveWindow retrieve = null;
+            try
+            {
+                FieldNpc.Talk(179);
+                FieldNpc.ReadToTheEnd();
+                SyvoDexSelectWindow menu = null;
+                Assert.True(FieldWorld.Run(() => (menu = Object.FindObjectOfType<SyvoDexSelectWindow>()) != null, 5f));
+                Player.Click(menu.transform.Find("RetrieveButton").gameObject);
+                BarPageControl page = null;
+                Assert.True(FieldWorld.Run(() => (retrieve = Object.FindObjectOfType<SyvoDexRetrieveWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && (page = retrieve.GetComponentInChildren<BarPageControl>()).MaxPage == 2, 10f));
+                Player.Click(page.transform.Find("RightButton").gameObject);
+                Assert.Equal(2, page.NowPage);
+
+                Player.Click(retrieve.transform.Find("RetrieveButton").gameObject);
+                Assert.True(FieldWorld.Run(() => ItemServer.Alice.SyvoDex.Count == 10 && ConnectingDialogBase.Inst == null && !SyvoDexUIManager.inst.IsWait, 10f));
+                Assert.Equal((1, 1), (page.NowPage, page.MaxPage));
+                Assert.Equal(10, retrieve.GetComponentsInChildren<SyvoDexInfoBar>().Length);
+                Assert.Null(Object.FindObjectOfType<OkWindowExec>());
+            }
+            finally
+            {
+                if (SyvoDexUIManager.inst != null) SyvoDexUIManager.inst.AllDelete();
+                if (retrieve != null) Object.Destroy(retrieve.gameObject);
+                ItemServer.Alice.SyvoDex.Clear();
+                ItemServer.Hold();
+                FieldWorld.Leave();
+            }
+        }
     }
 }
