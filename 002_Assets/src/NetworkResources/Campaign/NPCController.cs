@@ -1235,8 +1235,7 @@ public class NPCController : FieldPlayerController
 									if (System.IO.File.Exists(fileName))
 									{
 										CommonApi.SetServerSessionTimeOut(int.Parse(constElement[moviePlayerNum].value[1]));
-										yield return Handheld.PlayFullScreenMovie(ServerInfo.currentServerInfo.ResourceServerDataUrl
-											+ constElement[moviePlayerNum].value[0],
+										yield return Handheld.PlayFullScreenMovie("file://" + fileName,
 											Color.black, FullScreenMovieControlMode.CancelOnInput);
 										CommonApi.SetServerSessionTimeOut(0);
 									}
@@ -1263,8 +1262,7 @@ public class NPCController : FieldPlayerController
 
 										if (System.IO.File.Exists(fileName))
 										{
-											yield return Handheld.PlayFullScreenMovie(ServerInfo.currentServerInfo.ResourceServerDataUrl
-												+ constElement[moviePlayerNum].value[0],
+											yield return Handheld.PlayFullScreenMovie("file://" + fileName,
 												Color.black, FullScreenMovieControlMode.CancelOnInput);
 										}
 										//設定値はデフォルトに戻す
