@@ -553,7 +553,7 @@ public partial class NetManager : MonoBehaviour
 		yield return CommonApi.QuestAcceptListStart((_obj) => {
 			for (int i = 0; i < _obj.infoS.Length; i++) {
 				QuestElement ele = GlobalResources.instance.questData.find(_obj.infoS[i].quest_id);
-				if (ele.quest_kind == 4 && ele.special_defeat_field_no != nextFieldNo) {
+				if (ele != null && ele.quest_kind == 4 && ele.special_defeat_field_no != nextFieldNo) {
 					int progress = QuestUtil.GetQuestProgress(ele, _obj.infoS[i]);
 					//100％なら何もしないようにする
 					if (progress < 100) {
