@@ -203,7 +203,7 @@ namespace Avabel.AutoGuide.ActionNode
 			foreach (var acceptedQuest in SceneManager.questProgressManager.QuestAcceptList)
 			{
 				var quest = GlobalResources.instance.questData.find(acceptedQuest.quest_id);
-				if (quest.quest_kind == (int)QuestElement.QUEST_KIND.Special
+				if (quest != null && quest.quest_kind == (int)QuestElement.QUEST_KIND.Special
 				 && quest.special_defeat_field_no == SceneManager.currentField.field_no)
 				{
 					if (SceneManager.questProgressManager.progressQuestId != acceptedQuest.quest_id)
@@ -222,6 +222,7 @@ namespace Avabel.AutoGuide.ActionNode
 			foreach (var info in SceneManager.questProgressManager.QuestAcceptList)
 			{
 				var quest = GlobalResources.instance.questData.find(info.quest_id);
+				if (quest == null) continue;
 				var questKind = (QuestElement.QUEST_KIND)quest.quest_kind;
 				var questType = (QuestElement.QUEST_CATEGORY_TYPE)quest.category;
 				if (SceneManager.questProgressManager.progressQuestId != info.quest_id
