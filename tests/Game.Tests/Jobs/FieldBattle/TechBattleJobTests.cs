@@ -292,5 +292,56 @@ namespace Game.Tests.Jobs.FieldBattle
                 FieldWorld.Leave();
             }
         }
+
+        // another player's room (Gale, on his own client, makes a room of the group battle as the reception makes it and stands
+        // in it) is listed with its battle and members; opened, its detail shows the members, and its join (its question
+        // answered yes) takes the player's place in it on the server and the player into the battle's field (30003)
+        [Fact]
+        public void AnotherPlayersRoomIsJoinedFromTheList()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            using var gale = new OtherPlayer("Gale", 30);
+            long uid = 0;
+            try
+            {
+                gale.Send(new PvpMakeRoomRequest(30003, 6, 600, 1800, "", "", FieldVsRule.TechnicalBattle, 0, PvpRoomMode.TechnicalBattle, 2, 1, 100, false,
+                    PvRuleElement.TeamType.FREE, false, false, false, 0, 8, 0));
+                Assert.True(FieldWorld.Run(() => gale.Received(PacketType.PACKET_TYPE_PVP_MAKE_ROOM) != null, 10f), "no room made");
+                gale.Send(new PvpListRequest(false, 0, PvpRoomMode.TechnicalBattle, PvRuleElement.TeamType.SEACH_ALL, false));
+                Assert.True(FieldWorld.Run(() => gale.Received(PacketType.PACKET_TYPE_PVP_LIST_ROOM) != null, 10f), "no room list");
+                var made = new PvpListRoomResponsePacket();
+                made.ReadResponse(gale.Received(PacketType.PACKET_TYPE_PVP_LIST_ROOM));
+                uid = made.reserve_map_uid;
+                gale.Send(new CommandRequestPacket("mapchange", (2100000000L + uid).ToString()));
+                Assert.True(FieldWorld.Run(() => gale.Received(PacketType.PACKET_TYPE_MOBFIELDCHANGE) != null, 10f), "Gale did not change field");
+                gale.Send(new MobfieldInRequest(false, false, 1, gale.Character.No, (int)uid));
+                Assert.True(FieldWorld.Run(() => gale.Character.FieldNo == 30003, 10f), "Gale did not enter his room");
+
+                TechBattleRoomSelectMenu menu = RoomList();
+                TechBattleRoomBar bar = Assert.Single(menu.GetComponentsInChildren<TechBattleRoomBar>(), b => b.gameObject.activeSelf);
+                Assert.Equal("みんなのバトルステージ 1/6", bar.transform.Find("CategoryLabel").GetComponent<UILabel>().text + " " + bar.transform.Find("MemberLabel").GetComponent<UILabel>().text);
+                Player.Click(bar.gameObject);
+                TechBattleRoomDetailMenu detail = null;
+                Assert.True(FieldWorld.Run(() => (detail = Object.FindObjectOfType<TechBattleRoomDetailMenu>()) != null
+                    && detail.transform.Find("RightTitleLabel").GetComponent<UILabel>().text == "メンバー(1/6)", 10f), "the room's detail did not open");
+                Player.Click(detail.transform.Find("JoinButton").gameObject);
+                YesNoExec ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoExec>()) != null, 10f), "no join question");
+                Player.Click(ask.transform.Find("Yes").gameObject);
+
+                OkWindowExec failed = null;
+                Assert.True(FieldWorld.Run(() => (failed = Object.FindObjectOfType<OkWindowExec>()) != null || NetManager.inst.channelFieldNo == 30003
+                    && NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && UIManager.MainUIVisible, 30f), "the battle was not entered");
+                Assert.Null(failed?.transform.Find("MessageLabel").GetComponent<UILabel>().text);
+                Assert.Equal((uid, 30003), (alice.RoomUid, alice.FieldNo));
+            }
+            finally
+            {
+                FieldWorld.ReturnHome();
+                if (uid != 0) FieldWorld.Server.RemoveRoom(uid);   // Gale gives it up
+                FieldWorld.Leave();
+            }
+        }
     }
 }
