@@ -51,6 +51,9 @@ namespace Host
 
 			HostSettings settings = HostSettings.Load(settingsPath);
 			GameServer.Server server = startServer ? Boot.StartServer(settings) : null;
+			// the server of this process is a new one, its characters numbered from 1 again: the game's PlayerPrefs of an earlier
+			// run are of that run's characters (the tutorial's steps done, kept per character number), not of this server's
+			if (startServer) UnityEngine.PlayerPrefs.DeleteAll();
 			Runner.Log("game server 127.0.0.1:" + settings.gamePort + ", HTTP server 127.0.0.1:" + settings.httpPort + ", language " + settings.language);
 			Boot.Start(settings);
 			runner.Run(null, seconds);
