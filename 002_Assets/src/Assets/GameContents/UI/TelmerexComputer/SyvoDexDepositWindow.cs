@@ -332,6 +332,21 @@ public class SyvoDexDepositWindow : UiPanelControl
         {
             PlayerController.inst.playerStatus.UpdateStatus(obj);
         }, new ChrStatRequestPacket());
+        LoadSelectList();
+        if ((UnityEngine.Object)m_SelectBar != (UnityEngine.Object)null)
+        {
+            m_SelectBar.ChangeColor(false);
+        }
+        m_SelectBar = null;
+        m_SelectBag = null;
+        UpdateBar(true);
+        m_CategoryButtonObj.GetComponent<Collider>().enabled = true;
+        m_isUpdateInfo = false;
+        CommonUtilBase.DeleteConnectDialog();
+    }
+
+    private void LoadSelectList()
+    {
         if (m_useNewFilterSort && m_NowDispKind == SyvoDexUIManager.ItemKind.SORT_FILTER)
         {
             CreateFilterList();
@@ -347,16 +362,6 @@ public class SyvoDexDepositWindow : UiPanelControl
         {
             m_BarPageCtrl.NowPage = m_BarPageCtrl.MaxPage;
         }
-        if ((UnityEngine.Object)m_SelectBar != (UnityEngine.Object)null)
-        {
-            m_SelectBar.ChangeColor(false);
-        }
-        m_SelectBar = null;
-        m_SelectBag = null;
-        UpdateBar(true);
-        m_CategoryButtonObj.GetComponent<Collider>().enabled = true;
-        m_isUpdateInfo = false;
-        CommonUtilBase.DeleteConnectDialog();
     }
 
     private void CreateBar()
@@ -839,20 +844,7 @@ public class SyvoDexDepositWindow : UiPanelControl
                 {
                     StartCoroutine(manager.ItemDepositTask(m_SelectBag.Value, delegate
                     {
-                        if (m_useNewFilterSort && m_NowDispKind == SyvoDexUIManager.ItemKind.SORT_FILTER)
-                        {
-                            CreateFilterList();
-                        }
-                        else
-                        {
-                            m_SelectList = manager.GetItemBagInfos(m_NowDispKind);
-                            SortFilterUtil.ExecSortItem(ref m_SelectList, m_NowSortKind);
-                        }
-                        m_BarPageCtrl.CalcMaxPage(m_SelectList.Count, MAX_BAR_COUNT);
-                        if (m_BarPageCtrl.NowPage > m_BarPageCtrl.MaxPage)
-                        {
-                            m_BarPageCtrl.NowPage = m_BarPageCtrl.MaxPage;
-                        }
+                        LoadSelectList();
                         m_UseSlotLabel.text = manager.DepositUseSlot.ToString();
                         UpdateBar();
                         CheckSendButtonActive();

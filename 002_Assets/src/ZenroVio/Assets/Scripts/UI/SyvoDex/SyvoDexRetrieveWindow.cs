@@ -147,11 +147,6 @@ public class SyvoDexRetrieveWindow : UiPanelControl
         }, new ChrStatRequestPacket());
 
         selectList = manager.GetSyvoDexData();
-        barPageCtrl.CalcMaxPage(selectList.Count, MAX_BAR_COUNT);
-        if (barPageCtrl.NowPage > barPageCtrl.MaxPage)
-        {
-            barPageCtrl.NowPage = barPageCtrl.MaxPage;
-        }
 
         if (selectBar != null)
         {
