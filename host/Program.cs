@@ -32,14 +32,14 @@ namespace Host
 				{
 				case "--settings": settingsPath = value; i++; break;
 				case "--seconds": seconds = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture); i++; break;
-				case "--click": runner.clicks.Enqueue(value); i++; break;
-				case "--talk": runner.clicks.Enqueue(new Runner.Talk { npcNo = int.Parse(value) }); i++; break;
-				case "--type": runner.clicks.Enqueue(new Runner.Typing { name = value.Substring(0, value.IndexOf('=')), text = value.Substring(value.IndexOf('=') + 1) }); i++; break;
-				case "--key": runner.clicks.Enqueue(new Runner.Key { key = (UnityEngine.KeyCode)Enum.Parse(typeof(UnityEngine.KeyCode), value) }); i++; break;
-				case "--walk": runner.clicks.Enqueue(new Runner.Walk { x = float.Parse(value.Split(',')[0], System.Globalization.CultureInfo.InvariantCulture), z = float.Parse(value.Split(',')[1], System.Globalization.CultureInfo.InvariantCulture) }); i++; break;
-				case "--debug-page": runner.clicks.Enqueue(new Runner.DebugPage { name = value }); i++; break;
-				case "--click-gui": runner.clicks.Enqueue(new Runner.GuiClick { text = value.Replace("\\n", "\n") }); i++; break;
-				case "--type-gui": runner.clicks.Enqueue(new Runner.GuiTyping { label = value.Substring(0, value.IndexOf('=')), text = value.Substring(value.IndexOf('=') + 1) }); i++; break;
+				case "--click": runner.steps.Enqueue(value); i++; break;
+				case "--talk": runner.steps.Enqueue(new Runner.Talk { npcNo = int.Parse(value) }); i++; break;
+				case "--type": runner.steps.Enqueue(new Runner.Typing { name = value.Substring(0, value.IndexOf('=')), text = value.Substring(value.IndexOf('=') + 1) }); i++; break;
+				case "--key": runner.steps.Enqueue(new Runner.Key { key = (UnityEngine.KeyCode)Enum.Parse(typeof(UnityEngine.KeyCode), value) }); i++; break;
+				case "--walk": runner.steps.Enqueue(new Runner.Walk { x = float.Parse(value.Split(',')[0], System.Globalization.CultureInfo.InvariantCulture), z = float.Parse(value.Split(',')[1], System.Globalization.CultureInfo.InvariantCulture) }); i++; break;
+				case "--debug-page": runner.steps.Enqueue(new Runner.DebugPage { name = value }); i++; break;
+				case "--click-gui": runner.steps.Enqueue(new Runner.GuiClick { text = value.Replace("\\n", "\n") }); i++; break;
+				case "--type-gui": runner.steps.Enqueue(new Runner.GuiTyping { label = value.Substring(0, value.IndexOf('=')), text = value.Substring(value.IndexOf('=') + 1) }); i++; break;
 				case "--name": runner.characterName = value; i++; break;
 				case "--sign-in-random": runner.signInRandom = true; break;
 				case "--server": startServer = true; break;

@@ -17,8 +17,8 @@ namespace Host
 	/// </summary>
 	public class Runner
 	{
-		// the name or path of an object to click, a Talk, a Typing or a Walk
-		public readonly Queue<object> clicks = new Queue<object>();
+		// the steps in order: the name or path of an object to click, a Talk, a Typing, a Walk, a Key, a DebugPage, a GuiClick or a GuiTyping
+		public readonly Queue<object> steps = new Queue<object>();
 		public string characterName;
 
 		// walk up to NPC npcNo of the field (ServerResources/dat/NPCs.json) and press the talk key
@@ -149,37 +149,37 @@ namespace Host
 				}
 			}
 			if (debugPage != null) DrawDebugPage();
-			if (clicks.Count > 0 && clicks.Peek() is DebugPage && InField())
+			if (steps.Count > 0 && steps.Peek() is DebugPage && InField())
 			{
-				string page = ((DebugPage)clicks.Dequeue()).name;
+				string page = ((DebugPage)steps.Dequeue()).name;
 				Log("debug menu, page " + page);
 				// the debug menu once (a second would find the first's buttons renamed); the page drawn is the last one opened
 				if (UnityEngine.Object.FindObjectOfType<SimpleDebugControl>() == null) CommonApi.CreateDebugMenu();
 				if (debugPage != null) UnityEngine.Object.Destroy(debugPage.gameObject);
 				debugPage = (MonoBehaviour)new GameObject(page).AddComponent(typeof(CommonApi).Assembly.GetType(page));
 			}
-			if (clicks.Count > 0 && WebViewPlugin.Shown != null)
+			if (steps.Count > 0 && WebViewPlugin.Shown != null)
 			{
-				if (OnWebView(WebViewPlugin.Shown, clicks.Peek()))
+				if (OnWebView(WebViewPlugin.Shown, steps.Peek()))
 				{
-					clicks.Dequeue();
+					steps.Dequeue();
 					return;
 				}
-				if (!(clicks.Peek() is string || clicks.Peek() is Typing)) return;
+				if (!(steps.Peek() is string || steps.Peek() is Typing)) return;
 			}
-			if (clicks.Count > 0 && !(clicks.Peek() is DebugPage || clicks.Peek() is GuiClick || clicks.Peek() is GuiTyping) && (clicks.Peek() is Talk ? Talking(((Talk)clicks.Peek()).npcNo) : clicks.Peek() is Walk ? Walking((Walk)clicks.Peek()) : clicks.Peek() is Key ? Pressing((Key)clicks.Peek()) : Hit(clicks.Peek()))) clicks.Dequeue();
+			if (steps.Count > 0 && !(steps.Peek() is DebugPage || steps.Peek() is GuiClick || steps.Peek() is GuiTyping) && (steps.Peek() is Talk ? Talking(((Talk)steps.Peek()).npcNo) : steps.Peek() is Walk ? Walking((Walk)steps.Peek()) : steps.Peek() is Key ? Pressing((Key)steps.Peek()) : Hit(steps.Peek()))) steps.Dequeue();
 		}
 
 		// draws the debug page (its OnGUI_Draw) as one GUI pass, with the next step's press or typing when it is one: the step is
 		// done when the page drew its button or field, else it waits for a pass that does
 		void DrawDebugPage()
 		{
-			object step = clicks.Count > 0 ? clicks.Peek() : null;
+			object step = steps.Count > 0 ? steps.Peek() : null;
 			if (step is GuiClick) Player.ClickGUI(((GuiClick)step).text);
 			if (step is GuiTyping) Player.TypeGUI(((GuiTyping)step).label, ((GuiTyping)step).text);
 			debugPage.GetType().GetMethod("OnGUI_Draw")?.Invoke(debugPage, new object[] { Screen.width / 2f, 120f, 8f, 60f, 40f });
 			if (!Player.EndGUIPass() || !(step is GuiClick || step is GuiTyping)) return;
-			clicks.Dequeue();
+			steps.Dequeue();
 			if (step is GuiClick) Log("press the debug page's button " + ((GuiClick)step).text.Replace("\n", "\\n"));
 			else Log("type " + ((GuiTyping)step).text + " into the debug page's field " + ((GuiTyping)step).label);
 		}

@@ -36,8 +36,8 @@ namespace Game.Tests.Start
             AtTheTitle(() =>
             {
                 Runner menu = new Runner();
-                menu.clicks.Enqueue("MenuButton");
-                menu.clicks.Enqueue("OptionButton");
+                menu.steps.Enqueue("MenuButton");
+                menu.steps.Enqueue("OptionButton");
                 global::Config.Window.ConfigWindow_Main config = null;
                 Assert.True(menu.Run(() => (config = UnityEngine.Object.FindObjectOfType<global::Config.Window.ConfigWindow_Main>()) != null
                     && config.GetComponentsInChildren<global::Config.Window.ConfigComponent_Toggle>().Length > 0, 20f), "no settings");
@@ -65,7 +65,7 @@ namespace Game.Tests.Start
             AtTheTitle(() =>
             {
                 Runner account = new Runner();
-                account.clicks.Enqueue("AccountButton");
+                account.steps.Enqueue("AccountButton");
                 SelectSignInWindow choice = null;
                 Assert.True(account.Run(() => (choice = UnityEngine.Object.FindObjectOfType<SelectSignInWindow>()) != null, 10f), "no choice of the hand-over");
                 Assert.Equal(StringTable.LoginUI5, Text(choice, "TitleLabel"));
@@ -96,20 +96,20 @@ namespace Game.Tests.Start
                 string code = System.Text.RegularExpressions.Regex.Match(page, "引き継ぎコード: (\\w+)").Groups[1].Value;
 
                 Runner runner = new Runner();
-                foreach (string step in new[] { "BackButton", "YesButton", "AccountButton", "RegistButton" }) runner.clicks.Enqueue(step);
+                foreach (string step in new[] { "BackButton", "YesButton", "AccountButton", "RegistButton" }) runner.steps.Enqueue(step);
                 Assert.True(runner.Run(() => Garnorex.Plugin.WebView.WebViewPlugin.Shown != null, 150f), "no registration page");
                 Assert.StartsWith("引き継ぎコード: ", Garnorex.Plugin.WebView.WebViewPlugin.Shown.Text);
                 Assert.DoesNotContain(code, Garnorex.Plugin.WebView.WebViewPlugin.Shown.Text);
-                runner.clicks.Enqueue("ゲームに戻る");
+                runner.steps.Enqueue("ゲームに戻る");
                 Assert.True(runner.Run(() => Garnorex.Plugin.WebView.WebViewPlugin.Shown == null && UnityEngine.Object.FindObjectOfType<SelectSignInWindow>() == null && StartButtonHittable(), 10f), "the title did not come back");
 
-                foreach (string step in new[] { "AccountButton", "CallAccountButton" }) runner.clicks.Enqueue(step);
-                runner.clicks.Enqueue(new Runner.Typing { name = "code", text = code });
-                runner.clicks.Enqueue("引き継ぐ");
+                foreach (string step in new[] { "AccountButton", "CallAccountButton" }) runner.steps.Enqueue(step);
+                runner.steps.Enqueue(new Runner.Typing { name = "code", text = code });
+                runner.steps.Enqueue("引き継ぐ");
                 Assert.True(runner.Run(() => AccountInfo.inst.unique_id == bob.GarnorexId, 20f), "the account was not taken over");
                 Assert.NotEqual(bobToken, bob.Token);          // the code's device no longer signs in with its token
                 Assert.Equal(bob.Token, AccountInfo.inst.token);
-                runner.clicks.Enqueue("GameStartButton");
+                runner.steps.Enqueue("GameStartButton");
                 Assert.True(runner.Run(() => UnityEngine.Object.FindObjectOfType<CharacterSelectWindowManager>() != null
                     && CharacterSelectWindow.m_ChrListResPacket != null && CharacterSelectWindow.m_ChrListResPacket.inCharaInfo.Select(c => c.inCharaName).SequenceEqual(new[] { "Bob" }), 20f), "the start did not list Bob");
             });
@@ -135,7 +135,7 @@ namespace Game.Tests.Start
                     Assert.Equal(page.Item3, shown.Text);
                     Runner back = new Runner();
                     if (page.Item1 == "WebButton") Player.Click(view.transform.Find("DispRoot/CloseButton").gameObject);
-                    else back.clicks.Enqueue(new Runner.Key { key = KeyCode.Escape });
+                    else back.steps.Enqueue(new Runner.Key { key = KeyCode.Escape });
                     Assert.True(back.Run(() => view == null && StartButtonHittable(), 10f), page.Item1 + ": the title did not come back");
                 }
             });
@@ -203,7 +203,7 @@ namespace Game.Tests.Start
             AtTheTitle(() =>
             {
                 Runner links = new Runner();
-                foreach (string name in new[] { "IconButton", "IrunaButton", "MenuButton", "FriendCodeButton" }) links.clicks.Enqueue(name);
+                foreach (string name in new[] { "IconButton", "IrunaButton", "MenuButton", "FriendCodeButton" }) links.steps.Enqueue(name);
                 Assert.True(links.Run(() => Player.OpenedUrls.Count == 3, 10f));
                 Assert.Equal(new[] { AvabelSetting.Instance.PromotionUrlOnPlatform, "https://play.google.com/store/apps/details?id=com.example.gameclient",
                     AvabelSetting.Instance.GetDataOnPlatform().FriendInvitationUrl }, Player.OpenedUrls);
@@ -265,9 +265,9 @@ namespace Game.Tests.Start
         static T Opened<T>(params string[] clicks) where T : Component
         {
             Runner runner = new Runner();
-            foreach (string name in clicks) runner.clicks.Enqueue(name);
+            foreach (string name in clicks) runner.steps.Enqueue(name);
             T window = null;
-            Assert.True(runner.Run(() => runner.clicks.Count == 0 && (window = UnityEngine.Object.FindObjectOfType<T>()) != null, 10f), "no " + typeof(T).Name);
+            Assert.True(runner.Run(() => runner.steps.Count == 0 && (window = UnityEngine.Object.FindObjectOfType<T>()) != null, 10f), "no " + typeof(T).Name);
             return window;
         }
 
@@ -285,7 +285,7 @@ namespace Game.Tests.Start
                 server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Bob" }, 4, out no);
                 Told();                                // the creation's first notice
                 Runner create = new Runner();
-                create.clicks.Enqueue("CompleteButton");
+                create.steps.Enqueue("CompleteButton");
                 NameInputWindow input = null;
                 Assert.True(create.Run(() => (input = UnityEngine.Object.FindObjectsOfType<NameInputWindow>().FirstOrDefault(w => w.gameObject.activeInHierarchy)) != null, 60f), "no name input");
 
@@ -294,8 +294,8 @@ namespace Game.Tests.Start
 
                 Assert.True(new Runner().Run(() => input.gameObject.activeInHierarchy, 5f));
                 Runner symbols = new Runner();
-                symbols.clicks.Enqueue(new Runner.Typing { name = "NameInputWindow/NameInput", text = "[ff0000][-]" });
-                Assert.True(symbols.Run(() => symbols.clicks.Count == 0, 10f), "not typed");
+                symbols.steps.Enqueue(new Runner.Typing { name = "NameInputWindow/NameInput", text = "[ff0000][-]" });
+                Assert.True(symbols.Run(() => symbols.steps.Count == 0, 10f), "not typed");
                 Player.Click(input.transform.Find("OKButton").gameObject);
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.UI_INPUTCHARANAME), Told());
 
@@ -303,8 +303,8 @@ namespace Game.Tests.Start
                 input.transform.Find("NameInput").GetComponent<UIInput>().text = "Bob";
                 Player.Click(input.transform.Find("OKButton").gameObject);
                 Runner yes = new Runner();
-                yes.clicks.Enqueue("YesNoWindow/YesButton");
-                Assert.True(yes.Run(() => yes.clicks.Count == 0, 10f), "no confirmation");
+                yes.steps.Enqueue("YesNoWindow/YesButton");
+                Assert.True(yes.Run(() => yes.steps.Count == 0, 10f), "no confirmation");
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.UI_UNABLENAME), Told());
                 Assert.Single(server.Accounts.CharactersOf(other));
 
@@ -323,10 +323,10 @@ namespace Game.Tests.Start
                 Assert.True(new Runner().Run(() => !manager.IsCameraMoving && camera.localPosition == far, 5f), "the camera did not go back");
 
                 Runner carol = new Runner();
-                carol.clicks.Enqueue("CompleteButton");
-                carol.clicks.Enqueue(new Runner.Typing { name = "NameInputWindow/NameInput", text = "Car ol" });
-                carol.clicks.Enqueue("OKButton");
-                carol.clicks.Enqueue("YesButton");
+                carol.steps.Enqueue("CompleteButton");
+                carol.steps.Enqueue(new Runner.Typing { name = "NameInputWindow/NameInput", text = "Car ol" });
+                carol.steps.Enqueue("OKButton");
+                carol.steps.Enqueue("YesButton");
                 Assert.True(carol.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && PlayerController.inst != null, 60f), "Carol did not log in");
                 Assert.Equal("Carol", PlayerController.inst.fieldPlayer.playerName);
                 Assert.Equal(1, PlayerController.inst.GetAvatar.sex_no);
@@ -361,8 +361,8 @@ namespace Game.Tests.Start
             Booted(server =>
             {
                 Runner runner = new Runner();
-                runner.clicks.Enqueue("BackButton");
-                runner.clicks.Enqueue("YesButton");
+                runner.steps.Enqueue("BackButton");
+                runner.steps.Enqueue("YesButton");
                 Assert.True(runner.Run(() => TitleWindowExec.m_instance != null && StartButtonHittable(), 150f));
                 check(server);
             });
@@ -380,8 +380,8 @@ namespace Game.Tests.Start
                 Assert.Equal(16, NorvelinSDK.getInstance().DeviceID.Length);
                 Assert.Equal(GameConstants.WebAPIDistributionCode + "_" + NorvelinSDK.getInstance().DeviceID, Avabel.Services.asbAuthService.AuthKey);
                 Runner runner = new Runner();
-                runner.clicks.Enqueue("BackButton");
-                runner.clicks.Enqueue("YesButton");
+                runner.steps.Enqueue("BackButton");
+                runner.steps.Enqueue("YesButton");
                 Assert.True(runner.Run(() => TitleWindowExec.m_instance != null && StartButtonHittable(), 60f), "the title did not come");
             }, () =>
             {

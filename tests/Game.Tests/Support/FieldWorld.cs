@@ -47,9 +47,9 @@ namespace Game.Tests.Support
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
             Boot.Start(settings);
             Runner runner = new Runner { signInRandom = true, characterName = "Alice" };
-            runner.clicks.Enqueue("CompleteButton");
-            runner.clicks.Enqueue("OKButton");
-            runner.clicks.Enqueue("YesButton");
+            runner.steps.Enqueue("CompleteButton");
+            runner.steps.Enqueue("OKButton");
+            runner.steps.Enqueue("YesButton");
             Assert.True(runner.Run(InField, 120f), "the start did not reach the field");
             // a new character starts in the tutorial's grassland (field 40), where the guide (NPC 1) speaks at its first login
             // and the tutorial's welcome follows; the exit door (NPC 150) then takes it to the town (field 1), its home from then on

@@ -24,9 +24,9 @@ namespace Game.Tests.Jobs.Debug
             account.BankMoney = 1000;
             // the host's --debug-page draws the page in the field; --click-gui presses its buttons
             var runner = new Runner();
-            runner.clicks.Enqueue(new Runner.DebugPage { name = "BankDebug" });
+            runner.steps.Enqueue(new Runner.DebugPage { name = "BankDebug" });
             foreach (string button in new[] { ">", "振込金額\n++(100)", "ゴールド保管庫\n振り込み通信\n(100)" })
-                runner.clicks.Enqueue(new Runner.GuiClick { text = button });
+                runner.steps.Enqueue(new Runner.GuiClick { text = button });
             try
             {
                 Assert.True(runner.Run(() => GameSystem.inst.chatDatas.allLogDatas.Any(e => e.message.Contains("money=1,095")), 10f));

@@ -17,7 +17,7 @@ namespace Game.Tests.Jobs.Debug
         {
             FieldWorld.Enter();
             var runner = new Runner();
-            runner.clicks.Enqueue(new Runner.DebugPage { name = "BankDebug" });
+            runner.steps.Enqueue(new Runner.DebugPage { name = "BankDebug" });
             SimpleDebugControl menu = null;
             try
             {
@@ -67,7 +67,7 @@ namespace Game.Tests.Jobs.Debug
             GameServer.Character alice = Game.Tests.Jobs.Items.ItemServer.Alice;
             lock (alice.MobBook) alice.MobBook[101] = 4001;
             var runner = new Runner();
-            runner.clicks.Enqueue(new Runner.DebugPage { name = "BankDebug" });
+            runner.steps.Enqueue(new Runner.DebugPage { name = "BankDebug" });
             SimpleDebugControl menu = null;
             MobBookListGetResponse received = null;
             PacketRecieveHandler listen = (type, packet) => received = packet as MobBookListGetResponse ?? received;

@@ -17,8 +17,8 @@ namespace Game.Tests.Jobs.Debug
         {
             FieldWorld.Enter();
             var runner = new Runner();
-            runner.clicks.Enqueue(new Runner.DebugPage { name = "EquipSetDebug" });
-            runner.clicks.Enqueue(new Runner.GuiClick { text = "装備セット\n保存通信\n(1)" });
+            runner.steps.Enqueue(new Runner.DebugPage { name = "EquipSetDebug" });
+            runner.steps.Enqueue(new Runner.GuiClick { text = "装備セット\n保存通信\n(1)" });
             try
             {
                 Assert.True(runner.Run(() => GameSystem.inst.chatDatas.allLogDatas.Any(e => e.message.StartsWith("CommonApi.SaveEquipSetStart=")), 10f));
@@ -43,14 +43,14 @@ namespace Game.Tests.Jobs.Debug
             CommonApi.MapChange(2);
             Assert.True(FieldWorld.Run(() => !NetManager.inst.isLogin, 10f), "the field change did not start");
             var runner = new Runner();
-            runner.clicks.Enqueue(new Runner.DebugPage { name = "ItemSearchDebug" });
-            runner.clicks.Enqueue(new Runner.GuiClick { text = ">>" });
-            runner.clicks.Enqueue(new Runner.GuiTyping { label = "名前:", text = "ゼリー" });
-            runner.clicks.Enqueue(new Runner.GuiClick { text = "検索" });
-            runner.clicks.Enqueue(new Runner.GuiClick { text = "１コ獲得" });
+            runner.steps.Enqueue(new Runner.DebugPage { name = "ItemSearchDebug" });
+            runner.steps.Enqueue(new Runner.GuiClick { text = ">>" });
+            runner.steps.Enqueue(new Runner.GuiTyping { label = "名前:", text = "ゼリー" });
+            runner.steps.Enqueue(new Runner.GuiClick { text = "検索" });
+            runner.steps.Enqueue(new Runner.GuiClick { text = "１コ獲得" });
             try
             {
-                Assert.True(runner.Run(() => runner.clicks.Count == 0, 40f), "the page did not find the item");
+                Assert.True(runner.Run(() => runner.steps.Count == 0, 40f), "the page did not find the item");
                 ItemBagWindow bag = Items.ItemBagJobTests.OpenBag(1);
                 Assert.Contains(bag.GetItemBagInfos(), b => b.itemNo == 4001 && b.itemCount == 1);
             }

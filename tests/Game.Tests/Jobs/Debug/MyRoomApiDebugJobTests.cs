@@ -21,7 +21,7 @@ namespace Game.Tests.Jobs.Debug
             alice.HousingLevel = 10;
             alice.Money = 100000;
             var runner = new Runner();
-            runner.clicks.Enqueue(new Runner.DebugPage { name = "MyRoomApiDebug" });
+            runner.steps.Enqueue(new Runner.DebugPage { name = "MyRoomApiDebug" });
             try
             {
                 MyRoomApiDebug page = null;

@@ -21,13 +21,13 @@ namespace Game.Tests.Jobs.PvpWvw
             GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_pvp"));
             FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Pax", Level = 20, PvpPoints = 5, Job = 4 }, 4, out int pax);
             var page = new Runner();
-            page.clicks.Enqueue(new Runner.DebugPage { name = "PvRankingDebug" });
-            for (int i = 0; i < 3; i++) page.clicks.Enqueue(new Runner.GuiClick { text = "PvPポイント\n+1" });
-            page.clicks.Enqueue(new Runner.GuiClick { text = "PvPポイント\n設定(3)" });
+            page.steps.Enqueue(new Runner.DebugPage { name = "PvRankingDebug" });
+            for (int i = 0; i < 3; i++) page.steps.Enqueue(new Runner.GuiClick { text = "PvPポイント\n+1" });
+            page.steps.Enqueue(new Runner.GuiClick { text = "PvPポイント\n設定(3)" });
             PvPRanking.RankingWindow window = null;
             try
             {
-                Assert.True(page.Run(() => page.clicks.Count == 0 && alice.PvpPoints == 3, 20f), "the debug page did not set the points");
+                Assert.True(page.Run(() => page.steps.Count == 0 && alice.PvpPoints == 3, 20f), "the debug page did not set the points");
                 Object.Destroy(GameObject.Find("PvRankingDebug"));
                 Object.Destroy(Object.FindObjectOfType<SimpleDebugControl>().gameObject);
                 NpcTalk.To(111);

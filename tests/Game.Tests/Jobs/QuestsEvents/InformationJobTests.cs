@@ -28,7 +28,7 @@ namespace Game.Tests.Jobs.QuestsEvents
                 // the back key (Escape, a device's back key: no page before in the web view, the game takes it) closes it and
                 // gives the main UI back
                 Runner back = new Runner();
-                back.clicks.Enqueue(new Runner.Key { key = KeyCode.Escape });
+                back.steps.Enqueue(new Runner.Key { key = KeyCode.Escape });
                 Assert.True(back.Run(() => window == null && WebViewPlugin.Shown == null, 5f), "the back key did not close the notices");
                 Assert.True(UIManager.MainUIVisible);
             }

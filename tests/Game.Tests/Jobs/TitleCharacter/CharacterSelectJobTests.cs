@@ -45,9 +45,9 @@ namespace Game.Tests.Jobs.TitleCharacter
                 // the new-character bar: the creation of Carol leads back to the list
                 Player.Click(bars[1].gameObject);
                 Runner create = new Runner { characterName = "Carol" };
-                create.clicks.Enqueue("CompleteButton");
-                create.clicks.Enqueue("OKButton");
-                create.clicks.Enqueue("YesButton");
+                create.steps.Enqueue("CompleteButton");
+                create.steps.Enqueue("OKButton");
+                create.steps.Enqueue("YesButton");
                 Assert.True(create.Run(() => Window() != null && (bars = Bars()).Length > 0 && Name(bars[1]) == "Carol" && UGUI.FadeView.instance.isIdle, 60f), "Carol was not listed");
                 Assert.Equal("Alice", Name(bars[0]));
 
@@ -137,7 +137,7 @@ namespace Game.Tests.Jobs.TitleCharacter
             Assert.Empty(hud.GetComponentsInChildren<UGUI.SkillTouchButton>());
             Assert.Empty(hud.GetComponentsInChildren<UGUI.ChangeTouchButton>());
             Runner title = new Runner();
-            title.clicks.Enqueue("GameStartButton");
+            title.steps.Enqueue("GameStartButton");
             CharacterSelectBar[] found = null;
             Assert.True(title.Run(() => Window() != null && (found = Bars()).Length > 0 && UGUI.FadeView.instance.isIdle, 60f), "the list did not show");
             Assert.Empty(hud.GetComponentsInChildren<UnityEngine.UI.Graphic>());

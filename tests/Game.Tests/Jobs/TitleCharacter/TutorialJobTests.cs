@@ -201,8 +201,8 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Player.Click(question.transform.Find("Yes").gameObject);
                 Assert.True(FieldWorld.Run(() => TitleWindowExec.m_instance != null, 30f), "no title");
                 Runner title = new Runner();
-                title.clicks.Enqueue("GameStartButton");
-                title.clicks.Enqueue("LoginButton");
+                title.steps.Enqueue("GameStartButton");
+                title.steps.Enqueue("LoginButton");
                 Assert.True(title.Run(() => NetManager.inst.isLogin && !NetManager.inst.isLoginWorking && PlayerController.inst != null
                     || Object.FindObjectOfType<ChannelSelectWindow>() != null, 60f), "Alice did not log in");
                 Assert.Null(Object.FindObjectOfType<ChannelSelectWindow>());
