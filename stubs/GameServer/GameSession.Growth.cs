@@ -331,7 +331,7 @@ namespace GameServer
             Character c = Character;
             request.ReadShort();                       // cost items used
             JArray trigger = DatRow("ReincarnationTrigger", c.ReincarnationCount);
-            JArray cost = trigger != null ? DatRow("ReincarnationLevelCost", Math.Max((int)c.Level, (int)trigger[1])) : null;
+            JArray cost = trigger != null ? DatRow("ReincarnationLevelCost", Math.Max(c.Level, (int)trigger[1])) : null;
             BagItem medal = null;
             lock (c.Bag) medal = c.Bag.Find(b => b.No == ConstInt(GameConstants.REINCARNATION_COST_ITEM_NO, 0) && !b.Locked);
             ServerApiResult result = ServerApiResult.SUCCESS_REINCARNATION;

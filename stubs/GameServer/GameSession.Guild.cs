@@ -555,9 +555,9 @@ namespace GameServer
         void GuildRecruitSet(BinaryInputStream request)
         {
             request.ReadInt();                         // guild (0: the own)
-            byte amount = (byte)request.ReadByte();
-            short min = (short)request.ReadShort();
-            short max = (short)request.ReadShort();
+            byte amount = request.ReadByte();
+            short min = request.ReadShort();
+            short max = request.ReadShort();
             string message = request.ReadStdString(true);
             int policy = request.ReadInt();
             Guild guild = OwnGuild;

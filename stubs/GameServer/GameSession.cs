@@ -406,7 +406,7 @@ namespace GameServer
                     Character.HomeEntrance = int.Parse(home[1]);
                     // saved from a tutorial field (Consts TutorialFieldNo_*): the tutorial is not yet left, on which its exit
                     // door (TutorialExitTransfer) takes the character to the home
-                    bool tutorial = Character.FieldNo == (int)ConstNumber("TutorialFieldNo_Grassland", 0) || Character.FieldNo == (int)ConstNumber("TutorialFieldNo_Mine", 0);
+                    bool tutorial = Character.FieldNo == ConstNumber("TutorialFieldNo_Grassland", 0) || Character.FieldNo == ConstNumber("TutorialFieldNo_Mine", 0);
                     SendCommand(command, ((int)(tutorial ? ServerApiResult.TutorialNotYet : ServerApiResult.GAMEAPIRESULT_OK)).ToString());
                     break;
                 case "mapchange":

@@ -240,7 +240,7 @@ namespace GameServer
             lock (m_Lock)
             {
                 bool accepted;
-                return m_Answers.TryGetValue(characterNo, out accepted) ? accepted : (bool?)null;
+                return m_Answers.TryGetValue(characterNo, out accepted) ? accepted : null;
             }
         }
 

@@ -242,7 +242,7 @@ namespace GameServer
             lock (s_Lock)
             {
                 KeyValuePair<string, int> pet;
-                return s_Pets.TryGetValue(petNo, out pet) ? pet : (KeyValuePair<string, int>?)null;
+                return s_Pets.TryGetValue(petNo, out pet) ? pet : null;
             }
         }
 
@@ -253,7 +253,7 @@ namespace GameServer
             lock (s_Lock)
             {
                 int exp;
-                return s_LevelExp.TryGetValue(level, out exp) ? exp : (int?)null;
+                return s_LevelExp.TryGetValue(level, out exp) ? exp : null;
             }
         }
 

@@ -15,7 +15,7 @@ public static class NGUITools
 	// Instantiates the prefab as a child of the parent, on the parent's layer.
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		GameObject go = (GameObject)Object.Instantiate(prefab);
+		GameObject go = Object.Instantiate(prefab);
 		if (go != null) go.name = prefab.name;
 		Attach(go, parent);
 		return go;

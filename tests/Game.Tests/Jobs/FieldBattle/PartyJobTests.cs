@@ -230,7 +230,7 @@ namespace Game.Tests.Jobs.FieldBattle
                 Player.Click(input.transform.Find("OkButton").gameObject);
                 Assert.True(FieldWorld.Run(() => quo.Received(PacketType.PACKET_TYPE_PARTY_INVITE_PROMPT_KBN) != null, 5f), "Quo was not invited");
                 BinaryInputStream invited = quo.Received(PacketType.PACKET_TYPE_PARTY_INVITE_PROMPT_KBN);
-                Assert.Equal((alice.No, "Alice", "come along", (long)pim.Character.No), (invited.ReadInt(), invited.ReadStdString(false), invited.ReadStdString(false), invited.ReadLongLong()));
+                Assert.Equal((alice.No, "Alice", "come along", pim.Character.No), (invited.ReadInt(), invited.ReadStdString(false), invited.ReadStdString(false), invited.ReadLongLong()));
                 quo.Send(new PartyInviteAnswerRequest(alice.No, true));
                 Assert.True(FieldWorld.Run(() => quo.Character.PartyLeader == pim.Character, 5f), "Quo did not join");
                 Assert.True(FieldWorld.Run(() => Told("Quoがパーティに加入しました。"), 5f), "the character was not told who joined");

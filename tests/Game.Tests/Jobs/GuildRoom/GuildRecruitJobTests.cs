@@ -100,7 +100,7 @@ namespace Game.Tests.Jobs.GuildRoom
                 OkWindowExec told = null;
                 Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null && ConnectingDialogBase.Inst == null, 10f), "the recruiting was not told");
                 Assert.Equal(StringTable.GetStringTable(StringTable.TableData.GUILD_RECRUIT_SUCCESS_TITLE), told.transform.Find("TitleLabel").GetComponent<UILabel>().text);
-                Assert.Equal((8, 20, 40, "come along"), (guild.RecruitAmount, (int)guild.RecruitMinLevel, (int)guild.RecruitMaxLevel, guild.RecruitMessage));
+                Assert.Equal((8, 20, 40, "come along"), (guild.RecruitAmount, guild.RecruitMinLevel, guild.RecruitMaxLevel, guild.RecruitMessage));
                 Player.Click(told.transform.Find("Button").gameObject);
                 Assert.True(FieldWorld.Run(() => Object.FindObjectOfType<GuildBoardMenu>() == null && UIManager.MainUIVisible, 5f), "the board did not close");
 

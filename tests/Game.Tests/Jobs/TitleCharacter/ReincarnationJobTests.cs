@@ -125,7 +125,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 Transform bar = ((UGUI.MainUI)UIManager.inst.mainUI).transform.Find("TopUiRoot/StatusBar");
                 Assert.True(FieldWorld.Run(() => bar.Find("_lvText").GetComponent<UnityEngine.UI.Text>().text == "100"
                     && bar.Find("_expImage").GetComponent<UnityEngine.UI.Image>().fillAmount == 1f, 10f), "not level 100 with the exp full");
-                Assert.Equal((100, 10000), ((int)alice.Level, alice.Exp));
+                Assert.Equal((100, 10000), (alice.Level, alice.Exp));
             }
             finally
             {
