@@ -17,7 +17,7 @@ namespace Game.Tests.ShopTrade
         public void TradeListAsksForAKindOfListWithOptionalDisplayNumbers()
         {
             byte[] body;
-            var server = Body(new TradeListRequest(10, 20, TradeListRequest.ListType.RESPONS_OF, new long[] { 0x0102030405060708L, 9L }), out body);
+            var server = Body(new TradeListRequest(10, 20, TradeListRequest.ListType.RESPONS_OF, new long[] { 0x0102030405060708L, 9L }), out _);
             Assert.Equal((byte)TradeListRequest.ListType.RESPONS_OF, server.ReadByte());
             Assert.Equal(10, server.ReadInt());
             Assert.Equal((byte)20, server.ReadByte());
@@ -27,15 +27,14 @@ namespace Game.Tests.ShopTrade
             Assert.True(server.EndOfStream());
 
             // the own list is asked without display numbers: an empty list, not a missing one
-            server = Body(new TradeListRequest(0, 20, TradeListRequest.ListType.OWN, null), out body);
+            Body(new TradeListRequest(0, 20, TradeListRequest.ListType.OWN, null), out body);
             Assert.Equal(new byte[] { 0, 0, 0, 0, 0, 20, 0 }, body);
         }
 
         [Fact]
         public void StallPurchaseWithoutPasswordOrTicketSendsEmptyPasswordAndNoTicket()
         {
-            byte[] body;
-            var server = Body(new AuctionDownloadRequest((AuctionDisplayNo)77L, 3, true, null), out body);
+            var server = Body(new AuctionDownloadRequest((AuctionDisplayNo)77L, 3, true, null), out _);
             Assert.Equal(77L, server.ReadLongLong());
             Assert.Equal(3, server.ReadInt());
             Assert.True(server.ReadBool());
