@@ -47,8 +47,8 @@ namespace Host
 			capsule.height = 2.2f;
 			capsule.slopeLimit = 89f;
 			capsule.center = new Vector3(0f, 1.1f, 0f);
-			// the player's camera work is off until a field's login turns it on (NetManager.cs:367), as the return to the title
-			// turns it off (NetManagerCore.cs:285): the title, the character select and the creation keep their own cameras
+			// the player's camera work is off until a field's login turns it on (NetManager.StartLoginInternal), as the return to the title
+			// turns it off (NetManager.LogoutInternal): the title, the character select and the creation keep their own cameras
 			myPlayer.GetComponent<PlayerCamera>().enabled = false;
 			Parts.Linked(Child(system.transform, "ShortCutManager").AddComponent<ShortCutManager>());
 			Root("VoiceSoundManager");
@@ -103,14 +103,14 @@ namespace Host
 			return button;
 		}
 
-		// the scene's own UI root holds the select window (CharacterSelectWindowManager.cs:94), which goes with the scene
+		// the scene's own UI root holds the select window (CharacterSelectWindowManager.CreateWindow), which goes with the scene
 		static void SceneCharaSelect()
 		{
 			Root("CharacterSelectWindowManager", typeof(CharacterSelectWindowManager));
 			UIRootWithCamera(null);
 		}
 
-		// the scene's own UI root holds the creation window (CharacterCreateWindowManager.cs:102), which goes with the scene
+		// the scene's own UI root holds the creation window (CharacterCreateWindowManager.CreateWindow), which goes with the scene
 		static void SceneCharaMaking()
 		{
 			Parts.Linked(Root("CharacterCreateWindowManager").AddComponent<CharacterCreateWindowManager>());

@@ -231,7 +231,7 @@ namespace Game.Tests.Jobs.Social
             finally { lock (alice.Mails) alice.Mails.Clear(); alice.Friends.Clear(); rei.Friends.Clear(); FieldWorld.Leave(); }
         }
 
-        // a mail whose send failed is kept on the device (as the mail writing window keeps it, MailMakeWindow.cs:686); the mail
+        // a mail whose send failed is kept on the device (as the mail writing window keeps it, MailMakeWindow.TransmissionTask); the mail
         // menu's sent box lists it, its resend opens the writing window with its text: a friend (Nao, friends made before: the
         // server's state) chosen as the address, a subject typed, send and yes; the server keeps the mail for Nao, the code says
         // it was sent, and the sent box then lists the mail the server holds as sent to Nao
