@@ -1,4 +1,4 @@
-//CommonApi.cs
+//CommonApi.PartyAndFriend.cs
 using UnityEngine;
 using System.Collections;
 using System;
