@@ -4,12 +4,12 @@ using UnityEngine;
 public partial class NetManager : MonoBehaviour
 {
 	// パケット送信後、条件に合う応答が来るまで待つ（タイムアウト時は待機延長かキャンセルかを確認する）コルーチンの状態
-	private sealed partial class gez<T> : IEnumerator<object> where T : ResponsePacket
+	private sealed partial class ExchangeWithTrapAndDialogIterator<T> : IEnumerator<object> where T : ResponsePacket
 	{
-		private sealed partial class ggf
+		private sealed partial class TrapContext
 		{
 			// 受信したパケットが条件に合えば捕まえる
-			internal void anzh(PacketType packetType, ResponsePacket packet)
+			internal void OnPacketReceived(PacketType packetType, ResponsePacket packet)
 			{
 				T recieved = packet as T;
 				if (recieved != null && match(recieved))
@@ -21,7 +21,7 @@ public partial class NetManager : MonoBehaviour
 		}
 
 		// 引数
-		public NetManager anud;
+		public NetManager netManager;
 		public RequestPacket requestPaket;
 		public System.Action<T> successDest;
 		public System.Action cancelDest;
@@ -30,20 +30,20 @@ public partial class NetManager : MonoBehaviour
 		public float? waitAddTime;
 
 		// 状態
-		private object anue;
-		private int anug;
-		private bool anuf;
-		private ggf anuh;
-		private ggg anul;
-		private PacketRecieveHandler anua;
-		private YesNoExec anub;
-		private OkWindowExec anuc;
-		private float anty;
-		private float antz;
+		private object current;
+		private int resumeState;
+		private bool disposed;
+		private TrapContext context;
+		private WaitContext waitContext;
+		private PacketRecieveHandler receiveHandler;
+		private YesNoExec addWaitDialog;
+		private OkWindowExec waitingDialog;
+		private float waitSeconds;
+		private float addWaitSeconds;
 
-		public gez(int state)
+		public ExchangeWithTrapAndDialogIterator(int state)
 		{
-			anug = state;
+			resumeState = state;
 		}
 	}
 }

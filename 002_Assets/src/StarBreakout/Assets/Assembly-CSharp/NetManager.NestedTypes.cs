@@ -42,36 +42,36 @@ public partial class NetManager : UnityEngine.MonoBehaviour
 		public bool force_send_self_collision;
 	}
 
-	private sealed class gfa
+	private sealed class MobInfoHandlerClosure
 	{
 		internal MobInfoResponsePacket response;
 
-		internal NetManager anup;
+		internal NetManager owner;
 
-		internal bool anuq(CharaInfoRequest item)
+		internal bool IsRequestForResponse(CharaInfoRequest item)
 		{
 			return item.seatId == response.inSeatNumber;
 		}
 
-		internal void anur()
+		internal void StartLogout()
 		{
-			anup.LogoutStart();
+			owner.LogoutStart();
 		}
 	}
 
-	private sealed class gfb
+	private sealed class ChrInfoHandlerClosure
 	{
 		internal ChrInfoResponsePacket response;
 
-		internal bool anus(CharaInfoRequest item)
+		internal bool IsRequestForResponse(CharaInfoRequest item)
 		{
 			return item.seatId == response.inSeatNumber;
 		}
 	}
 
-	private sealed partial class gez<T> : IEnumerator<object> where T : ResponsePacket
+	private sealed partial class ExchangeWithTrapAndDialogIterator<T> : IEnumerator<object> where T : ResponsePacket
 	{
-		private sealed partial class ggf
+		private sealed partial class TrapContext
 		{
 			internal bool isTraped;
 
@@ -83,18 +83,18 @@ public partial class NetManager : UnityEngine.MonoBehaviour
 
 			internal bool isCancel;
 
-			internal gez<T> anzg;
+			internal ExchangeWithTrapAndDialogIterator<T> owner;
 		}
 
-		private sealed class ggg
+		private sealed class WaitContext
 		{
 			internal float waitLimitTime;
 
 			internal bool? isAddWait;
 
-			internal gez<T> owner;
+			internal ExchangeWithTrapAndDialogIterator<T> owner;
 
-			internal ggf context;
+			internal TrapContext context;
 
 			internal bool IsWaitFinished()
 			{
@@ -121,7 +121,7 @@ public partial class NetManager : UnityEngine.MonoBehaviour
 		{
 			get
 			{
-				return anue;
+				return current;
 			}
 		}
 
@@ -129,14 +129,14 @@ public partial class NetManager : UnityEngine.MonoBehaviour
 		{
 			get
 			{
-				return anue;
+				return current;
 			}
 		}
 
 		public bool MoveNext()
 		{
-			int state = anug;
-			anug = -1;
+			int state = resumeState;
+			resumeState = -1;
 			switch (state)
 			{
 			case 0:
@@ -156,8 +156,8 @@ public partial class NetManager : UnityEngine.MonoBehaviour
 
 		public void Dispose()
 		{
-			anuf = true;
-			anug = -1;
+			disposed = true;
+			resumeState = -1;
 		}
 
 		public void Reset()
@@ -167,105 +167,105 @@ public partial class NetManager : UnityEngine.MonoBehaviour
 
 		private bool Setup()
 		{
-			anuh = new ggf();
-			anuh.anzg = this;
-			anuh.match = match;
-			anuh.successDest = successDest;
-			anuh.requestPaket = requestPaket;
-			if (anuh.successDest == null)
+			context = new TrapContext();
+			context.owner = this;
+			context.match = match;
+			context.successDest = successDest;
+			context.requestPaket = requestPaket;
+			if (context.successDest == null)
 			{
-				anuh.successDest = IgnoreResult;
+				context.successDest = IgnoreResult;
 			}
 			if (cancelDest == null)
 			{
 				cancelDest = DoNothing;
 			}
-			if (anuh.match == null)
+			if (context.match == null)
 			{
-				anuh.match = MatchAll;
+				context.match = MatchAll;
 			}
-			anty = waitTime.HasValue ? waitTime.Value : 15f;
-			antz = waitAddTime.HasValue ? waitAddTime.Value : 15f;
-			if (anuh.requestPaket == null)
+			waitSeconds = waitTime.HasValue ? waitTime.Value : 15f;
+			addWaitSeconds = waitAddTime.HasValue ? waitAddTime.Value : 15f;
+			if (context.requestPaket == null)
 			{
 				return false;
 			}
-			anuh.isTraped = false;
-			anua = new PacketRecieveHandler(anuh.anzh);
-			anuh.isCancel = false;
-			anub = null;
-			anuc = null;
+			context.isTraped = false;
+			receiveHandler = new PacketRecieveHandler(context.OnPacketReceived);
+			context.isCancel = false;
+			addWaitDialog = null;
+			waitingDialog = null;
 			return true;
 		}
 
 		private bool SendAndWait()
 		{
-			anul = new ggg();
-			anul.owner = this;
-			anul.context = anuh;
-			if (anud.socketWapper == null)
+			waitContext = new WaitContext();
+			waitContext.owner = this;
+			waitContext.context = context;
+			if (netManager.socketWapper == null)
 			{
 				return false;
 			}
-			anul.waitLimitTime = UnityEngine.Time.time + anty;
-			anud.packetRecieveEvent += anua;
-			anud.SendPacket(anuh.requestPaket, true);
-			anue = new WaitUntil(anul.IsWaitFinished);
-			if (!anuf)
+			waitContext.waitLimitTime = UnityEngine.Time.time + waitSeconds;
+			netManager.packetRecieveEvent += receiveHandler;
+			netManager.SendPacket(context.requestPaket, true);
+			current = new WaitUntil(waitContext.IsWaitFinished);
+			if (!disposed)
 			{
-				anug = 1;
+				resumeState = 1;
 			}
 			return true;
 		}
 
 		private bool OnWaitFinished()
 		{
-			anud.packetRecieveEvent -= anua;
-			if ((bool)anuc)
+			netManager.packetRecieveEvent -= receiveHandler;
+			if ((bool)waitingDialog)
 			{
-				Object.DestroyImmediate(anuc.gameObject);
+				Object.DestroyImmediate(waitingDialog.gameObject);
 			}
-			if ((bool)anub)
+			if ((bool)addWaitDialog)
 			{
-				Object.DestroyImmediate(anub.gameObject);
+				Object.DestroyImmediate(addWaitDialog.gameObject);
 			}
-			if (anuh.isTraped)
+			if (context.isTraped)
 			{
 				return false;
 			}
-			if (anuh.isCancel)
+			if (context.isCancel)
 			{
 				GiveUp();
 				return false;
 			}
-			anul.isAddWait = null;
-			anub = YesNoExec.Create(anul.OnAddWaitSelected, StringTable.GetStringTable(StringTable.TableData.NetWaitTimeoutTitle), StringTable.GetStringTable(StringTable.TableData.NetWaitTimeoutMessage));
-			TransformExtend.SetLocalPosZ(anub.transform, -599f);
+			waitContext.isAddWait = null;
+			addWaitDialog = YesNoExec.Create(waitContext.OnAddWaitSelected, StringTable.GetStringTable(StringTable.TableData.NetWaitTimeoutTitle), StringTable.GetStringTable(StringTable.TableData.NetWaitTimeoutMessage));
+			TransformExtend.SetLocalPosZ(addWaitDialog.transform, -599f);
 			if (ConnectingDialogBase.Inst != null)
 			{
 				TransformExtend.SetLocalPosY(ConnectingDialogBase.Inst.transform, 225f);
 			}
-			anue = new WaitUntil(anul.HasAddWaitAnswer);
-			if (!anuf)
+			current = new WaitUntil(waitContext.HasAddWaitAnswer);
+			if (!disposed)
 			{
-				anug = 2;
+				resumeState = 2;
 			}
 			return true;
 		}
 
 		private bool OnAddWaitAnswered()
 		{
-			if (!anul.isAddWait.Value)
+			if (!waitContext.isAddWait.Value)
 			{
 				GiveUp();
 				return false;
 			}
-			anty += antz;
-			anul.waitLimitTime = UnityEngine.Time.time + anty;
-			anuc = OkWindowExec.Create(anul.OnCancelSelected, StringTable.GetStringTable(StringTable.TableData.NetWaitingTitle), StringTable.GetStringTable(StringTable.TableData.NetWaitingMessage));
-			TransformExtend.SetLocalPosZ(anuc.transform, -599f);
-			anuc.SetButtonLabelText(StringTable.GetStringTable(StringTable.TableData.NetWaitingCancelButton));
-			if (anuh.isTraped)
+			waitSeconds += addWaitSeconds;
+			waitContext.waitLimitTime = UnityEngine.Time.time + waitSeconds;
+			waitingDialog = OkWindowExec.Create(waitContext.OnCancelSelected, StringTable.GetStringTable(StringTable.TableData.NetWaitingTitle), StringTable.GetStringTable(StringTable.TableData.NetWaitingMessage));
+			TransformExtend.SetLocalPosZ(waitingDialog.transform, -599f);
+			waitingDialog.SetButtonLabelText(StringTable.GetStringTable(StringTable.TableData.NetWaitingCancelButton));
+			if (context.isTraped)
 			{
 				return false;
 			}
@@ -274,8 +274,8 @@ public partial class NetManager : UnityEngine.MonoBehaviour
 
 		private void GiveUp()
 		{
-			anuh.isTraped = true;
-			anuh.successDest(System.Activator.CreateInstance<T>());
+			context.isTraped = true;
+			context.successDest(System.Activator.CreateInstance<T>());
 			cancelDest();
 		}
 
