@@ -145,7 +145,7 @@ public class ClientRecipesData : MasterData<ClientRecipesElement>
 			}
 
 			// クライアントテキスト
-			if (StringTable.languageType != 0)
+			if (StringTable.languageType != LanguageType.Japanese)
 			{
 				string text;
 				if (StringTable.XlsDataDictionary.TryGetValue(string.Format("Recipes{0}_1", element.recipe_no), out text)){

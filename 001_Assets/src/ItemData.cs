@@ -298,7 +298,7 @@ public class ItemData : DataDicAbstract<int, ItemElement>
 				if (item.itemKind == (byte)mainKind)
 				{
 						// 装備条件で絞る
-						if (subKind == 0 || item.itemsubKind == (byte)subKind)
+						if (subKind == ItemElementBase.NewItemSubKind.ASTERISK || item.itemsubKind == (byte)subKind)
 						{
 							if (min <= item.equipLv && item.equipLv <= max)
 							{

@@ -24,7 +24,7 @@ public class MyRoomTypeData : MasterData<MyRoomTypeElement>
 				myRoomTypeElement.room_size_id = dis.readInt();
 			}
 		}
-		if (StringTable.languageType == 0)
+		if (StringTable.languageType == LanguageType.Japanese)
 		{
 			return;
 		}

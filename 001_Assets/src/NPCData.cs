@@ -168,7 +168,7 @@ public class NPCData : ICreate
 					nPCElement.hideCondition = NPCConditionType.QUEST_CLEAR;
 				}
 			}
-			if (StringTable.languageType != 0)
+			if (StringTable.languageType != LanguageType.Japanese)
 			{
 				if (StringTable.XlsDataDictionary.TryGetValue("NPCs" + nPCElement.npcNo + "_1", out var value))
 				{

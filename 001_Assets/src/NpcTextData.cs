@@ -71,7 +71,7 @@ public class NpcTextData : ICreate
 				npcTextElement.raise_reincarnation_count_min = -1;
 				npcTextElement.raise_reincarnation_count_max = -1;
 			}
-			if (StringTable.languageType != 0 && StringTable.XlsDataDictionary.TryGetValue("NpcTexts" + npcTextElement.text_no + "_1", out var value))
+			if (StringTable.languageType != LanguageType.Japanese && StringTable.XlsDataDictionary.TryGetValue("NpcTexts" + npcTextElement.text_no + "_1", out var value))
 			{
 				npcTextElement.text = value;
 			}

@@ -123,7 +123,7 @@ public class  PvRuleData : Avabel.ICreate
 
 
             //  対人戦登録リストのタイトルを上書き
-            if ( StringTable.languageType != 0 )
+            if ( StringTable.languageType != LanguageType.Japanese )
             {
                 string tmpName;
                 if ( StringTable.XlsDataDictionary.TryGetValue( "PvRules" + element.id.ToString() + "_1", out tmpName))

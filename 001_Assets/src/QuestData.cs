@@ -306,7 +306,7 @@ public class QuestData : DataDicAbstract<int, QuestElement>
         }
         //--------------------------------------------------------------------------------
         // クエストのタイトルを上書き
-        if( StringTable.languageType != 0 ){
+        if( StringTable.languageType != LanguageType.Japanese ){
             string tmpName;
             if( StringTable.XlsDataDictionary.TryGetValue( "Quests" + element.quest_id.ToString() + "_1", out tmpName )){
                 element.genre = tmpName;

@@ -46,7 +46,7 @@ public class WordNGChatData : ICreate
 			fileDataInputStream.seekElementAt(i);
 			WordNGChatElement wordNGChatElement = (elements[i] = new WordNGChatElement());
 			wordNGChatElement.NGWord = fileDataInputStream.readUtf8Len1();
-			if (StringTable.languageType != 0 && (StringTable.XlsDataDictionary.TryGetValue("WordNGChats" + string.Format("{0:0000}", i + 1) + "_1", out var value) || StringTable.XlsDataDictionary.TryGetValue("WordNGChats" + (i + 1) + "_1", out value)))
+			if (StringTable.languageType != LanguageType.Japanese && (StringTable.XlsDataDictionary.TryGetValue("WordNGChats" + string.Format("{0:0000}", i + 1) + "_1", out var value) || StringTable.XlsDataDictionary.TryGetValue("WordNGChats" + (i + 1) + "_1", out value)))
 			{
 				wordNGChatElement.NGWord = value;
 			}

@@ -558,7 +558,7 @@ public class DefenseAcceptanceMode : MonoBehaviour
         if (setting.element.key_item != 0)
         {
             //部屋の消費タイプが0で参加の時のみ、アイテムの解放条件は見ない。スタミナ不足時でも残りスタミナで入室できるようになったので対応
-            if (setting.element.consume_type != 0 || isJoin == false)
+            if (setting.element.consume_type != DefenseElement.ConsumeType.CREATOR || isJoin == false)
             {
                 int index = itemList.FindIndex(item => item.itemNo == setting.element.key_item && false == item.locked);
 

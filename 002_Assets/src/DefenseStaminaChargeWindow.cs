@@ -144,7 +144,7 @@ public class DefenseStaminaChargeWindow : UiPanelControl
 
 	private void SetFocus()
 	{
-		UIFocusableComponent uIFocusableComponent = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), (UIFocusableComponent.OperationMode)1, base.gameObject);
+		UIFocusableComponent uIFocusableComponent = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
 		uIFocusableComponent.SelectObject(backButton, false);
 	}
 

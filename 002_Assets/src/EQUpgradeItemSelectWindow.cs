@@ -877,7 +877,7 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 			ItemElement ItemKindData = GlobalResources.instance.itemData.find(UseItemList[i].itemNo);
 			bool isUnique = mane.IsUseNewFilterSort && m_NowCategory == CATEGORY.SORT_FILTER;
 			int? Category = isUnique ? -1 : GetCategoryFromItemElementKind(ItemKindData.itemKind);
-			bool isAllCategory = ( (int)m_NowCategory == 0 );
+			bool isAllCategory = ( (int)m_NowCategory == (int)CATEGORY.ALL );
 
 			if( !Category.HasValue )
 			{
@@ -1021,7 +1021,7 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 			}
 
 			// MEMO:上位ソート有効化の場合、「経験値降順」ソートが最下位単独になっているため、条件分岐します
-			if ((int)settings.SortMode == 0)
+			if ((int)settings.SortMode == (int)ItemSortFilterWindow.SortFilterSettings.SortKind.None)
 			{
 				SortUpgExp();
 			}

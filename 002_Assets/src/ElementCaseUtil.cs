@@ -22,7 +22,7 @@ public sealed class ElementCaseUtil
         var result = string.Empty;
 
         var element = GlobalResources.instance.itemData.find(elementCaseItemInfo.Bag.Value.itemNo);
-        ElementType elm = 0;
+        ElementType elm = ElementType.Unattributed1;
 
         if (element != null)
         {

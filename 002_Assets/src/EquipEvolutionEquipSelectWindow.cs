@@ -169,7 +169,7 @@ public class EquipEvolutionEquipSelectWindow : UiPanelControl
 	private void SwitchBagOrGrage()
 	{
 		selectInventoryType++;
-		if ((int)selectInventoryType >= 4)
+		if ((int)selectInventoryType >= (int)EquipEvolutionMenuManager.ITEMLIST_TYPE.MAX)
 		{
 			selectInventoryType = EquipEvolutionMenuManager.ITEMLIST_TYPE.BAG;
 		}

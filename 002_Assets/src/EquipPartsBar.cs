@@ -261,7 +261,7 @@ public class EquipPartsBar : MonoBehaviour
 		{
 			return;
 		}
-		if (type == 0)
+		if (type == ElementType.Unattributed1)
 		{
 			this.m_ElementEffectObject.SetActive(false);
 			return;
@@ -291,7 +291,7 @@ public class EquipPartsBar : MonoBehaviour
 	private void GetElementUpgradeType(long uid, BuffExInfo[] bufInfos, Action<bool, ElementType> dst)
 	{
 		bool arg = false;
-		ElementType arg2 = 0;
+		ElementType arg2 = ElementType.Unattributed1;
 		foreach (BuffExInfo buffExInfo in bufInfos)
 		{
 			if (buffExInfo.target_item_uid != null)

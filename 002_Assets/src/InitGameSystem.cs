@@ -308,7 +308,7 @@ public class InitGameSystem : MonoBehaviour
             });
 
             yield return new WaitWhile(() => sdkErrorCode == (NorvelinSDK.ErrorCode)byte.MaxValue);
-            if (sdkErrorCode != (NorvelinSDK.ErrorCode)0)
+            if (sdkErrorCode != NorvelinSDK.ErrorCode.Success)
             {
                 continue;
             }

@@ -93,8 +93,8 @@ public static class ItemDescription
 			this.iconPath = string.Empty;
 			this.iconwakuName = string.Empty;
 			this.itemRank = 0;
-			this.attribute = 0;
-			this.defaultAttribute = 0;
+			this.attribute = ElementType.Unattributed1;
+			this.defaultAttribute = ElementType.Unattributed1;
 			this.attRemainTime = TimeSpan.FromSeconds(0);
 			this.attName = string.Empty;
 			this.attIconName = string.Empty;
@@ -458,13 +458,13 @@ public static class ItemDescription
 		// 属性説明文を作ります
 		if (item_ele.isWeapon || item_ele.isArmor && item_ele.isAccessory == false && item_ele.isJewel == false)
 		{
-			if (info.attribute != 0)
+			if (info.attribute != ElementType.Unattributed1)
 			{
 				info.desc += string.Format("{0}{1}\n", StringTable.GetStringTable(StringTable.TableData.ELEMENT_NAME), info.attName);
 			}
 
 			// タイムリミットまで属性を変更できるのは武装（
-			if (info.attribute != 0)
+			if (info.attribute != ElementType.Unattributed1)
 			{
 				BuffExInfo buffInfo;
 
@@ -1210,7 +1210,7 @@ public static class ItemDescription
 		if (selectItem != null)
 		{
 			ElementType selectType = CommonUtil.GetElemntType(selectItem.element_no);
-			if (selectType != 0)
+			if (selectType != ElementType.Unattributed1)
 			{
 				desc.attribute = CommonUtil.GetElemntType(selectItem.element_no);
 				desc.attIconName = CommonUtil.GetElementIconName(desc.attribute);
@@ -1218,7 +1218,7 @@ public static class ItemDescription
 			}
 			else
 			{
-				desc.attribute = 0;
+				desc.attribute = ElementType.Unattributed1;
 				desc.attIconName = string.Empty;
 				desc.attName = CommonUtil.GetElementTypeName(desc.attribute, true);
 			}
@@ -1584,7 +1584,7 @@ public static class ItemDescription
 		if (selectItem != null)
 		{
 			ElementType selectType = CommonUtil.GetElemntType(selectItem.element_no);
-			if (selectType != 0)
+			if (selectType != ElementType.Unattributed1)
 			{
 				desc.attribute = selectType;
 				desc.attIconName = CommonUtil.GetElementIconName(selectItem.element_no);
@@ -1592,7 +1592,7 @@ public static class ItemDescription
 			}
 			else
 			{
-				desc.attribute = 0;
+				desc.attribute = ElementType.Unattributed1;
 				desc.attIconName = string.Empty;
 				desc.attName = CommonUtil.GetElementTypeName(desc.attribute, true);
 			}
@@ -1611,7 +1611,7 @@ public static class ItemDescription
 		}
 		else
 		{
-			desc.attribute = 0;
+			desc.attribute = ElementType.Unattributed1;
 			desc.attIconName = string.Empty;
 			desc.attName = string.Empty;
 		}

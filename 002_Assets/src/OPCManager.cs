@@ -479,7 +479,7 @@ public class OPCManager : MonoBehaviour, IEnumerable<FieldPlayerController>
 
 	public bool IsSpectator(GameConstants.TeamType? fpc)
 	{
-		if (m_isPvpField && m_playerType != 0 && fpc.HasValue && fpc == GameConstants.TeamType.Spectator)
+		if (m_isPvpField && m_playerType != GameConstants.TeamType.Empty && fpc.HasValue && fpc == GameConstants.TeamType.Spectator)
 		{
 			return true;
 		}

@@ -136,7 +136,7 @@ public class TechBattleRankRewardSelectMenu : UiPanelControl
     private void ClickCourseButton()
     {
       this.categoryCourse = (TechnicalBattleElement.Course) ((byte) ((int) this.categoryCourse + 1) % 4);
-      if (this.categoryCourse == (TechnicalBattleElement.Course) 0)
+      if (this.categoryCourse == TechnicalBattleElement.Course.NONE)
         this.categoryCourse = TechnicalBattleElement.Course.ASIA;
       if ((this.categoryCourse == TechnicalBattleElement.Course.ARENA || this.categoryCourse == TechnicalBattleElement.Course.ARENA_RECON) && this.categoryRule == TechnicalBattleElement.Type.SSSPLAY_SCORE)
         this.categoryRule = TechnicalBattleElement.Type.RANDARASIA_DOUBLESCORE;

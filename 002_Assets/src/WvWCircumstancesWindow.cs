@@ -169,7 +169,7 @@ public class WvWCircumstancesWindow : MonoBehaviour
 		WvWObjectElement wvwObjectElement = GlobalResources.instance.wvwObjectData.FindObeliskByFieldID(windowButtonClickField.AreaInfo.Value.field_no);
 		if (wvwObjectElement != null)
 		{
-			Monster monster = GlobalResources.instance.monsterData.find(wvwObjectElement.mobNos[(WvWForceType)0]);
+			Monster monster = GlobalResources.instance.monsterData.find(wvwObjectElement.mobNos[WvWForceType.NONE]);
 			if (monster != null)
 			{
 				m_OccupationWindow.SetOccupationObjectName(monster.monster_jname);

@@ -72,7 +72,7 @@ namespace GuildRoomEdit
 				yield return CommonApi.GuildRoomHouseLayoutChange(delegate (ServerApiResult result)
 				{
 					if (result != ServerApiResult.GAMEAPIRESULT_OK) m_publish_result = result;
-				}, uid, 0, UnityEngine.Vector3.zero, 0, 0, 0, 0, 0);
+				}, uid, GuildRoomLayoutChangeType.MoveToGarage, UnityEngine.Vector3.zero, 0, 0, 0, 0, 0);
 			}
 
 			if (0 < em.ceiling_pattern.uid)
@@ -125,11 +125,11 @@ namespace GuildRoomEdit
 
 		private UnityEngine.Coroutine LayoutChangePlacementRoom(long uid, int position1, int position2, int angle, long parent_uid, int attach_point)
 		{
-			int change_type = 1;
+			int change_type = (int)GuildRoomLayoutChangeType.MoveToRoom;
 			int idx = Array.FindIndex(m_layout_infos, info => info.item_unique_id == uid);
 			if (0 <= idx)
 			{
-				change_type = 2;
+				change_type = (int)GuildRoomLayoutChangeType.RoomToRoom;
 			}
 			return CommonApi.GuildRoomHouseLayoutChange(delegate (ServerApiResult result)
 			{
