@@ -313,7 +313,7 @@ public class AvatarChangeEquipWindow : UiPanelControl
                 inResult = obj.inResult;
             }, new EquipTakeOffRequestPacket(itemUID));
 
-            if (inResult != 0) continue;
+            if (inResult != (byte)EquipTakeOffResponsePacket.Result.FAILED) continue;
 
             isFailed = true;
             CommonUtilBase.DeleteConnectDialog();
@@ -346,7 +346,7 @@ public class AvatarChangeEquipWindow : UiPanelControl
                 inResult = obj.inResult;
             }, new EquipPutOnRequestPacket(itemUID, (int)point, false));
 
-            if (inResult != 0) continue;
+            if (inResult != (byte)EquipPutOnResponsePacket.Result.FAILED) continue;
 
             isFailed = true;
             CommonUtilBase.DeleteConnectDialog();

@@ -428,7 +428,7 @@ public class CharacterCreateMainWindow : UiPanelControl
 		{
 			charaRes = result;
 		}));
-		if (charaRes.inResult != 16)
+		if (charaRes.inResult != (byte)ChrAddResponsePacket.ChrAddResult.SUCCESS)
 		{
 			yield return CommonUtilBase.StartCoroutine(this.AlertNameWindow(charaRes.inResult));
 			base.gameObject.SetActive(true);
@@ -576,10 +576,10 @@ public class CharacterCreateMainWindow : UiPanelControl
 		okw.SetModal();
 		switch (in_Result)
 		{
-		case 0:
+		case (byte)ChrAddResponsePacket.ChrAddResult.FAILED:
 			okw.SetText(StringTable.GetStringTable(StringTable.TableData.UI_CONFIRM), StringTable.GetStringTable(StringTable.TableData.UI_UNABLENAME));
 			break;
-		case 1:
+		case (byte)ChrAddResponsePacket.ChrAddResult.NAME_FAILED:
 			okw.SetText(StringTable.GetStringTable(StringTable.TableData.UI_CONFIRM), StringTable.GetStringTable(StringTable.TableData.UI_NGWORD));
 			break;
 		default:

@@ -532,7 +532,7 @@ public class EquipChangeConformWindow : UiPanelControl
         // 通信終了
         CommonUtilBase.DeleteConnectDialog();
 
-        if (rep.inResult == 16)
+        if (rep.inResult == (byte)EquipPutOnResponsePacket.Result.SUCCESS)
         {
             UISoundManager.PlaySound(UISoundManager.SoundType.Equipment);
         }
@@ -540,7 +540,7 @@ public class EquipChangeConformWindow : UiPanelControl
         switch (rep.inResult)
         {
             // 正常系
-            case 16:
+            case (byte)EquipPutOnResponsePacket.Result.SUCCESS:
 
                 // OKダイアログ
                 GameObject okWindowObj = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/PlayerTower/EditTowerMember/OKWindow");
@@ -558,7 +558,7 @@ public class EquipChangeConformWindow : UiPanelControl
                 break;
 
             // NG時
-            case 0:
+            case (byte)EquipPutOnResponsePacket.Result.FAILED:
 
                 string errorText = string.Empty;
                 yield return GameSystem.inst.StartCoroutine(GetFailText((res) => errorText = res, m_Item));
@@ -609,7 +609,7 @@ public class EquipChangeConformWindow : UiPanelControl
 
 		CommonUtilBase.DeleteConnectDialog();
 
-        if (resPacket.inResult == 16)
+        if (resPacket.inResult == (byte)EquipTakeOffResponsePacket.Result.SUCCESS)
         {
             UISoundManager.PlaySound(UISoundManager.SoundType.Disarmament);
         }
@@ -620,11 +620,11 @@ public class EquipChangeConformWindow : UiPanelControl
         okw.SetModal();
         switch (resPacket.inResult)
         {
-            case 16:
+            case (byte)EquipTakeOffResponsePacket.Result.SUCCESS:
 			    okw.SetText(wordingsDic[(int)TEXT_KEY.EQUIP_CHANGE], wordingsDic[(int)TEXT_KEY.REM_EQ_MSG]);
                 result.Invoke(true);
                 break;
-            case 0:
+            case (byte)EquipTakeOffResponsePacket.Result.FAILED:
                 okw.SetText(wordingsDic[(int)TEXT_KEY.EQUIP_CHANGE], wordingsDic[(int)TEXT_KEY.EQ_ERR_FAIL]);
 
                 break;

@@ -463,7 +463,7 @@ public class StatusMainWindow : UiPanelControl
 		{
 			UnityEngine.Object.Destroy(guideFingerObj);
 		}
-		if (respacket.inResult == 0)
+		if (respacket.inResult == (byte)StatusApplyResponsepPacket.Result.FAILED)
 		{
 			if (m_Mane.tutorialState == StatusWindowManager.TUTORIAL_STATE.REFLECTION)
 			{
