@@ -49,7 +49,7 @@ public class AttackCollisionGroupElement
         position_x = 0;
         position_y = 0;
         position_z = 0;
-        direction_type = 0;
+        direction_type = DIRECTION_TYPE_NONE;
         direction_vertical = 0;
         direction_horizontal = 0;
         move_type = 0;

@@ -49,15 +49,15 @@ public class AttackTest : MonoBehaviour {
 	public GameObject createHitAreaDrawer(AttackCollisionElement ace) {
 		GameObject attackedHitArea = null;
 		switch (ace.shape_type) {
-		case 1:{	// 球
+		case AttackCollisionElement.SHAPE_TYPE_SPHERE:{	// 球
 				attackedHitArea = Instantiate(prefabSphere) as GameObject;
 				attackedHitArea.transform.localScale *= ace.shape_radius * 2;
 			}
 			break;
-		case 2:	// カプセル
+		case AttackCollisionElement.SHAPE_TYPE_CYLINDER:	// カプセル
 			attackedHitArea = createHitCapsule(ace.shape_radius,ace.shape_length);
 			break;
-		case 4:{	// 円柱
+		case AttackCollisionElement.SHAPE_TYPE_CYLINDER_2:{	// 円柱
 				attackedHitArea = createHitCylinder(); 
 				Vector3 planeScale = attackedHitArea.transform.localScale;
 				planeScale.x *= ace.shape_radius * 2;
@@ -66,7 +66,7 @@ public class AttackTest : MonoBehaviour {
 				attackedHitArea.transform.localScale = planeScale;
 			}
 			break;
-		case 3:{	// 円弧
+		case AttackCollisionElement.SHAPE_TYPE_CONE:{	// 円弧
 			attackedHitArea = Instantiate(prefabCone) as GameObject;
 			HitCone c = attackedHitArea.GetComponent<HitCone>();
 			c.createRenderer(Vector3.zero ,ace.shape_length,ace.shape_center_angle);
@@ -81,15 +81,15 @@ public class AttackTest : MonoBehaviour {
 	public GameObject createHitAreaDrawer(AttackCollisionElement ace,float adjust) {
 		GameObject attackedHitArea = null;
 		switch (ace.shape_type) {
-		case 1:{	// 球
+		case AttackCollisionElement.SHAPE_TYPE_SPHERE:{	// 球
 			attackedHitArea = Instantiate(prefabSphere) as GameObject;
 			attackedHitArea.transform.localScale *= ace.shape_radius * 2 * adjust;
 		}
 		break;
-		case 2:	// カプセル
+		case AttackCollisionElement.SHAPE_TYPE_CYLINDER:	// カプセル
 			attackedHitArea = createHitCapsule(ace.shape_radius,ace.shape_length);
 			break;
-		case 4:{	// 円柱
+		case AttackCollisionElement.SHAPE_TYPE_CYLINDER_2:{	// 円柱
 			attackedHitArea = createHitCylinder(); 
 			Vector3 planeScale = attackedHitArea.transform.localScale;
 			planeScale.x *= ace.shape_radius * 2;
@@ -98,7 +98,7 @@ public class AttackTest : MonoBehaviour {
 			attackedHitArea.transform.localScale = planeScale;
 		}
 		break;
-		case 3:{	// 円弧
+		case AttackCollisionElement.SHAPE_TYPE_CONE:{	// 円弧
 			attackedHitArea = Instantiate(prefabCone) as GameObject;
 			HitCone c = attackedHitArea.GetComponent<HitCone>();
 			c.createRenderer(Vector3.zero,ace.shape_length,ace.shape_center_angle);

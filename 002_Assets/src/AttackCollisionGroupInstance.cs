@@ -120,7 +120,7 @@ public class AttackCollisionGroupInstance
 		newObj.startDirection = Direction==null ? Vector3.zero : Direction.Value;
 
 		if(grpEles.Length > 0) {
-			if(grpEles[0].base_position == 3) {//発動者位置
+			if(grpEles[0].base_position == AttackCollisionGroupElement.BASE_POSITION_OWN_CREATEPOS) {//発動者位置
 				newObj.initedOwnerPos = true;
 
 				if(owner_opt != null) {//トラップ クライアント側
@@ -130,7 +130,7 @@ public class AttackCollisionGroupInstance
 				else
 					newObj.startOwnerPos = tgtPos;//トラップ サーバー側
 			}
-			else if(grpEles[0].base_position == 4) {//ターゲット位置
+			else if(grpEles[0].base_position == AttackCollisionGroupElement.BASE_POSITION_TARGET_CREATEPOS) {//ターゲット位置
 				newObj.initedOwnerPos = true;
 				newObj.startOwnerPos = tgtPos;
 			}
@@ -346,7 +346,7 @@ public class AttackCollisionGroupInstance
 							hitHistry[hitIndex] = history;
 						else hitHistry.Add(history);
 
-						if(atkInst.atkCol.hit_target == 1 && atkInst.atkCol.occur_type != 3)
+						if(atkInst.atkCol.hit_target == AttackCollisionElement.HIT_TARGET_ENEMY && atkInst.atkCol.occur_type != AttackCollisionElement.OCCUR_TYPE_LAND)
 							coliMane.invokeHitEvent(hitTgt);
 						
 						// 当たったら消滅する場合は即ループを抜ける

@@ -227,7 +227,7 @@ public class TechBattleResultWindow : UiPanelControl
 			string rank = "-";
 			string bestValue = m_BestValueLabel.text;
 			
-			if( m_TechBattleElement.course == 1 )
+			if( m_TechBattleElement.course == (byte)TechnicalBattleElement.Course.Single )
 			{
 				yield return CommonApi.TechnicalBattleGetSingleRankingStart( 
 					(infoS) =>
@@ -262,7 +262,7 @@ public class TechBattleResultWindow : UiPanelControl
 					m_RankingPageCtrl.CalcMaxPage( m_RankingSingle.Length, m_RankingBarList.Count );
 				}
 			}
-			else if( m_TechBattleElement.course == 2 )
+			else if( m_TechBattleElement.course == (byte)TechnicalBattleElement.Course.Multi )
 			{
 				yield return CommonApi.TechnicalBattleGetMultiRankingStart(
 					(infoS) =>
@@ -299,7 +299,7 @@ public class TechBattleResultWindow : UiPanelControl
 					m_RankingPageCtrl.CalcMaxPage( m_RankingMulti.Length, m_RankingBarList.Count );
 				}
 			}
-			else if( m_TechBattleElement.course == 3 )
+			else if( m_TechBattleElement.course == (byte)TechnicalBattleElement.Course.Guild )
 			{
 				yield return CommonApi.TechnicalBattleGetGuildRankingStart(
 					(infoS) =>
@@ -399,7 +399,7 @@ public class TechBattleResultWindow : UiPanelControl
 		int page = m_RankingPageCtrl.NowPageAsIdx * m_RankingBarList.Count;
 
 		//---
-		if ( m_TechBattleElement.course == 1 )
+		if ( m_TechBattleElement.course == (byte)TechnicalBattleElement.Course.Single )
 		{
 			if ( m_RankingSingle != null )
 			{
@@ -424,7 +424,7 @@ public class TechBattleResultWindow : UiPanelControl
 				}
 			}
 		}
-		else if ( m_TechBattleElement.course == 2 )
+		else if ( m_TechBattleElement.course == (byte)TechnicalBattleElement.Course.Multi )
 		{
 			if ( m_RankingMulti != null )
 			{
@@ -449,7 +449,7 @@ public class TechBattleResultWindow : UiPanelControl
 				}
 			}
 		}
-		else if ( m_TechBattleElement.course == 3 )
+		else if ( m_TechBattleElement.course == (byte)TechnicalBattleElement.Course.Guild )
 		{
 			if ( m_RankingGuild != null )
 			{
