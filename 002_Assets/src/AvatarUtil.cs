@@ -140,7 +140,7 @@ public class AvatarUtil : AvatarUtilBase {
 		GameObject model = null;
 
 		//QAのEventスタッフはOPCではないのでそこを除外する
-		bool isEventStaff = !(targetPlayer.EventstaffType == 0);
+		bool isEventStaff = !(targetPlayer.EventstaffType == GameConstants.PlayerEventStaffType.NONE);
 		AssetBundleManager.LOAD_PRIORITY loadPriorityType = ((targetPlayer.isOPC && !isEventStaff) ? AssetBundleManager.LOAD_PRIORITY.LOW : AssetBundleManager.LOAD_PRIORITY.NORMAL);
 		if (gQuality != Config.GraphicConfig.QualityType.High && !isEventStaff)
 		{
@@ -228,7 +228,7 @@ public class AvatarUtil : AvatarUtilBase {
 
 		GameObject model = null;
 		//QAのEventスタッフはOPCではないのでそこを除外する
-		bool isEventStaff = !(targetPlayer.EventstaffType == 0);
+		bool isEventStaff = !(targetPlayer.EventstaffType == GameConstants.PlayerEventStaffType.NONE);
 		AssetBundleManager.LOAD_PRIORITY loadPriorityType = ((targetPlayer.isOPC && !isEventStaff) ? AssetBundleManager.LOAD_PRIORITY.LOW : AssetBundleManager.LOAD_PRIORITY.NORMAL);
 		bool isLow = (targetPlayer.UsingGraphicsQuality != Config.GraphicConfig.QualityType.High);
 

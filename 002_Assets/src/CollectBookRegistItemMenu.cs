@@ -734,7 +734,7 @@ public class CollectBookRegistItemMenu : UiPanelControl
 		ItemElement element = GlobalResources.instance.itemData.find(m_NowSelectBar.ItemInfo.itemNo);
 
 		// みんなか、性別が一致してる　かつ　見た目に影響を与えるならプレビューを押せるようにさせる
-		if ((element.gender == 0 || element.gender == sex) && 
+		if ((element.gender == (int)ItemGenderFlag.Unisex || element.gender == sex) && 
 			isVisible)
 		{
 			// プレビューボタンをお試し可能かどうか

@@ -676,7 +676,7 @@ public class EquipChangeConformWindow : UiPanelControl
 		{
 			isJob = true;
 		}
-        if (element.gender != 0 && element.gender - 1 != sexNo)
+        if (element.gender != (int)ItemGenderFlag.Unisex && element.gender - 1 != sexNo)
 		{
 			isSexNo = true;
 		}

@@ -851,7 +851,7 @@ public class EquipSetPartsController : MonoBehaviour {
                 continue;
             }
             byte gender = (byte)(PlayerController.inst.GetAvatar.sex_no + 1);
-            if (item.itemElement.gender != 0 && item.itemElement.gender != gender) {
+            if (item.itemElement.gender != (int)ItemGenderFlag.Unisex && item.itemElement.gender != gender) {
                 // 性別制限
                 continue;
             }

@@ -687,7 +687,7 @@ public static class ItemDescription
 		int plyer_gen = NetManager.inst.mainPlayer.FieldPlayerCtrl.GetAvatar.sex_no;
 
 		// 性別制限
-		if (item_ele.gender != 0 && plyer_gen != item_ele.gender - 1)
+		if (item_ele.gender != (int)ItemGenderFlag.Unisex && plyer_gen != item_ele.gender - 1)
 		{
 			equipable = false;
 		}

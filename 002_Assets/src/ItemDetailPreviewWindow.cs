@@ -216,7 +216,7 @@ public class ItemDetailPreviewWindow : UiPanelControl
 	{
         int sex_no = NetManager.inst.mainPlayer.FieldPlayerCtrl.GetAvatar.sex_no;
 
-        if (m_ItemEle.gender == 0 || m_ItemEle.gender == sex_no)
+        if (m_ItemEle.gender == (int)ItemGenderFlag.Unisex || m_ItemEle.gender == sex_no)
         {
             if (isVisible)
             {

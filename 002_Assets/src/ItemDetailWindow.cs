@@ -701,7 +701,7 @@ public class ItemDetailWindow : UiPanelControl
 			errorText += "・" + StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_Item_Not_Equip_Job) + "　　\n";
 		}
 
-		if ((element.gender != 0) && (element.gender - 1) != PlayerController.inst.GetAvatar.sex_no)
+		if ((element.gender != (int)ItemGenderFlag.Unisex) && (element.gender - 1) != PlayerController.inst.GetAvatar.sex_no)
 		{
 			errorText += "・" + StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_Item_Not_Equip_Sex) + "　　";
 		}

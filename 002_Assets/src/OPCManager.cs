@@ -399,7 +399,7 @@ public class OPCManager : MonoBehaviour, IEnumerable<FieldPlayerController>
 		{
 			for (int i = 0; i < opcList.Count; i++)
 			{
-				if ((PartyManager.inst != null && PartyManager.inst.IsPartyMemberBySeatId(opcList[i].seatId)) || opcList[i].EventstaffType != 0)
+				if ((PartyManager.inst != null && PartyManager.inst.IsPartyMemberBySeatId(opcList[i].seatId)) || opcList[i].EventstaffType != GameConstants.PlayerEventStaffType.NONE)
 				{
 					CommonUtilBase.RenderChange(opcList[i].gameObject, visible: true);
 					opcList[i].isRendering = true;
@@ -426,7 +426,7 @@ public class OPCManager : MonoBehaviour, IEnumerable<FieldPlayerController>
 		for (int j = 0; j < opcList.Count; j++)
 		{
 			Vector3 vector = m_playerTrans.position - opcList[j].transform.position;
-			if (opcList[j].EventstaffType != 0 || (drawCount < drawPersonNum && vector.sqrMagnitude <= drawDist * drawDist))
+			if (opcList[j].EventstaffType != GameConstants.PlayerEventStaffType.NONE || (drawCount < drawPersonNum && vector.sqrMagnitude <= drawDist * drawDist))
 			{
 				if (!opcList[j].isRendering && !opcList[j].isHiding)
 				{

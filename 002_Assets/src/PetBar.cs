@@ -134,7 +134,7 @@ public class PetBar : MonoBehaviour
                 this.KeySprite.enabled = m_PetData.lock_flg;
                 //Lvの値を格納
                 m_LvLabel.text = string.Format("Lv{0}", m_PetData.st_lv);
-                if (m_PetData.taking_mode == 0 || m_PetData.taking_character_no <= 0 || CharacterSelectWindow.m_ChrListResPacket == null)
+                if (m_PetData.taking_mode == PetData.TakingMode.None || m_PetData.taking_character_no <= 0 || CharacterSelectWindow.m_ChrListResPacket == null)
                 {
                     if(m_TakingLabel != null)
                         m_TakingLabel.enabled = false;

@@ -234,7 +234,7 @@ public class PetEvolutionWindow : UiPanelControl
 						{
 							if (action == "OkButton")
 							{
-								if (null != state.SelectPetEle && m_SelectPetData.taking_mode != 0 && m_SelectPetData.taking_character_no == PlayerController.inst.fieldPlayer.playerNo)
+								if (null != state.SelectPetEle && m_SelectPetData.taking_mode != PetData.TakingMode.None && m_SelectPetData.taking_character_no == PlayerController.inst.fieldPlayer.playerNo)
 								{
 									PlayerController.inst.TakePetNo = state.SelectPetEle.pet_no;
 									CommonApi.PetChangeTakingStart((res) => {}, m_SelectPetData.pet_uid, true);

@@ -368,7 +368,7 @@ public class PetManageWindow : UiPanelControl {
 		var sellablePetList = new List<PetData>();
 
 		foreach (PetData petData in m_PetDatas) {
-			if (!petData.lock_flg && petData.taking_mode == 0) sellablePetList.Add(petData);
+			if (!petData.lock_flg && petData.taking_mode == PetData.TakingMode.None) sellablePetList.Add(petData);
 		}
 
 		PetChooseMenu menu = null;
@@ -412,7 +412,7 @@ public class PetManageWindow : UiPanelControl {
 			{
 				if( pData.pet_no <= 0 || pData.pet_uid <= 0 ) continue;
 
-				if ( pData.taking_mode != 0 && pData.taking_character_no == PlayerController.inst.fieldPlayer.playerNo) {
+				if ( pData.taking_mode != PetData.TakingMode.None && pData.taking_character_no == PlayerController.inst.fieldPlayer.playerNo) {
 					take_pet = pData;
 					list.Insert(0, pData);
 				} else {

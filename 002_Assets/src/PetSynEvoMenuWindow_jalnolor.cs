@@ -76,7 +76,7 @@ public class PetSynEvoMenuWindow : UiPanelControl
 			{
 				continue;
 			}
-			if (data.taking_mode != 0 && data.taking_character_no != PlayerController.inst.fieldPlayer.playerNo)
+			if (data.taking_mode != PetData.TakingMode.None && data.taking_character_no != PlayerController.inst.fieldPlayer.playerNo)
 			{
 				// 他キャラの取得状態は非選択
 				continue;
@@ -149,7 +149,7 @@ public class PetSynEvoMenuWindow : UiPanelControl
 				{
 					continue;
 				}
-				if (data.taking_mode != 0 && data.taking_character_no != PlayerController.inst.fieldPlayer.playerNo)
+				if (data.taking_mode != PetData.TakingMode.None && data.taking_character_no != PlayerController.inst.fieldPlayer.playerNo)
 				{
 					// 他キャラの取得状態は非選択
 					continue;
@@ -301,7 +301,7 @@ public class PetSynEvoMenuWindow : UiPanelControl
 					List<PetData> petDatas = new List<PetData>();
 					foreach (PetData data in m_PetDatas)
 					{
-						if (!data.lock_flg && data.taking_mode == 0)
+						if (!data.lock_flg && data.taking_mode == PetData.TakingMode.None)
 						{
 							if (data.pet_uid != select_bar.PetData.pet_uid)
 							{

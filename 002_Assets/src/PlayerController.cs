@@ -1307,7 +1307,7 @@ public class PlayerController : FieldPlayerController
 
     bool EnableTouchOPCPredicate(FieldPlayerController gObj)
     {
-        if (gObj.EventstaffType == 0)
+        if (gObj.EventstaffType == GameConstants.PlayerEventStaffType.NONE)
         {//イベントスタッフでない場合は対象外
             return false;
         }

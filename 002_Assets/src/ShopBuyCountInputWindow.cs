@@ -632,7 +632,7 @@ public class ShopBuyCountInputWindow : UiPanelControl
 				isPreviewShow = false;
 			}
 			int sex_no = NetManager.inst.mainPlayer.FieldPlayerCtrl.GetAvatar.sex_no;
-			if (this.m_ItemInfo.gender != 0 && this.m_ItemInfo.gender - 1 != sex_no)
+			if (this.m_ItemInfo.gender != (int)ItemGenderFlag.Unisex && this.m_ItemInfo.gender - 1 != sex_no)
 			{
 				isPreviewShow = false;
 			}

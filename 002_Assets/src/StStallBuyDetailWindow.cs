@@ -755,7 +755,7 @@ public class StStallBuyDetailWindow : UiPanelControl
     private void PrevButtonOnOff(bool isVisible)
     {
         int myGender = NetManager.inst.mainPlayer.FieldPlayerCtrl.GetAvatar.sex_no;
-        if ((m_ItemInfo.gender == 0 || m_ItemInfo.gender - 1 == myGender)
+        if ((m_ItemInfo.gender == (int)ItemGenderFlag.Unisex || m_ItemInfo.gender - 1 == myGender)
                 && isVisible)
         {
             m_PreviewButton.GetComponent<Collider>().enabled = true;

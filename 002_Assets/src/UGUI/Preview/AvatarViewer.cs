@@ -654,7 +654,7 @@ namespace UGUI.Preview
 
 			if (itemData != null) {
 				ItemElement item = itemData.find (_equipItemId);
-				if (item != null && item.gender != 0 && (item.gender - 1) != _sex_no) {
+				if (item != null && item.gender != (int)ItemGenderFlag.Unisex && (item.gender - 1) != _sex_no) {
 					return false;
 				}
 			}
