@@ -24,10 +24,10 @@ public class GetFrameSituationInGuildRoomFacilityInfo {
         fr.is_determine_item = info.harvest_flg;
         fr.bonus_value = info.bonus_value;
         switch (kind) {
-        case 4:
+        case (int)GuildRoomFarmKind.kMine:
           fr.seed_id = GlobalResources.instance.guildRoomSeedItemData.GetMineSeedID();
           break;
-        case 3:
+        case (int)GuildRoomFarmKind.kTree:
           fr.seed_id = GlobalResources.instance.guildRoomSeedItemData.GetTreeSeedID();
           break;
         }

@@ -192,7 +192,7 @@ public class GuildStatusExec : UiPanelControl {
             int find = 0;
             foreach (GuildSkillInfo info in m_LearnSkill) {
                 GuildSkillElement eleme = GlobalResources.instance.guildSkillData.find(info.skill_no);
-                if (null != eleme && 1 == (int)eleme.skill_type && info.enable_time.Ticks > 0) {
+                if (null != eleme && (int)GuildSkillElement.SkillType.Active == (int)eleme.skill_type && info.enable_time.Ticks > 0) {
                     if (find < icons.Length && null != icons[find]) {
                         icons[find].InitInfo(gameObject, ACTIVE_ICON_SELECT_EVENT, eleme);
                         find++;

@@ -109,13 +109,13 @@ namespace GuildRoom
 					{
 						switch (furniture_element.placement_category)
 						{
-						case 1:
+						case (byte)FurnitureData.PlacementCategory.kCeiling:
 							str = string.Format(StringTable.GetStringTable(StringTable.TableData.SFGR_BAR_FURNITURE_FORMAT_PATTERN1), furniture_element.name);
 							break;
-						case 2:
+						case (byte)FurnitureData.PlacementCategory.kWall:
 							str = string.Format(StringTable.GetStringTable(StringTable.TableData.SFGR_BAR_FURNITURE_FORMAT_PATTERN2), furniture_element.name);
 							break;
-						case 4:
+						case (byte)FurnitureData.PlacementCategory.kFloor:
 							str = string.Format(StringTable.GetStringTable(StringTable.TableData.SFGR_BAR_FURNITURE_FORMAT_PATTERN3), furniture_element.name);
 							break;
 						}

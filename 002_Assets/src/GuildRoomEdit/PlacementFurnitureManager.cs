@@ -61,17 +61,17 @@ namespace GuildRoomEdit
 							};
 							Furniture furniture3 = furniture2;
 							list.Add(furniture3);
-							if (furnitureElement.type_category == 1)
+							if (furnitureElement.type_category == (int)FurnitureData.TypeCategory.kCeilingPattern)
 							{
 								ceiling_pattern.id = guildRoomLayoutInfo.item_no;
 								ceiling_pattern.uid = guildRoomLayoutInfo.item_unique_id;
 							}
-							else if (furnitureElement.type_category == 4)
+							else if (furnitureElement.type_category == (int)FurnitureData.TypeCategory.kWallPattern)
 							{
 								wall_pattern.id = guildRoomLayoutInfo.item_no;
 								wall_pattern.uid = guildRoomLayoutInfo.item_unique_id;
 							}
-							else if (furnitureElement.type_category == 32)
+							else if (furnitureElement.type_category == (int)FurnitureData.TypeCategory.kFloorPattern)
 							{
 								floor_pattern.id = guildRoomLayoutInfo.item_no;
 								floor_pattern.uid = guildRoomLayoutInfo.item_unique_id;
@@ -87,7 +87,7 @@ namespace GuildRoomEdit
 								};
 								list2.Add(item);
 							}
-							else if (furnitureElement.placement_category == 1)
+							else if (furnitureElement.placement_category == (int)FurnitureData.PlacementCategory.kCeiling)
 							{
 								CeilingWallPlaceInfo item2 = new CeilingWallPlaceInfo
 								{
@@ -96,7 +96,7 @@ namespace GuildRoomEdit
 								};
 								list3.Add(item2);
 							}
-							else if (furnitureElement.placement_category == 2)
+							else if (furnitureElement.placement_category == (int)FurnitureData.PlacementCategory.kWall)
 							{
 								CeilingWallPlaceInfo item3 = new CeilingWallPlaceInfo
 								{
@@ -105,7 +105,7 @@ namespace GuildRoomEdit
 								};
 								list4.Add(item3);
 							}
-							else if (furnitureElement.placement_category == 4)
+							else if (furnitureElement.placement_category == (int)FurnitureData.PlacementCategory.kFloor)
 							{
 								FloorPlaceInfo item4 = new FloorPlaceInfo
 								{

@@ -143,10 +143,10 @@ public class HarvestManager : IHarvestManager {
       m_select_frame_manager.situation.finish_time = System.DateTime.Now + new TimeSpan(0, 0, packet.info.time_left);
       m_select_frame_manager.situation.bonus_value = packet.info.bonus_value;
       switch ( m_status_manager.kind ) {
-      case 4:
+      case (int)GuildRoomFarmKind.kMine:
         m_select_frame_manager.situation.seed_id = GlobalResources.instance.guildRoomSeedItemData.GetMineSeedID();
         break;
-      case 3:
+      case (int)GuildRoomFarmKind.kTree:
         m_select_frame_manager.situation.seed_id = GlobalResources.instance.guildRoomSeedItemData.GetTreeSeedID();
         break;
       }

@@ -264,7 +264,7 @@ namespace GuildRoomField
 					this.m_cost_value_label.text	= string.Format( StringTable.TrimDoubleQuotes( StringTable.GetStringTable( StringTable.TableData.UI_GUILD_FARM_POSSESSION_G_VALUE ) ), seed.cost );
 
 					// 釣り種
-					if( seed.kind == 2 )
+					if( seed.kind == GuildRoomSeedItemElement.kindIdFish )
 					{
 						GlobalResources.instance.guildRoomSeedLotteryData.GetFishTime( seed.lottery_id_field_fish, out min_time, out max_time );
 						this.m_time_value_label.text = string.Format( StringTable.GetStringTable( StringTable.TableData.UI_GUILD_FARM_FISH_TIME ), (int)min_time.TotalMinutes, (int)max_time.TotalMinutes );
