@@ -290,7 +290,7 @@ public class QuestElement
 	public QuestElement()
 	{
 		quest_id				= 0;
-		category				= 0;
+		category				= (byte)QUEST_CATEGORY_TYPE.INVALID;
 		genre					= string.Empty;
 		quest_name				= string.Empty;
 		_quest_description		= string.Empty;

@@ -283,7 +283,7 @@ public class AchievementManager : MonoBehaviour
 				break;
 			}
 			//非表示判定
-			if (AchieveData.isClear == false && AchieveData.element.hide == 1 || AchieveData.element.hide == 2)
+			if (AchieveData.isClear == false && AchieveData.element.hide == HideType.AFTER_OPEN || AchieveData.element.hide == HideType.COMPLETE_HIDE)
 			{
 				continue;
 			}
@@ -397,7 +397,7 @@ public class AchievementManager : MonoBehaviour
 		SceneManager.questProgressManager.ReservationAchieveQuestProgressCheck(0f);
 
 		//隠し実績は達成メッセージはださない
-		if (ele.hide == 2)
+		if (ele.hide == HideType.COMPLETE_HIDE)
 			return;
 
 		m_inst.AchieveBuffCreate(ele);

@@ -663,7 +663,7 @@ public class QuestConfirmMenu : UiPanelControl
                         continue;
                     }
             
-                    if ( m_questElement.category != 7 )
+                    if ( m_questElement.category != (byte)QuestElement.QUEST_CATEGORY_TYPE.ACCOUNT )
                     {
                         SceneManager.questProgressManager.SetQuestData( m_questElement, info, m_bag, m_eqinfo );
                     }

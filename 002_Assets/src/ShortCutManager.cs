@@ -675,7 +675,7 @@ public class ShortCutManager : MonoBehaviour
                     default:
                         ShortcutData data = new ShortcutData();
                         myCharaShortcut.ShortcutSet(index, data);
-                        if (SavedShortCut_Kind != 0)
+                        if (SavedShortCut_Kind != (byte)ShortcutKind.Non)
                         {
                             errorShortCut++;
                         }

@@ -348,19 +348,19 @@ public class ShortCutRegistExec : UiPanelControl
 
 	public void SetLabel(SkillItemElement in_skillItemEle)
 	{
-		if(in_skillItemEle.trigger == 7)
+		if(in_skillItemEle.trigger == (byte)SkillItemElement.SkillTrigger.ATTACK)
 		{
 			m_shortCutKind = ShortcutKind.Attack;
 		}
-		else if (in_skillItemEle.trigger == 8)
+		else if (in_skillItemEle.trigger == (byte)SkillItemElement.SkillTrigger.JUMP)
 		{
 			m_shortCutKind = ShortcutKind.Jump;
 		}
-		else if (in_skillItemEle.trigger == 9)
+		else if (in_skillItemEle.trigger == (byte)SkillItemElement.SkillTrigger.STEP)
 		{
 			m_shortCutKind = ShortcutKind.Step;
 		}
-		else if(in_skillItemEle.trigger == 11)
+		else if(in_skillItemEle.trigger == (byte)SkillItemElement.SkillTrigger.SKILL_BOOST)
 		{
 			m_shortCutKind = ShortcutKind.SkillBoost;
 		}

@@ -569,7 +569,7 @@ public class SyvoDexDepositWindow : UiPanelControl
         CategoryOpen();
         if (m_useNewFilterSort)
         {
-            if (bar.CategoryNo == 7)
+            if (bar.CategoryNo == (int)SyvoDexUIManager.ItemKind.SORT_FILTER)
             {
                 m_NowDispKind = SyvoDexUIManager.ItemKind.SORT_FILTER;
                 SortFilterClick();

@@ -56,7 +56,7 @@ namespace PvPRanking
         public void ClickRankingBar(BarBase bar)
         {
             RankingBar.BarMetaData data = (RankingBar.BarMetaData) bar.MetaData;
-            if ((data.ranking_type == 0) || (data.ranking_type == 2))
+            if ((data.ranking_type == (int)RankingType.PvP) || (data.ranking_type == (int)RankingType.League))
             {
                 int characterNo = data.id;
                 if (characterNo != PlayerController.inst.fieldPlayer.playerNo)
