@@ -860,8 +860,8 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 			if (UseItemList[i].locked) continue;
 
 			/// @NOTE もし容量数が0の物(AF系統)が来たらはじく。（本当はサーバー側で精査してほしい）
-			int AFDataFlag = GlobalResources.instance.itemData.find(UseItemList[i].itemNo).upgExp;
-			if (mane.m_EquipAllItemList.Contains(UseItemList[i]) || AFDataFlag == 0)
+			int upgExp = GlobalResources.instance.itemData.find(UseItemList[i].itemNo).upgExp;
+			if (mane.m_EquipAllItemList.Contains(UseItemList[i]) || upgExp == 0)
 			{
 				continue;
 			}
@@ -874,9 +874,9 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 			}
 
 			// @NOTE スクロールバーに差し出す素材をカテゴリ判定を行う。
-			ItemElement ItemKindData = GlobalResources.instance.itemData.find(UseItemList[i].itemNo);
+			ItemElement itemElement = GlobalResources.instance.itemData.find(UseItemList[i].itemNo);
 			bool isUnique = mane.IsUseNewFilterSort && m_NowCategory == CATEGORY.SORT_FILTER;
-			int? Category = isUnique ? -1 : GetCategoryFromItemElementKind(ItemKindData.itemKind);
+			int? Category = isUnique ? -1 : GetCategoryFromItemElementKind(itemElement.itemKind);
 			bool isAllCategory = ( (int)m_NowCategory == (int)CATEGORY.ALL );
 
 			if( !Category.HasValue )
@@ -900,7 +900,7 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 			// @NOTE EQ以外のものに接続する対策
 			if (mane.isEQItemCheck)
 			{
-				if (ItemKindData.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
+				if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 				{
 					ItemInfoWeaponResponsePacket wep = mane.m_WeaponUniqueDict[UseItemList[i].itemUniqueNo];
 
@@ -909,9 +909,9 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 						continue;
 					}
 				}
-				else if (ItemKindData.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
+				else if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 				{
-					if (ItemKindData.itemsubKind != 4)
+					if (itemElement.itemsubKind != 4)
 					{
 						ItemInfoClothingResponsePacket cloth = mane.m_ClothUniqueDict[UseItemList[i].itemUniqueNo];
 
@@ -926,11 +926,11 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 			// @NOTE レアアイテムを選択不可とする
 			if (mane.isRareItemCheck)
 			{
-				if (ItemKindData.rare >= 3 && !(UseItemList[i].itemElement.isEnhanceStoneItem) || UseItemList[i].arousal_count > 0 || UseItemList[i].monster_type > 0)
+				if (itemElement.rare >= 3 && !(UseItemList[i].itemElement.isEnhanceStoneItem) || UseItemList[i].arousal_count > 0 || UseItemList[i].monster_type > 0)
 				{
 					continue;
 				}
-				else if (ItemKindData.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
+				else if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 				{
 					ItemInfoWeaponResponsePacket wEquip = mane.m_WeaponUniqueDict[UseItemList[i].itemUniqueNo];
 					if (wEquip.element_no > 0)
@@ -955,7 +955,7 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 						continue;
 					}
 				}
-				else if (ItemKindData.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
+				else if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 				{
 					ItemInfoClothingResponsePacket cEquip = mane.m_ClothUniqueDict[UseItemList[i].itemUniqueNo];
 					if (cEquip.element_no > 0)
@@ -981,7 +981,7 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 			}
 
 			// @NOTE ソートフィルターの有効性を確認します。
-			if (mane.IsUseNewFilterSort && (m_NowCategory == CATEGORY.SORT_FILTER) && settings.isEnableItemKindFilter(ItemKindData) == false)
+			if (mane.IsUseNewFilterSort && (m_NowCategory == CATEGORY.SORT_FILTER) && settings.isEnableItemKindFilter(itemElement) == false)
 			{ 
 				continue; 
 			}
