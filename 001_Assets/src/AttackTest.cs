@@ -50,7 +50,7 @@ public class AttackTest : MonoBehaviour {
 		GameObject attackedHitArea = null;
 		switch (ace.shape_type) {
 		case AttackCollisionElement.SHAPE_TYPE_SPHERE:{	// 球
-				attackedHitArea = Instantiate(prefabSphere) as GameObject;
+				attackedHitArea = Instantiate(prefabSphere);
 				attackedHitArea.transform.localScale *= ace.shape_radius * 2;
 			}
 			break;
@@ -67,7 +67,7 @@ public class AttackTest : MonoBehaviour {
 			}
 			break;
 		case AttackCollisionElement.SHAPE_TYPE_CONE:{	// 円弧
-			attackedHitArea = Instantiate(prefabCone) as GameObject;
+			attackedHitArea = Instantiate(prefabCone);
 			HitCone c = attackedHitArea.GetComponent<HitCone>();
 			c.createRenderer(Vector3.zero ,ace.shape_length,ace.shape_center_angle);
 		}
@@ -82,7 +82,7 @@ public class AttackTest : MonoBehaviour {
 		GameObject attackedHitArea = null;
 		switch (ace.shape_type) {
 		case AttackCollisionElement.SHAPE_TYPE_SPHERE:{	// 球
-			attackedHitArea = Instantiate(prefabSphere) as GameObject;
+			attackedHitArea = Instantiate(prefabSphere);
 			attackedHitArea.transform.localScale *= ace.shape_radius * 2 * adjust;
 		}
 		break;
@@ -99,7 +99,7 @@ public class AttackTest : MonoBehaviour {
 		}
 		break;
 		case AttackCollisionElement.SHAPE_TYPE_CONE:{	// 円弧
-			attackedHitArea = Instantiate(prefabCone) as GameObject;
+			attackedHitArea = Instantiate(prefabCone);
 			HitCone c = attackedHitArea.GetComponent<HitCone>();
 			c.createRenderer(Vector3.zero,ace.shape_length,ace.shape_center_angle);
 		}
@@ -115,7 +115,7 @@ public class AttackTest : MonoBehaviour {
 		Matrix4x4 matT = Matrix4x4.identity;
 		matT.SetTRS(new Vector3(0,0,0),Quaternion.Euler(new Vector3(90,0,0)),new Vector3(1,1,1));
 		
-		GameObject inst = Instantiate(prefabCylinder) as GameObject;
+		GameObject inst = Instantiate(prefabCylinder);
 		MeshFilter meshFilter = inst.GetComponent<MeshFilter>();
 		Mesh mesh = meshFilter.mesh;
 		Vector3[] vertices = mesh.vertices;
@@ -135,7 +135,7 @@ public class AttackTest : MonoBehaviour {
 		Matrix4x4 matT = Matrix4x4.identity;
 		matT.SetTRS(new Vector3(0,0,0),Quaternion.Euler(new Vector3(90,0,0)),new Vector3(1,1,1));
 		
-		GameObject inst = Instantiate(prefabCapsule) as GameObject;
+		GameObject inst = Instantiate(prefabCapsule);
 		float cap_size = shape_radius - 0.5f;
 		MeshFilter meshFilter = inst.GetComponent<MeshFilter>();
 		Mesh mesh = meshFilter.mesh;

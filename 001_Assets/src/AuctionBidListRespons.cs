@@ -6,7 +6,7 @@ public class AuctionBidListRespons : ResponsePacket
     public override bool ReadResponse(BinaryInputStream response)
     {
         this.exist_repeat = response.ReadBool();
-        this.infoS = new AuctionBidInfo[(int) response.ReadByte()];
+        this.infoS = new AuctionBidInfo[response.ReadByte()];
         for (int i = 0; i < this.infoS.Length; i++)
         {
             AuctionBidInfo info;

@@ -6,7 +6,7 @@ public class AuctionDisplayListRespons : ResponsePacket
     public override bool ReadResponse(BinaryInputStream response)
     {
         this.exist_repeat = response.ReadBool();
-        this.infoS = new AuctionDisplayInfo[(int) response.ReadByte()];
+        this.infoS = new AuctionDisplayInfo[response.ReadByte()];
         for (int i = 0; i < this.infoS.Length; i++)
         {
             AuctionDisplayInfo info;
@@ -18,8 +18,8 @@ public class AuctionDisplayListRespons : ResponsePacket
             info.first_item_count = response.ReadInt();
             info.current_item_count = response.ReadInt();
             info.unitprice = response.ReadInt();
-            info.build_count = (int) response.ReadByte();
-            info.rest_hour = (int) response.ReadShort();
+            info.build_count = response.ReadByte();
+            info.rest_hour = response.ReadShort();
             info.limit_guild_no = response.ReadInt();
             info.limit_character_no = response.ReadInt();
             this.infoS[i] = info;

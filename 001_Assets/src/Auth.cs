@@ -171,8 +171,8 @@ public class AuthResponse : ResponsePacket
     /// <returns></returns>
     public override bool ReadResponse(BinaryInputStream response)
     {
-        inResult = (byte)response.ReadByte();
-        inBanLevelNo = (byte)response.ReadByte();
+        inResult = response.ReadByte();
+        inBanLevelNo = response.ReadByte();
 
         if (response.mStream.available() > 0)
         {
@@ -184,11 +184,11 @@ public class AuthResponse : ResponsePacket
         }
         if (response.mStream.available() > 0)
         {
-            banLostHour = (int)response.ReadInt();
+            banLostHour = response.ReadInt();
         }
         if (response.mStream.available() > 0)
         {
-            banTradeLostHour = (int)response.ReadInt();
+            banTradeLostHour = response.ReadInt();
         }
         if (response.mStream.available() > 0)
         {
@@ -198,7 +198,7 @@ public class AuthResponse : ResponsePacket
 
         if (response.mStream.available() > 0)
         {
-            banLevel = (int)response.ReadInt();
+            banLevel = response.ReadInt();
         }
 
         if (response.mStream.available() > 0)

@@ -491,7 +491,7 @@ public class BarListManager : MonoBehaviour
             }
 
             //生成が成功したらスクロールに引っ付けて、Barのリストに登録
-            BarBase created_bar = UnityEngine.GameObject.Instantiate(m_bar_prefab) as BarBase;
+            BarBase created_bar = UnityEngine.GameObject.Instantiate(m_bar_prefab);
             created_bar.transform.parent = transform;
             created_bar.parentScroll = gameObject;
             created_bar.transform.localScale = new Vector3(1, 1, 1);

@@ -179,20 +179,20 @@ public class BuffExListResponsePacket : ResponsePacket
     public override bool ReadResponse(BinaryInputStream response)
     {
         // 件数
-        int count = (int)response.ReadByteAsInt();
+        int count = response.ReadByteAsInt();
 
         // データリストの領域を確保
         this.BuffEx = new BuffExInfo[count];
         for (int i = 0; i < count; i++)
         {
 
-            this.BuffEx[i].id = (int)response.ReadInt();
-            this.BuffEx[i].time_end = (int)response.ReadInt();
-            this.BuffEx[i].time_use = (int)response.ReadInt();
-            this.BuffEx[i].item_no = (int)response.ReadInt();
-            this.BuffEx[i].time_abs_end = (int)response.ReadInt();
-            this.BuffEx[i].time_abs_use = (int)response.ReadInt();
-            this.BuffEx[i].target_item_no = (int)response.ReadInt();
+            this.BuffEx[i].id = response.ReadInt();
+            this.BuffEx[i].time_end = response.ReadInt();
+            this.BuffEx[i].time_use = response.ReadInt();
+            this.BuffEx[i].item_no = response.ReadInt();
+            this.BuffEx[i].time_abs_end = response.ReadInt();
+            this.BuffEx[i].time_abs_use = response.ReadInt();
+            this.BuffEx[i].target_item_no = response.ReadInt();
         }
 
         return true;
@@ -218,20 +218,20 @@ public class EquipBuffListResponsePacket : ResponsePacket
     public override bool ReadResponse(BinaryInputStream response)
     {
         // 件数
-        int count = (int)response.ReadByteAsInt();
+        int count = response.ReadByteAsInt();
 
         // データリストの領域を確保
         this.BuffEx = new BuffExInfo[count];
         for (int i = 0; i < count; i++)
         {
 
-            this.BuffEx[i].id = (int)response.ReadInt();
-            this.BuffEx[i].time_end = (int)response.ReadInt();
-            this.BuffEx[i].time_use = (int)response.ReadInt();
-            this.BuffEx[i].item_no = (int)response.ReadInt();
-            this.BuffEx[i].time_abs_end = (int)response.ReadInt();
-            this.BuffEx[i].time_abs_use = (int)response.ReadInt();
-            this.BuffEx[i].target_item_no = (int)response.ReadInt();
+            this.BuffEx[i].id = response.ReadInt();
+            this.BuffEx[i].time_end = response.ReadInt();
+            this.BuffEx[i].time_use = response.ReadInt();
+            this.BuffEx[i].item_no = response.ReadInt();
+            this.BuffEx[i].time_abs_end = response.ReadInt();
+            this.BuffEx[i].time_abs_use = response.ReadInt();
+            this.BuffEx[i].target_item_no = response.ReadInt();
             this.BuffEx[i].target_item_uid = response.ReadLongLong();
         }
 

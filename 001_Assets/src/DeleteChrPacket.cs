@@ -60,16 +60,16 @@ public class DeleteChrListResponse : ResponsePacket
 
 	public override bool ReadResponse( BinaryInputStream response )
 	{
-		this.characterMax = (int)response.ReadByte();
-		this.characterEnableNum = (int)response.ReadByte();
-		this.characterNum = (int)response.ReadByte();
+		this.characterMax = response.ReadByte();
+		this.characterEnableNum = response.ReadByte();
+		this.characterNum = response.ReadByte();
 		this.characterInfo = new DeleteCharacterInfo[this.characterNum];
 
 		for ( int i = 0; i < this.characterNum; i++ ) {
 			this.characterInfo[i].number					= response.ReadInt();
 			this.characterInfo[i].name						= response.ReadStdString(false);
 			this.characterInfo[i].level						= response.ReadShort();
-			this.characterInfo[i].feature_no				= (int)response.ReadByte();
+			this.characterInfo[i].feature_no				= response.ReadByte();
 			this.characterInfo[i].reincarnationCount		= response.ReadInt();
 			this.characterInfo[i].sex_no					= response.ReadInt();
 			this.characterInfo[i].face_no					= response.ReadInt();

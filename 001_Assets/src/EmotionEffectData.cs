@@ -63,7 +63,7 @@ public class EmotionEffectData : ICreate {
 
 		List<EmotionEffectElement> list = m_elements[id];
 
-		int value = (int)(random_value % 1000000) + 1;
+		int value = random_value % 1000000 + 1;
 		foreach(var element in list) {
 			value -= (int)(element.probability * 10000);
 			if(value <= 0) {

@@ -99,7 +99,7 @@ public class AccountEmotionListResponsePacket : ResponsePacket
 		// 利用可能な表情エモーションのIDをデータリストに格納する
 		for (int i = 0; i < count; i++)
 		{
-			emotion_id[i] = (int)response.ReadInt();
+			emotion_id[i] = response.ReadInt();
 		}
 
 

@@ -80,7 +80,7 @@ public static class ExtensionsApis {
 		return (SeatNo)(ins.ReadShortAsInt() );
 	}
 	public static SeatNo ReadSeatNoLo(this BinaryInputStream ins){
-		return (SeatNo)( 0xFF & (int)ins.ReadByte() );
+		return (SeatNo)( 0xFF & ins.ReadByte() );
 	}
 	public static SeatNo ReadSeatNoHi(this BinaryInputStream ins, SeatNo lo ){
 		return (SeatNo)( ins.ReadByteAsInt() << 8 ) | lo;

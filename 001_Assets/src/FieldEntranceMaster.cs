@@ -14,7 +14,7 @@ public class FieldEntranceData : DataListAbstract< int, FieldEntranceElement >
 
 	private int ReadKey( BinaryStreamReader reader )
 	{
-		return (int)reader.ReadInt();
+		return reader.ReadInt();
 	}
 
 	private FieldEntranceElement ReadElement( BinaryStreamReader reader )

@@ -8,12 +8,12 @@ public class FieldData : DataDicAbstract< int, FieldElement >
 
 	private int KeyGet( FieldElement element )
 	{
-		return (int)element.field_no;
+		return element.field_no;
 	}
 
 	private int ReadKey( BinaryStreamReader reader )
 	{
-		return (int)reader.ReadInt();
+		return reader.ReadInt();
 	}
 
 	private FieldElement ReadElement( BinaryStreamReader reader )
@@ -69,7 +69,7 @@ public class FieldData : DataDicAbstract< int, FieldElement >
 
 		// 日本語以外は上書き
 		string work;
-		if( StringTable.languageType != LanguageType.Japanese && StringTable.XlsDataDictionary.TryGetValue("Fields"+(int)element.field_no+"_1", out work) ) {
+		if( StringTable.languageType != LanguageType.Japanese && StringTable.XlsDataDictionary.TryGetValue("Fields"+element.field_no+"_1", out work) ) {
 			element.field_jname = work;
 		}
 		

@@ -6,7 +6,7 @@ public class FriendInfoResponsePacket : ResponsePacket
 
 	public override bool ReadResponse(BinaryInputStream response)
 	{
-		infoS = new FriendInfo[(int)response.ReadByte()];
+		infoS = new FriendInfo[response.ReadByte()];
 		for (int i = 0; i < infoS.Length; i++)
 		{
 			FriendInfo friendInfo = new FriendInfo();

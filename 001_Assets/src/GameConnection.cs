@@ -45,7 +45,7 @@ public class GameConnection
         // クライアントが発行する連番
         so.WriteByte((byte)incRenban());
 
-        so.WriteShort((short)0);
+        so.WriteShort(0);
 
         so.WritePacketType(requestBody.packetType);
 

@@ -6,7 +6,7 @@ public class GetCharacterProfileRespons : ResponsePacket
     {
         this.info.character_no = response.ReadInt();
         this.info.character_name = response.ReadStdString(false);
-        this.info.job_no = (int) response.ReadByte();
+        this.info.job_no = response.ReadByte();
         this.info.level = response.ReadShort();
         this.info.job_level = response.ReadShort();
         this.info.guild_no = response.ReadInt();

@@ -4,7 +4,7 @@ public class GuildApplicationListRespons : ResponsePacket
 
     public override bool ReadResponse(BinaryInputStream response)
     {
-        this.infoS = new GuildApplicationInfo[(int) response.ReadByte()];
+        this.infoS = new GuildApplicationInfo[response.ReadByte()];
         for (int i = 0; i < this.infoS.Length; i++)
         {
             GuildApplicationInfo info;
@@ -12,7 +12,7 @@ public class GuildApplicationListRespons : ResponsePacket
             info.charactor_no = response.ReadInt();
             info.name = response.ReadStdString(false);
             info.lv = response.ReadShort();
-            info.job_no = (int) response.ReadByte();
+            info.job_no = response.ReadByte();
             info.job_lv = response.ReadShort();
             info.master_trust = false;
             this.infoS[i] = info;

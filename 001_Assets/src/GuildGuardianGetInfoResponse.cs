@@ -25,40 +25,40 @@ public class GuildGuardianGetInfoResponse : ResponsePacket
             data = new GuardianData();
 
             // UID
-            data.uid = (long)response.ReadLongLong();
+            data.uid = response.ReadLongLong();
 
             // MOB番号
-            data.mob_no = (int)response.ReadInt();
+            data.mob_no = response.ReadInt();
 
             // 名前
             data.name = response.ReadStdString();
 
             // ロック設定フラグ
-            data.lock_flg = (int)response.ReadInt();
+            data.lock_flg = response.ReadInt();
 
             // 取得状態
-            data.taking_state = (int)response.ReadInt();
+            data.taking_state = response.ReadInt();
 
             // HP
-            data.mhp = (int)response.ReadInt();
+            data.mhp = response.ReadInt();
 
             // 攻撃
-            data.atk = (int)response.ReadInt();
+            data.atk = response.ReadInt();
 
             // 魔力
-            data.matk = (int)response.ReadInt();
+            data.matk = response.ReadInt();
 
             // 防御
-            data.def = (int)response.ReadInt();
+            data.def = response.ReadInt();
 
             // 魔抗
-            data.mdef = (int)response.ReadInt();
+            data.mdef = response.ReadInt();
 
             // CRI
-            data.cri = (int)response.ReadInt();
+            data.cri = response.ReadInt();
 
             // 累積納品量
-            data.exp = (int)response.ReadInt();
+            data.exp = response.ReadInt();
 
             list.Add(data);
         }

@@ -14,7 +14,7 @@ public class GuildInfoGetRespons : ResponsePacket
         this.info.exp = response.ReadInt();
         this.info.leader_no = response.ReadInt();
         this.info.message = response.ReadStdString(true);
-        this.member_infoS = new GuildMemberInfo[(int) response.ReadByte()];
+        this.member_infoS = new GuildMemberInfo[response.ReadByte()];
         for (int i = 0; i < this.member_infoS.Length; i++)
         {
             GuildMemberInfo member_info;
@@ -22,7 +22,7 @@ public class GuildInfoGetRespons : ResponsePacket
             member_info.charactor_no = response.ReadInt();
             member_info.name = response.ReadStdString(false);
             member_info.lv = response.ReadShort();
-            member_info.job_no = (int) response.ReadByte();
+            member_info.job_no = response.ReadByte();
             member_info.job_lv = response.ReadShort();
             member_info.permission_scout = response.ReadBool();
             member_info.permission_garage = response.ReadByte();
@@ -34,7 +34,7 @@ public class GuildInfoGetRespons : ResponsePacket
             while (iIndex_ < this.member_infoS.Length)
             {
                 this.member_infoS[iIndex_].login_active = response.ReadBool();
-                this.member_infoS[iIndex_].login_channel = (int) response.ReadByte();
+                this.member_infoS[iIndex_].login_channel = response.ReadByte();
                 iIndex_ = iIndex_ + 1;
             }
         }

@@ -4,7 +4,7 @@ public class GuildRecruitListRecommendedRespons : ResponsePacket
 
     public override bool ReadResponse(BinaryInputStream response)
     {
-        this.infoS = new GuildRecruitListRespons.GuildRecruitInfo[(int) response.ReadByte()];
+        this.infoS = new GuildRecruitListRespons.GuildRecruitInfo[response.ReadByte()];
         for (int i = 0; i < this.infoS.Length; i++)
         {
             GuildRecruitListRespons.GuildRecruitInfo info;
@@ -12,7 +12,7 @@ public class GuildRecruitListRecommendedRespons : ResponsePacket
             info.guild_no = response.ReadInt();
             info.name = response.ReadStdString(false);
             info.lv = response.ReadShort();
-            info.amount = (int) response.ReadByte();
+            info.amount = response.ReadByte();
             info.min_lv = response.ReadShort();
             info.max_lv = response.ReadShort();
             info.message = response.ReadStdString(true);

@@ -5,7 +5,7 @@ public class GuildRecruitListRespons : ResponsePacket
 
     public override bool ReadResponse(BinaryInputStream response)
     {
-        this.infoS = new GuildRecruitInfo[(int) response.ReadByte()];
+        this.infoS = new GuildRecruitInfo[response.ReadByte()];
         for (int i = 0; i < this.infoS.Length; i++)
         {
             GuildRecruitInfo info;
@@ -13,7 +13,7 @@ public class GuildRecruitListRespons : ResponsePacket
             info.guild_no = response.ReadInt();
             info.name = response.ReadStdString(false);
             info.lv = response.ReadShort();
-            info.amount = (int) response.ReadByte();
+            info.amount = response.ReadByte();
             info.min_lv = response.ReadShort();
             info.max_lv = response.ReadShort();
             info.message = response.ReadStdString(true);

@@ -13,7 +13,7 @@ public class ItemArousalsData : DataDicAbstract<int, ItemArousalsElement>
 		              {
 			              item_no = reader.ReadInt(),
 			              type = reader.ReadShort(),
-			              rank = (byte)reader.ReadByte()
+			              rank = reader.ReadByte()
 		              },
 		              element => element.item_no);
 	}

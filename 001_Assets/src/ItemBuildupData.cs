@@ -44,14 +44,14 @@ public class ItemBuildupData
 			dis.seekElementAt(i);
 
 			ItemBuildupElement element = elements[i] = new ItemBuildupElement();
-			element.equipKind = (byte)dis.readByte();
-			element.equipLv = (byte)dis.readByte();
-			element.upgradeNum = (byte)dis.readByte();
+			element.equipKind = dis.readByte();
+			element.equipLv = dis.readByte();
+			element.upgradeNum = dis.readByte();
 			element.increase = dis.readShort();
 			element.success = dis.readFloat();
 			element.cost = dis.readFloat();
 			element.useItemNo = dis.readInt();
-			element.useItemCount = (byte)dis.readByte();
+			element.useItemCount = dis.readByte();
 		}
 
 		return true;
@@ -82,7 +82,7 @@ public class ItemBuildupData
 		for (int i = 0; i < element_count; i++)
 		{
 			if (elements[i].equipKind  == (byte)inItemKind &&
-				elements[i].equipLv    == (byte)inItemLv &&
+				elements[i].equipLv    == inItemLv &&
 				elements[i].upgradeNum == (byte)inUpgradeNum)
 			{
 				return elements[i];

@@ -30,21 +30,21 @@ public class ItemData : DataDicAbstract<int, ItemElement>
 						  element.enDescription			= reader.ReadString();
 						  element.jpName				= reader.ReadShortString();
 						  element.jpDescription			= reader.ReadString();
-						  element.itemKind				= (byte)reader.ReadByte();
-						  element.itemsubKind			= (byte)reader.ReadByte();
-						  element.isTrade				= (byte)reader.ReadByte();
-						  element.isSale				= (byte)reader.ReadByte();
-						  element.isDeposit				= (byte)reader.ReadByte();
-						  element.isShortCut			= (byte)reader.ReadByte();
-						  element.maxStack				= (byte)reader.ReadByte();
-						  element.itemLv				= (byte)reader.ReadByte();
+						  element.itemKind				= reader.ReadByte();
+						  element.itemsubKind			= reader.ReadByte();
+						  element.isTrade				= reader.ReadByte();
+						  element.isSale				= reader.ReadByte();
+						  element.isDeposit				= reader.ReadByte();
+						  element.isShortCut			= reader.ReadByte();
+						  element.maxStack				= reader.ReadByte();
+						  element.itemLv				= reader.ReadByte();
 						  element.weight				= reader.ReadShort();
 						  element.buyPrice				= reader.ReadInt();
 						  element.sellPrice				= reader.ReadInt();
-						  element.hpAutoRepairInterval	= (byte)reader.ReadByte();
-						  element.hpAutoRepairAmount	= (byte)reader.ReadByte();
-						  element.spAutoRepairInterval	= (byte)reader.ReadByte();
-						  element.spAutoRepairAmount	= (byte)reader.ReadByte();
+						  element.hpAutoRepairInterval	= reader.ReadByte();
+						  element.hpAutoRepairAmount	= reader.ReadByte();
+						  element.spAutoRepairInterval	= reader.ReadByte();
+						  element.spAutoRepairAmount	= reader.ReadByte();
 						  element.minATK				= reader.ReadShort();
 						  element.maxATK				= reader.ReadShort();
 						  element.minMATK				= reader.ReadShort();
@@ -77,7 +77,7 @@ public class ItemData : DataDicAbstract<int, ItemElement>
 						  element.equipJobs				= null;
 						  element.paymentValue			= reader.ReadInt();
 						  element.script				= reader.ReadString();
-						  element.isHairDisp			= (byte)reader.ReadByte();
+						  element.isHairDisp			= reader.ReadByte();
 						  element.upgExp				= reader.ReadInt();
 						  element.upgMaxLv				= reader.ReadShort();
 
@@ -96,7 +96,7 @@ public class ItemData : DataDicAbstract<int, ItemElement>
 						  element.modelGroupID = reader.ReadInt();
 
 						  element.isRecycle = reader.ReadByte() == 1;
-						  element.rare = (byte)reader.ReadByte();
+						  element.rare = reader.ReadByte();
 
 						  element.isTradeMaster = true;
 						  element.isTradeMaster = reader.ReadBool();

@@ -48,7 +48,7 @@ public class ItemInfoClothingResponsePacket : ResponsePacket
 		}
 		element_no = response.ReadInt();
 		byte slotCount = response.ReadByte();
-		slot_item_no = new int[(int)slotCount];
+		slot_item_no = new int[slotCount];
 		for (int i = 0; i < slot_item_no.Length; i++)
 		{
 			slot_item_no[i] = response.ReadInt();

@@ -45,7 +45,7 @@ public class LeagueRankingRewardData : MasterData<LeagueRankingRewardElement>
 	{
 		var dst_element	= elements	= new LeagueRankingRewardElement[element_count];
 
-		var element_num	= (int)element_count;
+		var element_num	= element_count;
 		for (int element_index = 0;element_index < element_num; ++ element_index)
 		{
 			dis.seekElementAt(element_index);

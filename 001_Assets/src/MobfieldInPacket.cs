@@ -151,7 +151,7 @@ public class MobfieldInResponse : ResponsePacket
             }
             if (!response.EndOfStream())
             {
-                in_world_channel = (int)(sbyte)response.ReadByte();
+                in_world_channel = (sbyte)response.ReadByte();
                 if (in_world_channel <= 0)
                 {
                     in_world_channel = null;

@@ -43,7 +43,7 @@ public class MonsterRaceData : Avabel.ICreate
         {
             fileDataInputStream.seekElementAt(i);
             MonsterRaceElement monsterRaceElement = this.elements[i] = new MonsterRaceElement();
-            monsterRaceElement.id = (byte)fileDataInputStream.readByte();
+            monsterRaceElement.id = fileDataInputStream.readByte();
             monsterRaceElement.name = fileDataInputStream.readUtf8Len1();
             if (1 <= version)
             {

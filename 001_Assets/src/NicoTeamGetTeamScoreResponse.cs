@@ -11,7 +11,7 @@ public class NicoTeamGetTeamScoreResponse : ResponsePacket
 	public override bool ReadResponse(BinaryInputStream response)
 	{
 		RestTime = TimeSpan.FromSeconds(response.ReadInt());
-		InfoS = new EventPacketDefine.NicoTeamScoreInfo[(int)response.ReadShort()];
+		InfoS = new EventPacketDefine.NicoTeamScoreInfo[response.ReadShort()];
 		for (int i = 0; i < InfoS.Length; i++)
 		{
 			InfoS[i].TeamType = (GameConstants.TeamType)response.ReadShortAsInt();

@@ -7,7 +7,7 @@ public class OPvPFriendTeamInfoResponse : ResponsePacket
 
     public override bool ReadResponse(BinaryInputStream response)
     {
-        int listCount = (int)response.ReadByte();
+        int listCount = response.ReadByte();
         this.infoS = new OfficialPvpTeamdata[listCount];
 
         for (int i = 0; i < this.infoS.Length; ++i)

@@ -6,7 +6,7 @@ public class OPvPTeamMemberInfoResponse : ResponsePacket
 
     public override bool ReadResponse(BinaryInputStream response)
     {
-        int listCount = (int)response.ReadByte();
+        int listCount = response.ReadByte();
         this.infoS = new OfficialPvPteamMemberData[listCount];
 
         for (int i = 0; i < this.infoS.Length; ++i)

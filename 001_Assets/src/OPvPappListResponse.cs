@@ -6,7 +6,7 @@ public class OPvPappListResponse : ResponsePacket
 
     public override bool ReadResponse(BinaryInputStream response)
     {
-        int listCount = (int)response.ReadByte();
+        int listCount = response.ReadByte();
         this.infoS = new OfficialPvpAppData[listCount];
 
         for (int i = 0; i < this.infoS.Length; ++i)

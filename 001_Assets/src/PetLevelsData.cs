@@ -36,7 +36,7 @@ public class PetLevelsData : DataListAbstract<int, PetLevelsElement>
 
 	public PetLevelsElement find(int table_no, short lv)
 	{
-		List<PetLevelsElement> list = this.FindInternal((int)lv);
+		List<PetLevelsElement> list = this.FindInternal(lv);
 
 		for (int i = 0; i < list.Count; i++)
 		{

@@ -190,7 +190,7 @@ public class PullDownListButton : UiPanelControl
 	/// <param name="str">表示テキスト</param>
 	/// <returns>生成したオブジェクト</returns>
 	private GameObject BtnCreate( string str, object metaData ){
-		GameObject listButton = GameObject.Instantiate( m_OrgListButton ) as GameObject;
+		GameObject listButton = GameObject.Instantiate( m_OrgListButton );
 		listButton.SetActive( true );
 		listButton.transform.parent = m_Grid.transform;
 		listButton.transform.localScale = Vector3.one;

@@ -98,7 +98,7 @@ public class ScrollBarPagePanel : MonoBehaviour {
 	public void AddDataSet( UiListlItemParam[] dataS ){
 		for( int i = 0; i < dataS.Length; i++ )
 		{
-			m_AllStoredDataList.Add( new StoredData((int)( i / m_PageSize + 1 ), dataS[i].labelText, dataS[i].metaData ) ); 
+			m_AllStoredDataList.Add( new StoredData(i / m_PageSize + 1, dataS[i].labelText, dataS[i].metaData ) ); 
 		}
 		m_FilterdDataListCache = null;
 	}
@@ -131,7 +131,7 @@ public class ScrollBarPagePanel : MonoBehaviour {
 			// Apply page number
 			m_PageControl.MaxPage =
 				1 +
-				Math.Max( 0, (int)( m_FilterdDataListCache.Count - 1 ) / m_PageSize );
+				Math.Max( 0, ( m_FilterdDataListCache.Count - 1 ) / m_PageSize );
 			m_PageControl.NowPage = 1;
 			lastSelectedPage = -1;
 		}

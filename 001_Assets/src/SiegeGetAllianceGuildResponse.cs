@@ -8,13 +8,13 @@ public class SiegeGetAllianceGuildResponse : ResponsePacket
     public override bool ReadResponse(BinaryInputStream response)
     {
         //総連盟所属ギルド情報
-        this.infoS = new AllianceData[(int)response.ReadByte()];
+        this.infoS = new AllianceData[response.ReadByte()];
 
         for (int ii = 0; ii < this.infoS.Length; ++ii)
         {
             AllianceData data = new AllianceData();
             data = new AllianceData();
-            data.guild_no = (int)response.ReadInt();
+            data.guild_no = response.ReadInt();
             data.guild_name = response.ReadStdString();
 
             this.infoS[ii] = data;

@@ -9,12 +9,12 @@ public class SiegeGetAllianceInfoResponse : ResponsePacket
     {
         //攻城戦総連盟情報
         this.info = new AllianceData();
-        info.alli_no = (int)response.ReadInt();
-        info.guild_no = (int)response.ReadInt();
+        info.alli_no = response.ReadInt();
+        info.guild_no = response.ReadInt();
         info.guild_name = response.ReadStdString();
-        info.recruting_flg = (int)response.ReadInt();
-        info.alliance_cnt = (int)response.ReadInt();
-        info.delete_flg = (int)response.ReadInt();
+        info.recruting_flg = response.ReadInt();
+        info.alliance_cnt = response.ReadInt();
+        info.delete_flg = response.ReadInt();
 
         return true;
     }

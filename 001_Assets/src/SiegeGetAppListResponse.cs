@@ -8,14 +8,14 @@ public class SiegeGetAppListResponse : ResponsePacket
     public override bool ReadResponse(BinaryInputStream response)
     {
         //参加申請件数
-        this.infoS = new AllianceData[(int)response.ReadByte()];
+        this.infoS = new AllianceData[response.ReadByte()];
 
         for (int ii = 0; ii < this.infoS.Length; ++ii)
         {
             AllianceData data = new AllianceData();
             //参加申請一覧
             data = new AllianceData();
-            data.guild_no = (int)response.ReadInt();
+            data.guild_no = response.ReadInt();
             data.guild_name = response.ReadStdString();
 
             this.infoS[ii] = data;

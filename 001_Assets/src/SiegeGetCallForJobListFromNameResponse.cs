@@ -8,19 +8,19 @@ public class SiegeGetCallForJobListFromNameResponse : ResponsePacket
     public override bool ReadResponse(BinaryInputStream response)
     {
         //攻城戦総連盟情報
-        this.infoS = new AllianceData[(int)response.ReadByte()];
+        this.infoS = new AllianceData[response.ReadByte()];
 
         for (int ii = 0; ii < this.infoS.Length; ++ii)
         {
             AllianceData data = new AllianceData();
             //攻城戦総連盟情報
             data = new AllianceData();
-            data.alli_no = (int)response.ReadInt();
-            data.guild_no = (int)response.ReadInt();
+            data.alli_no = response.ReadInt();
+            data.guild_no = response.ReadInt();
             data.guild_name = response.ReadStdString();
-            data.recruting_flg = (int)response.ReadInt();
-            data.alliance_cnt = (int)response.ReadInt();
-            data.delete_flg = (int)response.ReadInt();
+            data.recruting_flg = response.ReadInt();
+            data.alliance_cnt = response.ReadInt();
+            data.delete_flg = response.ReadInt();
 
             this.infoS[ii] = data;
         }

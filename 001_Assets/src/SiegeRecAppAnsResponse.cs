@@ -11,7 +11,7 @@ public class SiegeRecAppAnsResponse : ResponsePacket
         //回答
         this.info = new AllianceApp();
         info.guild_name = response.ReadStdString();
-        info.res = (int)response.ReadInt();
+        info.res = response.ReadInt();
         return true;
     }
 }

@@ -19,17 +19,17 @@ public class SkillBoostInfoResponsePacket : ResponsePacket
 	public override bool ReadResponse(BinaryInputStream response)
 	{
 		SkillBoostState			= (SKILLBOOST_STATE)response.ReadByte();
-		EnableTime				= (int)response.ReadInt();
-		CoolTime				= (int)response.ReadInt();
-		RemainingEnableTime		= (int)response.ReadInt();
-		RemainingCoolTime		= (int)response.ReadInt();
+		EnableTime				= response.ReadInt();
+		CoolTime				= response.ReadInt();
+		RemainingEnableTime		= response.ReadInt();
+		RemainingCoolTime		= response.ReadInt();
 		
 		SkillNoList = new List<int>();
 		var size = response.ReadShort();
 
 		for ( short index = 0; index < size; ++index )
         {
-			SkillNoList.Add( (int)response.ReadInt() );
+			SkillNoList.Add(response.ReadInt() );
 		}
 		return true;
 	}

@@ -99,7 +99,7 @@ public class AccountVoiceListResponsePacket : ResponsePacket
 		// 利用可能な吹き出し音声のIDをデータリストに格納する
 		for (int i = 0; i < count; i++)
 		{
-			voice_id[i] = (int)response.ReadInt();
+			voice_id[i] = response.ReadInt();
 		}
 
 

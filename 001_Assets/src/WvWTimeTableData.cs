@@ -112,7 +112,7 @@ public class WvWTimeTableElement
     {
         get
         {
-            return (((long)startDate) * 10000L + ((long)startTime)).ToString();
+            return (startDate * 10000L + startTime).ToString();
         }
     }
 
@@ -120,7 +120,7 @@ public class WvWTimeTableElement
     {
         get
         {
-            return (((long)endDate) * 10000L + endTime).ToString();
+            return (endDate * 10000L + endTime).ToString();
         }
     }
 

@@ -197,7 +197,7 @@ namespace Avabel
 
         public static bool[] ReadBools(Stream stream)
         {
-            return Read<bool>((byte[] buf) => { return buf[0] != 0; }, stream, TypeSize.BYTE_SIZE, (int)ReadShort(stream));
+            return Read<bool>((byte[] buf) => { return buf[0] != 0; }, stream, TypeSize.BYTE_SIZE, ReadShort(stream));
         }
 
         public static byte ReadByte(Stream stream)
@@ -207,7 +207,7 @@ namespace Avabel
 
         public static byte[] ReadBytes(Stream stream)
         {
-            return Read<byte>((byte[] buf) => { return buf[0]; }, stream, TypeSize.BYTE_SIZE, (int)ReadShort(stream));
+            return Read<byte>((byte[] buf) => { return buf[0]; }, stream, TypeSize.BYTE_SIZE, ReadShort(stream));
         }
 
         public static sbyte ReadSByte(Stream stream)
@@ -217,7 +217,7 @@ namespace Avabel
 
         public static sbyte[] ReadSBytes(Stream stream)
         {
-            return Read<sbyte>((byte[] buf) => { return (sbyte)buf[0]; }, stream, TypeSize.BYTE_SIZE, (int)ReadShort(stream));
+            return Read<sbyte>((byte[] buf) => { return (sbyte)buf[0]; }, stream, TypeSize.BYTE_SIZE, ReadShort(stream));
         }
 
         public static int ReadByteAsInt(Stream stream)
@@ -227,7 +227,7 @@ namespace Avabel
 
         public static int[] ReadByteAsInts(Stream stream)
         {
-            return Array.ConvertAll(Read<byte>((byte[] buf) => { return buf[0]; }, stream, TypeSize.BYTE_SIZE, (int)ReadShort(stream)), new Converter<byte, int>((byte item) => { return item; }));
+            return Array.ConvertAll(Read<byte>((byte[] buf) => { return buf[0]; }, stream, TypeSize.BYTE_SIZE, ReadShort(stream)), new Converter<byte, int>((byte item) => { return item; }));
         }
 
         public static bool ReadByteAsBool(Stream stream)
@@ -237,7 +237,7 @@ namespace Avabel
 
         public static bool[] ReadBytesAsBools(Stream stream)
         {
-            return Array.ConvertAll(Read<byte>((byte[] buf) => { return buf[0]; }, stream, TypeSize.BYTE_SIZE, (int)ReadShort(stream)), new Converter<byte, bool>((byte item) => { return item != 0; }));
+            return Array.ConvertAll(Read<byte>((byte[] buf) => { return buf[0]; }, stream, TypeSize.BYTE_SIZE, ReadShort(stream)), new Converter<byte, bool>((byte item) => { return item != 0; }));
         }
 
         public static char ReadChar(Stream stream)
@@ -247,7 +247,7 @@ namespace Avabel
 
         public static char[] ReadChars(Stream stream)
         {
-            return Read<char>((byte[] buf) => { return BitConverter.ToChar(buf, 0); }, stream, TypeSize.CHAR_SIZE, (int)ReadShort(stream));
+            return Read<char>((byte[] buf) => { return BitConverter.ToChar(buf, 0); }, stream, TypeSize.CHAR_SIZE, ReadShort(stream));
         }
 
         public static short ReadShort(Stream stream)
@@ -257,7 +257,7 @@ namespace Avabel
 
         public static short[] ReadShorts(Stream stream)
         {
-            return Read<short>((byte[] buf) => { return BitConverter.ToInt16(buf, 0); }, stream, TypeSize.SHORT_SIZE, (int)ReadShort(stream));
+            return Read<short>((byte[] buf) => { return BitConverter.ToInt16(buf, 0); }, stream, TypeSize.SHORT_SIZE, ReadShort(stream));
         }
 
         public static ushort ReadUShort(Stream stream)
@@ -267,7 +267,7 @@ namespace Avabel
 
         public static ushort[] ReadUShorts(Stream stream)
         {
-            return Read<ushort>((byte[] buf) => { return BitConverter.ToUInt16(buf, 0); }, stream, TypeSize.SHORT_SIZE, (int)ReadShort(stream));
+            return Read<ushort>((byte[] buf) => { return BitConverter.ToUInt16(buf, 0); }, stream, TypeSize.SHORT_SIZE, ReadShort(stream));
         }
 
         public static int ReadInt(Stream stream)
@@ -277,7 +277,7 @@ namespace Avabel
 
         public static int[] ReadInts(Stream stream)
         {
-            return Read<int>((byte[] buf) => { return BitConverter.ToInt32(buf, 0); }, stream, TypeSize.INT_SIZE, (int)ReadShort(stream));
+            return Read<int>((byte[] buf) => { return BitConverter.ToInt32(buf, 0); }, stream, TypeSize.INT_SIZE, ReadShort(stream));
         }
 
         public static uint ReadUInt(Stream stream)
@@ -287,7 +287,7 @@ namespace Avabel
 
         public static uint[] ReadUInts(Stream stream)
         {
-            return Read<uint>((byte[] buf) => { return BitConverter.ToUInt32(buf, 0); }, stream, TypeSize.INT_SIZE, (int)ReadShort(stream));
+            return Read<uint>((byte[] buf) => { return BitConverter.ToUInt32(buf, 0); }, stream, TypeSize.INT_SIZE, ReadShort(stream));
         }
 
         public static long ReadLong(Stream stream)
@@ -297,7 +297,7 @@ namespace Avabel
 
         public static long[] ReadLongs(Stream stream)
         {
-            return Read<long>((byte[] buf) => { return BitConverter.ToInt64(buf, 0); }, stream, TypeSize.LONG_SIZE, (int)ReadShort(stream));
+            return Read<long>((byte[] buf) => { return BitConverter.ToInt64(buf, 0); }, stream, TypeSize.LONG_SIZE, ReadShort(stream));
         }
 
         public static ulong ReadULong(Stream stream)
@@ -307,7 +307,7 @@ namespace Avabel
 
         public static ulong[] ReadULongs(Stream stream)
         {
-            return Read<ulong>((byte[] buf) => { return BitConverter.ToUInt64(buf, 0); }, stream, TypeSize.LONG_SIZE, (int)ReadShort(stream));
+            return Read<ulong>((byte[] buf) => { return BitConverter.ToUInt64(buf, 0); }, stream, TypeSize.LONG_SIZE, ReadShort(stream));
         }
 
         public static float ReadFloat(Stream stream)
@@ -317,7 +317,7 @@ namespace Avabel
 
         public static float[] ReadFloats(Stream stream)
         {
-            return Read<float>((byte[] buf) => { return BitConverter.ToSingle(buf, 0); }, stream, TypeSize.FLOAT_SIZE, (int)ReadShort(stream));
+            return Read<float>((byte[] buf) => { return BitConverter.ToSingle(buf, 0); }, stream, TypeSize.FLOAT_SIZE, ReadShort(stream));
         }
 
         public static double ReadDouble(Stream stream)
@@ -327,7 +327,7 @@ namespace Avabel
 
         public static double[] ReadDoubles(Stream stream)
         {
-            return Read<double>((byte[] buf) => { return BitConverter.ToDouble(buf, 0); }, stream, TypeSize.DOUBLE_SIZE, (int)ReadShort(stream));
+            return Read<double>((byte[] buf) => { return BitConverter.ToDouble(buf, 0); }, stream, TypeSize.DOUBLE_SIZE, ReadShort(stream));
         }
 
         public static string ReadString(Stream stream, Encoding encoding, bool isLongLen)
@@ -337,7 +337,7 @@ namespace Avabel
             {
                 return string.Empty;
             }
-            return Read<string>((byte[] buf) => { return encoding.GetString(buf, 0, (int)length); }, stream, (int)length, false);
+            return Read<string>((byte[] buf) => { return encoding.GetString(buf, 0, length); }, stream, length, false);
         }
 
         public static string ReadShortString(Stream stream, Encoding encoding)

@@ -31,7 +31,7 @@ namespace Avabel
 		public static HeightMapData Create(Stream stream)
 		{
 			// ヘッダーチェック
-			if(stream.ReadByte()!=(int)'L' || stream.ReadByte()!=(int)'H' || stream.ReadByte()!=(int)'M')
+			if(stream.ReadByte()!='L' || stream.ReadByte()!='H' || stream.ReadByte()!='M')
 				return null;
 			
 			int v = (stream.ReadByte()<<16) + (stream.ReadByte()<<8) + (stream.ReadByte());

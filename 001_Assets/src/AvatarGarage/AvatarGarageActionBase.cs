@@ -143,8 +143,8 @@ namespace AvatarGarage
             for (int i = 0; i < garageItems.Length; i++)
             {
                 garageItems[i].itemUniqueNo = response.ReadLongLong();
-                garageItems[i].itemNo = (int)response.ReadInt();
-                garageItems[i].itemCount = (int)response.ReadInt();
+                garageItems[i].itemNo = response.ReadInt();
+                garageItems[i].itemCount = response.ReadInt();
             }
 
             return true;

@@ -39,7 +39,7 @@ namespace UGUI
 
         public static GameObject CreateUI(string path)
         {
-            return CreateUI(path, (Transform)null);
+            return CreateUI(path, null);
         }
 
         public static GameObject CreateUI(string path, CanvasManager.Layer layer)
