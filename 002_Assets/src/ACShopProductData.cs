@@ -203,7 +203,7 @@ public class ACShopProductData
                 this.product_contents = new PackContentType[tmp_json.list.Count];
                 for(int i = this.product_contents.Length - 1; 0 <= i; i--)
                 {
-                    JSONObject _json = (JSONObject)tmp_json.list[i];
+                    JSONObject _json = tmp_json.list[i];
                     this.product_contents[i] = new PackContentType(_json.ToDictionary());
                 }
             }

@@ -451,7 +451,7 @@ public class AchievementCategory : UiPanelControl {
 
             ownItemIds.Add(itemReward.item_no);
             
-            SceneManager.questProgressManager.SetTargetItemInfo(itemReward.item_no, (int)itemReward.item_num);
+            SceneManager.questProgressManager.SetTargetItemInfo(itemReward.item_no, itemReward.item_num);
         }
 
         ShortCutManager.m_inst.itemShortCutUpdate(ownItemIds.ToArray());

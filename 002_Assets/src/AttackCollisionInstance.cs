@@ -382,7 +382,7 @@ public class AttackCollisionInstance
 		List<AttackHitResult> hitList = new List<AttackHitResult>();
 
 		if (existJudge) {
-			List<FieldPlayerController> tgtPllist = fldPlManager.GetTargets((int)atkCol.hit_target, owner_teamType, owner_seatId);
+			List<FieldPlayerController> tgtPllist = fldPlManager.GetTargets(atkCol.hit_target, owner_teamType, owner_seatId);
 			foreach (FieldPlayerController tgt in tgtPllist) {
 				if (tgt == null) continue;
 

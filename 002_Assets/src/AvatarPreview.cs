@@ -106,7 +106,7 @@ public class AvatarPreview : MonoBehaviour
 		m_ModelRot = DefaultModelRot;
 		m_ModelScale = DefaultModelScale;
 
-		BaseAvatar = PlayerController.inst ? PlayerController.inst.GetAvatar : (AvatarDisplay)null;
+		BaseAvatar = PlayerController.inst ? PlayerController.inst.GetAvatar : null;
 
 		defaultViewPort = previewCamera.rect;
 		UpdateDefaultCameraLocalPos();

@@ -85,7 +85,7 @@ public class AvatarRecycle2AvatarSelectWindow : UiPanelControl
         {
             if (m_list_box.GetScrollBarPanel().BarRoot.transform.childCount == 0)
             {
-                m_list_box.GetScrollBarPanel().CreateAndSetBar<AvatarRecycle2NotExitBar>((System.Action<AvatarRecycle2NotExitBar, int>)null, new System.Action<List<AvatarRecycle2NotExitBar>>((list) =>
+                m_list_box.GetScrollBarPanel().CreateAndSetBar<AvatarRecycle2NotExitBar>(null, new System.Action<List<AvatarRecycle2NotExitBar>>((list) =>
                 {
                     m_not_exit_bar = list[0].gameObject;
                 }), 1, "ui/AvatarRecycle2/AvatarRecycle2NotExitBar", this);

@@ -245,7 +245,7 @@ public class AvatarUtil : AvatarUtilBase {
 		{
 			yield break;
 		}
-		model = Instantiate(prefab) as GameObject;
+		model = Instantiate(prefab);
 		
 		if (targetPlayer == null || targetPlayer.gameObject.activeInHierarchy == false)
 		{
@@ -507,7 +507,7 @@ public class AvatarUtil : AvatarUtilBase {
 		}
 
 		// 取得した情報から、対応するエフェクトの親となるオブジェクトをインスタンス.
-		GameObject instanceEffectObject = Instantiate(modelEffectTransform.gameObject) as GameObject;
+		GameObject instanceEffectObject = Instantiate(modelEffectTransform.gameObject);
 		
 		// エフェクトのペアレント
 		SetEffectToBone(all_bones, allBonesIndexDic, instanceEffectObject);

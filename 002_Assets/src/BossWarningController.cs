@@ -104,7 +104,7 @@ public class BossWarningController : MonoBehaviour
 
 		// 画面サイズ分の横幅を求める
 		float panelWidth  = Screen.width  * uiRoot.manualHeight / Screen.height;
-		float panelHeight = (float)uiRoot.manualHeight;
+		float panelHeight = uiRoot.manualHeight;
 
 		panelWidth += 10f;
 		panelHeight += 10f;

@@ -56,7 +56,7 @@ public class CharacterBar : MonoBehaviour
         if (m_job_name_label != null)
         {
             //職業名
-            m_job_name_label.text = GlobalResources.instance.featuresData.GetShortName((int)friend_info.inJobNo);
+            m_job_name_label.text = GlobalResources.instance.featuresData.GetShortName(friend_info.inJobNo);
         }
 
         if (m_login_status_label != null)

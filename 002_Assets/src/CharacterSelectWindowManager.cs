@@ -41,7 +41,7 @@ public class CharacterSelectWindowManager : MonoBehaviour
         for( int i = 0; i < System.Enum.GetNames(typeof(TEXT_KEY)).Length; i++)
         {
             string text = "aa";
-            m_TextDict.Add((int)i,text);
+            m_TextDict.Add(i,text);
         }
         m_TextDict[(int)TEXT_KEY.FIRST_LOGIN_TITLE] = StringTable.GetStringTable(StringTable.TableData.CHR_SELECT_FIRST_LOGIN_TITLE);
         m_TextDict[(int)TEXT_KEY.FIRST_LOGIN_MSG]   = StringTable.GetStringTable(StringTable.TableData.CHR_SELECT_FIRST_LOGIN_MSG);

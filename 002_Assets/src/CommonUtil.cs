@@ -1449,7 +1449,7 @@ public class CommonUtil : CommonApiBase
 			yield return CommonUtil.GetWeaponUniqueInfoInAuction(item_uid, 0,
 				(uid, res) =>
 				{
-					WeaponTypeElement type_ele = GlobalResources.instance.wepTypeData.find((int)res.weapon_type);
+					WeaponTypeElement type_ele = GlobalResources.instance.wepTypeData.find(res.weapon_type);
 					if (type_ele != null)
 					{
 						dst(type_ele.name);

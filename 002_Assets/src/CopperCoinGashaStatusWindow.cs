@@ -169,7 +169,7 @@ public class CopperCoinGashaStatusWindow : UiPanelControl
 		m_pet_viewer.EnableModel = true;
 
 		//アバターのプレビュー表示
-		(m_avatar_viewer as MonoBehaviour).gameObject.SetActive(true);
+		m_avatar_viewer.gameObject.SetActive(true);
 		if(m_element != null && m_element.isPrev)
 		{
 			m_avatar_viewer.PreviewStart(m_element);
@@ -196,7 +196,7 @@ public class CopperCoinGashaStatusWindow : UiPanelControl
 		m_pet_viewer.EnableModel = false;
 
 		//アバターのプレビュー非表示
-		(m_avatar_viewer as MonoBehaviour).gameObject.SetActive(false);
+		m_avatar_viewer.gameObject.SetActive(false);
 
 		//ボタンの一番上の階層の見た目変更
 		m_preview_button_back.color = Color.white;
@@ -413,17 +413,17 @@ public class CopperCoinGashaStatusWindow : UiPanelControl
 	//有効になった
 	private void OnEnable()
 	{
-		(m_avatar_viewer as MonoBehaviour).gameObject.SetActive(true);
+		m_avatar_viewer.gameObject.SetActive(true);
 	}
 	//無効になった
 	private void OnDisable()
 	{
-		(m_avatar_viewer as MonoBehaviour).gameObject.SetActive(false);
+		m_avatar_viewer.gameObject.SetActive(false);
 	}
 	//オブジェクトが消える時呼ばれる
 	private void OnDestroy()
 	{
-		(m_avatar_viewer as MonoBehaviour).gameObject.SetActive(true);
-		Destroy((m_avatar_viewer as MonoBehaviour).gameObject);
+		m_avatar_viewer.gameObject.SetActive(true);
+		Destroy(m_avatar_viewer.gameObject);
 	}
 }

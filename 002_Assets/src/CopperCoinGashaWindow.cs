@@ -224,7 +224,7 @@ public class CopperCoinGashaWindow : UiPanelControl
             {
                 if (bag.itemNo == m_select_gasha_bar.element.cost_item && bag.locked == false)
                 {
-                    m_cost_item_posession_count += (int)bag.itemCount;
+                    m_cost_item_posession_count += bag.itemCount;
                 }
             }
         }));
@@ -235,7 +235,7 @@ public class CopperCoinGashaWindow : UiPanelControl
             {
                 if (bag.itemNo == m_select_gasha_bar.element.cost_item && bag.locked == false)
                 {
-                    m_cost_item_posession_count += (int)bag.itemCount;
+                    m_cost_item_posession_count += bag.itemCount;
                 }
             }
         });

@@ -39,7 +39,7 @@ public class CopperCoinGashaYesNoWindow : UiPanelControl
 
     public static CopperCoinGashaYesNoWindow Create(string title_text, string message_text, float z, System.Action<bool> res, string yes_text, string no_text)
     {
-        var window = (CommonApiBase.CreateUi("UI Root (2D)", RESOURCE_PATH) as GameObject).GetComponent<CopperCoinGashaYesNoWindow>();
+        var window = CommonApiBase.CreateUi("UI Root (2D)", RESOURCE_PATH).GetComponent<CopperCoinGashaYesNoWindow>();
         window.m_title_label.text = title_text;
         window.m_message_label.text = message_text;
         window.m_yes_button_label.text = yes_text;

@@ -113,13 +113,13 @@ public class CountDownUI : UiPanelControl
 
         this.m_Func = func;
 
-        int num = ((int)((double)this.m_Timer));
+        int num = ((int)this.m_Timer);
 
         int numOfFigure = num.ToString().Length - 1;
 
         for (int ii = 0; ii < numOfFigure; ++ii)
         {
-            GameObject num_pre = GameObject.Instantiate(this.m_Num.gameObject) as GameObject;
+            GameObject num_pre = GameObject.Instantiate(this.m_Num.gameObject);
             num_pre.transform.parent = this.m_NumRoot.transform;
             num_pre.transform.localScale = this.m_Num.transform.localScale;
             this.m_NumList.Add(num_pre.GetComponent<UISprite>());

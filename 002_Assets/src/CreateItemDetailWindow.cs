@@ -293,11 +293,11 @@ public class CreateItemDetailWindow : UiPanelControl
 
             if ( itemNeedNo.ContainsKey( m_recipe.createMaterialInfos[i].item_no ) )
             {
-                itemNeedNo[m_recipe.createMaterialInfos[i].item_no] += (int)m_recipe.createMaterialInfos[i].need_count;
+                itemNeedNo[m_recipe.createMaterialInfos[i].item_no] += m_recipe.createMaterialInfos[i].need_count;
             }
             else
             {
-                itemNeedNo[m_recipe.createMaterialInfos[i].item_no] = (int)m_recipe.createMaterialInfos[i].need_count;
+                itemNeedNo[m_recipe.createMaterialInfos[i].item_no] = m_recipe.createMaterialInfos[i].need_count;
             }
         }
 
@@ -841,11 +841,11 @@ public class CreateItemDetailWindow : UiPanelControl
 
             if ( materialItemDic.ContainsKey( item.item_no ) )
             {
-                materialItemDic[item.item_no] += (int)item.need_count;
+                materialItemDic[item.item_no] += item.need_count;
             }
             else
             {
-                materialItemDic[item.item_no] = (int)item.need_count;
+                materialItemDic[item.item_no] = item.need_count;
             }
         }
 
@@ -962,7 +962,7 @@ public class CreateItemDetailWindow : UiPanelControl
         switch( resPacket.result )
         {
             case ServerApiResult.GAMEAPIRESULT_OK:
-                ItemElement ele = GlobalResources.instance.itemData.find( (int)resPacket.item_no );
+                ItemElement ele = GlobalResources.instance.itemData.find(resPacket.item_no );
 
                 List<long> itemNoList = new List<long>();
                 //使用した素材のuniqueNoをショートカットからﾄﾘﾑ
@@ -1052,7 +1052,7 @@ public class CreateItemDetailWindow : UiPanelControl
 
         bool isIntoGarage = false;                          // 倉庫に入っているか判定
         string resultMessage = string.Empty;                // 生成できたアイテム名
-        ItemElement ele = GlobalResources.instance.itemData.find( (int)resPacket.item_no );
+        ItemElement ele = GlobalResources.instance.itemData.find(resPacket.item_no );
         bool isError = false;
         int successCount = 0;
         foreach ( var createResponce in resPacket.list )
@@ -1160,11 +1160,11 @@ public class CreateItemDetailWindow : UiPanelControl
 
             if ( itemNeedNos.ContainsKey( item.item_no ) )
             {
-                itemNeedNos[item.item_no] += (int)item.need_count;
+                itemNeedNos[item.item_no] += item.need_count;
             }
             else
             {
-                itemNeedNos[item.item_no] = (int)item.need_count;
+                itemNeedNos[item.item_no] = item.need_count;
                 itemNos.Add( item.item_no );
             }
         }

@@ -59,8 +59,8 @@ public class CrystalCaseItemRestoreMenu : UiPanelControl
 	{
 		base.Awake();
 
-		((Component)m_closeButtonLabel).transform.parent.gameObject.AddComponent<UiComponentControl>().panelControll = this;
-		((Component)m_okButtonLabel).transform.parent.gameObject.AddComponent<UiComponentControl>().panelControll = this;
+		m_closeButtonLabel.transform.parent.gameObject.AddComponent<UiComponentControl>().panelControll = this;
+		m_okButtonLabel.transform.parent.gameObject.AddComponent<UiComponentControl>().panelControll = this;
 
 		m_leftTitleLabel.text = string.Format("({0})", StringTable.GetStringTable(StringTable.TableData.COMMON_CURSED) + StringTable.GetStringTable(StringTable.TableData.SEEKER_MATERIAL));
 		m_rightTitleLabel.text = StringTable.GetStringTable(StringTable.TableData.KYOKA_SEIQI_LABEL);
@@ -399,7 +399,7 @@ public class CrystalCaseItemRestoreMenu : UiPanelControl
 		m_itemDescPanel.DescText = ret.desc + "\n";
 
 		m_selectItemInfo = tempCrystalCaseItemInfo;
-		((Component)m_okButtonLabel).transform.parent.gameObject.SetActive(true);
+		m_okButtonLabel.transform.parent.gameObject.SetActive(true);
 	}
 
 	private void ClickNullBar()
@@ -420,7 +420,7 @@ public class CrystalCaseItemRestoreMenu : UiPanelControl
 			m_ScrollBarPanel.ScrollReset(false);
 		}, 1, ItemBarBase.ResPath, this);
 
-		((Component)m_okButtonLabel).transform.parent.gameObject.SetActive(false);
+		m_okButtonLabel.transform.parent.gameObject.SetActive(false);
 	}
 
 	private IEnumerator ClickOK()
@@ -572,8 +572,8 @@ public class CrystalCaseItemRestoreMenu : UiPanelControl
 		}
 		retList.AddRange(m_BarPageCtrl.GetFocusObjList());
 		retList.AddRange(m_itemDescPanel.GetFocusObjList());
-		retList.Add(((Transform)m_closeButtonLabel.transform.parent).gameObject);
-		retList.Add(((Transform)m_okButtonLabel.transform.parent).gameObject);
+		retList.Add(m_closeButtonLabel.transform.parent.gameObject);
+		retList.Add(m_okButtonLabel.transform.parent.gameObject);
 		return retList.ToArray();
 	}
 

@@ -143,11 +143,11 @@ public class DefenseRankingDetailWindow : UiPanelControl
 
 	public override void OnChildClick(GameObject component)
 	{
-		if ((UnityEngine.Object)component == (UnityEngine.Object)closeButton)
+		if (component == closeButton)
 		{
 			onClickClose.Invoke();
 		}
-		else if ((UnityEngine.Object)component == (UnityEngine.Object)rewardButton)
+		else if (component == rewardButton)
 		{
 			onClickReward.Invoke();
 		}

@@ -68,7 +68,7 @@ public class DefenseRankingRewardBar : MonoBehaviour
 		rewardLabel.text = stringBuilder.ToString();
 		if (num > 1)
 		{
-			float num2 = labelHeight * (float)(num - 1);
+			float num2 = labelHeight * (num - 1);
 			barHeight = defaultHeight + num2;
 		}
 	}

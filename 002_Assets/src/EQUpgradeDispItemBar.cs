@@ -57,7 +57,7 @@ public class EQUpgradeDispItemBar : DispItemBarBase
 	{
 		currentLv = upgradeCnt;
 		levelLabel.text = "Lv " + upgradeCnt + "(" + ratio + "%)";
-		expGageSprite.fillAmount = (float)ratio / 100f;
+		expGageSprite.fillAmount = ratio / 100f;
 	}
 
 	public int SetUpgradeExp(int upgradeCnt, int exp, int upgradeExp, int itemNo, byte arousal_count = 0)
@@ -87,11 +87,11 @@ public class EQUpgradeDispItemBar : DispItemBarBase
 		float num3 = (arousal_count > 0) ? Mathf.Pow(1.2f, arousal_count) : 1f;
 		while (true)
 		{
-			int num4 = (int)((float)(itemLevelElement2.exp - itemLevelElement.exp) * num3);
+			int num4 = (int)((itemLevelElement2.exp - itemLevelElement.exp) * num3);
 			int num5 = num - num4;
 			if (num5 <= 0)
 			{
-				int num6 = Mathf.FloorToInt((float)num / (float)num4 * 100f);
+				int num6 = Mathf.FloorToInt(num / (float)num4 * 100f);
 				if (num6 == 100)
 				{
 					num2++;

@@ -335,8 +335,8 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 			// @NOTE アストラは超過分をストックする処理があるので、その計算を行います
 			if (item.isAstra)
 			{
-				ItemAstraStockExpElement stock_exp = GlobalResources.instance.itemAstraStockExpData.Find((int)item.itemLv);
-				ItemLevelElement max_exp = GlobalResources.instance.itemLevelData.find((int)item.upgMaxLv);
+				ItemAstraStockExpElement stock_exp = GlobalResources.instance.itemAstraStockExpData.Find(item.itemLv);
+				ItemLevelElement max_exp = GlobalResources.instance.itemLevelData.find(item.upgMaxLv);
 
 				if (baseLv == item.upgMaxLv)
 				{
@@ -444,7 +444,7 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 			int restExp = maxLvExp - sumExp;
 			if (restExp < bar.Count * bar.Item.itemElement.upgExp)
 			{
-				maxCount = Mathf.CeilToInt((float)restExp / (float)bar.Item.itemElement.upgExp);
+				maxCount = Mathf.CeilToInt(restExp / (float)bar.Item.itemElement.upgExp);
 			}
 
 			if (!mane.isDetCheck)
@@ -550,7 +550,7 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 		int restLvExp = maxLvExp - sumExp;
 		if (restLvExp < selectItem.itemCount * selectItem.itemElement.upgExp)
 		{
-			selectItem.itemCount = Mathf.CeilToInt( (float)restLvExp / (float)selectItem.itemElement.upgExp );
+			selectItem.itemCount = Mathf.CeilToInt(restLvExp / (float)selectItem.itemElement.upgExp );
 		}
 
 		if (matIndex < 0)
@@ -877,7 +877,7 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 			ItemElement itemElement = GlobalResources.instance.itemData.find(UseItemList[i].itemNo);
 			bool isUnique = mane.IsUseNewFilterSort && m_NowCategory == CATEGORY.SORT_FILTER;
 			int? Category = isUnique ? -1 : GetCategoryFromItemElementKind(itemElement.itemKind);
-			bool isAllCategory = ( (int)m_NowCategory == (int)CATEGORY.ALL );
+			bool isAllCategory = (m_NowCategory == CATEGORY.ALL );
 
 			if( !Category.HasValue )
 			{
@@ -1021,7 +1021,7 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 			}
 
 			// MEMO:上位ソート有効化の場合、「経験値降順」ソートが最下位単独になっているため、条件分岐します
-			if ((int)settings.SortMode == (int)ItemSortFilterWindow.SortFilterSettings.SortKind.None)
+			if (settings.SortMode == ItemSortFilterWindow.SortFilterSettings.SortKind.None)
 			{
 				SortUpgExp();
 			}
@@ -1164,7 +1164,7 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 		{
 			if ( mane.upgradeTargetItem.itemElement.isAstra )
 			{
-				ItemAstraStockExpElement stockExp = GlobalResources.instance.itemAstraStockExpData.Find( (int)mane.upgradeTargetItem.itemElement.itemLv );
+				ItemAstraStockExpElement stockExp = GlobalResources.instance.itemAstraStockExpData.Find(mane.upgradeTargetItem.itemElement.itemLv );
 
 				if (baseLv == mane.upgradeTargetItem.itemElement.upgMaxLv)
 				{
@@ -1173,7 +1173,7 @@ public class EQUpgradeItemSelectWindow : UiPanelControl
 				else
 				{
 					ItemLevelElement currLv = GlobalResources.instance.itemLevelData.find(baseLv);
-					ItemLevelElement maxLv = GlobalResources.instance.itemLevelData.find((int)mane.upgradeTargetItem.itemElement.upgMaxLv);
+					ItemLevelElement maxLv = GlobalResources.instance.itemLevelData.find(mane.upgradeTargetItem.itemElement.upgMaxLv);
 
 					int maxOverStockExp = Mathf.Max(maxLv.exp - maxLv.needExp - currLv.exp, 0);
 

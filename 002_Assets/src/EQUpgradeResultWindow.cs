@@ -208,7 +208,7 @@ public class EQUpgradeResultWindow : UiPanelControl
 		ItemInfoWeaponResponsePacket wepInfo = null;
 		ItemInfoClothingResponsePacket clothInfo = null;
 		InventoryListResponsePacket.Bag item = new InventoryListResponsePacket.Bag();
-		item = (InventoryListResponsePacket.Bag)mane.upgradeTargetItem;
+		item = mane.upgradeTargetItem;
 		mane.GetupgradeTargetUniqueInfo((weapon, cloth) =>
 		{
 			wepInfo = weapon;
@@ -268,7 +268,7 @@ public class EQUpgradeResultWindow : UiPanelControl
 		ItemInfoWeaponResponsePacket wep = null;
 		ItemInfoClothingResponsePacket cloth = null;
 		InventoryListResponsePacket.Bag item = new InventoryListResponsePacket.Bag();
-		item = (InventoryListResponsePacket.Bag)mane.upgradeTargetItem;
+		item = mane.upgradeTargetItem;
 
 		if (item.itemElement.isWeapon)
 		{

@@ -475,7 +475,7 @@ public class EQUpgradeSelectWindow : UiPanelControl
 		}
 		changeInventoryButtonLabel.text = changeInventoryTextCache[(int)selectListType];
 
-		ChangeDispLockOnlyCheckBox((int)selectListType == (int)EQUpgradeWindowManager.ITEMLIST_TYPE.BAG
+		ChangeDispLockOnlyCheckBox(selectListType == (int)EQUpgradeWindowManager.ITEMLIST_TYPE.BAG
 		                           || selectListType == EQUpgradeWindowManager.ITEMLIST_TYPE.GARAGE);
 		selectList = _manager.GetPossibleUpgradeList(onlyLockItemDispCheck.isChecked, filterSetting, selectListType);
 		SortFilterUtil.ExecSortItem(ref selectList, nowSortKind);
@@ -580,7 +580,7 @@ public class EQUpgradeSelectWindow : UiPanelControl
 		{
 			if (ele.isAstra)
 			{
-				isNextScene = !astra_stock_exp_data.IsExpMax((int)ele.itemLv, itemExp);
+				isNextScene = !astra_stock_exp_data.IsExpMax(ele.itemLv, itemExp);
 				if (!isNextScene)
 				{
 					yield return CreateOKWindow(_manager.GetText(EQUpgradeWindowManager.TEXT_KEY.SEL_UP_ERR_MSG_MAX));
@@ -657,7 +657,7 @@ public class EQUpgradeSelectWindow : UiPanelControl
 		{
 			if (ele.isAstra)
 			{
-				isNextScene = !astra_stock_exp_data.IsExpMax((int)ele.itemLv, itemExp);
+				isNextScene = !astra_stock_exp_data.IsExpMax(ele.itemLv, itemExp);
 				if (!isNextScene)
 				{
 					yield return CreateOKWindow(_manager.GetText(EQUpgradeWindowManager.TEXT_KEY.SEL_UP_ERR_MSG_MAX));
@@ -952,7 +952,7 @@ public class EQUpgradeSelectWindow : UiPanelControl
 		{
 			if (ele.isAstra)
 			{
-				return astra_stock_exp_data.IsExpMax((int)ele.itemLv, itemExp);
+				return astra_stock_exp_data.IsExpMax(ele.itemLv, itemExp);
 			}
 			return false;
 		}

@@ -311,7 +311,7 @@ public class EQUpgradeWindowManager : MonoBehaviour
 		if (constElement != null)
 		{
 			int num = int.Parse(constElement.value[0]);
-			this.m_CampaignVal = (float)num / 100f;
+			this.m_CampaignVal = num / 100f;
 		}
 		else
 		{
@@ -513,7 +513,7 @@ public class EQUpgradeWindowManager : MonoBehaviour
 						if (upgradeMax && container.itemElement.isAstra)
 						{
 							byte arousal_count = (container.itemInfo.arousal_count == null) ? (byte)0 : container.itemInfo.arousal_count.Value;
-							upgradeMax = (EQUpgradeWindowManager.GetExpRatio(weapon.inUpgradeCount, weapon.Exp, container.itemInfo.itemElement, (int)arousal_count) >= 100);
+							upgradeMax = (EQUpgradeWindowManager.GetExpRatio(weapon.inUpgradeCount, weapon.Exp, container.itemInfo.itemElement, arousal_count) >= 100);
 						}
 					}
 					else if (cloth != null)
@@ -523,7 +523,7 @@ public class EQUpgradeWindowManager : MonoBehaviour
 						if (upgradeMax && container.itemElement.isAstra)
 						{
 							byte arousal_count2 = (container.itemInfo.arousal_count == null) ? (byte)0 : container.itemInfo.arousal_count.Value;
-							upgradeMax = (EQUpgradeWindowManager.GetExpRatio(cloth.inUpgradeCount, cloth.Exp, container.itemInfo.itemElement, (int)arousal_count2) >= 100);
+							upgradeMax = (EQUpgradeWindowManager.GetExpRatio(cloth.inUpgradeCount, cloth.Exp, container.itemInfo.itemElement, arousal_count2) >= 100);
 						}
 					}
 					else
@@ -822,7 +822,7 @@ public class EQUpgradeWindowManager : MonoBehaviour
 	public int PriceCalc(int totalEXP)
 	{
 		int result = 0;
-		result = Mathf.FloorToInt((float)totalEXP * this.m_CampaignVal);
+		result = Mathf.FloorToInt(totalEXP * this.m_CampaignVal);
 		return result;
 	}
 
@@ -868,7 +868,7 @@ public class EQUpgradeWindowManager : MonoBehaviour
 		{
 			arousal_count = 0;
 		}
-		int expRatio = EQUpgradeWindowManager.GetExpRatio(num2, num, itemElement, (int)arousal_count);
+		int expRatio = EQUpgradeWindowManager.GetExpRatio(num2, num, itemElement, arousal_count);
 		bar.SetExp(num2, expRatio);
 		int num3 = bar.SetUpgradeExp(num2, num, upGradeExp, itemElement.itemNo, arousal_count);
 		if (dst != null)
@@ -887,13 +887,13 @@ public class EQUpgradeWindowManager : MonoBehaviour
 			int num = itemLevelElement2.exp - itemLevelElement.exp;
 			if (arousalCount > 0)
 			{
-				num = (int)((float)num * Mathf.Pow(1.2f, (float)arousalCount));
+				num = (int)(num * Mathf.Pow(1.2f, arousalCount));
 			}
-			result = Mathf.FloorToInt((float)exp / (float)num * 100f);
+			result = Mathf.FloorToInt(exp / (float)num * 100f);
 		}
 		if (item != null && upgradeCnt >= item.upgMaxLv && item.isAstra)
 		{
-			result = GlobalResources.instance.itemAstraStockExpData.GetStockExpPercent((int)item.itemLv, exp);
+			result = GlobalResources.instance.itemAstraStockExpData.GetStockExpPercent(item.itemLv, exp);
 		}
 		return result;
 	}
@@ -1040,10 +1040,10 @@ public class EQUpgradeWindowManager : MonoBehaviour
 		{
 			return -1;
 		}
-		float num5 = (arousal_count > 0) ? Mathf.Pow(1.2f, (float)arousal_count) : 1f;
+		float num5 = (arousal_count > 0) ? Mathf.Pow(1.2f, arousal_count) : 1f;
 		for (;;)
 		{
-			int num6 = (int)((float)(itemLevelElement2.exp - itemLevelElement.exp) * num5);
+			int num6 = (int)((itemLevelElement2.exp - itemLevelElement.exp) * num5);
 			num3 += num6;
 			num4++;
 			itemLevelElement = itemLevelElement2;
@@ -1055,7 +1055,7 @@ public class EQUpgradeWindowManager : MonoBehaviour
 		}
 		if (itemElement.isAstra)
 		{
-			ItemAstraStockExpElement itemAstraStockExpElement = GlobalResources.instance.itemAstraStockExpData.Find((int)itemElement.itemLv);
+			ItemAstraStockExpElement itemAstraStockExpElement = GlobalResources.instance.itemAstraStockExpData.Find(itemElement.itemLv);
 			if (itemElement.upgMaxLv == baseLv)
 			{
 				num3 = itemAstraStockExpElement.exp_max - num;
@@ -1077,21 +1077,21 @@ public class EQUpgradeWindowManager : MonoBehaviour
 		ItemElement itemElement2 = this.upgradeTargetItem.itemElement;
 		if (item.itemNo == this.upgradeTargetItem.itemNo)
 		{
-			num = Mathf.FloorToInt((float)num * 1.5f);
+			num = Mathf.FloorToInt(num * 1.5f);
 		}
 		else if (itemElement.itemKind == itemElement2.itemKind && itemElement.itemsubKind == itemElement2.itemsubKind)
 		{
-			num = Mathf.FloorToInt((float)num * 1.25f);
+			num = Mathf.FloorToInt(num * 1.25f);
 		}
 		if (itemElement.itemKind == 2)
 		{
 			int exp = GlobalResources.instance.itemLevelData.find(this.m_WeaponUniqueDict[item.itemUniqueNo].inUpgradeCount).exp;
-			num += Mathf.FloorToInt(((float)this.m_WeaponUniqueDict[item.itemUniqueNo].Exp + (float)exp) / 3f);
+			num += Mathf.FloorToInt((this.m_WeaponUniqueDict[item.itemUniqueNo].Exp + (float)exp) / 3f);
 		}
 		else if (itemElement.itemKind == 3)
 		{
 			int exp2 = GlobalResources.instance.itemLevelData.find(this.m_ClothUniqueDict[item.itemUniqueNo].inUpgradeCount).exp;
-			num += Mathf.FloorToInt(((float)this.m_ClothUniqueDict[item.itemUniqueNo].Exp + (float)exp2) / 3f);
+			num += Mathf.FloorToInt((this.m_ClothUniqueDict[item.itemUniqueNo].Exp + (float)exp2) / 3f);
 		}
 		return num;
 	}

@@ -309,7 +309,7 @@ public class EffectManager : MonoBehaviour
 
         AssetBundleManager.LoadResourceStart((arg1, arg2) =>
         {
-            prefab = arg2 as UnityEngine.Object;
+            prefab = arg2;
 
             if (effectPrehabTable.Contains(path) == false)
             {

@@ -510,7 +510,7 @@ public class ElementCaseItemSelectMenu : UiPanelControl
         m_itemDescPanel.DescText = desc.desc + "\n";
 
         this.m_selectItemInfo = itemInfo;
-        this.m_selectBarIndex = barList.FindIndex((ElementItemBar)itembar);
+        this.m_selectBarIndex = barList.FindIndex(itembar);
         this.m_selectIndex = scrollBarPanel.ScrollBar.scrollValue / barList.barSizeOnScroll;
 
         UpdateSelectColor(barList.topIndex);

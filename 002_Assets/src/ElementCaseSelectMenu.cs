@@ -559,7 +559,7 @@ public class ElementCaseSelectMenu : UiPanelControl {
                         //（ラグで時刻取得ミスり、前回より古い時刻の可能性や、
                         //クライアント側の時刻が狂ってる可能性、
                         //再起動直後で前回の時刻が未登録の可能性があるので3秒に設定しておく）
-                        float wait_sec = Mathf.Min((float)3, (float)waitTime.TotalSeconds);
+                        float wait_sec = Mathf.Min(3, (float)waitTime.TotalSeconds);
                         yield return new WaitForSeconds(wait_sec);
                     }
 

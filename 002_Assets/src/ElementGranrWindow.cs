@@ -312,7 +312,7 @@ public class ElementGranrWindow : UiPanelControl
 		if(itemKind == ItemElementBase.NewItemKind.WEAPON)
 		{
 			var info = m_WeaponUniqueInfoList[item.itemUniqueNo];
-			m_SelectComponentObj = info as object;
+			m_SelectComponentObj = info;
 			m_SelectItemNameLabel.text = info.name;
 			m_SelectItemEffectLabel.text = info.param;
 			CommonParts.SetInfoEx(info);
@@ -332,7 +332,7 @@ public class ElementGranrWindow : UiPanelControl
 		else if(itemKind == ItemElementBase.NewItemKind.ARMOR)
 		{
 			var info = m_ClothUniqueInfoList[item.itemUniqueNo];
-			m_SelectComponentObj = info as object;
+			m_SelectComponentObj = info;
 			m_SelectItemNameLabel.text = info.name;
 			m_SelectItemEffectLabel.text = info.param;
 			CommonParts.SetInfoEx(info);
@@ -351,7 +351,7 @@ public class ElementGranrWindow : UiPanelControl
 		
 		m_RightTitleLabel.text = element.jpName;
 		
-		m_Cost = Mathf.FloorToInt((float)element.cost / COST_DIVISION_INDEX);
+		m_Cost = Mathf.FloorToInt(element.cost / COST_DIVISION_INDEX);
 		m_CostLabel.text = CommonUtil.GetTextOfMoneyAmount(m_Cost) + "G";
 		
 		if(PlayerController.inst.playerStatus.money < m_Cost)

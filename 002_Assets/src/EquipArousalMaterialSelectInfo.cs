@@ -299,7 +299,7 @@ public class EquipArousalMaterialSelectInfo : UiPanelControl
 				foreach (InventoryListResponsePacket.Bag item in items)
 				{
 					ItemArousalsElement itemArousalsElement = GlobalResources.instance.itemArousalData.FindFromItem(item.itemNo);
-					StatusUpDefsElement statusUpDefsElement = GlobalResources.instance.statusUpDefsData.Find((int)itemArousalsElement.type);
+					StatusUpDefsElement statusUpDefsElement = GlobalResources.instance.statusUpDefsData.Find(itemArousalsElement.type);
 					if (statusUpDefsElement.Str > 0)
 					{
 						m_DispStateItems[0].Add(item);

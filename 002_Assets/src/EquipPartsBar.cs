@@ -147,7 +147,7 @@ public class EquipPartsBar : MonoBehaviour
 			this.m_TimeCnt = 0.0;
 			return;
 		}
-		this.m_TimeCnt -= (double)Time.deltaTime;
+		this.m_TimeCnt -= Time.deltaTime;
 		TimeSpan timeSpan = TimeSpan.FromSeconds(this.m_TimeCnt);
 		if (0.0 < this.m_TimeCnt)
 		{
@@ -199,7 +199,7 @@ public class EquipPartsBar : MonoBehaviour
 	{
 		yield return CommonApi.GetJuelRestTimeStart(delegate(int arg1)
 		{
-			this.m_TimeCnt = (double)arg1;
+			this.m_TimeCnt = arg1;
 		});
 		yield break;
 	}
@@ -386,7 +386,7 @@ public class EquipPartsBar : MonoBehaviour
 		this.itemBuffRemainingTime -= Time.deltaTime;
 		if (this.itemBuffRemainingTime > 0f)
 		{
-			TimeSpan timeSpan = TimeSpan.FromSeconds((double)this.itemBuffRemainingTime);
+			TimeSpan timeSpan = TimeSpan.FromSeconds(this.itemBuffRemainingTime);
 			this.stringBuilder.Remove(0, this.stringBuilder.Length);
 			this.stringBuilder.Append(StringTable.GetStringTable((StringTable.TableData)2937)).Append(timeSpan.Hours).Append(":").Append(timeSpan.Minutes).Append(":").Append(timeSpan.Seconds);
 			this.m_RemainingTimeLabel.text = this.stringBuilder.ToString();

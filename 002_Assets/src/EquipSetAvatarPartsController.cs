@@ -319,7 +319,7 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
                 {
                     m_AvatarItemList[EquipListResponsePacket.AvatarParts.RIGHT].Insert(0, bag);
                 }
-                else if( element.CheckEquipJobAllTree((int)PlayerController.inst.playerStatus.featureNo) )
+                else if( element.CheckEquipJobAllTree(PlayerController.inst.playerStatus.featureNo) )
                 {
                     m_AvatarItemList[EquipListResponsePacket.AvatarParts.RIGHT].Add(bag);
                 }
@@ -333,7 +333,7 @@ public class EquipSetAvatarPartsController : MonoBehaviour {
                             m_AvatarItemList[EquipListResponsePacket.AvatarParts.LEFT].Insert(0, bag);
                             m_AvatarItemList[EquipListResponsePacket.AvatarParts.RIGHT].Remove(bag);
                         }
-                        else if (element.CheckEquipJobAllTree((int)PlayerController.inst.playerStatus.featureNo))
+                        else if (element.CheckEquipJobAllTree(PlayerController.inst.playerStatus.featureNo))
                         {
                             m_AvatarItemList[EquipListResponsePacket.AvatarParts.LEFT].Add(bag);
                         }

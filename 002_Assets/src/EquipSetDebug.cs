@@ -215,7 +215,7 @@ public class EquipSetDebug : MonoBehaviour
         }
 
         // アバター装備を更新
-        yield return GameSystem.inst.StartCoroutine(AvatarUtil.SetAvatarTask((FieldPlayerController)PlayerController.inst, eqPacket, bagList.ToArray()));
+        yield return GameSystem.inst.StartCoroutine(AvatarUtil.SetAvatarTask(PlayerController.inst, eqPacket, bagList.ToArray()));
     }
 
 }

@@ -562,7 +562,7 @@ public class EquipSetManager : MonoBehaviour
         yield return GameSystem.inst.StartCoroutine(ShortCutManager.m_inst.ShortcutSkillLearningCheck(bagItemArray, equipListRes, 10f, false));
 
         //アバター着せ替え処理
-        CommonUtilBase.StartCoroutine(AvatarUtil.SetAvatarTask((FieldPlayerController)PlayerController.inst, equipListRes, bagItemArray));
+        CommonUtilBase.StartCoroutine(AvatarUtil.SetAvatarTask(PlayerController.inst, equipListRes, bagItemArray));
 
         CommonUtilBase.StartCoroutine(SceneManager.questProgressManager.UpdateTargetInfo(equipListRes, bagItemArray));
         CommonUtilBase.DeleteConnectDialog();

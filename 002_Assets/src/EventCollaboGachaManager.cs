@@ -16,7 +16,7 @@ public class EventCollaboGachaManager : MonoBehaviour
             return null;
         }
         // オブジェクトを生成する
-        var clone = Object.Instantiate(handle) as GameObject;
+        var clone = Object.Instantiate(handle);
         // ガチャマネージャーインスタンスを取得する
         var manager = clone.GetComponent<EventCollaboGachaManager> ();
 

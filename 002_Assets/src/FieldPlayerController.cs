@@ -1650,7 +1650,7 @@ public class FieldPlayerController : MonoBehaviour
 			deathEffectBoss = Resources.Load<GameObject>("effect/efc_death_01/Prefabs/pe_death01");
 		}
 
-		equip_weapon_category = rightAvatarWeaponType = (byte)GlobalResources.instance.weaponCategoryData.elements[0].weaponCategoryNo;
+		equip_weapon_category = rightAvatarWeaponType = GlobalResources.instance.weaponCategoryData.elements[0].weaponCategoryNo;
 
 		blowedBreakAccel = 2f * blowedBreakDist / (blowedBreakTime * blowedBreakTime);
 
@@ -3103,7 +3103,7 @@ public class FieldPlayerController : MonoBehaviour
 				float endTime = info.endTime;
 				if (endTime < Time.time)
 				{
-					CommonApi.GenerateSkillAttackCollisions(this, element, endTime - element.cool_time, (FieldPlayer)null, true, info.pos, 1f, default(SkillAdjustStatus?), default(Vector3?));
+					CommonApi.GenerateSkillAttackCollisions(this, element, endTime - element.cool_time, null, true, info.pos, 1f, default(SkillAdjustStatus?), default(Vector3?));
 				}
 			}
 		}
@@ -3164,12 +3164,12 @@ public class FieldPlayerController : MonoBehaviour
 		if(this.isMob){
 			if (this.monster.scale == 1)
 			{
-				GameObject deathEffectObj = Instantiate(deathEffectBoss, transform.position, transform.rotation) as GameObject;
+				GameObject deathEffectObj = Instantiate(deathEffectBoss, transform.position, transform.rotation);
 				Destroy(deathEffectObj, 1.0f);
 			}
 			else
 			{
-				GameObject deathEffectObj = Instantiate(deathEffect, transform.position, transform.rotation) as GameObject;
+				GameObject deathEffectObj = Instantiate(deathEffect, transform.position, transform.rotation);
 				Destroy(deathEffectObj, 1.0f);
 			}
 		}
@@ -3624,21 +3624,21 @@ public class FieldPlayerController : MonoBehaviour
                 case ActionAnimationType.Standby:
                     if (isSheathe)
                     {
-                        return gr.sysMotionData.findElem((byte)ava.sex_no, (byte)255, 0, "cm_standby");
+                        return gr.sysMotionData.findElem((byte)ava.sex_no, 255, 0, "cm_standby");
                     }
                     return gr.sysMotionData.findElem((byte)ava.sex_no, wtype, dwtype, "standby");
 
                 case ActionAnimationType.Walk:
                     if (isSheathe)
                     {
-                        return gr.sysMotionData.findElem((byte)ava.sex_no, (byte)255, 0, "cm_walk");
+                        return gr.sysMotionData.findElem((byte)ava.sex_no, 255, 0, "cm_walk");
                     }
                     return gr.sysMotionData.findElem((byte)ava.sex_no, wtype, dwtype, "walk");
 
                 case ActionAnimationType.Run:
                     if (isSheathe)
                     {
-                        return gr.sysMotionData.findElem((byte)ava.sex_no, (byte)255, 0, "cm_run");
+                        return gr.sysMotionData.findElem((byte)ava.sex_no, 255, 0, "cm_run");
                     }
                     return gr.sysMotionData.findElem((byte)ava.sex_no, wtype, dwtype, "run");
 
@@ -3646,7 +3646,7 @@ public class FieldPlayerController : MonoBehaviour
                     //--------------------
                     if (isSheathe)
                     {
-                        return gr.sysMotionData.findElem((byte)ava.sex_no, (byte)255, 0, "cm_jumpa");
+                        return gr.sysMotionData.findElem((byte)ava.sex_no, 255, 0, "cm_jumpa");
                     }
                     return gr.sysMotionData.findElem((byte)ava.sex_no, wtype, dwtype, "jumpa");
 
@@ -3654,7 +3654,7 @@ public class FieldPlayerController : MonoBehaviour
                     //--------------------
                     if (isSheathe)
                     {
-                        return gr.sysMotionData.findElem((byte)ava.sex_no, (byte)255, 0, "cm_jumpb");
+                        return gr.sysMotionData.findElem((byte)ava.sex_no, 255, 0, "cm_jumpb");
                     }
                     return gr.sysMotionData.findElem((byte)ava.sex_no, wtype, dwtype, "jumpb");
 
@@ -3662,7 +3662,7 @@ public class FieldPlayerController : MonoBehaviour
                     //--------------------
                     if (isSheathe)
                     {
-                        return gr.sysMotionData.findElem((byte)ava.sex_no, (byte)255, 0, "cm_jumpc");
+                        return gr.sysMotionData.findElem((byte)ava.sex_no, 255, 0, "cm_jumpc");
                     }
                     return gr.sysMotionData.findElem((byte)ava.sex_no, wtype, dwtype, "jumpc");
 
@@ -3831,7 +3831,7 @@ public class FieldPlayerController : MonoBehaviour
 
 
 		foreach(AnimationState anim in charAnim){
-			if( ((UnityEngine.Object)anim.clip).name == ANIM_NAME_TURN_L ){
+			if(anim.clip.name == ANIM_NAME_TURN_L ){
 				hasTurnAnim		= true;
 				break;
 			}
@@ -3840,7 +3840,7 @@ public class FieldPlayerController : MonoBehaviour
         // 取得したモデルに対して死亡アニメの時間を取得
         foreach (AnimationState anim in charAnim)
         {
-            if (((UnityEngine.Object)anim.clip).name == GetAnimationName(ActionAnimationType.Dead))
+            if (anim.clip.name == GetAnimationName(ActionAnimationType.Dead))
             {
                 deadAnimTime = anim.length;
                 break;
@@ -3909,7 +3909,7 @@ public class FieldPlayerController : MonoBehaviour
 					}
 					var bone = getBone(damage_area.bone_name);
 
-					debugWorkHitTgtObj[i] = (GameObject)Instantiate(blueSphere);
+					debugWorkHitTgtObj[i] = Instantiate(blueSphere);
 					debugWorkHitTgtObj[i].transform.parent = bone;
 					debugWorkHitTgtObj[i].transform.localPosition = new Vector3(
 						damage_area.position_x,

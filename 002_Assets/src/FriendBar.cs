@@ -39,7 +39,7 @@ public class FriendBar : MonoBehaviour
 			this.m_FriendInfo = value;
 			this.m_NameLabel.text = this.m_FriendInfo.inCharaName;
 			this.m_LevelLabel.text = this.m_FriendInfo.inLevel.ToString();
-			this.m_JobLabel.text = GlobalResources.instance.featuresData.GetShortName((int)this.m_FriendInfo.inJobNo);
+			this.m_JobLabel.text = GlobalResources.instance.featuresData.GetShortName(this.m_FriendInfo.inJobNo);
 			this.m_IDLabel.text = string.Format(StringTable.TrimDoubleQuotes(StringTable.GetStringTable(StringTable.TableData.FRIEND_ID)), this.m_FriendInfo.inCharaNo);
 			if (this.m_FriendInfo.inLogined)
 			{

@@ -239,7 +239,7 @@ public class FriendProfileExec : UiPanelControl
 		NameLabel.text = m_name;
 		IDLabel.text = $"{m_playerNo:#,0}";
 		LevelLabel.text = friendInfo.inLevel.ToString();
-		JobLabel.text = GlobalResources.instance.featuresData.GetFullName((int)friendInfo.inJobNo);
+		JobLabel.text = GlobalResources.instance.featuresData.GetFullName(friendInfo.inJobNo);
 		CommonApi.GetCharacterProfileStart(delegate(GetCharacterProfileRespons.CharacterProfileInfo prof)
 		{
 			m_prof = prof;

@@ -354,13 +354,13 @@ public class GlobalResourceLoader
             if (cacheAnimClip.ContainsKey(assetPath))
             {
                 se.animClip = cacheAnimClip[assetPath];
-                dst((float)i / (float)prog_num);
+                dst(i / (float)prog_num);
                 continue;
             }
             if (cacheAnimCom.ContainsKey(assetPathIntegrate))
             {
                 se.animClip = cacheAnimCom[assetPathIntegrate].GetClip(CommonUtilBase.GetAnimationClipNameByAssetPath(assetPath));
-                dst((float)i / (float)prog_num);
+                dst(i / (float)prog_num);
                 continue;
             }
 
@@ -398,7 +398,7 @@ public class GlobalResourceLoader
             }
 
             //モーションのリストにいくつかの失敗したモーションがあってもダウンロードのみ進捗させる
-            dst((float)i / (float)prog_num);
+            dst(i / (float)prog_num);
         }
 
         foreach (var c in cacheAnimCom.Keys)

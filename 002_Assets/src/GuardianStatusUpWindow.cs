@@ -175,8 +175,8 @@ public class GuildGuardianRaiseLvUpWindow : UiPanelControl
 
 		if( m_LvUpEnable == false ) {
 			m_YesButtonCol.enabled = false;
-			m_YesButtonSprite.color = new Color32( ( byte )121, ( byte )121, ( byte )121, ( byte )255 );
-			m_YesButtonLabel.color = new Color32( ( byte )121, ( byte )121, ( byte )121, ( byte )255 );
+			m_YesButtonSprite.color = new Color32(121, 121, 121, 255 );
+			m_YesButtonLabel.color = new Color32(121, 121, 121, 255 );
 		} else {
 			m_YesButtonCol.enabled = true;
 			m_YesButtonSprite.color = Color.white;
@@ -467,8 +467,8 @@ public class GuildGuardianRaiseStatusUpWindow : StatusUpWindowBase
 			m_OKButtonSprite.color = Color.white;
 		} else {
 			m_OKButtonCol.enabled = false;
-			m_OKButtonLabel.color = new Color32( ( byte )121, ( byte )121, ( byte )121, ( byte )255 );
-			m_OKButtonSprite.color = new Color32( ( byte )121, ( byte )121, ( byte )121, ( byte )255 );
+			m_OKButtonLabel.color = new Color32(121, 121, 121, 255 );
+			m_OKButtonSprite.color = new Color32(121, 121, 121, 255 );
 		}
 	}
 	IEnumerator ClickOKButton()

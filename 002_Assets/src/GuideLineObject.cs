@@ -332,7 +332,7 @@ public class GuideLineObject : MonoBehaviour
 
 		for (int i = 1; i < 14 ; i++)
 		{
-			float ration = (float)i / (float)VERTEXCOUNT_MAX;
+			float ration = i / (float)VERTEXCOUNT_MAX;
             m_lineRenderer.SetPosition(i, CalcVertexPos(vec, ration));
 		}
 

@@ -170,8 +170,8 @@ public class GuildGuardianRaiseWindow : UiPanelControl
 				}else{
 					//最大レベルに達しているから押せない
 					m_LvUpButtonCol.enabled = false;
-					m_LvUpButtonLabel.color = new Color32( (byte)121, (byte)121, (byte)121, (byte)255 );
-					m_LvUpButtonSprite.color = new Color32( (byte)121, (byte)121, (byte)121, (byte)255 );
+					m_LvUpButtonLabel.color = new Color32(121, 121, 121, 255 );
+					m_LvUpButtonSprite.color = new Color32(121, 121, 121, 255 );
 				}
 
 				//ステータスポイント残数表示

@@ -39,8 +39,8 @@ public class GuildGuardianRebirthWindow : UiPanelControl
 		inst.m_YesDisable = yesDisable;
 		if( yesDisable ){
 			inst.m_YesButtonCol.enabled = false;
-			inst.m_YesButtonSprite.color = new Color32( (byte)121, (byte)121, (byte)121, (byte)255 );
-			inst.m_YesButtonLabel.color = new Color32( (byte)121, (byte)121, (byte)121, (byte)255 );
+			inst.m_YesButtonSprite.color = new Color32(121, 121, 121, 255 );
+			inst.m_YesButtonLabel.color = new Color32(121, 121, 121, 255 );
 		}
 		inst.m_TitleLabel.text = title;
         inst.m_Msg1Label.text = msg1;
@@ -57,8 +57,8 @@ public class GuildGuardianRebirthWindow : UiPanelControl
 
 		if( m_YesDisable ){
 			m_YesButtonCol.enabled = false;
-			m_YesButtonSprite.color = new Color32( (byte)121, (byte)121, (byte)121, (byte)255 );
-			m_YesButtonLabel.color = new Color32( (byte)121, (byte)121, (byte)121, (byte)255 );
+			m_YesButtonSprite.color = new Color32(121, 121, 121, 255 );
+			m_YesButtonLabel.color = new Color32(121, 121, 121, 255 );
 		}
 
         m_Col.size = new Vector3(GameSystem.UIRootWidth * 2, GameSystem.UIRootHeight * 2, 1);

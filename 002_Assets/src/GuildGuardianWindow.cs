@@ -41,7 +41,7 @@ public class GuildGuardianWindow : UiPanelControl
 
 	private readonly string NON_SELECT_SPRITE = "windowFrameBlack";
 	private readonly string SELECT_SPRITE = "windowFrameWhite";
-	private readonly Color32 BUTTONSELECT_COLOR = new Color32((byte)84 , (byte)255 , (byte)0 , (byte)80 ); 
+	private readonly Color32 BUTTONSELECT_COLOR = new Color32(84 , 255 , 0 , 80 ); 
 
 	public static GuildGuardianWindow Create( System.Action<bool> result )
 	{

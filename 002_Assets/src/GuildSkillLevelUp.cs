@@ -58,7 +58,7 @@ public class GuildSkillLevelUp : UiPanelControl
 		SkillNameLabel.text = element.skill_name;
 		AtlasResources.inst.SetSkillSpriteAtlas(SkillTexture, element.icon_path);
 		SkillDetailLabel.text = StringTable.GetStringTable(StringTable.TableData.GuildSkillLearnRequirement) + ":" + element.cost_point + "\n\n" + element.skill_description;
-		if ((float)SkillDetailLabel.relativeSize.y * SkillDetailLabel.transform.localScale.y <= DetailWindow.transform.localScale.y - 10f)
+		if (SkillDetailLabel.relativeSize.y * SkillDetailLabel.transform.localScale.y <= DetailWindow.transform.localScale.y - 10f)
 		{
 			DetailWindow.GetComponent<Collider>().enabled = false;
 		}
@@ -85,7 +85,7 @@ public class GuildSkillLevelUp : UiPanelControl
 		OkWindowExec.Create(delegate
 		{
 			result(GuildManager.Result.Update);
-            UnityEngine.Object.DestroyImmediate((UnityEngine.Object)this.gameObject);
+            UnityEngine.Object.DestroyImmediate(this.gameObject);
 		}, tit, text);
 		yield break;
 	}
@@ -138,7 +138,7 @@ public class GuildSkillLevelUp : UiPanelControl
 	public override void OnBackKey()
 	{
 		result(GuildManager.Result.Back);
-		Object.DestroyImmediate((Object)base.gameObject);
+		Object.DestroyImmediate(base.gameObject);
 	}
 
 	private void SetFocus()

@@ -270,7 +270,7 @@ public class GuildSkillMenu : UiPanelControl
 			int i = 0;
 			for (int count = barList.Count; i < count; i++)
 			{
-                UnityEngine.Object.DestroyImmediate((UnityEngine.Object)barList[i].gameObject);
+                UnityEngine.Object.DestroyImmediate(barList[i].gameObject);
 			}
 			barList.Clear();
 		}
@@ -385,7 +385,7 @@ public class GuildSkillMenu : UiPanelControl
 			return guildSkillElement;
 		}
 		dst(arg, false);
-		return GlobalResources.instance.guildSkillData.find((short)in_kind, (byte)1);
+		return GlobalResources.instance.guildSkillData.find((short)in_kind, 1);
 	}
 
 	public static int GetGuildSkillLevel(GuildInfo info, int in_kind)
@@ -473,8 +473,8 @@ public class GuildSkillMenu : UiPanelControl
 		}
 		case "CloseButton":
 			result(GuildManager.Result.Back);
-			UnityEngine.Object.DestroyImmediate((UnityEngine.Object)DetailWindow.gameObject);
-			UnityEngine.Object.DestroyImmediate((UnityEngine.Object)base.gameObject);
+			UnityEngine.Object.DestroyImmediate(DetailWindow.gameObject);
+			UnityEngine.Object.DestroyImmediate(base.gameObject);
 			break;
 		}
 		yield return null;
@@ -483,8 +483,8 @@ public class GuildSkillMenu : UiPanelControl
 	public override void OnBackKey()
 	{
 		result(GuildManager.Result.Back);
-		UnityEngine.Object.DestroyImmediate((UnityEngine.Object)DetailWindow.gameObject);
-		UnityEngine.Object.DestroyImmediate((UnityEngine.Object)base.gameObject);
+		UnityEngine.Object.DestroyImmediate(DetailWindow.gameObject);
+		UnityEngine.Object.DestroyImmediate(base.gameObject);
 	}
 
 	private void SetFocus()

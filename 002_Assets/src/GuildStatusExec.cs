@@ -151,7 +151,7 @@ public class GuildStatusExec : UiPanelControl {
         m_LearnSkill = null;
 
         CommonUtilBase.CreateConnectDialog();
-        int player_no = (int)PlayerController.inst.fieldPlayer.playerNo;
+        int player_no = PlayerController.inst.fieldPlayer.playerNo;
 
 		Action<GuildInfo, GuildMemberInfo[]> act_guild_info = (GuildInfo _info, GuildMemberInfo[] _menbers) => {
 			m_guildInfo = _info;
@@ -192,7 +192,7 @@ public class GuildStatusExec : UiPanelControl {
             int find = 0;
             foreach (GuildSkillInfo info in m_LearnSkill) {
                 GuildSkillElement eleme = GlobalResources.instance.guildSkillData.find(info.skill_no);
-                if (null != eleme && (int)GuildSkillElement.SkillType.Active == (int)eleme.skill_type && info.enable_time.Ticks > 0) {
+                if (null != eleme && (int)GuildSkillElement.SkillType.Active == eleme.skill_type && info.enable_time.Ticks > 0) {
                     if (find < icons.Length && null != icons[find]) {
                         icons[find].InitInfo(gameObject, ACTIVE_ICON_SELECT_EVENT, eleme);
                         find++;

@@ -308,7 +308,7 @@ public class GuildStyleDetailExec: UiPanelControl
                 retCost = m_selectBar.StyleElement.base_cost;
             }
             else {
-                int costCalcResult = (int)m_selectBar.StyleElement.base_cost * _day;
+                int costCalcResult = m_selectBar.StyleElement.base_cost * _day;
                 int calcedCost = Mathf.FloorToInt(costCalcResult * (_day / 70f));
                 retCost = costCalcResult - calcedCost;
             }

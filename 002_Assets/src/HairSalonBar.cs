@@ -128,10 +128,10 @@ public class HairSalonBar : UnityEngine.MonoBehaviour
 	public void ChangeColor(bool isSelect) {
 		if (isSelect) {
 			backSprite.spriteName = "windowFrameWhite";
-			backSprite.color = new UnityEngine.Color32((byte)0x54, (byte)0xFF, (byte)0x00, (byte)0x50);
+			backSprite.color = new UnityEngine.Color32(0x54, 0xFF, 0x00, 0x50);
 		} else {
 			backSprite.spriteName = "windowFrameBlack";
-			backSprite.color = new UnityEngine.Color32((byte)0xFF, (byte)0xFF, (byte)0xFF, (byte)0xFF);
+			backSprite.color = new UnityEngine.Color32(0xFF, 0xFF, 0xFF, 0xFF);
 		}
 	}
 

@@ -3,7 +3,7 @@ using System.Collections;
 
 public class HairSalonDialog : MonoBehaviour {
 	public static HairSalonDialog Create(){
-		GameObject obj = (GameObject)new GameObject("hairSalonDialog");
+		GameObject obj = new GameObject("hairSalonDialog");
 		HairSalonDialog component = obj.AddComponent<HairSalonDialog>();
 		return component;
 	}

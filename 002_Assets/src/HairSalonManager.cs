@@ -164,7 +164,7 @@ public class HairSalonManager : MonoBehaviour
 		if (this.m_isRotate && this.m_CharaModel != null)
 		{
 			float d = 0f;
-			d = 360f * this.m_TouchMane.deltaMousePos.x / (float)Screen.width;
+			d = 360f * this.m_TouchMane.deltaMousePos.x / Screen.width;
 			this.m_CharaModel.transform.Rotate(Vector3.up, -d);
 		}
 		if (this.m_CharaModel != null)

@@ -220,14 +220,14 @@ public class IndividualItemDestroyBagWindow : UiPanelControl
                     m_ItemInfoList[2].Add(item);
                     StartCoroutine(CommonUtil.GetWeaponUniqueInfo(item, (weapon) =>
                     {
-                        m_WeaponUniqueInfoList.Add((long)weapon.wepPacket.inUniqueNo, weapon);
+                        m_WeaponUniqueInfoList.Add(weapon.wepPacket.inUniqueNo, weapon);
                     }));
                     break;
                 case (byte)ItemElementBase.NewItemKind.ARMOR:
                     m_ItemInfoList[3].Add(item);
                     StartCoroutine(CommonUtil.GetClothUniqueInfo(item, (cloth) =>
                     {
-                        m_ClothUniqueInfoList.Add((long)cloth.clothPacket.inUniqueNo, cloth);
+                        m_ClothUniqueInfoList.Add(cloth.clothPacket.inUniqueNo, cloth);
                     }));
                     break;
                 case (byte)ItemElementBase.NewItemKind.USE:
@@ -255,7 +255,7 @@ public class IndividualItemDestroyBagWindow : UiPanelControl
         {
             var selList = m_ItemInfoList[(int)m_CategoryIndex];
             int selIndex = selList.FindIndex((b) => { return b.itemUniqueNo == m_SelectBag.Value.itemUniqueNo; });
-            m_SelectBag = (selIndex >= 0) ? (InventoryListResponsePacket.Bag?)selList[selIndex] : null;
+            m_SelectBag = (selIndex >= 0) ? selList[selIndex] : null;
         }
         CreateExec(m_ItemInfoList[(int)m_CategoryIndex]);
 
@@ -272,7 +272,7 @@ public class IndividualItemDestroyBagWindow : UiPanelControl
     {
         DeleteBar();
 
-        m_PageMax = (int)(items.Count / MAX_BAR_COUNT);
+        m_PageMax = items.Count / MAX_BAR_COUNT;
         if ((items.Count % MAX_BAR_COUNT) > 0)
         {
             m_PageMax++;

@@ -688,7 +688,7 @@ public class InitGameSystem : MonoBehaviour
             (ChrListResponsePacket obj) =>
             {
                 CharacterSelectWindow.m_ChrListResPacket = obj;
-                this.charaCount = (int)obj.inChrNum;
+                this.charaCount = obj.inChrNum;
             },
             new ChrListRequestPacket()
         );

@@ -257,9 +257,9 @@ public class ItemBagUIManager : MonoBehaviour
 	{
 		var result = string.Empty;
 		if( ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON) {
-			result += CommonUtil.GetWeaponParamText((ItemInfoWeaponResponsePacket)null, ele);
+			result += CommonUtil.GetWeaponParamText(null, ele);
 		} else if ( ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR ) {
-			result += CommonUtil.GetClothParamText((ItemInfoClothingResponsePacket)null, ele);
+			result += CommonUtil.GetClothParamText(null, ele);
 		}
 
 		return result;

@@ -338,7 +338,7 @@ public class ItemBagWindow : UiPanelControl
 
 				if (have && 
 					is_in_nomal_element_equip && weapon.elementType == base_type || 
-					is_in_fixed_element_equip && ((ItemElementBase)weapon.BagItem.itemElement).IsSameGroupElementFixEquip(base_type)
+					is_in_fixed_element_equip && weapon.BagItem.itemElement.IsSameGroupElementFixEquip(base_type)
 				) {
 					bool same_item_pass_flg = false;
 

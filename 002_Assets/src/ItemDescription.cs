@@ -735,7 +735,7 @@ public static class ItemDescription
 		case 6: // 武器種
 			desc += string.Format("{0}:{1} ", StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE), StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE_WEAPON));	//アイテムタイプ
 
-			desc += (GlobalResources.instance.weaponCategoryData.find((int)item_ele.itemsubKind).weaponCategoryName) + "\n";
+			desc += (GlobalResources.instance.weaponCategoryData.find(item_ele.itemsubKind).weaponCategoryName) + "\n";
 			break;
 		case 7: // 防具種
 			desc += string.Format("{0}:{1} ", StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE), StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE_ARMOR));	//アイテムタイプ
@@ -1092,7 +1092,7 @@ public static class ItemDescription
 					{
 						needExp = (int)(needExp * Mathf.Pow(1.2f, arousalCount));
 					}
-					exp_par = Mathf.FloorToInt((float)selectItem.Exp / (float)needExp * 100.0f);
+					exp_par = Mathf.FloorToInt(selectItem.Exp / (float)needExp * 100.0f);
 				}
 				
 				if(selectItem.inUpgradeCount >= item_ele.upgMaxLv)
@@ -1117,7 +1117,7 @@ public static class ItemDescription
 
 		str += string.Format("{0}:{1} ", StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE), StringTable.GetStringTable(StringTable.TableData.SUMMARY_WEAPON_CATEGORY));	//アイテムタイプ
 
-		str += (weaponz.find((int)item_ele.itemsubKind).weaponCategoryName) + "\n";
+		str += (weaponz.find(item_ele.itemsubKind).weaponCategoryName) + "\n";
 
 		int minAtk = 0;
 		int maxAtk = 0;
@@ -1428,7 +1428,7 @@ public static class ItemDescription
 						{
 							needExp = (int)(needExp * Math.Pow(1.2f, arousalCount));
 						}
-						exp_par = Mathf.FloorToInt((float)selectItem.Exp / (float)needExp * 100.0f);
+						exp_par = Mathf.FloorToInt(selectItem.Exp / (float)needExp * 100.0f);
 					}
 
 					if(selectItem.inUpgradeCount >= item_ele.upgMaxLv)
@@ -1962,7 +1962,7 @@ public static class ItemDescription
 			WeaponCategoryData weaponz = GlobalResources.instance.weaponCategoryData;
 			desc += string.Format("{0}:{1} ", StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE), StringTable.GetStringTable(StringTable.TableData.SUMMARY_WEAPON_CATEGORY));	//アイテムタイプ
 
-			desc += (weaponz.find((int)itemElement.itemsubKind).weaponCategoryName) + "\n";
+			desc += (weaponz.find(itemElement.itemsubKind).weaponCategoryName) + "\n";
 		}
 
 		int plyer_gen = NetManager.inst.mainPlayer.FieldPlayerCtrl.GetAvatar.sex_no;
@@ -1995,7 +1995,7 @@ public static class ItemDescription
 		case 6: // 武器種
 			desc += string.Format("{0}:{1} ", StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE), StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE_WEAPON));	//アイテムタイプ
 
-			desc += (GlobalResources.instance.weaponCategoryData.find((int)itemElement.itemsubKind).weaponCategoryName) + "\n";
+			desc += (GlobalResources.instance.weaponCategoryData.find(itemElement.itemsubKind).weaponCategoryName) + "\n";
 			break;
 		case 7: // 防具種
 			desc += string.Format("{0}:{1} ", StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE), StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE_ARMOR));	//アイテムタイプ

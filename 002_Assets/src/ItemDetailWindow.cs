@@ -679,7 +679,7 @@ public class ItemDetailWindow : UiPanelControl
 	{
 		EquipListResponsePacket EquipRes = null;
 		yield return CommonUtil.GetEquipList(delegate (EquipListResponsePacket list) { EquipRes = list; });
-		yield return AvatarUtil.SetAvatarTask((FieldPlayerController)PlayerController.inst, EquipRes, m_ItemBagWindow.GetItemBagInfos());
+		yield return AvatarUtil.SetAvatarTask(PlayerController.inst, EquipRes, m_ItemBagWindow.GetItemBagInfos());
 	}
 
 	//装備制限判定
@@ -697,7 +697,7 @@ public class ItemDetailWindow : UiPanelControl
 			errorText += "・" + StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_Item_Not_Equip_Lv) + "\n";
 		}
 
-		if(!element.CheckEquipJobAllTree((int)packet.inJobNo)) {
+		if(!element.CheckEquipJobAllTree(packet.inJobNo)) {
 			errorText += "・" + StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_Item_Not_Equip_Job) + "　　\n";
 		}
 

@@ -214,8 +214,8 @@ public class JobChangeMode : MonoBehaviour
             }
             else
             {
-                jobs.Add(GlobalResources.instance.featuresData.FindByJobID((int)currentJobData.formerJobId));  // 1次職
-                jobs.AddRange(GlobalResources.instance.featuresData.FindElementsByFormer((int)currentJobData.formerJobId));   // 1次職の派生職
+                jobs.Add(GlobalResources.instance.featuresData.FindByJobID(currentJobData.formerJobId));  // 1次職
+                jobs.AddRange(GlobalResources.instance.featuresData.FindElementsByFormer(currentJobData.formerJobId));   // 1次職の派生職
             }
             return Array.FindAll(jobs.ToArray(), element => element.id != currentJobData.id); // 表示しない職業を取り除く
 
@@ -647,7 +647,7 @@ public class JobChangeMode : MonoBehaviour
 		// アイテムリストの取得
 		InventoryListResponsePacket inventoryListResPacket = null;
 		yield return CommonApi.GetInventoryItemListStart((listResult)=>{inventoryListResPacket=listResult;});
-		yield return AvatarUtil.SetAvatarTask((FieldPlayerController)PlayerController.inst, eqResPacket, inventoryListResPacket.inBag);
+		yield return AvatarUtil.SetAvatarTask(PlayerController.inst, eqResPacket, inventoryListResPacket.inBag);
 	}
 
 	private void InvokeSkill(SkillTreeNodeElement element)

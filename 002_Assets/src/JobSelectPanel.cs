@@ -86,7 +86,7 @@ public class JobSelectPanel : MonoBehaviour
 			for( int createIndex = 0; createIndex < diff; createIndex++ )
 			{
 				// create bar
-				JobSelectBar bar = GameObject.Instantiate( this.barPrefab ) as JobSelectBar;
+				JobSelectBar bar = GameObject.Instantiate( this.barPrefab );
 				bar.transform.SetParent( this.barRoot.transform, false );
 
 				// add event listener

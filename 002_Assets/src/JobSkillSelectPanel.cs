@@ -131,7 +131,7 @@ public class JobSkillSelectPanel : MonoBehaviour
 			for( int createIndex = 0; createIndex < diff; createIndex++ )
 			{
 				// create icon
-				JobChangeSkillIconBar icon = GameObject.Instantiate( this.iconPrefab ) as JobChangeSkillIconBar;
+				JobChangeSkillIconBar icon = GameObject.Instantiate( this.iconPrefab );
 				icon.transform.SetParent( this.iconRoot.transform, false );
 
 				// add event listener

@@ -196,7 +196,7 @@ public class LeagueBattleInspectResultWindow : UiPanelControl
             }
 
             // 指定した場所に生成
-            var bar = CommonApiBase.CreatePreUI(m_teamBarPrefab, grid.transform) as GameObject;
+            var bar = CommonApiBase.CreatePreUI(m_teamBarPrefab, grid.transform);
             if (bar != null)
             {
                 var resultBar = bar.GetComponent<PvResultPlayerBar>();

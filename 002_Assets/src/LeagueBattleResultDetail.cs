@@ -325,7 +325,7 @@ public class LeagueBattleResultDetail : UiPanelControl
         for (int i = 0; i < teamRanks.Length; ++i)
         {
             // 指定した場所に生成
-            GameObject bar = CommonApiBase.CreatePreUI(freeBarPrefab, m_Grid.transform) as GameObject;
+            GameObject bar = CommonApiBase.CreatePreUI(freeBarPrefab, m_Grid.transform);
             if (bar != null)
             {
                 GvgResultBar resultBar = bar.GetComponent<GvgResultBar>();
@@ -412,7 +412,7 @@ public class LeagueBattleResultDetail : UiPanelControl
             if (playerInfo.team_type == PlayerController.inst.fieldPlayer.teamType)
             {
                 // 指定した場所に生成
-                var bar = CommonApiBase.CreatePreUI(teamBarPrefab, m_Grid.transform) as GameObject;
+                var bar = CommonApiBase.CreatePreUI(teamBarPrefab, m_Grid.transform);
                 if (bar != null)
                 {
                     var resultBar = bar.GetComponent<PvResultPlayerBar>();
@@ -454,7 +454,7 @@ public class LeagueBattleResultDetail : UiPanelControl
         for (int i = 0; i < teamRanks.Length; ++i)
         {
             // 指定した場所に生成
-            GameObject bar = CommonApiBase.CreatePreUI(freeBarPrefab, m_Grid.transform) as GameObject;
+            GameObject bar = CommonApiBase.CreatePreUI(freeBarPrefab, m_Grid.transform);
             if (bar != null)
             {
                 GvgResultBar resultBar = bar.GetComponent<GvgResultBar>();

@@ -185,7 +185,7 @@ public class LoginBonus : UiPanelControl
 		LoginBonussElement lastElem = GlobalResources.instance.loginBonussData.getFinalDay();
 		if (lastElem != null)
 		{
-			int dataMaxPage = Mathf.CeilToInt((float)lastElem.day / (float)m_Chips.Length);
+			int dataMaxPage = Mathf.CeilToInt(lastElem.day / (float)m_Chips.Length);
 			if (m_BarPageCtrl.MaxPage < dataMaxPage)
 			{
 				m_BarPageCtrl.MaxPage = dataMaxPage;
@@ -198,7 +198,7 @@ public class LoginBonus : UiPanelControl
 			m_TotalLoginGainCnt = endLoginDay;
 		}
 
-		int page = Mathf.CeilToInt((float)(m_TotalLoginGainCnt) / (float)(m_Chips.Length));
+		int page = Mathf.CeilToInt(m_TotalLoginGainCnt / (float)(m_Chips.Length));
 		TotalLogin_ChangePage(page);
 
 		m_BarPageCtrl.UpdateFunc = (int selectPage) => {
@@ -254,7 +254,7 @@ public class LoginBonus : UiPanelControl
 				m_MessageLabel.text = StringTable.GetStringTable(StringTable.TableData.LOGIN_BONUS_CUMMULATIVE_GIFT) + "\n" + StringTable.GetStringTable(StringTable.TableData.LOGIN_BONUS_CUMMULATIVE_GIFT_EX);
 				m_MessageFrameSp.transform.SetLocalScaleY(LOGIN_TOTAL_MESSAGE_BAR_SIZE);
 
-				int page = Mathf.CeilToInt((float)(m_TotalLoginGainCnt) / (float)m_Chips.Length);
+				int page = Mathf.CeilToInt(m_TotalLoginGainCnt / (float)m_Chips.Length);
 				TotalLogin_ChangePage(page);
 
 				break;

@@ -120,7 +120,7 @@ public class MailMakeWindow2 : UiPanelControl
                         id = friends[i].inCharaNo,
                         name = friends[i].inCharaName,
                         level = friends[i].inLevel,
-                        job_name = GlobalResources.instance.featuresData.GetShortName((int)friends[i].inJobNo),
+                        job_name = GlobalResources.instance.featuresData.GetShortName(friends[i].inJobNo),
                     } );
                 }
                 window.SelectFriendsCallBack(meta_datas.ToArray(), window.m_pull_down.ButtonLabel);

@@ -48,7 +48,7 @@ public class MailMultiAddressSelectWindow : UiPanelControl {
 							id = infos[i].inCharaNo,
 							name = infos[i].inCharaName,
 							level = infos[i].inLevel,
-							job_name = GlobalResources.instance.featuresData.GetShortName((int)infos[i].inJobNo)
+							job_name = GlobalResources.instance.featuresData.GetShortName(infos[i].inJobNo)
 						};
 					}
 

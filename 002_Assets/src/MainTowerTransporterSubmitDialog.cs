@@ -62,7 +62,7 @@ public class MainTowerTransporterSubmitDialog : UiPanelControl {
 	{
 		// バックキーが有効でいろいろな処理を考えていたが
 		// ことを荒立てても仕方がないので適当に切り抜けて逃げることにした
-		bgCollider.size = new Vector3( (float)Screen.width , (float)Screen.height , 1.0f );
+		bgCollider.size = new Vector3(Screen.width , Screen.height , 1.0f );
 		
 		//反対側に配置されていたら、Zを-50near。
 		Vector3 pos = gameObject.transform.position;

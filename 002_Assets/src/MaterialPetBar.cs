@@ -52,7 +52,7 @@ public class MaterialPetBar : MonoBehaviour
                 }
                 m_ExpLabel.text = string.Format("{0:#,0} Exp", (m_Element.material_exp + getTotalExp / 3));
 
-                int iconIndex = ItemData.CalcRankIconIndex((int)m_Element.rank);
+                int iconIndex = ItemData.CalcRankIconIndex(m_Element.rank);
                 int dispCount = m_Element.rank - ItemData.LankDispMax * iconIndex;
                 for (int i = 0; i < m_StarIconList.Count; ++i)
                 {

@@ -101,7 +101,7 @@ public static class MenuIconExec
 			      //クエストメニューページへ誘導
 				YesNoExec exec = YesNoExec.Create((bool res) => {
 					if ( res == true ) {
-						FieldEntranceElement item = GlobalResources.instance.fieldEntranceData.find(menuIconDatas.fieldNo, (byte)0);
+						FieldEntranceElement item = GlobalResources.instance.fieldEntranceData.find(menuIconDatas.fieldNo, 0);
 						if ( item != null ) {
 							GameCommandApi.RequestCommand( "mapchange", item.field_no, item.position_x, item.position_y, item.position_z, item.angle );
 						} else {
@@ -202,7 +202,7 @@ public static class MenuIconExec
 		int waitTime = (interval!=null) ? int.Parse( interval.value[0] ) : 5;
 		CountDownUI.Create( waitTime, StringTable.GetStringTable((StringTable.TableData)2198), StringTable.GetStringTable((StringTable.TableData)5608), StringTable.GetStringTable((StringTable.TableData)2844), (isOK) => {
 			if( isOK ){ 
-				FieldEntranceElement item3 = GlobalResources.instance.fieldEntranceData.find( NetManager.inst.homeFieldNo, (byte)0 );
+				FieldEntranceElement item3 = GlobalResources.instance.fieldEntranceData.find( NetManager.inst.homeFieldNo, 0 );
 				if ( item3 != null ) {
 					GameCommandApi.RequestCommand( "mapchange", item3.field_no, item3.position_x, item3.position_y, item3.position_z, item3.angle );
 				} else {

@@ -183,7 +183,7 @@ public class MyPageStatusEffectWindow : UiPanelControl
                 var component = go.AddComponent<UiComponentControl>();
                 if (component != null)
                 {
-                    component.panelControll = (UiPanelControl)this;
+                    component.panelControll = this;
                 }
 
                 var bar = go.GetComponent<MyPageStatusEffectBar>();

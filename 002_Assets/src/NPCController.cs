@@ -469,11 +469,11 @@ public class NPCController : FieldPlayerController
 		{
 			if (npcElement.textType == NpcTextType.LEVEL)
 			{
-				firstMessageText = GlobalResources.instance.npcTextData.GetText(npcElement.npcNo, (int)PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount);
+				firstMessageText = GlobalResources.instance.npcTextData.GetText(npcElement.npcNo, PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount);
 			}
 			else if (npcElement.textType == NpcTextType.Rundom)
 			{
-				firstMessageText = GlobalResources.instance.npcTextData.GetRandomText(npcElement.npcNo, (int)PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount);
+				firstMessageText = GlobalResources.instance.npcTextData.GetRandomText(npcElement.npcNo, PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount);
 			}
 			else if (npcElement.textType == NpcTextType.CountUp)
 			{
@@ -984,11 +984,11 @@ public class NPCController : FieldPlayerController
 						string firstMessageText2 = string.Empty;
 						if (npcElement.textType == NpcTextType.LEVEL)
 						{
-							firstMessageText2 = GlobalResources.instance.npcTextData.GetText(npcElement.npcNo, (int)PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount);
+							firstMessageText2 = GlobalResources.instance.npcTextData.GetText(npcElement.npcNo, PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount);
 						}
 						else if (npcElement.textType == NpcTextType.Rundom)
 						{
-							firstMessageText2 = GlobalResources.instance.npcTextData.GetRandomText(npcElement.npcNo, (int)PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount);
+							firstMessageText2 = GlobalResources.instance.npcTextData.GetRandomText(npcElement.npcNo, PlayerController.inst.playerStatus.level, PlayerController.inst.playerStatus.reincarnationCount);
 						}
 						else if (npcElement.textType == NpcTextType.CountUp)
 						{
@@ -1463,7 +1463,7 @@ public class NPCController : FieldPlayerController
 			case NPCType.Reincarnation:
 				{
 					//成竜転生メニューを開く。
-					GameObject Reincarnation = ReincarnationManager.Create() as GameObject;
+					GameObject Reincarnation = ReincarnationManager.Create();
 					while (Reincarnation != null)
 						yield return null;
 					SceneManager.invalidGamePlay = false;
@@ -1578,7 +1578,7 @@ public class NPCController : FieldPlayerController
 			break;
 		case NPCType.Defense: //防衛者採用を受け付ける
 		{
-				DefenseAcceptanceMode obj = DefenseAcceptanceMode.Create(npcElement) as DefenseAcceptanceMode;
+				DefenseAcceptanceMode obj = DefenseAcceptanceMode.Create(npcElement);
 				yield return new WaitWhile(() => obj != null );
 
 				SceneManager.invalidGamePlay = false;

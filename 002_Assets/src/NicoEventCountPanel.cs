@@ -20,7 +20,7 @@ public class NicoEventCountPanel : MonoBehaviour
 
         for ( int i = 0; i < teamCount; i++ )
         {
-            var gameObject = Instantiate( this.teamPrefab, this.teamPrefab.transform.parent ) as GameObject;
+            var gameObject = Instantiate( this.teamPrefab, this.teamPrefab.transform.parent );
             gameObject.SetActive( true );
             this.teams[ i ].icon = gameObject.GetComponentInChildren<AtlasImage>();
             this.teams[ i ].nameText = gameObject.transform.Find( "NameText" ).GetComponent<Text>();

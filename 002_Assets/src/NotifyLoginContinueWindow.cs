@@ -72,7 +72,7 @@ public class NotifyLoginContinueWindow : UiPanelControl
 		m_selectBar = null;
 		for (int i = 0; i < m_rewardBars.Length; ++i)
 		{
-			bool clearFlag = ((int)gainNum >= (i + 1));
+			bool clearFlag = (gainNum >= (i + 1));
 			int		gift = GlobalResources.instance.constData.GetEverydayLoginBonus(i + 1);
 
 			if(gift <= 0 )
@@ -91,7 +91,7 @@ public class NotifyLoginContinueWindow : UiPanelControl
 				m_scrollBarPanel.AddBar(obj);
 				
 				// 今回ゲット可能な場所だった
-				if ((int)gainNum == (i + 1))
+				if (gainNum == (i + 1))
 				{
 					m_selectBar = m_rewardBars[i];
 					bar.Icon.gameObject.SetActive(false);	// 今はアイコンを見せるタイミングじゃない

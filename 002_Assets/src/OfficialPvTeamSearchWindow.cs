@@ -211,7 +211,7 @@ public class OfficialPvTeamSearchWindow : UiPanelControl
 			{
 				this.gameObject.SetActive(true);
 			}
-		}, data, PvInSessionNo, (int)PvInSessionRuleEle.team_max_num);
+		}, data, PvInSessionNo, PvInSessionRuleEle.team_max_num);
 	}
 
 	// クリックイベントハンドラ

@@ -773,7 +773,7 @@ public class PartyInfoWindow : UiPanelControl
 			//上限無し
 			case "LimitMinInput":
 
-				m_LimitLevelMin = CommonUtilBase.StringToInt( 1, (int)PlayerController.inst.playerStatus.level, m_LimitMinInput.text );
+				m_LimitLevelMin = CommonUtilBase.StringToInt( 1, PlayerController.inst.playerStatus.level, m_LimitMinInput.text );
 
 				if( m_LimitLevelMin > m_LimitLevelMax )
 				{

@@ -48,7 +48,7 @@ public class PartyInviteBar : MonoBehaviour
 		//レベルの情報を更新
 		NameLabel.text	= friendInfo.inCharaName	;
 		LevelLabel.text	= friendInfo.inLevel.ToString();
-		JobLabel.text	= GlobalResources.instance.featuresData.GetShortName( (int)friendInfo.inJobNo ) ;
+		JobLabel.text	= GlobalResources.instance.featuresData.GetShortName(friendInfo.inJobNo ) ;
 
 	} // void SetInfo( in_eventReceiver, callName, info )
 

@@ -357,7 +357,7 @@ public class PartyJoinCheckWindow : UiPanelControl
 
     bool IsFeatureCheck()
     {
-        FeaturesElement elem = GlobalResources.instance.featuresData.GetBaseJob((int)PlayerController.inst.playerStatus.featureNo);
+        FeaturesElement elem = GlobalResources.instance.featuresData.GetBaseJob(PlayerController.inst.playerStatus.featureNo);
         return m_featureManager.IsSelectedCheck(elem.id);
     }
 

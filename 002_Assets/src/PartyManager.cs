@@ -93,7 +93,7 @@ public class PartyManager : MonoBehaviour
 	public void SetPartyInfo(PartyMemberInfo[] infos, PartyMemberInfo leader, bool isArea)
 	{
 		memberInfoS = infos ?? new PartyMemberInfo[] { };
-		leaderInfo = (memberInfoS.Length > 0) ? leader : (PartyMemberInfo?)null;
+		leaderInfo = (memberInfoS.Length > 0) ? leader : null;
 		IsAreaParty = isArea && memberInfoS.Length > 0;
 		SceneManager.inst.voiceChatConfig.Load();	// 保存済みの受信設定を適用する(パーティ中なら受信ONでボイスチャット開始)
 	}
@@ -224,7 +224,7 @@ public class PartyManager : MonoBehaviour
 	public void AddPartyButton(PartyAcceptInfo info)
 	{
 		FieldPlayerController recruitPlayer = (info.seatNo == NetManager.inst.mainPlayer.SeatId)
-			? (FieldPlayerController)PlayerController.inst
+			? PlayerController.inst
 			: SceneManager.opcManager.GetOPCBySeatId(info.seatNo);
 		if (recruitPlayer == null)
 		{

@@ -97,7 +97,7 @@ public class PetBar : MonoBehaviour
 				m_NameLabel.text = m_Element.pet_name;
                 m_IconSprite.spriteName = m_Element.icon_path;
 
-                int iconIndex = ItemData.CalcRankIconIndex((int)m_Element.rank);
+                int iconIndex = ItemData.CalcRankIconIndex(m_Element.rank);
                 int dispCount = m_Element.rank - ItemData.LankDispMax * iconIndex;
                 for (int i = 0; i < m_StarIconList.Count; ++i)
                 {

@@ -36,7 +36,7 @@ public class PetSimpleBar : MonoBehaviour {
 			if(null != pets) {
 				m_NameLabel.text			= pets.pet_name;
 
-				int imageRank = ItemData.CalcRankIconIndex((int)pets.rank);
+				int imageRank = ItemData.CalcRankIconIndex(pets.rank);
 				int viewRank = pets.rank - ItemData.LankDispMax * imageRank;
 				for(int i = 0; i < m_StarIconList.Count; i++) {
 					if(i < viewRank) {

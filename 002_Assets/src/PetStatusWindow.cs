@@ -498,7 +498,7 @@ public class PetStatusWindow : UiPanelControl
             if(lvEle !=null&& nextLvEle !=null)
             {
                 int nowExp = nextLvEle.total_exp - lvEle.total_exp;
-                res = (int)(((float)petData.st_exp / (float)nowExp) * 100);                
+                res = (int)((petData.st_exp / (float)nowExp) * 100);                
             }
         }
         return res;
@@ -512,7 +512,7 @@ public class PetStatusWindow : UiPanelControl
 		{
 			m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 			// okボタンをデフォルトフォーカスに指定
-			m_FocusCom.selectedObject = ((m_OkButtonLabel.transform as Transform).parent).gameObject;
+			m_FocusCom.selectedObject = (m_OkButtonLabel.transform.parent).gameObject;
 		}
 	}
 
@@ -520,8 +520,8 @@ public class PetStatusWindow : UiPanelControl
 	{
 		List<GameObject> res = new List<GameObject>();
 
-		res.Add((m_PreviewButtonLabel.transform as Transform).parent.gameObject);
-		res.Add((m_StatusButtonLabel.transform as Transform).parent.gameObject);
+		res.Add(m_PreviewButtonLabel.transform.parent.gameObject);
+		res.Add(m_StatusButtonLabel.transform.parent.gameObject);
 
 		res.AddRange(m_StateDescPanel.GetFocusObjList());
 
@@ -532,12 +532,12 @@ public class PetStatusWindow : UiPanelControl
 
 		if (m_OkButtonLabel != null)
 		{
-			res.Add((m_OkButtonLabel.transform as Transform).parent.gameObject);
+			res.Add(m_OkButtonLabel.transform.parent.gameObject);
 		}
 
 		if (m_CancelButtonLabel != null)
 		{
-			res.Add((m_CancelButtonLabel.transform as Transform).parent.gameObject);
+			res.Add(m_CancelButtonLabel.transform.parent.gameObject);
 		}
 
 		return res;
@@ -552,8 +552,8 @@ public class PetStatusWindow : UiPanelControl
 	public void SetOneButton()
 	{
 		m_ToFeedButtonObj.SetActive(false);
-		(m_CancelButtonLabel.transform as Transform).parent.gameObject.SetActive(false);
+		m_CancelButtonLabel.transform.parent.gameObject.SetActive(false);
 
-		(m_OkButtonLabel.transform as Transform).parent.transform.SetLocalPosX(0);
+		m_OkButtonLabel.transform.parent.transform.SetLocalPosX(0);
 	}
 }

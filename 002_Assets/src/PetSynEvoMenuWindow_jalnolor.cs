@@ -400,7 +400,7 @@ public class PetSynEvoMenuWindow : UiPanelControl
 		m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
 		m_FocusCom.onCancelKeyAction = () =>
 				{
-					m_FocusCom.SelectObject((m_BackButtonLabel.transform as Transform).parent.gameObject, false);
+					m_FocusCom.SelectObject(m_BackButtonLabel.transform.parent.gameObject, false);
 				};
 	}
 
@@ -409,9 +409,9 @@ public class PetSynEvoMenuWindow : UiPanelControl
 		List<GameObject> res = new List<GameObject>();
 
 		// 左側
-		res.Add((m_SynthesisButtonLabel.transform as Transform).parent.gameObject);
-		res.Add((m_EvolutionButtonLabel.transform as Transform).parent.gameObject);
-		res.Add((m_BackButtonLabel.transform as Transform).parent.gameObject);
+		res.Add(m_SynthesisButtonLabel.transform.parent.gameObject);
+		res.Add(m_EvolutionButtonLabel.transform.parent.gameObject);
+		res.Add(m_BackButtonLabel.transform.parent.gameObject);
 
 		// 右側
 		foreach (PetBar petBar in m_PetBarList)

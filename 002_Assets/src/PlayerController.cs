@@ -1365,7 +1365,7 @@ public class PlayerController : FieldPlayerController
     {
         nowHP = Mathf.Max(nowHP, 0);
         maxHP = Mathf.Max(maxHP, 0);
-        stHpRate = (int)(((float)nowHP / (float)maxHP) * 100);
+        stHpRate = (int)((nowHP / (float)maxHP) * 100);
         overheadPanel.lifebar.UpdateHpRate();
     }
 

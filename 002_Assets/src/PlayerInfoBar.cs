@@ -58,7 +58,7 @@ public class PlayerInfoBar : MonoBehaviour
 		string jobName = GlobalResources.instance.featuresData.GetShortName( data.featureNo );
 
 		this.memberData = data;
-		this.SetInfo( in_eventReceiver, callName, data.charName, data.level, jobName, (int)data.char_no, in_windowHalfSize );
+		this.SetInfo( in_eventReceiver, callName, data.charName, data.level, jobName, data.char_no, in_windowHalfSize );
 	}
 
 	/// <summary>

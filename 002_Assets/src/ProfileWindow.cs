@@ -196,7 +196,7 @@ public class ProfileWindow : UiPanelControl
             },
             new ChrStatRequestPacket());
         //職
-        var jobName = GlobalResources.instance.featuresData.GetFullName((int)resPacket.inJobNo);
+        var jobName = GlobalResources.instance.featuresData.GetFullName(resPacket.inJobNo);
 
         //名前
         m_NameLabels.input.text = SceneManager.fieldPlayerManager.GetMyPlayer().GetComponent<FieldPlayer>().playerName;

@@ -512,7 +512,7 @@ public class QuestConfirmMenu : UiPanelControl
                     {
                         // Map移動bootでmain頭からにする為に
                         FieldEntranceElement entranceParam =
-                            GlobalResources.instance.fieldEntranceData.find( m_questElement.transferMap, (byte)0 );
+                            GlobalResources.instance.fieldEntranceData.find( m_questElement.transferMap, 0 );
 
                         if ( entranceParam != null )
                         {

@@ -108,7 +108,7 @@ public sealed class QuestUtil : QuestUtilBase
         if (QuestOrderCategoryMenu.instance == null)
         {
             var wnd_order_category = 
-				CommonApiBase.CreateUi (GameConstants.UI_ROOT_PATH, "ui/QuestWindow/QuestOrderCategoryWindow") as GameObject;
+				CommonApiBase.CreateUi (GameConstants.UI_ROOT_PATH, "ui/QuestWindow/QuestOrderCategoryWindow");
 
             // 画面初期化
             var menu = wnd_order_category.GetComponent<QuestOrderCategoryMenu>();
@@ -800,7 +800,7 @@ public sealed class QuestUtil : QuestUtilBase
 					}
 
 					if (total > 0) {
-						result = Mathf.FloorToInt((float)cnt / (float)total * 100f);
+						result = Mathf.FloorToInt(cnt / (float)total * 100f);
 					}
                 }
             }
@@ -820,7 +820,7 @@ public sealed class QuestUtil : QuestUtilBase
                 }
 
 				if (total > 0) {
-					result = Mathf.FloorToInt ((float)cnt / (float)total * 100f);
+					result = Mathf.FloorToInt (cnt / (float)total * 100f);
 				}
             }
         }
@@ -882,7 +882,7 @@ public sealed class QuestUtil : QuestUtilBase
 
         //	実績進捗度をパーセンテージ変換して渡す　（異常値回避処理でmaxが0以下はゼロ返し）
         return (0 < maxCnt)
-            ? Mathf.FloorToInt((float)collectCnt / (float)maxCnt * 100f)
+            ? Mathf.FloorToInt(collectCnt / (float)maxCnt * 100f)
             : 0;
     }
 

@@ -125,7 +125,7 @@ public class QuestWorldItemCountMenu : UiPanelControl
 				// pressTimeをPRESS_INTERVAL_TIME起きに継続計算し
 				// プレスが長引くと高速でカウントが移り変わる
 				m_pressTime = m_intervalTime;
-				m_Count = ( int )Mathf.Clamp( m_Count + m_countDelta, m_CountMin, m_CountMax );
+				m_Count = Mathf.Clamp( m_Count + m_countDelta, m_CountMin, m_CountMax );
 			}
 		}
 

@@ -88,7 +88,7 @@ public class ReincarnationManager : MonoBehaviour
 		}
 
 		// 転生条件などチェック
-		this.StartCoroutine ((IEnumerator)this.m_reinConfirmationWindow.CheckCondition (delegate() {
+		this.StartCoroutine (this.m_reinConfirmationWindow.CheckCondition (delegate() {
 			CommonUtilBase.DeleteConnectDialog ();
 			this.m_nowWindow.SetActive (true);
 		}));
@@ -143,7 +143,7 @@ public class ReincarnationManager : MonoBehaviour
 			// ショートカットのスキル習得状況を最新のものにする
 			yield  return ShortCutManager.m_inst.ShortcutSkillLearningCheck ();
 
-			FieldPlayerController fPlayerController = (FieldPlayerController)PlayerController.inst;
+			FieldPlayerController fPlayerController = PlayerController.inst;
 			yield return GameSystem.inst.StartCoroutine(AvatarUtil.SetAvatarTask(fPlayerController, eqPacket,bagList));
 			yield return GameSystem.inst.StartCoroutine (PlayerController.inst.LoadSkillBoostList ());
 			PlayerController.inst.LifeBarUpdate (false,true);

@@ -127,7 +127,7 @@ public class ResultPetBar : MonoBehaviour
             if (nextLevel != null)
             {
                 int nextExp = nextLevel.total_exp - nowLevel.total_exp;
-                per = (int)((float)petData.st_exp / (float)nextExp * 100.0f);
+                per = (int)(petData.st_exp / (float)nextExp * 100.0f);
             }
 
             sliderExp.sliderValue = per / 100.0f;
@@ -202,7 +202,7 @@ public class ResultPetBar : MonoBehaviour
             if(nextLevel != null)
             {
                 nextExp = nextLevel.total_exp - nowLevel.total_exp;
-                comparePer = (int)((float)argCompareData.st_exp / (float)nextExp * 100.0f);
+                comparePer = (int)(argCompareData.st_exp / (float)nextExp * 100.0f);
             }
 
             //基礎ステータスが取れている場合はそれを参照する
@@ -224,7 +224,7 @@ public class ResultPetBar : MonoBehaviour
             if (nextLevel != null)
             {
                 nextExp = nextLevel.total_exp - nowLevel.total_exp;
-                per = (int)((float)petData.st_exp / (float)nextExp * 100.0f);
+                per = (int)(petData.st_exp / (float)nextExp * 100.0f);
 
                 sliderExp.sliderValue = per / 100.0f;
             }

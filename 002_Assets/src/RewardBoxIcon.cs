@@ -47,7 +47,7 @@ public class RewardBoxIcon : MonoBehaviour
 			return null;
 
 		GameObject obj = (GameObject)Resources.Load ("ui/MenuIcon/RewardBoxIcon");
-		GameObject newObj = GameObject.Instantiate (obj) as GameObject;
+		GameObject newObj = GameObject.Instantiate (obj);
 		RewardBoxIcon component = newObj.GetComponent<RewardBoxIcon> ();
 		
 		//まずはアイコン画像を調べる

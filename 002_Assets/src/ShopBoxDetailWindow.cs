@@ -106,7 +106,7 @@ public class ShopBoxDetailWindow : UiPanelControl
 		m_DispItemBar.CommonParts.SetInfo(element, true);
 		if (element.itemKind == 2 || (element.itemKind == 3 && element.itemsubKind != 4 && element.itemsubKind != 42))
 		{
-			m_DispItemBar.CommonParts.SetSlotIcon((int)element.slot_cap);
+			m_DispItemBar.CommonParts.SetSlotIcon(element.slot_cap);
 			string fixElementIconPath = element.GetFixElementIconPath();
 			if (!string.IsNullOrEmpty(fixElementIconPath))
 			{

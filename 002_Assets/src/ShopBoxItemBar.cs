@@ -69,7 +69,7 @@ public class ShopBoxItemBar : MonoBehaviour
 			CommonParts.SetInfo(element);
 			if (element.itemKind == 2 || (element.itemKind == 3 && element.itemsubKind != 4 && element.itemsubKind != 42))
 			{
-				CommonParts.SetSlotIcon((int)element.slot_cap);
+				CommonParts.SetSlotIcon(element.slot_cap);
 				string fixElementIconPath = element.GetFixElementIconPath();
 				if (!string.IsNullOrEmpty(fixElementIconPath))
 				{

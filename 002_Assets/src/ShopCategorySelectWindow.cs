@@ -115,7 +115,7 @@ public class ShopCategorySelectWindow : UiPanelControl {
 			bar.transform.SetLocalPosZ(-1);
 			bar.Mane = m_Mane;
 			bar.Category = tmplist[ idx ];
-			bar.SetIconPath( ((ItemElementBase)GlobalResources.instance.itemData.find( m_Mane.m_CategoryItemDic[ bar.Category ][ 0 ] )).iconPath );
+			bar.SetIconPath(GlobalResources.instance.itemData.find( m_Mane.m_CategoryItemDic[ bar.Category ][ 0 ]).iconPath );
 		}, ( List< ShopCategoryBar > list ) => { m_BarList = list; }, tmplist.Count, "ui/ShopWindow/ShopCategoryBar");
 
 		m_ScrollPanel.ScrollReset();

@@ -208,7 +208,7 @@ public class ShopItemBar : MonoBehaviour
 			}
 			else
 			{
-				this.CommonParts.SetInfo(itemElement, (int)itemElement.slot_cap, 0);
+				this.CommonParts.SetInfo(itemElement, itemElement.slot_cap, 0);
 			}
 		}
 		switch ((ItemElementBase.NewItemKind)itemElement.itemKind)

@@ -659,7 +659,7 @@ public class ShortCutManager : MonoBehaviour
                         {
                             key4 = 0;
                         }
-                        SkillItemElement specialEle = GlobalResources.instance.skillItemData.find((byte)key4);
+                        SkillItemElement specialEle = GlobalResources.instance.skillItemData.find(key4);
                         if (specialEle != null)
                         {
                             var shortcutData = new SpecialShortcutData(specialEle);
@@ -779,7 +779,7 @@ public class ShortCutManager : MonoBehaviour
                 case ShortcutKind.Item:        // アイテム
                     if (_bag == null)
                         break;
-                    ItemShortcutData itemShortcutData = SetItemShortcutData(_bag, (int)elements[index].id);
+                    ItemShortcutData itemShortcutData = SetItemShortcutData(_bag, elements[index].id);
                     if (itemShortcutData != null)
                         myCharaShortcut.ShortcutSet(elements[index].index, itemShortcutData);
                     break;
@@ -850,9 +850,9 @@ public class ShortCutManager : MonoBehaviour
                     case ShortcutKind.Item:        // アイテム
                         if (_bag == null)
                             break;
-                        ItemShortcutData itemShortcutData = SetItemShortcutData(_bag, (int)elements[index].id);
+                        ItemShortcutData itemShortcutData = SetItemShortcutData(_bag, elements[index].id);
                         if (itemShortcutData != null)
-                            ShortcutSave(itemShortcutData, ShortcutKind.Item, (int)elements[index].index, itemShortcutData.itemUniqueID.ToString());
+                            ShortcutSave(itemShortcutData, ShortcutKind.Item, elements[index].index, itemShortcutData.itemUniqueID.ToString());
                         break;
                     case ShortcutKind.Skill:       // スキル
                         var ele = GlobalResources.instance.skillItemData.find(elements[index].id);
@@ -866,7 +866,7 @@ public class ShortCutManager : MonoBehaviour
 							}
 							var skillShortcutData = new SkillShortcutData(skillInstance);
 							SkillInfoCreate(ele.skill_item_no, ref skillShortcutData);
-							ShortcutSave(skillShortcutData, ShortcutKind.Skill, (int)elements[index].index, ele.skill_item_no.ToString());
+							ShortcutSave(skillShortcutData, ShortcutKind.Skill, elements[index].index, ele.skill_item_no.ToString());
                         }
                         break;
                     case ShortcutKind.Emotion:    // エモート
@@ -874,20 +874,20 @@ public class ShortCutManager : MonoBehaviour
                         if (emoEle != null)
                         {
                             EmotionShortcutData emoData = new EmotionShortcutData(emoEle);
-                            ShortcutSave(emoData, ShortcutKind.Emotion, (int)elements[index].index, emoEle.emotion_no.ToString());
+                            ShortcutSave(emoData, ShortcutKind.Emotion, elements[index].index, emoEle.emotion_no.ToString());
                         }
                         break;
                     case ShortcutKind.Attack:      // 通常攻撃
                         SpecialShortcutData attackData = SetDefaultAttackShortcutData(SkillItemElement.SkillTrigger.ATTACK, ref WeaponAttack_ele);
-                        ShortcutSave(attackData, attackData.kind, (int)elements[index].index, attackData.ele.skill_item_no.ToString());
+                        ShortcutSave(attackData, attackData.kind, elements[index].index, attackData.ele.skill_item_no.ToString());
                         break;
                     case ShortcutKind.Jump:        // 空中攻撃
                         SpecialShortcutData jumpData = SetDefaultAttackShortcutData(SkillItemElement.SkillTrigger.JUMP, ref Jump_ele);
-                        ShortcutSave(jumpData, jumpData.kind, (int)elements[index].index, jumpData.ele.skill_item_no.ToString());
+                        ShortcutSave(jumpData, jumpData.kind, elements[index].index, jumpData.ele.skill_item_no.ToString());
                         break;
                     case ShortcutKind.Step:       // ステップ攻撃
                         SpecialShortcutData stepData = SetDefaultAttackShortcutData(SkillItemElement.SkillTrigger.STEP, ref Step_ele);
-                        ShortcutSave(stepData, stepData.kind, (int)elements[index].index, stepData.ele.skill_item_no.ToString());
+                        ShortcutSave(stepData, stepData.kind, elements[index].index, stepData.ele.skill_item_no.ToString());
                         break;
                     default:
                         break;
@@ -2089,7 +2089,7 @@ public class ShortCutManager : MonoBehaviour
 			m_ItemList = bags;
 		}
 
-		FeaturesElement jobInfo = GlobalResources.instance.featuresData.FindByJobID((int)PlayerController.inst.playerStatus.featureNo);
+		FeaturesElement jobInfo = GlobalResources.instance.featuresData.FindByJobID(PlayerController.inst.playerStatus.featureNo);
 		for (int i = 0; i < ShortCutManager.SHORTCUT_MAX_COUNT; i++)
 		{// スキルが習得済みならばフラグを立てる
 			SkillShortcutData data = myCharaShortcut.shortcutData[i] as SkillShortcutData;

@@ -138,7 +138,7 @@ public class SiegeMenuWindowManager : MonoBehaviour
 			CommonUtilBase.DeleteConnectDialog();
 
             //ギルドに所属しておりません
-            string msg = GlobalResources.instance.npcTextData.GetText(npc_no, (byte)1);
+            string msg = GlobalResources.instance.npcTextData.GetText(npc_no, 1);
 			yield return CreateMessageWindow(msg, npcName);
 
 			Destroy();
@@ -222,7 +222,7 @@ public class SiegeMenuWindowManager : MonoBehaviour
             if (mode == SiegeMenuWindow.CreateMode.NoFort)
             {
                 //申し訳ございませんが、まだ解放されていません。
-                string msg = GlobalResources.instance.npcTextData.GetText(npc_no, (byte)2);
+                string msg = GlobalResources.instance.npcTextData.GetText(npc_no, 2);
                 yield return CreateMessageWindow(msg, npcName);
             }
         }
@@ -233,7 +233,7 @@ public class SiegeMenuWindowManager : MonoBehaviour
                 //現在、占領している砦から出発できます。
                 if (mode == SiegeMenuWindow.CreateMode.NoFort)
                 {
-                    string msg = GlobalResources.instance.npcTextData.GetText(npc_no, (byte)3);
+                    string msg = GlobalResources.instance.npcTextData.GetText(npc_no, 3);
                     yield return CreateMessageWindow(msg, npcName);
                 }
 
@@ -242,7 +242,7 @@ public class SiegeMenuWindowManager : MonoBehaviour
 			else
 			{
                 //申し訳ございませんが、まだ解放されていません。
-                string msg = GlobalResources.instance.npcTextData.GetText(npc_no, (byte)2);
+                string msg = GlobalResources.instance.npcTextData.GetText(npc_no, 2);
                 yield return CreateMessageWindow(msg, npcName);
 
                 selectMode = SiegeMenuWindow.CreateMode.FortsNotOwner;

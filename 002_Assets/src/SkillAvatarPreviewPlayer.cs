@@ -108,7 +108,7 @@ public class SkillAvatarPreviewPlayer : AvatarPreviewPlayer
 		if( sheatheTask != null ) StopCoroutine( sheatheTask );
 
 		SheatheCancel();
-		SkillElement skillElement = GlobalResources.instance.skillData.find( tSkill.charge0_normal_skill_id, (int)equip_weapon_category, (int)left_weapon_type );
+		SkillElement skillElement = GlobalResources.instance.skillData.find( tSkill.charge0_normal_skill_id, equip_weapon_category, left_weapon_type );
 		if( skillElement == null ) {
 			return;
 		}

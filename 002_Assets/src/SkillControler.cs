@@ -778,7 +778,7 @@ public class SkillControler {
 	}
 
 	private IEnumerator PlayMotionVoice(MotionElement ele) {
-		FeaturesElement baseFeature = GlobalResources.instance.featuresData.GetBaseJob((int)playerController.featureType);
+		FeaturesElement baseFeature = GlobalResources.instance.featuresData.GetBaseJob(playerController.featureType);
 		yield return CommonUtilBase.StartCoroutine(VoiceSoundManager.instance.DownloadVoiceWithPlay((byte)baseFeature.id, (byte)playerController.GetAvatar.sex_no,
 		                                                                               ele.voiceType, playerController.fieldPlayer.playerNo, transform.position , ele.voiceStartTime));
 	}

@@ -374,21 +374,21 @@ public class SkillDetailWindow : UiPanelControl
 		{
 			this.m_ProgressBarSprite.color = new Color( 1.0f, 0.25f, 0.25f, 1.0f );//red
 			maxMinute = this.m_RefreshSkillRestTimeMax / 60;
-			baseAmount = ( (float)minute / (float)maxMinute );
+			baseAmount = (minute / (float)maxMinute );
 			addIndex = 1;
 		}
 		else
 		{
 			this.m_ProgressBarSprite.color = new Color( 0.2f, 1.0f, 0.36f, 1.0f );//green
 			maxMinute = this.m_RefreshSkillChargeTimeMax / 60;
-			baseAmount = 1.0f - ( (float)minute / (float)maxMinute );
+			baseAmount = 1.0f - (minute / (float)maxMinute );
 			addIndex = 0;
 		}
 		this.m_ProgressBarSprite.fillAmount = 0.0f;
 		if( maxMinute > 0 )
 		{
 			baseAmount = Mathf.Clamp01( baseAmount );
-			this.m_ProgressBarSprite.fillAmount = (float)( Mathf.FloorToInt( (float)baseAmount / (1.0f/6.0f) ) + addIndex ) /6.0f;
+			this.m_ProgressBarSprite.fillAmount = ( Mathf.FloorToInt( (float)baseAmount / (1.0f/6.0f) ) + addIndex ) /6.0f;
 		}
 	}
 

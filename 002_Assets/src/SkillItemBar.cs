@@ -120,15 +120,15 @@ public class SkillItemBar : MonoBehaviour
         }
 
         m_ShortcutMark.text = "S";
-        m_ShortcutMark.color = new Color32((byte)0, (byte)200, (byte)255, (byte)255);
-        m_ShortcutMark.effectColor = new Color32((byte)0, (byte)0, (byte)255, (byte)255);
+        m_ShortcutMark.color = new Color32(0, 200, 255, 255);
+        m_ShortcutMark.effectColor = new Color32(0, 0, 255, 255);
     }
 
     private void EffectCreate()
     {
         if (m_BuffEffectObj == null)
         {
-            m_BuffEffectObj = EffectManager.GetBurstLightObject((byte)7, m_SkillTexture.transform.localScale.x);
+            m_BuffEffectObj = EffectManager.GetBurstLightObject(7, m_SkillTexture.transform.localScale.x);
         }
         if (m_BuffEffectObj != null)
         {
@@ -162,12 +162,12 @@ public class SkillItemBar : MonoBehaviour
         if (isSelect == true)
         {
             m_Background.spriteName = "windowFrameWhite";
-            m_Background.color = new Color32((byte)84, (byte)255, (byte)0, (byte)80);
+            m_Background.color = new Color32(84, 255, 0, 80);
         }
         else
         {
             m_Background.spriteName = "windowFrameBlack";
-            m_Background.color = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+            m_Background.color = new Color32(255, 255, 255, 255);
         }
     }
 

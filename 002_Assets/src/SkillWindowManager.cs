@@ -148,7 +148,7 @@ public class SkillWindowManager : MonoBehaviour
 
                 if (m_LearnSkills[i].enable.Value == false)
                 {
-                    float rate = (float)m_RefreshSkillChargeTimeMax / (float)m_RefreshSkillRestTimeMax;
+                    float rate = m_RefreshSkillChargeTimeMax / (float)m_RefreshSkillRestTimeMax;
                     var chargedTime = m_RefreshSkillChargeTimeMax - m_LearnSkills[i].charged_time.TotalSeconds * rate;
                     if (chargedTime < 0)
                     {

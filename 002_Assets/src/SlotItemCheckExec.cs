@@ -318,8 +318,8 @@ public class SlotItemCheckExec : UiPanelControl
 		float num = this.SLOT_ICON_BASE_X;
 		float num2 = this.SLOT_ICON_WIDTH;
 		float num3 = this.SLOT_ICON_WIDTH * 0.5f;
-		this.m_slashLabel.transform.localPosition = new Vector3(num + (float)rank * num2, this.m_slashLabel.transform.localPosition.y, this.m_slashLabel.transform.localPosition.z);
-		this.m_slotIconRoot.transform.localPosition = new Vector3(num + (float)(rank + 1) * num2 + num2 * 0.5f, this.m_slotIconRoot.transform.localPosition.y, this.m_slotIconRoot.transform.localPosition.z);
+		this.m_slashLabel.transform.localPosition = new Vector3(num + rank * num2, this.m_slashLabel.transform.localPosition.y, this.m_slashLabel.transform.localPosition.z);
+		this.m_slotIconRoot.transform.localPosition = new Vector3(num + (rank + 1) * num2 + num2 * 0.5f, this.m_slotIconRoot.transform.localPosition.y, this.m_slotIconRoot.transform.localPosition.z);
 	}
 
 	private void SetSlotInfo(int slotCapacityNum, int slotUnLockNum, int[] slotAttachItems)

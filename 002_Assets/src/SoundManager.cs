@@ -320,7 +320,7 @@ public class SoundManager : MonoBehaviour
 
 			if ( clip != null )
 			{
-				GameObject audio_source = Instantiate( m_AudioSourcePrefab ) as GameObject;
+				GameObject audio_source = Instantiate( m_AudioSourcePrefab );
 				if ( audio_source != null )
 				{
 					SoundController sc = audio_source.GetComponent<SoundController>();
@@ -389,7 +389,7 @@ public class SoundManager : MonoBehaviour
 		}
 
 
-		GameObject audio_source = Instantiate( m_AudioSourcePrefab ) as GameObject;
+		GameObject audio_source = Instantiate( m_AudioSourcePrefab );
 		if ( audio_source != null )
 		{
 			SoundController sc = audio_source.GetComponent<SoundController>();

@@ -411,7 +411,7 @@ public class StStallCategorySelectWindow : UiPanelControl
 		m_SubCatBarPanel.CreateAndSetBar<StStallCatBar>(
 			(bar, idx) =>
 			{
-				bar.CatNo = (int)1000;
+				bar.CatNo = 1000;
 				bar.MyActive = true;
 				bar.Label.text = StringTable.GetStringTable(StringTable.TableData.PLSEL);
 			},

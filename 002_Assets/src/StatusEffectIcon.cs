@@ -33,7 +33,7 @@ public class StatusEffectIcon : MonoBehaviour {
 			originEffectIcon.name = "originEffectIcon";
 		}
 
-		var iconObj = Object.Instantiate(originEffectIcon) as GameObject;
+		var iconObj = Object.Instantiate(originEffectIcon);
 		
 		iconObj.SetActive(true);
 		iconObj.name = effTexName;

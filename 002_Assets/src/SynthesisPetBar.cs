@@ -125,7 +125,7 @@ public class SynthesisPetBar : MonoBehaviour
                 PetLevelsElement nextLevel = GlobalResources.instance.petLevelsData.find(element.exp_table_no, (short)(m_PetData.st_lv + 1));
 
                 int nextExp = (nextLevel != null) ? nextLevel.total_exp - nowLevel.total_exp : 0;
-                int per = (nextLevel != null) ? (int)((float)m_PetData.st_exp / (float)nextExp * 100.0f) : 0;
+                int per = (nextLevel != null) ? (int)(m_PetData.st_exp / (float)nextExp * 100.0f) : 0;
 
                 m_ExpBar.sliderValue = per / 100.0f;
 
@@ -185,7 +185,7 @@ public class SynthesisPetBar : MonoBehaviour
 
             // 現在経験値バー
             int nextExp = (nextLevel != null) ? nextLevel.total_exp - nowLevel.total_exp : 0;
-            per = (nextLevel != null) ? (int)((float)m_PetData.st_exp / (float)nextExp * 100.0f) : 0;
+            per = (nextLevel != null) ? (int)(m_PetData.st_exp / (float)nextExp * 100.0f) : 0;
 
             // スライダーにパーセンテージを反映
             m_ExpBar.sliderValue = per / 100.0f;
@@ -258,7 +258,7 @@ public class SynthesisPetBar : MonoBehaviour
             // 次の必要経験値まで何％
             int calcExp = nextExp - (level.total_exp - exp);
 
-            per = (int)((float)calcExp / (float)nextExp * 100.0f);
+            per = (int)(calcExp / (float)nextExp * 100.0f);
 
             _restNextExp = Mathf.Max(nextExp - calcExp, 0);
 

@@ -224,10 +224,10 @@ public class SyvoDexDepositWindow : UiPanelControl
         m_SortTextLabel.text = StringTable.GetStringTable(231);
         m_ItemDescPanel.SetDescText(StringTable.GetStringTable(6038));
         GameObject gameObject = GameObject.Find("UI Root (2D)");
-        if ((UnityEngine.Object)gameObject != (UnityEngine.Object)null)
+        if (gameObject != null)
         {
             Transform transform = gameObject.transform.Find("Camera");
-            if ((UnityEngine.Object)transform != (UnityEngine.Object)null)
+            if (transform != null)
             {
                 Camera component = transform.gameObject.GetComponent<Camera>();
                 m_DraggableCamera.sourceCamera = component;
@@ -237,7 +237,7 @@ public class SyvoDexDepositWindow : UiPanelControl
         CreateBar();
         m_BarPageCtrl.UpdateFunc = delegate
         {
-            if ((UnityEngine.Object)m_SelectBar != (UnityEngine.Object)null)
+            if (m_SelectBar != null)
             {
                 m_SelectBar.ChangeColor(false);
                 m_SelectBar = null;
@@ -277,27 +277,27 @@ public class SyvoDexDepositWindow : UiPanelControl
         m_SortButtonLabel.text = m_SortNames[num];
         CategoryBarCreate();
         m_TweenScale.enabled = false;
-        ((UITweener)m_TweenScale).Reset(false);
+        m_TweenScale.Reset(false);
         m_CategoryFullCollider.enabled = false;
         CreateSortBar();
         m_SortTweenScale.enabled = false;
-        ((UITweener)m_SortTweenScale).Reset(false);
+        m_SortTweenScale.Reset(false);
         m_SortFullCollider.enabled = false;
         m_CategoryButtonBack.transform.parent.gameObject.GetComponent<UIButton>().UpdateColor(true, true);
         yield return Init();
         SetFocus();
-        if ((UnityEngine.Object)m_DetailFocusCom != (UnityEngine.Object)null)
+        if (m_DetailFocusCom != null)
         {
             m_DetailFocusCom.enabled = false;
         }
-        ((UnityEngine.Component)m_TweenScale).gameObject.SetActive(false);
+        m_TweenScale.gameObject.SetActive(false);
         CheckSendButtonActive();
     }
 
     private void CheckSendButtonActive()
     {
         bool flag = NetManager.inst.banTradeLostHour != 0;
-        bool flag2 = (UnityEngine.Object)m_SelectBar == (UnityEngine.Object)null;
+        bool flag2 = m_SelectBar == null;
         bool flag3 = manager.DepositUseSlot >= manager.DepositLimit && manager.DepositUseSlot >= 0 && manager.DepositLimit >= 0;
         if (flag2 || flag || flag3)
         {
@@ -322,7 +322,7 @@ public class SyvoDexDepositWindow : UiPanelControl
     public IEnumerator Init()
     {
         m_CategoryButtonObj.GetComponent<Collider>().enabled = false;
-        if ((UnityEngine.Object)m_DetailFocusCom != (UnityEngine.Object)null)
+        if (m_DetailFocusCom != null)
         {
             m_DetailFocusCom.enabled = false;
         }
@@ -333,7 +333,7 @@ public class SyvoDexDepositWindow : UiPanelControl
             PlayerController.inst.playerStatus.UpdateStatus(obj);
         }, new ChrStatRequestPacket());
         LoadSelectList();
-        if ((UnityEngine.Object)m_SelectBar != (UnityEngine.Object)null)
+        if (m_SelectBar != null)
         {
             m_SelectBar.ChangeColor(false);
         }
@@ -457,7 +457,7 @@ public class SyvoDexDepositWindow : UiPanelControl
         m_BarPageCtrl.NowPage = 1;
         m_SelectList = manager.GetItemBagInfos(m_NowDispKind);
         SortFilterUtil.ExecSortItem(ref m_SelectList, m_NowSortKind);
-        if ((UnityEngine.Object)m_SelectBar != (UnityEngine.Object)null)
+        if (m_SelectBar != null)
         {
             m_SelectBar.ChangeColor(false);
         }
@@ -474,7 +474,7 @@ public class SyvoDexDepositWindow : UiPanelControl
             m_BarPageCtrl.CalcMaxPage(m_SelectList.Count, MAX_BAR_COUNT);
             m_BarPageCtrl.NowPage = 1;
             SortFilterUtil.ExecSortItem(ref m_SelectList, m_NowSortKind);
-            if ((UnityEngine.Object)m_SelectBar != (UnityEngine.Object)null)
+            if (m_SelectBar != null)
             {
                 m_SelectBar.ChangeColor(false);
             }
@@ -489,13 +489,13 @@ public class SyvoDexDepositWindow : UiPanelControl
         if (!manager.IsWait && !isTaskRun)
         {
             ItemInfoBar component = obj.GetComponent<ItemInfoBar>();
-            if (!((UnityEngine.Object)component == (UnityEngine.Object)null) && !component.IsOffMode)
+            if (!(component == null) && !component.IsOffMode)
             {
                 ItemElement itemElement = GlobalResources.instance.itemData.find(component.Bag.itemNo);
                 if (itemElement != null)
                 {
                     manager.IsWait = true;
-                    if ((UnityEngine.Object)m_SelectBar != (UnityEngine.Object)null)
+                    if (m_SelectBar != null)
                     {
                         m_SelectBar.ChangeColor(false);
                     }
@@ -504,7 +504,7 @@ public class SyvoDexDepositWindow : UiPanelControl
                     m_SelectBar = component;
                     for (int i = 0; i < MAX_BAR_COUNT; i++)
                     {
-                        if ((UnityEngine.Object)m_BarList[i] == (UnityEngine.Object)component)
+                        if (m_BarList[i] == component)
                         {
                             m_SelectBagPegeNum = (m_BarPageCtrl.NowPage - 1) * MAX_BAR_COUNT + i;
                             break;
@@ -634,7 +634,7 @@ public class SyvoDexDepositWindow : UiPanelControl
         CreateFilterList();
         m_BarPageCtrl.CalcMaxPage(m_SelectList.Count, MAX_BAR_COUNT);
         m_BarPageCtrl.NowPage = 1;
-        if ((UnityEngine.Object)m_SelectBar != (UnityEngine.Object)null)
+        if (m_SelectBar != null)
         {
             m_SelectBar.ChangeColor(false);
         }
@@ -645,8 +645,8 @@ public class SyvoDexDepositWindow : UiPanelControl
 
     public void CategoryOpen()
     {
-        ((UnityEngine.Component)m_TweenScale).gameObject.SetActive(true);
-        ((UITweener)m_TweenScale).Toggle();
+        m_TweenScale.gameObject.SetActive(true);
+        m_TweenScale.Toggle();
         if (!m_CategoryFullCollider.enabled)
         {
             m_PullDownFocusCom.gameObject.SetActive(true);
@@ -669,8 +669,8 @@ public class SyvoDexDepositWindow : UiPanelControl
 
     public void SortOpen()
     {
-        ((UnityEngine.Component)m_SortTweenScale).gameObject.SetActive(true);
-        ((UITweener)m_SortTweenScale).Toggle();
+        m_SortTweenScale.gameObject.SetActive(true);
+        m_SortTweenScale.Toggle();
         if (!m_SortFullCollider.enabled)
         {
             m_SortPullDownForcusCom.gameObject.SetActive(true);
@@ -744,7 +744,7 @@ public class SyvoDexDepositWindow : UiPanelControl
         m_FocusCom = UIFocusableComponent.CreateAndSetFocus(GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, base.gameObject);
         m_FocusCom.onSubmitKeyAction = delegate(GameObject obj)
         {
-            if ((UnityEngine.Object)obj != (UnityEngine.Object)null && obj.name == "ItemBar")
+            if (obj != null && obj.name == "ItemBar")
             {
                 m_DetailFocusCom.enabled = true;
                 m_DetailFocusCom.SelectReset();
@@ -772,16 +772,16 @@ public class SyvoDexDepositWindow : UiPanelControl
 
     private void update_button_link()
     {
-        if (!((UnityEngine.Object)null == (UnityEngine.Object)m_FocusCom))
+        if (!(null == m_FocusCom))
         {
             m_FocusCom.ResetItemLinkElem();
             GameObject uP = null;
             GameObject left = null;
             foreach (ItemInfoBar mBar in m_BarList)
             {
-                if ((UnityEngine.Object)null != (UnityEngine.Object)mBar && (UnityEngine.Object)null != (UnityEngine.Object)mBar.gameObject && mBar.gameObject.activeInHierarchy)
+                if (null != mBar && null != mBar.gameObject && mBar.gameObject.activeInHierarchy)
                 {
-                    if ((UnityEngine.Object)null == (UnityEngine.Object)uP)
+                    if (null == uP)
                     {
                         uP = (left = mBar.gameObject);
                     }

@@ -195,7 +195,7 @@ public class SyvoDexRetrieveWindow : UiPanelControl
             if (serverDataNum < selectList.Count)
             {
                 barList[i].gameObject.SetActive(true);
-                var itemElem = GlobalResources.instance.itemData.find(selectList[serverDataNum].bag.itemNo) as ItemElement;
+                var itemElem = GlobalResources.instance.itemData.find(selectList[serverDataNum].bag.itemNo);
                 if (itemElem == null)
                 {
                     continue;
@@ -260,7 +260,7 @@ public class SyvoDexRetrieveWindow : UiPanelControl
             return;
         }
 
-        var itemElem = GlobalResources.instance.itemData.find(infoBar.Bag.itemNo) as ItemElement;
+        var itemElem = GlobalResources.instance.itemData.find(infoBar.Bag.itemNo);
         if (itemElem == null)
         {
             return;

@@ -49,10 +49,10 @@ public class TechBattleRankRewardMenu : UiPanelControl
         }
       }
       if (max1 > 0)
-        this.barPanel.CreateAndSetBar<TechBattleRewardBar>((Action<TechBattleRewardBar, int>) ((bar, index) =>
+        this.barPanel.CreateAndSetBar<TechBattleRewardBar>((bar, index) =>
         {
           bar.SetRewardInfo(rankingReward.rewardList[index]);
-        }), (Action<List<TechBattleRewardBar>>) (list => this.barList = list), max1, "ui/TechBattle/TechBattleRewardBar");
+        }, list => this.barList = list, max1, "ui/TechBattle/TechBattleRewardBar");
       else
         this.labelNonReward.enabled = true;
     }
@@ -71,7 +71,7 @@ public class TechBattleRankRewardMenu : UiPanelControl
 
     public override void OnChildClick(GameObject component)
     {
-      switch (((UnityEngine.Object) component).name)
+      switch (component.name)
       {
         case "BackButton":
           this.ClickBackButton();
@@ -83,20 +83,20 @@ public class TechBattleRankRewardMenu : UiPanelControl
     {
       this.BackFunc(GameConstants.WindowResult.CANCEL);
       this.gameObject.SetActive(false);
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.gameObject);
+      UnityEngine.Object.Destroy(this.gameObject);
     }
 
     private void SetFocus()
     {
       this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
-      this.m_FocusCom.SetCancelButtonChange(((Component) this.labelBackButton.transform.parent).gameObject);
+      this.m_FocusCom.SetCancelButtonChange(this.labelBackButton.transform.parent.gameObject);
     }
 
     private List<GameObject> GetFocusObjList()
     {
       return new List<GameObject>()
       {
-        ((Component) this.labelBackButton.transform.parent).gameObject
+        this.labelBackButton.transform.parent.gameObject
       };
     }
   }

@@ -62,14 +62,14 @@ public class TechBattleRankRewardSelectMenu : UiPanelControl
       yield return this.CreateRankingRewardList();
       yield return TechBattleManager.Inst.StartCoroutine(TechBattleManager.Inst.UpdatePastBestScoreInfo());
       yield return TechBattleManager.Inst.StartCoroutine(TechBattleManager.Inst.UpdateBestScoreInfo());
-      this.barPanel.BarClickFunc = (Action<GameObject>) (obj =>
+      this.barPanel.BarClickFunc = obj =>
       {
         NameBar component = obj.GetComponent<NameBar>();
         if (component.BarIdx < 0)
           return;
         this.gameObject.SetActive(false);
-        TechBattleRankRewardMenu.Create((Action<GameConstants.WindowResult>) (result => this.gameObject.SetActive(true)), this.listElement[component.BarIdx], this.isLastWeek);
-      });
+        TechBattleRankRewardMenu.Create(result => this.gameObject.SetActive(true), this.listElement[component.BarIdx], this.isLastWeek);
+      };
     }
 
     public static TechBattleRankRewardSelectMenu Create(Action<GameConstants.WindowResult> backFunc, TechnicalBattleElement.Course defaultCourse = TechnicalBattleElement.Course.ASIA, TechnicalBattleElement.Type defaultRule = TechnicalBattleElement.Type.RANDARASIA)
@@ -85,30 +85,30 @@ public class TechBattleRankRewardSelectMenu : UiPanelControl
     private IEnumerator CreateRankingRewardList()
     {
       if (this.isLastWeek)
-        yield return (object) TechBattleManager.Inst.GetLastWeekRankingList((Action<List<TechnicalBattleElement>>) (list => this.listElement = list), this.categoryCourse, this.categoryRule);
+        yield return TechBattleManager.Inst.GetLastWeekRankingList(list => this.listElement = list, this.categoryCourse, this.categoryRule);
       else
-        yield return (object) TechBattleManager.Inst.GetCreateDungeonList((Action<List<TechnicalBattleElement>>) (list => this.listElement = list), this.categoryCourse, this.categoryRule, true, true);
+        yield return TechBattleManager.Inst.GetCreateDungeonList(list => this.listElement = list, this.categoryCourse, this.categoryRule, true, true);
       int listMax = this.listElement.Count;
       this.barPanel.AllBarDestroy();
       if (listMax > 0)
-        this.barPanel.CreateAndSetBar<NameBar>((Action<NameBar, int>) ((bar, index) =>
+        this.barPanel.CreateAndSetBar<NameBar>((bar, index) =>
         {
           bar.NameText = this.listElement[index].name;
           bar.BarIdx = index;
-        }), (Action<List<NameBar>>) (list => {}), listMax, NameBar.ResPath);
+        }, list => {}, listMax, NameBar.ResPath);
       else
-        this.barPanel.CreateAndSetBar<NameBar>((Action<NameBar, int>) ((bar, index) =>
+        this.barPanel.CreateAndSetBar<NameBar>((bar, index) =>
         {
           bar.NameText = StringTable.GetStringTable(StringTable.TableData.RankingWindow4);
           bar.BarIdx = -1;
-        }), (Action<List<NameBar>>) (list => {}), 1, NameBar.ResPath);
+        }, list => {}, 1, NameBar.ResPath);
       this.labelCourseButton.text = TechBattleManager.GetCourseNameText(this.categoryCourse);
       this.labelRuleButton.text = TechBattleManager.GetRuleNameText(this.categoryRule);
     }
 
     public override void OnChildClick(GameObject component)
     {
-      switch (((UnityEngine.Object) component).name)
+      switch (component.name)
       {
         case "CourseButton":
           this.ClickCourseButton();
@@ -166,33 +166,33 @@ public class TechBattleRankRewardSelectMenu : UiPanelControl
     private void ClickRankingResetDescButton()
     {
       this.gameObject.SetActive(false);
-      OkWindowExec.CreateLabelScrollMenu((Action<bool>) (res => this.gameObject.SetActive(true)), StringTable.GetStringTable(StringTable.TableData.TechBattleRankRecord2), StringTable.GetStringTable(StringTable.TableData.TehcnicalBattleRankingResetDesc));
+      OkWindowExec.CreateLabelScrollMenu(res => this.gameObject.SetActive(true), StringTable.GetStringTable(StringTable.TableData.TechBattleRankRecord2), StringTable.GetStringTable(StringTable.TableData.TehcnicalBattleRankingResetDesc));
     }
 
     private void ClickBackButton()
     {
       this.BackFunc(GameConstants.WindowResult.CANCEL);
       this.gameObject.SetActive(false);
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.gameObject);
+      UnityEngine.Object.Destroy(this.gameObject);
     }
 
     private void SetFocus()
     {
       this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
       this.m_FocusCom.disableDefaultLRMove = true;
-      this.m_FocusCom.SetCancelButtonChange(((Component) this.labelBackButton.transform.parent).gameObject);
+      this.m_FocusCom.SetCancelButtonChange(this.labelBackButton.transform.parent.gameObject);
     }
 
     private List<GameObject> GetFocusObjList()
     {
       List<GameObject> gameObjectList = new List<GameObject>()
       {
-        ((Component) this.labelCourseButton.transform.parent).gameObject,
-        ((Component) this.labelRuleButton.transform.parent).gameObject,
-        ((Component) this.labelRankResetDescButton.transform.parent).gameObject,
-        ((Component) this.labelBackButton.transform.parent).gameObject
+        this.labelCourseButton.transform.parent.gameObject,
+        this.labelRuleButton.transform.parent.gameObject,
+        this.labelRankResetDescButton.transform.parent.gameObject,
+        this.labelBackButton.transform.parent.gameObject
       };
-      gameObjectList.AddRange((IEnumerable<GameObject>) this.barPageCtrl.GetFocusObjList());
+      gameObjectList.AddRange(this.barPageCtrl.GetFocusObjList());
       return gameObjectList;
     }
   }

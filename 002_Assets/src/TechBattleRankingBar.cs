@@ -79,23 +79,23 @@ public class TechBattleRankingBar : MonoBehaviour
 
     public void SetMyColor()
     {
-      Color32 color32 = new Color32((byte) 0, byte.MaxValue, (byte) 0, byte.MaxValue);
-      ((UIWidget) this.m_RankLabel).color = (Color) color32;
-      ((UIWidget) this.m_NameLabel).color = (Color) color32;
-      ((UIWidget) this.m_LevelLabel).color = (Color) color32;
-      ((UIWidget) this.m_TimeLabel).color = (Color) color32;
-      ((UIWidget) this.m_LevelTextLabel).color = (Color) color32;
+      Color32 color32 = new Color32(0, byte.MaxValue, 0, byte.MaxValue);
+      this.m_RankLabel.color = (Color) color32;
+      this.m_NameLabel.color = (Color) color32;
+      this.m_LevelLabel.color = (Color) color32;
+      this.m_TimeLabel.color = (Color) color32;
+      this.m_LevelTextLabel.color = (Color) color32;
       this.m_LevelTextLabel.enabled = true;
       this.m_IsMyColor = true;
     }
 
     public void SetNormalColor()
     {
-      ((UIWidget) this.m_RankLabel).color = Color.white;
-      ((UIWidget) this.m_NameLabel).color = Color.white;
-      ((UIWidget) this.m_LevelLabel).color = Color.white;
-      ((UIWidget) this.m_TimeLabel).color = Color.white;
-      ((UIWidget) this.m_LevelTextLabel).color = Color.white;
+      this.m_RankLabel.color = Color.white;
+      this.m_NameLabel.color = Color.white;
+      this.m_LevelLabel.color = Color.white;
+      this.m_TimeLabel.color = Color.white;
+      this.m_LevelTextLabel.color = Color.white;
       this.m_LevelTextLabel.enabled = true;
       this.m_IsMyColor = false;
     }
@@ -116,12 +116,12 @@ public class TechBattleRankingBar : MonoBehaviour
       if (isSelect)
       {
         this.m_Background.spriteName = "windowFrameWhite";
-        ((UIWidget) this.m_Background).color = (Color) new Color32((byte) 84, byte.MaxValue, (byte) 0, (byte) 80);
+        this.m_Background.color = (Color) new Color32(84, byte.MaxValue, 0, 80);
       }
       else
       {
         this.m_Background.spriteName = "windowFrameBlack";
-        ((UIWidget) this.m_Background).color = (Color) new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
+        this.m_Background.color = (Color) new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
       }
     }
   }

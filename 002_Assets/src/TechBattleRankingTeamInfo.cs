@@ -45,14 +45,14 @@ public class TechBattleRankingTeamInfo : UiPanelControl
       this.m_BarList = new List<NameBar>();
       this.m_BarPrefab = (GameObject) Resources.Load("ui/TechBattle/TechBattleRankPartyBar");
       this.CreateBar();
-      this.m_BarPageCtrl.UpdateFunc = (Action<int>) (page =>
+      this.m_BarPageCtrl.UpdateFunc = page =>
       {
         this.UpdateBar(page);
-      });
-      this.m_ScrollBarPanel.BarClickFunc = (Action<GameObject>) (bar =>
+      };
+      this.m_ScrollBarPanel.BarClickFunc = bar =>
       {
         this.ClickBar(bar);
-      });
+      };
       this.SetFocus();
       this.m_ActiveBarIndexList = new List<int>();
     }
@@ -72,8 +72,8 @@ public class TechBattleRankingTeamInfo : UiPanelControl
       for (int index = 0; index < 10; ++index)
       {
         NameBar component = CommonApiBase.CreatePreUI(this.m_BarPrefab, this.m_ScrollBarPanel.BarRoot.transform).GetComponent<NameBar>();
-        this.m_ScrollBarPanel.AddBar(((Component) component).gameObject);
-        ((Component) component).gameObject.SetActive(false);
+        this.m_ScrollBarPanel.AddBar(component.gameObject);
+        component.gameObject.SetActive(false);
         this.m_BarList.Add(component);
       }
       this.m_ScrollBarPanel.BarRoot.Reposition();
@@ -88,14 +88,14 @@ public class TechBattleRankingTeamInfo : UiPanelControl
         int num2 = num1 + index;
         if (num2 < this.m_MemberInfos.Length && this.m_MemberInfos[num2].character_no > 0)
         {
-          ((Component) this.m_BarList[index]).gameObject.SetActive(true);
+          this.m_BarList[index].gameObject.SetActive(true);
           this.m_BarList[index].BarIdx = num2;
           string shortName = GlobalResources.instance.featuresData.GetShortName(this.m_MemberInfos[num2].job_no);
-          this.m_BarList[index].NameText = this.m_MemberInfos[num2].name + " LV" + (object) this.m_MemberInfos[num2].level + " " + shortName;
+          this.m_BarList[index].NameText = this.m_MemberInfos[num2].name + " LV" + this.m_MemberInfos[num2].level + " " + shortName;
           this.m_ActiveBarIndexList.Add(index);
         }
         else
-          ((Component) this.m_BarList[index]).gameObject.SetActive(false);
+          this.m_BarList[index].gameObject.SetActive(false);
       }
       this.m_ScrollBarPanel.ScrollReset();
       this.UpdateLinks();
@@ -106,23 +106,23 @@ public class TechBattleRankingTeamInfo : UiPanelControl
       NameBar component = obj.GetComponent<NameBar>();
       if (this.m_MemberInfos[component.BarIdx].character_no == PlayerController.inst.fieldPlayer.playerNo)
         return;
-      FriendProfileExec.Create((Action<FriendManager.Result>) (res =>
+      FriendProfileExec.Create(res =>
       {
         this.gameObject.SetActive(true);
-        ((Component) this.m_RankingMenu).gameObject.SetActive(true);
-        UIFocusManager.RequestFocus((UIFocusableComponent) this.m_FocusCom);
-      }), this.m_MemberInfos[component.BarIdx].character_no);
+        this.m_RankingMenu.gameObject.SetActive(true);
+        UIFocusManager.RequestFocus(this.m_FocusCom);
+      }, this.m_MemberInfos[component.BarIdx].character_no);
       this.gameObject.SetActive(false);
-      ((Component) this.m_RankingMenu).gameObject.SetActive(false);
+      this.m_RankingMenu.gameObject.SetActive(false);
     }
 
     private void SetFocus()
     {
       this.m_FocusCom = UIFocusableComponent.CreateAndSetFocus(this.GetFocusObjList().ToArray(), UIFocusableComponent.OperationMode.Cursor, this.gameObject);
-      this.m_FocusCom.onCancelKeyAction = (Action) (() =>
+      this.m_FocusCom.onCancelKeyAction = () =>
       {
         UIFocusManager.RequestFocus(this.m_RankingMenu.m_FocusCom);
-      });
+      };
       this.m_FocusCom.disableDefaultLRMove = true;
     }
 
@@ -134,17 +134,17 @@ public class TechBattleRankingTeamInfo : UiPanelControl
       GameObject pageInputObject = this.m_BarPageCtrl.PageInputObject;
       GameObject rightArrowObject = this.m_BarPageCtrl.RightArrowObject;
       int count = this.m_ActiveBarIndexList.Count;
-      GameObject defTarget = count > 0 ? ((Component) this.m_BarList[this.m_ActiveBarIndexList[0]]).gameObject : (GameObject) null;
-      GameObject gameObject = count > 0 ? ((Component) this.m_BarList[this.m_ActiveBarIndexList[count - 1]]).gameObject : (GameObject) null;
+      GameObject defTarget = count > 0 ? this.m_BarList[this.m_ActiveBarIndexList[0]].gameObject : null;
+      GameObject gameObject = count > 0 ? this.m_BarList[this.m_ActiveBarIndexList[count - 1]].gameObject : null;
       List<UIFocusableItemLinkElem> itemLinkElemList;
-      (itemLinkElemList = new List<UIFocusableItemLinkElem>()).Add(new UIFocusableItemLinkElem(leftArrowObject, gameObject, defTarget, pageInputObject, (GameObject) null));
+      (itemLinkElemList = new List<UIFocusableItemLinkElem>()).Add(new UIFocusableItemLinkElem(leftArrowObject, gameObject, defTarget, pageInputObject, null));
       itemLinkElemList.Add(new UIFocusableItemLinkElem(pageInputObject, gameObject, defTarget, rightArrowObject, leftArrowObject));
-      itemLinkElemList.Add(new UIFocusableItemLinkElem(rightArrowObject, gameObject, defTarget, (GameObject) null, pageInputObject));
+      itemLinkElemList.Add(new UIFocusableItemLinkElem(rightArrowObject, gameObject, defTarget, null, pageInputObject));
       for (int index = 0; index < count; ++index)
       {
-        GameObject target_up = index != 0 ? ((Component) this.m_BarList[this.m_ActiveBarIndexList[index - 1]]).gameObject : leftArrowObject;
-        GameObject target_down = index != count - 1 ? ((Component) this.m_BarList[this.m_ActiveBarIndexList[index + 1]]).gameObject : leftArrowObject;
-        itemLinkElemList.Add(new UIFocusableItemLinkElem(((Component) this.m_BarList[this.m_ActiveBarIndexList[index]]).gameObject, target_up, target_down, (GameObject) null, (GameObject) null));
+        GameObject target_up = index != 0 ? this.m_BarList[this.m_ActiveBarIndexList[index - 1]].gameObject : leftArrowObject;
+        GameObject target_down = index != count - 1 ? this.m_BarList[this.m_ActiveBarIndexList[index + 1]].gameObject : leftArrowObject;
+        itemLinkElemList.Add(new UIFocusableItemLinkElem(this.m_BarList[this.m_ActiveBarIndexList[index]].gameObject, target_up, target_down, null, null));
       }
       for (int index = 0; index < itemLinkElemList.Count; ++index)
         this.m_FocusCom.AddItemLinkElem(itemLinkElemList[index]);
@@ -155,13 +155,13 @@ public class TechBattleRankingTeamInfo : UiPanelControl
       List<GameObject> gameObjectList = new List<GameObject>();
       foreach (Component bar in this.m_BarList)
         gameObjectList.Add(bar.gameObject);
-      gameObjectList.AddRange((IEnumerable<GameObject>) this.m_BarPageCtrl.GetFocusObjList());
+      gameObjectList.AddRange(this.m_BarPageCtrl.GetFocusObjList());
       return gameObjectList;
     }
 
     public void FocusReq()
     {
-      UIFocusManager.RequestFocus((UIFocusableComponent) this.m_FocusCom);
+      UIFocusManager.RequestFocus(this.m_FocusCom);
       this.m_FocusCom.SetParts(this.GetFocusObjList(), true);
     }
   }

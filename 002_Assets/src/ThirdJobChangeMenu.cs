@@ -409,7 +409,7 @@ public class ThirdJobChangeMenu : UiPanelControl
 		InventoryListResponsePacket.Bag[] items = null;
 		yield return CommonApi.GetInventoryItemListStart((r) => { items = r.inBag; });
 
-		yield return ThirdJobChangeMenuManager.Inst.StartCoroutine(AvatarUtil.SetAvatarTask((FieldPlayerController)PlayerController.inst, eqResPacket, items));
+		yield return ThirdJobChangeMenuManager.Inst.StartCoroutine(AvatarUtil.SetAvatarTask(PlayerController.inst, eqResPacket, items));
 		yield break;
 	}
 

@@ -130,7 +130,7 @@ public class TitleWindowExec : UiPanelControl
             var mapCamera = mapObj.GetComponentInChildren<Camera>();
             if (mapCamera)
             {
-                var new_fov = (float)Screen.height / (float)Screen.width * 10.0f;
+                var new_fov = Screen.height / (float)Screen.width * 10.0f;
                 if (new_fov > mapCamera.orthographicSize)
                 {
                     mapCamera.orthographicSize = new_fov;

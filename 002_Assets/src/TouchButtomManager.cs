@@ -24,9 +24,9 @@ public class TouchButtonManager : MonoBehaviour
 
 	public enum AnalogType
 	{
-		CameraAnalog		= (int)StyckTipe.Styck1,
-		CameraAnalogSave	= (int)StyckTipe.Styck2,
-		BoardingSubMove		= (int)StyckTipe.MAX,
+		CameraAnalog		= StyckTipe.Styck1,
+		CameraAnalogSave	= StyckTipe.Styck2,
+		BoardingSubMove		= StyckTipe.MAX,
 	}
 
 	private static uint[] button_bitmasks = new uint[] {

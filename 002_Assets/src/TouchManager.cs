@@ -21,7 +21,7 @@ public class TouchManager : MonoBehaviour
 	{
 		//マウスのカクつき対策
 		deltaMousePos = oldMousePos != null ? (Input.mousePosition - oldMousePos.Value) : Vector3.zero;
-		oldMousePos = Input.GetMouseButton(0) ? Input.mousePosition : (Vector3?)null;
+		oldMousePos = Input.GetMouseButton(0) ? Input.mousePosition : null;
 
 		//TouchBegan中のFINGERIDとTouch中のFINGERIDとで比較 same->continue wrong->massacre
 		int tc = Input.touchCount;

@@ -799,7 +799,7 @@ public class TowerAttackController : DungeonControllerSuperClass
                 Time = int.Parse(conEle.value[0]);
             }
         }
-        NetManager.inst.SpecifiedSecondDamageAnnul((int)Time);
+        NetManager.inst.SpecifiedSecondDamageAnnul(Time);
     }
 
 

@@ -32,7 +32,7 @@ public class TutorialBattleRetryManager : MonoBehaviour {
                     while (result == ServerApiResult.Wait) {
                         yield return CommonApi.CallTutorialSpecialPopMobStart((ServerApiResult obj) => {
                             result = obj;
-                        }, TutorialManager.inst.TUTORIAL_NORMAL_MONSTER, TutorialManager.inst.TUTORIAL_MONSTER_LEVEL, new Vector3(0.0f, 0.0f, (float)TutorialManager.inst.TUTORIAL_MONSTER_DISTANCE));
+                        }, TutorialManager.inst.TUTORIAL_NORMAL_MONSTER, TutorialManager.inst.TUTORIAL_MONSTER_LEVEL, new Vector3(0.0f, 0.0f, TutorialManager.inst.TUTORIAL_MONSTER_DISTANCE));
                     }
                 }
                 break;
@@ -43,7 +43,7 @@ public class TutorialBattleRetryManager : MonoBehaviour {
                     while (result == ServerApiResult.Wait) {
                         yield return CommonApi.CallTutorialSpecialPopMobStart((ServerApiResult obj) => {
                             result = obj;
-                        }, TutorialManager.inst.TUTORIAL_EASY_MONSTER, TutorialManager.inst.TUTORIAL_MONSTER_LEVEL, new Vector3(0.0f, 0.0f, (float)TutorialManager.inst.TUTORIAL_MONSTER_DISTANCE));
+                        }, TutorialManager.inst.TUTORIAL_EASY_MONSTER, TutorialManager.inst.TUTORIAL_MONSTER_LEVEL, new Vector3(0.0f, 0.0f, TutorialManager.inst.TUTORIAL_MONSTER_DISTANCE));
                     }
                 }
                 break;

@@ -25,7 +25,7 @@ public class TutorialFirstInMessage : MonoBehaviour {
         // メインUI非表示
         UIManager.MainUIVisible = false;
 		// ウィンドウ表示
-		UGUI.PagedMessageWindow  window = UGUI.PagedMessageWindow.Create((System.Action)null, 0f);
+		UGUI.PagedMessageWindow  window = UGUI.PagedMessageWindow.Create(null, 0f);
         window.SetMessageInfo(GlobalResources.instance.tutorialTextData.find(1).text );
         while (window) {
             yield return null;

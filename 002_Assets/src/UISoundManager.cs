@@ -269,7 +269,7 @@ public class UISoundManager : MonoBehaviour
                     {
                         PlayClip(loadData.clip);
                     }
-                    loadData.unloadTime = setting.unloadTime.HasValue ? (Time.unscaledTime + setting.unloadTime.Value) : (float?)null;
+                    loadData.unloadTime = setting.unloadTime.HasValue ? (Time.unscaledTime + setting.unloadTime.Value) : null;
                 }
                 if (!loadData.clip)
                 {
@@ -279,7 +279,7 @@ public class UISoundManager : MonoBehaviour
         }
         else if (PlayClip(loadData.clip))
         {
-            loadData.unloadTime = setting.unloadTime.HasValue ? (Time.unscaledTime + setting.unloadTime.Value) : (float?)null;
+            loadData.unloadTime = setting.unloadTime.HasValue ? (Time.unscaledTime + setting.unloadTime.Value) : null;
         }
     }
 

@@ -53,7 +53,7 @@ public class UpgradeItemContainer
 	{
 		get
 		{
-			return (long)itemInfo.itemUniqueNo;
+			return itemInfo.itemUniqueNo;
 		}
 	}
 }

@@ -269,7 +269,7 @@ public class UpgradeUISelectMenu : UiPanelControl
 				}
 
 				m_backKeyEnable = true;
-				PlayerPrefs.SetInt(keyName, (int)1);
+				PlayerPrefs.SetInt(keyName, 1);
 			}
 		}
 

@@ -241,7 +241,7 @@ public class UserRaidRewardWindow : UiPanelControl
         {
             if (itemInfos[ct].id > 0)
             {
-                weight += ((ItemElementBase)GlobalResources.instance.itemData.find(itemInfos[ct].id)).weight;
+                weight += GlobalResources.instance.itemData.find(itemInfos[ct].id).weight;
             }
         }
         return weight;

@@ -6,7 +6,7 @@ public class ValuableItemFinderBuilder : ItemFinderBuilder {
 	}
 
 	public void AddItemFindRule() {
-		m_item_finder.AddItemFindRule(new ItemFindRuleRare((byte)3));
+		m_item_finder.AddItemFindRule(new ItemFindRuleRare(3));
 		m_item_finder.AddItemFindRule(new ItemFindRuleBuildLevel(2));
 		m_item_finder.AddItemFindRule(new ItemFindRuleArousal());
 

@@ -413,7 +413,7 @@ public class WWWUtil {
 
 					req.method = UnityWebRequest.kHttpVerbPOST;
 					req.SetRequestHeader("Content-type", "application/x-www-form-urlencoded");
-					req.uploadHandler = (UploadHandler)new UploadHandlerRaw(data);
+					req.uploadHandler = new UploadHandlerRaw(data);
 				}
 				else
 				{

@@ -55,7 +55,7 @@ public class WisperFriendBar : MonoBehaviour
 
 		m_NameLabel.text = in_info.inCharaName;
 		m_LevelLabel.text = in_info.inLevel.ToString();
-		m_JobLabel.text = GlobalResources.instance.featuresData.GetFullName((int) friendInfo.inJobNo);
+		m_JobLabel.text = GlobalResources.instance.featuresData.GetFullName(friendInfo.inJobNo);
 		if(friendInfo.inLogined)
 		{
 			m_OnlineLabel.text = StringTable.GetStringTable(StringTable.TableData.LoginText); //ログイン中

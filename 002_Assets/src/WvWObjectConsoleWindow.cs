@@ -385,7 +385,7 @@ public class WvWObjectConsoleWindow : UiPanelControl
 			//! 召喚条件トップ勢力スコアと比較し、自陣地勢力が一定数以下の場合
 			else if(menu.summon_rule == 3)
 			{
-				float fVal = (float)topScore / (float)myScore;
+				float fVal = topScore / (float)myScore;
 				//! トップ以外 && ２倍以上
 				if(rank > 1 && (fVal >= 2f))
 				{

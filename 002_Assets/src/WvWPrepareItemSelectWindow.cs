@@ -305,7 +305,7 @@ public class WvWPrepareItemSelectWindow : UiPanelControl {
         PlayerStatus myStatus = PlayerController.inst.playerStatus;
         byte arousalCount = BringItem.arousal_count ?? 0;
         {
-            if (!content.CheckEquipJobAllTree((int)myStatus.featureNo))
+            if (!content.CheckEquipJobAllTree(myStatus.featureNo))
             {
                 return false;
             }

@@ -156,8 +156,8 @@ public class DefenseCreateDetailWindow : UiPanelControl
 
     private void OnLevelInput()
     {
-        this.roomSetting.levelMin = (int)this.levelInput.LowLv;
-        this.roomSetting.levelMax = (int)this.levelInput.HighLv;
+        this.roomSetting.levelMin = this.levelInput.LowLv;
+        this.roomSetting.levelMax = this.levelInput.HighLv;
     }
 
     private void SetFocus()

@@ -881,7 +881,7 @@ public class avatargen
 
 	protected static GameObject InstantiateInWorkspace(GameObject prefab)
 	{
-		var instantiated = GameObject.Instantiate(prefab) as GameObject;
+		var instantiated = GameObject.Instantiate(prefab);
 		instantiated.transform.SetParent(workingSpace.transform, false);
 
 		return instantiated;

@@ -66,8 +66,8 @@ namespace Config
 			{
 				isMuteBgm = ((PlayerPrefs.GetInt("OptionSoundIsMuteBGM") == 1) ? true : false);
 				isMuteSe = ((PlayerPrefs.GetInt("OptionSoundIsMuteSE") == 1) ? true : false);
-				bgmVolume = (float)PlayerPrefs.GetInt("OptionSoundBGMVol") * 0.01f;
-				seVolume = (float)PlayerPrefs.GetInt("OptionSoundSEVol") * 0.01f;
+				bgmVolume = PlayerPrefs.GetInt("OptionSoundBGMVol") * 0.01f;
+				seVolume = PlayerPrefs.GetInt("OptionSoundSEVol") * 0.01f;
 			}
 		}
 

@@ -18,7 +18,7 @@ namespace Config
 			else
 			{
 				isMuteUi = ((PlayerPrefs.GetInt("OptionSoundIsMuteUI") == 1) ? true : false);
-				uiVolume = (float)PlayerPrefs.GetInt("OptionSoundUIVol") * 0.01f;
+				uiVolume = PlayerPrefs.GetInt("OptionSoundUIVol") * 0.01f;
 			}
 		}
 

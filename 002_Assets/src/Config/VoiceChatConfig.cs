@@ -100,7 +100,7 @@ namespace Config
 				return;
 			}
 			isMuteVoiceChat = ((PlayerPrefs.GetInt("OptionSoundIsMuteVoiceChat") == 1) ? true : false);
-			voiceChatVolume = (float)PlayerPrefs.GetInt("OptionSoundVoiceChatVol") * 0.01f;
+			voiceChatVolume = PlayerPrefs.GetInt("OptionSoundVoiceChatVol") * 0.01f;
 			if (PlayerPrefs.HasKey("OptionSoundSendVoiceChat"))
 			{
 				isSendVoiceChat = ((PlayerPrefs.GetInt("OptionSoundSendVoiceChat") == 1) ? true : false);

@@ -35,7 +35,7 @@ namespace Config
 				return;
 			}
 			isMuteVoice = ((PlayerPrefs.GetInt("OptionSoundIsMuteVoice") == 1) ? true : false);
-			voiceVolume = (float)PlayerPrefs.GetInt("OptionSoundVoiceVol") * 0.01f;
+			voiceVolume = PlayerPrefs.GetInt("OptionSoundVoiceVol") * 0.01f;
 			voiceLimitType = (VoiceLimitType)PlayerPrefs.GetInt("OptionSoundVoiceLimitType");
 			earshot = (Earshot)PlayerPrefs.GetInt("Earshot");
 		}

@@ -130,7 +130,7 @@ namespace InstallationWeapon
 			}
 			
 			//のこり時間表示
-			timeCount = UGUI.UIUtil.CreateUI<UGUI.DungeonController.CountPanel>("UGUI/DungeonController/CountPanel", (Transform)null);
+			timeCount = UGUI.UIUtil.CreateUI<UGUI.DungeonController.CountPanel>("UGUI/DungeonController/CountPanel", null);
 			UIManager.inst.mainUI.RegistEventIcon(UGUI.EventIconGridType.Room, timeCount.gameObject);
 			
 			remainTimeSec = lifeTime;

@@ -66,7 +66,7 @@ namespace MyRoom
 				=>
 				{
 					MyRoomDeliveryInfo[] deliver_infos = response.DeliveryInfoArray;
-					int recipe_index = Array.FindIndex(deliver_infos, delegate(MyRoomDeliveryInfo info){return info.RecipeId == (int)m_recipe_id;});
+					int recipe_index = Array.FindIndex(deliver_infos, delegate(MyRoomDeliveryInfo info){return info.RecipeId == m_recipe_id;});
 					if(recipe_index >= 0){
 						MyRoomDeliveryInfo deliver_info = deliver_infos[recipe_index];
 						for (int i = 0; i < material_count; ++i)

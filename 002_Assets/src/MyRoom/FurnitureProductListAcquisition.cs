@@ -42,7 +42,7 @@ namespace MyRoom
 		/// </summary>
 		public UnityEngine.Coroutine UpdateStart(Action dst)
 		{
-			MyRoomShopItemElement[]		elements		= GlobalResources.instance.myRoomShopItemData.FindAll((int)m_category_id);
+			MyRoomShopItemElement[]		elements		= GlobalResources.instance.myRoomShopItemData.FindAll(m_category_id);
 			int							product_count	= elements.Length;
 
 			m_prducts = new FurnitureBuyBar.BarMetaData[product_count];

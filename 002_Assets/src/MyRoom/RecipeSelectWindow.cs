@@ -349,7 +349,7 @@ namespace MyRoom {
 						else {
 							PaidShop.PaidShopManager.Create(delegate(GameConstants.WindowResult shop_window_result) {
 								shopReturnAction();
-							}, PaidShop.PaidShopCategory.Pickup, (int?)null);
+							}, PaidShop.PaidShopCategory.Pickup, null);
 							if (gameObject) {
 								Destroy(gameObject);
 							}

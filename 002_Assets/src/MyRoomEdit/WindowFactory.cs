@@ -51,7 +51,7 @@ namespace MyRoomEdit
 							m_my_room_ui_client.publish_manager.Publish((ServerApiResult publish_result)=>{
 
 								int next_window_type = (int)WindowType.ROOM_IN_PUBLISH_SUCCESS_DIALOG_OK;
-								switch((ServerApiResult)publish_result) {
+								switch(publish_result) {
 									case ServerApiResult.GAMEAPIRESULT_OK:
 										break;
 									default:

@@ -34,9 +34,9 @@ namespace MyRoomEnter
 		{
 			base.Awake();
 
-			((GameObject)m_go_my_room_button.gameObject).AddComponent<ActionCommandComponent>().action = ClickGoMyRoomButton;
-			((GameObject)m_go_other_room_button.gameObject).AddComponent<ActionCommandComponent>();
-			((GameObject)m_close_button.gameObject).AddComponent<ActionCommandComponent>();
+			m_go_my_room_button.gameObject.AddComponent<ActionCommandComponent>().action = ClickGoMyRoomButton;
+			m_go_other_room_button.gameObject.AddComponent<ActionCommandComponent>();
+			m_close_button.gameObject.AddComponent<ActionCommandComponent>();
 			m_helpBookButton.AddComponent<ActionCommandComponent>().action = ClickHelpBook;
 
 			m_title_label.text = StringTable.GetStringTable(StringTable.TableData.MYROOM_MENU);

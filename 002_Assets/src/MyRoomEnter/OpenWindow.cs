@@ -54,9 +54,9 @@ namespace MyRoomEnter
 		{
 			base.Awake();
 
-			((GameObject)m_buy_button.gameObject).AddComponent<ActionCommandComponent>().action = ClickBuyButton;
-			((GameObject)m_cancel_button.gameObject).AddComponent<ActionCommandComponent>();
-			((GameObject)m_sampleRoomVisitButton.gameObject).AddComponent<ActionCommandComponent>();
+			m_buy_button.gameObject.AddComponent<ActionCommandComponent>().action = ClickBuyButton;
+			m_cancel_button.gameObject.AddComponent<ActionCommandComponent>();
+			m_sampleRoomVisitButton.gameObject.AddComponent<ActionCommandComponent>();
 
 			// お部屋購入に必要なレベル
 			ConstElement constData = GlobalResources.instance.constData.Find("MyRoomCreateLevel");
@@ -142,7 +142,7 @@ namespace MyRoomEnter
 				return;
 			}
 
-			sampleRoomInfo = GlobalResources.instance.fieldEntranceData.find(_sample_room_id.Value, (byte)0);
+			sampleRoomInfo = GlobalResources.instance.fieldEntranceData.find(_sample_room_id.Value, 0);
 			if (sampleRoomInfo == null)
 			{
 				m_sampleRoomVisitButton.enabled = false;

@@ -67,7 +67,7 @@ namespace PaidShop{
 				int count = field.list.Count;
 				gacha_set = new GachaSet[count];
 				for(int i = 0; i < count; i++){
-					JSONObject jsonMenu = field.list[i] as JSONObject;
+					JSONObject jsonMenu = field.list[i];
 					gacha_set[i] = new GachaSet();
 					gacha_set[i].SetData(jsonMenu);
 				}

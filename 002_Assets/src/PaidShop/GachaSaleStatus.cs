@@ -48,7 +48,7 @@ namespace PaidShop{
 				int count = field.list.Count;
 				gacha_set = new GachaSet[count];
 				for(int i = 0; i < count; i++){
-					JSONObject jsonMenu = field.list[i] as JSONObject;
+					JSONObject jsonMenu = field.list[i];
 					gacha_set[i] = new GachaSet();
 					gacha_set[i].SetData(jsonMenu);
 				}
@@ -66,7 +66,7 @@ namespace PaidShop{
 				acquired_gacha_prize = new int[count];
 				for (int i = 0; i < count; i++)
 				{
-					JSONObject jsonPrize = field.list[i] as JSONObject;
+					JSONObject jsonPrize = field.list[i];
 					var fieldPrize = jsonPrize.GetField("prize_id");
 					if (fieldPrize != null)
 					{
@@ -81,7 +81,7 @@ namespace PaidShop{
 				gacha_prize = new int[count];
 				gacha_prize_stock = new int[count];
 				for(int i = 0; i < count; i++){
-					JSONObject jsonPrize = field.list[i] as JSONObject;
+					JSONObject jsonPrize = field.list[i];
 					var fieldPrize = jsonPrize.GetField("prize_id");
 					if(fieldPrize != null){ gacha_prize[i] = ((int)fieldPrize.n); }
 					fieldPrize = jsonPrize.GetField("stock");

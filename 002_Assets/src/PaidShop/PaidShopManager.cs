@@ -181,7 +181,7 @@ public class PaidShopManager : MonoBehaviour
         // 処理
         for (int i = 0; i < initTasks.Count; i++)
         {
-            float progress = (float)i / (float)initTasks.Count;
+            float progress = i / (float)initTasks.Count;
             loadingGauge.SetMainProgress(progress);
 
             InitResult result = InitResult.Fail;

@@ -89,7 +89,7 @@ namespace PvPRanking
                         {
                             rank = response.feture_ranking_rank;
                         }
-                        this.m_my_ranking = new RankingBar.BarMetaData(rank, my_player_no, PlayerController.inst.fieldPlayer.playerName, (int) PlayerController.inst.playerStatus.level, response.rank_point, response.rank, 2);
+                        this.m_my_ranking = new RankingBar.BarMetaData(rank, my_player_no, PlayerController.inst.fieldPlayer.playerName, PlayerController.inst.playerStatus.level, response.rank_point, response.rank, 2);
                     });
                 }
                 else if (this.m_period_type == PeriodType.LastWeek)

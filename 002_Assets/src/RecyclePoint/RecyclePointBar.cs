@@ -125,7 +125,7 @@ namespace RecyclePoint
 			itemIcon.SetItemInfo (item);
 			CommonParts.SetInfo (item, false);
 			if( item.isEquipUniqueInfo ){
-				CommonParts.SetSlotIcon( (int)item.slot_cap );
+				CommonParts.SetSlotIcon(item.slot_cap );
 			}
 
 			m_NameLabel.text			= item.jpName;

@@ -616,7 +616,7 @@ namespace RecyclePoint {
 			);
 			this.dispItemBar.NameLabel.text = selectBar.item.jpName;
 			if(selectBar.item.isEquipUniqueInfo == true){
-				this.dispItemBar.CommonParts.SetSlotIcon((int)selectBar.item.slot_cap, 0);
+				this.dispItemBar.CommonParts.SetSlotIcon(selectBar.item.slot_cap, 0);
 			}
 
 			yield break;

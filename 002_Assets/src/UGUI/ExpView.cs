@@ -82,7 +82,7 @@ namespace UGUI
 			if(!disp.label) {
 				if(createdThisFrame) { return false; }
 
-				Text obj = (Text)Instantiate(labelPrefab, rectTransform);
+				Text obj = Instantiate(labelPrefab, rectTransform);
 				obj.gameObject.SetActive(false);
 				obj.text = GetDispString(disp.packet);
 				disp.label = obj;

@@ -394,7 +394,7 @@ namespace UGUI
 			else
 			{
 				content = new DispContent();
-				content.text = Instantiate(originText, parentTrans) as Text;
+				content.text = Instantiate(originText, parentTrans);
 			}
 			
 			//テキスト

@@ -40,7 +40,7 @@ namespace UGUI
         public static ItemIcon Create(Transform parent)
         {
             var g = Resources.Load("UGUI/Common/ItemIcon") as GameObject;
-            var obj = GameObject.Instantiate(g) as GameObject;
+            var obj = GameObject.Instantiate(g);
             obj.transform.SetParent(parent, false);
             return obj.GetComponent<ItemIcon>();
         }

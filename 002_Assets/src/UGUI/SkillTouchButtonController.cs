@@ -898,7 +898,7 @@ namespace UGUI
 
             // 回復アイテム使用不可フィールド
             isRecoveryInvalid = ShortCutManager.m_inst.IsRecoveryInvalidField &&
-                                ((ItemElementBase)this.itemElement).ItemSubKindId == 13;
+                                this.itemElement.ItemSubKindId == 13;
 
             // 回復アイテム使用可否
             isRecoveryInvalid |= !(SceneManager.currentField != null

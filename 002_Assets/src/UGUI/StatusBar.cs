@@ -172,16 +172,16 @@ namespace UGUI
 
         private void SetStatus(PlayerStatus status, bool immediate)
         {
-            hpImage.rectTransform.SetSizeDeltaX(this.hpBarWidth * Mathf.Clamp01((float)status.hp / (float)status.maxHp));
+            hpImage.rectTransform.SetSizeDeltaX(this.hpBarWidth * Mathf.Clamp01(status.hp / (float)status.maxHp));
             hpText.text = status.hp.ToString();
             maxHpText.text = slash + status.maxHp.ToString();
 
-            spImage.rectTransform.SetSizeDeltaX(this.hpBarWidth * Mathf.Clamp01((float)status.sp / (float)status.maxSp));
+            spImage.rectTransform.SetSizeDeltaX(this.hpBarWidth * Mathf.Clamp01(status.sp / (float)status.maxSp));
             spText.text = status.sp.ToString();
             maxSpText.text = slash + status.maxSp.ToString();
 
             reserveLevel = status.level;
-            reserveExpRate = (float)status.experience / (float)status.needExperience;
+            reserveExpRate = status.experience / (float)status.needExperience;
 
             inspectionIndexText.text = CommonUtil.GetTextOfMoneyAmount(status.Inspection, false);
 

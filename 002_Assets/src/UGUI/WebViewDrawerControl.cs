@@ -204,7 +204,7 @@ namespace UGUI
             rect.y = maxPos.y;
             rect.height = minPos.y - maxPos.y;
 
-            var scale = (float)ScreenResolution.DeviceScreenWidth / (float)Screen.width;
+            var scale = ScreenResolution.DeviceScreenWidth / (float)Screen.width;
             var webViewPos = (rect.position - new Vector2(Screen.width * 0.5f, Screen.height * 0.5f)) * 2 + rect.size;
 
             this.webViewWindow.SetSize(rect.size * scale);

@@ -161,7 +161,7 @@ namespace WvWRank
                 // 現在のランク、各種ステータスをセット
 
                 m_my_rank_info = new MyRankInfo();
-                m_my_rank_info.rank_id = (int)response.RankId;
+                m_my_rank_info.rank_id = response.RankId;
                 m_my_rank_info.defeat_player_count = response.DefeatPlayerCount;
                 m_my_rank_info.destroy_obelisk_count = response.DestroyObeliskCount;
                 m_my_rank_info.destroy_core_count = response.DestroyCoreCount;
@@ -412,8 +412,8 @@ public class WvWReturnLobbyWindow : UiPanelControl
         {
             m_FrameLabel.text = StringTable.GetStringTable(StringTable.TableData.GOLD_FRAME) + ": [FF0000]" + m_MyCristal + "[FFFFFF]C";
             m_YesButtonCol.enabled = false;
-            m_YesButtonSprite.color = new Color32((byte)0x79, (byte)0x79, (byte)0x79, 0xFF);
-            m_YesButtonLabel.color = new Color32((byte)0x79, (byte)0x79, (byte)0x79, 0xFF);
+            m_YesButtonSprite.color = new Color32(0x79, 0x79, 0x79, 0xFF);
+            m_YesButtonLabel.color = new Color32(0x79, 0x79, 0x79, 0xFF);
         }
         else
         {

@@ -103,8 +103,8 @@ public class AutoGuideController : MonoBehaviour
     void RefreshGlobalParameters()
     {
         var status = Owner.playerStatus;
-        GlobalParameter.Set(ParameterType.PlayerHPRate, status.maxHp == 0 ? 0 : (int)((float)status.hp / (float)status.maxHp * 100f));
-        GlobalParameter.Set(ParameterType.PlayerSPRate, status.maxSp == 0 ? 0 : (int)((float)status.sp / (float)status.maxSp * 100f));
+        GlobalParameter.Set(ParameterType.PlayerHPRate, status.maxHp == 0 ? 0 : (int)(status.hp / (float)status.maxHp * 100f));
+        GlobalParameter.Set(ParameterType.PlayerSPRate, status.maxSp == 0 ? 0 : (int)(status.sp / (float)status.maxSp * 100f));
         GlobalParameter.Set(ParameterType.CurrentFieldNo, SceneManager.currentField == null ? -1 : SceneManager.currentField.field_no);
     }
 

@@ -235,8 +235,8 @@ namespace Avabel.Service
         {
             T newRecord = new T();
 
-            (newRecord as RecordBlock).parentBlock = parentBlock;
-            (newRecord as RecordBlock).currentKey = key;
+            newRecord.parentBlock = parentBlock;
+            newRecord.currentKey = key;
 
             return newRecord;
         }

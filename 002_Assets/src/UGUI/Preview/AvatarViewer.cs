@@ -53,7 +53,7 @@ namespace UGUI.Preview
 		protected void Awake()
 		{
 			emotionLatency = GlobalResources.instance.constData.GetValue<float>( CONST_EMO_ENDTIME, emotionLatency );
-			BaseAvatar = PlayerController.inst ? PlayerController.inst.GetAvatar :(AvatarDisplay)null;
+			BaseAvatar = PlayerController.inst ? PlayerController.inst.GetAvatar :null;
 		}
 
 		private void Update()

@@ -25,7 +25,7 @@ namespace Avabel.AutoGuide.ActionNode
 		{
 			CustomConditionActionNode actionNode = (CustomConditionActionNode)sender;
 			int comparisonResult = (int)GlobalParameter.Get(actionNode.valueType);
-			int configValue = (int)actionNode.comparisonValue;
+			int configValue = actionNode.comparisonValue;
 			switch (actionNode.comparisonType)
 			{
 				case ComparisonType.LessThan:

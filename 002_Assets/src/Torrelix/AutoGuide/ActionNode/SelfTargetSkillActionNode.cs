@@ -66,10 +66,10 @@ namespace Torrelix.AutoGuide.ActionNode {
 		/// <param name="indexList"></param>
 		private void createShuffleIndex(int count, out int[] indexList) {
 			indexList = new int[count];
-			for (int i = 0; i < (int)count; i++) {
+			for (int i = 0; i < count; i++) {
 				indexList[i] = i;
 			}
-			for (int i = 0; i < (int)count; i++) {
+			for (int i = 0; i < count; i++) {
 				int swapIndex = Random.Range(0, count);
 				int tmp = indexList[i];
 				indexList[i] = indexList[swapIndex];
