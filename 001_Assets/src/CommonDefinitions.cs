@@ -91,14 +91,12 @@ public struct SeatNo
 
 	public static SeatNo operator ++(SeatNo inst)
 	{
-		SeatNo res = new SeatNo (inst.seatNo + 1);
-		return res;
+		return new SeatNo (inst.seatNo + 1);
 	}
 
 	public static SeatNo operator --(SeatNo inst)
 	{
-		SeatNo res = new SeatNo(inst.seatNo - 1);
-		return res;
+		return new SeatNo(inst.seatNo - 1);
 	}
 
 	public override string ToString()

@@ -375,8 +375,7 @@ public class GameConstants
 			}
 			else
 			{
-				string a = string.Empty;
-				return a;
+				return string.Empty;
 			}
 		}
 	}

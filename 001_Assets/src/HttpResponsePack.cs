@@ -11,8 +11,7 @@ public abstract class HttpResponsePack {
 
     public static T FromJson<T>(string json)
     {
-        T pack = JsonConvert.DeserializeObject<T>(json);
-        return pack;
+        return JsonConvert.DeserializeObject<T>(json);
     }
 
 }

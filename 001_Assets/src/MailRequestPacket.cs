@@ -13,8 +13,7 @@ public static class LoginBonusPacketDefine
 
         public override string ToString()
         {
-            string message = string.Format("　ログインボーナスを取得したか:{0}\n　ログインボーナスがメールに送られたか:{1}\n　継続中のログインボーナス取得数:{2}\n　継続中のログイン日数:{3}", isGetBonus, isSendMailBonus, chainGainCount, chainLoginCount);
-            return message;
+            return string.Format("　ログインボーナスを取得したか:{0}\n　ログインボーナスがメールに送られたか:{1}\n　継続中のログインボーナス取得数:{2}\n　継続中のログイン日数:{3}", isGetBonus, isSendMailBonus, chainGainCount, chainLoginCount);
         }
     }
 }

@@ -474,8 +474,7 @@ public class QuestGroupData : MasterData<QuestGroupElement>
 				return false;
 			}
 		};
-		var element = Array.Find(elements, predicate);
-		return element;
+		return Array.Find(elements, predicate);
 	}
 	
 	public QuestGroupElement[] findSameGroupList(int groupNo)
@@ -488,8 +487,7 @@ public class QuestGroupData : MasterData<QuestGroupElement>
 				return false;
 			}
 		};
-		QuestGroupElement[] found = Array.FindAll(elements, predicate);
-		return found;
+		return Array.FindAll(elements, predicate);
 	}
 	
 	public QuestGroupElement[] findSameGroupListFromQuestID(int questID)
@@ -572,8 +570,7 @@ public class QuestTransportRequestEquipData : MasterData<QuestTransportRequestEq
 				return false;
 			}
 		};
-		QuestTransportRequestEquipElement[] element = Array.FindAll(elements, predicate);
-		return element;
+		return Array.FindAll(elements, predicate);
 	}
 }
 

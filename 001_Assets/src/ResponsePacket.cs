@@ -578,7 +578,6 @@ public abstract class ResponsePacket
     }
     public static ResponsePacket CreatePacket(Type type)
     {
-        ResponsePacket instance = type.GetConstructor(new Type[] { }).Invoke(new object[] { }) as ResponsePacket;
-        return instance;
+        return type.GetConstructor(new Type[] { }).Invoke(new object[] { }) as ResponsePacket;
     }
 }

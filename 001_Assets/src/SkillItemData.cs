@@ -189,8 +189,7 @@ public class SkillItemData : DataDicAbstract<int, SkillItemElement>
 
 	public SkillItemElement find(int skill_item_no)
 	{
-		SkillItemElement element = FindInternal(skill_item_no);
-		return element;
+		return FindInternal(skill_item_no);
 	}
 
 	public SkillItemElement FindByTriggerType(SkillItemElement.SkillTrigger triggerType)

@@ -29,8 +29,7 @@ public class AchievementCategoryMenu : UiPanelControl
 	//UI生成
 	public static AchievementCategoryMenu Create()
 	{
-		AchievementCategoryMenu obj = CommonApiBase.CreateUi("UI Root (2D)", "ui/Achievement/AchievementCategoryMenu").GetComponent<AchievementCategoryMenu>();
-		return obj;
+		return CommonApiBase.CreateUi("UI Root (2D)", "ui/Achievement/AchievementCategoryMenu").GetComponent<AchievementCategoryMenu>();
 	}
 
 
@@ -224,8 +223,7 @@ public class AchievementCategoryMenu : UiPanelControl
         }
 
 		//項目が選択された時呼ばれる
-		AchievementResult result = SelectExec(catobj.CategoryName);
-		return result;
+		return SelectExec(catobj.CategoryName);
 	}
 
 	/// <summary>実績、項目新画面呼び出し

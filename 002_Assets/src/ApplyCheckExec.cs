@@ -99,8 +99,7 @@ public class ApplyCheckExec : UiPanelControl
 	static public ApplyCheckExec Create()
 	{
         GameObject canvas = CommonApiBase.CreateUi("UI Root (2D)", "ui/FriendWindow/ApplyCheckWindow");
-        ApplyCheckExec c = canvas.GetComponent<ApplyCheckExec>();
-        return c;
+        return canvas.GetComponent<ApplyCheckExec>();
     }
 
 	protected override void Awake()

@@ -566,8 +566,7 @@ public class AssetBundleManager : MonoBehaviour {
 	{
 		Regex regex = new Regex ("\\d.\\d"); 
 		Match match = regex.Match ( Application.unityVersion );
-		float versionNum = float.Parse (match.Value);
-		return versionNum;
+		return float.Parse (match.Value);
 	}
 	/// <summary>
 	/// サーバ上から読み込むバンドルをキャッシュを考慮してダウンロードする

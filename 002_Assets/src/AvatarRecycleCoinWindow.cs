@@ -36,8 +36,7 @@ public class AvatarRecycleCoinWindow : UiPanelControl
 
 	public static AvatarRecycleCoinWindow Create()
 	{
-		AvatarRecycleCoinWindow ret = CommonApiBase.CreateUi( GameConstants.UI_ROOT_PATH, "ui/AvatarRecycle/AvatarRecycleCoinWindow" ).GetComponent<AvatarRecycleCoinWindow>();
-		return ret;
+		return CommonApiBase.CreateUi( GameConstants.UI_ROOT_PATH, "ui/AvatarRecycle/AvatarRecycleCoinWindow" ).GetComponent<AvatarRecycleCoinWindow>();
 	}
 	
 	

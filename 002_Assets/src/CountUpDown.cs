@@ -131,8 +131,7 @@ public class CountUpDown : UiPanelControl
 	//フォーカスされるオブジェクトを返す
 	public GameObject[] GetFocusObjects()
 	{
-		GameObject[] ret = new GameObject[ 2 ] { m_up_button.gameObject, m_down_button.gameObject };
-		return ret;
+		return new GameObject[ 2 ] { m_up_button.gameObject, m_down_button.gameObject };
 	}
 
 	/// <summary>

@@ -34,8 +34,7 @@ public class CreateSelectedItemDetailWindow : UiPanelControl
 	
 	public static CreateSelectedItemDetailWindow Create()
 	{
-		CreateSelectedItemDetailWindow window = CommonApiBase.CreateUi (GameConstants.UI_ROOT_PATH, "ui/CreateWindow/CreateSelectedItemDetailWindow").GetComponent<CreateSelectedItemDetailWindow>();
-		return window;
+		return CommonApiBase.CreateUi (GameConstants.UI_ROOT_PATH, "ui/CreateWindow/CreateSelectedItemDetailWindow").GetComponent<CreateSelectedItemDetailWindow>();
 	}
 
 

@@ -92,8 +92,7 @@ public class CrystalCaseItemSelectMenu : UiPanelControl
     
 	public static CrystalCaseItemSelectMenu Create()
 	{
-		CrystalCaseItemSelectMenu crystalCaseItemSelectMenu = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/CrystalCase/CrystalCaseItemSelectMenu").GetComponent<CrystalCaseItemSelectMenu>();
-		return crystalCaseItemSelectMenu;
+		return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/CrystalCase/CrystalCaseItemSelectMenu").GetComponent<CrystalCaseItemSelectMenu>();
 	}
 
     protected override void Awake()

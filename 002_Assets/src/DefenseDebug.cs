@@ -39,15 +39,13 @@ public class DefenseDebug : MonoBehaviour
     private int GetStaminaMax()
     {
         var ele = GlobalResources.instance.constData.Find(GameConstants.DEFENSE_STAMINA_MAX);
-        int num = ele != null ? int.Parse(ele.value[0]) : 3;
-        return num;
+        return ele != null ? int.Parse(ele.value[0]) : 3;
     }
 
     private int GetUseRecoverItemUseMax()
     {
         var ele = GlobalResources.instance.constData.Find(GameConstants.DEFENSE_RECOVER_ITEM_USE_LIMIT);
-        int num = ele != null ? int.Parse(ele.value[0]) : 3;
-        return num;
+        return ele != null ? int.Parse(ele.value[0]) : 3;
     }
 
     public void OnGUI_Draw(float cx, float bw, float bm, float bh, float wy)

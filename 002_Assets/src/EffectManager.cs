@@ -766,8 +766,7 @@ public class EffectManager : MonoBehaviour
     /// </summary>
     public static Coroutine BackgroundLoadSystemEffectStart(Action<string> dst, Action<int, int> progress = null)
     {
-        var ret = inst.StartCoroutine(inst.BackgroundLoadSystemEffectTask(dst, GlobalResources.instance.effectData.GetSystemEffects(), progress));
-        return ret;
+        return inst.StartCoroutine(inst.BackgroundLoadSystemEffectTask(dst, GlobalResources.instance.effectData.GetSystemEffects(), progress));
     }
 
     /// <summary>
@@ -1126,8 +1125,7 @@ public class EffectManager : MonoBehaviour
         UnityEngine.Object prefab = inst.LoadEffectPrehabTry(effect_path);
         if (prefab != null)
         {
-            GameObject retObj = Instantiate(prefab) as GameObject;
-            return retObj;
+            return Instantiate(prefab) as GameObject;
         }
         return null;
     }

@@ -54,8 +54,7 @@ public class ElementCaseItemRestoreMenu : UiPanelControl
 
 	public static ElementCaseItemRestoreMenu Create()
 	{
-		ElementCaseItemRestoreMenu component = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/ElementCase/ElementCaseItemRestoreMenu").GetComponent<ElementCaseItemRestoreMenu>();
-		return component;
+		return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/ElementCase/ElementCaseItemRestoreMenu").GetComponent<ElementCaseItemRestoreMenu>();
 	}
 
 	protected override void Awake()

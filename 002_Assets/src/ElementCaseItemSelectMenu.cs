@@ -58,8 +58,7 @@ public class ElementCaseItemSelectMenu : UiPanelControl
 
     public static ElementCaseItemSelectMenu Create()
     {
-        var itemSelectMenu = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/ElementCase/ElementCaseItemSelectMenu").GetComponent<ElementCaseItemSelectMenu>();
-        return itemSelectMenu;
+        return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/ElementCase/ElementCaseItemSelectMenu").GetComponent<ElementCaseItemSelectMenu>();
     }
 
     protected override void Awake()

@@ -102,8 +102,7 @@ public class EquipEvolutionMatSelectMenu : UiPanelControl
 
 	public static EquipEvolutionMatSelectMenu Create()
 	{
-		EquipEvolutionMatSelectMenu component = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/EquipEvolutionMenu/EquipEvolutionMatSelectMenu").GetComponent<EquipEvolutionMatSelectMenu>();
-		return component;
+		return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/EquipEvolutionMenu/EquipEvolutionMatSelectMenu").GetComponent<EquipEvolutionMatSelectMenu>();
 	}
 
 	public void Init(EquipEvolutionMenu.EvolutionRecipeInfo evoInfo, bool isHaveSuccessItem, ClientRecipesElement ele, InventoryListResponsePacket.Bag nowSelectItem, int material_index, int select_index)

@@ -56,8 +56,7 @@ public class EquipFailureWindow : UiPanelControl
 	/// <returns>生成された EquipFailureWindow コンポーネント</returns>
 	public static EquipFailureWindow Create()
 	{
-        EquipFailureWindow window = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, uiPath).GetComponent<EquipFailureWindow>();
-        return window;
+        return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, uiPath).GetComponent<EquipFailureWindow>();
 	}
 
 	/// <summary>

@@ -24,8 +24,7 @@ public class EquipSetDebug : MonoBehaviour
     private int GetEquipSetDefaultSetNoMax()
     {
         ConstElement eleEquipFlowParam = GlobalResources.instance.constData.Find(GameConstants.EQUIP_SET_DEFAULT_SET_NO_MAX);
-        int retMax = eleEquipFlowParam != null ? int.Parse(eleEquipFlowParam.value[0]) : 3;
-        return retMax;
+        return eleEquipFlowParam != null ? int.Parse(eleEquipFlowParam.value[0]) : 3;
     }
 
     public void OnGUI_Draw(float cx, float bw, float bm, float bh, float wy)

@@ -199,8 +199,7 @@ public class EquipSetPartsController : MonoBehaviour {
     }
 
     private string GetChangeButtonLabel(int setNo) {
-        string tmp = string.Format("{0}{1}", StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_CHANGE), setNo);
-        return tmp;
+        return string.Format("{0}{1}", StringTable.GetStringTable(StringTable.TableData.LOCALIZEEXCELSHEET_ID_1_EQUIP_CHANGE), setNo);
     }
 
     private void CreateItemList() {

@@ -50,8 +50,7 @@ public class EquipTypeEnhanceConfirmMenu : UiPanelControl
 	{
 		GameObject obj = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/" + "EquipTypeEnhanceMenu/EquipTypeEnhanceConfirmMenu");
 		
-		EquipTypeEnhanceConfirmMenu menu = obj.GetComponent<EquipTypeEnhanceConfirmMenu>();
-		return menu;
+		return obj.GetComponent<EquipTypeEnhanceConfirmMenu>();
 	}
 
 

@@ -2674,8 +2674,7 @@ public class FieldPlayerController : MonoBehaviour
 	/// </summary>
 	private ActionInputType PeekInputType()
 	{
-		ActionInputType result = inputTypeQueueCnt > 0 ? inputTypeQueue[0] : ActionInputType.NoInput;
-		return result;
+		return inputTypeQueueCnt > 0 ? inputTypeQueue[0] : ActionInputType.NoInput;
 	}
 
 	private void FixedUpdate()

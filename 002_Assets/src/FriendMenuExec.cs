@@ -121,8 +121,7 @@ public class FriendMenuExec : UiPanelControl
 	public static FriendMenuExec Create()
 	{
 		var obj = CommonApiBase.CreateUi("UI Root (2D)", "ui/FriendWindow/FriendMenuWindow");
-		FriendMenuExec window = obj.GetComponent<FriendMenuExec>();
-		return window;
+		return obj.GetComponent<FriendMenuExec>();
 	}
 
 

@@ -64,8 +64,7 @@ public class GuildGuardianCageWindow : UiPanelControl
 
 	public static GuildGuardianCageWindow Create()
 	{
-		GuildGuardianCageWindow window = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/GuildWindow/GuildGuardianCageWindow").GetComponent<GuildGuardianCageWindow>();
-		return window;
+		return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/GuildWindow/GuildGuardianCageWindow").GetComponent<GuildGuardianCageWindow>();
 	}
 
 	protected override void Awake()

@@ -41,8 +41,7 @@ public class GuildGuardianEmployWindow : UiPanelControl
 	public static GuildGuardianEmployWindow Create()
 	{
 		GameObject window_obj = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/GuildWindow/GuildGuardianEmployWindow");
-		var window = window_obj.GetComponent<GuildGuardianEmployWindow>();
-		return window;
+		return window_obj.GetComponent<GuildGuardianEmployWindow>();
 	}
 
 	protected override void Awake()

@@ -37,8 +37,7 @@ public class GuildGuardianFacilitiesWindow : UiPanelControl
 	public static GuildGuardianFacilitiesWindow Create()
 	{
 		GameObject window_obj = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/GuildWindow/GuildGuardianFacilitiesWindow");
-		var window = window_obj.GetComponent<GuildGuardianFacilitiesWindow>();
-		return window;
+		return window_obj.GetComponent<GuildGuardianFacilitiesWindow>();
 	}
 
 	protected override void Awake()

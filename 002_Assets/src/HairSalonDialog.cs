@@ -4,8 +4,7 @@ using System.Collections;
 public class HairSalonDialog : MonoBehaviour {
 	public static HairSalonDialog Create(){
 		GameObject obj = new GameObject("hairSalonDialog");
-		HairSalonDialog component = obj.AddComponent<HairSalonDialog>();
-		return component;
+		return obj.AddComponent<HairSalonDialog>();
 	}
 	
 	private IEnumerator Start(){

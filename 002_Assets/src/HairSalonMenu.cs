@@ -1156,26 +1156,22 @@ public class HairSalonMenu : UiPanelControl
 
     public static CharactorPartsInfo GetHairTypeInfo(int id)
     {
-        var result = GlobalResources.instance.charaHairTypeList.Find(info => info.id == id);
-        return result;
+        return GlobalResources.instance.charaHairTypeList.Find(info => info.id == id);
     }
 
     public static CharactorColorInfo GetHairColorInfo(int id)
     {
-        var result = GlobalResources.instance.charaHairColorList.Find(info => info.id == id);
-        return result;
+        return GlobalResources.instance.charaHairColorList.Find(info => info.id == id);
     }
 
     public static CharactorPartsInfo GetFaceTypeInfo(int id)
     {
-        var result = GlobalResources.instance.charaFaceTypeList.Find(info => info.id == id);
-        return result;
+        return GlobalResources.instance.charaFaceTypeList.Find(info => info.id == id);
     }
 
     public static CharactorColorInfo GetSkinColorInfo(int id)
     {
-        var result = GlobalResources.instance.charaSkinColorList.Find(info => info.id == id);
-        return result;
+        return GlobalResources.instance.charaSkinColorList.Find(info => info.id == id);
     }
 
     void SetFocus()

@@ -129,8 +129,7 @@ public class ItemDetailPreviewWindow : UiPanelControl
 
     public static ItemDetailPreviewWindow Create()
     {
-        var wnd = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/Common/ItemDetailPreviewWindow").GetComponent<ItemDetailPreviewWindow>();
-        return wnd;
+        return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/Common/ItemDetailPreviewWindow").GetComponent<ItemDetailPreviewWindow>();
     }
 
     /// <summary>

@@ -106,8 +106,7 @@ public class ItemSelectWindow : UiPanelControl
     /// <returns></returns>
     public static ItemSelectWindow Create()
     {
-        ItemSelectWindow wnd = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/Common/ItemSelectWindow").GetComponent<ItemSelectWindow>();
-        return wnd;
+        return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/Common/ItemSelectWindow").GetComponent<ItemSelectWindow>();
     }
 
     /// <summary>
@@ -116,8 +115,7 @@ public class ItemSelectWindow : UiPanelControl
     /// <returns></returns>
     public static ItemSelectWindow CreateMsgWnd()
     {
-        ItemSelectWindow wnd = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/Common/ItemSelectMsgWindow").GetComponent<ItemSelectWindow>();
-        return wnd;
+        return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/Common/ItemSelectMsgWindow").GetComponent<ItemSelectWindow>();
     }
 
     public virtual void Init(Action<bool, InventoryListResponsePacket.Bag> func, List<InventoryListResponsePacket.Bag> dispItemList, EquipListResponsePacket eqListPacket, string title, string backBtnLabel, string okBtnLabel)

@@ -14,8 +14,7 @@ public class LeagueChanceGameIcon : UiPanelControl
     //==========================
     public static GameObject Create()
     {
-        GameObject ui = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/League/LeagueChanceGameIcon");
-        return ui;
+        return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/League/LeagueChanceGameIcon");
     }
 
     protected override void Awake()

@@ -26,8 +26,7 @@ public class LeagueChanceGameNotify : UiPanelControl
     //==========================
     public static GameObject Create()
     {
-        GameObject ui = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/League/LeagueChanceGameNotifyWindow");
-        return ui;
+        return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/League/LeagueChanceGameNotifyWindow");
     }
 
     protected override void Awake()

@@ -134,8 +134,7 @@ public class LeagueMenuWindow : UiPanelControl
 	public static LeagueMenuWindow Create()
 	{
 		GameObject gameObject = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/League/LeagueMenuWindow");
-		LeagueMenuWindow component = gameObject.GetComponent<LeagueMenuWindow>();
-		return component;
+		return gameObject.GetComponent<LeagueMenuWindow>();
 	}
 
 	protected override void Awake()

@@ -61,8 +61,7 @@ public sealed class LeagueUtil
 	public static int	GetStaminaMax()
 	{
 		ConstElement	staminaMax		= GlobalResources.instance.constData.Find(GameConstants.LEAGUE_STAMINA_MAX);
-		int				sMaxIntValue	= (staminaMax != null) ? int.Parse(staminaMax.value[0]) : 5;
-		return sMaxIntValue;
+		return (staminaMax != null) ? int.Parse(staminaMax.value[0]) : 5;
 	}
 
 	/// <summary>
@@ -71,8 +70,7 @@ public sealed class LeagueUtil
 	public static int	GetUseTicketMax()
 	{
 		ConstElement	leagueUseTicketMax		= GlobalResources.instance.constData.Find(GameConstants.LEAGUE_TICKET_USE_LIMIT);
-		int				useTicketMaxIntValue	= (leagueUseTicketMax != null) ? int.Parse(leagueUseTicketMax.value[0]) : 5;
-		return useTicketMaxIntValue;
+		return (leagueUseTicketMax != null) ? int.Parse(leagueUseTicketMax.value[0]) : 5;
 	}
 
 	/// <summary>
@@ -81,8 +79,7 @@ public sealed class LeagueUtil
 	public static int	GetStaminaRecoverTime()
 	{
 		ConstElement	staminaRecoverTime		= GlobalResources.instance.constData.Find(GameConstants.LEAGUE_STAMINA_RECOVER_TIME);
-		int				sRTimeIntValue			= (staminaRecoverTime != null) ? int.Parse(staminaRecoverTime.value[0]) : 120;
-		return sRTimeIntValue;
+		return (staminaRecoverTime != null) ? int.Parse(staminaRecoverTime.value[0]) : 120;
 	}
 
 	/// <summary>
@@ -91,8 +88,7 @@ public sealed class LeagueUtil
 	public static ItemElement	GetStaminaRecoverItemElement()
 	{
 		ConstElement	leagueStaminaRecoverItem	= GlobalResources.instance.constData.Find(GameConstants.LEAGUE_STAMINA_RECOVER_ITEM);
-		ItemElement		staminaRecoverItem			= (leagueStaminaRecoverItem != null) ? GlobalResources.instance.itemData.find(int.Parse(leagueStaminaRecoverItem.value[0])) : null;
-		return staminaRecoverItem;
+		return (leagueStaminaRecoverItem != null) ? GlobalResources.instance.itemData.find(int.Parse(leagueStaminaRecoverItem.value[0])) : null;
 	}
 
 	/// <summary>
@@ -101,8 +97,7 @@ public sealed class LeagueUtil
 	public static int	GetGvNeedGuildRank()
 	{
 		ConstElement	gvNeedGuildRankConst		= GlobalResources.instance.constData.Find(GameConstants.LEAGUE_GV_NEED_GUILD_RANK);
-		int				gvNeedGuildRankIntValue		= (gvNeedGuildRankConst != null) ? int.Parse(gvNeedGuildRankConst.value[0]) : 3;
-		return gvNeedGuildRankIntValue;
+		return (gvNeedGuildRankConst != null) ? int.Parse(gvNeedGuildRankConst.value[0]) : 3;
 	}
 
 	/// <summary>
@@ -111,8 +106,7 @@ public sealed class LeagueUtil
 	public static int	GetGvNeedLevel()
 	{
 		ConstElement	gvNeedLevelConst		= GlobalResources.instance.constData.Find(GameConstants.LEAGUE_GV_NEED_CHARACATER_LV);
-		int				gvNeedLevelIntValue		= (gvNeedLevelConst != null) ? int.Parse(gvNeedLevelConst.value[0]) : 30;
-		return gvNeedLevelIntValue;
+		return (gvNeedLevelConst != null) ? int.Parse(gvNeedLevelConst.value[0]) : 30;
 	}
 
 	/// <summary>
@@ -121,8 +115,7 @@ public sealed class LeagueUtil
 	public static int	GetLeagueRankingRewardNeedCount()
 	{
 		ConstElement	needCountConst		= GlobalResources.instance.constData.Find(GameConstants.LEAGUE_RANKING_REWARD_NEED_COUNT);
-		int				needCountValue		= (needCountConst != null) ? int.Parse(needCountConst.value[0]) : 10;
-		return needCountValue;
+		return (needCountConst != null) ? int.Parse(needCountConst.value[0]) : 10;
 	}
 
 	/// <summary>

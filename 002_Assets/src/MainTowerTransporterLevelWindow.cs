@@ -44,8 +44,7 @@ public class MainTowerTransporterLevelWindow : UiPanelControl, IAutoGuideFocusab
 		GameObject obj 	= (GameObject)Resources.Load( "ui/MainTowerTransporter/MainTowerTransporterLevelWindow" );
 		GameObject UIRoot = GameObject.Find(GameConstants.UI_ROOT_PATH );
 		GameObject template = NGUITools.AddChild( UIRoot , obj );
-		MainTowerTransporterLevelWindow window = template.GetComponent<MainTowerTransporterLevelWindow>();
-		return window;
+		return template.GetComponent<MainTowerTransporterLevelWindow>();
 	}
 
 	public static MainTowerTransporterLevelWindow	Create(Action<bool> result , int npc_Field_No , int in_shop_no )

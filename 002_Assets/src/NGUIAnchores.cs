@@ -12,8 +12,7 @@ public class NGUIAnchores : MonoBehaviour {
 	public static NGUIAnchores Create( Transform parent ) {
 		const string path = "ui/MainUI/NGUIAnchores";
 		var obj = Resources.Load<GameObject>( path );
-		var ancores = GameObject.Instantiate( obj, parent ).GetComponent<NGUIAnchores>();
-		return ancores;
+		return GameObject.Instantiate( obj, parent ).GetComponent<NGUIAnchores>();
 	}
 
 	public UIAnchor anchor_bottom_left {

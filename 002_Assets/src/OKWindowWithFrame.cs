@@ -102,8 +102,7 @@ public class OKWindowWithFrame : UiPanelControl
 
 	public static OKWindowWithFrame Create(bool multipleOk = false)
 	{
-		OKWindowWithFrame oKWindowWithFrame = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/Common/OKWindowWithFrame", multipleOk).GetComponent<OKWindowWithFrame>();
-		return oKWindowWithFrame;
+		return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/Common/OKWindowWithFrame", multipleOk).GetComponent<OKWindowWithFrame>();
 	}
 
 	protected override void Awake()

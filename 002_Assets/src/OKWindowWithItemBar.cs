@@ -72,8 +72,7 @@ public class OKWindowWithItemBar : UiPanelControl
 
 	public static OKWindowWithItemBar Create()
 	{
-		OKWindowWithItemBar oKWindowWithItemBar = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/Common/OKWindowWithItemBar").GetComponent<OKWindowWithItemBar>();
-		return oKWindowWithItemBar;
+		return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/Common/OKWindowWithItemBar").GetComponent<OKWindowWithItemBar>();
 	}
 
 	protected override void Awake()

@@ -25,8 +25,7 @@ public class OfficialPvResultDetailWindow : UiPanelControl
 	/// <returns>結果ウィンドウ</returns>
 	public static OfficialPvResultDetailWindow Create()
 	{
-		OfficialPvResultDetailWindow window = CommonApi.CreateUi("UI Root (2D)", "ui/OfficialPvWindow/OfficialPvResultDetailWindow").GetComponent<OfficialPvResultDetailWindow>();
-		return window;
+		return CommonApi.CreateUi("UI Root (2D)", "ui/OfficialPvWindow/OfficialPvResultDetailWindow").GetComponent<OfficialPvResultDetailWindow>();
 	}
 
 	/// <summary>

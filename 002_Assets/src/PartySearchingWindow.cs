@@ -103,8 +103,7 @@ public class PartySearchingWindow : UiPanelControl
 	/// </summary>
 	public static PartySearchingWindow Create()
 	{
-		PartySearchingWindow window = CommonApiBase.CreateUi("UI Root (2D)", "ui/PartyWindow/PartySearchingWindow").GetComponent<PartySearchingWindow>();
-		return window;
+		return CommonApiBase.CreateUi("UI Root (2D)", "ui/PartyWindow/PartySearchingWindow").GetComponent<PartySearchingWindow>();
 	}
 
 	// パネルの大きさに合わせて当たり判定の大きさを調整

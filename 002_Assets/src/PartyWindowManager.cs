@@ -13,8 +13,7 @@ public class PartyWindowManager : MonoBehaviour
 
 	public static GameObject Create()
 	{
-		GameObject obj = Instantiate((GameObject)Resources.Load("ui/PartyWindow/PartyWindowManager"));
-		return obj;
+		return Instantiate((GameObject)Resources.Load("ui/PartyWindow/PartyWindowManager"));
 	}
 
 	void Awake()

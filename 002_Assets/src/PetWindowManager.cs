@@ -7,8 +7,7 @@ public class PetWindowManager : MonoBehaviour
 {
     public static PetWindowManager Create()
     {
-        PetWindowManager manager = new GameObject("PetWindowManager").AddComponent<PetWindowManager>();
-        return manager;
+        return new GameObject("PetWindowManager").AddComponent<PetWindowManager>();
     }
 
     IEnumerator Start()

@@ -89,8 +89,7 @@ public class PickupEventListWindow : UiPanelControl
 	{
 		GameObject instantiate = GameObject.Instantiate(bannerProtoObj);
 		instantiate.SetActive(true);
-		PickupEventListBanner bannerObj = instantiate.GetComponent<PickupEventListBanner>();
-		return bannerObj;
+		return instantiate.GetComponent<PickupEventListBanner>();
 	}
 
 	public override void OnChildClick(GameObject component)

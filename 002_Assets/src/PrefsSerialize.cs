@@ -28,8 +28,7 @@ public class PrefsSerialize
             var json = Encoding.UTF8.GetString(Convert.FromBase64String(@string));
             try
             {
-                var result = JsonConvert.DeserializeObject<T>(json);
-                return result;
+                return JsonConvert.DeserializeObject<T>(json);
             }
             catch (JsonException)
             {

@@ -62,8 +62,7 @@ public class QuestConfirmMenu : UiPanelControl
     public static QuestConfirmMenu Create()
     {
         GameObject obj = CommonApiBase.CreateUi( GameConstants.UI_ROOT_PATH, "ui/QuestWindow/QuestConfirmWindow" );
-        QuestConfirmMenu window = obj.GetComponent<QuestConfirmMenu>();
-        return window;
+        return obj.GetComponent<QuestConfirmMenu>();
     }
 
     /// <summary>

@@ -1692,8 +1692,7 @@ public class QuestDetailMenu : UiPanelControl
 
     private YesNoExec OpenYesNoDialog(string titleText, string messageText, System.Action<bool> onCloseCallback)
     {
-        var menu = YesNoExec.Create(onCloseCallback, titleText, messageText);
-        return menu;
+        return YesNoExec.Create(onCloseCallback, titleText, messageText);
     }
 
     private YesNoExec OpenYesNoDialog(string titleText, string messageText, string yesButtonText, string noButtonText, System.Action<bool> onCloseCallback)
@@ -1712,8 +1711,7 @@ public class QuestDetailMenu : UiPanelControl
 
     private QuestFinishMenu OpenQuestFinishDialog()
     {
-        var menu = QuestFinishMenu.Create();
-        return menu;
+        return QuestFinishMenu.Create();
     }
 
     private QuestTargetItemSelectMenu OpenQuestTargetItemSelectDialog()

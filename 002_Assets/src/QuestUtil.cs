@@ -72,8 +72,7 @@ public sealed class QuestUtil : QuestUtilBase
         if (flag == 0) {
             PlayerPrefs.SetInt("INFO_PANEL_DISP", 1);
         }
-        var ret = QuestUtil.CreateQuestMenu(QuestOrderCategoryMenu.MenuType.NPC,false, _shop_no);
-        return ret;
+        return QuestUtil.CreateQuestMenu(QuestOrderCategoryMenu.MenuType.NPC,false, _shop_no);
     }
 
     /// <summary>

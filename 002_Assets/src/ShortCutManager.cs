@@ -999,8 +999,7 @@ public class ShortCutManager : MonoBehaviour
         {
             _ele = GlobalResources.instance.skillItemData.FindSkill(_trigger);
         }
-        SpecialShortcutData data = new SpecialShortcutData(_ele);
-        return data;
+        return new SpecialShortcutData(_ele);
     }
 
     public bool ItemInfoCreate( InventoryListResponsePacket in_resPacket, long in_itemUniqueID, ref ItemShortcutData itemShortcutData )

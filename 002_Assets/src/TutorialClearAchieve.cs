@@ -50,8 +50,7 @@ public class TutorialClearAchieve {
 	/// チュートリアルクリア判定
 	/// </summary>
 	public static bool IsTutorialClearAchieve(int playerNo) {
-		bool f = PlayerPrefs.GetInt(GetKey(playerNo), 0) == 1 ? true : false;
-		return f;
+		return PlayerPrefs.GetInt(GetKey(playerNo), 0) == 1 ? true : false;
 	}
 
 	private static string GetKey(int playerNo) {

@@ -50,8 +50,7 @@ public class TutorialMovieMenu : UiPanelControl {
 	public static TutorialMovieMenu Create()
 	{
 		GameObject obj = CommonApiBase.CreateUi("UI Root (2D)", "ui/TutorialMovie/TutorialMovieMenu");
-		TutorialMovieMenu menu = obj.GetComponent<TutorialMovieMenu>();
-		return menu;
+		return obj.GetComponent<TutorialMovieMenu>();
 	}
 
 	protected override void Awake() {

@@ -126,8 +126,7 @@ public class UpgradeFilterSettingWindow : UiPanelControl
     }
     public static UpgradeFilterSettingWindow Create()
     {
-        UpgradeFilterSettingWindow ret = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/EquipUpgrade/UpgradeFilterSettingWindow").GetComponent<UpgradeFilterSettingWindow>();
-        return ret;
+        return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/EquipUpgrade/UpgradeFilterSettingWindow").GetComponent<UpgradeFilterSettingWindow>();
     }
 
     public void Init(Action<UpgradeFilteringSetting,bool> dst,UpgradeFilteringSetting setting)

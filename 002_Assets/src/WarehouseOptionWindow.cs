@@ -54,8 +54,7 @@ public class WarehouseOptionWindow : UiPanelControl
 	public static WarehouseOptionWindow Create()
 	{
 		var ui_object = CommonApiBase.CreateUi("UI Root (2D)", "ui/Warehouse/WarehouseOptionWindow", true);
-		WarehouseOptionWindow window = ui_object.GetComponent<WarehouseOptionWindow>();
-		return window;
+		return ui_object.GetComponent<WarehouseOptionWindow>();
 	}
 
 	/// <summary>

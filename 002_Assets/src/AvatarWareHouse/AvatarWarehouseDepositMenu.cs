@@ -56,8 +56,7 @@ namespace AvatarWareHouse
 
         public static GameObject Create()
         {
-            GameObject go = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/AvatarWarehouse/AvatarWarehouseDepositMenu");
-            return go;
+            return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/AvatarWarehouse/AvatarWarehouseDepositMenu");
         }
 
         private void Start()

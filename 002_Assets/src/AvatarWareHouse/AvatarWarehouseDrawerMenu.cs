@@ -70,8 +70,7 @@ namespace AvatarWareHouse
 
         public static GameObject Create()
         {
-            GameObject menu = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/AvatarWarehouse/AvatarWarehouseDrawerMenu");
-            return menu;
+            return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/AvatarWarehouse/AvatarWarehouseDrawerMenu");
         }
         private void Start()
         {

@@ -85,8 +85,7 @@ namespace MyRoom {
 		//	短縮メニューの生成
 		FurnitureBuildShorteningMenu CreateShorteningMenu() {
 			GameObject obj = CommonApiBase.CreateUi( GameConstants.UI_ROOT_PATH, ShorteningMenuPrefasPath );
-			var menu = obj.GetComponent<FurnitureBuildShorteningMenu>();
-			return menu;
+			return obj.GetComponent<FurnitureBuildShorteningMenu>();
 		}
 		
 		//	選択したモノの製作情報を書き換える

@@ -87,8 +87,7 @@ namespace RecyclePoint
 		/// <returns></returns>
 		public static GameObject Create()
 		{
-			GameObject windowCanvas = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/RecyclePoint/RecyclePointConvertMenu");
-			return windowCanvas;
+			return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/RecyclePoint/RecyclePointConvertMenu");
 		}
 
 		protected override void Awake()

@@ -126,8 +126,7 @@ namespace RecyclePoint {
 		UIFocusableComponent focus = null;
 
 		public static GameObject Create(){
-			var root = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/RecyclePoint/RecyclePointTradeMenu");
-			return root;
+			return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/RecyclePoint/RecyclePointTradeMenu");
 		}
 
 		protected override void Awake() {

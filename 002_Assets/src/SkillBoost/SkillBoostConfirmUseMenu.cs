@@ -83,8 +83,7 @@ namespace SkillBoost
         public static SkillBoostConfirmUseMenu Create()
         {
             GameObject UiObj = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/SkillBoost/SkillBoostConfirmUseMenu");
-            SkillBoostConfirmUseMenu SkillBoostWindow = UiObj.GetComponent<SkillBoostConfirmUseMenu>();
-            return SkillBoostWindow;
+            return UiObj.GetComponent<SkillBoostConfirmUseMenu>();
         }
 
         /// <summary>

@@ -77,8 +77,7 @@ namespace UGUI {
             touchScreen.stickInputEvent += () => {
                 float xValue = PadInput.GetAxis(PadInput.Axes.CameraX);
                 float yValue = PadInput.GetAxis(PadInput.Axes.CameraY);
-                Vector2 pos = new Vector2(xValue, yValue);
-                return pos;
+                return new Vector2(xValue, yValue);
             };
             touchScreen.zoomInputEvent += () => {
                 float zoomVal = PadInput.GetButton(PadInput.Axes.ZoomOut) ? 10 * Time.deltaTime : 0;

@@ -347,8 +347,7 @@ namespace UGUI
 				if (idxBottom >= 0)
 				{
 					int distance = idxBottom - idxHead;
-					string tag = message.Substring(idxHead, distance + 1);
-					return tag;
+					return message.Substring(idxHead, distance + 1);
 				}
 			}
 			return string.Empty;

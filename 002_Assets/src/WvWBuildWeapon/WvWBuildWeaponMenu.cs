@@ -81,8 +81,7 @@ namespace WvWBuildWeapon
 
         public static GameObject Create()
         {
-            var resObj = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/WvW/WvWBuildWeapon/WvWBuildWeaponMenu");
-            return resObj;
+            return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/WvW/WvWBuildWeapon/WvWBuildWeaponMenu");
         }
 
         protected override void Awake()

@@ -337,8 +337,7 @@ public class WvWReturnLobbyWindow : UiPanelControl
     /// </summary>
     public static WvWReturnLobbyWindow Create()
     {
-        WvWReturnLobbyWindow window = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/WvW/WvWReturnLobbyWindow").GetComponent<WvWReturnLobbyWindow>();
-        return window;
+        return CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/WvW/WvWReturnLobbyWindow").GetComponent<WvWReturnLobbyWindow>();
     }
 
     protected override void Awake()

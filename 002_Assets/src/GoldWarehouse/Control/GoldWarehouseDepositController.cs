@@ -58,8 +58,7 @@ namespace GoldWarehouse.Control
 		public static GoldWarehouseDepositController Create()
 		{
 			GameObject obj = new GameObject( "GoldWarehouseDepositController" );
-			GoldWarehouseDepositController comp = obj.AddComponent<GoldWarehouseDepositController>();
-			return comp;
+			return obj.AddComponent<GoldWarehouseDepositController>();
 		}
 
 		void Awake()

@@ -47,8 +47,7 @@ namespace GoldWarehouse.Control
 		public static GoldWarehouseDrawerController Create()
 		{
 			GameObject obj = new GameObject( "GoldWarehouseDrawerController" );
-			GoldWarehouseDrawerController comp = obj.AddComponent<GoldWarehouseDrawerController>();
-			return comp;
+			return obj.AddComponent<GoldWarehouseDrawerController>();
 		}
 
 		void Awake()

@@ -107,8 +107,7 @@ namespace GoldWarehouse.UI
 		public static GoldWarehouseConfirmWindow Create()
 		{
 			var winObj = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/GoldWarehouse/GoldWarehouseConfirmWindow");
-			var comp = winObj.GetComponent<GoldWarehouseConfirmWindow>();
-			return comp;
+			return winObj.GetComponent<GoldWarehouseConfirmWindow>();
 		}
 
 		/// <summary>

@@ -20,8 +20,7 @@ namespace Reincarnation.Control{
 		/// </summary>
 		public static ReincarnationCostItemSelectController Create(){
 			GameObject obj = new GameObject("ReincarnationCostItemSelectController");
-			ReincarnationCostItemSelectController selectControl = obj.AddComponent<ReincarnationCostItemSelectController> ();
-			return selectControl;
+			return obj.AddComponent<ReincarnationCostItemSelectController> ();
 		}
 
 		void Awake(){

@@ -128,8 +128,7 @@ namespace Reincarnation.UI{
 		/// </summary>
 		public static ReincarnationCostItemSelectWindow Create(){
 			GameObject obj = CommonApiBase.CreateUi (GameConstants.UI_ROOT_PATH, "ui/ReincarnationWindow/ReincarnationCostItemSelectWindow", true);
-			ReincarnationCostItemSelectWindow result = obj.GetComponent<ReincarnationCostItemSelectWindow> ();
-			return result;
+			return obj.GetComponent<ReincarnationCostItemSelectWindow> ();
 		}
 
 		protected override void Awake(){

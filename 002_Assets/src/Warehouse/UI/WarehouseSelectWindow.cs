@@ -61,8 +61,7 @@ namespace Warehouse.UI
 		public static WarehouseSelectWindow Create()
 		{
 			var ui_object = CommonApiBase.CreateUi(GameConstants.UI_ROOT_PATH, "ui/Warehouse/WarehouseSelectWindow", true);
-			WarehouseSelectWindow window = ui_object.GetComponent<WarehouseSelectWindow>();
-			return window;
+			return ui_object.GetComponent<WarehouseSelectWindow>();
 		}
 
 		/// <summary>
