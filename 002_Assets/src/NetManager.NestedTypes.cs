@@ -184,8 +184,8 @@ public partial class NetManager : UnityEngine.MonoBehaviour
 			{
 				context.match = MatchAll;
 			}
-			waitSeconds = waitTime.HasValue ? waitTime.Value : 15f;
-			addWaitSeconds = waitAddTime.HasValue ? waitAddTime.Value : 15f;
+			waitSeconds = waitTime.HasValue ? waitTime.Value : packetExchangeWaitToDialog;
+			addWaitSeconds = waitAddTime.HasValue ? waitAddTime.Value : packetExchangeAddWaitTime;
 			if (context.requestPaket == null)
 			{
 				return false;
