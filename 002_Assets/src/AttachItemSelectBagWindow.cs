@@ -423,14 +423,14 @@ public class AttachItemSelectBagWindow : UiPanelControl
 			bags[i].itemElement = elem;
 			bags[i].index = i + 1;
 			//装備しているアイテムは除く
-			if (elem.itemKind == 2 || elem.itemKind == 3)
+			if (elem.itemKind == (int)ItemElementBase.NewItemKind.WEAPON || elem.itemKind == (int)ItemElementBase.NewItemKind.ARMOR)
 			{
                 if (System.Array.FindIndex(m_EQListPacket.inEquipItemList, id => bags[i].itemUniqueNo == id) >= 0)
                 {
                     continue;
                 }
             }
-			else if (elem.itemKind == 6 || elem.itemKind == 7)
+			else if (elem.itemKind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON || elem.itemKind == (int)ItemElementBase.NewItemKind.AVATAR_ARMOR)
 			{
                 if (System.Array.FindIndex(m_EQListPacket.avatarItemList, id => bags[i].itemUniqueNo == id) >= 0)
                 {
@@ -612,7 +612,7 @@ public class AttachItemSelectBagWindow : UiPanelControl
 				m_BarList[i].SetLabel(elem.jpName, string.Empty);
 				m_BarList[i].SetRegisterMark(false, false, new Color32(255, 0, 0, 255), new Color32(0, 0, 0, 255));
 				//装備品の場合
-				if (elem.itemKind == 2 || elem.itemKind == 3)
+				if (elem.itemKind == (int)ItemElementBase.NewItemKind.WEAPON || elem.itemKind == (int)ItemElementBase.NewItemKind.ARMOR)
 				{
 					bool isEquipment = System.Array.FindIndex(m_EQListPacket.inEquipItemList, id => list[list_idx].itemUniqueNo == id) >= 0;
 					bool isShortCut = elem.isShortCut > 0 ? ShortCutManager.m_inst.myCharaShortcut.IsShortCut(list[list_idx].itemUniqueNo) : false;
@@ -625,7 +625,7 @@ public class AttachItemSelectBagWindow : UiPanelControl
 						m_BarList[i].SetEquipMark(isShortCut, "S", new Color32(0, 200, 255, 255), new Color32(0, 0, 255, 255));
 					}
 
-					if (elem.itemKind == 2)
+					if (elem.itemKind == (int)ItemElementBase.NewItemKind.WEAPON)
 					{
 						m_BarList[i].SetWeaponInfo(m_WeaponUniqueInfoList[list[list_idx].itemUniqueNo]);
 					}
@@ -638,7 +638,7 @@ public class AttachItemSelectBagWindow : UiPanelControl
 					}
 				}
 				//アバターの場合
-				else if (elem.itemKind == 6 || elem.itemKind == 7)
+				else if (elem.itemKind == (int)ItemElementBase.NewItemKind.AVATAR_WEAPON || elem.itemKind == (int)ItemElementBase.NewItemKind.AVATAR_ARMOR)
 				{
 					bool isEquipment = System.Array.FindIndex(m_EQListPacket.avatarItemList, id => list[list_idx].itemUniqueNo == id) >= 0;
 					m_BarList[i].SetEquipMark(isEquipment, "E", new Color32(255, 0, 0, 255), new Color32(0, 0, 0, 255));

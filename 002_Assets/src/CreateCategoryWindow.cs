@@ -753,7 +753,7 @@ public class CreateCategoryWindow : UiPanelControl
             // 検査するアイテム
             ItemElement ckItemElement = GlobalResources.instance.itemData.find(bag.itemNo);
 
-            if (bag.locked == false && ckItemElement.itemKind == 2)
+            if (bag.locked == false && ckItemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
             {
                 return true;
             }
@@ -767,7 +767,7 @@ public class CreateCategoryWindow : UiPanelControl
             // 検査するアイテム
             ItemElement ckItemElement = GlobalResources.instance.itemData.find(bag.itemNo);
 
-            if (bag.locked == false && ckItemElement.itemKind == 2)
+            if (bag.locked == false && ckItemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
             {
                 return true;
             }

@@ -331,8 +331,8 @@ public class CreateItemDetailWindow : UiPanelControl
     private string GetItemLevelText( ItemElement material, int minLevel )
     {
         if (0 < minLevel) {
-            if ( material.itemKind == 2 ||
-                (material.itemKind == 3 && material.itemsubKind != 4 && material.itemsubKind != 42) )
+            if ( material.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON ||
+                (material.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && material.itemsubKind != 4 && material.itemsubKind != 42) )
             {
                 return "Lv" + minLevel;
             }
@@ -348,8 +348,8 @@ public class CreateItemDetailWindow : UiPanelControl
      */
     private string GetItemRankText( ItemElement material )
     {
-        if ( material.itemKind == 2 ||
-            (material.itemKind == 3 && material.itemsubKind != 4 && material.itemsubKind != 42) )
+        if ( material.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON ||
+            (material.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && material.itemsubKind != 4 && material.itemsubKind != 42) )
         {
             return StringTable.GetStringTable(StringTable.TableData.RARITY) + material.itemLv;
         }
@@ -371,7 +371,7 @@ public class CreateItemDetailWindow : UiPanelControl
         {
             if ( MaterialItemizes[materialIndex].allNum >= MATERIAL_MAX_NUM ) break;
 
-            if ( ele.itemKind == 2 || ele.itemKind == 3 )
+            if ( ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR )
             {
                 // 既に素材として選択しているか
                 if ( IsUsedMaterialItem( matItems[j].itemUniqueNo ) ) continue;
@@ -390,7 +390,7 @@ public class CreateItemDetailWindow : UiPanelControl
             MaterialItemizes[materialIndex].allNum += num;
 
             // 装備品は以降素材を見ない
-            if ( ele.itemKind == 2 || ele.itemKind == 3 )
+            if ( ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR )
             {
                 MaterialItemizes[materialIndex].allNum = matItems.Length;
                 break;
@@ -448,7 +448,7 @@ public class CreateItemDetailWindow : UiPanelControl
             InventoryListResponsePacket.Bag[] matItems = 
                 CreateWindowManager.m_inst.GetMaterialItems(materials[i].itemNo, m_recipe.createMaterialInfos[i].item_level, isCheckItemLevel, false);
 
-            if( materials[i].itemKind == 2 )
+            if( materials[i].itemKind == (byte)ItemElementBase.NewItemKind.WEAPON )
             {
                 ItemInfoWeaponResponsePacket[] weaponItems = new ItemInfoWeaponResponsePacket[matItems.Length];
                 for ( int j = 0; j < matItems.Length; ++j )
@@ -472,7 +472,7 @@ public class CreateItemDetailWindow : UiPanelControl
                 // どの素材も強化回数全て同値
                 if ( upgradeCount == null || maxUpgradeID <= 0 ) continue;
             }
-            else if( materials[i].itemKind == 3 )
+            else if( materials[i].itemKind == (byte)ItemElementBase.NewItemKind.ARMOR )
             {
                 ItemInfoClothingResponsePacket[] armorItems = new ItemInfoClothingResponsePacket[matItems.Length];
                 for ( int j = 0; j < matItems.Length; ++j )
@@ -559,11 +559,11 @@ public class CreateItemDetailWindow : UiPanelControl
     {
         InventoryListResponsePacket.Bag resultItem = in_bag;
         int upgradeCount = 0;
-        if ( itemKind == 2 )
+        if ( itemKind == (byte)ItemElementBase.NewItemKind.WEAPON )
         {
             upgradeCount = CreateWindowManager.m_inst.GetWeaponUniqueInfo( in_bag.itemUniqueNo ).inUpgradeCount;
         }
-        else if ( itemKind == 3 )
+        else if ( itemKind == (byte)ItemElementBase.NewItemKind.ARMOR )
         {
             upgradeCount = CreateWindowManager.m_inst.GetArmorUniqueInfo( in_bag.itemUniqueNo ).inUpgradeCount;
         }
@@ -581,11 +581,11 @@ public class CreateItemDetailWindow : UiPanelControl
                 if ( IsUsedMaterialItem( item.itemUniqueNo ) ) continue;
 
                 int temp = 0;
-                if ( itemKind == 2 )
+                if ( itemKind == (byte)ItemElementBase.NewItemKind.WEAPON )
                 {
                     temp = CreateWindowManager.m_inst.GetWeaponUniqueInfo( item.itemUniqueNo ).inUpgradeCount;
                 }
-                else if ( itemKind == 3 )
+                else if ( itemKind == (byte)ItemElementBase.NewItemKind.ARMOR )
                 {
                     temp = CreateWindowManager.m_inst.GetArmorUniqueInfo( item.itemUniqueNo ).inUpgradeCount;
                 }

@@ -241,7 +241,7 @@ public class CreateSkillItemDetailWindow : UiPanelControl
 	{
 		if (minLevel > 0)
 		{
-			if (material.itemKind == 2 || (material.itemKind == 3 && material.itemsubKind != 4 && material.itemsubKind != 42))
+			if (material.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || (material.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && material.itemsubKind != 4 && material.itemsubKind != 42))
 			{
 				return "Lv" + minLevel;
 			}
@@ -251,7 +251,7 @@ public class CreateSkillItemDetailWindow : UiPanelControl
 
 	private string GetItemRankText(ItemElement material)
 	{
-		if (material.itemKind == 2 || (material.itemKind == 3 && material.itemsubKind != 4 && material.itemsubKind != 42))
+		if (material.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || (material.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && material.itemsubKind != 4 && material.itemsubKind != 42))
 		{
 			return StringTable.GetStringTable(StringTable.TableData.ID_COMMON_TEXT_31984) + material.itemLv;
 		}
@@ -267,7 +267,7 @@ public class CreateSkillItemDetailWindow : UiPanelControl
 			{
 				break;
 			}
-			if (ele.itemKind == 2 || ele.itemKind == 3)
+			if (ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 			{
 				if (this.IsUsedMaterialItem(materialItems[index].itemUniqueNo))
 				{
@@ -283,7 +283,7 @@ public class CreateSkillItemDetailWindow : UiPanelControl
 			CreateItemDetailWindow.MaterialInfo item = new CreateItemDetailWindow.MaterialInfo(count, materialItems[index].itemUniqueNo);
 			this.MaterialItemizes[materialIndex].materialInfos.Add(item);
 			this.MaterialItemizes[materialIndex].allNum += count;
-			if (ele.itemKind == 2 || ele.itemKind == 3)
+			if (ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 			{
 				this.MaterialItemizes[materialIndex].allNum = materialItems.Length;
 				break;
@@ -309,11 +309,11 @@ public class CreateSkillItemDetailWindow : UiPanelControl
 		bool notSkill = CreateWindowManager.m_inst.createType != CreateWindowManager.CreateType.SKILL;
 		for (int i = 0; i < this.materials.Length; i++)
 		{
-			if (this.materials[i].itemKind == 2 || this.materials[i].itemKind == 3)
+			if (this.materials[i].itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || this.materials[i].itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 			{
 				long selectedId = 0L;
 				InventoryListResponsePacket.Bag[] materialItems = global::CreateWindowManager.m_inst.GetMaterialItems(this.materials[i].itemNo, this.m_recipe.createMaterialInfos[i].item_level, notSkill, false);
-				if (this.materials[i].itemKind == 2)
+				if (this.materials[i].itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 				{
 					ItemInfoWeaponResponsePacket[] weaponInfos = new ItemInfoWeaponResponsePacket[materialItems.Length];
 					for (int j = 0; j < materialItems.Length; j++)
@@ -337,7 +337,7 @@ public class CreateSkillItemDetailWindow : UiPanelControl
 						continue;
 					}
 				}
-				else if (this.materials[i].itemKind == 3)
+				else if (this.materials[i].itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 				{
 					ItemInfoClothingResponsePacket[] armorInfos = new ItemInfoClothingResponsePacket[materialItems.Length];
 					for (int l = 0; l < materialItems.Length; l++)
@@ -366,7 +366,7 @@ public class CreateSkillItemDetailWindow : UiPanelControl
 		}
 		for (int n = 0; n < this.materials.Length; n++)
 		{
-			if (this.materials[n].itemKind == 2 || this.materials[n].itemKind == 3)
+			if (this.materials[n].itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || this.materials[n].itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 			{
 				int freeCount = 0;
 				InventoryListResponsePacket.Bag[] materialItems2 = global::CreateWindowManager.m_inst.GetMaterialItems(this.materials[n].itemNo, this.m_recipe.createMaterialInfos[n].item_level, notSkill, false);
@@ -408,11 +408,11 @@ public class CreateSkillItemDetailWindow : UiPanelControl
 	{
 		InventoryListResponsePacket.Bag result = in_bag;
 		int minUpgrade = 0;
-		if (itemKind == 2)
+		if (itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			minUpgrade = global::CreateWindowManager.m_inst.GetWeaponUniqueInfo(in_bag.itemUniqueNo).inUpgradeCount;
 		}
-		else if (itemKind == 3)
+		else if (itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			minUpgrade = global::CreateWindowManager.m_inst.GetArmorUniqueInfo(in_bag.itemUniqueNo).inUpgradeCount;
 		}
@@ -426,11 +426,11 @@ public class CreateSkillItemDetailWindow : UiPanelControl
 					if (!this.IsUsedMaterialItem(bag.itemUniqueNo))
 					{
 						int upgrade = 0;
-						if (itemKind == 2)
+						if (itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 						{
 							upgrade = global::CreateWindowManager.m_inst.GetWeaponUniqueInfo(bag.itemUniqueNo).inUpgradeCount;
 						}
-						else if (itemKind == 3)
+						else if (itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 						{
 							upgrade = global::CreateWindowManager.m_inst.GetArmorUniqueInfo(bag.itemUniqueNo).inUpgradeCount;
 						}

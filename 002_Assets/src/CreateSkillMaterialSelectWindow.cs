@@ -230,7 +230,7 @@ public class CreateSkillMaterialSelectWindow : UiPanelControl
 		bool flag = itemInfo.HasValue && (CommonUtil.GetUnlockEquipLvItemCharaName(itemInfo.Value) != string.Empty || CommonUtil.GetItemTypeEnhanced(itemInfo.Value));
 		component.SetInfo(base.gameObject, SELECT_METHOD_NAME, ele, -1, materialNeedCount, haveItemNum, WINDOW_HALF_SIZE, flag);
 		barList.Add(component);
-		if (ele.itemKind == 2)
+		if (ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			if (itemInfo.HasValue)
 			{
@@ -240,7 +240,7 @@ public class CreateSkillMaterialSelectWindow : UiPanelControl
 				component.SetWeaponInfo(weaponItemInfo, ele, haveItemNum);
 			}
 		}
-		else if (ele.itemKind == 3 && itemInfo.HasValue)
+		else if (ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && itemInfo.HasValue)
 		{
 			CreateMaterialSelectWindow.ArmorItemInfo armorItemInfo = new CreateMaterialSelectWindow.ArmorItemInfo();
 			armorItemInfo.bag = itemInfo.Value;
@@ -254,7 +254,7 @@ public class CreateSkillMaterialSelectWindow : UiPanelControl
 		bool isWornShow = CreateWindowManager.m_inst.createType != CreateWindowManager.CreateType.SKILL;
 		int key = SortedIndexDict.FirstOrDefault((KeyValuePair<int, int> x) => x.Value == index).Key;
 		InventoryListResponsePacket.Bag[] materialItems = CreateWindowManager.m_inst.GetMaterialItems(material.itemNo, m_recipe.createMaterialInfos[key].item_level, isWornShow, false);
-		if (material.itemKind == 2)
+		if (material.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			List<CreateMaterialSelectWindow.WeaponItemInfo> list = new List<CreateMaterialSelectWindow.WeaponItemInfo>();
 			InventoryListResponsePacket.Bag[] array = materialItems;
@@ -271,7 +271,7 @@ public class CreateSkillMaterialSelectWindow : UiPanelControl
 			}
 			WeaponItemInfoArrays.Add(list.ToArray());
 		}
-		else if (material.itemKind == 3)
+		else if (material.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			List<CreateMaterialSelectWindow.ArmorItemInfo> list2 = new List<CreateMaterialSelectWindow.ArmorItemInfo>();
 			InventoryListResponsePacket.Bag[] array = materialItems;
@@ -322,7 +322,7 @@ public class CreateSkillMaterialSelectWindow : UiPanelControl
 	public void SelectExec(int in_no)
 	{
 		ItemElement mat = materials[in_no].materialItemElement;
-		if (mat.itemKind == 2)
+		if (mat.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			int infoCount = GetInfoCount(in_no, MaterialSelectItemBagWindow.SelectType.Weapon);
 			selectBagWindow.SetInfo(WeaponItemInfoArrays[infoCount], in_no, SelectItemIdArray);
@@ -346,12 +346,12 @@ public class CreateSkillMaterialSelectWindow : UiPanelControl
 		{
 			if (type == MaterialSelectItemBagWindow.SelectType.Weapon)
 			{
-				if (materials[i].materialItemElement.itemKind == 2)
+				if (materials[i].materialItemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 				{
 					num++;
 				}
 			}
-			else if (materials[i].materialItemElement.itemKind == 3)
+			else if (materials[i].materialItemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 			{
 				num++;
 			}
@@ -425,7 +425,7 @@ public class CreateSkillMaterialSelectWindow : UiPanelControl
 	{
 		for (int i = 0; i < MaterialItemizeList.Count; i++)
 		{
-			if ((MaterialItemizeList[i].materialItemElement.itemKind != 2 && MaterialItemizeList[i].materialItemElement.itemKind != 3 && MaterialItemizeList[i].materialItemElement.itemKind != 6 && MaterialItemizeList[i].materialItemElement.itemKind != 7) || MaterialItemizeList[i].materialInfos.Count <= 0 || MaterialItemizeList[i].materialInfos.Count > 1)
+			if ((MaterialItemizeList[i].materialItemElement.itemKind != (byte)ItemElementBase.NewItemKind.WEAPON && MaterialItemizeList[i].materialItemElement.itemKind != (byte)ItemElementBase.NewItemKind.ARMOR && MaterialItemizeList[i].materialItemElement.itemKind != (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON && MaterialItemizeList[i].materialItemElement.itemKind != (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR) || MaterialItemizeList[i].materialInfos.Count <= 0 || MaterialItemizeList[i].materialInfos.Count > 1)
 			{
 				continue;
 			}

@@ -684,11 +684,11 @@ public class CrystalCaseItemSelectMenu : UiPanelControl
 					return aObj.itemNo - bObj.itemNo;
 				}
 
-				if (aObj.itemKind == 4) {
+				if (aObj.itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION) {
 					return 1;
 				}
 
-				if (bObj.itemKind == 4) {
+				if (bObj.itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION) {
 					return -1;
 				}
 				return aObj.itemKind  - bObj.itemKind;
@@ -730,12 +730,12 @@ public class CrystalCaseItemSelectMenu : UiPanelControl
                     return a.ItemElement.itemNo - b.ItemElement.itemNo;
                 }
 
-                if (a.ItemElement.itemKind == 4)
+                if (a.ItemElement.itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION)
                 {
                     return 1;
                 }
 
-                if (b.ItemElement.itemKind == 4)
+                if (b.ItemElement.itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION)
                 {
                     return -1;
                 }

@@ -285,7 +285,7 @@ public class EQUpgradeCheckWindow : UiPanelControl
 			{
 				matItem.itemUniqueNo = it.itemUniqueNo;
 				ItemElement ele = GlobalResources.instance.itemData.find(it.itemNo);
-				if (ele.itemKind == 1)
+				if (ele.itemKind == (byte)ItemElementBase.NewItemKind.USE)
 				{
 					yield return ShortCutManager.m_inst.ItemShortCutUpdate(it.itemUniqueNo);
 				}

@@ -434,11 +434,11 @@ public class EQUpgradeWindowManager : MonoBehaviour
 				bag2.itemElement = itemElement;
 				bag2.index = l + 1;
 				this.bagList[l] = bag2;
-				if (itemElement.itemKind == 2)
+				if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 				{
 					this.WeaponInfoGet(ref bag2);
 				}
-				else if (itemElement.itemKind == 3)
+				else if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 				{
 					this.ArmorInfoGet(ref bag2);
 				}
@@ -454,7 +454,7 @@ public class EQUpgradeWindowManager : MonoBehaviour
 				bag3.itemElement = itemElement2;
 				bag3.index = num2 + 1;
 				this.inventoryInfoList[num][num2] = bag3;
-				if (itemElement2.itemKind == 2)
+				if (itemElement2.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 				{
 					if (garageIdx >= num)
 					{
@@ -465,7 +465,7 @@ public class EQUpgradeWindowManager : MonoBehaviour
 						coroutineList.Add(base.StartCoroutine(this.WeaponInfoGet(this.inventoryInfoList[num][num2].itemUniqueNo)));
 					}
 				}
-				else if (itemElement2.itemKind == 3)
+				else if (itemElement2.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 				{
 					if (garageIdx >= num)
 					{
@@ -773,7 +773,7 @@ public class EQUpgradeWindowManager : MonoBehaviour
 			ItemElement itemElement = GlobalResources.instance.itemData.find(bag2.itemNo);
 			if (itemElement != null)
 			{
-				if ((itemElement.itemKind == 2 || itemElement.itemKind == 3) && !equips.Contains(bag2.itemUniqueNo) && itemElement.isSale != 0 && !bag2.locked && !this.IsUpgradeItemCheck(bag2, itemElement) && !this.IsRareItemCheck(bag2, itemElement) && this.upgradeTargetItem.itemUniqueNo != bag2.itemUniqueNo)
+				if ((itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR) && !equips.Contains(bag2.itemUniqueNo) && itemElement.isSale != 0 && !bag2.locked && !this.IsUpgradeItemCheck(bag2, itemElement) && !this.IsRareItemCheck(bag2, itemElement) && this.upgradeTargetItem.itemUniqueNo != bag2.itemUniqueNo)
 				{
 					int num2 = this.CalcurateUpgradeExp(bag2);
 					if (num <= 0)
@@ -928,7 +928,7 @@ public class EQUpgradeWindowManager : MonoBehaviour
 
 	public bool IsUpgradeItemCheck(InventoryListResponsePacket.Bag item, ItemElement itemElement)
 	{
-		if (itemElement.itemKind == 2)
+		if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			ItemInfoWeaponResponsePacket itemInfoWeaponResponsePacket = this.m_WeaponUniqueDict[item.itemUniqueNo];
 			if (itemInfoWeaponResponsePacket.Exp > 0 && itemInfoWeaponResponsePacket.inUpgradeCount == 1)
@@ -940,7 +940,7 @@ public class EQUpgradeWindowManager : MonoBehaviour
 				return true;
 			}
 		}
-		else if (itemElement.itemKind == 3)
+		else if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			ItemInfoClothingResponsePacket itemInfoClothingResponsePacket = this.m_ClothUniqueDict[item.itemUniqueNo];
 			if (itemInfoClothingResponsePacket.Exp > 0 && itemInfoClothingResponsePacket.inUpgradeCount == 1)
@@ -961,7 +961,7 @@ public class EQUpgradeWindowManager : MonoBehaviour
 		{
 			return true;
 		}
-		if (itemElement.itemKind == 2)
+		if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			if (item.uneven_reduce != 1)
 			{
@@ -986,7 +986,7 @@ public class EQUpgradeWindowManager : MonoBehaviour
 				return true;
 			}
 		}
-		else if (itemElement.itemKind == 3)
+		else if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			ItemInfoClothingResponsePacket itemInfoClothingResponsePacket = this.m_ClothUniqueDict[item.itemUniqueNo];
 			if (itemInfoClothingResponsePacket.element_no > 0)
@@ -1083,12 +1083,12 @@ public class EQUpgradeWindowManager : MonoBehaviour
 		{
 			num = Mathf.FloorToInt(num * 1.25f);
 		}
-		if (itemElement.itemKind == 2)
+		if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			int exp = GlobalResources.instance.itemLevelData.find(this.m_WeaponUniqueDict[item.itemUniqueNo].inUpgradeCount).exp;
 			num += Mathf.FloorToInt((this.m_WeaponUniqueDict[item.itemUniqueNo].Exp + (float)exp) / 3f);
 		}
-		else if (itemElement.itemKind == 3)
+		else if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			int exp2 = GlobalResources.instance.itemLevelData.find(this.m_ClothUniqueDict[item.itemUniqueNo].inUpgradeCount).exp;
 			num += Mathf.FloorToInt((this.m_ClothUniqueDict[item.itemUniqueNo].Exp + (float)exp2) / 3f);

@@ -672,12 +672,12 @@ public class ElementCaseItemSelectMenu : UiPanelControl
                         return a.ItemElement.itemNo - b.ItemElement.itemNo;
                     }
 
-                    if (a.ItemElement.itemKind == 4)
+                    if (a.ItemElement.itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION)
                     {
                         return +1;
                     }
 
-                    if (b.ItemElement.itemKind == 4)
+                    if (b.ItemElement.itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION)
                     {
                         return -1;
                     }
@@ -721,12 +721,12 @@ public class ElementCaseItemSelectMenu : UiPanelControl
                         return a.ItemElement.itemNo - b.ItemElement.itemNo;
                     }
 
-                    if (a.ItemElement.itemKind == 4)
+                    if (a.ItemElement.itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION)
                     {
                         return +1;
                     }
 
-                    if (b.ItemElement.itemKind == 4)
+                    if (b.ItemElement.itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION)
                     {
                         return -1;
                     }

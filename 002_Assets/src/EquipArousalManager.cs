@@ -428,7 +428,7 @@ public class EquipArousalManager : MonoBehaviour
 	private IEnumerator IsMaterialEquip_Lv(Action<bool> res, InventoryListResponsePacket.Bag item, ItemElement itemEle)
 	{
 		int itemLv = 0;
-		if (itemEle.itemKind == 2)
+		if (itemEle.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			yield return CommonUtil.GetWeaponUniqueInfo(item, delegate(CommonUtilBase.WeaponUniqueInfos arg1)
 			{
@@ -609,11 +609,11 @@ public class EquipArousalManager : MonoBehaviour
 		ItemInfoWeaponResponsePacket wep = null;
 		ItemInfoClothingResponsePacket cloth = null;
 		ItemElement iemEle = GlobalResources.instance.itemData.find(item.Value.itemNo);
-		if (iemEle.itemKind == 2)
+		if (iemEle.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			wep = CommonUtil.GetDisguiseWeaponUniquePacket(item.Value);
 		}
-		else if (iemEle.itemKind == 3 && iemEle.itemsubKind != 4 && iemEle.itemsubKind != 42)
+		else if (iemEle.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && iemEle.itemsubKind != 4 && iemEle.itemsubKind != 42)
 		{
 			cloth = CommonUtil.GetDisguiseClothUniquePacket(item.Value);
 		}

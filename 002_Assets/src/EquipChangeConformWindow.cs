@@ -727,8 +727,8 @@ public class EquipChangeConformWindow : UiPanelControl
             CommonUtilBase.SetActiveRecursively(m_OKButton, true);
             m_OKButton.transform.Find("Label").GetComponent<UILabel>().text = wordingsDic[(int)TEXT_KEY.REMOVE];
             m_CancelButton.transform.localPosition = new Vector3(m_CancelButtonPosX, m_CancelButton.transform.localPosition.y, m_CancelButton.transform.localPosition.z);
-			if((item.itemKind == 2 && currentSelectParts==EquipListResponsePacket.EquipParts.RIGHT)
-                || (item.itemKind == 3 && item.itemsubKind == 42))
+			if((item.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON && currentSelectParts==EquipListResponsePacket.EquipParts.RIGHT)
+                || (item.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && item.itemsubKind == 42))
 			{
                 CommonUtilBase.SetActiveRecursively(m_OKButton, false);
                 m_CancelButton.transform.localPosition = new Vector3(0, m_CancelButton.transform.localPosition.y, m_CancelButton.transform.localPosition.z);

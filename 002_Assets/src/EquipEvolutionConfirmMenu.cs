@@ -144,7 +144,7 @@ public class EquipEvolutionConfirmMenu : UiPanelControl
 			ItemElement ele = GlobalResources.instance.itemData.find(item.itemNo);
 			CommonUtilBase.CreateConnectDialog();
 			m_MatDispBars[i].SetItemInfo(ele);
-			if (ele.itemKind == 2)
+			if (ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 			{
 				yield return CommonUtil.GetWeaponUniqueInfo(item, delegate(CommonUtilBase.WeaponUniqueInfos arg1)
 				{
@@ -154,7 +154,7 @@ public class EquipEvolutionConfirmMenu : UiPanelControl
 					m_MatDispBars[i].CommonParts.SetInfoEx(arg1);
 				});
 			}
-			else if (ele.itemKind == 3)
+			else if (ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 			{
 				yield return CommonUtil.GetClothUniqueInfo(item, delegate(CommonUtilBase.ClothUniqueInfos arg1)
 				{

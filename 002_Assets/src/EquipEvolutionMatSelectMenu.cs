@@ -149,7 +149,7 @@ public class EquipEvolutionMatSelectMenu : UiPanelControl
 						{
 							break;
 						}
-						if (itemElement2.itemKind == 2)
+						if (itemElement2.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 						{
 							if (SelectedAdditionalWeaponItems[select_index][j].itemNo == current.itemNo && m_NowSelectItem.itemUniqueNo != current.itemUniqueNo)
 							{
@@ -162,7 +162,7 @@ public class EquipEvolutionMatSelectMenu : UiPanelControl
 								continue;
 							}
 						}
-						if (itemElement2.itemKind == 3 && SelectedAdditionalWeaponItems[select_index][j].itemNo == current.itemNo && m_NowSelectItem.itemUniqueNo != current.itemUniqueNo)
+						if (itemElement2.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && SelectedAdditionalWeaponItems[select_index][j].itemNo == current.itemNo && m_NowSelectItem.itemUniqueNo != current.itemUniqueNo)
 						{
 							ItemInfoClothingResponsePacket clothInfo = _manager.GetClothInfo(current.itemUniqueNo);
 							if (clothInfo != null && item_level <= clothInfo.inUpgradeCount)
@@ -195,12 +195,12 @@ public class EquipEvolutionMatSelectMenu : UiPanelControl
 				bar.Emark.enabled = true;
 			}
 			ItemElement itemElement = GlobalResources.instance.itemData.find(m_DispItemList[idx].itemNo);
-			if (itemElement.itemKind == 2)
+			if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 			{
 				ItemInfoWeaponResponsePacket infoWeapon = _manager.GetWeaponInfo(m_DispItemList[idx].itemUniqueNo);
 				bar.SetWeaponUniqueInfo(m_DispItemList[idx], infoWeapon);
 			}
-			else if (itemElement.itemKind == 3)
+			else if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 			{
 				ItemInfoClothingResponsePacket infoCloth = _manager.GetClothInfo(m_DispItemList[idx].itemUniqueNo);
 				bar.SetClothUniqueInfo(m_DispItemList[idx], infoCloth);

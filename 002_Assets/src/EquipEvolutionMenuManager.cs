@@ -557,7 +557,7 @@ public class EquipEvolutionMenuManager : MonoBehaviour
             var checkItem = GlobalResources.instance.itemData.find(info.item_no);
             if (checkItem != null)
             {
-                if (checkItem.itemKind == 2 || checkItem.itemKind == 3)
+                if (checkItem.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || checkItem.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
                 {
                     return true;
                 }

@@ -188,7 +188,7 @@ public class EquipPartsBar : MonoBehaviour
 		this.m_Item = in_item;
 		this.CommonParts.SetInfoEx(in_item);
 		this.itemIcon.SetItemInfo(itemEle);
-		if (itemEle.itemKind == 3 && itemEle.itemsubKind == 42)
+		if (itemEle.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && itemEle.itemsubKind == 42)
 		{
 			base.StartCoroutine(this.GetJewelTime());
 		}

@@ -75,7 +75,7 @@ public class PetFoodBar : MonoBehaviour
 
 		
 		// アイテム
-		if(itemElement.itemKind == 2)
+		if(itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			rankRoot.gameObject.SetActive( true );
 			labelName.text = itemElement.jpName;
@@ -85,7 +85,7 @@ public class PetFoodBar : MonoBehaviour
 			}
 		}
 		// 防具
-		else if(itemElement.itemKind == 3)
+		else if(itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			rankRoot.gameObject.SetActive( true );
 			if(itemElement.fixing_owner_flg)
@@ -101,7 +101,7 @@ public class PetFoodBar : MonoBehaviour
 			}
 		}
 		// ペットのエサは同じ
-		else if(itemElement.itemKind == 6 || itemElement.itemKind == 7)
+		else if(itemElement.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON || itemElement.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR)
 		{
 			rankRoot.gameObject.SetActive( false );
 			labelName.text = itemElement.jpName;

@@ -164,10 +164,10 @@ public class PetFoodChooseMenu : UiPanelControl
 			var ele = GlobalResources.instance.itemData.find(it.itemNo);
 			switch(ele.itemKind)
 			{
-			case 2:
+			case (byte)ItemElementBase.NewItemKind.WEAPON:
 				m_UniqueWeaponInfo.Add(it.itemUniqueNo, CommonUtil.GetDisguiseWeaponUniquePacket(it));
 				break;
-			case 3:
+			case (byte)ItemElementBase.NewItemKind.ARMOR:
 				m_UniqueArmorInfo.Add(it.itemUniqueNo, CommonUtil.GetDisguiseClothUniquePacket(it));
 				break;
 			}
@@ -179,10 +179,10 @@ public class PetFoodChooseMenu : UiPanelControl
 			var ele = GlobalResources.instance.itemData.find(it.itemNo);
 			switch(ele.itemKind)
 			{
-			case 2:
+			case (byte)ItemElementBase.NewItemKind.WEAPON:
 				m_UniqueWeaponInfo.Add(it.itemUniqueNo, CommonUtil.GetDisguiseWeaponUniquePacket(it));
 				break;
-			case 3:
+			case (byte)ItemElementBase.NewItemKind.ARMOR:
 				m_UniqueArmorInfo.Add(it.itemUniqueNo, CommonUtil.GetDisguiseClothUniquePacket(it));
 				break;
 			}

@@ -227,11 +227,11 @@ public class SlotItemCheckExec : UiPanelControl
 			this.m_itemNameLabel.text = this.m_itemInfo.m_itemName;
 		}
 		this.m_itemEffectLabel.text = ItemBagUIManager.ItemEffectGet(this.m_itemInfo);
-		if (this.m_element.itemKind == 2)
+		if (this.m_element.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			this.ItemRank = this.m_element.itemLv;
 		}
-		else if (this.m_element.itemKind == 3 && this.m_element.itemsubKind != 4)
+		else if (this.m_element.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && this.m_element.itemsubKind != 4)
 		{
 			this.ItemRank = this.m_element.itemLv;
 		}

@@ -103,7 +103,7 @@ public class SlotItemSelectExec : UiPanelControl
 	{
 		this.m_barPrefab = (GameObject)Resources.Load("ui/SlotItemWindow/SlotItemBar");
 		this.m_barList = new List<SlotItemBar>();
-		if (this.m_itemInfo.m_itemKind == 2)
+		if (this.m_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			foreach (int num in this.m_itemInfo.weoinResPacket.slot_item_no)
 			{
@@ -120,7 +120,7 @@ public class SlotItemSelectExec : UiPanelControl
 				}
 			}
 		}
-		else if (this.m_itemInfo.m_itemKind == 3)
+		else if (this.m_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			foreach (int num2 in this.m_itemInfo.clothResPacket.slot_item_no)
 			{
