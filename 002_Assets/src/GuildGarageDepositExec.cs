@@ -177,7 +177,7 @@ public class GuildGarageDepositExec : MonoBehaviour {
 				bool setBarFlag = false;
 
 				//装備アイテムだったら
-				if (in_itemInfo.m_itemKind == 2 || in_itemInfo.m_itemKind == 3)
+				if (in_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || in_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 				{
 					if (!GenericDictionaryExtention.ContainsKey(m_equipBarList, in_itemInfo.m_itemUniqueID))
 						GenericDictionaryExtention.Add(m_equipBarList, in_itemInfo.m_itemUniqueID, tempBarExec);
@@ -197,7 +197,7 @@ public class GuildGarageDepositExec : MonoBehaviour {
 					}
 				}
 				//ショートカットアイテムだったら
-				else if (in_itemInfo.m_itemKind == 1)
+				else if (in_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.USE)
 				{
 					if (ShortCutManager.m_inst.myCharaShortcut.IsShortCut(in_itemInfo.m_itemUniqueID))
 					{
@@ -236,11 +236,11 @@ public class GuildGarageDepositExec : MonoBehaviour {
 	//アイテム情報をカテゴリごとにリスト化
 	private void ListCategory ( ItemInfo in_itemInfo ) {
 		m_itemList[0].Add(in_itemInfo);
-		if (in_itemInfo.m_itemKind == 1)
+		if (in_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.USE)
 			m_itemList[1].Add(in_itemInfo);
-		else if (in_itemInfo.m_itemKind == 2 || in_itemInfo.m_itemKind == 3)
+		else if (in_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || in_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 			m_itemList[2].Add(in_itemInfo);
-		else if (in_itemInfo.m_itemKind == 4)
+		else if (in_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION)
 			m_itemList[3].Add(in_itemInfo);
 	}
 
@@ -323,7 +323,7 @@ public class GuildGarageDepositExec : MonoBehaviour {
 	private IEnumerator equipUniqueInfoGet ( ItemInfo in_info ) {
 		ItemInfo	itemInfo = in_info;
 		//武具
-		if (itemInfo.m_itemKind == 2)
+		if (itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			ItemInfoWeaponResponsePacket	weaponResPacket	= null;
 			NetManager.inst.SendPacket(new ItemInfoRequestPacket(itemInfo.m_itemUniqueID), true);
@@ -349,7 +349,7 @@ public class GuildGarageDepositExec : MonoBehaviour {
 			}
 		}
 		//防具
-		else if (itemInfo.m_itemKind == 3)
+		else if (itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			ItemInfoClothingResponsePacket	clothingResPacket	= null;
 			NetManager.inst.SendPacket(new ItemInfoRequestPacket(itemInfo.m_itemUniqueID), true);

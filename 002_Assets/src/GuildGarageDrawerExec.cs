@@ -175,7 +175,7 @@ public class GuildGarageDrawerExec : MonoBehaviour {
 				tempBarExec.InfoUpdate();
 				
 				//装備アイテムだったら
-				if (in_itemInfo.m_itemKind == 2 || in_itemInfo.m_itemKind == 3)
+				if (in_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || in_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 				{
 					GenericDictionaryExtention.Add(m_equipBarList, in_itemInfo.m_itemUniqueID, tempBarExec);
 				}
@@ -208,13 +208,13 @@ public class GuildGarageDrawerExec : MonoBehaviour {
 		m_itemList[0].Add(in_itemInfo);
 
 		//消費アイテム
-		if (in_itemInfo.m_itemKind == 1)
+		if (in_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.USE)
 			m_itemList[1].Add(in_itemInfo);
 		//武具アイテム
-		else if (in_itemInfo.m_itemKind == 2 || in_itemInfo.m_itemKind == 3)
+		else if (in_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || in_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 			m_itemList[2].Add(in_itemInfo);
 		//釣りアイテム
-		else if (in_itemInfo.m_itemKind == 4)
+		else if (in_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION)
 			m_itemList[3].Add(in_itemInfo);
 	}
 
@@ -261,7 +261,7 @@ public class GuildGarageDrawerExec : MonoBehaviour {
 	private IEnumerator equipUniqueInfoGet ( ItemInfo in_info ) {
 		ItemInfo itemInfo = in_info;
 		//武具
-		if (itemInfo.m_itemKind == 2)
+		if (itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			ItemInfoWeaponResponsePacket weaponResPacket = null;
 			NetManager.inst.SendPacket(new ItemInfoRequestPacket(itemInfo.m_itemUniqueID), true);
@@ -287,7 +287,7 @@ public class GuildGarageDrawerExec : MonoBehaviour {
 			}
 		}
 		//防具
-		else if (itemInfo.m_itemKind == 3)
+		else if (itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			ItemInfoClothingResponsePacket clothingResPacket = null;
 			NetManager.inst.SendPacket(new ItemInfoRequestPacket(itemInfo.m_itemUniqueID), true);

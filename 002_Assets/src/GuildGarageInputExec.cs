@@ -163,7 +163,7 @@ public class GuildGarageInputExec : MonoBehaviour {
             case ServerApiResult.GAMEAPIRESULT_OK:
                 GuildGarageManager.m_inst.isGarageTouch = true;
                 okWindow.SetLabel("預け入れ", m_itemInfo.m_itemName + "×" + itemNum + "\nを倉庫に預けました。");
-                if (m_itemInfo.m_itemKind == 1) {
+                if (m_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.USE) {
                     yield return ShortCutManager.m_inst.ItemShortCutUpdate( m_itemInfo.m_itemNo );
                 }
                 break;
@@ -205,7 +205,7 @@ public class GuildGarageInputExec : MonoBehaviour {
             case ServerApiResult.GAMEAPIRESULT_OK:
                 GuildGarageManager.m_inst.isGarageTouch = true;
                 yield return GuildManager.CreateOkWindowTask("引き出し", m_itemInfo.m_itemName + "×" + itemNum + "\nを倉庫から引き出しました。");
-                if (m_itemInfo.m_itemKind == 1) {
+                if (m_itemInfo.m_itemKind == (byte)ItemElementBase.NewItemKind.USE) {
                     yield return ShortCutManager.m_inst.ItemShortCutUpdate(m_itemInfo.m_itemNo);
                 }
                 break;

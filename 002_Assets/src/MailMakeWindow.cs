@@ -763,7 +763,7 @@ public class MailMakeWindow : UiPanelControl
 				m_AttachFrameTexture.atlas = m_AttachItemTexture.atlas;
 
 				//アイテム種別が6か7の場合は枠を表示する.
-				if (select_element.itemKind == 6 || select_element.itemKind == 7)
+				if (select_element.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON || select_element.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR)
 				{
 					m_AttachFrameTexture.enabled = true;
 				}

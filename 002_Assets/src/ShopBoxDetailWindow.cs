@@ -104,7 +104,7 @@ public class ShopBoxDetailWindow : UiPanelControl
 		m_DispItemBar.SetItemIcon(element);
 		m_DispItemBar.ElementIconPath = string.Empty;
 		m_DispItemBar.CommonParts.SetInfo(element, true);
-		if (element.itemKind == 2 || (element.itemKind == 3 && element.itemsubKind != 4 && element.itemsubKind != 42))
+		if (element.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || (element.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && element.itemsubKind != 4 && element.itemsubKind != 42))
 		{
 			m_DispItemBar.CommonParts.SetSlotIcon(element.slot_cap);
 			string fixElementIconPath = element.GetFixElementIconPath();
@@ -148,7 +148,7 @@ public class ShopBoxDetailWindow : UiPanelControl
 		{
 			s_res = res;
 		}, MailGroup.Shop, m_ItemInfo.mail_id, m_CountInput.NowCnt);
-		if (s_res == ServerApiResult.GAMEAPIRESULT_OK && m_ItemInfo.element.itemKind == 1 && m_ItemInfo.element.isShortCut == 1)
+		if (s_res == ServerApiResult.GAMEAPIRESULT_OK && m_ItemInfo.element.itemKind == (byte)ItemElementBase.NewItemKind.USE && m_ItemInfo.element.isShortCut == 1)
 		{
 			yield return ShortCutManager.m_inst.ItemShortCutUpdate(m_ItemInfo.element.itemNo);
 		}
@@ -290,7 +290,7 @@ public class ShopBoxDetailWindow : UiPanelControl
 					s_res = res;
 				}, MailGroup.Shop, itemInfo.mail_id, itemCount);
 			}
-			if (s_res == ServerApiResult.GAMEAPIRESULT_OK && itemInfo.element.itemKind == 1 && itemInfo.element.isShortCut == 1)
+			if (s_res == ServerApiResult.GAMEAPIRESULT_OK && itemInfo.element.itemKind == (byte)ItemElementBase.NewItemKind.USE && itemInfo.element.isShortCut == 1)
 			{
 				yield return ShortCutManager.m_inst.ItemShortCutUpdate(itemInfo.element.itemNo);
 			}

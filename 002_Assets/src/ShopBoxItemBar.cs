@@ -67,7 +67,7 @@ public class ShopBoxItemBar : MonoBehaviour
 			m_ItemEffectLabel.text = ItemBagUIManager.ItemEffectGet(element);
 			m_RankRoot.gameObject.SetActive(true);
 			CommonParts.SetInfo(element);
-			if (element.itemKind == 2 || (element.itemKind == 3 && element.itemsubKind != 4 && element.itemsubKind != 42))
+			if (element.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || (element.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && element.itemsubKind != 4 && element.itemsubKind != 42))
 			{
 				CommonParts.SetSlotIcon(element.slot_cap);
 				string fixElementIconPath = element.GetFixElementIconPath();

@@ -444,7 +444,7 @@ public class ShopBuyCountInputWindow : UiPanelControl
 		{
 			isOk = arg1;
 		}, this.m_ItemInfo, this.m_ItemInfo.jpName, this.m_ItemInfo.buyPrice * this.m_NowCount + money_name, this.m_ItemEffectText, this.m_NowCount.ToString(), this.m_ItemInfo.iconPath, this.m_DispBar.IconWaku.spriteName, this.m_DispBar.CommonParts.ItemRank, 0);
-		if (this.m_ItemInfo.itemKind == 2 || (this.m_ItemInfo.itemKind == 3 && this.m_ItemInfo.itemsubKind != 4 && this.m_ItemInfo.itemsubKind != 42))
+		if (this.m_ItemInfo.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || (this.m_ItemInfo.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && this.m_ItemInfo.itemsubKind != 4 && this.m_ItemInfo.itemsubKind != 42))
 		{
 			confWindow.DispBar.CommonParts.SetSlotIcon(this.m_ItemInfo.slot_cap, 0);
 		}
@@ -479,7 +479,7 @@ public class ShopBuyCountInputWindow : UiPanelControl
 				string tempString = string.Format("{0}{1}", this.m_ItemInfo.jpName + "x" + this.m_NowCount + "\n", this.m_Mane.m_TextDict[38]);
 				okw.SetText(this.m_Mane.m_TextDict[36], tempString);
 				SceneManager.questProgressManager.SetTargetItemInfo(this.m_ItemInfo.itemNo, this.m_NowCount);
-				if (this.m_ItemInfo.itemKind == 1)
+				if (this.m_ItemInfo.itemKind == (byte)ItemElementBase.NewItemKind.USE)
 				{
 					yield return ShortCutManager.m_inst.ItemShortCutUpdate(this.m_ItemInfo.itemNo);
 				}
@@ -609,7 +609,7 @@ public class ShopBuyCountInputWindow : UiPanelControl
 		this.m_ItemInfo = GlobalResources.instance.itemData.find(in_item.m_ItemNo);
 		this.m_ItemEffectText = effect_text;
 		this.isEquipment = true;
-		if (this.m_ItemInfo.itemKind == 1 || this.m_ItemInfo.itemKind == 4 || this.m_ItemInfo.itemKind == 5)
+		if (this.m_ItemInfo.itemKind == (byte)ItemElementBase.NewItemKind.USE || this.m_ItemInfo.itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION || this.m_ItemInfo.itemKind == (byte)ItemElementBase.NewItemKind.QUEST)
 		{
 			this.isEquipment = false;
 		}
@@ -627,7 +627,7 @@ public class ShopBuyCountInputWindow : UiPanelControl
 		if (this.isEquipment)
 		{
 			isPreviewShow = true;
-			if (this.m_ItemInfo.itemKind == 3 && (this.m_ItemInfo.itemsubKind == 4 || this.m_ItemInfo.ItemSubKindId == 42))
+			if (this.m_ItemInfo.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && (this.m_ItemInfo.itemsubKind == 4 || this.m_ItemInfo.ItemSubKindId == 42))
 			{
 				isPreviewShow = false;
 			}

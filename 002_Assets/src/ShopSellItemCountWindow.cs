@@ -602,13 +602,13 @@ public class ShopSellItemCountWindow : UiPanelControl
             ItemElement itemElem = GlobalResources.instance.itemData.find(bag.itemNo);
 
             //武器の場合
-            if (itemElem.itemKind == 2)
+            if (itemElem.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
             {
                 StartCoroutine( WepoanInfoGet(bag.itemUniqueNo));
                 eqCnt++;
             }
             //防具の場合
-            else if (itemElem.itemKind == 3)
+            else if (itemElem.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
             {
                 StartCoroutine(ArmorInfoGet(bag.itemUniqueNo));
                 eqCnt++;
@@ -620,13 +620,13 @@ public class ShopSellItemCountWindow : UiPanelControl
             ItemElement itemElem = GlobalResources.instance.itemData.find(bag.itemNo);
 
             //武器の場合
-            if (itemElem.itemKind == 2)
+            if (itemElem.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
             {
                 StartCoroutine(WepoanInfoGet(bag.itemUniqueNo));
                 eqCnt++;
             }
             //防具の場合
-            else if (itemElem.itemKind == 3)
+            else if (itemElem.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
             {
                 StartCoroutine(ArmorInfoGet(bag.itemUniqueNo));
                 eqCnt++;
@@ -753,7 +753,7 @@ public class ShopSellItemCountWindow : UiPanelControl
         m_DispItemBar.ParamLabel.text = string.Empty;
 
         //! 武器情報
-        if (itemElem.itemKind == 2)
+        if (itemElem.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
         {
             ItemInfoWeaponResponsePacket info = null;
             
@@ -781,7 +781,7 @@ public class ShopSellItemCountWindow : UiPanelControl
             m_DispItemBar.ParamLabel.text += CommonUtil.GetWeaponParamText(info, null);
         }
         //防具情報
-        else if (itemElem.itemKind == 3 && itemElem.itemsubKind != 4)
+        else if (itemElem.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && itemElem.itemsubKind != 4)
         {
             ItemInfoClothingResponsePacket info = null;
 

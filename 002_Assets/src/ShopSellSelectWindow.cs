@@ -769,7 +769,7 @@ public class ShopSellSelectWindow : UiPanelControl {
 		EquipListResponsePacket equipPacket = m_Manager.EquipListPacket;						// 装備情報
 		ItemElement element = GlobalResources.instance.itemData.find( _itemBar.m_ItemNo );		// アイテムマスタから取ったもの
 		byte kind = element.itemKind;															// アイテムの種類
-		if (kind == 2) {
+		if (kind == (byte)ItemElementBase.NewItemKind.WEAPON) {
 			long uniqueNo = _itemBar.m_UniqueNo;
 			// 装備鞄情報データ内に存在する場合のみ設定
 			if (m_Manager.m_WeaponIndividualInfo.ContainsKey( uniqueNo )) {
@@ -777,7 +777,7 @@ public class ShopSellSelectWindow : UiPanelControl {
 				_itemBar.SetWeaponUniqueInfo( element , weapon );
 			}
 		} else
-		if (kind == 3) {
+		if (kind == (byte)ItemElementBase.NewItemKind.ARMOR) {
 			long uniqueNo = _itemBar.m_UniqueNo;
 			// 装備鞄情報データ内に存在する場合のみ設定
 			if (m_Manager.m_ArmorIndividualInfo.ContainsKey( uniqueNo )) {
@@ -1046,10 +1046,10 @@ public class ShopSellSelectWindow : UiPanelControl {
 			// チェックマークで説明文を非表示が2つついているか
 			if ( m_Manager.IsNoUpgradeItemCheck ) {
 				// 武器なら
-				if ( _iElement.itemKind == 2 ) {
+				if ( _iElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON ) {
 					ItemInfoWeaponResponsePacket _iiw = m_Manager.m_WeaponIndividualInfo[ _AllItemList[ j ].itemUniqueNo ];
 					if ( ( _iiw.Exp != 0 && _iiw.inUpgradeCount == 1 ) || _iiw.inUpgradeCount != 1 ) continue;
-				} else if( _iElement.itemKind == 3 ) {
+				} else if( _iElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR ) {
 					ItemInfoClothingResponsePacket _ica = m_Manager.m_ArmorIndividualInfo[ _AllItemList[ j ].itemUniqueNo ];
 					if ( ( _ica.Exp != 0 && _ica.inUpgradeCount == 1 ) || _ica.inUpgradeCount != 1 ) continue;
 				}
@@ -1060,7 +1060,7 @@ public class ShopSellSelectWindow : UiPanelControl {
 			// チェックマークで説明文を非表示が2つついているか
 			if ( m_Manager.IsNoRareItemCheck ) {
 				// 武器なら
-				if ( _iElement.itemKind == 2 ) {
+				if ( _iElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON ) {
 					ItemInfoWeaponResponsePacket _iiw = m_Manager.m_WeaponIndividualInfo[ _AllItemList[ j ].itemUniqueNo ];
 					if ( _iiw.element_no > 0 ) continue;
 					bool blockFlg = false;
@@ -1074,7 +1074,7 @@ public class ShopSellSelectWindow : UiPanelControl {
 						continue;
 					}
 					
-				} else if( _iElement.itemKind == 3 ) {
+				} else if( _iElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR ) {
 					ItemInfoClothingResponsePacket _ica = m_Manager.m_ArmorIndividualInfo[ _AllItemList[ j ].itemUniqueNo ];
 					if ( _ica.element_no > 0 ) continue;
 					bool blockFlg = false;

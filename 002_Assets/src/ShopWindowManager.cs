@@ -617,7 +617,7 @@ public partial class ShopWindowManager : MonoBehaviour {
 					}
 
 					// 装備していたら、売却不可なら、ロックされていたら売却しない
-					if ((_itemElement.itemKind != 2 && _itemElement.itemKind != 3) ||
+					if ((_itemElement.itemKind != (byte)ItemElementBase.NewItemKind.WEAPON && _itemElement.itemKind != (byte)ItemElementBase.NewItemKind.ARMOR) ||
 						equipUniqueNo.Contains(m_MyItemList[i].itemUniqueNo) == true || _itemElement.isSale == 0 || m_MyItemList[i].locked == true) {
 						continue;
 					}
@@ -966,20 +966,20 @@ public partial class ShopWindowManager : MonoBehaviour {
 
 		foreach (var _bag in m_MyItemList) {
 			ItemElement _itemElement = GlobalResources.instance.itemData.find(_bag.itemNo);
-			if(_itemElement.itemKind == 2) {
+			if(_itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON) {
 				ItemInfoWeaponResponsePacket _weaponReponse = CommonUtil.GetDisguiseWeaponUniquePacket(_bag);
 				m_WeaponIndividualInfo.Add(_bag.itemUniqueNo, _weaponReponse);
-			} else if(_itemElement.itemKind == 3 ) {
+			} else if(_itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR ) {
 				ItemInfoClothingResponsePacket _armorReponse = CommonUtil.GetDisguiseClothUniquePacket(_bag);
 				m_ArmorIndividualInfo.Add(_bag.itemUniqueNo, _armorReponse);
 			}
 		}
 		foreach (var _bag in m_GarageItemList) {
 			ItemElement _itemElement = GlobalResources.instance.itemData.find(_bag.itemNo);
-			if(_itemElement.itemKind == 2) {
+			if(_itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON) {
 				ItemInfoWeaponResponsePacket _weaponReponse = CommonUtil.GetDisguiseWeaponUniquePacket(_bag);
 				m_WeaponIndividualInfo.Add(_bag.itemUniqueNo, _weaponReponse);
-			}else if(_itemElement.itemKind == 3 ) {
+			}else if(_itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR ) {
 				ItemInfoClothingResponsePacket _armorReponse = CommonUtil.GetDisguiseClothUniquePacket(_bag);
 				m_ArmorIndividualInfo.Add(_bag.itemUniqueNo, _armorReponse);
 			}
@@ -1077,13 +1077,13 @@ public partial class ShopWindowManager : MonoBehaviour {
 	public bool IsUpgradeItemCheck(InventoryListResponsePacket.Bag item, ItemElement itemElement)
 	{
 		// 武器
-		if(itemElement.itemKind == 2) {
+		if(itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON) {
 			ItemInfoWeaponResponsePacket _weaponReponse = m_WeaponIndividualInfo[item.itemUniqueNo];
 			if (_weaponReponse.Exp > 0 && _weaponReponse.inUpgradeCount == 1 || _weaponReponse.inUpgradeCount > 1) {
 				return true;
 			}
 		// 防具
-		} else if(itemElement.itemKind == 3) {
+		} else if(itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR) {
 			ItemInfoClothingResponsePacket _armorReponse = m_ArmorIndividualInfo[item.itemUniqueNo];
 			if (_armorReponse.Exp > 0 && _armorReponse.inUpgradeCount == 1 || _armorReponse.inUpgradeCount > 1) {
 				return true;
@@ -1111,7 +1111,7 @@ public partial class ShopWindowManager : MonoBehaviour {
 		}
 
 		// 武器
-		if(itemElement.itemKind == 2) {
+		if(itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON) {
 			if(item.uneven_reduce != 1) return true;
 
 			ItemInfoWeaponResponsePacket _weaponReponse = m_WeaponIndividualInfo[item.itemUniqueNo];
@@ -1127,7 +1127,7 @@ public partial class ShopWindowManager : MonoBehaviour {
 			if(IsSlot) return true;
 
 		// 防具
-		} else if(itemElement.itemKind == 3) {
+		} else if(itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR) {
 			ItemInfoClothingResponsePacket _armorReponse = m_ArmorIndividualInfo[item.itemUniqueNo];
 
 			if(_armorReponse.element_no > 0) return true;

@@ -145,12 +145,12 @@ public class StStallBuyDetailWindow : UiPanelControl
         ItemElement ele = GlobalResources.instance.itemData.find(m_DetailItemInfo.item_no);
         switch (ele.itemKind)
         {
-            case 2:
-            case 6:
-            case 7:
+            case (byte)ItemElementBase.NewItemKind.WEAPON:
+            case (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON:
+            case (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR:
                 PrevButtonOnOff(true);
                 break;
-            case 3:
+            case (byte)ItemElementBase.NewItemKind.ARMOR:
                 if ((ele.itemsubKind != 4) && (ele.itemsubKind != 42))
                 {
                     PrevButtonOnOff(true);
@@ -457,7 +457,7 @@ public class StStallBuyDetailWindow : UiPanelControl
             GameObject.DestroyImmediate(okWindow);
 
             // アイテム系なら倉庫アイテムショートカットの更新
-            if (m_ItemInfo.itemKind == 1)
+            if (m_ItemInfo.itemKind == (byte)ItemElementBase.NewItemKind.USE)
 			{
 				yield return ShortCutManager.m_inst.ItemShortCutUpdate(m_ItemInfo.itemNo);
 			}
@@ -535,8 +535,8 @@ public class StStallBuyDetailWindow : UiPanelControl
                 ItemElement item = GlobalResources.instance.itemData.find(in_Item.item_no);
                 itemName = item.jpName;
 
-                if (item.itemKind == 2
-                    || item.itemKind == 3 && item.itemsubKind != 4)
+                if (item.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON
+                    || item.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && item.itemsubKind != 4)
                 {
                     if (in_Item.build_count != 0)
                     {

@@ -457,8 +457,8 @@ public class StStallBuySearchPageWindow : UiPanelControl {
 			ItemElement item = GlobalResources.instance.itemData.find(aucItemList[i].item_no);
 			switch(item.itemKind)
 			{
-				case 3:
-				case 2:
+				case (byte)ItemElementBase.NewItemKind.ARMOR:
+				case (byte)ItemElementBase.NewItemKind.WEAPON:
 				{
 					eqList.Add(list[i]);
 					break;
@@ -1092,7 +1092,7 @@ public class StStallBuySearchPageWindow : UiPanelControl {
 			yield break;
 		}
 
-		if(item.itemKind == 2)
+		if(item.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			ItemInfoWeaponResponsePacket weaponRes = null;
 			NetManager.inst.SendPacket(new AuctionItemDetailRequest(UniqueNo), true);

@@ -153,7 +153,7 @@ public class StStallItemBar : MonoBehaviour
 		UISprite component = m_IconImage.GetComponent<UISprite>();
 		AtlasResources.inst.SetItemSpriteAtlas(component, itemElement.iconPath);
 		m_IconWaku.atlas = component.atlas;
-		if (itemElement.itemKind == 7 || itemElement.itemKind == 6)
+		if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR || itemElement.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON)
 		{
 			m_IconWaku.spriteName = WAKU_BLUE;
 		}
@@ -166,10 +166,10 @@ public class StStallItemBar : MonoBehaviour
 		CommonParts.Reset();
 		switch (itemElement.itemKind)
 		{
-		case 2:
+		case (byte)ItemElementBase.NewItemKind.WEAPON:
 			StartCoroutine(SetWeaponInfo());
 			break;
-		case 3:
+		case (byte)ItemElementBase.NewItemKind.ARMOR:
 			StartCoroutine(SetClothingInfo());
 			break;
 		}
@@ -182,7 +182,7 @@ public class StStallItemBar : MonoBehaviour
 			m_isNotAuction = false;
 		}
 		m_isEquip = false;
-		if (itemElement.itemKind == 2 || itemElement.itemKind == 3)
+		if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			long[] inEquipItemList = m_EquipList.inEquipItemList;
 			foreach (long num in inEquipItemList)
@@ -195,7 +195,7 @@ public class StStallItemBar : MonoBehaviour
 			}
 			return;
 		}
-		if (itemElement.itemKind != 6 && itemElement.itemKind != 7)
+		if (itemElement.itemKind != (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON && itemElement.itemKind != (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR)
 		{
 			return;
 		}

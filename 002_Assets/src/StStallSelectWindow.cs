@@ -218,8 +218,8 @@ public class StStallSelectWindow : UiPanelControl
 			name = item.jpName;
 
 			//ブキ、ボウグ、トクシュブキの武器レベル反映
-			if( item.itemKind == 2
-				|| ( item.itemKind == 3
+			if( item.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON
+				|| ( item.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR
 					&& item.itemsubKind != 4 ) )
 			{
 				if( in_Item.build_count != 0 )
@@ -238,7 +238,7 @@ public class StStallSelectWindow : UiPanelControl
 			DestroyImmediate(itemWindow);
 
 			//ツールの場合は、ショートカット更新処理を行う
-			if(item.itemKind == 1)
+			if(item.itemKind == (byte)ItemElementBase.NewItemKind.USE)
 			{
 				yield return ShortCutManager.m_inst.ItemShortCutUpdate(item.itemNo);
 			}
@@ -259,8 +259,8 @@ public class StStallSelectWindow : UiPanelControl
 				name = item.jpName;
 
 				//ブキ、ボウグ、トクシュブキの武器レベル反映
-				if( item.itemKind == 2
-					|| ( item.itemKind == 3
+				if( item.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON
+					|| ( item.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR
 						&& item.itemsubKind != 4 ) )
 				{
 					if( in_Item.build_count != 0 )

@@ -151,7 +151,7 @@ public class StStallSellCancelWindow : UiPanelControl
 				yield return null;
 			}
 			GameObject.DestroyImmediate(returnItem);
-			if (m_ItemInfo.itemKind == 1) {
+			if (m_ItemInfo.itemKind == (byte)ItemElementBase.NewItemKind.USE) {
 				yield return StreetStallManager.inst.StartCoroutine(ShortCutManager.m_inst.ItemShortCutUpdate(item.itemNo));
 			}
 			SceneManager.questProgressManager.AddTargetItemInfo(in_Item.item_no, in_Item.current_item_count);
@@ -229,7 +229,7 @@ public class StStallSellCancelWindow : UiPanelControl
 		//アイテム取得
 		ItemElement itemEle = GlobalResources.instance.itemData.find(in_AuctionItem.item_no);
 		name = itemEle.jpName;
-		if (itemEle.itemKind == 2 || (itemEle.itemKind == 3 && itemEle.itemsubKind != 4 && itemEle.itemsubKind != 42)) {
+		if (itemEle.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || (itemEle.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && itemEle.itemsubKind != 4 && itemEle.itemsubKind != 42)) {
 			if (in_AuctionItem.build_count != 0) {
 				name += string.Format(" Lv{0}", in_AuctionItem.build_count);
 			}

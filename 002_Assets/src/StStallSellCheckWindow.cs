@@ -220,7 +220,7 @@ public class StStallSellCheckWindow : UiPanelControl
 					bar.NameLabel.text = itemEle.jpName;
 
 					// 武器
-					if (itemEle.itemKind == 2)
+					if (itemEle.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 					{
 						if (info.build_count != 0)
 						{
@@ -246,7 +246,7 @@ public class StStallSellCheckWindow : UiPanelControl
 						}
 					}
 					// 服
-					else if (itemEle.itemKind == 3 && itemEle.itemsubKind != 4 && itemEle.itemsubKind != 42)
+					else if (itemEle.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && itemEle.itemsubKind != 4 && itemEle.itemsubKind != 42)
 					{
 						if (info.build_count != 0)
 						{
@@ -295,7 +295,7 @@ public class StStallSellCheckWindow : UiPanelControl
 
 					//アトラスはspriteのものに合わせる
 					bar.IconWaku.atlas = bar.IconSprite.atlas;
-					if (itemEle.itemKind == 6 || itemEle.itemKind == 7)
+					if (itemEle.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON || itemEle.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR)
 					{
 						bar.IconWaku.spriteName = WAKU_BLUE;
 					}

@@ -131,7 +131,7 @@ public class StStallSellConfirmWindow : UiPanelControl
 				ButtonOnOff(true);
 			};
 
-			if (ItemInfo.itemKind == 1)
+			if (ItemInfo.itemKind == (byte)ItemElementBase.NewItemKind.USE)
 				yield return ShortCutManager.m_inst.ItemShortCutUpdate(ItemInfo.itemNo);
 			else if (ItemInfo.isEquipItem)
 				yield return GameSystem.inst.StartCoroutine(ShortCutManager.m_inst.ItemShortCutUpdate(Item.itemUniqueNo));

@@ -367,7 +367,7 @@ public class StStallSellSelectWindow : UiPanelControl
 			{
 				ItemElement itemElement = GlobalResources.instance.itemData.find(item.itemNo);
 				int itemKind = itemElement.itemKind;
-				if (4 < itemKind)
+				if ((int)ItemElementBase.NewItemKind.COLLECTION < itemKind)
 				{
 					itemKind--;
 				}
@@ -594,11 +594,11 @@ public class StStallSellSelectWindow : UiPanelControl
 			}
 			int equipItemNo = 0;
 			ItemElement itemElement = GlobalResources.instance.itemData.find(item.ItemInfo.itemNo);
-			if (itemElement.itemKind == 2)
+			if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 			{
 				equipItemNo = m_EquipItemNoAry[0];
 			}
-			else if (itemElement.itemKind == 3)
+			else if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 			{
 				switch (itemElement.itemsubKind)
 				{

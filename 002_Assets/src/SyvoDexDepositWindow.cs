@@ -396,14 +396,14 @@ public class SyvoDexDepositWindow : UiPanelControl
                 {
                     m_BarList[i].SetBag(m_SelectList[num2]);
                     m_BarList[i].SetLabel(itemElement.JpNameWithColor, string.Empty);
-                    if (itemElement.itemKind == 2 || itemElement.itemKind == 3)
+                    if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON || itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
                     {
                         bool equipMark = (itemElement.isShortCut > 0) ? ShortCutManager.m_inst.myCharaShortcut.IsShortCut(m_SelectList[num2].itemUniqueNo) : false;
                         m_BarList[i].IsEquip = false;
                         m_BarList[i].BuffEffectLayer = AvabelLayerMask.inst.UI_EFFECT;
                         m_BarList[i].SetEquipMark(equipMark, "S", new Color32(0, 200, byte.MaxValue, byte.MaxValue), new Color32(0, 0, byte.MaxValue, byte.MaxValue));
                     }
-                    else if (itemElement.itemKind == 1 && itemElement.isShortCut > 0)
+                    else if (itemElement.itemKind == (byte)ItemElementBase.NewItemKind.USE && itemElement.isShortCut > 0)
                     {
                         bool equipMark2 = ShortCutManager.m_inst.myCharaShortcut.IsShortCut(m_SelectList[num2].itemUniqueNo);
                         m_BarList[i].SetEquipMark(equipMark2, "S", new Color32(0, 200, byte.MaxValue, byte.MaxValue), new Color32(0, 0, byte.MaxValue, byte.MaxValue));

@@ -144,7 +144,7 @@ public class TradeItemBar : MonoBehaviour
 
         CommonParts.SetInfoEx(in_Bag.Value);
 
-        if (m_Element.itemKind == 2)
+        if (m_Element.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
         {
             /// 武器
             Action<CommonUtilBase.WeaponUniqueInfos> action = (weapon) =>
@@ -153,7 +153,7 @@ public class TradeItemBar : MonoBehaviour
             };
             StartCoroutine(CommonUtil.GetWeaponUniqueInfoInAuction(m_Bag.Value, 0, action));
         }
-        else if (m_Element.itemKind == 3 && m_Element.itemsubKind != 4)
+        else if (m_Element.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && m_Element.itemsubKind != 4)
         {
             /// 防具
             Action<CommonUtilBase.ClothUniqueInfos> action = (cloth) =>

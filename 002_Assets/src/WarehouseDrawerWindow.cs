@@ -202,27 +202,27 @@ public class WarehouseDrawerWindow : UiPanelControl
 						loop++;
 						m_ItemDic[WarehouseWindowManager.ItemKind.ALL].Add(bag_list[i]);
 						switch(bags.itemElement.itemKind) {
-						case 1:
+						case (byte)ItemElementBase.NewItemKind.USE:
 							m_ItemDic[WarehouseWindowManager.ItemKind.USE].Add(bag_list[i]);
 							break;
 							
-						case 2:
+						case (byte)ItemElementBase.NewItemKind.WEAPON:
 							m_ItemDic[WarehouseWindowManager.ItemKind.WEAPON].Add(bag_list[i]);
 							break;
 							
-						case 3:
+						case (byte)ItemElementBase.NewItemKind.ARMOR:
 							m_ItemDic[WarehouseWindowManager.ItemKind.CLOTH].Add(bag_list[i]);
 							break;
 							
-						case 4:
+						case (byte)ItemElementBase.NewItemKind.COLLECTION:
 							m_ItemDic[WarehouseWindowManager.ItemKind.COLLECT].Add(bag_list[i]);
 							break;
 
-						case 6:
+						case (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON:
 							m_ItemDic[WarehouseWindowManager.ItemKind.AVA_WEAPON].Add(bag_list[i]);
 							break;
 							
-						case 7:
+						case (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR:
 							m_ItemDic[WarehouseWindowManager.ItemKind.AVA_CLOTH].Add(bag_list[i]);
 							break;
 						}
@@ -308,10 +308,10 @@ public class WarehouseDrawerWindow : UiPanelControl
 				bar.Emark.enabled= false;
 				bar.ChangeNormal();
 				var item = ItemList[select_item_index].itemElement;
-				if(item.itemKind == 2){
+				if(item.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON){
 					bar.SetWeaponUniqueInfo(ItemList[select_item_index]);
 				} 
-				else if(item.itemKind == 3 && 
+				else if(item.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && 
 				        item.itemsubKind != 4 &&
 				        item.itemsubKind != 42){
 					bar.SetClothUniqueInfo(ItemList[select_item_index]);
