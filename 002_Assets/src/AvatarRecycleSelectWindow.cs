@@ -174,8 +174,8 @@ public class AvatarRecycleSelectWindow : UiPanelControl
 
             ItemElement itemEle = GlobalResources.instance.itemData.find(bagItemInfo[i].itemNo);
             if (itemEle.isRecycle ||
-                    (itemEle.itemKind != 6 &&
-                    itemEle.itemKind != 7))
+                    (itemEle.itemKind != (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON &&
+                    itemEle.itemKind != (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR))
             {
                 continue;
             }
@@ -202,8 +202,8 @@ public class AvatarRecycleSelectWindow : UiPanelControl
 
             ItemElement itemEle2 = GlobalResources.instance.itemData.find(bagItemInfo[i].itemNo);
             if (itemEle2.isRecycle ||
-                    (itemEle2.itemKind != 6 &&
-                    itemEle2.itemKind != 7))
+                    (itemEle2.itemKind != (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON &&
+                    itemEle2.itemKind != (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR))
             {
                 continue;
             }

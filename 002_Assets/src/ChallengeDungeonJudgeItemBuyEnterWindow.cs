@@ -80,8 +80,8 @@ public class ChallengeDungeonJudgeItemBuyEnterWindow : UiPanelControl
         m_BuyItemNameLabel.text = m_Element.jpName + " " + string.Format(StringTable.GetStringTable(StringTable.TableData.BUY_ITEM_LABEL_COUNT), 1);
         AtlasResources.inst.SetItemSpriteAtlas(m_BuyItemIconTexture, m_Element.iconPath);
         m_BuyItemFrameTexture.atlas = m_BuyItemIconTexture.atlas;
-        if (m_Element.itemKind != 6 &&
-            m_Element.itemKind != 7)
+        if (m_Element.itemKind != (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON &&
+            m_Element.itemKind != (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR)
         { m_BuyItemFrameTexture.spriteName = "waku"; }
         else
         { m_BuyItemFrameTexture.spriteName = "waku_blue"; }

@@ -286,7 +286,7 @@ public class ChallengeDungeonRewardBagWindow : UiPanelControl
                 case (int)ItemElement.NewItemKind.USE:
                     m_ItemInfoList[(int)ItemBagUIManager.ItemCategory.USE].Add(m_ItemInfoList[0][i]);
                     break;
-                case 4:
+                case (int)ItemElement.NewItemKind.COLLECTION:
                     m_ItemInfoList[6].Add(m_ItemInfoList[0][i]);
                     break;
                 case (int)ItemElement.NewItemKind.AVATAR_WEAPON:

@@ -166,7 +166,7 @@ public class ChallengeDungeonRewardWindow : UiPanelControl {
 				string wakuName = "waku";
 
 				// レアとスーパーレアは枠を青に
-				if(itemElemnt.itemKind == 6 || itemElemnt.itemKind == 7){
+				if(itemElemnt.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON || itemElemnt.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR){
 					wakuName = "waku_blue";
 				}
 

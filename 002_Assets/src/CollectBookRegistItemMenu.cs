@@ -604,14 +604,14 @@ public class CollectBookRegistItemMenu : UiPanelControl
 		switch(element.itemKind)
 		{
 			// 見た目が変わる種類
-			case 2:
-			case 6:
-			case 7:
+			case (byte)ItemElementBase.NewItemKind.WEAPON:
+			case (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON:
+			case (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR:
 				PrevButtonOnOff(true);
 				break;
 
 			// ツール
-			case 3:
+			case (byte)ItemElementBase.NewItemKind.ARMOR:
 				if(element.itemsubKind == 4 ||
 					element.itemsubKind == 42)
 				{

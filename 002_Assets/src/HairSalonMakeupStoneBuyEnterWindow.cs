@@ -102,7 +102,7 @@ public class HairSalonMakeupStoneBuyEnterWindow : UiPanelControl
 		
 		// アイテムフレーム.
 		m_BuyItemFrameTexture.atlas = m_BuyItemIconTexture.atlas;
-		if ((m_Element.itemKind == 6) || (m_Element.itemKind == 7)) {
+		if ((m_Element.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON) || (m_Element.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR)) {
 			m_BuyItemFrameTexture.spriteName = "waku_blue";
 		} else {
 			m_BuyItemFrameTexture.spriteName = "waku";

@@ -300,7 +300,7 @@ public class ItemBarBase : ScrollBarBase
 		ItemElement ele = GlobalResources.instance.itemData.find(item.itemNo);
 		this.itemIcon.SetItemInfo(ele);
 		this.CommonParts.SetInfoEx(item);
-		if (ele.itemKind == 2)
+		if (ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			if (isGetUniqueInfo)
 			{
@@ -338,7 +338,7 @@ public class ItemBarBase : ScrollBarBase
 				}
 			}
 		}
-		else if (ele.itemKind == 3)
+		else if (ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			if (isGetUniqueInfo && ele.itemsubKind != 4 && ele.itemsubKind != 42)
 			{
@@ -375,7 +375,7 @@ public class ItemBarBase : ScrollBarBase
 				}
 			}
 		}
-		else if (ele.itemKind == 6 || ele.itemKind == 7)
+		else if (ele.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON || ele.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR)
 		{
 			this.m_NameLabel.text = ele.jpName;
 			if (this.m_ParamLabel != null)
@@ -406,7 +406,7 @@ public class ItemBarBase : ScrollBarBase
 		ItemElement ele = GlobalResources.instance.itemData.find(item.itemNo);
 		this.itemIcon.SetItemInfo(ele);
 		this.CommonParts.SetInfoEx(item);
-		if (ele.itemKind == 2)
+		if (ele.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON)
 		{
 			this.m_NameLabel.text = ele.jpName;
 			if (this.m_ParamLabel != null)
@@ -415,7 +415,7 @@ public class ItemBarBase : ScrollBarBase
 				this.m_ParamLabel.text += CommonUtil.GetWeaponParamText(null, ele, null);
 			}
 		}
-		else if (ele.itemKind == 3)
+		else if (ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR)
 		{
 			if (ele.fixing_owner_flg)
 			{
@@ -435,7 +435,7 @@ public class ItemBarBase : ScrollBarBase
 				this.m_ParamLabel.text += CommonUtil.GetClothParamText(null, ele);
 			}
 		}
-		else if (ele.itemKind == 6 || ele.itemKind == 7)
+		else if (ele.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON || ele.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR)
 		{
 			this.m_NameLabel.text = ele.jpName;
 			if (this.m_ParamLabel != null)

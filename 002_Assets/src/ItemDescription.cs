@@ -246,7 +246,7 @@ public static class ItemDescription
 
 		switch (item_ele.itemKind)
 		{
-		case 2: // 武器
+		case (byte)ItemElementBase.NewItemKind.WEAPON: // 武器
 		{
 			yield return GameSystem.inst.StartCoroutine(SetWeaponDesc((EQItemDesc _dst_eq_desc) =>
 			{
@@ -257,7 +257,7 @@ public static class ItemDescription
 		}
 		break;
 
-		case 3: // 防具
+		case (byte)ItemElementBase.NewItemKind.ARMOR: // 防具
 		{
 			yield return GameSystem.inst.StartCoroutine(SetArmorDesc((EQItemDesc _dst_eq_desc) =>
 			{
@@ -703,8 +703,8 @@ public static class ItemDescription
 
 		switch (item_ele.itemKind)
 		{
-		case 2: // 武器
-		case 3: // 防具
+		case (byte)ItemElementBase.NewItemKind.WEAPON: // 武器
+		case (byte)ItemElementBase.NewItemKind.ARMOR: // 防具
 			if (eq_desc != null)
 			{
 				desc += eq_desc.Value.desc;
@@ -723,21 +723,21 @@ public static class ItemDescription
 				desc += CommonUtil.GetAllParamText(null, item_ele);
 			}
 			break;
-		case 1: // コンシューマブル
+		case (byte)ItemElementBase.NewItemKind.USE: // コンシューマブル
 			desc += string.Format("{0}:{1}\n", StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE), StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE_CONSUMABLE));	//アイテムタイプ
 			break;
-		case 4: // 交換
+		case (byte)ItemElementBase.NewItemKind.COLLECTION: // 交換
 			desc += string.Format("{0}:{1}\n", StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE), StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE_EXCHANGE));	//アイテムタイプ
 			break;
-		case 5: // 原料
+		case (byte)ItemElementBase.NewItemKind.QUEST: // 原料
 			desc += string.Format("{0}:{1}\n", StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE), StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE_MATERIAL));	//アイテムタイプ
 			break;
-		case 6: // 武器種
+		case (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON: // 武器種
 			desc += string.Format("{0}:{1} ", StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE), StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE_WEAPON));	//アイテムタイプ
 
 			desc += (GlobalResources.instance.weaponCategoryData.find(item_ele.itemsubKind).weaponCategoryName) + "\n";
 			break;
-		case 7: // 防具種
+		case (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR: // 防具種
 			desc += string.Format("{0}:{1} ", StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE), StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE_ARMOR));	//アイテムタイプ
 			if (item_ele.itemsubKind == 1)
 			{
@@ -1979,25 +1979,25 @@ public static class ItemDescription
 
 		switch (itemElement.itemKind)
 		{
-		case 2: // 武器
-		case 3: // 防具
+		case (byte)ItemElementBase.NewItemKind.WEAPON: // 武器
+		case (byte)ItemElementBase.NewItemKind.ARMOR: // 防具
 			desc += CommonUtil.GetAllParamText(null, itemElement);
 			break;
-		case 1: // コンシューマブル
+		case (byte)ItemElementBase.NewItemKind.USE: // コンシューマブル
 			desc += string.Format("{0}:{1}\n", StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE), StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE_CONSUMABLE));	//アイテムタイプ
 			break;
-		case 4: // 交換
+		case (byte)ItemElementBase.NewItemKind.COLLECTION: // 交換
 			desc += string.Format("{0}:{1}\n", StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE), StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE_EXCHANGE));	//アイテムタイプ
 			break;
-		case 5: // 原料
+		case (byte)ItemElementBase.NewItemKind.QUEST: // 原料
 			desc += string.Format("{0}:{1}\n", StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE), StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE_MATERIAL));	//アイテムタイプ
 			break;
-		case 6: // 武器種
+		case (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON: // 武器種
 			desc += string.Format("{0}:{1} ", StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE), StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE_WEAPON));	//アイテムタイプ
 
 			desc += (GlobalResources.instance.weaponCategoryData.find(itemElement.itemsubKind).weaponCategoryName) + "\n";
 			break;
-		case 7: // 防具種
+		case (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR: // 防具種
 			desc += string.Format("{0}:{1} ", StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE), StringTable.GetStringTable(StringTable.TableData.ITEM_TYPE_ARMOR));	//アイテムタイプ
 			switch (itemElement.itemsubKind)
 			{

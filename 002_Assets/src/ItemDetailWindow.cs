@@ -221,7 +221,7 @@ public class ItemDetailWindow : UiPanelControl
 
 			this.m_DispItemBar.NameLabel.text = arg1.name;
 			//装備可能アイテムでセットした時は確率なので表示しない
-			if(m_Element.itemKind == 3 && m_Element.itemsubKind == 4){
+			if(m_Element.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && m_Element.itemsubKind == 4){
 				m_DispItemBar.ParamLabel.text = string.Empty;
 			}
 			else{
@@ -706,19 +706,19 @@ public class ItemDetailWindow : UiPanelControl
 			errorText += "・" + StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_Item_Not_Equip_Sex) + "　　";
 		}
 
-		if (element.itemKind == 6) {
+		if (element.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON) {
 			InventoryListResponsePacket.Bag? eq = m_ItemBagWindow.GetEquipWeaponInfo();
 			if(eq != null) {
 				ItemElement temp = GlobalResources.instance.itemData.find(eq.Value.itemNo);
-				if(temp != null && temp.itemKind == 2 && temp.itemsubKind != element.itemsubKind) {
+				if(temp != null && temp.itemKind == (byte)ItemElementBase.NewItemKind.WEAPON && temp.itemsubKind != element.itemsubKind) {
 					errorText += "・" + StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_Item_Not_Equip_Not_Duo);
 				}
 			}
-		} else if (element.itemKind == 7 && element.itemsubKind == 52) {
+		} else if (element.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR && element.itemsubKind == 52) {
 			InventoryListResponsePacket.Bag? eq = m_ItemBagWindow.GetEquipArmorInfo(EquipSite.ARMOR);
 			if(eq != null) {
 				ItemElement temp = GlobalResources.instance.itemData.find(eq.Value.itemNo);
-				if(temp != null && temp.itemKind == 3 && temp.itemsubKind != element.itemsubKind) {
+				if(temp != null && temp.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && temp.itemsubKind != element.itemsubKind) {
 					errorText += "・" + StringTable.GetStringTable(StringTable.TableData.ST8_ItemBag_Item_Not_Shield_Secondhand);
 				}
 			} else {

@@ -42,7 +42,7 @@ public class ProductItemDetailWindow : UiPanelControl
         ItemNameLabel.text = ele.jpName;
         AtlasResources.inst.SetItemSpriteAtlas(ItemTexture, ele.iconPath);
         FrameTexture.atlas = ItemTexture.atlas;
-        if (ele.itemKind == 6 || ele.itemKind == 7)
+        if (ele.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_WEAPON || ele.itemKind == (byte)ItemElementBase.NewItemKind.AVATAR_ARMOR)
         {
             FrameTexture.spriteName = "waku_blue";
         }
@@ -68,7 +68,7 @@ public class ProductItemDetailWindow : UiPanelControl
             DetailWindow.GetComponent<Collider>().enabled = true;
         }
         CommonParts.SetInfo(ele, false);
-        if (ele.itemKind == 1 || ele.itemKind == 4 || ele.itemKind == 5 || ele.itemKind == 0 || (ele.itemKind == 3 && (ele.itemsubKind == 4 || ele.itemsubKind == 42)))
+        if (ele.itemKind == (byte)ItemElementBase.NewItemKind.USE || ele.itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION || ele.itemKind == (byte)ItemElementBase.NewItemKind.QUEST || ele.itemKind == (byte)ItemElementBase.NewItemKind.ASTERISK || (ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && (ele.itemsubKind == 4 || ele.itemsubKind == 42)))
         {
             dispMode = Mode.Detail;
             PreviewButtonObj.GetComponent<Collider>().enabled = false;

@@ -194,9 +194,9 @@ public class SkillProductItemDetailWindow : UiPanelControl {
 		this.CommonParts.SetInfo(ele, false);
 
 		bool is_detail_only = false;
-		is_detail_only = (ele.itemKind == 1 || ele.itemKind == 4 ||
-					 ele.itemKind == 5 || ele.itemKind == 0 ||
-					 (ele.itemKind == 3 && (ele.itemsubKind == 4 || ele.itemsubKind == 42)));
+		is_detail_only = (ele.itemKind == (byte)ItemElementBase.NewItemKind.USE || ele.itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION ||
+					 ele.itemKind == (byte)ItemElementBase.NewItemKind.QUEST || ele.itemKind == (byte)ItemElementBase.NewItemKind.ASTERISK ||
+					 (ele.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && (ele.itemsubKind == 4 || ele.itemsubKind == 42)));
 		if (is_detail_only)
 		{
 			this.dispMode = Mode.Detail;

@@ -228,10 +228,10 @@ public sealed class SortFilterUtil
 				{
 					// カテゴリがCollectItemの物は最後尾に並び変える。
 					// if文でも統合できない事はないが、非常に見通しが悪くなるので、この位置に書く事にした。
-					if (obj1.element.itemKind == 4)
+					if (obj1.element.itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION)
 						return 1;
 
-					if (obj2.element.itemKind == 4)
+					if (obj2.element.itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION)
 						return -1;
 
 					return (obj1.element.itemKind - obj2.element.itemKind);

@@ -256,12 +256,12 @@ namespace GachaResult
 
 		private PREVIEW_TYPE GetPreviewType(ItemElement itemElement, PetsElement petElement)
 		{
-			if ( ( ( ( ( petElement == null && itemElement.itemKind == 1
+			if ( ( ( ( ( petElement == null && itemElement.itemKind == (byte)ItemElementBase.NewItemKind.USE
 			            && itemElement.isEmotion == false )
-			          || ( itemElement.itemKind == 4 && itemElement.isFurniture == false ) )
-			        || itemElement.itemKind == 5 )
-			      || itemElement.itemKind == 0 )
-			    || ( itemElement.itemKind == 3 && ( itemElement.itemsubKind == 4
+			          || ( itemElement.itemKind == (byte)ItemElementBase.NewItemKind.COLLECTION && itemElement.isFurniture == false ) )
+			        || itemElement.itemKind == (byte)ItemElementBase.NewItemKind.QUEST )
+			      || itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ASTERISK )
+			    || ( itemElement.itemKind == (byte)ItemElementBase.NewItemKind.ARMOR && ( itemElement.itemsubKind == 4
 			                                        || itemElement.itemsubKind == 42 ) ) )
 			{
 				// piece(衣装)/emotion/furniture(家具ではないもの)/cos(コスプレ)/weapon(武器)/acce-scroll(スクロール)の場合はプレビュー対象ではない
