@@ -246,7 +246,7 @@ public static partial class StringTable
 			StringTableSetValue2(""+id, wording);
 
 			if (sw.ElapsedMilliseconds >= 8) {
-				dst ((float)i / (float)num);
+				dst (i / (float)num);
 				yield return null;
 				sw.Reset();
 				sw.Start();

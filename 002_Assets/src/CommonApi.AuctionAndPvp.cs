@@ -118,7 +118,7 @@ public partial class CommonApi : CommonUtil {
 
     public static Coroutine AuctionBidListByDisplayNo(Action<AuctionBidInfo?> dst, AuctionDisplayNo display_no) {
         return NetManager.inst.ExchangePacket<AuctionBidListRespons>(delegate(AuctionBidListRespons obj) {
-            dst(obj.infoS.Length > 0 ? obj.infoS[0] : (AuctionBidInfo?)null);
+            dst(obj.infoS.Length > 0 ? obj.infoS[0] : null);
         }, new AuctionBidListRequest(1, 0, 0, 0, 0, display_no));
     }
 

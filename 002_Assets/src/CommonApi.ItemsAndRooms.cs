@@ -77,7 +77,7 @@ public partial class CommonApi : CommonUtil
 
                     int count = 0;
                     result.TryGetValue(bag.itemNo, out count);
-                    count += (int)bag.itemCount;
+                    count += bag.itemCount;
                     result[bag.itemNo] = count;
                 }
             });
@@ -89,7 +89,7 @@ public partial class CommonApi : CommonUtil
 
                     int count = 0;
                     result.TryGetValue(bag.itemNo, out count);
-                    count += (int)bag.itemCount;
+                    count += bag.itemCount;
                     result[bag.itemNo] = count;
                 }
             });

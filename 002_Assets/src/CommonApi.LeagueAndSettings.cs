@@ -342,7 +342,7 @@ public partial class CommonApi : CommonUtil
 
         yield return GetEquipList((list_response) => { equip_response = list_response; });
         yield return GetInventoryItemListStart((list_response) => { bag_items = list_response.inBag; });
-        yield return PlayerController.inst.StartCoroutine(AvatarUtil.SetAvatarTask((FieldPlayerController)PlayerController.inst, equip_response, bag_items));
+        yield return PlayerController.inst.StartCoroutine(AvatarUtil.SetAvatarTask(PlayerController.inst, equip_response, bag_items));
 
         dst();
     }

@@ -284,7 +284,7 @@ public partial class NetManager : MonoBehaviour
 				}
 				this.termAgreeTime = authResult.tosAgreeTime;
 
-				dest((int)authResult.inResult, authResult.gmFlag);
+				dest(authResult.inResult, authResult.gmFlag);
 			}
 		}, accinfo, candidacyHosts, 10f, this);
 	}

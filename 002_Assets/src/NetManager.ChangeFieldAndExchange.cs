@@ -243,7 +243,7 @@ public partial class NetManager : MonoBehaviour
 			SceneManager.inst.CheckChannelDisp();
 
 			UIManager.inst.mainUI.UpdateMap(currentMapObj);
-			UIManager.inst.mainUI.UpdateChannel(SceneManager.inst.IsChannelDisp ? NetManager.inst.channelNo : (int?)null);
+			UIManager.inst.mainUI.UpdateChannel(SceneManager.inst.IsChannelDisp ? NetManager.inst.channelNo : null);
 			UIManager.inst.mainUI.UpdateField(currentField);
 
 			UIManager.MainUIVisible = true;
@@ -320,7 +320,7 @@ public partial class NetManager : MonoBehaviour
 				T recieved = packet as T;
 				if (recieved != null) responsPacket = recieved;
 			};
-			waitLimitTime = timeOut.HasValue ? Time.time + timeOut.Value : (float?)null;
+			waitLimitTime = timeOut.HasValue ? Time.time + timeOut.Value : null;
 			packetRecieveEvent += handler;
 			SendPacket(requestPaket, true);
 			yield return new WaitUntil(() => responsPacket != null || (waitLimitTime.HasValue && Time.time > waitLimitTime.Value));

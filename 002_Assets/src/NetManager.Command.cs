@@ -126,7 +126,7 @@ public partial class NetManager : MonoBehaviour
 			{
 				Vector3 pos = argS.Length > 2 ? new Vector3( float.Parse( argS[ 0 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 1 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 2 ], CultureInfo.InvariantCulture ) ) : Vector3.zero;
 				int fieldNo = argS.Length > 3 ? int.Parse( argS[ 3 ] ) : 0;
-				Vector3? toPos = argS.Length > 6 ? new Vector3( float.Parse( argS[ 4 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 5 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 6 ], CultureInfo.InvariantCulture ) ) : (Vector3?)null;
+				Vector3? toPos = argS.Length > 6 ? new Vector3( float.Parse( argS[ 4 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 5 ], CultureInfo.InvariantCulture ), float.Parse( argS[ 6 ], CultureInfo.InvariantCulture ) ) : null;
 				float toDir = argS.Length > 7 ? float.Parse( argS[7], CultureInfo.InvariantCulture ) : 0;
 				int actionFlow = argS.Length > 8 ? int.Parse( argS[8] ) : 0;
 

@@ -129,7 +129,7 @@ public partial class NetManager : MonoBehaviour {
             yield return ChangeWorld ((bool res) => isChangeOrgServer = res, mapNo);
         }
 
-        int? use_connect_port = (last_connect_port != 0) ? last_connect_port : (int?)null;
+        int? use_connect_port = (last_connect_port != 0) ? last_connect_port : null;
         int unrelated_err_count = 0;
         int other_err_count = 0;
         const int timeout_retry_max = 3;

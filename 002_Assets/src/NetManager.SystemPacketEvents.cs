@@ -57,7 +57,7 @@ public partial class NetManager : MonoBehaviour
             AdjustMoveResponsePacket adjustMoveResponsePacket = (AdjustMoveResponsePacket)packet;
             Vector3 vector = new Vector3(adjustMoveResponsePacket.inX, adjustMoveResponsePacket.inY, adjustMoveResponsePacket.inZ);
             FieldPlayerController fieldPlayerCtrlWithRequest = GetFieldPlayerCtrlWithRequest(adjustMoveResponsePacket.inSeatNumber, vector);
-            if (!((UnityEngine.Object)fieldPlayerCtrlWithRequest == (UnityEngine.Object)null) && (fieldPlayerCtrlWithRequest.fieldPlayer.playerType != GameConstants.PlayerType.Visitor || fieldPlayerCtrlWithRequest.isRendering))
+            if (!(fieldPlayerCtrlWithRequest == null) && (fieldPlayerCtrlWithRequest.fieldPlayer.playerType != GameConstants.PlayerType.Visitor || fieldPlayerCtrlWithRequest.isRendering))
             {
                 fieldPlayerCtrlWithRequest.SetAdjustMove(vector, new Vector3(adjustMoveResponsePacket.inTargetX, adjustMoveResponsePacket.inTargetY, adjustMoveResponsePacket.inTargetZ), adjustMoveResponsePacket.inSkillID, adjustMoveResponsePacket.targetPostSelected);
                 fieldPlayerCtrlWithRequest.ResetAliveTime();
@@ -72,7 +72,7 @@ public partial class NetManager : MonoBehaviour
             CastSpellResponsePacket castSpellResponsePacket = (CastSpellResponsePacket)packet;
             Vector3 vector = new Vector3(castSpellResponsePacket.inX, castSpellResponsePacket.inY, castSpellResponsePacket.inZ);
             FieldPlayerController fieldPlayerCtrlWithRequest = GetFieldPlayerCtrlWithRequest(castSpellResponsePacket.inSeatNumber, vector);
-            if (!((UnityEngine.Object)fieldPlayerCtrlWithRequest == (UnityEngine.Object)null) && (fieldPlayerCtrlWithRequest.fieldPlayer.playerType != GameConstants.PlayerType.Visitor || fieldPlayerCtrlWithRequest.isRendering))
+            if (!(fieldPlayerCtrlWithRequest == null) && (fieldPlayerCtrlWithRequest.fieldPlayer.playerType != GameConstants.PlayerType.Visitor || fieldPlayerCtrlWithRequest.isRendering))
             {
                 fieldPlayerCtrlWithRequest.SetCastSpell(vector, new Vector3(castSpellResponsePacket.inTargetX, castSpellResponsePacket.inTargetY, castSpellResponsePacket.inTargetZ), castSpellResponsePacket.inSkillID, castSpellResponsePacket.targetPostSelected);
                 fieldPlayerCtrlWithRequest.ResetAliveTime();
@@ -87,9 +87,9 @@ public partial class NetManager : MonoBehaviour
             InvokeSkillResponsePacket invokeSkillResponsePacket = (InvokeSkillResponsePacket)packet;
             Vector3 inPos = invokeSkillResponsePacket.inPos;
             FieldPlayerController fieldPlayerCtrlWithRequest = GetFieldPlayerCtrlWithRequest(invokeSkillResponsePacket.inSeatNumber, inPos);
-            if ((UnityEngine.Object)fieldPlayerCtrlWithRequest != (UnityEngine.Object)null)
+            if (fieldPlayerCtrlWithRequest != null)
             {
-                if ((UnityEngine.Object)fieldPlayerCtrlWithRequest == (UnityEngine.Object)PlayerController.inst)
+                if (fieldPlayerCtrlWithRequest == PlayerController.inst)
                 {
                     SkillElement el = GlobalResources.instance.skillData.find(invokeSkillResponsePacket.inSkillID);
                     PlayerController.inst.addInteruptSkill(el);
@@ -110,9 +110,9 @@ public partial class NetManager : MonoBehaviour
             InvokeSkillWithDirectionResponsePacket invokeSkillWithDirectionResponsePacket = (InvokeSkillWithDirectionResponsePacket)packet;
             Vector3 inPos = invokeSkillWithDirectionResponsePacket.inPos;
             FieldPlayerController fieldPlayerCtrlWithRequest = GetFieldPlayerCtrlWithRequest(invokeSkillWithDirectionResponsePacket.inSeatNumber, inPos);
-            if ((UnityEngine.Object)fieldPlayerCtrlWithRequest != (UnityEngine.Object)null)
+            if (fieldPlayerCtrlWithRequest != null)
             {
-                if ((UnityEngine.Object)fieldPlayerCtrlWithRequest == (UnityEngine.Object)PlayerController.inst)
+                if (fieldPlayerCtrlWithRequest == PlayerController.inst)
                 {
                     SkillElement el = GlobalResources.instance.skillData.find(invokeSkillWithDirectionResponsePacket.inSkillID);
                     PlayerController.inst.addInteruptSkill(el);
@@ -148,7 +148,7 @@ public partial class NetManager : MonoBehaviour
             JumpResponsePacket jumpResponsePacket = (JumpResponsePacket)packet;
             Vector3 vector = new Vector3(jumpResponsePacket.inX, jumpResponsePacket.inY, jumpResponsePacket.inZ);
             FieldPlayerController fieldPlayerCtrlWithRequest = GetFieldPlayerCtrlWithRequest(jumpResponsePacket.inSeatNumber, vector);
-            if (!((UnityEngine.Object)fieldPlayerCtrlWithRequest == (UnityEngine.Object)null) && (fieldPlayerCtrlWithRequest.fieldPlayer.playerType != GameConstants.PlayerType.Visitor || fieldPlayerCtrlWithRequest.isRendering))
+            if (!(fieldPlayerCtrlWithRequest == null) && (fieldPlayerCtrlWithRequest.fieldPlayer.playerType != GameConstants.PlayerType.Visitor || fieldPlayerCtrlWithRequest.isRendering))
             {
                 fieldPlayerCtrlWithRequest.SetJumpFrom(vector, jumpResponsePacket.inInputH, jumpResponsePacket.inInputV);
                 fieldPlayerCtrlWithRequest.ResetAliveTime();
@@ -164,7 +164,7 @@ public partial class NetManager : MonoBehaviour
             Vector3 vector = new Vector3(rollingResponsePacket.inX, rollingResponsePacket.inY, rollingResponsePacket.inZ);
             Vector3 direction = new Vector3(rollingResponsePacket.inRotationX, rollingResponsePacket.inRotationY, rollingResponsePacket.inRotationZ);
             FieldPlayerController fieldPlayerCtrlWithRequest = GetFieldPlayerCtrlWithRequest(rollingResponsePacket.inSeatNumber, vector);
-            if (!((UnityEngine.Object)fieldPlayerCtrlWithRequest == (UnityEngine.Object)null) && (fieldPlayerCtrlWithRequest.fieldPlayer.playerType != GameConstants.PlayerType.Visitor || fieldPlayerCtrlWithRequest.isRendering))
+            if (!(fieldPlayerCtrlWithRequest == null) && (fieldPlayerCtrlWithRequest.fieldPlayer.playerType != GameConstants.PlayerType.Visitor || fieldPlayerCtrlWithRequest.isRendering))
             {
                 fieldPlayerCtrlWithRequest.SetRollingFrom(vector, direction);
                 fieldPlayerCtrlWithRequest.ResetAliveTime();
@@ -195,7 +195,7 @@ public partial class NetManager : MonoBehaviour
         int accessoryDId = chrAvatarResponsePacket.avatarAccessoryD_no;
         AvatarDisplay avatar = new AvatarDisplay(inSex_no, faceId, hairId, num3, num4, num5, inBody_color_no, inHair_color_no, num, num2, accessoryAId, accessoryBId, accessoryCId, accessoryDId);
         FieldPlayerController fieldPlayerBySeatId = fieldPlayerManager.GetFieldPlayerBySeatId(chrAvatarResponsePacket.inSeatNumber);
-        if ((UnityEngine.Object)fieldPlayerBySeatId == (UnityEngine.Object)null)
+        if (fieldPlayerBySeatId == null)
         {
             opcManager.AddAvatarInfoTemp(chrAvatarResponsePacket.inSeatNumber, avatar);
         }
@@ -213,7 +213,7 @@ public partial class NetManager : MonoBehaviour
         if (expResponsePacket.inIsMobSeatNumber)
         {
             FieldPlayerController fieldPlayerBySeatId = fieldPlayerManager.GetFieldPlayerBySeatId(expResponsePacket.inMobSeatNumber);
-            if ((UnityEngine.Object)fieldPlayerBySeatId == (UnityEngine.Object)null)
+            if (fieldPlayerBySeatId == null)
             {
                 return;
             }
@@ -224,7 +224,7 @@ public partial class NetManager : MonoBehaviour
             playerCtrl.AddEffectStock(PlayerController.EffectType.LvUp);
             playerCtrl.playerStatus.level = (short)expResponsePacket.inLevel;
             int level = playerCtrl.playerStatus.level;
-            if ((UnityEngine.Object)HelpBookManager.m_inst && level < 5 && expResponsePacket.inLevel >= 5)
+            if (HelpBookManager.m_inst && level < 5 && expResponsePacket.inLevel >= 5)
             {
                 HelpBookManager.m_inst.HelpUpdateMessage(13);
             }
@@ -322,7 +322,7 @@ public partial class NetManager : MonoBehaviour
     {
         LongTimeSkillInfoPacket longTimeSkillInfoPacket = (LongTimeSkillInfoPacket)packet;
         FieldPlayerController fieldPlayerBySeatId = fieldPlayerManager.GetFieldPlayerBySeatId(longTimeSkillInfoPacket.seatNo);
-        if (!((UnityEngine.Object)fieldPlayerBySeatId == (UnityEngine.Object)null))
+        if (!(fieldPlayerBySeatId == null))
         {
             fieldPlayerBySeatId.SetLogTimeSkill(longTimeSkillInfoPacket);
         }
@@ -332,7 +332,7 @@ public partial class NetManager : MonoBehaviour
     {
         CharConditionPacket charConditionPacket = (CharConditionPacket)packet;
         FieldPlayerController fieldPlayerBySeatId = fieldPlayerManager.GetFieldPlayerBySeatId(charConditionPacket.seatNo);
-        if (!((UnityEngine.Object)fieldPlayerBySeatId == (UnityEngine.Object)null))
+        if (!(fieldPlayerBySeatId == null))
         {
             fieldPlayerBySeatId.SetCondition(charConditionPacket);
         }
@@ -342,7 +342,7 @@ public partial class NetManager : MonoBehaviour
     {
         CharBufPacket charBufPacket = (CharBufPacket)packet;
         FieldPlayerController fieldPlayerBySeatId = fieldPlayerManager.GetFieldPlayerBySeatId(charBufPacket.seatNo);
-        if (!((UnityEngine.Object)fieldPlayerBySeatId == (UnityEngine.Object)null))
+        if (!(fieldPlayerBySeatId == null))
         {
             fieldPlayerBySeatId.SetBuf(charBufPacket);
         }
@@ -352,7 +352,7 @@ public partial class NetManager : MonoBehaviour
     {
         CharBufMinimumPacket charBufMinimumPacket = (CharBufMinimumPacket)packet;
         FieldPlayerController fieldPlayerBySeatId = fieldPlayerManager.GetFieldPlayerBySeatId(charBufMinimumPacket.seatNo);
-        if (!((UnityEngine.Object)fieldPlayerBySeatId == (UnityEngine.Object)null))
+        if (!(fieldPlayerBySeatId == null))
         {
             fieldPlayerBySeatId.SetBuf(charBufMinimumPacket);
         }
@@ -421,7 +421,7 @@ public partial class NetManager : MonoBehaviour
 
     private void ExcuteSystemPacketEvent_PACKET_TYPE_CREATION_MULTI_KBN(PacketType packetType, ResponsePacket packet)
     {
-        if (!((UnityEngine.Object)EquipEvolutionMenuManager.Inst != (UnityEngine.Object)null))
+        if (!(EquipEvolutionMenuManager.Inst != null))
         {
             CreationListResponsePacket creationListResponsePacket = (CreationListResponsePacket)packet;
             for (int i = 0; i < creationListResponsePacket.list.Length; i++)
@@ -434,7 +434,7 @@ public partial class NetManager : MonoBehaviour
 
     private void ExcuteSystemPacketEvent_PACKET_TYPE_CREATION_KBN(PacketType packetType, ResponsePacket packet)
     {
-        if (!((UnityEngine.Object)EquipEvolutionMenuManager.Inst != (UnityEngine.Object)null))
+        if (!(EquipEvolutionMenuManager.Inst != null))
         {
             CreationResponsePacket creationResponsePacket = (CreationResponsePacket)packet;
             RecvCreationMultiPacketNotify(creationResponsePacket.result, creationResponsePacket.item_no, creationResponsePacket.amount, creationResponsePacket.recipe_no, creationResponsePacket.created_in_garage);
@@ -447,7 +447,7 @@ public partial class NetManager : MonoBehaviour
         {
             EmotionResponsePacket emotionResponsePacket = (EmotionResponsePacket)packet;
             FieldPlayerController fieldPlayerBySeatId = fieldPlayerManager.GetFieldPlayerBySeatId(emotionResponsePacket.seatNo);
-            if (!((UnityEngine.Object)fieldPlayerBySeatId == (UnityEngine.Object)null))
+            if (!(fieldPlayerBySeatId == null))
             {
                 if (fieldPlayerBySeatId.IsMob)
                 {
@@ -476,7 +476,7 @@ public partial class NetManager : MonoBehaviour
         {
             HeadIconSetResponsePacket headIconSetResponsePacket = (HeadIconSetResponsePacket)packet;
             FieldPlayerController oPCBySeatId = opcManager.GetOPCBySeatId(headIconSetResponsePacket.seatNo);
-            if (!((UnityEngine.Object)oPCBySeatId == (UnityEngine.Object)null))
+            if (!(oPCBySeatId == null))
             {
                 switch ((HeadIconSetResponsePacket.ICON_TYPE)headIconSetResponsePacket.type)
                 {
@@ -494,7 +494,7 @@ public partial class NetManager : MonoBehaviour
     private void ExcuteSystemPacketEvent_PACKET_TYPE_PVP_NOTIFY(PacketType packetType, ResponsePacket packet)
     {
         PvpNotifyResponsePacket pvpNotifyResponsePacket = (PvpNotifyResponsePacket)packet;
-        if ((UnityEngine.Object)GameSystem.inst.dungeonController != (UnityEngine.Object)null)
+        if (GameSystem.inst.dungeonController != null)
         {
             GameSystem.inst.dungeonController.ResponseNotify(pvpNotifyResponsePacket.type);
             this.pvpNotifyResponsePacket = null;
@@ -508,7 +508,7 @@ public partial class NetManager : MonoBehaviour
     private void ExcuteSystemPacketEvent_PACKET_TYPE_ACHIEVE_NOTIFY(PacketType packetType, ResponsePacket packet)
     {
         AchieveNotifyResponsePacket achieveNotifyResponsePacket = (AchieveNotifyResponsePacket)packet;
-        if (!((UnityEngine.Object)AchievementManager.m_inst == (UnityEngine.Object)null))
+        if (!(AchievementManager.m_inst == null))
         {
             AchievementManager.m_inst.PacketEventAchievementNotify(achieveNotifyResponsePacket);
         }
@@ -540,7 +540,7 @@ public partial class NetManager : MonoBehaviour
     {
         ForceEnemyRemoveResponse forceEnemyRemoveResponse = (ForceEnemyRemoveResponse)packet;
         FieldPlayerController mobBySeatId = mobManager.GetMobBySeatId(forceEnemyRemoveResponse.seatNo);
-        if (!((UnityEngine.Object)mobBySeatId == (UnityEngine.Object)null))
+        if (!(mobBySeatId == null))
         {
             mobManager.Remove(mobBySeatId);
         }
@@ -548,7 +548,7 @@ public partial class NetManager : MonoBehaviour
 
     private void ExcuteSystemPacketEvent_PACKET_TYPE_PET_EQUPPING_STATE(PacketType packetType, ResponsePacket packet)
     {
-        if (!((UnityEngine.Object)SceneManager.inst == (UnityEngine.Object)null))
+        if (!(SceneManager.inst == null))
         {
             PetEquippingStateResponse petEquippingStateResponse = (PetEquippingStateResponse)packet;
             PetsElement el = GlobalResources.instance.petsData.find(petEquippingStateResponse.pet_no);
@@ -565,7 +565,7 @@ public partial class NetManager : MonoBehaviour
                 else
                 {
                     FieldPlayerController oPCBySeatId = opcManager.GetOPCBySeatId(petEquippingStateResponse.seatNo);
-                    if (!((UnityEngine.Object)oPCBySeatId == (UnityEngine.Object)null) && (!PvController.m_inst || !PvController.m_inst.IsUseFixedAvatar(oPCBySeatId.fieldPlayer.teamType)))
+                    if (!(oPCBySeatId == null) && (!PvController.m_inst || !PvController.m_inst.IsUseFixedAvatar(oPCBySeatId.fieldPlayer.teamType)))
                     {
                         oPCBySeatId.TakePetNo = petEquippingStateResponse.pet_no;
                     }
@@ -576,7 +576,7 @@ public partial class NetManager : MonoBehaviour
 
     private void ExcuteSystemPacketEvent_PACKET_TYPE_NICOTEAM_GET_SCORE(PacketType packetType, ResponsePacket packet)
     {
-        if (!((UnityEngine.Object)NicoEventMenuManager.m_instance == (UnityEngine.Object)null))
+        if (!(NicoEventMenuManager.m_instance == null))
         {
             if (packetType != PacketType.PACKET_TYPE_NICOTEAM_GET_SCORE)
             {
@@ -612,7 +612,7 @@ public partial class NetManager : MonoBehaviour
             CastSpellInWeaponResponsePacket castSpellInWeaponResponsePacket = (CastSpellInWeaponResponsePacket)packet;
             Vector3 vector = new Vector3(castSpellInWeaponResponsePacket.inX, castSpellInWeaponResponsePacket.inY, castSpellInWeaponResponsePacket.inZ);
             FieldPlayerController fieldPlayerCtrlWithRequest = GetFieldPlayerCtrlWithRequest(castSpellInWeaponResponsePacket.inSeatNumber, vector);
-            if (!((UnityEngine.Object)fieldPlayerCtrlWithRequest == (UnityEngine.Object)null) && (fieldPlayerCtrlWithRequest.fieldPlayer.playerType != GameConstants.PlayerType.Visitor || fieldPlayerCtrlWithRequest.isRendering))
+            if (!(fieldPlayerCtrlWithRequest == null) && (fieldPlayerCtrlWithRequest.fieldPlayer.playerType != GameConstants.PlayerType.Visitor || fieldPlayerCtrlWithRequest.isRendering))
             {
                 fieldPlayerCtrlWithRequest.SetCastSpell(vector, new Vector3(castSpellInWeaponResponsePacket.inTargetX, castSpellInWeaponResponsePacket.inTargetY, castSpellInWeaponResponsePacket.inTargetZ), castSpellInWeaponResponsePacket.inSkillID, castSpellInWeaponResponsePacket.targetPostSelected);
                 fieldPlayerCtrlWithRequest.ResetAliveTime();
@@ -636,7 +636,7 @@ public partial class NetManager : MonoBehaviour
     {
         EquipReloadResponse equipReloadResponse = (EquipReloadResponse)packet;
         FieldPlayerController fieldPlayerBySeatId = fieldPlayerManager.GetFieldPlayerBySeatId(equipReloadResponse.seatId);
-        if (!((UnityEngine.Object)fieldPlayerBySeatId == (UnityEngine.Object)null))
+        if (!(fieldPlayerBySeatId == null))
         {
             AvatarDisplay getAvatar = fieldPlayerBySeatId.GetAvatar;
             int sex_no = getAvatar.sex_no;

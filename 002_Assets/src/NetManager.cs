@@ -583,7 +583,7 @@ public partial class NetManager : MonoBehaviour
 		if (loadingWindow != null)
 		{
 			// ローディング進捗
-			float p = (float)progress_current / (float)progress_max;
+			float p = progress_current / (float)progress_max;
 
 			loadingComponent.SetMainProgress(Mathf.Clamp(p, 0.0f, 1.0f));
 		}
@@ -722,7 +722,7 @@ public partial class NetManager : MonoBehaviour
 			}
 		}
 		else {
-			maxOpcSeatNo = (SeatNo)Mathf.Max((int)SceneManager.currentField.capacity);
+			maxOpcSeatNo = (SeatNo)Mathf.Max(SceneManager.currentField.capacity);
 		}
 		
 		if (seatId < minSeatNo || maxSeatNo < seatId)
