@@ -150,8 +150,7 @@ public partial class CommonApi : CommonUtil
     //セーブロード
     public static bool LoadSleepStop(bool defaultValue = true)
     {
-        var value = PlayerPrefs.GetInt("OptionControlSleepStop", defaultValue ? 1 : 0) == 1;
-        return value;
+        return PlayerPrefs.GetInt("OptionControlSleepStop", defaultValue ? 1 : 0) == 1;
     }
 
     //ショートカットページ数上限をチェックして返す処理
