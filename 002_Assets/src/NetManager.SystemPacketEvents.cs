@@ -312,7 +312,7 @@ public partial class NetManager : MonoBehaviour
         {
             PlayerController.inst.AddEffectStock(PlayerController.EffectType.RareDrop);
         }
-        if (el.itemKind == 1 && el.isShortCut != 0)
+        if (el.itemKind == (byte)ItemElementBase.NewItemKind.USE && el.isShortCut != 0)
         {
             StartCoroutine(ShortCutManager.m_inst.ItemShortCutUpdate(mobdropResponsePacket.item_no));
         }
@@ -392,7 +392,7 @@ public partial class NetManager : MonoBehaviour
                     Vector3 position = PlayerController.inst.transform.position;
                     if (element != null)
                     {
-                        if (element.itemKind == 1)
+                        if (element.itemKind == (byte)ItemElementBase.NewItemKind.USE)
                         {
                             StartCoroutine(ShortCutManager.m_inst.ItemShortCutUpdate(element.itemNo));
                         }
