@@ -4,7 +4,7 @@ public class HairSalonStartRequest : RequestPacket
 	{
 		get
 		{
-			return PacketType.PACKET_TYPE_MYTOWER_TRYSOLO;
+			return PacketType.PACKET_TYPE_HAIR_SALON_START;
 		}
 	}
 

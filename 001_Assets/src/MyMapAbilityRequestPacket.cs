@@ -8,7 +8,7 @@ public class MyMapAbilityRequestPacket : RequestPacket
 	/// <summary>
 	/// パケットタイプ取得.
 	/// </summary>
-	public PacketType packetType { get { return PacketType.PACKET_TYPE_LOGOUT; } }
+	public PacketType packetType { get { return PacketType.PACKET_TYPE_MYMAPABILITY; } }
 
 	/// <summary>
 	/// リクエストボディ作成.

@@ -20,7 +20,7 @@ public class MyTowerPartyEnterRequestPacket : RequestPacket
 	/// </summary>
 	public PacketType packetType
 	{
-		get { return PacketType.PACKET_TYPE_MYTOWER_TRYSOLO; }
+		get { return PacketType.PACKET_TYPE_MYTOWERPARTY_ENTER; }
 	}
 	
 	/// <summary>

@@ -18,7 +18,7 @@ public class MyTowerPartyExpelRequestPacket : RequestPacket
 	/// </summary>
 	public PacketType packetType
 	{
-		get { return PacketType.PACKET_TYPE_MYTOWER_TRYSOLO; }
+		get { return PacketType.PACKET_TYPE_MYTOWERPARTY_EXPEL; }
 	}
 	
 	/// <summary>

@@ -18,7 +18,7 @@ public class MyTowerPartyGetInfo1RequestPacket : RequestPacket
 	/// </summary>
 	public PacketType packetType
 	{
-		get { return PacketType.PACKET_TYPE_MYTOWER_TRYSOLO; }
+		get { return PacketType.PACKET_TYPE_MYTOWERPARTY_GETINFO1; }
 	}
 	
 	/// <summary>

@@ -15,7 +15,7 @@ public class MyTowerPartyGetStateRequestPacket : RequestPacket
 	/// </summary>
 	public PacketType packetType
 	{
-		get { return PacketType.PACKET_TYPE_MYTOWER_TRYSOLO; }
+		get { return PacketType.PACKET_TYPE_MYTOWERPARTY_GETSTATE; }
 	}
 	
 	/// <summary>

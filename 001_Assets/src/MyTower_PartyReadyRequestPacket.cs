@@ -31,7 +31,7 @@ public class MyTowerPartyReadyRequestPacket : RequestPacket
 	/// </summary>
 	public PacketType packetType
 	{
-		get { return PacketType.PACKET_TYPE_MYTOWER_TRYSOLO; }
+		get { return PacketType.PACKET_TYPE_MYTOWERPARTY_READY; }
 	}
 	
 	/// <summary>

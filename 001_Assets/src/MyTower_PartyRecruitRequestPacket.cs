@@ -34,7 +34,7 @@ public class MyTowerPartyRecruitRequestPacket : RequestPacket
 	/// </summary>
 	public PacketType packetType
 	{
-		get { return PacketType.PACKET_TYPE_MYTOWER_TRYSOLO; }
+		get { return PacketType.PACKET_TYPE_MYTOWERPARTY_RECRUIT; }
 	}
 	
 	/// <summary>

@@ -31,7 +31,7 @@ public class MyTowerReplyRequestPacket : RequestPacket
 	/// </summary>
 	public PacketType packetType
 	{
-		get { return PacketType.PACKET_TYPE_MYTOWER_TRYSOLO; }
+		get { return PacketType.PACKET_TYPE_MYTOWER_REPLY; }
 	}
 	
 	/// <summary>

@@ -38,7 +38,7 @@ public abstract class ResponsePacket
         { PacketType.PACKET_TYPE_MOBFIELDCHANGE                          , typeof(MobfieldChangeResponsePacket) },
         { PacketType.PACKET_TYPE_PORTALTOUCH                             , typeof(PortalTouchResposePacket) },
         { PacketType.PACKET_TYPE_PORTAL_SPAWN                            , typeof(PortalSpawnResponsePacket) },
-        { PacketType.PACKET_TYPE_LOGOUT                                  , typeof(MyMapAbilityResponsePacket) },
+        { PacketType.PACKET_TYPE_MYMAPABILITY                            , typeof(MyMapAbilityResponsePacket) },
         { PacketType.PACKET_TYPE_MYMAPGET                                , typeof(MyMapGetResponsePacket) },
         { PacketType.PACKET_TYPE_MYMAPEDIT                               , typeof(MyMapEditResponsePacket) },
         { PacketType.PACKET_TYPE_MYMAPSELECT                             , typeof(MyMapSelectResponcePacket) },
