@@ -232,7 +232,7 @@ namespace ItemExchange
                 switch (result)
                 {
                     case ServerApiResult.GAMEAPIRESULT_OK:
-                        title_message = StringTable.GetStringTable(StringTable.TableData.ITEM_EXCHANGE_AFTER_SHOW_MESSAGE_DUPLICATE_ERROR);
+                        title_message = StringTable.GetStringTable(StringTable.TableData.ITEM_EXCHANGE_AFTER_SHOW_EXECUTE);
                         break;
                 }
 

@@ -38,9 +38,10 @@ namespace Game.Tests.Jobs.Items
                 FieldWorld.Run(() => false, 0.1f);
                 Player.Click(caution.transform.Find("Yes").gameObject);
 
-                // the server took 3 jellies and gave the potion; after the report the lineup counts 4 jellies held
+                // the server took 3 jellies and gave the potion, and the report says so; after it the lineup counts 4 jellies held
                 OKWindowWithMultiMessage report = null;
                 Assert.True(FieldWorld.Run(() => (report = Object.FindObjectOfType<OKWindowWithMultiMessage>()) != null, 10f));
+                Assert.Equal("交換しました。", report.transform.Find("TitleLabel").GetComponent<UILabel>().text);
                 Assert.Equal(4, held[0].Count);
                 Assert.Contains(ItemServer.Alice.Bag, b => b.No == 1001 && b.Count == 1);
                 FieldWorld.Run(() => false, 0.1f);
