@@ -59,11 +59,11 @@ namespace UGUI
             }
             else if( dir.x > Mathf.Abs(dir.y))
             {//右
-                return Dir4.Left;
+                return Dir4.Right;
             }
             else if( dir.x < -Mathf.Abs(dir.y))
             {//左
-                return Dir4.Right;
+                return Dir4.Left;
             }
 
             return Dir4.None;

@@ -1,4 +1,6 @@
+using UGUI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests.FieldBattle
@@ -24,6 +26,38 @@ namespace Game.Tests.FieldBattle
 
             Assert.Equal(Vector2.zero, TouchButtonManager.GetAnalogData(TouchButtonManager.AnalogType.CameraAnalog));
             Assert.Equal(new Vector2(0.5f, -1f), TouchButtonManager.GetAnalogData());
+        }
+
+        // a finger dragged across the screen, as TouchDetector reads it: a drag to the right reports Right, to the left Left
+        [Fact]
+        public void DragReportsTheWayTheFingerWent()
+        {
+            GameObject events = new GameObject("EventSystem", typeof(EventSystem));
+            Input.touchSupported = true;
+            try
+            {
+                TouchDetector detector = new TouchDetector();
+                TouchInfo.Dir4 way = TouchInfo.Dir4.None;
+                detector.onDragEnd.AddListener(info => way = info.dragDirection4);
+                System.Func<float, TouchInfo.Dir4> drag = x =>
+                {
+                    foreach (var (phase, at) in new[] { (TouchPhase.Began, 100f), (TouchPhase.Moved, 100f + x / 2), (TouchPhase.Moved, 100f + x), (TouchPhase.Ended, 100f + x) })
+                    {
+                        Input.touches = new[] { new Touch { fingerId = 0, phase = phase, position = new Vector2(at, 200f) } };
+                        detector.Update();
+                    }
+                    return way;
+                };
+
+                Assert.Equal(TouchInfo.Dir4.Right, drag(60f));
+                Assert.Equal(TouchInfo.Dir4.Left, drag(-60f));
+            }
+            finally
+            {
+                Input.touches = null;
+                Input.touchSupported = false;
+                Object.DestroyImmediate(events);
+            }
         }
 
         [Fact]
