@@ -226,7 +226,7 @@ namespace UGUI
         /// <summary>フリック開始位置に対して現在地の４方向</summary>
         public TouchInfo.Dir4 flickDirection4
         {
-            get{ return CalcDir( flickDirection );}
+            get{ return CalcDir( currentPositon - flickStartPositon );}
         }
 
         /// <summary> フリック開始位置に対して現在地、角度取得</summary>

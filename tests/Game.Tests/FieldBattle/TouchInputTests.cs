@@ -28,7 +28,7 @@ namespace Game.Tests.FieldBattle
             Assert.Equal(new Vector2(0.5f, -1f), TouchButtonManager.GetAnalogData());
         }
 
-        // a finger dragged across the screen, as TouchDetector reads it: a drag to the right reports Right, to the left Left
+        // a finger dragged across the screen, as TouchDetector reads it: a drag (and the flick it ends in) to the right reports Right, to the left Left
         [Fact]
         public void DragReportsTheWayTheFingerWent()
         {
@@ -37,8 +37,9 @@ namespace Game.Tests.FieldBattle
             try
             {
                 TouchDetector detector = new TouchDetector();
-                TouchInfo.Dir4 way = TouchInfo.Dir4.None;
+                TouchInfo.Dir4 way = TouchInfo.Dir4.None, flung = TouchInfo.Dir4.None;
                 detector.onDragEnd.AddListener(info => way = info.dragDirection4);
+                detector.onFlick.AddListener(info => flung = info.flickDirection4);
                 System.Func<float, TouchInfo.Dir4> drag = x =>
                 {
                     foreach (var (phase, at) in new[] { (TouchPhase.Began, 100f), (TouchPhase.Moved, 100f + x / 2), (TouchPhase.Moved, 100f + x), (TouchPhase.Ended, 100f + x) })
@@ -49,8 +50,10 @@ namespace Game.Tests.FieldBattle
                     return way;
                 };
 
-                Assert.Equal(TouchInfo.Dir4.Right, drag(60f));
-                Assert.Equal(TouchInfo.Dir4.Left, drag(-60f));
+                Assert.Equal(TouchInfo.Dir4.Right, drag(400f));
+                Assert.Equal(TouchInfo.Dir4.Right, flung);
+                Assert.Equal(TouchInfo.Dir4.Left, drag(-400f));
+                Assert.Equal(TouchInfo.Dir4.Left, flung);
             }
             finally
             {
