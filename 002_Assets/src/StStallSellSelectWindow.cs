@@ -571,8 +571,8 @@ public class StStallSellSelectWindow : UiPanelControl
 		{
 			m_garageSortFilterSettings = settings;
 		}
-		CreateFilterList(m_BagKind);
 		m_NowSelect = 7;
+		CreateFilterList(m_BagKind);
 		m_PullDownListButton.ButtonLabel.text = SortFilterUtil.GetCategoryLabelText(settings);
 		m_BarPageCtrl.NowPage = 1;
 		m_BarPageCtrl.MaxPage = m_NowSelectItemPageList[m_NowSelect].Count;
