@@ -146,6 +146,57 @@ namespace Game.Tests.Jobs.ShopTrade
             }
         }
 
+        // the street stall NPC (106): sell, a free place, a normal sale, with the stall's new sort/filter on (Consts
+        // UseNewSortFilter_StreetStallSell, which the data leaves off): the bag's potions listed under all, then the pull-down's
+        // sort/filter and its window's close, which applies what it shows (every kind): the filtered list shows the potions
+        [Fact]
+        public void StreetStallSellListsTheBagsItemsAfterTheFirstSortFilter()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = ItemServer.Alice;
+            short level = alice.Level;
+            alice.Level = 10;                          // the level the stall asks for, which a new character does not have
+            ItemServer.Hold((1001, 5));
+            ConstData consts = GlobalResources.instance.constData;
+            ConstElement[] elements = consts.elements;
+            consts.elements = elements.Append(new ConstElement { const_name = GameConstants.USE_NEW_SORT_FILTER_STSTALL_SELL, value = new[] { "1", "", "" } }).ToArray();
+            try
+            {
+                FieldNpc.Talk(106);
+                FieldNpc.ReadToTheEnd();
+                StStallSelectWindow select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<StStallSelectWindow>()) != null, 10f));
+                Player.Click(select.transform.Find("SellButton").gameObject);
+                StStallSellCheckWindow check = null;
+                Assert.True(FieldWorld.Run(() => (check = Object.FindObjectOfType<StStallSellCheckWindow>()) != null && ConnectingDialogBase.Inst == null
+                    && check.GetComponentsInChildren<StStallBuyItemBar>().Length > 0, 10f));
+                Player.Click(check.GetComponentsInChildren<StStallBuyItemBar>()[0].gameObject);
+                StStallSellTypeSelectWindow type = null;
+                Assert.True(FieldWorld.Run(() => (type = Object.FindObjectOfType<StStallSellTypeSelectWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+                Player.Click(type.transform.Find("SellButton").gameObject);
+                StStallSellSelectWindow bag = null;
+                System.Func<ItemBarBase> potion = () => bag.GetComponentsInChildren<ItemBarBase>().FirstOrDefault(b => !b.IsNoneBar && b.ItemInfo.itemNo == 1001);
+                Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<StStallSellSelectWindow>()) != null && ConnectingDialogBase.Inst == null && potion() != null, 10f));
+
+                Transform pullDown = bag.transform.Find("PullDownButton");
+                Player.Click(pullDown.Find("Button").gameObject);
+                Player.Click(pullDown.Find("List/Grid/7_pullDownObj").gameObject);
+                ItemSortFilterWindow sortFilter = null;
+                Assert.True(FieldWorld.Run(() => (sortFilter = Object.FindObjectOfType<ItemSortFilterWindow>()) != null, 5f));
+                Player.RunFrames(2);
+                Player.Click(sortFilter.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => sortFilter == null && bag.gameObject.activeInHierarchy && potion() != null, 5f), "the sorted list shows no potion");
+            }
+            finally
+            {
+                consts.elements = elements;
+                if (StreetStallManager.inst != null) StreetStallManager.inst.AllClose();
+                alice.Level = level;
+                ItemServer.Hold();
+                FieldWorld.Leave();
+            }
+        }
+
         // the street stall NPC (106): sell, a free place of the own stall, a normal sale, the bag's 5 potions (the test's), the
         // count taken down to 3, 70 G typed and confirmed: the server keeps the display and the 3 potions leave the bag; the
         // sale is said with the item's name and count, and the own stall then lists the display; taken back, the potions
