@@ -32,7 +32,7 @@ public class ReincarnationBonusData : MasterData<ReincarnationBonusElement>
 			ele.rein_mob_def_bonus		    = dis.readFloat();	// 転生Mob防御力.
             if (version >= 1)
             {
-                ele.rein_mob_def_bonus      = dis.readFloat();  // ボーナス補正.
+                ele.rein_hp_sp_bonus        = dis.readFloat();  // ボーナス補正.
             }
 
             if (version >= 2)

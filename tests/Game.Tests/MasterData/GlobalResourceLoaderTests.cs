@@ -93,5 +93,22 @@ namespace Game.Tests.MasterData
             Assert.Equal(5001, ele.rewardItems[0].item_no);
             Assert.Equal(30, ele.kp);
         }
+
+        // a ReincarnationBonus row of version 1 and later holds the mob defence bonus, then the mob endurance bonus
+        [Fact]
+        public void LoadSystemDataReadsTheReincarnationBonusMobDefenceAndEnduranceApart()
+        {
+            var dat = EmptyDat();
+            dat["Consts"] = new MasterDataWriter().Row().Str1("LayoutMapNo").Str2("1001").Str2("").Str2("").ToBytes();
+            dat["ReincarnationBonus"] = new MasterDataWriter().Row().Int(1).Int(10).Int(160).Int(0).Int(0)
+                .Int(Bits(1f)).Int(Bits(1f)).Int(Bits(1.2f)).Int(Bits(1.5f)).Int(Bits(2f)).ToBytes();
+
+            MasterDataWriter.Run(GlobalResourceLoader.LoadSystemData(null, MasterDataWriter.Zip(dat), p => { }));
+
+            ReincarnationBonusElement ele = GlobalResources.instance.reincarnationBonusData.find(1);
+            Assert.Equal((1.2f, 1.5f, 2f), (ele.rein_mob_atk_bonus, ele.rein_mob_def_bonus, ele.rein_hp_sp_bonus));
+        }
+
+        static int Bits(float f) { return BitConverter.SingleToInt32Bits(f); }
     }
 }
