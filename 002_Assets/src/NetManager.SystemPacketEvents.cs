@@ -222,8 +222,8 @@ public partial class NetManager : MonoBehaviour
         else if (playerCtrl.playerStatus.level < expResponsePacket.inLevel)
         {
             playerCtrl.AddEffectStock(PlayerController.EffectType.LvUp);
-            playerCtrl.playerStatus.level = (short)expResponsePacket.inLevel;
             int level = playerCtrl.playerStatus.level;
+            playerCtrl.playerStatus.level = (short)expResponsePacket.inLevel;
             if (HelpBookManager.m_inst && level < 5 && expResponsePacket.inLevel >= 5)
             {
                 HelpBookManager.m_inst.HelpUpdateMessage(13);

@@ -108,6 +108,50 @@ namespace Game.Tests.Jobs.TitleCharacter
             }
         }
 
+        // reaching level 5 opens the job change help (13): a level 4 character 5 exp short of level 5 gains the 10 exp of
+        // はじめの一歩 from the achievements' get button (the server's EXP tells the new level) and the HUD tells the new help.
+        // The served help book has no job change item, so the device's saved help flags are given it, not yet opened.
+        [Fact]
+        public void ReachingLevelFiveTellsTheJobChangeHelp()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = Items.ItemServer.Alice;
+            int money = alice.Money, exp = alice.Exp;
+            var achievements = alice.Achievements.ToArray();
+            string saved = PlayerPrefs.GetString("HelpBook");
+            HelpBookManager.m_inst.HelpFlagDict[13] = HelpBookManager.ReleaseState.NON;
+            (alice.Level, alice.Exp) = (4, 395);
+            lock (alice.Achievements) { alice.Achievements.Clear(); alice.Achievements.Add(new System.Collections.Generic.KeyValuePair<int, bool>(2, false)); }
+            GameObject window = null;
+            try
+            {
+                CommonApi.GetCharaStatusStart(res => { });
+                Assert.True(FieldWorld.Run(() => PlayerController.inst.playerStatus.level == 4, 5f));
+                Social.FriendJobTests.NoticesEnded();
+                window = FieldWorld.Open(MainMenuExec.UIManagerKind.ACHIEVE);
+                Assert.True(FieldWorld.Run(() => window.transform.Find("GetButton").GetComponent<BoxCollider>().enabled, 10f));
+                Player.Click(window.transform.Find("GetButton").gameObject);
+                ApplyMessage told = null;
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<ApplyMessage>()) != null, 10f), "the new help was not told");
+                Assert.Equal("新しいヘルプが追加されました。\nヘルプから確認できます。", told.transform.Find("BackGroundButton").GetComponentInChildren<UnityEngine.UI.Text>().text);
+                Assert.Equal((5, 5, HelpBookManager.ReleaseState.NEW), (alice.Level, (int)PlayerController.inst.playerStatus.level, HelpBookManager.m_inst.HelpFlagDict[13]));
+            }
+            finally
+            {
+                AchieveAllGainResultMenu result = Object.FindObjectOfType<AchieveAllGainResultMenu>();
+                if (result != null) Player.Click(result.transform.Find("OKButton").gameObject);
+                if (window != null) FieldWorld.Tap(window.transform.Find("CloseButton").gameObject);
+                FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f);
+                (alice.Level, alice.Exp, alice.Money) = (1, exp, money);
+                lock (alice.Achievements) { alice.Achievements.Clear(); alice.Achievements.AddRange(achievements); }
+                HelpBookManager.m_inst.HelpFlagDict.Remove(13);
+                PlayerPrefs.SetString("HelpBook", saved);
+                CommonApi.GetCharaStatusStart(res => { });
+                FieldWorld.Run(() => PlayerController.inst.playerStatus.level == 1, 3f);
+                FieldWorld.Leave();
+            }
+        }
+
         // the HUD's tutorial movie icon (Consts TutorialMovieIcon, below TutorialMovieLv) opens the movie library
         // (TutorialMovie); its movie, played in the game (play style Local), asks first, then whether to download it: its file
         // comes from the resource server into the cache and plays (the movie player ends at once), and the library is back;
