@@ -27,7 +27,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 WebViewPlugin page = null;
                 Assert.True(FieldWorld.Run(() => (page = WebViewPlugin.Shown) != null && !page.IsLoading, 5f), "no page shown");
                 Assert.Equal("http://" + GameConstants.WebAPIHttpHost + "/help_book/", page.Url);
-                Assert.Equal("ヘルプ 基本操作 ステータス スキル", page.Text);
+                Assert.Equal("ヘルプ 基本操作 ステータス スキル レベルアップ", page.Text);
                 Assert.True(page.Press("スキル"));
                 Assert.True(FieldWorld.Run(() => !page.IsLoading && page.Url.EndsWith("/help_book/5/"), 5f), "the item's page did not open");
                 Assert.Equal("スキル ジョブ経験値でスキルを習得し、パレットに登録すると戦闘で使えます。", page.Text);
@@ -108,18 +108,16 @@ namespace Game.Tests.Jobs.TitleCharacter
             }
         }
 
-        // reaching level 5 opens the job change help (13): a level 4 character 5 exp short of level 5 gains the 10 exp of
-        // はじめの一歩 from the achievements' get button (the server's EXP tells the new level) and the HUD tells the new help.
-        // The served help book has no job change item, so the device's saved help flags are given it, not yet opened.
+        // reaching level 5 opens help 13: a level 4 character 5 exp short of level 5 gains the 10 exp of
+        // はじめの一歩 from the achievements' get button (the server's EXP tells the new level) and the HUD tells the new help
         [Fact]
-        public void ReachingLevelFiveTellsTheJobChangeHelp()
+        public void ReachingLevelFiveTellsTheNewHelp()
         {
             FieldWorld.Enter();
             GameServer.Character alice = Items.ItemServer.Alice;
             int money = alice.Money, exp = alice.Exp;
             var achievements = alice.Achievements.ToArray();
             string saved = PlayerPrefs.GetString("HelpBook");
-            HelpBookManager.m_inst.HelpFlagDict[13] = HelpBookManager.ReleaseState.NON;
             (alice.Level, alice.Exp) = (4, 395);
             lock (alice.Achievements) { alice.Achievements.Clear(); alice.Achievements.Add(new System.Collections.Generic.KeyValuePair<int, bool>(2, false)); }
             GameObject window = null;
@@ -144,7 +142,7 @@ namespace Game.Tests.Jobs.TitleCharacter
                 FieldWorld.Run(() => window == null && UIManager.MainUIVisible, 5f);
                 (alice.Level, alice.Exp, alice.Money) = (1, exp, money);
                 lock (alice.Achievements) { alice.Achievements.Clear(); alice.Achievements.AddRange(achievements); }
-                HelpBookManager.m_inst.HelpFlagDict.Remove(13);
+                HelpBookManager.m_inst.HelpFlagDict[13] = HelpBookManager.ReleaseState.NON;
                 PlayerPrefs.SetString("HelpBook", saved);
                 CommonApi.GetCharaStatusStart(res => { });
                 FieldWorld.Run(() => PlayerController.inst.playerStatus.level == 1, 3f);
