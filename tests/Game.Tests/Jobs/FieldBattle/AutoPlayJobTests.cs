@@ -1,4 +1,5 @@
 using Avabel.AutoGuide;
+using Avabel.AutoGuide.ActionNode;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -83,6 +84,47 @@ namespace Game.Tests.Jobs.FieldBattle
                 if (auto.IsRunning) auto.StopNode();
                 alice.AcceptedQuests.Remove(1001);
                 alice.QuestDefeats.Remove(1001);
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
+
+        // the auto guide's quest pick (a preset's "AutoGuideAndQuest" node; the served presets hold none), with no quest on the
+        // HUD's panel and two quests taken on the server stand-in, first 1002 (made a challenge dungeon's in the client's quest
+        // data: the served quests have none) and then 1001: it passes over the dungeon's quest and puts 1001 on the panel
+        [Fact]
+        public void AutoGuideNodePassesOverADungeonQuestToTheNextTaken()
+        {
+            FieldWorld.Enter();
+            AutoGuidePlayerController auto = PlayerController.inst.autoGuideController;
+            GameServer.Character alice = Items.ItemServer.Alice;
+            QuestElement dungeon = GlobalResources.instance.questData.find(1002);
+            byte category = dungeon.category;
+            try
+            {
+                alice.AcceptedQuests.Add(1002);
+                alice.AcceptedQuests.Add(1001);
+                dungeon.category = (byte)QuestElement.QUEST_CATEGORY_TYPE.CHALLENGE_DUNGEON;
+                SceneManager.questProgressManager.SuspendQuest();
+                SceneManager.questProgressManager.ReservationQuestProgressCheck(0f);
+                Assert.True(FieldWorld.Run(() => SceneManager.questProgressManager.QuestAcceptList.Count == 2 && !SceneManager.questProgressManager.isCheckNow, 10f));
+                Assert.Equal(-1, SceneManager.questProgressManager.progressQuestId);
+
+                ActionNodeConverter.ActionNodeSet nodeSet;
+                ActionNodeConverter.ImportFromJson("{\"nodeList\":[{\"id\":1,\"nodeType\":\"AutoGuideAndQuest\",\"x\":0,\"y\":0,\"parameters\":{}}],"
+                    + "\"firstNode\":1,\"lastNode\":1}", out nodeSet);
+                IActionNode first, last;
+                ActionNodeConverter.GenerateNode(nodeSet, out first, out last);
+                auto.StartNode(first);
+                Assert.True(FieldWorld.Run(() => SceneManager.questProgressManager.progressQuestId == 1001, 5f), "the next taken quest was not picked");
+            }
+            finally
+            {
+                if (auto.IsRunning) auto.StopNode();
+                dungeon.category = category;
+                alice.AcceptedQuests.Remove(1002);
+                alice.AcceptedQuests.Remove(1001);
+                SceneManager.questProgressManager.SuspendQuest();
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }

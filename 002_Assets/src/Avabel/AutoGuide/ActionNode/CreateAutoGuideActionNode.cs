@@ -240,8 +240,8 @@ namespace Avabel.AutoGuide.ActionNode
 					SceneManager.questProgressManager.SuspendQuest();
 					SceneManager.questProgressManager.SetQuestData(quest, info);
 					GameSystem.inst.guideLineManager.Visible = false;
+					break;
 				}
-				break;
 			}
 		}
 
