@@ -153,8 +153,8 @@ public class TouchButton : MonoBehaviour
 		if (foundEndedId >= 0 || (!isStillVisible && touchFingerId >= 0) || Input.GetButtonUp(keyName))
 		{
 			isReleased = true;
-			touchFingerId = foundEndedId;	//releaseされた瞬間離されるのでnullでよい
 			TouchManager.RemoveUsedFingerId(touchFingerId);
+			touchFingerId = foundEndedId;	//releaseされた瞬間離されるのでnullでよい
 			isStillVisible = true;
 		}
 

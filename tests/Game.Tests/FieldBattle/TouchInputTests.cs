@@ -63,6 +63,37 @@ namespace Game.Tests.FieldBattle
             }
         }
 
+        // a finger presses an on-screen TouchButton and slides off it without lifting: the button lets go, and so does its finger
+        [Fact]
+        public void FingerSlidOffATouchButtonIsFreedForOtherButtons()
+        {
+            GameObject go = new GameObject("TouchButton");
+            go.AddComponent<TouchManager>();
+            global::TouchButton button = go.AddComponent<global::TouchButton>();
+            button.width = 100; button.height = 100;   // centred on the 1280x720 screen
+            Input.touchSupported = true;
+            try
+            {
+                Player.Step();
+
+                Input.touches = new[] { new Touch { fingerId = 0, phase = TouchPhase.Began, position = new Vector2(640f, 360f) } };
+                Assert.Equal(0, button.OnUpdate());
+                Assert.True(TouchManager.ContainsFingerId(0));
+
+                Input.touches = new[] { new Touch { fingerId = 0, phase = TouchPhase.Moved, position = new Vector2(900f, 360f) } };
+                button.OnUpdate();
+                Assert.True(button.IsReleased());
+                Assert.False(TouchManager.ContainsFingerId(0));
+            }
+            finally
+            {
+                TouchManager.RemoveUsedFingerId(0);
+                Input.touches = null;
+                Input.touchSupported = false;
+                Object.DestroyImmediate(go);
+            }
+        }
+
         [Fact]
         public void ButtonIsOnForOneFrameThenPressedThenOff()
         {
