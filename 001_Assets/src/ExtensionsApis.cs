@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 
 public static class ExtensionsApis {
 
-	public static void setArgb(this Color32	l, int val){
+	public static void setArgb(this ref Color32	l, int val){
 		l = new Color32(
 			(byte)(val >> 0x10),
 			(byte)(val >> 0x08),
