@@ -1521,7 +1521,7 @@ public class PlayerController : FieldPlayerController
         {
             foreach (AttackCollisionGroupInstance.HitInfo hitInfo in atkColGroup.hitHistry)
             {
-                if (target == null || (hitInfo.hitLastTime < hitTime && target) )
+                if (target == null || (hitInfo.hitLastTime > hitTime && target) )
                 {
                     hitTime = hitInfo.hitLastTime;
                     target = hitInfo.player;
