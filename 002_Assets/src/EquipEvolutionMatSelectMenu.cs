@@ -253,7 +253,7 @@ public class EquipEvolutionMatSelectMenu : UiPanelControl
 		for (m_material_index++; m_material_index < m_ClientRecipe.createMaterialInfos.Length; m_material_index++)
 		{
 			ItemElement itemElement = GlobalResources.instance.itemData.find(m_ClientRecipe.createMaterialInfos[m_material_index].item_no);
-			if (itemElement != null && (itemElement.isWeapon || (itemElement.isArmor && !itemElement.isAccessory)))
+			if (itemElement != null && (itemElement.isWeapon || itemElement.isArmor || itemElement.isAccessory))
 			{
 				Init(m_EvoInfo, m_isHaveSuccessItem, m_ClientRecipe, m_NowSelectItem, m_material_index, m_select_index + 1);
 				return;

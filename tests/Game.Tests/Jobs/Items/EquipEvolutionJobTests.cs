@@ -66,6 +66,58 @@ namespace Game.Tests.Jobs.Items
             }
         }
 
+        // an evolution that takes, besides the sword, a rune sword and then an accessory (recipe 2 so in the client's data, the
+        // leather cap an accessory): the rune sword chosen in the material select menu, its OK offers the menu again for the
+        // second material, the cap
+        [Fact]
+        public void TheMaterialSelectAsksForTheAccessoryAfterTheWeapon()
+        {
+            FieldWorld.Enter();
+            ClientRecipesElement recipe = GlobalResources.instance.clientRecipesData.find(2);
+            ClientRecipesElement.CreateMaterialInfo[] materials = recipe.createMaterialInfos;
+            ItemElement cap = GlobalResources.instance.itemData.find(3001);
+            byte capKind = cap.itemsubKind;
+            BagItem[] held = ItemServer.Hold((2001, 1), (2010, 1), (3001, 1), (4001, 3));
+            ItemServer.Alice.Money = 1000;
+            try
+            {
+                recipe.createMaterialInfos = new[] { materials[0], new ClientRecipesElement.CreateMaterialInfo { item_no = 2010, need_count = 1 },
+                    new ClientRecipesElement.CreateMaterialInfo { item_no = 3001, need_count = 1 }, materials[1], materials[2] };
+                cap.itemsubKind = (byte)ItemElementBase.NewItemSubKind.ACCESSORY;
+                UpgradeUISelectMenu menu = EquipArousalJobTests.TalkToTheBlacksmith();
+                Assert.True(FieldWorld.Run(() => menu.transform.Find("EvolutionButton").gameObject.activeInHierarchy, 5f));
+                Player.Click(menu.transform.Find("EvolutionButton").gameObject);
+                EquipEvolutionEquipSelectBar[] bars = null;
+                Assert.True(FieldWorld.Run(() => (bars = Object.FindObjectsOfType<EquipEvolutionEquipSelectBar>().Where(b => b.gameObject.activeInHierarchy && b.MetaData != null).ToArray()).Length > 0, 10f));
+                EquipEvolutionMenu recipes = ChooseTheSword(bars[0]);
+                Assert.True(FieldWorld.Run(() => recipes.transform.Find("Buttons/EvolutionButton").GetComponent<Collider>().enabled, 5f), "the evolution was not offered");
+                Player.Click(recipes.transform.Find("Buttons/EvolutionButton").gameObject);
+
+                // the first material select offers the rune sword; its bar, then OK
+                EquipEvolutionMatSelectMenu select = null;
+                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<EquipEvolutionMatSelectMenu>()) != null, 5f));
+                UILabel title = select.transform.Find("LeftTitleLabel").GetComponent<UILabel>();
+                Assert.Equal(string.Format(StringTable.GetStringTable(StringTable.TableData.EVOLUTION_MAT_SELECT_TITLE), 1), title.text);
+                ItemBarBase bar = select.GetComponentsInChildren<ItemBarBase>().Single();
+                Assert.Equal(held[1].Uid, bar.ItemInfo.itemUniqueNo);
+                Player.Click(bar.gameObject);
+                Player.Click(select.transform.Find("OKButton").gameObject);
+
+                // the second material select offers the cap
+                Assert.True(FieldWorld.Run(() => title.text == string.Format(StringTable.GetStringTable(StringTable.TableData.EVOLUTION_MAT_SELECT_TITLE), 2), 5f),
+                    "the accessory material was not asked for; shown: " + (Object.FindObjectOfType<EquipEvolutionConfirmMenu>() != null ? "the confirm menu" : title.text));
+                Assert.True(select.gameObject.activeSelf);
+                Assert.Equal(new[] { held[2].Uid }, select.GetComponentsInChildren<ItemBarBase>().Select(b => b.ItemInfo.itemUniqueNo).ToArray());
+            }
+            finally
+            {
+                recipe.createMaterialInfos = materials;
+                cap.itemsubKind = capKind;
+                if (EquipEvolutionMenuManager.Inst != null) Object.Destroy(EquipEvolutionMenuManager.Inst.gameObject);
+                ItemServer.Leave();
+            }
+        }
+
         // the sword's bar, then the detail's decide button: the recipe menu lists recipe 2
         static EquipEvolutionMenu ChooseTheSword(EquipEvolutionEquipSelectBar bar)
         {
