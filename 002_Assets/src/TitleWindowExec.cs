@@ -31,6 +31,7 @@ public class TitleWindowExec : UiPanelControl
     const string OTHER_LINK_BUTTON_RESOUCE_PATH = "ui/TitleWindow/OtherLinkButton";
     const string OtherLinkButtonName = "OtherLinkButton_";
     List<GameObject> m_OtherLinkButtons = new List<GameObject>();
+    List<string> m_OtherLinkUrls = new List<string>();
 
     private float alpha;
     private Color defColor = Color.white;
@@ -228,6 +229,7 @@ public class TitleWindowExec : UiPanelControl
             yield break;
 
         m_OtherLinkButtons.Clear();
+        m_OtherLinkUrls.Clear();
         m_tmp_nx = GameSystemBase.UIRootWidth / 2;
         foreach (var data in linkIconDatas)
         {
@@ -301,6 +303,7 @@ public class TitleWindowExec : UiPanelControl
 
         button.SetActive(true);
         m_OtherLinkButtons.Add(button);
+        m_OtherLinkUrls.Add(url);
     }
 
     private void Update()
@@ -671,9 +674,9 @@ public class TitleWindowExec : UiPanelControl
                     {
                         int index = m_OtherLinkButtons.FindIndex(button => component == button);
 
-                        if (index >= 0 && index < AvabelSetting.Instance.GetDataOnPlatform().OtherLinkIconList.Length)
+                        if (index >= 0)
                         {
-                            string url = AvabelSetting.Instance.GetDataOnPlatform().OtherLinkIconList[index].LinkUrl;
+                            string url = m_OtherLinkUrls[index];
                             CommonUtilBase.SpawnBrowser(url, false);
                         }
                         break;
