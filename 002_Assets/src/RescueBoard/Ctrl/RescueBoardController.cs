@@ -265,16 +265,16 @@ namespace RescueBoard.Ctrl {
 		/// 救助実行の通信
 		/// </summary>
 		IEnumerator StartRescueProcess( ReliefListResponsePacket.ReliefInfo info ) {
-			// 救助中(しない)
+			// 救助の結果(応答が無ければ救助しない)
 			var apiResult = ServerApiResult.Update;
 			CommonUtilBase.CreateConnectDialog();
 			CommonUtilBase.DeleteConnectDialog();
 			yield return NetManager.inst.ExchangePacket<ReliefMoveMapResponsePacket>(
-				( ReliefMoveMapResponsePacket response ) => { },
+				( ReliefMoveMapResponsePacket response ) => { apiResult = response.Result; },
 				new ReliefMoveMapRequestPacket( info.crossFieldNo, info.baseFieldNo, info.portNo, info.room_uid ), 10f );
 
 			// 救助中なら
-			if( apiResult == ServerApiResult.Update ) {
+			if( apiResult == ServerApiResult.GAMEAPIRESULT_OK ) {
 			}
 			else {
 				// 救助者がいない旨出して戻る

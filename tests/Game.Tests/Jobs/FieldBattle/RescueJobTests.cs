@@ -81,6 +81,65 @@ namespace Game.Tests.Jobs.FieldBattle
             }
         }
 
+        // the rescue board of field 1 (NPC 6) lists Yui's (another player's) request for rescue from her quest map of quest
+        // 1003, but her room ends before the player's "yes" (its map, 3, is no field of the server either): the server refuses
+        // the rescue, the board says the rescue cannot be joined and, after its button, shows again; the player stays in field 1
+        [Fact]
+        public void RescueBoardSaysSoWhenTheRescueIsRefused()
+        {
+            FieldWorld.Enter();
+            GameServer.Character alice = FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo);
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_rescue_yui"));
+            int yuiNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Yui", Level = 5 }, 4, out yuiNo);
+            var room = new GameServer.Room
+            {
+                MapNo = 3, MaxJoin = 4, DurationSec = 1800, Comment = "", Password = "", Name = "", Mode = (int)PvpRoomMode.MapQuest,
+                MissionNo = 1003, OwnerNo = yuiNo, Relief = true,
+            };
+            RescueBoard.UI.RescueBoardWindow board = null;
+            try
+            {
+                room.Members.Add(FieldWorld.Server.Accounts.FindCharacter(yuiNo));
+                FieldWorld.Server.AddRoom(room);
+                alice.AcceptedQuests.Add(1003);
+                GameSystem.inst.questManager.BeginFullUpdate();
+                Assert.True(FieldWorld.Run(() => GameSystem.inst.questManager.ContainsAcceptedQuest(1003), 5f));
+
+                FieldNpc.Talk(6);
+                FieldNpc.ReadToTheEnd();
+                Assert.True(FieldWorld.Run(() => (board = Object.FindObjectOfType<RescueBoard.UI.RescueBoardWindow>()) != null
+                    && Bars(board).Length > 0, 10f), "no rescue request listed");
+                Player.Click(Assert.Single(Bars(board)).gameObject);
+                YesNoWindowWithButton ask = null;
+                Assert.True(FieldWorld.Run(() => (ask = Object.FindObjectOfType<YesNoWindowWithButton>()) != null, 5f), "the rescue was not asked");
+                FieldWorld.Server.RemoveRoom(room.Uid);
+                Player.Click(ask.transform.Find("YesButton").gameObject);
+
+                OkWindowExec told = null;
+                string cant = StringTable.GetStringTable(StringTable.TableData.SosCantRescueOkWindowLabel);
+                Assert.True(FieldWorld.Run(() => (told = Object.FindObjectOfType<OkWindowExec>()) != null
+                    && told.transform.Find("MessageLabel").GetComponent<UILabel>().text == cant, 15f), "the refused rescue was not told");
+                Player.Click(told.transform.Find("Button").gameObject);
+                Assert.True(FieldWorld.Run(() => told == null && board.gameObject.activeInHierarchy, 5f), "the rescue board did not show again");
+                Assert.Equal(1, NetManager.inst.channelFieldNo);
+                Player.Click(board.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => board == null, 5f), "the rescue board did not close");
+            }
+            finally
+            {
+                alice.AcceptedQuests.Remove(1003);
+                room.Relief = false;
+                FieldWorld.Server.RemoveRoom(room.Uid);
+                if (board != null) Object.Destroy(board.gameObject);
+                RescueBoard.Ctrl.RescueBoardController left = Object.FindObjectOfType<RescueBoard.Ctrl.RescueBoardController>();
+                if (left != null) Object.Destroy(left.gameObject);
+                FieldWorld.Run(() => false, 0.5f);
+                FieldWorld.ReturnHome();
+                FieldWorld.Leave();
+            }
+        }
+
         // the quest NPC's special defeat quest (1003, offered once 1002 is cleared: Alice cleared it on the server stand-in
         // meanwhile) taken, the server makes its quest map (the eastern meadow of the player's own) and the player enters it:
         // the map waits for its members the Consts SpecialDefeatStartWaitTime (60 s) before it starts by itself (the room's
