@@ -108,6 +108,16 @@ namespace Game.Tests.Jobs.Items
                     "the accessory material was not asked for; shown: " + (Object.FindObjectOfType<EquipEvolutionConfirmMenu>() != null ? "the confirm menu" : title.text));
                 Assert.True(select.gameObject.activeSelf);
                 Assert.Equal(new[] { held[2].Uid }, select.GetComponentsInChildren<ItemBarBase>().Select(b => b.ItemInfo.itemUniqueNo).ToArray());
+
+                // back to the recipes, the equipment select and the blacksmith's menu, which closes
+                Player.Click(select.transform.Find("BackButton").gameObject);
+                Assert.True(FieldWorld.Run(() => recipes.gameObject.activeSelf, 5f));
+                Player.Click(recipes.transform.Find("Buttons/CloseButton").gameObject);
+                EquipEvolutionEquipSelectWindow window = Object.FindObjectOfType<EquipEvolutionEquipSelectWindow>();
+                Assert.True(FieldWorld.Run(() => window.gameObject.activeSelf, 5f));
+                Player.Click(window.transform.Find("CloseButton").gameObject);
+                Assert.True(FieldWorld.Run(() => EquipEvolutionMenuManager.Inst == null && (menu = Object.FindObjectOfType<UpgradeUISelectMenu>()) != null, 10f));
+                EquipArousalJobTests.CloseTheBlacksmith(menu);
             }
             finally
             {
