@@ -20,22 +20,9 @@ namespace Game.Tests.Jobs.FieldBattle
         {
             FieldWorld.Enter();
             GameServer.Character alice = FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo);
-            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_rescue"));
-            int kaiNo;
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Kai", Level = 5 }, 4, out kaiNo);
-            GameServer.Character kai = FieldWorld.Server.Accounts.FindCharacter(kaiNo);
-            GameServer.Room[] rooms = new[] { 1003, 1002 }.Select(quest => new GameServer.Room
-            {
-                MapNo = 2, MaxJoin = 4, DurationSec = 1800, Comment = "", Password = "", Name = "", Mode = (int)PvpRoomMode.MapQuest,
-                MissionNo = quest, OwnerNo = kaiNo, Relief = true,
-            }).ToArray();
+            GameServer.Room[] rooms = AskForRescue("norvelinpf_rescue", "Kai", 2, 1003, 1002);
             try
             {
-                foreach (GameServer.Room room in rooms)
-                {
-                    room.Members.Add(kai);
-                    FieldWorld.Server.AddRoom(room);
-                }
                 alice.AcceptedQuests.Add(1003);
                 GameSystem.inst.questManager.BeginFullUpdate();
                 Assert.True(FieldWorld.Run(() => GameSystem.inst.questManager.ContainsAcceptedQuest(1003), 5f));
@@ -89,19 +76,10 @@ namespace Game.Tests.Jobs.FieldBattle
         {
             FieldWorld.Enter();
             GameServer.Character alice = FieldWorld.Server.Accounts.FindCharacter(PlayerController.inst.fieldPlayer.playerNo);
-            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken("norvelinpf_rescue_yui"));
-            int yuiNo;
-            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = "Yui", Level = 5 }, 4, out yuiNo);
-            var room = new GameServer.Room
-            {
-                MapNo = 3, MaxJoin = 4, DurationSec = 1800, Comment = "", Password = "", Name = "", Mode = (int)PvpRoomMode.MapQuest,
-                MissionNo = 1003, OwnerNo = yuiNo, Relief = true,
-            };
+            GameServer.Room room = AskForRescue("norvelinpf_rescue_yui", "Yui", 3, 1003)[0];
             RescueBoard.UI.RescueBoardWindow board = null;
             try
             {
-                room.Members.Add(FieldWorld.Server.Accounts.FindCharacter(yuiNo));
-                FieldWorld.Server.AddRoom(room);
                 alice.AcceptedQuests.Add(1003);
                 GameSystem.inst.questManager.BeginFullUpdate();
                 Assert.True(FieldWorld.Run(() => GameSystem.inst.questManager.ContainsAcceptedQuest(1003), 5f));
@@ -230,6 +208,26 @@ namespace Game.Tests.Jobs.FieldBattle
                 FieldWorld.ReturnHome();
                 FieldWorld.Leave();
             }
+        }
+
+        // another player (of an account of its own, signed in with the token) asks for rescue from his quest maps (on the map)
+        // of the quests: the rooms he is in, on the server
+        static GameServer.Room[] AskForRescue(string token, string name, int mapNo, params int[] quests)
+        {
+            GameServer.Account other = FieldWorld.Server.Accounts.FindByToken(FieldWorld.Server.Accounts.IssueToken(token));
+            int otherNo;
+            FieldWorld.Server.Accounts.AddCharacter(other, new GameServer.Character { Name = name, Level = 5 }, 4, out otherNo);
+            GameServer.Room[] rooms = quests.Select(quest => new GameServer.Room
+            {
+                MapNo = mapNo, MaxJoin = 4, DurationSec = 1800, Comment = "", Password = "", Name = "", Mode = (int)PvpRoomMode.MapQuest,
+                MissionNo = quest, OwnerNo = otherNo, Relief = true,
+            }).ToArray();
+            foreach (GameServer.Room room in rooms)
+            {
+                room.Members.Add(FieldWorld.Server.Accounts.FindCharacter(otherNo));
+                FieldWorld.Server.AddRoom(room);
+            }
+            return rooms;
         }
 
         static RescueBoard.UI.RescueInfoBar[] Bars(RescueBoard.UI.RescueBoardWindow board)

@@ -77,6 +77,35 @@ namespace Game.Tests.Jobs.ShopTrade
             }
         }
 
+        // the street stall NPC (106): sell, a free place of the own stall, a normal sale: the bag's items to sell, once they list
+        // the potion
+        static StStallSellSelectWindow OpenTheSaleBag(out StStallSelectWindow select, out StStallSellCheckWindow check)
+        {
+            FieldNpc.Talk(106);
+            FieldNpc.ReadToTheEnd();
+            StStallSelectWindow selectWindow = null;
+            Assert.True(FieldWorld.Run(() => (selectWindow = Object.FindObjectOfType<StStallSelectWindow>()) != null, 10f));
+            select = selectWindow;
+            Player.Click(select.transform.Find("SellButton").gameObject);
+            StStallSellCheckWindow checkWindow = null;
+            Assert.True(FieldWorld.Run(() => (checkWindow = Object.FindObjectOfType<StStallSellCheckWindow>()) != null && ConnectingDialogBase.Inst == null
+                && checkWindow.GetComponentsInChildren<StStallBuyItemBar>().Length > 0, 10f));
+            check = checkWindow;
+            Player.Click(check.GetComponentsInChildren<StStallBuyItemBar>()[0].gameObject);
+            StStallSellTypeSelectWindow type = null;
+            Assert.True(FieldWorld.Run(() => (type = Object.FindObjectOfType<StStallSellTypeSelectWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
+            Player.Click(type.transform.Find("SellButton").gameObject);
+            StStallSellSelectWindow bag = null;
+            Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<StStallSellSelectWindow>()) != null && ConnectingDialogBase.Inst == null && Potion(bag) != null, 10f));
+            return bag;
+        }
+
+        // the potion's bar in the bag's items to sell
+        static ItemBarBase Potion(StStallSellSelectWindow bag)
+        {
+            return bag.GetComponentsInChildren<ItemBarBase>().FirstOrDefault(b => !b.IsNoneBar && b.ItemInfo.itemNo == 1001);
+        }
+
         // the stall menu's buy, then its newest goods: the list's bars, once it shows that many
         static StStallBuyItemBar[] NewGoods(StStallSelectWindow select, int count)
         {
@@ -162,21 +191,7 @@ namespace Game.Tests.Jobs.ShopTrade
             consts.elements = elements.Append(new ConstElement { const_name = GameConstants.USE_NEW_SORT_FILTER_STSTALL_SELL, value = new[] { "1", "", "" } }).ToArray();
             try
             {
-                FieldNpc.Talk(106);
-                FieldNpc.ReadToTheEnd();
-                StStallSelectWindow select = null;
-                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<StStallSelectWindow>()) != null, 10f));
-                Player.Click(select.transform.Find("SellButton").gameObject);
-                StStallSellCheckWindow check = null;
-                Assert.True(FieldWorld.Run(() => (check = Object.FindObjectOfType<StStallSellCheckWindow>()) != null && ConnectingDialogBase.Inst == null
-                    && check.GetComponentsInChildren<StStallBuyItemBar>().Length > 0, 10f));
-                Player.Click(check.GetComponentsInChildren<StStallBuyItemBar>()[0].gameObject);
-                StStallSellTypeSelectWindow type = null;
-                Assert.True(FieldWorld.Run(() => (type = Object.FindObjectOfType<StStallSellTypeSelectWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
-                Player.Click(type.transform.Find("SellButton").gameObject);
-                StStallSellSelectWindow bag = null;
-                System.Func<ItemBarBase> potion = () => bag.GetComponentsInChildren<ItemBarBase>().FirstOrDefault(b => !b.IsNoneBar && b.ItemInfo.itemNo == 1001);
-                Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<StStallSellSelectWindow>()) != null && ConnectingDialogBase.Inst == null && potion() != null, 10f));
+                StStallSellSelectWindow bag = OpenTheSaleBag(out _, out _);
 
                 Transform pullDown = bag.transform.Find("PullDownButton");
                 Player.Click(pullDown.Find("Button").gameObject);
@@ -185,7 +200,7 @@ namespace Game.Tests.Jobs.ShopTrade
                 Assert.True(FieldWorld.Run(() => (sortFilter = Object.FindObjectOfType<ItemSortFilterWindow>()) != null, 5f));
                 Player.RunFrames(2);
                 Player.Click(sortFilter.transform.Find("CloseButton").gameObject);
-                Assert.True(FieldWorld.Run(() => sortFilter == null && bag.gameObject.activeInHierarchy && potion() != null, 5f), "the sorted list shows no potion");
+                Assert.True(FieldWorld.Run(() => sortFilter == null && bag.gameObject.activeInHierarchy && Potion(bag) != null, 5f), "the sorted list shows no potion");
             }
             finally
             {
@@ -211,22 +226,10 @@ namespace Game.Tests.Jobs.ShopTrade
             ItemServer.Hold((1001, 5));
             try
             {
-                FieldNpc.Talk(106);
-                FieldNpc.ReadToTheEnd();
-                StStallSelectWindow select = null;
-                Assert.True(FieldWorld.Run(() => (select = Object.FindObjectOfType<StStallSelectWindow>()) != null, 10f));
-                Player.Click(select.transform.Find("SellButton").gameObject);
-                StStallSellCheckWindow check = null;
-                Assert.True(FieldWorld.Run(() => (check = Object.FindObjectOfType<StStallSellCheckWindow>()) != null && ConnectingDialogBase.Inst == null
-                    && check.GetComponentsInChildren<StStallBuyItemBar>().Length > 0, 10f));
-                Player.Click(check.GetComponentsInChildren<StStallBuyItemBar>()[0].gameObject);
-                StStallSellTypeSelectWindow type = null;
-                Assert.True(FieldWorld.Run(() => (type = Object.FindObjectOfType<StStallSellTypeSelectWindow>()) != null && ConnectingDialogBase.Inst == null, 10f));
-                Player.Click(type.transform.Find("SellButton").gameObject);
-                StStallSellSelectWindow bag = null;
-                System.Func<ItemBarBase> potion = () => bag.GetComponentsInChildren<ItemBarBase>().FirstOrDefault(b => !b.IsNoneBar && b.ItemInfo.itemNo == 1001);
-                Assert.True(FieldWorld.Run(() => (bag = Object.FindObjectOfType<StStallSellSelectWindow>()) != null && ConnectingDialogBase.Inst == null && potion() != null, 10f));
-                Player.Click(potion().gameObject);
+                StStallSelectWindow select;
+                StStallSellCheckWindow check;
+                StStallSellSelectWindow bag = OpenTheSaleBag(out select, out check);
+                Player.Click(Potion(bag).gameObject);
 
                 StStallInputWindow input = null;
                 Assert.True(FieldWorld.Run(() => (input = Object.FindObjectOfType<StStallInputWindow>()) != null, 10f));
